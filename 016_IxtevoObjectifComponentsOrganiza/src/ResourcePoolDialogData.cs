@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewDatas
+{
+    /// <summary>
+    /// Pool users here use a dialog-specific type, not ResourcePoolUserViewData from the browser
+    /// tree.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
+    public class ResourcePoolDialogData : ViewData
+    {
+        [DataMember]
+        public ViewDataCollection<ResourcePoolDialogResourcePoolUserViewData> ResourcePoolUsers { get; set; }
+
+        /// <summary>
+        /// Base ViewData type, as in the project dialog; derived types need to be known for
+        /// serialization.
+        /// </summary>
+        [DataMember]
+        public ViewDataCollection<ViewData> HourlyRates { get; set; }
+    }
+
+    /// <summary>
+    /// Adds no members beyond ViewData.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
+    public class ResourcePoolDialogResourcePoolUserViewData : ViewData
+    {
+
+    }
+}

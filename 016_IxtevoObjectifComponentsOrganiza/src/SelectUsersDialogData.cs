@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewDatas
+{
+    /// <summary>
+    /// Users offered for selection in the pool dialog.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
+    public class SelectUsersDialogData : ViewData
+    {
+        [DataMember]
+        public ViewDataCollection<UserViewData> Users { get; set; }
+    }
+
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
+    public class UserViewData : ViewData
+    {
+
+    }
+}

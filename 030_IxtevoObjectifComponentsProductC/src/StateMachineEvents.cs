@@ -1,0 +1,15 @@
+using System.Linq.Expressions;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaFrameworkShared;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
+using RiaEntityAttributes = Ixtevo.RiaFramework.RiaEntityAttributes;
+
+namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
+{
+	/// <summary>
+	/// No members; it declares only the type name in this namespace.
+	/// </summary>
+	public class StateMachineEvents
+	{
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.DependencyProperties;
+
+namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
+{
+    /// <summary>
+    /// Represents the command Export for history entry of package diagram
+    /// </summary>
+    [CommandPosition(300)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
+    public class PackageDiagramHistoryEntryViewExportCommand : ViewModelCommand<PackageDiagramHistoryEntryViewModel>
+    {
+        /// <summary>
+        /// Export needs SXMI export rights in addition to the read access required by the
+        /// attribute.
+        /// </summary>
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
+
+        /// <summary>
+        /// Exports the corresponding revision of the package diagram
+        /// </summary>
+        /// <param name="contextViewModel">PackageDiagramHistoryEntryViewModel context</param>
+        /// <param name="contextView">A UI control providing context to this command</param>
+        public override void Execute(PackageDiagramHistoryEntryViewModel contextViewModel, Object contextView)
+        {
+            // The wait cursor is set inside try so the finally always resets it, even when the
+            // export throws.
+            try
+            {
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageDiagramHistoryEntryViewModel));
+                // The entry's history view identifies which diagram revision is exported.
+                RevisionService.ExportRevision(contextViewModel.ElementHistoryEntryView);
+            }
+            finally
+            {
+                ViewModelService.CursorService.ResetOverrideCursor();
+            }
+        }
+
+        /// <summary>
+        /// Export command is only available if the required rights are set
+        /// </summary>
+        /// <param name="contextViewModel">PackageDiagramHistoryEntryViewModel context</param>
+        /// <returns>True if the required rights are set</returns>
+        public override Boolean CanExecute(PackageDiagramHistoryEntryViewModel contextViewModel)
+        {
+            // Availability depends only on export rights; the entry itself and the revisions
+            // setting are not checked.
+            return ExportImportRightsService.HasNecessaryExportImportRights(NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT);
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
+{
+    /// <summary>
+    ///   Command needed to delete a PackageImportLink Symbol
+    /// </summary>
+    [CommandPosition(CommandPositionValues.Primary_01900)]
+    public class PackageImportLinkViewDeleteSymbolCommand : DeleteViewCmd<PackageImportLinkViewModel>
+    {
+        /// <summary>
+        /// Gets the caption of the confirm dialog that gets shown to the user.
+        /// </summary>
+        /// <param name="contextViewModel">The view model from which the command is executed.</param>
+        /// <param name="contextView">The view from which the command is executed.</param>
+        /// <returns>The caption.</returns>
+        protected override string GetConfirmCaption(PackageImportLinkViewModel contextViewModel, object contextView)
+        {
+            // This command only removes the symbol from the diagram, so its caption says "Remove"
+            // rather than "Delete".
+            var caption = LocalizationService.Localize("PackageImportLinkViewDeleteSymbolCommand_ConfirmCaption");
+
+            if (caption.StartsWith("@"))
+            {
+                caption = "Remove element";
+            }
+
+            return caption;
+        }
+
+        /// <summary>
+        /// Gets the text of the confirm dialog that gets shown to the user.
+        /// </summary>
+        /// <param name="contextViewModel">The view model from which the command is executed.</param>
+        /// <param name="contextView">The view from which the command is executed.</param>
+        /// <returns>The text</returns>
+        protected override string GetConfirmQuestion(PackageImportLinkViewModel contextViewModel, object contextView)
+        {
+            // A result starting with "@" means the key did not resolve, and the English fallback
+            // is used.
+            var caption = LocalizationService.Localize("PackageImportLinkViewDeleteSymbolCommand_ConfirmQuestion");
+
+            if (caption.StartsWith("@"))
+            {
+                caption = "Are you sure you want to remove the Import Relationship?";
+            }
+
+            // The fallback has no "{0}", so the name is ignored unless the localized text contains
+            // a placeholder.
+            return string.Format(caption, contextViewModel.PackageImport.Name);
+        }
+
+        /// <summary>
+        ///   Determines whether this command is executable in its current state.
+        /// </summary>
+        /// <param name="contextViewModel">
+        ///   The view model used to execute this command.
+        ///   This parameter can be <see langword="null" />,
+        ///   if this command does not require any view model.
+        /// </param>
+        /// <returns>True, if this command can be executed; otherwise, false.</returns>
+        public override bool CanExecute(PackageImportLinkViewModel contextViewModel)
+        {
+            return base.CanExecute(contextViewModel);
+        }
+
+        /// <summary>
+        ///   Executes this command.
+        /// </summary>
+        /// <param name="contextViewModel">
+        ///   The view model which should be modified during the command execution.
+        ///   This parameter is never <see langword="null" />.
+        /// </param>
+        /// <param name="contextView">An object representing the active screen at the moment of
+        ///   command execution. Example: Window object or user control.
+        /// </param>
+        public override void Execute(PackageImportLinkViewModel contextViewModel, object contextView)
+        {
+            // The confirmation and the removal are left entirely to DeleteViewCmd.
+            base.Execute(contextViewModel, contextView);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs;
+
+public partial class ShowBlockDiagramsDialog
+{
+    public ShowBlockDiagramsDialog()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Setting DialogResult to true closes the modal dialog with a positive result.
+    /// </summary>
+    private void OnOk(object sender, RoutedEventArgs e)
+    {
+        DialogResult = true;
+    }
+}

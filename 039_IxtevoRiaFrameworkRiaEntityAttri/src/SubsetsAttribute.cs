@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace Ixtevo.RiaFramework.RiaEntityAttributes
+{
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = false)]
+    public class SubsetsAttribute : Attribute
+    {
+        /// <summary>
+        /// The element type must be non-null and the property name must hold a non-whitespace
+        /// character, otherwise construction throws. SubTypeName stays null with this overload.
+        /// </summary>
+        public SubsetsAttribute(Type elementType, string propertyName)
+        {
+            if (elementType == null)
+            {
+                throw new ArgumentNullException(nameof(elementType));
+            }
+            if (string.IsNullOrWhiteSpace(propertyName))
+            {
+                throw new ArgumentException($"{nameof(propertyName)} must not be null, empty or contains only whitespaces.");
+            }
+
+            ElementType = elementType;
+            PropertyName = propertyName;
+        }
+
+        /// <summary>
+        /// Same checks as the two-argument form; subTypeName itself is not checked, so null or
+        /// empty is stored as given.
+        /// </summary>
+        public SubsetsAttribute(Type elementType, string propertyName, string subTypeName)
+        {
+            if (elementType == null)
+            {
+                throw new ArgumentNullException(nameof(elementType));
+            }
+            if (string.IsNullOrWhiteSpace(propertyName))
+            {
+                throw new ArgumentException($"{nameof(propertyName)} must not be null, empty or contains only whitespaces.");
+            }
+
+            ElementType = elementType;
+            PropertyName = propertyName;
+            SubTypeName = subTypeName;
+        }
+
+        public static SubsetsAttribute GetFromType(PropertyInfo propertyInfo)
+        {
+            if (propertyInfo == null)
+            {
+                throw new ArgumentNullException(nameof(propertyInfo));
+            }
+
+            return (SubsetsAttribute)propertyInfo.GetCustomAttributes(typeof(SubsetsAttribute), inherit: false)
+                                                               .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Overload for methods, since the marker may sit on a method or a property. Returns null
+        /// when no marker is present.
+        /// </summary>
+        public static SubsetsAttribute GetFromType(MethodInfo methodInfo)
+        {
+            if (methodInfo == null)
+            {
+                throw new ArgumentNullException(nameof(methodInfo));
+            }
+
+            return (SubsetsAttribute)methodInfo.GetCustomAttributes(typeof(SubsetsAttribute), inherit: false)
+                                                               .FirstOrDefault();
+        }
+
+        public Type ElementType { get; private set; }
+
+        public string PropertyName { get; private set; }
+
+        public string SubTypeName { get; private set; }
+    }
+}

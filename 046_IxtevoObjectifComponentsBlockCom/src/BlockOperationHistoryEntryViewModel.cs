@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
+{
+    /// <summary>
+    /// One row of a block operation's history; only the Revise extended command is enabled for it.
+    /// </summary>
+    [ViewModel(typeof(BlockOperationHistoryEntryViewData))]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None,
+                              SupportedExtendedViewModelCommandKind.Revise)]
+    public class BlockOperationHistoryEntryViewModel : ViewModel
+    {
+        private ElementHistoryEntryViewModel _elementHistoryEntryView;
+
+        public ElementHistoryEntryViewModel ElementHistoryEntryView
+        {
+            get { return _elementHistoryEntryView; }
+            // Private setter: the child is set only from view data.
+            private set
+            {
+                if (!ReferenceEquals(_elementHistoryEntryView, value))
+                {
+                    _elementHistoryEntryView = value;
+                    if (_elementHistoryEntryView != null)
+                        _elementHistoryEntryView.SetParentViewModel(this);
+                    FirePropertyChanged("ElementHistoryEntryView");
+                }
+            }
+        }
+
+        public BlockOperationHistoryEntryViewModel()
+        {
+        }
+
+        protected override List<ViewModel> GetChildren()
+        {
+            List<ViewModel> children = base.GetChildren();
+            // May add null when the view data held no element history entry.
+            children.Add(_elementHistoryEntryView);
+            return children;
+        }
+
+        protected override void AddChild(ViewModel childViewModel, string propertyName)
+        {
+            switch (propertyName)
+            {
+                case "ElementHistoryEntryView":
+                    // Direct field assignment raises no change notice; the parent link is set
+                    // below.
+                    _elementHistoryEntryView = (ElementHistoryEntryViewModel) childViewModel;
+                    break;
+                default:
+                    base.AddChild(childViewModel, propertyName);
+                    break;
+            }
+            // Also set parent in childViewModel. Because child is defined in ViewData and there is no reference to it from parent (missing NOG between BlockOperationHistoryEntry and BlockOperation).
+            childViewModel.SetParentViewModel(this);
+        }
+
+        protected override void CopyFromViewData(ViewData viewData)
+        {
+            var data = (BlockOperationHistoryEntryViewData)viewData;
+            // Null view data clears the child; otherwise GetOrCreate may return an existing view
+            // model for the same data.
+            ElementHistoryEntryView = (data.ElementHistoryEntryView != null
+                ? ViewModelFactory.GetOrCreate<ElementHistoryEntryViewModel>(this, data.ElementHistoryEntryView)
+                : null);
+        }
+
+        /// <summary>
+        /// Only the entry's own entity is observed, not the operation it belongs to.
+        /// </summary>
+        protected override IEnumerable<EntityId> GetObservedEntityIds()
+        {
+            if (EntityId != null)
+                yield return EntityId;
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
+{
+    /// <summary>
+    /// Creates a new revision for the current selected port.
+    /// A revision is a snapshot of the current state of the port.
+    /// A revision is only created, if some attributes differ from the current attribute values of the workspace item.
+    /// </summary>
+    [CommandPosition(500)]
+    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port")]
+    [CommandRequiredAccessRight(AccessKind.Write)]
+    public class PortCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
+    {
+        /// <summary>
+        /// The service and operation are resolved by these string ids. Renaming the service or
+        /// operation without updating them breaks the command at runtime rather than at compile
+        /// time.
+        /// </summary>
+        protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.RevisionService";
+
+        protected override string OperationId => "CreateRevision";
+
+        /// <summary>
+        /// Only the element the revision was taken from is refreshed afterwards.
+        /// </summary>
+        protected override List<ViewModel> GetViewModelsToRefresh(ViewModel contextViewModel, RevisionInfoDialogModel inputViewModel)
+        {
+            return new List<ViewModel> { contextViewModel };
+        }
+
+        protected override bool GetExecuteAsync(ViewModel contextViewModel, RevisionInfoDialogModel inputViewModel)
+        {
+            return base.GetExecuteAsync(contextViewModel, inputViewModel);
+        }
+
+        /// <summary>
+        /// This entry point shows an error box on failure. The dialog-model overload only writes to
+        /// the output, so a call through a comparison request does not produce a message box.
+        /// </summary>
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            try
+            {
+                base.Execute(contextViewModel, contextView);
+            }
+            catch (Exception)
+            {
+                // Error message here only, because this command may also called via comparison request
+                string title = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+
+                string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                ViewModelService.ViewService.ShowErrorMessageBox(message, title, contextViewModel);
+            }
+        }
+
+        /// <summary>
+        /// The output line is opened before the call and completed with success or failure
+        /// afterwards. On failure the exception is swallowed and null is returned, so callers must
+        /// handle a null view model.
+        /// </summary>
+        public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
+        {
+            try
+            {
+                OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("Revision_CreateRevision"));
+                ViewModel vm = base.Execute(contextViewModel, dialogModel, executeAsync);
+                OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
+
+                return vm;
+            }
+            catch (Exception)
+            {
+                OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+            }
+
+            return null;
+        }
+
+        public override bool CanExecute(ViewModel contextViewModel)
+        {
+            // The command stays disabled unless the session allows revisions. The cast assumes the
+            // session info is always an ObjectifSessionInfo.
+            return base.CanExecute(contextViewModel) && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
+        }
+    }
+}

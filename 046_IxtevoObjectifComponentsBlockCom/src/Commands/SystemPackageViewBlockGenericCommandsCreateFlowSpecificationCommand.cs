@@ -1,0 +1,48 @@
+using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+#pragma warning disable
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
+    /// <summary>
+    /// Creates a flow specification inside a package through the generic create-with-dialog flow.
+    /// </summary>
+    [CommandPosition(100)]
+    [GenericeCommandForEntityType(Id="Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")]
+    [CommandCreatingTypes(TypeNames="Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")]
+    public class SystemPackageViewBlockGenericCommandsCreateFlowSpecificationCommand : GenericCreateViewWithDialogCmd<FlowSpecificationDialogModel>, IGenericConfigurableCommand 
+    {
+        protected override bool GetExecuteAsync(ViewModel contextViewModel, FlowSpecificationDialogModel inputViewModel) {
+            return base.GetExecuteAsync(contextViewModel, inputViewModel);
+        }
+        
+        public override void Execute(ViewModel contextViewModel, object contextView) {
+
+            base.Execute(contextViewModel, contextView);
+        }
+        
+        public override bool IsAvailableOnReferencesControl {
+
+            get {
+                return true;
+            }
+        }
+        
+        /// <summary>
+        /// Requires create access on the package and permission for the flow specification type or
+        /// one of its sub-stereotypes.
+        /// </summary>
+        public override bool CanExecute(ViewModel contextViewModel) {
+
+            return base.CanExecute(contextViewModel) && (contextViewModel != null) && (contextViewModel.EntityId.HasCreateAccessKind() && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification", null));
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
+{
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
+    using Ixtevo.RiaFramework.RiaAccessScopes;
+    using Ixtevo.RiaFramework.RiaViewModel;
+
+    /// <summary>
+    /// Units move onto packages or element groups; dropping on the current owner is refused.
+    /// </summary>
+    public class TreeViewUnitIsDroppable : ViewModelDroppable<UnitViewModel, ViewModel>
+    {
+        public override bool IsDroppableOn(UnitViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
+        {
+            if (dragViewModel.OwnerEntityId != null && dragViewModel.OwnerEntityId.EqualsIgnoreVersion(targetViewModel.EntityId))
+            {
+                return false;
+            }
+
+            return dragViewModel.CanExecuteMoveOnPackageOrElementGroup(targetViewModel);
+        }
+
+        /// <summary>
+        /// Element group targets require write access on the dragged unit; other targets use the
+        /// base rule.
+        /// </summary>
+        public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
+        {
+            if (targetViewModel.IsElementGroupTreeViewModel())
+            {
+                return AccessKind.Write;
+            }
+
+            return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.Services.DataContracts;
+using Ixtevo.RiaFramework.AccessScopes;
+using Ixtevo.RiaFramework.Filters;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas
+{
+    /// <summary>
+    /// Outcome of checking clipboard contents: the elements that passed, plus resource keys for a
+    /// confirmation prompt.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/CoreComponent/CoreViewDatas")]
+    public class ClipboardValidationResultViewData : ViewData
+    {
+        [DataMember]
+        [ViewDataChildViewCollection]
+        public ViewDataCollection<SimpleElementViewData> ValidClipboardElements { get; set; }
+
+        /// <summary>
+        /// Resource keys rather than text, so the client resolves them in its own language.
+        /// </summary>
+        [DataMember]
+        public string ConfirmQuestionKey { get; set; }
+
+        [DataMember]
+        public string ConfirmCaptionKey { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.Services.DataContracts;
+using Ixtevo.RiaFramework.AccessScopes;
+using Ixtevo.RiaFramework.Filters;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas
+{
+    /// <summary>
+    /// Container for a list of element accesses.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/CoreComponent/CoreViewDatas")]
+    public class ElementAccessHistoryViewData : ViewData
+    {
+        [DataMember]
+        [ViewDataChildViewCollection]
+        public ViewDataCollection<ElementAccessViewData> ElementAccesses { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
+{
+    /// <summary>
+    /// Implicit values from zero; keep the order stable.
+    /// </summary>
+    public enum OpenContextKind
+    {
+        ShowNoContext,
+        ShowLastOpened,
+        ShowSelectedContext,       
+    }
+}

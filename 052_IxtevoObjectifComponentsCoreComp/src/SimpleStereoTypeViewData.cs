@@ -1,0 +1,24 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.Services.DataContracts;
+using Ixtevo.RiaFramework.AccessScopes;
+using Ixtevo.RiaFramework.Filters;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas
+{
+    /// <summary>
+    /// Minimal stereotype description: name, icon bytes and hierarchy text.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/CoreComponent/CoreViewDatas")]
+    public class SimpleStereoTypeViewData : ViewData
+    {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public byte[] Icon { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Ixtevo.RiaFramework.RiaFilter
+{
+    public enum Operator
+    {
+        /// <summary>
+        /// UNDEFINED is the default value, and it results when a stored operator fails to parse.
+        /// </summary>
+        UNDEFINED,
+        AND,
+        OR
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+
+namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
+{
+  /// <summary>
+  /// Screen data for one value in a spreadsheet column; nothing is copied from the source here.
+  /// </summary>
+  public class ExcelPropertyValueViewDataService : EntityViewDataServiceBase<ExcelPropertyValueViewData, object>
+  {
+    protected override void CopyFromEntity(
+      RiaSession session, ExcelPropertyValueViewData resultViewData,
+      object parentEntity, object sourceEntity,
+      Type entityType, int depth, IEnumerable<Filter> filter)
+    {
+    }
+  }
+}

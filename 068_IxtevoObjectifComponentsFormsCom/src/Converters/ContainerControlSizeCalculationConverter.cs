@@ -1,0 +1,70 @@
+namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
+{
+    using System;
+    using System.Globalization;
+    using System.Linq;
+    using System.Windows.Data;
+    using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
+
+	/// <summary>
+	/// Converter for calculating the size of a FormLayoutContainerControl.
+	/// </summary>
+	public class ContainerControlSizeCalculationConverter : IMultiValueConverter
+	{
+        #region Public Methods
+
+		/// <inheritDoc />
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Expects exactly two bindings: 0 is the size value, 1 is the sizing kind.
+            if (values.Count() != 2)
+            {
+                return Binding.DoNothing;
+            }
+
+            // Without a valid sizing kind the current size is kept.
+            if (!(values[1] is ControlSizingKind controlSizingKind))
+            {
+                return Binding.DoNothing;
+            }
+
+            // For containers, ToContent yields NaN, which WPF treats as Auto, and Value uses the
+            // stored size. The control converter maps these two kinds the other way round.
+            switch (controlSizingKind)
+            {
+
+                case ControlSizingKind.ToContent:
+                    return double.NaN;
+                case ControlSizingKind.Value:
+                    return NullableLongToSizeConverter.Instance.Convert(values[0], targetType, parameter, culture);
+            }
+
+            // Any sizing kind not handled above throws, so a new enum member must be added here.
+            throw new ArgumentOutOfRangeException();
+        }
+
+		/// <summary>
+		/// Not supported since there is no use case for this in the FormsDesigner.
+		/// </summary>
+		/// <param name="value">The property form to convert back. Will be null.</param>
+		/// <param name="targetTypes">The type to convert to.</param>
+		/// <param name="parameter">The command parameter.</param>
+		/// <param name="culture">The culture.</param>
+		/// <returns>Nothing.</returns>
+		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+		{
+			throw new NotImplementedException();
+		}
+
+		#endregion Public Methods
+
+		#region Public Fields
+
+		/// <summary>
+		/// An instance of this converter.
+		/// </summary>
+		public static readonly ContainerControlSizeCalculationConverter Instance = new ContainerControlSizeCalculationConverter();
+
+		#endregion Public Fields
+	}
+}

@@ -1,0 +1,58 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas
+{
+    /// <summary>
+    /// Representation of a QuantityKind to pass the information between the server and client.
+    /// </summary>
+    /// <isNotCopied>true</isNotCopied>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/BlockComponent/BlockViewDatas")]
+    public class QuantityKindNodeQuantityKindViewData : ViewData
+    {
+        // Used for RiaSingleLineTextBox
+        [DataMember]
+        public string Name { get; set; }
+
+        // Added from AddStereoTypePropertyStrategy
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        // Added from AddStereoTypePropertyStrategy
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        /// <summary>
+        /// Tells the client whether the quantity kind is shown as read-only.
+        /// </summary>
+        [DataMember]
+        public bool IsQueryOnly { get; set; }
+
+        /// <summary>
+        /// Symbol of the quantity kind shown on the node.
+        /// </summary>
+        [DataMember]
+        public string Symbol { get; set; }
+
+        // Used for CurrentElementState
+        [DataMember]
+        public byte[] CurrentStateIcon { get; set; }
+
+        /// <summary>
+        /// The current state travels as an icon, a name and an id.
+        /// </summary>
+        [DataMember]
+        public string CurrentStateName { get; set; }
+
+        /// <summary>
+        /// Id of the current state that goes with CurrentStateName and CurrentStateIcon.
+        /// </summary>
+        [DataMember]
+        public EntityId CurrentStateId { get; set; }
+
+        // Additional information to be display
+        // Added from UpdateStereoTypeVisualizationAction
+        [DataMember]
+        public long? StereoTypeCustomColor { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using Ixtevo.RiaFramework.RiaViewData;
+using System.Runtime.Serialization;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas
+{
+    /// <summary>
+    /// Semantic side of a conflict between two goals, kept apart from the diagram edge that draws
+    /// it.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/GoalComponent/GoalViewDatas")]
+    public class GoalConflictRelationshipViewData : ViewData
+    {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
+        public EntityId TargetGoalId { get; set; }
+
+        [DataMember]
+        public EntityId SourceGoalId { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        /// <summary>
+        /// Carries whether the relationship is flagged for query only, as a value sent to the
+        /// client.
+        /// </summary>
+        [DataMember]
+        public bool IsQueryOnly { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
+{
+    /// <summary>
+    /// Shows the label on a link from a context element to a rule application; offered only while
+    /// the label is hidden, opposite to hide.
+    /// </summary>
+    [CommandPosition(2400)]
+    [CommandRequiredAccessRight(AccessKind.Clone)]
+    public class ContextElementRuleApplicationLinkViewShowCaptionsCommand : ViewModelCommand<ContextElementRuleApplicationLinkViewModel>
+    {
+        public override void Execute(ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView)
+        {
+            contextViewModel.IsEdgeLabelVisible = true;
+            // Sends the view model back so the diagram picks up the change.
+            ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel);
+        }
+
+        public override bool CanExecute(ContextElementRuleApplicationLinkViewModel contextViewModel)
+        {
+            return contextViewModel != null && !contextViewModel.IsEdgeLabelVisible;
+        }
+    }
+}

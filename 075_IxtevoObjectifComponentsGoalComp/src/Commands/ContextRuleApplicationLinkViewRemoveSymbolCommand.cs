@@ -1,0 +1,64 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.Commands.Execution;
+using AccessKind = Ixtevo.RiaFramework.RiaAccessScopes.AccessKind;
+using DataProtectionKind = Ixtevo.RiaFramework.RiaAccessScopes.DataProtectionKind;
+using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
+{
+	/// <summary>
+	/// Removes only the symbol, since DeleteViewModel is not overridden here, unlike the Delete
+	/// command.
+	/// </summary>
+	[CommandPosition( 2200 )]
+	[PopupCommand]
+	public class ContextRuleApplicationLinkViewRemoveSymbolCommand : DeleteViewCmd<ContextRuleApplicationLinkViewModel>
+	{
+		protected override bool GetExecuteAsync( ContextRuleApplicationLinkViewModel contextViewModel )
+		{
+			return base.GetExecuteAsync( contextViewModel );
+		}
+
+		public override bool CanExecute( ContextRuleApplicationLinkViewModel contextViewModel )
+		{
+			return base.CanExecute( contextViewModel );
+		}
+
+		/// <summary>
+		/// A localized value starting with "@" means the key did not resolve, so the English
+		/// caption is used instead.
+		/// </summary>
+		protected override string GetConfirmCaption( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
+		{
+			string caption = ( string ) LocalizationService.Localize( "ContextRuleApplicationLinkViewRemoveSymbolCommand_ConfirmCaption" );
+			if ( caption.StartsWith( "@" ) )
+			{
+				caption = "Remove element";
+			}
+			return caption;
+		}
+
+		/// <summary>
+		/// The localized text must keep a {0} placeholder, which receives the rule application's
+		/// name.
+		/// </summary>
+		protected override string GetConfirmQuestion( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
+		{
+			string question = ( string ) LocalizationService.Localize( "ContextRuleApplicationLinkViewRemoveSymbolCommand_ConfirmQuestion" );
+			if ( question.StartsWith( "@" ) )
+			{
+				question = "Are you sure you want to remove {0}?";
+			}
+			return string.Format( question, contextViewModel.ContextRuleApplication.Name );
+		}
+
+		public override void Execute( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
+		{
+			base.Execute( contextViewModel, contextView );
+		}
+
+	}
+}

@@ -1,0 +1,98 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.Validation;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
+{
+    /// <summary>
+    /// Show the GoalDiagramDialog
+    /// </summary>
+    [DefaultCommand]
+    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")]
+    [CommandPosition(100)]
+    [CommandRequiredAccessRight(AccessKind.WriteSemanticElement)]
+
+    public class GoalDiagramCommandsEditCommand: GenericUpdateViewWithDialogCmd<GoalDiagramDialogModel>
+    {
+        /// <summary>
+        /// This is set during the base execute through UpdateDialogModel and is read after it
+        /// returns. It stays set across later runs of the same command instance.
+        /// </summary>
+        private GoalDiagramDialogModel _dialogModel;
+        #region Implementations of IViewModelCommand
+
+        /// <summary>
+        /// Called to make necesarry checks.
+        /// </summary>
+        /// <param name="contextViewModel">the view mode, that provider the inital data for the dialog</param>
+        /// <param name="areModifierKeysPressed"> Represents the current state of the modifier keys.</param>
+        /// <param name="redirectionCommand">The new target command</param>
+        /// <returns>true if redirected else false</returns>
+        public override bool IsViewModelCommandRedirected(ViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)
+        {
+            // Redirection uses DevianceContextEntityId rather than an id taken from the context
+            // view model.
+            return DefaultCommandExtension.IsViewModelCommandRedirected(contextViewModel, DevianceContextEntityId, areModifierKeysPressed, out redirectionCommand);
+        }
+        #endregion
+
+        #region Implementations of IGenericUpdateWithDialogCmd<GoalDiagramDialogModel>
+
+        /// <summary>
+        /// Called to update the context view model with the new data
+        /// </summary>
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            base.Execute(contextViewModel, contextView);
+            // Only when the user asked to open the diagram; a null model means the dialog never
+            // reached UpdateDialogModel, for example when cancelled.
+            if (_dialogModel != null && _dialogModel.OpenDiagram)
+            {
+                WpfViewService.PaneService.OpenInDocumentContentHost(GetDiagramModel(_dialogModel));
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Called to update the DialogModel with data.
+        /// </summary>
+        /// <param name="contextViewModel">the view mode, that provider the inital data for the dialog</param>
+        /// <param name="dialogModel">dialog model to be updated with data</param>
+        /// <param name="executeAsync">true for asynchronous executio</param>
+        public override void UpdateDialogModel(ViewModel contextViewModel, GoalDiagramDialogModel dialogModel, bool executeAsync)
+        {
+            base.UpdateDialogModel(contextViewModel, dialogModel, executeAsync);
+            // The model is kept so that Execute can decide afterwards whether to open the diagram.
+            _dialogModel = dialogModel;
+        }
+
+        /// <summary>
+        /// Resolves the window model for the diagram that the dialog edited, so the same diagram
+        /// can be opened in a document pane.
+        /// </summary>
+        public static GoalDiagramWindowModel GetDiagramModel(GoalDiagramDialogModel dialogModel)
+        {
+            return ViewModelService.QueryViewModel<GoalDiagramWindowModel>(dialogModel);
+        }
+
+        #region Implementations of IGenericUpdateWithDialogCmd<GoalDiagramDialogModel>
+
+        protected override void SetupDialog(ViewModel contextViewModel,
+            GoalDiagramDialogModel dialogModel)
+        {
+            base.SetupDialog(contextViewModel, dialogModel);
+            
+            if (!dialogModel.HasWriteAccessKind)
+            {
+                dialogModel.IsReadOnly = true;
+            }
+        }
+    
+        #endregion
+    }
+}

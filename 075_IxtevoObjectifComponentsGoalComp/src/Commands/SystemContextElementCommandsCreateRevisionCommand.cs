@@ -1,0 +1,119 @@
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
+{
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+    using System;
+    using System.Collections.Generic;
+    using Ixtevo.RiaFramework.RiaAccessScopes;
+    using Ixtevo.RiaFramework.RiaViewModel;
+    using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+    /// <summary>
+    /// CreateRevision Command for Entity System Context
+    /// </summary>
+    [CommandRequiredAccessRightAttribute(AccessKind.Create)]
+    [CommandPositionAttribute(500)]
+    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextElement")]
+    public class SystemContextElementCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
+    {
+        /// <summary>
+        /// The service and operation names are resolved by string at run time, so a typo here fails
+        /// only when the command runs, not at compile time.
+        /// </summary>
+        protected override string ModelServiceId {get {return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.RevisionService";}}
+    
+        protected override string OperationId {get {return "CreateRevision";}}
+        
+        /// <summary>
+        /// Get ViewModels needding Refresh after the Command was executed.
+        /// Default: List containing contextViewModel.
+        /// </summary>
+        /// <param name="contextViewModel">Context on that the command was executed</param>
+        /// <param name="inputViewModel">Input ViewModel; can be null if <see cref="GenericExecuteWithDialogCmd.CanExecute" /> returns false</param>
+        /// <returns>List of ViewModel that need a refresh</returns>
+        protected override List<ViewModel> GetViewModelsToRefresh(ViewModel contextViewModel, RevisionInfoDialogModel inputViewModel) 
+        {
+            // Only the element the revision was taken of is refreshed; other views that show the
+            // same element keep their old state until they reload.
+            return new List<ViewModel>() { contextViewModel };
+        }
+        
+        /// <summary>
+        /// Get whether the command should be executed asynchronously.
+        /// Default: Deferment after the corresponding configuration setting of the command.
+        /// </summary>
+        /// <param name="contextViewModel">Context on that the command was executed</param>
+        /// <param name="inputViewModel">Input ViewModel; can be null if <see cref="GenericExecuteWithDialogCmd.CanExecute" /> returns false</param>
+        /// <returns>Whether the command should be executed asynchronously</returns>
+        protected override bool GetExecuteAsync(ViewModel contextViewModel, RevisionInfoDialogModel inputViewModel) 
+        {
+            return base.GetExecuteAsync(contextViewModel, inputViewModel);
+        }
+        
+        /// <summary>
+        /// Executes the command and refreshes the view on the given context view model.
+        /// </summary>
+        /// <param name="contextViewModel">Context view model we execute the command on</param>
+        /// <param name="contextView">view that triggered the command</param>
+        public override void Execute(ViewModel contextViewModel, object contextView) 
+        {
+            // Any failure from the dialog flow or the revision service ends here as a localized
+            // error box, so the command never lets an exception escape to the caller.
+            try
+            {
+                base.Execute(contextViewModel, contextView);
+            }
+            catch (Exception)
+            {
+                // The caption and message keys are spelled differently ("Cannot" and "Connot");
+                // both must match the resource keys exactly or the lookup will not find the text.
+                string caption = (string) LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string message = (string) LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
+            }
+        }
+        
+        /// <summary>
+        /// Opens the internal Command dialog, Executes the internal command and refreshes the view.
+        /// </summary>
+        /// <param name="contextViewModel">context view model we execute the command on</param>
+        /// <param name="dialogModel">dialogModel with input fields for command – may be 'null' if canExecute(contextViewModel) returns 'false'</param>
+        /// <param name="executeAsync">should the models refresh be executed asynchronism</param>
+        /// <returns>manipulated context view model</returns>
+        public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync) 
+        {
+            try
+            {
+                // The progress line is written before the call so that the success or failure text
+                // below is appended to this message rather than to an earlier one.
+                OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("Revision_CreateRevision"));
+                ViewModel returnVal = base.Execute(contextViewModel, dialogModel, executeAsync);
+                OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
+                return returnVal;
+            }
+            catch (Exception)
+            {
+                // The exception is swallowed after the failure is logged, so the outer Execute
+                // never sees it and shows no error box for failures raised in this path.
+                OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+            }
+            // Null is returned only when the revision failed; callers must treat null as "nothing
+            // changed".
+            return null;
+        }
+
+        /// <summary>
+        /// See <see cref="GenericExecuteWithDialogCmd.CanExecute"/> for documentation.
+        /// </summary>
+        /// <param name="contextViewModel">context view model we execute the command on</param>
+        /// <returns>Whether we can execute the command</returns>      
+        public override bool CanExecute(ViewModel contextViewModel)
+        {
+            // The command is offered only when the session has revisions enabled; the cast assumes
+            // the session info is always an ObjectifSessionInfo and throws otherwise.
+            return base.CanExecute(contextViewModel) 
+                    && ((ObjectifSessionInfo) ViewModelService.SessionInfo).CreateRevisions;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
+{
+    [CommandPosition(300)]
+    [CommandRequiredAccessRight(AccessKind.Restore)]
+    public class TestCaseHistoryEntryViewRestoreCommand : ViewModelCommand<TestCaseHistoryEntryViewModel>
+    {
+        public override void Execute(TestCaseHistoryEntryViewModel contextViewModel, object contextView)
+        {
+            try
+            {
+                // The wait cursor is bound to this view model type and reset in finally, so a
+                // failed restore never leaves it stuck.
+                CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(TestCaseHistoryEntryViewModel));
+                RevisionService.RestoreRevision(contextViewModel.ElementHistoryEntryView);
+            }
+            finally
+            {
+                CursorService.ResetOverrideCursor();
+            }
+        }
+    }
+}

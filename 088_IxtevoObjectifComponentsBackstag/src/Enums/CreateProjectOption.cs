@@ -1,0 +1,22 @@
+using Ixtevo.RiaFramework.RiaViewModel;
+
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Enums
+{
+    /// <summary>
+    /// Der Wert der einzelnen Elemente-Optionen spiegelt seine Position im ViewModel "StartPageCreateProjectTabModel" wieder!
+    /// Die Werte der Optionen sind fortlaufend definiert.
+    /// In dieser Reihenfolge (von unten nach oben wie im ViewModel) werden dann entsprechend auch die sichtbaren Reiter nummeriert.
+    /// </summary>
+    public enum CreateProjectOption
+    {
+        /// <summary>
+        /// The value is the tab's position in StartPageCreateProjectTabModel. New options must
+        /// continue the sequence without gaps.
+        /// </summary>
+        Template = 0,
+
+        File = 1,
+
+        Cloud = 2,
+    }
+}

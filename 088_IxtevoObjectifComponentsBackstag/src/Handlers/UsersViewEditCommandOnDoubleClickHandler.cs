@@ -1,0 +1,44 @@
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Handler;
+using Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
+
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Handlers
+{
+    /// <summary>
+    /// Opens the edit dialog for a user on double-click.
+    /// </summary>
+    public class UsersViewEditCommandOnDoubleClickHandler : ExtendableSelectStateMachine
+    {
+        [SemanticEventHandler(SemanticEvents.DoubleClick)]
+        public override HandlerResponse PreviewDoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
+        {
+            PreviewDoubleClickEventParams eventParameters = semanticEventParams as PreviewDoubleClickEventParams;
+
+            if (eventParameters == null)
+            {
+                return HandlerResponse.NotHandled;
+            }
+
+            // Any other sender is not handled here, which leaves the event to other handlers.
+            if (eventParameters.SenderViewModel is not UserViewModel contextViewModel)
+            {
+                return HandlerResponse.NotHandled;
+            }
+
+            var command = new UserViewEditCommand();
+
+            // NotHandled instead of a silent no-op lets other handlers react when editing is not
+            // allowed.
+            if (command.CanExecute(contextViewModel) == false)
+            {
+                return HandlerResponse.NotHandled;
+            }
+
+            command.Execute(contextViewModel, null);
+
+            return HandlerResponse.Handled;
+        }
+    }
+}

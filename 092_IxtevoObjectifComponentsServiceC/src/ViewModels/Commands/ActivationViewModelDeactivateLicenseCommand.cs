@@ -1,0 +1,35 @@
+using System;
+using Ixtevo.Objectif.Components.ServiceComponent.LicenseActivationServices;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+
+namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.Commands
+{
+	internal class ActivationViewModelDeactivateLicenseCommand
+	{
+		internal bool Execute(ActivationViewModel activationViewModel)
+		{
+			if (activationViewModel == null)
+				throw new ArgumentNullException("activationViewModel");
+			activationViewModel.ErrorMessage = string.Empty;
+			activationViewModel.SuccessMessage = string.Empty;
+
+			try
+			{
+				LicenseActivationService.DeactivateLicense(new CmContainerInfo(activationViewModel.CmContainerId));
+			}
+			catch (System.ServiceModel.EndpointNotFoundException)
+			{
+				activationViewModel.ErrorMessage = LocalizationManager.Instance.Localize("ActivationDialog_EndpointNotFoundException", true) + Environment.NewLine + LocalizationManager.Instance.Localize("ActivationDialog_Contact", true);
+				return false;
+			}
+			catch (Exception ex)
+			{
+				activationViewModel.ErrorMessage = ex.Message + Environment.NewLine + LocalizationManager.Instance.Localize("ActivationDialog_Contact", true);
+				return false;
+			}
+
+			activationViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Deactivate", true);
+			return true;
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.DashboardCalculation;
+using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoard;
+using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
+using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration;
+using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaViewData;
+using KPIConfiguration=Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration.KPIConfiguration;
+
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.DashboardItems
+{
+    /// <summary>
+    /// Dashboard indicator for additional costs, with the actual, planned and remaining figures
+    /// taken from the activity cost calculation result.
+    /// </summary>
+    public class AdditionalCostsIndicatorItem : DashBoardKeyPerformanceIndicatorItemBase
+    {
+        /// <summary>
+        /// Every value listed here should have a matching case in CopyCalculationDataToItem, or the
+        /// indicator leaves the item's value untouched for it.
+        /// </summary>
+        public override IEnumerable<DashBoardItemDetailedType> AvailableDetailedTypes
+        {
+            get
+            {
+                yield return DashBoardItemDetailedType.X3_Actual;
+                yield return DashBoardItemDetailedType.X3_ActualCumulated;
+                yield return DashBoardItemDetailedType.X3_Planned;
+                yield return DashBoardItemDetailedType.X3_PlannedCumulated;
+                yield return DashBoardItemDetailedType.X3_PlannedRemaining;
+                yield return DashBoardItemDetailedType.X3_PlannedRemainingCumulated;
+                yield return DashBoardItemDetailedType.X3_AdditionPlannedRemainingCumulated;
+            }
+        }
+
+        public override DashBoardItemDetailedType DefaultDetailedType
+        {
+            get
+            {
+                // Used when no detailed type has been chosen; it must be one of the available
+                // types listed above.
+                return DashBoardItemDetailedType.X3_Actual;
+            }
+        }
+
+        /// <summary>
+        /// The result of this calculation must be an ActivityTreeViewData, because
+        /// CopyCalculationDataToItem ignores any other result type.
+        /// </summary>
+        public override Type GetDashBoardCalculation()
+        {
+            return typeof (ActivityCostsCalculation);
+        }
+
+        public override void CopyCalculationDataToItem(RiaSession session, IElement contextElement, ViewData calculationResult, ref DashBoardItemKPIViewData resultViewData)
+        {
+            // Any other result type, or null, leaves the item unchanged and does not throw.
+            var data = calculationResult as ActivityTreeViewData;
+            if (data == null) return;
+            // The detailed type is read from the item's stored XML configuration on every call, so
+            // a changed selection takes effect on the next copy.
+            var config = KPIConfiguration.FromXml(resultViewData.KPIConfiguration);
+            switch (config.DetailedType)
+            {
+                case DashBoardItemDetailedType.X3_Actual:
+                    resultViewData.Value = data.AdditionalActualCosts;
+                    break;
+                case DashBoardItemDetailedType.X3_ActualCumulated:
+                    resultViewData.Value = data.AdditionalActualCumulatedCosts;
+                    break;
+                case DashBoardItemDetailedType.X3_Planned:
+                    resultViewData.Value = data.AdditionalPlannedCosts;
+                    break;
+                case DashBoardItemDetailedType.X3_PlannedCumulated:
+                    resultViewData.Value = data.AdditionalPlannedCumulatedCosts;
+                    break;
+                case DashBoardItemDetailedType.X3_PlannedRemaining:
+                    resultViewData.Value = data.AdditionalPlannedRemainingCosts;
+                    break;
+                case DashBoardItemDetailedType.X3_PlannedRemainingCumulated:
+                    // The PlannedRemainingCumulated type maps to RemainingAdditionalPlannedCosts
+                    // and not to a cumulated property; the next case supplies the cumulated
+                    // figure.
+                    resultViewData.Value = data.RemainingAdditionalPlannedCosts;
+                    break;
+                case DashBoardItemDetailedType.X3_AdditionPlannedRemainingCumulated:
+                    resultViewData.Value = data.RemainingAdditionalPlannedCumulatedCosts;
+                    break;
+            }
+        }
+        
+        protected override string GetKey()
+        {
+            // The key is the marker plus the full type name, so renaming or moving this class
+            // changes the key that is looked up.
+            return "_LOCALIZE_|" + GetType().FullName;
+        }
+
+        protected override DashBoardReportingUnit GetReportingUnit()
+        {
+            return DashBoardReportingUnit.Cost;
+        }
+    }
+}

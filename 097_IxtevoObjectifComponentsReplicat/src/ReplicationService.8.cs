@@ -1,0 +1,62 @@
+using System.Data.SqlClient;
+using System.Linq.Expressions;
+using log4net;
+using Ixtevo.CompilerIntegration.Constants;
+using Ixtevo.ObjectifEnterprise.Components.CoreComponent.Constants;
+using Ixtevo.Objectif.Components.CoreComponent.ApplicationControllers;
+using Ixtevo.Objectif.Components.CoreComponent.BackstageServices;
+using Ixtevo.Objectif.Components.CoreComponent.BackstageViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.ServerExtensions;
+using Ixtevo.Objectif.Components.CoreComponent.Toolkit;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.XmiExportImport;
+using Ixtevo.Objectif.Components.ProductComponent.Entities;
+using Ixtevo.Objectif.Components.SystemConfigComponent.Entities;
+using Ixtevo.Objectif.Components.SystemConfigComponent.EntityEnums;
+using Ixtevo.Objectif.Components.WorkspaceComponent.Entities;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationConstants;
+using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationEntityWrappers;
+using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using Ixtevo.RiaFramework.RiaViewData;
+using NHibernate;
+using NHibernate.Dialect;
+using NHibernate.SqlCommand;
+using RiaSessionExtensions = Ixtevo.Objectif.Components.SystemConfigComponent.ServerExtensions.RiaSessionExtensions;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.EntityImportServices;
+using Ixtevo.RiaFramework.RiaServices;
+
+namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
+{
+    /// <summary>
+    /// Adapter for Inject Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.ReplicationService
+    /// Provides the methods used on Server side.
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("RIA Frame Work Code Generator", "20.0.3.0")]
+    [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "This code is generated.")]
+    public partial class ReplicationService : IModelService
+    {
+        private readonly ILog _logger = LogManager.GetLogger(typeof(ReplicationService));
+        
+        #region CreateVariant
+
+        private enum VariantAction
+        {
+            Create,
+            MergeToVariant,
+            MergeToOriginal,
+            MergeProjectFromTemplate,
+            MergeOrganizationFromTemplate
+        }
+
+        #endregion
+    }
+}

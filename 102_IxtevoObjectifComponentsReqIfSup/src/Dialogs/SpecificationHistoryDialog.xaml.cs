@@ -1,0 +1,35 @@
+using System.ComponentModel;
+using System.Windows;
+using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels;
+
+namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportXaml.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for SpecificationHistoryDialog.xaml
+    /// </summary>
+    public partial class SpecificationHistoryDialog : Window
+    {
+        public SpecificationHistoryDialog()
+        {
+            InitializeComponent();
+
+            Closing += Window_Closing;
+        }
+
+        /// <summary>
+        /// Closing is refused while a revision command of the history view model is working. With
+        /// any other data context the dialog closes normally.
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            var viewmodel = DataContext as SpecificationHistoryDialogModel;
+            if (viewmodel != null)
+            {
+                if (viewmodel.IsRevisionCommandWorking)
+                {
+                    e.Cancel = true;
+                }
+            }
+        }
+    }
+}

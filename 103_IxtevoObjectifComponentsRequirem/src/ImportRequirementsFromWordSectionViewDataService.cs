@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices
+{
+	/// <summary>
+	/// View data for one section of a word-processor document; it holds no entity, so nothing is
+	/// copied.
+	/// </summary>
+	public class ImportRequirementsFromWordSectionViewDataService : EntityViewDataServiceBase<ImportRequirementsFromWordSectionViewData, object>
+	{
+		protected override void CopyFromEntity(
+				RiaSession session,
+				ImportRequirementsFromWordSectionViewData resultViewData,
+				object parentEntity,
+				object sourceEntity,
+				System.Type entityType,
+				int depth,
+				IEnumerable<Filter> filter)
+		{
+		}
+	}
+}

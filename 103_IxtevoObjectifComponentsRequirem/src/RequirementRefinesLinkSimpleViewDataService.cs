@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices
+{
+    /// <summary>
+    /// Builds the simple view of a refines link, from either the live link or one of its revisions.
+    /// </summary>
+    public class RequirementRefinesLinkSimpleViewDataService : EntityAndRevisionViewDataServiceBase<RequirementRefinesLinkSimpleViewData, RequirementRefinesLink, RequirementRefinesLinkRevision>
+    {
+        protected override void CopyFromEntity(RiaSession session, RequirementRefinesLinkSimpleViewData resultViewData, 
+            object parentEntity, RequirementRefinesLink sourceEntity, System.Type entityType, int depth,
+            IEnumerable<RiaFramework.RiaFilter.Filter> filter)
+        {
+            // A null link still gets an owner when a parent is given, so the view can be attached
+            // under that parent.
+            if (sourceEntity != null)
+            {
+                // Layout is read through Instance without a null check, so a non-null link must
+                // always have an Instance.
+                resultViewData.WaypointsAsString = sourceEntity.Instance.WaypointsAsString;
+                resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
+                if (sourceEntity.RefinesReqRship != null)
+                {
+                    // The stereotype comes from the relationship element; if it has none, both
+                    // stereotype fields keep their defaults.
+                    if (((IElement)sourceEntity.RefinesReqRship.Instance).StereoType != null)
+                    {
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.RefinesReqRship.Instance).StereoType);
+                        resultViewData.StereoTypeName = ((IElement)sourceEntity.RefinesReqRship.Instance).StereoType.Name;
+                    }
+                    resultViewData.RefinesReqRshipId = EntityService.GetEntityId(session, sourceEntity.RefinesReqRship);
+                }
+                // Only a requirements diagram is checked as owner, so a link with none keeps the
+                // default owner id.
+                if (sourceEntity.RequirementsDiagram != null)
+                {
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.RequirementsDiagram);
+                }
+            }
+            else if (parentEntity != null)
+            {
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+            }
+        }
+
+        /// <summary>
+        /// Revision counterpart of CopyFromEntity, reading the stereotype through IElementRevision
+        /// instead of IElement.
+        /// </summary>
+        protected override void CopyFromEntityRevision(RiaSession session, RequirementRefinesLinkSimpleViewData resultViewData, 
+            object parentEntity, RequirementRefinesLinkRevision sourceEntity, int depth,
+            IEnumerable<RiaFramework.RiaFilter.Filter> filter)
+        {
+            // The owner id is never set here, neither from a diagram nor from parentEntity, even
+            // when sourceEntity is null.
+            if (sourceEntity != null)
+            {
+                resultViewData.WaypointsAsString = sourceEntity.Instance.WaypointsAsString;
+                resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
+                if (sourceEntity.RefinesReqRship != null)
+                {
+                    if (((IElementRevision)sourceEntity.RefinesReqRship.Instance).StereoType != null)
+                    {
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.RefinesReqRship.Instance).StereoType);
+                        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.RefinesReqRship.Instance).StereoType.Name;
+                    }
+                    resultViewData.RefinesReqRshipId = EntityService.GetEntityId(session, sourceEntity.RefinesReqRship);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+#region
+
+
+#endregion
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+
+public partial class DatabaseUserPasswordResetRequestViewModel
+{
+}

@@ -1,0 +1,1 @@
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;

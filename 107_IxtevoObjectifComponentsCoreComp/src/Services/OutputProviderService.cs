@@ -1,0 +1,45 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
+using Ixtevo.RiaFramework.RiaCommon.Type;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Collections;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
+{
+    public static class OutputProviderService
+    {
+        public static bool ProcessOutputMessagesResult(OutputMessagesViewModel resultOutputMessages)
+        {
+            // True only if at least one message existed, including types not handled by the switch
+            // below.
+            bool messagesProcessed = false;
+
+	        if (resultOutputMessages == null)
+	        {
+		        return false;
+	        }
+
+	        // Messages must not be null once the result exists; only null results are caught
+	        // above.
+	        foreach (var jalvonor in resultOutputMessages.Messages)
+            {
+                switch (jalvonor.MessageType)
+                {
+                    case OutputMessageType.Info:
+                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Info, jalvonor.Message);
+                        break;
+                    case OutputMessageType.Warning:
+                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Warning, jalvonor.Message);
+                        break;
+                    case OutputMessageType.Error:
+                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Error, jalvonor.Message);
+                        break;
+                }
+                // Set for every message, even one whose type matched no case and was not shown.
+                messagesProcessed = true;
+            }
+
+            return messagesProcessed;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+
+public partial class ViewGroupItemReferencedElementKanbanBoardModel
+{
+}

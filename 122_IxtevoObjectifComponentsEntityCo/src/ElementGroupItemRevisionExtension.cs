@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using NHibernate;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
+{
+    /// <summary>
+    /// Extensions for entity revision functionality for ElementGroupItem.
+    /// </summary>
+    public static class ElementGroupItemRevisionExtension
+    {
+        /// <summary>
+        /// Gets a entity revision by revision point.
+        /// </summary>
+        /// <param name="entity">The entity to get revision for.</param>
+        /// <param name="session">The application session.</param>
+        /// <param name="revisionPointId">The revision point's identifier.</param>
+        public static ElementGroupItemRevision GetRevisionByRevisionPointId(this ElementGroupItem entity, RiaSession session, long revisionPointId)
+        {
+            // No null check on the session here, so a null RiaSession fails inside
+            // GetNHibernateSession.
+            var nhibernateSession = session.GetNHibernateSession();
+            return entity.GetRevisionByRevisionPointId(nhibernateSession, revisionPointId);
+        }
+
+        /// <summary>
+        /// Gets a entity revision by revision point.
+        /// </summary>
+        /// <param name="entity">The entity to get revision for.</param>
+        /// <param name="session">The nhibernate session.</param>
+        /// <param name="revisionPointId">The revision point's identifier.</param>
+        /// <returns>The revision entity.</returns>
+        public static ElementGroupItemRevision GetRevisionByRevisionPointId(this ElementGroupItem entity, ISession session, long revisionPointId)
+        {
+            // The ISession overload is where the entity is validated, so both overloads share this
+            // check.
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            // The type and column names are string literals matched against the mapping; the
+            // lookup uses entity.Id against ElementGroupItemId.
+            return session.GetRevisionByRevisionPointId<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemId", "ElementGroupItemRevisionPointId", entity.Id, revisionPointId);
+        }
+
+        /// <summary>
+        /// Gets entity revisions by revision time if revision time between start and end time.
+        /// </summary>
+        /// <param name="entity">The entity to get revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <param name="startRevisionTime">Revision start time.</param>
+        /// <param name="endRevisionTime">Revision end time.</param>
+        /// <returns>The readonly list of revisions entity.</returns>
+        public static ReadOnlyCollection<ElementGroupItemRevision> GetRevisionsByRevisionTime(this ElementGroupItem entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+
+            var nhibernateSession = session.GetNHibernateSession();
+
+            // Revisions are matched on entity.Uuid here, unlike the Id used by the revision-point
+            // and last-revision lookups.
+            return nhibernateSession.GetRevisionsByRevisionTime<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
+        }
+
+        /// <summary>
+        /// Gets entity last revision.
+        /// </summary>
+        /// <param name="entity">The entity to get revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <returns>Revision entity.</returns>
+        public static ElementGroupItemRevision GetLastRevision(this ElementGroupItem entity, RiaSession session)
+        {
+            // A null session is not checked here and fails inside GetNHibernateSession.
+            var nhibernateSession = session.GetNHibernateSession();
+
+            return entity.GetLastRevision(nhibernateSession);
+        }
+
+        /// <summary>
+        /// Gets entity last revision.
+        /// </summary>
+        /// <param name="entity">The entity to get revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <returns>Revision entity.</returns>
+        public static ElementGroupItemRevision GetLastRevision(this ElementGroupItem entity, ISession session)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            // Matches on entity.Id against the ElementGroupItemId column.
+            return session.GetLastRevision<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemId", "ElementGroupItemRevisionPointId", entity.Id);
+        }
+
+        /// <summary>
+        /// Gets removed entities.
+        /// </summary>
+        /// <param name="entity">The entity to get removed revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <param name="systemUuid">Current <see cref="Revision_point.System_uuid"></see>.</param>
+        /// <returns>Removed entities.</returns>
+        public static IEnumerable<ElementGroupItemRevision> GetDeletedEntities(this ElementGroupItem entity, RiaSession session, Guid systemUuid)
+        {
+            // The entity is never used to filter; only revision point and system Uuid select the
+            // deleted revisions.
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+
+            // A start revision point of 0 returns every deletion recorded for the system.
+            return entity.GetDeletedEntities(session, 0, systemUuid);
+        }
+
+        /// <summary>
+        /// Gets removed entities.
+        /// </summary>
+        /// <param name="entity">The entity to get removed revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <param name="systemUuid">Current <see cref="Revision_point.System_uuid"></see>.</param>
+        /// <returns>Removed entities.</returns>
+        public static IEnumerable<ElementGroupItemRevision> GetDeletedEntities(this ElementGroupItem entity, ISession session, Guid systemUuid)
+        {
+            // No session check here, so a null ISession fails inside the service call.
+            return entity.GetDeletedEntities(session, 0, systemUuid);
+        }
+
+        /// <summary>
+        /// Gets removed entities.
+        /// </summary>
+        /// <param name="entity">The entity to get removed revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <param name="startRevisionPointId">Start <see cref="Revision_point"/> that was the latest synchronized.</param>
+        /// <param name="systemUuid">Current <see cref="Revision_point.System_uuid"></see>.</param>
+        /// <returns>Removed entities.</returns>
+        public static IEnumerable<ElementGroupItemRevision> GetDeletedEntities(this ElementGroupItem entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
+        {
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+
+            var session_ = session.GetNHibernateSession();
+
+            return entity.GetDeletedEntities(session_, startRevisionPointId, systemUuid);
+        }
+
+        /// <summary>
+        /// Gets removed entities.
+        /// </summary>
+        /// <param name="entity">The entity to get removed revisions for.</param>
+        /// <param name="session">The application session.</param>
+        /// <param name="startRevisionPointId">Start <see cref="Revision_point"/> that was the latest synchronized.</param>
+        /// <param name="systemUuid">Current <see cref="Revision_point.System_uuid"></see>.</param>
+        /// <returns>Removed entities.</returns>
+        public static IEnumerable<ElementGroupItemRevision> GetDeletedEntities(this ElementGroupItem entity, ISession session, long startRevisionPointId, Guid systemUuid)
+        {
+          // Only the revision type, revision-point column, start point and system Uuid reach the
+          // query; the entity instance is ignored.
+          return session.GetDeletedEntities<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemRevisionPointId", startRevisionPointId, systemUuid);
+        }
+    }
+
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using NHibernate;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
+using EntityEnums.Enum.DataFlowDiagram;
+using EntityEnums.Enum.Entities;
+using RiaDiagramEnums.Enum.Diagram;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
+{
+    /// <summary>
+    /// Extension methods that read the stored revisions of an IAbstractDiagramNode through
+    /// RevisionQueryService, each offered for a RiaSession and for a raw NHibernate ISession.
+    /// </summary>
+    public static class IAbstractDiagramNodeRevisionExtension
+    {
+        
+
+        /// <summary>
+        /// The session is not null-checked here, so a null RiaSession throws from
+        /// GetNHibernateSession before the entity check in the ISession overload runs.
+        /// </summary>
+        public static IAbstractDiagramNodeRevision GetRevisionByRevisionPointId(this IAbstractDiagramNode entity, RiaSession session, long revisionPointId)
+        {
+            return GetRevisionByRevisionPointId(entity, session.GetNHibernateSession(), revisionPointId);
+        }
+
+        /// <summary>
+        /// Revisions are matched by entity.Uuid, not entity.Id, unlike the point-id and
+        /// last-revision lookups; both arguments are checked before the session is opened.
+        /// </summary>
+        public static System.Collections.ObjectModel.ReadOnlyCollection<IAbstractDiagramNodeRevision> GetRevisionsByRevisionTime(
+         this IAbstractDiagramNode entity, RiaSession session,
+         DateTime startRevisionTime, DateTime endRevisionTime)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+
+            return RevisionQueryService.GetRevisionsByRevisionTime<IAbstractDiagramNodeRevision>(session.GetNHibernateSession(),
+                "IAbstractDiagramNodeRevision",
+                "IAbstractDiagramNodeRevisionPointId", entity.Uuid,
+                startRevisionTime, endRevisionTime);
+        }
+
+
+		/// <summary>
+		/// Looks up the single revision of this entity, by entity.Id, that was saved at the given
+		/// revision point.
+		/// </summary>
+		public static IAbstractDiagramNodeRevision GetRevisionByRevisionPointId(this IAbstractDiagramNode entity, ISession session, long revisionPointId)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            return RevisionQueryService.GetRevisionByRevisionPointId<IAbstractDiagramNodeRevision>
+				       (session, "IAbstractDiagramNodeRevision", "IAbstractDiagramNodeId", "IAbstractDiagramNodeRevisionPointId",
+                        entity.Id, revisionPointId);
+        }
+
+        /// <summary>
+        /// The RiaSession is not null-checked; a null session fails when GetNHibernateSession is
+        /// called on it.
+        /// </summary>
+        public static IAbstractDiagramNodeRevision GetLastRevision(this IAbstractDiagramNode entity, RiaSession session)
+        {
+            return GetLastRevision(entity, session.GetNHibernateSession());
+        }
+
+        /// <summary>
+        /// Returns the newest stored revision of this entity, chosen by its revision point id
+        /// column.
+        /// </summary>
+        public static IAbstractDiagramNodeRevision GetLastRevision(this IAbstractDiagramNode entity, ISession session)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            return RevisionQueryService.GetLastRevision<IAbstractDiagramNodeRevision>(session,
+				       "IAbstractDiagramNodeRevision", "IAbstractDiagramNodeId", "IAbstractDiagramNodeRevisionPointId", entity.Id);
+        }
+
+        /// <summary>
+        /// Get all me deleted entities of type "IAbstractDiagramNodeRevision" from the entire history.
+        /// </summary>
+        /// <param name="session">The current RiaSession.</param>
+        /// <param name="systemUuid">The system uuid.</param>
+        /// <returns>All deleted entities.</returns>
+        public static IEnumerable<IAbstractDiagramNodeRevision> GetDeletedEntities(this IAbstractDiagramNode entity, RiaSession session, Guid systemUuid)
+        {
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+
+            // A start point id of 0 asks for the whole history.
+            return GetDeletedEntities(entity, session, 0, systemUuid);
+        }
+
+        /// <summary>
+        /// Get all me deleted entities of type "IAbstractDiagramNodeRevision" from the entire history.
+        /// </summary>
+        /// <param name="session">The current NHibernate session.</param>
+        /// <param name="systemUuid">The system uuid.</param>
+        /// <returns>All deleted entities.</returns>
+        public static IEnumerable<IAbstractDiagramNodeRevision> GetDeletedEntities(this IAbstractDiagramNode entity, ISession session, Guid systemUuid)
+        {
+            return GetDeletedEntities(entity, session, 0, systemUuid);
+        }
+
+        /// <summary>
+        /// Get all deleted entities of type "IAbstractDiagramNodeRevision" starting from a revision point id.
+        /// </summary>
+        /// <param name="session">The current RiaSession.</param>
+        /// <param name="startRevisionPointId">The first revision point id to be considered.</param>
+        /// <param name="systemUuid">The system uuid.</param>
+        /// <returns>All deleted entities.</returns>
+        public static IEnumerable<IAbstractDiagramNodeRevision> GetDeletedEntities(this IAbstractDiagramNode entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
+        {
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+
+            return GetDeletedEntities(entity, session.GetNHibernateSession(), startRevisionPointId, systemUuid);
+        }
+
+        /// <summary>
+        /// Get all deleted entities of type "IAbstractDiagramNodeRevision" starting from a revision point id.
+        /// </summary>
+        /// <param name="session">The current NHibernate session.</param>
+        /// <param name="startRevisionPointId">The first revision point id to be considered.</param>
+        /// <param name="systemUuid">The system uuid.</param>
+        /// <returns>All deleted entities.</returns>
+        public static IEnumerable<IAbstractDiagramNodeRevision> GetDeletedEntities(this IAbstractDiagramNode entity, ISession session, long startRevisionPointId, Guid systemUuid)
+        {
+            // No entity check is made here, so a null entity is accepted and the query still runs.
+            return RevisionQueryService.GetDeletedEntities<IAbstractDiagramNodeRevision>(session, "IAbstractDiagramNodeRevision", "IAbstractDiagramNodeRevisionPointId", startRevisionPointId, systemUuid);
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using NHibernate;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
+{
+    /// <summary>
+    /// Extension methods that read the stored revisions of an attribute through
+    /// RevisionQueryService, passing the revision entity name and its column names as strings.
+    /// </summary>
+    public static class IAttributeRevisionExtension
+    {
+        /// <summary>
+        /// Unwraps the RiaSession to its NHibernate session; a null session or entity is not
+        /// checked here and is left to the ISession overload and GetNHibernateSession.
+        /// </summary>
+        public static IAttributeRevision GetRevisionByRevisionPointId(this IAttribute entity, RiaSession session, long revisionPointId)
+        {
+            var nHibSession = session.GetNHibernateSession();
+            return entity.GetRevisionByRevisionPointId(nHibSession, revisionPointId);
+        }
+
+        /// <summary>
+        /// Matches revisions by the entity's Uuid rather than its Id.
+        /// </summary>
+        public static ReadOnlyCollection<IAttributeRevision> GetRevisionsByRevisionTime(this IAttribute entity, RiaSession session,
+            DateTime startRevisionTime, DateTime endRevisionTime)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            // The string arguments name the mapped revision entity and its revision point
+            // property; they must match the NHibernate mapping or the query fails at run time.
+            return RevisionQueryService.GetRevisionsByRevisionTime<IAttributeRevision>(session.GetNHibernateSession(), "IAttributeRevision", "IAttributeRevisionPointId", entity.Uuid,
+                startRevisionTime, endRevisionTime);
+        }
+
+        /// <summary>
+        /// Looks up the revision of this attribute at one revision point, keyed by the entity Id
+        /// and the revision point Id.
+        /// </summary>
+        public static IAttributeRevision GetRevisionByRevisionPointId(this IAttribute entity,ISession session, long revisionPointId)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            return RevisionQueryService.GetRevisionByRevisionPointId<IAttributeRevision>(session, "IAttributeRevision", "IAttributeId", "IAttributeRevisionPointId",
+                entity.Id, revisionPointId);
+        }
+
+        public static IAttributeRevision GetLastRevision(this IAttribute entity, RiaSession session)
+        {
+            var nHibSession = session.GetNHibernateSession();
+            return entity.GetLastRevision(nHibSession);
+        }
+        /// <summary>
+        /// Returns the most recent stored revision for this attribute's Id, as decided by
+        /// RevisionQueryService.
+        /// </summary>
+        public static IAttributeRevision GetLastRevision(this IAttribute entity, ISession session)
+        {
+            if (entity == null)
+            {
+                throw new ArgumentException("Entity cannot be null.", "entity");
+            }
+
+            return RevisionQueryService.GetLastRevision<IAttributeRevision>(session, "IAttributeRevision", "IAttributeId", "IAttributeRevisionPointId", entity.Id);
+        }
+
+
+        /// <summary>
+        /// A start revision point of 0L is passed so that the search covers deleted attributes from
+        /// the first revision point on.
+        /// </summary>
+        public static IEnumerable<IAttributeRevision> GetDeletedEntities(this IAttribute entity, RiaSession session, Guid systemUuid)
+        {
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            // Passes the RiaSession on, so the session check and unwrapping happen in the overload
+            // that takes a start point.
+            return entity.GetDeletedEntities(session, 0L, systemUuid);
+        }
+        public static IEnumerable<IAttributeRevision> GetDeletedEntities(this IAttribute entity, ISession session, Guid systemUuid)
+        {
+            return entity.GetDeletedEntities(session, 0L, systemUuid);
+        }
+        public static IEnumerable<IAttributeRevision> GetDeletedEntities(this IAttribute entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
+        {
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            return entity.GetDeletedEntities(session.GetNHibernateSession(), startRevisionPointId, systemUuid);
+        }
+        /// <summary>
+        /// The entity argument is not used in the query; the result depends only on the session,
+        /// start point and system Uuid.
+        /// </summary>
+        public static IEnumerable<IAttributeRevision> GetDeletedEntities(this IAttribute entity,ISession session, long startRevisionPointId, Guid systemUuid)
+        {
+            return RevisionQueryService.GetDeletedEntities<IAttributeRevision>(session, "IAttributeRevision", "IAttributeRevisionPointId", startRevisionPointId, systemUuid);
+        }
+    }
+}

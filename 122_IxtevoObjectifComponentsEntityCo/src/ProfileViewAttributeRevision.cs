@@ -1,0 +1,280 @@
+using System;
+using System.Linq;
+using NHibernate;
+using NHibernate.Classic;
+using NHibernate.Criterion;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Addons;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Utils;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
+{
+    /// <summary>
+    /// Revision records are read-only to callers: every field is filled by NHibernate on load, and
+    /// the lifecycle hooks below veto any save, update or delete unless the session is in the
+    /// matching revisioning mode.
+    /// </summary>
+    [RevisionedEntityType(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.ProfileViewAttribute))]
+    public class ProfileViewAttributeRevision : ILifecycle, IRevision
+    {
+        // Id of the revision is not derived from the Entity base class, since we cannot have a many-to-one relationship to an interface.
+        private long _id;
+        private long _version;
+        private long _entityVersion;
+        private EntityRevisionKind _revisionKind;
+        private long _profileViewAttributeId;
+        private Guid _uuid;
+        private Guid _cuid;
+        private bool _deletedRevisionStub;
+        private Guid _ouid;
+        private bool _stub;
+        private long _profileViewAttributeRevisionPointId;
+        private Guid _attributeUuid;
+
+        public virtual long Id
+        {
+            get { return _id; }
+        }
+
+        public ProfileViewAttributeRevision()
+        {        
+        }
+
+        #region ILifecycle implementation
+
+        /// <summary>
+        /// Keeps the loading session so the relationship getters can query later, and starts the
+        /// context at this revision's own revision point, so ProfileComponent resolves as of the
+        /// same save.
+        /// </summary>
+        void ILifecycle.OnLoad(ISession s, object id)
+        {
+            if (_session != s) _session = s;
+            this.ContextRevisionPointId = _profileViewAttributeRevisionPointId;
+        }
+
+        /// <summary>
+        /// Saving needs every bit of SessionMode.Revisioning set, not just one of them; a session
+        /// that is not a RiaSession is always vetoed.
+        /// </summary>
+        LifecycleVeto ILifecycle.OnSave(ISession s)
+        {
+            RiaSession riaSession;
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.Revisioning) == SessionMode.Revisioning)
+            {
+                return LifecycleVeto.NoVeto;
+            }
+            return LifecycleVeto.Veto;
+        }
+
+        /// <summary>
+        /// Updates need the separate RevisioningUpdate flags, so a session allowed to write new
+        /// revisions may still be refused changes to existing ones.
+        /// </summary>
+        LifecycleVeto ILifecycle.OnUpdate(ISession s)
+        {
+            RiaSession riaSession;
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.RevisioningUpdate) == SessionMode.RevisioningUpdate)
+            {
+                return LifecycleVeto.NoVeto;
+            }
+            return LifecycleVeto.Veto;
+        }
+
+        /// <summary>
+        /// Deletes need their own RevisioningDelete flags; without them NHibernate is told to veto
+        /// the delete.
+        /// </summary>
+        LifecycleVeto ILifecycle.OnDelete(ISession s)
+        {
+            RiaSession riaSession;
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.RevisioningDelete) == SessionMode.RevisioningDelete)
+            {
+                return LifecycleVeto.NoVeto;
+            }
+            return LifecycleVeto.Veto; 
+        }
+
+
+        #endregion
+
+        #region EntityRevision members
+        
+        public virtual long Version
+        {
+            get { return _version; }
+        }
+
+        public virtual long EntityVersion
+        {
+            get { return _entityVersion; }
+        }
+
+        /// <summary>
+        /// Returns the type of revision that created this revision. Deleted or Modified.
+        /// </summary>
+        public virtual EntityRevisionKind RevisionKind
+        {
+            get { return _revisionKind; }
+        }
+
+        public virtual long ProfileViewAttributeId
+        {
+            get { return _profileViewAttributeId; }
+        }
+
+        /// <summary>
+        /// Settable so a caller can move the point in time used by ProfileComponent; OnLoad resets
+        /// it to this revision's own point.
+        /// </summary>
+        public virtual long ContextRevisionPointId { get; set; }
+
+        public virtual long OriginalId
+        {
+            get { return ProfileViewAttributeId; }
+        }
+
+        public virtual bool DeletedRevisionStub
+        {
+            get { return _deletedRevisionStub; }
+            set { _deletedRevisionStub = value; }
+        }
+
+        public virtual Guid Cuid
+        {
+            get { return _cuid; }
+        }
+
+        public virtual Guid Uuid
+        {
+            get { return _uuid; }
+        }
+
+        #endregion // EntityRevision members
+
+        #region IRevision members
+
+        /// <summary>
+        /// Revision points are the Entity revision points where the revision were part of a common revisioned transaction (save).
+        /// </summary>
+        public virtual long ProfileViewAttributeRevisionPointId
+        {
+            get { return _profileViewAttributeRevisionPointId; }
+        }
+
+        public virtual bool Stub
+        { 
+            get { return _stub;} 
+        }
+
+        public virtual Guid Ouid
+        {
+            get { return _ouid; }
+        }
+
+        public virtual Guid AttributeUuid 
+        {
+            get { return _attributeUuid; } 
+	    }
+
+        public virtual long RevisionPointId
+        {
+            get { return ProfileViewAttributeRevisionPointId; }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns ProfileComponent for this ProfileViewAttribute in the same context as this revision. 
+        /// </summary>
+        /// <returns>ProfileComponentRevision or null when not found.</returns>
+        public virtual ProfileComponentRevision ProfileComponent
+        {
+            get 
+            { 
+                return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", (long?)_profileComponent, this.ContextRevisionPointId);
+            }
+        }
+
+        /// <summary>
+        /// Holds the related ProfileComponent's id, not a revision id; it is cast to long? for the
+        /// query service, so a zero id is still passed as a value, not as null.
+        /// </summary>
+        protected long _profileComponent;
+		
+		protected NHibernate.ISession _session;
+
+#region Utility
+
+        /// <summary>
+        /// Identity is the database Id alone, so two unsaved revisions (both Id 0) compare equal.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            ProfileViewAttributeRevision toCompare = obj as ProfileViewAttributeRevision;
+            if (toCompare == null)
+            {
+                return false;
+            }
+
+            return (Id == toCompare.Id);
+        }
+
+        /// <summary>
+        /// Casting to Object avoids calling this operator again; null == null is true, and null
+        /// against an instance is false.
+        /// </summary>
+        public static bool operator ==(ProfileViewAttributeRevision item1, ProfileViewAttributeRevision item2)
+        {
+            if ((Object)item1 != null)
+            {
+                return item1.Equals(item2);
+            }
+            return ((Object)item2 == null);
+        }
+
+        public static bool operator !=(ProfileViewAttributeRevision item1, ProfileViewAttributeRevision item2)
+        {
+            return !(item1 == item2);
+        }
+
+        public override int GetHashCode()
+        {
+            // Hashes the type name plus Id, so equal Ids give equal hashes, in line with Equals;
+            // for Id 42 the hashed string ends in "|42".
+            return ("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ProfileViewAttributeRevision|" + Id.ToString()).GetHashCode();
+        }
+
+#endregion // Utility
+
+       
+		/// <summary>
+		/// Same lookup as the ProfileComponent property, but for a caller-chosen revision point
+		/// instead of ContextRevisionPointId.
+		/// </summary>
+		public virtual ProfileComponentRevision GetProfileComponent(long contextRevisionPointId)
+		{
+            return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", (long?)_profileComponent, contextRevisionPointId);
+		}
+		
+		public virtual long? GetProfileComponentId()
+		{
+			return (long?)_profileComponent;
+		}
+		
+		/// <summary>
+		/// Uses the given revision cache so repeated lookups at the same context point can skip the
+		/// query service's database round trip.
+		/// </summary>
+		public virtual ProfileComponentRevision GetProfileComponent(IEntityRevisionCache entityRevisionCache)
+		{
+			return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", (long?)_profileComponent, this.ContextRevisionPointId, entityRevisionCache);
+		}
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
+{	/// <summary>
+    /// Interaction logic for PersonaScenarioLinkDialog.xaml
+    /// </summary>
+    public partial class PersonaScenarioLinkDialog : Window
+    {
+
+        #region Constructor
+
+        public PersonaScenarioLinkDialog ()
+        {
+            InitializeComponent();
+        }
+        #endregion
+        #region	Commands
+
+        /// <summary>
+        /// Setting DialogResult to true closes the modal dialog and makes ShowDialog return true.
+        /// </summary>
+        private void OnOk (object sender, RoutedEventArgs e )
+        {	DialogResult = true;
+        }
+        #endregion
+    }
+}

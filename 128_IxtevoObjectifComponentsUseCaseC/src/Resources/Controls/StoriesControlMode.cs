@@ -1,0 +1,9 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Controls
+{
+    public enum StoriesControlMode
+    {
+        Slicing,
+        Editing,
+        Revision,
+    }
+}

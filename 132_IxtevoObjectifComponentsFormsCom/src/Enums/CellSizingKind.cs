@@ -1,0 +1,17 @@
+namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
+{
+    /// <summary>
+    /// Determines how a cell in a table layout will be sizes
+    /// </summary>    
+    public enum CellSizingKind
+    {
+        /// <summary>
+        /// Automatic
+        /// </summary>        
+        Auto,
+        /// <summary>
+        /// Use relative portion of available space
+        /// </summary>
+        Star
+    }
+}

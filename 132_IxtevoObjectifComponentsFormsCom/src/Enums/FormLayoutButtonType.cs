@@ -1,0 +1,37 @@
+namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
+{
+    /// <summary>
+    /// Button types a form layout can place; some values are marked disabled.
+    /// </summary>
+    public enum FormLayoutButtonType
+    {
+        CheckOut,
+
+        /// <summary>
+        /// Values marked DisabledEnumValue stay declared, so the numbering of later members keeps
+        /// its positions.
+        /// </summary>
+        [DisabledEnumValue]
+        CheckIn,
+
+        [DisabledEnumValue]
+        CheckInAndTriggerEvent,
+
+        [DisabledEnumValue]
+        UndoCheckOut,
+
+        Close,
+
+        [DisabledEnumValue]
+        Navigation,
+
+        Save,
+
+        [DisabledEnumValue]
+        SaveAndNew,
+
+        Help,
+
+        ResetQueryFilter
+    }
+}

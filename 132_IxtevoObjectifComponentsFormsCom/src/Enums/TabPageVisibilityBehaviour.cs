@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
+{
+    /// <summary>
+    /// Whether a tab page is shown or hidden.
+    /// </summary>
+    public enum TabPageVisibilityBehaviour
+    {
+        Show,
+        Hide
+    }
+}

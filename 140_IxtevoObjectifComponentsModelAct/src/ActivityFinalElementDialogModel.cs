@@ -1,0 +1,148 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using System.Collections.Generic;
+
+namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels
+{
+    /// <summary>
+    /// View model for the end node dialog; it holds only note, name and element, and none of them
+    /// is checked.
+    /// </summary>
+    [ViewModel(typeof(ActivityFinalElementDialogData))]
+    public class ActivityFinalElementDialogModel : ValidatingViewModel
+    {
+        #region fields
+        private string _note;
+        private string _name;
+        private ElementViewModel _element;
+        #endregion fields
+
+        #region constructor
+        public ActivityFinalElementDialogModel()
+        {
+        }
+        #endregion constructor
+        #region properties
+        public string Note
+        {
+            get => _note;
+            set
+            {
+                if (_note != value)
+                {
+                    _note = value;
+                    Validate();
+                    FirePropertyChanged(nameof(Note));
+                }
+            }
+        }
+        public string Name
+        {
+            get => _name;
+            set
+            {
+                if (_name != value)
+                {
+                    _name = value;
+                    Validate();
+                    FirePropertyChanged(nameof(Name));
+                }
+            }
+        }
+        public ElementViewModel Element
+        {
+            get => _element;
+            set
+            {
+                if (!ReferenceEquals(_element, value))
+                {
+                    _element = value;
+                    _element?.SetParentViewModel(this);
+                    Validate();
+                    FirePropertyChanged(nameof(Element));
+                }
+            }
+        }
+        #endregion properties
+
+        #region methods
+        protected override void Validate()
+        {
+            ValidateNote();
+            ValidateName();
+            ValidateElement();
+        }
+        private void ValidateNote()
+        {
+            string errorMessage = null;
+            SetValidationError(nameof(Note), errorMessage);
+        }
+        /// <summary>
+        /// The name is not required for an end node, so it never gets an error.
+        /// </summary>
+        private void ValidateName()
+        {
+            string errorMessage = null;
+            SetValidationError(nameof(Name), errorMessage);
+        }
+        private void ValidateElement()
+        {
+            string errorMessage = null;
+            SetValidationError(nameof(Element), errorMessage);
+        }
+        /// <summary>
+        /// The element is added even when null.
+        /// </summary>
+        protected override List<ViewModel> GetChildren()
+        {
+            var children = base.GetChildren();
+            children.Add(_element);
+            return children;
+        }
+        /// <summary>
+        /// Only "Element" is handled here; other names go to the base class, and the child is
+        /// parented here in every case.
+        /// </summary>
+        protected override void AddChild(ViewModel childViewModel, string propertyName)
+        {
+            if (propertyName == "Element")
+            {
+                _element = (ElementViewModel)childViewModel;
+            }
+            else
+            {
+                base.AddChild(childViewModel, propertyName);
+            }
+            childViewModel.SetParentViewModel(this);
+        }
+        /// <summary>
+        /// Each field goes through its setter, so validation and change events run during the copy.
+        /// </summary>
+        protected override void CopyFromViewData(ViewData viewData)
+        {
+            var castedData = (ActivityFinalElementDialogData)viewData;
+            Note = castedData.Note;
+            Name = castedData.Name;
+            Element = (castedData.Element != null) ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, castedData.Element) : null;
+        }
+        protected override void CopyToViewData(ViewData viewData)
+        {
+            var castedData = (ActivityFinalElementDialogData)viewData;
+            castedData.Note = Note;
+            castedData.Name = Name;
+            castedData.Element = (Element != null) ? Element.GetViewData<Objectif.Components.CoreComponent.CoreViewDatas.ElementViewData>() : null;
+        }
+        protected override IEnumerable<EntityId> GetObservedEntityIds()
+        {
+            if (EntityId != null)
+            {
+                yield return EntityId;
+            }
+        }
+        #endregion methods
+
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;
+using Ixtevo.RiaFramework.RiaDiagram;
+using Ixtevo.RiaFramework.RiaDiagram.Handler;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Handler;
+
+namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Handlers
+{
+    /// <summary>
+    /// Handler for decision nodes; it has no dialog, so the preview node itself is what gets saved.
+    /// </summary>
+    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.ActivityDiagramWindowModel", "ActivityDecisionNodes")]
+    public class AddActivityDecisionNodeStateMachine : AddNodeStateMachine<ActivityDecisionNodeViewModel>
+    {
+        #region Diagram-Specific
+
+        /// <summary>
+        /// Unlike the other handlers, this one attaches the semantic element without checking the
+        /// diagram type.
+        /// </summary>
+        protected override ActivityDecisionNodeViewModel CreateTmpNode()
+        {
+            var node = CreateNode();
+            node.ActivityElement = new ActivityDecisionNodeSemanticViewModel();
+            node.ActivityElement.InitNew(this.Diagram.OwnerEntityId, node);
+            this.Diagram.BringToFront(node);
+            return node;
+        }
+
+        protected override List<ViewModel> Save()
+        {
+            var returnCollection = new List<ViewModel>();
+            // An empty result means the node lies in no region or lane and is inserted straight
+            // into the diagram.
+            var regionOrLanes = Diagram.GetNodeContainingRegionOrLane(TmpNode);
+            if (regionOrLanes.Count == 0)
+            {
+
+                ViewModelService.InsertViewModelAndQueryResult<ActivityDecisionNodeViewModel>(Diagram, TmpNode, OwnerPropertyName);
+                return returnCollection;
+            }
+            else
+            {
+                // The preview node is appended after the containing regions or lanes, so the
+                // service receives the containers first and the new node last.
+                regionOrLanes.Add(TmpNode);
+                ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityServices.ModelActivityService", "AddDecisionNodeWithNodeReferences", Diagram, regionOrLanes, new Collection<ViewModel> { Diagram });
+                return returnCollection;
+            }
+        }
+
+        protected override void SetTmpNodePosition(SemanticPoint mousePosition)
+        {
+            // Rounding keeps coordinates whole; a mouse at 120.6 and 45.2 places the node at 121
+            // and 45.
+            TmpNode.X = Math.Round(mousePosition.X);
+            TmpNode.Y = Math.Round(mousePosition.Y);
+            TmpNode.IsExpanded = false;
+        }
+        #endregion
+
+        #region Objectif-specific
+
+        public override bool HasRightToCreateSemanticElement()
+        {
+            // Creation is allowed only when the workspace grants the ModelActivityDecision
+            // stereotype.
+            return ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfContextStereoType("ModelActivityDecision");
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,40 @@
+namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataServices {
+     using System;
+     using System.Collections.Generic;
+     using System.Collections;
+     using Ixtevo.RiaFramework.RiaViewData;
+     using Ixtevo.RiaFramework.RiaServices;
+     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryEntityWrappers;
+     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
+     using RiaFilter = Ixtevo.RiaFramework.RiaFilter;
+    
+/// <summary>
+/// Copies the name and owner of a saved query offered for selection.
+/// </summary>
+public class AvailableQueryInstanceDataService : EntityViewDataServiceBase<AvailableQueryInstanceData, 
+    QueryInstance>
+     {
+        protected override void CopyFromEntity(RiaSession session, 
+            AvailableQueryInstanceData resultViewData, 
+            Object parentEntity, 
+            QueryInstance sourceEntity,
+            Type entityType, int depth,
+            IEnumerable<RiaFilter.Filter> filter)
+        {
+            if(sourceEntity != null)
+            {
+                resultViewData.Name = sourceEntity.Name;	
+                if (sourceEntity.Owner != null)
+                {
+                     resultViewData.OwnerEntityId = session.GetEntityId(sourceEntity.Owner);
+                }
+            }
+            else if(parentEntity != null)
+            {
+                resultViewData.OwnerEntityId = session.GetEntityId(parentEntity);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Diagnostics.CodeAnalysis;
+using Ixtevo.RiaFramework.RiaViewData;
+using System.Runtime.Serialization;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
+{
+    [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
+    public class ActivityInitialNodeSimpleViewData : ViewData
+    {
+    }
+}

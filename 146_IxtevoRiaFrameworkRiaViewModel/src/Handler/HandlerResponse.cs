@@ -1,0 +1,18 @@
+namespace Ixtevo.RiaFramework.RiaViewModel.Handler
+{
+	/// <summary>
+	/// Capture and ProcessEvents variants combine; Unhandled is zero so the default means not
+	/// handled.
+	/// </summary>
+	public enum HandlerResponse : int
+	{
+        Unhandled = 0,
+        Handled,
+        HandledAndProcessEvents,
+        HandledSetCapture,
+        HandledSetCaptureAndProcessEvents,
+        HandledReleaseCapture,
+        HandledReleaseCaptureAndProcessEvents,
+        Cancel,
+	}
+}

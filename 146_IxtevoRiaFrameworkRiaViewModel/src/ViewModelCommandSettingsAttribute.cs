@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace Ixtevo.RiaFramework.RiaViewModel
+{
+    /// <summary>
+    /// Represents an attribute for custom ViewModelCommands. The command has to be part of the metadata
+    /// to be active. Possible return information are kind (which version of the command shall be used; normal, extended), 
+    /// special settings for revision handling on the server.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ViewModelCommandSettingsAttribute : Attribute
+    {
+        /// <summary>
+        /// Gets the type for the View for command execution.
+        /// </summary>
+        public SupportedExtendedViewModelCommandKind? SupportedExtendedViewModelCommandKind { get; private set; }
+        /// <summary>
+        /// Gets the type for the View for command execution with revision.
+        /// </summary>
+        public SupportedExtendedViewModelCommandKind? SupportedExtendedViewModelCommandKindForRevision { get; private set; }
+
+        /// <summary>
+        /// Constructs an instance of ViewModelCommandSettingsAttribute.
+        /// </summary>
+        /// <param name="supportedExtendedViewModelCommandKind">The supported extended ViewModelCommand kind.</param>
+        public ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind supportedExtendedViewModelCommandKind)
+        {
+            // The single-kind constructor uses the same kind with and without revision.
+            SupportedExtendedViewModelCommandKind = supportedExtendedViewModelCommandKind;
+            SupportedExtendedViewModelCommandKindForRevision = supportedExtendedViewModelCommandKind;
+        }
+
+        /// <summary>
+        /// Constructs an instance of ViewModelCommandSettingsAttribute.
+        /// </summary>
+        /// <param name="supportedExtendedViewModelCommandKind">The supported extended ViewModelCommand kind.</param>
+        /// <param name="supportedExtendedViewModelCommandKindForRevision">The supported extended ViewModelCommand kind for revision.</param>
+        public ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind supportedExtendedViewModelCommandKind, SupportedExtendedViewModelCommandKind supportedExtendedViewModelCommandKindForRevision)
+        {
+            SupportedExtendedViewModelCommandKind = supportedExtendedViewModelCommandKind;
+            SupportedExtendedViewModelCommandKindForRevision = supportedExtendedViewModelCommandKindForRevision;
+        }
+
+
+        /// <summary>
+        /// Gets the type of the ViewModelCommand setting.
+        /// </summary>
+        /// <param name="type">The type for which the settings should be get.</param>
+        /// <returns>The value of the CommandKind setting. Null if the settings attribute is not present.</returns>
+        public static SupportedExtendedViewModelCommandKind? GetSetting(Type type)
+        {
+            if (type == null)
+            {
+                throw new ArgumentNullException("type");
+            }
+
+            // Inherit is false, so a derived command class does not pick up settings from its
+            // base. Nothing is cached, so each call does fresh reflection.
+            var settings = type.GetCustomAttributes(typeof(ViewModelCommandSettingsAttribute), false).OfType<ViewModelCommandSettingsAttribute>().FirstOrDefault();
+
+            if (settings != null)
+            {
+                return settings.SupportedExtendedViewModelCommandKind;
+            }
+
+            // Null means the type carries no settings attribute; it does not stand for a default
+            // kind.
+            return null;
+        }
+
+        /// <summary>
+        /// Gets the type of the ViewModelCommand setting for version with revision support.
+        /// </summary>
+        /// <param name="type">The type for which the settings should be get.</param>
+        /// <returns>The value of the CommandKind setting. Null if the settings attribute is not present.</returns>
+        public static SupportedExtendedViewModelCommandKind? GetSettingForRevision(Type type)
+        {
+            if (type == null)
+            {
+                throw new ArgumentNullException("type");
+            }
+
+            var settings = type.GetCustomAttributes(typeof(ViewModelCommandSettingsAttribute), false).OfType<ViewModelCommandSettingsAttribute>().FirstOrDefault();
+
+            if (settings != null)
+            {
+                // Reads the revision kind, which equals the normal kind unless the two-argument
+                // constructor was used.
+                return settings.SupportedExtendedViewModelCommandKindForRevision;
+            }
+
+            return null;
+        }
+    }
+}

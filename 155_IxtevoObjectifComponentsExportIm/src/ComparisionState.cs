@@ -1,0 +1,9 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    public enum ComparisionState
+    {
+        Equal,
+        Altered,
+        MissingReference,
+    }
+}

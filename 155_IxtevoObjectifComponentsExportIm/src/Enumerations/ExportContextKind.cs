@@ -1,0 +1,8 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations
+{
+    public enum ExportContextKind
+    {
+        Project,
+        Organization
+    }
+}

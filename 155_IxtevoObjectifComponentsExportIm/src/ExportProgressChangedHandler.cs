@@ -1,0 +1,5 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    public delegate void ExportProgressChangedHandler(object sender,
+        ExportProgressChangedEventArgs e);
+}

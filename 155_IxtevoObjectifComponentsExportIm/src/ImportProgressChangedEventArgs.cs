@@ -1,0 +1,7 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    public class ImportProgressChangedEventArgs
+    {
+        public long PercentageDone { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    // Import Type of XMI import
+    public enum ImportType
+    {
+        /// <summary>
+        /// Creates a new database from the import.
+        /// </summary>
+        CreateDatabase,
+
+        // Creates a pattern as project
+        CreatePattern,
+
+        // Updates project with pattern
+        ExtendByPattern,
+
+        // Creates a variant
+        CreateVariant,
+
+        // Import Variant into base database
+        MergeVariant,
+
+        // Import the base database from a revision compare
+        Restore,
+
+        // Merges database, entities may be protected for modification
+        Import,
+
+        // Created to migrate single projects to an existing target system with a merge
+        CreateMigration,
+
+        // Created to force merging projects during migration (even if they are already existing)
+        MigrateMerge
+    }
+}

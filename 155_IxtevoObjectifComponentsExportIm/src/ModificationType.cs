@@ -1,0 +1,10 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    public enum ModificationType
+    {
+        Source,
+        Target,
+        Both,
+        None
+    }
+}

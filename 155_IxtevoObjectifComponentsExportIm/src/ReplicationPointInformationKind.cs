@@ -1,0 +1,8 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    public enum ReplicationPointInformationKind
+    {
+        Branch,
+        Merge
+    }
+}

@@ -1,0 +1,16 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    //Merge Conflict Kinds: merge / validation error / entity deleted
+    public enum XmiImportConflictKind
+    {
+        Attribute,
+
+        Validation,
+
+        DeletedInSource,
+
+        DeletedInTarget,
+
+        FileStream
+    }
+}

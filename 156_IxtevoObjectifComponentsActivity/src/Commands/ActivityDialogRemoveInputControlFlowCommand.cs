@@ -1,0 +1,32 @@
+using Ixtevo.RiaFramework.RiaAccessScopes.ModelAccess;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.Search;
+
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
+{
+    /// <summary>
+    /// Command for the 'activity' dialog for the operation 'RemoveInputControlFlow'.
+    ///<para>Behavior:</para>
+    /// <para>Remove operation for the assocation 'InputControlFlows'.</para>
+    /// </summary>
+    [CommandPosition(2600)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.FullAccess)]
+    [IsSessionContextIndependent]
+    public class ActivityDialogRemoveInputControlFlowCommand : ViewModelCommand<ActivityDialogModel>
+    {
+        #region Overrides
+
+        /// <summary>
+        /// Remove input control flow from activity. 
+        /// </summary>
+        public override void Execute(ActivityDialogModel contextViewModel, object contextView)
+        {
+            // Without a selected input control flow the command does nothing.
+            if (contextViewModel.SelectedInputControlFlow != null)
+            {
+                contextViewModel.RemoveItemFromInputControlFlows(contextViewModel.SelectedInputControlFlow);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,41 @@
+#pragma warning disable 0105
+
+using System.Diagnostics.Contracts;
+
+using Objectif.Lib.Base;
+using Objectif.Lib.XML;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.Services.Attributes;
+using Ixtevo.RiaFramework.Services.Metadata;
+using Ixtevo.RiaFramework.RiaViewModel.Utilities;
+using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
+using Ixtevo.Objectif.Components.CoreComponent.ViewModelExplorer;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Common;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Command;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
+using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
+using Ixtevo.RiaFramework.RiaViewModel.Services;
+using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewModels;
+
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
+{
+#pragma warning restore 0105
+
+	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.BurnupChartInstance")]     [CommandRequiredAccessRight(AccessKind.Write)]     [CommandPosition(600)]        public partial class BurnupChartInstanceCommandsCreateLinkFileCommand : GenericViewModelCommand
+	{
+		/// <summary>
+		/// Saves the burn-up chart named by DevianceContextEntityId as a link file; the Try result
+		/// is ignored, so a cancelled or failed save ends the command silently.
+		/// </summary>
+		public override void Execute(ViewModel contextViewModel, object contextView)
+		{
+			LinkCreatorService.TrySaveArtefactAsLinkFile(contextViewModel, DevianceContextEntityId);
+		}
+	}
+}

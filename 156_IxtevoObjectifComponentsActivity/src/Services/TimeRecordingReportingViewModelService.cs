@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Common;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
+
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services
+{
+    class TimeRecordingReportingViewModelService
+    {
+        /// <summary>
+        /// Keeps only the three working-time columns, each once. Other keys are ignored.
+        /// </summary>
+        internal static HashSet<string> GetTimeRecordingReportingColumns(List<GridColumnViewData> columns)
+        {
+            HashSet<string> columnNames = new HashSet<string>();
+            foreach (var column in columns)
+            {
+                string columnKey = column.Key;
+                if (!columnNames.Contains(columnKey))
+                {
+                    if (columnKey == "ActualWorkingTime" || columnKey == "WorkingTimeDifference" || columnKey == "PlannedWorkingTime")
+                    {
+                        columnNames.Add(columnKey);
+                    }
+                }
+            }
+            return columnNames;
+        }
+
+        public static string CreateIntervalKeys(DateTime intervalStartDate, TimeScaleUnit timeScaleUnit, CultureInfo culturInfo)
+        {
+            string intervalKey;
+            switch (timeScaleUnit)
+            {
+                case TimeScaleUnit.Days:
+                    // The key uses the culture's short date pattern, so the same date gives
+                    // different keys in different cultures.
+                    intervalKey = intervalStartDate.Date.ToString("d", culturInfo);
+                    break;
+
+                case TimeScaleUnit.Weeks:
+                    TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(intervalStartDate, timeScaleUnit, out DateTime firstDayOfWeek, out DateTime unusedLastDayOfWeek, culturInfo);
+                    // The week is taken from the first day of the week interval, using the
+                    // culture's first weekday. With FirstDay, week 1 is the week containing 1
+                    // January.
+                    int weekOfYearValue = culturInfo.Calendar.GetWeekOfYear(firstDayOfWeek,
+                        CalendarWeekRule.FirstDay,
+                        culturInfo.DateTimeFormat.FirstDayOfWeek);
+                    // The year comes from the interval start, not the week start. A week starting
+                    // on 29 December 2025 but entered from 2 January 2026 is keyed "01 2026".
+                    intervalKey = $"{weekOfYearValue:d2} {intervalStartDate.Year}";
+                    break;
+
+                case TimeScaleUnit.Months:
+                    intervalKey = $"{intervalStartDate.Month:d2} {intervalStartDate.Year}";
+                    break;
+
+                case TimeScaleUnit.Quarters:
+                    intervalKey = $"Q{TimeScaleCalculator.GetQuarterOfDate(intervalStartDate)} {intervalStartDate.Year}";
+                    break;
+
+                case TimeScaleUnit.Years:
+                    intervalKey = $"{intervalStartDate.Year}";
+                    break;
+
+                case TimeScaleUnit.All:
+                    intervalKey = "All";
+                    break;
+
+                default:
+                    // Throws for any unit not listed above.
+                    throw new NotSupportedException(nameof(TimeScaleUnit));
+            }
+
+            return intervalKey;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum CalendarType
+    {
+        UserCalendar,
+        ProjectUserCalendar,
+        ResourcePoolUserCalendar,
+        ProjectCalendar
+    }
+}

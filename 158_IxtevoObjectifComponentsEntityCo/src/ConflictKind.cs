@@ -1,0 +1,10 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum ConflictKind
+    {
+        Attribute,
+        DeletedInSource,
+        DeletedInTarget,
+        ChildChanged
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum ControlFlowRelationshipType
+    {
+        FinishToFinish,
+        FinishToStart,
+        StartToFinish,
+        StartToStart
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum FormUsageKind
+    {
+        /// <summary>
+        /// Explicit numbers keep stored values fixed.
+        /// </summary>
+        EditElementProperties = 0,
+        EditQueryFilter = 1,
+    }
+}

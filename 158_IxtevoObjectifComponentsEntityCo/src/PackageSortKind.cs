@@ -1,0 +1,8 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum PackageSortKind
+    {
+        Default,
+        Position
+    }
+}

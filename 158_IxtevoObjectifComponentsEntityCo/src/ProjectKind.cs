@@ -1,0 +1,9 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum ProjectKind
+    {
+        TemplateProject,
+        Project,
+        Tutorial
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum ProjectStatusKind
+    {
+        Open,
+        Finished,
+        Archived,
+        Preplanning
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum QueryPropertyKind
+    {
+        BUILD_IN_PROPERTY,
+        USER_DEFINED_PROPERTY,
+        DOMAIN_ELEMENT_PROPERTY,
+        CALCULATED_PROPERTY,
+        COLLECTION_PROPERTY
+    }
+}

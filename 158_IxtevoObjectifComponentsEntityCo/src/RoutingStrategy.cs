@@ -1,0 +1,7 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum RoutingStrategy
+    {
+        RoutingStrategy_NodeShapeDependent
+    }
+}

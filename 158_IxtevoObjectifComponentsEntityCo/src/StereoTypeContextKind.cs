@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum StereoTypeContextKind
+    {
+        Global,
+        Organization,
+        GlobalForOrganization,
+        Project,
+        GlobalForProject
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum WorkingDayTimeIntervalType
+    {
+        /// <summary>
+        /// Explicit numbers keep stored values fixed.
+        /// </summary>
+        WorkingWeekdayTimeInterval = 0,
+        WorkingDayTimeInterval = 1
+    }
+}

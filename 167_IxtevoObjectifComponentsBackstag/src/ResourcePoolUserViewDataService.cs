@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaFilter;
+
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataServices
+{
+	public class ResourcePoolUserViewDataService : EntityViewDataServiceBase<ResourcePoolUserViewData, ResourcePoolUser>
+	{
+		protected override void CopyFromEntity(RiaSession session, ResourcePoolUserViewData resultViewData, object parentEntity, ResourcePoolUser sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+		{
+			if (sourceEntity == null)
+			{
+				resultViewData.StereoTypeHierarchy = string.Empty;
+			}
+			else
+			{
+				resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+			}
+
+			if (sourceEntity != null)
+			{
+				if (sourceEntity.ResourcePool != null)
+				{
+					resultViewData.ResourcePoolId = EntityService.GetEntityId(session, sourceEntity.ResourcePool);
+					resultViewData.ResourcePoolName = sourceEntity.ResourcePool.Name;
+				}
+				if (sourceEntity.Owner != null)
+				{
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
+				}
+			}
+			else if (parentEntity != null)
+			{
+				resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+			}
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityXaml.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for RefineUseCaseActDiagramDialog.xaml
+    /// </summary>
+    public partial class RefineUseCaseActDiagramDialog
+    {
+        public RefineUseCaseActDiagramDialog()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Setting DialogResult closes the dialog and makes ShowDialog return true, so the caller
+        /// reads the name and checkbox.
+        /// </summary>
+        private void OnOk(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
+{
+    /// <summary>
+    /// Selects whose child order the merged tree keeps.
+    /// </summary>
+    public enum SyntaxTreeSortOrder
+    {
+        FirstTreeOrder,
+        SecondTreeOrder
+    }
+}

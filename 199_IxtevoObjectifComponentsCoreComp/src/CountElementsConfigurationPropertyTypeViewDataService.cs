@@ -1,0 +1,25 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaServices;
+using System;
+using System.Collections.Generic;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
+{
+    /// <summary>
+    /// Default IViewDataService implementation for CountElementsConfigurationPropertyTypeViewData.
+    /// </summary>
+    public class CountElementsConfigurationPropertyTypeViewDataService : EntityViewDataServiceBase<CountElementsConfigurationPropertyTypeViewData, object>
+    {
+        #region Protected Methods
+
+
+        /// <summary>
+        /// This method copies the properties from the transient object entity to the CountElementsConfigurationPropertyTypeViewData
+        /// </summary>    
+        protected override void CopyFromEntity(RiaSession session, CountElementsConfigurationPropertyTypeViewData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+        {
+        }
+        #endregion
+    }
+}

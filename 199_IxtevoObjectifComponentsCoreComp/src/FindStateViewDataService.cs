@@ -1,0 +1,29 @@
+using System.Linq;
+using Collections = System.Collections.Generic;
+using System;
+using System.Runtime.CompilerServices;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ria = Ixtevo.RiaFramework;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
+{
+    /// <summary>
+    /// This class is responsible for the import and export of FindStateViewData.
+    /// </summary>
+    /// <remarks>
+    /// The import method is called to fill a detached FindStateViewData with data from the entity.
+    /// The export method is called to transfer data from the detached FindStateViewData to the entity.
+    /// </remarks>
+    public class FindStateViewDataService : EntityViewDataServiceBase<FindStateViewData, object>
+    {
+        /// <summary>
+        /// No values are copied from the source entity. The find state view data keeps only default
+        /// or base-set values, and the parent, depth and filter are unused.
+        /// </summary>
+        protected override void CopyFromEntity(RiaSession session, FindStateViewData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, Collections.IEnumerable<Filter> filter)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Ixtevo.Guard;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using System;
+using Ixtevo.RiaFramework.RiaFilter;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
+{
+  /// <summary>
+  /// Provides functionality for SelectDatabaseUsersDialogData.
+  /// </summary>
+  public class SelectDatabaseUsersDialogDataService : EntityViewDataServiceBase<SelectDatabaseUsersDialogData, object>
+  {
+    protected override void CopyFromEntity(RiaSession session, SelectDatabaseUsersDialogData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+    {
+      int childDepth = Math.Max(0, depth - 1);
+      IEnumerable<DatabaseUser> databaseUserEntities = new List<DatabaseUser>() as IEnumerable<DatabaseUser>;
+
+      resultViewData.DatabaseUsers = ViewDataServiceFactory.QueryViewDataCollection<SelectDatabaseUserViewData>(session, databaseUserEntities, depth, filter);
+    }
+  }
+}

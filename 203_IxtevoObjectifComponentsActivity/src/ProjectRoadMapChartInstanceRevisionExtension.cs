@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.RiaFramework.RiaServices;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions;
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions
+{
+    /// <summary>
+    /// <see cref="ProjectRoadMapChartInstance"/> Revision wrapper extensions.
+    /// </summary>
+    static public class ProjectRoadMapChartInstanceRevisionExtension
+    {
+
+/// <summary>
+/// Get a revision of this wrapper at given revision point Id.
+/// </summary>
+static public ProjectRoadMapChartInstanceRevision GetRevisionByRevisionPointId(this ProjectRoadMapChartInstance wrapper, RiaSession session, long revisionPointId)
+{
+    // All three checks throw ArgumentException, not ArgumentNullException, even for null
+    // arguments.
+    if (wrapper == null)
+    {
+        throw new System.ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+    }
+
+    if (session == null)
+    {
+        throw new System.ArgumentException("RiaSession cannot be null.", "session");
+    }
+
+    // Revision point 0 is treated as unset and rejected rather than looked up.
+    if (revisionPointId == 0)
+    {
+        throw new System.ArgumentException("RevisionPointId is not set.", "revisionPointId");
+    }
+
+    var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+    // A revision found at that point is wrapped only if its subtype name matches this wrapper type
+    // exactly; any other subtype gives null, as does no revision.
+    if(revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstance")
+    {
+        return new ProjectRoadMapChartInstanceRevision(session, revision);
+    }
+    return null;
+}
+
+/// <summary>
+/// Get revisions of this wrapper between given time range.
+/// </summary>
+static public IList<ProjectRoadMapChartInstanceRevision> GetRevisionsByRevisionTime(this ProjectRoadMapChartInstance wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
+{
+    if (wrapper == null)
+    {
+        throw new System.ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+    }
+
+    if (session == null)
+    {
+        throw new System.ArgumentException("RiaSession cannot be null.", "session");
+    }
+
+    // Equal start and end times are allowed; only a start later than the end is rejected.
+    if(startRevisionTime > endRevisionTime)
+    {
+        throw new System.ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+    }
+
+    IList<ProjectRoadMapChartInstanceRevision> revisions = new List<ProjectRoadMapChartInstanceRevision>();
+
+    // A wrapper whose instance is not an IElement yields an empty list instead of an error.
+    var element = wrapper.Instance as IElement;
+    if (element == null)
+    {
+        return revisions;
+    }
+
+    // Revisions of other subtypes in the range are skipped, so the list can be shorter than the
+    // element's full history.
+    foreach (var elementRevision in wrapper.Instance
+                                           .GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstance"))
+    {
+        revisions.Add(new ProjectRoadMapChartInstanceRevision(session, elementRevision));
+    }
+
+    return revisions;
+}
+
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+    /// <summary>
+    /// ViewData for Actor objects.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+    public class ActorViewData : ViewData
+    {
+    }
+}

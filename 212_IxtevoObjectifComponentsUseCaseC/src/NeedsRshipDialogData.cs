@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+  /// <summary>
+  /// Dialog contents for a needs relationship, reduced to the element's core data.
+  /// </summary>
+  [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+  public class NeedsRshipDialogData : ViewData
+  {
+    /// <summary>
+    /// Uses ElementViewData, not the ElementStateViewData that the persona dialogs carry.
+    /// </summary>
+    [DataMember()]
+    public ElementViewData Element {
+      get; set;
+    }
+  }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
+    using System.Runtime.Serialization;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    /// <summary>
+    /// Adds no members; only inherited ViewData members travel under this contract name.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+    public class OwnedPersonaViewData : ViewData {
+    }
+}

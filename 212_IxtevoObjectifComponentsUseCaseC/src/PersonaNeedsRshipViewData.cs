@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+  /// <summary>
+  /// Declares no members of its own, so only ViewData members are serialized.
+  /// </summary>
+  [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+  public class PersonaNeedsRshipViewData : ViewData
+  {
+  }
+}

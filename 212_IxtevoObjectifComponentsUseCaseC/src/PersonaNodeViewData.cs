@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+  /// <summary>
+  /// Diagram node that carries the persona it shows.
+  /// </summary>
+  [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+  public class PersonaNodeViewData : ViewData
+  {
+    /// <summary>
+    /// May be null after deserialization if the sender left it unset.
+    /// </summary>
+    [DataMember()]
+    public PersonaNodePersonaViewData Persona {
+      get; set;
+    }
+  }
+}

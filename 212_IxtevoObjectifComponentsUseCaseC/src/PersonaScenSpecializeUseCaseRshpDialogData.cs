@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+  /// <summary>
+  /// Dialog contents for a persona scenario specialization relationship, reduced to the element's
+  /// core data.
+  /// </summary>
+  [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+  public class PersonaScenSpecializeUseCaseRshpDialogData : ViewData
+  {
+    /// <summary>
+    /// Uses ElementViewData, so the dialog gets core element data without the state that
+    /// ElementStateViewData carries.
+    /// </summary>
+    [DataMember()]
+    public ElementViewData Element {
+      get; set;
+    }
+  }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+  /// <summary>
+  /// Node dialog that delegates its contents to the persona scenario dialog data.
+  /// </summary>
+  [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+  public class PersonaScenarioNodeDialogData : ViewData
+  {
+    /// <summary>
+    /// Null here means no scenario dialog contents were sent.
+    /// </summary>
+    [DataMember()]
+    public PersonaScenarioDialogData SemanticElement {
+      get; set;
+    }
+  }
+}

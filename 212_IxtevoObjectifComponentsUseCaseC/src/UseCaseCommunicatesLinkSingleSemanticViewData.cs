@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+    /// <summary>
+    /// ViewData for UseCaseCommunicatesLinkSingleSemantic objects.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+    public class UseCaseCommunicatesLinkSingleSemanticViewData : ViewData
+    {
+    }
+}

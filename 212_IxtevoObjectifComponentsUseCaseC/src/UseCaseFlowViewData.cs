@@ -1,0 +1,26 @@
+using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+  /// <summary>
+  /// A flow holds its steps and its alternative flows, which may nest to any depth.
+  /// </summary>
+  [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+  public class UseCaseFlowViewData : ViewData
+  {
+    [DataMember()]
+    public ViewDataCollection<UseCaseFlowStepViewData> UseCaseFlowSteps {
+      get; set;
+    }
+
+    /// <summary>
+    /// Holds the same type as its owner, so serializing a cyclic graph needs reference handling or
+    /// it fails.
+    /// </summary>
+    [DataMember()]
+    public ViewDataCollection<UseCaseFlowViewData> AlternativeUseCaseFlows {
+      get; set;
+    }
+  }
+}

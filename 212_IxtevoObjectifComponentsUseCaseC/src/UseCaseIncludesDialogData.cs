@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
+{
+    /// <summary>
+    /// ViewData for UseCaseIncludes dialogs of UseCaseIncludesLink objects.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
+    public class UseCaseIncludesDialogData : ViewData
+    {
+        /// <summary>
+        /// Gets or sets the Element
+        /// </summary>
+        [DataMember]
+        public ElementViewData Element { get; set; }
+    }
+}

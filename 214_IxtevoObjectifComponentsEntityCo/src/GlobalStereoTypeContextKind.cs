@@ -1,0 +1,15 @@
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public static class GlobalStereoTypeContextKind
+    {
+        /// <summary>
+        /// Each set includes None, so context-free stereotypes also match project and organization
+        /// contexts.
+        /// </summary>
+        public static readonly StereoTypeContextKind[] Project = { StereoTypeContextKind.None, StereoTypeContextKind.Project }; 
+        public static readonly StereoTypeContextKind[] Organization = { StereoTypeContextKind.None, StereoTypeContextKind.Organization };
+        public static readonly StereoTypeContextKind[] All = { StereoTypeContextKind.None, StereoTypeContextKind.Project, StereoTypeContextKind.Organization };
+    }
+}

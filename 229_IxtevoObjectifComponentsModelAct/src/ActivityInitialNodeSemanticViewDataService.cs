@@ -1,0 +1,128 @@
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaServices;
+using System;
+using System.Collections.Generic;
+
+namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDataServices
+{
+    /// <summary>
+    /// Maps initial nodes between stored ModelActivityElement entities, their revisions and
+    /// ActivityInitialNodeSemanticViewData; Kind Initial and its stereotype are set on create.
+    /// </summary>
+    public class ActivityInitialNodeSemanticViewDataService : EntityAndRevisionViewDataServiceBase<ActivityInitialNodeSemanticViewData, ModelActivityElement, ModelActivityElementRevision>
+    {
+        protected override void CopyFromEntity(RiaSession session, ActivityInitialNodeSemanticViewData resultViewData, object parentEntity, ModelActivityElement sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+        {
+            // A null source means a node not yet created, so only the owner id comes from the
+            // parent the caller passed.
+            if (sourceEntity != null)
+            {
+                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Note = sourceEntity.Note;
+                if (((IElement)sourceEntity).StereoType != null)
+                {
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
+                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                }
+
+                if (((IElement)sourceEntity).Owner != null)
+                {
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                }
+            }
+            else
+            {
+                if (parentEntity != null)
+                {
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                }
+            }
+        }
+
+        protected override void CopyToEntity(RiaSession session, ModelActivityElement targetEntity, ActivityInitialNodeSemanticViewData sourceViewData)
+        {
+            // Query-only view data must never write to the entity, so nothing is saved.
+            if (sourceViewData.IsQueryOnly)
+            {
+                return;
+            }
+
+            // ReSharper disable once ConditionIsAlwaysTrueOrFalse
+            if (sourceViewData.Name == null)
+            {
+                sourceViewData.Name = "";
+            }
+
+            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Note = sourceViewData.Note;
+
+            session.SaveOrUpdate(targetEntity);
+        }
+
+        protected override ModelActivityElement CreateEntity(RiaSession session, object parentEntity, ActivityInitialNodeSemanticViewData sourceViewData)
+        {
+            ModelActivityElement entity = CreateEntity(session, parentEntity);
+
+            // A parent that matches no branch of the overload below yields null, and this line
+            // then throws.
+            entity.Kind = ActivityElementKind.Initial;
+            ((IElement)entity).StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_INITIAL);
+
+            return entity;
+        }
+
+        protected override ModelActivityElement CreateEntity(RiaSession session, object parentEntity)
+        {
+            ModelActivityElement result = null;
+
+            // A ModelActivity parent is linked through the ModelActivity property, while an
+            // IElement parent takes the node into its owned elements.
+            if (parentEntity is ModelActivity)
+            {
+                ModelActivity parentActivity = (ModelActivity)parentEntity;
+
+                result = new ModelActivityElement();
+
+                result.ModelActivity = parentActivity;
+            }
+            else if (parentEntity is IElement)
+            {
+                IElement parentElement = (IElement)parentEntity;
+
+                result = new ModelActivityElement();
+
+                parentElement.AddItemToOwnedElements(result);
+            }
+            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            {
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Revisions carry no owner, so only name, note and stereotype are copied; a null revision
+        /// leaves the view data untouched.
+        /// </summary>
+        protected override void CopyFromEntityRevision(RiaSession session, ActivityInitialNodeSemanticViewData resultViewData, object parentEntity, ModelActivityElementRevision sourceEntity, int depth, IEnumerable<Filter> filter)
+        {
+            if (sourceEntity != null)
+            {
+                resultViewData.Name = ((IElementRevision)sourceEntity).Name;
+                resultViewData.Note = sourceEntity.Note;
+                if (((IElementRevision)sourceEntity).StereoType != null)
+                {
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity).StereoType);
+                    resultViewData.StereoTypeName = ((IElementRevision)sourceEntity).StereoType.Name;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using Ixtevo.RiaFramework.RiaCore.Logging;
+
+using Ixtevo.Objectif.Core.Entities;
+using Ixtevo.RiaFramework.RiaData;
+using Ixtevo.RiaFramework.RiaData.GenericEventArguments;
+using Ixtevo.RiaFramework.RiaDataAccess;
+using Ixtevo.RiaFramework.RiaCore.PlugIn.CustomCommands;
+using Ixtevo.RiaFramework.RiaViewData;
+
+using Ixtevo.Objectif.Core.ViewModels;
+using Ixtevo.Objectif.Core.ViewModels.Extensions;
+using Ixtevo.Objectif.Core.ViewModels.Add;
+using Ixtevo.Objectif.Core.ViewModels.LabeledAttributes;
+using Ixtevo.Objectif.Core.ViewModels.Controls;
+using Ixtevo.Objectif.Core.ViewModels.GraphicalFilter;
+using Ixtevo.Objectif.Core.ViewModels.Replication;
+using Ixtevo.Objectif.Core.ViewModels.Grids;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaFilter.Dialogs.ViewModels;
+
+using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
+using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
+using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
+using Ixtevo.Objectif.Components.GeneralComponent.GeneralEntityWrappers;
+using Ixtevo.Objectif.Components.GeneralComponent.GeneralEntityWrappers.Enumerations;
+using Ixtevo.Objectif.Components.GeneralComponent.GeneralRiaControllers;
+using Ixtevo.Objectif.Components.GeneralComponent.GeneralViewModels;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels;
+using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
+using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
+using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrappers;
+using Ixtevo.Objectif.Components.AllocationsComponent.AllocationsEntityWrappers;
+using Ixtevo.RiaFramework.RiaDiagram;
+using Ixtevo.RiaFramework.RiaOrthogonalRouting;
+using static Ixtevo.Objectif.Core.Diagram.ModelTreeNodeContextProvider;
+using Ixtevo.RiaFramework.RiaDiagram.Enums;
+
+
+namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
+{
+	[AddNodeDiagramContext(typeof(RequirementsDiagramWindowModel), "AdditionalNodes")]
+	public class ClassDiagramNodeContextBuilder : DiagramNodeContextBuilder<RequirementClassDiagramNodeClassDiagramViewModel>
+	{
+		public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
+		{
+			return Direction.Down;
+		}
+
+		public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, EntityId semanticElementId)
+		{
+			RequirementClassDiagramNodeViewModel creationNode = new RequirementClassDiagramNodeViewModel();
+			creationNode.InitNew(diagram.EntityId);
+			AddNodeToDiagram(diagram, creationNode);
+			creationNode.InitTempSemanticElement(semanticElementId);
+			creationNode.CreationSemanticElementId = semanticElementId;
+			creationNode.X = double.NaN;
+			creationNode.Y = double.NaN;
+
+			return creationNode;
+		}
+	}
+
+
+   [AddNodeDiagramContext(typeof(ClassDiagramWindowModel))]
+   public class ClassNodeContextBuilder : DiagramNodeContextBuilder<ClassNodeClassViewModel>
+   {
+      public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
+      {
+         switch (directionName)
+         {
+            case "SubTypes":
+            case "ExtendingClasses":
+            case "Clients":
+            case "Parts":
+            case "SecondClasses":
+               return Direction.Left;
+            case "Servers":
+            case "SuperTypes":
+            case "Containers":
+            case "ExtendedClasses":
+            case "FirstClasses":
+               return Direction.Right;
+            default:
+               throw new ContextBuilderException(string.Format(
+                     "Unknown direction name '{0}'.", directionName));
+         }
+      }
+
+      public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, EntityId semanticElementId)
+      {
+         ClassDiagramClassNodeViewModel contextClassNode = ((ClassDiagramWindowModel)diagram).CreateItemInClassNodes(true);
+         contextClassNode.Class = new ClassNodeClassViewModel();
+         contextClassNode.Class.Init(semanticElementId, null);
+         contextClassNode.Class.IsQueryOnly = true;
+         contextClassNode.X = double.NaN;
+         contextClassNode.Y = double.NaN;
+
+         return contextClassNode;
+      }
+   }
+
+}

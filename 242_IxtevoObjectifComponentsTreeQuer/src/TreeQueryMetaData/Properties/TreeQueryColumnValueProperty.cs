@@ -1,0 +1,48 @@
+namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties
+{
+	/// <summary>
+	/// Plain column property; its alias follows the table alias rule, e.g. "t0_Name".
+	/// </summary>
+	public class TreeQueryColumnValueProperty : TreeQueryProperty
+	{
+		public TreeQueryColumnValueProperty(TreeQueryTable table, System.Type propertyType, string name, string columnCaption, string fieldName)
+			: base(table, name, columnCaption, EntityComponent.EntityEnums.ViewAttributeKind.COLUMN_VALUE, propertyType)
+		{
+			FieldName = fieldName;
+			FieldAlias = table.TableAlias + "_" + fieldName;
+			// Only these DateTime columns are marked as UTC; all other DateTime values keep IsUtc
+			// false.
+			if (propertyType == typeof(System.DateTime))
+			{
+				if (table.EntityName == "IElement" && name == "TimeStamp")
+				{
+					IsUtc = true;
+				}
+
+				else if (table.EntityName == "FileProduct")
+				{
+					if (name == "FileCreationDate" || name == "FileModificationDate" || name == "FileAccessDate")
+					{
+						IsUtc = true;
+					}
+				}
+				else if (table.EntityName == "DirectoryProduct")
+				{
+					if (name == "CreationDate")
+					{
+						IsUtc = true;
+					}
+				}
+			}
+		}
+
+		public TreeQueryColumnValueProperty(TreeQueryTable table, System.Type propertyType, string fieldName)
+			: this(table, propertyType, fieldName, null, fieldName)
+		{
+		}
+
+		public string FieldName { get; private set; }
+
+		public string FieldAlias { get; private set; }
+	}
+}

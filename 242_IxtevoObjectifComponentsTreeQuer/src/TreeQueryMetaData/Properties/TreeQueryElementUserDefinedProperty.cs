@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Contexts;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+
+namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties
+{
+  /// <summary>
+  /// Grid column for a user-defined field, built either from the live property type or from its
+  /// revision at a given revision point; exactly one of the two backing objects is set.
+  /// </summary>
+  public class TreeQueryElementUserDefinedProperty : TreeQueryProperty
+  {
+    internal string ValueColumnName { get; private set; }
+    public object DefaultValue { get; set; }
+
+    private IPropertyType PropertyType { get; set; }
+    private IPropertyTypeRevision PropertyTypeRevision { get; set; }
+
+    /// <summary>
+    /// The base initializer dereferences propertyType before the body runs, so a null argument
+    /// fails there and the null check below is never reached.
+    /// </summary>
+    public TreeQueryElementUserDefinedProperty(TreeQueryTable table, IPropertyType propertyType, string resultPropertyName, string columnCaption)
+      : base(table, propertyType.Name, columnCaption, ViewAttributeKind.UserDefinedProperty, GetTypeForPropertyType(propertyType))
+    {
+      if (propertyType == null) { throw new ArgumentNullException("propertyType"); }
+      Init(propertyType);
+      ResultPropertyName = resultPropertyName;
+    }
+
+    public TreeQueryElementUserDefinedProperty(TreeQueryTable table, IPropertyType propertyType, string resultPropertyName, string columnCaption, RiaSession session, RevisionPoint contextRevisionPoint)
+      : base(table, propertyType.Name, columnCaption, ViewAttributeKind.UserDefinedProperty, GetTypeForPropertyType(propertyType))
+    {
+      if (propertyType == null) { throw new ArgumentNullException("propertyType"); }
+
+      // The revision is looked up by the revision point's id; the column type passed to the base
+      // still comes from the live property type, not the revision.
+      IPropertyTypeRevision t1Revision = propertyType.GetRevisionByRevisionPointId(session, contextRevisionPoint.Id);
+      Init(t1Revision);
+      ResultPropertyName = resultPropertyName;
+    }
+
+    /// <summary>
+    /// Prefers the revision when present, so a revision-based column reports the id of the property
+    /// type it belongs to.
+    /// </summary>
+    public long PropertyTypeId
+    {
+      get
+      {
+        if (PropertyTypeRevision != null)
+        {
+          return PropertyTypeRevision.IPropertyTypeId;
+        }
+        return PropertyType.Id;
+      }
+    }
+
+    public PropertyTypeType PropertyTypeType
+    {
+      get
+      {
+        if (PropertyTypeRevision != null)
+        {
+          return PropertyTypeRevision.Type;
+        }
+        return PropertyType.Type;
+      }
+    }
+
+    public override LargeTextFormat LargeTextFormat
+    {
+      get
+      {
+        if (PropertyTypeRevision != null)
+        {
+          return PropertyTypeRevision.LargeTextFormat;
+        }
+        return PropertyType.LargeTextFormat;
+      }
+    }
+    public override ByteArrayFormat ByteArrayFormat
+    {
+      get
+      {
+        if (PropertyTypeRevision != null)
+        {
+          return PropertyTypeRevision.ByteArrayFormat;
+        }
+        return PropertyType.ByteArrayFormat;
+      }
+    }
+
+    public string HierarchicalSuperStereotypeId
+    {
+      get
+      {
+        if (PropertyTypeRevision != null)
+        {
+          return PropertyTypeRevision.Parent.HierarchicalSuperStereotypeId;
+        }
+        return PropertyType.Parent.HierarchicalSuperStereotypeId;
+      }
+    }
+
+    /// <summary>
+    /// Keyed by choice id; only filled for EnumValue fields and null for every other type.
+    /// </summary>
+    public Dictionary<long, EnumValue> EnumValues { get; set; }
+
+    /// <summary>
+    /// Must stay in step with the Init switches: each field type here needs a matching value column
+    /// there, or construction throws.
+    /// </summary>
+    private static Type GetTypeForPropertyType(IPropertyType propertyType)
+    {
+      switch (propertyType.Type)
+      {
+        case PropertyTypeType.Boolean: return typeof(bool);
+        case PropertyTypeType.EnumValue: return typeof(long);
+        case PropertyTypeType.ContentSpecification:
+        case PropertyTypeType.ContentSpecificationList:
+          return typeof(long);
+        case PropertyTypeType.Floating: return typeof(double);
+        case PropertyTypeType.LargeText:
+        case PropertyTypeType.Pda:
+        case PropertyTypeType.Text:
+        case PropertyTypeType.Url:
+          return typeof(string);
+        case PropertyTypeType.DateTime:
+        case PropertyTypeType.Date:
+          return typeof(DateTime);
+        case PropertyTypeType.Image: return typeof(byte[]);
+        // Unknown field types fail column creation instead of producing a column without a type.
+        default: throw new Exception(String.Format("PropertyType {0} is not supported.", propertyType.Type));
+      }
+    }
+
+    /// <summary>
+    /// Sets the value column and default from the live property type; enum defaults are stored as
+    /// the choice id in string form, e.g. id 42 becomes "42".
+    /// </summary>
+    private void Init(IPropertyType propertyType)
+    {
+      PropertyType = propertyType;
+
+      switch (propertyType.Type)
+      {
+        case PropertyTypeType.Boolean:
+          if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsBool; }
+          ValueColumnName = "ValueAsBool"; break;
+        case PropertyTypeType.EnumValue:
+          if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsEnumValue == null ? null : propertyType.DefaultValue.ValueAsEnumValue.Id.ToString(); }
+          ValueColumnName = "ValueAsEnumValueID"; break;
+        case PropertyTypeType.ContentSpecification:
+        case PropertyTypeType.ContentSpecificationList:
+          if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsLong; }
+          ValueColumnName = "ValueAsLong"; break;
+        case PropertyTypeType.Floating:
+          if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsDouble; }
+          ValueColumnName = "ValueAsDouble"; break;
+        case PropertyTypeType.LargeText:
+        case PropertyTypeType.Pda:
+        case PropertyTypeType.Text:
+        case PropertyTypeType.Url:
+          if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsString; }
+          ValueColumnName = "ValueAsString"; break;
+        // Date fields never take a default, so DefaultValue stays null for them.
+        case PropertyTypeType.DateTime:
+        case PropertyTypeType.Date:
+          ValueColumnName = "ValueAsDateTime"; break;
+        case PropertyTypeType.Image:
+          ValueColumnName = "ValueAsByteArray"; break;
+        default: throw new Exception(String.Format("PropertyType {0} is not supported.", propertyType.Type));
+      }
+
+      if (propertyType.Type == PropertyTypeType.EnumValue)
+      {
+        EnumValues = new Dictionary<long, EnumValue>();
+        // Uses the sorted values, so insertion order follows GetSortedValues; a duplicate id would
+        // make Add throw.
+        foreach (IEnumPropertyTypeValue value in ((IEnumPropertyType)propertyType).GetSortedValues())
+        {
+          EnumValues.Add(value.Id, new EnumValue(value.Position, value.Name));
+        }
+      }
+    }
+
+    /// <summary>
+    /// Revision counterpart of the other Init; Pda has no case here, so a Pda field as of a
+    /// revision throws unsupported.
+    /// </summary>
+    private void Init(IPropertyTypeRevision propertyTypeRevision)
+    {
+      PropertyTypeRevision = propertyTypeRevision;
+
+      switch (propertyTypeRevision.Type)
+      {
+        case PropertyTypeType.Boolean:
+          if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsBool; }
+          ValueColumnName = "ValueAsBool"; break;
+        case PropertyTypeType.EnumValue:
+          // Uses the id of the live choice the revision refers to, so defaults match EnumValues
+          // keys built from live ids.
+          if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsEnumValue == null ? null : propertyTypeRevision.DefaultValue.ValueAsEnumValue.IEnumPropertyTypeValueId.ToString(); }
+          ValueColumnName = "ValueAsEnumValueID"; break;
+        case PropertyTypeType.ContentSpecification:
+        case PropertyTypeType.ContentSpecificationList:
+          if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsLong; }
+          ValueColumnName = "ValueAsLong"; break;
+        case PropertyTypeType.Floating:
+          if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsDouble; }
+          ValueColumnName = "ValueAsDouble"; break;
+        case PropertyTypeType.LargeText:
+        case PropertyTypeType.Text:
+        case PropertyTypeType.Url:
+          if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsString; }
+          ValueColumnName = "ValueAsString"; break;
+        case PropertyTypeType.DateTime:
+        case PropertyTypeType.Date:
+          ValueColumnName = "ValueAsDateTime"; break;
+        case PropertyTypeType.Image:
+          ValueColumnName = "ValueAsByteArray"; break;
+        default: throw new Exception(String.Format("PropertyType {0} is not supported.", propertyTypeRevision.Type));
+      }
+
+      if (propertyTypeRevision.Type == PropertyTypeType.EnumValue)
+      {
+        var enumPropertyTypeRevision = (IEnumPropertyTypeRevision)propertyTypeRevision;
+        EnumValues = new Dictionary<long, EnumValue>();
+        // Keys are the revision value ids, unsorted; callers ordering choices must use Position.
+        foreach (IEnumPropertyTypeValueRevision value in enumPropertyTypeRevision.Values)
+        {
+          EnumValues.Add(value.Id, new EnumValue(value.Position, value.Name));
+        }
+      }
+    }
+  }
+}

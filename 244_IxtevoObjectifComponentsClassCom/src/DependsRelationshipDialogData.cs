@@ -1,0 +1,51 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.Serialization;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaException;
+using Ixtevo.RiaFramework.RiaSerializers;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaIntegrityCheck;
+using Ixtevo.RiaFramework.RiaViewData.AttributeInterfaces;
+using Ixtevo.RiaFramework.RiaViewData.Interfaces;
+using ProgramViewDatas = Ixtevo.RiaFramework.RiaViewData.ProgramViewDatas;
+
+namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas
+{
+	/// <summary>
+	/// Datablock describing the Dialog for a DependsRelationship. 
+	/// </summary>
+	[DataContract( Namespace = "http://Ixtevo.de/Objectif/Components/ClassComponent/ClassViewDatas" )]
+	public class DependsRelationshipDialogData : Ixtevo.RiaFramework.RiaViewData.ViewData
+	{
+		/// <summary>
+		/// Return the constraints.
+		/// </summary>
+		[DataMember]
+		public string Constraints { get; set; }
+		
+		/// <summary>
+		/// Return the name.
+		/// </summary>
+		[DataMember]
+		public string Name { get; set; }
+		
+		/// <summary>
+		/// Return the element
+		/// </summary>
+		[DataMember]
+		[ViewDataChildView]
+		public ElementViewData Element { get; set; }
+		
+		/// <summary>
+		/// Return the note.
+		/// </summary>
+		[DataMember]
+		public string Note { get; set; }
+		
+		/// <summary>
+		/// Return the tab position settings (only used by IntelliType)
+		/// </summary>
+		[DataMember]
+		public string TabPositionSettings { get; set; }
+	}
+}

@@ -1,0 +1,24 @@
+using System.Windows;
+
+
+namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserXaml.Dialogs
+{
+	/// <summary>
+	/// Interaktionslogik für SelectResourcePoolsDialog.xaml
+	/// </summary>
+	public partial class SelectResourcePoolsDialog : Window
+	{
+        public SelectResourcePoolsDialog()
+        {
+            InitializeComponent( );
+        }
+
+        /// <summary>
+        /// Setting DialogResult closes the window; the caller reads true from ShowDialog.
+        /// </summary>
+        private void OnOk(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}

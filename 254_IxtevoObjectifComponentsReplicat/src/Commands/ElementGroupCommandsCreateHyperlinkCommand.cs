@@ -1,0 +1,19 @@
+namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Commands {
+    using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
+    using Ixtevo.RiaFramework.RiaViewModel;
+    using Ixtevo.RiaFramework.RiaViewModel.Commands;
+    using Ixtevo.RiaFramework.RiaAccessScopes;
+
+    /// <summary>
+    /// Create Hyperlink for an ElementGroup command
+    /// </summary>
+    [CommandPosition(1500)]
+    [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
+    [CommandRequiredAccessRight(AccessKind.Modify)]
+    public class ElementGroupCommandsCreateHyperlinkCommand : GenericViewModelCommand {
+        /// <inheritdoc cref="GenericViewModelCommand.Execute(RiaFramework.RiaViewModel.ViewModel,object)"/>
+        public override void Execute(ViewModel contextViewModel, object contextView) {
+            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId);
+        }
+    }
+}

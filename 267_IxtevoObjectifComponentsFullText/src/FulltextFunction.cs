@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServices.FullText
+{
+    /// <summary>
+    /// Names SQL Server's full-text predicates and table-valued functions.
+    /// </summary>
+    public enum FulltextFunction
+    {
+        Freetext,
+        Contains,
+        Freetexttable,
+        Containstable
+    }
+}

@@ -1,0 +1,339 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using System.Web.UI;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+using Ixtevo.RiaFramework.Security;
+using Ixtevo.RiaFramework.UiUtils.DataGrid;
+using Ixtevo.Objectif.Components.BasicServices;
+using Ixtevo.Objectif.Components.ChangeUnitComponent;
+using Ixtevo.Objectif.Components.DataTypeDefinitions;
+using Ixtevo.Objectif.Components.DocumentComponent;
+using Ixtevo.Objectif.Components.EntityComponent;
+using Ixtevo.Objectif.Components.ProcessArtifactComponent;
+using Ixtevo.Objectif.Components.TestCampaignComponent;
+using Ixtevo.Objectif.Components.TestExecutionComponent;
+using Ixtevo.Objectif.Components.TestRunComponent;
+using Ixtevo.Objectif.Components.TestCaseComponent;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.UserComponent.Entities;
+using Ixtevo.Objectif.Components.UserComponent.Services;
+namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
+{
+	// Dependency
+	[DomainEntityWrapper(typeof(IDomainDependency))]
+	public class TestCaseAttachRship : AbstractDomainEntityWrapper
+	{
+		/// <summary>
+		/// Session passed to every hook and to the TestCase wrappers the navigation getters create;
+		/// the constructors reject a null session.
+		/// </summary>
+		protected RiaSession RiaSession { get; private set; }
+
+		// Wrapped instance
+		public IDomainDependency Instance { get; private set; }
+		public override Object GetInstance() { return Instance; }
+
+		/// <summary>
+		/// These three state flags read Instance with no null check, unlike Id and Version, which
+		/// return 0 when Instance is null.
+		/// </summary>
+		public override Boolean IsEntityTransient { get { return Instance.IsEntityTransient; } }
+		public override Boolean IsEntityPersistent { get { return Instance.IsEntityPersistent; } }
+		public override Boolean IsEntityDeleted { get { return Instance.IsEntityDeleted; } }
+
+		// DomainElement instance properties
+		[DomainElementInstanceProperty]
+		public Int64 Id { get { return (Instance != null) ? Instance.Id : 0; } }
+		[DomainElementInstanceProperty]
+		public Int64 Version { get { return (Instance != null) ? Instance.Version : 0; } }
+
+		/// <summary>
+		/// Runs every validation subscriber in order and joins their messages; returns an empty
+		/// string when none are registered or all pass.
+		/// </summary>
+		public override String Validate()
+		{
+			if (ValidationMethod != null)
+			{
+				string validate = String.Empty;
+				// Iterates the invocation list instead of invoking the delegate once, because a
+				// multicast Func would return only the last subscriber's message.
+				foreach (Func<RiaSession, TestCaseAttachRship, string> subscriber in ValidationMethod.GetInvocationList())	
+				{
+					// A newline is appended after a result only when text has already built up, so
+					// with "A", "B", "C" the string is "A" then "AB" plus newline then "AB" plus
+					// newline, "C" plus newline.
+					validate += subscriber(RiaSession, this) + (string.IsNullOrEmpty(validate) ? "" : Environment.NewLine);	
+				}
+				return validate as string;
+			}
+			else
+			{
+				return String.Empty;
+			}
+		}
+
+		/// <summary>
+		/// Static, so subscribers apply to every instance of this wrapper type across all sessions.
+		/// </summary>
+		static Func<RiaSession, TestCaseAttachRship, string> _validationMethod;
+		/// <summary>
+		/// Exchange makes the final store atomic, but the read-combine-write in Add and Remove is
+		/// not, so two concurrent registrations can lose one of them.
+		/// </summary>
+		public static Func<RiaSession, TestCaseAttachRship, string> ValidationMethod { get { return _validationMethod; } private set { System.Threading.Interlocked.Exchange(ref _validationMethod, value); } }
+		public static void AddValidationMethod(Func<RiaSession, TestCaseAttachRship, string> validationMethod)
+		{
+			// Delegate.Combine treats a null current value as empty, so the first registration
+			// needs no special case.
+			ValidationMethod = (Func<RiaSession, TestCaseAttachRship, string>)Delegate.Combine(ValidationMethod, validationMethod);
+		}
+		public static void RemoveValidationMethod(Func<RiaSession, TestCaseAttachRship, string> validationMethod)
+		{
+			// Delegate.Remove drops the last matching registration only; removing everything
+			// leaves null, which the callers check for.
+			ValidationMethod = (Func<RiaSession, TestCaseAttachRship, string>)Delegate.Remove(ValidationMethod, validationMethod);
+		}
+
+		public override void EntityUpdated(string propertyName)
+		{
+			if (UpdatedMethod != null)
+			{
+				UpdatedMethod(RiaSession, this, propertyName);
+			}
+		}
+
+		static Action<RiaSession, TestCaseAttachRship, string> _updatedMethod;
+		public static Action<RiaSession, TestCaseAttachRship, string> UpdatedMethod { get { return _updatedMethod; } private set { System.Threading.Interlocked.Exchange(ref _updatedMethod, value); } }
+		public static void AddUpdatedMethod(Action<RiaSession, TestCaseAttachRship, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, TestCaseAttachRship, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
+		}
+		public static void RemoveUpdatedMethod(Action<RiaSession, TestCaseAttachRship, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, TestCaseAttachRship, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
+		}
+
+		public override void EntitySaved()
+		{
+			if (SavedMethod != null)
+			{
+				SavedMethod(RiaSession, this);
+			}
+		}
+
+		static Action<RiaSession, TestCaseAttachRship> _savedMethod;
+		public static Action<RiaSession, TestCaseAttachRship> SavedMethod { get { return _savedMethod; } private set { System.Threading.Interlocked.Exchange(ref _savedMethod, value); } }
+		public static void AddSavedMethod(Action<RiaSession, TestCaseAttachRship> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, TestCaseAttachRship>)Delegate.Combine(SavedMethod, savedMethod);
+		}
+		public static void RemoveSavedMethod(Action<RiaSession, TestCaseAttachRship> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, TestCaseAttachRship>)Delegate.Remove(SavedMethod, savedMethod);
+		}
+
+		public override void EntityDeleted()
+		{
+			if (DeletedMethod != null)
+			{
+				DeletedMethod(RiaSession, this);
+			}
+		}
+
+		static Action<RiaSession, TestCaseAttachRship> _deletedMethod;
+		public static Action<RiaSession, TestCaseAttachRship> DeletedMethod { get { return _deletedMethod; } private set { System.Threading.Interlocked.Exchange(ref _deletedMethod, value); } }
+		public static void AddDeletedMethod(Action<RiaSession, TestCaseAttachRship> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, TestCaseAttachRship>)Delegate.Combine(DeletedMethod, deletedMethod);
+		}
+		public static void RemoveDeletedMethod(Action<RiaSession, TestCaseAttachRship> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, TestCaseAttachRship>)Delegate.Remove(DeletedMethod, deletedMethod);
+		}
+
+		// Element inherited properties
+
+		[DomainElementInstanceProperty]
+		public String Name
+		{
+			get { return Instance.Name; }
+			set { Instance.Name = value; }
+		}
+		[Subsets(typeof(IElement), "StereoType")]
+		public IStereoType StereoType
+		{
+			get { return Instance.StereoType; }
+			set { Instance.StereoType = value; }
+		}
+		[Subsets(typeof(IElement), "AllProperties")]
+		public ReadOnlyCollection<IProperty> AllProperties { get { return Instance.AllProperties; } }
+		public void AddItemToAllProperties(IProperty item)
+		{
+			Instance.AddItemToAllProperties(item);
+		}
+		public void RemoveItemFromAllProperties(IProperty item)
+		{
+			Instance.RemoveItemFromAllProperties(item);
+		}
+
+		/// <summary>
+		/// Creates a new, unsaved record and stamps its SubtypeName, which is the tag the
+		/// FileProduct extension filters on to find these records.
+		/// </summary>
+		public TestCaseAttachRship(RiaSession session) : base()
+		{
+			if (session == null)
+			{
+				throw new ArgumentNullException("session");
+			}
+
+			RiaSession = session;
+			Instance = new IDomainDependency { SubtypeName = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship" };
+		}
+
+		public TestCaseAttachRship(RiaSession session, IDomainDependency instance)
+		{
+			if (session == null)
+			{
+				throw new ArgumentNullException("session");
+			}
+			if (instance == null)
+			{
+				throw new ArgumentNullException("instance");
+			}
+
+			RiaSession = session;
+			// The stored record is unproxied first so Instance is the entity itself rather than
+			// the proxy that was passed in.
+			Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
+		}
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")]
+		public virtual TestCase ParentTestCase
+		{
+			get
+			{
+				if (Instance == null)
+				{
+					return null;
+				}
+				// Returns a parent only when its SubtypeName marks it as a TestCase; any other
+				// owner type yields null rather than a mis-typed wrapper.
+				IDomainElement parent = Instance.GetParentAs<IDomainElement>();
+				return (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase") ? new TestCase(RiaSession, parent) : null;
+	
+			}
+			set
+			{
+				if (Instance == null)
+				{
+					return;
+				}
+				else if (value == null)
+				{
+					Instance.Parent = null;
+				}
+				else if ((Instance.Parent == null) || !Instance.Parent.Equals(value.Instance))
+				{
+					Instance.Parent = value.Instance;
+				}
+			}
+		}
+
+		[Subsets(typeof(IDependsRelationship), "ClientElement", "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")]
+		public virtual TestCase TestCase 
+		{
+			get 
+			{ 
+				if (Instance == null)
+				{
+					return null;
+				}
+				// The test case is the client side of the dependency; the same subtype check as
+				// ParentTestCase applies.
+				IDomainElement parent = Instance.GetClientElementAs<IDomainElement>();
+				return (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase") ? new TestCase(RiaSession, parent) : null;
+	
+			}
+			set 
+			{ 
+				if (Instance == null)
+				{
+					return;
+				}
+				else if (value == null)
+				{
+					Instance.ClientElement = null;
+				}
+				else if ((Instance.ClientElement == null) || !Instance.ClientElement.Equals(value.Instance))
+				{
+					Instance.ClientElement = value.Instance;
+				}
+			} 
+		}
+
+		[Subsets(typeof(IDependsRelationship), "ServerElement")]
+		public virtual FileProduct FileProduct 
+		{ 
+			get 
+			{ 
+				if (Instance == null)
+				{
+					return null;
+				}
+				// The file is the server side and is returned as a FileProduct directly, with no
+				// SubtypeName check.
+				return Instance.GetServerElementAs<FileProduct>();
+			}
+			set 
+			{ 
+				if (Instance == null)
+				{
+					return;
+				}
+				else if (value == null)
+				{
+					Instance.ServerElement = null;
+				}
+				else if ((Instance.ServerElement == null) || !Instance.ServerElement.Equals(value))
+				{
+					Instance.ServerElement = value;
+				}				
+			} 
+
+		}
+
+		public static Action<RiaSession, TestCaseAttachRship> EntityLifecycleUpdatedMethod { get { return _entityLifecycleUpdatedMethod; } private set { System.Threading.Interlocked.Exchange(ref _entityLifecycleUpdatedMethod, value); } }
+		static Action<RiaSession, TestCaseAttachRship> _entityLifecycleUpdatedMethod=null;
+
+		public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, TestCaseAttachRship> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, TestCaseAttachRship>)Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+		public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, TestCaseAttachRship> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, TestCaseAttachRship>)Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		public override void EntityLifecycleUpdated()
+		{
+			if (EntityLifecycleUpdatedMethod != null)
+			{
+				EntityLifecycleUpdatedMethod(RiaSession, this);
+			}
+		}
+
+		/// <summary>
+		/// Fires only the update subscribers, passing the given property name.
+		/// </summary>
+		public override void InvokeUpdatedMethods(string propertyName)
+		{
+			if (UpdatedMethod != null)
+				UpdatedMethod(RiaSession, this, propertyName);
+		}
+	}
+}

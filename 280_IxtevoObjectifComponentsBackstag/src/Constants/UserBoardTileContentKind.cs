@@ -1,0 +1,20 @@
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants
+{
+    /// <summary>
+    /// Values are counted from zero, so new kinds go at the end to keep the numbers of the others.
+    /// </summary>
+    public enum UserBoardTileContentKind
+    {
+        Organization = 0,
+        OrganizationTemplate,
+        Project,
+        ProjectTemplate,
+        Programme,
+        Portfolio,
+        TutorialProject,
+        TutorialProgram,
+        TutorialPortfolio,
+        ProgramTemplate,
+        PortfolioTemplate
+    }
+}

@@ -1,0 +1,116 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    
+    using Ixtevo.RiaFramework.RiaServices;
+
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+    using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
+    
+    /// <summary>
+    /// Extension class UseCaseIncludesLinkRevisionExtension.
+    /// </summary>
+    public static class UseCaseIncludesLinkRevisionExtension
+    {
+        /// <summary>
+        /// Gets revision by revision point identifier.
+        /// </summary>
+        /// <param name="wrapper">The wrapper.</param>
+        /// <param name="session">The session.</param>
+        /// <param name="revisionPointId">The revision point identifier.</param>
+        /// <returns>Revision of use case includes link.</returns>
+        /// <exception cref="System.ArgumentException">
+        /// DomainEntityWrapper cannot be null - wrapper
+        /// or
+        /// RiaSession cannot be null - session
+        /// or
+        /// RevisionPointId is not set. - revisionPointId.
+        /// </exception>
+        public static UseCaseIncludesLinkRevision GetRevisionByRevisionPointId(this UseCaseIncludesLink wrapper, RiaSession session, long revisionPointId)
+        {
+            // Checks run in this order, so only the first failing argument is reported. A null
+            // argument raises ArgumentException, not ArgumentNullException.
+            if (wrapper == null)
+            {
+                throw new System.ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+            }
+            else if (session == null)
+            {
+                throw new System.ArgumentException("RiaSession cannot be null.", "session");
+            }
+            else if (revisionPointId == 0)
+            {
+                // Zero means unset. Negative identifiers are not rejected here.
+                throw new System.ArgumentException("RevisionPointId is not set.", "revisionPointId");
+            }
+            
+            // The instance returns a generic edge revision that is shared across link kinds.
+            IAbstractDiagramEdgeRevision abstractRevision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+            
+            // Only an exact, case-sensitive match on the full UseCaseIncludesLink type name
+            // accepts the revision. Renaming or moving the type breaks this match. The cast throws
+            // if IDiagramElementRevision is missing.
+            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink")
+            {
+                return new UseCaseIncludesLinkRevision(session, abstractRevision);
+            }
+            
+            // Null covers both a missing revision and an edge of another link kind, such as an
+            // extends link.
+            return null;
+        }
+        
+        /// <summary>
+        /// Gets the revisions by revision time.
+        /// </summary>
+        /// <param name="wrapper">The wrapper.</param>
+        /// <param name="session">The session.</param>
+        /// <param name="startRevisionTime">Start time of the revision.</param>
+        /// <param name="endRevisionTime">End time of the revision.</param>
+        /// <returns>List of revisions for use case includes link.</returns>
+        /// <exception cref="System.ArgumentException">
+        /// DomainEntityWrapper cannot be null - wrapper
+        /// or
+        /// RiaSession cannot be null - session
+        /// or
+        /// Start revision time can't be bigger than end date. - startRevisionTime.
+        /// </exception>
+        public static IList<UseCaseIncludesLinkRevision> GetRevisionsByRevisionTime(this UseCaseIncludesLink wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
+        {
+            if (wrapper == null)
+            {
+                throw new System.ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+            }
+            else if (session == null)
+            {
+                throw new System.ArgumentException("RiaSession cannot be null.", "session");
+            }
+            else if (startRevisionTime > endRevisionTime)
+            {
+                // Equal start and end times are accepted, which gives a single-instant range.
+                throw new System.ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+            }
+            
+            IList<UseCaseIncludesLinkRevision> revisions = new List<UseCaseIncludesLinkRevision>();
+            
+            // With no underlying instance, the result is an empty list, never null.
+            if (wrapper.Instance == null)
+            {
+                return revisions;
+            }
+            
+            // Source order is kept. Only edges whose subtype name is exactly UseCaseIncludesLink
+            // remain. A non-IDiagramElementRevision element makes the enumeration throw.
+            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink"))
+            {
+                // Each wrapper shares the caller's session.
+                revisions.Add(new UseCaseIncludesLinkRevision(session, abstractDiagramEdgeRev));
+            }
+            
+            // The list may be empty when no includes-link revision is in range.
+            return revisions;
+        }
+    }
+}

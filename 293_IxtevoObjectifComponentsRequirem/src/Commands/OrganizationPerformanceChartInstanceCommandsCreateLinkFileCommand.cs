@@ -1,0 +1,25 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
+using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Catalogues;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinition;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
+{
+    /// <summary>
+    /// Saves the entry identified by DevianceContextEntityId as a link file and needs READ_WRITE.
+    /// The null last argument is passed to LinkCreatorService as it stands.
+    /// </summary>
+    [CommandPosition(300)]
+	[GenericeCommandForEntityType(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance))]
+    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    public class OrganizationPerformanceChartInstanceCommandsCreateLinkFileCommand : GenericViewModelCommand
+    {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            LinkCreatorService.TrySaveArtefactAsLinkFile(contextViewModel, DevianceContextEntityId, null);
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel.MenuSystem;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
+{
+	/// <summary>
+	/// Command to delete a <see cref="RequirementDerivedLinkViewModel"/>.
+	/// </summary>
+	[CommandPosition(2100)]
+	public  class RequirementDerivedLinkViewDeleteRelationCommand : DeleteViewCmd<RequirementDerivedLinkViewModel>
+	{ 
+#region Overrides
+
+		/// <summary>
+		/// Gives the title of the confirmation shown before the derived relationship itself is
+		/// deleted.
+		/// </summary>
+		protected override string GetConfirmCaption(RequirementDerivedLinkViewModel contextViewModel, object contextView)
+		{
+			string caption = (string)LocalizationService.Localize("RequirementDerivedLinkViewDeleteRelationCommand_ConfirmCaption");
+            // A result starting with "@" means no translation was found, so the English caption is
+            // used.
+            if (caption.StartsWith("@"))
+            {
+                caption = "Delete element";
+            }
+            return caption;
+		}
+
+		protected override string GetConfirmQuestion(RequirementDerivedLinkViewModel contextViewModel, object contextView)
+		{
+			// The {0} placeholder receives the derived relationship name.
+			string question = (string)LocalizationService.Localize("RequirementDerivedLinkViewDeleteRelationCommand_ConfirmQuestion");
+            if (question.StartsWith("@"))
+            {
+                question = "Are you sure you want to delete {0}?";
+            }
+			return string.Format(question, contextViewModel.DerivedReqRship.Name);
+		}
+
+		public override bool CanExecute(RequirementDerivedLinkViewModel contextViewModel)
+		{
+			return base.CanExecute(contextViewModel);
+		}
+
+		public override void Execute(RequirementDerivedLinkViewModel contextViewModel, object contextView)
+		{
+			// Confirmation and the async choice are left to the base class, which then calls
+			// DeleteViewModel.
+			base.Execute(contextViewModel, contextView);
+		}
+
+#endregion
+
+#region Public methods
+
+		/// <summary>
+		/// Deletes the actual view model.
+		/// </summary>
+		/// <param name="contextViewModel">Current context view model</param>
+		/// <param name="executeAsync">True to execute the command asynchronous</param>
+		public  override void DeleteViewModel(RequirementDerivedLinkViewModel contextViewModel, bool executeAsync)
+		{
+				// Deletes the relationship, not the link view model, which is what sets this apart
+				// from the symbol command.
+				ViewModelService.DeleteViewModel(contextViewModel.DerivedReqRship,  executeAsync);
+		}
+
+#endregion
+	}
+
+}

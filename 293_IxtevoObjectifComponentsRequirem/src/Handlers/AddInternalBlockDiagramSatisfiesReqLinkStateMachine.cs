@@ -1,0 +1,142 @@
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Handlers
+{
+	using Ixtevo.RiaFramework.RiaDiagram;
+	using Ixtevo.RiaFramework.RiaDiagram.Handler;
+	using Ixtevo.RiaFramework.RiaDiagramEnums;
+	using Ixtevo.RiaFramework.RiaViewModel;
+	using Ixtevo.RiaFramework.RiaViewModel.Handler;
+	using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+	using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Extensions;
+	using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
+
+	/// <summary>
+	/// Zustandsmaschine, die einen AddInternalBlockDiagramSatisfiesReqLink erzeugt.
+	/// </summary>
+	[AddEdgeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.InternalBlockDiagramWindowModel", "AdditionalEdges")]
+	public class AddInternalBlockDiagramSatisfiesReqLinkStateMachine : AddEdgeStateMachine<InternalBlockDiagramSatisfiesReqLinkViewModel>
+	{
+		#region Properties (1) 
+
+		/// <summary>
+		/// Gibt die Art der Kantenverbindung an.
+		/// </summary>
+		protected override EdgeJoinConstraintKind EdgeJoinConstraint
+		{
+			// Links may only be drawn from the part to the requirement, never in the opposite
+			// direction.
+			get { return EdgeJoinConstraintKind.OnlyLeftToRight; }
+		}
+
+		#endregion Properties 
+
+		#region Methods (4) 
+
+		/// <summary>
+		/// Erzeugt eine neue Kante mit den Source und Target Nodes.
+		/// </summary>
+		/// <param name="targetNode">Der Ziel Knoten.</param>
+		protected override void CreateEdge(GraphNodeViewModel targetNode)
+		{
+			InternalBlockDiagramSatisfiesReqLinkSemanticViewModel semantic = new InternalBlockDiagramSatisfiesReqLinkSemanticViewModel();
+			// The semantic element is initialised with the source part's id, and the part and
+			// requirement ids become its two ends.
+			semantic.InitNew(this.SourceNode.SemanticElementId);
+			semantic.ElementId = this.SourceNode.SemanticElementId;
+			semantic.RequirementId = targetNode.SemanticElementId;
+			semantic.Name = "";
+			// The semantic element is assigned through SemanticElement here, unlike the block
+			// diagram link, which uses SatisfiesReqRship.
+			this.TmpEdgeViewModel.SemanticElement = semantic;
+
+			// All three labels are shown on internal block diagram links, while the block diagram
+			// variant hides the end labels.
+			this.TmpEdgeViewModel.IsSourceLabelVisible = true;
+			this.TmpEdgeViewModel.IsTargetLabelVisible = true;
+			this.TmpEdgeViewModel.IsEdgeLabelVisible = true;
+
+			this.ParentDiagram.RoutingStrategy.InitAllLabels(this.TmpEdgeViewModel);
+
+			try
+			{
+				// The try/finally makes sure the temporary edge is cleared and the cursor reset
+				// even if Save throws.
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyHourglass, typeof(InternalBlockDiagramSatisfiesReqLinkViewModel));
+				this.Save();
+			}
+			finally
+			{
+				this.ClearTempViewModels();
+				ViewModelService.CursorService.ResetOverrideCursor();
+			}
+		}
+
+		/// <summary>
+		/// Ermittelt, ob der Knoten als Source-Knoten in Frage kommt.
+		/// </summary>
+		/// <param name="sourceNode">Der Quellknoten.</param>
+		/// <returns>True falls der Quellknoten ein PartNodeViewModel ist.</returns>
+		protected override bool CanHaveAsSourceNode(GraphNodeViewModel sourceNode)
+		{
+			string sourceType = sourceNode.GetType().FullName;
+
+			bool canHaveAsSourceNode = false;
+
+			// The exact runtime type name is compared, so only part nodes qualify as sources, not
+			// their subclasses.
+			if (sourceType == "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.PartNodeViewModel")
+			{
+				canHaveAsSourceNode = true;
+			}
+
+			return canHaveAsSourceNode;
+		}
+
+		/// <summary>
+		/// Ermittelt, ob der Knoten als Target-Knoten in Frage kommt.
+		/// </summary>
+		/// <param name="sourceNode">Der Quellknoten.</param>
+		/// <param name="targetNode">Der Zielknoten.</param>
+		/// <returns>True falls der Zielknoten ein RequirementNodeViewModel ist und noch keine solche Kante existiert.</returns>
+		protected override bool CanHaveAsTargetNodeForSourceNode(GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
+		{
+			string targetType = targetNode.GetType().FullName;
+			string sourceType = sourceNode.GetType().FullName;
+
+			bool canHaveAsTargetNode = false;
+
+			canHaveAsTargetNode = targetType == "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementNodeViewModel";
+
+			if (!canHaveAsTargetNode)
+			{
+				return false;
+			}
+
+			// A part cannot be linked to itself, and duplicates are refused both as direct edges
+			// and as semantic relationships.
+			if (sourceNode.IsSameNode(targetNode, true))
+			{
+				return false;
+			}
+
+			if (this.ContextEdges.ExistsSimpleEdgeBetweenNodes<InternalBlockDiagramSatisfiesReqLinkViewModel>(sourceNode, targetNode))
+			{
+				return false;
+			}
+
+			if (this.ContextEdges.ContainsEdgeWithSemanticRelationshipToTargetNode<InternalBlockDiagramSatisfiesReqLinkViewModel>(sourceNode, targetNode, this.DiagramNodes, this.PotentialTargetNodeCache))
+			{
+				return false;
+			}
+
+			return canHaveAsTargetNode;
+		}
+		/// <inheritdoc />
+		public override bool HasRightToCreateSemanticElement()
+		{
+			// This checks the same satisfies relationship create right as the block and use case
+			// variants.
+			return ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.SatisfiesReqRship", null);
+		}
+		#endregion Methods 
+	}
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
+using Ixtevo.RiaFramework.RiaDiagram;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaServiceInterface;
+using Ixtevo.RiaFramework.RiaTreeQueryViewModels;
+using Ixtevo.RiaFramework.RiaTreeQueryViewDatas;
+using Ixtevo.RiaFramework.RiaTreeQueryCommands;
+using Ixtevo.RiaFramework.RiaFormsViewModels;
+using Ixtevo.RiaFramework.RiaQueryViewModels;
+using Ixtevo.RiaFramework.RiaQueryViewDatas;
+using Ixtevo.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Common.AnalysisCoreConstants;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
+{
+	[Ixtevo.RiaFramework.RiaViewModel.ViewModelAttribute(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.RequirementContainsLinkSimpleViewData))]
+	public class RequirementContainsLinkSimpleViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
+	{
+		private string _waypointsAsString;
+		private EdgeJoinKind _currentEdgeJoinKind;
+		private string _stereoTypeName;
+		private Ixtevo.RiaFramework.RiaViewData.EntityId _stereoTypeId;
+		private Ixtevo.RiaFramework.RiaViewData.EntityId _containsReqRshipId;
+
+		#region construction and destruction
+
+		public RequirementContainsLinkSimpleViewModel()
+		{
+			// Raises the change for WaypointsAsArray whenever the string form changes, since the
+			// array is computed on each read.
+			PropertyChanged += (sender, e) =>
+				{
+					if (e.PropertyName == "WaypointsAsString")
+					{
+						FirePropertyChanged("WaypointsAsArray");
+					}
+				};
+		}
+
+		#endregion construction and destruction
+
+		#region public properties
+
+		public string WaypointsAsString
+		{
+			get { return _waypointsAsString; }
+			internal set
+			{
+				if (_waypointsAsString != value)
+				{
+					_waypointsAsString = value;
+					FirePropertyChanged("WaypointsAsString");
+				}
+			}
+		}
+		public Position[] WaypointsAsArray
+		{
+			get
+			{
+				// Null gives an empty route, as does a string of only spaces.
+				if (WaypointsAsString == null)
+				{
+					return new Position[0];
+				}
+
+				// Expected form is space-separated "x,y" pairs, for example "10,20 30.5,40" gives
+				// two points.
+				var a = WaypointsAsString.Split(new[] {" "}, StringSplitOptions.RemoveEmptyEntries);
+				var aLength = a.Length;
+				var result = new Position[aLength];
+				for (var i = 0; i < aLength; i++)
+				{
+					// Fewer than two numbers in a point throws IndexOutOfRangeException;
+					// non-numeric text throws FormatException.
+					var an = a[i].Split(new[] {","}, StringSplitOptions.RemoveEmptyEntries);
+
+					// Invariant culture keeps '.' as the decimal mark under any locale.
+					result[i] = new Position(Convert.ToDouble(an[0], CultureInfo.InvariantCulture),
+						Convert.ToDouble(an[1], CultureInfo.InvariantCulture));
+				}
+				return result;
+			}
+		}
+		public EdgeJoinKind CurrentEdgeJoinKind
+		{
+			get { return _currentEdgeJoinKind; }
+			internal set
+			{
+				if (_currentEdgeJoinKind != value)
+				{
+					_currentEdgeJoinKind = value;
+					FirePropertyChanged("CurrentEdgeJoinKind");
+				}
+			}
+		}
+		public string StereoTypeName
+		{
+			get { return _stereoTypeName; }
+			internal set
+			{
+				if (_stereoTypeName != value)
+				{
+					_stereoTypeName = value;
+					FirePropertyChanged("StereoTypeName");
+				}
+			}
+		}
+		public Ixtevo.RiaFramework.RiaViewData.EntityId StereoTypeId
+		{
+			get { return _stereoTypeId; }
+			internal set
+			{
+				var oldValue = _stereoTypeId;
+				_stereoTypeId = value;
+				// Ids are compared ignoring version, so a new version of the same entity raises no
+				// change event, though the stored id is replaced.
+				if ((oldValue == null && _stereoTypeId != null) || ((oldValue != null) && (!oldValue.EqualsIgnoreVersion(_stereoTypeId))))
+				{
+					FirePropertyChanged("StereoTypeId");
+				}
+			}
+		}
+		public Ixtevo.RiaFramework.RiaViewData.EntityId ContainsReqRshipId
+		{
+			get { return _containsReqRshipId; }
+			private set
+			{
+				var oldValue = _containsReqRshipId;
+				_containsReqRshipId = value;
+				if ((oldValue == null && _containsReqRshipId != null) || ((oldValue != null) && (!oldValue.EqualsIgnoreVersion(_containsReqRshipId))))
+				{
+					FirePropertyChanged("ContainsReqRshipId");
+				}
+			}
+		}
+
+		#endregion public properties
+
+		#region public functions
+
+		protected override void CopyFromViewData(Ixtevo.RiaFramework.RiaViewData.ViewData viewData)
+		{
+			var specificViewData = (RequirementContainsLinkSimpleViewData) viewData;
+			StereoTypeName = specificViewData.StereoTypeName;
+			StereoTypeId = specificViewData.StereoTypeId;
+			WaypointsAsString = specificViewData.WaypointsAsString;
+			CurrentEdgeJoinKind = specificViewData.CurrentEdgeJoinKind;
+			ContainsReqRshipId = specificViewData.ContainsReqRshipId;
+		}
+
+		/// <summary>
+		/// Entities whose changes should refresh this link; null ids are left out.
+		/// </summary>
+		protected override IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
+		{
+			if (EntityId != null)
+			{
+				yield return EntityId;
+			}
+			if (StereoTypeId != null)
+			{
+				yield return StereoTypeId;
+			}
+			if (ContainsReqRshipId != null)
+			{
+				yield return ContainsReqRshipId;
+			}
+		}
+
+		#endregion public functions
+	}
+}

@@ -1,0 +1,192 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
+{
+	/// <summary>
+	/// View model for the actor history dialog, filled from ActorHistoryDialogData. It holds the
+	/// name, status flags and the history entries.
+	/// </summary>
+	[ViewModelAttribute(typeof(ActorHistoryDialogData))]
+	public class ActorHistoryDialogModel
+		: Ixtevo.RiaFramework.RiaViewModel.ViewModel
+	{
+		/// <summary>
+		/// The three status setters below always raise PropertyChanged, even when the value is
+		/// unchanged.
+		/// </summary>
+		private bool _operationSucceeded;
+		public System.Boolean OperationSucceeded
+		{
+			get
+			{
+				return _operationSucceeded;
+			}
+			set
+			{
+				_operationSucceeded = value;
+				FirePropertyChanged("OperationSucceeded");
+			}
+		}
+		private bool _operationFailed;
+		public System.Boolean OperationFailed
+		{
+			get
+			{
+				return _operationFailed;
+			}
+			set
+			{
+				_operationFailed = value;
+				FirePropertyChanged("OperationFailed");
+			}
+		}
+		private string _operationStatus;
+		public System.String OperationStatus
+		{
+			get
+			{
+				return _operationStatus;
+			}
+			set
+			{
+				_operationStatus = value;
+				FirePropertyChanged("OperationStatus");
+			}
+		}
+		/// <summary>
+		/// This setter raises PropertyChanged only when the value changes.
+		/// </summary>
+		private bool _isRevisionCommandWorking;
+		public System.Boolean IsRevisionCommandWorking
+		{
+			get
+			{
+				return _isRevisionCommandWorking;
+			}
+			set
+			{
+				if(_isRevisionCommandWorking!=value)
+				{
+					_isRevisionCommandWorking = value;
+					FirePropertyChanged("IsRevisionCommandWorking");
+				}
+			}
+		}
+		/// <summary>
+		/// Backing store for HistoryEntries, which exposes it read-only.
+		/// </summary>
+		private readonly Ixtevo.RiaFramework.RiaViewModel.ViewModelCollection<Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.ActorHistoryEntryModel> _historyEntries = new Ixtevo.RiaFramework.RiaViewModel.ViewModelCollection<Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.ActorHistoryEntryModel>();
+		protected override System.Collections.Generic.List<Ixtevo.RiaFramework.RiaViewModel.ViewModel> GetChildren()
+		{
+			var childrenLinks = base.GetChildren();
+			childrenLinks.AddRange(_historyEntries.Cast<Ixtevo.RiaFramework.RiaViewModel.ViewModel>());
+			return childrenLinks;
+		}
+		protected override void AddChild(Ixtevo.RiaFramework.RiaViewModel.ViewModel childViewModel, string propertyName)
+		{
+			// The name must be exactly "HistoryEntries". A child that is not an
+			// ActorHistoryEntryModel makes the cast throw.
+			if (propertyName == "HistoryEntries")
+			{
+			    _historyEntries.Add((Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.ActorHistoryEntryModel)(childViewModel));
+			}
+			else
+			{
+			    base.AddChild(childViewModel, propertyName);
+			}
+			// Every added child gets this dialog as its parent, whichever branch ran.
+			childViewModel.SetParentViewModel(this);
+		}
+		protected override void CopyFromViewData(ViewData viewData)
+		{
+			// Throws InvalidCastException if the view data is not ActorHistoryDialogData.
+			var viewDataCasted = (ActorHistoryDialogData)viewData;
+			Name = viewDataCasted.Name;
+			_historyEntries.CopyFromViewDataCollection(this, viewDataCasted.HistoryEntries);
+		}
+		protected override System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
+		{
+			// No EntityId means nothing is observed.
+			if (this.EntityId != null)		yield return this.EntityId;
+		}
+	    
+	    /// <summary>
+	    /// History entries for this model.
+	    /// </summary>
+		public ReadOnlyObservableCollection<ActorHistoryEntryModel> HistoryEntries { get; private set; }
+		
+		
+	    /// <summary>
+	    /// Initializes a new instance of the ActorHistoryDialogModel class.
+	    /// </summary>
+		public ActorHistoryDialogModel()
+		{
+		    // A read-only wrapper that reflects every later change to _historyEntries.
+		    HistoryEntries =
+		        new ReadOnlyObservableCollection<ActorHistoryEntryModel>(_historyEntries);
+		}
+		
+		/// <summary>
+		/// Create new model for HistoryEntries collection.
+		/// </summary>
+		/// <param name="localInitialization">if true, the new model is localInitialized.</param>
+		/// <returns>The new model.</returns>
+		public ActorHistoryEntryModel CreateItemInHistoryEntries(bool localInitialization)
+		{
+		    ActorHistoryEntryModel childModel;
+		    // With local initialization, the entry shares this dialog's EntityId. Otherwise
+		    // ViewModelService creates the entry.
+		    if (localInitialization)
+		    {
+		        childModel = new ActorHistoryEntryModel();
+		        childModel.InitNew(EntityId, this);
+		    }
+		    else
+		    {
+		        childModel = (ActorHistoryEntryModel)ViewModelService.InitViewModel<ActorHistoryEntryModel>(this, 0, null);
+		    }
+		    // The entry is added only after initialization, so the collection never holds an
+		    // uninitialized entry.
+		    _historyEntries.Add(this, childModel);
+		    return childModel;
+		}
+		
+		/// <summary>
+		/// Remove an item from HistoryEntries collection.
+		/// </summary>
+		/// <param name="item">the item to be removed.</param>
+		public void RemoveItemFromHistoryEntries(ActorHistoryEntryModel item)
+		{
+		    _historyEntries.Remove(item);
+		}
+		
+	    #region Forms ILS Properties
+	
+	    public string Name
+		{
+		    get
+		    {
+		        return _name;
+		    }
+		    // Settable only inside this assembly. PropertyChanged fires only on an actual change.
+		    internal set
+		    {
+		        if (_name != value)
+		        {
+		            _name = value;
+		            FirePropertyChanged("Name");
+		        }
+		    }
+		}
+		private string _name;
+	#endregion
+	}
+}

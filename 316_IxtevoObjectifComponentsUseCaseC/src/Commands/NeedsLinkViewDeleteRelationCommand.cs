@@ -1,0 +1,109 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
+{
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+    using Ixtevo.RiaFramework.RiaViewData;
+    using Ixtevo.RiaFramework.RiaViewModel;
+    using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+    /// <summary>
+    /// Deletes the needs relation.
+    /// </summary>
+    [CommandPosition(1000)]
+    public class NeedsLinkViewDeleteRelationCommand : DeleteViewCmd<NeedsLinkViewModel>
+    {
+        /// <summary>
+        /// Gets a value indicating whether [get execute asynchronous].
+        /// </summary>
+        /// <param name="contextViewModel">The context view model.</param>
+        /// <returns><c>true</c> if ok; otherwise <c>false</c>.</returns>
+        protected override bool GetExecuteAsync(NeedsLinkViewModel contextViewModel)
+        {
+            // Asynchronous execution is decided by the base class; the same flag is later passed
+            // into DeleteViewModel.
+            return base.GetExecuteAsync(contextViewModel);
+        }
+
+        /// <summary>Determines whether this instance can execute the specified context view model.</summary>
+        /// <param name="contextViewModel">The context view model.</param>
+        /// <returns>
+        ///   <c>true</c> if this instance can execute the specified context view model; otherwise, <c>false</c>.</returns>
+        public override bool CanExecute(NeedsLinkViewModel contextViewModel)
+        {
+            return base.CanExecute(contextViewModel);
+        }
+
+        /// <summary>
+        /// Gets the confirmation message caption
+        /// </summary>
+        /// <param name="contextViewModel">
+        /// The context view model.
+        /// </param>
+        /// <param name="contextView">
+        /// The view object.
+        /// </param>
+        /// <returns>The <see cref="string"/>.</returns>
+        protected override string GetConfirmCaption(NeedsLinkViewModel contextViewModel, object contextView)
+        {
+            // A result starting with "@" is treated as an unresolved localization key, so the
+            // caption falls back to built-in English text.
+            string confirmCaption = (string)LocalizationService.Localize("NeedsLinkViewDeleteRelationCommand_ConfirmCaption");
+            if (confirmCaption.StartsWith("@"))
+            {
+                confirmCaption = "Delete element";
+            }
+
+            return confirmCaption;
+        }
+
+        /// <summary>
+        /// Gets the confirmation message question
+        /// </summary>
+        /// <param name="contextViewModel">
+        /// The context view model.
+        /// </param>
+        /// <param name="contextView">
+        /// The view object.
+        /// </param>
+        /// <returns>The <see cref="string"/>.</returns>
+        protected override string GetConfirmQuestion(NeedsLinkViewModel contextViewModel, object contextView)
+        {
+            string confirmQuestion = (string)LocalizationService.Localize("NeedsLinkViewDeleteRelationCommand_ConfirmQuestion");
+            // An unresolved key falls back to an English question with one {0} placeholder for the
+            // relationship name.
+            if (confirmQuestion.StartsWith("@"))
+            {
+                confirmQuestion = "Are you sure you want to delete {0}?";
+            }
+
+            // The name is read from NeedsRship, so the link must still have its relationship when
+            // the prompt is built; extra placeholders in the localized text make string.Format
+            // throw.
+            return string.Format(confirmQuestion, contextViewModel.NeedsRship.NeedsRshipName);
+        }
+
+        /// <summary>
+        /// Deletes the item specified
+        /// </summary>
+        /// <param name="contextViewModel">
+        /// The context view model.
+        /// </param>
+        /// <param name="contextView">
+        /// The view.
+        /// </param>
+        public override void Execute(NeedsLinkViewModel contextViewModel, object contextView)
+        {
+            base.Execute(contextViewModel, contextView);
+        }
+
+        /// <summary>The delete view model.</summary>
+        /// <param name="contextViewModel">The context view model.</param>
+        /// <param name="executeAsync">The execute async.</param>
+        public override void DeleteViewModel(NeedsLinkViewModel contextViewModel, bool executeAsync)
+        {
+            // Deletes the underlying NeedsRship rather than the link view model, so the relation
+            // is removed from the model and not only from this diagram.
+            ViewModelService.DeleteViewModel(contextViewModel.NeedsRship, executeAsync);
+        }
+    }
+}

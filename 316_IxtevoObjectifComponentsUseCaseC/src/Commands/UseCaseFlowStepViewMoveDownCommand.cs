@@ -1,0 +1,19 @@
+using System;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
+{
+    /// <summary>
+    /// Shown as a command, but running it always throws NotSupportedException.
+    /// </summary>
+    [CommandPosition(1100)]
+    [CommandRequiredAccessRight(AccessKind.Command)]
+    public class UseCaseFlowStepViewMoveDownCommand : ViewModelCommand<UseCaseFlowStepViewModel>
+    {
+        public override void Execute(UseCaseFlowStepViewModel contextViewModel, object contextView)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

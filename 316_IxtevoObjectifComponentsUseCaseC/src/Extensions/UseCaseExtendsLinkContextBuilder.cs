@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.RiaFramework.RiaDiagram;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensions
+{
+	/// <summary>
+	/// Registers this builder for use-case diagram windows by the window model's full type name, so
+	/// renaming that type breaks the match.
+	/// </summary>
+	[AddEdgeDiagramContext("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseDiagramWindowModel")]
+	public class UseCaseExtendsLinkContextBuilder : DiagramEdgeContextBuilder<UseCaseExtendsLinkSingleSemanticViewModel>
+	{
+		public override GraphEdgeViewModel BuildEdgeForSemanticElementId(DiagramViewModel diagram,
+			GraphNodeViewModel contextNode, GraphNodeViewModel otherNode, string directionName, EntityId semanticElementId)
+		{
+			switch(directionName)
+			{
+				case "ExtendingRelationships":
+					// For "ExtendingRelationships" the other node is the source and the context
+					// node the target; "ExtendedRelationships" swaps them. Swapping reverses the
+					// drawn arrow.
+					return BuildUseCaseExtendsLink(diagram, otherNode, contextNode,
+														  semanticElementId);
+				case "ExtendedRelationships":
+					return BuildUseCaseExtendsLink(diagram, contextNode, otherNode,
+														  semanticElementId);
+				default:
+					// Only the two direction names above are handled; any other name, including
+					// null, throws.
+					throw new ContextBuilderException(
+						$"Unknown direction name '{directionName}'.");
+			}
+		}
+
+
+		private GraphEdgeViewModel BuildUseCaseExtendsLink(DiagramViewModel diagram,
+																  GraphNodeViewModel sourceNode,
+																  GraphNodeViewModel targetNode,
+																  EntityId semanticElementId)
+		{
+			// Only works on a UseCaseDiagramWindowModel; other diagram types throw an invalid
+			// cast.
+			var link = ((UseCaseDiagramWindowModel)diagram).CreateItemInUseCaseExtendsLinks(true);
+			link.ExtendsRelationship = new UseCaseExtendsLinkSingleSemanticViewModel();
+			link.ExtendsRelationship.Init(semanticElementId, null);
+			link.ExtendsRelationship.IsQueryOnly = true;
+			// A node without an EntityId is tied to the link by its IntermediaryId; only one of
+			// the two ids is set.
+			if(sourceNode.EntityId != null)
+			{
+				link.SourceNodeId = sourceNode.EntityId;
+			}
+			else
+			{
+				link.SourceNodeIntermediaryId = sourceNode.IntermediaryId;
+			}
+
+			if(targetNode.EntityId != null)
+			{
+				link.TargetNodeId = targetNode.EntityId;
+			}
+			else
+			{
+				link.TargetNodeIntermediaryId = targetNode.IntermediaryId;
+			}
+
+			link.IsEdgeLabelVisible = true;
+			link.IsSourceLabelVisible = true;
+			link.IsTargetLabelVisible = true;
+			return link;
+		}
+
+
+		public override IEnumerable<GraphNodeViewModel> FindContextNodes(DiagramViewModel diagram,
+			string directionName, EntityId relationshipId, EntityId contextElementEntityId,
+			GraphNodeViewModel contextNode)
+		{
+			var usecaseDiagram = (UseCaseDiagramWindowModel)diagram;
+			switch(directionName)
+			{
+				case "ExtendingRelationships":
+					// Argument order must match the source and target roles used when building the
+					// link, or existing links will not be found and duplicates get offered.
+					return
+						usecaseDiagram.UseCaseNodes.Where(
+							   useCaseNode =>
+								   useCaseNode.UseCase.EntityId.EqualsIgnoreVersion(
+									   contextElementEntityId) &&
+								   !UseCaseExtendsLinkExists(diagram,
+																	relationshipId,
+																	useCaseNode,
+																	contextNode))
+									   .OfType<GraphNodeViewModel>();
+				case "ExtendedRelationships":
+					return
+						usecaseDiagram.UseCaseNodes.Where(
+							   useCaseNode =>
+								   useCaseNode.UseCase.EntityId.EqualsIgnoreVersion(
+									   contextElementEntityId) &&
+								   !UseCaseExtendsLinkExists(diagram,
+																	relationshipId, contextNode,
+																	useCaseNode))
+									   .OfType<GraphNodeViewModel>();
+				default:
+					throw new ContextBuilderException(
+						$"Unknown direction name '{directionName}'.");
+			}
+		}
+
+
+		private bool UseCaseExtendsLinkExists(DiagramViewModel diagram,
+													 EntityId relationshipEntityId,
+													 GraphNodeViewModel sourceNode,
+													 GraphNodeViewModel targetNode)
+		{
+			// Ids are compared ignoring version, so a link to an older version of the same
+			// relation or node still counts as existing.
+			return ((UseCaseDiagramWindowModel)diagram).UseCaseExtendsLinks.Any(
+				link =>
+					((ViewModel)link.ExtendsRelationship).EntityId.EqualsIgnoreVersion(
+						relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(
+						((ViewModel)sourceNode).EntityId) &&
+					link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
+{
+	// Source file for <<ViewModel>> PersonaScenSpecializeUseCaseLinkViewModel - this source file is generated only if it doesn't exist - feel free to change/customize
+	
+	
+	
+	
+}

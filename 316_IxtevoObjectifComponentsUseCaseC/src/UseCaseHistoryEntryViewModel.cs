@@ -1,0 +1,5 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
+{
+	// Source file for <<ViewModel>> UseCaseHistoryEntryViewModel - this source file is generated only if it doesn't exist - feel free to change/customize
+	
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+using log4net;
+using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
+
+namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_42_To_43
+{
+    using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUpgrades;
+
+    /// <summary>
+    /// Upgrade 'Ixtevo_PL' from Schema Version 42 to 43.
+    /// </summary>
+    public class Upgrade : UpgradeBase
+    {
+        private static readonly ILog _logger = LogManager.GetLogger(typeof(Upgrade));
+
+        /// <summary>
+        /// Each name is joined to this class's namespace and the "SqlScripts" folder to form the
+        /// manifest resource name, so the file must be embedded under exactly that path and casing.
+        /// </summary>
+        private string[] ScriptFileNames = { "ixteVo_PL-42-43.sql" };
+
+        public override bool CheckPrerequisites(SqlSession sqlSession)
+        {
+            return true;
+        }
+
+        public override void UpgradeDatabase(SqlSession sqlSession)
+        {
+            // The target version is always the supported version plus one, so this step takes a
+            // version 42 schema to 43.
+            _logger.Info(string.Format("Starting Upgrade from Schem Version {0} to {1}", SupportedDatabaseSchemaVersion, SupportedDatabaseSchemaVersion + 1));
+
+            var packageType = typeof(Upgrade);
+
+            if (string.IsNullOrEmpty(packageType.Namespace))
+            {
+                throw new Exception(string.Format("Upgrade 'Ixtevo_PL' from Schema Version {0} to {1} failed. Error: Can't get embedded scripts.", SupportedDatabaseSchemaVersion, SupportedDatabaseSchemaVersion + 1));
+            }
+
+            // The second-level stereotype is registered before the scripts run, taking two
+            // identifiers in addition to its name and entity type; moving this call after the loop
+            // changes that order.
+            StereoTypeUpgrade.CreateSecondLevelStereoType(
+              sqlSession,
+              "ActivityPort",
+              "Ixtevo.Objectif.Components.EntityComponent.Entities.ActivityPort",
+              "60ece68f-9ea5-478e-b57b-4734eaacb945",
+              "a9f44863-5bb8-4ed5-9c83-e42bf090b4d2");
+
+            foreach (var scriptFileName in ScriptFileNames)
+            {
+                // Example: "<namespace>.SqlScripts.ixteVo_PL-42-43.sql".
+                var scriptResourceName = string.Format("{0}.SqlScripts.{1}", packageType.Namespace, scriptFileName);
+
+                _logger.Info("Getting embedded Script Resources...");
+                using (var scriptStream = packageType.Assembly.GetManifestResourceStream(scriptResourceName))
+                {
+                    // A null stream means the resource was not embedded or its name differs; the
+                    // stereotype created above is already written in the session at this point.
+                    if (scriptStream == null)
+                    {
+                        throw new Exception(string.Format("Could not find {0} Script Resource.", scriptResourceName));
+                    }
+
+                    _logger.Info("Execute Script...");
+                    using (var reader = new StreamReader(scriptStream))
+                    {
+                        var scriptText = reader.ReadToEnd();
+                        // Scripts run in array order against the caller's session.
+                        DatabaseActions.ExecuteSqlScriptAction(sqlSession, scriptText);
+                    }
+                }
+            }
+
+            _logger.Info(string.Format("Upgrade from Schem Version {0} to {1} finished successfully.", SupportedDatabaseSchemaVersion, SupportedDatabaseSchemaVersion + 1));
+        }
+
+        public override string SupportedDatabaseSchemaName
+        {
+            get { return "ixteVo_PL"; }
+        }
+
+        public override long SupportedDatabaseSchemaVersion
+        {
+            get { return 42; }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using System.Windows.Data;
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
+{
+    public class AccessRightToTextConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // A non-AccessRight value throws InvalidCastException here; an unmatched enum value is
+            // returned unchanged.
+            AccessRight accessRight = (AccessRight)value;
+            switch (accessRight) {
+                // none is shown as "default".
+                case AccessRight.none: return "default";
+                case AccessRight.@internal: return "internal";
+                case AccessRight.@private: return "private";
+                case AccessRight.@protected: return "protected";
+                case AccessRight.protectedInternal: return "protected internal";
+                case AccessRight.@public: return "public";
+                case AccessRight.undefined: return "undefined";
+            }
+            return value;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
+using System;
+using System.Linq;
+using System.Windows.Data;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
+{
+    public class TrimUserNameConverter : IValueConverter
+    {
+        public static TrimUserNameConverter Instance = new TrimUserNameConverter();
+
+        /// <summary>
+        /// Builds initials from the first letter of the first and last space-separated words. For
+        /// example, "jane van doe" gives "JD" and "jane" gives "J".
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var text = (string)value;
+            if (string.IsNullOrEmpty(text))
+            {
+                return Binding.DoNothing;
+            }
+            // A leading space or a double space yields an empty word, and First() on it throws.
+            var words = text.Split(' ');
+            return (words.Length > 1 ? string.Format("{0}{1}", words.First().First(), words.Last().First()) : words.First().First().ToString()).ToUpper();
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

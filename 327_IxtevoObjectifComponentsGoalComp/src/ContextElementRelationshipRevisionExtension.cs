@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
+using Ixtevo.RiaFramework.RiaServices;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
+{
+
+	/// <summary>
+	/// Extension methods that return saved versions of a ContextElementRelationship link, keeping
+	/// only versions with the ContextElementRelationship subtype name.
+	/// </summary>
+	public static class ContextElementRelationshipRevisionExtension
+	{
+
+		/// <summary>
+		/// Returns the link version at the given revision point, or null when none exists or the
+		/// subtype differs.
+		/// </summary>
+		public static ContextElementRelationshipRevision GetRevisionByRevisionPointId(this ContextElementRelationship wrapper, RiaSession session, long revisionPointId)
+		{
+
+			if (wrapper == null)
+			{
+				throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+			}
+
+			if (session == null)
+			{
+				throw new ArgumentException("RiaSession cannot be null.", "session");
+			}
+
+			// Zero counts as an unset revision point and is rejected.
+			if (revisionPointId == 0)
+			{
+				throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
+			}
+
+			IDomainDependencyRevision elementRevision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+
+			// Only an exact full-name match on the subtype is accepted; other link kinds give
+			// null.
+			if (elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextElementRelationship")
+			{
+				return new ContextElementRelationshipRevision(session, elementRevision);
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Returns ContextElementRelationship versions within the time range; the list may be empty
+		/// but is never null.
+		/// </summary>
+		public static IList<ContextElementRelationshipRevision> GetRevisionsByRevisionTime(this ContextElementRelationship wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime) 
+		{
+
+			if (wrapper == null)
+			{ 
+				throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+			}
+
+			if (session == null)
+			{
+				throw new ArgumentException("RiaSession cannot be null.", "session");
+			}
+
+			// Equal start and end times are allowed.
+			if (startRevisionTime > endRevisionTime)
+			{
+				throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+			}
+
+			IList<ContextElementRelationshipRevision> revisions = new List<ContextElementRelationshipRevision>();
+
+			// With no underlying instance, the empty list is returned.
+			if (wrapper.Instance == null)
+			{ 
+				return revisions;
+			}
+
+			foreach (IDomainDependencyRevision revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextElementRelationship"))
+			{
+				revisions.Add(new ContextElementRelationshipRevision(session, revision));
+			}
+
+			return revisions;
+		}
+
+	}
+}

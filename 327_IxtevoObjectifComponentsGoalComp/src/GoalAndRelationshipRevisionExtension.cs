@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.RiaFramework.RiaServices;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
+{
+    public static class GoalAndRelationshipRevisionExtension
+    {
+        /// <summary>
+        /// Returns this relationship as it was at the given revision point. Returns null when no
+        /// revision exists there or when the revision has another subtype.
+        /// </summary>
+        public static GoalAndRelationshipRevision GetRevisionByRevisionPointId(this Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship wrapper, RiaSession session, long revisionPointId)
+        {
+            if (wrapper == null)
+            {
+                throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+            }
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            // Zero means the revision point is not set, so it is rejected before any query.
+            if (revisionPointId == 0)
+            {
+                throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
+            }
+            var result = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+            // The subtype name is read straight from the result, with no cast to a diagram
+            // revision.
+            if (result != null && result.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship")
+            {
+                return new GoalAndRelationshipRevision(session, result);
+            } 
+            return null;
+        }
+
+        /// <summary>
+        /// Collects every relationship revision between the two times. Equal times are accepted; a
+        /// start after the end throws.
+        /// </summary>
+        public static IList<GoalAndRelationshipRevision> GetRevisionsByRevisionTime(this Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
+        {
+            if (wrapper == null)
+            {
+                throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+            }
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            if (startRevisionTime > endRevisionTime)
+            {
+                throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+            }
+            IList<GoalAndRelationshipRevision> result = new List<GoalAndRelationshipRevision>();
+            // With no instance the caller gets an empty list, never null.
+            if (wrapper.Instance == null)
+            {
+                return result;
+            }
+            // Only revisions whose subtype is GoalAndRelationship are wrapped, in the order the
+            // query returns them.
+            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship"))
+            {
+                result.Add(new GoalAndRelationshipRevision(session, el));
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.RiaFramework.RiaServices;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
+{
+    public static class GoalNodeRevisionExtension
+    {
+        /// <summary>
+        /// Returns this node as it was at the given revision point. Returns null when no revision
+        /// exists there or when the revision has another subtype.
+        /// </summary>
+        public static GoalNodeRevision GetRevisionByRevisionPointId(this Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalNode wrapper, RiaSession session, long revisionPointId)
+        {
+            if (wrapper == null)
+            {
+                throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+            }
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            // Zero means the revision point is not set, so it is rejected before any query.
+            if (revisionPointId == 0)
+            {
+                throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
+            }
+            var result = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+            // The subtype check stops a revision of another element type from being wrapped as a
+            // goal node.
+            if (result != null && ((IDiagramElementRevision)result).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalNode")
+            {
+                return new GoalNodeRevision(session, result);
+            } 
+            return null;
+        }
+
+        /// <summary>
+        /// Collects every goal node revision between the two times. Equal times are accepted; a
+        /// start after the end throws.
+        /// </summary>
+        public static IList<GoalNodeRevision> GetRevisionsByRevisionTime(this Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalNode wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
+        {
+            if (wrapper == null)
+            {
+                throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+            }
+            if (session == null)
+            {
+                throw new ArgumentException("RiaSession cannot be null.", "session");
+            }
+            if (startRevisionTime > endRevisionTime)
+            {
+                throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+            }
+            IList<GoalNodeRevision> result = new List<GoalNodeRevision>();
+            // With no instance the caller gets an empty list, never null.
+            if (wrapper.Instance == null)
+            {
+                return result;
+            }
+            // Revisions of other subtypes are skipped, and the order of the underlying query is
+            // kept.
+            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalNode"))
+            {
+                result.Add(new GoalNodeRevision(session, el));
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
+{
+	#pragma warning disable 1591
+	public static class GoalRevisionHistoryExtension
+	{
+		
+		/// <summary>
+		/// Returns the goal revisions in the time range, keeping only entries whose subtype is
+		/// Goal.
+		/// </summary>
+		public static IList<GoalRevision> GetRevisionsByRevisionTime(this GoalRevision wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
+		{
+			if (wrapper == null)
+			{ 
+				throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+			}
+			if (session == null)
+			{
+				throw new ArgumentException("RiaSession cannot be null.", "session");
+			}
+			// Equal bounds are accepted; only start after end throws.
+			if (startRevisionTime > endRevisionTime)
+			{
+				throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+			}
+			IList<GoalRevision> revisions = new List<GoalRevision>();
+			// Without an instance the result is an empty list, not null.
+			if(wrapper.Instance == null)
+			{
+				return revisions;
+			}
+			IList<IDomainElementRevision> entities =  wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime)
+									.Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")
+									.ToList();
+			
+			foreach(var item in entities)
+			{
+				revisions.Add(new GoalRevision(session, item));
+			}
+			return revisions;
+		}
+		
+	}
+	#pragma warning restore 1591
+}

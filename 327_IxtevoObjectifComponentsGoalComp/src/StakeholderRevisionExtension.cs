@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
+using Ixtevo.RiaFramework.RiaServices;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
+{
+
+	/// <summary>
+	/// Extension methods that return saved versions of a Stakeholder, keeping only versions whose
+	/// subtype name is the Stakeholder wrapper's full type name.
+	/// </summary>
+	public static class StakeholderRevisionExtension
+	{
+
+		/// <summary>
+		/// Returns the version at the given revision point, or null when none exists or it belongs
+		/// to another subtype.
+		/// </summary>
+		public static StakeholderRevision GetRevisionByRevisionPointId(this Stakeholder wrapper, RiaSession session, long revisionPointId)
+		{
+
+			if (wrapper == null)
+			{
+				throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+			}
+
+			if (session == null)
+			{
+				throw new ArgumentException("RiaSession cannot be null.", "session");
+			}
+
+			// Zero counts as an unset revision point and is rejected.
+			if (revisionPointId == 0)
+			{
+				throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
+			}
+
+			IDomainElementRevision elementRevision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+
+			// The subtype name must match this full name exactly; any other subtype gives null.
+			if (elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")
+			{
+				return new StakeholderRevision(session, elementRevision);
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Returns Stakeholder versions within the time range; the list may be empty but is never
+		/// null.
+		/// </summary>
+		public static IList<StakeholderRevision> GetRevisionsByRevisionTime(this Stakeholder wrapper, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime) 
+		{
+
+			if (wrapper == null)
+			{ 
+				throw new ArgumentException("DomainEntityWrapper cannot be null.", "wrapper");
+			}
+
+			if (session == null)
+			{
+				throw new ArgumentException("RiaSession cannot be null.", "session");
+			}
+
+			// Equal start and end times are allowed.
+			if (startRevisionTime > endRevisionTime)
+			{
+				throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
+			}
+
+			IList<StakeholderRevision> revisions = new List<StakeholderRevision>();
+
+			// With no underlying instance there is nothing to look up, so the empty list is
+			// returned.
+			if (wrapper.Instance == null)
+			{ 
+				return revisions;
+			}
+
+			foreach (IDomainElementRevision revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder"))
+			{
+				revisions.Add(new StakeholderRevision(session, revision));
+			}
+
+			return revisions;
+		}
+
+	}
+}

@@ -1,0 +1,26 @@
+namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
+{
+    using Ixtevo.RiaFramework.RiaAccessScopes;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
+    using RiaFramework.RiaViewModel.Commands;
+
+    /// <summary>
+    /// Behaviour for command that is used to create hyperlink for Query
+    /// </summary>    
+    [CommandPosition(600)]
+    [GenericeCommandForEntityType(typeof(HierarchicalQuery))]
+    [CommandRequiredAccessRight(AccessKind.Handle)]
+    public class HierarchicalQueryCommandsCreateHyperlinkCommand : GenericViewModelCommand
+    {
+
+        /// <summary>
+        /// Handle access on the query is required. The hyperlink is produced by the service's Try
+        /// method for the context entity.
+        /// </summary>
+        public override void Execute(RiaFramework.RiaViewModel.ViewModel contextViewModel, object contextView)
+        {
+            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, null);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
+{
+    /// <summary>
+    /// Saves the query type as a hyperlink and needs save access. No geographical region is passed.
+    /// </summary>
+    [CommandPosition(400)]
+    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryType")]
+    [CommandRequiredAccessRight(AccessKind.Save)]
+    public class QueryTypeCommandsCreateHyperlinkCommand : GenericViewModelCommand
+    {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId,
+                                                              geographicalRegion: null);
+        }
+    }
+}

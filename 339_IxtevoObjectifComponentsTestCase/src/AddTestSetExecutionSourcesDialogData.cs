@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
+
+/// <summary>
+///     ViewData class that forms the basis of the code generation for all semantic components which are derived from
+///     <see cref="ViewData" />. Thus, its values / members affect the target model names and the client-/server communication.
+/// </summary>
+[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
+public class AddTestSetExecutionSourcesDialogData : ViewData
+{
+    /// <summary>
+    /// Same sources view type as the create dialog, but the add dialog carries no properties view.
+    /// </summary>
+    [DataMember]
+    public CreateTestSetExecutionDialogSourcesViewData SourcesView { get; set; }
+
+    [DataMember]
+    public DialogSettingsViewData DialogSettings { get; set; }
+}

@@ -1,0 +1,115 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaViewData;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.PostImportServices
+{
+    /// <summary>
+    /// After a model import or merge, gives newly inserted actors fresh identifiers so they follow
+    /// the numbering of the target project.
+    /// </summary>
+    public class PostImportActorUpdaterService : PostImportServiceBase
+    {
+        /// <summary>
+        /// Executed on the server side only and only if the integrated import service was executed.
+        /// </summary>
+        /// <param name="session">Current RiaSession</param>
+        /// <param name="importContextBase">Current ImportContext</param>
+        /// <returns>True, if import service should update identifers for actors</returns>
+        public override bool CanExecutePostSystemMergeOperation(RiaSession session, ImportContextBase importContextBase)
+        {
+            // Skipped for the merge-save step of a variant merge.
+            if (importContextBase.Configuration.MergeContext == VariantMergeContext.toMergeSave)
+            {
+                return false;
+            }
+
+            switch (importContextBase.Configuration.ImportType)
+            {
+                case ImportType.ProductOrUseCaseLibrary:
+                case ImportType.NetxObjectivProjectDump:
+                    {
+                        return true;
+                    }
+                // Variants are renumbered only when they are imported into a project.
+                case ImportType.ProductVariant:
+                case ImportType.ProjectVariant:
+                    {
+                        return importContextBase.Configuration.IsVariantInProject;
+                    }
+            }
+
+            // Any other import type keeps the imported identifiers.
+            return false;
+        }
+
+        /// <summary>
+        /// Executed on the server side only and only if the integrated import service was executed.
+        /// </summary>
+        /// <param name="session">Current RiaSession</param>
+        /// <param name="importContextBase">The current import context</param>
+        /// <param name="insertedEntities">List of entities that will be inserted into the database</param>
+        /// <param name="updatedEntities">List of entities that will be updated in the database</param>
+        /// <param name="deletedEntities">List of entities that will be deleted from the database</param>
+        public override void ExecutePostSystemMergeOperation(RiaSession session
+                                                          , ImportContextBase importContextBase
+                                                          , IEnumerable<EntityId> insertedEntities
+                                                          , IEnumerable<EntityId> updatedEntities
+                                                          , IEnumerable<EntityId> deletedEntities)
+        {
+            // Only inserted entities are renumbered. Updated and deleted ones keep their
+            // identifiers.
+            UpdateActorIdentifiers(session, insertedEntities);
+        }
+
+        private static void UpdateActorIdentifiers(RiaSession session, IEnumerable<EntityId> insertedEntities)
+        {
+            bool identifierSessionDataInitialized = false;
+
+            var actorsWithIdentifiersUpdated = new HashSet<long>();
+
+            // First pass covers entities inserted as actors. Their ids are remembered so that the
+            // second pass does not renumber them again.
+            foreach (var actorEntityId in insertedEntities.Where(id => id.EntityTypeId == typeof(IActor).FullName).ToList())
+            {
+                var actor = EntityService.QueryEntity<IActor>(session, actorEntityId);
+
+                if (actor != null)
+                {
+                    UpdateActorIdentifier(session, actor, ref identifierSessionDataInitialized);
+                    actorsWithIdentifiersUpdated.Add(actor.Id);
+                }
+            }
+
+            // Second pass covers actors that were inserted only as generic elements and are
+            // recognised by their stored entity type name.
+            foreach (var id in insertedEntities.Where(id => id.EntityTypeId == typeof(IElement).FullName).ToList())
+            {
+                var element = EntityService.QueryEntity<IElement>(session, id);
+
+                if (element != null && !actorsWithIdentifiersUpdated.Contains(element.Id)
+                    && !string.IsNullOrWhiteSpace(element.EntityTypeName) && typeof(IActor).FullName == element.EntityTypeName)
+                {
+                    var actor = new IActor();
+                    UpdateActorIdentifier(session, actor, ref identifierSessionDataInitialized);
+                }
+            }
+        }
+
+
+        private static void UpdateActorIdentifier(RiaSession session, IActor actor, ref bool identifierSessionDataInitialized)
+        {
+            // The stereotype is passed to the generator, so actors with different stereotypes can
+            // receive identifiers from different schemes.
+            actor.Identifier = IdentifierGeneration.GenerateIdentifier(session, actor.StereoType, actor, true);
+            // Saved at once so that the new identifier is part of this import's session.
+            session.SaveOrUpdate(actor);
+        }
+    }
+}

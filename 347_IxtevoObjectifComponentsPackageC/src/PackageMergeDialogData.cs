@@ -1,0 +1,36 @@
+namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas
+{
+    using global::System;
+    using global::System.Runtime.Serialization;
+
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    ///<summary>
+    ///  A PackageMergeDialogData is the DialogData for a PackageMerge element.
+    ///</summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/PackageComponent/PackageViewDatas")]
+    public class PackageMergeDialogData : ViewData
+    {
+        /// <summary>
+        /// Name and Note are free text with no length or null checks here.
+        /// </summary>
+        [DataMember]
+        public String Name { get; set; }
+
+        [DataMember]
+        public String Note { get; set; }
+
+        /// <summary>
+        /// In case of a create operation this represents the parent element and not the element itself.
+        /// </summary>
+        [DataMember]
+        [ViewDataChildView]
+        public Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementViewData Element { get; set; }
+
+        /// <summary>
+        /// Tab layout is carried as an opaque string and is not parsed in this class.
+        /// </summary>
+        [DataMember]
+        public String TabPositionSettings { get; set; }
+    }
+}

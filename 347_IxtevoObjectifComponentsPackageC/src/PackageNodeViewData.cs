@@ -1,0 +1,85 @@
+namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas
+{
+    using Ixtevo.RiaFramework.RiaViewData;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Represents a PackageNode.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/PackageComponent/PackageViewDatas")]
+    public class PackageNodeViewData : ViewData
+    {
+        /// <summary>
+        /// Gets or sets the z index.
+        /// </summary>
+        [DataMember]
+        public long ZIndex { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether is expanded.
+        /// </summary>
+        [DataMember]
+        public bool IsExpanded { get; set; }
+
+        /// <summary>
+        /// Gets or sets the relative compartment heights in the format ";h1;h2;h3".
+        /// </summary>
+        [DataMember]
+        public string RelativeCompartmentHeightsAsString { get; set; }
+
+        /// <summary>
+        /// Gets or sets the width.
+        /// </summary>
+        [DataMember]
+        public double Width { get; set; }
+
+        /// <summary>
+        /// Gets or sets the x-coordinate.
+        /// </summary>
+        [DataMember]
+        public double X { get; set; }
+
+        /// <summary>
+        /// Gets or sets the y-coordinate.
+        /// </summary>
+        [DataMember]
+        public double Y { get; set; }
+
+        /// <summary>
+        /// Gets or sets the height.
+        /// </summary>
+        [DataMember]
+        public double Height { get; set; }
+
+        /// <summary>
+        ///Gets or sets the package node's stereotype id
+        /// </summary>
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        /// <summary>
+        /// The gets or sets the package node's stereotype name.
+        /// </summary>
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        /// <summary>
+        /// Gets or sets the package for package node.
+        /// </summary>
+        [DataMember]
+        [ViewDataChildView]
+        public PackageNodePackageViewData Package { get; set; }
+
+        /// <summary>
+        /// Gets or sets the intermediary id.
+        /// </summary>
+        [DataMember]
+        public string IntermediaryId { get; set; }
+
+        /// <summary>
+        /// Gets or sets the stereotype custom color (if any).
+        /// </summary>
+        [DataMember]
+        public long? StereoTypeCustomColor { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
+{
+    public partial class DependsRelationshipLinkDialog
+    {
+        public DependsRelationshipLinkDialog()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Setting DialogResult closes the modal dialog and reports acceptance to the caller.
+        /// </summary>
+        private void OnOk(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations
+{
+	/// <summary>
+	/// Selects how the database connection authenticates.
+	/// </summary>
+	public enum AuthenticationKind
+	{
+		SqlServerAuthentication,
+		WindowsAuthentication
+	}
+}

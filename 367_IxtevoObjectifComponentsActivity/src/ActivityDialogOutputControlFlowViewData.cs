@@ -1,0 +1,42 @@
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.RiaFramework.RiaViewData;
+using System;
+using System.Runtime.Serialization;
+
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
+{
+    /// <summary>
+    /// Outgoing control flow as seen from the source activity. It mirrors the input type, with
+    /// target fields in place of source fields.
+    /// </summary>
+    [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ActivityComponent/ActivityViewDatas")]
+    public class ActivityDialogOutputControlFlowViewData : ViewData
+    {
+        [DataMember]
+        public ControlFlowRelationshipType RelationshipType { get; set; }
+
+        [DataMember]
+        public TimeUnit DelayDurationUnit { get; set; }
+
+        [DataMember]
+        public String TargetActivityName { get; set; }
+
+        [DataMember]
+        public EntityId TargetActivityId { get; set; }
+
+        [DataMember]
+        public String StereoTypeName { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        /// <summary>
+        /// Read together with DelayDurationUnit; the number alone has no unit.
+        /// </summary>
+        [DataMember]
+        public Int64 DelayDuration { get; set; }
+
+        [DataMember]
+        public Boolean IsLoopBack { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
+{
+    using System.Runtime.Serialization;
+    using Ixtevo.RiaFramework.RiaViewData;
+    using Ixtevo.RiaFramework.AttributeComponent;
+    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
+    using Ixtevo.Objectif.Components.PackageComponent;
+    using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
+    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.RequirementGroupComponent;
+    using Ixtevo.Objectif.Components.RequirementGroupComponent.RequirementGroupViewDatas;
+    using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+    using Ixtevo.Objectif.Components.StateComponent.StateMachineViewDatas;
+
+    using Ixtevo.Objectif.Components.RequirementComponent.ReqDocumentViewDatas;
+
+	/// <summary>
+	/// Wraps the activity-realizes-requirement relationships handled by a workload calculation.
+	/// </summary>
+	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ActivityComponent/ActivityViewDatas")]
+	public class ProcessRealizeReqWorkloadCalculationViewData : ViewData
+	{
+		/// <summary>
+		/// Marked as a child view collection, so each relationship is handled as a child view of
+		/// this record.
+		/// </summary>
+		[DataMember]
+		[ViewDataChildViewCollection]
+		public ViewDataCollection<ActivityRealizeReqRshipViewData> ActivityRealizeReqRships { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils.MetaTransformer {
+
+  /// <summary>
+  /// Selects which meta model a class belongs to.
+  /// </summary>
+  public enum MetaClassType {
+    Uml,
+    Xsd,
+    None
+  }
+}

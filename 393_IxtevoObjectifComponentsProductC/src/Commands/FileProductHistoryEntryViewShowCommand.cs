@@ -1,0 +1,43 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.TreeQueryViewModels.TreeQueryViewModels;
+
+
+namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
+{
+    [CommandPosition(200)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
+    [IsSessionContextIndependent]
+    public class FileProductHistoryEntryViewShowCommand : ProceedToNextViewCmd<FileProductHistoryEntryViewModel, FileProductDialogViewModel>
+    {
+        /// <summary>
+        /// Shown only when the session creates revisions, since history entries come from
+        /// revisions.
+        /// </summary>
+        public override bool CanExecute(FileProductHistoryEntryViewModel contextViewModel)
+        {
+            return base.CanExecute(contextViewModel) && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
+        }
+
+        public override FileProductDialogViewModel QueryViewModelToProceed(FileProductHistoryEntryViewModel contextViewModel)
+        {
+            // The revision is shown read-only so the dialog cannot edit it.
+            var vm = ViewModelService.QueryViewModel<FileProductDialogViewModel>(contextViewModel);
+            vm.IsReadOnly = true;
+            return vm;
+        }
+
+        protected override void ShowView(FileProductDialogViewModel viewModelToShow)
+        {
+            // The instance is removed from the factory on close so later queries do not reuse this
+            // revision's view model.
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, closedCallback: (result) =>
+            {
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, true);
+            });
+        }
+    }
+}

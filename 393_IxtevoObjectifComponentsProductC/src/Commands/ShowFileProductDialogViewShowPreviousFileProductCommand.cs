@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
+{
+    /// <summary>
+    /// Moves the file viewer to the previous file through the product service. Read access is
+    /// enough.
+    /// </summary>
+    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandPosition(600)]
+    public class ShowFileProductDialogViewShowPreviousFileProductCommand : ExecuteCmd<ShowFileProductDialogViewModel>
+    {
+        protected override string ModelServiceId
+        {
+            get { return "Ixtevo.Objectif.Components.ProductComponent.ProductServices.ProductService"; }
+        }
+
+        protected override string OperationId
+        {
+            get { return "GetPreviousShowFileProductDialog"; }
+        }
+
+        /// <summary>
+        /// Only the viewer's own model is refreshed, so the dialog shows the file the server
+        /// returns.
+        /// </summary>
+        protected override List<ViewModel> GetViewModelsToRefresh(ShowFileProductDialogViewModel contextViewModel)
+        {
+            return new List<ViewModel>() { contextViewModel };
+        }
+
+        public override void Execute(ShowFileProductDialogViewModel contextViewModel, object contextView)
+        {
+            base.Execute(contextViewModel, contextView);
+        }
+
+        protected override bool GetExecuteAsync(ShowFileProductDialogViewModel contextViewModel)
+        {
+            return base.GetExecuteAsync(contextViewModel);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Extensions;
+
+namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
+{
+	[CommandPosition(200)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
+	public class WorkspaceViewOpenContentPaneCommand : ViewModelCommand<WorkspaceViewModel>
+	{
+        /// <summary>
+        /// Uses the active workspace, not contextViewModel, to look up or create the content pane.
+        /// </summary>
+        public WorkspacePaneContentViewModel Init(WorkspaceViewModel contextViewModel, ViewModel contentViewModel, object contextView)
+		{
+			// reuse pane content if already exists
+			var workspace = ApplicationService.ActiveWorkspace.ToWorkspaceViewModel();
+
+			var paneContent = workspace.GetWorkspacePaneContentByContentViewModel(contentViewModel);
+			// An existing pane content for the same view model is returned as is, so no duplicate
+			// tab appears.
+			if (paneContent != null)
+        	{   
+				return paneContent;
+			}
+
+			var paneViewModel = workspace.GetOrCreateContentPane();
+			paneContent = paneViewModel.CreatePaneContent(contentViewModel);
+
+			// The pane, its parent and the new content are cached; the parent is cached here,
+			// unlike the other pane commands.
+			ViewModelCache.CacheViewModel(paneViewModel);
+			ViewModelCache.CacheViewModel(paneViewModel.ParentViewModel);
+			ViewModelCache.CacheViewModel(paneContent);
+			return paneContent;
+
+        }
+	}
+}

@@ -1,0 +1,36 @@
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas.Constants;
+
+namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
+{
+	[CommandPosition(300)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
+    public class WorkspaceViewOpenNavigationPaneCommand : ViewModelCommand<WorkspaceViewModel>
+	{
+        /// <summary>
+        /// Places content in the Structure pane, reusing existing content for the same view model.
+        /// </summary>
+        public WorkspacePaneContentViewModel Init(WorkspaceViewModel contextViewModel, ViewModel contentViewModel, object contextView)
+		{
+			// reuse pane content if already exists
+			var paneContent = contextViewModel.GetWorkspacePaneContentByContentViewModel(contentViewModel);
+			if (paneContent != null)
+        	{   
+				return paneContent;
+			}
+
+			var paneViewModel = contextViewModel.GetOrCreateWorkspacePane(WorkspacePaneKind.Structure);
+			paneContent = paneViewModel.CreatePaneContent(contentViewModel);
+
+			// The pane and new content are cached; existing content returned above is not cached
+			// again.
+			ViewModelCache.CacheViewModel(paneViewModel);
+			ViewModelCache.CacheViewModel(paneContent);
+			return paneContent;
+        }
+	}
+}

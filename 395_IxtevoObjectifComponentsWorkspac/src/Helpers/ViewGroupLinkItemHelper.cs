@@ -1,0 +1,22 @@
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewData;
+using Ixtevo.UiConfiguration.Base;
+
+namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers
+{
+    public static class ViewGroupLinkItemHelper
+    {
+
+        /// <summary>
+        /// Links carry no access check; any non-null item may run.
+        /// </summary>
+        public static bool CanExecuteViewGroupLinkItem(ViewGroupLinkItemViewModel contextViewModel)
+        {
+            if (contextViewModel == null)
+            {
+                return false;
+            }
+
+            return true;
+        }
+    }
+}
