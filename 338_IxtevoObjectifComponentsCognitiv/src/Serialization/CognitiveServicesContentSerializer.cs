@@ -22,11 +22,11 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         }
 
         /// <summary>
-        /// Relies on the library's old async wrapper around plain deserialization.
+        /// Runs the plain deserialization on a pool thread.
         /// </summary>
         internal async Task<T> DeserializeAsync<T>(string value)
         {
-            return await JsonConvert.DeserializeObjectAsync<T>(value, _settings);
+            return await Task.Run(() => JsonConvert.DeserializeObject<T>(value, _settings));
         }
     }
 }
