@@ -5,6 +5,7 @@ using System.IO;
 using System.Management;
 using System.Xml;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
 {
