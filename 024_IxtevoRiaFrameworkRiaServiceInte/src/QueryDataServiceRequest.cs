@@ -56,7 +56,7 @@ namespace Ixtevo.RiaFramework.RiaServiceInterface
         public override string ToString()
         {
             // A null context id is shown as an empty field in the text.
-            object dynamicQueryContextEntityId = DynamicQueryContextEntityId ?? string.Empty;
+            object dynamicQueryContextEntityId = (object)DynamicQueryContextEntityId ?? string.Empty;
             return string.Format("QueryDataServiceRequest: QueryId={0}, DynamicQueryContextEntityId={1}, ContextEntityId={2}, {3}",
                                  QueryId,
                                  dynamicQueryContextEntityId,

@@ -39,8 +39,8 @@ namespace Ixtevo.RiaFramework.RiaViewData
                 var modelInfoList = new List<TypeInfo>();
                 modelInfoList.AddRange(
                     AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(SessionInfo) },
-                                                                 AssemblySearchOption.ExcludeNameSpaceIxtevo,
-                                                                 AssemblySearchOption.ExcludeNameSpaceComponents
+                                                                 AssemblySearchOption.ApplicationDirectory,
+                                                                 AssemblySearchOption.ComponentsDirectories
                         )
                     );
 

@@ -45,9 +45,8 @@ namespace Ixtevo.RiaFramework.RiaViewData
             try
             {
                 var typeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ViewData) },
-                                                                             AssemblySearchOption.ExcludeNameSpaceIxtevo,
-                                                                             AssemblySearchOption.ExcludeNameSpaceCore,
-                                                                             AssemblySearchOption.ExcludeNameSpaceSystem
+                                                                             AssemblySearchOption.ApplicationDirectory,
+                                                                             AssemblySearchOption.ComponentsDirectories
                     ).Where(ti => ti.Type != null);
 
                 foreach (var typeInfo in typeInfos)
