@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.RiaFramework.Collections;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Mail;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.RiaFramework.Collections;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 

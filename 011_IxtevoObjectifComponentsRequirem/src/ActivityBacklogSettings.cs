@@ -5,10 +5,8 @@ using System.Linq;
 using System.Threading;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.Internals;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaEntityExtensions;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaCoreExtensions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 

@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers 
 {
-	using Ixtevo.Objectif.Components.EntityComponent.EntityDataService;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 	using Ixtevo.RiaFramework.RiaServices;

@@ -5,8 +5,6 @@ using Ixtevo.RiaFramework;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.Objectif.Components.CommonComponent.CommonEntityWrapper;
-using Ixtevo.RiaFramework.Model.Exceptions;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {

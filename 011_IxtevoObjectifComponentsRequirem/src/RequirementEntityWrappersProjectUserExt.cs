@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using Ixtevo.Objectif.Components.EntityComponent.EntityDataService;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 	using Ixtevo.RiaFramework.RiaServices;

@@ -4,7 +4,6 @@
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers {
     using System.Linq.Expressions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityWrappers;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     using System.Linq.Expressions;
     using System.Threading;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityWrappers;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -1,7 +1,6 @@
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {
     using CoreExtensions;
-    using EntityEnums;
     using EntityExtensions;
     using System;
     using System.Collections.Generic;

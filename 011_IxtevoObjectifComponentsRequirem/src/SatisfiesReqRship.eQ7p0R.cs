@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
    using global::System.Linq;
    using global::System.Threading;
    using global::CoreRiaServices.Extensions.Types;
-   using global::Ixtevo.Modum.Extensions.Collections;
    using global::Ixtevo.RiaFramework.RiaServices;
    using global::Ixtevo.RiaFramework.RiaEntityAttributes;
    using global::Ixtevo.RiaFramework.RiaServices.EntityWrapper;

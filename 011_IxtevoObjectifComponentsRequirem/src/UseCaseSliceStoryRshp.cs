@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.CoreExtensions.LinqExtensions;
 using System.Collections.ObjectModel;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers

@@ -5,13 +5,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ReleaseComponent.ReleaseRevisions;
-using Ixtevo.RelationComponent;
-using Ixtevo.Objectif.Components.LanguageComponent.LanguageRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityInterfacesRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityWrappersRevisions;
-using Ixtevo.Objectif.Components.PackageComponent.PackageRevisions;
-using Ixtevo.Objectif.Components.LocalisationComponent.LocalisationRevisions;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions

@@ -5,8 +5,6 @@ using System.ComponentModel.Composition;
 using System.Linq.Expressions;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.PropertyExtensions;
-using Ixtevo.Objectif.Components.ModelLanguageComponent.ModelLanguageRiaServices;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;

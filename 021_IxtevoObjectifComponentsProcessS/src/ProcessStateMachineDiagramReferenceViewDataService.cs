@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachin
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.Enums;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Enums;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
@@ -12,7 +11,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.ProcessStateMachineInterpreterServer;
 
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDataServices
 {

@@ -7,25 +7,6 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServices.Persistence;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ValueTypes;
-using ValueType = Ixtevo.Objectif.Components.EntityComponent.ValueTypes.ValueType;
-using Ixtevo.Objectif.Components.ProductComponent.ProductEntities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEntities;
-using Ixtevo.Objectif.Components.DocumentComponent.DocumentEntities;
-using Ixtevo.Objectif.Components.ProcessComponent.ProcessEntities;
-using Ixtevo.Objectif.Components.BaselineComponent.BaselineEntities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityComputeSpecifications;
-using Ixtevo.Objectif.Components.LifeCycleComponent.LifeCycleEntities;
-using Ixtevo.Objectif.Components.LifeCycleComponent.LifeCyclePersistence;
-using Ixtevo.Objectif.Components.DocumentComponent.DocumentEntityEntities;
-using Ixtevo.Objectif.Components.PlannerComponent.PlannerEntityEntities;
-using Ixtevo.Objectif.Components.PeopleComponent.PeopleEntities;
-using Ixtevo.Objectif.Components.CollectionComponent.CollectionEntities;
-using Ixtevo.Objectif.Components.DocumentComponent.DocumentPersistence;
-using Ixtevo.Objectif.Components.EntityComponent.EntityPersistence;
-using Ixtevo.Objectif.Components.PeopleComponent.PeoplePersistence;
-using Ixtevo.Objectif.Components.PlannerComponent.PlannerEntityPersistence;
-using Ixtevo.Objectif.Components.EntityComponent.EntityProperties;
 using DomainElement = Ixtevo.Objectif.Components.DocumentComponent.DocumentEntityEntities.DomainElement;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaFrameworkShared;
 using System.Collections;
 using EntityService = Ixtevo.RiaFramework.RiaServices.EntityService;
 using ConversionUtility = Ixtevo.RiaFramework.RiaServices.ConversionUtility;

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaFrameworkShared;
 using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using RiaEntityAttributes = Ixtevo.RiaFramework.RiaEntityAttributes;
 

@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewData.RiaTypes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels

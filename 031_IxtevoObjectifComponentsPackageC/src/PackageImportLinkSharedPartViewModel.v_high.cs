@@ -5,10 +5,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaDiagram;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewData.RiaTypes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.CrossViewEvents;
-using Ixtevo.RiaFramework.RiaViewData.HMIEvent.PropertyEvents;
 
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels

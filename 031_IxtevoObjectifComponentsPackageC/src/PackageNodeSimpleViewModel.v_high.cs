@@ -1,9 +1,7 @@
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.CrossViewEvents;
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaViewData.RiaTypes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels

@@ -5,18 +5,8 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewData.RiaTypes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewData.HMIEvent.PropertyEvents;
-using Ixtevo.RiaFramework.RiaViewData.HMIEvent.CreationFormEvents;
-using Ixtevo.RiaFramework.RiaViewModel.ContainerControllers;
-using Ixtevo.RiaFramework.RiaViewModel.UserMessages;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelCommands;
-using Ixtevo.CoreServices.HmiEvents;
-using Ixtevo.RiaFramework.RiaViewModel.AbstractFactories;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaViewModel.AccessScopes;
-using Ixtevo.VisualizationComponent.DiagramVisualizationServices;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 {

@@ -10,13 +10,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels {
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
     using Ixtevo.RiaFramework.RiaDiagram;
-    using Ixtevo.RiaFramework.RiaDiagram.RiaDesign;
-    using Ixtevo.RiaFramework.RiaDiagram.RiaDiagram;
     using Ixtevo.RiaFramework.RiaDiagramEnums;
-    using Ixtevo.RiaFramework.RiaDiagram.RiaOrthogonalRouting;
     using CoreComponent.CoreViewModels;
     using WorkspaceComponent.WorkspaceViewModels;
-    using LinkConnectorServices;
 
 
 /// <summary>

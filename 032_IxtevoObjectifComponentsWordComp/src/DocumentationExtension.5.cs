@@ -17,7 +17,6 @@ using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.EntityComponent.ViewDatas;
 using static Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices 

@@ -11,7 +11,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.RenderService;
+using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Ixtevo.Objectif.Components.BlockComponent.BlockXaml.DiagramControls;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs;
 

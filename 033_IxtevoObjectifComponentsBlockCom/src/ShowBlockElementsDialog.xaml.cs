@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
-using Ixtevo.Objectif.Components.BlockComponent.BlockXaml.DiagramControls;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaXamlView;

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Ixtevo.Objectif.Components.BlockComponent.BlockXaml.DiagramControls;
 using Ixtevo.RiaFramework.RiaXamlView;
-using Ixtevo.RiaFramework.RiaXamlView.Helpers;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs;
 

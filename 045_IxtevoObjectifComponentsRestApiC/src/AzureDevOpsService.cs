@@ -16,7 +16,6 @@ using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Configurations;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.RiaFramework.CoreCommon.Localization;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -1,6 +1,5 @@
 using log4net;
 using Ixtevo.Objectif.Components.CoreComponent.CoreCommon.JsonSchema;
-using Ixtevo.Objectif.Components.CoreComponent.CoreCommon.SemanticParameter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;

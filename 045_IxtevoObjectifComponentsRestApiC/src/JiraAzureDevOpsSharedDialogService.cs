@@ -4,8 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.ProductlineExtensionServices;
-using Ixtevo.RiaFramework.CommonWrapper;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -6,7 +6,7 @@ using log4net;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension;
+using static Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;

@@ -9,8 +9,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 
-using WorkspaceViewModelsMenus = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Menus;
-using WorkspaceViewModelsDockLayout = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.DockLayout;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {
   /// <summary>

@@ -10,8 +10,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 
-using WorkspaceViewModelsMenus = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Menus;
-using WorkspaceViewModelsDockLayout = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.DockLayout;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {
   /// <summary>

@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Module;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

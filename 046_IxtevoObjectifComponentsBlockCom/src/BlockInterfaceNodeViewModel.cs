@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.UiLocalization;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
 

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {

@@ -3,7 +3,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
-using UiLocalization;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {

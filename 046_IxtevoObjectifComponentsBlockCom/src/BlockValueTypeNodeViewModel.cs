@@ -2,7 +2,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
-using UiLocalization;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {

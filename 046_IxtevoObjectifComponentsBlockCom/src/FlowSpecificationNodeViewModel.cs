@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
-using Ixtevo.RiaFramework.LearningSupport;
-using Ixtevo.RiaFramework.RiaCommands;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	using global::System.Collections.Generic;
 	using global::System.Windows;
 	using global::System.Windows.Media;
-	using global::Ixtevo.EventBroker.EventBrokerViewModels;
 	using global::Ixtevo.RiaFramework.RiaDiagram;
 	using global::Ixtevo.RiaFramework.RiaViewData;
 	using global::Ixtevo.RiaFramework.RiaViewModel;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using log4net;
-using Ixtevo.Objectif.Components.CoreViewData;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Constants;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;
 using Ixtevo.RiaFramework.RiaServices;
@@ -34,8 +33,6 @@ using Ixtevo.Objectif.Components.ExpressionComponent.ExpressionEntityWrappers.Vi
 using Ixtevo.Objectif.Components.RequirementComponent.ViewDatas.Constants;
 using Ixtevo.Objectif.Components.DomainElementComponent.DomainElementEntityWrappers.StereoTypeDefinitions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Helper;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.VisualModel.Constants;
 using Ixtevo.Objectif.Components.ProjectManagerComponent.ProjectManagerEntityWrappers;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Conflict.ViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerViewDatas;

@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ProjectComponent.CoreServices;
-using Ixtevo.Objectif.Components.ProjectComponent.ProjectServices;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Conflict;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Mapping;
@@ -15,11 +13,9 @@ using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ReqI
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.XmlExportImport;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Enumerations;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Xml;
-using Ixtevo.CoreComponent.CoreServices;
 #endregion
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ExportImport

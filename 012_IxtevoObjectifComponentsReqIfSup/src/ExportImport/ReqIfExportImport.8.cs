@@ -6,10 +6,8 @@ using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ReqI
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.XmlExportImport;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.XmiExportImport.BusinessLayer.Factories;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using IxtevoRtf;
 using System.IO;
 using System.IO.Compression;
 using System.Xml;

@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ReplicationService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;
@@ -9,7 +7,6 @@ using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.XmlE
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.XmiExportImport.BusinessLayer.Factories;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using ProcessStateMachineEntityWrappers;

@@ -15,8 +15,6 @@ using Microsoft.Win32;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.AutomaticDialog;
-using Ixtevo.RiaFramework.RiaViewModel.AutomaticDialog.Factories;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {

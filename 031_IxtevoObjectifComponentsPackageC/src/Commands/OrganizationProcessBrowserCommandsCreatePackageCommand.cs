@@ -1,8 +1,7 @@
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Entities;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands {
    /// <summary>

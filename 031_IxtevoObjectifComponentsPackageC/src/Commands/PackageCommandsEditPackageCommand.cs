@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 using EntityId = Ixtevo.RiaFramework.RiaViewData.EntityId;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands

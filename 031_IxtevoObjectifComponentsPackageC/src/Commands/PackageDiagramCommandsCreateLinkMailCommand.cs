@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntityServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

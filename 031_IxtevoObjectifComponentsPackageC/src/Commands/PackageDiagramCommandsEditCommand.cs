@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {

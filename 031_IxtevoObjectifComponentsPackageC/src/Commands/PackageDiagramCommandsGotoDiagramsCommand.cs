@@ -4,10 +4,9 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Entities;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands {
    /// <summary>

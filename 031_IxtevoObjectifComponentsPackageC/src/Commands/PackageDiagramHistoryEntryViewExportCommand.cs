@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DependencyProperties;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DependencyProperties;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {

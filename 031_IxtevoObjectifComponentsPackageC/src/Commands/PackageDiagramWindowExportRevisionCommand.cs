@@ -1,10 +1,8 @@
 using System;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Diagram;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DependencyProperties;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands

@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands {
    /// <summary>

@@ -1,12 +1,10 @@
 using System;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Diagram;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DependencyProperties;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {

@@ -1,11 +1,9 @@
 using System;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewModel;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DependencyProperties;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {

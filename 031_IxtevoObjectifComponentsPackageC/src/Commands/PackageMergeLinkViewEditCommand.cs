@@ -2,7 +2,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands {
    /// <summary>

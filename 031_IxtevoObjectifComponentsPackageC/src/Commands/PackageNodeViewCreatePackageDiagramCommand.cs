@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
-using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services.Factory;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

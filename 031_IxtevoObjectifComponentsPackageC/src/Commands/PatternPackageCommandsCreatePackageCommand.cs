@@ -3,7 +3,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 using EntityId = Ixtevo.RiaFramework.RiaViewData.EntityId;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands

@@ -2,8 +2,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Entities;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands {

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DialogModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 using EntityId = Ixtevo.RiaFramework.RiaViewData.EntityId;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands

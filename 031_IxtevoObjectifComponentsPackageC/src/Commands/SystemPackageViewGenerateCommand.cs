@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands.Extensions;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensio
 
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.TreeviewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 public class TreeViewOrgPackageDroppable : ViewModelDroppable<OrgPackageViewModel, ViewModel>

@@ -3,7 +3,7 @@ using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 using System.Collections.Generic;
 using System;
 

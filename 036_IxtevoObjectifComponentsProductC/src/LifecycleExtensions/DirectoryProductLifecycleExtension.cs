@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlTypes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.LifecycleExtension;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Preferences;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServices;

@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewData.Model;
 
 namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels.Commands
 {

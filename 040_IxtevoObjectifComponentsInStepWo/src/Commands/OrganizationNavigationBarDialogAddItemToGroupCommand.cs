@@ -6,8 +6,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewData.RiaIdentifier;
-using Ixtevo.RiaFramework.RiaViewData.Model;
 
 namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels.Commands
 {

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewDatas.Interface;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels.Commands

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewDatas.Interface;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;

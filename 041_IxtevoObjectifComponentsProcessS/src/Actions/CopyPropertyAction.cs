@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Exception;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterCommon.Configuration;
@@ -14,8 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Exception;
-using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.Exception;
 
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineServices.Actions
 {

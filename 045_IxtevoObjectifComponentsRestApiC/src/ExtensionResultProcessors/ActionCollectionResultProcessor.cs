@@ -9,8 +9,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExtensionService = Ixtevo.Objectif.Components.CoreComponent.ExtensionServices.ExtensionService;
-using ILocalizationService = Ixtevo.Objectif.Components.CoreComponent.CoreServices.ILocalizationService;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionResultProcessors
 {

@@ -6,8 +6,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Linq;
-using ExtensionService = Ixtevo.Objectif.Components.CoreComponent.ExtensionServices.ExtensionService;
-using ILocalizationService = Ixtevo.Objectif.Components.CoreComponent.CoreServices.ILocalizationService;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionResultProcessors
 {

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.RestApiComponent.ExtensionServices.ResultProcessors;
 using Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;

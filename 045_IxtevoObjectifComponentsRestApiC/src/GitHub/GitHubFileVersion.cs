@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.CoreServices.CoreServices.ProjectManagement;
-using Ixtevo.Objectif.Components.CoreServices.CoreServices.ProjectManagement.Dialog;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Base;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

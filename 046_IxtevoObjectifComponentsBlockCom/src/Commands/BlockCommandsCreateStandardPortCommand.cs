@@ -1,9 +1,8 @@
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

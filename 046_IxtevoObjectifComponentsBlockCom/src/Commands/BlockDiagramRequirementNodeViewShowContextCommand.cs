@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
-using Ixtevo.RiaFramework.RiaDiagram.UI.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

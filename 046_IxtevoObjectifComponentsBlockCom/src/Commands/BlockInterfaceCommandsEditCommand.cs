@@ -2,7 +2,6 @@ using System;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Internal;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;

@@ -4,17 +4,15 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Internal;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
-using Ixtevo.Objectif.Components.LinkConnectorServices.LinkConnectorServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.WorkspaceServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {

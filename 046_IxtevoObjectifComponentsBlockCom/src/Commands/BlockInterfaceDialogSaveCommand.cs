@@ -1,15 +1,12 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Interfaces;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Internal;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
-using Ixtevo.Objectif.Components.LinkConnectorServices.LinkConnectorServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.WorkspaceServices;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

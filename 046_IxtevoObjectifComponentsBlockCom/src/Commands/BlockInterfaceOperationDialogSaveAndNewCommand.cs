@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;

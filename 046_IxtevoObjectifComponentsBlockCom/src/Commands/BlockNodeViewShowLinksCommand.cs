@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaCoreViewModel;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Internal;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

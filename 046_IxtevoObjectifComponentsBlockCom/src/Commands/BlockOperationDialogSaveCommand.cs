@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Diagram;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

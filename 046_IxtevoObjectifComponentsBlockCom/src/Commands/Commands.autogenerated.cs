@@ -13,7 +13,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {

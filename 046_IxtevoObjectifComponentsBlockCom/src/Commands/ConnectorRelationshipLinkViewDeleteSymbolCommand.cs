@@ -1,5 +1,4 @@
 using System;
-using Ixtevo.RiaFramework.RiaCoreViewModel;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;

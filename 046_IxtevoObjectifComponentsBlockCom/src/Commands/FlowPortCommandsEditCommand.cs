@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Base;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

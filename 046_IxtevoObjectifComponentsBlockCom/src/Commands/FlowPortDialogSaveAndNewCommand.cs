@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Base;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;

@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Operations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Operations;
-using Ixtevo.RiaFramework.RiaViewModel.Utilities;
 
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

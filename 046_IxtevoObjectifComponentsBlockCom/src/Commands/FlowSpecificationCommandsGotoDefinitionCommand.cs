@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;

@@ -1,7 +1,6 @@
 #region Using Directives
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Business;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Services;

@@ -9,9 +9,8 @@ using System.Windows;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewService;
 using System.Threading.Tasks;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using System.Windows.Media.Animation;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

@@ -1,8 +1,6 @@
 using System;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.RiaFramework.RiaDiagram.UI;
-using Ixtevo.RiaFramework.RiaDiagram.UI.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

@@ -2,7 +2,7 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

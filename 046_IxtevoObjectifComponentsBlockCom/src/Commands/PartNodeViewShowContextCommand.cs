@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
-using Ixtevo.RiaFramework.RiaDiagram.UI.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
-using Ixtevo.RiaFramework.RiaDiagram.UI.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Base;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -3,11 +3,9 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Services;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.RiaFramework.RiaViewModel.IIdLocations;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {

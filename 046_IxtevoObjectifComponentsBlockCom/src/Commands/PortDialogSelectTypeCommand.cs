@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using System.Linq;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Operations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
@@ -9,25 +8,9 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Operations;
-using Ixtevo.RiaFramework.RiaViewModel.Utilities;
-using Ixtevo.RiaFramework.RiaViewModel.IIdLocations;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
-using Ixtevo.RiaFramework.RiaDiagram.IViewServiceDelegates;
-using Ixtevo.RiaFramework.RiaDiagram.ViewModel;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Diagram;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramBase;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramBase.Diagram;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramBase.DiagramElement;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramBase.GridLines;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramBase.References;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ModelService;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ModelService.Traceability;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.SemanticElement;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.WrapperViewModels;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Application;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {

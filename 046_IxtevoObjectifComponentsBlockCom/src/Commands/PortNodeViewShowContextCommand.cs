@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.SemanticElements.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;

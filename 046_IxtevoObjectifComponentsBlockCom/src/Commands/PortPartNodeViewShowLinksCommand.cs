@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.SemanticElements.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;

@@ -1,6 +1,6 @@
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;

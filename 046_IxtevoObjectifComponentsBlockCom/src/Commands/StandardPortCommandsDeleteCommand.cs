@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

@@ -1,10 +1,8 @@
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.RiaFramework.RiaViewModel.Constants.Texts;
 
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

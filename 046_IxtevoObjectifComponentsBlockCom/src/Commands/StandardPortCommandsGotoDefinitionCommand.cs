@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.RiaFramework.RiaViewModel.Constants.Texts;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.ComponentModel;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Converters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;

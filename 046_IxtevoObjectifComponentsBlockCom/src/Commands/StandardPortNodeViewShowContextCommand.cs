@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.BlockComponent.BlockDiagramSemanticExtensions;
 using Ixtevo.Objectif.Components.BlockComponent.BlockServices;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaWindow.WindowViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaDiagram;

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Ixtevo.UiLocalization.Services;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

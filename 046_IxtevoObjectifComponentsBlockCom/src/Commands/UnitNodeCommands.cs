@@ -4,20 +4,15 @@ using System.Collections.Generic;
 
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.WorkspaceViewModels;
-using Ixtevo.RiaFramework.RiaViewModel.Filter;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.CoreViewServices;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewModels;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewWrappers;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.FormDiagram;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;

@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Presentation;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Extensions;

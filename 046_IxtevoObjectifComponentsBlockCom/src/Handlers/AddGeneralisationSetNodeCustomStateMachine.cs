@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;

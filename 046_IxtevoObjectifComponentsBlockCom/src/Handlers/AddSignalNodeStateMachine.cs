@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.UiLocalization;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

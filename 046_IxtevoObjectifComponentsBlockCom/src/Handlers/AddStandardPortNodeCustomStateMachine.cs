@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.FormDiagram;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -2,21 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Presentation;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.Windows;
 using System.Reflection;
-using Ixtevo.RiaFramework.RiaViewModel.Controls;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaPresentation.Localization;
-using Ixtevo.RiaFramework.RiaViewData.Framework;
-using Ixtevo.RiaFramework.RiaViewModel.Presentation.Interaction;
 using System.Windows;
 using Ixtevo.Objectif.Components.DiagramComponent;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramCore;
 
 
 
