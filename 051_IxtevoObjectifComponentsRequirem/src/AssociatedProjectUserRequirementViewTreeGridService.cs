@@ -6,28 +6,19 @@ using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-using Ixtevo.Objectif.Components.EntityExtensions.ExtensionGraph;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Predicates;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
-using ProtocolType = Ixtevo.Objectif.Components.EntityComponent.Entities.ProtocolType;
 using SortDirection = System.ComponentModel.ListSortDirection;
-using TreeQueryDirection=Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.Direction;
-using TreeQueryPredicateCombination=Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.PredicateCombination;
-using TreeQueryComparer=Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.Comparer;
-using TreeQueryProtocol= Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.Protocol;
 #endregion
 #region using for part File
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityExtensions.Cloner;
-using Ixtevo.Objectif.Components.RiaServicesNHibernate;
 #endregion
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServices

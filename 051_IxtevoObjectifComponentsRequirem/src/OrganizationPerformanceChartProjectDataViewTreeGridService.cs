@@ -14,7 +14,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
    using Ixtevo.RiaFramework.RiaServiceInterface;
    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
    using Ixtevo.Objectif.Components.EntityComponent.Entities;
-   using Ixtevo.Objectif.Components.Common.CoreServices;
    using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
    using System;
    using System.Collections;

@@ -14,7 +14,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
-   using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.Utility;
    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementServices;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Configuration;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
@@ -22,7 +21,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Configuration;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServices

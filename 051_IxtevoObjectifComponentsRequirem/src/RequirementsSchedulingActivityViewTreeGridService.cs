@@ -13,11 +13,9 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Join;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.WhereCriterias;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 
 using Ixtevo.RiaFramework.RiaViewData;

@@ -16,8 +16,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.Collections;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.ViewTypeExtensions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.RiaFramework.GenericUtil;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -13,21 +12,15 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-using Ixtevo.Objectif.Components.EntityComponent.SnapshotEntityRevisions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.CoreViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.Interface;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Interface;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Entities;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEnums;
 
 #pragma warning restore 1591
 

@@ -1,9 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Model.Reading;
-using Ixtevo.RiaFramework.RiaViewData.Model.Writing;
-using Ixtevo.RiaFramework.RiaViewData.Model.Reference;
 
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas

@@ -2,10 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.RiaFramework.AccessScopes;
-using Ixtevo.RiaFramework.Filters;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.Services.DataContracts;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas
 {

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.Services.DataContracts;
-using Ixtevo.RiaFramework.AccessScopes;
-using Ixtevo.RiaFramework.Filters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas

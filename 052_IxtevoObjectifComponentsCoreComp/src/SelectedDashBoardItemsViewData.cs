@@ -1,8 +1,5 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.Services.DataContracts;
-using Ixtevo.RiaFramework.AccessScopes;
-using Ixtevo.RiaFramework.Filters;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas
 {

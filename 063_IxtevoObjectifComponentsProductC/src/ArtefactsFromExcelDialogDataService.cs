@@ -1,7 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.ProductComponent.ProductServices.Extensions;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;

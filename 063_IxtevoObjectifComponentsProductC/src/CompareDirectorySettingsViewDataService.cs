@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.SecurityServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Services;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;

@@ -1,10 +1,7 @@
-using Ixtevo.Objectif.Components.EntityComponent.CoreServices.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers;
-using Ixtevo.Objectif.Components.ProductComponent.ProductServices.Extensions;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
-using Ixtevo.RiaFramework.CoreServices.Extensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using System;

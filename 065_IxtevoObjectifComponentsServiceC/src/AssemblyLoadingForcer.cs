@@ -3,7 +3,7 @@ using System.Configuration;
 using System.Threading;
 using System.Threading.Tasks;
 using log4net;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.RenderService;
+using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.RiaFramework.RiaDiagramServices;
 using Ixtevo.RiaFramework.RiaServices;

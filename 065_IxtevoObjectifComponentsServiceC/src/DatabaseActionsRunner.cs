@@ -12,7 +12,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.RiaFramework.RiaResources.ResourceService;
+using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;

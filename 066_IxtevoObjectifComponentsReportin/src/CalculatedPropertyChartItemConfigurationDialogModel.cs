@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Ixtevo.Objectif.Components.CoreComponent.CommonLib;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaViewData;

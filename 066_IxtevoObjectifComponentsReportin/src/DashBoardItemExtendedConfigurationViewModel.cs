@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Ixtevo.Objectif.Components.CoreComponent.CommonLib;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

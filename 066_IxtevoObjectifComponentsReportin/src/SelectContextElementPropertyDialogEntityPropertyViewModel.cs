@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using Ixtevo.Objectif.Components.CoreComponent.CommonLib;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.EntityReaderServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;

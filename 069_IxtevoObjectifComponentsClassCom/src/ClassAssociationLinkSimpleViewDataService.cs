@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.LanguageCommon;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;

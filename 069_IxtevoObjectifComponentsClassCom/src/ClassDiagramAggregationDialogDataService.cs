@@ -3,11 +3,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
 	using System.Collections.Generic;
 	using System.Linq;
 	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-	using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Diagram;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
-	using Ixtevo.Objectif.Components.LanguageComponent.LanguageServices;
 	using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 	using global::Ixtevo.RiaFramework.RiaFilter;
 	using global::Ixtevo.RiaFramework.RiaServices;

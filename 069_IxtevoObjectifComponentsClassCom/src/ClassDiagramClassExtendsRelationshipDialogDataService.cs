@@ -6,17 +6,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Diagram;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.Utils;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices.Editor.Visitors;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices.Visitors;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerValidators;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 

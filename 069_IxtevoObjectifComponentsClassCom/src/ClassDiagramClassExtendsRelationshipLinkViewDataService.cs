@@ -6,18 +6,11 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Diagram;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.Diagram;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.Utils;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ObjectElementDiagram;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices.Diagram;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices.Diagram.Labels;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerValidators;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;

@@ -17,7 +17,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-    using Ixtevo.Objectif.Components.RiaDiagramEnumsComponent;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

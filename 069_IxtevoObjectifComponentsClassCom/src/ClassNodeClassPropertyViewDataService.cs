@@ -1,6 +1,4 @@
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.ClassEntityWrappers;
-using Ixtevo.Objectif.Components.EntityComponent.ClassEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
     using System;
     using System.Collections.Generic;
     using Ixtevo.RiaFramework.RiaFilter;
-    using Ixtevo.Objectif.Components.LanguageComponent.ClassExtensions.LanguageCommon;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaViewData;

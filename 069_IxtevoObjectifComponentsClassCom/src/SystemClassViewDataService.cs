@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.Entities.Enums;
 
-using Ixtevo.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;

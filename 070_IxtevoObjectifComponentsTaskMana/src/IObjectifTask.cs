@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifProcess;
 using Ixtevo.RiaFramework.RiaFilter;
 
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels;
-using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.ViewServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

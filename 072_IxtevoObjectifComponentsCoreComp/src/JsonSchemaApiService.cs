@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Ixtevo.ExtensionServices.NHibernateServices;
     using Ixtevo.Objectif.Components.CoreComponent.CoreCommon.JsonSchema;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.JsonSchemaServices;

@@ -4,10 +4,8 @@ using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaDiagram.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.UiLocalization;
 
 
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewServices;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Collections;

@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.UiLocalization;
 
 
 

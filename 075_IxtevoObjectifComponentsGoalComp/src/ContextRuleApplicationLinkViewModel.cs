@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UiLocalization;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;

@@ -5,16 +5,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     using System.Windows;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
-    using Ixtevo.RiaFramework.RiaViewModel.ContextActions;
-    using Ixtevo.RiaFramework.RiaViewModel.Interface;
 
     using Ixtevo.RiaFramework.RiaDiagram;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
-    using Ixtevo.Objectif.Components.FormsComponent.FormsViewServices;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
-    using Ixtevo.Objectif.Components.FormsComponent.FormViewServices;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;

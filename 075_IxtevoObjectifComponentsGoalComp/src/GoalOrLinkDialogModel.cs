@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     using System.Collections.Generic;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.Tools;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 
     /// <summary>

@@ -6,8 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.Query;
-using Ixtevo.RiaFramework.WorkspaceServices;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.Query;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {

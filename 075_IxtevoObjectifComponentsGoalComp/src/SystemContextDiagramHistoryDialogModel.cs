@@ -6,8 +6,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-    using Ixtevo.RiaFramework.RiaViewModel.RiaCommand;
-    using Ixtevo.RiaFramework.Tools;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     using System.Collections.Generic;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.Tools;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;

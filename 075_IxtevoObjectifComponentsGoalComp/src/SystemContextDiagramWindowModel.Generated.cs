@@ -10,7 +10,6 @@ using System.Linq;
 using System.Collections;
 
 using Microsoft.Win32;
-using UiLocalization;
 
 using Ixtevo.RiaFramework;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -21,10 +20,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 
-using Ixtevo.Objectif.Common;
-using Ixtevo.Objectif.Common.TransactionBehavior;
 
-using Ixtevo.Objectif.Common.UiCommand;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {

@@ -1,8 +1,6 @@
 using System;
-using UiLocalization;
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Objectif.Common.UiCommand;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

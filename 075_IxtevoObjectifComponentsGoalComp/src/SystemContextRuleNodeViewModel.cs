@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.PackageViewModels;
-using Ixtevo.Objectif.Components.GoalComponent.GoalEnums;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewServices;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagram;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.EntityComponent.CoreEntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas.Enums;

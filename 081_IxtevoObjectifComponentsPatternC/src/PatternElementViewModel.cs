@@ -11,7 +11,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 
 namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.NQL.Validation;
-using Ixtevo.Objectif.Components.CoreComponent.CoreLocalization;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

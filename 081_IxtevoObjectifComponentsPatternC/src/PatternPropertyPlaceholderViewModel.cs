@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Ixtevo.NQL.Validation;
-using Ixtevo.Objectif.Components.CoreComponent.CoreLocalization;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;

@@ -8,12 +8,8 @@ using Ixtevo.RiaFramework.RiaServiceInterface;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.EntityNavigation;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.EntityTypeReference;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ValueTypes;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;
-using Ixtevo.RiaFramework.RiaFilter.RiaFilterExtension;
 
 namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 {

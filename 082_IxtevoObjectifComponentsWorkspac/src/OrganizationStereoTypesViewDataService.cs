@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
     using System.Collections.Generic;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityViewDataServiceExtensions;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;

@@ -11,7 +11,6 @@ using Ixtevo.Objectif.Components.ServiceComponent;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaFilter.CoreFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;

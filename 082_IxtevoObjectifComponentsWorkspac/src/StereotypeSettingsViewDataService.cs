@@ -2,20 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.RiaFramework.AccessScopes.AccessExtender;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 
-using Ixtevo.Localization;
-using Ixtevo.Enums;
 
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Client;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataServices
 {

@@ -2,21 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.RiaFramework.AccessScopes.AccessExtender;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 
-using Ixtevo.Localization;
-using Ixtevo.Enums;
 
-using Ixtevo.Objectif.Components.EntityComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.Client;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataServices

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.UiLocalization;
 using OfficeServices = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels

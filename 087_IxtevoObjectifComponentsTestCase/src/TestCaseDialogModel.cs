@@ -6,8 +6,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewData.RiaEntityService;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Converters;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 using System;

@@ -4,10 +4,8 @@ using System.Windows;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 using Ixtevo.RiaFramework.RiaViewData;
 
-using Ixtevo.cPlusLocalization.RiaFramework.RiaLocalization;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;

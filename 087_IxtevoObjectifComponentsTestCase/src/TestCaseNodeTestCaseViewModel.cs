@@ -3,13 +3,10 @@ using System.Runtime.CompilerServices;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.TraceDocument;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.cPlusLocalization.RiaFramework.RiaLocalization;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 {

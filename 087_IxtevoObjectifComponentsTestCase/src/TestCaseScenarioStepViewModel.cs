@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 
 
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;

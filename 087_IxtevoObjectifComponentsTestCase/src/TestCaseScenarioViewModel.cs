@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 

@@ -2,7 +2,6 @@ using System;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Enums;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ViewDataHelper;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Xml;
 using JetBrains.Annotations;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Configuration.ServiceConfigurationManager;
+using static Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Configuration.ServiceConfigurationManager;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData;

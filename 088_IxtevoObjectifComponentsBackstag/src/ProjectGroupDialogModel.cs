@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels

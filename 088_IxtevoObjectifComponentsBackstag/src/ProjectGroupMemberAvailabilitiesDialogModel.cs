@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {

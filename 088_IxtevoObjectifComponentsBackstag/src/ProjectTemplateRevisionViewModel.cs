@@ -10,7 +10,6 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Interfac
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Interfaces;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 

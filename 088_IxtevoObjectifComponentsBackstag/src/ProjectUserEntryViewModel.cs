@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Handlers;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {

@@ -2,22 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using log4net;
-using Ixtevo.RiaFramework.RiaService;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel.Extensions;
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.RiaFramework.Factory;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.AttachmentComponent.AttachmentViewData;
-using Ixtevo.Objectif.Components.DocumentManagementSystemComponent.DocumentManagementSystemViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.EntityViewData;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
-using Ixtevo.Objectif.Components.ContactComponent.ContactViewDatas;
-using Ixtevo.Objectif.Components.WorkflowComponent.WorkflowViewDatas;
-using Ixtevo.Objectif.Components.ProjectComponent.ProjectViewDatas;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {

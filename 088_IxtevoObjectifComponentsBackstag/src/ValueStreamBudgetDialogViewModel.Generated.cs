@@ -1,11 +1,8 @@
 using log4net;
-using RiaCommand = Ixtevo.RiaFramework.RiaViewModel.RiaCommand;
 using System.Linq.Expressions;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Filter;
 
-using Ixtevo.RiaFramework.RiaViewModel.Attributes;
 
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 

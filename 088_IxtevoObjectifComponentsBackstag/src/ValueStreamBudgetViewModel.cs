@@ -10,7 +10,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using ConversionCell = Ixtevo.Conversion.Cell;
 using IBudgetViewModel = Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services.IBudgetViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 

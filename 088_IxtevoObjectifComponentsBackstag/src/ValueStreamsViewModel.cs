@@ -11,7 +11,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using ConversionCell = Ixtevo.Conversion.Cell;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels

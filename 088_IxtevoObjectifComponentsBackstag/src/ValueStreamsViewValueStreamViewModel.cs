@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using ConversionCell = Ixtevo.Conversion.Cell;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {

@@ -10,7 +10,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using UiLocalization;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {
 	[ViewModel(typeof(DatabaseUserViewData))]

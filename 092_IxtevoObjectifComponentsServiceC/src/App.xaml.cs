@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
     using Ixtevo.Objectif.Components.HelpComponent.HelpProvider;
     using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
     using Ixtevo.RiaFramework.RiaAssemblyService;
-    using Ixtevo.RiaFramework.RiaResources.ResourceService;
+    using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 
     /// <summary>
     /// Interaction logic for App.xaml.

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using Ixtevo.Objectif.Components.CoreCommon.RiaWebServiceClients;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
 using Ixtevo.Objectif.Components.ServiceComponent.LicenseActivationServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;

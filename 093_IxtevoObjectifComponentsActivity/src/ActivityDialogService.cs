@@ -22,7 +22,6 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ServiceHelpers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;

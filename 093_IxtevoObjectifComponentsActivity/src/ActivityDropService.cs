@@ -11,7 +11,6 @@
  using Ixtevo.Objectif.Components.EntityComponent.Entities;
  using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
  using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
- using Ixtevo.Objectif.Components.EntityComponent.EntityListExtensions;
  using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
  using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
  using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;

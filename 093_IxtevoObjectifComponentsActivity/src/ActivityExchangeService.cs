@@ -14,7 +14,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Settings;
 using Ixtevo.Objectif.Components.CoreComponent.MailNotificationService;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.Interfaces;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;

@@ -1,5 +1,4 @@
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaFilter.Disjunctive;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServiceInterface;
@@ -9,7 +8,6 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.DisjunctiveFilter;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.CoreComponent.Constants;
-using Ixtevo.Objectif.Components.CoreComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.RiaFramework.RiaExceptions;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 using System;

@@ -22,7 +22,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers;
-using Ixtevo.Objectif.Components.EntityComponent.ReplicationEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;

@@ -1,25 +1,13 @@
 using System.Data.SqlClient;
 using System.Linq.Expressions;
 using log4net;
-using Ixtevo.CompilerIntegration.Constants;
-using Ixtevo.ObjectifEnterprise.Components.CoreComponent.Constants;
-using Ixtevo.Objectif.Components.CoreComponent.ApplicationControllers;
-using Ixtevo.Objectif.Components.CoreComponent.BackstageServices;
-using Ixtevo.Objectif.Components.CoreComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.CoreComponent.Toolkit;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ProductComponent.Entities;
-using Ixtevo.Objectif.Components.SystemConfigComponent.Entities;
-using Ixtevo.Objectif.Components.SystemConfigComponent.EntityEnums;
-using Ixtevo.Objectif.Components.WorkspaceComponent.Entities;
 using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationConstants;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationEntityWrappers;
@@ -30,8 +18,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;
 using NHibernate.Dialect;
 using NHibernate.SqlCommand;
-using RiaSessionExtensions = Ixtevo.Objectif.Components.SystemConfigComponent.ServerExtensions.RiaSessionExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.EntityImportServices;
 using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices

@@ -28,7 +28,6 @@ using log4net;
 using System.IO;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessStrategies.Abstractions.Entities.Executors.Request;
-using Ixtevo.Objectif.Components.EntityComponent.VariantRevisions;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 {

@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers;
 using Ixtevo.Objectif.Components.HelpComponent.HelpProvider;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaAssemblyService;
-using Ixtevo.RiaFramework.RiaResources.ResourceService;
+using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 using Ixtevo.RiaFramework.RiaRevisionControl;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 

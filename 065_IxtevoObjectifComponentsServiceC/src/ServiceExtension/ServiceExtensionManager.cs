@@ -6,7 +6,6 @@ using System.Threading;
 using log4net;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaAssemblyService;
-using Ixtevo.RiaFramework.ServerExtensions;
 using TypeInfo = Ixtevo.RiaFramework.RiaAssemblyService.TypeInfo;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension

@@ -6,12 +6,10 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Container;
-using Ixtevo.RiaFramework.RiaViewData.NodeInfo;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Services;
 using System.Collections.Concurrent;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaServiceInterface.Request;
+using static Ixtevo.RiaFramework.RiaServiceInterface.Request;
 
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Commands
 {

@@ -3,14 +3,12 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaFilter.Functions;
-using Ixtevo.RiaFramework.RiaServiceInterface.Response;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.RiaFramework.RiaServiceInterface.Request;
+using static Ixtevo.RiaFramework.RiaServiceInterface.Request;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Services;
 

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Events;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Services;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService.ViewData;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

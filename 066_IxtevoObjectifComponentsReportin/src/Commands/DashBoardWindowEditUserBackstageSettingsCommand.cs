@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
   using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
   using Ixtevo.RiaFramework.RiaViewModel;
   using Ixtevo.RiaFramework.RiaViewModel.Commands;
-  using UiLocalization;
 
   [CommandPosition(1300)]
   [IsSessionContextIndependent]

@@ -12,7 +12,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
   using Ixtevo.RiaFramework.RiaViewModel;
   using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
-  using UiLocalization;
 
   [CommandPosition(0)]
   [CommandRequiredAccessRight(AccessKind.Read)]

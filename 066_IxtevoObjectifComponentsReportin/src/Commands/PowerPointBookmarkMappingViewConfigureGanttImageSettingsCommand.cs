@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
   using  Ixtevo.RiaFramework.RiaAccessScopes;
   using  Ixtevo.RiaFramework.RiaViewModel;
   using  Ixtevo.RiaFramework.RiaViewModel.Commands;
-  using  UiLocalization;
 
   [CommandPosition(1700)]
   [CommandRequiredAccessRight(AccessKind.Read)]

@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
   using Ixtevo.RiaFramework.RiaViewModel;
   using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
-  using UiLocalization;
 
   /// <summary>
   /// Reads the single checked property from the dialog and rebuilds the bookmark's navigation path

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Settings;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaFilter;
 

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Interfaces;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Settings;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

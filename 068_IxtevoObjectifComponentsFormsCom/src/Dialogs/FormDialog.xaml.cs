@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;
-using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Views.Controls;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;

@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
-using Ixtevo.Objectif.Explorer.UserInterfaceComponent.UiComponents;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaXamlView;
 using System;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.IRelevantForNotifyModule;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.PanelGeneration;
 
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.Tasks
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.IRelevantForNotifyModule;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 

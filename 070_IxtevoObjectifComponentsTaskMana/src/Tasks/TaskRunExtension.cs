@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.IRelevantForNotifyModule;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 

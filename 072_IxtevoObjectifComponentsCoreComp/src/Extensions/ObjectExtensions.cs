@@ -3,8 +3,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices;
 using Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.JsonSchemaServices;
 using Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.Models;
 using Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.Services;
-using Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.Services.RequestSerializationService;
-using Ixtevo.Objectif.Components.EntityComponent.Common;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;

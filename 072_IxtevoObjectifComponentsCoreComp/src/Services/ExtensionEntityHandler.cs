@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreCommon.CommonExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.LifecycleExtension;
 using Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.Extensions;

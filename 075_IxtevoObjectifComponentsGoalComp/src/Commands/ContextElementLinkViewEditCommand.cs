@@ -2,11 +2,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Execution;
 using AccessKind = Ixtevo.RiaFramework.RiaAccessScopes.AccessKind;
-using DataProtectionKind = Ixtevo.RiaFramework.RiaAccessScopes.DataProtectionKind;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Execution.Synchronic;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {

@@ -2,9 +2,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Execution;
 using AccessKind = Ixtevo.RiaFramework.RiaAccessScopes.AccessKind;
-using DataProtectionKind = Ixtevo.RiaFramework.RiaAccessScopes.DataProtectionKind;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

@@ -2,7 +2,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

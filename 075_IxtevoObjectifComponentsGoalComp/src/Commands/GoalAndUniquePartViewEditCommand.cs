@@ -1,7 +1,6 @@
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {

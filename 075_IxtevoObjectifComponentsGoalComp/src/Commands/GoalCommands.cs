@@ -1,6 +1,5 @@
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Protocol;
 using RiaViewModel = Ixtevo.RiaFramework.RiaViewModel;
 using CoreViewModels = Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.EntityEnums;

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {

@@ -2,7 +2,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

@@ -1,7 +1,6 @@
 using System;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Diagrams;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {

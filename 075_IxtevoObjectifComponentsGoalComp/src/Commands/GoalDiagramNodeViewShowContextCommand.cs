@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Diagrams;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
 using Ixtevo.RiaFramework.RiaDiagram;

@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Diagrams;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;

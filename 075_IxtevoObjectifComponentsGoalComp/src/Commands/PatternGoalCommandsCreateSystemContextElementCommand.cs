@@ -1,8 +1,6 @@
-using Ixtevo.RiaFramework.RiaEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Whiteboard;
 
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;

@@ -1,10 +1,8 @@
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
-using Ixtevo.RiaFramework.RiaDiagram.Registrars;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using AccessKind = Ixtevo.RiaFramework.RiaAccessScopes.AccessKind;
-using DataProtectionKind = Ixtevo.RiaFramework.RiaAccessScopes.DataProtectionKind;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

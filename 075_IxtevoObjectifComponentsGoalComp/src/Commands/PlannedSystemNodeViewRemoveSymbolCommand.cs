@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using AccessKind = Ixtevo.RiaFramework.RiaAccessScopes.AccessKind;
-using DataProtectionKind = Ixtevo.RiaFramework.RiaAccessScopes.DataProtectionKind;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaDataSets;
-using Ixtevo.RiaFramework.RiaDataSets.LinkElements;
-using Ixtevo.RiaFramework.RiaDataSets.WorkspaceElements;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

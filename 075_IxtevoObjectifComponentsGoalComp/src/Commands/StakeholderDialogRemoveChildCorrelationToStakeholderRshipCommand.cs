@@ -1,8 +1,5 @@
 using System.ComponentModel.Composition;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaDataSets;
-using Ixtevo.RiaFramework.RiaDataSets.LinkElements;
-using Ixtevo.RiaFramework.RiaDataSets.WorkspaceElements;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

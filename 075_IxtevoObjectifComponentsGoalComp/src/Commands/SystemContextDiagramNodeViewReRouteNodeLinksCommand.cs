@@ -1,5 +1,4 @@
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Diagrams;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {

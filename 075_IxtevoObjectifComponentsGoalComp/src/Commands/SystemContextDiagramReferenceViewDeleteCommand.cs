@@ -1,7 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Resources;
 using System;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

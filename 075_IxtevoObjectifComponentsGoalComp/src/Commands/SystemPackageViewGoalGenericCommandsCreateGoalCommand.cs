@@ -1,11 +1,7 @@
 using System.ComponentModel.Composition;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaDataSets;
-using Ixtevo.RiaFramework.RiaDataSets.ViewOnDemandData;
-using Ixtevo.RiaFramework.RiaDataSets.WorkspaceElements;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Enums;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

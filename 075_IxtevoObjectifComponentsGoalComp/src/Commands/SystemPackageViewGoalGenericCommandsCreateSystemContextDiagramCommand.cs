@@ -4,12 +4,10 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.Serialization;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaEntityWrapper;
 
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands

@@ -2,16 +2,12 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Handler;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.ContextDiagram;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Extensions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.ChangeTracking;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.Query;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 {

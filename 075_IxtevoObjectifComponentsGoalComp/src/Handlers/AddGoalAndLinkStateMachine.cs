@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.MetaDataComponent.MetaDataViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;

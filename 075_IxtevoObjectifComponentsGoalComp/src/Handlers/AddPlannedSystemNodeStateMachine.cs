@@ -9,8 +9,6 @@ using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.Semantic;
-using Ixtevo.RiaFramework.RiaViewModel.RuleEngineNotifications;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 {

@@ -3,9 +3,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Handler;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.ContextDiagram;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Handler.Query;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers

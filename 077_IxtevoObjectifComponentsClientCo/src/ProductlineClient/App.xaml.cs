@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
     using OfficeCoreComponent.OfficeHost;
     using RiaFramework.RiaAssemblyService;
     using RiaFramework.RiaDiagram;
-    using RiaFramework.RiaResources.ResourceService;
+    using static RiaFramework.RiaResources.ResourceService;
     using RiaFramework.RiaViewData;
     using RiaFramework.RiaViewModel;
 

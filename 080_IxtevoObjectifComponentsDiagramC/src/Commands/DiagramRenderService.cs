@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Attributes;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.DataSources;
-using Ixtevo.RiaFramework.RiaViewModel.ViewDataRow;
 using Ixtevo.RiaFramework.RiaDiagram;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;

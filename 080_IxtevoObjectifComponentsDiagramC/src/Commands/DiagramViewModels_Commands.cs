@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewDataRow;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 
@@ -40,7 +39,6 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   using Ixtevo.RiaFramework.RiaViewData;
   using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
   using Ixtevo.RiaFramework.RiaViewModel;
-  using Ixtevo.RiaFramework.RiaViewModel.ViewDataRow;
   using Ixtevo.RiaFramework.RiaAccessScopes;
   using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

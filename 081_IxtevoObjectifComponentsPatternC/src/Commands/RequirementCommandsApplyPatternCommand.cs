@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.EntityComponent.EntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;

@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 
 

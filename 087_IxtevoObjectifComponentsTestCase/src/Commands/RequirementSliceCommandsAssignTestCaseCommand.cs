@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewModel.RiaViewService;
 using RiaFilter = Ixtevo.RiaFramework.RiaFilter;
 
 

@@ -7,8 +7,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaViewModel.RiaViewService;
-using Ixtevo.RiaFramework.RiaViewModel.ViewServiceInterface;
 using ConversationData = Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationData;
 using RiaFilter = Ixtevo.RiaFramework.RiaFilter;
 

@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
-    using Ixtevo.RiaFramework.RiaViewModel.Controls;
     using Ixtevo.RiaFramework.RiaViewModel.Extensions;
 
     /// <summary>

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.RiaViewService;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewData.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;

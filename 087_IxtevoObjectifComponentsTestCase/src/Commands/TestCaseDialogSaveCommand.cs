@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Ixtevo.RiaFramework.RiaViewModel.RiaViewService;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands

@@ -2,7 +2,6 @@ using System.Linq;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using ViewModelType = Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewModelType;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 
 

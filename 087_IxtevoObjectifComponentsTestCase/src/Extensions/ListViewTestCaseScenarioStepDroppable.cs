@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extensions;
 

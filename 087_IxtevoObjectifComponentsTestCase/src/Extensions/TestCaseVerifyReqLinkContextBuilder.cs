@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Attributes.ViewModel;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extensions
 {

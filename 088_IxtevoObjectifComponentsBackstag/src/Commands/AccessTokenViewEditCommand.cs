@@ -1,6 +1,6 @@
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {

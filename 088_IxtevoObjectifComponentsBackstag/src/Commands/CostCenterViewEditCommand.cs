@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Interfaces;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Win32;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Properties;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
@@ -14,10 +13,8 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.PropertySet;
 using System.Security.Cryptography;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewData.RiaFile;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {

@@ -5,12 +5,9 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewData.Operation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.RiaFramework.RiaViewModel.ModelServiceExtension;
-using Ixtevo.RiaFramework.RiaViewModel.Util;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {

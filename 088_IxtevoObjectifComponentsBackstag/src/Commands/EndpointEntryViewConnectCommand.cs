@@ -2,7 +2,7 @@ using System;
 using log4net;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Configuration.ServiceConfigurationManager;
+using static Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Configuration.ServiceConfigurationManager;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 

@@ -1,5 +1,5 @@
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Configuration.ServiceConfigurationManager;
+using static Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Configuration.ServiceConfigurationManager;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands

@@ -1,13 +1,7 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Provider;
-using Ixtevo.Objectif.Components.EntityComponent.CollectionViewModels;
-using Ixtevo.Objectif.Components.EntityComponent.CollectionViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices;
-using Ixtevo.Objectif.Components.EntityComponent.ViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaConfiguration;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;

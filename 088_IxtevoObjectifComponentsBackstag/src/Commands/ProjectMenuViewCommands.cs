@@ -1,24 +1,14 @@
-using Ixtevo.Objectif.Components.AssemblyComponent.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Provider;
-using Ixtevo.Objectif.Components.EntityComponent.CollectionViewModels;
-using Ixtevo.Objectif.Components.EntityComponent.CollectionViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices;
-using Ixtevo.Objectif.Components.EntityComponent.ViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaConfiguration;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ModelServices;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.ElementConfigurationUi;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands.Common;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {

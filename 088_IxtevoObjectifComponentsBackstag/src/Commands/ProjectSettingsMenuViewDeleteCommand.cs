@@ -11,7 +11,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Services;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands

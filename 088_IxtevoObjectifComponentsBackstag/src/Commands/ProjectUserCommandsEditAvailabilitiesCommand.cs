@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Users;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

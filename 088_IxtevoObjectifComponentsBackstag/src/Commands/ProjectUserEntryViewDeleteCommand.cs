@@ -1,6 +1,6 @@
 using System;
 
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Messages;
+using Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

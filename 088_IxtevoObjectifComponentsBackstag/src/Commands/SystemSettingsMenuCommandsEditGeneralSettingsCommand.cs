@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Properties;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;

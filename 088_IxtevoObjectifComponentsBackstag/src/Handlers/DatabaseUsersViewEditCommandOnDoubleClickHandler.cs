@@ -2,7 +2,7 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Handlers
 {

@@ -1,6 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Handlers
 {

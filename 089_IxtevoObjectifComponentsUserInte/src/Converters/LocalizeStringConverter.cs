@@ -1,8 +1,6 @@
 using System.Windows;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.WorkspaceViewModels.Datas.Entity.Localization;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters

@@ -25,26 +25,13 @@ using log4net;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewData.Commands;
 using Ixtevo.RiaFramework.RiaDiagramXamlView;
-using Ixtevo.RiaFramework.RiaDiagramXamlView.Interface;
-using Ixtevo.RiaFramework.RiaDiagramXamlView.View.DockManager;
-using Ixtevo.RiaFramework.RiaDiagramXamlView.ViewModel.Organigram;
-using Ixtevo.RiaFramework.RiaDiagramXamlView.ViewModel.Process;
-using Ixtevo.RiaFramework.RiaXamlView.ViewModel.LifeCycles;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Command;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Command.Actions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Types;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Gadgets;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.CommandCache.Serialization;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Configuration;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ContextMenuConfiguration;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.GadgetServices;
 using Ixtevo.Objectif.Components.HelpComponent.HelpProvider;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
@@ -53,8 +40,6 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 using Infragistics.Windows.DockManager;
 using Infragistics.Windows.DockManager.Events;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Interfaces;
-using Ixtevo.RiaFramework.RiaXamlView.Commands;
 
 using Infragistics.Controls.Grids;
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.Utilities;
 using log4net;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands

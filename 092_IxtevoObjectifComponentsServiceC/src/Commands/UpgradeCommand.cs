@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
 {

@@ -15,7 +15,6 @@ using System.Text.RegularExpressions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Views;
-using Ixtevo.Objectif.Components.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaAssemblyService;
 

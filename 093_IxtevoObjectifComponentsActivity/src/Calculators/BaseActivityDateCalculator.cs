@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedulers;
-using Ixtevo.Objectif.Components.BackstageServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ReportingServices.ReportingBusinessResources;
 using System.Linq;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators

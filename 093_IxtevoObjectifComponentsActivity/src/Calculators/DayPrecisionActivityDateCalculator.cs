@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Helpers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.UtilsComponent.Conversion;

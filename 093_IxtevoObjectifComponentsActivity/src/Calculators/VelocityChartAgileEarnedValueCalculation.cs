@@ -6,9 +6,8 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.AgileEarnedValueService;
+using static Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.AgileEarnedValueService;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Generic;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 

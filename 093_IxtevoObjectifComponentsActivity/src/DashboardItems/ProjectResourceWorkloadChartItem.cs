@@ -4,7 +4,6 @@ using System.Linq;
 
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.ComponentCatalogComponent.ViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoard;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;

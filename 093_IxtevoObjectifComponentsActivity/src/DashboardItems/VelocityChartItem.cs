@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.ComponentCatalogComponent.ViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoard;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;

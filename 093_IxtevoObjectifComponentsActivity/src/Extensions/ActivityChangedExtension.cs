@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using log4net;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators;
-using Ixtevo.Objectif.Components.ActivityComponent.EntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices.DataObjects;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;

@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.Utilities.CustomCollection;
 using NHibernate;
 using NHibernate.Criterion;
 

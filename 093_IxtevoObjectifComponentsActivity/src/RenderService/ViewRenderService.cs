@@ -26,7 +26,7 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Services;
-using Ixtevo.RiaFramework.RiaResources.ResourceService;
+using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

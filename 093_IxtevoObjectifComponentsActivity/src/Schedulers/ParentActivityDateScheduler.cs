@@ -1,7 +1,6 @@
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedulers
 {
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators;
-    using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.CreationServices;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Utils;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;

@@ -6,7 +6,6 @@ using System.Linq;
 using log4net;
 
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.QueryTemplates.Providers;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensions;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Graphs;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Utils;

@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.XmiCompare;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System.Collections.Concurrent;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.XmiExportImport.Helpers;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Helpers
 {

@@ -9,12 +9,10 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Helpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
-using Ixtevo.RiaFramework.CoreViewService.Service;
 using Ixtevo.RiaFramework.RiaResources;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System.Windows.Navigation;
-using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Extensions;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 {

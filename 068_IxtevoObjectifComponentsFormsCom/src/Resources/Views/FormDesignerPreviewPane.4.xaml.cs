@@ -9,7 +9,6 @@ using Infragistics.Windows.DataPresenter.Events;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.EventHandlers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Controls;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Designer;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;

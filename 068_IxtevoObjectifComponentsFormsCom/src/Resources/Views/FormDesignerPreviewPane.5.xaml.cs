@@ -1,5 +1,4 @@
 using Infragistics.Controls.Primitives;
-using Ixtevo.Objectif.Components.FormsComponent.Common;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Designer;

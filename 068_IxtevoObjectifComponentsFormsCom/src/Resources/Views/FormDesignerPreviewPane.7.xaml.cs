@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
-using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.EventArgs;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Designer;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions;
-using Ixtevo.RiaFramework.CoreViewModel.Extensions;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 {

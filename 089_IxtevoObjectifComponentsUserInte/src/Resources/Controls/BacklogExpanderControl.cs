@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Objects;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaXamlView;

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Editors;
-using Ixtevo.Objectif.Components.Conversion;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Workspace;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers;

@@ -1,14 +1,10 @@
 using log4net;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-using Ixtevo.Objectif.Components.CoreComponent.Interfaces;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
-using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.Common;
-using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.Common.Services;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiModel;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;

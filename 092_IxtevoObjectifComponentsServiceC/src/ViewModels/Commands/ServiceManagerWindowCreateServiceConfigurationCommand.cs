@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 	using System.Windows;
 
 	using Ixtevo.Objectif.Components.ServiceComponent.LicenseActivationServices;
-	using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Dialogs;
+	using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
 	using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Views;
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 

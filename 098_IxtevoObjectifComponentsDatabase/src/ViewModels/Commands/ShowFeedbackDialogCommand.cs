@@ -1,4 +1,4 @@
-using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrader.Dialogs;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs;
 using System;
 using System.Windows;
 using System.Windows.Input;

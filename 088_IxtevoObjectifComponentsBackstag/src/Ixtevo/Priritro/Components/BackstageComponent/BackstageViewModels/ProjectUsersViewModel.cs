@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Priritro.Components.BackstageComponent.BackstageViewDatas;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using System;
 
 namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels

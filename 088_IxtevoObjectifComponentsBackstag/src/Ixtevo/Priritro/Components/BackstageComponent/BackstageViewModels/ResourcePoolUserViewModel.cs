@@ -1,5 +1,5 @@
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Priritro.Components.BackstageComponent.BackstageViewDatas;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using System.Collections.Generic;
 
 namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels

@@ -6,16 +6,15 @@ namespace Ixtevo.Priritro.Components.ActivityComponent.ActivityServices {
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaFilter;
 
-    using Ixtevo.Priritro.Components.ActivityComponent.ActivityEntityWrappers;
-    using Ixtevo.Priritro.Components.ActivityComponent.ActivityViewDatas;
-    using Ixtevo.Priritro.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
+    using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Priritro.Components.AnalysisCoreComponent;
     using System.Collections.Generic;
-    using Ixtevo.Priritro.Components.EntityComponent.EntityRevisions;
-    using Ixtevo.Priritro.Components.EntityComponent.EntityEnums;
-    using Ixtevo.Priritro.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Priritro.Components.BackstageComponent.BackstageEntityWrappers;
-    using Ixtevo.Priritro.Components.ActivityComponent.ActivityServices.Reporting;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+    using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reporting;
 
     public class EarnedValueCalculationService : IModelService {
         private const int REVISIONPOINT_UNDEFINED = -1;
