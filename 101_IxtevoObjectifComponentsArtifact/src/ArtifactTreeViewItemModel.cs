@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
-using Ixtevo.RiaFramework.RiaViewData.Enumerations;
 
 namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels
 {

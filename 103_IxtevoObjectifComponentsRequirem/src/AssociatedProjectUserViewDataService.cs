@@ -1,11 +1,9 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ObjectifLib;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using System.Collections.Generic; 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

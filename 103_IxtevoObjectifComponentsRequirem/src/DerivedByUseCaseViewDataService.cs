@@ -7,10 +7,8 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRe
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.Objectif.Components.EntityComponent.EntityWrapperRevisions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappersRevisions;
 
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices

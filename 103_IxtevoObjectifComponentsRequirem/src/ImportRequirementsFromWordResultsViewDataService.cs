@@ -1,6 +1,5 @@
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.ServerExtensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

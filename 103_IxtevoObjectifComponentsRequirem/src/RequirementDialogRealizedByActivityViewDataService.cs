@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;

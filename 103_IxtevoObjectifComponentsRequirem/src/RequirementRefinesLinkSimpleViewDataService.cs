@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -8,12 +8,10 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRe
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.Objectif.Components.EntityComponent.EntityWrapperRevisions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
 

@@ -4,9 +4,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Common;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.Operation;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {

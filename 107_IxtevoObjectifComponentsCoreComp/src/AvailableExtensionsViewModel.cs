@@ -1,8 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Common;
-using Ixtevo.RiaFramework.RiaViewModel.Operation;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewData.Errors;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 

@@ -1,7 +1,4 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewConfiguration;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDialogs;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewOperations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.RiaFramework.RiaServiceInterface;

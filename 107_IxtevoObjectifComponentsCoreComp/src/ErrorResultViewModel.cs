@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.Contracts.CoreContract;
-using Ixtevo.Contracts.CoreContract.CoreViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.Contracts.CoreContract.CoreViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Media;
-using Ixtevo.Contracts.CoreContract;
-using Ixtevo.Contracts.CoreContract.CoreViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;

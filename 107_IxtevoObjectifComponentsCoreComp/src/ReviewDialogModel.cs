@@ -4,11 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.RiaFramework.LanguageServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.DebugData;
-using Ixtevo.RiaFramework.UiServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {

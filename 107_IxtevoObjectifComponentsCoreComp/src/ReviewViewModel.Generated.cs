@@ -1,14 +1,9 @@
 #pragma warning disable 1591, 1573, 1570 // Disable missing xml comment warnings.
 
 using System.Windows.Forms;
-using ErrorService = Ixtevo.RiaFramework.ErrorService.ErrorService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.RiaFramework.LogService;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ChartData;
-using Ixtevo.RiaFramework.RiaViewModel.DebugData;
-using Ixtevo.RiaFramework.UiServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {

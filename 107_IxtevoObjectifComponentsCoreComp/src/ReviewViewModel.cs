@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.DebugData;
-using Ixtevo.RiaFramework.UiServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {

@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Ribbon;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels

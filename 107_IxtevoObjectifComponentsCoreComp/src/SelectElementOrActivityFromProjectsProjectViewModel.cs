@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Ribbon;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels

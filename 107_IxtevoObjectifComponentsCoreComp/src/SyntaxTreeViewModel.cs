@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows;
-using Ixtevo.Localization;
-using Ixtevo.RiaFramework.RiaResolver;
-using Ixtevo.RiaFramework.RiaUtils;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.CommonLibrary;
 
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels

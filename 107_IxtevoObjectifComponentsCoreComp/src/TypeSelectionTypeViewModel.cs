@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using Ixtevo.RiaFramework.RiaResolver;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;

@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
 
-using Ixtevo.Objectif.Components.PackageComponent.EntityFilters;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions;
-using Ixtevo.Objectif.Components.PackageComponent.EntityFilters.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityFilters;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.EntityFilters;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 
@@ -22,8 +18,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 
-using Constants = Ixtevo.Objectif.Components.CoreComponent.Constants;
-using DiagramEnums = Ixtevo.Objectif.Components.DiagramComponent.EntityEnums;
 using DiagramViewDatas = Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices

@@ -7,10 +7,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
 
-using Ixtevo.Objectif.Components.AccessComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityEnums;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceException;
 
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;

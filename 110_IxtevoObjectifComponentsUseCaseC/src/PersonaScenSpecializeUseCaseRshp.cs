@@ -16,14 +16,6 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
     using ꓸIRelationship = Ixtevo.Objectif.Components.EntityComponent.Entities.IDependsRelationship;
     using ꓸIStereoType = Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType;
     using ꓸIProperty = Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty;
-    using ꓸITaggedValue = Ixtevo.Objectif.Components.EntityComponent.Entities.ITaggedValue;
-    using ꓸIValueDomain = Ixtevo.Objectif.Components.EntityComponent.Entities.IValueDomain;
-    using ꓸIModelSpace = Ixtevo.Objectif.Components.EntityComponent.Entities.IModelSpace;
-    using ꓸIElem2DShape = Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramShape;
-    using ꓸIFolder = Ixtevo.Objectif.Components.EntityComponent.Entities.IFolder;
-    using ꓸIExtendedPropertiesCollection = Ixtevo.Objectif.Components.EntityComponent.Entities.IExtendedPropertiesCollection;
-    using ꓸIDocument = Ixtevo.Objectif.Components.EntityComponent.Entities.IDocument;
-    using ꓸIExternalReference = Ixtevo.Objectif.Components.EntityComponent.Entities.IExternalReference;
     using ꓸIAbstractDiagramEdge = Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramEdge;
     using ꓸIDomainElement = Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement;
     using ꓸIUseCase = Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase;

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
   using System.Linq;
   using System.Threading;
   using Ixtevo.Objectif.Components.EntityComponent.Entities;
-  using Ixtevo.Objectif.Components.UseCaseComponent.Domain.UseCases;
   using Ixtevo.RiaFramework.RiaEntityAttributes;
   using Ixtevo.RiaFramework.RiaServices;
   using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -11,7 +11,6 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.EntityViewDatas;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 

@@ -4,12 +4,10 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappersRevisions;
-using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappersRevisions.Impl;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappersRevisions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappersRevisions.Impl;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataServices
 {

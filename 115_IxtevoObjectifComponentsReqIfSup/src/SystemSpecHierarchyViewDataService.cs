@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;
-using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Impl;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;

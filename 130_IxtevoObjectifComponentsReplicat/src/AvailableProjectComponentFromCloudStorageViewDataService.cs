@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Business;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;

@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using Activity = Ixtevo.Objectif.Components.EntityComponent.Entities.Activity;
-using IStereoType = Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType;
 using IStereoTypeExtension = Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension;
 #endregion
 

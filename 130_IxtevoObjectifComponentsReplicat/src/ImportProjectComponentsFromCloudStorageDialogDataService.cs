@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Business;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.CoreComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Business;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Interfaces;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationEntityWrappers;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Components.CoreComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataServices
 {

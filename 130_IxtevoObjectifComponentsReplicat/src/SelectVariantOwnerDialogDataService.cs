@@ -10,14 +10,11 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceExtensions;
 using SystemPackagesViewData = Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas.SystemPackagesViewData;
 using IEntity = Ixtevo.RiaFramework.RiaServices.IEntity;
 using IElement = Ixtevo.Objectif.Components.EntityComponent.Entities.IElement;
 using IDomainEntityWrapper = Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper;
 using Organization = Ixtevo.Objectif.Components.EntityComponent.Entities.Organization;
-using IVersionInfo = Ixtevo.Objectif.Components.EntityRevisionComponent.EntityRevisions.IVersionInfo;
-using Entity = Ixtevo.Objectif.Components.EntityComponent.Entities.Entity;
 
 #endregion
 

@@ -4,8 +4,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityEnums;
-using Ixtevo.Objectif.Components.ServiceComponent.RiaServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;

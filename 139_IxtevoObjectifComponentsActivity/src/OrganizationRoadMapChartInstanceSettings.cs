@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ActivityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {

@@ -15,7 +15,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
   using NHibernate;
 
   using Ixtevo.Objectif.Components.EntityComponent.Entities;
-  using Ixtevo.Objectif.Components.FrameworkComponent.Elements;
 
   /// <summary>
   /// Entity wrapper class for domain entities of subtype <see cref="UserBoardEarnedValueTileContent"/>

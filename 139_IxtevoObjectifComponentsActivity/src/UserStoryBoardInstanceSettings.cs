@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Threading;
 using System.Linq;
 
-using Ixtevo.RiaFramework.OperationModel;
 using Ixtevo.RiaFramework.RiaEntityAttributes;  
 using Ixtevo.RiaFramework.RiaServices;  
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper; 

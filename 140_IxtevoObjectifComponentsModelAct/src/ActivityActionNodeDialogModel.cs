@@ -1,11 +1,7 @@
-using Ixtevo.Objectif.ClientServices.CoreViewServices.ApplicationServices;
-using Ixtevo.Objectif.ClientServices.CoreViewServices.ViewServices.Interfaces;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
-using Ixtevo.Objectif.Components.DiagramComponent.Enumerations;
-using Ixtevo.Objectif.Components.EntityEnums;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;

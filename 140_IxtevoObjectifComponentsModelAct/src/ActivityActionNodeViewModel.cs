@@ -2,14 +2,11 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
-using Ixtevo.Objectif.Components.DiagramComponent.Enumerations;
-using Ixtevo.Objectif.Components.EntityEnums;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaDiagram.Diagram;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 using System.Collections.Generic;
 

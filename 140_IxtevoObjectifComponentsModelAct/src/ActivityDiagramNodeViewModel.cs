@@ -8,10 +8,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
-using Ixtevo.RiaFramework.RiaViewData.ViewDataHelpers;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Extensions;
-using Ixtevo.RiaFramework.RiaDiagram.Extensions;
-using Ixtevo.Objectif.Components.LinkConnectorServices; 
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels
 {

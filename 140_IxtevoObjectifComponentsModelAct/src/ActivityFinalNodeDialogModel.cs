@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Util;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels
 {

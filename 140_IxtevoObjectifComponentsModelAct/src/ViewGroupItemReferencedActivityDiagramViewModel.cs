@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewGroups;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
-using Ixtevo.RiaFramework.RiaViewData.ViewDataHelpers;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

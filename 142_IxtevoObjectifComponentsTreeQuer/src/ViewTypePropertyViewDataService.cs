@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.BaseClass;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Utils;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataServices.Utils;

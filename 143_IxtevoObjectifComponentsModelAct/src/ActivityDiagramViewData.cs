@@ -3,7 +3,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using System.Runtime.Serialization;
 using DiagramViewDatas = Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
-using EntityEnums = Ixtevo.Objectif.Mcporxdb.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.Root;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Commands;

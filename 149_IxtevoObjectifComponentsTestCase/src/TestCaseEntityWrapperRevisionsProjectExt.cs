@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
 {
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
-    using Ixtevo.RiaFramework.RiaEntityAttributes.Metadata;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using System.Collections.Generic;

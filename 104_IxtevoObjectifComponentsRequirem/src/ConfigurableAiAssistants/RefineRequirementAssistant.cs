@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.ConfigurableAiAssistants;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
 using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -11,7 +10,6 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Queries;
 using NHibernate.Linq;
 using Newtonsoft.Json.Linq;
 using log4net;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using log4net;
-using Ixtevo.Objectif.Components.CoreComponent.AnalysisCoreCommon.Settings;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

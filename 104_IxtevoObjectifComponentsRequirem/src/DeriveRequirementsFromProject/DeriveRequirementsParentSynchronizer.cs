@@ -5,7 +5,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Sort;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.BaseLine;
 using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.DeriveRequirementsFromProject

@@ -1,7 +1,6 @@
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.LifecycleExtensions
 {
     using System.Reflection;
-    using Ixtevo.Objectif.Components.AnalysisCoreCommon.CommonEntities.EntityEnums.Enums;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.LifecycleExtension;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;

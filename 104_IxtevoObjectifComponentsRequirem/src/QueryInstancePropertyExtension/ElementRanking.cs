@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProperties;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Extensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaServices;

@@ -1,5 +1,3 @@
-using Ixtevo.CommonUtils.ObjectAnalyzerComponent.ObjectAnalyzerServices;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters;
@@ -11,7 +9,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Objectif.Components.ModelComponent.ModelEnums;
 
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties;
 using System.Collections.Generic;
 using System.Linq;
 

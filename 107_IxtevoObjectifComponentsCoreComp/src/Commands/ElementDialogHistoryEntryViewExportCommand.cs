@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ReflectionService;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;

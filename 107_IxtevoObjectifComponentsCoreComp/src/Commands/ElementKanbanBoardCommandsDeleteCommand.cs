@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramExplorer;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Dialog;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {

@@ -10,7 +10,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Dialog;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementKanbanBoard_KanbanDialog;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,6 +1,4 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Factories;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Helpers;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {

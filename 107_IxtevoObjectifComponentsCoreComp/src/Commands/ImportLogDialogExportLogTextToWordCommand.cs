@@ -1,10 +1,8 @@
-using Ixtevo.CommonUtils.CommonComponent.CommonExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaViewData.RiaLocalization;
 using System;
 using System.Windows;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Management.Extension;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

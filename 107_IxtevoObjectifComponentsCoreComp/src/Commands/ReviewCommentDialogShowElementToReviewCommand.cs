@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ReflectionService;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;

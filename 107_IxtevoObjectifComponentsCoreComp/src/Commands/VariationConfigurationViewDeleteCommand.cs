@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Wizards;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -1,4 +1,3 @@
-using Ixtevo.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System;

@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using UiLocalization;
 using System.Reflection;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions

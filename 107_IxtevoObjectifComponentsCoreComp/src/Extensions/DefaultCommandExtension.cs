@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Interfaces;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Interfaces;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

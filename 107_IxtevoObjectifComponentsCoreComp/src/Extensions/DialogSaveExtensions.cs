@@ -15,7 +15,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.KeyValueCommunication;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 {

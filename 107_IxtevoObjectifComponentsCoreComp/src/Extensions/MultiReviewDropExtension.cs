@@ -1,7 +1,6 @@
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
-using UiLocalization;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using System.Collections.Generic;
 using System.Linq;

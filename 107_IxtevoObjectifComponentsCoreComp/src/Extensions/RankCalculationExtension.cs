@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Exceptions;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Interfaces;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Selection;
 using Ixtevo.RiaFramework.RiaAssemblyService;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

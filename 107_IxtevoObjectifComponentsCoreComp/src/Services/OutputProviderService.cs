@@ -1,8 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.RiaFramework.RiaCommon.Type;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Collections;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 {

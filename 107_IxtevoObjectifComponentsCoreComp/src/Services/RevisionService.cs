@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Utilities;
 using System.Threading;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Browser;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Browser.QueryBrowserInfo;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Enumerations;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 {

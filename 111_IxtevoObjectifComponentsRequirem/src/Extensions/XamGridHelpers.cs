@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Infragistics;
 using Infragistics.Controls.Grids;
 using Infragistics.Controls.Grids.Primitives;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Domain;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;

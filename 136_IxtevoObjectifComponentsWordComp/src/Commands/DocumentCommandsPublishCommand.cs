@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.Exceptions;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

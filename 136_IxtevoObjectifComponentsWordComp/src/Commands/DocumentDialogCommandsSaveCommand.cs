@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer;
-using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.Exceptions;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels;
 using Ixtevo.Objectif.Components.WordComponent.WordConstants;
 using Ixtevo.RiaFramework.RiaAccessScopes;

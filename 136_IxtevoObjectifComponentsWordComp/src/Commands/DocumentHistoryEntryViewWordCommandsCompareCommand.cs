@@ -2,7 +2,6 @@ using System;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.Exceptions;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

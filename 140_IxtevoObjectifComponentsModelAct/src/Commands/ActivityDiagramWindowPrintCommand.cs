@@ -2,7 +2,6 @@ using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Services;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Commands
 {

@@ -2,7 +2,6 @@ using System;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaDiagram.Extensions;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Extensions
 {

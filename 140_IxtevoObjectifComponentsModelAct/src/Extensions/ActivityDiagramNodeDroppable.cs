@@ -1,8 +1,5 @@
-using Ixtevo.Objectif.Components.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewData.RiaViewDataAttributes;
-using Ixtevo.RiaFramework.RiaViewData.RiaDynamic;
 
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Extensions

@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaEvent;
-using Ixtevo.Objectif.Components.DiagramViewModels;
-using Ixtevo.Objectif.Components.DiagramViewModels.Extensions;
-using Ixtevo.Objectif.Components.DiagramViewModels.Handlers;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelCreation;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewData.RiaViewDataAttributes;
 
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaEnums;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaViewData.RiaViewDataAttributes;
-using Ixtevo.RiaFramework.Services;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewModel;
 

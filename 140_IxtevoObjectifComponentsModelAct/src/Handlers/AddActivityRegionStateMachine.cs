@@ -3,13 +3,8 @@ using System.Linq;
 using System.Windows;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewData.RiaViewDataAttributes;
-using Ixtevo.RiaFramework.Services;
-using Ixtevo.RiaFramework.RiaViewModel.EntitySemantic;
-using Ixtevo.RiaFramework.RiaEnums;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewData.RiaDynamic;
 
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;

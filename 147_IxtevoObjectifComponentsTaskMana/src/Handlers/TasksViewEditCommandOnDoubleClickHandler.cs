@@ -1,6 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Commands;
 

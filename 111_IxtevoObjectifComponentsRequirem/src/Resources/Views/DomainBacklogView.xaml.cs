@@ -11,18 +11,12 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using Infragistics.Controls.Grids;
 using Infragistics.Windows.Editors;
-using Ixtevo.Objectif.Components.CoreComponent.CoreInterface.StringDictionary;
-using Ixtevo.Objectif.Components.CoreComponent.CoreModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Structures;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.CellControlAdministrators;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.ColumnLayouts;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Behaviors;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.Toolkit;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -30,18 +24,13 @@ using System.Windows.Controls.Primitives;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Helpers;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
 using Infragistics.Collections;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEnums;
 using Infragistics.Controls.Grids.Primitives;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Services;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Extensions;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.CellEditors;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Extensions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdministrators;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumns;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.ColumnFeatures;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Interface.ColumnFeatures;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls.FieldEditorControls;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resources.Views
 {

@@ -2,11 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Priritro.Components.EntityComponent.Entities;
-using Ixtevo.Priritro.Components.PackageComponent.PackageEntityWrappers;
-using Ixtevo.Priritro.Components.PackageComponent.PackageEntityWrappersRevisions;
-using Ixtevo.Priritro.Components.PackageComponent.PackageViewDatas;
-using Ixtevo.Priritro.Components.ServiceComponent.ServerExtensions;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
+using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 
