@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices;
-using Ixtevo.Objectif.Components.FormsComponent.FormsServices.AccessScope;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.DataObjects;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services;

@@ -9,11 +9,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
 	using log4net;
 
-	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Conflict;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Pattern;
-	using Ixtevo.Objectif.Foundation.ExportImportExtension;
 	using Ixtevo.RiaFramework.RiaServices;
 
 	using NHibernate.Criterion;

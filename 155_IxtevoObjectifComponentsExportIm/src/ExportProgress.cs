@@ -1,5 +1,4 @@
 using System;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.Xmi;
 
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 {

@@ -5,7 +5,6 @@ using System.Xml;
 using log4net;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Models;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Pattern;
-using Ixtevo.Objectif.Services.ExportImportFramework;
 using Ixtevo.RiaFramework.RiaServices;
 using NHibernate;
 

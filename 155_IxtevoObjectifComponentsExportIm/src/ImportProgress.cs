@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.Xmi;
 
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Constants;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
-using Ixtevo.Objectif.Components.CalendarComponent.CalendarCommon;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

@@ -9,7 +9,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-    using Ixtevo.RiaFramework.TreeQuery;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
     
     /// <summary>

@@ -9,7 +9,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Constants;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Enums;
-    using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Extensions;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Settings;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Enums;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extensions;

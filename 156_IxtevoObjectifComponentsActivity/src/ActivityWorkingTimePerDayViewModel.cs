@@ -1,7 +1,6 @@
 using System;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Facets;
 using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {

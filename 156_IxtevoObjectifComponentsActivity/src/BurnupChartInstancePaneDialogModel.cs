@@ -9,12 +9,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	using System.Linq;
 	using Ixtevo.RiaFramework.RiaViewModel;
 	using Ixtevo.RiaFramework.RiaViewData;
-	using Ixtevo.RiaFramework.RiaViewData.Dml;
 	using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-	using Ixtevo.Objectif.Framework.FormsViewModels;
 	using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-	using Ixtevo.Objectif.Components.ActivityComponent.ActivityMgmtService;
-	using Ixtevo.Objectif.Framework.FormsViewData;
 	
 
 [ViewModel(typeof(BurnupChartInstancePaneDialogData))]

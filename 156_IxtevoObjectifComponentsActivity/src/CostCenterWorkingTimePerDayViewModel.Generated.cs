@@ -16,8 +16,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using System.ComponentModel.DataAnnotations;
-using Ixtevo.Common.UiLocalization;
-using Ixtevo.Common.Utilities;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {

@@ -6,11 +6,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	using System.Collections.Generic;
 	using Ixtevo.RiaFramework.RiaViewModel;
 	using Ixtevo.RiaFramework.RiaViewData;
-	using Ixtevo.RiaFramework.RiaViewData.Dml;
 	using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-	using Ixtevo.Objectif.Framework.FormsViewModels;
 	using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-	using Ixtevo.Objectif.Components.ActivityComponent.ActivityMgmtService;
 	
 
 [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenCumulativeFlowDiagram)]

@@ -1,22 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
-using IxtevoLibrary;
-using Ixtevo.CallBack.UILocalization;
-using Ixtevo.Entities;
-using Ixtevo.Interfaces;
-using Ixtevo.RiaFramework.RiaConversion;
-using Ixtevo.RiaFramework.RiaError;
-using Ixtevo.RiaFramework.RiaQuery;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.RiaFramework.RiaIxtevoProviders;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaTransaction;
-using Ixtevo.SystemData;
-using Ixtevo.IxtevoPdf.PdfPropertyTypes;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

@@ -6,9 +6,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.RiaFramework.RiaConversation.ConversationExceptions;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.FilterExpressions;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

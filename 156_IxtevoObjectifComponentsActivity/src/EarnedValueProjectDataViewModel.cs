@@ -5,8 +5,6 @@ using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewData.GeneratorAttributes;
-using Ixtevo.RiaServiceInterface;
 
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

@@ -2,8 +2,6 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Enums;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.EntityChange.Handling;
-using Ixtevo.RiaFramework.RiaViewModel.PropertyChange;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

@@ -20,7 +20,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaFilter;
-    using Ixtevo.RiaServiceInterface;
 
     /// <summary>
     /// Dialog model for exporting project plans with configuration options
@@ -503,7 +502,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaFilter;
-    using Ixtevo.RiaServiceInterface;
 
     /// <summary>
     /// Query of the Kanban boards

@@ -6,12 +6,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
-    using Ixtevo.RiaFramework.RiaViewModel.Binding;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using System.Collections.Generic;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
-    using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Utilities;
     using System.Xml.Linq;
     using System.Linq;
     using System.Collections.ObjectModel;

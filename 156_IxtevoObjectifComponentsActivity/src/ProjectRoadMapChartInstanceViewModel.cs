@@ -1,6 +1,4 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.Constants;
-using Ixtevo.Objectif.Components.CoreComponent.ValidationAssistents;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Collections.Generic;

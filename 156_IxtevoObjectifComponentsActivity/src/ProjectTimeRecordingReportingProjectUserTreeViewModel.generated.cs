@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.RiaFramework.RiaViewModel.VisualisationProperty;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;

@@ -8,8 +8,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Constants;
-using Ixtevo.Objectif.CommonResources;
 
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

@@ -4,18 +4,12 @@ using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ConversionService;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Help;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.SpatialService;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewManagement;
-using Ixtevo.Objectif.Components.CoreComponent.Resources;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewData.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using WELVADOR.Objectif.Components.CoreComponent.UiLocalization;
 

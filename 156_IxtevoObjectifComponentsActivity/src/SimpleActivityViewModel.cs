@@ -7,9 +7,6 @@ using System.Windows;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Framework.Props;
-using Ixtevo.Framework;
-using Ixtevo.RiaFramework.AccessScopes;
 using Conversion.Common.PropertyValueTypes;
 
 

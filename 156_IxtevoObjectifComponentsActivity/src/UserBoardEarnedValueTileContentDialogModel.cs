@@ -6,8 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Constants;
-using Ixtevo.Objectif.CommonResources;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {

@@ -2,23 +2,13 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
-using Ixtevo.RiaFramework.RiaViewModel.Infrastructure;
-using Ixtevo.RiaFramework.UiLocalization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Ixtevo.CommandBarFramework.CommandViewModels;
-using Ixtevo.CommandBarFramework.UiViewModels;
-using Ixtevo.CommandBarFramework.CommandData;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using System.Drawing;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.EntityEnumsComponent.Enums;
-using Ixtevo.ObjectifFramework.ObjectifViewModel;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ConversationHelper;
-using Ixtevo.RiaFramework.LinkConnector.LinkConnectorServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

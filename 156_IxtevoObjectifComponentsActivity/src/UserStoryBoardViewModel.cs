@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.TreeQuery;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.CoreDiagramComponent.DiagramViewDatas;
 
 #region Using directives
 

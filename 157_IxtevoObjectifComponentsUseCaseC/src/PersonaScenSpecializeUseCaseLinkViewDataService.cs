@@ -13,7 +13,6 @@ using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.UseCaseComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 {

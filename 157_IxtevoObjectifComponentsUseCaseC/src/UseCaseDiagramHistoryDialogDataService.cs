@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Components.CoreDiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;

@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 {
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaFilter;
-    using RiaServiceInterface;
     using System;
     using System.Collections;
     using System.Collections.Generic;

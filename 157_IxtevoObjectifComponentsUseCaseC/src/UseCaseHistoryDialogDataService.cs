@@ -6,7 +6,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.Objectif.Components.CoreDiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

@@ -8,19 +8,14 @@ using Cpm.Workplace.Shared.Resources.Localizations.DB;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
-using Ixtevo.Objectif.Components.EntityComponent.FilterLocator;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
-using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseRepositories;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEventArgs;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
-using Ixtevo.CoreInterfaces.DiagramEnums;
-using Ixtevo.Objectif.Components.EntityComponent.UnitOfWorkContext;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 {

@@ -1,6 +1,4 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration.Schemas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramEnums;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntities;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
@@ -11,7 +10,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using System.Collections;
 using System.Reflection;
-using Ixtevo.Objectif.Components.CoreComponent.Entities;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper;

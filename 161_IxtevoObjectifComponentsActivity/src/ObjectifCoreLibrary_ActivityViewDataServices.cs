@@ -12,7 +12,6 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.Objectif.FormsComponent.ProcessStateMachineInterpreterServer;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;

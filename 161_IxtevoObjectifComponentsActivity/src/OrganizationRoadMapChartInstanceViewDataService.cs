@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaPersistency;
 using System;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;

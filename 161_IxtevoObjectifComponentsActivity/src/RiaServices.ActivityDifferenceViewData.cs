@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     using System.Collections.Generic;
     using System.Linq;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-    using Ixtevo.Objectif.Infrastructure.Security.AccessScopes;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaFilter;

@@ -4,9 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     using System.Collections.Generic;
     using System.Linq;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-    using Ixtevo.Objectif.Infrastructure.Security.AccessScopes;
     using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Commands;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     using System.Linq;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-    using Ixtevo.Objectif.Infrastructure.Security.AccessScopes;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaServices;

@@ -1,7 +1,5 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ServiceComponent.ProcessStateMachineInterpreterServer;
-using Ixtevo.Objectif.Components.ServiceComponent.ViewDataServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using System;

@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
     using Ixtevo.RiaFramework.RiaViewData;
     using Backstage = Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using EntityWrappers = Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.BackstageEntityWrappers;
     using RiaServices = Ixtevo.RiaFramework.RiaServices;
     using RiaViewData = Ixtevo.RiaFramework.RiaViewData;
 

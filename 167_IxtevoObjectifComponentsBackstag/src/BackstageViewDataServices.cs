@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.ComponentCommon.EntityEnums;
 using NhQueries = NHibernate;
 using Nh = NHibernate.Criterion;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.Persistence;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using NHibernate.Criterion;
 using Ixtevo.RiaFramework.RiaFilter;

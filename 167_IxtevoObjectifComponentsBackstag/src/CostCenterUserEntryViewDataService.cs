@@ -1,6 +1,5 @@
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-using Ixtevo.Objectif.Components.Core;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaFilter;
 using System;

@@ -1,9 +1,6 @@
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEnumerations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ViewData.ViewDataServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using System;

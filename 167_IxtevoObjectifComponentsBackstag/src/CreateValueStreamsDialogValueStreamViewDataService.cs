@@ -1,12 +1,10 @@
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
 using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ViewData.ViewDataServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using System;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.RiaFramework.EntityInheritance;
 using NHibernate.Criterion;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataServices

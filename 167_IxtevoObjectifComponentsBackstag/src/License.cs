@@ -5,13 +5,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
     using System.Linq;
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.EntityComponent.ServerExtensions;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using Backstage = Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using EntityWrappers = Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.BackstageEntityWrappers;
     using RiaServices = Ixtevo.RiaFramework.RiaServices;
     using RiaViewData = Ixtevo.RiaFramework.RiaViewData;
 

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataServices
 {

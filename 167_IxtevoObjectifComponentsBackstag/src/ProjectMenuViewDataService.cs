@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataServices
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.Core;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.Core;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;

@@ -15,10 +15,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using System.Linq;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.DataReport;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.FileWithLengthViewDatas;
-using Ixtevo.Objectif.Components.MailNotificationService;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.Logger;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataServices

@@ -1,4 +1,3 @@
-using Ixtevo.IxtevoRtf;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
@@ -6,10 +5,6 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
-using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Designer;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Designer.Hierarchy;
-using Ixtevo.Objectif.Components.UiConfigurationComponent.UiConfiguration;
-using Ixtevo.Objectif.Components.UiLocalizationComponent.UiLocalization;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -18,7 +13,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer.AutoComplete;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf;
-using Ixtevo.Objectif.Components.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;

@@ -1,20 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.ConfigurationAccessComponent.ConfigurationAccessViewDatas;
-using Ixtevo.Objectif.Components.FormComponent.FormViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
-using Ixtevo.Objectif.Components.GeneralQueryComponent.GeneralQueryViewDatas;
-using Ixtevo.Objectif.Components.GeneralQueryComponent.GeneralQueryViewModels;
-using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.ObjectViewModels;
-using Ixtevo.Objectif.Components.RiaServiceComponent.RiaServiceObjectViewDatas;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using CoreViewDatas = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using QueryViewDatas = Ixtevo.Objectif.Components.BasicFilterQueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 

@@ -10,7 +10,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
-using Ixtevo.Objectif.Components.UiConfiguration;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels

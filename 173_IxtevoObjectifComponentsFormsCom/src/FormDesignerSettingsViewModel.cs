@@ -1,4 +1,3 @@
-using Ixtevo.RiaFramework.DataObjects;
 using UiData = Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.FormComponent.FormDataReference;
-using Ixtevo.Objectif.Components.FormComponent.FormViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
-using Ixtevo.Objectif.Components.FormsComponent.FormsPreview.FormsPreviewInteraction;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
-using Ixtevo.Objectif.Components.UiConfigurationComponent.UiConfigurationViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

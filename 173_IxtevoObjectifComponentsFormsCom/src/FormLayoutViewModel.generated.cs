@@ -27,7 +27,6 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	using System.Windows;
 	using System.Xml.Linq;
 	using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
-	using Ixtevo.Objectif.Components.QueryComponent.QueryViewData;
     
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Is Generated")]
 	[ViewModelAttribute(typeof(FormLayoutViewData))]

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using Ixtevo.Components.LinkConnectorComponent.LinkConnectorViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
@@ -19,7 +18,6 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.UiConfigurationComponent.UiConfigurationViewModels;
 
 #endregion
 

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
-using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils.Extensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;

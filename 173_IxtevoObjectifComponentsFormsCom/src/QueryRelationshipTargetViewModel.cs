@@ -8,14 +8,10 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
-using Ixtevo.Objectif.Components.QueryComponent.QueryCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Interfaces;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Information;
-using Ixtevo.RiaFramework.RiaViewData.Proxy;
-using Ixtevo.Objectif.Components.FormsComponent.FormsItemViewModels;
 
 namespace  Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 {

@@ -28,7 +28,7 @@ using Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels;
 using Ixtevo.Objectif.Components.WordComponent.WordXaml.Resources;
 using Ixtevo.Objectif.Components.WordComponent.WordXaml.Resources.Controls;
 using Ixtevo.RiaFramework.RiaAssemblyService;
-using Ixtevo.RiaFramework.RiaResources.ResourceService;
+using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 using Ixtevo.RiaFramework.RiaServiceFaults;
 using Ixtevo.RiaFramework.RiaViewData;
 using BookmarkEditorHelper = Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn.BookmarkEditorHelper;

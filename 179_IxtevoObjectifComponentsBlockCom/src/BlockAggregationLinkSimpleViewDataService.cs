@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Loader;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 

@@ -15,10 +15,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityRevisionComponent.EntityRevisionExtensions;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramEnums;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
-using Ixtevo.Objectif.Components.IdentifierGenerationComponent.IdentifierGenerationServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices

@@ -16,7 +16,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using CoreServices = Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-    using Utils = Ixtevo.Objectif.Components.ServiceComponent.Utils;
     
     /// <summary>
     /// ViewDataService that handles the interaction between the <see cref="CustomElementDialogData"/> view data class

@@ -15,7 +15,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using CoreServices = Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-    using Utils = Ixtevo.Objectif.Components.ServiceComponent.Utils;
     
     /// <summary>
     /// ViewDataService that handles the interaction between the <see cref="CustomElementViewData"/> view data class

@@ -6,8 +6,6 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ServiceComponent.CoreServices;
-using Ixtevo.Objectif.Components.ServiceComponent.RiaServices.ViewDatamappings;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;

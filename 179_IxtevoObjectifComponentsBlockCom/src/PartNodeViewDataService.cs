@@ -4,8 +4,6 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ServiceComponent.CoreServices;
-using Ixtevo.Objectif.Components.ServiceComponent.RiaServices.ViewDatamappings;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;

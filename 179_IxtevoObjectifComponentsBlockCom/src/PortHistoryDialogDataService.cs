@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.CoreComponent.Server;
 
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;

@@ -6,13 +6,11 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions;
-using Ixtevo.Objectif.Components.ViewDataComponent.EntityViewService;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityExtensionComponent;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 {

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Loader;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.CoreComponent.Server;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 {

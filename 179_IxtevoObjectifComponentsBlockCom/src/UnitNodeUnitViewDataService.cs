@@ -17,7 +17,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.IdentifierGenerationComponent.IdentifierGenerationServices;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 {

@@ -3,10 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using Ixtevo.RiaFramework.Exceptions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.AttributeValueImplementations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using MsIO = System.IO;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -8,16 +8,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using NH = NHibernate;
 using RESCOM = Ixtevo.Objectif.Components.EntityComponent.Entities;
-using RESRES = Ixtevo.Objectif.Components.ResourceComponent.Entities;
-using RESVIE = Ixtevo.Objectif.Components.ViewDefinitionComponent.Entities;
-using RESSEC = Ixtevo.Objectif.Components.SecurityComponent.Entities;
-using RESCOL = Ixtevo.Objectif.Components.CollaborationComponent.Entities;
-using RESSYS = Ixtevo.Objectif.Components.SystemComponent.Entities;
-using RESEXP = Ixtevo.Objectif.Components.ExportComponent.Entities;
-using RESUPD = Ixtevo.Objectif.Components.UpdateComponent.Entities;
-using RESMES = Ixtevo.Objectif.Components.MessagingComponent.Entities;
-using RESDIA = Ixtevo.Objectif.Components.DiagramDefinitionComponent.Entities;
-using RESCLA = Ixtevo.Objectif.Shell.ClassificationComponent.Entities;
 using REPOUB = Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
 
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper

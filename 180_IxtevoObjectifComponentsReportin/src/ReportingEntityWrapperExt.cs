@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper.Extensions;
-using Ixtevo.RiaFramework.Services;
 using System.Collections.Generic;
 using System.Linq;
 

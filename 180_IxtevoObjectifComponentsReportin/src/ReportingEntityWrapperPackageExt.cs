@@ -1,10 +1,8 @@
 using System.Linq;
 using System.Collections.Generic;
 
-using Ixtevo.RiaFramework.Exceptions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.AttributeValueImplementations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
 using MsIO = System.IO;

@@ -1,7 +1,5 @@
-using Ixtevo.RiaFramework.Exceptions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.AttributeValueImplementations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using MsIO = System.IO;
 

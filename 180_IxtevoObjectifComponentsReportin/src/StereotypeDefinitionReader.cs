@@ -1,10 +1,8 @@
 using System.Reflection;
 using System.Xml.Linq;
 
-using Ixtevo.RiaFramework.Exceptions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.AttributeValueImplementations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using MsIO = System.IO;
 

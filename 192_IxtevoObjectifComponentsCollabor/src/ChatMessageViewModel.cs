@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaInterfaces;
 
 namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewModels
 {

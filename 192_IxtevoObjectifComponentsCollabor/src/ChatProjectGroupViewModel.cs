@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaInterfaces;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using System.Collections.ObjectModel;
 

@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaInterfaces;
 
 namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewModels
 {

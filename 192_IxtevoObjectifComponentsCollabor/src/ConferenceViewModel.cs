@@ -15,9 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.MessageBox;
-using Ixtevo.RiaFramework.RiaConstants;
-using Ixtevo.RiaFramework.PortalServices;
 
 #endregion
 

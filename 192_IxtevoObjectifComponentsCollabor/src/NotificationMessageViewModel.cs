@@ -13,9 +13,6 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.MessageBox;
-using Ixtevo.RiaFramework.RiaConstants;
-using Ixtevo.RiaFramework.PortalServices;
 
 #endregion
 

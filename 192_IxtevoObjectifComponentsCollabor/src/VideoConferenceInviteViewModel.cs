@@ -12,9 +12,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.MessageBox;
-using Ixtevo.RiaFramework.RiaConstants;
-using Ixtevo.RiaFramework.PortalServices;
 
 #endregion
 

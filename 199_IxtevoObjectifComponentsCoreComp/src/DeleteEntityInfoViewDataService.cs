@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
@@ -9,8 +8,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-using Ixtevo.Objectif.Components.EntityComponent.EntityWrappers;
-using Ixtevo.Objectif.Components.EntityComponent.Services.EntityServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.DataObjects;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-using Ixtevo.Objectif.Components.EntityComponent.Services.EntityServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 {

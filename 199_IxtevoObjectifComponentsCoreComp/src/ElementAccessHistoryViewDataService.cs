@@ -1,11 +1,9 @@
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System;
-using Ixtevo.Objectif.Components.EntityComponent.Services.EntityServices;
 using Ixtevo.RiaFramework.RiaFilter;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices

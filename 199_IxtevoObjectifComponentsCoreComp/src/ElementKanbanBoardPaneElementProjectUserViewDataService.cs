@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.ServiceComponent.Extensions;
-using Ixtevo.Objectif.Components.ServiceComponent.NHibernateQuery;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 {

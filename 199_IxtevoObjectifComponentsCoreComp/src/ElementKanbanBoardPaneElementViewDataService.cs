@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices.Constants;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.RevisionService.DataAccessLayer;
-using Ixtevo.Objectif.Components.RevisionService.DataAccessLayer.Entities;
-using Ixtevo.Objectif.Components.ServerExtensions;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.ServiceComponent.Extensions;
-using Ixtevo.Objectif.Components.ServiceComponent.NHibernateQuery;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 

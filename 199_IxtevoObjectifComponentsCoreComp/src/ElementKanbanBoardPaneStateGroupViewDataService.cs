@@ -7,8 +7,6 @@ using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.Services;
-using Ixtevo.Objectif.Components.EntityExtensions.EntityViewDataServiceExtensions;
 using System.Collections;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Settings;

@@ -1,5 +1,4 @@
 using System;
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
@@ -7,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.Services.EntityServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 {

@@ -1,5 +1,4 @@
 using System;
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Diagnostics;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.Services.EntityServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices

@@ -1,10 +1,8 @@
-using Ixtevo.Guard;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System;
-using Ixtevo.Objectif.Components.EntityComponent.Services.EntityServices;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaFilter;
 

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Logging;
 using Ixtevo.RiaFramework.RiaAssemblyService;
 using System;
 using System.Collections;

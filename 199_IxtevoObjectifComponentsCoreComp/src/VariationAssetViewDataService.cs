@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Logging;
 using Ixtevo.RiaFramework.RiaAssemblyService;
 using System;
 using System.Collections.Generic;

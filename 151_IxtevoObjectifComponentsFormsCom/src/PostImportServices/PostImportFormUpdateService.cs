@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.QueryComponents.QueryServices.DomainComponentMappers;
 using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServices

@@ -1,13 +1,10 @@
 using log4net;
-using Ixtevo.Objectif.Components.CommonComponent.CommonServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProperties;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Enumerations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
-using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers.EntityObjectHelpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.EntityObjects;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Providers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.EntityObjects;
-using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.ObjectCreators;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;

@@ -10,7 +10,6 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.EntityObj
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Providers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;

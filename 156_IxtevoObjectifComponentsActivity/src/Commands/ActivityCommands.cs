@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;

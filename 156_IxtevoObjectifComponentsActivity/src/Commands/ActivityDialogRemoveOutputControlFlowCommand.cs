@@ -1,6 +1,4 @@
-using Ixtevo.RiaFramework.RiaAccessScopes.ModelAccess;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Search;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

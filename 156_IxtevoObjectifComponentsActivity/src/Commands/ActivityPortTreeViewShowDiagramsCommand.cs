@@ -3,8 +3,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServices;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using Ixtevo.RiaFramework.RiaXamlView;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

@@ -1,20 +1,16 @@
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewData;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaInterface.BuiltInViews;
+using Ixtevo.RiaFramework.RiaXamlView;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Streaming.Reduce;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.RiaFramework.RiaViewDescriptions;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands

@@ -9,11 +9,8 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.RiaFramework.RiaViewModel.DialogModels;
-using Ixtevo.Objectif.Components.ObjectifCoreComponent.ObjectifCoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using System.Threading.Tasks;
-using Ixtevo.RiaFramework.RiaViewData.AttributeNames;
 
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaAccessScopes.ModelAccess;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Search;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

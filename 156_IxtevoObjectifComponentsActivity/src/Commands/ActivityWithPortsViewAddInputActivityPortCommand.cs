@@ -5,8 +5,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
-using Ixtevo.Streaming.Reduce;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands

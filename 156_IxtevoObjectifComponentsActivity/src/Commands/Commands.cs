@@ -5,34 +5,19 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewData.ActivityModel;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityModel;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityModel.ActivityDialog;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityModel.ActivityView;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityModel.ActivityView.ActivityGridView;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityModel.ActivityView.ActivityRealizeReqRshipView;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityModel.ProjectPlanView;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Dirty;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.CoreModel.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Popup;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
-using Ixtevo.Objectif.Components.EntityComponent.CommandHandlerComponent.CommandDataModel;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementModel;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementModel.RequirementView;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementModel.RequirementView.RequirementGridView;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.WorkspaceModel.Menu.ProductLinePopup.OperationPopup;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

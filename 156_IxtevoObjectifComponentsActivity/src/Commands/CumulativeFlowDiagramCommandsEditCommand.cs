@@ -1,7 +1,6 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DataTransfer;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands

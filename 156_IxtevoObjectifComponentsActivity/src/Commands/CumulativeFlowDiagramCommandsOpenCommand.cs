@@ -6,8 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Factories;
-using Ixtevo.RiaFramework.RiaViewModel.DataTransfer;
 using System.Linq;
 using Activity = Ixtevo.Objectif.Components.EntityComponent.Entities.Activity;
 

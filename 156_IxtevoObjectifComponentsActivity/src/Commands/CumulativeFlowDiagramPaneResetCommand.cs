@@ -4,8 +4,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.DataTransfer;
-using Ixtevo.RiaFramework.RiaViewModel.Factories;
 using System.Collections.Generic;
 using System.Windows;
 

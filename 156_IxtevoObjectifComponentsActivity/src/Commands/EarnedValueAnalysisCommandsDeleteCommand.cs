@@ -8,17 +8,11 @@ using Objectif.Lib.XML;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Services.Attributes;
-using Ixtevo.RiaFramework.Services.Metadata;
-using Ixtevo.RiaFramework.RiaViewModel.Utilities;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.Objectif.Components.CoreComponent.ViewModelExplorer;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Common;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Command;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewData;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Filters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
@@ -8,8 +7,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
-using Ixtevo.Streaming.Reduce;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;

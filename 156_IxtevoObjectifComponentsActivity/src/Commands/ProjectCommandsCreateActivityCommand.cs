@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.EntityComponent.Services;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

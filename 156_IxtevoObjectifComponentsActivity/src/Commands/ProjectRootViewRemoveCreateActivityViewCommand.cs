@@ -1,10 +1,7 @@
-using Ixtevo.Interface;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewData.CustomAttributes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Streaming.Reduce;
 using static Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityConstants;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands

@@ -1,7 +1,6 @@
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServices;
 using System;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands

@@ -12,7 +12,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
-    using Ixtevo.TreeQueryViewModels.TreeQueryViewModels.TreeQueryViewModels.Expression.Enums;
 
     /// <summary>
     /// Allows moving a board requirement only within the same board and only to a column reachable

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragDropIndicators;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Handlers

@@ -5,18 +5,12 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Colors;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.GridViewModels.RowViewModels;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaLocalization;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ParameterViewModels;
-using Ixtevo.Ui.UiLocalization;
-using UiLocalization = Ixtevo.Ui.UiLocalization.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 

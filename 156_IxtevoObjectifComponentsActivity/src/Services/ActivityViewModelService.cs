@@ -1,8 +1,5 @@
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Persistables;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.BusinessRules;
-using Ixtevo.RiaFramework.RiaViewModel.ModelTypes;
 using System;
 using System.Linq;
 

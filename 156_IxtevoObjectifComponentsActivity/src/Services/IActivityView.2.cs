@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Wrappers;
 using System.ComponentModel;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services

@@ -1,9 +1,6 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Enums;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Persistables;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.BusinessRules;
-using Ixtevo.RiaFramework.RiaViewModel.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

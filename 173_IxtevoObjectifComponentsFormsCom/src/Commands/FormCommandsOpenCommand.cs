@@ -1,5 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ProfileFilter;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;

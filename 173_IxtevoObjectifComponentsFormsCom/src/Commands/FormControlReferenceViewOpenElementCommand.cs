@@ -1,10 +1,7 @@
-using Ixtevo.Objectif.ApplicationParts.Client.Resources;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services.CommandService;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExplorerModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers;

@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     using System.IO;
 
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+    using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers;
     using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
     using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services;

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Commands;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers;

@@ -1,11 +1,10 @@
 using System;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Common;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 {

@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Panes;
 using DialogResult = Ixtevo.RiaFramework.RiaViewModel.DialogResult;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Commands;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;

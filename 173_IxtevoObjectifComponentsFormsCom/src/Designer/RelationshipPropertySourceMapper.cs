@@ -1,5 +1,4 @@
 using System.Linq;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.ViewModels.Properties;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
 {

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerialization;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Elements;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
 {

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.ElementPropertyViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

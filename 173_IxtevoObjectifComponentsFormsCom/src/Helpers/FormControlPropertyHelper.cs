@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.QueryFilter;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.QueryFilter;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;

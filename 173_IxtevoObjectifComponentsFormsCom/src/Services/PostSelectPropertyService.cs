@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Legacy;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Legacy;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;

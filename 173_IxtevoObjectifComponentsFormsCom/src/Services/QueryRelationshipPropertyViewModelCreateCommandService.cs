@@ -4,8 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
-using Ixtevo.Objectif.Components.CoreViewModels;
-using Ixtevo.Objectif.Components.FormsComponent.FormsServices.ViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
