@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
-using Ixtevo.RiaFramework.Core;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

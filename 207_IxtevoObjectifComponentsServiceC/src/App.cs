@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.HelpComponent.HelpProvider;
 using Ixtevo.Objectif.Components.ServiceComponent.SystemUtils;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaAssemblyService;
-using Ixtevo.RiaFramework.RiaResources.ResourceService;
+using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 using System.Windows.Threading;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewDatas;
 using System.Linq.Expressions;
 using System.ComponentModel;
-using Ixtevo.RiaFramework.RiaViewModel.ValidationRules;
 using System.Text;
 
 namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels

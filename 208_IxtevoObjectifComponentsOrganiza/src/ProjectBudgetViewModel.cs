@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using System;
 using Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewDatas;
 using System.Linq.Expressions;
-using Ixtevo.RiaFramework.RiaViewModel.ValidationRules;
 using System.Text;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

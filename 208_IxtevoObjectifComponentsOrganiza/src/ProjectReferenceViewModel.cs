@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewDatas;
 using System.Linq.Expressions;
-using Ixtevo.RiaFramework.RiaViewModel.ValidationRules;
 
 
 namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels

@@ -11,7 +11,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Collections;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 {

@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
 	using Ixtevo.RiaFramework.RiaFilter;
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaViewData;
-	using Ixtevo.RiaFramework.RiaViewData.ReferenceViewData;
 	using DashBoardWindowData = Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.DashBoardWindowData;
 	
 	public class DashBoardDragAndDropService : IModelService

@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
     using System.Xml.Serialization;
     using System.IO;
     using System.Linq;
-    using EntityEnums = Ixtevo.Objectif.Components.CoreComponent.CoreEntities.EntityEnums;
     using CoreViewDatas = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using RiaViewData = Ixtevo.RiaFramework.RiaViewData;
     using RiaViewModel = Ixtevo.RiaFramework.RiaViewModel;

@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 {
     using System.Reflection;
 
-    using Ixtevo.Objectif.Components.CoreComponent.CoreResources;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;

@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using NHibernate;
 using NHibernate.Criterion;
 using Ixtevo.RiaFramework.RiaServices.ContextServices;
-using Ixtevo.RiaFramework.AOP;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions

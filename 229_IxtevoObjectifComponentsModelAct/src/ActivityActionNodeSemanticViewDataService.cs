@@ -13,7 +13,6 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ModelActivityEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDataServices

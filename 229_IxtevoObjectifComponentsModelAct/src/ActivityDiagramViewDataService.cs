@@ -9,7 +9,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions;
-using Ixtevo.Objectif.Server.ComponentInterfaces.IEntityServices;
 using System.ComponentModel.DataAnnotations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 

@@ -12,7 +12,6 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ModelActivityEntityWrappersRevisions;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDataServices
 {

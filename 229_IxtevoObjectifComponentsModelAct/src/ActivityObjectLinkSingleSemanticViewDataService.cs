@@ -4,12 +4,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.Extensions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers;
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;
-    using Ixtevo.Objectif.Components.RevisionComponent.Extensions;
-    using Ixtevo.Objectif.Components.ServiceComponent.Extensions;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;

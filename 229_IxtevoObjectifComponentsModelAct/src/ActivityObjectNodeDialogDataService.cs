@@ -3,9 +3,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers;
     using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
-    using Ixtevo.Objectif.Components.ServiceComponent.Extensions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.Extensions;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaFilter;
-    using Ixtevo.RiaFramework.RiaFilter.FilterOperators;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
@@ -15,7 +14,6 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers;
     using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions;
-    using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon.SerializationConverters;
 
     /// <summary>
     /// Maps activity object nodes between stored entities, their historical revisions and the view

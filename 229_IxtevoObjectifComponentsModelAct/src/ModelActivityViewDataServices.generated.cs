@@ -3,8 +3,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 	using System;
 	using System.Collections.Generic;
 
-	using Ixtevo.CoreServices;
-	using Ixtevo.RiaFilter;
+	using Ixtevo.RiaFramework.RiaFilter;
 
 	using Ixtevo.RiaFramework;
 	using Ixtevo.RiaFramework.RiaServices;

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Resources = Ixtevo.LibLanguageClient.ResourceHandling.Resources;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 {

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Menus;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.RiaFramework.RiaDiagram;
@@ -12,8 +11,6 @@ using Ixtevo.RiaFramework.RiaDiagramEnums.Functions;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.Languages.Translation;
-using Ixtevo.RiaFramework.RiaAccessScopes.AccessScopes;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 {

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using System.Resources;
-using Ixtevo.Common.Language;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaPackage.PackageViewModels;
-using Ixtevo.RiaFramework.RiaWorkspace.WorkspaceViewModels;
-using Ixtevo.RiaFramework.RiaCoreFramework.CoreViewModels;
-using Ixtevo.RiaFramework.RiaCoreFramework.CoreViewServices;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.CoreViewModels;
-using Ixtevo.CoreViewServices;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -2,32 +2,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 {
 	using System.Collections.Generic;
 
-	using Ixtevo.CoreServices.CoreViewServices;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-	using Ixtevo.Objectif.Shared;
 	using Ixtevo.RiaFramework.RiaDiagram;
-	using Ixtevo.RiaFramework.RiaDiagram.Enums;
-	using Ixtevo.RiaFramework.RiaDiagram.EventSubscription;
-	using Ixtevo.RiaFramework.RiaFilter.ViewModels;
-	using Ixtevo.RiaFramework.RiaLanguage;
-	using Ixtevo.RiaFramework.RiaLanguage.ClientLanguageService;
-	using Ixtevo.RiaFramework.RiaLanguage.Enums;
 	using Ixtevo.RiaFramework.RiaViewData;
 	using Ixtevo.RiaFramework.RiaViewModel;
-	using Ixtevo.RiaFramework.RiaViewModel.Enums;
 	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.ClassAPISubTreeViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.ClassDiagramMethodTreeViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.ClassInheritanceSubTreeViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.ClassRelationAttributeSubTreesViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.DiagramViewGroupViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.DiagramViewGroupViewDatas.GroupItems;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.MethodSubTreeGroupViewDatas;
-	using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.NodeGroupingCriteriaViewDatas;
 
-	using DiagramNodeCreationSupportViewModel = Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DiagramNodeCreationSupportViewModel;
-	using DiagramNodeCreationSupportViewData = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.DiagramNodeCreationSupportViewData;
 
     /// <summary>
     /// Dialog model for a generalization; every property setter reruns Validate, and Element is

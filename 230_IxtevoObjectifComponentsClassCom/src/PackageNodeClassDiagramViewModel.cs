@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.CoreViewModels;
-using Ixtevo.CoreViewServices;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

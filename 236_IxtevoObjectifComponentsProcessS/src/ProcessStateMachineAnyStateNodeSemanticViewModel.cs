@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
-using Ixtevo.RiaFramework.RiaDataUtil;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Collections.Generic;

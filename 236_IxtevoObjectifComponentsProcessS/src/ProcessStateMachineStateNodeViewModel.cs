@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaAccessScope;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.UiLocalization;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
-using Ixtevo.Objectif.Components.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreViewServices;
-using Ixtevo.RiaFramework.LinkConnectorServices;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
 
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels

@@ -9,9 +9,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ReplicationExtension;
-using Ixtevo.RiaFramework.UiModelSync;
-using Ixtevo.RiaFramework.ValidationSupport;
 #pragma warning restore CS8019 // got this warning due to possible un-used using statements
 
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels

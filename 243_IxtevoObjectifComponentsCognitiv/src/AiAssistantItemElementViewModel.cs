@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewData.RiaServiceExceptions;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels

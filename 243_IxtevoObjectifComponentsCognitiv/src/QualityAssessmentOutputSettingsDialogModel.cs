@@ -4,10 +4,8 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.RiaViewData.Common;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
     using Ixtevo.RiaFramework.RiaViewModel;
-    using Ixtevo.RiaFramework.RiaViewModel.Persistence;
 
     [ViewModel(typeof(QualityAssessmentOutputSettingsDialogData))]
     public class QualityAssessmentOutputSettingsDialogModel : ValidatingViewModel

@@ -5,10 +5,8 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Handlers;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
-    using Ixtevo.RiaFramework.RiaViewData.Common;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
     using Ixtevo.RiaFramework.RiaViewModel;
-    using Ixtevo.RiaFramework.RiaViewModel.Persistence;
     using System.Collections.ObjectModel;
     using Ixtevo.RiaFramework.RiaViewData;
 

@@ -3,13 +3,7 @@ using System.Runtime.Serialization;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaException;
-using Ixtevo.RiaFramework.RiaSerializers;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaIntegrityCheck;
-using Ixtevo.RiaFramework.RiaViewData.AttributeInterfaces;
-using Ixtevo.RiaFramework.RiaViewData.Interfaces;
-using ProgramViewDatas = Ixtevo.RiaFramework.RiaViewData.ProgramViewDatas;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas
 {

@@ -1,11 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
-using Ixtevo.RiaFramework.RiaException;
-using Ixtevo.RiaFramework.RiaSerializers;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaIntegrityCheck;
-using Ixtevo.RiaFramework.RiaViewData.AttributeInterfaces;
-using Ixtevo.RiaFramework.RiaViewData.Interfaces;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas
 {

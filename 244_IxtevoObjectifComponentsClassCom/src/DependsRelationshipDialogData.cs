@@ -1,13 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.RiaFramework.RiaException;
-using Ixtevo.RiaFramework.RiaSerializers;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaIntegrityCheck;
-using Ixtevo.RiaFramework.RiaViewData.AttributeInterfaces;
-using Ixtevo.RiaFramework.RiaViewData.Interfaces;
-using ProgramViewDatas = Ixtevo.RiaFramework.RiaViewData.ProgramViewDatas;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas
 {

@@ -11,7 +11,6 @@ using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewModels.
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Interfaces;
 using Ixtevo.RiaFramework.RiaXamlView;
 
 namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Controls

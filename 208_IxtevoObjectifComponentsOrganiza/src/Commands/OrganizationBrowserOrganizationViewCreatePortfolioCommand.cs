@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.CreateProjectDialog;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelServices;
 
 namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels.Commands
 {

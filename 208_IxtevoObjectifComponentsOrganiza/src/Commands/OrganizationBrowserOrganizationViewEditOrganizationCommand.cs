@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Selections;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels;
 using Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels.Services;

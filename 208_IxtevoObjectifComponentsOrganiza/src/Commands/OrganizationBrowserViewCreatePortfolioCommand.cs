@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.CreateProjectDialog;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;

@@ -1,27 +1,16 @@
-using Ixtevo.Objectif.Api.Adapters.BaseAdapter;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WorkspaceData;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
-using Ixtevo.Objectif.Components.RuntimeParameterComponent;
-using Ixtevo.Objectif.Components.RuntimeParameterComponent.RuntimeParameterServices;
-using Ixtevo.Objectif.Components.WorkspaceComponent.Entities;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaDataAccessLayer;
-using Ixtevo.RiaFramework.RiaDataAccessLayer.DataAccessOperations;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices.DeferredOperations;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.UIElements;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelData;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinitions;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinitions.PropertyReferenceDefinition;
 
 namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels.Commands
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewData.Attributes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

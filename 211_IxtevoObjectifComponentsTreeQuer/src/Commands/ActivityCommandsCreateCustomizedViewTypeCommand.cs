@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinition;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands
 {

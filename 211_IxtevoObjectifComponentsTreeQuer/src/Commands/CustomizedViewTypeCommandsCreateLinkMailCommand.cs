@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinition;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands
 {

@@ -6,7 +6,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 
 namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchXaml.Adapters
 {

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Text;
 using System.Windows;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Settings;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Converter;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ModelExchange.CreateResource;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using System.Windows;

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using Ixtevo.RiaFramework.RiaXamlView;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs

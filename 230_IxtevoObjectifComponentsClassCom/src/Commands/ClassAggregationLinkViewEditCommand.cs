@@ -1,14 +1,11 @@
 using System.Linq;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums.Extensions;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewData.Extensions;
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {
     /// <summary>

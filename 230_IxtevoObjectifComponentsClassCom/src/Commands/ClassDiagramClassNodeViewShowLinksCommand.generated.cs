@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ViewControllers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagram;

@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewData.Metadata;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {

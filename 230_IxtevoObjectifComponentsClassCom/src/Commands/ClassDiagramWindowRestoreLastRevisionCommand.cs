@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.RiaFramework.RiaViewData.Metadata;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {

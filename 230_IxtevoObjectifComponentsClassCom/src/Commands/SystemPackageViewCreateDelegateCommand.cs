@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensions;
-using Ixtevo.RiaFramework.RiaViewData.Extensions;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel.Extensions;

@@ -2,33 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 
-using Ixtevo.RiaFramework.RiaCore.Logging;
 
-using Ixtevo.Objectif.Core.Entities;
-using Ixtevo.RiaFramework.RiaData;
-using Ixtevo.RiaFramework.RiaData.GenericEventArguments;
-using Ixtevo.RiaFramework.RiaDataAccess;
-using Ixtevo.RiaFramework.RiaCore.PlugIn.CustomCommands;
 using Ixtevo.RiaFramework.RiaViewData;
 
-using Ixtevo.Objectif.Core.ViewModels;
-using Ixtevo.Objectif.Core.ViewModels.Extensions;
-using Ixtevo.Objectif.Core.ViewModels.Add;
-using Ixtevo.Objectif.Core.ViewModels.LabeledAttributes;
-using Ixtevo.Objectif.Core.ViewModels.Controls;
-using Ixtevo.Objectif.Core.ViewModels.GraphicalFilter;
-using Ixtevo.Objectif.Core.ViewModels.Replication;
-using Ixtevo.Objectif.Core.ViewModels.Grids;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaFilter.Dialogs.ViewModels;
 
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
-using Ixtevo.Objectif.Components.GeneralComponent.GeneralEntityWrappers;
-using Ixtevo.Objectif.Components.GeneralComponent.GeneralEntityWrappers.Enumerations;
-using Ixtevo.Objectif.Components.GeneralComponent.GeneralRiaControllers;
-using Ixtevo.Objectif.Components.GeneralComponent.GeneralViewModels;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
@@ -37,12 +18,9 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
-using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrappers;
-using Ixtevo.Objectif.Components.AllocationsComponent.AllocationsEntityWrappers;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 using static Ixtevo.Objectif.Core.Diagram.ModelTreeNodeContextProvider;
-using Ixtevo.RiaFramework.RiaDiagram.Enums;
 
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions

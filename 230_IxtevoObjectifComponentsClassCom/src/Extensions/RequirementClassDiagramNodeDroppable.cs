@@ -1,18 +1,7 @@
-using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.ClassDomainModel;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
-using Ixtevo.Objectif.Shared;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaDiagram.EventSubscription;
-using Ixtevo.RiaFramework.RiaDiagram.Serialization;
-using Ixtevo.RiaFramework.RiaFilter.ViewDatas;
-using Ixtevo.RiaFramework.RiaFilter.ViewDatas.FilterCriterias;
-using Ixtevo.RiaFramework.RiaFilter.ViewModels;
-using Ixtevo.RiaFramework.RiaLanguage.ClientLanguageService;
-using Ixtevo.RiaFramework.RiaTransaction;
-using Ixtevo.RiaFramework.RiaTransaction.OperationMerging;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.Transactions;
 using System.Linq;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.ClassDomainModel;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 

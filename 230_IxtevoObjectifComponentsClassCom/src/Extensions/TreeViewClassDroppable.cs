@@ -1,9 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaDiagram.Serialization;
-using Ixtevo.RiaFramework.RiaTransaction;
-using Ixtevo.RiaFramework.RiaTransaction.OperationMerging;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 

@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Services.Interfaces;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers;
 using Ixtevo.RiaFramework.RiaDiagram;

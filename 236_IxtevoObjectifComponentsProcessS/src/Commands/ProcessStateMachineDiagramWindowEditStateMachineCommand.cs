@@ -3,7 +3,6 @@
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaViewModel.ModelService;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
 #endregion

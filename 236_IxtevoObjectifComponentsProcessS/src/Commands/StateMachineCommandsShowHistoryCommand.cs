@@ -9,13 +9,13 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 #endregion
 
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
-	using Ixtevo.RiaFramework.RiaViewModel.ModelService;
+	using Ixtevo.RiaFramework.RiaXamlView;
 
 	/// <summary>
 	/// Shows the history of the state machine.

@@ -1,8 +1,6 @@
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryExtensions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Paths;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Utils;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;

@@ -12,7 +12,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using SD=Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.TreeQueryDescriptionGeneration.SqlDialect;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.TreeQueryDescriptionGeneration;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService
 {

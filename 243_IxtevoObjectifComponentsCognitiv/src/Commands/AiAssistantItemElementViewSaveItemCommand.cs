@@ -1,11 +1,7 @@
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas.Commands;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas.Data;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Support;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Services;
 using System.Collections.Generic;
 using System.Linq;
 

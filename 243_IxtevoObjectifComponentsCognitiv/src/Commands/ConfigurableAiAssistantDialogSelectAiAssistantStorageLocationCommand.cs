@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas.Commands;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters;
@@ -14,7 +12,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Services;
 
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Commands
 {

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.RiaFramework.RiaViewModel.Utilities;
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Commands
 {
     /// <summary>

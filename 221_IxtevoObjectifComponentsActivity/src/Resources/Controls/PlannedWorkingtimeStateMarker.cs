@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
     using System.Windows.Controls;
 
     using Editors;
-    using Editors.WorkingTimeStates;
+    using static Editors.WorkingTimeStates;
 
 
     /// <summary>

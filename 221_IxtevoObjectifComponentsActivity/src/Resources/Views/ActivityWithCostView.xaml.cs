@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdministrators;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumns;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Vpl;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using System;
 using System.ComponentModel;

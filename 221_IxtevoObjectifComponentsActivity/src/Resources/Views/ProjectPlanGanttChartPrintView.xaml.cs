@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Pane = Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Pane;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Views
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Contexts;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

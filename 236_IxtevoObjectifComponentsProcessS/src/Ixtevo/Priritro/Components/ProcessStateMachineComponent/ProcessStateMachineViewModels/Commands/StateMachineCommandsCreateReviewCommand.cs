@@ -1,5 +1,5 @@
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Priritro.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
