@@ -2,7 +2,6 @@ using CollaborationComponent = Ixtevo.Objectif.Components.CollaborationComponent
 using CoreComponent = Ixtevo.Objectif.Components.CoreComponent;
 using EntityComponent = Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaEntityServerExtensions;
 using System;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;

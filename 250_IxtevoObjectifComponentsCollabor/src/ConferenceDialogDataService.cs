@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.RiaFramework.RiaEntityServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using System;

@@ -2,7 +2,6 @@ using CollaborationComponent = Ixtevo.Objectif.Components.CollaborationComponent
 using EntityComponent = Ixtevo.Objectif.Components.EntityComponent;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaEntityServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDatas;
 using System;

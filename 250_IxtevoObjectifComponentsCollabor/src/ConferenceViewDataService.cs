@@ -3,7 +3,6 @@ using CoreComponent = Ixtevo.Objectif.Components.CoreComponent;
 using EntityComponent = Ixtevo.Objectif.Components.EntityComponent;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaEntityServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using System;
 

@@ -15,7 +15,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Filters;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.Settings;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.ActivityComponent.EntityWrappers;
-using Ixtevo.Objectif.Components.ActivityComponent.EntityWrappers.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
@@ -11,7 +9,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Filters;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
@@ -19,7 +16,6 @@ using Ixtevo.RiaFramework.RiaServices.RiaViewDataServices;
 using Ixtevo.RiaFramework.RiaServices.ViewDataServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.ActivityComponent.EntityWrappers.ActivityBaseData;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 {

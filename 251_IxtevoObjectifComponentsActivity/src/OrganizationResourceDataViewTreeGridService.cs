@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 	using Ixtevo.RiaFramework.RiaFilter;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-	using Ixtevo.Objectif.Service.RepositoryContextService;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;

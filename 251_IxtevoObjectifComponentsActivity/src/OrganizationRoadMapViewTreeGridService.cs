@@ -14,7 +14,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryService;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Conditions;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;

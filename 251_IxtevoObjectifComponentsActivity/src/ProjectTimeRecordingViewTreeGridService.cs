@@ -16,7 +16,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.QueryGraphMetaData;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;

@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Properties;
 using Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreCommon;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.Helpers;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
@@ -21,7 +19,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
-using Ixtevo.Objectif.Components.CoreEntityWrapperComponent.CoreEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices

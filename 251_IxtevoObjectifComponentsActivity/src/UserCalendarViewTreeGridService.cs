@@ -8,15 +8,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaServiceInterface;
 	using Ixtevo.RiaFramework.RiaViewData;
-	using Ixtevo.RiaFramework.Utilities;	
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
-	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlStatemenBuilders;
-	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Filters;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 	

@@ -6,17 +6,10 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.TreeQueryComponent.ConversionServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Configuration;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Expression;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.ForcedEntityServices;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Helpers;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.MovingServices;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlStrings;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.RiaFramework.RiaFilter;
@@ -24,7 +17,6 @@ using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.Utility;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices {
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.FeatureInterface;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels

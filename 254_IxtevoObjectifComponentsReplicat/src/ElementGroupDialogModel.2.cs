@@ -1,11 +1,8 @@
-using Ixtevo.RiaFramework.RiaClient;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LinkConnector;
 using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaClient;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.RiaClient;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LinkConnector;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {

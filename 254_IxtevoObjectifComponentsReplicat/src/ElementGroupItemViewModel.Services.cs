@@ -1,12 +1,8 @@
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ValidationRules;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LinkConnector;
-using Ixtevo.RiaFramework.LinkConnectorServices;
 using static UiLocalization.LocalizationService;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels

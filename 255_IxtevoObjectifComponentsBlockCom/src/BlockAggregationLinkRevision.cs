@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.RiaFramework.RiaEntityAttributes.Defines;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions

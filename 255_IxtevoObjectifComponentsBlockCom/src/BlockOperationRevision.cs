@@ -10,17 +10,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
-    using Ixtevo.Objectif.Components.IndexedCollectionComponent.IndexedCollections;
-    using Ixtevo.Objectif.Components.IndexedCollectionComponent.IndexedCollectionsRevisions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
-    using Ixtevo.CoreInterfaces.CollectionsCore.ObservableCollectionCore;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityFilters;
     using Ixtevo.RiaFramework.RiaServices.FilterHelpers;
-    using Ixtevo.CoreServices.SetCore;
 
-    using Ixtevo.RiaFramework.ModelSynchronization;
 
     using System.ComponentModel;
 

@@ -10,11 +10,8 @@ using Ixtevo.RiaFramework.RiaServices.Extensions;
 using Ixtevo.RiaFramework.RiaServices.MessageBus;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.FileNodeComponent.FileNodeEntityWrappers;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEntityWrappers;
 using BlockEntityWrappers = Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-using Ixtevo.Objectif.Components.SrmComponent.SrmEntityWrappers;
 using System.Collections.Generic;
 
 #endregion Using

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
   using System.Collections.ObjectModel;
   using System.Linq;
 
-  using Ixtevo.CommonModel;
   using Ixtevo.RiaFramework.RiaEntityAttributes;
   using Ixtevo.RiaFramework.RiaServices;
   using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
@@ -14,7 +13,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
   using EntityRevisions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
   using BlockEntityWrappers = Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-  using EntityPropertyWrappers = Ixtevo.Objectif.Components.EntityComponent.EntityPropertyWrappers;
 
   #endregion Usings
 

@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
   using System;
   using System.Collections.ObjectModel;
 
-  using Ixtevo.CommonModel;
   using Ixtevo.RiaFramework.RiaEntityAttributes;
   using Ixtevo.RiaFramework.RiaServices;
   using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
@@ -12,7 +11,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
   using EntityRevisions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
   using BlockEntityWrappers = Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-  using EntityPropertyWrappers = Ixtevo.Objectif.Components.EntityComponent.EntityPropertyWrappers;
 
   #endregion Usings
 

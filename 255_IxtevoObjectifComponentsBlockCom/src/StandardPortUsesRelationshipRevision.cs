@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.Defines;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Collections;
 

@@ -6,11 +6,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
 	using System.Collections.ObjectModel;
 	using System.Linq;
 	using System.Windows;
-	using Ixtevo.RiaFramework.RiaFoundation;
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaServices.EntityMetadata;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-	using Ixtevo.RiaFramework.RiaUtilities.Geometry;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 	using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;

@@ -1,5 +1,4 @@
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.ThirdParty.RiaServicesNHibernate;
 using NHibernate.Exceptions;
 using System;
 using System.Data.SqlClient;

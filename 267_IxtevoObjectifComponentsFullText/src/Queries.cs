@@ -4,7 +4,6 @@ using NHibernate.Criterion;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Ixtevo.ThirdParty.RiaServicesNHibernate;
 
 namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServices.FullText
 {

@@ -12,9 +12,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.EntityRevisionsComponent.EntityRevisions.RevisionActions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityRevisionsComponent.EntityRevisions.Queries;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 {

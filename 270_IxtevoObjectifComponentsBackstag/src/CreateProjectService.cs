@@ -14,7 +14,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Import;
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-    using Ixtevo.Objectif.Components.CoreComponent.DatabaseDataProvider.Base;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
@@ -28,15 +27,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Encryption;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
-    using Ixtevo.Objectif.Components.ServiceComponent.RiaServices;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.RiaFilter;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
-    using Ixtevo.RiaFramework.RiaServicesNHibernate.Extensions;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Objectif;
 
     public class CreateProjectService : IModelService
     {

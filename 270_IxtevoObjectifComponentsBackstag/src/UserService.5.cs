@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using Conversion;
 
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -17,11 +16,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 	using CWBE = Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;
 	using CWBS = Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 	using CWBVD = Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-	using FIX = Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.MissingImplemenationsInRia;
 	using RF = Ixtevo.RiaFramework.RiaFilter;
 	using RFS = Ixtevo.RiaFramework.RiaServices;
 	using RFVD = Ixtevo.RiaFramework.RiaViewData;
-	using RFP = Ixtevo.RiaFramework.RiaViewData.RiaViewDataPagings;
 	using USN = Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 	using USVD = Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 	using WSVD = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;

@@ -8,13 +8,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Forms;
-using Ixtevo.Objectif.Common.Logging;
-using Ixtevo.Objectif.Components.EntityComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.RiaServicesNHibernate;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Charts.Userdefined;
 using System.DirectoryServices;
-using Ixtevo.Objectif.Components.CoreServices;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 using System.Collections.ObjectModel;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Runtime;
 using Ixtevo.Objectif;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServices;

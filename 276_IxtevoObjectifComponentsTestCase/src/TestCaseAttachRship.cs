@@ -6,21 +6,9 @@ using System.Web.UI;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.Security;
-using Ixtevo.RiaFramework.UiUtils.DataGrid;
-using Ixtevo.Objectif.Components.BasicServices;
-using Ixtevo.Objectif.Components.ChangeUnitComponent;
-using Ixtevo.Objectif.Components.DataTypeDefinitions;
-using Ixtevo.Objectif.Components.DocumentComponent;
 using Ixtevo.Objectif.Components.EntityComponent;
-using Ixtevo.Objectif.Components.ProcessArtifactComponent;
-using Ixtevo.Objectif.Components.TestCampaignComponent;
-using Ixtevo.Objectif.Components.TestExecutionComponent;
-using Ixtevo.Objectif.Components.TestRunComponent;
 using Ixtevo.Objectif.Components.TestCaseComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.UserComponent.Entities;
-using Ixtevo.Objectif.Components.UserComponent.Services;
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 {
 	// Dependency

@@ -2,21 +2,10 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.Security;
-using Ixtevo.Objectif.Components.BasicServices;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.DataTypeDefinitions;
-using Ixtevo.Objectif.Components.DocumentComponent;
-using Ixtevo.Objectif.Components.ChangeUnitComponent;
 using Ixtevo.Objectif.Components.EntityComponent;
-using Ixtevo.Objectif.Components.ProcessArtifactComponent;
-using Ixtevo.Objectif.Components.TestCampaignComponent;
-using Ixtevo.Objectif.Components.TestExecutionComponent;
-using Ixtevo.Objectif.Components.TestRunComponent;
 using Ixtevo.Objectif.Components.TestCaseComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.UserComponent.Entities;
-using Ixtevo.Objectif.Components.UserComponent.Services;
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 {
 	[EntityWrapperExtension(typeof(FileProduct))]

@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Runtime;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper;
 
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -5,14 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.ModelManager.Entities;
-using Ixtevo.Objectif.Components.ModelManager.Model;
-using Ixtevo.Objectif.Components.ModelManager.Repository;
-using Ixtevo.RiaFramework.DomainModelTypes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaServices.Common.EntityProxy;
-using Ixtevo.SoA.Components.Definitions.Interface.Common;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 #endregion

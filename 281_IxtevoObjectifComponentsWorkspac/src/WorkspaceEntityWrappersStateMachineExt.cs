@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     using System.ServiceModel.DomainServices.Client;
     using System.ComponentModel.DataAnnotations;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.Attributes;
     using Ixtevo.Objectif.Components.EntityComponent;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

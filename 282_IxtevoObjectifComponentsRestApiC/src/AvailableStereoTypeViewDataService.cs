@@ -5,24 +5,15 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Security.Cryptography.X509Certificates;
 using NHibernate.Criterion;
-using Ixtevo.Objectif.Common;
 using Ixtevo.Objectif.Components;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
-using Ixtevo.RiaFramework.Common;
-using Ixtevo.RiaFramework.RiaCollection;
-using Ixtevo.RiaFramework.RiaCore;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.EntityComponent.ViewDatas;
-using Ixtevo.RiaFramework.RiaServicesExtensions.EntityExtensions.Entities;
 using System.ComponentModel.DataAnnotations;
-using Ixtevo.Objectif.Components.InterfaceComponent.Entities;
-using Ixtevo.Objectif.Components.InterfaceComponent.Remote;
-using Ixtevo.Objectif.Components.EntityComponent.Remote;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 {

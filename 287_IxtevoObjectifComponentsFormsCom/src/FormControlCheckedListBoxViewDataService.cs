@@ -1,5 +1,4 @@
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaEntityFramework;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Ixtevo.RiaFramework.RiaEntityFramework;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -9,9 +9,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ReportingComponent.Entities;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.Objectif.Shared;
 
 #endregion
 

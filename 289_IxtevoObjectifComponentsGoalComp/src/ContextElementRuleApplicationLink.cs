@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServices.Transaction;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaQueries;
 
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
 

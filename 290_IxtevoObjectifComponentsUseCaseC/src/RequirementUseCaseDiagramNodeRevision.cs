@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaData;
-using Ixtevo.RiaFramework.RiaMetaData;
-using Ixtevo.RiaFramework.RiaMetaData.Basic;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityWrappers;
 
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.TypeLoadData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions
 {

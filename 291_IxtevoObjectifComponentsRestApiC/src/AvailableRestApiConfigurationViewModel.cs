@@ -1,7 +1,6 @@
 #pragma warning disable 0649
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.UI.RiaViewServices;
 using System.Collections.Generic;
 
 using System.Diagnostics.CodeAnalysis;
@@ -12,8 +11,6 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using UiLocalization.LocalizationModel;
-using Ixtevo.RiaFramework.UI;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels

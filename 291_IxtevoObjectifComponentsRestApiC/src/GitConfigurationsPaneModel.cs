@@ -7,8 +7,6 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 	using Ixtevo.RiaFramework.RiaViewData;
 	using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-	using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Dialogs;
-	using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.ReferenceSchemaViewModels.Project.ProjectModelNodes;
 	using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;

@@ -10,14 +10,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Objectif.Components.WorkflowComponent.WorkflowViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
-using Ixtevo.UiLocalization;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Components;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Interfaces;using Ixtevo.Objectif.Core.Services;using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels

@@ -1,7 +1,6 @@
 #pragma warning disable 0649
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.UI.RiaViewServices;
 using System.Collections.Generic;
 
 using System.Diagnostics.CodeAnalysis;

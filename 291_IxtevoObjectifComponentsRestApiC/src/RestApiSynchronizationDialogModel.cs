@@ -1,7 +1,6 @@
 #pragma warning disable 0649
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.UI.RiaViewServices;
 using System.Collections.Generic;
 
 using System.Diagnostics.CodeAnalysis;
@@ -11,7 +10,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using UiLocalization.LocalizationModel;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 {

@@ -7,15 +7,6 @@ using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.RiaFramework.RiaTreeQueryViewModels;
-using Ixtevo.RiaFramework.RiaTreeQueryViewDatas;
-using Ixtevo.RiaFramework.RiaTreeQueryCommands;
-using Ixtevo.RiaFramework.RiaFormsViewModels;
-using Ixtevo.RiaFramework.RiaQueryViewModels;
-using Ixtevo.RiaFramework.RiaQueryViewDatas;
-using Ixtevo.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Common.AnalysisCoreConstants;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using System.Windows;
 

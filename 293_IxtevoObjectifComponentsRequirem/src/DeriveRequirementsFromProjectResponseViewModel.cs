@@ -1,11 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using Ixtevo.Interface;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-using Ixtevo.Objectif.Components.UiLocalization;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using EntityId = Ixtevo.RiaFramework.RiaViewData.EntityId;

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     using System.Runtime.CompilerServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
-	using Ixtevo.RiaFramework.RiaViewModel.Coordination.Diagram;
 	using Ixtevo.RiaFramework.RiaServiceInterface;
 	using Ixtevo.RiaFramework.RiaFilter;
 	using Ixtevo.RiaFramework.RiaDiagram;

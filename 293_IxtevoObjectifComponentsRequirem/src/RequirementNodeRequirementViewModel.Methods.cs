@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using Ixtevo.Constants;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Core.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {

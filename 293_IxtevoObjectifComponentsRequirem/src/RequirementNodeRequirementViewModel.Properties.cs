@@ -1,9 +1,7 @@
-using Ixtevo.Constants;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Collections.ObjectModel;
-using Ixtevo.Core.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {

@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-using Ixtevo.Objectif.Components.TreeQueryViewModels;
 using CoreViewModels.DeviancesViewModels;
-using Ixtevo.Objectif.ReplicationViewModels;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {

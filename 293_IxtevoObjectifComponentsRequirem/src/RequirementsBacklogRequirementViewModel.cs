@@ -1,6 +1,4 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Enumerations;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FilterSettings;
-using Ixtevo.Objectif.Components.QueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Extensions;
 using Ixtevo.RiaFramework.RiaViewData;

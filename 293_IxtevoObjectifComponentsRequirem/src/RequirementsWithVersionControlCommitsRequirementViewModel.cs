@@ -3,11 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 
-using Ixtevo.Objectif.Components.CoreComponent.CoreConstants;
-using Ixtevo.Objectif.Components.CoreComponent.ComponentEnumTypes;
-using Ixtevo.RiaFramework.RiaDiagram.Figure;
-using Ixtevo.RiaFramework.RiaDiagram.Link;
-using Ixtevo.RiaFramework.RiaDiagram.Port;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
@@ -15,7 +10,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementConstants;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {

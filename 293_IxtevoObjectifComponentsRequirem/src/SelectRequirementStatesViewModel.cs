@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.RiaPath;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 

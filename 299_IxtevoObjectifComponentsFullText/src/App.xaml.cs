@@ -7,7 +7,7 @@ using System.Windows;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaAssemblyService;
-using Ixtevo.RiaFramework.RiaResources.ResourceService;
+using static Ixtevo.RiaFramework.RiaResources.ResourceService;
 
 namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager
 {

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices.Efforts;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators.Costs;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Common;

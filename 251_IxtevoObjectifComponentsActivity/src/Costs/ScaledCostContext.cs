@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices.Efforts;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 

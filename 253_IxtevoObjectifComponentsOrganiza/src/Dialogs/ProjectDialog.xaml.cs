@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Helpers;
 
 namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserXaml.Dialogs
 {

@@ -3,21 +3,14 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.IO;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ReplicationLocalization;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Parameters;
-using Ixtevo.RiaFramework.RiaServiceInterface.Encoding;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.RiaFramework.RiaViewData.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewModel.Composites;
-using Ixtevo.Objectif.Components.CoreComponent.ResourceUtilities;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.RiaFramework.RiaServiceInterface.Encoding.ObjectRenderers.AttributeParser.Attributes;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Commands
 {

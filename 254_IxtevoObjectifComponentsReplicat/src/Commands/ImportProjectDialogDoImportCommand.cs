@@ -4,15 +4,12 @@ using System.ComponentModel;
 using System.IO;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas.ReplicationLocalization;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ReplicationLocalization;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewModel.Composites;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Commands

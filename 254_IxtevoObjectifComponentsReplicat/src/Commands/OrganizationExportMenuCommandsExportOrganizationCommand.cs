@@ -1,4 +1,3 @@
-using Localization = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.CoreViewModels;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas.ReplicationLocalization;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ReplicationLocalization;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
@@ -11,7 +8,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewModel.Composites;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Handlers

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.Objectif.Components.CalendarCommon.Holidays;
-using Ixtevo.Objectif.Components.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaServices;

@@ -6,13 +6,8 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.ImageSources;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Themes;
-using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Themes.CssParser;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Behaviors;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Commands;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls.Grid.Filtering;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Selectors;
 using Ixtevo.RiaFramework.RiaViewModel;
 

@@ -8,9 +8,6 @@ using Infragistics.Windows.Editors;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls.Grid.Filtering;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls.Grid.Filtering.ExcelFilterDialog;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Selectors {

@@ -1,6 +1,4 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters.Generators;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaFilter.Generators;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

@@ -2,7 +2,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel.Extensions;
-using Ixtevo.RiaFramework.RiaViewModel.Metadata;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 {

@@ -1,4 +1,3 @@
-using Ixtevo.RiaFramework.RiaViewModel.Metadata;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

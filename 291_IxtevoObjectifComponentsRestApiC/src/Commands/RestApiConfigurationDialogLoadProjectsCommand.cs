@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Controls;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.CmntInts;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Services;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Views;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Controls;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 {

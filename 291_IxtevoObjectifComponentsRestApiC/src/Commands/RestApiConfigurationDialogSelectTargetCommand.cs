@@ -2,14 +2,10 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.CmntInts;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Constants;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Views;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using CommandService = Ixtevo.RiaFramework.RiaViewModel.Commands.Services.CommandService;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 {

@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel.Extensions;
-using Ixtevo.RiaFramework.RiaViewModel.Metadata;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,4 @@
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.CmntInts;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Services;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Views;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Services;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Views;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Services;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 {

@@ -1,6 +1,3 @@
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.CmntInts;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Services;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Views;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

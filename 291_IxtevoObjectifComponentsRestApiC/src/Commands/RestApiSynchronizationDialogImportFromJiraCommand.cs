@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Controls;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.CmntInts;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Services;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Views;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Controls;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelClasses.Controls;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 {

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Enum
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Queries;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {

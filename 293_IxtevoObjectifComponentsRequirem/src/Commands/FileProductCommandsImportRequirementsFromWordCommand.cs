@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinition;
 using System.Linq;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands

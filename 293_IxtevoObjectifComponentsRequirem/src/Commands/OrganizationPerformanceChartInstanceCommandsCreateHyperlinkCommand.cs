@@ -1,10 +1,8 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Catalogues;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelDefinition;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Catalogues;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

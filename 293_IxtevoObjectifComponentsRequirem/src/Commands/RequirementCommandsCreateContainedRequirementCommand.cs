@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
-    using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
     /// <summary>
     /// The Create Contained Requirement command.

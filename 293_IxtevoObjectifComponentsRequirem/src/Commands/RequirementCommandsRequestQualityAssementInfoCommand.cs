@@ -1,8 +1,6 @@
 using System.Windows;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.NotificationEventClasses;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Resources;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -5,8 +5,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
-    using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
-    using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+    using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
     /// <summary>
     /// Goto diagrams command for contained in table dialog.

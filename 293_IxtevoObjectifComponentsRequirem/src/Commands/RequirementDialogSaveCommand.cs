@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
-    using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
     /// <summary>
     /// Requirement dialog save command.

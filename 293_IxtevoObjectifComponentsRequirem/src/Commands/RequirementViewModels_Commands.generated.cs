@@ -23,8 +23,6 @@ using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
-using Ixtevo.Objectif.Components.QueryBuilderComponent.QueryViewDatas;
-using Ixtevo.Objectif.Components.QueryBuilderComponent.QueryViewModels;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;

@@ -4,7 +4,6 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewModel.Binding;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {

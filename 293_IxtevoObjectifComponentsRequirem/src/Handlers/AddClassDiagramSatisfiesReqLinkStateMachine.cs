@@ -1,10 +1,8 @@
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Semantic.Diagram;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.Enums;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

@@ -1,5 +1,4 @@
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.Enums;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Handlers

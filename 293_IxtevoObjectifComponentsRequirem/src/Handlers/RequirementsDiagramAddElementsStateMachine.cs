@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using System;
 using System.Collections.Generic;
@@ -15,10 +15,9 @@ using System.Windows;
 using System.Windows.Media.TextFormatting;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.Objectif.Components.EntityComponent.Constants;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.RiaFramework.RiaViewModel.ErrorModel;
+using Ixtevo.RiaFramework.RiaXamlView;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Handlers
 {

@@ -1,7 +1,6 @@
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewData.Handler;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Utilities;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CoreAnimations;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CustomEffects;

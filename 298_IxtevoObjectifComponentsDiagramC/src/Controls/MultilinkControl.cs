@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Utils;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.BindingPropertyExtensions;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CoreAnimations;

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Threading;
-using Ixtevo.Objectif.Components.DiagramComponent.RiaDiagram;
-using Ixtevo.Objectif.Diagram;
-using Ixtevo.Objectif.Diagram.ViewModels;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 {

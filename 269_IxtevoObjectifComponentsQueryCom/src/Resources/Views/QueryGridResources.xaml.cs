@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Views
     using System.Windows.Navigation;
     using Infragistics.Windows.DataPresenter;
     using Infragistics.Windows.Editors;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreCommands.Commands;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Types;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;

@@ -5,12 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Xml;
-using Ixtevo.LinqExtensions;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
-using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.PluginReferences;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.ObjectViewDatas;
-using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.PluginReferences;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerialization.Versions

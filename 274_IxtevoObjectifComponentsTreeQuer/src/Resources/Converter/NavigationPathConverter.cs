@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using System.Windows.Data;
 using System.Windows;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls.Grid.Filtering.ExcelFilterDialog;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Resources.Converter {
     /// <summary>

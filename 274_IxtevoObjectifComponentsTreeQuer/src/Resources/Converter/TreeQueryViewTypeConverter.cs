@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using System.Windows.Data;
 using System.Linq.Expressions;
 using System.Threading;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Controls.Grid.Filtering.ExcelFilterDialog;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Resources.Converter {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Rectangle = Ixtevo.RiaFramework.RiaDiagram.Rectangle;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Services;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Resources.Controls

@@ -1,5 +1,4 @@
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Priritro.Constants;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -1,10 +1,8 @@
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Priritro.Components.RequirementComponent.RequirementViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations.SingleValueRelationImpl;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations.MultiValueRelationImpl;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

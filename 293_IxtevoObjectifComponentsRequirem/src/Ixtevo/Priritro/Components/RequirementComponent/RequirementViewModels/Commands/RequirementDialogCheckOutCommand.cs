@@ -3,8 +3,6 @@ using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations.SingleValueRelationImpl;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,10 +1,8 @@
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations.SingleValueRelationImpl;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,9 @@
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using System;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations.SingleValueRelationImpl;
-using Ixtevo.RiaFramework.RiaViewData.RiaReports;
 using Ixtevo.Priritro.Components.CoreComponent.CoreViewDatas;
 
 namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands

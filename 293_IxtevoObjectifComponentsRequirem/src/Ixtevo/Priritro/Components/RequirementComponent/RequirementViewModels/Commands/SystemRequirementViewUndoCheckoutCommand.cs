@@ -1,14 +1,12 @@
 using Ixtevo.Priritro.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelRelations.MultiValueRelationImpl;
-using Ixtevo.Priritro.Components.RequirementComponent.RequirementViewDatas;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using System;
 using System.Collections.Generic;
 
