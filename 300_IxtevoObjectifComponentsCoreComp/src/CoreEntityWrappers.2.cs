@@ -11,7 +11,6 @@ using NHibernate.Criterion;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.Transfer;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.NHibernateService;
 using Ixtevo.RiaFramework.RiaServices.QueryFilter;
 using Ixtevo.RiaFramework.RiaServices.Filter;
 using Ixtevo.RiaFramework.RiaEntityAttributes;

@@ -1,6 +1,5 @@
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 {
-    using Ixtevo.EntityExtensions.Extensions;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;

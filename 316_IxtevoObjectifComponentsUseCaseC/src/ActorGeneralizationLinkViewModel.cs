@@ -2,15 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
-using Ixtevo.RiaFramework.CoreViewServices.ModelAccess;
-using Ixtevo.RiaFramework.DiagramViewDatas;
-using Ixtevo.RiaFramework.DiagramViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.WorkspaceViewModels;
-using Ixtevo.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels {
     /// <summary>

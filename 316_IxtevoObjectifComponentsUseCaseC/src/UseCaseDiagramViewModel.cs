@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml.Serialization;
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.SharedInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;

@@ -3,15 +3,10 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
-using Ixtevo.RiaFramework.RiaDiagramViewModel;
 using PackageViewModels;
 using CoreViewDatas;
 using CoreViewModels;
-using RiaServiceInterface;
-using Ixtevo.Objectif.Common.Enums;
-using Ixtevo.RiaDiagramEnums;
 using DiagramViewModels;
-using RiaFilter;
 
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ActorComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -4,16 +4,9 @@ using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.RiaFramework;
-using Ixtevo.RiaFramework.DomainException;
-using Ixtevo.RiaFramework.ExtensionMethods;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.DomainLogic;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.Objectif.Components.AuditComponent.Entities;
-using Ixtevo.Objectif.Components.AuditComponent.EntityExtensions;
-using Ixtevo.RiaFramework.ObjectOnDemand;
-using Ixtevo.RiaFramework.Services;
-using Ixtevo.RiaFramework.RiaToEsportServices;
 
 /*  EntityWrapperExtension for the type (EntityWrapperExtensionAttribute) FileProduct
  *  From the conceptual model wrapper methods are generated for the association InverseDomainElementPropertyAttribute.

@@ -1,6 +1,4 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
-	using Ixtevo.Objectif.Common;
-	using Ixtevo.Objectif.Components.GeneratedFramework.Entities;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
   using System.Linq;
   using Ixtevo.RiaFramework.RiaEntityAttributes;
   using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-  using Ixtevo.RiaFramework.Utils;
   using Ixtevo.Objectif.Components.EntityComponent.Entities;
   
   /// <summary>

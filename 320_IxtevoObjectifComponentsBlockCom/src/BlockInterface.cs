@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
     using Ixtevo.RiaFramework.RiaServices.EntityServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.RiaViewData.Generics;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     

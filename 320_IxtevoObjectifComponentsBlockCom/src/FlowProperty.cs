@@ -3,8 +3,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaServices.DomainServices;
-using Ixtevo.RiaViewData.Utility;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers

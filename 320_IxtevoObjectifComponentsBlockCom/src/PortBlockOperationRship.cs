@@ -5,20 +5,12 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
 using System.Xml.Linq;
-using Ixtevo.Objectif.Components.AuditComponent.Entities;
-using Ixtevo.Objectif.Components.AuditComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.RiaFramework.LocalizableText;
-using Ixtevo.RiaFramework.LocalizableText.Attributes;
-using Ixtevo.RiaFramework.ObjectOnDemand;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.Services;
-using Ixtevo.RiaFramework.DomainException;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper.DelegateDefinitions;
-using Ixtevo.RiaFramework.RiaToEsportServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 /*  Entity Wrapper class PortBlockOperationRship

@@ -1,8 +1,5 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 {
-		using Ixtevo.Objectif.Ria.Common;
-	using Ixtevo.Objectif.Ria.Common.ResourceFactory;
-	using Ixtevo.Objectif.Ria.Common.Validation;
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
@@ -16,7 +13,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	using Ixtevo.RiaFramework.RiaServices;
 	using ExtensionAttributes = Ixtevo.RiaFramework.RiaEntityAttributes;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-	using Ixtevo.RiaFramework.VolumeDataFramework;
 
 	/// <summary>
 	/// QuantityKind is a DomainEntityWrapper for the ModelElement labeled 'QuantityKind'.

@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	using System.Xml.Linq;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
-	using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 	using Ixtevo.RiaFramework.RiaViewData;

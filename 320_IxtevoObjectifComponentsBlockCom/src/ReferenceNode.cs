@@ -8,8 +8,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Ixtevo.RiaFramework.RiaService;
-	using Ixtevo.RiaFramework.Object;
 
 	// ReferenceNode
 	[Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode))]

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 
-using Ixtevo.RiaFramework.ExceptionHandling;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.ResourceFramework;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices.ExpressionStateFramework;
-using Ixtevo.RiaFramework.ValidationFramework;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers

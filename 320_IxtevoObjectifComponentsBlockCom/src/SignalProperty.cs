@@ -1,7 +1,6 @@
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaViewData.RiaViewDataEntities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -11,7 +11,6 @@ using Ixtevo.RiaFramework.RiaServices.Communication;
 using Ixtevo.RiaFramework.RiaServices.Communication.Utils;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServices.Metadata;
-using Ixtevo.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices.Exceptions;
 

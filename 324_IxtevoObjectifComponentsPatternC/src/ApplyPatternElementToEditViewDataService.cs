@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaServiceInterface;
 
 namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
 {

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions;
 using Ixtevo.Objectif.Components.PatternComponent.PatternServices.Services;
-using Ixtevo.Objectif.Components.PatternComponent.PatternServices.ViewDataExtensions;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;

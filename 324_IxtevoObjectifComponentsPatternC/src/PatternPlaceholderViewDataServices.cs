@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaServiceInterface;
 using NHibernate.Criterion;
 
 namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices

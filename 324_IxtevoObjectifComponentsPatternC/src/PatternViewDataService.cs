@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Ixtevo.RiaFramework.DataObjectLayers;
 using Ixtevo.RiaFramework.RiaServices;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.Services.Support;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

@@ -1,9 +1,6 @@
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Utility;
-using Ixtevo.RiaFramework.RiaX.Services;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
-using Ixtevo.RiaFramework.RiaFilter.Services;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels

@@ -16,8 +16,6 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Mvvm;
-using Ixtevo.RiaFramework.RiaViewModel.Services;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 {

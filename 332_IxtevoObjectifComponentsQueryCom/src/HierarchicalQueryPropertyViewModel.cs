@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.BusinessRules;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewModel.DirectControls;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 {

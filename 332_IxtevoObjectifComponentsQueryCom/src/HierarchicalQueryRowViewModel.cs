@@ -11,8 +11,6 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.ServiceInterface;
-using Ixtevo.UiLocalization;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 {
   [ViewModel(typeof(HierarchicalQueryRowViewData))]

@@ -8,26 +8,16 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 	using System.Linq.Expressions;
 	using EntityFramework.Extensions;
 
-	using Ixtevo.Common.Extensions;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
-	using Ixtevo.Objectif.Components.SubjectManagementComponent.Entities;
-	using Ixtevo.RiaFramework.RiaServiceExtensions;
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaViewData;
-	using Ixtevo.Objectif.Components.TrashCanComponent.Entities;
 	using Ixtevo.RiaFramework.RiaServiceInterface;
 	using Ixtevo.RiaFramework.RiaFilter;
-	using Ixtevo.Objectif.Components.EntityComponent.EntityRepository;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 	using System.Linq.Dynamic;
-	using Ixtevo.Objectif.Components.InformationConstructComponent.Entities;
-	using Ixtevo.Objectif.Components.RegulationRequirementComponent.Extensions;
-	using Ixtevo.Objectif.Components.EntityComponent.Extensions;
-	using Ixtevo.Objectif.Components.BaseUIComponent.TreeQueryServiceInterface;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
-	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.EntityCriteria;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;

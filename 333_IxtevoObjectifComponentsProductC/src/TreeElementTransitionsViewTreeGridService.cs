@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.EntityComponent.Constants;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;

@@ -12,7 +12,6 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewDataService
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.RiaViewData.CollectionViewDatas;
 
     /// <summary>
     /// Maps a Variation to the edit dialog's view data and back, and creates new Variations under

@@ -1,12 +1,7 @@
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
-using Ixtevo.Objectif.Framework.Resources;
-using Ixtevo.Objectif.Base.Basedata.ViewData_;
-using Ixtevo.Objectif.Framework.Session;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.PlmElementViewModels.TableData;
-using Ixtevo.RiaFramework.Resources;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels

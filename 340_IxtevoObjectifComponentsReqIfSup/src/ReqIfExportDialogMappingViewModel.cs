@@ -5,7 +5,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.UiLocalization.LocalizedStringStorage;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels;
 

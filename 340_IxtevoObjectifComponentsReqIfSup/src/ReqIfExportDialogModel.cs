@@ -1,20 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.MessageBoxExtended;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.SearchList;
-using Ixtevo.Objectif.Base.Basedata.ViewData_;
-using Ixtevo.Objectif.Base.Basis.LifecycleFilter;
-using Ixtevo.Objectif.Base.Basis.Tree;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Viewer.Enum;
-using Ixtevo.Objectif.Framework.Commands;
-using Ixtevo.Objectif.Framework.Resources;
-using Ixtevo.Objectif.Framework.Session;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.PlmElementViewModels.TableData;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels
 {

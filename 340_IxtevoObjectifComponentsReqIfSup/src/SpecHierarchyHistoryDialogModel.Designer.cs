@@ -3,15 +3,12 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using Ixtevo.RiaFramework.FrontendService.VersionManagement;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Enumerations;
     using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-    using Ixtevo.Xt.UiLocalizationServices;
-    using Ixtevo.RiaFramework.RiaViewModel.RootRetrieval;
     using RiaViewModel = Ixtevo.RiaFramework.RiaViewModel;
     using RiaViewData = Ixtevo.RiaFramework.RiaViewData;
     

@@ -1,7 +1,6 @@
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels {
     using System.Collections;
     using System.Collections.Generic;
-    using Ixtevo.RiaFramework.FrontendService.VersionManagement;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using Ixtevo.RiaFramework.FrontendService.VersionManagement;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
@@ -12,7 +11,6 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
-    using Ixtevo.Xt.UiLocalizationServices;
     using RiaViewModel = Ixtevo.RiaFramework.RiaViewModel;
     using RiaViewData = Ixtevo.RiaFramework.RiaViewData;
     using CoreViewServices = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;

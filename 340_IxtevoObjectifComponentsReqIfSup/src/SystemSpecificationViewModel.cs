@@ -3,17 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
-using Ixtevo.Objectif.Base.Basedata.ViewData_;
-using Ixtevo.Objectif.Base.Basis.LifecycleFilter;
-using Ixtevo.Objectif.Base.Basis.Tree;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Viewer.Enum;
-using Ixtevo.Objectif.Framework.Session;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.PlmElementViewModels.TableData;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.Objectif.Components.CoreServices.ServerExtensions;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
-using Ixtevo.Objectif.Components.CoreIdentifierGeneration;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 

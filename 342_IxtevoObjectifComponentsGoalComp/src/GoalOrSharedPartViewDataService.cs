@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.ViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;

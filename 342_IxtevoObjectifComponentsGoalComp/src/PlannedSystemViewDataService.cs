@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     using System.Collections.Generic;
 
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.EntityComponent.Types;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;

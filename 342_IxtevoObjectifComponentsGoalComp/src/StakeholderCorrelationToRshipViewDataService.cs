@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaGenerator;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
@@ -12,7 +11,6 @@ using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using TE = Ixtevo.Objectif.Components.EntityComponent.Entities;
-using WO = Ixtevo.Objectif.Components.CoreComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 {

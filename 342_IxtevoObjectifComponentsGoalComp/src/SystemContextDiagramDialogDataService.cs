@@ -2,8 +2,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 {
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-    using Ixtevo.Objectif.Components.EntityComponent.Translations;
-    using Ixtevo.Objectif.Components.EntityComponent.Types;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
     using Ixtevo.RiaFramework.RiaFilter;

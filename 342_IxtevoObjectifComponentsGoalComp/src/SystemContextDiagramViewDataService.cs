@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.EntityComponent.Types;
     using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
     using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
     using Ixtevo.RiaFramework.RiaFilter;

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.DiagramComponent.ViewDatas.Dialog.Diagram;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
-    using Ixtevo.RiaFramework.RiaDiagram.RiaDiagramEnums;
     using Ixtevo.RiaFramework.RiaViewData;
 
     ///<summary>

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Xml.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers.EntityViewWrappers;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
 {

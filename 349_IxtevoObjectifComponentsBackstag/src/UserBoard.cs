@@ -6,7 +6,6 @@ using System.Threading;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
-using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers.EntityViewWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;

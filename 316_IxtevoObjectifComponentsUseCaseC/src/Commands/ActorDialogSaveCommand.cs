@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityViewModels;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
-    using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
     
     /// <summary>
     /// Implementation of DerivingGoalView.GotoDiagrams command

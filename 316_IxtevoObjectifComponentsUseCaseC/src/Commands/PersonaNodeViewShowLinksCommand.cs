@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaDiagram.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Commands.Base;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 {

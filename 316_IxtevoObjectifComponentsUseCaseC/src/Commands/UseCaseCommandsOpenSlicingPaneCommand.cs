@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelNodeProvider;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 {

@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Edit;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensibility.Controller;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

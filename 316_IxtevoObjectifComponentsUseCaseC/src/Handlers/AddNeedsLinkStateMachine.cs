@@ -1,6 +1,4 @@
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Extensions;
-using Ixtevo.Objectif.Tools;
-using Ixtevo.RiaFramework.RiaComponent;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
-using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement.Persistence.Support;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_167_To_168
 {

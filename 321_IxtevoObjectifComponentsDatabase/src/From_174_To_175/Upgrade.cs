@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
-using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement.Persistence.Support;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_174_To_175
 {

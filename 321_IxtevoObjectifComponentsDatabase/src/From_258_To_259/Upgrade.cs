@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using log4net;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
-using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement.SchemaUpgradeSupport;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_258_To_259
 {

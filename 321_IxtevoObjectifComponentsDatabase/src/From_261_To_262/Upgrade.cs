@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using log4net;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
-using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement.SchemaUpgradeSupport;
 using System.Data.SqlClient;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.RtfUpgrade;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf;

@@ -4,13 +4,13 @@ using System.Linq;
 using Infragistics.Controls.Grids;
 using Infragistics.Collections;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 using System.Windows;
 using System.Windows.Controls;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableDragDropStateMachine;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableDragDropStateMachine;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter

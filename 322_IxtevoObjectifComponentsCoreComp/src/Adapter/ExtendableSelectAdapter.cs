@@ -1,8 +1,8 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableSelectStateMachine;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableSelectStateMachine;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using System.Windows;
 

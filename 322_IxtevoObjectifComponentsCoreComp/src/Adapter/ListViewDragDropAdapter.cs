@@ -3,13 +3,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ListViewDragDropStateMachine;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ListViewDragDropStateMachine;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter

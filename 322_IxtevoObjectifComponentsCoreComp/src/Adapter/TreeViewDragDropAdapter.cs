@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.TreeViewDragDropStateMachine;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.TreeViewDragDropStateMachine;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter

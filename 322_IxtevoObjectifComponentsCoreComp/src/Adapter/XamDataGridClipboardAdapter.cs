@@ -1,6 +1,6 @@
 using Infragistics.Windows.DataPresenter;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using System;
 using System.Collections.Generic;

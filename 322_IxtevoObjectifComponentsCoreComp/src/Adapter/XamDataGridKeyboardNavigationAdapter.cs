@@ -2,8 +2,8 @@ using System.Windows;
 using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter

@@ -1,7 +1,7 @@
 using Infragistics.Controls.Grids;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
 
-using Ixtevo.Components;
 using Ixtevo.RiaFramework.RiaXamlView;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs

@@ -1,6 +1,5 @@
 using System.Windows;
 
-using Ixtevo.Components;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using ViewDialogResult = Ixtevo.RiaFramework.RiaViewModel.DialogResult;

@@ -8,8 +8,6 @@ using System.Windows.Controls;
 using System.Net.Cache;
 using HtmlAgilityPack;
 
-using Ixtevo.Components;
-using Ixtevo.Datas;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaXamlView;

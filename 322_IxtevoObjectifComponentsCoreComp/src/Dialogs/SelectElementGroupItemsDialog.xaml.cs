@@ -1,13 +1,11 @@
 using System.Windows;
 
-using Ixtevo.Components;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaXamlView;
 
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 
-using Ixtevo.Objectif.Components.CoreComponent.CoreDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

@@ -1,11 +1,6 @@
 using System.Windows;
 
-using Ixtevo.Components;
-using Ixtevo.Components.CommonXaml.ElementsXaml;
-using Ixtevo.Components.CoreServices;
-using Ixtevo.Datas;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Objectif.Components.CoreComponent.CoreDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

@@ -2,10 +2,8 @@ using System.Windows;
 using Microsoft.Win32;
 using Infragistics.Windows.Controls;
 using Infragistics.Windows.Controls.Events;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.View;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.ViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using SaveFileDialog = Microsoft.Win32.SaveFileDialog;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 

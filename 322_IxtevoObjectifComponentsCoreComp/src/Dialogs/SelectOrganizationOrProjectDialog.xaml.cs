@@ -1,16 +1,12 @@
 using System;
 using System.Windows;
 
-using Ixtevo.Components;
-using Ixtevo.Components.CoreServices;
-using Ixtevo.Datas;
 using Ixtevo.RiaFramework.RiaXamlView;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 
-using Ixtevo.Objectif.Components.CoreComponent.CoreDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

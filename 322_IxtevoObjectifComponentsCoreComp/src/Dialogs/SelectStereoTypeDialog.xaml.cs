@@ -3,7 +3,7 @@ using Infragistics.Windows.Controls;
 using Infragistics.Windows.Controls.Events;
 using Microsoft.Win32;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 using SaveFileDialog = Microsoft.Win32.SaveFileDialog;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 

@@ -1,12 +1,6 @@
-using Ixtevo.Components;
 using Ixtevo.RiaFramework.RiaXamlView;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Components.Collections;
-using Ixtevo.Components.CoreServices;
-using Ixtevo.Datas;
-using Ixtevo.Objectif.Components.RequirementProcessingComponent.RequirementProcessingViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntities;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using System.Windows;

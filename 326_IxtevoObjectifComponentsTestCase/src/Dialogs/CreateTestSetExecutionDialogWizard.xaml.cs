@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels;
-using Ixtevo.RiaFramework.ImageServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseXaml.Dialogs

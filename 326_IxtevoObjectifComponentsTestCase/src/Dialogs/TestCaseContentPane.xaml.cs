@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCommands;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Windows;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Ixtevo.RiaFramework.ImageServices;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseXaml.Dialogs
 {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     using CoreComponent.CoreViewModels.Constants;
     using CoreComponent.CoreViewModels.Services;
     using CoreComponent.CoreViewServices;
-    using CoreComponent.CoreViewServices.WpfViewService;
+    using static CoreComponent.CoreViewServices.WpfViewService;
     using EntityComponent.EntityEnums;
     using QueryViewDatas;
     using QueryViewDatas.Descriptions;

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaBaseTypes;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands

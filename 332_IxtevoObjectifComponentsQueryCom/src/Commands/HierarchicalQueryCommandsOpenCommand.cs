@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaBaseTypes;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 {

@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaBaseTypes;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 {

@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ConstantValues;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Describers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaAccessScopes;

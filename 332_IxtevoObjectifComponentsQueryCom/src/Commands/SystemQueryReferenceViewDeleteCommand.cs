@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ConstantValues;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Describers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Utils;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils
 {

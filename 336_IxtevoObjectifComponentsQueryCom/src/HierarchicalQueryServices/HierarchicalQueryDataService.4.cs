@@ -5,19 +5,14 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityHelperServices;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Extensions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
-using Ixtevo.RiaFormsEntityAttributes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaFilter.FilterServices;
-using Ixtevo.RiaFramework.RiaFilter.FilterServices.Internal;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaViewDataHelperServices;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,15 +20,8 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.XPath;
 using DateTime = System.DateTime;
-using QueryOperator = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.QueryOperator;
-using Ixtevo.RiaFormsEntityAttributes.EntityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProperties;
-using Ixtevo.RiaFramework.RiaEntityAttributes.EntityEnums;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.WorkspaceContextServices;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices;
-using Ixtevo.Objectif.Components.ProductlinesComponent.GenericProductlineExtensionDataService;
-using Ixtevo.Objectif.Components.CoreComponent.CoreExtensionDataServices;
-using Ixtevo.Objectif.Components.ProductlinesComponent.GenericProductlineExtensionDataService.Internal;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQueryServices
 {
     #region Using Directives

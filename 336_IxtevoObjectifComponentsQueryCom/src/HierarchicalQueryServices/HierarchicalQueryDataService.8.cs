@@ -1,17 +1,13 @@
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
-using Ixtevo.Ixtevos.Diagnostics;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CoreLogicServices.CoreExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices.MetamodelElementSpecifications;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices.PropertyInfos;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Revisions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Extensions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;

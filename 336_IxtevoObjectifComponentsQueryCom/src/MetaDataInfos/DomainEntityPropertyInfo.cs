@@ -2,17 +2,11 @@ using System;
 using System.Reflection;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ServiceContracts;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
-using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposerViewDatas.Enumerations;
-using Ixtevo.Objectif.Components.IxtevoSlides.Entities;
-using Ixtevo.Objectif.Extensions.IxtevoRtf;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.IxtevoCells.Entities;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
-using Ixtevo.Objectif.Components.IxtevoCells.CellUtils;
 using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos

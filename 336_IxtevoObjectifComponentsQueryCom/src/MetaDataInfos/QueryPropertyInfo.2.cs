@@ -6,7 +6,6 @@ using System.Reflection;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProperties;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Workspaces;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

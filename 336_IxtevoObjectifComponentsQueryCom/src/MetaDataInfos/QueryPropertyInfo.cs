@@ -1,12 +1,7 @@
 using System;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ServiceContracts;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
-using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposerViewDatas.Enumerations;
-using Ixtevo.Objectif.Extensions.IxtevoRtf;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.IxtevoCells.Entities;
-using Ixtevo.Objectif.Components.IxtevoCells.CellUtils;
 using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos

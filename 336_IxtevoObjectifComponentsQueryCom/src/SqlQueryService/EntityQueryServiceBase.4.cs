@@ -18,11 +18,8 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaFilter;
-using Ixtevo.RiaFramework.RiaServiceInterface.Extensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaViewData.Common;
-using Ixtevo.RiaFramework.RiaViewData.Common.FilterViewDatas;
 using NHibernate;
 using NHibernate.Cfg;
 

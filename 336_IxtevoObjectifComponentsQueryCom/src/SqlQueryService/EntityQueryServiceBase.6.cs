@@ -21,7 +21,6 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
     using Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos;
     using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
     using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
-    using Ixtevo.Objectif.Components.ServiceComponent.ServicesComponent.QueryService;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices;
     using Ixtevo.RiaFramework.RiaServices;

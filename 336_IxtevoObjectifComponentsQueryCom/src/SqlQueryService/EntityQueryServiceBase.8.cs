@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Extensions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Extensions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos;
 using Ixtevo.RiaFramework.RiaAccessScopes;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Extensions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos;
-using Ixtevo.Objectif.Components.QueryComponent.QueryServices.StereoTypeHierarchie;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;

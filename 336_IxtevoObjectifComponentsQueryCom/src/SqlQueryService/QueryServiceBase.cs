@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Ixtevo.Common.Common.QueryServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos;
@@ -16,7 +15,6 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using NHibernate.Transform;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums.EntityCustomizationFragmentEnums;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 #endregion

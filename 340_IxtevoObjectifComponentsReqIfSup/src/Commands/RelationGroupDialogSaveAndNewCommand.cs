@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+    using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
     using Ixtevo.RiaFramework.RiaViewModel;

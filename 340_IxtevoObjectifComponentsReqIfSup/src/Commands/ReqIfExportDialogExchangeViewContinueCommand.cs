@@ -3,8 +3,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewMetadataCache;
-using Ixtevo.RiaFramework.RiaViewModel.ViewValidation;
 using System.Collections.Generic;
 using System.Linq;
 

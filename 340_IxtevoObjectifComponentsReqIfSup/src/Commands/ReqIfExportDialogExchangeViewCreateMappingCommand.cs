@@ -1,6 +1,5 @@
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ModelService.SaveOperation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewMetadataCache;
 using RiaFilter = Ixtevo.RiaFramework.RiaFilter;
 using RiaViewData = Ixtevo.RiaFramework.RiaViewData;
 

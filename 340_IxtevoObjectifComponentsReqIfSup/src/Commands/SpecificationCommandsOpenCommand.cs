@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels.Commands
 {
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+    using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
     using RiaFramework.RiaViewData.RiaConversation;
     using RiaFramework.RiaViewModel.Commands;
     using CoreComponent.CoreViewModels.Commands.AssemblyCommands.VideoConference;
-    using RiaFramework.RiaViewModelInterfaces.Application;
     using CoreComponent.CoreViewModels.Commands.ApplicationCommands;
     using UserInterfaceComponent.UiCore.ViewModelExtension.ViewModelEvent;
     using UserInterfaceComponent.UiCore.ViewModelExtension.ViewModelEvent.Core;

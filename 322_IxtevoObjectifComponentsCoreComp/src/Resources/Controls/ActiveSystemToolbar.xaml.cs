@@ -4,7 +4,6 @@ using System.Windows.Controls.Primitives;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
-using Ixtevo.RiaResources;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
 {

@@ -5,9 +5,8 @@ using Infragistics.Controls.Grids.Primitives;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Adorners;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.DragDropStateMachine;
 using Infragistics.Windows.DataPresenter;
-using Ixtevo.RiaResources;
 using System.Runtime.CompilerServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Helpers

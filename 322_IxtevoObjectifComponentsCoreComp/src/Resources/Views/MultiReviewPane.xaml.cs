@@ -4,11 +4,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 	using CoreComponent.CoreViewModels.Commands;
 	using CoreComponent.CoreViewModels.ViewModelEvents.CommandEvents;
 	using CoreComponent.CoreViewServices;
-	using RiaFramework.RiaCommandCore;
-	using RiaFramework.RiaCommandCore.CommandParameters;
 	using RiaFramework.RiaViewModel;
 	using RiaFramework.RiaViewModel.Commands;
-	using RiaFramework.RiaWindowsExtenders;
 	using System.Linq;
 	using System.Collections.Generic;
 	using Infragistics.Windows.DataPresenter;

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextEditor;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
-using Ixtevo.RiaFramework.ImageServices;
 using System.Windows.Navigation;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseXaml.Resources.Templates

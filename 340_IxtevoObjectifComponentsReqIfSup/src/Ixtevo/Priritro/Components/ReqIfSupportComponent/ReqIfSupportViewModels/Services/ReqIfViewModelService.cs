@@ -4,10 +4,10 @@ namespace Ixtevo.Priritro.Components.ReqIfSupportComponent.ReqIfSupportViewModel
    using System.Collections.Generic;
    using System.Linq;
    using Ionic.Zip;
-   using Ixtevo.Currency.Interfaces.Base;
-   using Ixtevo.Priritro.Components.CoreComponent.CoreViewServices;
-   using Ixtevo.Priritro.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
-   using Ixtevo.Priritro.Components.UserInterfaceComponent.UiLocalization;
+   using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels.Services;
+   using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+   using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels;
+   using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
    using Ixtevo.RiaFramework.RiaViewModel;
    using System.IO;
    using System.Text;
