@@ -1,6 +1,5 @@
 using System.IO;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Rtf;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls
 {

@@ -11,11 +11,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 
 	using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels;
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
-	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ListEditor;
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.SignatureEditor;
 	using Ixtevo.RiaFramework.RiaXamlView;
-	using Ixtevo.Objectif.Modules.LanguageTypes.ObjectModel;
-	using Ixtevo.Objectif.Components.LanguageCommon.LanguageCommon;
 
 
 	#endregion

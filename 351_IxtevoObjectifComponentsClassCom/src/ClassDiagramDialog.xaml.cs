@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 	#region usings
 
 	using LanguageClient.ObjectModel;
-	using Ixtevo.Objectif.Interfaces;
 	using Ixtevo.RiaFramework.RiaXamlView;	
 
 	#endregion

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 {
 	#region usings
 
-	using Ixtevo.Objectif.Interfaces;
 	using Ixtevo.RiaFramework.RiaXamlView;
 
 	#endregion

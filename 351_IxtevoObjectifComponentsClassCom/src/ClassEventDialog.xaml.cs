@@ -7,10 +7,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 
 	using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels;
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
-	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ListEditor;
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.SignatureEditor;
-	using Ixtevo.Objectif.Modules.LanguageTypes.ObjectModel;
-	using Ixtevo.Objectif.Interfaces;
 	using Ixtevo.RiaFramework.RiaXamlView;
 
 

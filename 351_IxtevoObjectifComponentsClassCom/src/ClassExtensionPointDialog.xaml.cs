@@ -6,8 +6,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 	#region usings
 
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
-	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ListEditor;
-	using Ixtevo.Objectif.Interfaces;
 	using Ixtevo.RiaFramework.RiaXamlView;
 
 	#endregion

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
-using Ixtevo.Objectif.Components.XmiExportImportComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;

@@ -3,10 +3,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaViewModel.Helpers;
-using Ixtevo.RiaFramework.RiaViewModel.Commanding;
-using Ixtevo.RiaFramework.RiaViewModel.Dialogs;
-using Ixtevo.RiaFramework.RiaViewModel.Validation;
 using Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfigurationViewDatas;
 
 namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfigurationViewModels {

@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaResources;
 using mtlib.ApplicationCommands.ServiceInterface;
-using Ixtevo.RiaDiagram.DiagramCommonServices;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 {

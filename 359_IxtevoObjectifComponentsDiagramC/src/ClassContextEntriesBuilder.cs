@@ -4,9 +4,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaResources;
-using Ixtevo.RiaFramework.RiaQuery;
 using mtlib.ApplicationCommands.ServiceInterface;
-using Ixtevo.Objectif.Components.EntityComponent.EntityServices;
 using log4net;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices

@@ -7,9 +7,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using System.Linq;
 using System.Reflection;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.RenderService;
-using Ixtevo.RiaFramework.RiaFilter.Entities;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.Helper;
+using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices

@@ -5,8 +5,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModels;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModels.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -25,7 +25,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreExtensions;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Constants;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
 using Ixtevo.RiaFramework.RiaEntityAttributes;

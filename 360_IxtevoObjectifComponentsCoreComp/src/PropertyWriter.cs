@@ -1,7 +1,6 @@
 using log4net;
 using Ixtevo.Objectif.Components.CoreComponent.CoreExtensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

@@ -1,5 +1,4 @@
 using System;
-using Ixtevo.Objectif.Components.CoreComponent.Contracts.RiaServices.StateMachineServices.Messages;
 using NHibernate.Engine;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
@@ -20,7 +19,6 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Messages;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;

@@ -4,12 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 	using Ixtevo.Objectif.Components.PackageComponent;
 	using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 	using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-	using Ixtevo.Objectif.Components.RequirementGroupComponent;
-	using Ixtevo.Objectif.Components.RequirementGroupComponent.RequirementGroupViewDatas;
-	using Ixtevo.RiaFramework.AttributeComponent;
 	using Ixtevo.RiaFramework.RiaViewData;
-	using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
-    using Ixtevo.RiaFramework.EntityEnums;
 
 	/// <summary>
 	/// Links a backlog to its package and activity; the package is sent both by name for display

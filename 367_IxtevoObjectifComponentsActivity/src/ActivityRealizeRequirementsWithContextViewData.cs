@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
-    using Ixtevo.RiaFramework.AccessControl;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaViewData;
 

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Runtime.Serialization;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-    using Ixtevo.RiaFramework.AccessControl;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaViewData;
 

@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Runtime.Serialization;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
 
     /// <summary>
     /// Registered as an extension of the system package view, appearing under its

@@ -3,13 +3,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Runtime.Serialization;
 	using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
-    using Ixtevo.Objectif.Components.RequirementGroupComponent;
-	using Ixtevo.Objectif.Components.RequirementGroupComponent.RequirementGroupViewDatas;
-	using Ixtevo.RiaFramework.AttributeComponent;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
     using CommonComponent.BackstageViewDatas;
-    using Ixtevo.RiaFramework.EntityEnums;
 
 	/// <summary>
 	/// Registered as an extension of the system package view, appearing under its

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using Ixtevo.RiaFramework.AccessControl;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaViewData;
 

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
-    using Ixtevo.RiaFramework.AccessControl;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaViewData;
 

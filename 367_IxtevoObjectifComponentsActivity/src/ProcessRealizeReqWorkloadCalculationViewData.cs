@@ -2,17 +2,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 {
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.AttributeComponent;
-    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
     using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
     using CommonComponent.BackstageViewDatas;
-    using Ixtevo.Objectif.Components.RequirementGroupComponent;
-    using Ixtevo.Objectif.Components.RequirementGroupComponent.RequirementGroupViewDatas;
     using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-    using Ixtevo.Objectif.Components.StateComponent.StateMachineViewDatas;
 
-    using Ixtevo.Objectif.Components.RequirementComponent.ReqDocumentViewDatas;
 
 	/// <summary>
 	/// Wraps the activity-realizes-requirement relationships handled by a workload calculation.

@@ -3,15 +3,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Runtime.Serialization;
     using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
-    using Ixtevo.Objectif.Components.RequirementComponent.ReqDocumentViewDatas;
-    using Ixtevo.Objectif.Components.RequirementGroupComponent;
-    using Ixtevo.Objectif.Components.RequirementGroupComponent.RequirementGroupViewDatas;
-    using Ixtevo.Objectif.Components.StateComponent.StateMachineViewDatas;
-    using Ixtevo.RiaFramework.AttributeComponent;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
     using CommonComponent.BackstageViewDatas;
-    using Ixtevo.RiaFramework.EntityEnums;
 
 	/// <summary>
 	/// Wire shape of a requirement row in the replace-requirement dialog; the DataContract

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Runtime.Serialization;
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-    using Ixtevo.RiaFramework.AccessControl;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaViewData;
 

@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 {
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
 
     /// <summary>
     /// One node of the activity tree in the selection dialog.

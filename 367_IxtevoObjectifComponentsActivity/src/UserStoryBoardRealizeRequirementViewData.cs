@@ -1,7 +1,6 @@
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 {
     using System.Runtime.Serialization;
-    using Ixtevo.RiaFramework.AttributeComponent;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewData;
 

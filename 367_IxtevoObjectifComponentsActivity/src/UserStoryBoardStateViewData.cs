@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System;
     using System.Runtime.Serialization;
 	using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-    using Ixtevo.Objectif.Components.StateComponent.StateMachineViewDatas;
 	using Ixtevo.RiaFramework.RiaViewData;
 
 

@@ -4,13 +4,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 	using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 	using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
-    using Ixtevo.Objectif.Components.RequirementGroupComponent;
-	using Ixtevo.Objectif.Components.RequirementGroupComponent.RequirementGroupViewDatas;
-	using Ixtevo.RiaFramework.AttributeComponent;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.StereotypeComponent.StereotypeViewDatas;
     using CommonComponent.BackstageViewDatas;
-    using Ixtevo.RiaFramework.EntityEnums;
 
 	/// <summary>
 	/// Registered as an extension of both the system package view and the pattern view, appearing

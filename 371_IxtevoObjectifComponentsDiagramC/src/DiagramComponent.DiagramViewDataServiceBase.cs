@@ -7,9 +7,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices {
     using Ixtevo.RiaFramework.RiaViewData;
     using P = Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
     using E = Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.RiaFramework.ServerExtensions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.DiagramComponent.RiaDiagramEnums;
     
     
     /// <summary>

@@ -9,8 +9,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
     using System.Linq;
     using System.Web;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.RiaFramework.DbMaps.HQLSupport;
-    using Ixtevo.RiaFramework.RiaDomainEntities;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using Ixtevo.RiaFramework.RiaEntityAttributes;

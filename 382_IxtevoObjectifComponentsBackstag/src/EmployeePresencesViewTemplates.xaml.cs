@@ -12,7 +12,6 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Help
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Host;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.
     BackstageXaml.Resources.Templates

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaAccessScopes.State;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 {

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
     using log4net;
 
-    using Ixtevo.Objectif.Components.ProductComponent.Common;
     using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaAccessScopes.State;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 {

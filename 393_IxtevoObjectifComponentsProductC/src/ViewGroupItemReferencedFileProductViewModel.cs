@@ -2,10 +2,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 {
 	using System;
 	using System.Collections.Generic;
-	using Ixtevo.RiaFramework.RiaCommands;
 	using Ixtevo.RiaFramework.RiaViewData;
 	using Ixtevo.RiaFramework.RiaViewModel;
-	using Ixtevo.RiaFramework.Utilities;
 
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 	using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;

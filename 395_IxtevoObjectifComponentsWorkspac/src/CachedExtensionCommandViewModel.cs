@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas.Commands;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 

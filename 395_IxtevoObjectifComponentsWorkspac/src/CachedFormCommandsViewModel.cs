@@ -1,6 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Objectif.Riafx.DataFilter;

@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
     using System.Collections.Generic;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.RiaValidation;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
     
     // NOTE: Do not change anything in this code as it is generated!

@@ -14,11 +14,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.IxteVo.Synchronization.ExchangeFormat;
-using Ixtevo.IxteVo.Synchronization.SynchronizationDataTransfer;
-using Ixtevo.IxteVo.Synchronization.ObjectProperties;
-using Ixtevo.RiaFramework.UiConfiguration;
-using Ixtevo.RiaFramework.RiaViewData.RiaServiceConversation;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
     /// <summary>

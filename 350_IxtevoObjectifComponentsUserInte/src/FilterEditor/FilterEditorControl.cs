@@ -14,7 +14,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEditor.DragDropHelper;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.TextControls;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Wrapper.Collections;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEditor
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Infragistics.Windows.DataPresenter;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiViewModel;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.XamDataGridExtensions

@@ -15,9 +15,7 @@ using System.Linq;
 using System.Text;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System.Threading;
-using Ixtevo.Objectif.Components.CoreComponent.CoreCommon.Configuration;
 using log4net;
-using Ixtevo.RiaFramework.RiaExtensions;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 {

@@ -9,7 +9,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
     using Ixtevo.Objectif.Components.CoreComponent.CoreCommon;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ViewDataServices;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -17,7 +16,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Ixtevo.RiaFramework.RiaViewModel.Reflection;
 
     using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
     using RiaServices = Ixtevo.RiaFramework.RiaServices;

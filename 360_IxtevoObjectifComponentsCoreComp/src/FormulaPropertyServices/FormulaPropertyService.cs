@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using log4net;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.FormulaDataWrappers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.FormulaPropertyServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -14,7 +13,6 @@ using Ixtevo.RiaFramework.RiaAssemblyService;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaViewModel.Messages;
 using NHibernate;
 using NHibernate.Criterion;
 

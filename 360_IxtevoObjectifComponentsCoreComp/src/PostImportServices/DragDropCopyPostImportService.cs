@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ExportImportSupport.EntityRevisionsExport;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;

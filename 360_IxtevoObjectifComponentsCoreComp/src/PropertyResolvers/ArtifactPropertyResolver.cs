@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ServiceInterfaces;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
@@ -7,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using StringResources = Ixtevo.Objectif.Components.CoreComponent.CoreServices.ServiceInterfaces.StringResources;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers
 {

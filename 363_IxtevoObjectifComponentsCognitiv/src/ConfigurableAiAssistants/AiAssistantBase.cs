@@ -12,16 +12,12 @@ using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesVie
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.GenericServiceComponent.GenericServiceServices;
-using Ixtevo.Objectif.Components.ReviewComponent.ReviewServices;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaUiComplexDataType.Element;
 using Ixtevo.RiaFramework.RiaViewData;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using Image = Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.DataObjects.Image;
 
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.ConfigurableAiAssistants;
 

@@ -12,7 +12,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Image = Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.DataObjects.Image;
 
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.Extensions;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Observables;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Microsoft.Win32;
 using System.Net.Mail;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableDragDropStateMachine;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableDragDropStateMachine;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Color = System.Windows.Media.Color;
-using MessageBox = Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.MessageBox;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 {

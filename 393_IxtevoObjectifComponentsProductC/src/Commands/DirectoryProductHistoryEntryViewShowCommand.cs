@@ -3,7 +3,6 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.TreeQueryViewModels.TreeQueryViewModels;
 
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Services;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands

@@ -4,12 +4,11 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.EntityCaches;
 using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Threading.Tasks;
 using System.Reflection;
-using Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
+using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;

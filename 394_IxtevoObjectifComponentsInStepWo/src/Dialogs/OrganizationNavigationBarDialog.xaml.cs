@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 
 
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
-using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Themes.Resources.Controls;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels;
 

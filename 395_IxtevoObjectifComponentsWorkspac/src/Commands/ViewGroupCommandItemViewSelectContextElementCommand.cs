@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
-    using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
     using System;
     using System.Collections.Generic;
     using System.Reflection;

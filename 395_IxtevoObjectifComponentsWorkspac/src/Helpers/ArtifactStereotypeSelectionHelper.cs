@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;

@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewData;
-using Ixtevo.UiConfiguration.Base;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers
 {

@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Dialog;
 using System.Threading.Tasks;
 
 namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportViewModels.Commands

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.OutputProvider;
+using static Ixtevo.RiaFramework.RiaViewModel.OutputProvider;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Resources.Controls
 {

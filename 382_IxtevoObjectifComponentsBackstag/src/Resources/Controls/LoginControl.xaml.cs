@@ -3,7 +3,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using System.Windows;
 using System.Windows.Controls;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Controls
 {

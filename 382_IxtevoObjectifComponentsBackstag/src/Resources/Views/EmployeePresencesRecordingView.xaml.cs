@@ -13,10 +13,9 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Cont
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Helpers;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-using Ixtevo.RiaFramework.RiaBusinessServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Views
 {
