@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon
             // target folder.
             var version = $"{fileVersionInfo.ProductMajorPart}.{fileVersionInfo.ProductMinorPart}";
             var productName = fileVersionInfo.ProductName;
-            var companyName = Constants.MSBuild.SETTINGS.COMPANY_NAME;
+            var companyName = UtilsComponent.Constants.MSBuild.SETTINGS.COMPANY_NAME;
 
             var targetPath = Path.Combine(applicationDataPath, companyName, productName, version, serviceFolder);
             return targetPath;

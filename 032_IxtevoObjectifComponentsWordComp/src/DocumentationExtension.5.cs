@@ -17,7 +17,7 @@ using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
-using static Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
+using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices 
 {

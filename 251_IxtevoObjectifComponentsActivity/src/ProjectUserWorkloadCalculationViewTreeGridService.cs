@@ -13,7 +13,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using RF = Ixtevo.RiaFramework;
-using COM = Ixtevo.Objectif;
+using COM = Ixtevo.Objectif.Components;
 using GTP5 = Ixtevo.Objectif.Components.TreeQueryComponent;
 using DOM = Ixtevo.Objectif.Components.EntityComponent;
 using DF5 = Ixtevo.Objectif.Components.ActivityComponent;

@@ -83,9 +83,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (sf == null) 
                 { throw new Exception(string.Format("'{0}' is not contained in any source file.",((IClass)contextEntity).Name)); }
 
-                string extension = ((IElement) sf).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string extension = ((IElement) sf).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 if (string.IsNullOrEmpty(extension))
-                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                 DateTime repositoryTimeStamp;
                 result = new CodeFileInfoData()
@@ -109,11 +109,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 SourceFile sf = contextEntity as SourceFile;
 
-                if (((IElement)sf).StereoType.IsStereotypeOrSubStereotypeOf(Constants.STEREOTYPE.CODE_FILE))
+                if (((IElement)sf).StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE))
                 {
-                    string extension = ((IElement)sf).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                    string extension = ((IElement)sf).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                     if (string.IsNullOrEmpty(extension))
-                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                     DateTime repositoryTimeStamp;
                     result = new CodeFileInfoData()
@@ -130,9 +130,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 }
                 else
                 {
-                    string extension = ((IElement)sf).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                    string extension = ((IElement)sf).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                     if (string.IsNullOrEmpty(extension))
-                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                     result = new TextFileInfoData()
                     {
@@ -184,11 +184,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             if (sf == null) 
             { throw new Exception(string.Format("ContextEntity must be of type IClass or SourceFile")); }
 
-            if (((IElement)sf).StereoType.IsStereotypeOrSubStereotypeOf(Constants.STEREOTYPE.CODE_FILE))
+            if (((IElement)sf).StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE))
             {
-                string extension = sf.GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 if (string.IsNullOrEmpty(extension))
-                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", ((IElement)sf).Name, Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", ((IElement)sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                 DateTime repositoryTimeStamp;
                 return new CodeFileInfoData()
@@ -203,9 +203,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             }
             else
             {
-                string extension = sf.GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 if (string.IsNullOrEmpty(extension))
-                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", ((IElement)sf).Name, Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", ((IElement)sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                 ViewData result = new TextFileInfoData();
                 INamedCode namedCode = (contextEntity as IElement).GetNamedCode("Body");
@@ -424,7 +424,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         {
             foreach (var binaryFile in packageToClear.BinaryFiles) 
             {
-                string extension = ((IElement) binaryFile).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string extension = ((IElement) binaryFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 string path = Path.Combine(packageModelPath, ((IElement) binaryFile).Name + extension);
                 if (!binaryFilePaths.Contains(path))
                 {   ((IElement) binaryFile).Remove(); }
@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
             foreach (var sourceFile in packageToClear.SourceFiles) 
             {
-                string extension = ((IElement) sourceFile).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string extension = ((IElement) sourceFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 string path = Path.Combine(packageModelPath, ((IElement) sourceFile).Name + extension);
                 if (!sourceFilePaths.Contains(path))
                 {   ((IElement) sourceFile).Remove(); }
@@ -460,9 +460,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             IPackage package = contextEntity as IPackage;
             if (package == null) { throw new ArgumentException("ClearFolder as not a package as context."); }
 
-            IPackage[] subPackages = package.Packages.Where<IPackage>((IPackage p) => p.Name == Constants.MSBuild.PATH.RELATIVE_COMPONENT_BINARY_PATH).ToArray<IPackage>();
+            IPackage[] subPackages = package.Packages.Where<IPackage>((IPackage p) => p.Name == UtilsComponent.Constants.MSBuild.PATH.RELATIVE_COMPONENT_BINARY_PATH).ToArray<IPackage>();
             if (subPackages.Length > 1)
-            { throw new Exception(string.Format("package {0} has more than one {1}-package", package.Name, Constants.MSBuild.PATH.RELATIVE_COMPONENT_BINARY_PATH)); }
+            { throw new Exception(string.Format("package {0} has more than one {1}-package", package.Name, UtilsComponent.Constants.MSBuild.PATH.RELATIVE_COMPONENT_BINARY_PATH)); }
             if (subPackages.Length == 0)
             { return null; }
             
@@ -696,10 +696,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// </summary>
         private static bool ReverseAllowed(RiaSession session, Project project, string fileStereoTypeName, IPackage currentPackage)
         {
-            if (project.GetStereoTypeByName(session, fileStereoTypeName).IsStereotypeOrSubStereotypeOf(Constants.MSBuild.STEREOTYPE.BUILD_FILE))
+            if (project.GetStereoTypeByName(session, fileStereoTypeName).IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.MSBuild.STEREOTYPE.BUILD_FILE))
             {
                 IPackage projectPackage = currentPackage.GetProjectPackage();
-                return projectPackage != null && ((IElement)projectPackage).GetPropertyValueAsBool(Constants.MSBuild.PROPERTY_TYPE.USE_EXISTING_PROJECTFILE);
+                return projectPackage != null && ((IElement)projectPackage).GetPropertyValueAsBool(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.USE_EXISTING_PROJECTFILE);
             }
             return true;
         }
@@ -767,17 +767,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         {
 
             Project project = session.GetProject();
-            IStereoType stereoTypeBinaryFile = project.GetStereoTypeByName(session, Constants.STEREOTYPE.FILE);
+            IStereoType stereoTypeBinaryFile = project.GetStereoTypeByName(session, UtilsComponent.Constants.STEREOTYPE.FILE);
             if (stereoTypeBinaryFile == null) 
-            { throw new Exception(string.Format("stereotype {0} not found",Constants.STEREOTYPE.FILE)); }
+            { throw new Exception(string.Format("stereotype {0} not found",UtilsComponent.Constants.STEREOTYPE.FILE)); }
 
             SourceFileInfoListViewData outputViewData = new SourceFileInfoListViewData();
             outputViewData.SourceFileInfoViews = new ViewDataCollection<SourceFileInfoViewData>();
             foreach(IStereoType subType in stereoTypeBinaryFile.GetAllSubStereoTypesForContext(session, project).Where(st => st.Selectable))
             {
-                if(!subType.IsStereotypeOrSubStereotypeOf(Constants.MSBuild.STEREOTYPE.BUILD_FILE))
+                if(!subType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.MSBuild.STEREOTYPE.BUILD_FILE))
                 {
-                    string extension = subType.GetPropertyTypeDefaultValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                    string extension = subType.GetPropertyTypeDefaultValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                     if(string.IsNullOrEmpty(extension))
                     { throw new Exception(string.Format("property Extension on stereotype {0} not found or has no value.",subType.Name)); }
 
@@ -785,35 +785,35 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     {
                         StereotypeName = subType.Name,
                         Extension = extension,
-                        Parse = subType.IsStereotypeOrSubStereotypeOf(Constants.STEREOTYPE.CODE_FILE),
-                        Binary = subType.IsStereotypeOrSubStereotypeOf(Constants.STEREOTYPE.BINARY_FILE)
+                        Parse = subType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE),
+                        Binary = subType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.BINARY_FILE)
                     };
                     outputViewData.SourceFileInfoViews.Add(viewData);
                 }
             }
 
             IElement element = contextEntity as IElement;
-            if(element != null && element.GetPropertyValueAsBool(Constants.MSBuild.PROPERTY_TYPE.USE_EXISTING_PROJECTFILE)) 
+            if(element != null && element.GetPropertyValueAsBool(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.USE_EXISTING_PROJECTFILE)) 
             {
                 IStereoType stereoType;
                 // Only the VB.NET project stereotype maps to the VB build file. Every other
                 // project stereotype falls back to the C# build file.
-                if(element.StereoType.Name == Constants.MSBuild.STEREOTYPE.VB_NET_PROJECT)
+                if(element.StereoType.Name == UtilsComponent.Constants.MSBuild.STEREOTYPE.VB_NET_PROJECT)
                 {
-                    stereoType = project.GetStereoTypeByName(session, Constants.MSBuild.STEREOTYPE.VB_NET_BUILD_FILE);
+                    stereoType = project.GetStereoTypeByName(session, UtilsComponent.Constants.MSBuild.STEREOTYPE.VB_NET_BUILD_FILE);
                     if (stereoType == null)
-                    {   throw new Exception(string.Format("Cannot use existing project file, because stereotype '{0}' does not exist.", Constants.MSBuild.STEREOTYPE.VB_NET_BUILD_FILE));   }
+                    {   throw new Exception(string.Format("Cannot use existing project file, because stereotype '{0}' does not exist.", UtilsComponent.Constants.MSBuild.STEREOTYPE.VB_NET_BUILD_FILE));   }
                 }
                 else
                 {
-                    stereoType = project.GetStereoTypeByName(session, Constants.MSBuild.STEREOTYPE.CSHARP_BUILD_FILE);
+                    stereoType = project.GetStereoTypeByName(session, UtilsComponent.Constants.MSBuild.STEREOTYPE.CSHARP_BUILD_FILE);
                     if (stereoType == null)
-                    {   throw new Exception(string.Format("Cannot use existing project file, because stereotype '{0}' does not exist.", Constants.MSBuild.STEREOTYPE.CSHARP_BUILD_FILE));   }
+                    {   throw new Exception(string.Format("Cannot use existing project file, because stereotype '{0}' does not exist.", UtilsComponent.Constants.MSBuild.STEREOTYPE.CSHARP_BUILD_FILE));   }
                 }
                 SourceFileInfoViewData viewData = new SourceFileInfoViewData()
                 {
                     StereotypeName = stereoType.Name,
-                    Extension = stereoType.GetPropertyTypeDefaultValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
+                    Extension = stereoType.GetPropertyTypeDefaultValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
                     Parse = false,
                     Binary = false
                 };
@@ -839,8 +839,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 return new SourceFileInfoViewData()
                 {
                     Path = sourceFile.GetPath(),
-                    Extension = ((IElement)sourceFile).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
-                    Parse = ((IElement)sourceFile).StereoType.IsStereotypeOrSubStereotypeOf(Constants.STEREOTYPE.CODE_FILE),
+                    Extension = ((IElement)sourceFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
+                    Parse = ((IElement)sourceFile).StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE),
                 };
             }
             return null;
@@ -1403,7 +1403,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 EntityId = EntityService.GetEntityId(session, binaryFile),
                 AbsolutePath = package.GetPath(),
                 Content = binaryFile.Content,
-                Extension = ((IElement)binaryFile).GetPropertyValueAsString(Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
+                Extension = ((IElement)binaryFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
                 Name = ((IElement)binaryFile).Name,
                 RelativePath = "",
                 StereotypeName = ((IElement)binaryFile).Name

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using static Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
+using Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 {
