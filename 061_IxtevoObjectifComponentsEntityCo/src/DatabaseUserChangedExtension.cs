@@ -4,9 +4,6 @@ using NHibernate;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Filters;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Queries;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Queries.Impl;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {

@@ -288,10 +288,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // A retired sample project is not open to everyone; it falls through to the admin
             // check.
-            bool isProjectRetired = project.ProjectStatus == ProjectStatusKind.Retired;
+            bool isProjectRetired = project.ProjectStatus == ProjectStatusKind.Archived;
 
             // Case 1 : The model to open is an sample project
-            if (!isProjectRetired && project.ProjectKind == ProjectKind.Sample)
+            if (!isProjectRetired && project.ProjectKind == ProjectKind.Tutorial)
             {
                 return true;
             }

@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Ixtevo.Objectif.Components.CommonComponent.CommonUtils;
-using Ixtevo.Objectif.Components.ConstantsComponent.Constants;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.UtilsComponent.Conversion;
-using Ixtevo.Objectif.Components.EntityComponent.InputOutputInformations;
 using Ixtevo.RiaFramework.RiaServices;
 using NHibernate;
 using NHibernate.Criterion;
-using Ixtevo.RiaFramework.RiaFilter.Filter;
+using static Ixtevo.RiaFramework.RiaFilter.Filter;
 using System.Linq.Expressions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntityFilter;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {
@@ -317,7 +313,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         public static void SetPositionIfParentSortable(this DirectoryProduct directoryProduct)
         {
             // Si le delemnt n'est pas dans un Package ou le ParentAsPackage est pas sortable -> on ne fait rien
-            if ((directoryProduct.ParentAsPackage == null) || (directoryProduct.ParentAsPackage.PackageSortKind != PackageSortKind.Sortable))
+            if ((directoryProduct.ParentAsPackage == null) || (directoryProduct.ParentAsPackage.PackageSortKind != PackageSortKind.Position))
                 return;
 
             // Recherche la max position parmi les éléments du packge.

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.RiaFramework.RiaViewData.Implementation;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {

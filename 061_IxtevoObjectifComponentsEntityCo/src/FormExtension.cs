@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                   continue;
                }
 
-               if (IsValidDefaultForm(result, isEditForm ? FormExecutionKind.Edit : FormExecutionKind.Create) || IsValidDefaultForm(result, FormExecutionKind.Anywhere))
+               if (IsValidDefaultForm(result, isEditForm ? FormExecutionKind.Edit : FormExecutionKind.Create) || IsValidDefaultForm(result, FormExecutionKind.CreateAndEdit))
                {
                   break;
                }
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // iterated, we will keep the last one which probably is
             // the least specific (requirement: categorized data only).
  
-            if (result == null && IsValidDefaultForm(item, FormExecutionKind.Anywhere))
+            if (result == null && IsValidDefaultForm(item, FormExecutionKind.CreateAndEdit))
             {
                result = item;
                continue;

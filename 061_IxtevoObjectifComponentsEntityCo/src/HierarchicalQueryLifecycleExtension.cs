@@ -3,11 +3,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.Helpers;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Filters;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Queries;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Queries.Impl;
 using NHibernate;
 
 

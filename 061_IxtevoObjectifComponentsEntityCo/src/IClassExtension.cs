@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             result.Code = new ICode();
             result.SubClass = cls;
             result.SuperClass = baseClass;
-            result.AccessType = AccessRight.Public;
+            result.AccessType = AccessRight.ACCESS_PUBLIC;
             // The public access and non-virtual flag are fixed; the withoutImport argument is not
             // used here.
             result.Virtual = 0;

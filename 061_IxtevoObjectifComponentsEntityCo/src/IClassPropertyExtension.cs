@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 
-using Ixtevo.Objectif.Components.EntityComponent.Const;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
@@ -72,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
 					// Only a newly created attribute is made read-only; a reused one keeps its
 					// access type.
-					stdAttribute.AccessType = AccessRight.READ_ONLY;
+					stdAttribute.AccessType = AccessRight.ACCESS_DEFAULT;
 				}
 
 				classProperty.Attribute = stdAttribute;

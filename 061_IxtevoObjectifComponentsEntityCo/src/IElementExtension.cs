@@ -711,9 +711,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         public static IEnumerable<IDependsRelationship> GetDependencies(this IElement element, DependencyDirection dependencyDirection)
         {
             List<IDependsRelationship> result = new List<IDependsRelationship>();
-            if ((dependencyDirection == DependencyDirection.SERVER) || dependencyDirection == DependencyDirection.BOTH)
+            if ((dependencyDirection == DependencyDirection.ELEMENT_AS_SERVER) || dependencyDirection == DependencyDirection.ELEMENT_AS_BOTH)
                 result.AddRange(element.Servers);
-            if ((dependencyDirection == DependencyDirection.CLIENT) || dependencyDirection == DependencyDirection.BOTH)
+            if ((dependencyDirection == DependencyDirection.ELEMENT_AS_CLIENT) || dependencyDirection == DependencyDirection.ELEMENT_AS_BOTH)
                 result.AddRange(element.Clients);
             // An element that depends on itself shows up in both Servers and Clients; Distinct
             // with this comparer removes the duplicate when BOTH is given.
@@ -1026,7 +1026,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         public static bool HasSourceElement(this IElement target)
         {
             bool returnValue = false;
-            var deps = target.GetDependencies(DependencyDirection.SERVER);
+            var deps = target.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER);
 
             foreach (var dependency in deps)
             {
@@ -1760,7 +1760,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 throw new ArgumentNullException("contextElement");
             }
 
-            UploadFileSizeLimit uploadFileSizeLimit = UploadFileSizeLimit.Unlimited;
+            UploadFileSizeLimit uploadFileSizeLimit = UploadFileSizeLimit.Disabled;
 
             var element = contextElement;
 
@@ -1769,8 +1769,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 var project = element as Project;
                 if (project != null)
                 {
-                    uploadFileSizeLimit = project.UploadFileSizeLimit == UploadFileSizeLimit.Undefined
-                                              ? UploadFileSizeLimit.Unlimited
+                    uploadFileSizeLimit = project.UploadFileSizeLimit == UploadFileSizeLimit.Inherited
+                                              ? UploadFileSizeLimit.Disabled
                                               : project.UploadFileSizeLimit;
                     break;
                 }
@@ -1778,8 +1778,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 var organization = element as Organization;
                 if (organization != null)
                 {
-                    uploadFileSizeLimit = organization.UploadFileSizeLimit == UploadFileSizeLimit.Undefined
-                                              ? UploadFileSizeLimit.Unlimited
+                    uploadFileSizeLimit = organization.UploadFileSizeLimit == UploadFileSizeLimit.Inherited
+                                              ? UploadFileSizeLimit.Disabled
                                               : organization.UploadFileSizeLimit;
                     break;
                 }
@@ -1790,7 +1790,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     // An Undefined value is kept when the walk ends before any decisive ancestor
                     // is reached.
                     uploadFileSizeLimit = package.UploadFileSizeLimit;
-                    if (uploadFileSizeLimit != UploadFileSizeLimit.Undefined)
+                    if (uploadFileSizeLimit != UploadFileSizeLimit.Inherited)
                     {
                         break;
                     }
@@ -1800,7 +1800,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 if (directory != null)
                 {
                     uploadFileSizeLimit = directory.UploadFileSizeLimit;
-                    if (uploadFileSizeLimit != UploadFileSizeLimit.Undefined)
+                    if (uploadFileSizeLimit != UploadFileSizeLimit.Inherited)
                     {
                         break;
                     }
@@ -1818,7 +1818,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         /// <param name="contextElement">the context elemnent (e.g. an instance of project, diagram, directory, etc)</param>
         /// <param name="checkInheritedRights">indicates if the output has to be determined recursively check check package or organization.</param>
         /// <returns>
-        /// returns the maximum size limit defined (UploadFileSizeLimit.Packagelimit) on the context element (e.g. an instance of project, diagram, directory, etc). 
+        /// returns the maximum size limit defined (UploadFileSizeLimit.Limited) on the context element (e.g. an instance of project, diagram, directory, etc). 
         /// Otherwise null.
         /// </returns>
         public static double? GetContextElementMaxSizeLimit(this IElement contextElement, bool checkInheritedRights)
@@ -1840,7 +1840,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 var project = element as Project;
                 if (project != null)
                 {
-                    uploadFileSizeLimit = project.UploadFileSizeLimit == UploadFileSizeLimit.Packagelimit
+                    uploadFileSizeLimit = project.UploadFileSizeLimit == UploadFileSizeLimit.Limited
                                               ? project.MaxFileSize : null;
                     break;
                 }
@@ -1848,25 +1848,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 var organization = element as Organization;
                 if (organization != null)
                 {
-                    uploadFileSizeLimit = organization.UploadFileSizeLimit == UploadFileSizeLimit.Packagelimit
+                    uploadFileSizeLimit = organization.UploadFileSizeLimit == UploadFileSizeLimit.Limited
                                               ? organization.MaxFileSize
                                               : null;
                     break;
                 }
 
                 var package = element as IPackage;
-                if (package != null && package.UploadFileSizeLimit != UploadFileSizeLimit.Undefined)
+                if (package != null && package.UploadFileSizeLimit != UploadFileSizeLimit.Inherited)
                 {
-                    uploadFileSizeLimit = package.UploadFileSizeLimit == UploadFileSizeLimit.Packagelimit
+                    uploadFileSizeLimit = package.UploadFileSizeLimit == UploadFileSizeLimit.Limited
                                               ? package.MaxFileSize
                                               : null;
                     break;
                 }
 
                 var directory = element as DirectoryProduct;
-                if (directory != null && directory.UploadFileSizeLimit != UploadFileSizeLimit.Undefined)
+                if (directory != null && directory.UploadFileSizeLimit != UploadFileSizeLimit.Inherited)
                 {
-                    uploadFileSizeLimit = directory.UploadFileSizeLimit == UploadFileSizeLimit.Packagelimit
+                    uploadFileSizeLimit = directory.UploadFileSizeLimit == UploadFileSizeLimit.Limited
                                               ? directory.MaxFileSize
                                               : null;
                     break;

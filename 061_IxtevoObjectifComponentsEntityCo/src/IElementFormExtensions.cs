@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // everything below it.
             queryBuilder.AppendLine("WHERE f.HierarchicalOwnerId LIKE :ownerHierarchy");
             // Only forms of usage kind Default are returned.
-            queryBuilder.AppendLine($" AND f.UsageKind = {(int)FormUsageKind.Default}");
+            queryBuilder.AppendLine($" AND f.UsageKind = {(int)FormUsageKind.EditElementProperties}");
 
             if (contextStereoType != null)
             {

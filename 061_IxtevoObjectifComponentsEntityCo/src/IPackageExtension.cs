@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             import.Owner = package;
             import.PackageImportingPackage = package;
             import.ExportedPackage = packageToImport;
-            import.Kind = ImportKind.Package;
+            import.Kind = ImportKind.PACKAGE_IMPORT;
             import.SetTargetStereoType(session, "Import");
 
             session.SaveOrUpdate(import);
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             import.Name = import.Uuid.ToString();
             import.TypeImportingPackage = package;
             import.ExportedType = type;
-            import.Kind = ImportKind.Type;
+            import.Kind = ImportKind.TYPE_IMPORT;
             import.SetTargetStereoType(session, "Import");
 
             session.SaveOrUpdate(import);
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             newClass.TechnicalName = technicalName;
             newClass.Scope = typeScope;
             // Private scope maps to private access; every other scope maps to public access.
-            newClass.AccessType = typeScope == TypeScope.Private ? AccessRight.Private : AccessRight.Public;
+            newClass.AccessType = typeScope == TypeScope.TYPE_LOCAL ? AccessRight.ACCESS_PRIVATE : AccessRight.ACCESS_PUBLIC;
             newClass.ParentAsPackage = parentPackage;
             newClass.SetTargetStereoType(session, "Class");
             // Have to initialize the classKey
@@ -1194,7 +1194,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         {
             // Only a package parent sorted PackageThenName is adjusted. For any other parent the
             // position is left alone.
-            if(package.ParentAsPackage == null || package.ParentAsPackage.PackageSortKind != PackageSortKind.PackageThenName)
+            if(package.ParentAsPackage == null || package.ParentAsPackage.PackageSortKind != PackageSortKind.Default)
             {
                 return;
             }

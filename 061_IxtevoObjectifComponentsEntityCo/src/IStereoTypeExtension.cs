@@ -1038,7 +1038,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return new StereoTypeContextKind[0];
             }
 
-            return customGlobalStereoTypeContexts.Where(v => v != StereoTypeContextKind.LocalProject && v != StereoTypeContextKind.LocalOrganization).ToArray();
+            return customGlobalStereoTypeContexts.Where(v => v != StereoTypeContextKind.Project && v != StereoTypeContextKind.Organization).ToArray();
         }
 
         /// <summary>
@@ -1591,15 +1591,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // stereotype with that name.
             switch (stereoTypeContextKind)
             {
-                case StereoTypeContextKind.Organization:
-                case StereoTypeContextKind.Project:
-                    elementContextColumnName = stereoTypeContextKind == StereoTypeContextKind.Organization ? "ParentAsOrganizationID" : "ParentAsProjectID";
+                case StereoTypeContextKind.GlobalForOrganization:
+                case StereoTypeContextKind.GlobalForProject:
+                    elementContextColumnName = stereoTypeContextKind == StereoTypeContextKind.GlobalForOrganization ? "ParentAsOrganizationID" : "ParentAsProjectID";
                     // For the global kinds, a row counts if its ContextKind is in the listed set
                     // or if it has any parent of the matching type.
                     queryString += $" AND ([ContextKind] IN (0,{contextKindId}) OR [{elementContextColumnName}] IS NOT NULL)";
                     break;
-                case StereoTypeContextKind.LocalOrganization:
-                case StereoTypeContextKind.LocalProject:
+                case StereoTypeContextKind.Organization:
+                case StereoTypeContextKind.Project:
                     // Local kinds need the parent id. Without it the local part of the filter
                     // cannot be built, so an empty id is rejected.
                     if (string.IsNullOrEmpty(parentProjectOrOrganizationId))
@@ -1607,7 +1607,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         throw new ArgumentNullException(nameof(parentProjectOrOrganizationId));
                     }
 
-                    elementContextColumnName = stereoTypeContextKind == StereoTypeContextKind.LocalOrganization ? "ParentAsOrganizationID" : "ParentAsProjectID";
+                    elementContextColumnName = stereoTypeContextKind == StereoTypeContextKind.Organization ? "ParentAsOrganizationID" : "ParentAsProjectID";
                     // A non-numeric parent id makes Convert.ToInt64 throw a FormatException.
                     queryString += $" AND ( [ContextKind] IN (0,{contextKindId}) OR [{elementContextColumnName}] = {Convert.ToInt64(parentProjectOrOrganizationId)} )";
                     break;

@@ -45,13 +45,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         public static IList<Form> GetAvailableEditForms(this IStereoType contextStereoType, RiaSession session, IElement contextProjectOrOrganization)
         {
             // Edit forms are all forms except create-only ones.
-            return contextProjectOrOrganization.GetAvailableFormsForStereoType(session, contextStereoType).Where(f => f.FormExecutionKind != FormExecutionKind.CreateOnly).ToList();
+            return contextProjectOrOrganization.GetAvailableFormsForStereoType(session, contextStereoType).Where(f => f.FormExecutionKind != FormExecutionKind.Create).ToList();
         }
 
         public static IList<Form> GetAvailableCreateForms(this IStereoType contextStereoType, RiaSession session, IElement contextProjectOrOrganization)
         {
             // Create forms are all forms except edit-only ones.
-            return contextProjectOrOrganization.GetAvailableFormsForStereoType(session, contextStereoType).Where(f => f.FormExecutionKind != FormExecutionKind.EditOnly).ToList();
+            return contextProjectOrOrganization.GetAvailableFormsForStereoType(session, contextStereoType).Where(f => f.FormExecutionKind != FormExecutionKind.Edit).ToList();
         }
 
         public static IEnumerable<Form> GetAvailableForms(this IStereoType contextStereoType, RiaSession session, IElement contextProjectOrOrganization)
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return;
             }
 
-            if (currentDefaultForm.UsageKind != FormUsageKind.Default ||
+            if (currentDefaultForm.UsageKind != FormUsageKind.EditElementProperties ||
                 !currentDefaultForm.IsDefault)
             {
                 return;
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return false;
             }
 
-            if (formToCheck.UsageKind != FormUsageKind.Default)
+            if (formToCheck.UsageKind != FormUsageKind.EditElementProperties)
             {
                 return false;
             }

@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			var stereoType =
 				session.GetNHibernateSession().CreateCriteria(typeof(IStereoType))
 					.Add(Restrictions.Eq("Name", name))
-					.List<IStereoType>().FirstOrDefault(foundStereo => foundStereo.ContextKind == StereoTypeContextKind.None || foundStereo.ParentAsOrganization == organization);
+					.List<IStereoType>().FirstOrDefault(foundStereo => foundStereo.ContextKind == StereoTypeContextKind.Global || foundStereo.ParentAsOrganization == organization);
 
 			if (stereoType == null) throw new ArgumentException(string.Format("StereoType {0} does not exist.", name));
 

@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             extensionPatternQuery.AppendLine("WHERE [patternElement].[HierarchicalOwnerId] LIKE '{0}%' AND");
             extensionPatternQuery.AppendLine("{1}");
             extensionPatternQuery.AppendLine("{2}");
-            extensionPatternQuery.AppendLine($"[pattern].[PatternKind] IN ({(long)PatternKind.ExtensionPattern}, {(long)PatternKind.ProxyExtensionPattern}) AND");
+            extensionPatternQuery.AppendLine($"[pattern].[PatternKind] IN ({(long)PatternKind.Extension}, {(long)PatternKind.Extension}) AND");
             // A context element counts only when it carries the IsPatternContext property set to
             // true.
             extensionPatternQuery.AppendLine($"[contextElementPropertyType].[Name] = '{IsPatternContextProperty}' AND");
@@ -213,8 +213,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Unlike the extension query, this admits ProjectPattern and ExtensionPattern but not
             // ProxyExtensionPattern.
             Junction patternTypeFilter = Restrictions.Disjunction()
-                .Add(Restrictions.Eq(nameof(Pattern.PatternKind), PatternKind.ProjectPattern))
-                .Add(Restrictions.Eq(nameof(Pattern.PatternKind), PatternKind.ExtensionPattern));
+                .Add(Restrictions.Eq(nameof(Pattern.PatternKind), PatternKind.Refinement))
+                .Add(Restrictions.Eq(nameof(Pattern.PatternKind), PatternKind.Extension));
 
             ICriteria patternCriteria = nhSession.CreateCriteria(typeof(Pattern))
                 .Add(GetHierarchicalOwnerIdCriteria(hierarchicalOwnerId))

@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             var stereo =
                 session.GetNHibernateSession().CreateCriteria(typeof(IStereoType)).Add(Restrictions.Eq("Name", name))
                        .List<IStereoType>().FirstOrDefault(
-                       foundStereo => foundStereo.ContextKind == StereoTypeContextKind.RootStereotype ||
+                       foundStereo => foundStereo.ContextKind == StereoTypeContextKind.Global ||
                                       foundStereo.ParentAsProject == system);
 		    if (stereo == null)
 		    {
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 					 "IStereoType",
 					 "Name",
 					 "ContextKind",
-					 (long) StereoTypeContextKind.RootStereotype);
+					 (long) StereoTypeContextKind.Global);
             if (system != null)
             {
                 var relationName = "ParentAsProject";
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Names with no matching stereotype are simply absent from the result. A name can
             // yield several stereotypes, one per matching context.
             return session.GetNHibernateSession().CreateCriteria(typeof(IStereoType)).Add(Restrictions.In("Name", stereoTypeNames)).List<IStereoType>().Where(
-                       foundStereo => foundStereo.ContextKind == StereoTypeContextKind.RootStereotype ||
+                       foundStereo => foundStereo.ContextKind == StereoTypeContextKind.Global ||
                                       foundStereo.ParentAsProject == system);
 		}
 
@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
           var stereo =
                 session.GetNHibernateSession().CreateCriteria(typeof(IStereoType)).Add(Restrictions.Eq("Name", name)).Add(
                        Restrictions.IsNull("SuperStereotype")).List<IStereoType>().FirstOrDefault(
-                       foundStereo => foundStereo.ContextKind == StereoTypeContextKind.RootStereotype ||
+                       foundStereo => foundStereo.ContextKind == StereoTypeContextKind.Global ||
                                       foundStereo.ParentAsProject == system);
           if (stereo == null)
           {
@@ -572,7 +572,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			newStereoType.SuperStereotype = superStereoType;
 			newStereoType.ObjectiFType = "";
 			newStereoType.InStepType = "";
-			newStereoType.ContextKind = StereoTypeContextKind.Unspecified;
+			newStereoType.ContextKind = StereoTypeContextKind.Global;
 			newStereoType.ParentAsProject = project;
 			session.SaveOrUpdate(newStereoType);
 

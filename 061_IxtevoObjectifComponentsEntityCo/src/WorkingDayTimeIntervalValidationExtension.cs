@@ -3,14 +3,8 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using NHibernate;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.Filters;
-using Ixtevo.RiaFramework.RiaServices.Helpers;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Filters;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Queries;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.Queries.Impl;
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.Objectif.Components.EntityComponent.Aspects;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions

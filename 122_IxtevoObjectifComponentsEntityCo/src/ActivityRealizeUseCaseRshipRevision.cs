@@ -3,14 +3,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
   using NHibernate;
   using NHibernate.Criterion;
   using Ixtevo.Objectif.Components.EntityComponent.Entities;
-  using Ixtevo.Objectif.Components.EntityComponent.Entities.GraphDocument;
   using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
   using Ixtevo.RiaFramework.RiaEntityAttributes;
-  using Ixtevo.RiaFramework.RiaServices.Audit.Services;
   using Ixtevo.RiaFramework.RiaServicesNHibernate;
-  using Ixtevo.RiaFramework.RiaServices.ObjectServer.Services;
   using Ixtevo.RiaFramework.RiaServices;
-  using Ixtevo.RiaFramework.RiaServices.Contracts.Transaction;
 
   [RevisionedEntityType(typeof(ActivityRealizeUseCaseRship))]
   public partial class ActivityRealizeUseCaseRshipRevision : IDependsRelationshipRevision

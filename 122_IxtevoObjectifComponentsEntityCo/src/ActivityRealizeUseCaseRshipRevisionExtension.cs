@@ -5,13 +5,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
   using NHibernate;
   using NHibernate.Criterion;
   using Ixtevo.Objectif.Components.EntityComponent.Entities;
-  using Ixtevo.Objectif.Components.EntityComponent.Entities.GraphDocument;
   using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-  using Ixtevo.RiaFramework.RiaServices.Audit.Services;
   using Ixtevo.RiaFramework.RiaServicesNHibernate;
-  using Ixtevo.RiaFramework.RiaServices.ObjectServer.Services;
   using Ixtevo.RiaFramework.RiaServices;
-  using Ixtevo.RiaFramework.RiaServices.Contracts.Transaction;
 
   /// <summary>
   /// Revision lookups for ActivityRealizeUseCaseRship; the entity is cast to IElement to reach Id

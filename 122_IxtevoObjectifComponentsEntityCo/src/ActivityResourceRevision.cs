@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<ActivityResourceWorkingTimeRevision> result = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityResourceWorkingTimeRevision>(this._session, "ActivityResourceWorkingTimeRevision", "ActivityResourceWorkingTimeId", "ActivityResourceWorkingTimeRevisionPointId", "Owner", this._activityResourceId, contextRevisionPointId);
             IList<ActivityResourceWorkingTimeRevision> revisions = new List<ActivityResourceWorkingTimeRevision>();
-            foreach (ActivityResourceWorkingTimeRevision rev in result.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+            foreach (ActivityResourceWorkingTimeRevision rev in result.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 // This mutates instances the session may share, so a later ContextRevisionPointId
                 // read on them reflects the last call made.
@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 IList<ActivityResourceWorkingTimeRevision> result = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityResourceWorkingTimeRevision>(this._session, "ActivityResourceWorkingTimeRevision", "ActivityResourceWorkingTimeId", "ActivityResourceWorkingTimeRevisionPointId", "Owner", this._activityResourceId, this.ContextRevisionPointId);
                 IList<ActivityResourceWorkingTimeRevision> revisions = new List<ActivityResourceWorkingTimeRevision>();
-                foreach (ActivityResourceWorkingTimeRevision rev in result.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+                foreach (ActivityResourceWorkingTimeRevision rev in result.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     rev.ContextRevisionPointId = this.ContextRevisionPointId;
                     revisions.Add(rev);

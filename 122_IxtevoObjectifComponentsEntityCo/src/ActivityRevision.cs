@@ -2,16 +2,8 @@ using System;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.RiaServices.RiaServicesNHibernate.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExtensionMethods;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.Objectif.RiaServices.RiaServices;
-using Ixtevo.Objectif.Components.EntityComponent.EntityMetaData.ApplicationMetadata;
-using Ixtevo.Objectif.Components.EntityComponent.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Contracts;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.EntityMetaData.ApplicationSupport;
-using Ixtevo.Objectif.Components.EntityComponent.EntityMetaData.ApplicationSupport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
@@ -301,7 +293,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // the query expression. ToList forces that assignment to happen once, eagerly, before
             // the list is wrapped read-only. Without ToList, the assignment would rerun on every
             // enumeration.
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		public virtual ProjectRevision GetProject(long contextRevisionPointId)
 		{
@@ -314,13 +306,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision> GetChildActivityRealizePackageRships(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		
 		[Subsets(typeof(IElementRevision), "OwnedElements")]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision> ChildActivityRealizeUseCaseRships
 		{
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		
 		/// <summary>
@@ -334,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision> GetChildActivityRealizeUseCaseRships(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityCostRevision> GetActivityCosts(long contextRevisionPointId)
 		{
@@ -349,7 +341,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		[Subsets(typeof(IElementRevision), "Servers")]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision> ActivityRealizePackageRships
 		{
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "ClientElement", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "ClientElement", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		
 		[Subsets(typeof(IElementRevision), "OwnedElements")]
@@ -357,35 +349,35 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
             // Ports owned by this activity. TargetActivityPorts lists the ports that point at it
             // as ClientElement.
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision> GetActivityRealizePackageRships(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "ClientElement", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "ClientElement", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizePackageRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision> GetActivityPorts(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		
 		[Subsets(typeof(IElementRevision), "OwnedElements")]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityResourceRevision> ActivityResources
 		{
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityResourceRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityResourceRevision>(_session, "ActivityResourceRevision", "ActivityResourceId", "ActivityResourceRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityResourceRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityResourceRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityResourceRevision>(_session, "ActivityResourceRevision", "ActivityResourceId", "ActivityResourceRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityResourceRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		
 		[Subsets(typeof(IElementRevision), "Servers")]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision> ActivityRealizeUseCaseRships
 		{
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "ClientElement", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "ClientElement", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityResourceRevision> GetActivityResources(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityResourceRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityResourceRevision>(_session, "ActivityResourceRevision", "ActivityResourceId", "ActivityResourceRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityResourceRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityResourceRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityResourceRevision>(_session, "ActivityResourceRevision", "ActivityResourceId", "ActivityResourceRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityResourceRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision> GetActivityRealizeUseCaseRships(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "ClientElement", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "ClientElement", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRealizeUseCaseRshipRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		
 		public virtual System.Nullable<Guid> RemoteActivityUuid
@@ -427,11 +419,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		[Subsets(typeof(IElementRevision), "OwnedElements")]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ControlFlowRevision> InputControlFlows
 		{
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ControlFlowRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ControlFlowRevision>(_session, "ControlFlowRevision", "ControlFlowId", "ControlFlowRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ControlFlowRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ControlFlowRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ControlFlowRevision>(_session, "ControlFlowRevision", "ControlFlowId", "ControlFlowRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ControlFlowRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ControlFlowRevision> GetInputControlFlows(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ControlFlowRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ControlFlowRevision>(_session, "ControlFlowRevision", "ControlFlowId", "ControlFlowRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ControlFlowRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ControlFlowRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ControlFlowRevision>(_session, "ControlFlowRevision", "ControlFlowId", "ControlFlowRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ControlFlowRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		
 		public virtual bool IsCriticalPath
@@ -493,7 +485,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Owned child activities. Deleted revisions are skipped, and each child is stamped
             // with ContextRevisionPointId, so its own ChildActivities property queries at the same
             // point.
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		
 		public virtual double ExternalPersonalPlannedCumulatedCosts
@@ -511,7 +503,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
             // Each child returned is stamped with the given point, so a recursive walk through
             // GetChildActivities stays at one revision point.
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		
 		public virtual double ExternalPersonalPlannedCosts
@@ -586,7 +578,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		[Subsets(typeof(IElementRevision), "Servers")]
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision> TargetActivityPorts
 		{
-            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "ClientElement", _activityId, ContextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
+            get { return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "ClientElement", _activityId, ContextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = ContextRevisionPointId; return q;})()).ToList()); }
 		}
 		
 		public virtual double ExternalPersonalActualCumulatedCosts
@@ -600,7 +592,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision> GetTargetActivityPorts(long contextRevisionPointId)
 		{
-            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "ClientElement", _activityId, contextRevisionPointId) where q.RevisionKind!=Ixtevo.RiaServices.ChainablePit.ModifiedRevisionKind.Deleted select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<ActivityPortRevision>((from q in RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "ClientElement", _activityId, contextRevisionPointId) where q.RevisionKind!=global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete select new Func<ActivityPortRevision>(() => {q.ContextRevisionPointId = contextRevisionPointId; return q;})()).ToList());
 		}
 		
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<ActivityBudgetRevision> Budgets

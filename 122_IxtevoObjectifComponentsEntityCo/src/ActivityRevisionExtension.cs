@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using RevisionKind = Ixtevo.Objectif.Components.EntityComponent.Entities.RevisionKind;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
@@ -180,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// Deleted revisions are removed after loading, so a record deleted inside the span
 			// yields its earlier versions without the deletion marker.
 			return new ReadOnlyCollection<ActivityRevision>(
-				revisions.Where(rev => rev.RevisionKind != RevisionKind.Deleted).ToList());
+				revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
 		}
 		#endregion
 	}

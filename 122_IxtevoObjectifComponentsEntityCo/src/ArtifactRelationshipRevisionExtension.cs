@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
-using EntityRevisionState = NH.EntityRevisions.DomainModel.EntityRevisionState;
 using RevisionQueryService = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
@@ -196,7 +195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Deleted revisions are filtered after loading, not in the HQL. The copied list is
             // wrapped read-only, so callers cannot alter it.
-            return new ReadOnlyCollection<ArtifactRelationshipRevision>(revisions.Where(rev => rev.RevisionKind != EntityRevisionState.Deleted).ToList());
+            return new ReadOnlyCollection<ArtifactRelationshipRevision>(revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
-using EntityRevisionState = NH.EntityRevisions.DomainModel.EntityRevisionState;
 using RevisionQueryService = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
@@ -199,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Deleted revisions are removed in memory after the full list is loaded, so they still
             // count toward what the database returns. The list is copied before wrapping, so
             // callers cannot change it.
-            return new ReadOnlyCollection<ArtifactRevision>(revisions.Where(rev => rev.RevisionKind != EntityRevisionState.Deleted).ToList());
+            return new ReadOnlyCollection<ArtifactRevision>(revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

@@ -9,10 +9,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EnterpriseArchitectureComponent.EntityRevisions;
-using FeatureObjectComponent.EntityRevisions;
-using SecurityComponent.EntityRevisions;
-using Ixtevo.SecurityComponent.EntityRevisions;
 
 #region Extension class 'CostCenterRevisionExtension'
 /// <summary>

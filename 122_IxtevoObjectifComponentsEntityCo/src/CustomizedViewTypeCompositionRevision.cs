@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Revisions marked Removed are skipped, so a child deleted by the context point
 				// counts as no child.
 				foreach (CustomizedViewTypeRevision revision in childCustomizedViewTypeRevisions.Where(
-					q => q.RevisionKind != RevisionKind.Removed))
+					q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each child gets this object's context point, so navigation from the child
 					// resolves at the same revision.
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			IList<CustomizedViewTypeRevision> childCustomizedViewTypeRevisionsFull = new List<CustomizedViewTypeRevision>();
 			foreach (CustomizedViewTypeRevision revision in childCustomizedViewTypeRevisions.Where(
-				q => q.RevisionKind != RevisionKind.Removed))
+				q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				childCustomizedViewTypeRevisionsFull.Add(revision);

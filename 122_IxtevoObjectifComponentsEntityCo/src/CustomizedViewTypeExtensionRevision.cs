@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<CustomizedViewTypeRevision> result = new List<CustomizedViewTypeRevision>();
                 // Deleted revisions are skipped, so an extended view type that was removed by the
                 // context point yields null rather than a deleted revision.
-                foreach (var revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+                foreach (var revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Each match is stamped with this object's context point so that lookups from
                     // the returned revision stay at the same point in history.
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // ContextRevisionPointId set to 40.
             var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeRevision>(_session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", "Owner", _customizedViewTypeExtensionId, contextRevisionPointId);
             IList<CustomizedViewTypeRevision> result = new List<CustomizedViewTypeRevision>();
-            foreach (var revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+            foreach (var revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(revision);

@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 System.Collections.Generic.IList<CustomizedViewTypeExtensionRevision> unfilteredCustomizedViewTypeExtensionRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeExtensionRevision>(this._session, "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionId", "CustomizedViewTypeExtensionRevisionPointId", "Owner", this._customizedViewTypeId, this.ContextRevisionPointId);
                 System.Collections.Generic.IList<CustomizedViewTypeExtensionRevision> filteredCustomizedViewTypeExtensionRevions = new System.Collections.Generic.List<CustomizedViewTypeExtensionRevision>();
                 foreach(CustomizedViewTypeExtensionRevision customizedViewTypeExtensionRevision in unfilteredCustomizedViewTypeExtensionRevions) {
-                    if((customizedViewTypeExtensionRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                    if((customizedViewTypeExtensionRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                         // Each kept revision is stamped with this object's context revision point,
                         // so its own relationship properties resolve at the same point instead of
                         // at whatever point it last held. These are the instances the query
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 System.Collections.Generic.IList<CustomizedViewTypeCompositionRevision> unfilteredCustomizedViewTypeCompositionRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeCompositionRevision>(this._session, "CustomizedViewTypeCompositionRevision", "CustomizedViewTypeCompositionId", "CustomizedViewTypeCompositionRevisionPointId", "Owner", this._customizedViewTypeId, this.ContextRevisionPointId);
                 System.Collections.Generic.IList<CustomizedViewTypeCompositionRevision> filteredCustomizedViewTypeCompositionRevions = new System.Collections.Generic.List<CustomizedViewTypeCompositionRevision>();
                 foreach(CustomizedViewTypeCompositionRevision customizedViewTypeCompositionRevision in unfilteredCustomizedViewTypeCompositionRevions) {
-                    if((customizedViewTypeCompositionRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                    if((customizedViewTypeCompositionRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                         customizedViewTypeCompositionRevision.ContextRevisionPointId = this.ContextRevisionPointId;
                         filteredCustomizedViewTypeCompositionRevions.Add(customizedViewTypeCompositionRevision);
                     }
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             System.Collections.Generic.IList<CustomizedViewTypeExtensionRevision> unfilteredCustomizedViewTypeExtensionRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeExtensionRevision>(this._session, "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionId", "CustomizedViewTypeExtensionRevisionPointId", "Owner", this._customizedViewTypeId, contextRevisionPointId);
             System.Collections.Generic.IList<CustomizedViewTypeExtensionRevision> filteredCustomizedViewTypeExtensionRevions = new System.Collections.Generic.List<CustomizedViewTypeExtensionRevision>();
             foreach(CustomizedViewTypeExtensionRevision customizedViewTypeExtensionRevision in unfilteredCustomizedViewTypeExtensionRevions) {
-                if((customizedViewTypeExtensionRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                if((customizedViewTypeExtensionRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     customizedViewTypeExtensionRevision.ContextRevisionPointId = contextRevisionPointId;
                     filteredCustomizedViewTypeExtensionRevions.Add(customizedViewTypeExtensionRevision);
                 }
@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             System.Collections.Generic.IList<CustomizedViewTypeCompositionRevision> unfilteredCustomizedViewTypeCompositionRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeCompositionRevision>(this._session, "CustomizedViewTypeCompositionRevision", "CustomizedViewTypeCompositionId", "CustomizedViewTypeCompositionRevisionPointId", "Owner", this._customizedViewTypeId, contextRevisionPointId);
             System.Collections.Generic.IList<CustomizedViewTypeCompositionRevision> filteredCustomizedViewTypeCompositionRevions = new System.Collections.Generic.List<CustomizedViewTypeCompositionRevision>();
             foreach(CustomizedViewTypeCompositionRevision customizedViewTypeCompositionRevision in unfilteredCustomizedViewTypeCompositionRevions) {
-                if((customizedViewTypeCompositionRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                if((customizedViewTypeCompositionRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     customizedViewTypeCompositionRevision.ContextRevisionPointId = contextRevisionPointId;
                     filteredCustomizedViewTypeCompositionRevions.Add(customizedViewTypeCompositionRevision);
                 }
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             IPackageRevision revision = revisions[0];
             // When the newest revision at that point is a deletion, the package counts as gone and
             // null is returned. An older, non-deleted revision is never used in its place.
-            if((revision.RevisionKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+            if((revision.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 return null;
             }
             // The returned revision is given the requested revision point, so lookups made from it
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 System.Collections.Generic.IList<CustomizedViewTypeContextRevision> unfilteredCustomizedViewTypeContextRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeContextRevision>(this._session, "CustomizedViewTypeContextRevision", "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", "Owner", this._customizedViewTypeId, this.ContextRevisionPointId);
                 System.Collections.Generic.IList<CustomizedViewTypeContextRevision> filteredCustomizedViewTypeContextRevions = new System.Collections.Generic.List<CustomizedViewTypeContextRevision>();
                 foreach(CustomizedViewTypeContextRevision customizedViewTypeContextRevision in unfilteredCustomizedViewTypeContextRevions) {
-                    if((customizedViewTypeContextRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                    if((customizedViewTypeContextRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                         customizedViewTypeContextRevision.ContextRevisionPointId = this.ContextRevisionPointId;
                         filteredCustomizedViewTypeContextRevions.Add(customizedViewTypeContextRevision);
                     }
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             System.Collections.Generic.IList<CustomizedViewTypeContextRevision> unfilteredCustomizedViewTypeContextRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeContextRevision>(this._session, "CustomizedViewTypeContextRevision", "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", "Owner", this._customizedViewTypeId, contextRevisionPointId);
             System.Collections.Generic.IList<CustomizedViewTypeContextRevision> filteredCustomizedViewTypeContextRevions = new System.Collections.Generic.List<CustomizedViewTypeContextRevision>();
             foreach(CustomizedViewTypeContextRevision customizedViewTypeContextRevision in unfilteredCustomizedViewTypeContextRevions) {
-                if((customizedViewTypeContextRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                if((customizedViewTypeContextRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     customizedViewTypeContextRevision.ContextRevisionPointId = contextRevisionPointId;
                     filteredCustomizedViewTypeContextRevions.Add(customizedViewTypeContextRevision);
                 }
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 System.Collections.Generic.IList<CustomizedViewTypeContextRevision> unfilteredCustomizedViewTypeContextRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeContextRevision>(this._session, "CustomizedViewTypeContextRevision", "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", "ClientElement", this._customizedViewTypeId, this.ContextRevisionPointId);
                 System.Collections.Generic.IList<CustomizedViewTypeContextRevision> filteredCustomizedViewTypeContextRevions = new System.Collections.Generic.List<CustomizedViewTypeContextRevision>();
                 foreach(CustomizedViewTypeContextRevision customizedViewTypeContextRevision in unfilteredCustomizedViewTypeContextRevions) {
-                    if((customizedViewTypeContextRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                    if((customizedViewTypeContextRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                         customizedViewTypeContextRevision.ContextRevisionPointId = this.ContextRevisionPointId;
                         filteredCustomizedViewTypeContextRevions.Add(customizedViewTypeContextRevision);
                     }
@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             System.Collections.Generic.IList<CustomizedViewTypeContextRevision> unfilteredCustomizedViewTypeContextRevions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeContextRevision>(this._session, "CustomizedViewTypeContextRevision", "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", "ClientElement", this._customizedViewTypeId, contextRevisionPointId);
             System.Collections.Generic.IList<CustomizedViewTypeContextRevision> filteredCustomizedViewTypeContextRevions = new System.Collections.Generic.List<CustomizedViewTypeContextRevision>();
             foreach(CustomizedViewTypeContextRevision customizedViewTypeContextRevision in unfilteredCustomizedViewTypeContextRevions) {
-                if((customizedViewTypeContextRevision.RevisionKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.RevisionKind.Deleted)) {
+                if((customizedViewTypeContextRevision.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     customizedViewTypeContextRevision.ContextRevisionPointId = contextRevisionPointId;
                     filteredCustomizedViewTypeContextRevions.Add(customizedViewTypeContextRevision);
                 }

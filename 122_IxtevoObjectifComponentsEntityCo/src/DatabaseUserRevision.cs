@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					_databaseUserId, this.ContextRevisionPointId);
 				IList<WorkingFolderRevision> list = new List<WorkingFolderRevision>();
 				foreach (WorkingFolderRevision item in from entity in entities
-													   where entity.RevisionKind != EntityRevisionKind.DeleteRemoval
+													   where entity.RevisionKind != EntityRevisionKind.Delete
 													   select entity)
 				{
 					// This mutates the returned folder snapshots; if a folder is shared in the
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				_databaseUserId, contextRevisionPointId);
 			IList<WorkingFolderRevision> list = new List<WorkingFolderRevision>();
 			foreach (WorkingFolderRevision item in from entity in entities
-												   where entity.RevisionKind != EntityRevisionKind.DeleteRemoval
+												   where entity.RevisionKind != EntityRevisionKind.Delete
 												   select entity)
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;

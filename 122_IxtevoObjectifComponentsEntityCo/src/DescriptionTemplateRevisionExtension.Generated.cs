@@ -6,10 +6,7 @@ using log4net;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Repositories;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.RevisionPointComponent.RevisionPoints;
-using Ixtevo.Objectif.RevisionPointComponent.RevisionPoints.Services;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

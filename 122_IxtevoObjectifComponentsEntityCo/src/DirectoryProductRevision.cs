@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<FileProductRevision> res = new List<FileProductRevision>();
                 // Deleted revisions are dropped here, so a file removed by the context point does
                 // not appear even though the query returns its deletion row.
-                foreach (var item in fileProducts.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in fileProducts.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Each returned child is given this object's context point so that further
                     // navigation from the child resolves at the same point in time.
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                _directoryProductId, contextRevisionPointId);
 
             IList<FileProductRevision> res = new List<FileProductRevision>();
-            foreach (var item in fileProducts.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in fileProducts.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 // The children take the caller's point, not this object's, so later navigation
                 // from them follows the requested point.
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _directoryProductId, ContextRevisionPointId);
 
                 IList<WorkingFolderRevision> res = new List<WorkingFolderRevision>();
-                foreach (var item in workingFolders.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in workingFolders.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     res.Add(item);
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                _directoryProductId, contextRevisionPointId);
 
             IList<WorkingFolderRevision> res = new List<WorkingFolderRevision>();
-            foreach (var item in workingFolders.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in workingFolders.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 res.Add(item);
@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _directoryProductId, ContextRevisionPointId);
 
                 IList<DirectoryProductRevision> res = new List<DirectoryProductRevision>();
-                foreach (var item in subDirectoryProducts.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in subDirectoryProducts.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     res.Add(item);
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                _directoryProductId, contextRevisionPointId);
 
             IList<DirectoryProductRevision> res = new List<DirectoryProductRevision>();
-            foreach (var item in subDirectoryProducts.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in subDirectoryProducts.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 res.Add(item);
@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _directoryProductId, ContextRevisionPointId);
 
                 IList<WorkingFolderRevision> res = new List<WorkingFolderRevision>();
-                foreach (var item in userWorkingFolders.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in userWorkingFolders.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     res.Add(item);
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                _directoryProductId, contextRevisionPointId);
 
             IList<WorkingFolderRevision> res = new List<WorkingFolderRevision>();
-            foreach (var item in userWorkingFolders.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in userWorkingFolders.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 res.Add(item);
@@ -428,7 +428,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _directoryProductId, ContextRevisionPointId);
 
                 IList<FileProductReferenceRevision> res = new List<FileProductReferenceRevision>();
-                foreach (var item in fileProductReferences.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in fileProductReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     res.Add(item);
@@ -450,7 +450,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                _directoryProductId, contextRevisionPointId);
 
             IList<FileProductReferenceRevision> res = new List<FileProductReferenceRevision>();
-            foreach (var item in fileProductReferences.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in fileProductReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 res.Add(item);
@@ -476,7 +476,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _directoryProductId, ContextRevisionPointId);
 
                 IList<DirectoryProductReferenceRevision> res = new List<DirectoryProductReferenceRevision>();
-                foreach (var item in childDirectoryProductReferences.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in childDirectoryProductReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     res.Add(item);
@@ -498,7 +498,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                _directoryProductId, contextRevisionPointId);
 
             IList<DirectoryProductReferenceRevision> res = new List<DirectoryProductReferenceRevision>();
-            foreach (var item in childDirectoryProductReferences.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in childDirectoryProductReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 res.Add(item);

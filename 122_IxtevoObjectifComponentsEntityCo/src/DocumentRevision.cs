@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// revisions that exist at the context point. Each kept child inherits this
 				// snapshot's context point, so navigating further from it stays at the same point
 				// in history.
-				foreach (DocumentRevision item in childDocuments.Where(q => q.RevisionKind != RevisionKind.Null))
+				foreach (DocumentRevision item in childDocuments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(item);
@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 						_documentId,
 						this.ContextRevisionPointId);
 				IList<DocumentCompositionRevision> result = new List<DocumentCompositionRevision>();
-				foreach (DocumentCompositionRevision item in parentDocumentCompositions.Where(q => q.RevisionKind != RevisionKind.Null))
+				foreach (DocumentCompositionRevision item in parentDocumentCompositions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(item);
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 						_documentId,
 						this.ContextRevisionPointId);
 				IList<DocumentCompositionRevision> result = new List<DocumentCompositionRevision>();
-				foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != RevisionKind.Null))
+				foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(item);
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 						_documentId,
 						this.ContextRevisionPointId);
 				IList<DocumentReferenceRevision> result = new List<DocumentReferenceRevision>();
-				foreach (DocumentReferenceRevision item in documentTemplateReferences.Where(q => q.RevisionKind != RevisionKind.Null))
+				foreach (DocumentReferenceRevision item in documentTemplateReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(item);
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 						_documentId,
 						this.ContextRevisionPointId);
 				IList<DocumentReferenceRevision> result = new List<DocumentReferenceRevision>();
-				foreach (DocumentReferenceRevision item in childDocumentReferences.Where(q => q.RevisionKind != RevisionKind.Null))
+				foreach (DocumentReferenceRevision item in childDocumentReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(item);
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 						_documentId,
 						this.ContextRevisionPointId);
 				IList<DocumentCompositionRevision> result = new List<DocumentCompositionRevision>();
-				foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != RevisionKind.Null))
+				foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(item);
@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					contextRevisionPointId);
 			IList<DocumentRevision> result = new List<DocumentRevision>();
 			// This drops entries whose RevisionKind is Null, as the property form does.
-			foreach (DocumentRevision item in childDocuments.Where(q => q.RevisionKind != RevisionKind.Null))
+			foreach (DocumentRevision item in childDocuments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(item);
@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					_documentId,
 					contextRevisionPointId);
 			IList<DocumentReferenceRevision> result = new List<DocumentReferenceRevision>();
-			foreach (DocumentReferenceRevision item in childDocumentReferences.Where(q => q.RevisionKind != RevisionKind.Null))
+			foreach (DocumentReferenceRevision item in childDocumentReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(item);
@@ -433,7 +433,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					_documentId,
 					contextRevisionPointId);
 			IList<DocumentCompositionRevision> result = new List<DocumentCompositionRevision>();
-			foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != RevisionKind.Null))
+			foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(item);
@@ -475,7 +475,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					_documentId,
 					contextRevisionPointId);
 			IList<DocumentCompositionRevision> result = new List<DocumentCompositionRevision>();
-			foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != RevisionKind.Null))
+			foreach (DocumentCompositionRevision item in childDocumentCompositions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(item);
@@ -497,7 +497,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					_documentId,
 					contextRevisionPointId);
 			IList<DocumentReferenceRevision> result = new List<DocumentReferenceRevision>();
-			foreach (DocumentReferenceRevision item in documentTemplateReferences.Where(q => q.RevisionKind != RevisionKind.Null))
+			foreach (DocumentReferenceRevision item in documentTemplateReferences.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(item);
@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					_documentId,
 					contextRevisionPointId);
 			IList<DocumentCompositionRevision> result = new List<DocumentCompositionRevision>();
-			foreach (DocumentCompositionRevision item in parentDocumentCompositions.Where(q => q.RevisionKind != RevisionKind.Null))
+			foreach (DocumentCompositionRevision item in parentDocumentCompositions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(item);

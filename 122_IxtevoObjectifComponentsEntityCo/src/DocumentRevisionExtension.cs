@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // empty even when the query returns rows.
             return new ReadOnlyCollection<DocumentRevision>(
                       revisions
-                        .Where(rev => rev.RevisionKind != Ixtevo.Objectif.Components.RivaEnumsComponent.EntityEnums.RevisionKind.DELETED)
+                        .Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)
                         .ToList());
         }
     }

@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// <summary>
 		/// Get all revision of a DirectoryProduct identified by a given time range.
 		/// 
-		/// The revision entities with RevisionKind.Removed not returned, but those which revision point id smaller than 0 still returned.
+		/// The revision entities with global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete not returned, but those which revision point id smaller than 0 still returned.
 		/// </summary>
 		/// <param name="entity">The directory product entity.</param>
 		/// <param name="session">The session to use.</param>
@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// <summary>
 		/// Get a revision of DirectoryProduct identified by a given time range.
 		/// 
-		/// The revision entities with RevisionKind.Removed not returned, but those which revision point id smaller than 0 still returned.
+		/// The revision entities with global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete not returned, but those which revision point id smaller than 0 still returned.
 		/// </summary>
 		/// <param name="entity">This DirectoryProduct revision.</param>
 		/// <param name="session">The session to use.</param>
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			System.Collections.Generic.IList<DirectoryProductRevision> queryResult = session.GetNHibernateSession().CreateQuery(sQLString).SetParameter<System.Guid>("entityUuid", entity.Uuid).SetParameter<System.DateTime>("startTime", startRevisionTime).SetParameter<System.DateTime>("endTime", endRevisionTime).List<DirectoryProductRevision>();
 			// Removed revisions are dropped in memory after the query has run, so they still count
 			// toward the rows fetched. The result is a read-only copy, possibly empty.
-			return new System.Collections.ObjectModel.ReadOnlyCollection<DirectoryProductRevision>(queryResult.Where((rev) => !(rev.RevisionKind == RevisionKind.Removed)).ToList());
+			return new System.Collections.ObjectModel.ReadOnlyCollection<DirectoryProductRevision>(queryResult.Where((rev) => !(rev.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)).ToList());
 		}
 	}
 	#endregion
@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// <summary>
         /// Get all revision of a FileProduct identified by a given time range.
         /// 
-        /// The revision entities with RevisionKind.Removed not returned, but those which revision point id smaller than 0 still returned.
+        /// The revision entities with global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete not returned, but those which revision point id smaller than 0 still returned.
         /// </summary>
         /// <param name="entity">The file product entity.</param>
         /// <param name="session">The session to use.</param>
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// <summary>
         /// Get a revision of FileProduct identified by a given time range.
         /// 
-        /// The revision entities with RevisionKind.Removed not returned, but those which revision point id smaller than 0 still returned.
+        /// The revision entities with global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete not returned, but those which revision point id smaller than 0 still returned.
         /// </summary>
         /// <param name="entity">This FileProduct revision.</param>
         /// <param name="session">The session to use.</param>
@@ -510,7 +510,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             System.Collections.Generic.IList<FileProductRevision> queryResult = session.GetNHibernateSession().CreateQuery(sQLString).SetParameter<System.Guid>("entityUuid", entity.Uuid).SetParameter<System.DateTime>("startTime", startRevisionTime).SetParameter<System.DateTime>("endTime", endRevisionTime).List<FileProductRevision>();
             // Removed revisions are filtered in memory after the query, and the list is returned
             // read-only.
-            return new System.Collections.ObjectModel.ReadOnlyCollection<FileProductRevision>(queryResult.Where((rev) => !(rev.RevisionKind == RevisionKind.Removed)).ToList());
+            return new System.Collections.ObjectModel.ReadOnlyCollection<FileProductRevision>(queryResult.Where((rev) => !(rev.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)).ToList());
         }
     }
     #endregion
@@ -548,7 +548,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// <summary>
 		/// Get all revision of a WorkingFolder identified by a given time range.
 		/// 
-		/// The revision entities with RevisionKind.Removed not returned, but those which revision point id smaller than 0 still returned.
+		/// The revision entities with global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete not returned, but those which revision point id smaller than 0 still returned.
 		/// </summary>
 		/// <param name="entity">The working folder entity.</param>
 		/// <param name="session">The session to use.</param>

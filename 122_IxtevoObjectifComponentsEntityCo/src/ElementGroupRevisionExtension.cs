@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Revisions of kind RevisionKindUnknown are dropped after loading, so the returned
             // count can be lower than the number of rows the query matched.
-            var revisionsWithoutRevisionKindUnknown = revisions.Where(rev => rev.RevisionKind != RevisionKind.RevisionKindUnknown);
+            var revisionsWithoutRevisionKindUnknown = revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete);
 
             // The filtered sequence is materialised with ToList, so the returned read-only
             // collection is a snapshot that later session changes do not alter.

@@ -10,9 +10,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Repositories;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.RiaFramework.RiaEntityAttributes.Service;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using NHibernate.Classic;
     using System;
     using System.Collections.ObjectModel;
-    using Ixtevo.RiaFramework.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
     using Ixtevo.RiaFramework.RiaDiagramEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;

@@ -2,13 +2,7 @@ using Entities;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.Interfaces.Services;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using RiaServices;
-using RiaServices.EntityRevision;
-using RiaServices.ExceptionUtility;
-using RiaServices.Extensions;
-using RiaServicesNHibernate;
 using System.Collections.ObjectModel;
 using System.Linq;
 

@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Ixtevo.EnumTranslations;
 using RiaServ=Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.Dto;
-using Ixtevo.Objectif.Components.EntityComponent.Contracts.Dto;
-using Ixtevo.Objectif.Components.RiaServicesNHibernateExtensions.Helper.Contracts;
-using IRevisionQueryHelper=Ixtevo.RiaFramework.NHibernateExtensions.Utility.Contracts.IRevisionQueryHelper;
-using IRevisionableEntityCache=Ixtevo.RiaFramework.NHibernateExtensions.Utility.Contracts.IRevisionableEntityCache;
 using IEntityRevisionCache=Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // matching rows. An entity whose only revisions in the range are deletions therefore
             // yields an empty collection, not null.
             return new ReadOnlyCollection<DocumentTemplateRevision>(
-                revisions.Where(rev => rev.RevisionKind != RevisionKind.Deleted).ToList());
+                revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 

@@ -4,16 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using NHibernate;
 using NHibernate.Criterion;
-using Ixtevo.RiaFramework.RiaServices.Validation;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.RiaFramework.RiaEnums.RiaXcore;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.AccessScopeRules;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
 		[Serializable]

@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<DirectoryProductRevision> returnCollection = new List<DirectoryProductRevision>();
 				// Deleted revisions are skipped, so a folder removed at or before the context
 				// point is not returned.
-				foreach (var element in collection.Where(q => q.RevisionKind != RevisionKind.Deleted) )
+				foreach (var element in collection.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete) )
 				{
 					// Each result gets this revision's context point so its own relationship
 					// lookups read the same moment in history.
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// stamped onto the result.
 			var collection = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DirectoryProductRevision>(_session, "DirectoryProductRevision", "DirectoryProductId", "DirectoryProductRevisionPointId", "Owner", _extensionId, contextRevisionPointId);
 			IList<DirectoryProductRevision> returnCollection = new List<DirectoryProductRevision>();
-			foreach (var element in collection.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (var element in collection.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				element.ContextRevisionPointId = contextRevisionPointId;
 				returnCollection.Add(element);

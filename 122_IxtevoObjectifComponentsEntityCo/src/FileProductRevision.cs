@@ -10,9 +10,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using System.Linq;
     using System.Diagnostics.CodeAnalysis;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
-    using Ixtevo.RiaFramework.RiaServices.Data;
-    using Ixtevo.RiaFramework.RiaServices.EntityRevision;
-    using Ixtevo.RiaFramework.RiaServices.Security;
     using Ixtevo.RiaFramework.RiaServices.RiaLargeDataTransfer;
 
     /// <summary>
@@ -200,7 +197,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     IList<WorkingFolderRevision> i = new List<WorkingFolderRevision>();
                     // Obsolete revisions are dropped. When none remain, the result is an empty
                     // collection, never null.
-                    foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+                    foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         // Each returned item is stamped with this snapshot's context point, so its
                         // own navigation properties resolve at the same revision. This changes the
@@ -220,7 +217,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<WorkingFolderRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<WorkingFolderRevision>(_session, "WorkingFolderRevision", "WorkingFolderId", "WorkingFolderRevisionPointId", "Owner", _fileProductId, contextRevisionPointId);
             IList<WorkingFolderRevision> i = new List<WorkingFolderRevision>();
-            foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+            foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 p.ContextRevisionPointId = contextRevisionPointId;
                 i.Add(p);
@@ -257,7 +254,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // It returns the folder links in which this file is the client.
                     IList<WorkingFolderRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<WorkingFolderRevision>(_session, "WorkingFolderRevision", "WorkingFolderId", "WorkingFolderRevisionPointId", "ClientElement", _fileProductId, ContextRevisionPointId);
                     IList<WorkingFolderRevision> i = new List<WorkingFolderRevision>();
-                    foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+                    foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         p.ContextRevisionPointId = ContextRevisionPointId;
                         i.Add(p);
@@ -271,7 +268,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same query as UserWorkingFolders, resolved and stamped with the given point.
             IList<WorkingFolderRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<WorkingFolderRevision>(_session, "WorkingFolderRevision", "WorkingFolderId", "WorkingFolderRevisionPointId", "ClientElement", _fileProductId, contextRevisionPointId);
             IList<WorkingFolderRevision> i = new List<WorkingFolderRevision>();
-            foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+            foreach (WorkingFolderRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 p.ContextRevisionPointId = contextRevisionPointId;
                 i.Add(p);
@@ -288,7 +285,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // revisions are excluded.
                     IList<UseCaseAttachRshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseAttachRshipRevision>(_session, "UseCaseAttachRshipRevision", "UseCaseAttachRshipId", "UseCaseAttachRshipRevisionPointId", "ServerElement", _fileProductId, ContextRevisionPointId);
                     IList<UseCaseAttachRshipRevision> i = new List<UseCaseAttachRshipRevision>();
-                    foreach (UseCaseAttachRshipRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+                    foreach (UseCaseAttachRshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         p.ContextRevisionPointId = ContextRevisionPointId;
                         i.Add(p);
@@ -302,7 +299,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same query as UseCaseAttachRships, at the given point.
             IList<UseCaseAttachRshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseAttachRshipRevision>(_session, "UseCaseAttachRshipRevision", "UseCaseAttachRshipId", "UseCaseAttachRshipRevisionPointId", "ServerElement", _fileProductId, contextRevisionPointId);
             IList<UseCaseAttachRshipRevision> i = new List<UseCaseAttachRshipRevision>();
-            foreach (UseCaseAttachRshipRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+            foreach (UseCaseAttachRshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 p.ContextRevisionPointId = contextRevisionPointId;
                 i.Add(p);
@@ -344,7 +341,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // receives this snapshot's context point.
                     IList<ReviewAttachmentRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewAttachmentRevision>(_session, "ReviewAttachmentRevision", "ReviewAttachmentId", "ReviewAttachmentRevisionPointId", "ServerElement", _fileProductId, ContextRevisionPointId);
                     IList<ReviewAttachmentRevision> i = new List<ReviewAttachmentRevision>();
-                    foreach (ReviewAttachmentRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+                    foreach (ReviewAttachmentRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         p.ContextRevisionPointId = ContextRevisionPointId;
                         i.Add(p);
@@ -375,7 +372,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same query as ReviewAttachments, at the given point.
             IList<ReviewAttachmentRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewAttachmentRevision>(_session, "ReviewAttachmentRevision", "ReviewAttachmentId", "ReviewAttachmentRevisionPointId", "ServerElement", _fileProductId, contextRevisionPointId);
             IList<ReviewAttachmentRevision> i = new List<ReviewAttachmentRevision>();
-            foreach (ReviewAttachmentRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+            foreach (ReviewAttachmentRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 p.ContextRevisionPointId = contextRevisionPointId;
                 i.Add(p);
@@ -392,7 +389,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // revisions are excluded.
                     IList<MailAttachmentRshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailAttachmentRshipRevision>(_session, "MailAttachmentRshipRevision", "MailAttachmentRshipId", "MailAttachmentRshipRevisionPointId", "ServerElement", _fileProductId, ContextRevisionPointId);
                     IList<MailAttachmentRshipRevision> i = new List<MailAttachmentRshipRevision>();
-                    foreach (MailAttachmentRshipRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+                    foreach (MailAttachmentRshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         p.ContextRevisionPointId = ContextRevisionPointId;
                         i.Add(p);
@@ -413,7 +410,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same query as MailAttachmentRships, at the given point.
             IList<MailAttachmentRshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailAttachmentRshipRevision>(_session, "MailAttachmentRshipRevision", "MailAttachmentRshipId", "MailAttachmentRshipRevisionPointId", "ServerElement", _fileProductId, contextRevisionPointId);
             IList<MailAttachmentRshipRevision> i = new List<MailAttachmentRshipRevision>();
-            foreach (MailAttachmentRshipRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+            foreach (MailAttachmentRshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 p.ContextRevisionPointId = contextRevisionPointId;
                 i.Add(p);
@@ -485,7 +482,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // Obsolete revisions are skipped.
                     IList<MultiReviewAttachmentRshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MultiReviewAttachmentRshipRevision>(_session, "MultiReviewAttachmentRshipRevision", "MultiReviewAttachmentRshipId", "MultiReviewAttachmentRshipRevisionPointId", "ServerElement", _fileProductId, ContextRevisionPointId);
                     IList<MultiReviewAttachmentRshipRevision> i = new List<MultiReviewAttachmentRshipRevision>();
-                    foreach (MultiReviewAttachmentRshipRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+                    foreach (MultiReviewAttachmentRshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         p.ContextRevisionPointId = ContextRevisionPointId;
                         i.Add(p);
@@ -499,7 +496,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same query as MultiReviewAttachments, resolved and stamped with the given point.
             IList<MultiReviewAttachmentRshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MultiReviewAttachmentRshipRevision>(_session, "MultiReviewAttachmentRshipRevision", "MultiReviewAttachmentRshipId", "MultiReviewAttachmentRshipRevisionPointId", "ServerElement", _fileProductId, contextRevisionPointId);
             IList<MultiReviewAttachmentRshipRevision> i = new List<MultiReviewAttachmentRshipRevision>();
-            foreach (MultiReviewAttachmentRshipRevision p in r.Where(q => q.RevisionKind != RevisionKind.Obsolete))
+            foreach (MultiReviewAttachmentRshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 p.ContextRevisionPointId = contextRevisionPointId;
                 i.Add(p);

@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Revisions whose kind is Undefined are dropped after loading, so the returned count
             // can be smaller than the rows the query matched.
-            return new ReadOnlyCollection<FormRevision>(list.Where(rev => rev.RevisionKind != RiaFramework.RiaEntityAttributes.EntityRevisionKind.Undefined).ToList());
+            return new ReadOnlyCollection<FormRevision>(list.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 

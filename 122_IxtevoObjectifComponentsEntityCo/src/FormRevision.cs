@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IStereoTypeRevision revision = revisions[0];
 			// A deletion as the latest state counts as absent, so callers never receive the
 			// deletion record itself.
-			if (revision.RevisionKind == EntityRevisionKind.Deleted)
+			if (revision.RevisionKind == EntityRevisionKind.Delete)
 			{
 				return null;
 			}
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				List<FormReferenceRevision> result = new List<FormReferenceRevision>();
 				// Deleted revisions are dropped, so the list holds only references that existed at
 				// the context point. An empty query result gives an empty collection, not null.
-				foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Deleted))
+				foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Delete))
 				{
 					// Passes the context point on so each child resolves its own relations at the
 					// same moment.
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IList<FormReferenceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision",
 			                                                                                                                       "FormReferenceId", "FormReferenceRevisionPointId", "Owner", _formId, contextRevisionPointId);
 			List<FormReferenceRevision> result = new List<FormReferenceRevision>();
-			foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Deleted))
+			foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(revision);
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<FormReferenceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision",
 				                                                                                                                       "FormReferenceId", "FormReferenceRevisionPointId", "ClientElement", _formId, ContextRevisionPointId);
 				List<FormReferenceRevision> result = new List<FormReferenceRevision>();
-				foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Deleted))
+				foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					result.Add(revision);
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IList<FormReferenceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision",
 			                                                                                                                       "FormReferenceId", "FormReferenceRevisionPointId", "ClientElement", _formId, contextRevisionPointId);
 			List<FormReferenceRevision> result = new List<FormReferenceRevision>();
-			foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Deleted))
+			foreach (FormReferenceRevision revision in revisions.Where(r => r.RevisionKind != EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				result.Add(revision);

@@ -12,7 +12,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.Services;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

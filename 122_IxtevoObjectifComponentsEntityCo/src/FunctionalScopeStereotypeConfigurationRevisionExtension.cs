@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.RiaFramework.Entities;
 using NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions

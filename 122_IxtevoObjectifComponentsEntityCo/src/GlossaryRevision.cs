@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<GlossaryEntryRevision> nonDeletedRevisions = new List<GlossaryEntryRevision>();
 
 				foreach (GlossaryEntryRevision revision in revisions.Where(
-					q => q.RevisionKind != RevisionKind.Deleted))
+					q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each entry is tagged with the glossary's context point so its own navigation
 					// stays at the same moment.
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IList<GlossaryEntryRevision> nonDeletedRevisions = new List<GlossaryEntryRevision>();
 
 			foreach (GlossaryEntryRevision revision in revisions.Where(
-				q => q.RevisionKind != RevisionKind.Deleted))
+				q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				nonDeletedRevisions.Add(revision);

@@ -333,7 +333,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Revisions of kind Delete are dropped, so a sub-query whose revision at this
                 // point is a deletion does not appear. If every row is a deletion, or there are no
                 // rows, the result is an empty read-only collection, never null.
-                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Each surviving child is stamped with this revision's context point, so that
                     // its own lazy navigation resolves at the same moment in history as its
@@ -360,7 +360,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             IList<HierarchicalQueryRevision> iSubset = new List<HierarchicalQueryRevision>();
             // The same Delete filter as the SubQueries property applies here, so the property and
             // this method differ only in the revision point used for the lookup and the stamp.
-            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 // The requested point is stamped onto each child, not this instance's
                 // ContextRevisionPointId. Children taken from here therefore keep navigating at
@@ -536,7 +536,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<DocumentReferenceRevision> iSubset = new List<DocumentReferenceRevision>();
                 // Deleted reference revisions are filtered out the same way as sub-queries, so the
                 // collection holds only references that exist at this point.
-                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Stamps each reference with this instance's point, so its own navigation
                     // stays in step with this query.
@@ -556,7 +556,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // reference.
             IList<DocumentReferenceRevision> iResult = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentReferenceRevision>(_session, "DocumentReferenceRevision", "DocumentReferenceId", "DocumentReferenceRevisionPointId", "ServerElement", _hierarchicalQueryId, contextRevisionPointId);
             IList<DocumentReferenceRevision> iSubset = new List<DocumentReferenceRevision>();
-            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 inverseNavigationRevision.ContextRevisionPointId = contextRevisionPointId;
                 iSubset.Add(inverseNavigationRevision);
@@ -579,7 +579,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // stamped the same way as document references.
                 IList<DocumentTemplateReferenceRevision> iResult = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateReferenceRevision>(_session, "DocumentTemplateReferenceRevision", "DocumentTemplateReferenceId", "DocumentTemplateReferenceRevisionPointId", "ServerElement", _hierarchicalQueryId, ContextRevisionPointId);
                 IList<DocumentTemplateReferenceRevision> iSubset = new List<DocumentTemplateReferenceRevision>();
-                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     inverseNavigationRevision.ContextRevisionPointId = ContextRevisionPointId;
                     iSubset.Add(inverseNavigationRevision);
@@ -595,7 +595,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<DocumentTemplateReferenceRevision> iResult = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateReferenceRevision>(_session, "DocumentTemplateReferenceRevision", "DocumentTemplateReferenceId", "DocumentTemplateReferenceRevisionPointId", "ServerElement", _hierarchicalQueryId, contextRevisionPointId);
             IList<DocumentTemplateReferenceRevision> iSubset = new List<DocumentTemplateReferenceRevision>();
-            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 inverseNavigationRevision.ContextRevisionPointId = contextRevisionPointId;
                 iSubset.Add(inverseNavigationRevision);
@@ -618,7 +618,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // stamped the same way as document references.
                 IList<FormReferenceRevision> iResult = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision", "FormReferenceId", "FormReferenceRevisionPointId", "ServerElement", _hierarchicalQueryId, ContextRevisionPointId);
                 IList<FormReferenceRevision> iSubset = new List<FormReferenceRevision>();
-                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     inverseNavigationRevision.ContextRevisionPointId = ContextRevisionPointId;
                     iSubset.Add(inverseNavigationRevision);
@@ -636,7 +636,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // reference.
             IList<FormReferenceRevision> iResult = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision", "FormReferenceId", "FormReferenceRevisionPointId", "ServerElement", _hierarchicalQueryId, contextRevisionPointId);
             IList<FormReferenceRevision> iSubset = new List<FormReferenceRevision>();
-            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (var inverseNavigationRevision in iResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 inverseNavigationRevision.ContextRevisionPointId = contextRevisionPointId;
                 iSubset.Add(inverseNavigationRevision);

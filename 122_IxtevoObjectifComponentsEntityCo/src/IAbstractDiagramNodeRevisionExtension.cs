@@ -6,9 +6,6 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using EntityEnums.Enum.DataFlowDiagram;
-using EntityEnums.Enum.Entities;
-using RiaDiagramEnums.Enum.Diagram;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

@@ -2,9 +2,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.RiaPlatform.NHibernateExtensions;
-using Ixtevo.Objectif.RiaPlatform.RiaComponents.Contracts;
-using Ixtevo.Objectif.RiaPlatform.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 

@@ -6,9 +6,6 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using EntityEnums.Enum.DataFlowDiagram;
-using EntityEnums.Enum.Entities;
-using RiaDiagramEnums.Enum.Diagram;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
@@ -195,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // INITIAL revisions are dropped in memory after the query, so the result may be empty
             // even when points exist in the span.
             return new System.Collections.ObjectModel.ReadOnlyCollection<IAbstractDiagramRevision>
-                (query.List<IAbstractDiagramRevision>().Where(rev => rev.RevisionKind != RevisionKind.INITIAL).ToList());
+                (query.List<IAbstractDiagramRevision>().Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

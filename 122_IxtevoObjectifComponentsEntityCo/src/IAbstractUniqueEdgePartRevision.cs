@@ -1,19 +1,11 @@
-using Ixtevo.Objectif.Common.ComponentInterfacing;
-using Ixtevo.Objectif.Common.EntityEvents;
-using Ixtevo.Objectif.Components.DiagramComponent.Contracts;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramRevisions;
-using Ixtevo.Objectif.Components.DiagramComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Storages;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Wrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.ServiceLibrary;
 using NHibernate;
 using NHibernate.Linq;
 

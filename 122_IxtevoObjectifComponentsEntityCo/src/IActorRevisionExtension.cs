@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Deleted revisions are dropped in memory after loading, not in the query. The count
             // therefore reflects only non-deleted revisions. The ToList copy means the returned
             // collection does not change if the query result list does.
-            return new ReadOnlyCollection<IActorRevision>(revs.Where(rev => rev.RevisionKind != RevisionKind.DELETED).ToList());
+            return new ReadOnlyCollection<IActorRevision>(revs.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

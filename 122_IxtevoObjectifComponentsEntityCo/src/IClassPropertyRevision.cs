@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using NHibernate;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
@@ -182,7 +181,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// skipped.
 				var temporary = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IParameterRevision>(_session, "IParameterRevision", "IParameterId", "IParameterRevisionPointId", "Owner", _iClassPropertyId, ContextRevisionPointId);
 				IList<IParameterRevision> temporaryList = new List<IParameterRevision>();
-				foreach (IParameterRevision revision in temporary.Where(q => q.RevisionKind != RevisionKind.Removed))
+				foreach (IParameterRevision revision in temporary.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Stamping keeps the parameters' own navigation at this snapshot's revision
 					// point.
@@ -250,7 +249,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var temporary = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IParameterRevision>(_session, "IParameterRevision", "IParameterId", "IParameterRevisionPointId", "Owner", _iClassPropertyId, contextRevisionPointId);
 			IList<IParameterRevision> temporaryList = new List<IParameterRevision>();
-			foreach (IParameterRevision revision in temporary.Where(q => q.RevisionKind != RevisionKind.Removed))
+			foreach (IParameterRevision revision in temporary.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				temporaryList.Add(revision);

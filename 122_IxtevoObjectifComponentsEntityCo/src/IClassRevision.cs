@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using NHibernate;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEnums;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 	/// <summary>
@@ -193,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 				// before the context point never shows up here. Each surviving child then gets
 				// this snapshot's ContextRevisionPointId, so its own lazy lookups resolve at the
 				// same revision point. This changes the returned objects themselves.
-				foreach(IClassPropertyRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IClassPropertyRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -207,7 +206,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IMethodRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IMethodRevision>(_session, "IMethodRevision", "IMethodId", "IMethodRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IMethodRevision> i = new List<IMethodRevision>();
-				foreach(IMethodRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IMethodRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -225,7 +224,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IClassRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IClassRevision> i = new List<IClassRevision>();
-				foreach(IClassRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IClassRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -239,7 +238,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IAggregationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAggregationRevision>(_session, "IAggregationRevision", "IAggregationId", "IAggregationRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IAggregationRevision> i = new List<IAggregationRevision>();
-				foreach(IAggregationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IAggregationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -253,7 +252,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IAssociationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAssociationRevision>(_session, "IAssociationRevision", "IAssociationId", "IAssociationRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IAssociationRevision> i = new List<IAssociationRevision>();
-				foreach(IAssociationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IAssociationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -267,7 +266,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IAttributeRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAttributeRevision>(_session, "IAttributeRevision", "IAttributeId", "IAttributeRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IAttributeRevision> i = new List<IAttributeRevision>();
-				foreach(IAttributeRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IAttributeRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -281,7 +280,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IGeneralisationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IGeneralisationRevision>(_session, "IGeneralisationRevision", "IGeneralisationId", "IGeneralisationRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IGeneralisationRevision> i = new List<IGeneralisationRevision>();
-				foreach(IGeneralisationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IGeneralisationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -295,7 +294,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IClassEventRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassEventRevision>(_session, "IClassEventRevision", "IClassEventId", "IClassEventRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IClassEventRevision> i = new List<IClassEventRevision>();
-				foreach(IClassEventRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IClassEventRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -309,7 +308,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IDelegateRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDelegateRevision>(_session, "IDelegateRevision", "IDelegateId", "IDelegateRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IDelegateRevision> i = new List<IDelegateRevision>();
-				foreach(IDelegateRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IDelegateRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -323,7 +322,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IEnumerationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IEnumerationRevision>(_session, "IEnumerationRevision", "IEnumerationId", "IEnumerationRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IEnumerationRevision> i = new List<IEnumerationRevision>();
-				foreach(IEnumerationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IEnumerationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -337,7 +336,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<IUninterpretedTextFieldRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUninterpretedTextFieldRevision>(_session, "IUninterpretedTextFieldRevision", "IUninterpretedTextFieldId", "IUninterpretedTextFieldRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<IUninterpretedTextFieldRevision> i = new List<IUninterpretedTextFieldRevision>();
-				foreach(IUninterpretedTextFieldRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(IUninterpretedTextFieldRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -351,7 +350,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<ClassExtensionPointRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ClassExtensionPointRevision>(_session, "ClassExtensionPointRevision", "ClassExtensionPointId", "ClassExtensionPointRevisionPointId", "Owner", _iClassId, ContextRevisionPointId);
 				IList<ClassExtensionPointRevision> i = new List<ClassExtensionPointRevision>();
-				foreach(ClassExtensionPointRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(ClassExtensionPointRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -390,7 +389,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<ClassExtendsRelationshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ClassExtendsRelationshipRevision>(_session, "ClassExtendsRelationshipRevision", "ClassExtendsRelationshipId", "ClassExtendsRelationshipRevisionPointId", "ClientElement", _iClassId, ContextRevisionPointId);
 				IList<ClassExtendsRelationshipRevision> i = new List<ClassExtendsRelationshipRevision>();
-				foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -408,7 +407,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 			get {
 				IList<ClassExtendsRelationshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ClassExtendsRelationshipRevision>(_session, "ClassExtendsRelationshipRevision", "ClassExtendsRelationshipId", "ClassExtendsRelationshipRevisionPointId", "ServerElement", _iClassId, ContextRevisionPointId);
 				IList<ClassExtendsRelationshipRevision> i = new List<ClassExtendsRelationshipRevision>();
-				foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+				foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 					p.ContextRevisionPointId = ContextRevisionPointId;
 					i.Add(p);
 				}
@@ -453,7 +452,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IClassPropertyRevision> GetClassProperties(long contextRevisionPointId) {
 			IList<IClassPropertyRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassPropertyRevision>(_session, "IClassPropertyRevision", "IClassPropertyId", "IClassPropertyRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IClassPropertyRevision> i = new List<IClassPropertyRevision>();
-			foreach(IClassPropertyRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IClassPropertyRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -464,7 +463,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IMethodRevision> GetMethods(long contextRevisionPointId) {
 			IList<IMethodRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IMethodRevision>(_session, "IMethodRevision", "IMethodId", "IMethodRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IMethodRevision> i = new List<IMethodRevision>();
-			foreach(IMethodRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IMethodRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -475,7 +474,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IClassRevision> GetEmbeddedClasses(long contextRevisionPointId) {
 			IList<IClassRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IClassRevision> i = new List<IClassRevision>();
-			foreach(IClassRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IClassRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -486,7 +485,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IAggregationRevision> GetAggregations(long contextRevisionPointId) {
 			IList<IAggregationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAggregationRevision>(_session, "IAggregationRevision", "IAggregationId", "IAggregationRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IAggregationRevision> i = new List<IAggregationRevision>();
-			foreach(IAggregationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IAggregationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -497,7 +496,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IAssociationRevision> GetAssociationRelationships(long contextRevisionPointId) {
 			IList<IAssociationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAssociationRevision>(_session, "IAssociationRevision", "IAssociationId", "IAssociationRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IAssociationRevision> i = new List<IAssociationRevision>();
-			foreach(IAssociationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IAssociationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -508,7 +507,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IAttributeRevision> GetAttributes(long contextRevisionPointId) {
 			IList<IAttributeRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAttributeRevision>(_session, "IAttributeRevision", "IAttributeId", "IAttributeRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IAttributeRevision> i = new List<IAttributeRevision>();
-			foreach(IAttributeRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IAttributeRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -519,7 +518,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IGeneralisationRevision> GetSuperTypes(long contextRevisionPointId) {
 			IList<IGeneralisationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IGeneralisationRevision>(_session, "IGeneralisationRevision", "IGeneralisationId", "IGeneralisationRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IGeneralisationRevision> i = new List<IGeneralisationRevision>();
-			foreach(IGeneralisationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IGeneralisationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -530,7 +529,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IClassEventRevision> GetClassEvents(long contextRevisionPointId) {
 			IList<IClassEventRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassEventRevision>(_session, "IClassEventRevision", "IClassEventId", "IClassEventRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IClassEventRevision> i = new List<IClassEventRevision>();
-			foreach(IClassEventRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IClassEventRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -541,7 +540,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IDelegateRevision> GetDelegates(long contextRevisionPointId) {
 			IList<IDelegateRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDelegateRevision>(_session, "IDelegateRevision", "IDelegateId", "IDelegateRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IDelegateRevision> i = new List<IDelegateRevision>();
-			foreach(IDelegateRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IDelegateRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -552,7 +551,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IEnumerationRevision> GetEmbeddedEnumerations(long contextRevisionPointId) {
 			IList<IEnumerationRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IEnumerationRevision>(_session, "IEnumerationRevision", "IEnumerationId", "IEnumerationRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IEnumerationRevision> i = new List<IEnumerationRevision>();
-			foreach(IEnumerationRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IEnumerationRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -563,7 +562,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<IUninterpretedTextFieldRevision> GetUninterpretedTextFields(long contextRevisionPointId) {
 			IList<IUninterpretedTextFieldRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUninterpretedTextFieldRevision>(_session, "IUninterpretedTextFieldRevision", "IUninterpretedTextFieldId", "IUninterpretedTextFieldRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<IUninterpretedTextFieldRevision> i = new List<IUninterpretedTextFieldRevision>();
-			foreach(IUninterpretedTextFieldRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(IUninterpretedTextFieldRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -574,7 +573,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<ClassExtensionPointRevision> GetClassExtensionPoints(long contextRevisionPointId) {
 			IList<ClassExtensionPointRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ClassExtensionPointRevision>(_session, "ClassExtensionPointRevision", "ClassExtensionPointId", "ClassExtensionPointRevisionPointId", "Owner", _iClassId, contextRevisionPointId);
 			IList<ClassExtensionPointRevision> i = new List<ClassExtensionPointRevision>();
-			foreach(ClassExtensionPointRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(ClassExtensionPointRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -598,7 +597,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<ClassExtendsRelationshipRevision> GetExtendedClasses(long contextRevisionPointId) {
 			IList<ClassExtendsRelationshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ClassExtendsRelationshipRevision>(_session, "ClassExtendsRelationshipRevision", "ClassExtendsRelationshipId", "ClassExtendsRelationshipRevisionPointId", "ClientElement", _iClassId, contextRevisionPointId);
 			IList<ClassExtendsRelationshipRevision> i = new List<ClassExtendsRelationshipRevision>();
-			foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}
@@ -609,7 +608,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
 		public virtual ReadOnlyCollection<ClassExtendsRelationshipRevision> GetExtendingClasses(long contextRevisionPointId) {
 			IList<ClassExtendsRelationshipRevision> r = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ClassExtendsRelationshipRevision>(_session, "ClassExtendsRelationshipRevision", "ClassExtendsRelationshipId", "ClassExtendsRelationshipRevisionPointId", "ServerElement", _iClassId, contextRevisionPointId);
 			IList<ClassExtendsRelationshipRevision> i = new List<ClassExtendsRelationshipRevision>();
-			foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != ObjectStoreReb.EntityRevision.RevisionKind.Deleted)) {
+			foreach(ClassExtendsRelationshipRevision p in r.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
 				p.ContextRevisionPointId = contextRevisionPointId;
 				i.Add(p);
 			}

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Data.SqlTypes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System.Linq;
-using Ixtevo.RiaFramework.Common.RevisionModel;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 
 

@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 	using System.Collections.ObjectModel;
 	using System.Linq;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Microsoft.ServiceModel.DomainServices.Server;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 	
@@ -93,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<IParameterRevision> copies = new List<IParameterRevision>();
 				// Parameters whose latest revision is a deletion are left out, so a delete between
 				// two points makes a parameter vanish rather than appear as a tombstone.
-				foreach (IParameterRevision item in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (IParameterRevision item in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each child is stamped with this snapshot's context point so its own lookups
 					// stay at the same moment; this mutates the returned objects in place.
@@ -140,7 +139,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IParameterRevision>(this._session, "IParameterRevision", "IParameterId", "IParameterRevisionPointId", "Owner", this._iDelegateId, contextRevisionPointId);
 			IList<IParameterRevision> copies = new List<IParameterRevision>();
-			foreach (IParameterRevision item in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (IParameterRevision item in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				copies.Add(item);

@@ -3,17 +3,12 @@ using NHibernate;
 using NHibernate.Type;
 using NHibernate.SqlCommand;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.NHibernateSupport;
-using Ixtevo.RiaFramework.RiaServices.AspectSupport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Constants;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions

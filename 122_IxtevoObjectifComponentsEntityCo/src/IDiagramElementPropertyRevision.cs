@@ -3,14 +3,9 @@ using NHibernate.Classic;
 using NHibernate;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.Objectif.RiaPlatform.RiaComponents.Contracts;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.RiaPlatform.NHibernateExtensions;
-using Ixtevo.Objectif.Components.RevisionComponent;
-using Ixtevo.Objectif.Components.RevisionComponent.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
-using Ixtevo.Objectif.RiaPlatform.RiaServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions

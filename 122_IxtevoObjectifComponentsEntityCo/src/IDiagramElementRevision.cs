@@ -1,13 +1,7 @@
 using System.Collections.ObjectModel;
-using Ixtevo.Objectif.Components.EntityComponent.EntityChanges;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.RevisionComponent;
-using Ixtevo.Objectif.Components.RevisionComponent.Contracts;
-using Ixtevo.Objectif.RiaPlatform.NHibernateExtensions;
-using Ixtevo.Objectif.RiaPlatform.RiaComponents.Contracts;
-using Ixtevo.Objectif.RiaPlatform.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 

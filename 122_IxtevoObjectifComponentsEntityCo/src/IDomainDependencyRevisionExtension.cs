@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using EntityEnums.Enum.Entities;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

@@ -768,7 +768,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<IDependsRelationshipRevision> filteredRevisions = new List<IDependsRelationshipRevision>();
                 // A Deleted revision only marks that the relationship had ended by the context
                 // point. Including it would list a relationship that no longer exists.
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     // The context is copied onto each child so that its own navigations read the
                     // same point in time as this element rather than the child's own revision
@@ -801,7 +801,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDomainElementRevision>(_session, "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<IDomainElementRevision> filteredRevisions = new List<IDomainElementRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     // The child's context is overwritten here, which replaces whatever OnLoad
                     // assigned to it.
@@ -832,7 +832,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDiagramElementRevision>(_session, "IDiagramElementRevision", "IDiagramElementId", "IDiagramElementRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<IDiagramElementRevision> filteredRevisions = new List<IDiagramElementRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -876,7 +876,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityPartitionElementRevision>(_session, "ModelActivityPartitionElementRevision", "ModelActivityPartitionElementId", "ModelActivityPartitionElementRevisionPointId", "ClientElement", _iElementId, ContextRevisionPointId);
 
                 IList<ModelActivityPartitionElementRevision> filteredRevisions = new List<ModelActivityPartitionElementRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1086,7 +1086,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             IList<IDependsRelationshipRevision> filteredRevisions = new List<IDependsRelationshipRevision>();
             // This applies the same Deleted filter as Dependencies, but bounded by the argument
             // rather than the instance context.
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 // Children receive the argument, so their navigations follow the requested point
                 // rather than this instance's context.
@@ -1111,7 +1111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDomainElementRevision>(_session, "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<IDomainElementRevision> filteredRevisions = new List<IDomainElementRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1134,7 +1134,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDiagramElementRevision>(_session, "IDiagramElementRevision", "IDiagramElementId", "IDiagramElementRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<IDiagramElementRevision> filteredRevisions = new List<IDiagramElementRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1157,7 +1157,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityPartitionElementRevision>(_session, "ModelActivityPartitionElementRevision", "ModelActivityPartitionElementId", "ModelActivityPartitionElementRevisionPointId", "ClientElement", _iElementId, contextRevisionPointId);
 
             IList<ModelActivityPartitionElementRevision> filteredRevisions = new List<ModelActivityPartitionElementRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1179,7 +1179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationAssetRevision>(_session, "VariationAssetRevision", "VariationAssetId", "VariationAssetRevisionPointId", "ClientElement", _iElementId, ContextRevisionPointId);
 
                 IList<VariationAssetRevision> filteredRevisions = new List<VariationAssetRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1197,7 +1197,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationAssetRevision>(_session, "VariationAssetRevision", "VariationAssetId", "VariationAssetRevisionPointId", "ClientElement", _iElementId, contextRevisionPointId);
 
             IList<VariationAssetRevision> filteredRevisions = new List<VariationAssetRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1217,7 +1217,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationConfigurationRevision>(_session, "VariationConfigurationRevision", "VariationConfigurationId", "VariationConfigurationRevisionPointId", "ClientElement", _iElementId, ContextRevisionPointId);
 
                 IList<VariationConfigurationRevision> filteredRevisions = new List<VariationConfigurationRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1235,7 +1235,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationConfigurationRevision>(_session, "VariationConfigurationRevision", "VariationConfigurationId", "VariationConfigurationRevisionPointId", "ClientElement", _iElementId, contextRevisionPointId);
 
             IList<VariationConfigurationRevision> filteredRevisions = new List<VariationConfigurationRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1258,7 +1258,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationAssetRevision>(_session, "VariationAssetRevision", "VariationAssetId", "VariationAssetRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<VariationAssetRevision> filteredRevisions = new List<VariationAssetRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1276,7 +1276,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationAssetRevision>(_session, "VariationAssetRevision", "VariationAssetId", "VariationAssetRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<VariationAssetRevision> filteredRevisions = new List<VariationAssetRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1298,7 +1298,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationConfigurationRevision>(_session, "VariationConfigurationRevision", "VariationConfigurationId", "VariationConfigurationRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<VariationConfigurationRevision> filteredRevisions = new List<VariationConfigurationRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1316,7 +1316,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationConfigurationRevision>(_session, "VariationConfigurationRevision", "VariationConfigurationId", "VariationConfigurationRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<VariationConfigurationRevision> filteredRevisions = new List<VariationConfigurationRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1406,7 +1406,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "ServerElement", _iElementId, ContextRevisionPointId);
 
                 IList<ActivityPortRevision> filteredRevisions = new List<ActivityPortRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1424,7 +1424,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityPortRevision>(_session, "ActivityPortRevision", "ActivityPortId", "ActivityPortRevisionPointId", "ServerElement", _iElementId, contextRevisionPointId);
 
             IList<ActivityPortRevision> filteredRevisions = new List<ActivityPortRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1452,7 +1452,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeContextRevision>(_session, "CustomizedViewTypeContextRevision", "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", "ServerElement", _iElementId, ContextRevisionPointId);
 
                 IList<CustomizedViewTypeContextRevision> filteredRevisions = new List<CustomizedViewTypeContextRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1470,7 +1470,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeContextRevision>(_session, "CustomizedViewTypeContextRevision", "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", "ServerElement", _iElementId, contextRevisionPointId);
 
             IList<CustomizedViewTypeContextRevision> filteredRevisions = new List<CustomizedViewTypeContextRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1506,7 +1506,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRevision>(_session, "ArtifactRevision", "ArtifactId", "ArtifactRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<ArtifactRevision> filteredRevisions = new List<ArtifactRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1524,7 +1524,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRevision>(_session, "ArtifactRevision", "ArtifactId", "ArtifactRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<ArtifactRevision> filteredRevisions = new List<ArtifactRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1544,7 +1544,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRelationshipRevision>(_session, "ArtifactRelationshipRevision", "ArtifactRelationshipId", "ArtifactRelationshipRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<ArtifactRelationshipRevision> filteredRevisions = new List<ArtifactRelationshipRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1562,7 +1562,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRelationshipRevision>(_session, "ArtifactRelationshipRevision", "ArtifactRelationshipId", "ArtifactRelationshipRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<ArtifactRelationshipRevision> filteredRevisions = new List<ArtifactRelationshipRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1584,7 +1584,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRelationshipRevision>(_session, "ArtifactRelationshipRevision", "ArtifactRelationshipId", "ArtifactRelationshipRevisionPointId", "ClientElement", _iElementId, ContextRevisionPointId);
 
                 IList<ArtifactRelationshipRevision> filteredRevisions = new List<ArtifactRelationshipRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1602,7 +1602,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRelationshipRevision>(_session, "ArtifactRelationshipRevision", "ArtifactRelationshipId", "ArtifactRelationshipRevisionPointId", "ClientElement", _iElementId, contextRevisionPointId);
 
             IList<ArtifactRelationshipRevision> filteredRevisions = new List<ArtifactRelationshipRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1624,7 +1624,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRelationshipRevision>(_session, "ArtifactRelationshipRevision", "ArtifactRelationshipId", "ArtifactRelationshipRevisionPointId", "ServerElement", _iElementId, ContextRevisionPointId);
 
                 IList<ArtifactRelationshipRevision> filteredRevisions = new List<ArtifactRelationshipRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1642,7 +1642,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ArtifactRelationshipRevision>(_session, "ArtifactRelationshipRevision", "ArtifactRelationshipId", "ArtifactRelationshipRevisionPointId", "ServerElement", _iElementId, contextRevisionPointId);
 
             IList<ArtifactRelationshipRevision> filteredRevisions = new List<ArtifactRelationshipRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1664,7 +1664,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewRevision>(_session, "ReviewRevision", "ReviewId", "ReviewRevisionPointId", "Owner", _iElementId, ContextRevisionPointId);
 
                 IList<ReviewRevision> filteredRevisions = new List<ReviewRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1682,7 +1682,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewRevision>(_session, "ReviewRevision", "ReviewId", "ReviewRevisionPointId", "Owner", _iElementId, contextRevisionPointId);
 
             IList<ReviewRevision> filteredRevisions = new List<ReviewRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1756,7 +1756,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var revision = unfilteredRevisions.LastOrDefault();
                 // A Deleted revision is the newest state of a removed configuration, so the
                 // element counts as having none at this point.
-                if (revision.RevisionKind == EntityRevisionKind.Deleted) return null;
+                if (revision.RevisionKind == EntityRevisionKind.Delete) return null;
                 // This stamps the navigation context onto the result, so that navigating from the
                 // configuration reads the same point in time as this element.
                 revision.ContextRevisionPointId = ContextRevisionPointId;
@@ -1794,7 +1794,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateReferenceRevision>(_session, "DocumentTemplateReferenceRevision", "DocumentTemplateReferenceId", "DocumentTemplateReferenceRevisionPointId", "ServerElement", _iElementId, ContextRevisionPointId);
 
                 IList<DocumentTemplateReferenceRevision> filteredRevisions = new List<DocumentTemplateReferenceRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1812,7 +1812,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateReferenceRevision>(_session, "DocumentTemplateReferenceRevision", "DocumentTemplateReferenceId", "DocumentTemplateReferenceRevisionPointId", "ServerElement", _iElementId, contextRevisionPointId);
 
             IList<DocumentTemplateReferenceRevision> filteredRevisions = new List<DocumentTemplateReferenceRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);
@@ -1832,7 +1832,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentReferenceRevision>(_session, "DocumentReferenceRevision", "DocumentReferenceId", "DocumentReferenceRevisionPointId", "ServerElement", _iElementId, ContextRevisionPointId);
 
                 IList<DocumentReferenceRevision> filteredRevisions = new List<DocumentReferenceRevision>();
-                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+                foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredRevisions.Add(revision);
@@ -1850,7 +1850,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var unfilteredRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentReferenceRevision>(_session, "DocumentReferenceRevision", "DocumentReferenceId", "DocumentReferenceRevisionPointId", "ServerElement", _iElementId, contextRevisionPointId);
 
             IList<DocumentReferenceRevision> filteredRevisions = new List<DocumentReferenceRevision>();
-            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Deleted)))
+            foreach (var revision in unfilteredRevisions.Where(q => (q.RevisionKind != EntityRevisionKind.Delete)))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 filteredRevisions.Add(revision);

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         .CreateQuery(stringBuilder.ToString())
         .SetParameter("entityUuid", entity.Uuid)
         .List<IDomainElementRevision>()
-        .Where(rev => rev.RevisionKind != RevisionKind.Deleted)
+        .Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)
         .ToList();
 
       return new ReadOnlyCollection<IDomainElementRevision>(revisions);

@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 	using System.Collections.ObjectModel;
 	using System.Linq;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Microsoft.ServiceModel.DomainServices.Server;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 	
@@ -81,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IEnumerationValueRevision>(this._session, "IEnumerationValueRevision", "IEnumerationValueId", "IEnumerationValueRevisionPointId", "Owner", this._iEnumerationId, this.ContextRevisionPointId);
 				IList<IEnumerationValueRevision> copies = new List<IEnumerationValueRevision>();
 				// Deleted values are skipped; the result may therefore be empty but is never null.
-				foreach (IEnumerationValueRevision item in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (IEnumerationValueRevision item in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Children inherit this context point so that a value's Parent lookup returns
 					// the enumeration as of the same moment.
@@ -119,7 +118,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IEnumerationValueRevision>(this._session, "IEnumerationValueRevision", "IEnumerationValueId", "IEnumerationValueRevisionPointId", "Owner", this._iEnumerationId, contextRevisionPointId);
 			IList<IEnumerationValueRevision> copies = new List<IEnumerationValueRevision>();
-			foreach (IEnumerationValueRevision item in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (IEnumerationValueRevision item in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				copies.Add(item);

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 	using System;
 	using System.Collections.Concurrent;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Microsoft.ServiceModel.DomainServices.Server;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 	

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using NHibernate;
 using NHibernate.Classic;
-using NHibernate.Hql.Classic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -227,7 +226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var elementsForRevisionList = new List<ITransitionTypeRevision>();
                 // A deletion can be the latest revision, so deleted transitions are removed after
                 // the query.
-                foreach (var revision in elementsForRevision.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+                foreach (var revision in elementsForRevision.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Returned transitions take this event's context point for further navigation.
                     revision.ContextRevisionPointId = ContextRevisionPointId;

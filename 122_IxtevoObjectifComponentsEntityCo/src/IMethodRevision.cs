@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using System.Collections.ObjectModel;
     using NHibernate;
     using NHibernate.Classic;
-    using Ixtevo.RiaFramework.RiaServices.AttributeAdapters;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -184,7 +183,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<IParameterRevision> result = new List<IParameterRevision>();
                 // Deleted-revision stubs mark children removed by the context point, so they are
                 // dropped rather than returned.
-                foreach (IParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.DeletedRevisionStub))
+                foreach (IParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Pushes the viewing point down so the child resolves its own relationships at
                     // the same point as this method; without it the child would use its own
@@ -206,7 +205,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Same owner lookup and stub filtering as Parameters, applied to type parameters.
                 IList<TypeParameterRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<TypeParameterRevision>(_session, "TypeParameterRevision", "TypeParameterId", "TypeParameterRevisionPointId", "Owner", _iMethodId, ContextRevisionPointId);
                 IList<TypeParameterRevision> result = new List<TypeParameterRevision>();
-                foreach (TypeParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.DeletedRevisionStub))
+                foreach (TypeParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     result.Add(revision);
@@ -246,7 +245,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<IParameterRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IParameterRevision>(_session, "IParameterRevision", "IParameterId", "IParameterRevisionPointId", "Owner", _iMethodId, contextRevisionPointId);
             IList<IParameterRevision> result = new List<IParameterRevision>();
-            foreach (IParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.DeletedRevisionStub))
+            foreach (IParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(revision);
@@ -273,7 +272,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<TypeParameterRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<TypeParameterRevision>(_session, "TypeParameterRevision", "TypeParameterId", "TypeParameterRevisionPointId", "Owner", _iMethodId, contextRevisionPointId);
             IList<TypeParameterRevision> result = new List<TypeParameterRevision>();
-            foreach (TypeParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.DeletedRevisionStub))
+            foreach (TypeParameterRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(revision);

@@ -6,9 +6,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.EntityRevisionCaches;
-using Ixtevo.RiaFramework.RiaDiagramHelpers;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.EntityRevisionManager;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// <summary>
@@ -145,10 +142,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // of reading the property inside a loop.
                 IList<IPackageRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(_session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IPackageRevision> allToShow = new List<IPackageRevision>();
-                // Rows at or before the context point can carry RevisionKind.Deleted. These are
+                // Rows at or before the context point can carry global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete. These are
                 // dropped so that only packages still existing at that point are listed. If none
                 // remain, the result is an empty collection, never null.
-                foreach (IPackageRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IPackageRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     // Each child is tagged with this package's context point. Its own navigation
                     // properties then resolve at the same point as the parent, and not at whatever
                     // context it came with.
@@ -167,7 +164,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // classes. The owning column is still "Owner" matched against this package's id.
                 IList<IClassRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IClassRevision> allToShow = new List<IClassRevision>();
-                foreach (IClassRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IClassRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -180,7 +177,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<IUseCaseRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUseCaseRevision>(_session, "IUseCaseRevision", "IUseCaseId", "IUseCaseRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IUseCaseRevision> allToShow = new List<IUseCaseRevision>();
-                foreach (IUseCaseRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IUseCaseRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -193,7 +190,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<IActorRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IActorRevision>(_session, "IActorRevision", "IActorId", "IActorRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IActorRevision> allToShow = new List<IActorRevision>();
-                foreach (IActorRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IActorRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -206,7 +203,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ModelActivityRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityRevision>(_session, "ModelActivityRevision", "ModelActivityId", "ModelActivityRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<ModelActivityRevision> allToShow = new List<ModelActivityRevision>();
-                foreach (ModelActivityRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ModelActivityRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -219,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<IDelegateRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDelegateRevision>(_session, "IDelegateRevision", "IDelegateId", "IDelegateRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IDelegateRevision> allToShow = new List<IDelegateRevision>();
-                foreach (IDelegateRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IDelegateRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -232,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<IEnumerationRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IEnumerationRevision>(_session, "IEnumerationRevision", "IEnumerationId", "IEnumerationRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IEnumerationRevision> allToShow = new List<IEnumerationRevision>();
-                foreach (IEnumerationRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IEnumerationRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -245,7 +242,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<SourceFileRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<SourceFileRevision>(_session, "SourceFileRevision", "SourceFileId", "SourceFileRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<SourceFileRevision> allToShow = new List<SourceFileRevision>();
-                foreach (SourceFileRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (SourceFileRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -258,7 +255,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<DocumentRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentRevision>(_session, "DocumentRevision", "DocumentId", "DocumentRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<DocumentRevision> allToShow = new List<DocumentRevision>();
-                foreach (DocumentRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (DocumentRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -271,7 +268,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<DocumentTemplateRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateRevision>(_session, "DocumentTemplateRevision", "DocumentTemplateId", "DocumentTemplateRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<DocumentTemplateRevision> allToShow = new List<DocumentTemplateRevision>();
-                foreach (DocumentTemplateRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (DocumentTemplateRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -284,7 +281,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<BinaryFileRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<BinaryFileRevision>(_session, "BinaryFileRevision", "BinaryFileId", "BinaryFileRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<BinaryFileRevision> allToShow = new List<BinaryFileRevision>();
-                foreach (BinaryFileRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (BinaryFileRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -297,7 +294,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<SoftwareProductRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<SoftwareProductRevision>(_session, "SoftwareProductRevision", "SoftwareProductId", "SoftwareProductRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<SoftwareProductRevision> allToShow = new List<SoftwareProductRevision>();
-                foreach (SoftwareProductRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (SoftwareProductRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -310,7 +307,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<IStateMachineRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IStateMachineRevision>(_session, "IStateMachineRevision", "IStateMachineId", "IStateMachineRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IStateMachineRevision> allToShow = new List<IStateMachineRevision>();
-                foreach (IStateMachineRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (IStateMachineRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -323,7 +320,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<QueryTypeRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryTypeRevision>(_session, "QueryTypeRevision", "QueryTypeId", "QueryTypeRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<QueryTypeRevision> allToShow = new List<QueryTypeRevision>();
-                foreach (QueryTypeRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (QueryTypeRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -336,7 +333,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<QueryInstanceRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceRevision>(_session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<QueryInstanceRevision> allToShow = new List<QueryInstanceRevision>();
-                foreach (QueryInstanceRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (QueryInstanceRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -349,7 +346,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<QueryInstanceReferenceRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceReferenceRevision>(_session, "QueryInstanceReferenceRevision", "QueryInstanceReferenceId", "QueryInstanceReferenceRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<QueryInstanceReferenceRevision> allToShow = new List<QueryInstanceReferenceRevision>();
-                foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -382,7 +379,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // contain the same imports.
                 IList<ImportRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ClientElement", _iPackageId, ContextRevisionPointId);
                 IList<ImportRevision> allToShow = new List<ImportRevision>();
-                foreach (ImportRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ImportRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -395,7 +392,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ImportRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ClientElement", _iPackageId, ContextRevisionPointId);
                 IList<ImportRevision> allToShow = new List<ImportRevision>();
-                foreach (ImportRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ImportRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -414,7 +411,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // appear in both lists when a package imports itself.
                 IList<ImportRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ServerElement", _iPackageId, ContextRevisionPointId);
                 IList<ImportRevision> allToShow = new List<ImportRevision>();
-                foreach (ImportRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ImportRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -427,7 +424,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ProfileRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProfileRevision>(_session, "ProfileRevision", "ProfileId", "ProfileRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<ProfileRevision> allToShow = new List<ProfileRevision>();
-                foreach (ProfileRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ProfileRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -440,7 +437,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<CustomizedViewTypeRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeRevision>(_session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<CustomizedViewTypeRevision> allToShow = new List<CustomizedViewTypeRevision>();
-                foreach (CustomizedViewTypeRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (CustomizedViewTypeRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -462,7 +459,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
               
             // Deleted rows are skipped here exactly as in the property form, so both forms agree
             // for the same point.
-            foreach (IPackageRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IPackageRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 // Children are tagged with the argument, not with this instance's
                 // ContextRevisionPointId. A later navigation from a child therefore stays at the
                 // requested point.
@@ -475,7 +472,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<IClassRevision> GetClasses(long contextRevisionPointId) {
             IList<IClassRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<IClassRevision> allToShow = new List<IClassRevision>();
-            foreach (IClassRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IClassRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -485,7 +482,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<IUseCaseRevision> GetUseCases(long contextRevisionPointId) {
             IList<IUseCaseRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUseCaseRevision>(_session, "IUseCaseRevision", "IUseCaseId", "IUseCaseRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<IUseCaseRevision> allToShow = new List<IUseCaseRevision>();
-            foreach (IUseCaseRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IUseCaseRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -495,7 +492,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<IActorRevision> GetActors(long contextRevisionPointId) {
             IList<IActorRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IActorRevision>(_session, "IActorRevision", "IActorId", "IActorRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<IActorRevision> allToShow = new List<IActorRevision>();
-            foreach (IActorRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IActorRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -505,7 +502,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ModelActivityRevision> GetModelActivities(long contextRevisionPointId) {
             IList<ModelActivityRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityRevision>(_session, "ModelActivityRevision", "ModelActivityId", "ModelActivityRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<ModelActivityRevision> allToShow = new List<ModelActivityRevision>();
-            foreach (ModelActivityRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ModelActivityRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -515,7 +512,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<IDelegateRevision> GetDelegates(long contextRevisionPointId) {
             IList<IDelegateRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IDelegateRevision>(_session, "IDelegateRevision", "IDelegateId", "IDelegateRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<IDelegateRevision> allToShow = new List<IDelegateRevision>();
-            foreach (IDelegateRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IDelegateRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -525,7 +522,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<IEnumerationRevision> GetEnumerations(long contextRevisionPointId) {
             IList<IEnumerationRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IEnumerationRevision>(_session, "IEnumerationRevision", "IEnumerationId", "IEnumerationRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<IEnumerationRevision> allToShow = new List<IEnumerationRevision>();
-            foreach (IEnumerationRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IEnumerationRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -535,7 +532,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<SourceFileRevision> GetSourceFiles(long contextRevisionPointId) {
             IList<SourceFileRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<SourceFileRevision>(_session, "SourceFileRevision", "SourceFileId", "SourceFileRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<SourceFileRevision> allToShow = new List<SourceFileRevision>();
-            foreach (SourceFileRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (SourceFileRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -545,7 +542,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<DocumentRevision> GetContainedDocuments(long contextRevisionPointId) {
             IList<DocumentRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentRevision>(_session, "DocumentRevision", "DocumentId", "DocumentRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<DocumentRevision> allToShow = new List<DocumentRevision>();
-            foreach (DocumentRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (DocumentRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -555,7 +552,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<DocumentTemplateRevision> GetDocumentTemplates(long contextRevisionPointId) {
             IList<DocumentTemplateRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateRevision>(_session, "DocumentTemplateRevision", "DocumentTemplateId", "DocumentTemplateRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<DocumentTemplateRevision> allToShow = new List<DocumentTemplateRevision>();
-            foreach (DocumentTemplateRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (DocumentTemplateRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -565,7 +562,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<BinaryFileRevision> GetBinaryFiles(long contextRevisionPointId) {
             IList<BinaryFileRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<BinaryFileRevision>(_session, "BinaryFileRevision", "BinaryFileId", "BinaryFileRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<BinaryFileRevision> allToShow = new List<BinaryFileRevision>();
-            foreach (BinaryFileRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (BinaryFileRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -575,7 +572,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<SoftwareProductRevision> GetSoftwareProducts(long contextRevisionPointId) {
             IList<SoftwareProductRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<SoftwareProductRevision>(_session, "SoftwareProductRevision", "SoftwareProductId", "SoftwareProductRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<SoftwareProductRevision> allToShow = new List<SoftwareProductRevision>();
-            foreach (SoftwareProductRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (SoftwareProductRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -585,7 +582,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<IStateMachineRevision> GetStateMachines(long contextRevisionPointId) {
             IList<IStateMachineRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IStateMachineRevision>(_session, "IStateMachineRevision", "IStateMachineId", "IStateMachineRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<IStateMachineRevision> allToShow = new List<IStateMachineRevision>();
-            foreach (IStateMachineRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (IStateMachineRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -595,7 +592,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<QueryTypeRevision> GetQueryTypes(long contextRevisionPointId) {
             IList<QueryTypeRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryTypeRevision>(_session, "QueryTypeRevision", "QueryTypeId", "QueryTypeRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<QueryTypeRevision> allToShow = new List<QueryTypeRevision>();
-            foreach (QueryTypeRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (QueryTypeRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -605,7 +602,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<QueryInstanceRevision> GetQueryInstances(long contextRevisionPointId) {
             IList<QueryInstanceRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceRevision>(_session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<QueryInstanceRevision> allToShow = new List<QueryInstanceRevision>();
-            foreach (QueryInstanceRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (QueryInstanceRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -615,7 +612,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<QueryInstanceReferenceRevision> GetChildQueryInstanceReferences(long contextRevisionPointId) {
             IList<QueryInstanceReferenceRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceReferenceRevision>(_session, "QueryInstanceReferenceRevision", "QueryInstanceReferenceId", "QueryInstanceReferenceRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<QueryInstanceReferenceRevision> allToShow = new List<QueryInstanceReferenceRevision>();
-            foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -625,7 +622,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ProfileRevision> GetProfiles(long contextRevisionPointId) {
             IList<ProfileRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProfileRevision>(_session, "ProfileRevision", "ProfileId", "ProfileRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<ProfileRevision> allToShow = new List<ProfileRevision>();
-            foreach (ProfileRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ProfileRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -635,7 +632,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<CustomizedViewTypeRevision> GetCustomizedViewTypes(long contextRevisionPointId) {
             IList<CustomizedViewTypeRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeRevision>(_session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<CustomizedViewTypeRevision> allToShow = new List<CustomizedViewTypeRevision>();
-            foreach (CustomizedViewTypeRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (CustomizedViewTypeRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -653,7 +650,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ImportRevision> GetPackageImports(long contextRevisionPointId) {
             IList<ImportRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ClientElement", _iPackageId, contextRevisionPointId);
             IList<ImportRevision> allToShow = new List<ImportRevision>();
-            foreach (ImportRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ImportRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -663,7 +660,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ImportRevision> GetTypeImports(long contextRevisionPointId) {
             IList<ImportRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ClientElement", _iPackageId, contextRevisionPointId);
             IList<ImportRevision> allToShow = new List<ImportRevision>();
-            foreach (ImportRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ImportRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -673,7 +670,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ImportRevision> GetExportedPackageImports(long contextRevisionPointId) {
             IList<ImportRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ServerElement", _iPackageId, contextRevisionPointId);
             IList<ImportRevision> allToShow = new List<ImportRevision>();
-            foreach (ImportRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ImportRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -689,7 +686,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<VariationPointRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationPointRevision>(_session, "VariationPointRevision", "VariationPointId", "VariationPointRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<VariationPointRevision> allToShow = new List<VariationPointRevision>();
-                foreach (VariationPointRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (VariationPointRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -703,7 +700,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<VariationPointRevision> GetVariationPoints(long contextRevisionPointId) {
             IList<VariationPointRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationPointRevision>(_session, "VariationPointRevision", "VariationPointId", "VariationPointRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<VariationPointRevision> allToShow = new List<VariationPointRevision>();
-            foreach (VariationPointRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (VariationPointRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -719,7 +716,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<DirectoryProductRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DirectoryProductRevision>(_session, "DirectoryProductRevision", "DirectoryProductId", "DirectoryProductRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<DirectoryProductRevision> allToShow = new List<DirectoryProductRevision>();
-                foreach (DirectoryProductRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (DirectoryProductRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -730,7 +727,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<DirectoryProductRevision> GetDirectoryProducts(long contextRevisionPointId) {
             IList<DirectoryProductRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DirectoryProductRevision>(_session, "DirectoryProductRevision", "DirectoryProductId", "DirectoryProductRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<DirectoryProductRevision> allToShow = new List<DirectoryProductRevision>();
-            foreach (DirectoryProductRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (DirectoryProductRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -742,7 +739,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ElementGroupRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ElementGroupRevision>(_session, "ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<ElementGroupRevision> allToShow = new List<ElementGroupRevision>();
-                foreach (ElementGroupRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ElementGroupRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -770,7 +767,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<PatternRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternRevision>(_session, "PatternRevision", "PatternId", "PatternRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<PatternRevision> allToShow = new List<PatternRevision>();
-                foreach (PatternRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (PatternRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -781,7 +778,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<PatternRevision> GetPatterns(long contextRevisionPointId) {
             IList<PatternRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternRevision>(_session, "PatternRevision", "PatternId", "PatternRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<PatternRevision> allToShow = new List<PatternRevision>();
-            foreach (PatternRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (PatternRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -799,7 +796,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // column. The two lists can therefore differ for the same package.
                 IList<QueryInstanceReferenceRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceReferenceRevision>(_session, "QueryInstanceReferenceRevision", "QueryInstanceReferenceId", "QueryInstanceReferenceRevisionPointId", "ClientElement", _iPackageId, ContextRevisionPointId);
                 IList<QueryInstanceReferenceRevision> allToShow = new List<QueryInstanceReferenceRevision>();
-                foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -820,7 +817,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<QueryInstanceReferenceRevision> GetQueryInstanceReferences(long contextRevisionPointId) {
             IList<QueryInstanceReferenceRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceReferenceRevision>(_session, "QueryInstanceReferenceRevision", "QueryInstanceReferenceId", "QueryInstanceReferenceRevisionPointId", "ClientElement", _iPackageId, contextRevisionPointId);
             IList<QueryInstanceReferenceRevision> allToShow = new List<QueryInstanceReferenceRevision>();
-            foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (QueryInstanceReferenceRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -848,7 +845,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ElementGroupRevision> GetElementGroups(long contextRevisionPointId) {
             IList<ElementGroupRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ElementGroupRevision>(_session, "ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<ElementGroupRevision> allToShow = new List<ElementGroupRevision>();
-            foreach (ElementGroupRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ElementGroupRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -874,7 +871,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ActivityRealizePackageRshipRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "ServerElement", _iPackageId, ContextRevisionPointId);
                 IList<ActivityRealizePackageRshipRevision> allToShow = new List<ActivityRealizePackageRshipRevision>();
-                foreach (ActivityRealizePackageRshipRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ActivityRealizePackageRshipRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -885,7 +882,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ActivityRealizePackageRshipRevision> GetActivityRealizePackageRships(long contextRevisionPointId) {
             IList<ActivityRealizePackageRshipRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizePackageRshipRevision>(_session, "ActivityRealizePackageRshipRevision", "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", "ServerElement", _iPackageId, contextRevisionPointId);
             IList<ActivityRealizePackageRshipRevision> allToShow = new List<ActivityRealizePackageRshipRevision>();
-            foreach (ActivityRealizePackageRshipRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ActivityRealizePackageRshipRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -897,7 +894,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<FormRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormRevision>(_session, "FormRevision", "FormId", "FormRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<FormRevision> allToShow = new List<FormRevision>();
-                foreach (FormRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (FormRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -908,7 +905,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<FormRevision> GetForms(long contextRevisionPointId) {
             IList<FormRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormRevision>(_session, "FormRevision", "FormId", "FormRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<FormRevision> allToShow = new List<FormRevision>();
-            foreach (FormRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (FormRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -920,7 +917,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ExtensionRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ExtensionRevision>(_session, "ExtensionRevision", "ExtensionId", "ExtensionRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<ExtensionRevision> allToShow = new List<ExtensionRevision>();
-                foreach (ExtensionRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ExtensionRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -931,7 +928,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ExtensionRevision> GetExtensions(long contextRevisionPointId) {
             IList<ExtensionRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ExtensionRevision>(_session, "ExtensionRevision", "ExtensionId", "ExtensionRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<ExtensionRevision> allToShow = new List<ExtensionRevision>();
-            foreach (ExtensionRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ExtensionRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -943,7 +940,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ExtensionSchemaRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ExtensionSchemaRevision>(_session, "ExtensionSchemaRevision", "ExtensionSchemaId", "ExtensionSchemaRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<ExtensionSchemaRevision> allToShow = new List<ExtensionSchemaRevision>();
-                foreach (ExtensionSchemaRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ExtensionSchemaRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -954,7 +951,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ExtensionSchemaRevision> GetExtensionSchemas(long contextRevisionPointId) {
             IList<ExtensionSchemaRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ExtensionSchemaRevision>(_session, "ExtensionSchemaRevision", "ExtensionSchemaId", "ExtensionSchemaRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<ExtensionSchemaRevision> allToShow = new List<ExtensionSchemaRevision>();
-            foreach (ExtensionSchemaRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ExtensionSchemaRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -1005,7 +1002,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<FunctionalScopeRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FunctionalScopeRevision>(_session, "FunctionalScopeRevision", "FunctionalScopeId", "FunctionalScopeRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<FunctionalScopeRevision> allToShow = new List<FunctionalScopeRevision>();
-                foreach (FunctionalScopeRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (FunctionalScopeRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -1016,7 +1013,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<FunctionalScopeRevision> GetFunctionalScopes(long contextRevisionPointId) {
             IList<FunctionalScopeRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FunctionalScopeRevision>(_session, "FunctionalScopeRevision", "FunctionalScopeId", "FunctionalScopeRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<FunctionalScopeRevision> allToShow = new List<FunctionalScopeRevision>();
-            foreach (FunctionalScopeRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (FunctionalScopeRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -1028,7 +1025,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<HierarchicalQueryRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<HierarchicalQueryRevision>(_session, "HierarchicalQueryRevision", "HierarchicalQueryId", "HierarchicalQueryRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<HierarchicalQueryRevision> allToShow = new List<HierarchicalQueryRevision>();
-                foreach (HierarchicalQueryRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (HierarchicalQueryRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -1039,7 +1036,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<HierarchicalQueryRevision> GetHierarchicalQueries(long contextRevisionPointId) {
             IList<HierarchicalQueryRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<HierarchicalQueryRevision>(_session, "HierarchicalQueryRevision", "HierarchicalQueryId", "HierarchicalQueryRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<HierarchicalQueryRevision> allToShow = new List<HierarchicalQueryRevision>();
-            foreach (HierarchicalQueryRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (HierarchicalQueryRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -1088,7 +1085,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<ConfigurableAiAssistantRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ConfigurableAiAssistantRevision>(_session, "ConfigurableAiAssistantRevision", "ConfigurableAiAssistantId", "ConfigurableAiAssistantRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<ConfigurableAiAssistantRevision> allToShow = new List<ConfigurableAiAssistantRevision>();
-                foreach (ConfigurableAiAssistantRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (ConfigurableAiAssistantRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -1108,7 +1105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<ConfigurableAiAssistantRevision> GetConfigurableAiAssistants(long contextRevisionPointId) {
             IList<ConfigurableAiAssistantRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ConfigurableAiAssistantRevision>(_session, "ConfigurableAiAssistantRevision", "ConfigurableAiAssistantId", "ConfigurableAiAssistantRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<ConfigurableAiAssistantRevision> allToShow = new List<ConfigurableAiAssistantRevision>();
-            foreach (ConfigurableAiAssistantRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (ConfigurableAiAssistantRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }
@@ -1123,7 +1120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             get {
                 IList<MultiReviewRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MultiReviewRevision>(_session, "MultiReviewRevision", "MultiReviewId", "MultiReviewRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<MultiReviewRevision> allToShow = new List<MultiReviewRevision>();
-                foreach (MultiReviewRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+                foreach (MultiReviewRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     curr.ContextRevisionPointId = ContextRevisionPointId;
                     allToShow.Add(curr);
                 }
@@ -1134,7 +1131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public virtual ReadOnlyCollection<MultiReviewRevision> GetMultiReviews(long contextRevisionPointId) {
             IList<MultiReviewRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MultiReviewRevision>(_session, "MultiReviewRevision", "MultiReviewId", "MultiReviewRevisionPointId", "Owner", _iPackageId, contextRevisionPointId);
             IList<MultiReviewRevision> allToShow = new List<MultiReviewRevision>();
-            foreach (MultiReviewRevision curr in all.Where(q => q.RevisionKind != RevisionKind.Deleted)) {
+            foreach (MultiReviewRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 curr.ContextRevisionPointId = contextRevisionPointId;
                 allToShow.Add(curr);
             }

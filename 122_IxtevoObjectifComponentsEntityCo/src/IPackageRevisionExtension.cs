@@ -6,13 +6,11 @@ using NHibernate;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Support.Interfaces.Entities;
 
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 
 using System.Collections.ObjectModel;
-using Ixtevo.Objectif.Components.EntityComponent.EntityModel;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
@@ -184,7 +182,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       // Deleted revisions are dropped after loading, so the result may be empty even when rows
       // matched. For example, three matches with one Deleted give two.
       return new ReadOnlyCollection<IPackageRevision>(revisions.Where(
-        rev => rev.RevisionKind != ERevisionKind.Deleted).ToList());
+        rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
     }
   }
 }

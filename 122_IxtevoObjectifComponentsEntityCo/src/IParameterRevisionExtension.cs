@@ -5,13 +5,11 @@ using NHibernate;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Support.Interfaces.Entities;
 
 using System.Collections.ObjectModel;
 
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.Objectif.Components.EntityComponent.EntityModel;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {

@@ -6,8 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using System.Collections.ObjectModel;
     using NHibernate.Classic;
     using NHibernate;
-    using Utilities;
-    using Ixtevo.RiaFramework.RiaServices.AttributeAdapters;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -440,7 +438,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<ProfilePropertyTypeRevision> revisions = query.List<ProfilePropertyTypeRevision>();
 
                 IList<ProfilePropertyTypeRevision> result = new List<ProfilePropertyTypeRevision>();
-                foreach (ProfilePropertyTypeRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.DeletedRevisionStub))
+                foreach (ProfilePropertyTypeRevision revision in revisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Propagates the viewing point to each link, as in the owner collections.
                     revision.ContextRevisionPointId = ContextRevisionPointId;

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // The query service can return the latest revision of a transition even when that
                 // revision is a deletion. Those entries are dropped here so a transition deleted
                 // before the context point does not show up.
-                foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+                foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Each transition is stamped with this element's context point, so navigating
                     // further from it stays at the same point in time. This writes to the shared
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var inverseRevisionsList = new List<ITransitionTypeRevision>();
                 // Deleted latest revisions are dropped, for the same reason as in
                 // OutgoingTransitions.
-                foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+                foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Keeps the returned transitions at this element's point in time for any
                     // further navigation.
@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var inverseRevisionsList = new List<ITransitionTypeRevision>();
             // Deleted latest revisions are excluded so that only transitions still present at the
             // requested point remain.
-            foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+            foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 // The returned transitions take the caller's point, not this element's. Later
                 // navigation from them therefore continues at the requested point.
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var inverseRevisionsList = new List<ITransitionTypeRevision>();
             // Deleted latest revisions are excluded so that only transitions still present at the
             // requested point remain.
-            foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+            foreach (var revision in inverseRevisions.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 // The returned transitions take the caller's point, so the snapshot is consistent
                 // at that revision.

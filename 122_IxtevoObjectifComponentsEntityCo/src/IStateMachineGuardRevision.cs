@@ -666,7 +666,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			get {
                     var values = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryJoinRevision>(_session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", "Owner", _queryTypeId, ContextRevisionPointId);
                     var queryJoinRevisions = new List<QueryJoinRevision>();
-                    foreach (var item in values.Where(q => q.RevisionKind != EntityRevisionKind.delete))
+                    foreach (var item in values.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                     {
                         // Each returned join is moved to this query's revision point so that its
                         // own navigation stays in the same moment. This changes the session-held
@@ -700,7 +700,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
                 var values = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryJoinRevision>(_session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", "Owner", _queryTypeId, contextRevisionPointId);
                 var queryJoinRevisions = new List<QueryJoinRevision>();
-                foreach (var item in values.Where(q => q.RevisionKind != EntityRevisionKind.delete))
+                foreach (var item in values.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = contextRevisionPointId;
                     queryJoinRevisions.Add(item);

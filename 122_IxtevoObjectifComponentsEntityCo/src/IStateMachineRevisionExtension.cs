@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					.SetParameter("startTime", startRevisionTime)
 					.SetParameter("endTime", endRevisionTime)
 					.List<IStateMachineRevision>()
-					.Where(rev => rev.RevisionKind != RevisionKind.DELETE)
+					.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)
 					.ToList());
 		}
 

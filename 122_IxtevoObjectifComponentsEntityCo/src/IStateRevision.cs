@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var elementsForRevisionList = new List<IElementRevision>();
                 // A deletion can itself be the latest revision, so deleted entries are filtered
                 // out after the query.
-                foreach (var revision in elementsForRevision.Where(q => q.RevisionKind != EntityRevisionKind.Deleted))
+                foreach (var revision in elementsForRevision.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // The returned elements take this state's context point for further
                     // navigation.

@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				                                         >()
 				                                         .Where(q => ((int)q.RevisionKind) !=
 				                                                     (int)
-				                                                     EntityRevisionKind.Deleted);
+				                                                     EntityRevisionKind.Delete);
 
 				IList<ProfileStereoTypeRevision> resultItems = new List<ProfileStereoTypeRevision
 				>();
@@ -582,7 +582,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 					        .List<IStereoTypeRevision
 					        >()
 					        .Where(q => ((int)q.RevisionKind) !=
-					                    (int)EntityRevisionKind.Deleted);
+					                    (int)EntityRevisionKind.Delete);
 
 				IList<IStereoTypeRevision
 				> resultItems = new List<IStereoTypeRevision
@@ -633,7 +633,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				                               .List<IStereoTypeRevision
 				                               >()
 				                               .Where(q => ((int)q.RevisionKind) !=
-				                                           (int)EntityRevisionKind.Deleted);
+				                                           (int)EntityRevisionKind.Delete);
 
 			IList<IStereoTypeRevision
 			> resultItems = new List<IStereoTypeRevision
@@ -683,7 +683,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				                                           .List<StereoTypeBehaviourRevision
 				                                           >()
 				                                           .Where(q => ((int)q.RevisionKind) !=
-				                                                       (int)EntityRevisionKind.Deleted);
+				                                                       (int)EntityRevisionKind.Delete);
 
 				IList<StereoTypeBehaviourRevision
 				> resultItems = new List<StereoTypeBehaviourRevision

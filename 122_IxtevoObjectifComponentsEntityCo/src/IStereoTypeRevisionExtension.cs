@@ -6,7 +6,6 @@ using NHibernate;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Support.Interfaces.Entities;
 
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaServices;

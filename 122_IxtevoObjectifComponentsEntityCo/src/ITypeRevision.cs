@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using NHibernate;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Contracts;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
@@ -72,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var temporary = RevisionQueryService.GetOwnerMappingRelationshipRevisions<TypeParameterRevision>(_session, "TypeParameterRevision", "TypeParameterId", "TypeParameterRevisionPointId", "Owner", _iTypeId, ContextRevisionPointId);
 				IList<TypeParameterRevision> temporaryList = new List<TypeParameterRevision>();
-				foreach (TypeParameterRevision revision in temporary.Where(q => q.RevisionKind != RevisionKind.Removed))
+				foreach (TypeParameterRevision revision in temporary.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each returned revision is stamped with this snapshot's point, so navigation
 					// from it stays at the same revision rather than at the one it was loaded
@@ -98,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var temporary = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ServerElement", _iTypeId, ContextRevisionPointId);
 				IList<ImportRevision> temporaryList = new List<ImportRevision>();
-				foreach (ImportRevision revision in temporary.Where(q => q.RevisionKind != RevisionKind.Removed))
+				foreach (ImportRevision revision in temporary.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					temporaryList.Add(revision);
@@ -118,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var temporary = RevisionQueryService.GetOwnerMappingRelationshipRevisions<TypeParameterRevision>(_session, "TypeParameterRevision", "TypeParameterId", "TypeParameterRevisionPointId", "Owner", _iTypeId, contextRevisionPointId);
 			IList<TypeParameterRevision> temporaryList = new List<TypeParameterRevision>();
-			foreach (TypeParameterRevision revision in temporary.Where(q => q.RevisionKind != RevisionKind.Removed))
+			foreach (TypeParameterRevision revision in temporary.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				temporaryList.Add(revision);
@@ -134,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var temporary = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ImportRevision>(_session, "ImportRevision", "ImportId", "ImportRevisionPointId", "ServerElement", _iTypeId, contextRevisionPointId);
 			IList<ImportRevision> temporaryList = new List<ImportRevision>();
-			foreach (ImportRevision revision in temporary.Where(q => q.RevisionKind != RevisionKind.Removed))
+			foreach (ImportRevision revision in temporary.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				revision.ContextRevisionPointId = contextRevisionPointId;
 				temporaryList.Add(revision);

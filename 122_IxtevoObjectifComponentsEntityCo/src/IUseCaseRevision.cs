@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Rows whose revision kind is Deleted are dropped, so an element removed at this
 				// point does not show up as owned. When nothing survives, the result is an empty
 				// collection, never null.
-				foreach (IUseCaseGeneralizationRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (IUseCaseGeneralizationRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Hands this snapshot's revision point to each child so that navigation
 					// starting from the child resolves at the same point in history. The returned
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUsesRelationshipRevision>(_session, "IUsesRelationshipRevision", "IUsesRelationshipId", "IUsesRelationshipRevisionPointId", "Owner", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<IUsesRelationshipRevision>();
-				foreach (IUsesRelationshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (IUsesRelationshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IExtendsRelationshipRevision>(_session, "IExtendsRelationshipRevision", "IExtendsRelationshipId", "IExtendsRelationshipRevisionPointId", "Owner", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<IExtendsRelationshipRevision>();
-				foreach (IExtendsRelationshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (IExtendsRelationshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// only one of them.
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseFlowRevision>(_session, "UseCaseFlowRevision", "UseCaseFlowId", "UseCaseFlowRevisionPointId", "Owner", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<UseCaseFlowRevision>();
-				foreach (UseCaseFlowRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (UseCaseFlowRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUseCaseGeneralizationRevision>(_session, "IUseCaseGeneralizationRevision", "IUseCaseGeneralizationId", "IUseCaseGeneralizationRevisionPointId", "Owner", _iUseCaseId, contextRevisionPointId);
 			List<IUseCaseGeneralizationRevision> filtered = new List<IUseCaseGeneralizationRevision>();
-			foreach (IUseCaseGeneralizationRevision rev in all.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach (IUseCaseGeneralizationRevision rev in all.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// Children get the revision point that was passed in, not this snapshot's own, so
 				// later navigation stays at the requested point.
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUsesRelationshipRevision>(_session, "IUsesRelationshipRevision", "IUsesRelationshipId", "IUsesRelationshipRevisionPointId", "Owner", _iUseCaseId, contextRevisionPointId);
 			List<IUsesRelationshipRevision> filtered = new List<IUsesRelationshipRevision>();
-			foreach (IUsesRelationshipRevision rev in all.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach (IUsesRelationshipRevision rev in all.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IExtendsRelationshipRevision>(_session, "IExtendsRelationshipRevision", "IExtendsRelationshipId", "IExtendsRelationshipRevisionPointId", "Owner", _iUseCaseId, contextRevisionPointId);
 			List<IExtendsRelationshipRevision> filtered = new List<IExtendsRelationshipRevision>();
-			foreach (IExtendsRelationshipRevision rev in all.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach (IExtendsRelationshipRevision rev in all.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);
@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseFlowRevision>(_session, "UseCaseFlowRevision", "UseCaseFlowId", "UseCaseFlowRevisionPointId", "Owner", _iUseCaseId, contextRevisionPointId);
 			List<UseCaseFlowRevision> filtered = new List<UseCaseFlowRevision>();
-			foreach (UseCaseFlowRevision rev in all.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach (UseCaseFlowRevision rev in all.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);
@@ -358,7 +358,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseStoryRevision>(_session, "UseCaseStoryRevision", "UseCaseStoryId", "UseCaseStoryRevisionPointId", "Owner", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<UseCaseStoryRevision>();
-				foreach (UseCaseStoryRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (UseCaseStoryRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseStoryRevision>(_session, "UseCaseStoryRevision", "UseCaseStoryId", "UseCaseStoryRevisionPointId", "Owner", _iUseCaseId, contextRevisionPointId);
 			List<UseCaseStoryRevision> filtered = new List<UseCaseStoryRevision>();
-			foreach (UseCaseStoryRevision rev in all.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach (UseCaseStoryRevision rev in all.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);
@@ -410,7 +410,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Keyed on "Owner". The use case owns these attach relationships.
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseAttachRshipRevision>(_session, "UseCaseAttachRshipRevision", "UseCaseAttachRshipId", "UseCaseAttachRshipRevisionPointId", "Owner", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<UseCaseAttachRshipRevision>();
-				foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseAttachRshipRevision>(_session, "UseCaseAttachRshipRevision", "UseCaseAttachRshipId", "UseCaseAttachRshipRevisionPointId", "Owner", _iUseCaseId, contextRevisionPointId);
 			List<UseCaseAttachRshipRevision> filtered = new List<UseCaseAttachRshipRevision>();
-			foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);
@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// or not it owns them. Both properties can contain the same link.
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseAttachRshipRevision>(_session, "UseCaseAttachRshipRevision", "UseCaseAttachRshipId", "UseCaseAttachRshipRevisionPointId", "ClientElement", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<UseCaseAttachRshipRevision>();
-				foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -459,7 +459,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UseCaseAttachRshipRevision>(_session, "UseCaseAttachRshipRevision", "UseCaseAttachRshipId", "UseCaseAttachRshipRevisionPointId", "ClientElement", _iUseCaseId, contextRevisionPointId);
 			List<UseCaseAttachRshipRevision> filtered = new List<UseCaseAttachRshipRevision>();
-			foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (UseCaseAttachRshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);
@@ -494,7 +494,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// not ones it owns.
 				var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "ServerElement", _iUseCaseId, ContextRevisionPointId);
 				var filtered = new List<ActivityRealizeUseCaseRshipRevision>();
-				foreach (ActivityRealizeUseCaseRshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (ActivityRealizeUseCaseRshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = this.ContextRevisionPointId;
 					filtered.Add(rev);
@@ -510,7 +510,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRealizeUseCaseRshipRevision>(_session, "ActivityRealizeUseCaseRshipRevision", "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", "ServerElement", _iUseCaseId, contextRevisionPointId);
 			List<ActivityRealizeUseCaseRshipRevision> filtered = new List<ActivityRealizeUseCaseRshipRevision>();
-			foreach (ActivityRealizeUseCaseRshipRevision rev in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (ActivityRealizeUseCaseRshipRevision rev in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				filtered.Add(rev);

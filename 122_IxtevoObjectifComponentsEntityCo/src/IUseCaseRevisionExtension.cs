@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Deleted revisions are dropped in memory after the query, so the query still loads
             // them. An empty result gives an empty read-only collection.
             return new ReadOnlyCollection<IUseCaseRevision>(
-                revisions.Where(rev => rev.RevisionKind != RevisionKind.Deleted).ToList());
+                revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

@@ -5,10 +5,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
-    using Ixtevo.Logging;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
-    using Ixtevo.RiaFramework.RiaEntityAttributes.Validation;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 

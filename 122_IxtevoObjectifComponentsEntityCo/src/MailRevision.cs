@@ -9,10 +9,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using System.Collections.ObjectModel;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
-    using Ixtevo.Logging;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
-    using Ixtevo.RiaFramework.RiaEntityAttributes.Validation;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 
@@ -180,7 +178,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Revisions whose RevisionKind is Delete are dropped, so a relationship removed at
                 // or before the context point does not show up as a child; if every match is a
                 // delete, the result is an empty collection, not null.
-                foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != RevisionKind.Delete; } ) )
+                foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete; } ) )
                 {
                     // Each returned revision is stamped with this mail's context point, so walking
                     // on from it (for example to its FileProduct) resolves against the same point
@@ -209,7 +207,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // passed in and ignores ContextRevisionPointId.
             var mailAttachmentRshipRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailAttachmentRshipRevision>( _session, "MailAttachmentRshipRevision", "MailAttachmentRshipId", "MailAttachmentRshipRevisionPointId", "Owner", _mailId, contextRevisionPointId );
             IList<MailAttachmentRshipRevision> nonDeletedMailAttachmentRshipRevisions = new List<MailAttachmentRshipRevision>();
-            foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != RevisionKind.Delete; } ) )
+            foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete; } ) )
             {
                 // The revisions are stamped with the point passed in, not with this object's own
                 // context, so later navigation from them stays at that point.
@@ -274,7 +272,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var mailAttachmentRshipRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailAttachmentRshipRevision>( _session, "MailAttachmentRshipRevision", "MailAttachmentRshipId", "MailAttachmentRshipRevisionPointId", "ClientElement", _mailId, ContextRevisionPointId );
                 IList<MailAttachmentRshipRevision> nonDeletedMailAttachmentRshipRevisions = new List<MailAttachmentRshipRevision>();
                 // Deleted relationship revisions are left out, as they are for owned children.
-                foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != RevisionKind.Delete; } ) )
+                foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete; } ) )
                 {
                     // The context point is passed on so that the relationships found can be
                     // navigated at the same moment in history.
@@ -299,7 +297,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // context.
             var mailAttachmentRshipRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailAttachmentRshipRevision>( _session, "MailAttachmentRshipRevision", "MailAttachmentRshipId", "MailAttachmentRshipRevisionPointId", "ClientElement", _mailId, contextRevisionPointId );
             IList<MailAttachmentRshipRevision> nonDeletedMailAttachmentRshipRevisions = new List<MailAttachmentRshipRevision>();
-            foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != RevisionKind.Delete; } ) )
+            foreach ( var revision in mailAttachmentRshipRevisions.Where( q => { return q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete; } ) )
             {
                 // The returned revisions take the point passed in as their context.
                 revision.ContextRevisionPointId = contextRevisionPointId;

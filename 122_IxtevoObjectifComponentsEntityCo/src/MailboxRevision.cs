@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _session, "MailboxRevision", "MailboxId", "MailboxRevisionPointId", "Owner", _mailboxId, ContextRevisionPointId);
 
                 IList<MailboxRevision> notDeletedRevisions = new List<MailboxRevision>();
-                foreach (var revision in revisions.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (var revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Each child inherits this revision's context point, so navigating further
                     // down stays at the same point in time.
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 _session, "MailboxRevision", "MailboxId", "MailboxRevisionPointId", "Owner", _mailboxId, contextRevisionPointId);
 
             IList<MailboxRevision> notDeletedRevisions = new List<MailboxRevision>();
-            foreach (var revision in revisions.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (var revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 notDeletedRevisions.Add(revision);
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     _session, "MailRevision", "MailId", "MailRevisionPointId", "Owner", _mailboxId, ContextRevisionPointId);
 
                 IList<MailRevision> notDeletedRevisions = new List<MailRevision>();
-                foreach (var revision in revisions.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (var revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Copying the context point keeps later navigation from a mail at the same
                     // point in time.
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 _session, "MailRevision", "MailId", "MailRevisionPointId", "Owner", _mailboxId, contextRevisionPointId);
 
             IList<MailRevision> notDeletedRevisions = new List<MailRevision>();
-            foreach (var revision in revisions.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (var revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 notDeletedRevisions.Add(revision);

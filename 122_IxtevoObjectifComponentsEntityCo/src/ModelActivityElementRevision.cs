@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<ModelActivityFlowRevision> filteredResult = new List<ModelActivityFlowRevision>();
                 // Deleted stubs are removed, so a flow deleted before the context point does not
                 // appear at all.
-                foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.DeletedStub))
+                foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     // Each flow is moved to this element's context point so that its own
                     // navigation reads the same moment in history. Because this changes the
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // matches the outgoing case.
                 IList<ModelActivityFlowRevision> result = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityFlowRevision>(_session, "ModelActivityFlowRevision", "ModelActivityFlowId", "ModelActivityFlowRevisionPointId", "ServerElement", _modelActivityElementId, ContextRevisionPointId);
                 IList<ModelActivityFlowRevision> filteredResult = new List<ModelActivityFlowRevision>();
-                foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.DeletedStub))
+                foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     modelActivityFlowRevision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredResult.Add(modelActivityFlowRevision);
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<ModelActivityFlowRevision> result = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityFlowRevision>(_session, "ModelActivityFlowRevision", "ModelActivityFlowId", "ModelActivityFlowRevisionPointId", "ClientElement", _modelActivityElementId, contextRevisionPointId);
             IList<ModelActivityFlowRevision> filteredResult = new List<ModelActivityFlowRevision>();
-            foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.DeletedStub))
+            foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 // The flows are given the caller's point, not ContextRevisionPointId, so they stay
                 // consistent with this lookup.
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<ModelActivityFlowRevision> result = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityFlowRevision>(_session, "ModelActivityFlowRevision", "ModelActivityFlowId", "ModelActivityFlowRevisionPointId", "ServerElement", _modelActivityElementId, contextRevisionPointId);
             IList<ModelActivityFlowRevision> filteredResult = new List<ModelActivityFlowRevision>();
-            foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.DeletedStub))
+            foreach (ModelActivityFlowRevision modelActivityFlowRevision in result.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 modelActivityFlowRevision.ContextRevisionPointId = contextRevisionPointId;
                 filteredResult.Add(modelActivityFlowRevision);

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ModelActivityPartitionRevision> returnCollection = new List<ModelActivityPartitionRevision>();
 				// Snapshots of kind TemporaryExistence are dropped, so an empty collection is
 				// returned when only such rows match.
-				foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.TemporaryExistence))
+				foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
 				{
 				  // Each child is moved to this snapshot's context point, so further navigation
 				  // from it stays at the same revision point as the parent.
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// id.
 				IList<ModelActivityPartitionElementRevision> im_collection = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityPartitionElementRevision>(_session, "ModelActivityPartitionElementRevision", "ModelActivityPartitionElementId", "ModelActivityPartitionElementRevisionPointId", "ServerElement", _modelActivityPartitionId, ContextRevisionPointId);
 				IList<ModelActivityPartitionElementRevision> returnCollection = new List<ModelActivityPartitionElementRevision>();
-				foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.TemporaryExistence))
+				foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
 				{
 				  item.ContextRevisionPointId = this.ContextRevisionPointId;
 				  returnCollection.Add(item);
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// point rather than this snapshot's context.
 			IList<ModelActivityPartitionRevision> im_collection = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityPartitionRevision>(_session, "ModelActivityPartitionRevision", "ModelActivityPartitionId", "ModelActivityPartitionRevisionPointId", "Owner", _modelActivityPartitionId, contextRevisionPointId);
 			IList<ModelActivityPartitionRevision> returnCollection = new List<ModelActivityPartitionRevision>();
-			foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.TemporaryExistence))
+			foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
 			{
 			  item.ContextRevisionPointId = contextRevisionPointId;
 			  returnCollection.Add(item);
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// contextRevisionPointId.
 			IList<ModelActivityPartitionElementRevision> im_collection = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityPartitionElementRevision>(_session, "ModelActivityPartitionElementRevision", "ModelActivityPartitionElementId", "ModelActivityPartitionElementRevisionPointId", "ServerElement", _modelActivityPartitionId, contextRevisionPointId);
 			IList<ModelActivityPartitionElementRevision> returnCollection = new List<ModelActivityPartitionElementRevision>();
-			foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.TemporaryExistence))
+			foreach (var item in im_collection.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
 			{
 			  item.ContextRevisionPointId = contextRevisionPointId;
 			  returnCollection.Add(item);

@@ -4,10 +4,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 	using System.Linq;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
-	using Ixtevo.Objectif.Components.EntityComponent.Contracts;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
-	using Ixtevo.RiaFramework.RiaServices.Contracts;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 	
@@ -134,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Revisions whose kind is Original are left out, so only revisions recorded as
 				// changes at or before the context point are listed; an owner with none yields an
 				// empty collection, not null.
-				foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionRevisionKind.Original))
+				foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each child is stamped with this activity's context point so that its own
 					// navigation properties read the model at the same revision instead of its own
@@ -165,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ModelActivityFlowRevision> activeRevisions = new List<ModelActivityFlowRevision>();
 				// Same filter and stamping as for elements: Original revisions are skipped and
 				// each flow inherits this activity's context point.
-				foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionRevisionKind.Original))
+				foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					activeRevisions.Add(revision);
@@ -193,7 +191,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ModelActivityPartitionRevision> activeRevisions = new List<ModelActivityPartitionRevision>();
 				// Same filter and stamping as for elements: Original revisions are skipped and
 				// each partition inherits this activity's context point.
-				foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionRevisionKind.Original))
+				foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					activeRevisions.Add(revision);
@@ -266,7 +264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				contextRevisionPointId);
 			IList<ModelActivityElementRevision> activeRevisions = new List<ModelActivityElementRevision>();
 			// Original revisions are excluded here as in the property form.
-			foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionRevisionKind.Original))
+			foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The point passed in is stamped on each child, not ContextRevisionPointId, so
 				// later navigation from the child stays at the caller's chosen revision.
@@ -291,7 +289,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				_modelActivityId,
 				contextRevisionPointId);
 			IList<ModelActivityFlowRevision> activeRevisions = new List<ModelActivityFlowRevision>();
-			foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionRevisionKind.Original))
+			foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The caller's point is stamped on each flow so its own lookups use that revision.
 				revision.ContextRevisionPointId = contextRevisionPointId;
@@ -315,7 +313,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				_modelActivityId,
 				contextRevisionPointId);
 			IList<ModelActivityPartitionRevision> activeRevisions = new List<ModelActivityPartitionRevision>();
-			foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionRevisionKind.Original))
+			foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The caller's point is stamped on each partition so its own lookups use that
 				// revision.

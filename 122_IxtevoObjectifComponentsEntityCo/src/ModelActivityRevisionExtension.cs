@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Deleted revisions are removed after the query, so an empty collection can mean
             // either no saves in the span or only deletions.
             return new ReadOnlyCollection<ModelActivityRevision>(
-                revision.Where(rev => rev.RevisionKind != RevisionKind.Deleted).ToList());
+                revision.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
 
         #endregion

@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // recorded change kind other than Unamended. Each kept child is given this context
                 // point, so its own relationship getters resolve at the same moment as this
                 // parent.
-                foreach (var childReview in childReviews.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+                foreach (var childReview in childReviews.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     childReview.ContextRevisionPointId = ContextRevisionPointId;
                     filteredChildReviews.Add(childReview);
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             
             var filteredChildReviews = new List<ReviewRevision>();
             
-            foreach (var childReview in childReviews.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+            foreach (var childReview in childReviews.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 childReview.ContextRevisionPointId = contextRevisionPointId;
                 filteredChildReviews.Add(childReview);
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // as for child reviews.
                 var filteredChildMultiReviewComments = new List<MultiReviewCommentRevision>();
                 
-                foreach (var childMultiReviewComment in childMultiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+                foreach (var childMultiReviewComment in childMultiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     childMultiReviewComment.ContextRevisionPointId = ContextRevisionPointId;
                     filteredChildMultiReviewComments.Add(childMultiReviewComment);
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             
             var filteredChildMultiReviewComments = new List<MultiReviewCommentRevision>();
             
-            foreach (var childMultiReviewComment in childMultiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+            foreach (var childMultiReviewComment in childMultiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 childMultiReviewComment.ContextRevisionPointId = contextRevisionPointId;
                 filteredChildMultiReviewComments.Add(childMultiReviewComment);
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 
                 var filteredChildMultiReviewAttachments = new List<MultiReviewAttachmentRshipRevision>();
                 
-                foreach (var childMultiReviewAttachment in childMultiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+                foreach (var childMultiReviewAttachment in childMultiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     childMultiReviewAttachment.ContextRevisionPointId = ContextRevisionPointId;
                     filteredChildMultiReviewAttachments.Add(childMultiReviewAttachment);
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             
             var filteredChildMultiReviewAttachments = new List<MultiReviewAttachmentRshipRevision>();
             
-            foreach (var childMultiReviewAttachment in childMultiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+            foreach (var childMultiReviewAttachment in childMultiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 childMultiReviewAttachment.ContextRevisionPointId = contextRevisionPointId;
                 filteredChildMultiReviewAttachments.Add(childMultiReviewAttachment);
@@ -414,7 +414,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 
                 var filteredMultiReviewComments = new List<MultiReviewCommentRevision>();
                 
-                foreach (var multiReviewComment in multiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+                foreach (var multiReviewComment in multiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     multiReviewComment.ContextRevisionPointId = ContextRevisionPointId;
                     filteredMultiReviewComments.Add(multiReviewComment);
@@ -440,7 +440,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             
             var filteredMultiReviewComments = new List<MultiReviewCommentRevision>();
             
-            foreach (var multiReviewComment in multiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+            foreach (var multiReviewComment in multiReviewComments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 multiReviewComment.ContextRevisionPointId = contextRevisionPointId;
                 filteredMultiReviewComments.Add(multiReviewComment);
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 
                 var filteredMultiReviewAttachments = new List<MultiReviewAttachmentRshipRevision>();
                 
-                foreach (var multiReviewAttachment in multiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+                foreach (var multiReviewAttachment in multiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
                 {
                     multiReviewAttachment.ContextRevisionPointId = ContextRevisionPointId;
                     filteredMultiReviewAttachments.Add(multiReviewAttachment);
@@ -496,7 +496,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             
             var filteredMultiReviewAttachments = new List<MultiReviewAttachmentRshipRevision>();
             
-            foreach (var multiReviewAttachment in multiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Unamended))
+            foreach (var multiReviewAttachment in multiReviewAttachments.Where(q => q.RevisionKind != EntityRevisionKind.Delete))
             {
                 multiReviewAttachment.ContextRevisionPointId = contextRevisionPointId;
                 filteredMultiReviewAttachments.Add(multiReviewAttachment);

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Phantom revisions are dropped here, so a project whose newest revision at the
                 // point is a phantom does not appear at all; it is not replaced by an older
                 // revision.
-                foreach (ProjectRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (ProjectRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // The child inherits this revision's context point, so walking from
                     // organization to project and further stays at one point in time. The results
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // revision's own context point.
             IList<ProjectRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectRevision>(_session, "ProjectRevision", "ProjectId", "ProjectRevisionPointId", "Owner", _organizationId, contextRevisionPointId);
             IList<ProjectRevision> returnRevisions = new List<ProjectRevision>();
-            foreach (ProjectRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (ProjectRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 // Children get the requested point, not this revision's context point, so further
                 // navigation from them follows the point passed in.
@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<OrganizationRevision> returnRevisions = new List<OrganizationRevision>();
                 // Phantom child revisions are removed so that a child organization shown here
                 // always has a visible state at the point.
-                foreach (OrganizationRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (OrganizationRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     returnRevisions.Add(revision);
@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // context point.
             IList<OrganizationRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<OrganizationRevision>(_session, "OrganizationRevision", "OrganizationId", "OrganizationRevisionPointId", "Owner", _organizationId, contextRevisionPointId);
             IList<OrganizationRevision> returnRevisions = new List<OrganizationRevision>();
-            foreach (OrganizationRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (OrganizationRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 returnRevisions.Add(revision);
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<UserRevision> returnRevisions = new List<UserRevision>();
                 // Only non-phantom user revisions are returned, each stamped with this revision's
                 // context point.
-                foreach (UserRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (UserRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     returnRevisions.Add(revision);
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same user lookup as the Users property, at the requested point.
             System.Collections.Generic.IList<UserRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<UserRevision>(_session, "UserRevision", "UserId", "UserRevisionPointId", "Owner", _organizationId, contextRevisionPointId);
             IList<UserRevision> returnRevisions = new List<UserRevision>();
-            foreach (UserRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (UserRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 returnRevisions.Add(revision);
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // revisions are dropped below.
                 System.Collections.Generic.IList<ResourcePoolRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ResourcePoolRevision>(this._session, "ResourcePoolRevision", "ResourcePoolId", "ResourcePoolRevisionPointId", "Owner", this._organizationId, ContextRevisionPointId);
                 IList<ResourcePoolRevision> returnRevisions = new List<ResourcePoolRevision>();
-                foreach (ResourcePoolRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (ResourcePoolRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     returnRevisions.Add(revision);
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same resource pool lookup as the property, at the requested point.
             System.Collections.Generic.IList<ResourcePoolRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ResourcePoolRevision>(_session, "ResourcePoolRevision", "ResourcePoolId", "ResourcePoolRevisionPointId", "Owner", _organizationId, contextRevisionPointId);
             IList<ResourcePoolRevision> returnRevisions = new List<ResourcePoolRevision>();
-            foreach (ResourcePoolRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (ResourcePoolRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 returnRevisions.Add(revision);
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // through the UserOrganization column.
                 System.Collections.Generic.IList<ViewGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(this._session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", this._organizationId, ContextRevisionPointId);
                 IList<ViewGroupRevision> returnRevisions = new List<ViewGroupRevision>();
-                foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     returnRevisions.Add(revision);
@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same view group lookup as the ViewGroups property, at the requested point.
             IList<ViewGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _organizationId, contextRevisionPointId);
             IList<ViewGroupRevision> returnRevisions = new List<ViewGroupRevision>();
-            foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 returnRevisions.Add(revision);
@@ -358,7 +358,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // owned by this organization is included.
                 System.Collections.Generic.IList<IPackageRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(this._session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", this._organizationId, ContextRevisionPointId);
                 IList<IPackageRevision> returnRevisions = new List<IPackageRevision>();
-                foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     returnRevisions.Add(revision);
@@ -408,7 +408,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Filter out revisions of type Phantom.
             foreach (IPackageRevision revision in
-                revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 // The requested point is stamped on each result so that its own navigation
                 // properties resolve at that point rather than at a point of their own.
@@ -495,7 +495,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // GetTopmostPackage, this returns every qualifying package.
             IList<IPackageRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(_session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", _organizationId, contextRevisionPointId);
             IList<IPackageRevision> returnRevisions = new List<IPackageRevision>();
-            foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 returnRevisions.Add(revision);
@@ -541,7 +541,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // The glossary is looked up as a list of owned glossaries at the context point.
                 System.Collections.Generic.IList<GlossaryRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<GlossaryRevision>(this._session, "GlossaryRevision", "GlossaryId", "GlossaryRevisionPointId", "Owner", this._organizationId, ContextRevisionPointId);
                 IList<GlossaryRevision> returnRevisions = new List<GlossaryRevision>();
-                foreach (GlossaryRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+                foreach (GlossaryRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     revision.ContextRevisionPointId = ContextRevisionPointId;
                     returnRevisions.Add(revision);
@@ -570,7 +570,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Same glossary lookup as the Glossary property, at the requested point.
             System.Collections.Generic.IList<GlossaryRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<GlossaryRevision>(this._session, "GlossaryRevision", "GlossaryId", "GlossaryRevisionPointId", "Owner", this._organizationId, contextRevisionPointId);
             IList<GlossaryRevision> returnRevisions = new List<GlossaryRevision>();
-            foreach (GlossaryRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Phantom))
+            foreach (GlossaryRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 revision.ContextRevisionPointId = contextRevisionPointId;
                 returnRevisions.Add(revision);

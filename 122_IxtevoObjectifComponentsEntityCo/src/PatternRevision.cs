@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // The query can return revisions whose kind is Deleted, meaning the child was
                     // removed by that point. They are dropped so callers see only elements that
                     // still exist. With no matches the result is an empty collection, never null.
-                    foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         // Each returned child is stamped with this pattern's context point before
                         // it is handed out. Navigation from the child then resolves at the same
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		    // left untouched.
 		    IList<IPackageRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(_session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<IPackageRevision> retVal = new List<IPackageRevision>();
-		    foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (IPackageRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         // The children carry the requested point, not this pattern's own context
                         // point. Later navigation from them continues at the requested point.
@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // with deleted revisions excluded.
                     IList<ActivityRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<ActivityRevision> retVal = new List<ActivityRevision>();
-                    foreach (ActivityRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (ActivityRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<ActivityRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<ActivityRevision> retVal = new List<ActivityRevision>();
-		    foreach (ActivityRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (ActivityRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<DirectoryProductRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DirectoryProductRevision>(_session, "DirectoryProductRevision", "DirectoryProductId", "DirectoryProductRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<DirectoryProductRevision> retVal = new List<DirectoryProductRevision>();
-                    foreach (DirectoryProductRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (DirectoryProductRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<DirectoryProductRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DirectoryProductRevision>(_session, "DirectoryProductRevision", "DirectoryProductId", "DirectoryProductRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<DirectoryProductRevision> retVal = new List<DirectoryProductRevision>();
-		    foreach (DirectoryProductRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (DirectoryProductRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<FileProductRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FileProductRevision>(_session, "FileProductRevision", "FileProductId", "FileProductRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<FileProductRevision> retVal = new List<FileProductRevision>();
-                    foreach (FileProductRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (FileProductRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<FileProductRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FileProductRevision>(_session, "FileProductRevision", "FileProductId", "FileProductRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<FileProductRevision> retVal = new List<FileProductRevision>();
-		    foreach (FileProductRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (FileProductRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<DocumentRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentRevision>(_session, "DocumentRevision", "DocumentId", "DocumentRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<DocumentRevision> retVal = new List<DocumentRevision>();
-                    foreach (DocumentRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (DocumentRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<DocumentRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentRevision>(_session, "DocumentRevision", "DocumentId", "DocumentRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<DocumentRevision> retVal = new List<DocumentRevision>();
-		    foreach (DocumentRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (DocumentRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // ChildPatternCompositions despite the similar names.
                     IList<PatternCompositionRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternCompositionRevision>(_session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<PatternCompositionRevision> retVal = new List<PatternCompositionRevision>();
-                    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<PatternCompositionRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternCompositionRevision>(_session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<PatternCompositionRevision> retVal = new List<PatternCompositionRevision>();
-		    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<IClassRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<IClassRevision> retVal = new List<IClassRevision>();
-                    foreach (IClassRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (IClassRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<IClassRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<IClassRevision> retVal = new List<IClassRevision>();
-		    foreach (IClassRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (IClassRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<IUseCaseRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUseCaseRevision>(_session, "IUseCaseRevision", "IUseCaseId", "IUseCaseRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<IUseCaseRevision> retVal = new List<IUseCaseRevision>();
-                    foreach (IUseCaseRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (IUseCaseRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -453,7 +453,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<IUseCaseRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUseCaseRevision>(_session, "IUseCaseRevision", "IUseCaseId", "IUseCaseRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<IUseCaseRevision> retVal = new List<IUseCaseRevision>();
-		    foreach (IUseCaseRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (IUseCaseRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -503,7 +503,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // Deleted revisions are excluded.
                     IList<PatternCompositionRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternCompositionRevision>(_session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", "ClientElement", _patternId, this.ContextRevisionPointId);
                     IList<PatternCompositionRevision> retVal = new List<PatternCompositionRevision>();
-                    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -524,7 +524,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<PatternCompositionRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternCompositionRevision>(_session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", "ClientElement", _patternId, contextRevisionPointId);
 		    IList<PatternCompositionRevision> retVal = new List<PatternCompositionRevision>();
-		    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -541,7 +541,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<CustomizedViewTypeRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeRevision>(_session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<CustomizedViewTypeRevision> retVal = new List<CustomizedViewTypeRevision>();
-                    foreach (CustomizedViewTypeRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (CustomizedViewTypeRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -562,7 +562,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<CustomizedViewTypeRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<CustomizedViewTypeRevision>(_session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<CustomizedViewTypeRevision> retVal = new List<CustomizedViewTypeRevision>();
-		    foreach (CustomizedViewTypeRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (CustomizedViewTypeRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -581,7 +581,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // reverse direction of ChildPatternCompositions.
                     IList<PatternCompositionRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternCompositionRevision>(_session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", "ServerElement", _patternId, this.ContextRevisionPointId);
                     IList<PatternCompositionRevision> retVal = new List<PatternCompositionRevision>();
-                    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -602,7 +602,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<PatternCompositionRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<PatternCompositionRevision>(_session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", "ServerElement", _patternId, contextRevisionPointId);
 		    IList<PatternCompositionRevision> retVal = new List<PatternCompositionRevision>();
-		    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (PatternCompositionRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -622,7 +622,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                     // revision point appears further down.
                     IList<ElementGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ElementGroupRevision>(_session, "ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<ElementGroupRevision> retVal = new List<ElementGroupRevision>();
-                    foreach (ElementGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (ElementGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -640,7 +640,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<QueryInstanceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceRevision>(_session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<QueryInstanceRevision> retVal = new List<QueryInstanceRevision>();
-                    foreach (QueryInstanceRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (QueryInstanceRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -661,7 +661,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<QueryInstanceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceRevision>(_session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<QueryInstanceRevision> retVal = new List<QueryInstanceRevision>();
-		    foreach (QueryInstanceRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (QueryInstanceRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -678,7 +678,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<IActorRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IActorRevision>(_session, "IActorRevision", "IActorId", "IActorRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<IActorRevision> retVal = new List<IActorRevision>();
-                    foreach (IActorRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (IActorRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -699,7 +699,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<IActorRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IActorRevision>(_session, "IActorRevision", "IActorId", "IActorRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<IActorRevision> retVal = new List<IActorRevision>();
-		    foreach (IActorRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (IActorRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -720,7 +720,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		    // Counterpart of PatternElementGroups for a caller-chosen revision point.
 		    IList<ElementGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ElementGroupRevision>(_session, "ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<ElementGroupRevision> retVal = new List<ElementGroupRevision>();
-		    foreach (ElementGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (ElementGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -737,7 +737,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<ProjectGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectGroupRevision>(_session, "ProjectGroupRevision", "ProjectGroupId", "ProjectGroupRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<ProjectGroupRevision> retVal = new List<ProjectGroupRevision>();
-                    foreach (ProjectGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (ProjectGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -758,7 +758,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<ProjectGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectGroupRevision>(_session, "ProjectGroupRevision", "ProjectGroupId", "ProjectGroupRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<ProjectGroupRevision> retVal = new List<ProjectGroupRevision>();
-		    foreach (ProjectGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (ProjectGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -783,7 +783,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<ViewGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<ViewGroupRevision> retVal = new List<ViewGroupRevision>();
-                    foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -804,7 +804,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<ViewGroupRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<ViewGroupRevision> retVal = new List<ViewGroupRevision>();
-		    foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (ViewGroupRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -903,7 +903,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<HierarchicalQueryRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<HierarchicalQueryRevision>(_session, "HierarchicalQueryRevision", "HierarchicalQueryId", "HierarchicalQueryRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<HierarchicalQueryRevision> retVal = new List<HierarchicalQueryRevision>();
-                    foreach (HierarchicalQueryRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (HierarchicalQueryRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -924,7 +924,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<HierarchicalQueryRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<HierarchicalQueryRevision>(_session, "HierarchicalQueryRevision", "HierarchicalQueryId", "HierarchicalQueryRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<HierarchicalQueryRevision> retVal = new List<HierarchicalQueryRevision>();
-		    foreach (HierarchicalQueryRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (HierarchicalQueryRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -966,7 +966,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<ModelActivityRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityRevision>(_session, "ModelActivityRevision", "ModelActivityId", "ModelActivityRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<ModelActivityRevision> retVal = new List<ModelActivityRevision>();
-                    foreach (ModelActivityRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (ModelActivityRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -987,7 +987,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<ModelActivityRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ModelActivityRevision>(_session, "ModelActivityRevision", "ModelActivityId", "ModelActivityRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<ModelActivityRevision> retVal = new List<ModelActivityRevision>();
-		    foreach (ModelActivityRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (ModelActivityRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -1004,7 +1004,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<IStateMachineRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IStateMachineRevision>(_session, "IStateMachineRevision", "IStateMachineId", "IStateMachineRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<IStateMachineRevision> retVal = new List<IStateMachineRevision>();
-                    foreach (IStateMachineRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (IStateMachineRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -1025,7 +1025,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<IStateMachineRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IStateMachineRevision>(_session, "IStateMachineRevision", "IStateMachineId", "IStateMachineRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<IStateMachineRevision> retVal = new List<IStateMachineRevision>();
-		    foreach (IStateMachineRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (IStateMachineRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);
@@ -1102,7 +1102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{			
                     IList<MultiReviewRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MultiReviewRevision>(_session, "MultiReviewRevision", "MultiReviewId", "MultiReviewRevisionPointId", "Owner", _patternId, this.ContextRevisionPointId);
                     IList<MultiReviewRevision> retVal = new List<MultiReviewRevision>();
-                    foreach (MultiReviewRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                    foreach (MultiReviewRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                     {
                         revision.ContextRevisionPointId = this.ContextRevisionPointId;
                         retVal.Add(revision);
@@ -1123,7 +1123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 		    IList<MultiReviewRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MultiReviewRevision>(_session, "MultiReviewRevision", "MultiReviewId", "MultiReviewRevisionPointId", "Owner", _patternId, contextRevisionPointId);
 		    IList<MultiReviewRevision> retVal = new List<MultiReviewRevision>();
-		    foreach (MultiReviewRevision revision in revisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+		    foreach (MultiReviewRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 		    {
                         revision.ContextRevisionPointId = contextRevisionPointId;
 		                retVal.Add(revision);

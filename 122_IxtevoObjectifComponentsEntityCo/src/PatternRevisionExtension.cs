@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Revisions of kind RevisionKindUnknown are dropped after loading, so fewer may be
             // returned than the query matched.
-            var revisionsWithoutRevisionKindUnknown = revisions.Where(rev => rev.RevisionKind != RevisionKind.RevisionKindUnknown);
+            var revisionsWithoutRevisionKindUnknown = revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete);
 
             return new ReadOnlyCollection<PatternRevision>(revisionsWithoutRevisionKindUnknown.ToList());
         }

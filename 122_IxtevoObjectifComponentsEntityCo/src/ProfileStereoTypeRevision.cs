@@ -1,15 +1,9 @@
-using Ixtevo.Objectif.Common.ComponentInterfacing;
-using Ixtevo.Objectif.Components.DiagramComponent.Adapters;
-using Ixtevo.Objectif.Components.DiagramComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Storages;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Wrappers;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.ServiceLibrary;
 using NHibernate;
 using NHibernate.Linq;
 

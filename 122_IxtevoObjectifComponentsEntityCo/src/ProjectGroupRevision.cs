@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Ixtevo.Objectif.Components.AccessScopeComponent.AccessScopes;
-using Ixtevo.Objectif.Components.AuthenticationComponent.AuthenticationDomain;
-using Ixtevo.Objectif.Components.CalendarComponent.CalendarDomain;
-using Ixtevo.Objectif.Components.DiagramComponent.Layouts;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
-using Ixtevo.Objectif.Components.EnumerationValues.ElementTypeComponent;
-using Ixtevo.Objectif.Components.TransitionComponent.TransitionDomain;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using ObjectivEntity = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
@@ -180,7 +174,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Revisions whose kind is Deleted are dropped so that the list shows only links
 				// that still existed at the context point. The persistent-relationship collections
 				// in this class pass their results through without this filter.
-				foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+				foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each returned link revision is stamped with this object's context point, so
 					// that navigation from the link resolves at the same point in history as the
@@ -213,7 +207,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// point instead of using this object's own ContextRevisionPointId.
 			IList<ProjectGroupProfileRshpRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectGroupProfileRshpRevision>(_session, "ProjectGroupProfileRshpRevision", "ProjectGroupProfileRshpId", "ProjectGroupProfileRshpRevisionPointId", "Owner", _projectGroupId, contextRevisionPointId);
 			IList <ProjectGroupProfileRshpRevision> list = new List<ProjectGroupProfileRshpRevision>();
-			foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The stamp uses the context point that was passed in, not ContextRevisionPointId.
 				// Returned links therefore resolve at the point the caller asked for, even when it
@@ -236,7 +230,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// here as well.
 				IList <ProjectGroupProfileRshpRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectGroupProfileRshpRevision>(_session, "ProjectGroupProfileRshpRevision", "ProjectGroupProfileRshpId", "ProjectGroupProfileRshpRevisionPointId", "ClientElement", _projectGroupId, ContextRevisionPointId);
 				IList <ProjectGroupProfileRshpRevision> list = new List<ProjectGroupProfileRshpRevision>();
-				foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+				foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					list.Add(revision);
@@ -254,7 +248,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IList <ProjectGroupProfileRshpRevision> list = new List<ProjectGroupProfileRshpRevision>();
 			// Deleted revisions are dropped so that only links still live at the requested point
 			// are returned.
-			foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != RevisionKind.Deleted))
+			foreach(ProjectGroupProfileRshpRevision revision in revisions.Where(q=>q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// Links are stamped with the caller's context point so that later navigation from
 				// them stays at that point in history.

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.SqlClient;
-using System.Web.DomainServices;
 using NHibernate;
 using NHibernate.Linq;
 using log4net;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.Diagrams.EntityDiagram.Model;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Mapping;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions

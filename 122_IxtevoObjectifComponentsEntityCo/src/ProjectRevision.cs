@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// call does not drop them itself.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<GlossaryRevision>(_session, "GlossaryRevision", "GlossaryId", "GlossaryRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<GlossaryRevision> resultList = new List<GlossaryRevision>();
-				foreach(GlossaryRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(GlossaryRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// This runs on the revision objects loaded into the session. Within one
 					// NHibernate session the same row yields the same instance, so the last
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<GlossaryRevision>(_session, "GlossaryRevision", "GlossaryId", "GlossaryRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<GlossaryRevision> resultList = new List<GlossaryRevision>();
-			foreach(GlossaryRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(GlossaryRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// The newest revision can itself be a Deletion record. Dropping it hides elements
 				// that were deleted at or before the point, while revisions that were never
 				// deleted pass through.
-				foreach(ActivityRevision rev in query.List<ActivityRevision>().Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ActivityRevision rev in query.List<ActivityRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each result is stamped with this view's point, so navigation from the child
 					// resolves at the same moment instead of its own default.
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// empty, never null, when nothing matches.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectGroupRevision>(_session, "ProjectGroupRevision", "ProjectGroupId", "ProjectGroupRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ProjectGroupRevision> resultList = new List<ProjectGroupRevision>();
-				foreach(ProjectGroupRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ProjectGroupRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectGroupRevision>(_session, "ProjectGroupRevision", "ProjectGroupId", "ProjectGroupRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ProjectGroupRevision> resultList = new List<ProjectGroupRevision>();
-			foreach(ProjectGroupRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ProjectGroupRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// when the project had no users at the point.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectUserRevision>(_session, "ProjectUserRevision", "ProjectUserId", "ProjectUserRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ProjectUserRevision> resultList = new List<ProjectUserRevision>();
-				foreach(ProjectUserRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ProjectUserRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -368,7 +368,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectUserRevision>(_session, "ProjectUserRevision", "ProjectUserId", "ProjectUserRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ProjectUserRevision> resultList = new List<ProjectUserRevision>();
-			foreach(ProjectUserRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ProjectUserRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// hold any package revision type mapped under it.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(_session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<IPackageRevision> resultList = new List<IPackageRevision>();
-				foreach(IPackageRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(IPackageRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(_session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<IPackageRevision> resultList = new List<IPackageRevision>();
-			foreach(IPackageRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(IPackageRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -497,7 +497,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// wins, and null is returned when there is none.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailboxRevision>(_session, "MailboxRevision", "MailboxId", "MailboxRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<MailboxRevision> resultList = new List<MailboxRevision>();
-				foreach(MailboxRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(MailboxRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -513,7 +513,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<MailboxRevision>(_session, "MailboxRevision", "MailboxId", "MailboxRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<MailboxRevision> resultList = new List<MailboxRevision>();
-			foreach(MailboxRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(MailboxRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -549,7 +549,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ResourceRequestRevision>(_session, "ResourceRequestRevision", "ResourceRequestId", "ResourceRequestRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ResourceRequestRevision> resultList = new List<ResourceRequestRevision>();
-				foreach(ResourceRequestRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ResourceRequestRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -567,7 +567,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ResourceRequestRevision>(_session, "ResourceRequestRevision", "ResourceRequestId", "ResourceRequestRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ResourceRequestRevision> resultList = new List<ResourceRequestRevision>();
-			foreach(ResourceRequestRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ResourceRequestRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -585,7 +585,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// reference can appear in more than one of these lists.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectReferenceRevision>(_session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ProjectReferenceRevision> resultList = new List<ProjectReferenceRevision>();
-				foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -598,7 +598,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectReferenceRevision>(_session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ProjectReferenceRevision> resultList = new List<ProjectReferenceRevision>();
-			foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -615,7 +615,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// one points to.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectReferenceRevision>(_session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", "ClientElement", _projectId, ContextRevisionPointId);
 				IList<ProjectReferenceRevision> resultList = new List<ProjectReferenceRevision>();
-				foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -628,7 +628,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectReferenceRevision>(_session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", "ClientElement", _projectId, contextRevisionPointId);
 			IList<ProjectReferenceRevision> resultList = new List<ProjectReferenceRevision>();
-			foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -645,7 +645,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// point to this one.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectReferenceRevision>(_session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", "ServerElement", _projectId, ContextRevisionPointId);
 				IList<ProjectReferenceRevision> resultList = new List<ProjectReferenceRevision>();
-				foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -658,7 +658,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ProjectReferenceRevision>(_session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", "ServerElement", _projectId, contextRevisionPointId);
 			IList<ProjectReferenceRevision> resultList = new List<ProjectReferenceRevision>();
-			foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ProjectReferenceRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -686,7 +686,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ViewGroupRevision> resultList = new List<ViewGroupRevision>();
-				foreach(ViewGroupRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ViewGroupRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -699,7 +699,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ViewGroupRevision> resultList = new List<ViewGroupRevision>();
-			foreach(ViewGroupRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ViewGroupRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -767,7 +767,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Activities, which matches on Project and therefore also includes nested ones.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ActivityRevision> resultList = new List<ActivityRevision>();
-				foreach(ActivityRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ActivityRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -818,7 +818,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			ActivityRevision rev = revisions[0];
 			// If that first row is a Deletion record, the result is null and the remaining rows
 			// are not examined.
-			if(rev.RevisionKind == RevisionKind.Deletion) return null;
+			if(rev.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete) return null;
 			// The caller's point is written onto the returned revision so that later navigation
 			// from it uses the same moment.
 			rev.ContextRevisionPointId = contextRevisionPointId;
@@ -839,7 +839,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// direction and finds a value stream that holds this project.
 				var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ValueStreamRevision>(_session, "ValueStreamRevision", "ValueStreamId", "ValueStreamRevisionPointId", "Owner", _projectId, ContextRevisionPointId);
 				IList<ValueStreamRevision> resultList = new List<ValueStreamRevision>();
-				foreach(ValueStreamRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+				foreach(ValueStreamRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					rev.ContextRevisionPointId = ContextRevisionPointId;
 					resultList.Add(rev);
@@ -852,7 +852,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ValueStreamRevision>(_session, "ValueStreamRevision", "ValueStreamId", "ValueStreamRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ValueStreamRevision> resultList = new List<ValueStreamRevision>();
-			foreach(ValueStreamRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ValueStreamRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);
@@ -977,7 +977,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ActivityRevision>(_session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", "Owner", _projectId, contextRevisionPointId);
 			IList<ActivityRevision> resultList = new List<ActivityRevision>();
-			foreach(ActivityRevision rev in revisions.Where(q => q.RevisionKind != RevisionKind.Deletion))
+			foreach(ActivityRevision rev in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				rev.ContextRevisionPointId = contextRevisionPointId;
 				resultList.Add(rev);

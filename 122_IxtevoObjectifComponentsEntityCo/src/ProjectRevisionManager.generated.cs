@@ -5,15 +5,12 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
-using System.Web.DomainServices;
 using NHibernate;
 using NHibernate.Linq;
 using log4net;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.Diagrams.EntityDiagram.Model;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Mapping;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
@@ -159,7 +156,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Revisions whose kind is NotModified are dropped in memory after the full list loads,
             // so the query still reads them from the database. Order is kept. If nothing matches,
             // an empty collection is returned, never null.
-            IEnumerable<ProjectRevision> revisions = query.List<ProjectRevision>().Where(rev => rev.RevisionKind != RevisionKind.NotModified);
+            IEnumerable<ProjectRevision> revisions = query.List<ProjectRevision>().Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete);
 
             // ToList materialises the filtered sequence before wrapping it, so the returned
             // collection does not re-run the filter.

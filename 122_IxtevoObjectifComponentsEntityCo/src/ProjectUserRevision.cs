@@ -6,7 +6,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.ComplexTypes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
@@ -312,7 +311,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		public virtual ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ProjectUserProfileRshpRevision> ChildProjectUserProfileRshps
 		{
 			// This is the pattern shared by all mapping-based collections. It takes the raw
-			// revisions for this owner, drops those marked RevisionKind.Removed, and stamps each
+			// revisions for this owner, drops those marked global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete, and stamps each
 			// kept item with the revision point used for the query.
 			get
 			{
@@ -324,7 +323,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Removed revisions are dropped, so an element deleted at or before the revision
 				// point does not appear. If every row is removed, or none exist, the result is an
 				// empty collection and never null.
-				foreach(var item in dbList.Where( p =>(p.RevisionKind != RevisionKind.Removed)))
+				foreach(var item in dbList.Where( p =>(p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 				{
 					// Stamping the context point on each item makes later navigation from that
 					// item resolve at the same revision as this snapshot. Without it, the item
@@ -353,7 +352,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// snapshot's.
 			var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ProjectUserProfileRshpRevision>(_session, "ProjectUserProfileRshpRevision", "ProjectUserProfileRshpId", "ProjectUserProfileRshpRevisionPointId", "Owner", _projectUserId, contextRevisionPointId);
 			IList<ProjectUserProfileRshpRevision> cachedList = new List<ProjectUserProfileRshpRevision>();
-			foreach(var item in dbList.Where( p => (p.RevisionKind != RevisionKind.Removed)))
+			foreach(var item in dbList.Where( p => (p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 			{
 				// Each item is stamped with the parameter, not this snapshot's
 				// ContextRevisionPointId. This is the only difference from the property form
@@ -379,7 +378,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ReviewCommentRshipRevision>(_session, "ReviewCommentRshipRevision", "ReviewCommentRshipId", "ReviewCommentRshipRevisionPointId", "ServerElement", _projectUserId, ContextRevisionPointId);
 				
 				IList<ReviewCommentRshipRevision> cachedList = new List<ReviewCommentRshipRevision>();
-				foreach(var item in dbList.Where( p =>(p.RevisionKind != RevisionKind.Removed)))
+				foreach(var item in dbList.Where( p =>(p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					cachedList.Add(item);
@@ -405,7 +404,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ProjectUserProfileRshpRevision>(_session, "ProjectUserProfileRshpRevision", "ProjectUserProfileRshpId", "ProjectUserProfileRshpRevisionPointId", "ClientElement", _projectUserId, ContextRevisionPointId);
 				
 				IList<ProjectUserProfileRshpRevision> cachedList = new List<ProjectUserProfileRshpRevision>();
-				foreach(var item in dbList.Where( p =>(p.RevisionKind != RevisionKind.Removed)))
+				foreach(var item in dbList.Where( p =>(p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					cachedList.Add(item);
@@ -427,7 +426,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// both the query and the stamp on each item.
 			var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ReviewCommentRshipRevision>(_session, "ReviewCommentRshipRevision", "ReviewCommentRshipId", "ReviewCommentRshipRevisionPointId", "ServerElement", _projectUserId, contextRevisionPointId);
 			IList<ReviewCommentRshipRevision> cachedList = new List<ReviewCommentRshipRevision>();
-			foreach(var item in dbList.Where( p => (p.RevisionKind != RevisionKind.Removed)))
+			foreach(var item in dbList.Where( p => (p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				cachedList.Add(item);
@@ -447,7 +446,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// filtered out in the same way.
 			var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ProjectUserProfileRshpRevision>(_session, "ProjectUserProfileRshpRevision", "ProjectUserProfileRshpId", "ProjectUserProfileRshpRevisionPointId", "ClientElement", _projectUserId, contextRevisionPointId);
 			IList<ProjectUserProfileRshpRevision> cachedList = new List<ProjectUserProfileRshpRevision>();
-			foreach(var item in dbList.Where( p => (p.RevisionKind != RevisionKind.Removed)))
+			foreach(var item in dbList.Where( p => (p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				cachedList.Add(item);
@@ -532,7 +531,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ViewGroupRevision> cachedList = new List<ViewGroupRevision>();
 				// Removed view groups are excluded, and the kept ones are bound to this snapshot's
 				// revision point.
-				foreach(var item in dbList.Where( p =>(p.RevisionKind != RevisionKind.Removed)))
+				foreach(var item in dbList.Where( p =>(p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					cachedList.Add(item);
@@ -567,7 +566,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// Caller-chosen revision point, used for both the query and the stamp on each item.
 			var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _projectUserId, contextRevisionPointId);
 			IList<ViewGroupRevision> cachedList = new List<ViewGroupRevision>();
-			foreach(var item in dbList.Where( p => (p.RevisionKind != RevisionKind.Removed)))
+			foreach(var item in dbList.Where( p => (p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				cachedList.Add(item);
@@ -820,7 +819,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<MultiReviewCommentRevision> cachedList = new List<MultiReviewCommentRevision>();
 				// Removed comments are skipped, and the kept ones are bound to this snapshot's
 				// revision point.
-				foreach(var item in dbList.Where( p =>(p.RevisionKind != RevisionKind.Removed)))
+				foreach(var item in dbList.Where( p =>(p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 				{
 					item.ContextRevisionPointId = ContextRevisionPointId;
 					cachedList.Add(item);
@@ -856,7 +855,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// comment.
 			var dbList= RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.MultiReviewCommentRevision>(_session, "MultiReviewCommentRevision", "MultiReviewCommentId", "MultiReviewCommentRevisionPointId", "ServerElement", _projectUserId, contextRevisionPointId);
 			IList<MultiReviewCommentRevision> cachedList = new List<MultiReviewCommentRevision>();
-			foreach(var item in dbList.Where( p => (p.RevisionKind != RevisionKind.Removed)))
+			foreach(var item in dbList.Where( p => (p.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				cachedList.Add(item);

@@ -7,12 +7,10 @@ using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.NHibernateRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using NHibernate;
 using NHibernate.Linq;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Exceptions;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
     /// <summary>
@@ -88,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Revisions whose RevisionKind is Deleted are dropped, so an element deleted at or
                 // before the context point does not appear. An empty result gives an empty
                 // read-only collection, never null.
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // The child is stamped with this instance's context revision point so that its
                     // own navigation properties resolve at the same point in history as the
@@ -115,7 +113,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<QueryInstanceRevision> result = new List<QueryInstanceRevision>();
                 // Each surviving item is stamped before the count check, so the returned detail
                 // instance already carries the context revision point.
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     result.Add(item);
@@ -155,7 +153,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Filter out eventual Deleted Elements
                 var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceReferenceRevision>(_session, "QueryInstanceReferenceRevision", "QueryInstanceReferenceId", "QueryInstanceReferenceRevisionPointId", "ServerElement", _queryInstanceId, ContextRevisionPointId);
                 IList<QueryInstanceReferenceRevision> result = new List<QueryInstanceReferenceRevision>();
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     result.Add(item);
@@ -173,7 +171,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Filter out eventual Deleted Elements
                 var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateReferenceRevision>(_session, "DocumentTemplateReferenceRevision", "DocumentTemplateReferenceId", "DocumentTemplateReferenceRevisionPointId", "ServerElement", _queryInstanceId, ContextRevisionPointId);
                 IList<DocumentTemplateReferenceRevision> result = new List<DocumentTemplateReferenceRevision>();
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     result.Add(item);
@@ -191,7 +189,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Filter out eventual Deleted Elements
                 var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentReferenceRevision>(_session, "DocumentReferenceRevision", "DocumentReferenceId", "DocumentReferenceRevisionPointId", "ServerElement", _queryInstanceId, ContextRevisionPointId);
                 IList<DocumentReferenceRevision> result = new List<DocumentReferenceRevision>();
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     result.Add(item);
@@ -223,7 +221,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Filter out eventual Deleted Elements
             var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryPropertyRevision>(_session, "QueryPropertyRevision", "QueryPropertyId", "QueryPropertyRevisionPointId", "Owner", _queryInstanceId, contextRevisionPointId);
             IList<QueryPropertyRevision> result = new List<QueryPropertyRevision>();
-            foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(item);
@@ -244,7 +242,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                         "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", "Owner", _queryInstanceId,
                         contextRevisionPointId);
                 IList<QueryInstanceRevision> result = new List<QueryInstanceRevision>();
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // This stamps the caller's revision point, not this instance's
                     // ContextRevisionPointId. Children returned here therefore navigate at the
@@ -278,7 +276,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryInstanceReferenceRevision>(_session, "QueryInstanceReferenceRevision", "QueryInstanceReferenceId", "QueryInstanceReferenceRevisionPointId", "ServerElement", _queryInstanceId, contextRevisionPointId);
             IList<QueryInstanceReferenceRevision> result = new List<QueryInstanceReferenceRevision>();
-            foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(item);
@@ -291,7 +289,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentTemplateReferenceRevision>(_session, "DocumentTemplateReferenceRevision", "DocumentTemplateReferenceId", "DocumentTemplateReferenceRevisionPointId", "ServerElement", _queryInstanceId, contextRevisionPointId);
             IList<DocumentTemplateReferenceRevision> result = new List<DocumentTemplateReferenceRevision>();
-            foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(item);
@@ -304,7 +302,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<DocumentReferenceRevision>(_session, "DocumentReferenceRevision", "DocumentReferenceId", "DocumentReferenceRevisionPointId", "ServerElement", _queryInstanceId, contextRevisionPointId);
             IList<DocumentReferenceRevision> result = new List<DocumentReferenceRevision>();
-            foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(item);
@@ -342,7 +340,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // Filter out eventual Deleted Elements
                 var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision", "FormReferenceId", "FormReferenceRevisionPointId", "ServerElement", _queryInstanceId, ContextRevisionPointId);
                 IList<FormReferenceRevision> result = new List<FormReferenceRevision>();
-                foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+                foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = ContextRevisionPointId;
                     result.Add(item);
@@ -370,7 +368,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Filter out eventual Deleted Elements
             var tmp = RevisionQueryService.GetOwnerMappingRelationshipRevisions<FormReferenceRevision>(_session, "FormReferenceRevision", "FormReferenceId", "FormReferenceRevisionPointId", "ServerElement", _queryInstanceId, contextRevisionPointId);
             IList<FormReferenceRevision> result = new List<FormReferenceRevision>();
-            foreach (var item in tmp.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (var item in tmp.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 item.ContextRevisionPointId = contextRevisionPointId;
                 result.Add(item);

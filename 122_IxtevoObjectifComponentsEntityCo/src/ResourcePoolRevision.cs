@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 				// Revisions marked Deleted are still returned by the query and are dropped here,
 				// so users removed from the pool do not appear.
-				foreach (ResourcePoolUserRevision mappingRelationship in mappingRelationshipList.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (ResourcePoolUserRevision mappingRelationship in mappingRelationshipList.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each member is moved onto this pool's context point so its own lazy lookups
 					// (user, calendars) resolve at the same revision. This changes the shared
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IList<ResourcePoolUserRevision> result = new List<ResourcePoolUserRevision>();
 
 			// Deleted rows are filtered the same way as in ResourcePoolUsers.
-			foreach (ResourcePoolUserRevision mappingRelationship in mappingRelationshipList.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (ResourcePoolUserRevision mappingRelationship in mappingRelationshipList.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The caller's point is written onto each returned member, so later lookups on
 				// that member use that point rather than this pool's.

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewAttachmentRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewAttachmentRevision> GetDeletedEntities(this ReviewAttachment entity, RiaSession session, Guid systemUuid)
 		{
 			// Only session is checked; entity is never dereferenced on this path.
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewAttachmentRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewAttachmentRevision> GetDeletedEntities(this ReviewAttachment entity, ISession session, Guid systemUuid)
 		{
 			// Delegates without a null check on session.
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewAttachmentRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewAttachmentRevision> GetDeletedEntities(this ReviewAttachment entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
 		{
 			// Checked before GetNHibernateSession is called on it.
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewAttachmentRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewAttachmentRevision> GetDeletedEntities(this ReviewAttachment entity, ISession session, long startRevisionPointId, Guid systemUuid)
 		{
 			// The entity is not passed on; results depend only on the table, point column, start

@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<ReviewAttachmentRevision> childReviewAttachments = new List<ReviewAttachmentRevision>();
                 // Rows marked Removed are dropped, so an attachment deleted by the context point
                 // does not appear; an empty result gives an empty collection, not null.
-                foreach (var childReviewAttachment in ownerChildReviewAttachments.Where(q => q.RevisionKind != RevisionKind.Removed))
+                foreach (var childReviewAttachment in ownerChildReviewAttachments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Each child is stamped with this review's context point so that following its
                     // own relations stays at the same moment in history. Doing it before Add means
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var ownerChildReviewAttachments = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewAttachmentRevision>(
                                                                            _session, "ReviewAttachmentRevision", "ReviewAttachmentId", "ReviewAttachmentRevisionPointId", "Owner", _reviewId, contextRevisionPointId);
             IList<ReviewAttachmentRevision> childReviewAttachments = new List<ReviewAttachmentRevision>();
-            foreach (var childReviewAttachment in ownerChildReviewAttachments.Where(q => q.RevisionKind != RevisionKind.Removed))
+            foreach (var childReviewAttachment in ownerChildReviewAttachments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 childReviewAttachment.ContextRevisionPointId = contextRevisionPointId;
                 childReviewAttachments.Add(childReviewAttachment);
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<ReviewCommentRshipRevision> childReviewComments = new List<ReviewCommentRshipRevision>();
                 // Removed revisions are skipped so only comments live at the context point are
                 // returned.
-                foreach (var childReviewComment in ownerChildReviewComments.Where(q => q.RevisionKind != RevisionKind.Removed))
+                foreach (var childReviewComment in ownerChildReviewComments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     childReviewComment.ContextRevisionPointId = ContextRevisionPointId;
                     childReviewComments.Add(childReviewComment);
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var ownerChildReviewComments = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewCommentRshipRevision>(
                                                                            _session, "ReviewCommentRshipRevision", "ReviewCommentRshipId", "ReviewCommentRshipRevisionPointId", "Owner", _reviewId, contextRevisionPointId);
             IList<ReviewCommentRshipRevision> childReviewComments = new List<ReviewCommentRshipRevision>();
-            foreach (var childReviewComment in ownerChildReviewComments.Where(q => q.RevisionKind != RevisionKind.Removed))
+            foreach (var childReviewComment in ownerChildReviewComments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 childReviewComment.ContextRevisionPointId = contextRevisionPointId;
                 childReviewComments.Add(childReviewComment);
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                                                                                _session, "ReviewAttachmentRevision", "ReviewAttachmentId", "ReviewAttachmentRevisionPointId", "ClientElement", _reviewId, ContextRevisionPointId);
                 IList<ReviewAttachmentRevision> reviewAttachments = new List<ReviewAttachmentRevision>();
                 // Removed revisions are filtered the same way as for owned children.
-                foreach (var reviewAttachment in clientElementReviewAttachments.Where(q => q.RevisionKind != RevisionKind.Removed))
+                foreach (var reviewAttachment in clientElementReviewAttachments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     reviewAttachment.ContextRevisionPointId = ContextRevisionPointId;
                     reviewAttachments.Add(reviewAttachment);
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var clientElementReviewAttachments = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewAttachmentRevision>(
                                                                            _session, "ReviewAttachmentRevision", "ReviewAttachmentId", "ReviewAttachmentRevisionPointId", "ClientElement", _reviewId, contextRevisionPointId);
             IList<ReviewAttachmentRevision> reviewAttachments = new List<ReviewAttachmentRevision>();
-            foreach (var reviewAttachment in clientElementReviewAttachments.Where(q => q.RevisionKind != RevisionKind.Removed))
+            foreach (var reviewAttachment in clientElementReviewAttachments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 reviewAttachment.ContextRevisionPointId = contextRevisionPointId;
                 reviewAttachments.Add(reviewAttachment);
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 var clientElementReviewComments = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewCommentRshipRevision>(
                                                                                _session, "ReviewCommentRshipRevision", "ReviewCommentRshipId", "ReviewCommentRshipRevisionPointId", "ClientElement", _reviewId, ContextRevisionPointId);
                 IList<ReviewCommentRshipRevision> reviewComments = new List<ReviewCommentRshipRevision>();
-                foreach (var reviewComment in clientElementReviewComments.Where(q => q.RevisionKind != RevisionKind.Removed))
+                foreach (var reviewComment in clientElementReviewComments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     reviewComment.ContextRevisionPointId = ContextRevisionPointId;
                     reviewComments.Add(reviewComment);
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var clientElementReviewComments = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ReviewCommentRshipRevision>(
                                                                            _session, "ReviewCommentRshipRevision", "ReviewCommentRshipId", "ReviewCommentRshipRevisionPointId", "ClientElement", _reviewId, contextRevisionPointId);
             IList<ReviewCommentRshipRevision> reviewComments = new List<ReviewCommentRshipRevision>();
-            foreach (var reviewComment in clientElementReviewComments.Where(q => q.RevisionKind != RevisionKind.Removed))
+            foreach (var reviewComment in clientElementReviewComments.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 reviewComment.ContextRevisionPointId = contextRevisionPointId;
                 reviewComments.Add(reviewComment);

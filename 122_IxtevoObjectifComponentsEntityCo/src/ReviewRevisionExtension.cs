@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewRevision> GetDeletedEntities(this Review entity, RiaSession session, Guid systemUuid)
 		{
 			// Zero is passed on as the start revision point, so the query starts from the earliest
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewRevision> GetDeletedEntities(this Review entity, ISession session, Guid systemUuid)
 		{
 			// Unlike the RiaSession overload, no null check is made on session before delegating.
@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewRevision> GetDeletedEntities(this Review entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
 		{
 			// Checked before GetNHibernateSession is called on it.
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// Sorted <see cref="ReviewRevision"/> collection by revision time.
 		/// <b>If there isn't any entities to fetch, this method returns empty collection.</b>
 		/// </returns>
-		/// <see cref="RevisionKind.Delete"/>
+		/// <see cref="global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete"/>
 		public static IEnumerable<ReviewRevision> GetDeletedEntities(this Review entity, ISession session, long startRevisionPointId, Guid systemUuid)
 		{
 			// The entity is not passed to the service; only the revision table, point column,
@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// Delete revisions are dropped after fetching, so a range holding only a delete yields
 			// an empty collection.
-			var notDeletedRevisions = fetchedRevisions.Where(rev => rev.RevisionKind != RevisionKind.Delete).ToList();
+			var notDeletedRevisions = fetchedRevisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
 
 			return new ReadOnlyCollection<ReviewRevision>(notDeletedRevisions);
 		}

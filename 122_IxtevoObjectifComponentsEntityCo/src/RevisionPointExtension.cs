@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			var revision = revisions[0];
 			// A user whose latest revision at that point is a deletion counts as absent.
-			if (revision.RevisionKind == RevisionKind.Deleted)
+			if (revision.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)
 			{
 				return null;
 			}

@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 	using System.Collections.ObjectModel;
 	using System.Linq;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Microsoft.ServiceModel.DomainServices.Server;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
 	
@@ -67,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<IUninterpretedTextFieldRevision> copies = new List<IUninterpretedTextFieldRevision>();
 				// Deleted text blocks are dropped so that only live children are returned; the
 				// list may be empty.
-				foreach (IUninterpretedTextFieldRevision item in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (IUninterpretedTextFieldRevision item in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Stamping keeps each child's parent lookups at this snapshot's point in time.
 					item.ContextRevisionPointId = this.ContextRevisionPointId;
@@ -99,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			var all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IUninterpretedTextFieldRevision>(this._session, "IUninterpretedTextFieldRevision", "IUninterpretedTextFieldId", "IUninterpretedTextFieldRevisionPointId", "Owner", this._sourceFileId, contextRevisionPointId);
 			IList<IUninterpretedTextFieldRevision> copies = new List<IUninterpretedTextFieldRevision>();
-			foreach (IUninterpretedTextFieldRevision item in all.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (IUninterpretedTextFieldRevision item in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				item.ContextRevisionPointId = contextRevisionPointId;
 				copies.Add(item);

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 .List<SourceFileRevision>();
             // Revisions of kind None are dropped after loading, in memory, so the database still
             // returns them; an empty result gives an empty collection, not null.
-            return new ReadOnlyCollection<SourceFileRevision>(revisions.Where(rev => rev.RevisionKind != RevisionKind.None).ToList());
+            return new ReadOnlyCollection<SourceFileRevision>(revisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

@@ -1,11 +1,7 @@
 using NHibernate;
-using Ixtevo.RiaFramework.Commands;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.Communication;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.RiaEntityAttributes;
-using RiaFramework.Commands.RiaFramework.Commands;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // Revisions marked Deleted are dropped, so a step deleted at or before the context
                 // point does not appear. If every step is deleted, the result is an empty
                 // collection, not null.
-                foreach (var item in items.Where(q => q.RevisionKind != Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Deleted))
+                foreach (var item in items.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Each child is stamped with this flow's context point. Its own lazy lookups
                     // then resolve at the same point in history as the parent, not at the child's
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // the relationship nests flows inside flows. Deleted revisions are filtered out
                 // and the context point is passed down, as with UseCaseFlowSteps.
                 System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRevision> itemCollection = new System.Collections.Generic.List<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRevision>();
-                foreach (var item in items.Where(q => q.RevisionKind != Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Deleted))
+                foreach (var item in items.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = this.ContextRevisionPointId;
                     itemCollection.Add(item);
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // Collect the revisions.
             System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRevision> items = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRevision>(_session, "UseCaseFlowRevision", "UseCaseFlowId", "UseCaseFlowRevisionPointId", "Owner", _useCaseFlowId, contextRevisionPointId);
             System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRevision> itemCollection = new System.Collections.Generic.List<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRevision>();
-            foreach (var item in items.Where(q => q.RevisionKind != Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Deleted))
+            foreach (var item in items.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Children get the caller's point, not this object's ContextRevisionPointId.
                     // After the call they resolve their own links at that point.
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // Collect the revisions.
             System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowStepRevision> items = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowStepRevision>(_session, "UseCaseFlowStepRevision", "UseCaseFlowStepId", "UseCaseFlowStepRevisionPointId", "Owner", _useCaseFlowId, contextRevisionPointId);
             System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowStepRevision> itemCollection = new System.Collections.Generic.List<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowStepRevision>();
-            foreach (var item in items.Where(q => q.RevisionKind != Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Deleted))
+            foreach (var item in items.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Stamps the caller's point onto each step, overwriting any context those step
                     // objects had.
@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // Relationships are matched on the "ServerElement" column, not "Owner" as the other
             // collections here are. This collection is exposed under the Clients subset.
             System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRshpRevision> itemCollection = new System.Collections.Generic.List<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRshpRevision>();
-            foreach (var item in items.Where(q => q.RevisionKind != Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Deleted))
+            foreach (var item in items.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     item.ContextRevisionPointId = contextRevisionPointId;
                     itemCollection.Add(item);
@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // Collect the revisions.
                 System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRshpRevision> items = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerMappingRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRshpRevision>(_session, "UseCaseFlowRshpRevision", "UseCaseFlowRshpId", "UseCaseFlowRshpRevisionPointId", "ServerElement", _useCaseFlowId, this.ContextRevisionPointId);
                 System.Collections.Generic.IList<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRshpRevision> itemCollection = new System.Collections.Generic.List<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.UseCaseFlowRshpRevision>();
-                foreach (var item in items.Where(q => q.RevisionKind != Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Deleted))
+                foreach (var item in items.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     // Stamps the current context on each relationship so that its own lookups stay
                     // at this flow's point in history.

@@ -1,14 +1,10 @@
 using NHibernate;
 using System.Linq;
 using System.Collections.Generic;
-using Ixtevo.RiaFramework.Commands;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.Communication;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.RiaEntityAttributes;
-using RiaFramework.Commands.RiaFramework.Commands;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
@@ -50,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
                 // Links whose revision at that point is a Delete are left out. Each kept link gets
                 // this context point, so navigating from it reads the same moment in history.
-                foreach (UseCaseFlowRshpRevision ucfr in childUseCaseFlowRshps.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (UseCaseFlowRshpRevision ucfr in childUseCaseFlowRshps.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     ucfr.ContextRevisionPointId = ContextRevisionPointId;
                     useCaseFlowRshps.Add(ucfr);
@@ -78,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
                 IList<UseCaseFlowRshpRevision> useCaseFlowRshps = new List<UseCaseFlowRshpRevision>();
 
-                foreach (UseCaseFlowRshpRevision dr in dependants.Where(q => q.RevisionKind != RevisionKind.Delete))
+                foreach (UseCaseFlowRshpRevision dr in dependants.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     dr.ContextRevisionPointId = ContextRevisionPointId;
                     useCaseFlowRshps.Add(dr);
@@ -95,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             IList<UseCaseFlowRshpRevision> useCaseFlowRshps = new List<UseCaseFlowRshpRevision>();
 
-            foreach (UseCaseFlowRshpRevision ucfr in childUseCaseFlowRshps.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (UseCaseFlowRshpRevision ucfr in childUseCaseFlowRshps.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 ucfr.ContextRevisionPointId = contextRevisionPointId;
                 useCaseFlowRshps.Add(ucfr);
@@ -111,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             IList<UseCaseFlowRshpRevision> useCaseFlowRshps = new List<UseCaseFlowRshpRevision>();
 
-            foreach (UseCaseFlowRshpRevision dr in dependants.Where(q => q.RevisionKind != RevisionKind.Delete))
+            foreach (UseCaseFlowRshpRevision dr in dependants.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 dr.ContextRevisionPointId = contextRevisionPointId;
                 useCaseFlowRshps.Add(dr);

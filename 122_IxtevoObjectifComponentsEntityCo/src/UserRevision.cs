@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // context point is left out, even though the owner mapping query still returns its
             // revision. Removing this filter would make deleted view groups appear as owned
             // elements.
-            foreach (ViewGroupRevision t in minResult.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (ViewGroupRevision t in minResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                // Each returned revision is re-stamped with this snapshot's context point, so any
                // relationship the caller walks from it resolves at the same revision point as this
@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
           // Same deletion filter as the ViewGroups property. The only difference is that the
           // context point comes from the argument, not from this instance.
-          foreach (ViewGroupRevision t in minResult.Where(q => q.RevisionKind != RevisionKind.Deleted))
+          foreach (ViewGroupRevision t in minResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
           {
               // Re-stamped with the requested point, not this instance's own context point, so
               // traversal from these view groups follows the argument.
@@ -552,7 +552,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Child profile relationships deleted as of the context point are excluded, as for
             // view groups. This list is found through the "Owner" mapping, unlike
             // UserProfileRshps, which matches on "ClientElement".
-            foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                // The context point is propagated so that later lookups from each relationship stay
                // at this user's revision point.
@@ -597,7 +597,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
           // Deleted relationships are dropped and the survivors are re-stamped with the requested
           // point, as in ChildUserProfileRshps.
-          foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != RevisionKind.Deleted))
+          foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
           {
               t.ContextRevisionPointId = contextRevisionPointId;
 
@@ -655,7 +655,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Deleted revisions are excluded before the context point is stamped, so only live
             // relationships carry this user's context point.
-            foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != RevisionKind.Deleted))
+            foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                t.ContextRevisionPointId = ContextRevisionPointId;
 
@@ -694,7 +694,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
           // Same filter and re-stamping as UserProfileRshps, but at the given point. The instances
           // are changed in place.
-          foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != RevisionKind.Deleted))
+          foreach (UserProfileRshpRevision t in minResult.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
           {
               t.ContextRevisionPointId = contextRevisionPointId;
 

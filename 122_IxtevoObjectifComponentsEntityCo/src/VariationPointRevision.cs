@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<VariationRevision> filteredList = new List<VariationRevision>();
                 // Items whose revision kind is DELETED are dropped, so a variation removed at the
                 // snapshot does not appear as a child.
-                foreach (VariationRevision variationRevision in allRevisions.Where(q => q.RevisionKind != IxtevoManagedEntityRevisionKind.DELETED)) {
+                foreach (VariationRevision variationRevision in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     // Each child gets the same context point, so navigating further from it stays
                     // at the same snapshot.
                     variationRevision.ContextRevisionPointId = ContextRevisionPointId;
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<VariationRevision> allRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationRevision>(_session, "VariationRevision", "VariationId", "VariationRevisionPointId", "Owner", _variationPointId, contextRevisionPointId);
             IList<VariationRevision> filteredList = new List<VariationRevision>();
-            foreach (VariationRevision variationRevision in allRevisions.Where(q => q.RevisionKind != IxtevoManagedEntityRevisionKind.DELETED)) {
+            foreach (VariationRevision variationRevision in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 variationRevision.ContextRevisionPointId = contextRevisionPointId;
                 filteredList.Add(variationRevision);
             }

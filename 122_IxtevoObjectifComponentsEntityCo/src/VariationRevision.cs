@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<VariationAssetRevision> filteredList = new List<VariationAssetRevision>();
                 // DELETED relationships are excluded, and each kept item inherits this snapshot's
                 // context point so further navigation stays consistent.
-                foreach (VariationAssetRevision variationAssetRevision in allRevisions.Where(q => q.RevisionKind != IxtevoManagedEntityRevisionKind.DELETED)) {
+                foreach (VariationAssetRevision variationAssetRevision in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     variationAssetRevision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredList.Add(variationAssetRevision);
                 }
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<VariationAssetRevision> allRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationAssetRevision>(_session, "VariationAssetRevision", "VariationAssetId", "VariationAssetRevisionPointId", "ServerElement", _variationId, contextRevisionPointId);
             IList<VariationAssetRevision> filteredList = new List<VariationAssetRevision>();
-            foreach (VariationAssetRevision variationAssetRevision in allRevisions.Where(q => q.RevisionKind != IxtevoManagedEntityRevisionKind.DELETED)) {
+            foreach (VariationAssetRevision variationAssetRevision in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 variationAssetRevision.ContextRevisionPointId = contextRevisionPointId;
                 filteredList.Add(variationAssetRevision);
             }
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<VariationConfigurationRevision> filteredList = new List<VariationConfigurationRevision>();
                 // Entries marked DELETED are skipped. The rest are stamped with the context point
                 // before being returned read-only.
-                foreach (VariationConfigurationRevision variationConfigurationRevision in allRevisions.Where(q => q.RevisionKind != IxtevoManagedEntityRevisionKind.DELETED)) {
+                foreach (VariationConfigurationRevision variationConfigurationRevision in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                     variationConfigurationRevision.ContextRevisionPointId = ContextRevisionPointId;
                     filteredList.Add(variationConfigurationRevision);
                 }
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<VariationConfigurationRevision> allRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<VariationConfigurationRevision>(_session, "VariationConfigurationRevision", "VariationConfigurationId", "VariationConfigurationRevisionPointId", "ServerElement", _variationId, contextRevisionPointId);
             IList<VariationConfigurationRevision> filteredList = new List<VariationConfigurationRevision>();
-            foreach (VariationConfigurationRevision variationConfigurationRevision in allRevisions.Where(q => q.RevisionKind != IxtevoManagedEntityRevisionKind.DELETED)) {
+            foreach (VariationConfigurationRevision variationConfigurationRevision in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 variationConfigurationRevision.ContextRevisionPointId = contextRevisionPointId;
                 filteredList.Add(variationConfigurationRevision);
             }

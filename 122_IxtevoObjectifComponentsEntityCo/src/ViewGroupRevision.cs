@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ViewGroupRevision> filteredRevisions = new List<ViewGroupRevision>();
 				// Deleted child revisions are dropped, so a child removed before the context point
 				// does not appear, and an empty list means no live children at that point.
-				foreach (var rev in allRevisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+				foreach (var rev in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each child inherits the parent's context point, so navigating further from
 					// it stays at the same moment in history.
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			IList<ViewGroupRevision> allRevisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ViewGroupRevision>(_session, "ViewGroupRevision", "ViewGroupId", "ViewGroupRevisionPointId", "Owner", _viewGroupId, contextRevisionPointId);
 
 			IList<ViewGroupRevision> filteredRevisions = new List<ViewGroupRevision>();
-			foreach (var rev in allRevisions.Where(q => q.RevisionKind != RevisionKind.Deleted))
+			foreach (var rev in allRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The explicit point is stamped onto each child, overwriting whatever context the
 				// loaded revision carried.

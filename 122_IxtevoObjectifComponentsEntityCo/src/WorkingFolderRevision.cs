@@ -5,8 +5,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;
     using System.Diagnostics.CodeAnalysis;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
-    using Ixtevo.RiaFramework.RiaServices.Data;
-    using Ixtevo.RiaFramework.RiaServices.EntityRevision;
 
     /// <summary>
     /// Snapshot of a WorkingFolder link. ClientElement refers to a directory or file, and

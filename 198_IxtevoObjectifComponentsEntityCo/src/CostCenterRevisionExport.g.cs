@@ -9,14 +9,6 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using System.Xml.Serialization;
-using Ixtevo.Objectif.Components.XmiExportImport;
-using Ixtevo.Model;
-using EntityRevisionPoint.EntityRevisionComponent.EntityRevision;
-using Ixtevo.Ria.EntityComponent.EntityEnums;
-using Ixtevo.Ria.EntityComponent.EntityRevisionExtensions;
-using Ixtevo.Ria.EntityComponent.EntityRevisions;
-using RiaDiagramEnums.Base.Planboard;
-using Ixtevo.Diagram.Base.Planboard;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

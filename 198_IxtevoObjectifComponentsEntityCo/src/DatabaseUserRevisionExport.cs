@@ -3,8 +3,6 @@ using System.Xml;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Utils;
-using Ixtevo.Objectif.Components.EnumsComponent.RiaDiagramEnums;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {
 	/// <summary>

@@ -1,10 +1,7 @@
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityForms;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.EntityValidations;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.DateTimeUtilities;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

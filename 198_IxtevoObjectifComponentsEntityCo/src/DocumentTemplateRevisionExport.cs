@@ -1,9 +1,7 @@
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.EntityExports;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaServices.RiaModelManager;
 using System.IO;
 using System.Xml;
 

@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using EntityRevisionExtensions=Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions.EntityRevisionExtensions;
 // ReSharper restore CheckNamespace
 // ReSharper restore RedundantNameQualifier
 // </auto-generated>

@@ -1,10 +1,7 @@
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {
-    using Ixtevo.EntityFramework.Contracts;
-    using Ixtevo.Interfaces;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-    using Ixtevo.RiaFramework.Entity;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using System.Xml;
 

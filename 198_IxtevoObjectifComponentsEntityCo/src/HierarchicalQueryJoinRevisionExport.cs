@@ -3,11 +3,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Ixtevo.EntityFramework.Contracts;
-    using Ixtevo.Interfaces;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-    using Ixtevo.RiaFramework.Entity;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using System.Xml;
 

@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.PersistableEnumComponent.PersistableEnums;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {
     /// <summary>

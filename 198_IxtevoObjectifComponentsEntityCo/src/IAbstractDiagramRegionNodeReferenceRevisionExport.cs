@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.RiaDiagramEnums;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {   

@@ -1,6 +1,5 @@
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;

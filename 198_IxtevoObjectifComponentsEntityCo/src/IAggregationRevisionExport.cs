@@ -3,7 +3,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.Objectif.Components.EntityComponent.EntitySerializationExtensions;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

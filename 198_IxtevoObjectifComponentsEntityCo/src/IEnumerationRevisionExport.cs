@@ -1,8 +1,6 @@
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Extensions;
-using Ixtevo.Objectif.Components.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

@@ -2,7 +2,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityEnums;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.Exceptions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 

@@ -4,8 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
-using Ixtevo.Objectif.Components.EntityComponent.IRiaEntityStructureBase;
-using Ixtevo.Objectif.Components.RiaPersistency;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

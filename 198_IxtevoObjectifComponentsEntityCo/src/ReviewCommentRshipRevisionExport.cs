@@ -1,10 +1,6 @@
 using log4net;
-using Ixtevo.Accelerator.Interfaces.Consolidated.DataService;
-using Ixtevo.Accelerator.Interfaces.Consolidated.DependencyInjection.Exceptions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.Enums;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;

@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 	using System.Xml;
 	
 	using log4net;
-	using Ixtevo.RiaFramework.RiaRuntimeContext;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -3,12 +3,9 @@ using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityDiagram.DiagramComponent.DiagramExport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {
-	using Ixtevo.Objectif.Components.EntityDiagram.DiagramComponent.DiagramConverter;
-	using Ixtevo.Objectif.Services.RiaContext;
 
 	/// <summary>
 	/// Handles Export of VariationRevisions

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Xml;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityAttributes.ImportExport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.FileStoreComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.FileStoreComponent.FileStoreAttributes.ImportExport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {

@@ -87,8 +87,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             xmlWriter.WriteStartElement("ProjectExportInfo");
 
-            // Only ProjectKind.ProcessTemplate counts as a template.
-            var isTemplate = project.ProjectKind == ProjectKind.ProcessTemplate;
+            // Only ProjectKind.TemplateProject counts as a template.
+            var isTemplate = project.ProjectKind == ProjectKind.TemplateProject;
             var isExternal = !context.ContainsProjectOrOrganization(contextEntityId);
             AddBaseExportContextInfo(xmlWriter, project, xmiId, isTemplate, isExternal);
             AddContextMigrationInfo(xmlWriter, project.IsMigratedFromOtherSystem, project.MigrationGuid);

@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using RiaFramework.ProjectAttributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaConfigAttributes;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -82,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Optimistic locking version number of this entity.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -101,7 +99,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Semantic version of this entity.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual Int32 SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -134,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// This entity is a stub. The properties of this entity is not known.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub
         {
             get { return _stub; }

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// AccessToken
 	/// </summary>
 	[global::Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityNameAttribute("AccessToken")]
-	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Deny)]
+	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 	public class AccessToken : global::NHibernate.Classic.ILifecycle, global::NHibernate.Classic.IValidatable
 	{
 		/// <summary>
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Version property.
 		/// </summary>
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Deny)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return this._version; }
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Indicates in which state the AccessToken currently is.
 		/// </summary>
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Deny)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return this._semanticVersion; }
@@ -704,7 +704,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// AccessTokenSalt property.
 		/// </summary>
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.ByteArrayFormatAttribute("Undefined")]
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Deny)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] AccessTokenSalt
 		{
 			get
@@ -724,7 +724,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// AccessTokenHash property.
 		/// </summary>
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.ByteArrayFormatAttribute("Undefined")]
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Deny)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] AccessTokenHash
 		{
 			get

@@ -12,7 +12,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 using NHibernate.Proxy;
-    using Ixtevo.Objectif.Components.EntityComponent.Entities.Resources;
 
 
 
@@ -25,7 +24,7 @@ using NHibernate.Proxy;
     /// An activity can reference another activity.
     /// </summary>
     [SemanticEntityName("Activity")]
-    [AllowedCopyMoveAction(CopyMoveAction.CreateReference)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy)]
     public class Activity : IElement
     {
         #region Properties
@@ -71,9 +70,9 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _Restriction.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read,
-            QueryAccessRestrictionKind.Write,
-            QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly,
+            QueryAccessRestrictionKind.ReadWrite,
+            QueryAccessRestrictionKind.ReadWrite)]
         public virtual ActivityRestrictionKind Restriction
         {
             get { return _restriction; }
@@ -188,7 +187,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _InternalPersonalPlannedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double InternalPersonalPlannedCosts
         {
@@ -209,7 +208,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _IgnoreChildren.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool IgnoreChildren
         {
             get { return _ignoreChildren; }
@@ -231,7 +230,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _RestrictionNotPossible.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool RestrictionNotPossible
         {
             get { return _restrictionNotPossible; }
@@ -277,7 +276,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _InternalPersonalActualCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double InternalPersonalActualCosts
         {
@@ -299,7 +298,7 @@ using NHibernate.Proxy;
         /// Gets or sets the _ActualWorkTime.
         /// </summary>
         [RelatedUnit(typeof(TimeUnit))]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long ActualWorkTime
         {
             get { return _actualWorkTime; }
@@ -321,7 +320,7 @@ using NHibernate.Proxy;
         /// Gets or sets the _RemainingWorkTime.
         /// </summary>
         [RelatedUnit(typeof(TimeUnit))]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long RemainingWorkTime
         {
             get { return _remainingWorkTime; }
@@ -342,7 +341,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _Position.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Position
         {
             get { return _position; }
@@ -363,7 +362,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _CalculationMode.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual ActivityCalculationMode CalculationMode
         {
             get { return _calculationMode; }
@@ -1176,9 +1175,9 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the start date of the activity.
         /// </summary>
-        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read,
-    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write,
-  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write)]
+        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly,
+    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite,
+  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual DateTime StartDate
         {
             get
@@ -1201,9 +1200,9 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the end date of the activity.
         /// </summary>
-        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read,
-    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write,
-  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write)]
+        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly,
+    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite,
+  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         
         public virtual DateTime EndDate
         {
@@ -1254,9 +1253,9 @@ using NHibernate.Proxy;
         /// Gets or sets the _Duration.
         /// </summary>
         [RelatedUnit("DurationUnit")]
-        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read,
-    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write,
-  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write)]
+        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly,
+    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite,
+  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Duration
         {
             get { return _duration; }
@@ -1284,9 +1283,9 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _RestrictionDate.
         /// </summary>
-        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read,
-    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write,
-  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write)]
+        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly,
+    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite,
+  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual DateTime? RestrictionDate
         {
             get { return _restrictionDate; }
@@ -1317,9 +1316,9 @@ using NHibernate.Proxy;
         /// Gets or sets the _Workload.
         /// </summary>
         [RelatedUnit("WorkloadUnit")]
-        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read,
-    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write,
-  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Write)]
+        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly,
+    RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite,
+  RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Workload
         {
             get { return _workload; }
@@ -1783,7 +1782,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _NoteAsPlainText.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get { return _noteAsPlainText; }
@@ -1800,7 +1799,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _Identifier.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string Identifier
         {
             get { return _identifier; }
@@ -1823,7 +1822,7 @@ using NHibernate.Proxy;
         /// Gets or sets the _FixedPlannedWorkload.
         /// </summary>
         [RelatedUnit(typeof(WorkloadUnit))]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long FixedPlannedWorkload
         {
             get { return _fixedPlannedWorkload; }
@@ -1847,8 +1846,8 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _SchedulingKind.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read, 
-            QueryAccessRestrictionKind.Read, QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly, 
+            QueryAccessRestrictionKind.ReadOnly, QueryAccessRestrictionKind.ReadWrite)]
         public virtual ActivitySchedulingKind SchedulingKind
         {
             get { return _schedulingKind; }
@@ -1904,7 +1903,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _WorkloadFromRequirements.
         /// </summary>
-        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [RiaFramework.RiaEntityAttributes.QueryAccessRestriction(RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual long WorkloadFromRequirements
         {
             get { return _workloadFromRequirements; }
@@ -2199,7 +2198,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _ActivityKind.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual ActivityKind ActivityKind
         {
             get { return _activityKind; }
@@ -2269,7 +2268,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _CustomColor.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Nullable<long> CustomColor
         {
             get { return _customColor; }
@@ -2296,7 +2295,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _IsCriticalPath.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool IsCriticalPath
         {
             get { return _isCriticalPath; }
@@ -2323,7 +2322,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _FreeBuffer.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long FreeBuffer
         {
             get { return _freeBuffer; }
@@ -2351,7 +2350,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _InternalPersonalPlannedCumulatedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double InternalPersonalPlannedCumulatedCosts
         {
@@ -2378,7 +2377,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _ExternalPersonalPlannedCumulatedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double ExternalPersonalPlannedCumulatedCosts
         {
@@ -2403,7 +2402,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _ExternalPersonalActualCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double ExternalPersonalActualCosts
         {
@@ -2428,7 +2427,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _ExternalPersonalPlannedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double ExternalPersonalPlannedCosts
         {
@@ -2453,7 +2452,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _AdditionalPlannedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double AdditionalPlannedCosts
         {
@@ -2478,7 +2477,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _AdditionalPlannedCumulatedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double AdditionalPlannedCumulatedCosts
         {
@@ -2503,7 +2502,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _AdditionalActualCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double AdditionalActualCosts
         {
@@ -2528,7 +2527,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _AdditionalActualCumulatedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double AdditionalActualCumulatedCosts
         {
@@ -2553,7 +2552,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _InternalPersonalActualCumulatedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double InternalPersonalActualCumulatedCosts
         {
@@ -2578,7 +2577,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _ExternalPersonalActualCumulatedCosts.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double ExternalPersonalActualCumulatedCosts
         {
@@ -2719,7 +2718,7 @@ using NHibernate.Proxy;
         /// <summary>
         /// Gets or sets the _CumulatedBudget.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         [NumberFormat("Currency")]
         public virtual double CumulatedBudget
         {
@@ -2748,7 +2747,7 @@ using NHibernate.Proxy;
         /// Gets or sets the _ExchangeAppointmentIds, holds the list of last used exchange appointment ids that
         /// were imported from this activity
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         [LargeTextFormat("Undefined")]
         public virtual string ExchangeAppointmentIds
         {

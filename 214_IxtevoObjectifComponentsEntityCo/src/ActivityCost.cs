@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// Used by framework
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Available)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Version {
             get { return _version; }
         }
@@ -82,19 +82,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// Version s√©mantique.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Available)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Available)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub {
             get { return _stub; }
             set { _stub = value; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get {
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get {

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     /// <summary>
     /// Is port input?
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual bool IsInput
     {
         get

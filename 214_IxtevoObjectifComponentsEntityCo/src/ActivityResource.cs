@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         ///     Gets the computed planned working time associated this activity resource.
         /// </summary>
         [global::Ixtevo.RiaFramework.RiaEntityAttributes.RelatedUnitAttribute("PlannedWorkingTimeUnit")]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Updatable)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual long PlannedWorkingTime
         {
             get
@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         ///     Gets the computed total planned working time.
         /// </summary>
         [global::Ixtevo.RiaFramework.RiaEntityAttributes.RelatedUnitAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityEnums.TimeUnit))]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual long TotalPlannedWorkingTime
         {
             get
@@ -410,7 +410,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         ///     The remaining working time.
         /// </value>
         [global::Ixtevo.RiaFramework.RiaEntityAttributes.RelatedUnitAttribute("RemainingWorkingTimeUnit")]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual long RemainingWorkingTime
         {
             get
@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         ///     Gets the planned working time on the first day of the activity resource.
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual long PlannedWorkingTimeOnFirstDay
         {
             get
@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         ///     Gets the planned working time on the last day of the activity resource.
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual long PlannedWorkingTimeOnLastDay
         {
             get

@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Gets the computed planned working time value in the specified unit.
         /// </summary>
         [global::Ixtevo.RiaFramework.RiaEntityAttributes.RelatedUnitAttribute("PlannedWorkingTimeUnit")]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Calculated)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual long PlannedWorkingTime
         {
             get

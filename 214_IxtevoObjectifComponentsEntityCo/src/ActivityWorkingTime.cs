@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     #region Properties
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -68,10 +68,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_semanticVersion += 1;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion { get { return _semanticVersion; } }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub {
 			get { return _stub; }
 			set { _stub = value; }
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual double ExternalCosts 
 		{ 
 			get

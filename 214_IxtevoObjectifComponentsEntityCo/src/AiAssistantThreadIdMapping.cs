@@ -5,9 +5,7 @@ using System.Threading;
 using NHibernate;
 using NHibernate.Classic;
 using Expr = NHibernate.Criterion.Expression;
-using Ixtevo.RiaFramework.RiaCommonFacilities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.EntityValidation;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -16,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 /// response id. The last access time is stored with them.
 /// </summary>
 [SemanticEntityNameAttribute("AiAssistantThreadIdMapping")]
-[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientReadWrite)]
+[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 public class AiAssistantThreadIdMapping : ILifecycle, IValidatable 
 {
 	#region private data members
@@ -75,7 +73,7 @@ public class AiAssistantThreadIdMapping : ILifecycle, IValidatable
 	}
 	#endregion
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientWriteOnce)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	public virtual Guid Uuid
 	{
 		get
@@ -125,7 +123,7 @@ public class AiAssistantThreadIdMapping : ILifecycle, IValidatable
 		}
 	}
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientWriteOnce)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	public virtual Guid Ouid
 	{
 		get
@@ -156,7 +154,7 @@ public class AiAssistantThreadIdMapping : ILifecycle, IValidatable
 		}
 	}
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientWriteOnce)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	public virtual Guid Cuid
 	{
 		get

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Entity class for Artifact
 	/// </summary>
 	[SemanticEntityName("Artifact")]
-	[AllowedCopyMoveAction(CopyMoveAction.CopyMove)]
+	[AllowedCopyMoveAction(CopyMoveAction.CopyAndMove)]
 	public class Artifact : IElement
 	{
 		/// <summary>
@@ -347,7 +347,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets and sets the Identifier property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string Identifier 
 		{
 			get 

@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets and sets the Identifier property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string Identifier 
 		{
 			get 

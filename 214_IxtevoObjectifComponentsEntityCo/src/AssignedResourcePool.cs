@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
     // Default implementation for the AssignedResourcePool type.
     [SemanticEntityName("AssignedResourcePool")]
-[QueryAccessRestriction(QueryAccessRestrictionKind.DoNotCare)]
+[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class AssignedResourcePool : ILifecycle, IValidatable
     {
     
@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private long _version;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hide)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -38,14 +38,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private int _semanticVersion;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hide)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
         private Guid _uuid;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DoNotCare)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private bool _stub;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hide)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private Guid _ouid;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DoNotCare)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private Guid _cuid;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DoNotCare)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using Ixtevo.RiaFramework.RiaEntityAttributes;
 
     [SemanticEntityName("AvailableDocumentTemplateForStereotype")]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     public class AvailableDocumentTemplateForStereotype : NHibernate.Classic.ILifecycle, NHibernate.Classic.IValidatable
     {
         #region Data Fields
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Int64 Version
         {
             get { return _version; }
@@ -95,13 +95,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
            _semanticVersion++;
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Never)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get { return _uuid; }
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Boolean Stub 
         {
             get { return _stub; }
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.String CommandContextMenuGroupName 
         {
             get { return _commandContextMenuGroupName; }
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Int64 CommandContextMenuWeight 
         {
             get { return _commandContextMenuWeight; }
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Never)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Ouid
         {
             get { return _ouid; }
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         [LargeTextFormatAttribute("XML")]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.String CommandLocalizations 
         {
             get { return _commandLocalizations; }
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         [ByteArrayFormat("Icon")]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual byte[] CommandIcon 
         {
             get { return _commandIcon; }
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Never)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual FileExtensionKind ExportFormat 
         {
             get { return _exportFormat; }

@@ -1,9 +1,6 @@
-using Ixtevo.EntityNHibernateMapping.Reflection;
 using System;
-using Ixtevo.ScopedRuntimeAccess.Scope;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.ScopedRuntimeAccess;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
@@ -15,9 +12,7 @@ using System.Linq;
 using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Criterion;
-using Ixtevo.Expressions;
 using NHibernate.Proxy;
-using Ixtevo.EntityNHibernateMapping.ModelBasedNHibernateMapping.Members;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {

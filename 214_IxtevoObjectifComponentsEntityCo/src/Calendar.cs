@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///   an affected row in the database has to exist for the object.
 		/// </para>
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.BothWays)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version
 		{
 			get	{ return _version; }
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// overwrites the object cache sufficiently. 
 		/// </remarks>
 		/// <seealso cref="Touch"/>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.BothWays)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///  5. 2xO2M, like O2M: O element exists, M has missing semantics 
 		/// 	
 		/// </remarks>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.BothWays)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub
 		{
 			get	{ return _stub; }
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// 'public' and can be exported, but it only has meaning in its original
 		/// collection.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OneWay)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Uuid
 		{
 			get { return _uuid; }
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// is public and can be exported; it has meaning as long as both applications
 		/// can understand it.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OneWay)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Cuid
 		{
 			get { return _cuid; }

@@ -5,12 +5,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using Ixtevo.ProductTrader.EntityEnums;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 using NHibernate;
-using NHibernate.Expression;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 
@@ -99,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Version used for optimistic locking and serialization test for concurrency control
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -119,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Version used for optimistic locking and semantic serialization test for concurrency control
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -131,7 +129,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Marks if item has been loaded incompletely from database (as part of relationship prefetching)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }

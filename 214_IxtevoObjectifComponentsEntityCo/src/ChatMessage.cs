@@ -47,8 +47,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 }
             }
         }
-        /// <summary>QueryAccessRestrictionKind.WriteProtected</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.WriteProtected)]
+        /// <summary>QueryAccessRestrictionKind.ReadOnly</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string SendByUserFullName
         {
             get

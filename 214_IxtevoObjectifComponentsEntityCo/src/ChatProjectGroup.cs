@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </summary>
         private long _version;
         private int _semanticVersion;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
           get { return _version; }
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
           _semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
           get { return _semanticVersion; }
@@ -53,14 +53,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             get { return _id; }
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
             set { _stub = value; }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Uuid
         {
             get { return _uuid; }
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
     
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Ouid
         {
             get { return _ouid; }
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -452,7 +452,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     
         private string _projectGroupName;
     
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string ProjectGroupName
         {
             get { return _projectGroupName; }

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using Ixtevo.ProductTrader.EntityEnums;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 using NHibernate;
-using NHibernate.Expression;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 
@@ -77,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Version used for optimistic locking and serialization test for concurrency control
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -97,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Version used for optimistic locking and semantic serialization test for concurrency control
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -109,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Marks if item has been loaded incompletely from database (as part of relationship prefetching)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -624,9 +622,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </summary>
         private DateTime? _chatClearedDate = null;
 		
-        [TimeFormat(TimeFormatKind.DateAndTime)]
+        [TimeFormat(TimeFormatKind.Local)]
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 
         public virtual DateTime? ChatClearedDate
         {
@@ -701,7 +699,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		        /// </summary>
 		        private bool _hasChatDeleted = false;
 		
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Invisible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 
         public virtual bool HasChatDeleted
         {

@@ -1,9 +1,6 @@
-using Ixtevo.EntityNHibernateMapping.Reflection;
 using System;
-using Ixtevo.ScopedRuntimeAccess.Scope;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.ScopedRuntimeAccess;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Linq;

@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
 		private string _noteAsPlainText;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessRestrictedForAllContexts)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string NoteAsPlainText
 		{
 			get

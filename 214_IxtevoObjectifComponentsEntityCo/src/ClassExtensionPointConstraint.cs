@@ -1,9 +1,6 @@
-using Ixtevo.EntityNHibernateMapping.Reflection;
 using System;
-using Ixtevo.ScopedRuntimeAccess.Scope;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.ScopedRuntimeAccess;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
@@ -13,9 +10,7 @@ using System;
 using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Criterion;
-using Ixtevo.Expressions;
 using NHibernate.Proxy;
-using Ixtevo.EntityNHibernateMapping.ModelBasedNHibernateMapping.Members;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -76,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Version.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.UpdateScopes)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Version { get { return _version; }  }
 
         /// <summary>
@@ -102,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Semantic Version.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.UpdateScopes)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion { get { return _semanticVersion; }  }
 
         /// <summary>
@@ -118,7 +113,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Stub.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.UpdateScopes)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub {
             get { return _stub; }
             set {
@@ -129,7 +124,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Change UUID.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadableScopes)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid {
             get { return _cuid; }
             set {

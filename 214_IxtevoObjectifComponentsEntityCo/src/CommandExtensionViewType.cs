@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Database table version tag
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.InternalUse)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Model relevant change counter
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.InternalUse)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get { return _id; }
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Descriptive)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Descriptive)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }

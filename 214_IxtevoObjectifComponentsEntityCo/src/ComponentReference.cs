@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
         
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Structural)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version 
         {
             get { return this._version; }
@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         ///     The version number for this instance, whereas changes to structure does not affect it.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Structural)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         protected internal virtual int SemanticVersion 
         {
             get { return this._semanticVersion; }
@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         ///     <c>true</c> if this instance is stub; otherwise, <c>false</c>.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Structural)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool Stub 
         {
             get { return this._stub; } 
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         ///     The Uuid.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid 
         {
             get { return this._uuid; }
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         ///     The Ouid.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Ouid 
         {
             get { return this._ouid; } 
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         ///     The Cuid.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid 
         {
             get { return this._cuid; } 

@@ -11,8 +11,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// InvokeUpdatedMethods. Reference getters return unproxied NHibernate objects. Collections are
 	/// exposed only as read-only snapshots.
 	/// </summary>
-	[AllowedCopyMoveActionAttribute(CopyMoveAction.CopyMove, false)]
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+	[AllowedCopyMoveActionAttribute(CopyMoveAction.CopyAndMove, false)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	[SemanticEntityNameAttribute("ConfigurableAiAssistant")]
 	public class ConfigurableAiAssistant : IElement
 		{
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Objekt angewendet werden kann. Der eigentliche Diagramm-Name wird dem
 		/// KI-Generierungs-Assistenten als Kontext mitgegeben.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String ConfigurableAiAssistantTypeFullName 
 		{ 
 			get
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Beschreibung des Objekts
 		/// </summary>
 		[LargeTextFormatAttribute("RTF")]
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String Description 
 		{ 
 			get
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Der vollständige Modell-Name aller Kontextklassen-Objekte, die für die {DiagramContext}
 		/// verwendet werden können.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String ContextEntityOrWrapperTypeFullName 
 		{ 
 			get
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Der vollständige Modell-Name aller Zielklassen-Objekte, auf die dieses
 		/// Objekt angewendet werden kann.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String TargetEntityOrWrapperTypeFullName 
 		{ 
 			get
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Der vollständige Modell-Name aller Beziehungsklassen-Objekte, die für die {RelationTypeName}
 		/// verwendet werden können.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String RShipEntityOrWrapperTypeFullName 
 		{ 
 			get
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Diagrammelemente an anderer Stelle im Modell ablegen als im Paket, in dem
 		/// der Assistent als Objekt angezeigt bzw. ausgewählt wird.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  Boolean AiAssistantStorageLocationCanBeChanged 
 		{ 
 			get
@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Standardtext für die Anweisung
 		/// </summary>
 		[LargeTextFormatAttribute("Undefined")]
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String ConfiguredInstruction 
 		{ 
 			get
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Wenn Nutzer-Prompts an eine ausgeführte Instanz des KI-Generierungs-Assistenten angehängt werden
 		/// sollen, dann muss dieser Schalter aktiviert sein.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  Boolean CanUserPromptsBeAppended 
 		{ 
 			get
@@ -223,7 +223,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Steuert die Eigenschaftsgenerierung für Zielelemente.
 		/// </summary>
 		[LargeTextFormatAttribute("XML")]
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Members)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String PropertiesToGenerateForTargetElements 
 		{ 
 			get
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// This is read-only to callers. It always mirrors Description as converted by
 		/// RtfConverter.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Property)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String DescriptionAsPlainText 
 		{ 
 			get
@@ -1034,7 +1034,7 @@ protected internal virtual void InternalRemoveItemFromCallingConfigurableAiAssis
 	} 
 }
 	    
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Property)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String ContextElementDescriptionPropertyName 
 		{ 
 			get
@@ -1050,7 +1050,7 @@ protected internal virtual void InternalRemoveItemFromCallingConfigurableAiAssis
 			} 
 		}
 		
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Property)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual  String TargetElementDescriptionPropertyName 
 		{ 
 			get

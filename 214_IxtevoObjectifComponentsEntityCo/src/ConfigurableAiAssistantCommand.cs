@@ -1,15 +1,7 @@
 using System;
 using System.Linq;
-using Ixtevo.CommonClasses;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Objectif.Components.EntityComponent.Mappings;
-using Ixtevo.RiaFramework.Common.Interfaces.CommonEntities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.Interfaces;
-using Ixtevo.RiaFramework.RiaServices.MemberServiceAttributes;
-using Ixtevo.SpaceBasedCollaboration.Domains.Inspace;
-using Ixtevo.SpaceBasedCollaboration.Domains.Inspace.Entities;
-using Ixtevo.Utopia;
 using NHibernate;
 using NHibernate.Classic;
 
@@ -19,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     /// so every handler added sees every instance of this type.
     /// </summary>
     [SemanticEntityName("ConfigurableAiAssistantCommand")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Unlimited)] public class ConfigurableAiAssistantCommand : ILifecycle,
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)] public class ConfigurableAiAssistantCommand : ILifecycle,
         IValidatable {
         private long _id;
         private long _version;
@@ -101,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
         public virtual long Id => _id;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Unlimited)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Version => _version;
 
         /// <summary>
@@ -109,10 +101,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </summary>
         public virtual void Touch() { _semanticVersion++; }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Unlimited)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion => _semanticVersion;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid {
             get => _uuid;
             set {
@@ -123,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Unlimited)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub {
             get => _stub;
             set => _stub = value;
@@ -141,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Ouid {
             get => _ouid;
             set {
@@ -168,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid {
             get => _cuid;
             set {

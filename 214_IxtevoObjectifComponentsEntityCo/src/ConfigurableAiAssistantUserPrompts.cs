@@ -8,9 +8,7 @@ using System.Threading;
 using NHibernate;
 using NHibernate.Classic;
 using Expr = NHibernate.Criterion.Expression;
-using Ixtevo.RiaFramework.RiaCommonFacilities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.EntityValidation;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -19,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 /// versioning and lifecycle hooks follow the same pattern as the other NHibernate entities here.
 /// </summary>
 [SemanticEntityNameAttribute("ConfigurableAiAssistantUserPrompts")]
-[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientReadWrite)]
+[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 public class ConfigurableAiAssistantUserPrompts : ILifecycle, IValidatable 
 {
 	#region private data members
@@ -84,7 +82,7 @@ public class ConfigurableAiAssistantUserPrompts : ILifecycle, IValidatable
 	}
 	#endregion
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientWriteOnce)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	public virtual Guid Uuid
 	{
 		get
@@ -115,7 +113,7 @@ public class ConfigurableAiAssistantUserPrompts : ILifecycle, IValidatable
 		}
 	}
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientWriteOnce)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	public virtual Guid Ouid
 	{
 		get
@@ -133,7 +131,7 @@ public class ConfigurableAiAssistantUserPrompts : ILifecycle, IValidatable
 		}
 	}
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ClientWriteOnce)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 	public virtual Guid Cuid
 	{
 		get

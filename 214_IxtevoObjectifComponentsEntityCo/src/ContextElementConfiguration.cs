@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// ContextElementConfiguration entity can be re-generated with those changes retained.
 	/// </summary>
 	[global::Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityNameAttribute("ContextElementConfiguration")]
-	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Supported)]
+	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 	public class ContextElementConfiguration : global::NHibernate.Classic.ILifecycle, global::NHibernate.Classic.IValidatable
 	{
 		#region Non-DML fields
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Supported)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version
 		{
 			get
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:ReviewUnusedParameters", Justification="The semantic model requires this behavior to be present.")]
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Supported)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Private)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Uuid
 		{
 			get
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Supported)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub
 		{
 			get
@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Private)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Ouid
 		{
 			get
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Private)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Cuid
 		{
 			get

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
         /// Get the version of the entity.
         /// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             ++_semanticVersion;
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_name = value;
 			}
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReturnEmptyResult)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -94,13 +94,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _cuid = value;
             }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return this._stub; }
             set { this._stub = value; }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReturnEmptyResult)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
           get { return _uuid; }

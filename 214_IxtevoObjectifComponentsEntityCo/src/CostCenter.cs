@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.Entities;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 
@@ -14,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     // guarantees an access kind given by a fixed flag value. Hooks can be registered for
     // validation, save, update and delete.
     [SemanticEntityName("CostCenter")]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Unrestricted)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
     [GuaranteedAcceessKindAttribute((AccessKind)126)]
     #region Interface members
 
@@ -23,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     {
 
         private bool _assignUsersAutomatically;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Unrestricted)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool AssignUsersAutomatically
         {
             get 
@@ -39,7 +38,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private bool _isDisabled;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Unrestricted)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool IsDisabled
         {
             get 
@@ -358,7 +357,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private string _shortName;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Unrestricted)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string ShortName
         {
             get 

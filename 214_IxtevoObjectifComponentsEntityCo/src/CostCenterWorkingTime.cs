@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Id { get { return _id; } }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version { get { return _version; } }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion { get { return _semanticVersion; } }
 
         [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Indicates the current version.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets semantic version number.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Stub of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Uuid of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Cuid of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get { return _cuid; }
@@ -700,7 +700,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the SortIndex of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long? SortIndex
         {
             get { return _sortIndex; }
@@ -722,7 +722,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the SortOrder of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual SortOrderKind SortOrder
         {
             get { return _sortOrder; }
@@ -762,7 +762,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the IsHidden of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool IsHidden
         { 
             get { return _isHidden; }  

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 /// <summary>Description of CustomizedViewType.</summary>
 [SemanticEntityName("CustomizedViewType")]
-[AllowedCopyMoveAction(CopyMoveAction.CopyAsReference, false)]
+[AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
 public class CustomizedViewType : IElement
 {
   private System.Guid _viewUuid;
@@ -547,7 +547,7 @@ public class CustomizedViewType : IElement
   /// Gets or sets CustomizedViewType.ContextMenuConfiguration
   /// </summary>
   [LargeTextFormat("XML")]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
   public virtual string ContextMenuConfiguration { get { return _contextMenuConfiguration; } set { _contextMenuConfiguration = value; InvokeUpdatedMethods("ContextMenuConfiguration"); } }
   
   private byte[] _icon;

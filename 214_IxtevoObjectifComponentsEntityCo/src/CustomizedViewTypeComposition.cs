@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     /// behaviour comes from the base class, with per-type static callbacks layered on top.
     /// </summary>
     [Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityNameAttribute(@"CustomizedViewTypeComposition")]
-    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.FullAccess)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
     public class CustomizedViewTypeComposition : IElement
     {
         /// <summary>

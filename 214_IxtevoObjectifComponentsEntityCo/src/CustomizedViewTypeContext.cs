@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// The CustomizedViewTypeContext entity class.
 	/// </summary>
 	[SemanticEntityName("CustomizedViewTypeContext")]
-	[RemovableEntity(RemovableEntityKind.Hidden)]
+	[RemovableEntity(RemovableEntityKind.ViewContextElement)]
 	public class CustomizedViewTypeContext : IDependsRelationship
 	{
 
@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		#region Hierarchical property
 		/// <summary>The Hierarchical property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Hierarchical
 		{
 			get { return _hierarchical; }
@@ -386,7 +386,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		#region IsSource property
 		/// <summary>The IsSource property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool IsSource
 		{
 			get { return _isSource; }

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Indicates the current version.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets semantic version number.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Stub of this CustomizedViewTypePath instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AsParameterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Uuid of this CustomizedViewTypePath instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Cuid of this CustomizedViewTypePath instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

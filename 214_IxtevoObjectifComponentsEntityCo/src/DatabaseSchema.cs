@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExcludedFromAll)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             ++_semanticVersion;
         }
     
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExcludedFromAll)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     #endregion
     
     [SemanticEntityName("DatabaseUser")]
-    [GuaranteedAcceessKind(AccessKind.EntityCreateOnServer|AccessKind.EntityDelete|AccessKind.EntityUpdate|AccessKind.EntityUpdateOnServer|AccessKind.RemoteAccess) ]
+    [GuaranteedAcceessKind(AccessKind.Create|AccessKind.Delete|AccessKind.Write|AccessKind.Write|AccessKind.Read) ]
     public class DatabaseUser : IElement {
         #region Populating fields and properties
 
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
         private byte[] _photo;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string Login {
             get { return this._login; }
             set {
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string FullName {
             get { return this._fullName; }
             set {
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// Validate fails.
         /// </summary>
         [ByteArrayFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual byte[] PasswordHash {
             get { return this._passwordHash; }
             set {
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// Must be set or cleared together with PasswordHash.
         /// </summary>
         [ByteArrayFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual byte[] PasswordSalt {
             get { return this._passwordSalt; }
             set {
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool IsDisabled {
             get { return this._isDisabled; }
             set {
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool IsAdministrator {
             get { return this._isAdministrator; }
             set {
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
 
         [ByteArrayFormat("Image")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual byte[] Photo {
             get { return this._photo; }
             set {
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         #region Methods
 
 		private bool _canLogin;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool CanLogin
 		{
 			get { return this._canLogin; }
@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
 
 		private string _eMail;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		[LinkFormat("EMail")]
 		public virtual string EMail
 		{
@@ -556,7 +556,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
 
 		private bool _isNamedUserLicenseAssigned;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Criteria)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool IsNamedUserLicenseAssigned
 		{
 			get { return this._isNamedUserLicenseAssigned; }
@@ -712,7 +712,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
 
 		private Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights _exportImportRights;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights ExportImportRights
 		{
 			get { return this._exportImportRights; }
@@ -728,7 +728,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// </summary>
 		private byte[] _temporaryPasswordHash;
         [ByteArrayFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] TemporaryPasswordHash
 		{
 			get { return this._temporaryPasswordHash; }
@@ -741,7 +741,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
 		private byte[] _temporaryPasswordSalt;
         [ByteArrayFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] TemporaryPasswordSalt
 		{
 			get { return this._temporaryPasswordSalt; }
@@ -753,7 +753,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private DateTime? _temporaryPasswordExpirationDateTime;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual DateTime? TemporaryPasswordExpirationDateTime
 		{
 			get { return this._temporaryPasswordExpirationDateTime; }
@@ -765,7 +765,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private bool _useTwoFactorAuthentication;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool UseTwoFactorAuthentication
 		{
 			get { return this._useTwoFactorAuthentication; }
@@ -836,7 +836,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
 
 		private DateTime? _passwordModificationDateTime;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual DateTime? PasswordModificationDateTime
 		{
 			get { return this._passwordModificationDateTime; }
@@ -848,7 +848,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private bool _passwordDoesNotExpire;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool PasswordDoesNotExpire
 		{
 			get { return this._passwordDoesNotExpire; }
@@ -860,7 +860,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private bool _userCanNotChangePassword;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool UserCanNotChangePassword
 		{
 			get { return this._userCanNotChangePassword; }
@@ -872,7 +872,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private bool _passwordHasToBeChangedAtNextLogin;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool PasswordHasToBeChangedAtNextLogin
 		{
 			get { return this._passwordHasToBeChangedAtNextLogin; }
@@ -884,7 +884,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private bool _isTwoFactorAuthenticationConfigured;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool IsTwoFactorAuthenticationConfigured
 		{
 			get { return this._isTwoFactorAuthenticationConfigured; }
@@ -897,7 +897,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
 		private byte[] _twoFactorAuthenticationSecret;
         [ByteArrayFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] TwoFactorAuthenticationSecret
 		{
 			get { return this._twoFactorAuthenticationSecret; }
@@ -910,7 +910,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
 		private byte[] _temporaryTwoFactorAuthenticationSecret;
         [ByteArrayFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] TemporaryTwoFactorAuthenticationSecret
 		{
 			get { return this._temporaryTwoFactorAuthenticationSecret; }
@@ -922,7 +922,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private DateTime? _temporaryTwoFactorAuthenticationSecretExpirationDateTime;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotAccessible)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual DateTime? TemporaryTwoFactorAuthenticationSecretExpirationDateTime
 		{
 			get { return this._temporaryTwoFactorAuthenticationSecretExpirationDateTime; }

@@ -5,8 +5,6 @@ using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.EntityServices;
-using RiaUtilityTypes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -42,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get { return _id; }
 		}
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -52,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			this._semanticVersion++;
 		}
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -65,14 +63,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
 			set { _stub = value; }
 		}
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.TaggedValues)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Cuid
 		{
 			get { return _cuid; }
@@ -430,7 +428,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private string _templateContentAsPlainText;
 
-        [QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual string TemplateContentAsPlainText
 		{
 			get => _templateContentAsPlainText;

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // publishes the newly combined delegate as one reference write.
             private set { System.Threading.Interlocked.Exchange(ref _validationMethod, value); }
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Normal)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Int64 Version
         {
             get { return this._version; }
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Normal)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual Int32 SemanticVersion
         {
             get { return this._semanticVersion; }
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Normal)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private bool _stub;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private Guid _uuid;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         private Guid _ouid;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private long _version;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version
 		{
 			get
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private bool _stub;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub
 		{
 			get
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private Guid _uuid;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Internal)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Uuid
 		{
 			get
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private Guid _ouid;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Internal)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Ouid
 		{
 			get
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private Guid _cuid;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Internal)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Cuid
 		{
 			get

@@ -10,7 +10,6 @@ using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.Common;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -18,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Directory describes a logical directory structure that can be used to structure an implementation of the development method. A Directory may hold other	Directories and FileProducts in a hierarchical structure.
 	///</summary>
 	[SemanticEntityNameAttribute("DirectoryProduct")]
-	[AllowedCopyMoveActionAttribute(CopyMoveAction.Copy | CopyMoveAction.Insert)]
+	[AllowedCopyMoveActionAttribute(CopyMoveAction.Copy | CopyMoveAction.Copy)]
 	public class DirectoryProduct: IElement
 	{
 		#region Entity management
@@ -33,8 +32,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Specifies the date the entity was created.
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Denied)]
-		[TimeFormatAttribute(TimeFormatKind.EssentialDateAndTime)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+		[TimeFormatAttribute(TimeFormatKind.Local)]
 		public virtual System.DateTime CreationDate
 		{
 			get { return _creationDate; }
@@ -426,7 +425,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Returns the DirectoryDescription as noted in plain text format.
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Restricted)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string DirectoryDescriptionAsPlainText
 		{
 			get { return _directoryDescriptionAsPlainText; }
@@ -761,7 +760,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Maximum number of bytes that can be uploaded
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Restricted)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 		public virtual UploadFileSizeLimit UploadFileSizeLimit
 		{
 			get { return _uploadFileSizeLimit; }
@@ -775,7 +774,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Maximum number of bytes that can be uploaded
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Restricted)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 		public virtual double? MaxFileSize
 		{
 			get { return _maxFileSize; }

@@ -7,10 +7,7 @@ using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.EntityServices;
 using System.Threading;
-using Ixtevo.RiaFramework.RiaServices.EntityServices.Aspects;
-using RiaUtilityTypes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -621,7 +618,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The DocumentTemplate UID.
         /// </summary>
-        [QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Nullable<System.Guid> DocumentTemplateUid
         {
             get => _documentTemplateUid;
@@ -633,7 +630,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.TaggedValues)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string Checksum
         {
             get => _checksum;

@@ -3,10 +3,8 @@ using System.IO;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using MTUTIL.Toolkit.String;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.RiaDatarelations;
 using Ixtevo.RiaFramework.RiaServices.RiaLargeDataTransfer;
 
 using NHibernate;
@@ -23,7 +21,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	[SemanticEntityName("DocumentTemplate")]
-	[AllowedCopyMoveAction(CopyMoveAction.CopyWithoutOwner)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy)]
 	public partial class DocumentTemplate : IElement, ILargeDataTransfer
 	{
 		#region Properties....987c87d0-00ae-465d-9375-ad3627870715
@@ -903,7 +901,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		#endregion
 
 		#region Checksum....3e7a08d4-c606-42f9-858f-4c5128c999bf
-		[QueryAccessRestriction(QueryAccessRestrictionKind.FullIgnore)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string Checksum
 		{
 			get

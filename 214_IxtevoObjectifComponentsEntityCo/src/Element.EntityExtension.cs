@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.ObjectifModel;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -378,7 +377,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     private string _contentAsPlainText;
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ByUser)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string ContentAsPlainText
     {
       get { return this._contentAsPlainText; }

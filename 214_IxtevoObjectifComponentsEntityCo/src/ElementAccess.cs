@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// ElementAccessHistory.
     /// </summary>
     [SemanticEntityName("ElementAccess")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class ElementAccess : ILifecycle, IValidatable
     {
         /// <summary>
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит версию текущего состояния сущности.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Int64 Version
         {
             get { return _version; }
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит семантическую версию текущего состояния сущности.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит уникальный идентификатор макета.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Modified)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит значение, указывающее заглушку или полную версию.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub
         {
             get { return _stub; }
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит уникальный идентификатор оригинала макета.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Modified)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит уникальный идентификатор исходного макета.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Modified)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// SetProjectUser.
     /// </summary>
     [SemanticEntityName("ElementAccessHistory")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class ElementAccessHistory : ILifecycle, IValidatable
     {
         /// <summary>
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит версию текущего состояния сущности.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Int64 Version
         {
             get { return _version; }
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит семантическую версию текущего состояния сущности.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит уникальный идентификатор макета.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Modified)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит значение, указывающее заглушку или полную версию.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub
         {
             get { return _stub; }
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит уникальный идентификатор оригинала макета.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Modified)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Содержит уникальный идентификатор исходного макета.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Modified)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value> 
 		/// The version. 
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryRejected)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value> 
 		/// The semantic version. 
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryRejected)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value> 
 		/// The uuid. 
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Uuid
 		{
 			get
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value> 
 		/// True if stub, false if not.
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryRejected)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value> 
 		/// The cuid. 
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value> 
 		/// The ouid. 
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryRejected)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }

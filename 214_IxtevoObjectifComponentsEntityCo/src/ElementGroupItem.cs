@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     }
 
     private long _version;
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ByUser)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual long Version
     {
       get { return _version; }
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       this._semanticVersion++;
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ByUser)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     protected internal virtual int SemanticVersion
     {
       get { return this._semanticVersion; }
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     private Guid _cuid;
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ByApplication)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid Cuid
     {
       get { return _cuid; }
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     private bool _stub;
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ByUser)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool Stub
     {
       get { return _stub; }
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     private Guid _uuid;
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ByApplication)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid Uuid
     {
       get { return _uuid; }

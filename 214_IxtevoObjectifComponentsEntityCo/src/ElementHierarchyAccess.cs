@@ -1,26 +1,20 @@
 using System;
 using System.Data;
-using MTUTIL;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaEntityProperties;
 using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 using NHibernate.Util;
 using NHibernate.Cache;
-using NHibernate.EntityRepositories;
-using NHibernate.EntityRepositories.Predicates;
 using System.Collections.Generic;
-using NProceduralNotifications;
-using NProceduralQuery;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	[SemanticEntityName("ElementHierarchyAccess")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	public class ElementHierarchyAccess:
 		ILifecycle,
 		IValidatable
@@ -54,7 +48,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get { return _id; }
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -65,13 +59,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -81,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Ixtevo.RiaFramework.RiaAccessScopes.AccessKind ElementHierarchyAccessKind
 		{
 			get { return _elementHierarchyAccessKind; }
@@ -116,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Ouid
 		{
 			get { return _ouid; }

@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExcludedFromAll)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             ++_semanticVersion;
         }
     
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExcludedFromAll)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -78,19 +78,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExcludedFromAll)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
             set { _stub = value; }
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Stubbed)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
        {
            get { return _uuid; }
            set { _uuid = value; }
        }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Stubbed)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
        {
            get { return _cuid; }

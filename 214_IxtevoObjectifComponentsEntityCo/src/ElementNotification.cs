@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// by every instance.
     /// </summary>
     [SemanticEntityName("ElementNotification")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class ElementNotification : ILifecycle, IValidatable
     {
         /// <summary>
@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </summary>
         private long _version;
         private int _semanticVersion;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
           get { return _version; }
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
           _semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
           get { return _semanticVersion; }
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             get { return _id; }
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Uuid
         {
             get { return _uuid; }
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
     
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Ouid
         {
             get { return _ouid; }
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Write)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }

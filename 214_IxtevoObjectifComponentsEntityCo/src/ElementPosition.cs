@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Version
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Internal )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		public virtual long Version
 		{
 			get
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// SemanticVersion - avoid generation of find by method
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Internal )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Stub
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Internal )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		public virtual bool Stub
 		{
 			get
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Cuid
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Hidden )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		public virtual System.Guid Cuid
 		{
 			get

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#region Version
 
 		private long _version;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessRestrictedForAllContexts)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		private int _semanticVersion;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessRestrictedForAllContexts)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#region Stub
 
 		private bool _stub;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessRestrictedForAllContexts)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#region Cuid
 
 		private System.Guid _cuid;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessRestrictedToReposOpen)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Cuid
 		{
 			get

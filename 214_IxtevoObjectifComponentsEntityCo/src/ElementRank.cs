@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Version for optimistic locking
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
                 /// Version related to exchange requests
                 /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// whether the current entity exists only in stub form
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get {
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Universally unique Identifier
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.General)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid
         {
             get { 
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Creation Identifier, on each Entity creation this id is generated and never changed
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.General)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid
         {
             // An equal value returns early, so a set with the same Guid does nothing.
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Origin Identifier
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Ouid
         {
             get { 

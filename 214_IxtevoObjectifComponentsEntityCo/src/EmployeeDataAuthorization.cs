@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Both links are two-sided and kept in step through the users' internal collection methods.
     /// </summary>
     [SemanticEntityName("EmployeeDataAuthorization")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public class EmployeeDataAuthorization :  
         ILifecycle, IValidatable // generate-entity-statement-auto-implementation-specification
         // end-generate-entity-statement-auto-implementation-specification
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version
         {
             get { return _version; }
@@ -64,13 +64,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -81,14 +81,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
         {
             get { return _stub; }
             set { _stub = value; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool CanAccessEmployeePresence
         {
             get { return _canAccessEmployeePresence; }
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }
@@ -441,7 +441,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         // generate-simple-property-declaration
 		// RIA-ID -140ed11c-2d37-4b92-9042-4a91ead77ec2
-		[QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool CanEditEmployeeCalendar
         {
             get { return _canEditEmployeeCalendar; }

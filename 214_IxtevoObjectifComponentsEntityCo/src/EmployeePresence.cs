@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version
         {
             get { return _version; }
@@ -66,13 +66,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -83,14 +83,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.SemanticPkVersion)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
         {
             get { return _stub; }
             set { _stub = value; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InheritedFromParent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 /// </summary>
 
     [SemanticEntityName("QueryProperty")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ExternalUpdateOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public class QueryProperty : IElement
     {
         #region /* Fields */
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Refererar typen av fältet som objektet refererar till.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExternalUpdateOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual QueryPropertyKind PropertyKind
         {
             get { return _propertyKind; }
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <br/>
         /// Ska vara Null om ingen sortering på kolumnen ska göras.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExternalUpdateOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long? SortIndex
         {
             get { return _sortIndex; }
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Anger sorteringsordning.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExternalUpdateOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual SortOrderKind SortOrder
         {
             get { return _sortOrder; }
@@ -433,7 +433,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Anger om kolumnen ska visas i uträkningsgraden. Kan exempelvis används om det finns behov av endast mellanberäkning.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ExternalUpdateOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool IsHidden
         {
             get { return _isHidden; }

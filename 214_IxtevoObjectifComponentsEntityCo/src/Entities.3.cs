@@ -16,7 +16,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using System.Windows.Markup;
     using Ixtevo.RiaFramework.RiaDiagramEnums;
-    using Ixtevo.RiaFramework.RiaServices.NHibernateSupport;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using NHibernate;
     using NHibernate.Proxy;
@@ -28,7 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Determines whether a number shall be unique.
     /// </summary>
     [SemanticEntityNameAttribute("UniqueIdSettings")]
-    [RemovableEntityAttribute(RemovableEntityKind.Removable, SemanticElementReferenceKind.Default)]
+    [RemovableEntityAttribute(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
     public class UniqueIdSettings : ILifecycle, IValidatable
     {
         #region Structural Part
@@ -55,7 +54,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Internal Identification. Version. To load the right entity,
         /// the search criterion(ICriterion class) object should contain this property.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AccessForbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -79,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Internal Identification. SemanticVersion.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AccessForbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -93,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// For transitive lazy loading.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AccessForbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -720,7 +719,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Internal Identification. Version. To load the right entity,
         /// the search criterion(ICriterion class) object should contain this property.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AccessForbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -742,7 +741,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Internal Identification. SemanticVersion.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AccessForbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -774,7 +773,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// For transitive lazy loading.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AccessForbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using NHibernate;
-using Ixtevo.Objectif.RiaServices.Domain;
 using NHibernate.Classic;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
@@ -48,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The revision of the entity (is incremented for each new revision, e.g. for each save).
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Prevent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version => this._version;
 
         #endregion
@@ -67,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The internal semantic version of the entity.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Prevent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion => this._semanticVersion;
 
         #endregion
@@ -77,7 +76,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Whether or not this entity is a stub or not. That is, if this entity has been created as a stub when deserializing.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Prevent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return this._stub; }
@@ -104,7 +103,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// A unique identifier for all versions of this entity.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Uuid
         {
             get { return this._uuid; }
@@ -118,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// A unique identifier for all revisions of this entity.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
             get => this._cuid;
@@ -141,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The entity that this entity was copied from.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Prevent)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Ouid
         {
             get { return this._ouid; }
@@ -797,7 +796,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Class representing the DirectoryProductReference entity within the Objectif.
     /// </summary>
     [SemanticEntityName("DirectoryProductReference")]
-    [AllowedCopyMoveAction(CopyMoveAction.Allow | CopyMoveAction.Move, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.CopyAndMove | CopyMoveAction.Move, false)]
     public class DirectoryProductReference : IElement
     {
         private DirectoryProduct _referencedDirectoryProduct;

@@ -5,8 +5,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 
-using Ixtevo.RiaFramework.Accounts;
-using Ixtevo.RiaFramework.EntityDiagram;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 using NHibernate;
@@ -14,9 +12,6 @@ using NHibernate.Classic;
 using NHibernate.Proxy;
 using NHibernate.SqlCommand;
 
-using Ixtevo.RiaFramework.AccessScopeMgmt;
-using Ixtevo.RiaFramework.EntityValidation.Attributes;
-using Ixtevo.RiaFramework.Views;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -26,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// A pool of resources that can be requested for tasks (s. a. work breakdown structure)
     /// </summary>
     [SemanticEntityName("ResourcePool")]
-    [AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.TOP_LEVEL)]
+    [AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.None)]
     public class ResourcePool : IElement
     {
         #region Constructor
@@ -64,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The organization (recursive) who owns the resource pool.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Organization)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long OrgUnitRecursive
         {
             get
@@ -79,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The type of the resource pool, standard, virtual or external
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Organization)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long ResourcePoolType
         {
             get

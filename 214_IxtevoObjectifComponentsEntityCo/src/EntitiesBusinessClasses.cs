@@ -6,7 +6,6 @@ using System.Threading;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEnums;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
@@ -19,7 +18,7 @@ using System.Collections.ObjectModel;
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	[SemanticEntityName("UserProfileRshp")]
-	[GuaranteedAcceessKind(AccessKind.ReadOnly)]
+	[GuaranteedAcceessKind(AccessKind.Read)]
 	public class UserProfileRshp : IDependsRelationship
 	{
 		private static Func<UserProfileRshp, ISession, string> _validationMethod;
@@ -529,7 +528,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		private string _noteAsPlainText;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string NoteAsPlainText
 		{
 			get { return _noteAsPlainText; }

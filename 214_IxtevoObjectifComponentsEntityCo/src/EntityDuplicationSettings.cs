@@ -15,7 +15,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
 
-	using Ixtevo.DiagramEnumDescriptions;
 
 
     /// <summary>
@@ -47,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// OnDelete to mark the entity deleted.
         /// </summary>
         private long _version;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]  // <== IMPORTANT
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]  // <== IMPORTANT
         public virtual long Version 
         {
             get
@@ -69,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         // Follow the (poor) convention of NHibernate to use a SemanticVersion property to penetrate into the encapsulation
         // https://forum.hibernate.org/viewtopic.php?f=9&t=981818
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]  // <== IMPORTANT
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]  // <== IMPORTANT
         protected internal virtual int SemanticVersion
         {
             get
@@ -79,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _uuid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Uuid
         {
             get
@@ -98,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private bool _stub;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -129,7 +128,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _ouid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Ouid
         {
             get
@@ -162,7 +161,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _cuid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Cuid
         {
             get

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	public	 class Extension : IElement
 	{
 		private string _entityOrWrapperType;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)] 
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)] 
 		public virtual string EntityOrWrapperType
 		{
 			get { return _entityOrWrapperType; }
@@ -776,7 +776,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		private string _descriptionAsPlainText;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Deny)] 
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)] 
 		public virtual string DescriptionAsPlainText
 		{
 			get { return _descriptionAsPlainText; }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaServices.NHibernate.ChangeTracking;
-using Ixtevo.RiaServices.NHibernate.ItemElementExtensions;
 using NHibernate.Classic;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -58,7 +56,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Version
         {
             get { return _version; }
@@ -71,20 +69,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub
         {
             get { return _stub; }
             set { _stub = value; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get { return _cuid; }
@@ -99,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -128,7 +126,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Ouid
         {
             get { return _ouid; }

@@ -8,27 +8,19 @@ using NHibernate.Criterion;
 using System.Data;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.Diagram;
-using Ixtevo.RiaFramework.RiaEntityAttributes.ConstraintValidation;
-using Ixtevo.RiaFramework.RiaEntityAttributes.Glossary;
 using Ixtevo.RiaFramework.RiaServices;
-using static MTUTIL.Enumerations;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.AuthorizationAndTracking;
-using Ixtevo.Objectif.BaseClasses.DiagramChoices;
-using Ixtevo.Objectif.BaseClasses.SearchGrouping;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion.Data;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	[SemanticEntityName("ExtensionSchema")]
-	[AllowedCopyMoveAction(CopyMoveAction.Default|CopyMoveAction.Doublet, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.None|CopyMoveAction.Copy, false)]
 	public class ExtensionSchema : IElement{
 		public ExtensionSchema() : base() {}
 		private System.Collections.Generic.IList<Extension> _responseSchemaExtensions = new System.Collections.Generic.List<Extension>();
 		private System.Collections.Generic.IList<Extension> _requestSchemaExtensions = new System.Collections.Generic.List<Extension>();
 		private string _entityOrWrapperType;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ExcludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string EntityOrWrapperType {
 			get { return _entityOrWrapperType; }
 			// Each setter stores the value first and then tells the update hooks which property
@@ -306,7 +298,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				DescriptionAsPlainText = RtfConverter.GetRtfAsPlainText(value, false);
 			}
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.IncludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string DescriptionAsPlainText {
 			get { return _descriptionAsPlainText; }
 			// The setter is protected because the value is only meant to be derived from

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Version
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Internal )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		public virtual long Version
 		{
 			get
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// SemanticVersion - avoid generation of find by method
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Internal )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Stub
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Internal )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		public virtual bool Stub
 		{
 			get
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Cuid
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.Hidden )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
 		public virtual System.Guid Cuid
 		{
 			get

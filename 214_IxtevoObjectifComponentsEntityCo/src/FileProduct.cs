@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </para>
     /// </summary>
     [SemanticEntityName("FileProduct")]
-    [AllowedCopyMoveAction(CopyMoveAction.Move | CopyMoveAction.Branch, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Move | CopyMoveAction.Copy, false)]
     public class FileProduct : IElement, ILargeDataTransfer
     {
 
@@ -65,8 +65,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the date and time that the file was created.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
-        [TimeFormatAttribute(TimeFormatKind.UseShortDateString)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
+        [TimeFormatAttribute(TimeFormatKind.Local)]
         public virtual DateTime FileCreationDate { get { return _fileCreationDate; } set { _fileCreationDate = value; } }
 
         private DateTime _fileModificationDate;
@@ -75,8 +75,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the date and time that the file was last updated by an application.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
-        [TimeFormatAttribute(TimeFormatKind.UseShortDateString)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
+        [TimeFormatAttribute(TimeFormatKind.Local)]
         public virtual DateTime FileModificationDate { get { return _fileModificationDate; } set { _fileModificationDate = value; } }
 
         private DateTime _fileAccessDate;
@@ -85,15 +85,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the date and time that the file was last accessed.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
-        [TimeFormatAttribute(TimeFormatKind.UseShortDateString)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
+        [TimeFormatAttribute(TimeFormatKind.Local)]
         public virtual DateTime FileAccessDate { get { return _fileAccessDate; } set { _fileAccessDate = value; } }
 
         private long _fileSizeInBytes;
         /// <summary>
         /// Contains the size of this file in bytes.
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long FileSizeInBytes { get { return _fileSizeInBytes; } set { _fileSizeInBytes = value; } }
 
         private long _fileAttributes;
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the path to the file on the file server when the file is checked out.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string CheckOutPath { get { return _checkOutPath; } set { _checkOutPath = value; } }
 
         private DateTime? _checkOutDate;
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the date and time the file was last checked out.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual DateTime? CheckOutDate { get { return _checkOutDate; } set { _checkOutDate = value; } }
 
         private string _checkOutComputer;
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the name of the computer on which the file was checked out.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string CheckOutComputer { get { return _checkOutComputer; } set { _checkOutComputer = value; } }
 
         private string _checksum;
@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Contains the checksum of the file at the last save time.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string Checksum
         {
             get { return _checksum; }
@@ -982,7 +982,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// The path denotes the actual working folder in which a client element resides.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string Path { get { return _path; } set { _path = value; } }
 
         #endregion
@@ -996,7 +996,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// States whether the path is relative or absolute.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool IsRelative { get { return _isRelative; } set { _isRelative = value; } }
 
         #endregion

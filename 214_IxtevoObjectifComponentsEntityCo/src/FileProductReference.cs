@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// validation behaviour can be extended through static hooks that apply to every instance.
 	/// </summary>
 	[SemanticEntityName("FileProductReference")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 	public	 class FileProductReference : IElement
 	{
 		#region Methods		

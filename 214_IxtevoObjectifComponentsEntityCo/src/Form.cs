@@ -11,10 +11,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.Model;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.NHibernate.Persistence;
-using Ixtevo.RiaFramework.RiaServices.NHibernate.Query;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 
@@ -24,8 +21,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 ///Describes a named form.
 ///</summary>
 	[SemanticEntityNameAttribute("Form")]
-	[GuaranteedAcceessKindAttribute(AccessKind.Updatable)]
-	[AllowedCopyMoveActionAttribute(CopyMoveAction.PartiallyMove, false)]
+	[GuaranteedAcceessKindAttribute(AccessKind.Write)]
+	[AllowedCopyMoveActionAttribute(CopyMoveAction.Move, false)]
     public class Form : IElement
     {
 		/// <summary>
@@ -83,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///XML serialization of this form.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		[LargeTextFormatAttribute("XML")]
 		public virtual string FormLayout
 		{
@@ -514,7 +511,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Indicates whether this form is the default form for its context.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool IsDefault
 		{
 			get
@@ -531,7 +528,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Indicates whether the edit command is presented as a top-level context menu command, or a child command of the standard create command.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool EditCommandIsTopLevelCommandInContextMenu
 		{
 			get
@@ -548,7 +545,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Indicates whether the create command is presented as a top-level context menu command, or a child command of the standard new command.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool CreateCommandIsTopLevelCommandInContextMenu
 		{
 			get
@@ -565,7 +562,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Context menu group name of the default create command for this form (only valid if IsDefault = true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string CreateCommandContextMenuGroupName
 		{
 			get
@@ -582,7 +579,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Context menu group name of the default edit command for this form (only valid if IsDefault = true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string EditCommandContextMenuGroupName
 		{
 			get
@@ -599,7 +596,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///The weight of the default create command for this form in its new Command Group in context menus(only valid if IsDefault = true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long CreateCommandContextMenuWeight
 		{
 			get
@@ -616,7 +613,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///The weight of the default edit command for this form in its Edit Command Group in context menus (only valid if IsDefault = true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long EditCommandContextMenuWeight
 		{
 			get
@@ -633,7 +630,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///A dictionary containing localization for the create command (only valid if IsDefault= true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		[LargeTextFormatAttribute("XML")]
 		public virtual string CreateCommandLocalizations
 		{
@@ -651,7 +648,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///A dictionary containing localization for the edit command (only valid if IsDefault= true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		[LargeTextFormatAttribute("XML")]
 		public virtual string EditCommandLocalizations
 		{
@@ -669,7 +666,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Icon used as default create command icon for this form (only valid if IsDefault = true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		[ByteArrayFormatAttribute("Icon")]
 		public virtual byte[] CreateCommandIcon
 		{
@@ -687,7 +684,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Icon used as default edit command icon for this form (only valid if IsDefault = true).
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		[ByteArrayFormatAttribute("Icon")]
 		public virtual byte[] EditCommandIcon
 		{
@@ -705,7 +702,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///What kind of usage pattern is this form intended for
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Visible)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual FormUsageKind UsageKind
 		{
 			get
@@ -775,7 +772,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Specifies the kind of execution we expect should follow as a result of filling out the form and executing the query.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Updatable)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual FormExecutionKind FormExecutionKind
 		{
 			get

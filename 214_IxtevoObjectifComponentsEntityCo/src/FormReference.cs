@@ -10,10 +10,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.Model;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.NHibernate.Persistence;
-using Ixtevo.RiaFramework.RiaServices.NHibernate.Query;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 
@@ -23,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 ///Refers to a named form.
 ///</summary>
 	[SemanticEntityNameAttribute("FormReference")]
-	[GuaranteedAcceessKindAttribute(AccessKind.Updatable)]
+	[GuaranteedAcceessKindAttribute(AccessKind.Write)]
     public class FormReference : IDependsRelationship
     {
 		private string _controlName;
@@ -362,7 +359,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///Indicate whether this reference is to be a detail list or a detail form.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Visible)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual FormReferenceKind ReferenceKind
 		{
 			get

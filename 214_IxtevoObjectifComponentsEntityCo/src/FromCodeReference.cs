@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// TIGHTINT
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Int64 Version
         {
             get
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             this._semanticVersion = (this._semanticVersion + 1);
         }
         
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual Int32 SemanticVersion
         {
             get
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// NOEDIT
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub
         {
             get
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// NOUPDATE
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.NoUpdate)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid
         {
             get

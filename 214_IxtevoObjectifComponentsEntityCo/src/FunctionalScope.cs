@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     #region FunctionalScope
 
     [SemanticEntityName("FunctionalScope")]
-    [AllowedCopyMoveAction(CopyMoveAction.BothWays, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.CopyAndMove, false)]
     public class FunctionalScope : IElement
     {
         private string _description;

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.Objectif.Components.EntityComponent.Diagrams;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -167,7 +166,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// 0 means transient, a positive value means persistent, and -1 is set during delete.
     /// </summary>
-    [QueryAccessRestriction( QueryAccessRestrictionKind.Fetch )]
+    [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
     public virtual Int64 Version
     {
       get { return _version; }
@@ -181,20 +180,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       this._semanticVersion++;
     }
 
-    [QueryAccessRestriction( QueryAccessRestrictionKind.Fetch )]
+    [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
     protected internal virtual Int32 SemanticVersion
     {
       get { return _semanticVersion; }
     }
 
-    [QueryAccessRestriction( QueryAccessRestrictionKind.Fetch )]
+    [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
     public virtual bool Stub
     {
       get { return _stub; }
       set { _stub = value; }
     }
 
-    [QueryAccessRestriction( QueryAccessRestrictionKind.Write )]
+    [QueryAccessRestriction( QueryAccessRestrictionKind.ReadWrite )]
     public virtual System.Guid Cuid
     {
       get { return _cuid; }
@@ -221,14 +220,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
     }
 
-    [QueryAccessRestriction( QueryAccessRestrictionKind.Write )]
+    [QueryAccessRestriction( QueryAccessRestrictionKind.ReadWrite )]
     public virtual System.Guid Uuid
     {
       get { return _uuid; }
       set { _uuid = value; }
     }
 
-    [QueryAccessRestriction( QueryAccessRestrictionKind.Fetch )]
+    [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
     public virtual System.Guid Ouid
     {
       get { return _ouid; }

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
         /// Get the version of the entity.
         /// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -60,12 +60,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             ++_semanticVersion;
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReturnEmptyResult)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -76,13 +76,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _cuid = value;
             }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return this._stub; }
             set { this._stub = value; }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReturnEmptyResult)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
           get { return _uuid; }

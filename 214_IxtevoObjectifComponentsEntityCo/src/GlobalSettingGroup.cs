@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
 
         private long _version = 0;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version {
             get { return _version; }
         }
@@ -41,27 +41,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
 
         private int _semanticVersion = 0;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion { // Not HQL query accessible.
             get { return _semanticVersion; }
         }
 
         private bool _stub;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub {
             get { return _stub; }
             set { _stub = value; }
         }
 
         private Guid _uuid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid {
             get { return _uuid; }
             set { _uuid = value; }
         }
 
         private Guid _cuid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

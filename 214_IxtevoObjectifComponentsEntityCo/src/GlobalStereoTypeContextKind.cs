@@ -8,8 +8,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Each set includes None, so context-free stereotypes also match project and organization
         /// contexts.
         /// </summary>
-        public static readonly StereoTypeContextKind[] Project = { StereoTypeContextKind.None, StereoTypeContextKind.Project }; 
-        public static readonly StereoTypeContextKind[] Organization = { StereoTypeContextKind.None, StereoTypeContextKind.Organization };
-        public static readonly StereoTypeContextKind[] All = { StereoTypeContextKind.None, StereoTypeContextKind.Project, StereoTypeContextKind.Organization };
+        public static readonly StereoTypeContextKind[] Project = { StereoTypeContextKind.Global, StereoTypeContextKind.Project }; 
+        public static readonly StereoTypeContextKind[] Organization = { StereoTypeContextKind.Global, StereoTypeContextKind.Organization };
+        public static readonly StereoTypeContextKind[] All = { StereoTypeContextKind.Global, StereoTypeContextKind.Project, StereoTypeContextKind.Organization };
     }
 }

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using System.Threading;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
-    using Ixtevo.RiaFramework.RiaServices.AdapterInterfaces;
     using NHibernate;
     using NHibernate.Classic;
     using NHibernate.Linq;
@@ -23,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// elements; its hook lists are separate from the base element's.
     /// </summary>
     [SemanticEntityName("Glossary")]
-    [GuaranteedAcceessKind(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [GuaranteedAcceessKind(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
 
     ///<summary>
     /// This class is mapped to the GLOSSARY table. You can customize the behavior of this class by editing this class.

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using System.Threading;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
-    using Ixtevo.RiaFramework.RiaServices.AdapterInterfaces;
     using NHibernate;
     using NHibernate.Classic;
     using NHibernate.Linq;
@@ -22,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// plain-text copy derived from it.
     /// </summary>
     [SemanticEntityName("GlossaryEntry")]
-    [GuaranteedAcceessKind(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [GuaranteedAcceessKind(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
 
     ///<summary>
     /// This class is mapped to the GLOSSARY_ENTRY table. You can customize the behavior of this class by editing this class.
@@ -199,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// The plain-text copy has no query access restriction, so it can be used for search on its
         /// own.
         /// </summary>
-        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual string GlossaryEntryDescriptionAsPlainText
         {
             get

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         [LargeTextFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string WhereConditions
         {
             get
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         [LargeTextFormat("XML")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ContextMenuConfiguration
         {
             get
@@ -732,7 +732,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Nullable<long> Color
         {
             get
@@ -746,7 +746,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual WorkloadUnit WorkloadUnit
         {
             get
@@ -760,7 +760,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual TimeUnit TimeUnit
         {
             get
@@ -774,7 +774,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool ShowMultiLineRTF
         {
             get
@@ -941,7 +941,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		  }
 		}
 		
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool ShowRTFAsPlainText
         {
             get

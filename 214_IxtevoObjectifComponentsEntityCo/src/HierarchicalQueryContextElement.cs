@@ -12,8 +12,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Identity, versioning and lifecycle hooks follow the same pattern as HierarchicalQueryJoin.
     /// </summary>
     [SemanticEntityName("HierarchicalQueryContextElement")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
-    [RemovableEntity(RemovableEntityKind.MayBeRemoved)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity)]
     public class HierarchicalQueryContextElement
         : ILifecycle, IValidatable
     {
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets the Version value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Int64 Version
         {
             // Zero means transient, positive means persistent, and negative means deleted;
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets the SemanticVersion value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual Int32 SemanticVersion
         {
             get { return _semanticVersion; }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the Stub value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub
         {
             get { return _stub; }
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the Ouid value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Ouid
         {
             get { return _ouid; }

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// from another join, and names the navigation property and target type or stereotype to reach.
     /// </summary>
     [SemanticEntityName("HierarchicalQueryJoin")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class HierarchicalQueryJoin
         : ILifecycle, IValidatable
     {
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets the Version value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Int64 Version
         {
             get { return _version; }
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets the SemanticVersion value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual Int32 SemanticVersion
         {
             get { return _semanticVersion; }
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the Stub value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub
         {
             get { return _stub; }
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the NavigationProperty value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual String NavigationProperty
         {
             get { return _navigationProperty; }
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the EntityOrWrapperTypeFullName value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual String EntityOrWrapperTypeFullName
         {
             get { return _entityOrWrapperTypeFullName; }
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the Ouid value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary> 
         /// Gets or sets the SourceArtifactPropertyName value.
         /// </summary> 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoneDeclared)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual String SourceArtifactPropertyName
         {
             get { return _sourceArtifactPropertyName; }

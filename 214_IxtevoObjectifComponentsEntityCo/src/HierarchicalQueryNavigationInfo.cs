@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _stub; }
             set { _stub = value; }
         }
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Ignore)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _cuid = value;
             }
         }
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Ignore)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get { return _uuid; }

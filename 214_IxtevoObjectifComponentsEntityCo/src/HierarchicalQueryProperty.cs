@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     
     
     [SemanticEntityNameAttribute("HierarchicalQueryProperty")]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     public class HierarchicalQueryProperty : ILifecycle, IValidatable {
         /// <summary>This field is only used by NHibernate.</summary>
         private long _id;
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="ConcurrencyControl">Concerns concurrency control.</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version {
             
             get {
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="ConcurrencyControl">Concerns concurrency control.</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion {
             
             get {
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented2">Concerns memory and serialization management.</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub {
             get {
                 return this._stub; 
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">id</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.WriteOnce)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid {
             get {
                 return this._cuid; 
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string DisplayName {
             get {
                 return this._displayName; 
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">id</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.WriteOnce)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid {
             get {
                 return this._uuid; 
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">id</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Ouid {
             get {
                 return this._ouid; 
@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string PropertyName {
             
             get {
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual QueryPropertyKind PropertyKind {
             
             get {
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Nullable<long> SortIndex {
             
             get {
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual SortOrderKind SortOrder {
             
             get {
@@ -319,7 +319,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             } 
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual DateTimeFormat DateTimeFormat {
             
             get {
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Position {
             
             get {
@@ -843,7 +843,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
         [LargeTextFormatAttribute("XML")]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string LayoutSettings {
             
             get {
@@ -863,7 +863,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool IsReadOnly {
             get {
                 return this._isReadOnly; 
@@ -895,7 +895,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// </para>
         /// </summary>
         /// <value cat="Reimplemented">user data</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool IsHidden {
             get {
                 return this._isHidden; 

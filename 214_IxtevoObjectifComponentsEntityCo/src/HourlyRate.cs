@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaServices.NHibernate.ChangeTracking;
-using Ixtevo.RiaServices.NHibernate.ItemElementExtensions;
-using Ixtevo.RiaServices.NHibernate.Security;
 using NHibernate.Classic;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -60,7 +57,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Version
         {
             get { return _version; }
@@ -73,20 +70,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub
         {
             get { return _stub; }
             set { _stub = value; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get { return _cuid; }
@@ -100,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -123,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Ouid
         {
             get { return _ouid; }
@@ -143,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         [NumberFormat("Currency")]
         public virtual double InternalHourlyRate
         {
@@ -160,7 +157,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         [NumberFormat("Currency")]
         public virtual double ExternalHourlyRate
         {
@@ -718,7 +715,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Is set for every write access of Note by using RtfConverter.GetRtfAsPlainText(value)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PrivateCanWrite)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string NoteAsPlainText
         {
             get { return _noteAsPlainText; }

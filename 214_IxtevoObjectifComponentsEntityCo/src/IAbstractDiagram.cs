@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// element base. It has its own hook lists, which run alongside the base type's lists.
     /// </summary>
     [SemanticEntityName("AbstractDiagram")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class IAbstractDiagram : IDiagramElement
     {
         private RoutingStrategy _routingStrategy;
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             SavedMethod = (Action<ISession, IAbstractDiagram>) Delegate.Remove(SavedMethod, savedMethod);
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string DiagramDescriptionAsPlainText
         {
             get

@@ -6,13 +6,10 @@ using NHibernate.Classic;
 using NHibernate.Proxy;
 using NHibernate.Linq;
 using NHibernate.Criterion;
-using Ixtevo.RiaFramework.RiaServices.AbstractEntities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using System.Linq;
-using Ixtevo.RiaFramework.RiaAppLibrary;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaServices.Presentation;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -22,9 +19,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// without extra calls.
     /// </summary>
     [SemanticEntityName("AbstractDiagramEdge")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NotStored)]
-    [DeviatingRequiredAccessKindForInsert(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Add)]
-    [DeviatingRequiredAccessKindForDelete(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Add)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+    [DeviatingRequiredAccessKindForInsert(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
+    [DeviatingRequiredAccessKindForDelete(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
     public class IAbstractDiagramEdge: IDiagramElement
     {
         private bool _isEdgeLabelVisible = false;

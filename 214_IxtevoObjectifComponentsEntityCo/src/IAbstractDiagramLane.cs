@@ -16,9 +16,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 
     [SemanticEntityName("IAbstractDiagramLane")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
-    [DeviatingRequiredAccessKindForInsert(AccessKind.AccessDenied)]
-    [DeviatingRequiredAccessKindForDelete(AccessKind.AccessDenied)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+    [DeviatingRequiredAccessKindForInsert(AccessKind.None)]
+    [DeviatingRequiredAccessKindForDelete(AccessKind.None)]
     public class IAbstractDiagramLane: IDiagramElement
     {
         #region Private fields

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NHibernate;
-using RiaServiceHooks = Ixtevo.RiaFramework.RiaServicesNHibernate.RiaServiceHooks;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
@@ -12,9 +11,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
   /// require admin access.
   /// </summary>
   [SemanticEntityName("IAbstractDiagramLaneNodeReference")]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
-  [DeviatingRequiredAccessKindForInsert(AccessKind.Admin)]
-  [DeviatingRequiredAccessKindForDelete(AccessKind.Admin)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+  [DeviatingRequiredAccessKindForInsert(AccessKind.All)]
+  [DeviatingRequiredAccessKindForDelete(AccessKind.All)]
   public class IAbstractDiagramLaneNodeReference
       : Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement
   {

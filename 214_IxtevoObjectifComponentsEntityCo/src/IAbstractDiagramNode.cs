@@ -5,18 +5,16 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.MetaModels;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.Objectif.Enums.Entities;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	/// <remarks>Generated Code. Do not modify.</remarks>
 	[SemanticEntityName("AbstractDiagramNode")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	[DeviatingRequiredAccessKindForInsert(AccessKind.Create)]
 	[DeviatingRequiredAccessKindForDelete(AccessKind.Create)]
 	public class IAbstractDiagramNode : IDiagramElement

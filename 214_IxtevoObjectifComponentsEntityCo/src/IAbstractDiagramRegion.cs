@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using NHibernate;
 using System.Collections.ObjectModel;
-using RiaServiceHooks = Ixtevo.RiaFramework.RiaServicesNHibernate.RiaServiceHooks;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
@@ -14,9 +13,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
   /// delete require admin access.
   /// </summary>
   [SemanticEntityName("IAbstractDiagramRegion")]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
-  [DeviatingRequiredAccessKindForInsert(AccessKind.Admin)]
-  [DeviatingRequiredAccessKindForDelete(AccessKind.Admin)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+  [DeviatingRequiredAccessKindForInsert(AccessKind.All)]
+  [DeviatingRequiredAccessKindForDelete(AccessKind.All)]
   public class IAbstractDiagramRegion
       : Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement
   {

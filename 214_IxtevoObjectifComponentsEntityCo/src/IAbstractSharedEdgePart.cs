@@ -7,9 +7,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     /// <summary>
     /// There are no comments for IAbstractSharedEdgePart in the schema.
     /// </summary>
-    [Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForDeleteAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Direct)]
-    [Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForInsertAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Direct)]
-    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+    [Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForDeleteAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
+    [Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForInsertAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
     [Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityNameAttribute("IAbstractSharedEdgePart")]
     public partial class IAbstractSharedEdgePart : IDiagramElement {
         

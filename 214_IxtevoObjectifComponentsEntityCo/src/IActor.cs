@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using NHibernate.Proxy;
     using NHibernate.Type;
 
-    using Ixtevo.Objectif.Components.EntityComponent.Entities.LinkTables;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
 
@@ -23,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Describes an Actor of the Model.
     /// </summary>
     [SemanticEntityNameAttribute("Actor")]
-    [AllowedCopyMoveActionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.MoveInsideSameContext|Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.CopyAcrossContexts|Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.CopyInsideSameContext, false)]
+    [AllowedCopyMoveActionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.Move|Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.Copy|Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.CopySameOwner, false)]
     public class IActor : IElement
     {
         #region Class Members
@@ -463,7 +462,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Identifier of this actor
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.CaseInsensitive)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string Identifier
         {
             get
@@ -508,7 +507,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// ActorDescription as plain text
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NotAllowed)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ActorDescriptionAsPlainText
         {
             get

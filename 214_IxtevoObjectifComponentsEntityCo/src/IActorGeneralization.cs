@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using NHibernate;
     using NHibernate.Classic;
     using NHibernate.Proxy;
-    using Ixtevo.Objectif.Components.EntityComponent.Entities.LinkTables;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
 
@@ -18,8 +17,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Actor generalization
     /// </summary>
     [SemanticEntityNameAttribute("ActorGeneralization")]
-    [DeviatingRequiredAccessKindForInsert(AccessKind.ScopeAccessInStandardContext)]
-    [DeviatingRequiredAccessKindForDelete(AccessKind.ScopeAccessInStandardContext)]
+    [DeviatingRequiredAccessKindForInsert(AccessKind.Write)]
+    [DeviatingRequiredAccessKindForDelete(AccessKind.Write)]
     public class IActorGeneralization : IElement
     {
         private IActor _generalizedActor;
@@ -334,7 +333,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Note as plain text
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NotAllowed)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using RiaObservableCollections = Ixtevo.RiaFramework.RiaCollections.ObservableCollections;
-using RiaCollectionAttributes = Ixtevo.RiaFramework.RiaCollections;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using NHibernate;
@@ -20,8 +18,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </para>
     /// </summary>
     [SemanticEntityName("Aggregation")]
-    [DeviatingRequiredAccessKindForInsert(AccessKind.BaseDataDevelopment)]
-    [DeviatingRequiredAccessKindForDelete(AccessKind.BaseDataDevelopment)]
+    [DeviatingRequiredAccessKindForInsert(AccessKind.Write)]
+    [DeviatingRequiredAccessKindForDelete(AccessKind.Write)]
     public class IAggregation : IElement
     {
         #region FullProperties
@@ -208,9 +206,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AllowOnlyBaseDataDevelopment)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual String ContainerCardinality { get { return _containerCardinality; } set { _containerCardinality = value; } }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AllowOnlyBaseDataDevelopment)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual String PartCardinality { get { return _partCardinality; } set { _partCardinality = value; } }
         public virtual String ContainerRoleName { get { return _containerRoleName; } set { _containerRoleName = value; } }
         public virtual String PartRoleName { get { return _partRoleName; } set { _partRoleName = value; } }
@@ -474,9 +472,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         public virtual bool PartIsOrdered { get { return _partIsOrdered; } set { _partIsOrdered = value; } }
         public virtual bool PartIsUnique { get { return _partIsUnique; } set { _partIsUnique = value; } }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AllowOnlyBaseDataDevelopment)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool ContainerIsStandard { get { return _containerIsStandard; } set { _containerIsStandard = value; } }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AllowOnlyBaseDataDevelopment)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool PartIsStandard { get { return _partIsStandard; } set { _partIsStandard = value; } }
 
         public static void AddValidationMethod(Func<IAggregation, ISession, string> validationMethod)
@@ -633,7 +631,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             SavedMethod -= savedMethod;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AllowAlways)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string NoteAsPlainText
         {
             get { return _noteAsPlainText; }

@@ -22,8 +22,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// and delete.
 	/// </summary>
 	[SemanticEntityName( "Association" )]
-	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForInsert(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Admin)]
-	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForDelete(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Admin)]
+	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForInsert(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
+	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForDelete(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
 	public class IAssociation : IElement
 {
 	#region Class implementor
@@ -308,7 +308,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Required.<br/>
 	/// </value>
     /// <remarks> Administrator and Owning Administrator</remarks>
-	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.AccessChecked )]
+	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly )]
 	public virtual System.String FirstCardinality 
 	{
 		get 
@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Required.<br/>
 	/// </value>
     /// <remarks> Administrator and Owning Administrator</remarks>
-	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.AccessChecked )]
+	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly )]
 	public virtual System.String SecondCardinality 
 	{
 		get 
@@ -696,7 +696,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Default value:true.<br/>
 		/// </value>
         /// <remarks> Administrator and Owning Administrator</remarks>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.AccessChecked )]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly )]
 		public virtual System.Boolean FirstIsStandard 
 		{
 			get 
@@ -718,7 +718,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Default value:true.<br/>
 		/// </value>
         /// <remarks> Administrator and Owning Administrator</remarks>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.AccessChecked )]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly )]
 		public virtual System.Boolean SecondIsStandard 
 		{
 			get 
@@ -1001,7 +1001,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Any nulls allowed.<br/>
 	/// </value>
     /// <remarks> Any</remarks>
-	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.DefaultAccess )]
+	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction( Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite )]
 	public virtual System.String NoteAsPlainText 
 	{
 		get 

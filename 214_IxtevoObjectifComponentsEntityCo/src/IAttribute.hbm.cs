@@ -2,33 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Ixtevo.Builders;
-using Ixtevo.EntityComponent;
-using Ixtevo.EntityWrappers;
-using Ixtevo.ExceptionFramework;
-using Ixtevo.InterfaceKit.Collections;
-using Ixtevo.Objectif.Components._Controller.CompatibilityPack;
-using Ixtevo.Objectif.Components._Controller.Composite;
-using Ixtevo.Objectif.Components._Controller.PredefinedFilterLogic;
-using Ixtevo.Objectif.Components._Controller.RuleChecker;
-using Ixtevo.Objectif.Components.AbstractTypesComponents;
-using Ixtevo.Objectif.Components.ConstraintComponent.ConstraintComponentEnums;
-using Ixtevo.Objectif.Components.ConstraintComponent.HbmController;
-using Ixtevo.Objectif.Components.DataTransmission.Controllers;
-using Ixtevo.Objectif.Components.DataTransmission.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Controllers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Objectif.Components.EnumComponent;
-using Ixtevo.Objectif.Components.MDD.Controllers;
-using Ixtevo.Objectif.Components.MDD.Entities;
-using Ixtevo.Objectif.Components.ProjectComponent.ProjectEnums;
-using Ixtevo.Objectif.Components.RSA.Controllers;
-using Ixtevo.Objectif.Components.RSA.Entities;
-using Ixtevo.Objectif.Components.SaveComponent.Entities;
-using Ixtevo.Objectif.Components.SemanticComponent.HelperClasses.DiffBaseAttributes;
-using Ixtevo.Objectif.Components.ServerPatching.Entities;
-using Ixtevo.Objectif.Components.Util;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
@@ -39,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     /// Entity that represents an instance of a metamodel semantic "attribute".<br/>
     /// </summary>
 	[SemanticEntityNameAttribute("Attribute")]
-	[AllowedCopyMoveActionAttribute(CopyMoveAction.CopyMoveWithinParentSameTypeAndParentContext, false)]
+	[AllowedCopyMoveActionAttribute(CopyMoveAction.CopySameOwnerAndMove, false)]
 	public class IAttribute
 		: IElement {
 					
@@ -1087,7 +1062,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// The plain text is kept only as a derived, queryable copy of the note. The Note setter
         /// fills it.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Select)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string NoteAsPlainText
         {
             get { return _noteAsPlainText; }

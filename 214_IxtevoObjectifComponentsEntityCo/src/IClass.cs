@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntityResource;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using NHibernate;
@@ -1274,7 +1273,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Property for accessing the NoteAsPlainText property of the persistent Class instance.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.QueryKeyword)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string NoteAsPlainText
     {
       get

@@ -7,7 +7,6 @@ using NHibernate.Linq;
 using NHibernate.Proxy;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Mtomsl;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -446,7 +445,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Plain text of the note, used for queries.
         /// </summary>
         private string _noteAsPlainText;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.QueryResult)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string NoteAsPlainText
         {
             get

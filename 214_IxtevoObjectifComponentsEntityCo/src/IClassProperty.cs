@@ -1226,7 +1226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// This value is used in global search.
         /// </p>
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string NoteAsPlainText
         {
             get { return _noteAsPlainText; }

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 
     [SemanticEntityName("Code")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class ICode: ILifecycle, IValidatable
     {
         #region Private fields
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Restricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Writeable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
             get

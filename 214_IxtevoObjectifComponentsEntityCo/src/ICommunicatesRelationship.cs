@@ -17,8 +17,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// same actor and use case.
     /// </summary>
     [SemanticEntityName("CommunicatesRelationship")]
-    [DeviatingRequiredAccessKindForInsert(AccessKind.AD)]
-    [DeviatingRequiredAccessKindForDelete(AccessKind.AD)]
+    [DeviatingRequiredAccessKindForInsert(AccessKind.Write)]
+    [DeviatingRequiredAccessKindForDelete(AccessKind.Write)]
     public class ICommunicatesRelationship : IElement
     {
         #region Fields 
@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// This copy of the note can be queried on the server, but the attribute forbids querying
         /// it from the client.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ForbidBetweenServerAndClient)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.MetaModels;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -295,7 +294,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private string _noteAsPlainText;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string NoteAsPlainText
 		{
 			get

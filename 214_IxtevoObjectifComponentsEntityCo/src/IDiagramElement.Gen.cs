@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// There are no comments for Entities.IDiagramElement in the schema.
 	/// </summary>
 	[SemanticEntityName("DiagramElement")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.UseGenericSubsetRestrictions)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	public class IDiagramElement : IElement
 	{
 		private IElement _semanticElement;

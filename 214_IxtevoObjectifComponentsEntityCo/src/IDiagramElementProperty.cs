@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Id => _id;
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version => _version;
 
         public virtual void Touch()
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion => _semanticVersion;
 
         public virtual Guid Uuid
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotConfigurable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get

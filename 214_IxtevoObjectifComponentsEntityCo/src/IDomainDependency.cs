@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.MetaModels;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -15,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	{
 		private string _subtypeName;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string SubtypeName
 		{
 			get
@@ -30,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		private string _templateName;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string TemplateName
 		{
 			get

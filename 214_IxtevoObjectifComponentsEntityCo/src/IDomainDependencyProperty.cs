@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets the current Version. It is used by NHibernate to support Optimistic Locking.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotStored)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets the SemanticVersion to check it changed.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotStored)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets stub value.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotStored)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the Cuid value.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Generatable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get
@@ -838,7 +838,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the ValueAsRtfAsPlainText value.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotStored)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ValueAsRtfAsPlainText
         {
             get

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             #region TemplateName
             private string _templateName; // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
             public virtual string TemplateName
             {
                 get
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             #region SubtypeName
             private string _subtypeName; // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
             public virtual string SubtypeName
             {
                 get

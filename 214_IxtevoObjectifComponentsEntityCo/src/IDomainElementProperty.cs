@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       #region Version
             private long _version = default(long); // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
             public virtual long Version
             {
                     get
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       #region SemanticVersion
             private int _semanticVersion = default(int); // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
             protected internal virtual int SemanticVersion
             {
                     get
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       #region Stub
             private bool _stub = default(bool); // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
             public virtual bool Stub
             {
                     get
@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       #region Cuid
             private System.Guid _cuid = default(System.Guid); // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Fetch)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
             public virtual System.Guid Cuid
             {
                     get
@@ -690,7 +690,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       #region ValueAsRtfAsPlainText
             private string _valueAsRtfAsPlainText = default(string); // backing field
 
-            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+            [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
             public virtual string ValueAsRtfAsPlainText
             {
                     get

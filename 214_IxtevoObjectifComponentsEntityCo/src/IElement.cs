@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Instances version. May be used for concurrency checking of the instance.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Instances version. May be used for determing if the current instance have changenged
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// RIA: PropertyItem (String)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string EntityTypeName
         {
             get { return _entityTypeName; }
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         ///<summary>
         /// RIA: ReferenceItem (Composite; Targeted)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string StereoTypeId
         {
             get
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// RIA: PropertyItem (Boolean)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         ///<summary>
         /// RIA: Id of the current state
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string CurrentStateId
         {
             get
@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// PropertyItem (Guid)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.CloneInstance)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// PropertyItem (Guid)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.CloneInstance)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// RIA/RIANV: IElement's Id
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ElementId
         {
             get { return Id.ToString(); }
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// RIANV: IElement's Version
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long ElementVersion
         {
             get { return Version; }
@@ -1393,9 +1393,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// RIA: PropertyItem (DateTime)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.CloneInstance)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 #pragma warning disable CS0618 // Type or member is obsolete
-        [TimeFormat(TimeFormatKind.DateTimeAsUTC)]
+        [TimeFormat(TimeFormatKind.UTC)]
 #pragma warning restore CS0618 // Type or member is obsolete
         public virtual DateTime TimeStamp
         {
@@ -1445,7 +1445,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string HierarchicalOwnerId
         {
             get
@@ -2632,7 +2632,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ElementHierarchyId
         {
             get
@@ -2647,7 +2647,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// RIA: PropertyItem (Boolean)
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool CalculatedPropertiesEnabled
         {
             get
@@ -2811,7 +2811,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.CloneInstance)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string GeneratedAiAssistantId
         {
             get

@@ -9,7 +9,6 @@ using NHibernate.Linq;
 using NHibernate.Proxy;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
-using Ixtevo.Mtomsl;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -408,7 +407,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Plain text of the note, used for queries.
         /// </summary>
         private string _noteAsPlainText;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.QueryResult)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string NoteAsPlainText
         {
             get

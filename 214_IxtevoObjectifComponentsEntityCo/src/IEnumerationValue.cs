@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// This field is derived only from Note and is marked non-readable for queries. Its setter
         /// is protected, so set Note instead.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Nonreadable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get { return _noteAsPlainText; }

@@ -412,7 +412,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Die bereits konvertierte Note mit formatierten Text.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DoNotLoad)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get 

@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 	[SemanticEntityName("Generalization")]
 
-	[DeviatingRequiredAccessKindForInsert(AccessKind.Navigation)]
-	[DeviatingRequiredAccessKindForDelete(AccessKind.Navigation)]
+	[DeviatingRequiredAccessKindForInsert(AccessKind.List)]
+	[DeviatingRequiredAccessKindForDelete(AccessKind.List)]
 
     public class IGeneralisation : IElement
     {
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// <see cref="Note"/>
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual string NoteAsPlainText
     {
 	    get { return _noteAsPlainText; }

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	 
 	[SemanticEntityName("Method")]
-	[AllowedCopyMoveAction(CopyMoveAction.CopyToPackage|CopyMoveAction.CloneToPackage|CopyMoveAction.DifferenceCopyPackageToHere, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy|CopyMoveAction.Copy|CopyMoveAction.Copy, false)]
 	public class IMethod : IElement
 	{		protected override void OnLoad()
 		{
@@ -507,7 +507,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         /// The note as plain text.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoQueryAvailable)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get

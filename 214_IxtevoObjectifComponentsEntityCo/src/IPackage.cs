@@ -485,7 +485,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         Import candidate = item as Import;
                         // Only imports of kind Package are included here. Type imports are exposed
                         // separately through TypeImports.
-                        if (candidate != null && candidate.Kind == ImportKind.Package)
+                        if (candidate != null && candidate.Kind == ImportKind.PACKAGE_IMPORT)
                         {
                             result.Add(candidate);
                         }
@@ -511,7 +511,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         Import candidate = item as Import;
                         // Only imports of kind Type are included. Package imports appear under
                         // PackageImports.
-                        if (candidate != null && candidate.Kind == ImportKind.Type)
+                        if (candidate != null && candidate.Kind == ImportKind.TYPE_IMPORT)
                         {
                             result.Add(candidate);
                         }
@@ -596,7 +596,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Get or set the Path where the file represented by this element reside.
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoQuery)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string Path
         {
             get

@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
         
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Undefined)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets the SemanticVersion.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Undefined)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the Stub.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Undefined)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -1057,7 +1057,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the ValueAsStringAsPlainText.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Undefined)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ValueAsStringAsPlainText
         {
             get

@@ -7,9 +7,7 @@ using NHibernate;
 using NHibernate.Type;
 using NHibernate.Proxy;
 using ICriteria = NHibernate.ICriteria;
-using NHibernate.Expression;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Core;
 using NHibernate.Classic;
 using System.Threading;
 

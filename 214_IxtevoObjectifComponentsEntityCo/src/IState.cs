@@ -13,13 +13,12 @@ using System.Threading;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
-	using static Ixtevo.RiaFramework.RiaEntityAttributes.AttributesCommon;
 
 	/// <summary>
 	/// Base interface for state entities.
 	/// </summary>
 	[SemanticEntityName("State")]
-	[GuaranteedAcceessKind(AccessKind.ReadWriteDelete)]
+	[GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write | AccessKind.Delete))]
 	public class IState : IStateElement
 	{
 
@@ -311,7 +310,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets or sets the NoteAsPlainText property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string NoteAsPlainText
 		{
 			get { return _noteAsPlainText; }
@@ -342,7 +341,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets or sets the Position property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Position
 		{
 			get { return _position; }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	///</tbody></table></para>
 	/// </remarks>
 	[SemanticEntityName("StateElement")]
-	[GuaranteedAcceessKind(AccessKind.ReadWriteForce)]
+	[GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write))]
 	public class IStateElement : IElement
 	{
 		/// <summary>

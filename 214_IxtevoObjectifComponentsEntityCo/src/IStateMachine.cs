@@ -30,8 +30,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// </tbody></table></para>
 	/// </remarks>
 	[SemanticEntityName("StateMachine")]
-	[GuaranteedAcceessKind(AccessKind.ReadWriteForce)]
-	[AllowedCopyMoveAction(CopyMoveAction.MOVE | CopyMoveAction.MOVE_BETWEEN_MODELS, false)]
+	[GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write))]
+	[AllowedCopyMoveAction(CopyMoveAction.Move | CopyMoveAction.Move, false)]
 	public class IStateMachine : IElement
 	{
 		/// <summary>

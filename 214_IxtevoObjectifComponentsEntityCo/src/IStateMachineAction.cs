@@ -3,13 +3,8 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaBaseClasses;
-using Ixtevo.RiaFramework.RiaClipboardEngine;
-using Ixtevo.RiaFramework.RiaPropertyDescriptorTypes;
 
-using Ixtevo.Common.Attributes;
 
-using Ixtevo.Objectif.Components.EntityComponent.EntityImplementations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 using NHibernate.Classic;

@@ -13,9 +13,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	/// Transition objects define the behavior model.
 	/// </summary>
 	/// 
-	[Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKindAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Administrate)]
-	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForInsertAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.CreateProject)]
-	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForDeleteAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.CreateProject)]
+	[Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKindAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
+	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForInsertAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
+	[Ixtevo.RiaFramework.RiaServices.AccessScope.DeviatingRequiredAccessKindForDeleteAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	[Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityNameAttribute("TransitionType")]
 	public class ITransitionType : Ixtevo.Objectif.Components.EntityComponent.Entities.IDependsRelationship {
 		#region Locals
@@ -492,7 +492,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				InvokeUpdatedMethods("IsInternal");
 			}
 		}
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool IsTopLevelCommandInContextMenu {
 			get {
 				return _isTopLevelCommandInContextMenu;
@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				InvokeUpdatedMethods("IsTopLevelCommandInContextMenu");
 			}
 		}
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string ContextMenuGroupName {
 			get {
 				return _contextMenuGroupName;
@@ -513,7 +513,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			}
 		}
 		[Ixtevo.RiaFramework.RiaEntityAttributes.ByteArrayFormatAttribute("Undefined")]
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual byte[] ContextMenuCommandIcon {
 			get {
 				return _contextMenuCommandIcon;
@@ -524,7 +524,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			}
 		}
 		[Ixtevo.RiaFramework.RiaEntityAttributes.LargeTextFormatAttribute("XML")]
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string Localizations {
 			get {
 				return _localizations;
@@ -534,7 +534,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				InvokeUpdatedMethods("Localizations");
 			}
 		}
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Weight {
 			get {
 				return _weight;
@@ -713,7 +713,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Versionnumber. Set by the system.
 		/// </summary>
 		/// 
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version {
 			get {
 				return _version;
@@ -738,7 +738,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Semantic versionnumber. Determined by the system.
 		/// </summary>
 		///	
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion {
 			get {
 				return _semanticVersion;
@@ -763,7 +763,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// it is possible to stub information.
 		/// </summary>
 		/// 
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Unrestricted)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub {
 			get {
 				return _stub;
@@ -779,7 +779,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             set { _uuid = value; }
         }
 
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ModifyChangeable)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Cuid {
 			get {
 				return _cuid;

@@ -3,12 +3,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
-	using Ixtevo.RiaServices.ServerCore.Ria;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 
 	
-	using Ixtevo.RiaServices.ServerCore.NHibernate;
 
 
     using System.Collections.ObjectModel;
@@ -20,16 +18,13 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 	using NHibernate;
 
 
-	using Ixtevo.RiaFramework.RiaEntityAttributes.NHibernate;
 
-	using Ixtevo.RiaFramework.RiaEntityAttributes.Linq;
 using System.Linq;
 
 using System.Collections.Generic;
 	using System;
 	using System.Threading;
 	
-    using Ixtevo.RiaServices.ServerCore.Ria.Metadata;
     
     
     [SemanticEntityNameAttribute("UseCase"), AllowedCopyMoveActionAttribute(CopyMoveAction.Move, false)]
@@ -939,7 +934,7 @@ using System.Collections.Generic;
         
         private string _identifier;
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Public)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string Identifier
         {
             get
@@ -1037,7 +1032,7 @@ using System.Collections.Generic;
         
         private string _shortDescriptionAsPlainText;
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ShortDescriptionAsPlainText
         {
             get
@@ -1053,7 +1048,7 @@ using System.Collections.Generic;
         
         private string _preConditionAsPlainText;
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string PreConditionAsPlainText
         {
             get
@@ -1069,7 +1064,7 @@ using System.Collections.Generic;
         
         private string _successGuaranteeAsPlainText;
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string SuccessGuaranteeAsPlainText
         {
             get
@@ -1085,7 +1080,7 @@ using System.Collections.Generic;
         
         private string _minimalGuaranteeAsPlainText;
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string MinimalGuaranteeAsPlainText
         {
             get

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using NHibernate;
     using NHibernate.Classic;
     using NHibernate.Proxy;
-    using Ixtevo.Objectif.Components.EntityComponent.Entities.LinkTables;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
 
@@ -19,8 +18,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// [en]Use Case generalization[/en][ja]Use Case generalization[/ja]
     /// </summary>
     [SemanticEntityNameAttribute("UseCaseGeneralization")]
-    [DeviatingRequiredAccessKindForInsert(AccessKind.ScopeAccessInStandardContext)]
-    [DeviatingRequiredAccessKindForDelete(AccessKind.ScopeAccessInStandardContext)]
+    [DeviatingRequiredAccessKindForInsert(AccessKind.Write)]
+    [DeviatingRequiredAccessKindForDelete(AccessKind.Write)]
     public class IUseCaseGeneralization : IElement
     {
         private IUseCase _generalizedUseCase;
@@ -390,7 +389,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Note as plain text
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NotAllowed)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get

@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// is the target. Validation rejects self-links, duplicates and cycles.
     /// </summary>
     [SemanticEntityName("UsesRelationship")]
-    [DeviatingRequiredAccessKindForInsert(AccessKind.AD)]
-    [DeviatingRequiredAccessKindForDelete(AccessKind.AD)]
+    [DeviatingRequiredAccessKindForInsert(AccessKind.Write)]
+    [DeviatingRequiredAccessKindForDelete(AccessKind.Write)]
     public class IUsesRelationship : IElement
     {
         #region ValidationMethodFields
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Plain-text copy of the note that can be queried on the server but not from the client.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ForbidBetweenServerAndClient)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string NoteAsPlainText
         {
             get

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	
 	
 	[SemanticEntityName("ConfigurableAiAssistantPrompt")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	public  class ConfigurableAiAssistantPrompt : NHibernate.Classic.ILifecycle, NHibernate.Classic.IValidatable {
 		
 		private long _id;
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Version is readable without privileges, while most other members require global
 		/// administrator rights.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version {
 			get {
 				return _version;
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		#region SemanticVersion related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion {
 			get {
 				return _semanticVersion;
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		
 		
 		#region Uuid related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Uuid {
 			get {
 				return _uuid;
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 		#endregion
 		#region Stub related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub {
 			get {
 				return _stub;
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		
 		#region Position related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Position {
 			get {
 				return _position;
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		
 		#region Ouid related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Ouid {
 			get {
 				return _ouid;
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// unlike UserPrompt.Prompt.
 		/// </summary>
 		[LargeTextFormat("Undefined")]
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string Prompt {
 			get {
 				return _prompt;
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		
 		#region Cuid related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Cuid {
 			get {
 				return _cuid;
@@ -513,7 +513,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			}
 		}
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version {
 			get {
 				return _version;
@@ -526,7 +526,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		#region SemanticVersion related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion {
 			get {
 				return _semanticVersion;
@@ -536,7 +536,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		
 		
 		#region Uuid related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Uuid {
 			get {
 				return _uuid;
@@ -551,7 +551,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		#region Prompt related methods
 		[LargeTextFormat("Undefined")]
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string Prompt {
 			get {
 				return _prompt;
@@ -563,7 +563,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 		#endregion
 		#region Stub related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsNoPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub {
 			get {
 				return _stub;
@@ -575,7 +575,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		
 		#region Ouid related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Ouid {
 			get {
 				return _ouid;
@@ -590,7 +590,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		
 		#region LastUsed related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.DateTime LastUsed {
 			get {
 				return _lastUsed;
@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#endregion
 		
 		#region Cuid related methods
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NeedsGlobalAdministratorPrivileges)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Cuid {
 			get {
 				return _cuid;

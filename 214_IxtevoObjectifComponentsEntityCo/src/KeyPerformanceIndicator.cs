@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// The KeyPerformanceIndicator entity class.
 	/// </summary>
 	[SemanticEntityName("KeyPerformanceIndicator")]
-	[RemovableEntity(RemovableEntityKind.Shared)]
+	[RemovableEntity(RemovableEntityKind.EntitySetting)]
 	public class KeyPerformanceIndicator : NHibernate.Classic.IValidatable, NHibernate.Classic.ILifecycle
 	{
 
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Version property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The semantic version of the entity.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Stub property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Uuid property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Prohibited)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Uuid
 		{
 			get { return _uuid; }
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Cuid property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Prohibited)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Ouid property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	///
 	/// </summary> 
 	[SemanticEntityName("LoginAttemptHistory")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.CannotAddSelectComputedPropertyInQuery)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	public class LoginAttemptHistory : ILifecycle, IValidatable
 	{
 		#region Attributes
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Int64.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.CannotAddSelectComputedPropertyInQuery)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Semantic version of the current instance for Updated method invocation.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.CannotAddSelectComputedPropertyInQuery)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: System.Guid.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.CannotSelectOrFetch)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Uuid
 		{
 			get
@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Boolean.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.CannotAddSelectComputedPropertyInQuery)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: System.Guid.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.CannotSelectOrFetch)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Ouid
 		{
 			get
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: System.Guid.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.CannotSelectOrFetch)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Guid Cuid
 		{
 			get

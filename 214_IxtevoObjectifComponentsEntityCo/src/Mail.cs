@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using NHibernate;
 using NHibernate.Proxy;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.RiaServicesNHibernate;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 
@@ -20,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		/// <summary>Gets or sets the subject.</summary>
 		/// <value>The subject.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string Subject
 		{
 			get { return _subject; }
@@ -34,7 +33,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>Gets or sets the body.</summary>
 		/// <value>The body.</value>
 		[LargeTextFormat("RTF")]
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string Body
 		{
 			get { return _body; }
@@ -51,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The to field in the mail, i.e. who the mail is sent to.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string To
 		{
 			get { return _to; }
@@ -64,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 
 		/// <summary>The cc field.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string CC
 		{
 			get { return _cC; }
@@ -76,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The bcc field.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string Bcc
 		{
 			get { return _bcc; }
@@ -88,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The from field in a mail.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string From
 		{
 			get { return _from; }
@@ -101,7 +100,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 
 		/// <summary>The priority on the mail.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual MailPriority MailPriority
 		{
 			get { return _mailPriority; }
@@ -115,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Returns a string for the body with all RTF formatting stripped out.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string BodyAsPlainText
 		{
 			get { return _bodyAsPlainText; }
@@ -293,7 +292,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>When the mail was received.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual DateTime? ReceiveDateTime
 		{
 			get { return _receiveDateTime; }
@@ -305,7 +304,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The thread topic of the mail.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string ThreadTopic
 		{
 			get { return _threadTopic; }
@@ -317,7 +316,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The message id of the mail.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAndRestrictionAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string MessageId
 		{
 			get { return _messageId; }
@@ -340,7 +339,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The protocol the mail was received with.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ColumnAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual MailReceiveProtocolKind MailReceiveProtocol
 		{
 			get { return _mailReceiveProtocol; }

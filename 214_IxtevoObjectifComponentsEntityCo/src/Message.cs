@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private long _version;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ComparisonFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version
         {
             get 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             _semanticVersion++;
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ComparisonFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         protected internal virtual int SemanticVersion
         {
             get 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private string _entityTypeName;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ComparisonFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string EntityTypeName
         {
             get 
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private bool _stub;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ComparisonFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool Stub
         {
             get 
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private Guid _uuid;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.FilterCriteriaFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
         {
             get 
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private Guid _ouid;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.FilterCriteriaFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Ouid
         {
             get 
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private DateTime _sendDate;
         
-        [TimeFormat(TimeFormatKind.Undefined)]
+        [TimeFormat(TimeFormatKind.Local)]
         public virtual DateTime SendDate
         {
             get 
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private Guid _cuid;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.FilterCriteriaFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get 
@@ -520,7 +520,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         #region Raw property access
 
         private string _sharedElementName;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.FilterCriteriaFiltering)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string SharedElementName
         {
             get { return _sharedElementName; }

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// use-case references, plus a note whose plain text is derived from it.
 	/// </summary>
 	[SemanticEntityName("ModelActivity")]
-	[AllowedCopyMoveAction(CopyMoveAction.CreateModelCopy, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
 	public class ModelActivity : IElement
 	{
 		private string _note;
@@ -574,7 +574,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Die bereits konvertierte Note mit formatierten Text.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.DoNotLoad)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string NoteAsPlainText
 		{
 			get 

@@ -650,7 +650,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets noteAsPlainText
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NotFilterable)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual string NoteAsPlainText
     {
       get { return _noteAsPlainText; }

@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Marked NonQueryable; it is a derived copy of Note.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NonQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string NoteAsPlainText
 		{
 			[DebuggerStepThrough]

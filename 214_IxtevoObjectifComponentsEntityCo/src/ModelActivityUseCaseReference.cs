@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         public virtual long Id { get { return _id; } }
 
             
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version { get { return _version; } }
 
         public virtual void Touch()
@@ -48,11 +48,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	_semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion { get { return _semanticVersion; } }
 
             
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Uuid { get { return _uuid; } set { _uuid = value; } }
 
             
@@ -99,11 +99,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
             
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub { get { return _stub; } set { _stub = value; } }
 
             
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
         	get

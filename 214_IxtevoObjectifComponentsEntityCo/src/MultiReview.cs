@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.LargeTextFormatAttribute("Undefined")]
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Private)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual string CumulativeReviewComments
 		{
 			get
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Supported)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string ContentAsPlainText
 		{
 			get

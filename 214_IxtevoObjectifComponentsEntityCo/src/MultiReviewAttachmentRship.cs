@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.Entities;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {

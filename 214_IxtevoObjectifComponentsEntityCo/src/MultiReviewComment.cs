@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         private string _cumulativeReviewComments;
         [LargeTextFormatAttribute("Undefined")]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Unrestricted)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string CumulativeReviewComments
         {
             get 

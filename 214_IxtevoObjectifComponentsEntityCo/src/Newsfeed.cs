@@ -18,7 +18,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
 
-	using Ixtevo.DiagramEnumDescriptions;
 
 
     /// <summary>
@@ -27,7 +26,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </summary>
     [SemanticEntityNameAttribute("Newsfeed")]
 	[GuaranteedAcceessKindAttribute(AccessKind.All)] // <== IMPORTANT
-	[QueryAccessRestriction(QueryAccessRestrictionKind.None)]  // <== IMPORTANT
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]  // <== IMPORTANT
 	public class Newsfeed : ILifecycle, IValidatable
 	{
 
@@ -43,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private long _version;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]  // <== IMPORTANT
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]  // <== IMPORTANT
         public virtual long Version 
         {
             get
@@ -65,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         // Follow the (poor) convention of NHibernate to use a SemanticVersion property to penetrate into the encapsulation
         // https://forum.hibernate.org/viewtopic.php?f=9&t=981818
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]  // <== IMPORTANT
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]  // <== IMPORTANT
         protected internal virtual int SemanticVersion
         {
             get
@@ -75,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _uuid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Uuid
         {
             get
@@ -93,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private bool _stub;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -124,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _ouid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Ouid
         {
             get
@@ -156,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _cuid;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Guid Cuid
         {
             get

@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 /// deleted. Static hooks are shared by every instance of the type.
 /// </summary>
 [SemanticEntityName("NewsfeedEntry")]
-[QueryAccessRestriction(QueryAccessRestrictionKind.Accessible)]
-[GuaranteedAcceessKind(AccessKind.Read | AccessKind.Create | AccessKind.Update | AccessKind.Delete | AccessKind.Execute | AccessKind.Append)]
+[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
+[GuaranteedAcceessKind(AccessKind.Read | AccessKind.Create | AccessKind.Write | AccessKind.Delete | AccessKind.ChangeState | AccessKind.Create)]
 public class NewsfeedEntry : ILifecycle, IValidatable
 {
     /// <summary>
@@ -98,7 +98,7 @@ public class NewsfeedEntry : ILifecycle, IValidatable
     /// <summary>
     /// Hibernate / NHibernate property used for optimistic locking. Do not modify.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Accessible)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual Int64 Version
     {
         get
@@ -117,7 +117,7 @@ public class NewsfeedEntry : ILifecycle, IValidatable
         this._semanticVersion++;
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Accessible)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     protected internal virtual int SemanticVersion
     {
         get
@@ -131,7 +131,7 @@ public class NewsfeedEntry : ILifecycle, IValidatable
     /// <summary>
     /// Gets or sets the Stub 
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Accessible)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual bool Stub
     {
         get
@@ -148,7 +148,7 @@ public class NewsfeedEntry : ILifecycle, IValidatable
     /// <summary>
     /// Gets or sets the Uuid 
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Signature)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid Uuid
     {
         get
@@ -192,7 +192,7 @@ public class NewsfeedEntry : ILifecycle, IValidatable
     /// <summary>
     /// Gets or sets the Ouid 
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Signature)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid Ouid
     {
         get
@@ -249,7 +249,7 @@ public class NewsfeedEntry : ILifecycle, IValidatable
     /// <summary>
     /// Gets or sets the Cuid 
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Signature)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid Cuid
     {
         get

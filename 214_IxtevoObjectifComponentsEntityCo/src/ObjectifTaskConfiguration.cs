@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaServices;
-using Ixtevo.RiaServices.NHibernate;
 
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
@@ -55,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>Version</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PublicGet)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version
         {
             // NHibernate's version counter. IsEntityTransient, IsEntityPersistent and
@@ -76,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>Semantic version</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PublicGet)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -86,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>Stub</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PublicGet)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool Stub
         {
             get
@@ -100,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>Uuid</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get
@@ -114,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>Cuid</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get
@@ -150,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>Ouid</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PublicGet)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Ouid
         {
             get

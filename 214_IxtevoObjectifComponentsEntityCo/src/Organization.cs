@@ -931,7 +931,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private string _noteAsPlainText;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string NoteAsPlainText
 		{ 
 			get { return _noteAsPlainText; }
@@ -939,7 +939,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private DateTime? _allocationDateTime;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual DateTime? AllocationDateTime
 		{ 
 			get { return _allocationDateTime; }
@@ -951,7 +951,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private string _orgWizardConfiguration;
 
-		[LargeTextFormat("XML"), QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[LargeTextFormat("XML"), QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string OrgWizardConfiguration
 		{ 
 			get { return _orgWizardConfiguration; }
@@ -1108,7 +1108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private UploadFileSizeLimit _uploadFileSizeLimit;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual UploadFileSizeLimit UploadFileSizeLimit
 		{ 
 			get { return _uploadFileSizeLimit; }
@@ -1120,7 +1120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private double? _maxFileSize;
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual double? MaxFileSize
 		{ 
 			get { return _maxFileSize; }
@@ -1143,7 +1143,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private string _defaultFontName;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string DefaultFontName 
 		{
 			get { return _defaultFontName; }
@@ -1155,7 +1155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private double? _defaultFontSize;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual double? DefaultFontSize 
 		{
 			get { return _defaultFontSize; }
@@ -1167,7 +1167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private bool _deleteProtectionDisabled;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool DeleteProtectionDisabled 
 		{
 			get { return _deleteProtectionDisabled; }
@@ -1307,7 +1307,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private bool _isMigratedFromOtherSystem;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool IsMigratedFromOtherSystem 
 		{
 			get { return _isMigratedFromOtherSystem; }
@@ -1319,7 +1319,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private Guid _migrationGuid;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Allow)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual Guid MigrationGuid 
 		{
 			get { return _migrationGuid; }

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AppendOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_productionSnapshot = null;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AppendOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AppendOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get
@@ -227,7 +227,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Scoped)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Uuid
 		{
 			get
@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Scoped)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Ouid
 		{
 			get
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Scoped)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 		{
 			get

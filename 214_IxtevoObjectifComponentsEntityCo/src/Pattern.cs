@@ -5,21 +5,14 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using NHibernate.Classic;
 using NHibernate.Properties;
-using Ixtevo.RiaFramework.RiaEntity.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using NHibernate.Type;
 using NHibernate;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaServices.NHServices;
-using Ixtevo.Objectif.Components.EntityComponent.RiaServices.Names;
-using Ixtevo.Objectif.Components.EntityComponent.RiaServices.RiaEntity;
-using Ixtevo.Objectif.Components.EntityComponent.Exceptions;
 using System.Windows;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.RiaServices.Security;
-using Ixtevo.Objectif.Components.EntityComponent.RiaServices.TransactionHandler;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -27,8 +20,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Represents a design pattern used to select instances (associations to model elements) to be used for a specific scenario. Patterns can contain packages, such as groups, to be instantiated.
     /// </summary>
     [SemanticEntityNameAttribute("Pattern")]
-    [AllowedCopyMoveAction(CopyMoveAction.MoveAndCopy, false)]
-    [GuaranteedAcceessKind(AccessKind.ReadWrite)]
+    [AllowedCopyMoveAction(CopyMoveAction.CopyAndMove, false)]
+    [GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write))]
     public class Pattern : IElement
     {
         /// <summary>
@@ -612,7 +605,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Text of Rationale converted to plain text.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Allowed)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string RationaleAsPlainText
         {
             get
@@ -981,7 +974,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// This flag controls if the apply pattern command should be a shortcut command based on the contained commands or a separate command.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool ApplyCommandIsTopLevelCommandInContextMenu
         {
             get
@@ -1000,7 +993,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// This name controls the groupname of the shortcut command. Has no effect if the flag "ApplyCommandIsTopLevelCommandInContextMenu" is set to false. 
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string ApplyCommandContextMenuGroupName
         {
             get
@@ -1017,7 +1010,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// This weight indicates the ordering of the command compared to other commands. Has no effect if the flag "ApplyCommandIsTopLevelCommandInContextMenu" is set to false.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long ApplyCommandContextMenuWeight
         {
             get
@@ -1034,7 +1027,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The localizations of the apply pattern commands, in their relevant languages. The command localizations contain the language, the name of the command and an associated description. The command name is used when displaying the command in a context menu, while the description is used for the tooltip when hovering over the command. 
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         [LargeTextFormat("XML")]
         public virtual string ApplyCommandLocalizations
         {
@@ -1052,7 +1045,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The icon to be displayed in the apply pattern context menu command.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         [ByteArrayFormat("Icon")]
         public virtual byte[] ApplyCommandIcon
         {

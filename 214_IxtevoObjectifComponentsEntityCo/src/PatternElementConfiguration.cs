@@ -5,7 +5,6 @@ using NHibernate.Classic;
 using NHibernate.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.DLinq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System.Reflection;
@@ -51,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <summary>
 		/// Gets the value for the property 'Version'.
 		/// </summary>
-				[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+				[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version
 		{
 			get 
@@ -78,7 +77,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <summary>
 		/// Gets the semantic version of this entity
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion
 		{
 			get 
@@ -95,7 +94,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   This property is used to support 'lazy' loading of entity associations across the RIA wire.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub
 		{
 			get 
@@ -116,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   This property is used to the identification of the entity independent by representation.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessThrowInDomainLayer)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Cuid
 		{
 			get 
@@ -143,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   Another UUID.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessThrowInDomainLayer)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Uuid
 		{
 			get 
@@ -187,7 +186,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   A UUID referring to the "original" version of the element.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Ouid
 		{
 			get 
@@ -259,7 +258,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   Normally empty. When set, it represents the documentation property as plain text rather than RTF.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string DescriptionAsPlainText
 		{
 			get 
@@ -898,7 +897,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <summary>
 		/// Excludes the element on apply pattern.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool ExcludeElementOnApplyPattern 
 		{
 			get 

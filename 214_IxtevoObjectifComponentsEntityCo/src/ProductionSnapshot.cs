@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The version number for this Entity used for optimistic concurrency.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadAccess )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
         public virtual long Version
         {
             get
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The semantic version number for this Entity used for optimistic concurrency.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadAccess )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
         protected internal virtual int SemanticVersion
         {
             get
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Set true if this object is a stub, e.g. not fully populated.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadAccess )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
         public virtual bool Stub
         {
             get
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Globally unique identifier of this object.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ContentsAccess )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
         public virtual Guid Uuid
         {
             get
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Original object id for a copied object.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ContentsAccess )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
         public virtual Guid Ouid
         {
             get
@@ -437,7 +437,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Copy of original Uuid. Used in copying objects to keep reference
         /// to original object.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ContentsAccess )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
         public virtual Guid Cuid
         {
             get

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
   /// </summary>
   [SemanticEntityName("ApplicationProfile")]
   [Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKind(AccessKind.Write)]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
   public class Profile : global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement
   {
     public Profile()

@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         return _id;
       }
     }
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.VisibilityRestricted)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     public virtual long Version
     {
       get
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     #endregion
 
     #region Object graph Navigation propoerties.
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.VisibilityRestricted)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     protected internal virtual int SemanticVersion
     {
       get
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     }
     #endregion
 
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.VisibilityRestricted)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     public virtual bool Stub
     {
       get
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _uuid = value;
       }
     }
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.PropertyCanBeQueried)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid Cuid
     {
       get

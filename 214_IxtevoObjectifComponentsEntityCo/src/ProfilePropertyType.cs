@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
                   
         public virtual long Id { get { return _id; } }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version { get { return _version; } }
 
 
@@ -46,18 +46,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	_semanticVersion++;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion { get { return _semanticVersion; } }
 
 
         public virtual Guid Uuid { get { return _uuid; } set { _uuid = value; } }
 
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Boolean Stub { get { return _stub; } set { _stub = value; } }
 
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
         	get

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// The version is used to check if this is a new entity version or updated version of an existing.
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version {
             get {
                 return this._version;
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// This is the version of this object, when semantic versioning is turned on.
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion {
             get {
                 return this._semanticVersion;
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// This represents a relation loaded as a command argument.
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub {
             get {
                 return this._stub;
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// related audit entities CUIDs need to be changed also. Not doing so might lead to inconsistencies 
         /// in the system.
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.IgnoreAuditUpsync)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid {
             get {
                 return this._cuid;

@@ -5,15 +5,12 @@ using System.Linq.Expressions;
 using System.Data;
 using System.Threading;
 using NHibernate;
-using NHibernate.Expression;
 using NHibernate.Classic;
 using NHibernate.Mapping;
 using NHibernate.Cfg;
 using NHibernate.Util;
 using NHibernate.Type;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaModelProvider;
-using Ixtevo.RiaFramework.RiaShareableLists;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	/// <summary>
@@ -49,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Sekvensnr (Align 10).<br />
 		/// 
 		/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Default)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version {
 			get {
 				return _version;
@@ -69,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Sets version indicator for semantic changes.
 		/// Many semantic changes at once will only change the semantic version indicator once.
 		/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Default)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion {
 			get {
 				return _semanticVersion;
@@ -103,7 +100,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Stub.<br />
 		/// 
 		/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Default)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub {
 			get {
 				return _stub;
@@ -122,7 +119,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Cuid (Align 32).<br />
 		/// 
 		/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NotEditable)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Cuid {
 			get {
 				return _cuid;

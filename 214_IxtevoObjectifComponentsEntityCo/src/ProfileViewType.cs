@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Setting the current value again returns early without assigning.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.OperatorRestricted)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

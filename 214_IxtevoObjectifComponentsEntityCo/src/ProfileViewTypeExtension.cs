@@ -13,23 +13,10 @@ using NHibernate.Linq;
 using NHibernate.Linq.Functions;
 
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.NHibernate;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Copy;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Delete;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Move;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Undo;
-using Ixtevo.RiaFramework.RiaServices.EntityUtilities;
-using Ixtevo.RiaFramework.RiaServices.EntityHistory;
-using Ixtevo.RiaFramework.RiaTransactionHistoryEntity;
-using Ixtevo.RiaFramework.RiaServices.EntityRelationship.Search;
-using Ixtevo.RiaFramework.RiaServices.EntitySymbol;
 
-using Ixtevo.RiaFramework.EntityEnums;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
@@ -139,7 +126,7 @@ private System.Guid _ouid;
 
 		/// <summary> Gets or sets the cuid
 		/// </summary>
-				[QueryAccessRestriction(QueryAccessRestrictionKind.Internal)]
+				[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 			public virtual System.Guid  Cuid
 	{
 		get { return _cuid; }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Default currency unit for projects.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string CurrencyUnit
 		{
 			get { return _currencyUnit; }
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Default cost/time calculation mode of a project
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual ActivityCalculationMode DefaultActivityCalculationMode
 		{
 			get { return _defaultActivityCalculationMode; }
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Default harness value of a project
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual ActivityRestrictionKind DefaultActivityRestrictionType
 		{
 			get { return _defaultActivityRestrictionType; }
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Sets whether or not existing children are ignored whenever an activity is created.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool SetIgnoreChildrenForActivities
 		{
 			get { return _setIgnoreChildrenForActivities; }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// This is the projects derived process name. In the process will be determined what kind of process this project is linked to.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string ProcessName
 		{
 			get { return _processName; }
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// With this attribute the time manager can be configured on project level
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool DisableTimeManager
 		{
 			get { return _disableTimeManager; }
@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Indicates whether this project is being deleted, this is needed to avoid call stack overflow scenarios.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool DeletePending
     {
       get { return _deletePending; }
@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Start time of a default working day.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual DateTime DefaultWorkingDayStartTime
 		{
 			get { return _defaultWorkingDayStartTime; }
@@ -457,7 +457,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// End time of a default working day.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual DateTime DefaultWorkingDayEndTime
 		{
 			get { return _defaultWorkingDayEndTime; }
@@ -472,7 +472,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Attribute indicating the precision to use in scheduling operations.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual SchedulingPrecision SchedulingPrecision
 		{
 			get { return _schedulingPrecision; }
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Time unit of a default working day.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual TimeUnit DefaultWorkingTimeUnit
 		{
 			get { return _defaultWorkingTimeUnit; }
@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Working time for a default working day.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long DefaultWorkingTimePerDay
 		{
 			get { return _defaultWorkingTimePerDay; }
@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Attribute indicating the direction algorithm to use in scheduling operations.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual SchedulingDirection SchedulingDirection
 		{
 			get { return _schedulingDirection; }
@@ -812,7 +812,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Defines the calculation methodology for earned value calculations.
     /// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual EarnedValueCalculationMode EarnedValueCalculationMode
 		{
 			get { return _earnedValueCalculationMode; }
@@ -828,7 +828,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// The revision point ID of the revision point that currently represents
     /// the project plan.
     /// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long? PlanningRevisionPoint
 		{
 			// Null means no revision point is set as the project plan.
@@ -1195,7 +1195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Property telling whether or not the project is soft deleted.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool IsDeleted{
 			get { return _isDeleted ;}
 			set {
@@ -1214,7 +1214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <value>
 		/// The short name.
 		/// </value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAllowed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual string ShortName{
 			get { return _shortName ;}
 			set {
@@ -1498,7 +1498,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// This is a copy of Note, but in plain text format. This is for when FTS is needed.
     /// The only way for the client to edit this property is via the Note property.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string NoteAsPlainText
     {
       get { return _noteAsPlainText; }
@@ -1582,7 +1582,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Default mode of scheduling for activities in this project.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual ActivitySchedulingKind DefaultActivitySchedulingKind
     {
       get { return _defaultActivitySchedulingKind; }
@@ -1611,7 +1611,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </summary>
 
     [LargeTextFormat("XML")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string ProjectWizardConfiguration
     {
       get { return _projectWizardConfiguration; }
@@ -1778,7 +1778,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </summary>
 
     [LargeTextFormat("XML")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string MailboxConfiguration
     {
       get { return _mailboxConfiguration; }
@@ -1866,7 +1866,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Whether or not the project is freely accessible.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool IsPublic
     {
       get { return _isPublic; }
@@ -2453,7 +2453,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Business state of a project.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWriteAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual ProjectStatusKind ProjectStatus
     {
       get { return _projectStatus; }
@@ -2472,7 +2472,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Tells whether the dynamyc change state commands created for any BusinessState should generate also a general event item. Defaulted to False.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool ShowEventsInDynamicChangeStateCommands
     {
       get { return _showEventsInDynamicChangeStateCommands; }
@@ -2685,7 +2685,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Represents upload file size limit level. Maximum File Size is used when level is set to 'Custom'.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual UploadFileSizeLimit UploadFileSizeLimit
     {
       get { return _uploadFileSizeLimit; }
@@ -2703,7 +2703,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Represents upload file limit in bytes. It is used only when UploadFileSizeLimit property is set to 'Custom'.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual double? MaxFileSize
     {
       // Per the summary, this is read only when UploadFileSizeLimit is Custom. The setter stores
@@ -2845,7 +2845,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Reference to source project template revision point id. Only applicable when this project is created from project template.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual long? SourceTemplateRevisionPointId
     {
       get { return _sourceTemplateRevisionPointId; }
@@ -2864,7 +2864,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Reference to the source project template object
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid? SourceTemplateUuid
     {
       get { return _sourceTemplateUuid; }
@@ -2883,7 +2883,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// BGR color value to present project. Used as an alternative to icon.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual long? CustomColor
     {
       // Stored as BGR, so red is 0x0000FF and blue is 0xFF0000. Null means no custom color.
@@ -2904,7 +2904,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Icon IMAGE
     /// </summary>
     [ByteArrayFormat("Icon")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual byte[] Icon
     {
       get { return _icon; }
@@ -2941,7 +2941,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Decides whether to count a parent activity's progress as a sum of the progress of its child activities or on the basis of fixed set of weight settings
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual ParentActivityProgressCalculationKind ParentActivityProgressCalculation
     {
       get { return _parentActivityProgressCalculation; }
@@ -2960,7 +2960,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Set whether documents that are checked out should be checked in during the close event or not.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool CheckInOfficeDocumentsOnDocumentClose
     {
       get { return _checkInOfficeDocumentsOnDocumentClose; }
@@ -2979,7 +2979,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Default font name for text fields in a project
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string DefaultFontName
     {
       get { return _defaultFontName; }
@@ -2998,7 +2998,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Default font size for text fields in a project
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual double? DefaultFontSize
     {
       get { return _defaultFontSize; }
@@ -3102,7 +3102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// This lets the administrator disable the delete protection for this project only
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool DeleteProtectionDisabled
     {
       get { return _deleteProtectionDisabled; }
@@ -3188,7 +3188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// If the project is paging grid enabled
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool? GridPagingIsEnabled
     {
       get { return _gridPagingIsEnabled; }
@@ -3243,7 +3243,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// The number of activities that is displayed per page.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual long? GridPagingDefaultSize
     {
       get { return _gridPagingDefaultSize; }
@@ -3348,7 +3348,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Indicates whether the object was initially migrated from a system other than MSProject or not.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool IsMigratedFromOtherSystem {
       get { return _isMigratedFromOtherSystem; }
       set {
@@ -3365,7 +3365,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Value of this property is used to reference a Product in this person (external migration process)
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadAllowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual Guid MigrationGuid {
       get { return _migrationGuid; }
       set {

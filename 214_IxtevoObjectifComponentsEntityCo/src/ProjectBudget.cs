@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
   /// entity, and its value setters raise the update hook.
   /// </summary>
   [global::Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityName("ProjectBudget")]
-  [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Forbidden)]
+  [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
   public class ProjectBudget : global::NHibernate.Classic.ILifecycle, global::NHibernate.Classic.IValidatable
   {
     public ProjectBudget() : base()
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets the Version property.
     /// </summary>
-    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Normal)]
+    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
     public virtual long Version
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets the SemanticVersion property.
     /// </summary>
-    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Normal)]
+    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
     protected internal virtual int SemanticVersion
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets the Stub property.
     /// </summary>
-    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Normal)]
+    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
     public virtual bool Stub
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets the Uuid property.
     /// </summary>
-    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Forbidden)]
+    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
     public virtual System.Guid Uuid
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets the Ouid property.
     /// </summary>
-    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Forbidden)]
+    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
     public virtual System.Guid Ouid
     {
       [global::System.Diagnostics.DebuggerNonUserCode]
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets the Cuid property.
     /// </summary>
-    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Forbidden)]
+    [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
     public virtual System.Guid Cuid
     {
       [global::System.Diagnostics.DebuggerNonUserCode]

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// functionalities and roles from the object of type Project or Pattern.</para>
     /// </summary>
     [global::Ixtevo.RiaFramework.RiaEntityAttributes.SemanticEntityName("ProjectGroup")]
-    [global::Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKind(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ReadWrite)]
+    [global::Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKind((global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read | global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write))]
     public partial class ProjectGroup : IElement
     {
         #region Attributes
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// <para>The unique Identifier for a ProjectGroup.</para>
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NotQueryable)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid GroupId
         {
             get
@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <para>This attribute is used as an indicator, if the responsible project
         /// group wants to receive notification mails for activities.</para>
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Queryable)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Boolean NotifyOnIncomingMails
         {
             get
@@ -829,7 +829,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// <para>This attribute holds the email address of responsible project group.</para>
         /// </summary>
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NotQueryable)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual global::System.String EMail
         {
             get

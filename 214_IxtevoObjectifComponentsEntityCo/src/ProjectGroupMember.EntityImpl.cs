@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Represents a group member that can be a project group or a project user.
 	/// </summary>
 	[SemanticEntityName("ProjectGroupMember")]
-	[GuaranteedAcceessKind(AccessKind.P10)]
+	[GuaranteedAcceessKind(AccessKind.Read)]
 	public partial class ProjectGroupMember : NHibernate.Classic.IValidatable, NHibernate.Classic.ILifecycle
 	{
 		#region Properties
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Gets the version indicator (long) value of the entity.
 		/// </summary>
 		/// <remarks>Use for optimistic locking</remarks>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.FORBIDDEN)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets the entity's semantic version information.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.FORBIDDEN)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Gets or sets the stub.
 		/// </summary>
 		/// <value>The stub.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.FORBIDDEN)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Gets or sets the common unique identifier.
 		/// </summary>
 		/// <value>The cuid.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.REQUIRED)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// If not set, a new unique value is generated when the entity is saved.
 		/// </summary>
 		/// <value>The UUID.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.REQUIRED)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual Guid Uuid
 		{
 			get { return _uuid; }
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Gets the original unique identifier of the entity on the server.
 		/// </summary>
 		/// <value>The Ouid.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.FORBIDDEN)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Ouid
 		{
 			get

@@ -9,23 +9,10 @@ using NHibernate.Classic;
 using NHibernate.Proxy;
 
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.NHibernate;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Copy;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Delete;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Move;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Undo;
-using Ixtevo.RiaFramework.RiaServices.EntityUtilities;
-using Ixtevo.RiaFramework.RiaServices.EntityHistory;
-using Ixtevo.RiaFramework.RiaTransactionHistoryEntity;
-using Ixtevo.RiaFramework.RiaServices.EntityRelationship.Search;
-using Ixtevo.RiaFramework.RiaServices.EntitySymbol;
 
-using Ixtevo.RiaFramework.EntityEnums;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -36,7 +23,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Model class for entity .
 	///</summary>
 	[SemanticEntityName("ProjectGroupProfileRshp")]
-	[GuaranteedAcceessKind(AccessKind.FullControl)]
+	[GuaranteedAcceessKind(AccessKind.All)]
 	public  class ProjectGroupProfileRshp : IDependsRelationship
 	{
 	    /// <summary>

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// This entity inherits all attributes and functionality from the base element IElement
     /// and adds attributes and functionality that are common to all user types.
     /// </summary>
-    [GuaranteedAcceessKind(AccessKind.Editable)]
+    [GuaranteedAcceessKind(AccessKind.Write)]
     [SemanticEntityName("ProjectUser")]
     public class ProjectUser : IElement
     {

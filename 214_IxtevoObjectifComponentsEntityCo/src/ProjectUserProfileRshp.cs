@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 /// The declared relationship between ProjectUser and a Profile.
 /// </summary>
     [SemanticEntityName("ProjectUserProfileRshp")]
-    [GuaranteedAcceessKind(AccessKind.EditContext)]
+    [GuaranteedAcceessKind(AccessKind.Write)]
     public class ProjectUserProfileRshp: IDependsRelationship
     {
         /// <summary>

@@ -10,14 +10,13 @@ using System.Threading;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
-	using static Ixtevo.RiaFramework.RiaEntityAttributes.AttributesCommon;
 
 	/// <summary>
 	/// Base interface for pseudo state entities. Pseudo states are not real states that an object
 	/// can be in but only a placeholder to visually build up a state machine.
 	/// </summary>
 	[SemanticEntityName("PseudoState")]
-	[GuaranteedAcceessKind(AccessKind.ReadWriteDelete)]
+	[GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write | AccessKind.Delete))]
 	public class PseudoState : IStateElement
 	{
         /// <summary>

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </summary>
     [SemanticEntityName("QueryInstanceContextElement")]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
-	[RemovableEntity(RemovableEntityKind.QueryInstance)]
+	[RemovableEntity(RemovableEntityKind.ViewContextElement)]
     
     public class QueryInstanceContextElement : ILifecycle, IValidatable
 	{

@@ -14,8 +14,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// </summary>
     [SemanticEntityName( "QueryInstanceReference" )]
     [IsReferenceOfElement(typeof(QueryInstance))]
-    [RemovableEntity(RemovableEntityKind.ByContextPackageAccordingTo)]
-    [AllowedCopyMoveAction(CopyMoveAction.DeleteElementWhichReferToElementThatIsCopied,false)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy,false)]
     public class QueryInstanceReference : IDependsRelationship
     {
         /// <summary>

@@ -8,11 +8,8 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaDiagramEnums.Extensions;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaTypes;
-using Ixtevo.RiaFramework.RiaUtility;
 using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Criterion;
@@ -27,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// QueryJoin
     /// </summary>
     [SemanticEntityName("QueryJoin")]
-    [GuaranteedAcceessKind(AccessKind.ReadByPrimKeyOrUniqueConstraint)]
+    [GuaranteedAcceessKind(AccessKind.Read)]
     public class QueryJoin : IElement
     {
         private string _navigationProperty;
@@ -44,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// This is a Query Join attribute.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PkSearch)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string NavigationProperty
         {
             get
@@ -60,7 +57,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// This is a Query Join attribute.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PkSearch)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string TargetElementFullName
         {
             get

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -17,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Represents QueryType entity.
 	/// </summary>
 	[SemanticEntityName("QueryType")]
-	[GuaranteedAcceessKind(AccessKind.Public)]
+	[GuaranteedAcceessKind(AccessKind.Read)]
 	[AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move, false)]
 	public partial class QueryType : IElement
 	{
@@ -116,14 +115,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		#endregion
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Project)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual String QueryServiceId
 		{
 			get { return _queryServiceId; }
 			set { _queryServiceId = value; }
 		}
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Project)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual String ToDetailNavigationProperty
 		{
 			get { return _toDetailNavigationProperty; }

@@ -7,7 +7,6 @@ using NHibernate.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -94,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets or sets ContextElementFullName.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Project)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string ContextElementFullName
 		{
 			get { return _contextElementFullName; }

@@ -44,8 +44,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 return _id;
             }
         }
-        /// <summary>QueryAccessRestrictionKind.HiddenFromQueries</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.HiddenFromQueries)]
+        /// <summary>QueryAccessRestrictionKind.NoAccess</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version 
         { 
             get
@@ -60,8 +60,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             _semanticVersion++;
         }
-        /// <summary>QueryAccessRestrictionKind.HiddenFromQueries</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.HiddenFromQueries)]
+        /// <summary>QueryAccessRestrictionKind.NoAccess</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion 
         { 
             get
@@ -69,8 +69,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 return _semanticVersion;
             }
         }
-        /// <summary>QueryAccessRestrictionKind.HiddenFromQueries</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.HiddenFromQueries)]
+        /// <summary>QueryAccessRestrictionKind.NoAccess</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -82,8 +82,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _stub = value;
             }
         }
-        /// <summary>QueryAccessRestrictionKind.WriteProtected</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.WriteProtected)]
+        /// <summary>QueryAccessRestrictionKind.ReadOnly</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid 
         { 
             get
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         /// <summary>
-        /// QueryAccessRestrictionKind.Default
+        /// QueryAccessRestrictionKind.ReadWrite
         /// AttributeKind.Stored
         /// </summary>
         public virtual bool WasReceived
@@ -117,8 +117,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 InvokeUpdatedMethods("WasReceived");
             }
         }
-        /// <summary>QueryAccessRestrictionKind.WriteProtected</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.WriteProtected)]
+        /// <summary>QueryAccessRestrictionKind.ReadOnly</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Ouid 
         { 
             get
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         /// <summary>
-        /// QueryAccessRestrictionKind.Default
+        /// QueryAccessRestrictionKind.ReadWrite
         /// AttributeKind.Stored
         /// </summary>
         public virtual bool WasRead
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         /// <summary>
-        /// QueryAccessRestrictionKind.Default
+        /// QueryAccessRestrictionKind.ReadWrite
         /// AttributeKind.Stored
         /// </summary>
         public virtual bool WasNotifiedExternally
@@ -166,8 +166,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 InvokeUpdatedMethods("WasNotifiedExternally");
             }
         }
-        /// <summary>QueryAccessRestrictionKind.WriteProtected</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.WriteProtected)]
+        /// <summary>QueryAccessRestrictionKind.ReadOnly</summary>
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid 
         { 
             get

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// and keeps each of their collections in step with its own references.
 	/// </summary>
 	[SemanticEntityName("RecentlySetting")]
-	[RemovableEntity(RemovableEntityKind.PartOfAggregation, SemanticElementReferenceKind.IsCounterpartOfReference)]
+	[RemovableEntity(RemovableEntityKind.ReferenceOfElement, SemanticElementReferenceKind.ForeignKey)]
 	public class RecentlySetting : ILifecycle, IValidatable
 	{
 	
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		public virtual long Id { get { return _id; } }
 		
 		/// <summary>This is the version stamp of the object</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version { get { return _version; } }
 		
  		/// <summary>Notifies that the RecentlySetting has been changed (SemanticVersion increment).</summary>
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		/// <summary>Semantic version let Diagram can refresh it's block from asymetric change.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private bool _stub;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 	{
 	get
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private Guid _cuid;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotUpdatable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 	{
 	get
@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 				private Guid _uuid;
 
-			[QueryAccessRestriction(QueryAccessRestrictionKind.NotUpdatable)]
+			[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		    public virtual Guid Uuid
 			{
 				get

@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// the version column.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Int64 Version
 		{
 			get
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// the SemanticVersion column.
 		/// It is incremented when the Touch method of the instance is called.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual Int32 SemanticVersion
 		{
 			get
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// the Stub column.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual System.Boolean Stub
 		{
 			get { return _stub; }

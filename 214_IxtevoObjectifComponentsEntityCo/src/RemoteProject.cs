@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private long _version = 0;
 		/// <summary>Gets the version of the object.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		private bool _stub = false;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -78,14 +78,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		private Guid _uuid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyOnClient)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Uuid
 		{
 			get { return _uuid; }
 			set { _uuid = value; }
 		}
 		private Guid _cuid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyOnClient)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		private Guid _ouid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }

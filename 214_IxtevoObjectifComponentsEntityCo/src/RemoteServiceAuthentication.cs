@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private long _version = 0;
 		/// <summary>Gets the version of the object.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private String _entityTypeName = null;
 		/// <summary> The name of the entity type. It is stored in the database, so you can query on this column. </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	    public virtual String EntityTypeName
 	    {
 			get { return _entityTypeName; }
 	    }
 		private bool _stub = false;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -89,14 +89,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		private Guid _uuid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyOnClient)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Uuid
 		{
 			get { return _uuid; }
 			set { _uuid = value; }
 		}
 		private Guid _cuid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyOnClient)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		private Guid _ouid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadonlyInRia)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }

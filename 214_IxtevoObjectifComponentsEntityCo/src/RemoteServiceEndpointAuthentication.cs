@@ -11,9 +11,7 @@ using NHibernate.Classic;
 using NHibernate.Engine;
 using NHibernate.Proxy;
 using NHibernate.Type;
-using Ixtevo.RiaFramework.RiaServices.Types;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.Windows.Common;
 using NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {

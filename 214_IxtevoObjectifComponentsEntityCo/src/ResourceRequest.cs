@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets the CreationDate.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Always)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual string CreationDate
     {
       get { return _creationDate; }
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Gets or sets the Parameter.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Always)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [LargeTextFormat("Undefined")]
     public virtual string Parameter
     {
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     private string _requestDescriptionAsPlainText;
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Always)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual string RequestDescriptionAsPlainText
     {
       get

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaServices;
-using Ixtevo.RiaServices.NHibernate;
 
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
@@ -90,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         /// <summary>Team effort (cumulative review comments, rejection reasons) about the reviewed element (summary after discussion)</summary>
         [LargeTextFormat("Undefined")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Private)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string CumulativeReviewComments
         {
             get
@@ -107,7 +105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         /// <summary>The Content field's value as plain text</summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PublicGet)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string ContentAsPlainText
         {
             get

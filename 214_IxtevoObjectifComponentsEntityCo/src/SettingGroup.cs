@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using NHibernate.Classic;
 
     [SemanticEntityNameAttribute("SettingGroup")]
-    [RemovableEntityAttribute(RemovableEntityKind.Full, SemanticElementReferenceKind.Strong)]
+    [RemovableEntityAttribute(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class SettingGroup
         : ILifecycle, IValidatable
     {
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private long _version;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ApplicationKernel)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             _semanticVersion++;
         }
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ApplicationKernel)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private bool _stub;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ApplicationKernel)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private System.Guid _cuid;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Kernel)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _uuid;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Kernel)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get

@@ -4,8 +4,6 @@ using NHibernate;
 using NHibernate.Criterion;
 using System.Data;
 using System.Data.Common;
-using Ixtevo.EntityComponent.Entities.NHibernate;
-using Ixtevo.Objectif.Components.EntityComponent.Attributes;
 using System.Data.SqlTypes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities

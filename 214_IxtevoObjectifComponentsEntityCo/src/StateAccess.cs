@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             get { return _semanticVersion; }
         }
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Ignore)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get { return _uuid; }
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 InvokeUpdatedMethods("StateAccessKind");
             }
         }
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Ignore)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Ouid
         {
             get { return _ouid; }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _ouid = value;
             }
         }
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Ignore)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }

@@ -6,13 +6,8 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaBaseClasses;
-using Ixtevo.RiaFramework.RiaClipboardEngine;
-using Ixtevo.RiaFramework.RiaPropertyDescriptorTypes;
 
-using Ixtevo.Common.Attributes;
 
-using Ixtevo.Objectif.Components.EntityComponent.EntityImplementations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 using NHibernate.Classic;
@@ -90,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		#region Public Properties
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DirectlyWithoutExceptions)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version
         {
             get { return _version; }
@@ -101,13 +96,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             ++_semanticVersion;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DirectlyWithoutExceptions)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DirectlyWithoutExceptions)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool Stub
         {
             get { return _stub; }
@@ -120,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             set { _uuid = value; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DirectlyWithExceptions)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

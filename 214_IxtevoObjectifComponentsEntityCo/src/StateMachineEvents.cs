@@ -3,8 +3,6 @@ using NHibernate.Id;
 using NHibernate.Mapping;
 using NHibernate.Proxy;
 using Ixtevo.RiaFramework;
-using Ixtevo.RiaFramework.Core;
-using Ixtevo.RiaFramework.NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {

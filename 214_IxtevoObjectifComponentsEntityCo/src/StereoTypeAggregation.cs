@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Entity class for StereoTypeAggregation.
 	/// </summary>
 	[SemanticEntityName("StereoTypeAggregation")]
-	[GuaranteedAcceessKind(AccessKind.Update)]
+	[GuaranteedAcceessKind(AccessKind.Write)]
 	public class StereoTypeAggregation : ILifecycle, IValidatable
 	{
 		#region State
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Version of persistent entity.
 		/// Value -1 means Entity is marked as Transient on a ISession
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OnlyLoadAllAndPartialLoad)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version => _version;
 
 		/// <summary>
@@ -56,14 +56,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Indicates how many times entity has been replicated 'touched'
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OnlyLoadAllAndPartialLoad)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion => _semanticVersion;
 
 		/// <summary>
 		/// Indicates if the entity is to be 'touched' during replication
 		/// Entity should not override the property
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OnlyLoadAllAndPartialLoad)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
             get { return _stub; }
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	    /// <summary>
 		/// Uuid is an artificial Globally Unique Identifier that is used for system wide lookup of entities
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Uuid
         {
 	        get { return _uuid; }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// Cuid is an artificial Globally Unique Identifier that represents entities 
 		/// Should not be modified by entity
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// It is mainly to keep track of copies of original
 		/// should not be modified by entity
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OnlyLoadAllAndPartialLoad)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }
@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Gets and sets the BuildIn property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.OnlyLoadAllAndPartialLoad)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool BuildIn 
 		{
 			get 

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Links a stereotype to a state machine. Only the state machine side is kept two-way.
 	/// </summary>
 	[SemanticEntityName("StereoTypeBehaviour")]
-	[GuaranteedAcceessKind(AccessKind.ReadAccessRestricted)]
+	[GuaranteedAcceessKind(AccessKind.List)]
 	public class StereoTypeBehaviour : IValidatable, ILifecycle
 	{
 	
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		public virtual long Id { get { return _id; } }
 		
 		/// <summary>This is the version stamp of the object</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version { get { return _version; } }
 		
  		/// <summary>Notifies that the StereoTypeBehaviour has been changed (SemanticVersion increment).</summary>
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		/// <summary>Semantic version let Diagram can refresh it's block from asymetric change.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 				private Guid _uuid;
 
-			[QueryAccessRestriction(QueryAccessRestrictionKind.NotUpdatable)]
+			[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		    public virtual Guid Uuid
 			{
 				get
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private bool _stub;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 	{
 	get
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private Guid _cuid;
 		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotUpdatable)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 	{
 	get

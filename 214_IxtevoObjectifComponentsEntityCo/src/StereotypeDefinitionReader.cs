@@ -2,23 +2,11 @@ using System.Windows.Forms;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
-using Ixtevo.RiaFramework.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Copy;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Delete;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Move;
-using Ixtevo.RiaFramework.RiaServices.EntityComponents.Entities.Undo;
-using Ixtevo.RiaFramework.RiaServices.EntityHistory;
-using Ixtevo.RiaFramework.RiaServices.EntityRelationship.Search;
-using Ixtevo.RiaFramework.RiaServices.EntitySymbol;
-using Ixtevo.RiaFramework.RiaServices.EntityUtilities;
-using Ixtevo.RiaFramework.RiaTransactionHistoryEntity;
 
 using NHibernate;
 using NHibernate.Classic;
@@ -26,7 +14,6 @@ using NHibernate.Linq;
 using NHibernate.Linq.Functions;
 using NHibernate.Proxy;
 
-using Ixtevo.RiaFramework.RiaServices.NHibernate;
 
 using System.Xml.Linq;
 using System.IO;

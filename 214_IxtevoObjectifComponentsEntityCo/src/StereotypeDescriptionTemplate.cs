@@ -1,21 +1,15 @@
 using System;
 using System.Data;
-using MTUTIL;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaEntityProperties;
 using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Proxy;
 using NHibernate.Util;
 using NHibernate.Cache;
-using NHibernate.EntityRepositories;
-using NHibernate.EntityRepositories.Predicates;
 using System.Collections.Generic;
-using NProceduralNotifications;
-using NProceduralQuery;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -49,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get { return _id; }
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -63,7 +57,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get { return _semanticVersion; }
@@ -79,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -103,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Fixed)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Ouid
 		{
 			get { return _ouid; }

@@ -7,7 +7,6 @@ using NHibernate.Proxy;
 using NHibernate.Criterion;
 using NHibernate.Engine;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaEntityAttributes.ConstraintValidation;
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	/// <summary>
 	/// Link entity joining a stereotype to an extension. Both ends list this object in their own
@@ -27,24 +26,24 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		protected ISession _session;
 		public StereotypeExtensionRship() {}
 		public virtual long Id { get { return _id; } }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.IncludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version { get { return _version; } }
 		public virtual void Touch() {
 			_semanticVersion++;
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.IncludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion { get { return _semanticVersion; } }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ExcludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Uuid {
 			get { return _uuid; }
 			set { _uuid = value; }
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.IncludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub {
 			get { return _stub; }
 			set { _stub = value; }
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ExcludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Cuid {
 			get { return _cuid; }
 			set {
@@ -54,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				_cuid = value;
 			}
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.IncludeOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Ouid {
 			get { return _ouid; }
 			set { _ouid = value; }

@@ -11,9 +11,7 @@ using NHibernate.Classic;
 using NHibernate.Engine;
 using NHibernate.Proxy;
 using NHibernate.Type;
-using Ixtevo.RiaFramework.RiaServices.Types;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.Windows.Common;
 using NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
@@ -22,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	/// templates. Equality is by database Id once the entity has one, and by reference while it is
 	/// new.
 	/// </summary>
-	[RemovableEntity(RemovableEntityKind.DeleteItem, SemanticElementReferenceKind.Reference)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
 	[SemanticEntityName("StereotypeSettings")]
 	public class StereotypeSettings : ILifecycle, IValidatable {
 
@@ -67,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// a positive number the entity has been already persisted and not changed after that
 		/// or it was loaded from database.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryResultType)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version {
 			get {
 				return _version;
@@ -80,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryResultType)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion {
 			get {
 				return _semanticVersion;
@@ -91,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// Use to indicate that the entity is a stub reference (the only property that is
 		/// usually loaded correctly is the Id property).
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryResultType)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub {
 			get { return _stub; }
 			set { _stub = value; }
@@ -106,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		/// <value>Null value is not supported for this property.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryMustNotReference)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Cuid {
 			get { return _cuid; }
 			set {
@@ -118,14 +116,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		}
 
 		/// <value>Null value is not supported for this property.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryMustNotReference)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Uuid {
 			get { return _uuid; }
 			set { _uuid = value; }
 		}
 
 		/// <value>Null value is not supported for this property.</value>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.QueryResultType)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Ouid {
 			get { return _ouid; }
 			set { _ouid = value; }

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 public SystemTemplate()
 {
 }
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Whitelist)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 	public virtual long Version
 	{
 		get
@@ -79,7 +79,7 @@ public virtual void Touch()
 {
 	_semanticVersion++;
 }
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Whitelist)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 	protected internal virtual int SemanticVersion
 	{
 		get
@@ -87,7 +87,7 @@ public virtual void Touch()
 			return _semanticVersion;
 		}
 	}
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Whitelist)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
 	public virtual bool Stub
 	{
 		get
@@ -183,7 +183,7 @@ public virtual void Touch()
 		#endregion
 #region "Property"
 
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Blacklist)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 	public virtual System.Guid Uuid
 	{
 		get
@@ -245,7 +245,7 @@ public virtual void Touch()
 	/// <summary>
 	///  Other component unique identification (ouid) copied from other versions of this same original under its version history
 	/// </summary>
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Blacklist)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 	public virtual System.Guid Ouid
 	{
 		get
@@ -263,7 +263,7 @@ public virtual void Touch()
 		}
 		
 	}
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Blacklist)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 	public virtual System.Guid Cuid
 	{
 		get

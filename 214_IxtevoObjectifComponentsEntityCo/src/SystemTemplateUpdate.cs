@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private long _version;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             ValidationMethod = (ValidationMethodDelegate)Delegate.Combine(ValidationMethod, validationMethod);
         }
         private int _semanticVersion;
-        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         ///<summary>This property is a counter of the changes that this entity had during the session runtime</summary>
         protected internal virtual int SemanticVersion
         {
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             ValidationMethod = (ValidationMethodDelegate)Delegate.Remove(ValidationMethod, validationMethod);
         }
         private Guid _uuid;
-        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.All)]
+        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Uuid
         {
             get
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private bool _stub;
-        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private Guid _ouid;
-        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.All)]
+        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Ouid
         {
             get
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             DeletedMethod = (DeletedMethodDelegate)Delegate.Remove(DeletedMethod, deletedMethod);
         }
         private Guid _cuid;
-        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.All)]
+        [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual Guid Cuid
         {
             get

@@ -5,7 +5,6 @@ using NHibernate.Classic;
 using NHibernate.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
-using Ixtevo.RiaFramework.RiaServicesNHibernate.DLinq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
@@ -45,7 +44,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <summary>
 		/// Gets the value for the property 'Version'.
 		/// </summary>
-				[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+				[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual long Version
 		{
 			get 
@@ -68,7 +67,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <summary>
 		/// Gets the semantic version of this entity
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		protected internal virtual int SemanticVersion
 		{
 			get 
@@ -85,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   Another UUID.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessThrowInDomainLayer)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Uuid
 		{
 			get 
@@ -106,7 +105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   This property is used to support 'lazy' loading of entity associations across the RIA wire.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual bool Stub
 		{
 			get 
@@ -127,7 +126,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   This property is used to the identification of the entity independent by representation.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessThrowInDomainLayer)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Cuid
 		{
 			get 
@@ -153,7 +152,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   A UUID referring to the "original" version of the element.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowWriteAccessReturnNull)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public virtual System.Guid Ouid
 		{
 			get 

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// Version
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.FullAccess)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual System.Int64 Version
         {
             get { return _version; }
@@ -36,13 +36,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         /// <summary>
         /// SemanticVersion
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.FullAccess)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion => _semanticVersion;
 
         /// <summary>
         /// Stub
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.FullAccess)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub
         {
             get { return _stub; }

@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Rule: The setter of the property is private.
     ///  Call documentation for more info.
     /// </remarks>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual long Version {
       get {
         return _version; 
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Rule: The setter of the property is private.
     ///  Call documentation for more info.
     /// </remarks>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     protected internal virtual int SemanticVersion {
       get {
         return _semanticVersion; 
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <remarks>
     /// Value: Indicates that this component is only available as a node in the tree.
     /// </remarks>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual bool Stub {
       get {
         return _stub; 

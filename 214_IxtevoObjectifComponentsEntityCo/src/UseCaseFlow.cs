@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// The value is marked select-only because it is always derived from StartCondition.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SelectOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string StartConditionAsPlainText
         {
             get { return this._startConditionAsPlainText; }

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Defines the number of the step within the UseCaseFlow.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.InsertOnlyNotNull)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long StepNumber
         {
             get { return this._stepNumber; }
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         public static void RemoveSavedMethod(Action<ISession, UseCaseFlowStep> savedMethod) => SavedMethod = (Action<ISession, UseCaseFlowStep>)Delegate.Remove(SavedMethod, savedMethod);
 
         private string _stepDescriptionAsPlainText;
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SelectOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual string StepDescriptionAsPlainText
         {
             get { return this._stepDescriptionAsPlainText; }

@@ -13,7 +13,7 @@ using Environment = System.Environment;
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	[SemanticEntityName("User")]
-	[Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKindAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.SPx9x1xView)]
+	[Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKindAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class User : IElement
 	{
 
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Property: Password.
 		/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string Password
 		{
 			get { return _password; }
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Property: Rights.
 		/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Rights
 		{
 			get { return _rights; }
@@ -1708,7 +1708,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
         	/// Property: ExportImportRights.
         	/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights ExportImportRights
 		{
 	        	get { return _exportImportRights; }
@@ -1731,7 +1731,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
         	/// Property: OverrideExportImportRights.
         	/// </summary>
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Read)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool OverrideExportImportRights
 		{
 	        	get { return _overrideExportImportRights; }

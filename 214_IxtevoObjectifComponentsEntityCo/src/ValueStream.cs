@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
     // Default implementation for the ValueStream type.
     [SemanticEntityName("ValueStream")]
-[QueryAccessRestriction(QueryAccessRestrictionKind.DoNotCare)]
+[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class ValueStream : IElement
     {
         /// <summary>
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         private IList<ProjectBudget> _budgets = new List<ProjectBudget>();
         private IList<AssignedResourcePool> _assignedResourcePools = new List<AssignedResourcePool>();
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DoNotCare)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual string Identifier
         {
             get { return _identifier; }
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hide)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string DescriptionAsPlainText
         {
             get

@@ -13,8 +13,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using System.ComponentModel.DataAnnotations;
     using NHibernate;
     using NHibernate.Classic;
-    using Ixtevo.RiaFramework.RiaReportingText;
-    using Ixtevo.RiaFramework.EntityCollections;
     
     /// <summary>
     /// A variation owned by a VariationPoint. Its assigned and consumed assets are the
@@ -22,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// they are shared by every Variation in the process.
     /// </summary>
     [SemanticEntityName("Variation")]
-    [GuaranteedAcceessKind(AccessKind.Analyze)]
+    [GuaranteedAcceessKind(AccessKind.Read)]
     public class Variation : IElement
     {
         

@@ -12,8 +12,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using System.ComponentModel.DataAnnotations;
     using NHibernate;
     using NHibernate.Classic;
-    using Ixtevo.RiaFramework.RiaReportingText;
-    using Ixtevo.RiaFramework.EntityCollections;
     
     /// <summary>
     /// A dependency that links an element, held as ClientElement, to a Variation, held as
@@ -21,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// in the process.
     /// </summary>
     [SemanticEntityName("VariationConfiguration")]
-    [GuaranteedAcceessKind(AccessKind.Analyze)]
+    [GuaranteedAcceessKind(AccessKind.Read)]
     public class VariationConfiguration : IDependsRelationship
     {
         

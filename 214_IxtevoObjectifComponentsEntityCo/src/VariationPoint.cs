@@ -13,8 +13,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     using System.ComponentModel.DataAnnotations;
     using NHibernate;
     using NHibernate.Classic;
-    using Ixtevo.RiaFramework.RiaReportingText;
-    using Ixtevo.RiaFramework.EntityCollections;
     
     /// <summary>
     /// A variation point entity. Its validation, saved, deleted and updated callbacks are static.
@@ -22,8 +20,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// is removed.
     /// </summary>
     [SemanticEntityName("VariationPoint")]
-    [GuaranteedAcceessKind(AccessKind.Analyze)]
-    [AllowedCopyMoveAction(CopyMoveAction.PasteAsAnotherElement, false)]
+    [GuaranteedAcceessKind(AccessKind.Read)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
     public class VariationPoint : IElement
     {
         

@@ -98,7 +98,7 @@ public class VersionControlCommit : ILifecycle, IValidatable
     /// <summary>
     /// Hibernate / NHibernate property used for optimistic locking. Do not modify.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Accessible)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual Int64 Version
     {
         get
@@ -115,7 +115,7 @@ public class VersionControlCommit : ILifecycle, IValidatable
         this._semanticVersion++;
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Accessible)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     protected internal virtual int SemanticVersion
     {
         get
@@ -787,7 +787,7 @@ public class VersionControlCommit : ILifecycle, IValidatable
     /// Signature-scoped like the Guid identifiers of NewsfeedEntry, but unlike them it fires the
     /// updated hooks on every assignment.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Signature)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual String VersionControlCommitIdentifier
     {
         get

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Database table version tag
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.InternalUse)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Model relevant change counter
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.InternalUse)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -16,9 +15,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Represents ViewGroup entity.
 	/// </summary>
 	[SemanticEntityName("ViewGroup")]
-	[GuaranteedAcceessKind(AccessKind.Public)]
+	[GuaranteedAcceessKind(AccessKind.Read)]
 	[AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move)]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Project)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	public partial class ViewGroup : IElement
 	{
 		#region Properties

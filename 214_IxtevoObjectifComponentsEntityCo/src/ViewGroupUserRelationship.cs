@@ -9,12 +9,7 @@ using NHibernate.Classic;
 using NHibernate.Criterion;
 using NHibernate.Intercept;
 using Ixtevo.RiaFramework;
-using Ixtevo.RiaFramework.Core;
-using Ixtevo.RiaFramework.Common;
-using Ixtevo.RiaFramework.NHibernate;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServicesContext;
-using Ixtevo.RiaFramework.RiaServicesContext.NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
@@ -69,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Increments with one each time an entity is saved or updated. Used to check for
     /// updated entities client side.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual long Version
     {
       get
@@ -90,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// triggers it through one of its properties. For other entities every update is also a change of
     /// version.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     protected internal virtual int SemanticVersion
     {
       get
@@ -101,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Read only. Set during fetch if a referenced entity isn't found in the database.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual bool Stub
     {
       get
@@ -137,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Read/write. The instance may be persisted at any time by assigning a value.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Always)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual Guid Uuid
     {
       get
@@ -153,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// <summary>
     /// Read/write. The instance may be persisted at any time by assigning a value.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Always)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public virtual Guid Cuid
     {
       get

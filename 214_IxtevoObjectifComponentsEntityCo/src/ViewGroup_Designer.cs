@@ -7,7 +7,6 @@ using NHibernate.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
-using Ixtevo.RiaFramework.NHibernate;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {

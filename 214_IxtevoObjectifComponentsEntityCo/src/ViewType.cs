@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// [QUERY INFO: OPTIMISTIC LOCK COLUMN FOR DELETION COUNTS AS WELL] [SCROLL TO FIND MORE INFO ABOUT] [Used for optimistic locking]
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessibleForHavingOrderOrGroupClause)] 
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)] 
 		virtual public Int64 Version
 		{
 			get { return _version; }
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///  [Denne version tæller kun sammen, når objektets data er ændret. Den kan godt være større parent objektets version.]
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AccessibleForHavingOrderOrGroupClause)] 
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)] 
 		virtual protected internal Int32 SemanticVersion
 		{
 			get { return _semanticVersion; }

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         #region [ Version ]
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Default)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long Version
         {
             get
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Default)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         #region [ Uuid ]
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Uuid
         {
             get
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         #region [ Cuid ]
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual Guid Cuid
         {
             get
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         #region [ Stub ]
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Default)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public virtual bool Stub
         {
             get

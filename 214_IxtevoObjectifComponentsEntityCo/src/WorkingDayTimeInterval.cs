@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       get { return _id; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual long Version
     {
       get { return _version; }
@@ -56,27 +56,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       ++_semanticVersion;
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     protected internal virtual int SemanticVersion
     {
       get { return _semanticVersion; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool Stub
     {
       get { return _stub; }
       set { _stub = value; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallow)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual Guid Uuid
     {
       get { return _uuid; }
       set { _uuid = value; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallow)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual Guid Cuid
     {
       get { return _cuid; }

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       get { return _id; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual long Version
     {
       get { return _version; }
@@ -58,27 +58,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       ++_semanticVersion;
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     protected internal virtual int SemanticVersion
     {
       get { return _semanticVersion; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual bool Stub
     {
       get { return _stub; }
       set { _stub = value; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallow)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual Guid Uuid
     {
       get { return _uuid; }
       set { _uuid = value; }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallow)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual Guid Cuid
     {
       get { return _cuid; }
@@ -458,7 +458,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     }
 
     private string _descriptionAsPlainText = null;
-    [QueryAccessRestriction(QueryAccessRestrictionKind.RequestParam)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public virtual string DescriptionAsPlainText
     {
         get { return _descriptionAsPlainText; }

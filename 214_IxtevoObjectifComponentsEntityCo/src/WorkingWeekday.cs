@@ -4,25 +4,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using NHibernate;
-using MTUTIL;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
-using Ixtevo.Objectif.Components.LocalizationComponent.LocalizationAPI;
-using Ixtevo.Objectif.Components.ObjectifAPIComponent.ObjectifAPI;
-using Ixtevo.Objectif.Components.ObjectifAPIComponent.AccessManagement;
-using Ixtevo.Objectif.Components.ObjectifAPIComponent.Views;
-using Ixtevo.Objectif.Components.ObjectifAPIComponent.Reports;
 using System.DirectoryServices;
 using System.ServiceModel;
 using System.Resources;
 using Ixtevo.Objectif.Components.UtilsComponent.MTUTIL;
 using System.Collections.ObjectModel;
-using ll = Ixtevo.Objectif.Components.LocalizationComponent.LocalizationAPI.ObjectifLanguageFacilities;
-using Ixtevo.Objectif.Components.XmlUtilsComponent.XmlUtils;
-using Ixtevo.Objectif.Components.UtilsComponent.MyCollections;
 using System.Globalization;
 
 
@@ -47,18 +38,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		public virtual long Id { get { return _id; } }
 		#region Version
 		private long _version;
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Hidden)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version { get { return _version; } }
 		#endregion
 		#region SemanticVersion
 		private int _semanticVersion;
 		public virtual void Touch() { _semanticVersion++; }
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Hidden)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion { get { return _semanticVersion; } }
 		#endregion
 		#region Stub
 		private bool _stub = false;
-		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Hidden)]
+		[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }

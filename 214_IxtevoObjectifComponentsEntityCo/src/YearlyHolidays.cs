@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ApiAccessOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             this._semanticVersion++;
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ApiAccessOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ApiAccessOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Cuid
         {
             get
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Hidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual System.Guid Uuid
         {
             get

@@ -11,14 +11,10 @@ using System.Collections.ObjectModel;
 
 using NHibernate.Classic;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using transaction_requirements;
 
-using Ixtevo.RiaFramework.RiaNHibernateService;
-using Ixtevo.RiaFramework.RiaNHibernateService.DomainLogic;
 
 
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.Objectif.Components.EntityComponent.MetaData;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	#region Mailbox Class
@@ -30,7 +26,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	  	/// </summary>
 	  	[RiaDiagram(PositionX=620, PositionY=100, ColorAlpha=33, ColorB=166, ColorG=123, ColorR=197, ShowProperties=PropertyShowOptions.Yes)]
 	[SemanticEntityName("Mailbox")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Exclude)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 
   	public  class Mailbox: IElement  
 	{  

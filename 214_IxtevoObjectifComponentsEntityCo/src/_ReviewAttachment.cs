@@ -9,14 +9,10 @@ using System.Collections.Generic;
 
 using NHibernate.Classic;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using transaction_requirements;
 
-using Ixtevo.RiaFramework.RiaNHibernateService;
-using Ixtevo.RiaFramework.RiaNHibernateService.DomainLogic;
 
 
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.Objectif.Components.EntityComponent.MetaData;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 	#region ReviewAttachment Class

@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
             var propertyTypeRevisionFound = (from r in session.CreateQuery(HQLquery)
                                           .SetParameter("entityUuid", entityUuid)
                                           .SetParameter("revisionId", contextRevisionPointId).List<IPropertyTypeRevision>()
-                                             where r.RevisionKind != RevisionKind.Deleted
+                                             where r.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete
                                              select r).FirstOrDefault();
             // The found revision is stamped with the revision point it was read at, not the point
             // at which it was stored.

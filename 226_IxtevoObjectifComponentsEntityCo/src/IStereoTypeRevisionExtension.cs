@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
             IList<IStereoTypeRevision> list = new List<IStereoTypeRevision>();
             // Deleted revisions still count as the newest revision, so they are filtered out here,
             // after the query, instead of letting an older revision take their place.
-            foreach (var result in query.List<IStereoTypeRevision>().Where(q => q.RevisionKind != RevisionKind.deleted))
+            foreach (var result in query.List<IStereoTypeRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 // Each result is stamped with the caller's revision point so that navigating from
                 // it reads the same point in time.
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                 var result = results[0];
                 // A deleted newest revision means the type does not exist at that revision point.
-                if (result.RevisionKind == RevisionKind.deleted) return false;
+                if (result.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete) return false;
                 result.ContextRevisionPointId = contextRevisionPoint;
                 stereoTypeRevision = result;
                 return true;
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                 queryString += "   group by sub.IStereoTypeId)";
 
                 var results = session.CreateQuery(queryString).SetParameter("nameAttribute", stereoTypeName)
-                                     .SetParameter("contextKindAttribute", StereoTypeContextKind.global)
+                                     .SetParameter("contextKindAttribute", StereoTypeContextKind.Global)
                                      .SetParameter("revisionAttribute", contextRevisionPoint)
                                      .List<IStereoTypeRevision>();
 
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                 var result = results[0];
                 // As with the type name lookup, a deleted newest revision counts as absent.
-                if (result.RevisionKind == RevisionKind.deleted) return false;
+                if (result.RevisionKind == global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete) return false;
                 result.ContextRevisionPointId = contextRevisionPoint;
                 stereoTypeRevision = result;
                 return true;
@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                 var query = session.CreateQuery(queryString)
                                    .SetParameter("keyHierarchicalId", stereoTypeRevision.HierarchicalSuperStereotypeId + "%")
-                                   .SetParameter("keyGlobalKey", StereoTypeContextKind.global)
+                                   .SetParameter("keyGlobalKey", StereoTypeContextKind.Global)
                                    .SetParameter("keyRevisionPointId", revisionPointId);
 
                 if (isProjectOrOrg)

@@ -4,7 +4,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts.Sort;
 using Ixtevo.RiaFramework.RiaServices;
 using NHibernate;
 using NHibernate.Criterion;

@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using log4net;
-using Ixtevo.Objectif.Common.Entities.Composition;
-using Ixtevo.Objectif.Common.Entities.Functional;
-using Ixtevo.Objectif.Common.Entities.Properties;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCleanUpInfrastructure;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
@@ -647,7 +644,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
         {
             if (contextRevisionInstance == null) return;
 
-            if (contextRevisionInstance.RevisionKind == EntityRevisionKind.Deleted)
+            if (contextRevisionInstance.RevisionKind == EntityRevisionKind.Delete)
             {
                 contextRevisionInstance.DeletedRevisionStub = true;
             }
@@ -657,7 +654,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
 
             foreach (var rev in revisions)
             {
-                if (rev.RevisionKind != EntityRevisionKind.Deleted)
+                if (rev.RevisionKind != EntityRevisionKind.Delete)
                     rev.DeletedRevisionStub = true;
             }
         }

@@ -33,12 +33,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
 			// The kind is a flag set, so one type can be a setting, a setting element, an all-view
 			// entity and a dashboard element at the same time.
 			IsRemovableSetting =
-				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.Setting) > 0;
+				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.UserSetting) > 0;
 			if (IsRemovableSetting)
 			{
 				// A setting with a key-kind reference gets only the foreign-key flag; the uuid
 				// property scan below runs only for the DomainElementUuid kind.
-				if (removableEntityAttribute.SemanticElementReferenceKind == SemanticElementReferenceKind.Key)
+				if (removableEntityAttribute.SemanticElementReferenceKind == SemanticElementReferenceKind.ForeignKey)
 				{
 					IsRemovableSettingWithForeignKey = true;
 				}
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
 				// with a null wrapper keeps an empty map and its flag stays false.
 				if (WrapperType != null &&
 				    removableEntityAttribute.SemanticElementReferenceKind ==
-				    SemanticElementReferenceKind.DomainElementUuid)
+				    SemanticElementReferenceKind.DomainElementPropertyWithUuid)
 				{
 					foreach (var property in WrapperType.GetProperties())
 					{
@@ -75,16 +75,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
 				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.SettingElement) > 0;
 
 			IsRemovableEntity =
-				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.AllView) > 0;
+				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.ViewContextElement) > 0;
 
 			IsDashBoardElement =
-				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.DashboardElement) > 0;
+				(removableEntityAttribute.RemovableEntityKind & RemovableEntityKind.DashBoardElement) > 0;
 		}
 
 		/// <summary>
 		/// Indicates whether this instance of a type is a setting.
 		/// </summary>
-		/// <remarks>It means that the entity is removable only in <see cref="RemovableEntityKind.Setting"/> scope.</remarks>
+		/// <remarks>It means that the entity is removable only in <see cref="RemovableEntityKind.UserSetting"/> scope.</remarks>
 		public bool IsRemovableSetting { get; }
 
 		/// <summary>
@@ -106,13 +106,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
 		/// <summary>
 		/// Indicates that element is removable in the scope of all view.
 		/// </summary>
-		/// <remarks>It means that the entity is removable only in <see cref="RemovableEntityKind.AllView"/> scope.</remarks>
+		/// <remarks>It means that the entity is removable only in <see cref="RemovableEntityKind.ViewContextElement"/> scope.</remarks>
 		public bool IsRemovableEntity { get; }
 
 		/// <summary>
 		/// Indicates that element is removable in the scope of dashboard view.
 		/// </summary>
-		/// <remarks>It means that the entity is removable only in <see cref="RemovableEntityKind.DashboardElement"/> scope.</remarks>
+		/// <remarks>It means that the entity is removable only in <see cref="RemovableEntityKind.DashBoardElement"/> scope.</remarks>
 		public bool IsDashBoardElement { get; }
 
 		/// <summary>

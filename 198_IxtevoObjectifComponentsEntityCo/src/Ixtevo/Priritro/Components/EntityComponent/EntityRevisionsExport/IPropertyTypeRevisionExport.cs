@@ -1,5 +1,5 @@
-using Ixtevo.Priritro.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Priritro.Components.ExportImportBaseComponent.XmiExportImport;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using System;
 using System.Xml;
