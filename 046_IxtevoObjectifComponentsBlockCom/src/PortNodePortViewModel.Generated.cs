@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	using global::Ixtevo.RiaFramework.RiaFilter;
 	using global::System.Threading;
 	using global::System.ComponentModel.DataAnnotations;
-	using global::ClosedXML.Excel;
 	using global::System.Linq;
 	using global::System.Windows;
 	using global::System.Xml;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ServiceModel.DomainServices.Hosting;
-using System.ServiceModel.DomainServices.Server;
 using Ixtevo.RiaFramework.RiaServices;
 using Cpm.Workplace.Shared.Resources.Localizations.DB;
 using Ixtevo.RiaFramework.RiaFilter;

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
   using System.ComponentModel.DataAnnotations;
   using System.Linq;
   using System.Collections.ObjectModel;
-  using System.ServiceModel.DomainServices.Server;
   using Ixtevo.Objectif.Components.EntityComponent.Entities;
   using Ixtevo.RiaFramework.RiaServices;
   using Ixtevo.RiaFramework.RiaServices.EntityWrapper;

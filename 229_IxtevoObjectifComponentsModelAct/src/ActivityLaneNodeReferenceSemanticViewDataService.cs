@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using System.ServiceModel.DomainServices.Hosting;
-using System.ServiceModel.DomainServices.Server;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
@@ -13,7 +11,6 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
-using Microsoft.AspNet.Identity;
 using System.Resources;
 using System.Reflection;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDataServices

@@ -5,8 +5,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 using System.ServiceModel;
 using System.Linq;
-using System.ServiceModel.DomainServices.Client;
-using System.ServiceModel.DomainServices.Server;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

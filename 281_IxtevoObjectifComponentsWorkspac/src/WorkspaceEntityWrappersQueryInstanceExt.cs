@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 {
     using System.Collections.Generic;
     using System.Linq;
-    using System.ServiceModel.DomainServices.Client;
     using System.ComponentModel.DataAnnotations;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent;

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Linq.Expressions;
-	using EntityFramework.Extensions;
 
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -16,7 +15,6 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 	using Ixtevo.RiaFramework.RiaServiceInterface;
 	using Ixtevo.RiaFramework.RiaFilter;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
-	using System.Linq.Dynamic;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 	using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
