@@ -7,6 +7,7 @@ namespace Ixtevo.RiaFramework.RiaViewData
     {
         ViewDataService,
         QueryDataService,
-        TreeQueryService
+        TreeQueryService,
+        FromParent
     }
 }

@@ -34,7 +34,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// </summary>
         private static void Init()
         {
-            AddViewModelTypes(AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(ViewModel) }, new AssemblySearchOption[] { default(AssemblySearchOption), AssemblySearchOption.ClientComponents, AssemblySearchOption.CommonComponents }));
+            AddViewModelTypes(AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(ViewModel) }, new AssemblySearchOption[] { default(AssemblySearchOption), AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationSubDirectories }));
         }
 
         /// <summary>
@@ -369,6 +369,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// <param name="parentViewModel" type="Ixtevo.RiaFramework.RiaViewModel.ViewModel"> parent viewModel </param>
         /// <param name="viewModel" type="Ixtevo.RiaFramework.RiaViewModel.ViewModel"> viewModel that should be added </param>
         public virtual void AddViewModel(ViewModel parentViewModel, ViewModel viewModel)
+        {
+        }
+
+        public virtual List<ViewModel> GetParentViewModels(ViewModel viewModel)
+        {
+            return new List<ViewModel>();
+        }
+
+        public virtual void AddViewModelInstanceToFactory(ViewModel viewModelInstanceToAdd, bool withChildren)
         {
         }
         /// <summary>

@@ -19,7 +19,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         static CommandService()
         {
             _commandFilter = new List<ICommandFilter>();
-            foreach (var typeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ICommandFilter) }, AssemblySearchOption.IncludePublicClasses, AssemblySearchOption.IncludePublicNonAbstractClasses, AssemblySearchOption.IncludeNonPublicClasses))
+            foreach (var typeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ICommandFilter) }, AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ComponentsDirectories))
             {
                 var constr = typeInfo.Type.GetConstructor(Type.EmptyTypes);
                 if (constr != null)

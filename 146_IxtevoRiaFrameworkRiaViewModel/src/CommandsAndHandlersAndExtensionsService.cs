@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaAssemblyService;
-using Ixtevo.RiaFramework.RiaServiceInterface.Sessions;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
@@ -109,9 +108,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 			},
 			new[]
 			{
-				AssemblySearchOption.StartupPath,					// Searches the application's startup location. 
-				AssemblySearchOption.CoreOnly,						// Searches the assemblies in the resource/assemblies folder inside the core.
-				AssemblySearchOption.AdditionalRelativeSearchPaths	// Searches all assemblies in the additional search paths configured via the application.config.
+				AssemblySearchOption.ApplicationDirectory,					// Searches the application's startup location. 
+				AssemblySearchOption.CoreComponentDirectories,						// Searches the assemblies in the resource/assemblies folder inside the core.
+				AssemblySearchOption.ApplicationSubDirectories	// Searches all assemblies in the additional search paths configured via the application.config.
 			});
 
 			// Add the commands, extensions and handlers for the processes to be executed.

@@ -27,7 +27,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 // assemblies for exported non-abstract implementers.
                 var components = AssemblyReader.GetExportedNonAbstractClasses(
                     new[] { typeof(IComponentInitializer) },
-                    new[] { default(AssemblySearchOption), AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.LoadedAssemblies });
+                    new[] { default(AssemblySearchOption), AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ComponentsDirectories });
 
                 // Types without a public parameterless constructor, or whose instance is not an
                 // IComponentInitializer, are silently skipped.

@@ -73,7 +73,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 					Instance.AddError(new MultiUserError(multiUserException.Message));
 					break;
 
-				case MultiUserExceptionKind.ParentDeleted:
+				case MultiUserExceptionKind.ParentEntityDeleted:
 					if (string.IsNullOrEmpty(multiUserException.Message))
 					{
 						Instance.AddError(new MultiUserError("Parent deleted by another user."));
@@ -83,7 +83,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 					Instance.AddError(new MultiUserError(multiUserException.Message));
 					break;
 
-				case MultiUserExceptionKind.EntityModified:
+				case MultiUserExceptionKind.EntityVersionConflict:
 					if (string.IsNullOrEmpty(multiUserException.Message))
 					{
 						Instance.AddError(new MultiUserError("Entity modified by another user."));
@@ -93,7 +93,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 					Instance.AddError(new MultiUserError(multiUserException.Message));
 					break;
 
-                case MultiUserExceptionKind.EntityLocked:
+                case MultiUserExceptionKind.ElementLockByAnotherUser:
                     if (string.IsNullOrEmpty(multiUserException.Message))
                     {
                         Instance.AddError(new MultiUserError("Entity is locked by another user."));

@@ -44,7 +44,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                         && viewModel.Filter.All(f => entry.ViewModel.Filter.Contains(f))
                         )
                     {
-                        if (viewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.Query || entry.ViewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.Query
+                        if (viewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.QueryDataService || entry.ViewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.QueryDataService
                                 || viewModel.IsSameQuery(entry.ViewModel))
                         {
                             if (viewModel.TopMostViewModel.ViewDataId == entry.ViewModel.TopMostViewModel.ViewDataId && viewModel.TopMostViewModel.InstanceId == entry.ViewModel.TopMostViewModel.InstanceId)
@@ -87,8 +87,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                             && newItemInQueue.ViewModel.Filter.All(f => existingItemInQueue.ViewModel.Filter.Contains(f))
                             )
                         {
-                            if (newItemInQueue.ViewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.Query ||
-                                existingItemInQueue.ViewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.Query
+                            if (newItemInQueue.ViewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.QueryDataService ||
+                                existingItemInQueue.ViewModel.DataServiceKind != Ixtevo.RiaFramework.RiaViewData.DataServiceKind.QueryDataService
                                 || newItemInQueue.ViewModel.IsSameQuery(existingItemInQueue.ViewModel))
                             {
                                 if (newItemInQueue.ViewModel.TopMostViewModel.ViewDataId == existingItemInQueue.ViewModel.TopMostViewModel.ViewDataId &&

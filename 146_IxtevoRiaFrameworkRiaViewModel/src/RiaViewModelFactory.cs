@@ -468,7 +468,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 {
                     // Null, id-less, uninitialized and deleted view models are skipped, so only
                     // usable instances enter the registry.
-                    if (viewModelInstanceToAdd != null && viewModelInstanceToAdd.EntityId != null && viewModelInstanceToAdd.ViewModelState != ViewModelState.NotInitialized && viewModelInstanceToAdd.ViewModelState != ViewModelState.Deleted)
+                    if (viewModelInstanceToAdd != null && viewModelInstanceToAdd.EntityId != null && viewModelInstanceToAdd.ViewModelState != ViewModelState.UnInitialized && viewModelInstanceToAdd.ViewModelState != ViewModelState.Deleted)
                     {
                         AddViewModel(viewModelInstanceToAdd.ParentViewModel, viewModelInstanceToAdd);
                     }
@@ -515,7 +515,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 {
                     // Uninitialized instances are skipped because their ViewDataId may not yet be
                     // set.
-                    if (viewModelInstanceToRemove.ViewModelState != ViewModelState.NotInitialized)
+                    if (viewModelInstanceToRemove.ViewModelState != ViewModelState.UnInitialized)
                     {
                         List<WeakReference> list = null;
                         var exists = _viewModels.TryGetValue(viewModelInstanceToRemove.ViewDataId, out list);
@@ -526,7 +526,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                 var viewModel = (ViewModel)weakReference.Target;
                                 // The entry is matched by view data id plus InstanceId, not by
                                 // reference, so an equivalent registered copy is removed as well.
-                                if (viewModel != null && viewModel.ViewModelState != ViewModelState.NotInitialized && viewModel.ViewDataId == viewModelInstanceToRemove.ViewDataId && viewModel.InstanceId == viewModelInstanceToRemove.InstanceId && (viewModel.ViewModelState != ViewModelState.Deleted))
+                                if (viewModel != null && viewModel.ViewModelState != ViewModelState.UnInitialized && viewModel.ViewDataId == viewModelInstanceToRemove.ViewDataId && viewModel.InstanceId == viewModelInstanceToRemove.InstanceId && (viewModel.ViewModelState != ViewModelState.Deleted))
                                 {
                                     list.Remove(weakReference);
                                     // Empty lists are dropped so that keys never outlive their
@@ -564,7 +564,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                     // any other key is dropped whole.
                     if (
                         !viewModelsToKeep.Any(
-                            vm => vm.ViewModelState != ViewModelState.NotInitialized && vm.ViewDataId == keyValuePair.Key))
+                            vm => vm.ViewModelState != ViewModelState.UnInitialized && vm.ViewDataId == keyValuePair.Key))
                     {
                         _viewModels.Remove(keyValuePair.Key);
                         continue;

@@ -591,7 +591,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 {
                     Filter f = null;
                     foreach (var fString in viewData.Filter)
-                        if (Filter.TryGetFilter(fString, ref f))
+                        if (RiaFilter.Filter.TryGetFilter(fString, out f))
                             AddFilter(f);
                 }
                 try
@@ -1113,7 +1113,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             get { return ViewModelState != ViewModelState.UnInitialized &&
                 ViewModelState != ViewModelState.Deleted &&
                 EntityId != null &&
-                EntityId.EntityIdKind == EntityIdKind.DevianceEntityId; }
+                EntityId.EntityIdKind == EntityIdKind.EntityRevision; }
         }
 
         public ViewModel ParentViewModel
@@ -1313,7 +1313,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             // Unlike HasAccessKind this reads EntityId without a state check, so it throws on an
             // uninitialized model.
             if (EntityId == null
-                || EntityId.ElementAccessKind == AccessKind.Undetermined)
+                || EntityId.ElementAccessKind == AccessKind.NotDefined)
                 return true;
 
             return (EntityId.ElementAccessKind & AccessKind.List) > 0;
@@ -1325,7 +1325,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// </summary>
         public virtual bool HasWriteAccessKind
         {
-            get { return HasAccessKind(AccessKind.Update); }
+            get { return HasAccessKind(AccessKind.Write); }
         }
 
         /// <summary>
@@ -1372,7 +1372,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             // undetermined; otherwise any shared flag bit grants it.
             if (ViewModelState == ViewModelState.UnInitialized
                 || EntityId == null
-                || EntityId.ElementAccessKind == AccessKind.Undetermined)
+                || EntityId.ElementAccessKind == AccessKind.NotDefined)
                 return true;
 
             return (EntityId.ElementAccessKind & accessKindToCheck) > 0;
@@ -1459,7 +1459,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             viewModelToBeRefreshed = this;
             // Only View, Query and Tree kinds produce a request; any other kind returns false.
             // Query and Tree also need a QueryId.
-            if (DataServiceKind == DataServiceKind.View)
+            if (DataServiceKind == DataServiceKind.ViewDataService)
             {
                 queryRequest =
                         new ViewDataServiceRequest(ViewDataId, depth, InstanceId, Filter.Select(
@@ -1467,7 +1467,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 if(refreshLoadedCompleteSubTree)
                     queryRequest.SubTreeRequest = RiaViewModelService.GetSubTreeRequests(new[] {this}).FirstOrDefault();
             }
-            else if (DataServiceKind == DataServiceKind.Query)
+            else if (DataServiceKind == DataServiceKind.QueryDataService)
             {
                 if (QueryId == null)
                     return false;
@@ -1476,7 +1476,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 if (refreshLoadedCompleteSubTree)
                     queryRequest.SubTreeRequest = RiaViewModelService.GetSubTreeRequests(new[] { this }).FirstOrDefault();
             }
-            else if(DataServiceKind == DataServiceKind.Tree)
+            else if(DataServiceKind == DataServiceKind.TreeQueryService)
             {
                 if(QueryId == null)
                     return false;

@@ -593,7 +593,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         private bool HasAccessRightsToBeListed(TViewModel viewModel)
         {
             return (ViewModelService.SessionInfo == null
-                   || ViewModelService.SessionInfo.ContextDefaultAccessKind == RiaAccessScopes.AccessKind.Full
+                   || ViewModelService.SessionInfo.ContextDefaultAccessKind == RiaAccessScopes.AccessKind.All
                    || IgnoreAccessRightCheck
                    || viewModel.HasAccessRightsToBeListed());
         }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Ixtevo.RiaFramework.RiaAssemblyService;
+using TypeInfo = Ixtevo.RiaFramework.RiaAssemblyService.TypeInfo;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.Services.Deviance;
 using EntityId = Ixtevo.RiaFramework.RiaViewData.EntityId;
 using ViewData = Ixtevo.RiaFramework.RiaViewData.ViewData;
 

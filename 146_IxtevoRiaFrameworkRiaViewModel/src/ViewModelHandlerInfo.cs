@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Ixtevo.RiaFramework.RiaAssemblyService;
+using TypeInfo = Ixtevo.RiaFramework.RiaAssemblyService.TypeInfo;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 namespace Ixtevo.RiaFramework.RiaViewModel
 {

@@ -94,7 +94,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 				{
 					return _entityId.EntityIdKind;
 				}
-				return EntityIdKind.Local;
+				return EntityIdKind.Entity;
 			}
 		}
 
@@ -114,7 +114,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 		{
 			get
 			{
-				if ( ResultDataServiceKind == DataServiceKind.TreeQuery )
+				if ( ResultDataServiceKind == DataServiceKind.TreeQueryService )
 				{
 					TreeQueryDataServiceRequest treeQueryRequest;
 
@@ -159,7 +159,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 					var viewDataId = new ViewDataId( ViewDataType, _entityId );
 					// A standalone query load needs an entity id and a query id; the instance id
 					// is sent as 0 because no context view model supplies one.
-					if ( ResultDataServiceKind == DataServiceKind.ViewQuery && _contextViewModel == null && _entityId != null && QueryId != null)
+					if ( ResultDataServiceKind == DataServiceKind.QueryDataService && _contextViewModel == null && _entityId != null && QueryId != null)
 					{
 						// Each filter is sent as XML; _filter is never null for the constructors
 						// shown unless a caller passes null explicitly.
@@ -169,7 +169,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 					// With no context view model, or one loaded as plain view data, the entity is
 					// loaded directly with the requested depth; otherwise the query parameters
 					// come from the context view model.
-					if ( _contextViewModel == null || _contextViewModel.DataServiceKind == DataServiceKind.ViewData )
+					if ( _contextViewModel == null || _contextViewModel.DataServiceKind == DataServiceKind.ViewDataService )
 					{
 						return new ViewDataServiceRequest( viewDataId, _depth, _filter.Select( f => f.ToXml() ).ToList() );
 					}

@@ -698,8 +698,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel context,
         ViewModel viewModelToInsert,
         string ownerCollectionPropertyName,
-        int resultDepth,
-        bool executeAsync,
+        int resultDepth = 0,
+        bool? executeAsync = null,
         ConversationData conversationData = null)
         where TNewViewModelType : ViewModel, new()
     {
@@ -708,7 +708,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.InsertViewModelAndQueryResult<TNewViewModelType>(context, viewModelToInsert, ownerCollectionPropertyName, resultDepth, executeAsync, conversationData);
+      return Instance.InsertViewModelAndQueryResult<TNewViewModelType>(context, viewModelToInsert, ownerCollectionPropertyName, resultDepth, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel InsertViewModelAndQueryResult(ViewModelInsertRequest viewModelInsertRequest, bool executeAsync, ConversationData conversationData = null)

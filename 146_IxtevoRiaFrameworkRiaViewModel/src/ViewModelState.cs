@@ -12,5 +12,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         OutOfSync = 2,
 
         Deleted = 3,
+
+        ContractDataLoading = 4,
     }
 }

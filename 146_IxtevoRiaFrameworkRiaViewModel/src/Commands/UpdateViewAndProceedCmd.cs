@@ -8,7 +8,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 	/// </summary>
 	/// <typeparam name="TContextViewModel"></typeparam>
 	/// <typeparam name="TNextViewModel"></typeparam>
-	[CommandRequiredAccessRight(AccessKind.UpdateView)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public abstract class UpdateViewAndProceedCmd<TContextViewModel, TNextViewModel> : ViewModelCommand<TContextViewModel>
 		where TContextViewModel : ViewModel
 		where TNextViewModel : ViewModel, new()
@@ -45,7 +45,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		{
 			//Refresh context view model to pick up latest changes from other microClients or users
 			//session state may change during model updating
-			ViewModelService.UpdateViewModel(contextViewModel, asynchrone: executeAsync);
+			ViewModelService.UpdateViewModel(contextViewModel, executeAsync: executeAsync);
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 	///	RefreshViewModel a ViewModel
 	/// 	RefreshViewModel an existing ViewModel from an new ViewModel (auto populate)
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.UpdateView)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class UpdateViewCmd<TContextViewModel> : ViewModelCommand<TContextViewModel>
 		where TContextViewModel : ViewModel
 	{

@@ -9,7 +9,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 	/// <typeparam name="TContextViewModel"></typeparam>
 	/// <typeparam name="TDialogModel"></typeparam>
 	/// <typeparam name="TNextViewModel"></typeparam>
-	[CommandRequiredAccessRight(AccessKind.UpdateView)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public abstract class UpdateViewWithDialogAndProceedCmd<TContextViewModel, TDialogModel, TNextViewModel> : ViewModelCommand<TContextViewModel>
 		where TContextViewModel : ViewModel
 		where TDialogModel : ViewModel, new() 
@@ -81,7 +81,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		{
 			// The dialog is queried with the context view model's EntityId, so it edits the same
 			// element the context shows.
-			return ViewModelService.QueryViewModel<TDialogModel>(inputModelId: contextViewModel.EntityId, depth: DialogModelQueryDepth);
+			return ViewModelService.QueryViewModel<TDialogModel>(viewModelEntityId: contextViewModel.EntityId, depth: DialogModelQueryDepth);
 		}
 
 		/// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 	/// </summary>
 	/// <typeparam name="TContextViewModel"></typeparam>
 	/// <typeparam name="TDialogModel"></typeparam>
-	[CommandRequiredAccessRight(AccessKind.UpdateView)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class UpdateViewWithDialogCmd<TContextViewModel, TDialogModel> : ViewModelCommand<TContextViewModel>
 		where TContextViewModel : ViewModel
 		where TDialogModel : ViewModel, new()
@@ -81,7 +81,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		{
 			// GetInputEntityId defaults to the context's EntityId; GetFilters defaults to an empty
 			// list, so no filtering applies unless it is overridden.
-			TDialogModel dialogModel = ViewModelService.QueryViewModel<TDialogModel>(inputModelId: GetInputEntityId(contextViewModel), depth: DialogModelQueryDepth, filters: GetFilters());
+			TDialogModel dialogModel = ViewModelService.QueryViewModel<TDialogModel>(viewModelEntityId: GetInputEntityId(contextViewModel), depth: DialogModelQueryDepth, filter: GetFilters());
 			try
 			{
 				// If SetupDialog throws, the queried dialog is removed from the factory before the
@@ -112,8 +112,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		/// </summary>
 		public virtual void UpdateDialogModel(TContextViewModel contextViewModel, TDialogModel dialogModel, bool executeAsync)
 		{
-			this.ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
-			this.ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, dialogModel, executeAsync: executeAsync);
+			ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
+			ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, dialogModel, executeAsync: executeAsync);
 		}
 
 		/// <summary>
@@ -122,7 +122,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		/// </summary>
 		public virtual void OnCancelDialog(TDialogModel dialogModel)
 		{
-			this.ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
+			ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
 		}
 
 		/// <summary>
@@ -130,7 +130,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		/// </summary>
 		public virtual void OnDisposeDialog(TDialogModel dialogModel)
 		{
-			this.ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
+			ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
 		}
 
 		protected virtual IEnumerable<Filter> GetFilters()

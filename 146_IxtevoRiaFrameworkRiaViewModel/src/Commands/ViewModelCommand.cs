@@ -148,9 +148,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 					// When the entity no longer exists, the top-most view model, or the context
 					// itself when it has none, is refreshed with its loaded children before the
 					// exception is rethrown.
-					if (ex.Kind == MultiUserExceptionKind.EntityNotFound && concreteContextViewModel != null)
+					if (ex.Kind == MultiUserExceptionKind.EntityDeleted && concreteContextViewModel != null)
 					{
-						ViewModelService.RefreshViewModelsWithAllLoadedChildren(new[]{concreteContextViewModel.TopMostViewModel ?? concreteContextViewModel});
+						ViewModelService.RefreshViewModelsWithAllLoadedChildren(new[]{concreteContextViewModel.TopMostViewModel ?? concreteContextViewModel}, ViewModelService.ExecuteAsyncByDefault);
 					}
 				}
 				catch

@@ -72,7 +72,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 			TViewModel result;
 			// The lookup key combines the view data type declared on TViewModel with the deviance
 			// context entity id, so one instance is reused per entity.
-			ViewDataId viewDataId = new ViewDataId(ViewModelAttribute.GetFromType(typeof(TViewModel)).ViewDataType, devianceContextEntityId: DevianceContextEntityId);
+			ViewDataId viewDataId = new ViewDataId(ViewModelAttribute.GetFromType(typeof(TViewModel)).ViewDataType, entityId: DevianceContextEntityId);
 			// A factory hit reuses the existing instance and may refresh it; a miss queries a new
 			// one at ViewModelQueryDepth.
 			if (ViewModelFactory.TryGetViewModel<TViewModel>(null, viewDataId, out result))
@@ -80,7 +80,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 				{
 					//Impacts on View Binding (e.g. TabPage, ElementOutlines)
 					//Impacts on other flag ViewModels sharing the same EntityId (e.g. DependencyHistory)
-					if (RefreshExisting) { ViewModelService.RefreshViewModel(target: result, asynchrone: AsyncRefresh); }
+					if (RefreshExisting) { ViewModelService.RefreshViewModel(result, ViewModelQueryDepth, AsyncRefresh); }
 				}
 			}
 			else
@@ -92,7 +92,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 
 	#region cmd for dialog
 
-	[CommandRequiredAccessRight(AccessKind.CreateAction)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	public abstract class GenericCreateViewWithDialogAndProceedCmd<TDialogModel, TNextViewModel> : GenericViewModelCommand
 		where TDialogModel : ViewModel, new()
 		where TNextViewModel : ViewModel, new()
@@ -160,7 +160,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 			{
 				// When not proceeding, the dialog is still inserted, but no next view model is
 				// returned.
-				ViewModelService.InsertViewModel(dialogModel);
+				ViewModelService.InsertViewModel(dialogModel, ViewModelService.ExecuteAsyncByDefault);
 				return default(TNextViewModel);
 			}
 		}
@@ -196,7 +196,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		}
 	}
 
-	[CommandRequiredAccessRight(AccessKind.CreateAction)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	public abstract class GenericCreateViewWithDialogCmd<TDialogModel> : GenericViewModelCommand, IGenericCreateViewWithDialogCommand
 		where TDialogModel : ViewModel, new()
 	{
@@ -323,7 +323,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		public virtual bool IsAvailableOnReferencesControl { get { return false; } }
 	}
 
-	[CommandRequiredAccessRight(AccessKind.UpdateAction)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public abstract class GenericDeleteViewCmd : GenericViewModelCommand
 	{
 		/// <summary>
@@ -450,7 +450,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		{
 			// The entity is deleted by DevianceContextEntityId, not by the context view model's
 			// own id.
-			ViewModelService.DeleteEntity(DevianceContextEntityId, asynchrone: executeAsync);
+			ViewModelService.DeleteEntity(DevianceContextEntityId, executeAsync: executeAsync);
 		}
 
 		/// <summary>
@@ -558,7 +558,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 
 			// The operation targets DevianceContextEntityId and refreshes the view models listed
 			// by GetViewModelsToRefresh, by default the context alone.
-			return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, this.DevianceContextEntityId, inputViewModels, viewModelsToRefresh, asynchrone: executeAsync);
+			return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, this.DevianceContextEntityId, inputViewModels, viewModelsToRefresh, executeAsync: executeAsync);
 		}
 
 		/// <summary>

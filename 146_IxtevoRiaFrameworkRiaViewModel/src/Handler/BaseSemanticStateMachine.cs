@@ -240,7 +240,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Handler
         {
             if (viewModel == null || viewModel.EntityId == null) return false;
 
-            if (!IsEnabledOnRevisionViews && viewModel.EntityId.EntityIdKind == RiaViewData.EntityIdKind.Revision) return false;
+            if (!IsEnabledOnRevisionViews && viewModel.EntityId.EntityIdKind == RiaViewData.EntityIdKind.EntityRevision) return false;
             if (ViewRequiresWriteAccessKind && !viewModel.HasWriteAccessKind) return false;
 
             return true;

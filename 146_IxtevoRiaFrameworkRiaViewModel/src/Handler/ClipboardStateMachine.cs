@@ -3,8 +3,6 @@ using logs = log4net;
 using System.Collections;
 using System.Collections.Generic;
 
-using EventLogger = Ixtevo.RiaFramework.RiaViewData.MessageLogger;
-using OM = Ixtevo.RiaFramework.RiaViewData.ObjectManager;
 
 
 

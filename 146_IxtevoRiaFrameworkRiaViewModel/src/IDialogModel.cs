@@ -1,0 +1,62 @@
+using System;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.RiaFramework.RiaViewModel
+{
+    /// <summary>
+    /// Answer of a confirmation or dialog; ViewService maps message box results to it by name.
+    /// </summary>
+    public enum DialogResult
+    {
+        None,
+        OK,
+        Cancel,
+        Yes,
+        No
+    }
+
+    /// <summary>
+    /// Icon of a confirmation.
+    /// </summary>
+    public enum ConfirmImage
+    {
+        None,
+        Question,
+        Exclamation
+    }
+
+    /// <summary>
+    /// A view model shown as a dialog; the action receives the saved result.
+    /// </summary>
+    public interface IDialogModel
+    {
+        Action<ViewModel> ProcessResultAction { get; set; }
+    }
+
+    /// <summary>
+    /// A dialog that supplies its own size; zero or less keeps the measured size.
+    /// </summary>
+    public interface IResizableDialogModel
+    {
+        long GetCustomWidth();
+        long GetCustomHeight();
+    }
+
+    /// <summary>
+    /// A dialog opened for another entity than its own (its dialog context).
+    /// </summary>
+    public interface IExtendedDialogModel : IDialogModel
+    {
+        EntityId ContextEntityId { get; }
+        bool DialogSupportsContextMenus { get; }
+    }
+
+    /// <summary>
+    /// A dialog built from a user designed form.
+    /// </summary>
+    public interface IFormDialogModel : IExtendedDialogModel
+    {
+        bool IsDocumentPane { get; }
+        void ForceModalFormLayout();
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
+
+namespace Ixtevo.RiaFramework.RiaViewModel
+{
+    /// <summary>
+    /// Marks a class the framework discovers at start-up as a view model extension (drop targets,
+    /// diagram builders ...); the extension interfaces derive from it.
+    /// </summary>
+    public interface IViewModelExtension
+    {
+    }
+
+    /// <summary>
+    /// The kinds of commands a view model accepts from extensions; a view model names them in
+    /// ValidCommandExtensionKinds.
+    /// </summary>
+    [Flags]
+    public enum CommandExtensionKind : long
+    {
+        None = 0,
+        All = -1
+    }
+
+    /// <summary>
+    /// Where the commands of a dynamic command extension run.
+    /// </summary>
+    public enum DynamicViewModelCommandExecutionContext
+    {
+        None,
+        Client,
+        Workspace,
+        Entity,
+        Revision
+    }
+
+    /// <summary>
+    /// What every dynamic command extension tells the context menu about its commands.
+    /// </summary>
+    public interface IDynamicViewModelCommandExtensionBase
+    {
+        string Name { get; }
+        CommandExtensionKind CommandExtensionKind { get; }
+        bool LoadSubItemsLazy { get; }
+        bool CreateSubMenu { get; }
+        string SubMenuName { get; }
+        int CommandPosition { get; }
+        string NoLazySubItemsMessage { get; }
+        string GroupName { get; }
+        long Weight { get; }
+        DynamicViewModelCommandExecutionContext ExecutionContext { get; }
+        bool ShowInContextMenu { get; }
+        bool ShowInExtendedContextMenuOnly { get; }
+        AccessKind ContextRequiredAccessKind { get; }
+        bool RequiresEqualityAccessKindCheck { get; }
+    }
+
+    /// <summary>
+    /// Supplies commands that are built at run time for one context view model.
+    /// </summary>
+    public interface IDynamicViewModelCommandExtension : IDynamicViewModelCommandExtensionBase
+    {
+        bool ShowDynamicCommands(ViewModel contextViewModel);
+        IEnumerable<DynamicViewModelCommand> GetDynamicCommands(ViewModel contextViewModel);
+    }
+
+    /// <summary>
+    /// Supplies run-time commands for every view model whose entity (or deviance entity) is of
+    /// EntityType ("*" for all).
+    /// </summary>
+    public interface IGenericDynamicViewModelCommandExtension : IDynamicViewModelCommandExtensionBase
+    {
+        string EntityType { get; }
+        string DevianceSubMenuName { get; }
+        string ContextMenuGroupKey { get; }
+        bool SupportSharedContextMenuGroup { get; }
+        bool ShowDynamicCommands(ViewModel contextViewModel, EntityId devianceEntityId);
+        IEnumerable<DynamicViewModelCommand> GetDynamicCommands(ViewModel contextViewModel, EntityId devianceEntityId);
+        IEnumerable<DynamicViewModelCommand> GetDynamicCommands(ViewModel contextViewModel, IEnumerable<EntityId> devianceEntityIds);
+        string GetSubMenuName(ViewModel contextViewModel, EntityId devianceEntityId);
+        string GetSubMenuIconName();
+        IList<string> GetContextViewModelTypes();
+        IList<string> GetBlacklistedEntityTypes();
+    }
+}
