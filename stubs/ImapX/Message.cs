@@ -96,10 +96,12 @@ namespace ImapX
         {
             _part = part;
             FileName = part.FileName;
-            ContentId = part.ContentId;
+            ContentId = part.ContentId ?? string.Empty;
         }
 
         public string FileName { get; }
+
+        /// <summary>The part's Content-ID; empty when it has none.</summary>
         public string ContentId { get; }
         public byte[] FileData { get; private set; }
         public long FileSize => FileData?.Length ?? 0;

@@ -46,7 +46,8 @@ namespace OpenPop.Mime
                 part.Content.DecodeTo(content);
                 content.Position = 0;
                 var attachment = new Attachment(content, part.FileName ?? string.Empty, part.ContentType.MimeType);
-                attachment.ContentId = part.ContentId;
+                if (part.ContentId != null)
+                    attachment.ContentId = part.ContentId;
                 mail.Attachments.Add(attachment);
             }
             return mail;
