@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 	/// only through getters.
 	/// </summary>
 	[RevisionedEntityType(typeof(FileProductReference))]
-	public class FileProductReferenceRevision: IElementRevision
+	public partial class FileProductReferenceRevision: IElementRevision
 	{
 		private long _fileProductReferenceRevisionPointId;
 		private long _fileProductReferenceId;

@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
-    [SemanticEntityName( "AvailableHierarchicalQueryForStereotype" ), QueryAccessRestriction]
+    [SemanticEntityName( "AvailableHierarchicalQueryForStereotype" ), QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class AvailableHierarchicalQueryForStereotype : ILifecycle, IValidatable
 	{
 		private long _id;
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get { return _id; }
 		}
 
-		[QueryAccessRestriction]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {   
             get
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-		[QueryAccessRestriction]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{ 
 			get
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-	    [QueryAccessRestriction]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    public virtual string CommandContextMenuGroupName
 		{
 			get
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-	    [QueryAccessRestriction]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    public virtual long CommandContextMenuWeight
 		{
 			get
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		[LargeTextFormat("XML")]
-		[QueryAccessRestriction]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string CommandLocalizations
 		{
 			get
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		[ByteArrayFormat("Icon")]
-		[QueryAccessRestriction]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual byte[] CommandIcon
 		{
 			get

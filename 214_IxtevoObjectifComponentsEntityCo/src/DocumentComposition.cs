@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // The child is stored as the base server element. A proxy is reloaded from the
                 // session and unproxied, so the cast to Document acts on the real instance.
-                Ixtevo.RiaFramework.Entities.IElement element = InternalGetServerElement();
+                Ixtevo.Objectif.Components.EntityComponent.Entities.IElement element = InternalGetServerElement();
                 if (element is NHibernate.Proxy.INHibernateProxy && this._session != null)
                 {
                     element = this._session.Get<Document>(element.Id);
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // The parent is stored as the base client element and is resolved the same way as
                 // the child.
-                Ixtevo.RiaFramework.Entities.IElement element = InternalGetClientElement();
+                Ixtevo.Objectif.Components.EntityComponent.Entities.IElement element = InternalGetClientElement();
                 if (element is NHibernate.Proxy.INHibernateProxy && this._session != null)
                 {
                     element = this._session.Get<Document>(element.Id);
@@ -220,14 +220,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <value>
         ///     The <see cref="Document">Document</see>.
         /// </value>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute(typeof(Ixtevo.RiaFramework.Entities.IElement), @"Owner")]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), @"Owner")]
         public virtual Ixtevo.Objectif.Components.EntityComponent.Entities.Document ParentAsDocument
         {
             get
             {
                 // The owning document is stored as the base owner and is resolved the same way as
                 // the child and parent.
-                Ixtevo.RiaFramework.Entities.IElement element = InternalGetOwner();
+                Ixtevo.Objectif.Components.EntityComponent.Entities.IElement element = InternalGetOwner();
                 if (element is NHibernate.Proxy.INHibernateProxy && this._session != null)
                 {
                     element = this._session.Get<Document>(element.Id);

@@ -5,6 +5,7 @@ using NHibernate;
 using NHibernate.Linq;
 using NHibernate.Proxy;
 using NHibernate.Criterion;
+using NHibernate.Classic;
 using System.Data;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaEntityAttributes;

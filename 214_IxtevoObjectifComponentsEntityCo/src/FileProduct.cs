@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// FileAttributes describes the read-only/hidden/system/directory/archive/encrypted/compressed attributes of the file as a bit pattern.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute()]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual long FileAttributes { get { return _fileAttributes; } set { _fileAttributes = value; } }
 
         private string _checkOutPath;
@@ -742,7 +742,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// The file extension. Should preferrably include the initial ".".
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute()]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string FileExtension
         {
             get { return _fileExtension; }
@@ -785,7 +785,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// of this field.
         /// </para>
         /// </summary>
-        [QueryAccessRestrictionAttribute()]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public virtual string FileDescriptionAsPlainText { get { return _fileDescriptionAsPlainText; } protected set { _fileDescriptionAsPlainText = value; } }
 
         #endregion

@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 using System.Security.Permissions;
 using NHibernate;
 using NHibernate.Classic;
-using NHibernate.Cfg;
 using NHibernate.Cfg.ConfigurationSchema;
 using NHibernate.Connection;
 using NHibernate.Criterion;
@@ -376,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 var doTouchCheck = true;
                 // Image properties keep a number in ValueAsLong that changes without counting as
                 // an edit, so setting it never touches the owner. The updated hooks still run.
-                if (PropertyType != null && PropertyType.Type == PropertyTypeType.Image) {
+                if (PropertyType != null && PropertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY) {
                     doTouchCheck = false;
                 }
                 

@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	    /// <summary>All Entities have application generated identifiers.</summary>
 	    public virtual long Id => _id;
 
-	    [QueryAccessRestriction()]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    public virtual long Version => _version;
 
 	    public virtual void Touch()
@@ -136,13 +136,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
 		}
 
-	    [QueryAccessRestriction()]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    protected internal virtual int SemanticVersion => _semanticVersion;
 
-	    [QueryAccessRestriction()]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    public virtual string EntityTypeName => _entityTypeName;
 
-	    [QueryAccessRestriction()]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    public virtual bool Stub
 	    {
 	        get => _stub;
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	        set => _uuid = value;
 	    }
 
-	    [QueryAccessRestriction(RiaEntityAttributes.QueryAccessRestrictionKind.Code)]
+	    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	    public virtual Guid Cuid
 	    {
 	        get => _cuid;
@@ -764,7 +764,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	    }
 
 		[LargeTextFormat("XML")]
-		[QueryAccessRestriction()]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string FormulaConfiguration
 		{
 			get => _formulaConfiguration;

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         private IList<IStereoType> _rshipSourceStereoTypes = new List<IStereoType>();
         private IList<IPropertyType> _propertyTypes = new List<IPropertyType>();
         private IList<StaticProperty> _staticProperties = new List<StaticProperty>();
-        private IList<ITransitionType> _staticEvents = new List<ITransitionType>();
+        private IList<IEventType> _staticEvents = new List<IEventType>();
         private IList<Form> _forms = new List<Form>();
         private IList<StereoTypeAggregation> _stereoTypeAggregations = new List<StereoTypeAggregation>();
         private IList<StereoTypeAggregation> _parentElementStereoTypeAggregations = new List<StereoTypeAggregation>();
@@ -421,11 +421,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        public virtual ReadOnlyCollection<ITransitionType> StaticEvents
+        public virtual ReadOnlyCollection<IEventType> StaticEvents
         {
             get
             {
-                var items = new List<ITransitionType>();
+                var items = new List<IEventType>();
                 for (var i = 0; i < _staticEvents.Count; i++)
                 {
                     var item = _staticEvents[i];
@@ -437,11 +437,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         {
                             initializer.Initialize();
                         }
-                        item = (ITransitionType)initializer.GetImplementation();
+                        item = (IEventType)initializer.GetImplementation();
                     }
                     items.Add(item);
                 }
-                return new ReadOnlyCollection<ITransitionType>(items);
+                return new ReadOnlyCollection<IEventType>(items);
             }
         }
 
@@ -1372,7 +1372,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        public virtual void AddItemToStaticEvents(ITransitionType item)
+        public virtual void AddItemToStaticEvents(IEventType item)
         {
             if (item.StereoType != this)
             {
@@ -1380,12 +1380,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        protected internal virtual void InternalAddItemToStaticEvents(ITransitionType item)
+        protected internal virtual void InternalAddItemToStaticEvents(IEventType item)
         {
             _staticEvents.Add(item);
         }
 
-        public virtual void RemoveItemFromStaticEvents(ITransitionType item)
+        public virtual void RemoveItemFromStaticEvents(IEventType item)
         {
             if (IsEntityDeleted)
             {
@@ -1402,7 +1402,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        protected internal virtual void InternalRemoveItemFromStaticEvents(ITransitionType item)
+        protected internal virtual void InternalRemoveItemFromStaticEvents(IEventType item)
         {
             if (!IsEntityDeleted)
             {

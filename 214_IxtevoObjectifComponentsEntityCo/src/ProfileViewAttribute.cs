@@ -7,7 +7,6 @@ using System.Threading;
 using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Mapping;
-using NHibernate.Cfg;
 using NHibernate.Util;
 using NHibernate.Type;
 using Ixtevo.RiaFramework.RiaAccessScopes;

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	using System;
 	using System.Collections.Generic;
 	using NHibernate.Classic;
-	using NHibernate.Cfg;
 	using NHibernate.Proxy;
 	using System.Linq;
 	using System.Linq.Expressions;

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 command.CommandText = $"SELECT {filePointerColumnName}.PathName() AS path FROM {entity.GetType().Name} WHERE {entity.GetType().Name}Id = @id";
                 AddIdParameter(command, session, entity);
                 command.CommandType = CommandType.Text;
-                ITransaction transaction = session.GetCurrentTransaction();
+                ITransaction transaction = session.Transaction;
                 if ( transaction == null )
                     throw new Exception("Transaction must be not null.");
                 transaction.Enlist(command);
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             command.CommandText = $"Update [{entity.GetType().Name}] Set [{fileStreamColumnName}] = NULL WHERE {entity.GetType().Name}Id = @id;";
             AddIdParameter(command, session, entity);
             command.CommandType = CommandType.Text;
-            ITransaction transaction = session.GetCurrentTransaction();
+            ITransaction transaction = session.Transaction;
             if (transaction == null)
                 throw new Exception("Transaction must be not null.");
             transaction.Enlist(command);
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             command.CommandText = $"SELECT {fileStreamColumnName}.PathName() AS path FROM {entity.GetType().Name} WHERE {entity.GetType().Name}Id = @id";
             AddIdParameter(command, session, entity);
             command.CommandType = CommandType.Text;
-            ITransaction transaction = session.GetCurrentTransaction();
+            ITransaction transaction = session.Transaction;
             if (transaction == null)
                 throw new Exception("Transaction must be not null.");
             transaction.Enlist(command);
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             DbCommand command = session.Connection.CreateCommand();
             command.CommandText = "SELECT GET_FILESTREAM_TRANSACTION_CONTEXT();";
             command.CommandType = CommandType.Text;
-            ITransaction transaction = session.GetCurrentTransaction();
+            ITransaction transaction = session.Transaction;
             if (transaction == null)
                 throw new Exception("Transaction must be not null.");
             transaction.Enlist(command);
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             command.CommandText = $"Update {entity.GetType().Name} Set {filePointerColumnName} = Cast('' As varbinary(Max)) OUTPUT inserted.{filePointerColumnName}.PathName() AS path WHERE {entity.GetType().Name}Id = @id;";
             AddIdParameter(command, session, entity);
             command.CommandType = CommandType.Text;
-            ITransaction transaction = session.GetCurrentTransaction();
+            ITransaction transaction = session.Transaction;
             if (transaction == null)
                 throw new Exception("Transaction must be not null.");
             transaction.Enlist(command);
