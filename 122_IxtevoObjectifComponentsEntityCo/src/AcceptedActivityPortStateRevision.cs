@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Saving is vetoed only when the session maps to a RiaSession whose mode has
             // FlushCreatedRevisions set. Without a RiaSession, or without that flag, the save goes
             // ahead.
-            if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & SessionMode.FlushCreatedRevisions) == 0))
+            if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Same rule as OnSave, with the FlushUpdatedRevisions flag.
-            if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & SessionMode.FlushUpdatedRevisions) == 0))
+            if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Same rule as OnSave, with the FlushDeletedRevisions flag.
-            if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & SessionMode.FlushDeletedRevisions) == 0))
+            if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0))
             {
                 return LifecycleVeto.NoVeto;
             }

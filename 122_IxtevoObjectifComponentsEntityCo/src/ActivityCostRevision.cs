@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnSave(global::NHibernate.ISession session)
         {
             Ixtevo.RiaFramework.RiaServices.RiaSession riaSession;
-            if (!session.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowCreate) == 0)
+            if (!session.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
                 return global::NHibernate.Classic.LifecycleVeto.Veto;
 
             return global::NHibernate.Classic.LifecycleVeto.NoVeto;
@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnUpdate(global::NHibernate.ISession session)
         {
             Ixtevo.RiaFramework.RiaServices.RiaSession riaSession;
-            if (!session.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowUpdate) == 0)
+            if (!session.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
                 return global::NHibernate.Classic.LifecycleVeto.Veto;
             return global::NHibernate.Classic.LifecycleVeto.NoVeto;
         }
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnDelete(global::NHibernate.ISession session)
         {
             Ixtevo.RiaFramework.RiaServices.RiaSession riaSession;
-            if (!session.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowDelete) == 0)
+            if (!session.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
                 return global::NHibernate.Classic.LifecycleVeto.Veto;
             return global::NHibernate.Classic.LifecycleVeto.NoVeto;
         }

@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             }
 
             // Bit test on the flags enum: any other mode bits being set do not affect the result.
-            if ((riaSession.Mode & RiaSessionMode.EntityRevisionWriting) == 0)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.EntityRevisionUpdating) == 0)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.EntityRevisionDeletion) == 0)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }

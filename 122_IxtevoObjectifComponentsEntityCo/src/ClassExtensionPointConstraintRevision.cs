@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession session;
 			// Saving is vetoed unless the session is a RIA session whose mode includes the Insert
 			// flag. A session with no RIA session attached always vetoes.
-			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.Insert) != 0)
+			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				return LifecycleVeto.NoVeto;
 			else
 				return LifecycleVeto.Veto;
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			RiaSession session;
 			// Updating goes through the same gate as saving, but needs the Update flag.
-			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.Update) != 0)
+			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				return LifecycleVeto.NoVeto;
 			else
 				return LifecycleVeto.Veto;
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			RiaSession session;
 			// Deleting goes through the same gate as saving, but needs the Delete flag.
-			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.Delete) != 0)
+			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				return LifecycleVeto.NoVeto;
 			else
 				return LifecycleVeto.Veto;

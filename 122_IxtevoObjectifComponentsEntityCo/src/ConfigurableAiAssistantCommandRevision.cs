@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// are vetoed, which keeps revision records read-only.
 			if (s.TryGetRiaSession(out var session))
 			{
-				if ((session.Mode & RiaSessionMode.IsBulkCreate) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				{
 					return NHibernate.Classic.LifecycleVeto.NoVeto;
 				}
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// mode flag.
 			if (s.TryGetRiaSession(out var session))
 			{
-				if ((session.Mode & RiaSessionMode.IsBulkUpdate) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				{
 					return NHibernate.Classic.LifecycleVeto.NoVeto;
 				}
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// NHibernate session always vetoes.
 			if (s.TryGetRiaSession(out var session))
 			{
-				if ((session.Mode & RiaSessionMode.IsBulkDelete) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				{
 					return NHibernate.Classic.LifecycleVeto.NoVeto;
 				}

@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       // Writes are vetoed when no framework session is attached or its mode lacks the matching
       // flag: CreateRevisionStubs for save, RecordElementRevisionPoints for update,
       // BuildByDuplicateAndReplace for delete.
-      if ((!s.TryGetRiaSession(out riaSession)) || ((riaSession.Mode & SessionMode.CreateRevisionStubs) == 0))
+      if ((!s.TryGetRiaSession(out riaSession)) || ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0))
       {
         return LifecycleVeto.Veto;
       }
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     LifecycleVeto ILifecycle.OnUpdate(ISession s)
     {
       RiaSession riaSession;
-      if ((!s.TryGetRiaSession(out riaSession)) || ((riaSession.Mode & SessionMode.RecordElementRevisionPoints) == 0))
+      if ((!s.TryGetRiaSession(out riaSession)) || ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0))
       {
         return LifecycleVeto.Veto;
       }
@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     LifecycleVeto ILifecycle.OnDelete(ISession s)
     {
       RiaSession riaSession;
-      if ((!s.TryGetRiaSession(out riaSession)) || ((riaSession.Mode & SessionMode.BuildByDuplicateAndReplace) == 0))
+      if ((!s.TryGetRiaSession(out riaSession)) || ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0))
       {
         return LifecycleVeto.Veto;
       }

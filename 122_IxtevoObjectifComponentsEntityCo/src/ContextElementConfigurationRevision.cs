@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // All bits of the flag must be set in the mode; another flag being set as well
                 // does not matter. For example, a mode of InsertRevisions together with
                 // UpdateRevisions still passes this check.
-                if ((riaSession.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionModes.InsertRevisions) == Ixtevo.RiaFramework.RiaServices.RiaSessionModes.InsertRevisions)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
                 {
                     return LifecycleVeto.NoVeto;
                 }
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             if (s.TryGetRiaSession(out riaSession))
             {
-                if ((riaSession.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionModes.UpdateRevisions) == Ixtevo.RiaFramework.RiaServices.RiaSessionModes.UpdateRevisions)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
                 {
                     return LifecycleVeto.NoVeto;
                 }
@@ -417,7 +417,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             if (s.TryGetRiaSession(out riaSession))
             {
-                if ((riaSession.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionModes.DeleteRevisions) == Ixtevo.RiaFramework.RiaServices.RiaSessionModes.DeleteRevisions)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
                 {
                     return LifecycleVeto.NoVeto;
                 }

@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnSave(ISession s)
 		{
 			RiaSession riaSession;
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.EntityCreate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnUpdate(ISession s)
 		{
             RiaSession riaSession;
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.EntityUpdate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnDelete(ISession s)
 		{
             RiaSession riaSession;
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.EntityDelete) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.Veto;
             }

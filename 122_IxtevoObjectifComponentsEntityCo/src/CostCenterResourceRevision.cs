@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession session;
             // Mode is a flag set, and the veto applies only when the RiaSession carries
             // VetoRevisionSave. A session with no RiaSession attached is never vetoed.
-            if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.VetoRevisionSave) != 0)
+            if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession session;
             // Same rule, using the VetoRevisionUpdate flag.
-            if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.VetoRevisionUpdate) != 0)
+            if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession session;
             // Same rule, using the VetoRevisionDelete flag.
-            if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.VetoRevisionDelete) != 0)
+            if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
             {
                 return LifecycleVeto.Veto;
             }

@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Only allow saving of revisions if the session has given permission by setting it to AllowRevisionSaveUpdateDelete
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & SessionMode.AllowRevisionSave) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
                 return LifecycleVeto.Veto;
             return LifecycleVeto.NoVeto;
         }
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Only allow updating of revisions if the session has given permission by setting it to AllowRevisionSaveUpdateDelete
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & SessionMode.AllowRevisionUpdate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
                 return LifecycleVeto.Veto;
             return LifecycleVeto.NoVeto;
         }
@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Only allow deleting of revisions if the session has given permission by setting it to AllowRevisionSaveUpdateDelete
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & SessionMode.AllowRevisionRemove) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
                 return LifecycleVeto.Veto;
             return LifecycleVeto.NoVeto;
         }

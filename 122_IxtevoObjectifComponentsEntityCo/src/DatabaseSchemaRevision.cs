@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
 
 			// default save handling
-            if ((riaSession.Mode & RiaSessionMode.Save) != RiaSessionMode.Save)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != RiaSessionMode.AllowRevisionAdd)
                 return LifecycleVeto.NoVeto;
  
 			// No need to set any handling for DatabaseSchemaRevision
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
 
 			// default update handling
-			if ((riaSession.Mode & RiaSessionMode.Update) != RiaSessionMode.Update)
+			if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != RiaSessionMode.AllowRevisionUpdate)
                 return LifecycleVeto.NoVeto;
 
 			// No need to set any handling for DatabaseSchemaRevision
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
  
 			// Default delete handling
-            if ((riaSession.Mode & RiaSessionMode.Delete) != RiaSessionMode.Delete)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != RiaSessionMode.AllowRevisionDelete)
                 return LifecycleVeto.NoVeto;
 
 			// No need to set any handling for DatabaseSchemaRevision

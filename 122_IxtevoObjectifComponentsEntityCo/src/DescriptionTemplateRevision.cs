@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession session;
 			// Writes need a RIA session with the Insert flag. Without one, NHibernate receives a
 			// veto.
-			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.Insert) != 0)
+			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				return LifecycleVeto.NoVeto;
 			else
 				return LifecycleVeto.Veto;
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			RiaSession session;
 			// An update is refused unless the RIA session mode has the Update flag.
-			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.Update) != 0)
+			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				return LifecycleVeto.NoVeto;
 			else
 				return LifecycleVeto.Veto;
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			RiaSession session;
 			// A delete is refused unless the RIA session mode has the Delete flag.
-			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.Delete) != 0)
+			if (s.TryGetRiaSession(out session) && (session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				return LifecycleVeto.NoVeto;
 			else
 				return LifecycleVeto.Veto;

@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnSave(ISession s)
         {
 			RiaSession i;
-			if (!s.TryGetRiaSession(out i) || (i.Mode & SessionMode.New) == SessionMode.None)
+			if (!s.TryGetRiaSession(out i) || (i.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.None)
             {
 				return LifecycleVeto.Veto;
 			}
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnUpdate(ISession s)
         {
 			RiaSession i;
-			if (!s.TryGetRiaSession(out i) || (i.Mode & SessionMode.SaveFromTransient) == SessionMode.None)
+			if (!s.TryGetRiaSession(out i) || (i.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.None)
             {
 				return LifecycleVeto.Veto;
 			}
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnDelete(ISession s)
         {
 			RiaSession i;
-			if (!s.TryGetRiaSession(out i) || (i.Mode & SessionMode.Delete) == SessionMode.None)
+			if (!s.TryGetRiaSession(out i) || (i.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.None)
             {
 				return LifecycleVeto.Veto;
 			}

@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // A save needs a RiaSession with EnableSave; without a RiaSession it is always vetoed.
             if (s.TryGetRiaSession(out riaSession))
             {
-                if ((riaSession.Mode & RiaSessionMode.EnableSave) != 0)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
                 {
                     return global::NHibernate.Classic.LifecycleVeto.NoVeto;
                 }
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 // Update and delete each check their own mode flag, so enabling one does not allow
                 // the others.
-                if ((riaSession.Mode & RiaSessionMode.EnableUpdate) != 0)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
                 {
                     return global::NHibernate.Classic.LifecycleVeto.NoVeto;
                 }
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             if (s.TryGetRiaSession(out riaSession))
             {
-                if ((riaSession.Mode & RiaSessionMode.EnableDelete) != 0)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
                 {
                     return global::NHibernate.Classic.LifecycleVeto.NoVeto;
                 }

@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 			// Saving is refused unless the session is a RiaSession with the
 			// ProgrammedRevisionInsert mode flag set; a plain NHibernate session always vetoes.
-			if (s.TryGetRiaSession(out riaSession) == true && (riaSession.Mode & RiaFramework.RiaServices.RiaSessionMode.ProgrammedRevisionInsert) != RiaSessionMode.None)
+			if (s.TryGetRiaSession(out riaSession) == true && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != RiaSessionMode.None)
 			{
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			}
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 			// Updates need the ProgrammedRevisionUpdate flag, so ordinary code cannot rewrite
 			// history.
-			if (s.TryGetRiaSession(out riaSession) == true && (riaSession.Mode & RiaFramework.RiaServices.RiaSessionMode.ProgrammedRevisionUpdate) != RiaSessionMode.None)
+			if (s.TryGetRiaSession(out riaSession) == true && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != RiaSessionMode.None)
 			{
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			}
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 			// Deletes need the ProgrammedRevisionDelete flag; each operation checks only its own
 			// flag.
-			if (s.TryGetRiaSession(out riaSession) == true && (riaSession.Mode & RiaFramework.RiaServices.RiaSessionMode.ProgrammedRevisionDelete) != RiaSessionMode.None)
+			if (s.TryGetRiaSession(out riaSession) == true && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != RiaSessionMode.None)
 			{
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			}

@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnSave(ISession s)
 		{
 			RiaSession riaSession;
-			if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.Commit) != 0)
+			if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnUpdate(ISession s)
 		{
 			RiaSession riaSession;
-			if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.Update) != 0)
+			if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnDelete(ISession s)
 		{
 			RiaSession riaSession;
-			if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.Delete) != 0)
+			if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 			{
 				return LifecycleVeto.NoVeto;
 			}

@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // RiaSession, and its Mode must include the AllowRevisionSave bit. Mode is a bit set,
             // so other bits have no effect here. A plain NHibernate session with no RiaSession is
             // always vetoed.
-            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & NHibernateSessionMode.AllowRevisionSave) != 0))
+            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -374,7 +374,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             // An update needs its own AllowRevisionUpdate bit. A session mode that allows saves
             // still vetoes updates unless this bit is also set.
-            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & NHibernateSessionMode.AllowRevisionUpdate) != 0))
+            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             // A delete needs the AllowRevisionDelete bit. Without a RiaSession it is always
             // vetoed, whatever the mode.
-            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & NHibernateSessionMode.AllowRevisionDelete) != 0))
+            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -855,7 +855,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             // A save needs a RiaSession whose Mode has the AllowRevisionSave bit; otherwise it is
             // vetoed.
-            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & NHibernateSessionMode.AllowRevisionSave) != 0))
+            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -874,7 +874,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // An update needs the AllowRevisionUpdate bit; otherwise it is vetoed.
-            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & NHibernateSessionMode.AllowRevisionUpdate) != 0))
+            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -893,7 +893,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // A delete needs the AllowRevisionDelete bit; otherwise it is vetoed.
-            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & NHibernateSessionMode.AllowRevisionDelete) != 0))
+            if (s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0))
             {
                 return LifecycleVeto.NoVeto;
             }

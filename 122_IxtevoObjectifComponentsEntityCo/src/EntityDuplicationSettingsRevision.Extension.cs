@@ -399,7 +399,7 @@ public class EntityDuplicationSettingsRevision : NHibernate.Classic.ILifecycle, 
 			RiaSession riaSession;
 
 			// A plain ISession with no RiaSession attached is always vetoed.
-			if (!s.TryGetRiaSession(out riaSession) || riaSession.Mode.HasFlag(RiaSessionMode.AllowSaveRevisions) == false)
+			if (!s.TryGetRiaSession(out riaSession) || riaSession.Mode.HasFlag(RiaSessionMode.AllowRevisionAdd) == false)
 			{
 				return NHibernate.Classic.LifecycleVeto.Veto;
 			}
@@ -414,7 +414,7 @@ public class EntityDuplicationSettingsRevision : NHibernate.Classic.ILifecycle, 
 		{
 			RiaSession riaSession;
 
-			if (!s.TryGetRiaSession(out riaSession) || riaSession.Mode.HasFlag(RiaSessionMode.AllowUpdateRevisions) == false)
+			if (!s.TryGetRiaSession(out riaSession) || riaSession.Mode.HasFlag(RiaSessionMode.AllowRevisionUpdate) == false)
 			{
 				return NHibernate.Classic.LifecycleVeto.Veto;
 			}
@@ -429,7 +429,7 @@ public class EntityDuplicationSettingsRevision : NHibernate.Classic.ILifecycle, 
 		{
 			RiaSession riaSession;
 
-			if (!s.TryGetRiaSession(out riaSession) || riaSession.Mode.HasFlag(RiaSessionMode.AllowDeleteRevisions) == false)
+			if (!s.TryGetRiaSession(out riaSession) || riaSession.Mode.HasFlag(RiaSessionMode.AllowRevisionDelete) == false)
 			{
 				return NHibernate.Classic.LifecycleVeto.Veto;
 			}

@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 
 			return s.TryGetRiaSession(out riaSession) &&
-			       (riaSession.Mode & RiaSessionMode.InsertRevisions) != 0
+			       (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0
 				? NHibernate.Classic.LifecycleVeto.NoVeto
 				: NHibernate.Classic.LifecycleVeto.Veto;
 		}
@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 
 			return s.TryGetRiaSession(out riaSession) &&
-			       (riaSession.Mode & RiaSessionMode.UpdateRevisions) != 0
+			       (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0
 				? NHibernate.Classic.LifecycleVeto.NoVeto
 				: NHibernate.Classic.LifecycleVeto.Veto;
 		}
@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 
 			return s.TryGetRiaSession(out riaSession) &&
-			       (riaSession.Mode & RiaSessionMode.PurgeRevisions) != 0
+			       (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0
 				? NHibernate.Classic.LifecycleVeto.NoVeto
 				: NHibernate.Classic.LifecycleVeto.Veto;
 		}

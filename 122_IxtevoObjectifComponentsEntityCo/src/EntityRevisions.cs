@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         // the context point does not appear. Each kept child is given this object's context
         // revision point, so navigating further from it resolves against the same point in history
         // rather than its own default.
-        foreach (SoftwareProductRevision r in rs.Where(q => q.RevisionKind != RevisionEntityKind.Removed))
+        foreach (SoftwareProductRevision r in rs.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
         {
           // This writes to the returned child objects themselves, so a child that is also held
           // elsewhere now carries this context point as well.
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       // Same filtering as the ExtendingSoftwareProducts property, but children are stamped with
       // the point passed in, not with this object's ContextRevisionPointId. An empty query result
       // yields an empty read-only collection, never null.
-      foreach (SoftwareProductRevision r in rs.Where(q => q.RevisionKind != RevisionEntityKind.Removed))
+      foreach (SoftwareProductRevision r in rs.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
       {
         r.ContextRevisionPointId = contextRevisionPointId;
         ret.Add(r);
@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         IList<IStateElementRevision> ret = new List<IStateElementRevision>();
         // Removed states are skipped and the survivors inherit this machine's context point, so
         // their own navigation (transitions, owner) stays at the same revision as the machine.
-        foreach (IStateElementRevision r in rs.Where(q => q.RevisionKind != RevisionEntityKind.Removed))
+        foreach (IStateElementRevision r in rs.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
         {
           r.ContextRevisionPointId = this.ContextRevisionPointId;
           ret.Add(r);
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         IList<ITransitionTypeRevision> ret = new List<ITransitionTypeRevision>();
         // Removed transitions are excluded and each remaining one is stamped with this machine's
         // context point before it is returned.
-        foreach (ITransitionTypeRevision r in rs.Where(q => q.RevisionKind != RevisionEntityKind.Removed))
+        foreach (ITransitionTypeRevision r in rs.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
         {
           r.ContextRevisionPointId = this.ContextRevisionPointId;
           ret.Add(r);
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       IList<IStateElementRevision> ret = new List<IStateElementRevision>();
       // The caller's context point, not the instance's, is both used for the query and written
       // onto every returned state.
-      foreach (IStateElementRevision r in rs.Where(q => q.RevisionKind != RevisionEntityKind.Removed))
+      foreach (IStateElementRevision r in rs.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
       {
         r.ContextRevisionPointId = contextRevisionPointId;
         ret.Add(r);
@@ -346,7 +346,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       IList<ITransitionTypeRevision> ret = new List<ITransitionTypeRevision>();
       // The caller's context point is used for the query and written onto every kept transition,
       // the same pattern as GetStates.
-      foreach (ITransitionTypeRevision r in rs.Where(q => q.RevisionKind != RevisionEntityKind.Removed))
+      foreach (ITransitionTypeRevision r in rs.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
       {
         r.ContextRevisionPointId = contextRevisionPointId;
         ret.Add(r);

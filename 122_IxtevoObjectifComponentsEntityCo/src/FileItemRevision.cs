@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // NHibernate session with no RiaSession is always vetoed.
             if (s.TryGetRiaSession(out riaSession))
             {
-                if ((riaSession.Mode & RiaSessionMode.EnableSave) != 0)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
                 {
                     return global::NHibernate.Classic.LifecycleVeto.NoVeto;
                 }
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 // Each operation is checked against its own flag, so a mode that enables saving
                 // still vetoes updates unless EnableUpdate is also set.
-                if ((riaSession.Mode & RiaSessionMode.EnableUpdate) != 0)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
                 {
                     return global::NHibernate.Classic.LifecycleVeto.NoVeto;
                 }
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             if (s.TryGetRiaSession(out riaSession))
             {
                 // Deletion follows the same rule, using the EnableDelete flag.
-                if ((riaSession.Mode & RiaSessionMode.EnableDelete) != 0)
+                if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
                 {
                     return global::NHibernate.Classic.LifecycleVeto.NoVeto;
                 }

@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnSave(ISession s)
 		{
 			RiaSession currentSession;
-			if ((s.TryGetRiaSession(out currentSession)) && (currentSession.Mode.HasFlag(RiaSessionInternalModes.ApplicationOfChanges)))
+			if ((s.TryGetRiaSession(out currentSession)) && (currentSession.Mode.HasFlag(RiaSessionMode.AllowRevisionAdd)))
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnUpdate(ISession s)
 		{
 			RiaSession currentSession;
-			if ((s.TryGetRiaSession(out currentSession)) && (currentSession.Mode.HasFlag(RiaSessionInternalModes.ImportOfChanges)))
+			if ((s.TryGetRiaSession(out currentSession)) && (currentSession.Mode.HasFlag(RiaSessionMode.AllowRevisionUpdate)))
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnDelete(ISession s)
 		{
 			RiaSession currentSession;
-			if ((s.TryGetRiaSession(out currentSession)) && (currentSession.Mode.HasFlag(RiaSessionInternalModes.PurgeOfNonReferencedSerializedDataRevisions)))
+			if ((s.TryGetRiaSession(out currentSession)) && (currentSession.Mode.HasFlag(RiaSessionMode.AllowRevisionDelete)))
 			{
 				return LifecycleVeto.NoVeto;
 			}

@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Writes are refused unless a RiaSession is attached and its mode carries
             // AllowRevisionSave. A plain NHibernate session with no RiaSession is always vetoed,
             // which is the opposite of the RevisionStorageFix classes.
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionFlushMode.AllowRevisionSave) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             // Updates need the AllowRevisionUpdate flag; a session without a RiaSession is always
             // vetoed.
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionFlushMode.AllowRevisionUpdate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             RiaSession riaSession;
             // Deletes need the AllowRevisionDelete flag; a session without a RiaSession is always
             // vetoed.
-            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionFlushMode.AllowRevisionDelete) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.Veto;
             }

@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }// if
             // Mode is a flag set; the insert goes through only when the RevisionInsert bit is
             // present, whatever other bits are set too.
-            if ((riaSession.Mode & RiaSessionMode.RevisionInsert) == 0)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return NHibernate.Classic.LifecycleVeto.Veto;
             }// if

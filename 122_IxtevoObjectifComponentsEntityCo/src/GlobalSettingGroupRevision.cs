@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// with no RiaSession is always vetoed.
 			RiaSession session;
 			if (s.TryGetRiaSession(out session))
-				if ((session.Mode & RiaSessionMode.Create) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 					return LifecycleVeto.NoVeto;
 
 			return LifecycleVeto.Veto;
@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// Same rule as OnSave, keyed on the Update flag.
 			RiaSession session;
 			if (s.TryGetRiaSession(out session))
-				if ((session.Mode & RiaSessionMode.Update) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 					return LifecycleVeto.NoVeto;
 
 			return LifecycleVeto.Veto;
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// Same rule as OnSave, keyed on the Delete flag.
 			RiaSession session;
 			if (s.TryGetRiaSession(out session))
-				if ((session.Mode & RiaSessionMode.Delete) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 					return LifecycleVeto.NoVeto;
 
 			return LifecycleVeto.Veto;

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			Ixtevo.RiaFramework.RiaServices.RiaSession session;
 			// Saving is allowed only in a RiaSession whose Mode has the RevisionWriteMode flag.
 			// Any session that isn't a RiaSession is always vetoed.
-			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionMode.RevisionWriteMode) == 0)
+			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd) == 0)
 				return NHibernate.Classic.LifecycleVeto.Veto;
 
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			Ixtevo.RiaFramework.RiaServices.RiaSession session;
 			// Same rule as OnSave, but the flag checked is RevisionUpdateMode.
-			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionMode.RevisionUpdateMode) == 0)
+			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate) == 0)
 				return NHibernate.Classic.LifecycleVeto.Veto;
 
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			Ixtevo.RiaFramework.RiaServices.RiaSession session;
 			// Same rule as OnSave, but the flag checked is RevisionDeleteMode.
-			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionMode.RevisionDeleteMode) == 0)
+			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete) == 0)
 				return NHibernate.Classic.LifecycleVeto.Veto;
 
 			return NHibernate.Classic.LifecycleVeto.NoVeto;

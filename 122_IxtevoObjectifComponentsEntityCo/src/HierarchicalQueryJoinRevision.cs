@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			Ixtevo.RiaFramework.RiaServices.RiaSession session;
 			// Save is vetoed unless the session is a RiaSession whose Mode includes
 			// RevisionWriteMode. Other session types are always refused.
-			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionMode.RevisionWriteMode) == 0)
+			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd) == 0)
 				return NHibernate.Classic.LifecycleVeto.Veto;
 
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			Ixtevo.RiaFramework.RiaServices.RiaSession session;
 			// Update needs RevisionUpdateMode set on the RiaSession Mode. Otherwise the update is
 			// vetoed.
-			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionMode.RevisionUpdateMode) == 0)
+			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate) == 0)
 				return NHibernate.Classic.LifecycleVeto.Veto;
 
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			Ixtevo.RiaFramework.RiaServices.RiaSession session;
 			// Delete needs RevisionDeleteMode set on the RiaSession Mode. Otherwise the delete is
 			// vetoed.
-			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & Ixtevo.RiaFramework.RiaServices.RiaSessionMode.RevisionDeleteMode) == 0)
+			if (!Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out session) || (session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete) == 0)
 				return NHibernate.Classic.LifecycleVeto.Veto;
 
 			return NHibernate.Classic.LifecycleVeto.NoVeto;

@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// Saving requires the Revisioned mode flag. Without a RIA session the save is always
 			// vetoed.
 			if (s.TryGetRiaSession(out var riaSession) &&
-			(riaSession.Mode & RiaSessionMode.Revisioned) != 0)
+			(riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			return NHibernate.Classic.LifecycleVeto.Veto;
 		}
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			// Updates are permitted only in Stubbed mode.
 			if (s.TryGetRiaSession(out var riaSession) &&
-			(riaSession.Mode & RiaSessionMode.Stubbed) != 0)
+			(riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			return NHibernate.Classic.LifecycleVeto.Veto;
 		}
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			// Deletes are permitted only in Cleanup mode.
 			if (s.TryGetRiaSession(out var riaSession) &&
-			(riaSession.Mode & RiaSessionMode.Cleanup) != 0)
+			(riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			return NHibernate.Classic.LifecycleVeto.Veto;
 		}

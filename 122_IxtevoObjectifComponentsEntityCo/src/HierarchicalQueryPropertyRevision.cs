@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// An insert goes through only when the RIA session has the Revisioned flag. Plain
 			// NHibernate sessions, or sessions without a RIA session, are always vetoed.
 			if (s.TryGetRiaSession(out var riaSession) &&
-			(riaSession.Mode & RiaSessionMode.Revisioned) != 0)
+			(riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			return NHibernate.Classic.LifecycleVeto.Veto;
 		}
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			// An update is allowed only in Stubbed mode.
 			if (s.TryGetRiaSession(out var riaSession) &&
-			(riaSession.Mode & RiaSessionMode.Stubbed) != 0)
+			(riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			return NHibernate.Classic.LifecycleVeto.Veto;
 		}
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			// A delete is allowed only in Cleanup mode.
 			if (s.TryGetRiaSession(out var riaSession) &&
-			(riaSession.Mode & RiaSessionMode.Cleanup) != 0)
+			(riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			return NHibernate.Classic.LifecycleVeto.Veto;
 		}

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
              IList<IAbstractDiagramLaneNodeReferenceRevision> result = new List<IAbstractDiagramLaneNodeReferenceRevision>();
              // Entries whose revision kind is Deleted are dropped, so a reference removed by this
              // revision is not listed; with no match the result is an empty collection, not null.
-             foreach (IAbstractDiagramLaneNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != RevisionEntrykind.Deleted)) {
+             foreach (IAbstractDiagramLaneNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 // Each returned revision is given this snapshot's context so its own
                 // related-element lookups resolve at the same revision point; without it they
                 // would use whatever context they were loaded with.
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
              IList<IAbstractDiagramRegionNodeReferenceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAbstractDiagramRegionNodeReferenceRevision>(_session, "IAbstractDiagramRegionNodeReferenceRevision", "IAbstractDiagramRegionNodeReferenceId", "IAbstractDiagramRegionNodeReferenceRevisionPointId", "Owner", _iAbstractDiagramNodeId, ContextRevisionPointId);
              IList<IAbstractDiagramRegionNodeReferenceRevision> result = new List<IAbstractDiagramRegionNodeReferenceRevision>();
              // Deleted entries are skipped for the same reason as in LaneReferences.
-             foreach (IAbstractDiagramRegionNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != RevisionEntrykind.Deleted)) {
+             foreach (IAbstractDiagramRegionNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
                 revision.ContextRevisionPointId = ContextRevisionPointId;
                 result.Add(revision);
              }
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
           // Queries at the given revision point instead of this snapshot's context.
           IList<IAbstractDiagramLaneNodeReferenceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAbstractDiagramLaneNodeReferenceRevision>(_session, "IAbstractDiagramLaneNodeReferenceRevision", "IAbstractDiagramLaneNodeReferenceId", "IAbstractDiagramLaneNodeReferenceRevisionPointId", "Owner", _iAbstractDiagramNodeId, contextRevisionPointId);
           IList<IAbstractDiagramLaneNodeReferenceRevision> result = new List<IAbstractDiagramLaneNodeReferenceRevision>();
-          foreach (IAbstractDiagramLaneNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != RevisionEntrykind.Deleted)) {
+          foreach (IAbstractDiagramLaneNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
              // Items take the requested revision point rather than ContextRevisionPointId, so
              // their lookups stay consistent with this query.
              revision.ContextRevisionPointId = contextRevisionPointId;
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
        public virtual System.Collections.ObjectModel.ReadOnlyCollection<IAbstractDiagramRegionNodeReferenceRevision> GetRegionReferences(long contextRevisionPointId) {
           IList<IAbstractDiagramRegionNodeReferenceRevision> revisions = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IAbstractDiagramRegionNodeReferenceRevision>(_session, "IAbstractDiagramRegionNodeReferenceRevision", "IAbstractDiagramRegionNodeReferenceId", "IAbstractDiagramRegionNodeReferenceRevisionPointId", "Owner", _iAbstractDiagramNodeId, contextRevisionPointId);
           IList<IAbstractDiagramRegionNodeReferenceRevision> result = new List<IAbstractDiagramRegionNodeReferenceRevision>();
-          foreach (IAbstractDiagramRegionNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != RevisionEntrykind.Deleted)) {
+          foreach (IAbstractDiagramRegionNodeReferenceRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
              revision.ContextRevisionPointId = contextRevisionPointId;
              result.Add(revision);
           }

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 // each item.
                 IList<IActorGeneralizationRevision> collectionInConstruction = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IActorGeneralizationRevision>(
                         _session, "IActorGeneralizationRevision", "IActorGeneralizationId", "IActorGeneralizationRevisionPointId", "Owner", 
-                            _iActorId, ContextRevisionPointId).Where(q => q.RevisionKind != ChangeHistoryRevisionType.Removed).ToList();
+                            _iActorId, ContextRevisionPointId).Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
                 
                 IList<IActorGeneralizationRevision> collection = new List<IActorGeneralizationRevision>();
                 
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             get { 
                 IList<ICommunicatesRelationshipRevision> collectionInConstruction = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ICommunicatesRelationshipRevision>(
                         _session, "ICommunicatesRelationshipRevision", "ICommunicatesRelationshipId", "ICommunicatesRelationshipRevisionPointId", "Owner", 
-                            _iActorId, ContextRevisionPointId).Where(q => q.RevisionKind != ChangeHistoryRevisionType.Removed).ToList();
+                            _iActorId, ContextRevisionPointId).Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
                 
                 IList<ICommunicatesRelationshipRevision> collection = new List<ICommunicatesRelationshipRevision>();
                 
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         public virtual ReadOnlyCollection<IActorGeneralizationRevision> GetGeneralizations(long contextRevisionPointId) {
                 IList<IActorGeneralizationRevision> collectionInConstruction = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IActorGeneralizationRevision>(
                         _session, "IActorGeneralizationRevision", "IActorGeneralizationId", "IActorGeneralizationRevisionPointId", "Owner", 
-                            _iActorId, contextRevisionPointId).Where(q => q.RevisionKind != ChangeHistoryRevisionType.Removed).ToList();
+                            _iActorId, contextRevisionPointId).Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
                 
                 IList<IActorGeneralizationRevision> collection = new List<IActorGeneralizationRevision>();
                 
@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         public virtual ReadOnlyCollection<ICommunicatesRelationshipRevision> GetCommunicatesRelationships(long contextRevisionPointId) {
                 IList<ICommunicatesRelationshipRevision> collectionInConstruction = RevisionQueryService.GetOwnerMappingRelationshipRevisions<ICommunicatesRelationshipRevision>(
                         _session, "ICommunicatesRelationshipRevision", "ICommunicatesRelationshipId", "ICommunicatesRelationshipRevisionPointId", "Owner", 
-                            _iActorId, contextRevisionPointId).Where(q => q.RevisionKind != ChangeHistoryRevisionType.Removed).ToList();
+                            _iActorId, contextRevisionPointId).Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
                 
                 IList<ICommunicatesRelationshipRevision> collection = new List<ICommunicatesRelationshipRevision>();
                 

@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession ssession;
 			// Saving is allowed only when the session can be read as a RiaSession whose Mode
 			// includes the insert flag; any other session, or a plain NHibernate one, gets a veto.
-			if (s.TryGetRiaSession(out ssession) && (ssession.Mode & RiaSessionMode.AllowEntityRevisionInsert) == RiaSessionMode.AllowEntityRevisionInsert)
+			if (s.TryGetRiaSession(out ssession) && (ssession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession ssession;
 			// Updates follow the same rule as saves but need the separate update flag, so a
 			// session may insert revisions and still be unable to change them.
-			if (s.TryGetRiaSession(out ssession) && (ssession.Mode & RiaSessionMode.AllowEntityRevisionUpdate) == RiaSessionMode.AllowEntityRevisionUpdate)
+			if (s.TryGetRiaSession(out ssession) && (ssession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			RiaSession ssession;
 			// Deletes need their own flag as well; without it the revision stays in the database.
-			if (s.TryGetRiaSession(out ssession) && (ssession.Mode & RiaSessionMode.AllowEntityRevisionDelete) == RiaSessionMode.AllowEntityRevisionDelete)
+			if (s.TryGetRiaSession(out ssession) && (ssession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
 			{
 				return LifecycleVeto.NoVeto;
 			}

@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     LifecycleVeto ILifecycle.OnSave(ISession s) {
       RiaSession riaSession = null;
       if (s.TryGetRiaSession(out riaSession)) {
-        if ((riaSession.Mode & SessionMode.IgnoreSaveLifecycleCallbacks) == SessionMode.IgnoreSaveLifecycleCallbacks) {
+        if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd) {
           return LifecycleVeto.NoVeto;
         }
       }
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     LifecycleVeto ILifecycle.OnUpdate(ISession s) {
       RiaSession riaSession = null;
       if (s.TryGetRiaSession(out riaSession)) {
-        if ((riaSession.Mode & SessionMode.IgnoreUpdateLifecycleCallbacks) == SessionMode.IgnoreUpdateLifecycleCallbacks) {
+        if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate) {
           return LifecycleVeto.NoVeto;
         }
       }
@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     LifecycleVeto ILifecycle.OnDelete(ISession s) {
       RiaSession riaSession = null;
       if (s.TryGetRiaSession(out riaSession)) {
-        if ((riaSession.Mode & SessionMode.IgnoreDeleteLifecycleCallbacks) == SessionMode.IgnoreDeleteLifecycleCallbacks) {
+        if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete) {
           return LifecycleVeto.NoVeto;
         }
       }

@@ -692,7 +692,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // bit of BypassSaveCache. Without a RiaSession, or without the flag, the save is
             // always vetoed.
             if (Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out riaSession) &&
-                (riaSession.Mode & SessionControlMode.BypassSaveCache) == SessionControlMode.BypassSaveCache)
+                (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
             {
                 // NoVeto lets NHibernate carry out the insert.
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
@@ -715,7 +715,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // This follows the same rule as OnSave, using BypassUpdateCache. A missing RiaSession
             // or a missing flag vetoes the update.
             if (Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out riaSession) &&
-                (riaSession.Mode & SessionControlMode.BypassUpdateCache) == SessionControlMode.BypassUpdateCache)
+                (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }
@@ -737,7 +737,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // This follows the same rule as OnSave, using BypassDeleteCache. A missing RiaSession
             // or a missing flag vetoes the delete.
             if (Ixtevo.RiaFramework.RiaServicesNHibernate.ISessionExtensions.TryGetRiaSession(s, out riaSession) &&
-                (riaSession.Mode & SessionControlMode.BypassDeleteCache) == SessionControlMode.BypassDeleteCache)
+                (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }

@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession session;
 			// The write is refused both when no RiaSession is attached to the NHibernate session
 			// and when the Save flag is missing from its mode; only the Save bit is tested.
-			if (!s.TryGetRiaSession(out session) || (session.Mode & RiaSessionMode.Save) == 0)
+			if (!s.TryGetRiaSession(out session) || (session.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
 			{
 				return LifecycleVeto.Veto;
 			}
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession session;
 			// As in OnSave, a missing RiaSession counts as refusal; only the Update bit of the
 			// mode is checked.
-			if (!s.TryGetRiaSession(out session) || (session.Mode & RiaSessionMode.Update) == 0)
+			if (!s.TryGetRiaSession(out session) || (session.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
 			{
 				return LifecycleVeto.Veto;
 			}
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession session;
             // As in OnSave, a missing RiaSession counts as refusal; only the Delete bit of the
             // mode is checked.
-            if (!s.TryGetRiaSession(out session) || (session.Mode & RiaSessionMode.Delete) == 0)
+            if (!s.TryGetRiaSession(out session) || (session.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
 			{
                 return LifecycleVeto.Veto;
 			}

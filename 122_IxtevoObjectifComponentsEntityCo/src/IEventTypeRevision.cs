@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.Veto;
             }
             // The mode is a flag set; any mode without this flag vetoes.
-            if ((session.Mode & RiaSession.SessionMode.ExplicitCommitValues) == RiaSession.SessionMode.None)
+            if ((session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd) == global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.None)
             {
                 return LifecycleVeto.Veto;
             }
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.Veto;
             }
             // Any mode without DeleteContextCleanUp vetoes the update.
-            if ((session.Mode & RiaSession.SessionMode.DeleteContextCleanUp) == RiaSession.SessionMode.None)
+            if ((session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate) == global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.None)
             {
                 return LifecycleVeto.Veto;
             }
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.Veto;
             }
             // Any mode without ImplicitRevisionDeletion vetoes the delete.
-            if ((session.Mode & RiaSession.SessionMode.ImplicitRevisionDeletion) == RiaSession.SessionMode.None)
+            if ((session.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete) == global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.None)
             {
                 return LifecycleVeto.Veto;
             }

@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       RiaSession riaSession;
       // Without a RIA session, or with the save veto flag clear, NHibernate may save; only the
       // flag blocks it.
-      if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.VetoRevisionSave) == 0))
+      if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0))
       {
         return LifecycleVeto.NoVeto;
       }
@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     {
       RiaSession riaSession;
       // Same rule as OnSave, keyed on the update veto flag.
-      if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.VetoRevisionUpdate) == 0))
+      if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0))
       {
         return LifecycleVeto.NoVeto;
       }
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     {
       RiaSession riaSession;
       // Same rule as OnSave, keyed on the delete veto flag.
-      if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.VetoRevisionDelete) == 0))
+      if (!s.TryGetRiaSession(out riaSession) || ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0))
       {
         return LifecycleVeto.NoVeto;
       }

@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Saving is allowed only inside a RiaSession whose mode has the Create flag; a plain
             // NHibernate session is always vetoed.
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & Ixtevo.RiaFramework.RiaServices.SessionMode.Create) != 0)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
                 return LifecycleVeto.NoVeto;
             else
                 return LifecycleVeto.Veto;
@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Updating requires the Edit flag in the RiaSession mode.
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & Ixtevo.RiaFramework.RiaServices.SessionMode.Edit) != 0)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
                 return LifecycleVeto.NoVeto;
             else
                 return LifecycleVeto.Veto;
@@ -395,7 +395,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Deleting requires the Delete flag in the RiaSession mode.
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & Ixtevo.RiaFramework.RiaServices.SessionMode.Delete) != 0)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
                 return LifecycleVeto.NoVeto;
             else
                 return LifecycleVeto.Veto;

@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			// Mode is a flag set; only the insert bit is tested, so a mode allowing update or
 			// delete alone still vetoes inserts.
-			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.RevisionInsertAllowed)) != 0))
+			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.AllowRevisionAdd)) != 0))
 				return LifecycleVeto.NoVeto;
 			return LifecycleVeto.Veto;
 		}
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		LifecycleVeto NHibernate.Classic.ILifecycle.OnUpdate(ISession s)
 		{
-			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.RevisionUpdateAllowed)) != 0))
+			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.AllowRevisionUpdate)) != 0))
 				return LifecycleVeto.NoVeto;
 			return LifecycleVeto.Veto;
 		}
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		LifecycleVeto NHibernate.Classic.ILifecycle.OnDelete(ISession s)
 		{
-			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.RevisionDeleteAllowed)) != 0))
+			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.AllowRevisionDelete)) != 0))
 				return LifecycleVeto.NoVeto;
 			return LifecycleVeto.Veto;
 		}
@@ -484,21 +484,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		LifecycleVeto NHibernate.Classic.ILifecycle.OnSave(ISession s)
 		{
-			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.RevisionInsertAllowed)) != 0))
+			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.AllowRevisionAdd)) != 0))
 				return LifecycleVeto.NoVeto;
 			return LifecycleVeto.Veto;
 		}
 
 		LifecycleVeto NHibernate.Classic.ILifecycle.OnUpdate(ISession s)
 		{
-			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.RevisionUpdateAllowed)) != 0))
+			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.AllowRevisionUpdate)) != 0))
 				return LifecycleVeto.NoVeto;
 			return LifecycleVeto.Veto;
 		}
 
 		LifecycleVeto NHibernate.Classic.ILifecycle.OnDelete(ISession s)
 		{
-			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.RevisionDeleteAllowed)) != 0))
+			if (s.TryGetRiaSession(out var riaSession) && ((riaSession.Mode & (RiaSessionMode.AllowRevisionDelete)) != 0))
 				return LifecycleVeto.NoVeto;
 			return LifecycleVeto.Veto;
 		}

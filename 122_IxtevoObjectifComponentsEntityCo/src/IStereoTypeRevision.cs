@@ -514,7 +514,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		{
 			// Mode is a flag set. Testing the single bit allows sessions that combine several
 			// revision modes.
-			if(s.TryGetRiaSession(out var riaSession) && (riaSession.Mode & RiaSessionMode.SaveRevision) != 0)
+			if(s.TryGetRiaSession(out var riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -527,7 +527,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		LifecycleVeto ILifecycle.OnUpdate(ISession s)
 		{
-			if(s.TryGetRiaSession(out var riaSession) && (riaSession.Mode & RiaSessionMode.UpdateRevision) != 0)
+			if(s.TryGetRiaSession(out var riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 			{
 				return LifecycleVeto.NoVeto;
 			}
@@ -540,7 +540,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		LifecycleVeto ILifecycle.OnDelete(ISession s)
 		{
-			if(s.TryGetRiaSession(out var riaSession) && (riaSession.Mode & RiaSessionMode.DeleteRevision) != 0)
+			if(s.TryGetRiaSession(out var riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 			{
 				return LifecycleVeto.NoVeto;
 			}

@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         	RiaSession rs;
             // Saving is vetoed unless the session is a RiaSession whose mode includes
             // AllowRevisionSave. A plain NHibernate session can never insert a revision.
-            if (!s.TryGetRiaSession(out rs) || (rs.Mode & SessionMode.AllowRevisionSave) == 0) {
+            if (!s.TryGetRiaSession(out rs) || (rs.Mode & RiaSessionMode.AllowRevisionAdd) == 0) {
 				return LifecycleVeto.Veto;
             }
 			else {
@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         	RiaSession rs;
             // Updates need the AllowRevisionUpdate flag, checked separately from save and delete.
             // This keeps stored history read-only in an ordinary session.
-            if (!s.TryGetRiaSession(out rs) || (rs.Mode & SessionMode.AllowRevisionUpdate) == 0) {
+            if (!s.TryGetRiaSession(out rs) || (rs.Mode & RiaSessionMode.AllowRevisionUpdate) == 0) {
 				return LifecycleVeto.Veto;
             }
 			else {
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         	RiaSession rs;
             // Deletes likewise need AllowRevisionDelete on a RiaSession; otherwise NHibernate is
             // told to veto the delete.
-            if (!s.TryGetRiaSession(out rs) || (rs.Mode & SessionMode.AllowRevisionDelete) == 0) {
+            if (!s.TryGetRiaSession(out rs) || (rs.Mode & RiaSessionMode.AllowRevisionDelete) == 0) {
 				return LifecycleVeto.Veto;
             }
 			else {

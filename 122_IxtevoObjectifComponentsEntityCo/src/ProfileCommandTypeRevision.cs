@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnSave(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.Revisioning) == SessionMode.Revisioning)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnUpdate(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.RevisioningUpdate) == SessionMode.RevisioningUpdate)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnDelete(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.RevisioningDelete) == SessionMode.RevisioningDelete)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
             {
                 return LifecycleVeto.NoVeto;
             }

@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 			// Prevent saving of revision objects if the session's mode has this flag set.
 			if (!s.TryGetRiaSession(out riaSession) || 
-			    (riaSession.Mode & RiaDataStoreMode.PersistRevisions) != RiaDataStoreMode.PersistRevisions)
+			    (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != RiaSessionMode.AllowRevisionAdd)
 			{
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			}
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 			// Prevent updating of revision objects if the session's mode has this flag set.
 			if (!s.TryGetRiaSession(out riaSession) || 
-			    (riaSession.Mode & RiaDataStoreMode.UpdateRevisions) != RiaDataStoreMode.UpdateRevisions)
+			    (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != RiaSessionMode.AllowRevisionUpdate)
 			{
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			}
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			RiaSession riaSession;
 			// Prevent deleting of revision objects if the session's mode has this flag set.
 			if (!s.TryGetRiaSession(out riaSession) || 
-			    (riaSession.Mode & RiaDataStoreMode.DeleteRevisions) != RiaDataStoreMode.DeleteRevisions)
+			    (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != RiaSessionMode.AllowRevisionDelete)
 			{
 				return NHibernate.Classic.LifecycleVeto.NoVeto;
 			}

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnSave(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.Revisioning) == SessionMode.Revisioning)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnUpdate(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.RevisioningUpdate) == SessionMode.RevisioningUpdate)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnDelete(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & SessionMode.RevisioningDelete) == SessionMode.RevisioningDelete)
+            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
             {
                 return LifecycleVeto.NoVeto;
             }

@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       {
          //Revision saving is controlled by DAEs. This handler just stop the usual SaveRevisionCommand
          RiaSession session;
-         if (s.TryGetRiaSession(out session) && session.Mode.HasFlag(RiaSessionMode.SaveRevision))
+         if (s.TryGetRiaSession(out session) && session.Mode.HasFlag(RiaSessionMode.AllowRevisionAdd))
             return LifecycleVeto.NoVeto;
          return LifecycleVeto.Veto; //veto save
 
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       {
          //Revision saving is controlled by DAEs. This handler just stop the usual SaveRevisionCommand
          RiaSession session;
-         if (s.TryGetRiaSession(out session) && session.Mode.HasFlag(RiaSessionMode.UpdateRevision))
+         if (s.TryGetRiaSession(out session) && session.Mode.HasFlag(RiaSessionMode.AllowRevisionUpdate))
             return LifecycleVeto.NoVeto;
          return LifecycleVeto.Veto; //veto update
       }
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       {
          //Revision saving is controlled by DAEs. This handler just stop the usual SaveRevisionCommand
          RiaSession session;
-         if (s.TryGetRiaSession(out session) && session.Mode.HasFlag(RiaSessionMode.DeleteRevision))
+         if (s.TryGetRiaSession(out session) && session.Mode.HasFlag(RiaSessionMode.AllowRevisionDelete))
             return LifecycleVeto.NoVeto;
          return LifecycleVeto.Veto; //veto delete
 

@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // whatever other flags are set. A session with no RiaSession attached is always
             // vetoed.
             if (s.TryGetRiaSession(out riaSession)
-                && (riaSession.Mode & RiaSessionMode.RevisionAppSave) != 0)
+                && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
             {
                 // Allow insert
                 return LifecycleVeto.NoVeto;
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             if (s.TryGetRiaSession(out riaSession)
-                && (riaSession.Mode & RiaSessionMode.RevisionAppUpdate) != 0)
+                && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
             {
                 // Allow update
                 return LifecycleVeto.NoVeto;
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             if (s.TryGetRiaSession(out riaSession)
-                && (riaSession.Mode & RiaSessionMode.RevisionAppDelete) != 0)
+                && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
             {
                 // Allow delete
                 return LifecycleVeto.NoVeto;
@@ -694,7 +694,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Inserts are allowed only when the RevisionAppSave flag is set on the attached
             // RiaSession; otherwise they are vetoed.
             if (s.TryGetRiaSession(out riaSession)
-                && (riaSession.Mode & RiaSessionMode.RevisionAppSave) != 0)
+                && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
             {
                 // Allow insert
                 return LifecycleVeto.NoVeto;
@@ -707,7 +707,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             if (s.TryGetRiaSession(out riaSession)
-                && (riaSession.Mode & RiaSessionMode.RevisionAppUpdate) != 0)
+                && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
             {
                 // Allow update
                 return LifecycleVeto.NoVeto;
@@ -720,7 +720,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             if (s.TryGetRiaSession(out riaSession)
-                && (riaSession.Mode & RiaSessionMode.RevisionAppDelete) != 0)
+                && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
             {
                 // Allow delete
                 return LifecycleVeto.NoVeto;

@@ -349,7 +349,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.OpenCreate) == 0)
+            if ((riaSession.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.OpenUpdate) == 0)
+            if ((riaSession.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.OpenDelete) == 0)
+            if ((riaSession.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }

@@ -518,7 +518,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				RiaSession riaSession;
 				// The mask-and-compare succeeds only if every bit of SaveSystemState is set in
 				// Mode. Other mode bits may also be present.
-				if(s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & SessionMode.SaveSystemState) == SessionMode.SaveSystemState))
+				if(s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd))
 					return LifecycleVeto.NoVeto; // Allow the operation
 				else
 					return LifecycleVeto.Veto; // Disallow the operation
@@ -532,7 +532,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 			// Do not allow this persistent object to be updated by means other than the revision history capture system.
 				RiaSession riaSession;
-				if(s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & SessionMode.UpdateSystemState) == SessionMode.UpdateSystemState))
+				if(s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate))
 					return LifecycleVeto.NoVeto; // Allow the operation
 				else
 					return LifecycleVeto.Veto; // Disallow the operation
@@ -546,7 +546,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 			// Do not allow this persistent object to be deleted by means other than the revision history capture system.
 				RiaSession riaSession;
-				if(s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & SessionMode.DeleteSystemState) == SessionMode.DeleteSystemState))
+				if(s.TryGetRiaSession(out riaSession) && ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete))
 					return LifecycleVeto.NoVeto; // Allow the operation
 				else
 					return LifecycleVeto.Veto; // Disallow the operation

@@ -493,7 +493,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.OpenCreate) == 0)
+            if ((riaSession.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -509,7 +509,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.OpenUpdate) == 0)
+            if ((riaSession.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -530,7 +530,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 return LifecycleVeto.NoVeto;
             }
 
-            if ((riaSession.Mode & RiaSessionMode.OpenDelete) == 0)
+            if ((riaSession.Mode & global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.NoVeto;
             }

@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       NHibernate.Classic.LifecycleVeto NHibernate.Classic.ILifecycle.OnSave(NHibernate.ISession s)
       {
          RiaSession session;
-         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.ReadToDelete))
+         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.AllowRevisionAdd))
             ? NHibernate.Classic.LifecycleVeto.NoVeto
             : NHibernate.Classic.LifecycleVeto.Veto;
       }
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       NHibernate.Classic.LifecycleVeto NHibernate.Classic.ILifecycle.OnUpdate(NHibernate.ISession s)
       {
          RiaSession session;
-         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.ReadToPersist))
+         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.AllowRevisionUpdate))
             ? NHibernate.Classic.LifecycleVeto.NoVeto
             : NHibernate.Classic.LifecycleVeto.Veto;
       }
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       NHibernate.Classic.LifecycleVeto NHibernate.Classic.ILifecycle.OnDelete(NHibernate.ISession s)
       {
          RiaSession session;
-         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.ReadToUpdate))
+         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.AllowRevisionDelete))
             ? NHibernate.Classic.LifecycleVeto.NoVeto
             : NHibernate.Classic.LifecycleVeto.Veto;
       }

@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             RiaSession session;
             // Without a RiaSession, or outside CreatingRevision mode, the save goes ahead; only
             // that mode vetoes it.
-            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.CreatingRevision)) {
+            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionAdd)) {
                 return LifecycleVeto.NoVeto;
             }
             return LifecycleVeto.Veto;
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         LifecycleVeto ILifecycle.OnUpdate(ISession s) {
             RiaSession session;
             // Updates are refused only in UpdatingRevision mode.
-            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.UpdatingRevision)) {
+            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionUpdate)) {
                 return LifecycleVeto.NoVeto;
             }
             return LifecycleVeto.Veto;
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         LifecycleVeto ILifecycle.OnDelete(ISession s) {
             RiaSession session;
             // Deletes are refused only in DeletingRevision mode.
-            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.DeletingRevision)) {
+            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionDelete)) {
                 return LifecycleVeto.NoVeto;
             }
             return LifecycleVeto.Veto;

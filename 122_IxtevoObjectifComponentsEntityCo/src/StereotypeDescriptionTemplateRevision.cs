@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // Saving is allowed only when the mode includes the EntityRevision_Insert flag.
-            if ((riaSession.Mode & OperationMode.EntityRevision_Insert) == OperationMode.EntityRevision_Insert)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // Updating is allowed only when the mode includes the EntityRevision_Update flag.
-            if ((riaSession.Mode & OperationMode.EntityRevision_Update) == OperationMode.EntityRevision_Update)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // Deleting is allowed only when the mode includes the EntityRevision_Delete flag.
-            if ((riaSession.Mode & OperationMode.EntityRevision_Delete) == OperationMode.EntityRevision_Delete)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }

@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // The mask test allows the save whenever the EntityRevision_Insert flag is set, even
             // if other mode flags are set too.
-            if ((riaSession.Mode & OperationMode.EntityRevision_Insert) == OperationMode.EntityRevision_Insert)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == RiaSessionMode.AllowRevisionAdd)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }
@@ -396,7 +396,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // An update is allowed only when the mode contains the EntityRevision_Update flag.
-            if ((riaSession.Mode & OperationMode.EntityRevision_Update) == OperationMode.EntityRevision_Update)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == RiaSessionMode.AllowRevisionUpdate)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }
@@ -417,7 +417,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // A delete is allowed only when the mode contains the EntityRevision_Delete flag.
-            if ((riaSession.Mode & OperationMode.EntityRevision_Delete) == OperationMode.EntityRevision_Delete)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == RiaSessionMode.AllowRevisionDelete)
             {
                 return NHibernate.Classic.LifecycleVeto.NoVeto;
             }

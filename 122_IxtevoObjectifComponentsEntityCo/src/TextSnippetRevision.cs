@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             if (s.TryGetRiaSession(out rs))
             {
                 // do not allow manual insert
-                if ((rs.Mode & RiaSessionMode.UseAtomicInsert) != 0)
+                if ((rs.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
                 {
                     return LifecycleVeto.Veto;
                 }
@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             if (s.TryGetRiaSession(out rs))
             {
                 // do not allow manual update
-                if ((rs.Mode & RiaSessionMode.UseAtomicUpdate) != 0)
+                if ((rs.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
                 {
                     return LifecycleVeto.Veto;
                 }
@@ -460,7 +460,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             if (s.TryGetRiaSession(out rs))
             {
                 // do not allow manual delete
-                if ((rs.Mode & RiaSessionMode.UseAtomicDelete) != 0)
+                if ((rs.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
                 {
                     return LifecycleVeto.Veto;
                 }

@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             RiaSession session;
             // Saving is vetoed only while the RiaSession is in CreatingRevision mode; a session
             // with no RiaSession, or any other mode, lets the save through.
-            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.CreatingRevision)) {
+            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionAdd)) {
                 return LifecycleVeto.NoVeto;
             }
             return LifecycleVeto.Veto;
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         LifecycleVeto ILifecycle.OnUpdate(ISession s) {
             RiaSession session;
             // Only UpdatingRevision mode blocks the update.
-            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.UpdatingRevision)) {
+            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionUpdate)) {
                 return LifecycleVeto.NoVeto;
             }
             return LifecycleVeto.Veto;
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         LifecycleVeto ILifecycle.OnDelete(ISession s) {
             RiaSession session;
             // Only DeletingRevision mode blocks the delete.
-            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.DeletingRevision)) {
+            if (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionDelete)) {
                 return LifecycleVeto.NoVeto;
             }
             return LifecycleVeto.Veto;

@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				return LifecycleVeto.Veto;
 			}
 			// All bits of RevisionCreate must be set in the mode; any other mode vetoes the save.
-			if ((((int)session.Mode & (int)RiaSessionMode.RevisionCreate) ==  (int)RiaSessionMode.RevisionCreate))
+			if ((((int)session.Mode & (int)RiaSessionMode.AllowRevisionAdd) ==  (int)RiaSessionMode.AllowRevisionAdd))
 			{
 				return LifecycleVeto.NoVeto;
 			}

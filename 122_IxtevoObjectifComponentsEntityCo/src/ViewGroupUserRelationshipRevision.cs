@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				// Mode is a flag set; allowing the save only needs the Create flag, and other
 				// flags may be set too.
-				if ((session.Mode & RiaSessionMode.Create) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				{
 					return NHibernateClassic.LifecycleVeto.NoVeto;
 				}
@@ -327,7 +327,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				// Updates need the Update flag in the session mode; without it the write is
 				// vetoed.
-				if ((session.Mode & RiaSessionMode.Update) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				{
 					return NHibernateClassic.LifecycleVeto.NoVeto;
 				}
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				// Deletes need the Delete flag in the session mode; without it the write is
 				// vetoed.
-				if ((session.Mode & RiaSessionMode.Delete) != 0)
+				if ((session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				{
 					return NHibernateClassic.LifecycleVeto.NoVeto;
 				}

@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Every bit of AllowGenericInsert must be set in Mode; a mode that has only some of
             // those bits still vetoes.
-            if ((riaSession.Mode & RiaSessionMode.AllowGenericInsert) != RiaSessionMode.AllowGenericInsert)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != RiaSessionMode.AllowRevisionAdd)
             {
                 return NHibernate.Classic.LifecycleVeto.Veto;
             }
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // All bits of AllowGenericUpdate are required for the update to go through.
-            if ((riaSession.Mode & RiaSessionMode.AllowGenericUpdate) != RiaSessionMode.AllowGenericUpdate)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != RiaSessionMode.AllowRevisionUpdate)
             {
                 return NHibernate.Classic.LifecycleVeto.Veto;
             }
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // All bits of AllowGenericDelete are required for the delete to go through.
-            if ((riaSession.Mode & RiaSessionMode.AllowGenericDelete) != RiaSessionMode.AllowGenericDelete)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != RiaSessionMode.AllowRevisionDelete)
             {
                 return NHibernate.Classic.LifecycleVeto.Veto;
             }

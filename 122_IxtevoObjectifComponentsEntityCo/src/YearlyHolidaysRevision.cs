@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }// if
             // The RevisionInsert flag must be set in Mode. Other flags set alongside it do not
             // matter.
-            if ((riaSession.Mode & RiaSessionMode.RevisionInsert) == 0)
+            if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return NHibernate.Classic.LifecycleVeto.Veto;
             }// if

@@ -360,7 +360,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
  	         // point onto it. Later reads through the revision cache then see the state at that
  	         // point.
  	         IPackageRevision result = base.GetEntity(entityIdentifier, context);
-             ((IEntityRevision)result).ContextRevisionPointId = context.ContextRevisionPointId;
+             ((Ixtevo.RiaFramework.RiaServices.IRevision)result).ContextRevisionPointId = context.ContextRevisionPointId;
 
              return result;
         }

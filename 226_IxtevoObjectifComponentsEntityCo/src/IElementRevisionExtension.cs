@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
             List<IElementRevision> returnElements = new List<IElementRevision>();
             // Delete revisions can still pass the query, since a deletion is itself the latest
             // revision. They are removed in memory.
-            List<IElementRevision> elements = query.List<IElementRevision>().Where(q => q.RevisionKind != RevisionKindEnum.Delete).ToList();
+            List<IElementRevision> elements = query.List<IElementRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
             foreach (IElementRevision element in elements)
             {
                 // Stamps the caller's context point on each result, so that later navigation from
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                                   .SetParameter("revisionAttribute", elementRevision.ContextRevisionPointId);
 
             List<IPropertyRevision> returnProperties = new List<IPropertyRevision>();
-            List<IPropertyRevision> properties = query.List<IPropertyRevision>().Where(q => q.RevisionKind != RevisionKindEnum.Delete).ToList();
+            List<IPropertyRevision> properties = query.List<IPropertyRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
             foreach (IPropertyRevision property in properties)
             {
                 property.ContextRevisionPointId = elementRevision.ContextRevisionPointId;
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                                   .SetParameter("revisionAttribute", elementRevision.ContextRevisionPointId);
 
             List<IPropertyRevision> returnProperties = new List<IPropertyRevision>();
-            List<IPropertyRevision> properties = query.List<IPropertyRevision>().Where(q => q.RevisionKind != RevisionKindEnum.Delete).ToList();
+            List<IPropertyRevision> properties = query.List<IPropertyRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
             foreach (IPropertyRevision property in properties)
             {
                 property.ContextRevisionPointId = elementRevision.ContextRevisionPointId;
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
             // Delete revisions are skipped, so an element whose first stored revision is a
             // deletion yields its next one.
             return query.List<IElementRevision>()
-                        .Where(rev => (rev.RevisionKind != RevisionKindEnum.Delete))
+                        .Where(rev => (rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                         .FirstOrDefault();
         }
 
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                                   .SetParameter("revisionAttribute", elementRevision.ContextRevisionPointId);
 
             List<IDomainElementPropertyRevision> returnProperties = new List<IDomainElementPropertyRevision>();
-            List<IDomainElementPropertyRevision> properties = query.List<IDomainElementPropertyRevision>().Where(q => q.RevisionKind != RevisionKindEnum.Delete).ToList();
+            List<IDomainElementPropertyRevision> properties = query.List<IDomainElementPropertyRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
             foreach (IDomainElementPropertyRevision property in properties)
             {
                 property.ContextRevisionPointId = elementRevision.ContextRevisionPointId;
@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                                   .SetParameter("revisionAttribute", elementRevision.ContextRevisionPointId);
 
             List<IDomainElementPropertyRevision> returnProperties = new List<IDomainElementPropertyRevision>();
-            List<IDomainElementPropertyRevision> properties = query.List<IDomainElementPropertyRevision>().Where(q => q.RevisionKind != RevisionKindEnum.Delete).ToList();
+            List<IDomainElementPropertyRevision> properties = query.List<IDomainElementPropertyRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
             foreach (IDomainElementPropertyRevision property in properties)
             {
                 property.ContextRevisionPointId = elementRevision.ContextRevisionPointId;
@@ -582,7 +582,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                                   .SetParameter("revisionAttribute", elementRevision.ContextRevisionPointId);
 
             List<IDomainDependencyPropertyRevision> returnProperties = new List<IDomainDependencyPropertyRevision>();
-            List<IDomainDependencyPropertyRevision> properties = query.List<IDomainDependencyPropertyRevision>().Where(q => q.RevisionKind != RevisionKindEnum.Delete).ToList();
+            List<IDomainDependencyPropertyRevision> properties = query.List<IDomainDependencyPropertyRevision>().Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList();
             foreach (IDomainDependencyPropertyRevision property in properties)
             {
                 property.ContextRevisionPointId = elementRevision.ContextRevisionPointId;
