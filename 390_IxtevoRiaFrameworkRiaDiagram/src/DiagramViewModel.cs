@@ -1,10 +1,8 @@
 using Ixtevo.RiaFramework.RiaDiagram.CommonRouting;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
-using Ixtevo.RiaFramework.RiaDiagram.Handler.AlignDistribute;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.JSON;
 using System;
 using System.Collections.Generic;
 using System.Linq;

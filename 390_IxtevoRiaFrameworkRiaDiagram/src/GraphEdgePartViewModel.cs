@@ -5,9 +5,7 @@ using System.Collections.Generic;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaDiagram.ViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
-using Ixtevo.RiaFramework.RiaAccessScopes.WebAssemblyWrappers;
 
 namespace Ixtevo.RiaFramework.RiaDiagram
 {

@@ -6,11 +6,7 @@ using System.Windows.Threading;
 
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Diagrams;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaAssemblyService.Diagrams;
-using Ixtevo.RiaFramework.RiaServiceInterface.WebAssemblyWrappers;
-using Ixtevo.RiaFramework.RiaAccessScopes.WebAssemblyWrappers;
 
 namespace Ixtevo.RiaFramework.RiaDiagram
 {

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.RiaFramework.RiaDiagram.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.Modification)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public abstract class DeleteMultiEdgeSharedPartCommand<TSharedPartViewModel> : DeleteMultiEdgePartCommand<TSharedPartViewModel>
         where TSharedPartViewModel : MultiEdgeSharedPartViewModel
     {
@@ -39,7 +39,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
         #endregion
     }
 
-    [CommandRequiredAccessRight(AccessKind.Modification)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public abstract class DeleteMultiEdgeSharedPartSymbolCommand<TSharedPartViewModel> : DeleteMultiEdgePartCommand<TSharedPartViewModel>
         where TSharedPartViewModel : MultiEdgeSharedPartViewModel
     {
@@ -65,7 +65,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
         #endregion
     }
 
-    [CommandRequiredAccessRight(AccessKind.Modification)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public abstract class DeleteMultiEdgeUniquePartCommand<TUniquePartViewModel> : DeleteMultiEdgePartCommand<TUniquePartViewModel>
         where TUniquePartViewModel : MultiEdgeUniquePartViewModel
     {
@@ -85,7 +85,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
 
         #endregion
     }
-    [CommandRequiredAccessRight(AccessKind.Modification)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public abstract class DeleteMultiEdgeUniquePartSymbolCommand<TUniquePartViewModel> : DeleteMultiEdgePartCommand<TUniquePartViewModel>
         where TUniquePartViewModel : MultiEdgeUniquePartViewModel
     {
@@ -105,7 +105,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
         #endregion
     }
 
-    [CommandRequiredAccessRight(AccessKind.Modification)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public abstract class DeleteMultiEdgePartCommand<TEdgePartViewModel> : DeleteViewCmd<TEdgePartViewModel>
         where TEdgePartViewModel : GraphEdgePartViewModel
     {

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.RiaFramework.RiaDiagram.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.DisplayOfDiagram)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public abstract class ReRouteNodeLinksCommand<ContextNodeViewModelType> : ViewModelCommand<ContextNodeViewModelType> 
         where ContextNodeViewModelType : GraphNodeViewModel
     {

@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.UsageData;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
@@ -15,7 +14,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
     /// <typeparam name="ContextDiagramViewModelType">
     /// The type of context diagram view model.
     /// </typeparam>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public abstract class ShowDiagramNodesContextLinksCommand<ContextDiagramViewModelType> : ViewModelCommand<ContextDiagramViewModelType>
         where ContextDiagramViewModelType : DiagramViewModel
     {

@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.UsageData;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
@@ -11,7 +10,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
 {
     /// <summary>Abstract command that shows the context of a node within a diagram.</summary>
     /// <typeparam name="TContextNodeViewModelType">The type of context node view model.</typeparam>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public abstract class ShowNodeContextCommand<TContextNodeViewModelType> : ViewModelCommand<TContextNodeViewModelType>
         where TContextNodeViewModelType : GraphNodeViewModel
     {

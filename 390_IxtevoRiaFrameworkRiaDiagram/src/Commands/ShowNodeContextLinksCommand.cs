@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.RiaFramework.RiaViewModel.UsageData;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
@@ -13,7 +12,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
     /// Abstract command that shows the context links for node within a diagram.
     /// </summary>
     /// <typeparam name="TContextNodeViewModelType">The type of context node view model.</typeparam>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public abstract class ShowNodeContextLinksCommand<TContextNodeViewModelType> : ViewModelCommand<TContextNodeViewModelType>
         where TContextNodeViewModelType : GraphNodeViewModel
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaDiagram.RoutingStrategies;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -100,7 +99,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// </summary>
         /// <param name="semanticEventParams">EventParams necessary to successfully switch the StateMachine.</param>
         /// <returns></returns>
-        [SemanticEventHandler(SemanticEvents.Enter)]
+        [SemanticEventHandler(SemanticEvents.MouseEnter)]
         public override HandlerResponse Enter(BaseSemanticEventParams semanticEventParams)
         {
             if (!(semanticEventParams is EnterEventParams enterParams))
@@ -197,7 +196,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// </summary>
         /// <param name="semanticEventParams">EventParams necessary to successfully switch the StateMachine.</param>
         /// <returns>Handled or NotHandled</returns>
-        [SemanticEventHandler(SemanticEvents.Leave)]
+        [SemanticEventHandler(SemanticEvents.MouseLeave)]
         public override HandlerResponse Leave(BaseSemanticEventParams semanticEventParams)
         {
             if (!(semanticEventParams is LeaveEventParams enterParams))
@@ -223,7 +222,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// </summary>
         /// <param name="semanticEventParams">EventParams necessary to successfully switch the StateMachine.</param>
         /// <returns>Handled or NotHandled.</returns>
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // Re-entry during a save is refused, because persisting refreshes the diagram and can
@@ -346,7 +345,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// </summary>
         /// <param name="semanticEventParams">A <see cref="BaseSemanticEventParams"/> used to pass the hit handler to this event method.</param>
         /// <returns>Handled</returns>
-        [SemanticEventHandler(SemanticEvents.PreviewRightButtonUp)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseRightButtonUp)]
         public override HandlerResponse PreviewRightButtonUp(BaseSemanticEventParams semanticEventParams)
         {
             ClearTempViewModels();

@@ -76,7 +76,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
     #region public override HandlerResponse Leave(BaseSemanticEventParams semanticEventParams)
 
-    [SemanticEventHandler(SemanticEvents.Leave)]
+    [SemanticEventHandler(SemanticEvents.MouseLeave)]
     public override HandlerResponse Leave(BaseSemanticEventParams semanticEventParams)
     {
       if (!(semanticEventParams is LeaveEventParams))
@@ -112,7 +112,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
     #region public override HandlerResponse Enter(BaseSemanticEventParams semanticEventParams)
 
-    [SemanticEventHandler(SemanticEvents.Enter)]
+    [SemanticEventHandler(SemanticEvents.MouseEnter)]
     public override HandlerResponse Enter(BaseSemanticEventParams semanticEventParams)
     {
       // Wrong parameter types throw, so the null check that follows only matters when the

@@ -272,7 +272,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         }
 
         /// <inheritdoc/>
-        [SemanticEventHandler(SemanticEvents.Move)]
+        [SemanticEventHandler(SemanticEvents.MouseMove)]
         public override HandlerResponse Move(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as MoveEventParams;
@@ -297,7 +297,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         }
 
         /// <inheritdoc/>
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as LeftButtonDownEventParams;
@@ -352,7 +352,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         }
 
         /// <inheritdoc/>
-        [SemanticEventHandler(SemanticEvents.Leave)]
+        [SemanticEventHandler(SemanticEvents.MouseLeave)]
         public override HandlerResponse Leave(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             if (!(semanticEventParams is LeaveEventParams))

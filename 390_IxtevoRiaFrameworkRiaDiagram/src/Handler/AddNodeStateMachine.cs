@@ -218,7 +218,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             return null;
         }
 
-        [SemanticEventHandler(SemanticEvents.Move)]
+        [SemanticEventHandler(SemanticEvents.MouseMove)]
         public override HandlerResponse Move(BaseSemanticEventParams semanticEventParams)
         {
             if (semanticEventParams is not MouseMoveEventParams moveEventParams ||
@@ -278,7 +278,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             return HandlerResponse.Handled;
         }
 
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // A click does nothing without a preview at a valid position on a diagram.
@@ -406,7 +406,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             }
         }
 
-        [SemanticEventHandler(SemanticEvents.Leave)]
+        [SemanticEventHandler(SemanticEvents.MouseLeave)]
         public override HandlerResponse Leave(BaseSemanticEventParams semanticEventParams)
         {
             if ((semanticEventParams is not LeaveEventParams leaveSematicParams) ||
@@ -467,7 +467,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             return false;
         }
 
-        [SemanticEventHandler(SemanticEvents.PreviewRightButtonUp)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseRightButtonUp)]
         public override HandlerResponse PreviewRightButtonUp(BaseSemanticEventParams semanticEventParams)
         {
             // A right-button release always removes the preview and asks the caller to end the

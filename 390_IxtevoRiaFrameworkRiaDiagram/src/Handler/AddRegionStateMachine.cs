@@ -187,7 +187,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         #endregion
 
         /// <inheritdoc />
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             // A second left press while a drag is already running cancels the drag instead of
@@ -245,7 +245,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 
         /// <inheritdoc />
-        [SemanticEventHandler(SemanticEvents.Move)]
+        [SemanticEventHandler(SemanticEvents.MouseMove)]
         public override HandlerResponse Move(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as MouseMoveEventParams;
@@ -334,7 +334,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         }
 
         /// <inheritdoc/>
-        [SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
         public override HandlerResponse LeftButtonUp(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as LeftButtonUpEventParams;
@@ -400,7 +400,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         }
 
         /// <inheritdoc/>
-        [SemanticEventHandler(SemanticEvents.Leave)]
+        [SemanticEventHandler(SemanticEvents.MouseLeave)]
         public override HandlerResponse Leave(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as LeaveEventParams;
@@ -436,7 +436,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         }
 
         /// <inheritdoc/>
-        [SemanticEventHandler(SemanticEvents.PreviewRightButtonUp)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseRightButtonUp)]
         public override HandlerResponse PreviewRightButtonUp(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             Cancel();

@@ -404,7 +404,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 		#region Protected Methods - Semantic Events
 
-		[SemanticEventHandler(SemanticEvents.Move)]
+		[SemanticEventHandler(SemanticEvents.MouseMove)]
 		public override HandlerResponse Move(BaseSemanticEventParams semanticEventParams)
 		{
 			var eventParams = semanticEventParams as MouseMoveEventParams;
@@ -529,7 +529,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			TargetNode = null;
 		}
 
-		[SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+		[SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
 		public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
 		{
 			// When the target node is not set, return false for this event to let another
@@ -543,7 +543,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			return HandlerResponse.MenuClose;
 		}
 
-		[SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+		[SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
 		public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
 		{
 			// Cleared first so that every exit, including early ones, leaves the drag state.
@@ -703,7 +703,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 		#endregion
 
-		[SemanticEventHandler(SemanticEvents.PreviewRightButtonUp)]
+		[SemanticEventHandler(SemanticEvents.PreviewMouseRightButtonUp)]
 		public override HandlerResponse PreviewRightButtonUp(BaseSemanticEventParams semanticEventParams)
 		{
 			Cancel();

@@ -99,7 +99,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// <returns>
     /// HandlerResponse.ContinueProcessingInStateMachine if the resizing was prepared, HandlerResponse.NotHandled otherwise
     /// </returns>
-    [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+    [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
     public override HandlerResponse LeftButtonDown(BaseSemanticEventParams baseEventParams)
     {
       LeftButtonDownEventParams eventParams = baseEventParams as LeftButtonDownEventParams;
@@ -136,7 +136,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// <returns>
     /// HandlerResponse.Handled if the event concerns the node being resized, HandlerResponse.NotHandled otherwise
     /// </returns>
-    [SemanticEventHandler(SemanticEvents.Move)]
+    [SemanticEventHandler(SemanticEvents.MouseMove)]
     public override HandlerResponse Move(BaseSemanticEventParams baseEventParams)
     {
       MouseMoveEventParams eventParams = baseEventParams as MouseMoveEventParams;
@@ -310,7 +310,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// <returns>
     /// HandlerResponse.EndProcessingInStateMachine if the event concerns the node being resized, HandlerResponse.NotHandled otherwise
     /// </returns>
-    [SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+    [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
     public override HandlerResponse LeftButtonUp(BaseSemanticEventParams baseEventParams)
     {
       LeftButtonUpEventParams eventParams = baseEventParams as LeftButtonUpEventParams;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Ixtevo.RiaFramework.RiaFilter.Filter;
+using static Ixtevo.RiaFramework.RiaFilter.Filter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
-using Ixtevo.RiaFramework.RiaViewData.Entity;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
-using Ixtevo.RiaFramework.RiaViewData.RiaConversation.Execution;
-using Ixtevo.RiaFramework.RiaViewData.SmartService;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
-using Ixtevo.RiaFramework.RiaDiagram.Element;
-using Ixtevo.RiaFramework.RiaDiagram.ViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 
 namespace Ixtevo.RiaFramework.RiaDiagram.Handler
@@ -109,7 +107,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		/// Any key other than Return or Space is passed on unhandled. All others are consumed even
 		/// when the command does nothing for them.
 		/// </summary>
-		[SemanticEventHandler(SemanticEvents.MouseKeyboardInput)]
+		[SemanticEventHandler(SemanticEvents.KeyDown)]
 		public override HandlerResponse KeyDown(BaseSemanticEventParams semanticEventParams)
 		{
 			KeyDownEventParams eventParams = semanticEventParams as KeyDownEventParams;
@@ -152,7 +150,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		/// <summary>
 		/// Commands with no matching case still report Handled.
 		/// </summary>
-		[SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+		[SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
 		public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
 		{
 			LeftButtonUpEventParams eventParams = semanticEventParams as LeftButtonUpEventParams;

@@ -1,6 +1,5 @@
 using Ixtevo.RiaFramework.RiaDiagram.CommonRouting;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Comparer;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using System;
 using System.Collections.Generic;
@@ -150,7 +149,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			ResetTruncationResidues();
 		}
 
-		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.LeftButtonDown })]
+		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseLeftButtonDown })]
 		public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
 		{
 			LeftButtonDownEventParams leftButtonDownEventParams = semanticEventParams as LeftButtonDownEventParams;
@@ -308,7 +307,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			return HandlerResponse.Handled;
 		}
 
-		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.LeftButtonUp })]
+		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseLeftButtonUp })]
 		public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
 		{
 			LeftButtonUpEventParams leftButtonUpEventParams = semanticEventParams as LeftButtonUpEventParams;

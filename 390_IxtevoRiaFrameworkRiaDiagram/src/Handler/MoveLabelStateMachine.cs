@@ -1,5 +1,4 @@
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.RiaFramework.RiaViewModel.Comparer;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using System;
 
@@ -45,7 +44,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 		public override bool ViewRequiresWriteAccessKind => true;
 
-		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.LeftButtonDown })]
+		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseLeftButtonDown })]
 		public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
 		{
 			LeftButtonDownEventParams leftButtonDownEventParams = semanticEventParams as LeftButtonDownEventParams;
@@ -128,7 +127,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			return HandlerResponse.HandledNoRemove;
 		}
 
-		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.LeftButtonUp })]
+		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseLeftButtonUp })]
 		public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
 		{
 			LeftButtonUpEventParams leftButtonUpEventParams = semanticEventParams as LeftButtonUpEventParams;

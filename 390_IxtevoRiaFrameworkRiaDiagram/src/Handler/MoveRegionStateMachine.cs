@@ -64,7 +64,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /*
 		 * handles the MouseLeftButtonDown event for the ViewModel
 		 */
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // A second left button down while ready or dragging aborts the gesture and restores
@@ -231,7 +231,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /*
 		 * handles the MouseLeftButtonUp event for the ViewModel
 		 */
-        [SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
         public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
         {
             var diagramGetLeftButtonUpEventParams = semanticEventParams as LeftButtonUpEventParams;

@@ -87,7 +87,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// Starts the move operation. When the mouse moves a certain distance, all currently selected elements will be moved.
         /// The <see cref="LeftButtonDownEventParams"/>.
         /// The translated semantic events.
-        [SemanticEventHandlerAttribute(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandlerAttribute(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // If we're ready (mouse button pressed), but not initiated yet (no mouse move event)
@@ -399,7 +399,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// call the hanlder accordingly.
         /// <see cref="LeftButtonUpEventParams"/>
         /// The <see cref="SemanticEvents"/> that were translated for the specified event.
-        [SemanticEventHandlerAttribute(SemanticEvents.LeftButtonUp)]
+        [SemanticEventHandlerAttribute(SemanticEvents.MouseLeftButtonUp)]
         public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as LeftButtonUpEventParams;

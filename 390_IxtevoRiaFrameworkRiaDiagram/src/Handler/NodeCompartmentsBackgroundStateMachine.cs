@@ -8,7 +8,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// </summary>
     public class NodeCompartmentsBackgroundStateMachine : BaseSemanticStateMachine
     {
-        [SemanticEventHandlerAttribute(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandlerAttribute(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             return HandlerResponse.ContinueHandling;

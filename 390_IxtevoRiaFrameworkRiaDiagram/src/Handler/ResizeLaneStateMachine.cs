@@ -17,8 +17,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
   /// </summary>
   public class ResizeLaneStateMachine : BaseSemanticStateMachine
   {
-    private const SemanticModifierKeys PUSH_TOP_LEFT_KEYS = SemanticModifierKeys.Alt | SemanticModifierKeys.Control;
-    private const SemanticModifierKeys PUSH_BOTTOM_RIGHT_KEYS = SemanticModifierKeys.Command | SemanticModifierKeys.Option;
+    private const SemanticModifierKeys PUSH_TOP_LEFT_KEYS = SemanticModifierKeys.IsAlt | SemanticModifierKeys.IsCtrl;
+    private const SemanticModifierKeys PUSH_BOTTOM_RIGHT_KEYS = SemanticModifierKeys.IsCtrl | SemanticModifierKeys.IsAlt;
     public static readonly ResizeLaneStateMachine Top = new ResizeLaneStateMachine(ResizeMode.Top);
     public static readonly ResizeLaneStateMachine Left = new ResizeLaneStateMachine(ResizeMode.Left);
     private readonly ResizeMode _resizeMode;
@@ -71,7 +71,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       }
     }
 
-    [SemanticEventHandler(new SemanticEvents[] {SemanticEvents.LeftButtonDown})]
+    [SemanticEventHandler(new SemanticEvents[] {SemanticEvents.MouseLeftButtonDown})]
     public override HandlerResponse LeftButtonDown(
       BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
     {
@@ -381,7 +381,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       return HandlerResponse.BaseState;
     }
 
-    [SemanticEventHandler(new SemanticEvents[] {SemanticEvents.LeftButtonUp})]
+    [SemanticEventHandler(new SemanticEvents[] {SemanticEvents.MouseLeftButtonUp})]
     public override HandlerResponse LeftButtonUp(
       BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
     {

@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Interfaces;
-using Ixtevo.RiaFramework.RiaDiagram.Common;
 using Ixtevo.RiaFramework.RiaDiagram.CommonRouting;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaServiceInterface;
@@ -65,7 +63,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     }
     #endregion
     #region Semantic Event Handler
-    [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+    [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
     public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
     {
       LeftButtonDownEventParams leftButtonDownEventParams = semanticEventParams as LeftButtonDownEventParams;
@@ -114,7 +112,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       return HandlerResponse.NotSupported;
     }
 
-    [SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+    [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
     public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
     {
       LeftButtonUpEventParams mouseMoveEventParams = semanticEventParams as LeftButtonUpEventParams;

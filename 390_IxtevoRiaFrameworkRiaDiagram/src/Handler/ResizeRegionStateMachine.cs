@@ -61,7 +61,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             public Position Position { get; set; }
         }
 
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // A second press while a drag is still armed or running means the release was lost, so
@@ -268,7 +268,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
         }
 
-        [SemanticEventHandler(SemanticEvents.LeftButtonUp)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
         public override HandlerResponse LeftButtonUp(BaseSemanticEventParams semanticEventParams)
         {
             if (!(semanticEventParams is LeftButtonUpEventParams eventArgsMove) ||

@@ -62,7 +62,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
         public ArrayList CompartmentNames { get; set; }
 
-        [SemanticEventHandler(SemanticEvents.LeftMouseButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams baseEventParams)
         {
             LeftButtonDownEventParams evt = baseEventParams as LeftButtonDownEventParams;
@@ -315,7 +315,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             this.ResizeCompartment(compartmentHeights, deltaY);
         }
 
-        [SemanticEventHandler(SemanticEvents.LeftMouseButtonUp)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
         public override HandlerResponse LeftButtonUp(BaseSemanticEventParams baseEventParams)
         {
             LeftButtonUpEventParams evt = baseEventParams as LeftButtonUpEventParams;
