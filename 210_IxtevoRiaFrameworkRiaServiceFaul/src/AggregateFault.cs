@@ -42,7 +42,7 @@ namespace Ixtevo.RiaFramework.RiaServiceFaults
                         case MultiUserExceptionKind.EntityDeleted:
                             this.InnerFaults.Add(new MultiUserFault(MultiUserFaultType.EntityDeleted, muex));
                             break;
-                        case MultiUserExceptionKind.ParentDeleted:
+                        case MultiUserExceptionKind.ParentEntityDeleted:
                             this.InnerFaults.Add(new MultiUserFault(MultiUserFaultType.ParentDeleted, muex));
                             break;
                         case MultiUserExceptionKind.EntityVersionConflict:

@@ -46,7 +46,7 @@ namespace Ixtevo.RiaFramework.RiaServiceFaults
                         MultiUserFault mufEntityDeleted = new MultiUserFault(MultiUserFaultType.EntityDeleted, ex);
                         fe = new FaultException<MultiUserFault>(mufEntityDeleted);
                         break;
-                    case MultiUserExceptionKind.ParentDeleted:
+                    case MultiUserExceptionKind.ParentEntityDeleted:
                         MultiUserFault mufParentDeleted = new MultiUserFault(MultiUserFaultType.ParentDeleted, ex);
                         fe = new FaultException<MultiUserFault>(mufParentDeleted);
                         break;
@@ -133,7 +133,7 @@ namespace Ixtevo.RiaFramework.RiaServiceFaults
                     case MultiUserExceptionKind.EntityDeleted:
                         f = new MultiUserFault(MultiUserFaultType.EntityDeleted, ex);
                         break;
-                    case MultiUserExceptionKind.ParentDeleted:
+                    case MultiUserExceptionKind.ParentEntityDeleted:
                         f = new MultiUserFault(MultiUserFaultType.ParentDeleted, ex);
                         break;
                     case MultiUserExceptionKind.EntityVersionConflict:
