@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
       /// <returns>The identifier of this extension</returns>
       public override EntityExtensionType GetExtensionType()
       {
-         return EntityExtensionType.OnPostUpdate;
+         return EntityExtensionType.UpdateEntityProperty;
       }
 
       /// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.ValidationAndLifecycle;
+            return EntityExtensionType.Validation | EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity | EntityExtensionType.UpdateEntityProperty;
         }
 
         public override string OnValidate(ISession session, DirectoryProduct directoryProduct)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.LifecycleUpdate;
+            return EntityExtensionType.EntityLifecycleUpdated;
         }
         /// <summary>
         /// Transient forms and sessions with no attached RiaSession are skipped, since a revision

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override RiaFramework.RiaServices.EntityExtensionType GetExtensionType()
         {
-            return RiaFramework.RiaServices.EntityExtensionType.OnPostSave | RiaFramework.RiaServices.EntityExtensionType.PreDelete;
+            return EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity;
         }
 
         /// <summary>

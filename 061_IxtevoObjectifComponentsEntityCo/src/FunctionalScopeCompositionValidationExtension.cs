@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
       /// <returns>The identifier of this extension</returns>
       public override RiaFramework.RiaServices.EntityExtensionType GetExtensionType()
       {
-         return RiaFramework.RiaServices.EntityExtensionType.PreValidate;
+         return EntityExtensionType.Validation;
       }
 
       /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override RiaFramework.RiaServices.EntityExtensionType GetExtensionType()
         {
-            return RiaFramework.RiaServices.EntityExtensionType.OnPostSave | RiaFramework.RiaServices.EntityExtensionType.PreDelete | RiaFramework.RiaServices.EntityExtensionType.OnPostUpdate;
+            return EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity | EntityExtensionType.UpdateEntityProperty;
         }
 
         public override void OnSave(ISession session, FunctionalScopeStereotypeConfiguration entity)

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
    {
       public override EntityExtensionType GetExtensionType()
       {
-         return EntityExtensionType.OnPostUpdate | EntityExtensionType.PreDelete;
+         return EntityExtensionType.DeleteEntity | EntityExtensionType.UpdateEntityProperty;
       }
 
       public override void OnUpdate(ISession session, HierarchicalQuery entity, string propertyName)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override Ixtevo.RiaFramework.RiaServices.EntityExtensionType GetExtensionType()
         {
-            return Ixtevo.RiaFramework.RiaServices.EntityExtensionType.ValidationExtension;
+            return EntityExtensionType.Validation;
         }
 
         

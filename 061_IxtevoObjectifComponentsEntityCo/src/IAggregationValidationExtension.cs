@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         /// <returns>The extension type</returns>
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.ValidationEntityExtension;
+            return EntityExtensionType.Validation;
         }
 
         /// <summary>

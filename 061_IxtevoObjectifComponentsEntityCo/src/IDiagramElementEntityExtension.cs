@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.EntityInterfacesMethods;
+            return EntityExtensionType.Validation | EntityExtensionType.DeleteEntity | EntityExtensionType.UpdateEntityProperty;
         }
 
         public override string OnValidate(ISession session, IDiagramElement entity)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.LifecycleEvents;
+            return EntityExtensionType.UpdateEntityProperty;
         }
 
         public override void OnUpdate(ISession session, IDiagramElementProperty entity, string propertyName)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.LifecycleEvents;
+            return EntityExtensionType.UpdateEntityProperty;
         }
 
         public override void OnUpdate(ISession session, IDomainDependencyProperty entity, string propertyName)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.VirtualizationStrategyEntityInterfacesMethodsCustom;
+            return EntityExtensionType.Validation | EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity | EntityExtensionType.UpdateEntityProperty;
         }
 
         public override string OnValidate(ISession session, IDomainElement entity)

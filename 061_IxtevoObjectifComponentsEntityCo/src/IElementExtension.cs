@@ -157,23 +157,23 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // Text-like types whose value is null fall through every later branch and end as an
             // empty string.
-            if ((property.PropertyType.Type == PropertyTypeType.String
-                || property.PropertyType.Type == PropertyTypeType.Password
-                || property.PropertyType.Type == PropertyTypeType.RichText
-                || property.PropertyType.Type == PropertyTypeType.File)
+            if ((property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_XHTMLPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY)
                 && property.ValueAsString != null)
             {
                 return property.ValueAsString;
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.Reference)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 return property.ValueAsReference != null
                     ? property.ValueAsReference.ToString()
                     : "";
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.Enum)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 return property.ValueAsEnumValue != null
                     ? property.ValueAsEnumValue.Name
@@ -182,28 +182,28 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // A property with a value of the wrong type, for example a Long type holding only
             // ValueAsDouble, also gives an empty string.
-            if (property.PropertyType.Type == PropertyTypeType.Long && property.ValueAsLong.HasValue)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY && property.ValueAsLong.HasValue)
             {
                 return property.ValueAsLong.ToString();
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.Double && property.ValueAsDouble.HasValue)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY && property.ValueAsDouble.HasValue)
             {
                 return property.ValueAsDouble.ToString();
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.Bool && property.ValueAsBool.HasValue)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY && property.ValueAsBool.HasValue)
             {
                 return property.ValueAsBool.ToString();
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.Enumeration && property.ValueAsLong.HasValue)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && property.ValueAsLong.HasValue)
             {
                 return property.ValueAsLong.ToString();
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.Date ||
-                property.PropertyType.Type == PropertyTypeType.Time)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_DATEPROPERTY ||
+                property.PropertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
             {
                 if (property.ValueAsDateTime.HasValue)
                 {
@@ -383,7 +383,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             if (enumPropertyType == null)
             {
-                throw new Exception(string.Format("Could not set value of property '{0}' on element '{1}'. PropertyType is not '{2}'", property.PropertyType.Name, property.Parent.Name, PropertyTypeType.Enum.ToString()));
+                throw new Exception(string.Format("Could not set value of property '{0}' on element '{1}'. PropertyType is not '{2}'", property.PropertyType.Name, property.Parent.Name, PropertyTypeType.PTT_ENUMPROPERTY.ToString()));
             }
 
             IEnumPropertyTypeValue enumValue = enumPropertyType.Values.FirstOrDefault(ev => ev.Name == newValue);
@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             if (enumPropertyType == null)
             {
-                throw new Exception(string.Format("Could not set value of property '{0}' on element '{1}'. PropertyType is not '{2}'", property.PropertyType.Name, property.Parent.Name, PropertyTypeType.Enum.ToString()));
+                throw new Exception(string.Format("Could not set value of property '{0}' on element '{1}'. PropertyType is not '{2}'", property.PropertyType.Name, property.Parent.Name, PropertyTypeType.PTT_ENUMPROPERTY.ToString()));
             }
 
             IEnumPropertyTypeValue enumValue = enumPropertyType.Values.FirstOrDefault(ev => ev.Id.ToString() == newValueId);

@@ -62,38 +62,38 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions {
 
             // STRING, TABLE and FILE all keep their value in the string slot; any other type falls
             // through to its own typed slot below.
-            if ( ( property.PropertyType.Type == PropertyTypeType.STRING || property.PropertyType.Type == PropertyTypeType.TABLE ||
-                    property.PropertyType.Type == PropertyTypeType.FILE ) && property.ValueAsString != null ) {
+            if ( ( property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY || property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                    property.PropertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY ) && property.ValueAsString != null ) {
                 return property.ValueAsString;
             }
 
-            if ( property.PropertyType.Type == PropertyTypeType.REFERENCE && property.ValueAsReference != null ) {
+            if ( property.PropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && property.ValueAsReference != null ) {
                 // A reference is rendered through the referenced element's own ToString, not
                 // through a name property.
                 return property.ValueAsReference.ToString();
             }
 
-            if ( property.PropertyType.Type == PropertyTypeType.ENUM && property.ValueAsEnumValue != null ) {
+            if ( property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && property.ValueAsEnumValue != null ) {
                 // Enum values are rendered by their name, not by any id.
                 return property.ValueAsEnumValue.Name;
             }
 
             // INTEGER and PERMANENT_ID both read the long slot, so they format the same way.
-            if ( property.PropertyType.Type == PropertyTypeType.INTEGER && property.ValueAsLong != null ) {
+            if ( property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY && property.ValueAsLong != null ) {
                 return property.ValueAsLong.ToString();
             }
 
-            if ( property.PropertyType.Type == PropertyTypeType.FLOAT && property.ValueAsDouble != null ) {
+            if ( property.PropertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY && property.ValueAsDouble != null ) {
                 // ToString on the double uses the current culture, so the decimal separator
                 // follows the machine settings.
                 return property.ValueAsDouble.ToString();
             }
 
-            if ( property.PropertyType.Type == PropertyTypeType.BOOLEAN && property.ValueAsBool != null ) {
+            if ( property.PropertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY && property.ValueAsBool != null ) {
                 return property.ValueAsBool.ToString();
             }
 
-            if ( property.PropertyType.Type == PropertyTypeType.PERMANENT_ID && property.ValueAsLong != null ) {
+            if ( property.PropertyType.Type == PropertyTypeType.PTT_AUTOINCREMENTPROPERTY && property.ValueAsLong != null ) {
                 return property.ValueAsLong.ToString();
             }
 

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 	{
 		public override EntityExtensionType GetExtensionType()
 		{
-			return EntityExtensionType.Model;
+			return EntityExtensionType.Validation;
 		}
 
 		// ReSharper disable once InconsistentNaming

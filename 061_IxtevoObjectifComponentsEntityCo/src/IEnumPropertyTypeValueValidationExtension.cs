@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.ValidationEntityExtension;
+            return EntityExtensionType.Validation;
         }
 
         public override string OnValidate(ISession session, IEnumPropertyTypeValue valueToValidate)

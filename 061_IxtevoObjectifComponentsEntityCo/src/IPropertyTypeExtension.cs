@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         throw new NotImplementedException("DefaultValue for PropertyTypeType.PTT_CODEPROPERTY is not implemented.");
                     case PropertyTypeType.PTT_COMPROPERTY:
                         throw new NotImplementedException("DefaultValue for PropertyTypeType.PTT_COMPROPERTY is not implemented.");
-                    case PropertyTypeType.PTT_ELEMENTPROPERTY:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                         defaultValue.ValueAsReference = null;
                         break;
                     case PropertyTypeType.PTT_ENUMPROPERTY:
@@ -49,20 +49,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         break;
                     case PropertyTypeType.PTT_LINKPROPERTY:
                         throw new NotImplementedException("DefaultValue for PropertyTypeType.PTT_LINKPROPERTY is not implemented.");
-                    case PropertyTypeType.PTT_NUMBERPROPERTY:
+                    case PropertyTypeType.PTT_NUMERICPROPERTY:
                         defaultValue.ValueAsLong = 0;
                         break;
-                    case PropertyTypeType.PTT_CURRENTPROPERTY:
-                    case PropertyTypeType.PTT_LINKPROPERTYCOMMENT:
-                    case PropertyTypeType.PTT_RICHTEXTFORMAT:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                    case PropertyTypeType.PTT_XHTMLPROPERTY:
                         defaultValue.ValueAsString = string.Empty;
                         break;
-                    case PropertyTypeType.PTT_FILEPROPERTY:
+                    case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                         defaultValue.ValueAsByteArray = null;
                         defaultValue.ValueAsByteArrayName = string.Empty;
                         break;
                     case PropertyTypeType.PTT_DATEPROPERTY:
-                    case PropertyTypeType.PTT_TEXTDATEPROPERTY:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         defaultValue.ValueAsDateTime = null;
                         break;
                     // Auto-increment defaults start at 0 in ValueAsLong, the same field number
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         defaultValue.ValueAsLong = 0;
                         break;
                     // Calculated properties keep their default in ValueAsDouble, not ValueAsLong.
-                    case PropertyTypeType.PTT_CALCULATEDPROPERTY:
+                    case PropertyTypeType.PTT_FORMULAPROPERTY:
                         defaultValue.ValueAsDouble = 0;
                         break;
                     // Any type without a case here, including newly added enum members, makes
@@ -146,9 +146,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             switch (propertyType)
             {
-                case PropertyTypeType.PTT_CURRENTPROPERTY:
-                case PropertyTypeType.PTT_LINKPROPERTYCOMMENT:
-                case PropertyTypeType.PTT_RICHTEXTFORMAT:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     // A null string falls through to the checks below, which do not match text
                     // types, so the result is null, not an empty string.
                     if (defaultValue.ValueAsString != null)
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     break;
             }
 
-            if (propertyType == PropertyTypeType.PTT_ELEMENTPROPERTY && defaultValue.ValueAsReference != null)
+            if (propertyType == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && defaultValue.ValueAsReference != null)
             {
                 return defaultValue.ValueAsReference;
             }
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return defaultValue.ValueAsEnumValue.Name;
             }
 
-            if (propertyType == PropertyTypeType.PTT_NUMBERPROPERTY)
+            if (propertyType == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 if (defaultValue.ValueAsLong.HasValue)
                 {
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 }
             }
 
-            if (propertyType == PropertyTypeType.PTT_CALCULATEDPROPERTY)
+            if (propertyType == PropertyTypeType.PTT_FORMULAPROPERTY)
             {
                 if (defaultValue.ValueAsDouble.HasValue)
                 {
@@ -230,11 +230,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // copy reported as possible would silently do nothing.
             switch (targetPropertyType.Type)
             {
-                case PropertyTypeType.PTT_CURRENTPROPERTY:
-                case PropertyTypeType.PTT_RICHTEXTFORMAT:
-                case PropertyTypeType.PTT_LINKPROPERTYCOMMENT:
-                case PropertyTypeType.PTT_NUMBERPROPERTY:
-                case PropertyTypeType.PTT_CALCULATEDPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_FORMULAPROPERTY:
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
                 case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                     // Änderungen eventuell auch in CopySimpleDefaultPropertyValue eintragen.
@@ -270,9 +270,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Types without a case leave the target unchanged and raise no error.
             switch (targetDefaultValue.PropertyType.Type)
             {
-                case PropertyTypeType.PTT_CURRENTPROPERTY:
-                case PropertyTypeType.PTT_RICHTEXTFORMAT:
-                case PropertyTypeType.PTT_LINKPROPERTYCOMMENT:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     // The source value is copied as is, so a null source value becomes null on the
                     // target.
                     targetDefaultValue.ValueAsString = sourceDefaultValue.ValueAsString;
@@ -280,10 +280,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     targetDefaultValue.ValueAsBool = sourceDefaultValue.ValueAsBool;
                     break;
-                case PropertyTypeType.PTT_NUMBERPROPERTY:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     targetDefaultValue.ValueAsLong = sourceDefaultValue.ValueAsLong;
                     break;
-                case PropertyTypeType.PTT_CALCULATEDPROPERTY:
+                case PropertyTypeType.PTT_FORMULAPROPERTY:
                     targetDefaultValue.ValueAsDouble = sourceDefaultValue.ValueAsDouble;
                     break;
                 case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
@@ -309,9 +309,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return string.Empty;
             }
 
-            if (propertyType.Type == PropertyTypeType.PTT_CURRENTPROPERTY ||
-                propertyType.Type == PropertyTypeType.PTT_LINKPROPERTYCOMMENT ||
-                propertyType.Type == PropertyTypeType.PTT_RICHTEXTFORMAT)
+            if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY ||
+                propertyType.Type == PropertyTypeType.PTT_XHTMLPROPERTY)
             {
                 if (property.ValueAsString != null)
                 {
@@ -319,7 +319,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 }
             }
 
-            if (propertyType.Type == PropertyTypeType.PTT_ELEMENTPROPERTY && property.ValueAsReference != null)
+            if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && property.ValueAsReference != null)
             {
                 // Uses the referenced object's own ToString, so the text depends on that type's
                 // override.
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return property.ValueAsEnumValue.Name;
             }
 
-            if (propertyType.Type == PropertyTypeType.PTT_NUMBERPROPERTY)
+            if (propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 if (property.ValueAsLong.HasValue)
                 {
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 }
             }
 
-            if (propertyType.Type == PropertyTypeType.PTT_CALCULATEDPROPERTY)
+            if (propertyType.Type == PropertyTypeType.PTT_FORMULAPROPERTY)
             {
                 if (property.ValueAsDouble.HasValue)
                 {

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         private static readonly ILog _logger = LogManager.GetLogger(typeof(IPropertyTypeValidationExtension));
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.Valdiation | EntityExtensionType.Delete;
+            return EntityExtensionType.Validation | EntityExtensionType.DeleteEntity;
         }
 
         public override string OnValidate(ISession session, IPropertyType propertyType)
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return result;
             }
 
-            if (propertyType.Type != PropertyTypeType.Reference)
+            if (propertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 return result;
             }

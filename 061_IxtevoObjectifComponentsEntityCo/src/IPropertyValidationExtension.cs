@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.Valdiation;
+            return EntityExtensionType.Validation;
         }
         public override string OnValidate(ISession session, IProperty property)
         {
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return result;
             }
 
-            if (property.PropertyType.Type != PropertyTypeType.Reference)
+            if (property.PropertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 return result;
             }

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Null is returned when the name is missing along the chain or the type is not an
             // enumeration.
             IPropertyType propty = stereoType.GetPropertyTypeByName(propertyTypeName);
-            if (propty == null || propty.Type != PropertyTypeType.Enumeration)
+            if (propty == null || propty.Type != PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 return null;
             }
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IEnumPropertyType result = new IEnumPropertyType();
 
             result.Name = propertyTypeName;
-            result.Type = PropertyTypeType.Enumeration;
+            result.Type = PropertyTypeType.PTT_ENUMPROPERTY;
 
             // Added to the stereotype before saving so the new definition is linked to its parent
             // when it is persisted.
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             }
             // Enumeration definitions need the subclass so they can later be returned as
             // IEnumPropertyType.
-            result = (propertyTypeType == PropertyTypeType.Enumeration) ? (IPropertyType)new IEnumPropertyType() : (IPropertyType)new IPropertyType();
+            result = (propertyTypeType == PropertyTypeType.PTT_ENUMPROPERTY) ? (IPropertyType)new IEnumPropertyType() : (IPropertyType)new IPropertyType();
 
             result.Name = propertyTypeName;
             result.Type = propertyTypeType;

@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IPropertyType propType = stereoType.GetPropertyTypeByName(propertyTypeName, contextProjectOrOrganization);
             // Only the Type field decides whether the property type is an enum. The runtime class
             // is reconciled below.
-            if (propType == null || propType.Type != PropertyTypeType.Enum)
+            if (propType == null || propType.Type != PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 return null;
             }
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IEnumPropertyType newEnumProp = new IEnumPropertyType
             {
                 Name = propertyTypeName,
-                Type = PropertyTypeType.Enum
+                Type = PropertyTypeType.PTT_ENUMPROPERTY
             };
 
             // The property type is attached to the stereotype before saving, so the association is
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IPropertyType newPropType = new IPropertyType()
             {
                 Name = propertyTypeName,
-                Type = PropertyTypeType.InverseArtifactPropertyValue
+                Type = PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY
             };
 
             stereoType.AddItemToPropertyTypes(newPropType);
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IPropertyType newPropertyType;
             // Enum property types need the IEnumPropertyType subclass so they can hold values.
             // Every other kind uses the base class.
-            if (propertyTypeType == PropertyTypeType.Enum)
+            if (propertyTypeType == PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 newPropertyType = new IEnumPropertyType();
             }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     /// </summary>
     public override EntityExtensionType GetExtensionType()
     {
-      return EntityExtensionType.EntityPersistedExtension | EntityExtensionType.EntityUpdatedExtension;
+      return EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity | EntityExtensionType.UpdateEntityProperty;
     }
 
     public override void OnDelete(ISession session, User entity)

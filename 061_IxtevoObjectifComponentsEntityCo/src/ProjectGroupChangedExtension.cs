@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     /// </summary>
     public override EntityExtensionType GetExtensionType()
     {
-      return EntityExtensionType.EntityPersistedExtension;
+      return EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity;
     }
 
     public override void OnDelete(ISession session, ProjectGroup entity)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
   {
     public override EntityExtensionType GetExtensionType()
     {
-      return EntityExtensionType.EntityPersistedExtension;
+      return EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity;
     }
 
     public override void OnDelete(ISession session, ProjectGroupMember entity)

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
    {
       public override EntityExtensionType GetExtensionType()
       {
-         return EntityExtensionType.PreDelete;
+         return EntityExtensionType.DeleteEntity;
       }
 
       /// <summary>

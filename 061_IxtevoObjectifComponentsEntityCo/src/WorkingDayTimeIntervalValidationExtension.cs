@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
    {
       public override EntityExtensionType GetExtensionType()
       {
-         return EntityExtensionType.PreValidate;
+         return EntityExtensionType.Validation;
       }
 
       public override string OnValidate(ISession session, WorkingDayTimeInterval entity)

@@ -41,6 +41,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 
         PTT_EMAILPROPERTY,
 
-        PTT_FORMULAPROPERTY
+        PTT_FORMULAPROPERTY,
+
+        /// <summary>
+        /// A number that the application counts up itself (a permanent id).
+        /// </summary>
+        PTT_AUTOINCREMENTPROPERTY,
+
+        /// <summary>
+        /// A duration, kept in the long value.
+        /// </summary>
+        PTT_TIMESPANPROPERTY
     }
 }

@@ -605,17 +605,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
             {
                 return string.Empty;
             }
-            else if (property.PropertyType.Type == PropertyTypeType.String ||
-                    property.PropertyType.Type == PropertyTypeType.IntList ||
-                    property.PropertyType.Type == PropertyTypeType.UserList ||
-                    property.PropertyType.Type == PropertyTypeType.DBVersionList) 
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                    property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                    property.PropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY ||
+                    property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY) 
             {
                 if (property.ValueAsString != null)
                 {
                     return property.ValueAsString; 
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.Reference)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 if (property.ValueAsReference != null)
                 {
@@ -623,42 +623,42 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                     return property.ValueAsReference.ToString();
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.EnumValue)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 if (property.ValueAsEnumValue != null)
                 {
                     return property.ValueAsEnumValue.Name;
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.Integer)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 if (property.ValueAsLong != null)
                 {
                     return property.ValueAsLong.ToString();
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.Double)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY)
             {
                 if (property.ValueAsDouble != null)
                 {
                     return property.ValueAsDouble.ToString();
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.Bool)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY)
             {
                 if (property.ValueAsBool != null)
                 {
                     return property.ValueAsBool.ToString();
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.UserApprovalState)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 if (property.ValueAsLong != null)
                 {
                     return property.ValueAsLong.ToString();
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.DateTime || property.PropertyType.Type == PropertyTypeType.Date)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY || property.PropertyType.Type == PropertyTypeType.PTT_DATEPROPERTY)
             {
                 if (property.ValueAsDateTime != null)
                 {

@@ -62,16 +62,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
             // listed, or whose slot is empty, falls through to null.
             switch (propertyTypeType)
             {
-                case PropertyTypeType.String:
-                case PropertyTypeType.Memo:
-                case PropertyTypeType.Url:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_LINKPROPERTY:
                     if (defaultValueRevision.ValueAsString != null)
                     {
                         return defaultValueRevision.ValueAsString;
                     }
                     break;
 
-                case PropertyTypeType.Reference:                    
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:                    
                     if (defaultValueRevision.ValueAsReference != null)
                     {
                         return defaultValueRevision.ValueAsReference;
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                     break;
 
-                case PropertyTypeType.Enum:                   
+                case PropertyTypeType.PTT_ENUMPROPERTY:                   
                     if (defaultValueRevision.ValueAsEnumValue != null)
                     {
                         // An enum default is reported by its value's Name, not by the enum value
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                     break;
 
 
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     if (defaultValueRevision.ValueAsLong.HasValue)
                     {
                         return defaultValueRevision.ValueAsLong;
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                     break;
 
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (defaultValueRevision.ValueAsDouble.HasValue)
                     {
                         return defaultValueRevision.ValueAsDouble;
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                     break;
 
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     if (defaultValueRevision.ValueAsBool.HasValue)
                     {
                         return defaultValueRevision.ValueAsBool;
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
 
                     break;
                 // TimeSpan defaults are read from the long slot, in the same way as Integer.
-                case PropertyTypeType.TimeSpan:
+                case PropertyTypeType.PTT_TIMESPANPROPERTY:
                     if (defaultValueRevision.ValueAsLong.HasValue)
                     {
                         return defaultValueRevision.ValueAsLong;
