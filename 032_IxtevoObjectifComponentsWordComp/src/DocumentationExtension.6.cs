@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
             if (firstRowWithoutAccessRights != null)
             {
-                throw new RiaFramework.RiaServiceInterface.InsufficientAccessRightsException(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess, firstRowWithoutAccessRights.EntityId.ElementAccessKind);
+                throw new RiaFramework.RiaServiceInterface.InsufficientAccessRightsException(RiaFramework.RiaAccessScopes.AccessKind.Read, firstRowWithoutAccessRights.EntityId.ElementAccessKind);
             }
 
             textDocument.RemoveBookmarkContent(bookmarkName);
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
             if (firstRowWithoutAccessRights != null)
             {
-                throw new RiaFramework.RiaServiceInterface.InsufficientAccessRightsException(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess, firstRowWithoutAccessRights.EntityId.ElementAccessKind);
+                throw new RiaFramework.RiaServiceInterface.InsufficientAccessRightsException(RiaFramework.RiaAccessScopes.AccessKind.Read, firstRowWithoutAccessRights.EntityId.ElementAccessKind);
             }
             textDocument.RemoveBookmarkContent(bookmarkName);
             var builder = new DocumentBuilder(textDocument.UnderlyingDocument);

@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             // of the import right on the file.
             if (!targetOwnerId.HasWriteAccessKind())
             {
-                throw new InsufficientAccessRightsException(AccessKind.Modify, targetOwnerId.ElementAccessKind);
+                throw new InsufficientAccessRightsException(AccessKind.Write, targetOwnerId.ElementAccessKind);
             }
 
             var mappingDialog = artefactsFromExcelDialogData.MappingDialog;

@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
     public override void ValidateSemanticElementWriteAccess() {
       if (PackageId != null && !PackageId.HasWriteAccessKind()) {
         throw new InsufficientAccessRightsException(
-          AccessKind.WriteAccess, PackageId.ElementAccessKind);
+          AccessKind.Write, PackageId.ElementAccessKind);
       }
     }
 

@@ -453,7 +453,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration
                 {
                     case AccessKind.None:
                         break;
-                    case AccessKind.Public:
+                    case AccessKind.NotDefined:
                         if (!commandToCheck.IsAdministrativeCommand || !isUserAdministrator)
                         {
                             return false;
@@ -471,7 +471,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration
                         // A flags check: for example, a required kind sharing no bit with the
                         // element's kind denies the command.
                         if (requiredAccessKind != AccessKind.None
-                            && requiredAccessKind != AccessKind.Public
+                            && requiredAccessKind != AccessKind.NotDefined
                             && (commandContextEntityId.ElementAccessKind & requiredAccessKind) == 0)
                         {
                             return false;

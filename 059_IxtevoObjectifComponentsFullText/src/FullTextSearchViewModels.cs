@@ -585,7 +585,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewM
 	/// </summary>
 	[CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ProjectViewModel")]
 	[CommandPosition(100)]
-	[CommandRequiredAccessRight(AccessKind.CreateElement)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	public class ProjectSearchExtensionsSearchCommand : ExecuteCmd<ViewModel>
 	{
         private System.ComponentModel.BackgroundWorker _backgroundWorker;

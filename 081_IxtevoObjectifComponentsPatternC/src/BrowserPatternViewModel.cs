@@ -604,13 +604,13 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
             {
                 // Refinement is matched against the context stereotype hierarchy, while extension
                 // below is matched against the pattern context hierarchy.
-                CanBeRefinementPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Refine)
+                CanBeRefinementPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Create)
                     && HasValidStereoType(model.ContextElementStereoTypeHierarchy, ContextStereoTypeHierarchy);
             }
 
             if (PatternKind == PatternKind.Extension || PatternKind == PatternKind.Combined)
             {
-                CanBeExtensionPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Extension)
+                CanBeExtensionPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Create)
                     && HasValidStereoType(model.ContextElementStereoTypeHierarchy, PatternContextStereoTypeHierarchy);
             }
         }

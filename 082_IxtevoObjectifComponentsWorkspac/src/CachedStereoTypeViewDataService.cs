@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 }
                 else
                 {
-                    resultViewData.StereoTypeAccessKind = AccessKind.Denied;
+                    resultViewData.StereoTypeAccessKind = AccessKind.None;
                 }
 
                 stereotypeSettings = sourceEntity.GetStereoTypeSettings(contextProjectOrOrganization);

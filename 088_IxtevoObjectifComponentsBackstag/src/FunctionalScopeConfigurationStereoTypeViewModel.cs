@@ -312,10 +312,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // becomes Search, and Search stays Search. Applying the rule twice gives the same
             // result as applying it once, which the recursive propagation depends on.
             var revisedValue = value;
-            if (revisedValue == AccessKind.None) revisedValue = AccessKind.Search;
-            if (value != AccessKind.None && revisedValue != AccessKind.Search)
+            if (revisedValue == AccessKind.None) revisedValue = AccessKind.List;
+            if (value != AccessKind.None && revisedValue != AccessKind.List)
             {
-                revisedValue = revisedValue & ~AccessKind.Search;
+                revisedValue = revisedValue & ~AccessKind.List;
             }
 
             return revisedValue;
@@ -397,18 +397,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // Read and ReadValue. Because ReadValue is removed first, a set such as
             // ReadValue|WritesToCs without Read loses both flags, not just ReadValue.
             var revisedAccessKind = accessKind;
-            if (revisedAccessKind.HasFlag(AccessKind.ReadValue) && !revisedAccessKind.HasFlag(AccessKind.Read))
+            if (revisedAccessKind.HasFlag(AccessKind.Read) && !revisedAccessKind.HasFlag(AccessKind.Read))
             {
-                revisedAccessKind = revisedAccessKind & ~AccessKind.ReadValue;
+                revisedAccessKind = revisedAccessKind & ~AccessKind.Read;
             }
             
-            if (revisedAccessKind.HasFlag(AccessKind.BreaksCsMove) || revisedAccessKind.HasFlag(AccessKind.StartsCsMove)
-                || revisedAccessKind.HasFlag(AccessKind.FreeCsMove) || revisedAccessKind.HasFlag(AccessKind.WritesToCs))
+            if (revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState)
+                || revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState))
             {
-                if (!revisedAccessKind.HasFlag(AccessKind.Read) || !revisedAccessKind.HasFlag(AccessKind.ReadValue))
+                if (!revisedAccessKind.HasFlag(AccessKind.Read) || !revisedAccessKind.HasFlag(AccessKind.Read))
                 {
-                    revisedAccessKind = revisedAccessKind & ~AccessKind.BreaksCsMove & ~AccessKind.StartsCsMove
-                        & ~AccessKind.FreeCsMove & ~AccessKind.WritesToCs;
+                    revisedAccessKind = revisedAccessKind & ~AccessKind.ChangeState & ~AccessKind.ChangeState
+                        & ~AccessKind.ChangeState & ~AccessKind.ChangeState;
                 }
             }
 
@@ -425,18 +425,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // dependent flags being dropped. For example, WritesToCs becomes
             // WritesToCs|Read|ReadValue. Search is cleared because other flags are now present.
             var revisedAccessKind = accessKind;
-            if (revisedAccessKind.HasFlag(AccessKind.ReadValue))
+            if (revisedAccessKind.HasFlag(AccessKind.Read))
             {
-                revisedAccessKind = revisedAccessKind & ~AccessKind.Search;
+                revisedAccessKind = revisedAccessKind & ~AccessKind.List;
                 revisedAccessKind = revisedAccessKind | AccessKind.Read;
             }
             
-            if (revisedAccessKind.HasFlag(AccessKind.BreaksCsMove) || revisedAccessKind.HasFlag(AccessKind.StartsCsMove)
-                || revisedAccessKind.HasFlag(AccessKind.FreeCsMove) || revisedAccessKind.HasFlag(AccessKind.WritesToCs))
+            if (revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState)
+                || revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState))
             {
-                revisedAccessKind = revisedAccessKind & ~AccessKind.Search;
+                revisedAccessKind = revisedAccessKind & ~AccessKind.List;
                 revisedAccessKind = revisedAccessKind | AccessKind.Read;
-                revisedAccessKind = revisedAccessKind | AccessKind.ReadValue;
+                revisedAccessKind = revisedAccessKind | AccessKind.Read;
             }
 
             return revisedAccessKind;
@@ -822,7 +822,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             set
             {
                 // Clearing "all" does not restore the previous flags; it drops to Search alone.
-                var newAccessKind = value ? AccessKind.All : AccessKind.Search;
+                var newAccessKind = value ? AccessKind.All : AccessKind.List;
                 SetFunctionScopeAccessKind(newAccessKind, FunctionScopeAccessKind, true);
                 var parentStereoViewModel = GetParentViewModel<FunctionalScopeConfigurationStereoTypeViewModel>();
                 // The node is marked as overridden only when the result differs from the parent's
@@ -976,9 +976,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // Search is required. For example, Search with a requirement of ReadValue becomes
             // ReadValue|Read.
             var updatedAccessKind = _functionScopeAccessKind;
-            if (leastRequiredAccessKind != AccessKind.None && leastRequiredAccessKind != AccessKind.Search)
+            if (leastRequiredAccessKind != AccessKind.None && leastRequiredAccessKind != AccessKind.List)
             {
-                updatedAccessKind = updatedAccessKind & ~AccessKind.Search;
+                updatedAccessKind = updatedAccessKind & ~AccessKind.List;
             }
 
             _functionScopeAccessKind = EnsureAccessKindIsValidByAdding(updatedAccessKind | leastRequiredAccessKind);

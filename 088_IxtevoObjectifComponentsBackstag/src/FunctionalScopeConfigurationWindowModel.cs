@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       private readonly Dictionary<AccessKind, AccessKind> _accessKindDependencies = new Dictionary<AccessKind, AccessKind>()
       {
          { AccessKind.Create, AccessKind.Write },
-         { AccessKind.Modify, AccessKind.Write | AccessKind.Create },
+         { AccessKind.Write, AccessKind.Write | AccessKind.Create },
          { AccessKind.Delete, AccessKind.Write | AccessKind.Create },
          { AccessKind.GrantReadAccess, AccessKind.Write | AccessKind.Create },
          { AccessKind.GrantWriteAccess, AccessKind.Write | AccessKind.Create }
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
          {
             // Intersection over all element types, so a right shows as granted only when every
             // type has it. The FULL_ACCESS seed means an empty list reports full access.
-            return StereotypeConfigurations.Aggregate(AccessKind.FULL_ACCESS, (acc, cur) => acc & cur.AccumulatedAccessKind);
+            return StereotypeConfigurations.Aggregate(AccessKind.All, (acc, cur) => acc & cur.AccumulatedAccessKind);
          }
 
          set

@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 && !IsParentOf(originalOwnerStereoType, stereoTypeView))
             {
                 overriddenOwnerStereoType = originalOwnerStereoType;
-                accessKind = AccessKind.Private;
+                accessKind = AccessKind.None;
             }
 
             // An existing view with the same full name is reused and re-initialized rather than

@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 }
             }
 
-            return conflictKind == ConflictKind.Delete ? AccessKind.CheckedDelete : AccessKind.CheckedCreate;
+            return conflictKind == ConflictKind.Delete ? AccessKind.Delete : AccessKind.Create;
         }
 
         private static void UpdateContextIsDisabledWithInsufficientRightsFlag(ConflictEntityViewData contextConflictEntity, bool requiresAccessCheck)

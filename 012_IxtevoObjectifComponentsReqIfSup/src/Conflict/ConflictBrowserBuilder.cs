@@ -603,8 +603,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         session, 
                         conlictInfo.ConflictKind,
                         conflictData.ExistingOrCalculatedAccessKind, 
-                        AccessKind.Full, 
-                        AccessKind.Drop);
+                        AccessKind.All, 
+                        AccessKind.Delete);
                     break;
                 // Relationships and references only need Change for every conflict kind.
                 case ReqIfEntityKind.Relationship:
@@ -612,15 +612,15 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                     conflictData.IsDisabledWithInsufficientRights = !HasSufficientRightsToImport(session,
                         conlictInfo.ConflictKind,
                         conflictData.ExistingOrCalculatedAccessKind, 
-                        AccessKind.Change, 
-                        AccessKind.Change);
+                        AccessKind.Write, 
+                        AccessKind.Write);
                     break;
                 case ReqIfEntityKind.Property:
                     conflictData.IsDisabledWithInsufficientRights = !HasSufficientRightsToImport(session,
                         conlictInfo.ConflictKind,
                         conflictData.ExistingOrCalculatedAccessKind, 
-                        AccessKind.Change, 
-                        AccessKind.Change);
+                        AccessKind.Write, 
+                        AccessKind.Write);
                     break;
             }
         }
@@ -634,7 +634,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                     // because that is what a conflict gets when no access kind could be
                     // determined. For example, Change|Drop passes an attribute conflict, while
                     // Read alone does not.
-                    return contextAccessKind == AccessKind.None || (contextAccessKind & AccessKind.Change) > 0;
+                    return contextAccessKind == AccessKind.None || (contextAccessKind & AccessKind.Write) > 0;
                 case ConflictKind.DeletedInSource:
                     // Deleted in the source means applying it removes the target element, so the
                     // delete right is checked.

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Commands
 {
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.ADD)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class VariationDialogSaveAndNewCommand : ViewModelCommand<VariationDialogModel>,
         IAsyncViewModelCommand
     {

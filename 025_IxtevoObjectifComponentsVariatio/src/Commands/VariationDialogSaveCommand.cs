@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Comm
     /// Both insert and update rights are required, since one command does both.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class VariationDialogSaveCommand : ViewModelCommand<VariationDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(VariationDialogModel contextViewModel, object contextView)

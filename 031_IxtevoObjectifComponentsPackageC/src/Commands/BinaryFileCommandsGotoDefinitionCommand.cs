@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     [CommandPosition(300)]
     [GenericeCommandForEntityType(typeof(BinaryFile))]
     [GenericeCommandForEntityType(typeof(BinaryFileRevision))]
-    [CommandRequiredAccessRightAttribute(AccessKind.Execute)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class BinaryFileCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
    /// language.
    /// </summary>
    [CommandPositionAttribute(500)]
-   [CommandRequiredAccessRightAttribute(AccessKind.ExecuteOrFormalReview)]
+   [CommandRequiredAccessRightAttribute(AccessKind.Read)]
    public class FileGenerationAskOverwriteDialogCompareCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.FileGenerationAskOverwriteDialogModel> {
       public override void Execute(FileGenerationAskOverwriteDialogModel contextViewModel, object contextView) {
          SourceFileService.Compare(contextViewModel, contextViewModel.AssignedLanguage);

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// window.
     /// </summary>
     [GenericeCommandForEntityType(typeof(IPackage))]
-    [CommandRequiredAccessRight(AccessKind.ExecuteCommands)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(700)]
     public class PackageCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <summary>
     /// Command <see cref="PackageCommandsEditPackageCommand"/>, which edits an existing <see cref="IPackage"/> or <see cref="IPackageRevision"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.WriteAttributes)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPackageRevision")]

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// show command's condition.
     /// </summary>
     [CommandPosition(2100)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageContainmentLinkViewHideCaptionsCommand : ViewModelCommand<PackageContainmentLinkViewModel> {
         public override bool CanExecute(PackageContainmentLinkViewModel contextViewModel) {
             if (contextViewModel == null) {

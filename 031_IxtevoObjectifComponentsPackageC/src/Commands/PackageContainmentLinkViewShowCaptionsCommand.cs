@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// command's condition.
     /// </summary>
     [CommandPosition(2200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageContainmentLinkViewShowCaptionsCommand : ViewModelCommand<PackageContainmentLinkViewModel> {
         public override bool CanExecute(PackageContainmentLinkViewModel contextViewModel) {
             if (contextViewModel == null) {

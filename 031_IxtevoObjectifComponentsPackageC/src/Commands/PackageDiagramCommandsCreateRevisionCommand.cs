@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// Same revision flow as the package command, but for a single package diagram.
     /// </summary>
     [GenericeCommandForEntityType(typeof(Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram))]
-    [CommandRequiredAccessRight(AccessKind.ExecuteCommands)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(400)]
     public class PackageDiagramCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {

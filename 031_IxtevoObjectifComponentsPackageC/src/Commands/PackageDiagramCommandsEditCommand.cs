@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <summary>
     /// Command <see cref="PackageDiagramCommandsEditCommand"/>, which edits an existing <see cref="IPackageDiagram"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.WriteAttributes)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [DefaultCommand]
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")]

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     [CommandPosition(600)]
     [GenericeCommandForEntityType(typeof(PackageDiagram))]
     [GenericeCommandForEntityType(typeof(PackageDiagramRevision))]
-    [CommandRequiredAccessRightAttribute(AccessKind.Execute)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class PackageDiagramCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <summary>
     /// Command <see cref="PackageDiagramCommandsOpenCommand"/> to open an existing <see cref="IPackageDiagram"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ExecuteCommands)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [DefaultCommand(Priority=100)]
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")]

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// Command <see cref="PackageDialogSaveAndNewCommand"/> to save the changes of a modified <see cref="PackageDialogModel"/>, close the view, 
     /// creates a new temporary node in diagrams - if the owner is a diagram - and initializes a new <see cref="PackageDialogModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.CreateInstance)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(1400)]
     public class PackageDialogSaveAndNewCommand : ViewModelCommand<PackageDialogModel>, IAsyncViewModelCommand
     {

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <summary>
     /// Command <see cref="PackageDialogSaveCommand"/> to save the changes of a <see cref="PackageDialogModel"/> and close the view.
     /// </summary>
-    [CommandRequiredAccessRight((AccessKind.CreateInstance | AccessKind.WriteAttributes) & ~AccessKind.ExecuteCommands)]
+    [CommandRequiredAccessRight((AccessKind.Create | AccessKind.Write) & ~AccessKind.Read)]
     [CommandPosition(1500)]
     public class PackageDialogSaveCommand : ViewModelCommand<PackageDialogModel>, IAsyncViewModelCommand
     {

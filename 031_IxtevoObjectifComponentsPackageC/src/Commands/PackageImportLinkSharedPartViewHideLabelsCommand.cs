@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// multi-edge.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageImportLinkSharedPartViewHideLabelsCommand : ViewModelCommand<PackageImportLinkSharedPartViewModel> {
         public override bool CanExecute(PackageImportLinkSharedPartViewModel contextViewModel) {
             if (contextViewModel == null) {

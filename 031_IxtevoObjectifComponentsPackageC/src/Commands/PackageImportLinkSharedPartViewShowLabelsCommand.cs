@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// they are hidden.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageImportLinkSharedPartViewShowLabelsCommand : ViewModelCommand<PackageImportLinkSharedPartViewModel> {
         public override bool CanExecute(PackageImportLinkSharedPartViewModel contextViewModel) {
             if (contextViewModel == null) {

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <Summary>
     ///   Command <see cref="PackageImportLinkUniquePartViewEditCommand"/>, which opens <see cref="PackageImportDialog"/> to edit existing <see cref="ImportElement"/>.
     /// </Summary>
-    [CommandRequiredAccessRight(AccessKind.WriteAttributes)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(900)]
     public class PackageImportLinkUniquePartViewEditCommand : UpdateViewWithDialogCmd<PackageImportLinkUniquePartViewModel, PackageImportDialogModel>
     {

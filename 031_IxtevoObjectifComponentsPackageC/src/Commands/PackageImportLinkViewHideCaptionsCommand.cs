@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// condition to the show command.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageImportLinkViewHideCaptionsCommand : ViewModelCommand<PackageImportLinkViewModel> {
         public override bool CanExecute(PackageImportLinkViewModel contextViewModel) {
             if (contextViewModel == null) {

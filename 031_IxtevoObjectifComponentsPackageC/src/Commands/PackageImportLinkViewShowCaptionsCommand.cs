@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// hide command never apply together.
     /// </summary>
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageImportLinkViewShowCaptionsCommand : ViewModelCommand<PackageImportLinkViewModel> {
         public override bool CanExecute(PackageImportLinkViewModel contextViewModel) {
             if (contextViewModel == null) {

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <Summary>
     ///   Command <see cref="PackageMergeLinkUniquePartViewEditCommand"/>, which opens <see cref="PackageMergeDialog"/> to edit existing <see cref="MergeElement"/>.
     /// </Summary>
-    [CommandRequiredAccessRight(AccessKind.WriteAttributes)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(900)]
     public class PackageMergeLinkUniquePartViewEditCommand : UpdateViewWithDialogCmd<PackageMergeLinkUniquePartViewModel, PackageMergeDialogModel>
     {

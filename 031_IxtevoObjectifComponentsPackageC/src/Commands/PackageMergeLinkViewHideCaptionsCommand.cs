@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// command.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageMergeLinkViewHideCaptionsCommand : ViewModelCommand<PackageMergeLinkViewModel> {
         public override bool CanExecute(PackageMergeLinkViewModel contextViewModel) {
             if (contextViewModel == null) {

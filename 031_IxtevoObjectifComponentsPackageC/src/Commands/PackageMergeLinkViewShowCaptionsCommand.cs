@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// never both available.
     /// </summary>
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PackageMergeLinkViewShowCaptionsCommand : ViewModelCommand<PackageMergeLinkViewModel> {
         public override bool CanExecute(PackageMergeLinkViewModel contextViewModel) {
             if (contextViewModel == null) {

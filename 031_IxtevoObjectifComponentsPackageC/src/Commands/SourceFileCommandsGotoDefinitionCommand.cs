@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     [CommandPosition(500)]
     [GenericeCommandForEntityType(typeof(SourceFile))]
     [GenericeCommandForEntityType(typeof(SourceFileRevision))]
-    [CommandRequiredAccessRightAttribute(AccessKind.Execute)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class SourceFileCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	/// always a new record.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(700)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.WriteNew)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class SourceFileDialogSaveAndNewCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<SourceFileDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

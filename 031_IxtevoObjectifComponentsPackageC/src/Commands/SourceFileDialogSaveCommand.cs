@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	/// and inserts new ones.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(600)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.WriteWrite | Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.WriteNew)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write | Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class SourceFileDialogSaveCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<SourceFileDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		public override void Execute(SourceFileDialogModel contextViewModel, object contextView)

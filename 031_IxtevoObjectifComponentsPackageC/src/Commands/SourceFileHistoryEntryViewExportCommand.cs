@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(400)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ReadOnly)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class SourceFileHistoryEntryViewExportCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<SourceFileHistoryEntryViewModel>
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	/// revision.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(300)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.WriteWrite)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
 	public class SourceFileHistoryEntryViewRestoreCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<SourceFileHistoryEntryViewModel>
 	{
 		public override void Execute(SourceFileHistoryEntryViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	/// Only ReadOnly access is required, because it only displays a stored revision.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(200)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ReadOnly)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class SourceFileHistoryEntryViewShowCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<SourceFileHistoryEntryViewModel>
 	{
 		public override void Execute(SourceFileHistoryEntryViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// read-only when write access is missing, so holding this right does not by itself make the
     /// code editable.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ConfigurationUpdate)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1500)]
     public class SourceFileViewCodeCommand : UpdateViewWithDialogCmd<SourceFileViewModel, SourceFileCodeDialogModel>
     {

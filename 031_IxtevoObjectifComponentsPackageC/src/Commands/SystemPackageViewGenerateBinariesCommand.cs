@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <summary>
     /// Building binaries needs only the details-view right, the same as source generation.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ConfigurationDetailsView)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(4600)]
     public class SystemPackageViewGenerateBinariesCommand : ExecuteCmd<SystemPackageViewModel>
     {

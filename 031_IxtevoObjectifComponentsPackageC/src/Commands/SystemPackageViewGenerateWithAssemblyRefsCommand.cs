@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// <summary>
     /// Generating sources only needs the details-view right, not an update right.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ConfigurationDetailsView)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(2800)]
     public class SystemPackageViewGenerateWithAssemblyRefsCommand : ExecuteCmd<SystemPackageViewModel>
     {

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	/// Menu entry for system packages; Execute does nothing.
 	/// </summary>
 	[CommandPosition(2400)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class SystemPackageViewOpenSolutionCommand : ViewModelCommand<SystemPackageViewModel>
 	{
 		public override void Execute(SystemPackageViewModel contextViewModel, object contextView)

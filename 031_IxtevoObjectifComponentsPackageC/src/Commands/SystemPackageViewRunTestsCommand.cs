@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	/// on the package.
 	/// </summary>
 	[CommandPosition( 3300 )]
-	[CommandRequiredAccessRight( AccessKind.Update )]
+	[CommandRequiredAccessRight( AccessKind.Write )]
 	public class SystemPackageViewRunTestsCommand: ExecuteCmd<SystemPackageViewModel>
 	{
 		protected override string ModelServiceId

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     [CommandPosition(300)]
     [GenericeCommandForEntityType(typeof(IUninterpretedTextField))]
     [GenericeCommandForEntityType(typeof(IUninterpretedTextFieldRevision))]
-    [CommandRequiredAccessRightAttribute(AccessKind.Execute)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class UninterpretedTextFieldCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     /// Command to modify a uninterpreted text field.
     /// </summary>
     [CommandPosition(CommandPositionValues.Primary_00400)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UninterpretedTextFieldViewEditCommand : UpdateViewWithDialogCmd<UninterpretedTextFieldViewModel, UninterpretedTextFieldDialogModel>
     {
         /// <inheritdoc />

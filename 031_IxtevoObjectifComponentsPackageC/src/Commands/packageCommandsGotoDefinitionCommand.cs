@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 	[IsSessionContextIndependent]
     [GenericeCommandForEntityType(typeof(IPackage))]
     [GenericeCommandForEntityType(typeof(IPackageRevision))]
-	[CommandRequiredAccessRight(AccessKind.Navigate)]
+	[CommandRequiredAccessRight(AccessKind.List)]
 	[PopupCommand(1)]
 	[CommandPosition(900)]
     public class PackageCommandsGotoDefinitionCommand : GenericExecuteCmd

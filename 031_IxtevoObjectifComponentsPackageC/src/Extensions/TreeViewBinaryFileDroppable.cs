@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensio
       // the base rule.
       if (DragDropElementExtensions.IsElementGroupTreeViewModel(targetViewModel))
       {
-        return AccessKind.Update;
+        return AccessKind.Write;
       }
 
       return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);

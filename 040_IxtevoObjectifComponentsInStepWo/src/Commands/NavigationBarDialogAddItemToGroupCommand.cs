@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(position: 300)]
     public class NavigationBarDialogAddItemToGroupCommand : ViewModelCommand<NavigationBarDialogModel>
     {

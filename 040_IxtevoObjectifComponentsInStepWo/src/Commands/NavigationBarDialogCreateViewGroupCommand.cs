@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// Creates a public or private view group from a separate dialog and appends it to the matching
     /// list.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(position: 500)]
     public class NavigationBarDialogCreateViewGroupCommand : ViewModelCommand<NavigationBarDialogModel>
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.NavigationBarDialogViewGroupViewModel")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.CreateAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class NavigationBarDialogViewGroupViewCommandsAddCommandToViewGroupCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

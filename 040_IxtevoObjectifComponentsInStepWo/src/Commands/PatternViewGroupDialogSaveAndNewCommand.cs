@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// current dialog model and starts it in "new" state. Editor details
     /// remain as they are.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.New)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(300)]
     public class PatternViewGroupDialogSaveAndNewCommand : ViewModelCommand<PatternViewGroupDialogModel>, IAsyncViewModelCommand
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// Has no CommandContext, so it binds through the PatternViewGroupViewModel type argument.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.CreateAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class PatternViewGroupViewAddViewGroupCommandItemCommand : ViewModelCommand<PatternViewGroupViewModel>
     {
         /// <inheritdoc />

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// Adds references to an existing view group, so the command needs update rights on it rather
     /// than create rights.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1300)]
     public class PatternViewGroupViewAddViewGroupReferenceItemCommand : ViewModelCommand<PatternViewGroupViewModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupCommandItemViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.WriteAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ViewGroupCommandItemViewCommandsExtensionEditCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

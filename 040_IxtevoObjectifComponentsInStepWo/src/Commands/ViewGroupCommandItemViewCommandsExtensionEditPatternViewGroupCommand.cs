@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupCommandItemViewModel")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.WriteAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ViewGroupCommandItemViewCommandsExtensionEditPatternViewGroupCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

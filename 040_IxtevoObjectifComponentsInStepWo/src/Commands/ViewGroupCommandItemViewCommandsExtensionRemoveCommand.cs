@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupCommandItemViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.DeleteAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Delete)]
     public class ViewGroupCommandItemViewCommandsExtensionRemoveCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupCommandItemViewModel")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.DeleteAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Delete)]
     public class ViewGroupCommandItemViewCommandsExtensionRemovePatternViewGroupCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupSeparatorItemViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ViewGroupSeparatorItemViewCommandsExtensionRemoveCommand : ViewModelCommand<ViewModel>
     {
 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupSeparatorItemViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ViewGroupSeparatorItemViewCommandsExtensionRemovePatternViewGroupSeparatorCommand : ViewModelCommand<ViewModel>
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

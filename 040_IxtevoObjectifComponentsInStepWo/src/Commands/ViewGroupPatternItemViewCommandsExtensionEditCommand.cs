@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupPatternItemViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ViewGroupPatternItemViewCommandsExtensionEditCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

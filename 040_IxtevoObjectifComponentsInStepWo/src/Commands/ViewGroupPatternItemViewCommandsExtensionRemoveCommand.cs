@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ViewGroupPatternItemViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccessKind)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ViewGroupPatternItemViewCommandsExtensionRemoveCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />

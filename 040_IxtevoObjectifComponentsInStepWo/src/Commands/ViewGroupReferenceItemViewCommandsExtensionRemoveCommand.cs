@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
   /// <summary>Remove a viewGroup</summary>
   [CommandContext(typeof (ViewGroupReferenceItemViewModel))]
-  [CommandRequiredAccessRight(AccessKind.Unlink)]
+  [CommandRequiredAccessRight(AccessKind.Delete)]
   [CommandPosition(100)]
   public class ViewGroupReferenceItemViewCommandsExtensionRemoveCommand : ViewModelCommand<ViewModel>
   {

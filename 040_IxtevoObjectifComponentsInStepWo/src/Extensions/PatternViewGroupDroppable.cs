@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
             //-:cnd:noCoverage
-            return AccessKind.Finalization;
+            return AccessKind.ChangeState;
             //+:cnd:noCoverage
         }
 

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// </summary>
   [CommandPosition(0)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAggregation")]
-  [CommandRequiredAccessRight(AccessKind.View)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class BlockAggregationCommandsGotoDiagramsCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands;
 
 [CommandPosition( 2400 )]
-[CommandRequiredAccessRight( RiaFramework.RiaAccessScopes.AccessKind.Write | RiaFramework.RiaAccessScopes.AccessKind.CreateOrDelete )]
+[CommandRequiredAccessRight( RiaFramework.RiaAccessScopes.AccessKind.Write | RiaFramework.RiaAccessScopes.AccessKind.Create )]
 public class BlockAggregationLinkViewEditCommand : UpdateViewWithDialogCmd<BlockAggregationLinkViewModel, BlockAggregationDialogModel>
 {
     public override bool IsViewModelCommandRedirected( BlockAggregationLinkViewModel contextViewModel, bool areModifierKeysPressed,

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// Hides all three captions of an aggregation link. Needs update rights.
   /// </summary>
   [CommandPosition(2600)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class BlockAggregationLinkViewHideCaptionsCommand : ViewModelCommand<BlockAggregationLinkViewModel>
   {
     /// <summary>

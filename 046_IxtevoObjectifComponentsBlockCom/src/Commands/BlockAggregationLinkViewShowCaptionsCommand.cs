@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// Shows all three captions of an aggregation link. Needs update rights.
   /// </summary>
   [CommandPosition(2700)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class BlockAggregationLinkViewShowCaptionsCommand : ViewModelCommand<BlockAggregationLinkViewModel>
   {
     /// <summary>

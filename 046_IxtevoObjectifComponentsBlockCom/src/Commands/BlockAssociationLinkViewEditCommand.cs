@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
 	/// <summary>BlockAssociationLinkViewModel : Edit Command.</summary>
 	[CommandPosition(2300)]
-	[CommandRequiredAccessRight(AccessKind.ReadWrite)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class BlockAssociationLinkViewEditCommand : UpdateViewWithDialogCmd<BlockAssociationLinkViewModel, BlockAssociationDialogModel>
 	{
 		#region Methods

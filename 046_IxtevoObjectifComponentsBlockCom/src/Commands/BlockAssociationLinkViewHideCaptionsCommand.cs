@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// Hides all three captions of an association link. Needs update rights.
   /// </summary>
   [CommandPosition(2400)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class BlockAssociationLinkViewHideCaptionsCommand : ViewModelCommand<BlockAssociationLinkViewModel>
   {
     /// <summary>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// Shows all three captions of an association link. Needs update rights.
   /// </summary>
   [CommandPosition(2500)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class BlockAssociationLinkViewShowCaptionsCommand : ViewModelCommand<BlockAssociationLinkViewModel>
   {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	[
 		CommandPosition(2200)
 		, GenericeCommandForEntityType(typeof(Block))
-		, CommandRequiredAccessRight(AccessKind.Operate)
+		, CommandRequiredAccessRight(AccessKind.Read)
 	]
 	public class BlockCommandsCreateHyperlinkCommand: GenericViewModelCommand
 	{	

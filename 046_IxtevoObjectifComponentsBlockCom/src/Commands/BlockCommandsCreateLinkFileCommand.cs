@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for Create link file
 	/// </summary>
-	[CommandPosition(2100), GenericeCommandForEntityType(typeof(Block)), CommandRequiredAccessRight(AccessKind.Operate)]
+	[CommandPosition(2100), GenericeCommandForEntityType(typeof(Block)), CommandRequiredAccessRight(AccessKind.Read)]
 	
 	public class BlockCommandsCreateLinkFileCommand : GenericViewModelCommand
 	{	

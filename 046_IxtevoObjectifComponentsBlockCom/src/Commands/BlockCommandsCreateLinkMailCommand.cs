@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for Create Mail Link
 	/// </summary>
-	[CommandPosition(2300), GenericeCommandForEntityType(typeof(Block)), CommandRequiredAccessRight(AccessKind.Operate)]
+	[CommandPosition(2300), GenericeCommandForEntityType(typeof(Block)), CommandRequiredAccessRight(AccessKind.Read)]
 	
 	public class BlockCommandsCreateLinkMailCommand : GenericViewModelCommand
 	{	

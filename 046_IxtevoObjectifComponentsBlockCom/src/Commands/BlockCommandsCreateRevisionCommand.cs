@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPosition(1900)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.READ)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public class BlockCommandsCreateRevisionCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericExecuteWithDialogCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.RevisionInfoDialogModel>
     {
         protected override string ModelServiceId { get { return @"Ixtevo.Objectif.Components.CoreComponent.CoreServices.RevisionService"; } }

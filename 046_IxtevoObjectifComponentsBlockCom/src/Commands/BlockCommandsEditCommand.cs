@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPosition(1400)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
     [Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes.DefaultCommand()]
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.WRITE)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class BlockCommandsEditCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericUpdateViewWithDialogCmd<BlockDialogModel>
     {
         /// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockRevision")]
     [Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes.PopupCommand(1)]
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.VISIBLE)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.List)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependent]
     public class BlockCommandsGotoDefinitionCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericExecuteCmd
     {

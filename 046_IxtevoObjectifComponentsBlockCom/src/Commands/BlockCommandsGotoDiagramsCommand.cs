@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     [CommandPosition(1700)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.BROWSE)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.List)]
     public class BlockCommandsGotoDiagramsCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
     {
         public override void Execute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, object contextView)

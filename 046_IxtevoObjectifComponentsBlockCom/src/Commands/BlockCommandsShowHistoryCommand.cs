@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     [CommandPosition(2000)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockRevision")]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.BROWSE)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.List)]
     [IsSessionContextIndependent()]
     public class BlockCommandsShowHistoryCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericProceedToNextViewCmd<global::Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockHistoryDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for Create Hyperlink
 	/// </summary>
-	[CommandPosition(900), GenericeCommandForEntityType(typeof(BlockDiagram)), CommandRequiredAccessRight(AccessKind.Operate)]
+	[CommandPosition(900), GenericeCommandForEntityType(typeof(BlockDiagram)), CommandRequiredAccessRight(AccessKind.Read)]
 	
 	public class BlockDiagramCommandsCreateHyperlinkCommand : GenericViewModelCommand
 	{	

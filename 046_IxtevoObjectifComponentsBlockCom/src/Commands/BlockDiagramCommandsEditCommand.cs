@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     [DefaultCommand]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")]
     public class BlockDiagramCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockDiagramDialogModel> {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Open diagrams command for block diagram.
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(500)]
     public class BlockDiagramCommandsGotoDiagramsCommand : GenericViewModelCommand
     {

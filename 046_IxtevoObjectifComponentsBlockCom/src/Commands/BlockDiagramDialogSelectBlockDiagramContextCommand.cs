@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// confirming with nothing selected. Requires read and write access.
 	/// </summary>
 	[CommandPosition(900)]
-	[CommandRequiredAccessRight(AccessKind.ReadAndWrite)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class BlockDiagramDialogSelectBlockDiagramContextCommand : SelectFromDialogAndProcessCmd<BlockDiagramDialogModel,SelectElementDialogModel>
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

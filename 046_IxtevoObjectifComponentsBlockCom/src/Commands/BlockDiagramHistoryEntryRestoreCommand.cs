@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
   [CommandPosition(100)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class BlockDiagramHistoryEntryRestoreCommand : ViewModelCommand<BlockDiagramHistoryEntryModel>
   {
     /// <summary>

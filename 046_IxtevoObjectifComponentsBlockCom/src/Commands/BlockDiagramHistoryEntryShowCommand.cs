@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
   [CommandPosition(0)]
-  [CommandRequiredAccessRight(AccessKind.Query)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class BlockDiagramHistoryEntryShowCommand : ViewModelCommand<BlockDiagramHistoryEntryModel>
   {

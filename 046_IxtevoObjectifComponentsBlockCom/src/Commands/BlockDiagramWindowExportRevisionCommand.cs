@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
   [CommandPosition(2200)]
-  [CommandRequiredAccessRight(AccessKind.Query)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class BlockDiagramWindowExportRevisionCommand : ViewModelCommand<BlockDiagramWindowModel>
   {
     /// <summary>

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
   [CommandPosition(2100)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class BlockDiagramWindowRestoreLastDiagramCommand : ViewModelCommand<BlockDiagramWindowModel>
   {
     /// <summary>

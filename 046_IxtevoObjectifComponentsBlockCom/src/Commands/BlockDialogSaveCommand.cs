@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Saves dialog changes, closes dialog.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class BlockDialogSaveCommand : ViewModelCommand<BlockDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(BlockDialogModel contextViewModel, object contextView)

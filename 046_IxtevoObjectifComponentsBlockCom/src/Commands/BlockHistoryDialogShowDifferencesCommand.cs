@@ -8,7 +8,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
     /// <summary>The block history show differences command.</summary>
-    [CommandPosition(300), CommandRequiredAccessRight(AccessKind.Operate), IsSessionContextIndependent]
+    [CommandPosition(300), CommandRequiredAccessRight(AccessKind.Read), IsSessionContextIndependent]
     public class BlockHistoryDialogShowDifferencesCommand : ViewModelCommand<BlockHistoryDialogModel>
     {
 

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
   [CommandPosition(200)]
-  [CommandRequiredAccessRight(AccessKind.Query)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class BlockHistoryEntryExportCommand : ViewModelCommand<BlockHistoryEntryModel>
   {
     /// <summary>

@@ -9,7 +9,7 @@ using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
   [CommandPosition(0)]
-  [CommandRequiredAccessRight(AccessKind.Query)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class BlockHistoryEntryShowCommand : ProceedToNextViewCmd<BlockHistoryEntryModel, BlockDialogModel>
   {

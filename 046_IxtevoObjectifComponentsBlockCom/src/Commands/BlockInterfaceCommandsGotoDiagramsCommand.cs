@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Command for "Go to Diagrams" of the considered Block Interface
 	/// </summary>
     [
-		CommandPosition(200), GenericeCommandForEntityType(typeof(BlockInterface)), CommandRequiredAccessRight(AccessKind.Operate)
+		CommandPosition(200), GenericeCommandForEntityType(typeof(BlockInterface)), CommandRequiredAccessRight(AccessKind.Read)
 	]
 	public class BlockInterfaceCommandsGotoDiagramsCommand: GenericViewModelCommand
 	{

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// <summary>
     /// Command for Edit Block Interface Operation
     /// </summary>
-    [CommandPosition(200), GenericeCommandForEntityType(typeof(BlockInterfaceOperation)), CommandRequiredAccessRight(AccessKind.Operate | AccessKind.Write),
+    [CommandPosition(200), GenericeCommandForEntityType(typeof(BlockInterfaceOperation)), CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write),
     DefaultCommand]
     public class BlockInterfaceOperationCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockInterfaceOperationDialogModel>
     {

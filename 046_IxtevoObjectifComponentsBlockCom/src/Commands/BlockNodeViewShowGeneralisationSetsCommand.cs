@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Shows the generalisation sets of a <see cref="BlockNodeViewModel"/> as sub nodes on its border.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class BlockNodeViewShowGeneralisationSetsCommand : SelectFromDialogAndProcessCmd<BlockNodeViewModel, ShowBlockElementsDialogModel>
     {
         /// <summary>

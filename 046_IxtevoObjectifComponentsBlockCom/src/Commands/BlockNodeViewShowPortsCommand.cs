@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// The selected elements are added to the diagram.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.ConnectorWrite)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class BlockNodeViewShowPortsCommand : SelectFromDialogAndProcessCmd<BlockNodeViewModel, ShowBlockElementsDialogModel>
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Opens or downloads the chosen source code file and needs only view rights.
 	/// </summary>
 	[CommandPosition(2000)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class BlockOperationDialogOpenCodeFileCommand : RiaFramework.RiaViewModel.Commands.ViewModelCommand<BlockOperationDialogModel>
 	{
 		public override void Execute(BlockOperationDialogModel contextViewModel, object contextView)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Opens or downloads the chosen request file and needs only view rights.
 	/// </summary>
 	[CommandPosition(1900)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class BlockOperationDialogOpenRequestFileCommand : RiaFramework.RiaViewModel.Commands.ViewModelCommand<BlockOperationDialogModel>
 	{
 		public override void Execute(BlockOperationDialogModel contextViewModel, object contextView)

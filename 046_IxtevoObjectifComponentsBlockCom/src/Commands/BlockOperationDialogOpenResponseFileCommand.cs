@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// commands, which need modify rights.
 	/// </summary>
 	[CommandPosition(1800)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class BlockOperationDialogOpenResponseFileCommand : RiaFramework.RiaViewModel.Commands.ViewModelCommand<BlockOperationDialogModel>
 	{
 		/// <summary>

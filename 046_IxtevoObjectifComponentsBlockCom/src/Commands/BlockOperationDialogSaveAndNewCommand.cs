@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Saves current dialog and initializes a new one based on data of current one.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class BlockOperationDialogSaveAndNewCommand : ViewModelCommand<BlockOperationDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Command to select a request.
 	/// </summary>
 	[CommandPosition(700)]
-	[CommandRequiredAccessRight(AccessKind.Modify)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class BlockOperationDialogSelectRequestCommand : SelectFromDialogAndProcessCmd<BlockOperationDialogModel, SelectElementDialogModel>
 	{
 		#region Implement SelectFromDialogAndProcessCmd

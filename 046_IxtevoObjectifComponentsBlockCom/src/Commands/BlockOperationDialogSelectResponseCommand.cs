@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Command to select a response.
 	/// </summary>
 	[CommandPosition(600)]
-	[CommandRequiredAccessRight(AccessKind.Modify)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class BlockOperationDialogSelectResponseCommand : SelectFromDialogAndProcessCmd<BlockOperationDialogModel, SelectElementDialogModel>
 	{
 		#region Implement SelectFromDialogAndProcessCmd

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Command to select a source code.
 	/// </summary>
 	[CommandPosition(800)]
-	[CommandRequiredAccessRight(AccessKind.Modify)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class BlockOperationDialogSelectSourceCodeCommand : SelectFromDialogAndProcessCmd<BlockOperationDialogModel, SelectElementDialogModel>
 	{
 		#region Implement SelectFromDialogAndProcessCmd

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")]
 	[CommandPosition(100)]
 	[DefaultCommand]
-	[CommandRequiredAccessRight(AccessKind.Read | AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
 	public class BlockValueTypeCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockValueTypeDialogModel>
 	{
 		public override bool IsViewModelCommandRedirected(ViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

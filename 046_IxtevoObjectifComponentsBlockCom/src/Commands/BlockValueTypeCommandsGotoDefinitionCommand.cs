@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")]
 	[CommandPosition(400)]
 	[PopupCommand(PopupCommandCategory.Goto)]
-	[CommandRequiredAccessRight(AccessKind.ControlledRead)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class BlockValueTypeCommandsGotoDefinitionCommand : GenericExecuteCmd
 	{		

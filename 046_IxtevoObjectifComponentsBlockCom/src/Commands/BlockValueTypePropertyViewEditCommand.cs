@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// The command asks for ReadWrite access. Even so, the dialog is made read-only when the dialog
     /// model reports no write access.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ReadWrite), CommandPosition(500)]
+    [CommandRequiredAccessRight(AccessKind.Write), CommandPosition(500)]
     public class BlockValueTypePropertyViewEditCommand : UpdateViewWithDialogCmd<BlockValueTypePropertyViewModel, BlockValueTypePropertyDialogModel>
     {
         protected override bool GetExecuteAsync(BlockValueTypePropertyViewModel contextViewModel, BlockValueTypePropertyDialogModel inputViewModel)

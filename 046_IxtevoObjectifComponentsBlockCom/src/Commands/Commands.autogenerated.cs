@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ValueProperty")]
   [DefaultCommand()]
-  [CommandRequiredAccessRight(AccessKind.EditAccessKind)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ValuePropertyCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockViewModels.ValuePropertyDialogModel>
   {
     protected override bool GetExecuteAsync(ViewModel contextViewModel, BlockViewModels.ValuePropertyDialogModel inputViewModel)
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// OK
     /// </summary>
   [CommandPosition(1300)]
-  [CommandRequiredAccessRight(AccessKind.UpdateAccessKind)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class FlowPropertyDialogSaveCommand : ViewModelCommand<BlockViewModels.FlowPropertyDialogModel>, IAsyncViewModelCommand
   {
 
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// OK and New
     /// </summary>
   [CommandPosition(1400)]
-  [CommandRequiredAccessRight(AccessKind.UpdateAccessKind)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class FlowPropertyDialogSaveAndNewCommand : ViewModelCommand<BlockViewModels.FlowPropertyDialogModel>, IAsyncViewModelCommand
   {
     public override void Execute(BlockViewModels.FlowPropertyDialogModel contextViewModel, object contextView)
@@ -560,7 +560,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty")]
   [DefaultCommand()]
-  [CommandRequiredAccessRight(AccessKind.EditAccessKind)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ReferencePropertyCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockViewModels.ReferencePropertyDialogModel>
   {
     protected override bool GetExecuteAsync(ViewModel contextViewModel, BlockViewModels.ReferencePropertyDialogModel inputViewModel)

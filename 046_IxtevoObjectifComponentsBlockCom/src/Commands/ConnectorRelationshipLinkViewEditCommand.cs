@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     [CommandPositionAttribute(2400)]
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     public class ConnectorRelationshipLinkViewEditCommand : UpdateViewWithDialogCmd<ConnectorRelationshipLinkViewModel, ConnectorRelationshipLinkDialogModel> {
         /// <summary>
         /// Redirects by the semantic element's entity id; SemanticElement must not be null here.

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// Hides all three labels; availability depends on the edge label alone.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ConnectorRelationshipLinkViewHideCaptionsCommand : ViewModelCommand<ConnectorRelationshipLinkViewModel> {
         /// <summary>
         /// All three flags are cleared before the single update call.

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// Shows all three labels, but availability looks only at the edge label.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ConnectorRelationshipLinkViewShowCaptionsCommand : ViewModelCommand<ConnectorRelationshipLinkViewModel> {
         /// <summary>
         /// All three label flags are set before one update, so the view is refreshed once.

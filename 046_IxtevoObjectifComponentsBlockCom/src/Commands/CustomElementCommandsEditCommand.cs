@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
    [CommandPosition(200)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.CustomElement")]
    [DefaultCommand]
-   [CommandRequiredAccessRight(AccessKind.Modify)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class CustomElementCommandsEditCommand : GenericUpdateViewWithDialogCmd<CustomElementDialogModel>
    {
       /// <summary>

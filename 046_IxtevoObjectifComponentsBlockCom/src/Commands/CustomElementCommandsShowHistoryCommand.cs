@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
    [CommandPosition(600)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.CustomElement")]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.CustomElementRevision")]
-   [CommandRequiredAccessRight(AccessKind.ReadHistory)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    [IsSessionContextIndependent]
    public class CustomElementCommandsShowHistoryCommand : GenericProceedToNextViewCmd<CustomElementHistoryDialogModel>
    {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// the CustomElementDialogOpenSourceCodeFileCommand
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityRead)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[CommandPosition(1100)]
 	public class CustomElementDialogOpenSourceCodeFileCommand : ViewModelCommand<CustomElementDialogModel>
 	{

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// The ViewModelCommand for saving the model with the view data
 	/// changed within the view
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityWrite)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	[CommandPosition(900)]
 	public class CustomElementDialogSaveAndNewCommand : ViewModelCommand<CustomElementDialogModel>, IAsyncViewModelCommand
 	{

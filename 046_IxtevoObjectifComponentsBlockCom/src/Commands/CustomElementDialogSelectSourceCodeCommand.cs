@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// The CustomElementDialogSelectSourceCodeCommand
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityWrite)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	[CommandPosition(1000)]
 	public class CustomElementDialogSelectSourceCodeCommand : SelectFromDialogAndProcessCmd<CustomElementDialogModel, SelectElementDialogModel>
 	{

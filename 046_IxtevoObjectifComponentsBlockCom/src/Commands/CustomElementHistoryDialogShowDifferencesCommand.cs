@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Open Compare dialog
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityRead)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	[CommandPosition(200)]
 	public class CustomElementHistoryDialogShowDifferencesCommand : ViewModelCommand<CustomElementHistoryDialogModel>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for exporting a revision
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityRead)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[CommandPosition(400)]
 	public class CustomElementHistoryEntryViewExportCommand : ViewModelCommand<CustomElementHistoryEntryViewModel>
 	{

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for restoring a revision
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityWrite)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	[CommandPosition(300)]
 	public class CustomElementHistoryEntryViewRestoreCommand : ViewModelCommand<CustomElementHistoryEntryViewModel>
 	{

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for showing the CustomElementHistoryEntryView in read only mode
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.EntityRead)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	[CommandPosition(200)]
 	public class CustomElementHistoryEntryViewShowCommand : ProceedToNextViewCmd<CustomElementHistoryEntryViewModel, CustomElementDialogModel>

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
 
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPort")]
-    [CommandRequiredAccessRight(AccessKind.Visible)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [IsSessionContextIndependent]
     public class FlowPortCommandsGotoDefinitionCommand : GenericExecuteCmd {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Launches the browser to select the specification of the portproperty
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.BlockContext)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class FlowPortDialogSelectTypeCommand : SelectFromDialogAndProcessCmd<FlowPortDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId

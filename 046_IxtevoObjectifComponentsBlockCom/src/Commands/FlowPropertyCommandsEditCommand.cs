@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowProperty")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRightAttribute(AccessKind.ReadWrite)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Write)]
     [DefaultCommandAttribute]
     public class FlowPropertyCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockViewModels.FlowPropertyDialogModel>
     {

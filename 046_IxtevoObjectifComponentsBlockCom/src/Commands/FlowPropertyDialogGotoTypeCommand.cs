@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// is changed.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.Involve)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class FlowPropertyDialogGotoTypeCommand : ExecuteCmd<FlowPropertyDialogModel>
     {
         protected override string ModelServiceId

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// the chosen element's id and name back to the flow property dialog.
 	/// </summary>
 	[CommandPosition(700)]
-	[CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Modify)]
+	[CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
 	public class FlowPropertyDialogSelectTypeCommand :
 		SelectFromDialogAndProcessCmd<FlowPropertyDialogModel, SelectElementDialogModel>
 	{

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")]
     [DefaultCommandAttribute]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class FlowSpecificationCommandsEditCommand : GenericUpdateViewWithDialogCmd<FlowSpecificationDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel,

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")]
 	[CommandPosition(400)]
 	[PopupCommand(PopupCommandCategory.Goto)]
-	[CommandRequiredAccessRight(AccessKind.ControlledRead)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class FlowSpecificationCommandsGotoDefinitionCommand : GenericExecuteCmd
 	{		

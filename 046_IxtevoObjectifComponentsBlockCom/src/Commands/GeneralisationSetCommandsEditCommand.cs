@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationSet")]
 	[CommandPosition(100)]
 	[DefaultCommand]
-	[CommandRequiredAccessRight(AccessKind.Read | AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
 	public class GeneralisationSetCommandsEditCommand : GenericUpdateViewWithDialogCmd<GeneralisationSetDialogModel>
 	{
 		protected override bool GetExecuteAsync(ViewModel contextViewModel, GeneralisationSetDialogModel inputViewModel)

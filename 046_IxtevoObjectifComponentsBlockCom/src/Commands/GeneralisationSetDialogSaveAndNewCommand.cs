@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Save-and-new for generalisation sets: saves the dialog, swaps the window to a blank dialog
     /// and, inside a node dialog, places a new node below the saved one.
     /// </summary>
-    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Write)]
     public class GeneralisationSetDialogSaveAndNewCommand : ViewModelCommand<GeneralisationSetDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Saves a generalisation set dialog, whether it sits under a diagram node dialog, a nested
     /// dialog or stands alone, then closes the view.
     /// </summary>
-    [CommandPosition(700), CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandPosition(700), CommandRequiredAccessRight(AccessKind.Write)]
     public class GeneralisationSetDialogSaveCommand : ViewModelCommand<GeneralisationSetDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(GeneralisationSetDialogModel contextViewModel, object contextView)

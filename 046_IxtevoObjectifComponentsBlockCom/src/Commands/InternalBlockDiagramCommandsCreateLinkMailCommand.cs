@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// <summary>
 	/// Command for Create Mail Link
 	/// </summary>
-	[CommandPosition(1000), GenericeCommandForEntityType(typeof(InternalBlockDiagram)), CommandRequiredAccessRight(AccessKind.Operate)]
+	[CommandPosition(1000), GenericeCommandForEntityType(typeof(InternalBlockDiagram)), CommandRequiredAccessRight(AccessKind.Read)]
 	
 	public class InternalBlockDiagramCommandsCreateLinkMailCommand : GenericViewModelCommand
 	{	

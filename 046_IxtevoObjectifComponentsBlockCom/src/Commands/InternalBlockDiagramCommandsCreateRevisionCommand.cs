@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Defines create revision commands for a given internal block diagram.
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")]
-    [CommandRequiredAccessRight(AccessKind.Umlify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(600)]
     public class InternalBlockDiagramCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {

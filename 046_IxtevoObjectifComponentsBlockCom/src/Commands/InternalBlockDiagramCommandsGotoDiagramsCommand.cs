@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Open diagrams command for internal block diagram.
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(500)]
     public class InternalBlockDiagramCommandsGotoDiagramsCommand : GenericViewModelCommand
     {

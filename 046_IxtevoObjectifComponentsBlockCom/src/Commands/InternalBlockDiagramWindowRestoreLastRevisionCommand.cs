@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands{
     /// Restores the last diagram revision after confirmation.
     /// </summary>
     [CommandPositionAttribute(2100)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class InternalBlockDiagramWindowRestoreLastRevisionCommand : ViewModelCommand<InternalBlockDiagramWindowModel>{
         /// <summary>
         /// Runs the restore only when the user confirms; the prompt reuses the export revision

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Restores the diagram revision of the history entry.
     /// </summary>
     [CommandPositionAttribute( 100 )]
-    [CommandRequiredAccessRight(AccessKind.Update )]
+    [CommandRequiredAccessRight(AccessKind.Write )]
     public class InternalDiagramHistoryEntryRestoreCommand : ViewModelCommand<InternalDiagramHistoryEntryModel>
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// </summary>
     [CommandPosition(0)]
     [GenericeCommandForEntityType(Id="Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivityElement")]
-    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ChangeableState)]
+    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ChangeState)]
     [CommandCreatingTypes(TypeNames="Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
     public class ModelActionCommandsDeriveBlockCommand : GenericViewModelCommand 
     {

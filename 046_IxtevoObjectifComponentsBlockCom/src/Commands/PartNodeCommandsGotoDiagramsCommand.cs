@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// </summary>
   [CommandPosition(0)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PartNode")]
-  [CommandRequiredAccessRight(AccessKind.View)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class PartNodeCommandsGotoDiagramsCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)

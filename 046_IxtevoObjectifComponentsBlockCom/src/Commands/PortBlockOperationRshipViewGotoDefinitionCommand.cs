@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// operation.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ComplexRead)]
+    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public class PortBlockOperationRshipViewGotoDefinitionCommand : ExecuteCmd<PortBlockOperationRshipViewModel> 
     {
         protected override string ModelServiceId {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// Opens the source code file of the operation referenced by a port relationship.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ChangeableState)]
+    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ChangeState)]
     public class PortBlockOperationRshipViewOpenCodeFileCommand : ViewModelCommand<PortBlockOperationRshipViewModel> 
     {
         public override void Execute(PortBlockOperationRshipViewModel contextViewModel, object contextView) {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port")]
   [DefaultCommand]
-  [CommandRequiredAccessRight(AccessKind.Change | AccessKind.View)]
+  [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
   public class PortCommandsEditCommand : GenericUpdateViewWithDialogCmd<PortDialogModel>
   {
     public override bool IsViewModelCommandRedirected(ViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// </summary>
 	[CommandPosition(300)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port")]
-	[CommandRequiredAccessRight(AccessKind.Browse)]
+	[CommandRequiredAccessRight(AccessKind.List)]
 	[IsSessionContextIndependent]
 	public class PortCommandsGotoDefinitionCommand : GenericExecuteCmd
 	{

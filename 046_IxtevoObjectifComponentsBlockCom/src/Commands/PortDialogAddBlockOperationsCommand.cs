@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Adds new Block operation(s) from selection (SelectBlockDialogModel) to a portdialog (PortDialogModel).
     /// </summary>
     [CommandPosition(2200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PortDialogAddBlockOperationsCommand : SelectFromDialogAndProcessCmd<PortDialogModel, SelectPortOperationsDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BlockComponent.BlockServices.BlockService";

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// flow-property relationships.
   /// </summary>
   [CommandPosition(2100)]
-  [CommandRequiredAccessRight(AccessKind.Change)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class PortDialogAddFlowPropertiesCommand : SelectFromDialogAndProcessCmd<PortDialogModel, SelectFlowPropertiesDialogModel>
   {
     protected override string ModelServiceId => "Ixtevo.Objectif.Components.BlockComponent.BlockServices.BlockService";

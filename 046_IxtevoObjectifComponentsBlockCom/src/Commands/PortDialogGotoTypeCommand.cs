@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// service.
     /// </summary>
     [CommandPosition(2000)]
-    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ComplexRead)]
+    [CommandRequiredAccessRight(Kind=Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public class PortDialogGotoTypeCommand : ExecuteCmd<PortDialogModel> 
     {
         protected override string ModelServiceId {

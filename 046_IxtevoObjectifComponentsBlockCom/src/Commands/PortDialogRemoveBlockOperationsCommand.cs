@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Removes the selected Block operation
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PortDialogRemoveBlockOperationsCommand : ViewModelCommand<PortDialogModel>
     {
         public override void Execute(PortDialogModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// selected.
   /// </summary>
   [CommandPosition(2300)]
-  [CommandRequiredAccessRight(AccessKind.Change)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class PortDialogRemoveFlowPropertiesCommand : ViewModelCommand<PortDialogModel>
   {
     public override void Execute(PortDialogModel contextViewModel, object contextView)

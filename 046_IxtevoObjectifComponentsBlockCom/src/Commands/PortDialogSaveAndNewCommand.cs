@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// <summary>
     /// Saving changes the model, so the command needs modify rights.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(2600)]
     public class PortDialogSaveAndNewCommand : ViewModelCommand<PortDialogModel>, IAsyncViewModelCommand
     {

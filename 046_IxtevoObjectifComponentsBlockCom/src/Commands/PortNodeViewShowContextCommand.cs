@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// required, since the model is only read, not changed.
     /// </summary>
     [CommandPosition(1400)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PortNodeViewShowContextCommand : ShowNodeContextCommand<PortNodeViewModel>
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// diagram.
   /// </summary>
   [CommandPosition(1300)]
-  [CommandRequiredAccessRight(AccessKind.Change)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class PortNodeViewShowLinksCommand : ShowNodeContextLinksCommand<PortNodeViewModel>
   {
     protected override void BuildContextLinks(ViewModel nodeContextViewModel,

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// menu order.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PortPartNodeViewShowContextCommand : ShowNodeContextCommand<PortPartNodeViewModel>
     {
         protected override void BuildContext(DiagramViewModel diagramViewModel, ViewModel nodeContextViewModel, PortPartNodeViewModel contextViewModel, List<KeyValuePair<GraphNodeViewModel, Direction>> nodesToInsert, List<GraphEdgeViewModel> linksToInsert)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// inserted.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PortPartNodeViewShowLinksCommand : ShowNodeContextLinksCommand<PortPartNodeViewModel>
     {
         protected override void BuildContextLinks(ViewModel nodeContextViewModel, DiagramViewModel diagramViewModel, PortPartNodeViewModel contextViewModel, List<GraphEdgeViewModel> linksToInsert)

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// the current session context.
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent()]
     [CommandPosition(400)]
     public class QuantityKindCommandsGotoDefinitionCommand : GenericExecuteCmd {

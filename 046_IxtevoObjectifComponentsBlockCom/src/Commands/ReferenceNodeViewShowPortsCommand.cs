@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// places each selected one as a sub-node on this node's border. Needs update rights.
   /// </summary>
   [CommandPosition(1400)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ReferenceNodeViewShowPortsCommand : SelectFromDialogAndProcessCmd<ReferenceNodeViewModel, ShowBlockElementsDialogModel>
   {
     protected override string ModelServiceId

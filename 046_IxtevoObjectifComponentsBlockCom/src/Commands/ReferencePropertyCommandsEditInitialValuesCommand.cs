@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRightAttribute(AccessKind.ReadWrite)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Write)]
     public class ReferencePropertyCommandsEditInitialValuesCommand : GenericUpdateViewWithDialogCmd<BlockViewModels.ReferencePropertyInitialValuesDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel, ReferencePropertyInitialValuesDialogModel inputViewModel)

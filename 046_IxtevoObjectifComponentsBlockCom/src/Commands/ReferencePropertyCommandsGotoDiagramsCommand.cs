@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 	/// Command for "Go to Diagrams" of the considered Reference Property
 	/// </summary>
     [
-		CommandPosition(0), GenericeCommandForEntityType(typeof(ReferenceProperty)), CommandRequiredAccessRight(AccessKind.Operate)
+		CommandPosition(0), GenericeCommandForEntityType(typeof(ReferenceProperty)), CommandRequiredAccessRight(AccessKind.Read)
 	]
 	public class ReferencePropertyCommandsGotoDiagramsCommand: GenericViewModelCommand
 	{

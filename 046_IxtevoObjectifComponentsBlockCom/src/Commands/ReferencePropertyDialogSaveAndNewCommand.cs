@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Save-and-new for reference properties; saving and creating the next dialog are both left to
     /// DialogSaveAndNewService.
     /// </summary>
-    [CommandPosition(1200), CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandPosition(1200), CommandRequiredAccessRight(AccessKind.Write)]
     public class ReferencePropertyDialogSaveAndNewCommand : ViewModelCommand<ReferencePropertyDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(ReferencePropertyDialogModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Saves a reference property dialog into the parent's ReferenceProperties collection and
     /// closes the view.
     /// </summary>
-    [CommandPosition(1100), CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandPosition(1100), CommandRequiredAccessRight(AccessKind.Write)]
     public class ReferencePropertyDialogSaveCommand : ViewModelCommand<ReferencePropertyDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(ReferencePropertyDialogModel contextViewModel, object contextView)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Implements the 'Open' command for diagrams in <see cref="ShowBlockDiagramsDialogModel"/>.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPosition(100)]
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.BROWSE)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.List)]
     public class ShowBlockDiagramsDialogOpenDiagramsCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<ShowBlockDiagramsDialogModel>
     {
         public override void Execute(ShowBlockDiagramsDialogModel contextViewModel, object contextView)

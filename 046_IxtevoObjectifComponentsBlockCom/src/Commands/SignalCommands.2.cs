@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     /// attribute lets it run outside the current session context.
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent()]
     [CommandPosition(400)]
     public class SignalCommandsGotoDefinitionCommand : GenericExecuteCmd {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Lets the user pick a block or a value type as the type of a signal property.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.BlockContext)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SignalPropertyDialogSelectTypeCommand : SelectFromDialogAndProcessCmd<SignalPropertyDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId

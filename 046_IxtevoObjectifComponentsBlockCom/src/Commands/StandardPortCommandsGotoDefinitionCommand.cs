@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPort")]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Browser)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.List)]
     [IsSessionContextIndependent]
     public class StandardPortCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

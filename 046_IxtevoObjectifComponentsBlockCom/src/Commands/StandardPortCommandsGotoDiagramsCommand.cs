@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 {
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPort")]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Diagram)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public class StandardPortCommandsGotoDiagramsCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

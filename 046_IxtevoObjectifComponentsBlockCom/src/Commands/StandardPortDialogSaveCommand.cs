@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// <summary>
     /// Modifies the model, so modify rights are required.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(500)]
     public class StandardPortDialogSaveCommand : ViewModelCommand<StandardPortDialogModel>, IAsyncViewModelCommand
     {

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     [CommandPositionAttribute(1700)]
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     public class StandardPortRealizesLinkViewEditCommand : UpdateViewWithDialogCmd<StandardPortRealizesLinkViewModel, StandardPortRealizesLinkDialogModel> {
         /// <summary>
         /// Redirection is decided by the semantic element's id, not the link view's own id; a null

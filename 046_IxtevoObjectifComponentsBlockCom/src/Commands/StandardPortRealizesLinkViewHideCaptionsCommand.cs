@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// Hides the edge caption of a realizes link; this link type has only that one caption.
   /// </summary>
   [CommandPosition(1600)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class StandardPortRealizesLinkViewHideCaptionsCommand : ViewModelCommand<StandardPortRealizesLinkViewModel>
   {
     /// <summary>

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     [CommandPositionAttribute(1700)]
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     public class StandardPortUsesLinkViewEditCommand : UpdateViewWithDialogCmd<StandardPortUsesLinkViewModel, StandardPortUsesLinkDialogModel> {
         /// <summary>
         /// Redirection uses the semantic element's id; this line assumes SemanticElement is set.

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   /// Shows the edge caption of a uses link; this link type has only that one caption.
   /// </summary>
   [CommandPosition(1500)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class StandardPortUsesLinkViewShowCaptionsCommand : ViewModelCommand<StandardPortUsesLinkViewModel>
   {
     /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Unit")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class UnitCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

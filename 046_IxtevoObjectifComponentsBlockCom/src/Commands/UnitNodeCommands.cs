@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Lets the user pick a unit for the value type in a browser dialog, and fills in a quantity
     /// kind from that unit when none is set yet. Needs FullCreate access.
     /// </summary>
-    [CommandRequiredAccessRightAttribute(AccessKind.FullCreate)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Create)]
     [CommandPositionAttribute(400)]
     public class BlockValueTypeDialogSelectUnitCommand : SelectFromDialogAndProcessCmd<BlockValueTypeDialogModel, SelectElementDialogModel>
     {
@@ -319,7 +319,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Lets the user pick a quantity kind for the value type in a browser dialog; needs FullCreate
     /// access and sorts after the unit command.
     /// </summary>
-    [CommandRequiredAccessRightAttribute(AccessKind.FullCreate)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Create)]
     [CommandPositionAttribute(500)]
     public class BlockValueTypeDialogSelectQuantityKindCommand : SelectFromDialogAndProcessCmd<BlockValueTypeDialogModel, SelectElementDialogModel>
     {

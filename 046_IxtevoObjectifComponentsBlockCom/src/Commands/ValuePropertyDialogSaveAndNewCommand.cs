@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Save-and-new for value property dialogs; after saving, the owning block's initial value
     /// properties are recomputed so the diagram reflects the change.
     /// </summary>
-    [CommandPosition(1300), CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandPosition(1300), CommandRequiredAccessRight(AccessKind.Write)]
     public class ValuePropertyDialogSaveAndNewCommand : ViewModelCommand<ValuePropertyDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(ValuePropertyDialogModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Launches the browser to select the type of the valueproperty
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.BlockContext)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ValuePropertyDialogSelectTypeCommand : SelectFromDialogAndProcessCmd<ValuePropertyDialogModel, SelectElementDialogModel>
     {
         /// <summary>

@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
         protected override AccessKind GetSourceNodeSemanticElementRequiredAccessKind(GraphNodeViewModel sourceNode)
         {
             // The source element needs assign access, since the link is attached to it.
-            return AccessKind.Assign;
+            return AccessKind.Write;
         }
 
         protected override AccessKind GetTargetNodeSemanticElementRequiredAccessKind(GraphNodeViewModel targetNode)

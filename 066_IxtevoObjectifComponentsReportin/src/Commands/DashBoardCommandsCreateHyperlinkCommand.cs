@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// </summary>
     [CommandPosition(700)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class DashBoardCommandsCreateHyperlinkCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

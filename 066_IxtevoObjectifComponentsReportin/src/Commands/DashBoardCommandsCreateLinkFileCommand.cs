@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// </summary>
     [CommandPosition(600)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class DashBoardCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// </summary>
     [CommandPosition(800)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class DashBoardCommandsCreateLinkMailCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Opens a group for editing; users without write access get a read-only dialog.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class DashBoardGroupViewEditCommand : UpdateViewWithDialogCmd<DashBoardGroupViewModel, DashBoardGroupDialogModel>
     {
         protected override bool GetExecuteAsync(DashBoardGroupViewModel contextViewModel, DashBoardGroupDialogModel inputViewModel)

@@ -13,7 +13,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Commands
 {
     [CommandPositionAttribute(1200)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class DashBoardItemChartDialogChartSelectContextElementCommand : RiaFramework.RiaViewModel.Commands.ViewModelCommand<DashBoardItemChartDialogModel>
     {
         #region Defines the selecting command
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
         /// </summary>
         private void ProceedSelection(SelectElementOrActivityDialogModel dialogViewModel, DashBoardItemChartDialogModel contextViewModel, object contextView)
         {
-            dialogViewModel.RequiredAccessKind = RiaFramework.RiaAccessScopes.AccessKind.View;
+            dialogViewModel.RequiredAccessKind = RiaFramework.RiaAccessScopes.AccessKind.Read;
             try
             {
                 if (ViewModelService.ViewService.ShowDialog(dialogViewModel, contextView))

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// This ViewModelCommand implements the DashBoardItemChartDialogSaveAndNewCommand.
     /// </summary>
     [CommandPosition(1000)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class DashBoardItemChartDialogSaveAndNewCommand : ViewModelCommand<DashBoardItemChartDialogModel>, IAsyncViewModelCommand
     {
         /// <inheritdoc/>

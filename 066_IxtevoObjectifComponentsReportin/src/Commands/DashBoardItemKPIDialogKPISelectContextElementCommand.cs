@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
         {
             // Only this dialog type is raised to Configure access before showing; the
             // project-spanning dialog keeps the access kind it was created with.
-            dialogViewModel.RequiredAccessKind = AccessKind.Configure;
+            dialogViewModel.RequiredAccessKind = AccessKind.Write;
 
             // The dialog model is removed from the factory whether the user confirms, cancels or
             // an exception is thrown.

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// This ViewModelCommand implements the DashBoardItemKPIDialogSaveAndNewCommand.
     /// </summary>
     [CommandPosition(1000)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class DashBoardItemKPIDialogSaveAndNewCommand : ViewModelCommand<DashBoardItemKPIDialogModel>, IAsyncViewModelCommand
     {
         /// <inheritdoc/>

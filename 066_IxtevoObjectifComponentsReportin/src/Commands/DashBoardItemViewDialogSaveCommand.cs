@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Services
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Commands
 {
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DashBoardItemViewDialogSaveCommand : ViewModelCommand<DashBoardItemViewDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(DashBoardItemViewDialogModel contextViewModel, object contextView)

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Reloads the dashboard window; it does not depend on the session context.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Execute)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     [IsSessionContextIndependent]
     public class DashBoardWindowRefreshPaneCommand : ViewModelCommand<DashBoardWindowModel>
     {

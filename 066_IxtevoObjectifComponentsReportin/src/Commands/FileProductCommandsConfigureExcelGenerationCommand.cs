@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
    /// </summary>
    [CommandPosition(600)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-   [CommandRequiredAccessRight(AccessKind.Update)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class FileProductCommandsConfigureExcelGenerationCommand
       : GenericUpdateViewWithDialogCmd<GeneratedExcelFileConfigurationDialogModel>
    {

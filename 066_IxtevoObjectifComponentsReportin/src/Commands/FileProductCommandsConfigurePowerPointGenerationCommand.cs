@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 	/// </summary>
 	[CommandPosition(300)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-	[CommandRequiredAccessRight(AccessKind.StateSnapshot)]
+	[CommandRequiredAccessRight(AccessKind.ChangeState)]
 	public class FileProductCommandsConfigurePowerPointGenerationCommand
 		: GenericUpdateViewWithDialogCmd<PowerPointGenerationDialogModel>
 	{

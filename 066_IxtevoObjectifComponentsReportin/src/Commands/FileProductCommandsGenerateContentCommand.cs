@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
    /// </summary>
    [CommandPosition(700)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-   [CommandRequiredAccessRight(AccessKind.Update)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class FileProductCommandsGenerateContentCommand : GenericViewModelCommand
    {
       public override void Execute(ViewModel contextViewModel, object contextView)

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
    /// </summary>
    [CommandPosition(500)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-   [CommandRequiredAccessRight(AccessKind.Update)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class FileProductCommandsGenerateExcelContentAndOpenCommand
       : GenericExecuteCmd, IAsyncViewModelCommand
    {

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
    /// </summary>
    [CommandPosition(400)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-   [CommandRequiredAccessRight(AccessKind.Update)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class FileProductCommandsGenerateExcelContentCommand
       : GenericExecuteCmd, IAsyncViewModelCommand
    {

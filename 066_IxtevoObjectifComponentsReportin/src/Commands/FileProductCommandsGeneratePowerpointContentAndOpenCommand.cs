@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 	/// </summary>
 	[CommandPosition(200)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-	[CommandRequiredAccessRight(AccessKind.StateSnapshot)]
+	[CommandRequiredAccessRight(AccessKind.ChangeState)]
 	public class FileProductCommandsGeneratePowerpointContentAndOpenCommand
 		: GenericExecuteCmd, IAsyncViewModelCommand
 	{

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 {
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class FileProductCommandsGeneratePowerpointContentCommand : GenericExecuteCmd, IAsyncViewModelCommand
     {
         protected override String ModelServiceId

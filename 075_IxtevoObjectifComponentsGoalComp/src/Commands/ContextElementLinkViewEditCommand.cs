@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 	/// Opens the link's dialog for editing and requires Execute access.
 	/// </summary>
 	[CommandPosition( 2300 )]
-	[CommandRequiredAccessRight( AccessKind.Execute )]
+	[CommandRequiredAccessRight( AccessKind.Read )]
 	public class ContextElementLinkViewEditCommand : UpdateViewWithDialogCmd<ContextElementLinkViewModel, ContextElementLinkDialogModel>
 	{
 		/// <summary>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// show command exclude each other.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ContextElementLinkViewHideCaptionsCommand : ViewModelCommand<ContextElementLinkViewModel>
     {
         public override void Execute(ContextElementLinkViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// hide command exclude each other.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ContextElementLinkViewShowCaptionsCommand : ViewModelCommand<ContextElementLinkViewModel>
     {
         public override void Execute(ContextElementLinkViewModel contextViewModel, object contextView)

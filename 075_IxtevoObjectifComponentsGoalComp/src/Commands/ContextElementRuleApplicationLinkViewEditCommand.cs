@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// locked without write rights.
     /// </summary>
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight(AccessKind.WriteSemanticElement)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ContextElementRuleApplicationLinkViewEditCommand: UpdateViewWithDialogCmd<ContextElementRuleApplicationLinkViewModel, ContextElementRuleApplicationLinkDialogModel>
     {
         #region Implementations of IUpdateViewWithDialogCmd<ContextElementRuleApplicationLinkViewModel,ContextElementRuleApplicationLinkDialogModel>

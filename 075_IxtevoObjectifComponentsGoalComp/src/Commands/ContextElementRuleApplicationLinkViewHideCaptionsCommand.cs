@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// the label is visible, opposite to show.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ContextElementRuleApplicationLinkViewHideCaptionsCommand : ViewModelCommand<ContextElementRuleApplicationLinkViewModel>
     {
         public override void Execute(ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView)

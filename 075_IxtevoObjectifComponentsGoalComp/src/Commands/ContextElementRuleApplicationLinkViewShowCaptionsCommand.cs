@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// the label is hidden, opposite to hide.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ContextElementRuleApplicationLinkViewShowCaptionsCommand : ViewModelCommand<ContextElementRuleApplicationLinkViewModel>
     {
         public override void Execute(ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView)

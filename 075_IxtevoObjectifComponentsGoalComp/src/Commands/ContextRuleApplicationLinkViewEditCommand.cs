@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// lacks write rights on it.
     /// </summary>
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight(AccessKind.WriteSemanticElement)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ContextRuleApplicationLinkViewEditCommand: UpdateViewWithDialogCmd<ContextRuleApplicationLinkViewModel, ContextRuleApplicationLinkDialogModel>
     {
         #region Implementations of IUpdateViewWithDialogCmd<ContextRuleApplicationLinkViewModel,ContextRuleApplicationLinkDialogModel>

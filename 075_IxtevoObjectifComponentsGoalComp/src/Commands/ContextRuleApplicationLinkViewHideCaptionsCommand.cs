@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// never overlaps with the show command.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ContextRuleApplicationLinkViewHideCaptionsCommand : ViewModelCommand<ContextRuleApplicationLinkViewModel>
     {
         public override void Execute(ContextRuleApplicationLinkViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// never overlaps with the hide command.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ContextRuleApplicationLinkViewShowCaptionsCommand : ViewModelCommand<ContextRuleApplicationLinkViewModel>
     {
         public override void Execute(ContextRuleApplicationLinkViewModel contextViewModel, object contextView)

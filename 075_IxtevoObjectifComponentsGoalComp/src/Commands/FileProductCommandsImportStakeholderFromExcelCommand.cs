@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
    /// </summary>
    [CommandContext(typeof(Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.FileProductViewModel))]
    [CommandPosition(200)]
-   [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+   [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
    public class FileProductCommandsImportStakeholderFromExcelCommand : ExecuteCmd<ViewModel>
    {
       private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// checked in CanExecute.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Export)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PlannedSystemHistoryEntryViewExportCommand : ViewModelCommand<PlannedSystemHistoryEntryViewModel>
     {
         private const EntityEnums.ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = EntityEnums.ExportImportRights.SxmiExport;

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
    /// </summary>
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
    [CommandPosition(500)]
-   [CommandRequiredAccessRight(AccessKind.Close)]
+   [CommandRequiredAccessRight(AccessKind.Create)]
    public class GoalCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
    {
       /// <summary>

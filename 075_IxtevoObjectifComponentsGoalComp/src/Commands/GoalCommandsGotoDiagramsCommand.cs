@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.WriteRelated)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class GoalCommandsGotoDiagramsCommand : GenericViewModelCommand
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.WriteRelated)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalRevision")]
     [IsSessionContextIndependent]
     public class GoalCommandsShowHistoryCommand : GenericProceedToNextViewCmd<GoalHistoryDialogModel>

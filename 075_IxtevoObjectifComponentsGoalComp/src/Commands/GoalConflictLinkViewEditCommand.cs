@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
-    [CommandRequiredAccessRight(AccessKind.OpenReadEdit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPositionAttribute(2400)]
     public class GoalConflictLinkViewEditCommand : UpdateViewWithDialogCmd<GoalConflictLinkViewModel, GoalConflictLinkDialogModel> {
         /// <summary>

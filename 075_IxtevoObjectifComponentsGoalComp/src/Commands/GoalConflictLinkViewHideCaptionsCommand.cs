@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// while the label is visible.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalConflictLinkViewHideCaptionsCommand : ViewModelCommand<GoalConflictLinkViewModel>
     {
         public override void Execute(GoalConflictLinkViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// two is available at a time.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalConflictLinkViewShowCaptionsCommand : ViewModelCommand<GoalConflictLinkViewModel>
     {
         public override void Execute(GoalConflictLinkViewModel contextViewModel, object contextView)

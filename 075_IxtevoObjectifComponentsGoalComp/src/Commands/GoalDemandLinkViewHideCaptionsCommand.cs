@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// one of show and hide is offered.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalDemandLinkViewHideCaptionsCommand : ViewModelCommand<GoalDemandLinkViewModel>
     {
         public override void Execute(GoalDemandLinkViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// the hide command.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalDemandLinkViewShowCaptionsCommand : ViewModelCommand<GoalDemandLinkViewModel>
     {
         public override void Execute(GoalDemandLinkViewModel contextViewModel, object contextView)

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [CommandPosition(500)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalDiagramRevision")]
-    [CommandRequiredAccessRight(AccessKind.Export)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class GoalDiagramCommandsShowHistoryCommand : GenericProceedToNextViewCmd<GoalDiagramHistoryDialogModel>
     {

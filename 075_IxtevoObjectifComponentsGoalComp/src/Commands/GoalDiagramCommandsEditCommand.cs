@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [DefaultCommand]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.WriteSemanticElement)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
 
     public class GoalDiagramCommandsEditCommand: GenericUpdateViewWithDialogCmd<GoalDiagramDialogModel>
     {

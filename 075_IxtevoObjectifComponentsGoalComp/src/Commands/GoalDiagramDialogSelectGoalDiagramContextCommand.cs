@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 	/// rights on the diagram.
 	/// </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class GoalDiagramDialogSelectGoalDiagramContextCommand : SelectFromDialogAndProcessCmd<GoalDiagramDialogModel, SelectElementDialogModel>
 	{
 		/// <summary>

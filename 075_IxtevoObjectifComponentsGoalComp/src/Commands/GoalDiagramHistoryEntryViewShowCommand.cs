@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandPositionAttribute(0)]
-    [CommandRequiredAccessRight(AccessKind.OpenRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class GoalDiagramHistoryEntryViewShowCommand : ViewModelCommand<GoalDiagramHistoryEntryViewModel> {
         /// <summary>

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandPositionAttribute(1900)]
-    [CommandRequiredAccessRight(AccessKind.OpenRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class GoalDiagramWindowExportRevisionCommand : ViewModelCommand<GoalDiagramWindowModel> {
         /// <summary>
         /// Exports the latest revision of the open goal diagram.

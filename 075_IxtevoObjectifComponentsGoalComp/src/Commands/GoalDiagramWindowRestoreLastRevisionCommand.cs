@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandPositionAttribute(1800)]
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class GoalDiagramWindowRestoreLastRevisionCommand : ViewModelCommand<GoalDiagramWindowModel> {
         /// <summary>
         /// The user must confirm first; declining leaves the diagram unchanged. After confirmation

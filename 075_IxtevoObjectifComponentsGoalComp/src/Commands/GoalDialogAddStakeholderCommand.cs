@@ -10,7 +10,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {
   [CommandPosition(1500)]
-  [CommandRequiredAccessRight(AccessKind.WriteMember)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class GoalDialogAddStakeholderCommand
     : SelectFromDialogAndProcessCmd<GoalDialogModel, SelectElementsDialogModel>
   {

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {
   [CommandPosition(1600)]
-  [CommandRequiredAccessRight(AccessKind.DeleteMember)]
+  [CommandRequiredAccessRight(AccessKind.Delete)]
   public class GoalDialogRemoveStakeholderCommand
     : ViewModelCommand<GoalDialogModel>
   {

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// inside a node dialog is saved through the node, so that diagram placement follows.
     /// </summary>
     [CommandPosition(1700)] // Insert dialog command
-    [CommandRequiredAccessRight(AccessKind.CreateSemanticElements)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalDialogSaveAndNewCommand : ViewModelCommand<GoalDialogModel>, IAsyncViewModelCommand
     {
 

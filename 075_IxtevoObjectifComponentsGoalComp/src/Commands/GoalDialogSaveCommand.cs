@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// view model service; otherwise the dialog saves itself.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.APPEND)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalDialogSaveCommand : ViewModelCommand<GoalDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(GoalDialogModel contextViewModel, object contextView)

@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 {
   [CommandPosition(200)]
-  [CommandRequiredAccessRight(AccessKind.ReadAll)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class GoalHistoryEntryViewExportCommand
       : ViewModelCommand<GoalHistoryEntryViewModel>
   {

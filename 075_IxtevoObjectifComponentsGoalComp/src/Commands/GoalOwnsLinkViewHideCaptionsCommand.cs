@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// the show command.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalOwnsLinkViewHideCaptionsCommand : ViewModelCommand<GoalOwnsLinkViewModel>
     {
         public override void Execute(GoalOwnsLinkViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// the hide command.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class GoalOwnsLinkViewShowCaptionsCommand : ViewModelCommand<GoalOwnsLinkViewModel>
     {
         public override void Execute(GoalOwnsLinkViewModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// Moves the browser to the interested stakeholder's definition; needs navigate rights.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Navigate)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [IsSessionContextIndependent]
     public class InterestedStakeholderViewGotoDefinitionCommand : ExecuteCmd<InterestedStakeholderViewModel>
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Opens the definition of the requirement this goal is interested in.
   /// </summary>
   [CommandPosition(500)]
-  [CommandRequiredAccessRight(AccessKind.ReadMember)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class InterestingRequirementViewGotoDefinitionCommand
     : ExecuteCmd<InterestingRequirementViewModel>
   {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Lets the user choose among the diagrams that show the linked requirement.
   /// </summary>
   [CommandPosition(600)]
-  [CommandRequiredAccessRight(AccessKind.ReadAll)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class InterestingRequirementViewGotoDiagramsCommand
     : ViewModelCommand<InterestingRequirementViewModel>
   {

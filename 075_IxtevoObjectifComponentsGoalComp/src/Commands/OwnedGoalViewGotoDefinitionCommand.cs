@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Opens the definition of a goal linked through ownership.
   /// </summary>
   [CommandPosition(400)]
-  [CommandRequiredAccessRight(AccessKind.ReadMember)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class OwnedGoalViewGotoDefinitionCommand
     : ExecuteCmd<OwnedGoalViewModel>
   {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Lets the user choose among the diagrams that show the linked goal.
   /// </summary>
   [CommandPosition(500)]
-  [CommandRequiredAccessRight(AccessKind.ReadAll)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class OwnedGoalViewGotoDiagramsCommand
     : ViewModelCommand<OwnedGoalViewModel>
   {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Opens the definition of the stakeholder that owns the goal, through the browser service.
   /// </summary>
   [CommandPosition(600)]
-  [CommandRequiredAccessRight(AccessKind.ReadMember)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class OwningStakeholdersViewGotoDefinitionCommand
     : ExecuteCmd<OwningStakeholdersViewModel>
   {

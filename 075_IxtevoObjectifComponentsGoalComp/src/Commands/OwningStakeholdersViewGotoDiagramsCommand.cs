@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Lets the user choose among the diagrams that show the owning stakeholder.
   /// </summary>
   [CommandPosition(700)]
-  [CommandRequiredAccessRight(AccessKind.ReadAll)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class OwningStakeholdersViewGotoDiagramsCommand
     : ViewModelCommand<OwningStakeholdersViewModel>
   {

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// <summary>
     /// GotoDefinition Command for Entity Planned System
     /// </summary>
-    [CommandRequiredAccessRightAttribute(AccessKind.Browse)]
+    [CommandRequiredAccessRightAttribute(AccessKind.List)]
     [IsSessionContextIndependentAttribute()]
     [PopupCommandAttribute(1)]
     [CommandPositionAttribute(300)]

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// and creates a new dialog by copying dialog view model and semantic element.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.APPEND)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class PlannedSystemDialogSaveAndNewCommand : ViewModelCommand<PlannedSystemDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
     [CommandPosition(500)]
     //--- Attribute Section ---
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     //--- End of Attribute Section ---
     public class StakeholderCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// <summary>
     /// Edit Command for Entity Stakeholder
     /// </summary>
-    [CommandRequiredAccessRightAttribute(AccessKind.Update)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Write)]
     [DefaultCommandAttribute()]
     [CommandPositionAttribute(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.StakeholderRevision")]
     [CommandPosition(600)]
     //--- Attribute Section ---
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     //--- End of Attribute Section ---
     public class StakeholderCommandsShowHistoryCommand : GenericProceedToNextViewCmd<StakeholderHistoryDialogModel>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// See-level open and diagrams commands.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Manage)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class StakeholderCorrelationFromRshipViewGotoDefinitionCommand : ExecuteCmd<StakeholderCorrelationFromRshipViewModel>
     {
         /// <summary>

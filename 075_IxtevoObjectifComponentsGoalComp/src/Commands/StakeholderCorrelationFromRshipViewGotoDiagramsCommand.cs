@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// on the parent view.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.See)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class StakeholderCorrelationFromRshipViewGotoDiagramsCommand : ViewModelCommand<StakeholderCorrelationFromRshipViewModel>
     {
 

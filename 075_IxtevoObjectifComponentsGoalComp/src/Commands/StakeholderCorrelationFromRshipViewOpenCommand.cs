@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// correlation.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.See)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class StakeholderCorrelationFromRshipViewOpenCommand : ProceedToNextViewCmd<StakeholderCorrelationFromRshipViewModel, StakeholderDialogModel>
     {
 

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// Hides the link's caption. The command is offered only while the caption is visible.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class StakeholderCorrelationLinkViewHideCaptionsCommand : ViewModelCommand<StakeholderCorrelationLinkViewModel>
     {
         public override bool CanExecute(StakeholderCorrelationLinkViewModel contextViewModel)

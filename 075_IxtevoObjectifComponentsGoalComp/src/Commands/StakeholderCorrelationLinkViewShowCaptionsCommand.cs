@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// makes it the counterpart of the hide command.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class StakeholderCorrelationLinkViewShowCaptionsCommand : ViewModelCommand<StakeholderCorrelationLinkViewModel>
     {
         public override bool CanExecute(StakeholderCorrelationLinkViewModel contextViewModel)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// command needs only See access.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.See)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class StakeholderCorrelationToRshipViewOpenCommand : ProceedToNextViewCmd<StakeholderCorrelationToRshipViewModel, StakeholderDialogModel>
     {
 

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// relationship for each pick. The command needs update access.
     /// </summary>
     [CommandPosition(2700)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class StakeholderDialogAddChildCorrelationToStakeholderRshipCommand : SelectFromDialogAndProcessCmd<StakeholderDialogModel, SelectElementsDialogModel>
     {
         /// <summary>

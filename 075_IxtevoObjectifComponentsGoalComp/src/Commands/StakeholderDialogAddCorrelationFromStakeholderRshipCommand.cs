@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// The command needs update access.
     /// </summary>
     [CommandPosition(2900)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class StakeholderDialogAddCorrelationFromStakeholderRshipCommand : SelectFromDialogAndProcessCmd<StakeholderDialogModel, SelectElementsDialogModel>
     {
         /// <summary>

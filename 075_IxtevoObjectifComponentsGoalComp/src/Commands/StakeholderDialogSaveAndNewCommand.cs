@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// within the same lane, otherwise the dialog closes.
     /// </summary>
     [CommandPosition(2400)] // Insert dialog command
-    [CommandRequiredAccessRight(AccessKind.CreateSemanticElements)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class StakeholderDialogSaveAndNewCommand : ViewModelCommand<StakeholderDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>The model service id.</summary>

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
-    [CommandRequiredAccessRight(AccessKind.OpenRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPositionAttribute(200)]
     public class StakeholderHistoryEntryViewExportCommand : ViewModelCommand<StakeholderHistoryEntryViewModel> {
         /// <summary>

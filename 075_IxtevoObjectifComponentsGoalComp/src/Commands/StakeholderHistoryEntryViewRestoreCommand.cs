@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     /// <summary>
     /// Restoring writes data, so the command needs edit rights, not just read rights.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPositionAttribute(100)]
     public class StakeholderHistoryEntryViewRestoreCommand : ViewModelCommand<StakeholderHistoryEntryViewModel> {
         /// <summary>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
   /// Marked independent of the session context so older stakeholder versions can open outside it.
   /// </summary>
   [CommandPosition(0)]
-  [CommandRequiredAccessRight(AccessKind.ReadAll)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class StakeholderHistoryEntryViewShowCommand
     : ProceedToNextViewCmd<StakeholderHistoryEntryViewModel, StakeholderDialogModel>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 	/// <summary>
 	/// Command to use for opening and executing a edit dialog from a View
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class StakeholderReqInterstLinkViewEditCommand : UpdateViewWithDialogCmd<StakeholderReqInterstLinkViewModel, StakeholderReqInterestLinkDialogModel>
 	{
 		public override Boolean IsViewModelCommandRedirected(StakeholderReqInterstLinkViewModel contextViewModel, Boolean areModifierKeysPressed, out IViewModelCommand redirectionCommand)

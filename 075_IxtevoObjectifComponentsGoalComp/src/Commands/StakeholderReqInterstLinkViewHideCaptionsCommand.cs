@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// visible, so show and hide never both appear.
     /// </summary>
     [CommandPosition(2700)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class StakeholderReqInterstLinkViewHideCaptionsCommand : ViewModelCommand<StakeholderReqInterstLinkViewModel>
     {
         public override void Execute(StakeholderReqInterstLinkViewModel contextViewModel, object contextView)

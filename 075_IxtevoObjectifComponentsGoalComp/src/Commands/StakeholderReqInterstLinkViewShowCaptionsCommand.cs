@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// hidden, so show and hide never both appear.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.Clone)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class StakeholderReqInterstLinkViewShowCaptionsCommand : ViewModelCommand<StakeholderReqInterstLinkViewModel>
     {
         public override void Execute(StakeholderReqInterstLinkViewModel contextViewModel, object contextView)

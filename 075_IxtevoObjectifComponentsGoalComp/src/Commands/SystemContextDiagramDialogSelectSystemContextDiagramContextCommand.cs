@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 	/// dialog.
 	/// </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class SystemContextDiagramDialogSelectSystemContextDiagramContextCommand : SelectFromDialogAndProcessCmd<SystemContextDiagramDialogModel, SelectElementDialogModel>
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

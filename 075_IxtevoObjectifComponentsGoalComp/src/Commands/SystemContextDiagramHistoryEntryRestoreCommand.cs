@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPositionAttribute(300)]
     public class SystemContextDiagramHistoryEntryRestoreCommand : ViewModelCommand<SystemContextDiagramHistoryEntryModel> {
         /// <summary>

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandPositionAttribute(200)]
-    [CommandRequiredAccessRight(AccessKind.OpenRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class SystemContextDiagramHistoryEntryShowCommand : ViewModelCommand<SystemContextDiagramHistoryEntryModel> {
         /// <summary>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// This command copies the diagram as a picture to the clipboard.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Command)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SystemContextDiagramWindowCopyAsPictureCommand : ViewModelCommand<SystemContextDiagramWindowModel>
     {
         /// <inheritdoc />

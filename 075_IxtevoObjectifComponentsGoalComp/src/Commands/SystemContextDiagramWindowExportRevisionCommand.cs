@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandPositionAttribute(1800)]
-    [CommandRequiredAccessRight(AccessKind.OpenRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SystemContextDiagramWindowExportRevisionCommand : ViewModelCommand<SystemContextDiagramWindowModel> {
         /// <summary>
         /// Exports the latest revision of the open system context diagram.

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// This command prints the System Context diagram in the diagram window.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Command)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SystemContextDiagramWindowPrintCommand : ViewModelCommand<SystemContextDiagramWindowModel>
     {
         /// <inheritdoc />

@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandPositionAttribute(1700)]
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SystemContextDiagramWindowRestoreLastRevisionCommand : ViewModelCommand<SystemContextDiagramWindowModel> {
         /// <summary>
         /// Asks for confirmation first; only a positive answer restores the open diagram to its

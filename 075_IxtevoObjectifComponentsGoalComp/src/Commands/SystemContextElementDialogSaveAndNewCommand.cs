@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// and creates a new dialog by copying dialog view model and semantic element.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.APPEND)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class SystemContextElementDialogSaveAndNewCommand : ViewModelCommand<SystemContextElementDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

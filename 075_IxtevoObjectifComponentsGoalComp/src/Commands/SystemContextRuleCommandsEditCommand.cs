@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [CommandPosition(100)]
     [DefaultCommand]
     //--- Attribute Section ---
-    [CommandRequiredAccessRight(AccessKind.View | AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     //--- End of Attribute Section ---
     public class SystemContextRuleCommandsEditCommand : GenericUpdateViewWithDialogCmd<SystemContextRuleDialogModel>
     {

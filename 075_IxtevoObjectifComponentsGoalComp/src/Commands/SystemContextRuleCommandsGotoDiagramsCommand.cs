@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextRule")]
     [CommandPosition(400)]
     //--- Attribute Section ---
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     //--- End of Attribute Section ---
     public class SystemContextRuleCommandsGotoDiagramsCommand : GenericViewModelCommand
     {

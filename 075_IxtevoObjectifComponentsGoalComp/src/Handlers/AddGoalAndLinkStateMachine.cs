@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
         protected override AccessKind GetSourceNodeSemanticElementRequiredAccessKind(GraphNodeViewModel sourceNode) {
             // Adding a link counts as a change to the source goal, so modify access is required on
             // it.
-            return AccessKind.Modify;
+            return AccessKind.Write;
         }
 
         /// <see cref="AddEdgeStateMachine`1.GetTargetNodeSemanticElementRequiredAccessKind">

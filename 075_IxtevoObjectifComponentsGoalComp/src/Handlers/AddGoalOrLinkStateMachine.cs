@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
         /// </see>
         protected override AccessKind GetSourceNodeSemanticElementRequiredAccessKind(GraphNodeViewModel sourceNode) {
             // Linking from a goal requires modify access on that source goal.
-            return AccessKind.Modify;
+            return AccessKind.Write;
         }
 
         /// <see cref="AddEdgeStateMachine`1.GetTargetNodeSemanticElementRequiredAccessKind">

@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
 
 
   [CommandPosition(0)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class LinkTargetLabelViewHideRoleCommand : ViewModelCommand<LinkTargetLabelViewModel>
   {
     public override void Execute(LinkTargetLabelViewModel contextViewModel, object contextView)
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   }
 
   [CommandPosition(0)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class LinkSourceLabelViewHideRoleCommand : ViewModelCommand<LinkSourceLabelViewModel>
   {
     public override void Execute(LinkSourceLabelViewModel contextViewModel, object contextView)
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   }
 
   [CommandPosition(0)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class LinkEdgeLabelViewHideCaptionCommand : ViewModelCommand<LinkEdgeLabelViewModel>
   {
     public override void Execute(LinkEdgeLabelViewModel contextViewModel, object contextView)
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   }
 
   [CommandPosition(100)]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class UniqueEdgeLabelViewHideRoleCommand : ViewModelCommand<UniqueEdgeLabelViewModel>
   {
     public override void Execute(UniqueEdgeLabelViewModel contextViewModel, object contextView)

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityRealizeRelationshipViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Save | AccessKind.NewRevision)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     public class ActivityRealizePatternCommandsApplyPatternAndDeleteCommand : ViewModelCommand<ViewModel>
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityRealizeRelationshipViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.EditUsage)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityRealizePatternCommandsApplyPatternCommand : ViewModelCommand<ViewModel>
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

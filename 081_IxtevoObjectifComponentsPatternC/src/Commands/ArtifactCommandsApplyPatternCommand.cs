@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Artifact")]
-    [CommandRequiredAccessRight(AccessKind.ASSERT_ | AccessKind.UPDATE_)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class ArtifactCommandsApplyPatternCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockOperation")]
-    [CommandRequiredAccessRight(AccessKind.ASSERT_ | AccessKind.UPDATE_)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class BlockOperationCommandsApplyPatternCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

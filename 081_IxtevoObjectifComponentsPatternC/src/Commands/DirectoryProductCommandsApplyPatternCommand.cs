@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// </summary>
 	[CommandPosition(0)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
-	[CommandRequiredAccessRight(AccessKind.FIND_RELATED | AccessKind.SET_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.List | AccessKind.Write)]
 	public class DirectoryProductCommandsApplyPatternCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
 	{
 		/// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// </summary>
 	[CommandPosition(0)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Document")]
-	[CommandRequiredAccessRight(AccessKind.FIND_RELATED | AccessKind.SET_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.List | AccessKind.Write)]
 	public class DocumentCommandsApplyPatternCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
 	{
 		/// <summary>

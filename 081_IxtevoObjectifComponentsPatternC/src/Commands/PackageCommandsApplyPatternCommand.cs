@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")]
-    [CommandRequiredAccessRight(AccessKind.Save | AccessKind.NewRevision)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     public class PackageCommandsApplyPatternCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

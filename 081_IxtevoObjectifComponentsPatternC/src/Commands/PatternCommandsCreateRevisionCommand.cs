@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.NewRevision)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Create)]
     public class PatternCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {
         protected override string ModelServiceId

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")]
     [DefaultCommand]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Execute | RiaFramework.RiaAccessScopes.AccessKind.NewRevision)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Read | RiaFramework.RiaAccessScopes.AccessKind.Create)]
     public class PatternCommandsEditCommand : GenericUpdateViewWithDialogCmd<PatternDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel, PatternDialogModel inputViewModel)

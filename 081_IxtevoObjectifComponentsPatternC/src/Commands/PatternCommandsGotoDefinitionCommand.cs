@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	[CommandPosition(400)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")] 
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.PatternRevision")] 
-	[CommandRequiredAccessRight(AccessKind.GET_VALUE)]	
+	[CommandRequiredAccessRight(AccessKind.Read)]	
 	[IsSessionContextIndependent]
 	public class PatternCommandsGotoDefinitionCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericExecuteCmd
 	{

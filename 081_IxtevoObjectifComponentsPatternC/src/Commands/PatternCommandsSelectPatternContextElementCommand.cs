@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(600)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")]
-    [CommandRequiredAccessRight(AccessKind.UPDATE_)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PatternCommandsSelectPatternContextElementCommand : GenericExecuteWithDialogCmd<SelectPatternContextElementDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.PatternComponent.PatternServices.PatternContextElementService";

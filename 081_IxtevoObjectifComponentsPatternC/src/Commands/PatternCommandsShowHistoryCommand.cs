@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	[CommandPosition(500)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")] 
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.PatternRevision")] 
-	[CommandRequiredAccessRight(AccessKind.LOAD_CONTENT)]	
+	[CommandRequiredAccessRight(AccessKind.Read)]	
 	[IsSessionContextIndependent]
 	public class PatternCommandsShowHistoryCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericProceedToNextViewCmd<Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternHistoryDialogModel>
 	{

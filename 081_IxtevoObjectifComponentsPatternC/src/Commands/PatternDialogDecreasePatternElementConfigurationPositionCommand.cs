@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// only when the pattern dialog reports that the move is possible.
     /// </summary>
     [CommandPosition(2800)]
-    [CommandRequiredAccessRight(AccessKind.NONE_)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class PatternDialogDecreasePatternElementConfigurationPositionCommand : ViewModelCommand<PatternDialogModel>
     {
         public override void Execute(PatternDialogModel contextViewModel, object contextView)

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// only when the pattern dialog reports that the move is possible.
     /// </summary>
     [CommandPosition(2700)]
-    [CommandRequiredAccessRight(AccessKind.NONE_)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class PatternDialogIncreasePatternElementConfigurationPositionCommand : ViewModelCommand<PatternDialogModel>
     {
         public override void Execute(PatternDialogModel contextViewModel, object contextView)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// Saves the pattern dialog and swaps the same window onto a fresh dialog for the next entry.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Save)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PatternDialogSaveAndNewCommand : ViewModelCommand<PatternDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// an EntityId exists.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Save | AccessKind.NewRevision)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     public class PatternDialogSaveCommand : ViewModelCommand<PatternDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(PatternDialogModel contextViewModel, object contextView)

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// Lets the user pick the pattern's context stereotype from a stereotype browser dialog.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PatternDialogSelectContextStereoTypeCommand : SelectFromDialogAndProcessCmd<PatternDialogModel, SelectStereoTypeDialogModel>
     {
         /// <summary>

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// form clears the current choice.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessKind.NONE_)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class PatternDialogSelectFormToEditCommand : ViewModelCommand<PatternDialogModel>
     {
         private const string FormViewModelTypeFullName = "Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.FormViewModel";

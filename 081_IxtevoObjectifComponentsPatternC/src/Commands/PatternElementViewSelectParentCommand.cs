@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// Selects the parent element of a pattern element, which needs Attach access.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Attach)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class PatternElementViewSelectParentCommand : ViewModelCommand<PatternElementViewModel>
     {
         /// <inheritdoc/>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// The command to execute the export command for <see cref="Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"/> in the history dialog.
 	/// </summary>
 	[CommandPosition(400)]
-	[CommandRequiredAccessRight(AccessKind.LOAD_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class PatternHistoryEntryViewExportCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternHistoryEntryViewModel>
 	{
 		/// <summary>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// The command to execute the restore command for the <see cref="Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"/>.
 	/// </summary>
 	[CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.SET_VALUE)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class PatternHistoryEntryViewRestoreCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternHistoryEntryViewModel>
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// The command to show a dialog for display the revision of a <see cref="Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"/>.
 	/// </summary>
 	[CommandPosition(200)]
-	[CommandRequiredAccessRight(AccessKind.LOAD_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class PatternHistoryEntryViewShowCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternHistoryEntryViewModel>
 	{

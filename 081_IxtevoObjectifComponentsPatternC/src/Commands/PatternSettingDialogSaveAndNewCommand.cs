@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// same target with the placeholders already entered.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PatternSettingDialogSaveAndNewCommand : ViewModelCommand<PatternSettingDialogModel>, IAsyncViewModelCommand
     {
         private const string PatternDialogServiceId = "Ixtevo.Objectif.Components.PatternComponent.PatternServices.PatternDialogService";

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// Applies the configured pattern and closes the settings dialog.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PatternSettingDialogSaveCommand : ViewModelCommand<PatternSettingDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// Lets the user select other patterns and add each one as a composition of this pattern.
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PatternViewCreatePatternCompositionsCommand : SelectFromDialogAndProcessCmd<PatternViewModel, SelectElementsDialogModel>
     {
         /// <inheritdoc />
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             // Only pattern view models count as valid selections; packages can be browsed but not
             // picked.
             dialogModel.AddValidViewModelType(typeof(PatternViewModel));
-            dialogModel.RequiredAccessKind = AccessKind.ViewMemberUsage;
+            dialogModel.RequiredAccessKind = AccessKind.Read;
         }
 
         /// <inheritdoc />

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// </summary>
 	[CommandPosition(100)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.Persona")]
-	[CommandRequiredAccessRight(AccessKind.FIND_RELATED | AccessKind.SET_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.List | AccessKind.Write)]
 	public class PersonaCommandsApplyPatternCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
 	{
 		/// <summary>

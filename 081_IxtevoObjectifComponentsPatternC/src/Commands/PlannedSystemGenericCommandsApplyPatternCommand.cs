@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(0)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.PlannedSystem")]
-    [CommandRequiredAccessRight(AccessKind.ASSERT_ | AccessKind.UPDATE_)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class PlannedSystemGenericCommandsApplyPatternCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(AccessKind.Save | AccessKind.NewRevision)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     public class RequirementCommandsApplyPatternCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

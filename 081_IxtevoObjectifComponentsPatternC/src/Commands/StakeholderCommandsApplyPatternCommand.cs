@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// </summary>
 	[CommandPosition(0)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
-	[CommandRequiredAccessRight(AccessKind.FIND_RELATED | AccessKind.SET_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.List | AccessKind.Write)]
 	public class StakeholderCommandsApplyPatternCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
 	{
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// </summary>
     [CommandPosition(0)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextRule")]
-    [CommandRequiredAccessRight(AccessKind.ASSERT_ | AccessKind.UPDATE_)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class SystemContextRulePatternGenericCommandsApplyPatternCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

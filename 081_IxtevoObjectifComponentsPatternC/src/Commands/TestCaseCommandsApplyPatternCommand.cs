@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// </summary>
 	[CommandPosition(100)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")]
-	[CommandRequiredAccessRight(AccessKind.FIND_RELATED | AccessKind.SET_CONTENT)]
+	[CommandRequiredAccessRight(AccessKind.List | AccessKind.Write)]
 	public class TestCaseCommandsApplyPatternCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
 	{
 		/// <summary>

@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
         {
             // By default EditOwner access is needed; with RequiresEqualityAccessKindCheck false,
             // HasAccessKind is not asked for an exact match.
-            get { return  AccessKind.EditOwner; }
+            get { return  AccessKind.All; }
         }
 
         public virtual bool RequiresEqualityAccessKindCheck

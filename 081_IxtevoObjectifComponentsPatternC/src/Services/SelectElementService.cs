@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
 					if (_isPlaceholderElement)
 					{
 						_useCustomAccessKind = true;
-						_customAccessKind = AccessKind.Collaborate;
+						_customAccessKind = AccessKind.Write;
 					}
 					break;
 				case "Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup":

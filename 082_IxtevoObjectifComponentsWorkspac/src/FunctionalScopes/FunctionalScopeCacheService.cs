@@ -395,7 +395,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         {
             // Only the access kind is checked, never the command: any scope with the Update flag
             // can reveal hidden commands.
-            return availableAccessKind.HasFlag(AccessKind.Update);
+            return availableAccessKind.HasFlag(AccessKind.Write);
         }
 
         private IList<FunctionalScopeCommandConfiguration> DeserializeHiddenCommands(FunctionalScopeStereotypeConfiguration sourceEntity)

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]
     [CommandCreatingTypes("Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")]
-    [CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Execute)]
+    [CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public class ActivityCommandsDeriveTestCaseCommand : GenericExecuteCmd
     {
         public ActivityCommandsDeriveTestCaseCommand() : base()

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Defines the <see cref="CreateTestSetExecutionDialogSourcesViewAddSourceActivitiesCommand" />.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CreateTestSetExecutionDialogSourcesViewAddSourceActivitiesCommand : SelectFromDialogAndProcessCmd<CreateTestSetExecutionDialogSourcesViewModel, SelectElementsAndActivitiesDialogModel>
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Defines the <see cref="CreateTestSetExecutionDialogSourcesViewAddSourcePackagesCommand" />.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CreateTestSetExecutionDialogSourcesViewAddSourcePackagesCommand : SelectFromDialogAndProcessCmd<CreateTestSetExecutionDialogSourcesViewModel, SelectElementsDialogModel>
     {
         /// <summary>

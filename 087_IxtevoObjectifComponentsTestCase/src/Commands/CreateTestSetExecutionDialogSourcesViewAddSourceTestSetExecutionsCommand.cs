@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 	/// Opens an element browser and turns each picked element into a test set execution source on
 	/// the dialog that owns this sources view.
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.CREATE)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	[CommandPosition(1100)]
 	public class CreateTestSetExecutionDialogSourcesViewAddSourceTestSetExecutionsCommand : SelectFromDialogAndProcessCmd<CreateTestSetExecutionDialogSourcesViewModel, SelectElementsDialogModel>
 	{

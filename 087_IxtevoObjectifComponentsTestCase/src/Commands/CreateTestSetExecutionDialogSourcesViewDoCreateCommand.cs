@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Defines the <see cref="CreateTestSetExecutionDialogSourcesViewDoCreateCommand" />.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Action)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class CreateTestSetExecutionDialogSourcesViewDoCreateCommand : ViewModelCommand<CreateTestSetExecutionDialogSourcesViewModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 	/// background.
 	/// </summary>
 	[CommandPosition(800)]
-	[CommandRequiredAccessRight(AccessKind.CREATE)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	public class CreateTestSetExecutionDialogSourcesViewDoUpdateCommand : ExecuteCmd<CreateTestSetExecutionDialogSourcesViewModel>, IAsyncViewModelCommand
 	{
 		protected override string ModelServiceId { get { return "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.TestSetExecutionService"; } }

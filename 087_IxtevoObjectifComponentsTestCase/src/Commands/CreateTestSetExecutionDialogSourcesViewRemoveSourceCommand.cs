@@ -3,7 +3,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
 {
-	[CommandRequiredAccessRight(AccessKind.CREATE)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	[CommandPosition(1200)]
 	public class CreateTestSetExecutionDialogSourcesViewRemoveSourceCommand : ViewModelCommand<CreateTestSetExecutionDialogSourcesViewModel>
 	{

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Selects the element states of the project used as source state names of a test set execution.
     /// </summary>
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(AccessKind.EffectiveCheck)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class CreateTestSetExecutionDialogSourcesViewSelectSourceStateNamesCommand :
         SelectFromDialogAndProcessCmd<CreateTestSetExecutionDialogSourcesViewModel, SelectElementStatesFromProjectDialogModel> {
         /// <summary>

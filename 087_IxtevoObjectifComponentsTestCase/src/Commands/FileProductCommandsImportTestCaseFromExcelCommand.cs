@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 	/// </summary>
 	[CommandContext("Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.FileProductViewModel")]
 	[CommandPosition(100)]
-	[CommandRequiredAccessRight(AccessKind.Administer)]
+	[CommandRequiredAccessRight(AccessKind.All)]
 	public class FileProductCommandsImportTestCaseFromExcelCommand : ExecuteCmd<ViewModel>
 	{
 		protected override string ModelServiceId

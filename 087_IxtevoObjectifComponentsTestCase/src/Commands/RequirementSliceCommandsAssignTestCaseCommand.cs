@@ -13,7 +13,7 @@ using RiaFilter = Ixtevo.RiaFramework.RiaFilter;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
 {
-    [CommandPosition(200), CommandRequiredAccessRight(AccessKind.Modify), CommandContext("Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementSliceViewModel")]
+    [CommandPosition(200), CommandRequiredAccessRight(AccessKind.Write), CommandContext("Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementSliceViewModel")]
     public class RequirementSliceCommandsAssignTestCaseCommand :
         SelectFromDialogAndProcessCmd<ViewModel, SelectElementsDialogModel>
     {
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             }
             // Only test case view models can be selected, and only with modify rights on them.
             dialogModel.AddValidViewModelTypeFullName("Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.TestCaseViewModel");
-            dialogModel.RequiredAccessKind = AccessKind.Modify;
+            dialogModel.RequiredAccessKind = AccessKind.Write;
         }
 
         public override IEnumerable<ViewModel> ProcessSelection(ViewModel contextViewModel,

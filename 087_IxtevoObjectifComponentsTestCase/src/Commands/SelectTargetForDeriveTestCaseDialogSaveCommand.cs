@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Update test case for derive settings command
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SelectTargetForDeriveTestCaseDialogSaveCommand : ViewModelCommand<SelectTargetForDeriveTestCaseDialogModel>
     {
         private const string SettingServiceId = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.TestCaseSettingService";

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Update test case for derive settings command
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SelectTargetForDeriveTestCaseDialogSelectTargetCommand : ExecuteCmd<SelectTargetForDeriveTestCaseDialogModel>
     {
         /// <summary>

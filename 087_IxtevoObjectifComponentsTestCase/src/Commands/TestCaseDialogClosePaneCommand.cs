@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Closes a test case dialog window.
     /// </summary>
     [CommandPosition(3200)]
-    [CommandRequiredAccessRight(AccessKind.Visible)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [IsSessionContextIndependent]
     public class TestCaseDialogClosePaneCommand : ViewModelCommand<TestCaseDialogModel> {
 

@@ -8,7 +8,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
 {
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class TestCaseDialogCreateScenarioCommand : ViewModelCommand<TestCaseDialogModel>
     {
         public override void Execute(TestCaseDialogModel contextViewModel, object contextView)

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Afterwards the dialog will be displayed with the initiated data.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.WriteNew)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class TestCaseDialogSaveAndNewCommand : ViewModelCommand<TestCaseDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

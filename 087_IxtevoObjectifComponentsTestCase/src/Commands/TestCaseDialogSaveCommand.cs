@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Save needs both modify and create rights, because the same dialog saves new and existing
     /// test cases.
     /// </summary>
-    [CommandPosition(1300), CommandRequiredAccessRight(AccessKind.Modify|AccessKind.Create)]
+    [CommandPosition(1300), CommandRequiredAccessRight(AccessKind.Write|AccessKind.Create)]
     public class TestCaseDialogSaveCommand : ViewModelCommand<TestCaseDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(TestCaseDialogModel contextViewModel, object contextView)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
     /// Undo Check Out Command
     /// </summary>
     [CommandPosition(3300)]
-    [CommandRequiredAccessRight(AccessKind.Exec)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class TestCaseDialogUndoCheckOutCommand : ExecuteCmd<TestCaseDialogModel> {
 
         /// <summary>

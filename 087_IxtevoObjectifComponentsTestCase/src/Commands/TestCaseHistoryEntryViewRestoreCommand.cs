@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
 {
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Restore)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class TestCaseHistoryEntryViewRestoreCommand : ViewModelCommand<TestCaseHistoryEntryViewModel>
     {
         public override void Execute(TestCaseHistoryEntryViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 	/// Needs ReadHistory rights and is offered only when the session creates revisions.
 	/// </summary>
 	[CommandPosition(200)]
-	[CommandRequiredAccessRight(AccessKind.ReadHistory)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class TestCaseHistoryEntryViewShowCommand : ProceedToNextViewCmd<TestCaseHistoryEntryViewModel, TestCaseDialogModel>
 	{

@@ -6,7 +6,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
 {
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class TestCaseScenarioViewCreateScenarioStepCommand : ViewModelCommand<TestCaseScenarioViewModel>
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 {
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ArtifactRelationship", "Test")]
 	[CommandCreatingTypes("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", "Bug")]
-	[CommandRequiredAccessRight(AccessKind.READ)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[CommandPosition(100)]
 	public class TestCommandsDeriveBugCommand : GenericViewModelCommand
 	{

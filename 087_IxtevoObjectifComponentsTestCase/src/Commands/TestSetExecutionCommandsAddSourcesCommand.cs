@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands
 {
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Artifact", "TestSetExecution")]
-	[CommandRequiredAccessRight(AccessKind.CREATE)]
+	[CommandRequiredAccessRight(AccessKind.Create)]
 	[CommandPosition(100)]
 	public class TestSetExecutionCommandsAddSourcesCommand : GenericExecuteWithDialogCmd<AddTestSetExecutionSourcesDialogModel>
 	{

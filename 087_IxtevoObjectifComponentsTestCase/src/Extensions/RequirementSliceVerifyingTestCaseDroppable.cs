@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
             Type targetViewModelType;
             if (IsRequirementSliceViewModel(castedTargetViewModel, out targetViewModelType))
                 {
-                return AccessKind.Edit;
+                return AccessKind.Write;
             }
             
             return base.GetRequiredTargetViewModelAccessKindForMove(dragViewModel, castedTargetViewModel, dropType);
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
             Type targetViewModelType;
             if (IsRequirementSliceViewModel(castedTargetViewModel, out targetViewModelType))
             {
-                return AccessKind.Edit;
+                return AccessKind.Write;
             }
 
             return base.GetRequiredTargetViewModelAccessKindForCopy(dragViewModel, castedTargetViewModel, dropType);
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
         /// </summary>
         public override AccessKind GetRequiredDragViewModelAccessKindForCopy(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
-            return AccessKind.Copy;
+            return AccessKind.Create;
         }
     }
 }

@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandContext("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ApplicationViewModel")]
-    [CommandPosition(100), CommandRequiredAccessRight(AccessKind.Admin)]
+    [CommandPosition(100), CommandRequiredAccessRight(AccessKind.All)]
     public class ApplicationCommandsCreateOrganizationCommand :
         ProceedToNextViewCmd<ViewModel, CreateOrganizationViewModel>
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Switches the backstage menu to the system menu; no server operation.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Access)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class BackstageMenuViewShowSystemMenuViewCommand : ViewModelCommand<BackstageMenuViewModel>
     {
         public override void Execute(BackstageMenuViewModel contextViewModel, object contextView)

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class BackstageViewOpenNewsFeedCommand : ViewModelCommand<BackstageViewModel>
     {
         public override void Execute(BackstageViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Opens the voice assistant in a browser pane from the start screen.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class BackstageViewOpenVoiceAssistantCommand : ViewModelCommand<BackstageViewModel>
     {
         public override void Execute(BackstageViewModel contextViewModel, object contextView)

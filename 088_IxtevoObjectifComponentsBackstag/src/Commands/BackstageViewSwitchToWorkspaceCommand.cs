@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(0)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class BackstageViewSwitchToWorkspaceCommand : ViewModelCommand<BackstageViewModel>
     {
         /// <summary>

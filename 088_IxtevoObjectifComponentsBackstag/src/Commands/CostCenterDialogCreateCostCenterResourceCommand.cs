@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
 	[CommandPosition(700)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class CostCenterDialogCreateCostCenterResourceCommand : SelectFromDialogAndProcessCmd<CostCenterDialogModel, ChooseUserDialogModel>
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CostCenterService";

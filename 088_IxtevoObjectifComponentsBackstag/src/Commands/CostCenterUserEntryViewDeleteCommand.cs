@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
 	[CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class CostCenterUserEntryViewDeleteCommand : DeleteViewCmd<CostCenterUserEntryViewModel>
 	{
 		protected override bool GetExecuteAsync(CostCenterUserEntryViewModel contextViewModel)

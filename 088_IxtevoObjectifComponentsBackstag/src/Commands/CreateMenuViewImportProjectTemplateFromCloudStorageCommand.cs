@@ -17,7 +17,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(400)]
-    [CommandRequiredAccessRight( AccessKind.Execute )]
+    [CommandRequiredAccessRight( AccessKind.Read )]
     public partial class CreateMenuViewImportProjectTemplateFromCloudStorageCommand : ProceedToNextViewCmd
         <CreateMenuViewModel, ImportProjectFromCloudStorageDialogModel>
 	{

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
-    [CommandPosition(1600), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(1600), CommandRequiredAccessRight(AccessKind.Read)]
     public class CreateOrganizationViewEditConfigurationCommand : ViewModelCommand<CreateOrganizationViewModel>
     {
         public override void Execute(CreateOrganizationViewModel contextViewModel, object contextView)
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             return selectedTemplate != null && selectedTemplate.HasConfiguration;
         }
     }
-    [CommandPosition(1700), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(1700), CommandRequiredAccessRight(AccessKind.Read)]
     public class CreateOrganizationViewReturnToOrganizationSelectionCommand : ViewModelCommand<CreateOrganizationViewModel>
     {
         public override bool CanExecute(CreateOrganizationViewModel contextViewModel)

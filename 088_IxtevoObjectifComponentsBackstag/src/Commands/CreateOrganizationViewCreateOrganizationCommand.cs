@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Runs the create-organization operation on a BackgroundWorker so the dialog stays responsive;
     /// only users with admin access get this command.
     /// </summary>
-    [CommandPosition(100), CommandRequiredAccessRight(AccessKind.Admin)]
+    [CommandPosition(100), CommandRequiredAccessRight(AccessKind.All)]
     public class CreateOrganizationViewCreateOrganizationCommand : ExecuteCmd<CreateOrganizationViewModel>
     {
         /// <summary>

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// the user board and, if requested, opens it once the worker completes.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CreateProjectViewCreateProjectFromFileCommand : ExecuteCmd<CreateProjectViewModel>
     {
         private BackgroundWorker _backgroundWorker;

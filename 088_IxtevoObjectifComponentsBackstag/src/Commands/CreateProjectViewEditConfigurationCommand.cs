@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
-    [CommandPosition(1800), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(1800), CommandRequiredAccessRight(AccessKind.Read)]
     public class CreateProjectViewEditConfigurationCommand : ExecuteCmd<CreateProjectViewModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CreateProjectService";
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             contextViewModel.IsEditPlaceholder = true;
         }
     }
-    [CommandPosition(1900), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(1900), CommandRequiredAccessRight(AccessKind.Read)]
     public class CreateProjectViewReturnToProjectSelectionCommand : ViewModelCommand<CreateProjectViewModel>
     {
         public override bool CanExecute(CreateProjectViewModel contextViewModel)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Will retrieve the Backlog Assignment view and show it, for us to assign previously existing backlogs to the project we're about to create.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(0)]
     public class CreateValueStreamsDialogConfirmViewContinueCommand : ProceedToNextViewCmd<CreateValueStreamsDialogConfirmViewModel, CreateValueStreamsDialogBacklogAssignmentViewModel>, IAsyncViewModelCommand
     {

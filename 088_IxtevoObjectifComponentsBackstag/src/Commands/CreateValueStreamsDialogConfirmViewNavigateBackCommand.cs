@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Shows the User the previous view (which in this case is the Portfolio view).
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(100)]
     public class CreateValueStreamsDialogConfirmViewNavigateBackCommand : ProceedToNextViewCmd<CreateValueStreamsDialogConfirmViewModel, CreateValueStreamsDialogPortfolioViewModel>
     {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// on the next step. In this process, tallies up all the loaded information and creates sets of information.
     /// One for each project to be included in this VS run.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(500)]
     public class CreateValueStreamsDialogPortfolioViewUpdateAndContinueToConfirmationCommand : UpdateViewAndProceedCmd<CreateValueStreamsDialogPortfolioViewModel, CreateValueStreamsDialogConfirmViewModel>, IAsyncViewModelCommand
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// the edited user.
     /// </summary>
     [CommandPosition(3100)]
-    [CommandRequiredAccessRight(AccessKind.DataModify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DatabaseUserDialogAddGrantedEmployeeDataAuthorizationsCommand : SelectFromDialogAndProcessCmd<DatabaseUserDialogModel, SelectDatabaseUsersDialogModel>
     {
         protected override string ModelServiceId

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// does nothing.
     /// </summary>
     [CommandPosition(3200)]
-    [CommandRequiredAccessRight(AccessKind.DataModify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DatabaseUserDialogRemoveGrantedEmployeeDataAuthorizationCommand : ViewModelCommand<DatabaseUserDialogModel>
     {
         public override void Execute(DatabaseUserDialogModel contextViewModel, object contextView)

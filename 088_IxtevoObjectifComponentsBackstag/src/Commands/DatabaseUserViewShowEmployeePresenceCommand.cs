@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// view and requiring data-read access.
     /// </summary>
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(AccessKind.DataRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class DatabaseUserViewShowEmployeePresenceCommand:ExecuteAndProceedCmd<DatabaseUserViewModel, EmployeePresenceRecordingViewModel>
     {
         protected override string ModelServiceId

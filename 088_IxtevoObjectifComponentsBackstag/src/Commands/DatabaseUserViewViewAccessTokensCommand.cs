@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Command for showing  PAT information
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRightAttribute(AccessKind.Modify)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Write)]
     public class DatabaseUserViewViewAccessTokensCommand : ProceedToNextViewCmd<DatabaseUserViewModel, DatabaseUserAccessTokensViewModel>
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Command that connects the client with an endpoint.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class EndpointEntryViewConnectCommand : ViewModelCommand<EndpointEntryViewModel>
     {
         /// <summary>

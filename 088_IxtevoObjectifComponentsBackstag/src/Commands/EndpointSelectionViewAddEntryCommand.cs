@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Adds a new endpoint entry.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class EndpointSelectionViewAddEntryCommand : ViewModelCommand<EndpointSelectionViewModel>
     {
         /// <summary>

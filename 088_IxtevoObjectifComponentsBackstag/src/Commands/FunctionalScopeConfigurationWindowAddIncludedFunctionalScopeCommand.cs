@@ -9,7 +9,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class FunctionalScopeConfigurationWindowAddIncludedFunctionalScopeCommand : SelectFromDialogAndProcessCmd<FunctionalScopeConfigurationWindowModel, AssignableFunctionalScopesDialogModel>
     {
         /// <summary>

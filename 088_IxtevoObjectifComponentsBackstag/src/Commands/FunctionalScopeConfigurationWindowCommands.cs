@@ -18,7 +18,7 @@ using Ixtevo.RiaFramework.RiaServiceInterface;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class
         FunctionalScopeConfigurationWindowExportToExcelCommand :
             SelectFromDialogAndProcessCmd<FunctionalScopeConfigurationWindowModel, AssignableFunctionalScopesDialogModel>

@@ -12,7 +12,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
 	[CommandPosition(100)]
-	[CommandRequiredAccessRight(AccessKind.Query)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class ImportRegionHolidaysDialogImportHolidaysCommand : ExecuteCmd<ImportRegionHolidaysDialogModel>, IAsyncViewModelCommand
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.ImportHolidaysService";

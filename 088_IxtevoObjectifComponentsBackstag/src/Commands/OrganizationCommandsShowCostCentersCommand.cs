@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 	/// </summary>
 	[CommandPosition(400)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization")]
-	[CommandRequiredAccessRight(AccessKind.NONE)]
+	[CommandRequiredAccessRight(AccessKind.None)]
 	public class OrganizationCommandsShowCostCentersCommand : GenericExecuteAndProceedCmd<CostCentersViewModel>, IGenericConfigurableCommand
 	{
 		/// <summary>

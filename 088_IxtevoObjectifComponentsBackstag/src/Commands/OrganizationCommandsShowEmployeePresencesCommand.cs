@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 	/// </summary>
 	[CommandPosition(500)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization")]
-	[CommandRequiredAccessRight(AccessKind.NONE)]
+	[CommandRequiredAccessRight(AccessKind.None)]
 	public class OrganizationCommandsShowEmployeePresencesCommand : GenericExecuteAndProceedCmd<EmployeePresenceRecordingViewModel>, IGenericConfigurableCommand
 	{
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class OrganizationCommandsShowUserCalendarCommand : GenericProceedToNextViewCmd<UserWorkingDaysViewModel>, IGenericConfigurableCommand
     {
         private const string ServiceId = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CalendarService";

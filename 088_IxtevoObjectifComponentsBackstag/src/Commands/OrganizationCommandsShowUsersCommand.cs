@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 	/// </summary>
 	[CommandPosition(300)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization")]
-	[CommandRequiredAccessRight(AccessKind.NONE)]
+	[CommandRequiredAccessRight(AccessKind.None)]
 	public class OrganizationCommandsShowUsersCommand : GenericProceedToNextViewCmd<UsersViewModel>,
 	                                                    IGenericConfigurableCommand
 	{

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Command to show the import menu view of an organization.
     /// </summary>
-    [CommandPosition(400), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(400), CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationMenuViewShowImportMenuViewCommand : ViewModelCommand<OrganizationMenuViewModel>
     {
         /// <summary>
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Command to show the export menu view of an organization.
     /// </summary>
-    [CommandPosition(500), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(500), CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationMenuViewShowExportMenuViewCommand : ViewModelCommand<OrganizationMenuViewModel>
     {
         /// <summary>
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Command to show the share menu view of an organization.
     /// </summary>
-    [CommandPosition(600), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(600), CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationMenuViewShowShareMenuViewCommand : ViewModelCommand<OrganizationMenuViewModel>
     {
         /// <summary>

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationMenuViewShowOrganizationSettingsMenuViewCommand : ViewModelCommand<OrganizationMenuViewModel>
     {
         /// <summary>

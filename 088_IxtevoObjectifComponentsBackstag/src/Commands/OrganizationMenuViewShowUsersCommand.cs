@@ -7,7 +7,7 @@ using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
 	[CommandPosition(200)]
-	[CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Manage)]
+	[CommandRequiredAccessRight(RiaAccessScopes.AccessKind.All)]
 	public class OrganizationMenuViewShowUsersCommand : ProceedToNextViewCmd<OrganizationMenuViewModel, UsersViewModel>
 	{
 		public override bool IsAdministrativeCommand => true;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// needs execute rights.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PersonalMenuViewEditCurrentDatabaseUserCommand : ProceedToNextViewCmd<PersonalMenuViewModel, DatabaseUserDialogModel>
     {
         public override DatabaseUserDialogModel QueryViewModelToProceed(PersonalMenuViewModel contextViewModel)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Opens the current user's access tokens as a modal dialog. Listed at position 500.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PersonalMenuViewEditCurrentUserAccessTokensCommand : ProceedToNextViewCmd<PersonalMenuViewModel, DatabaseUserAccessTokensViewModel>
     {
         public override DatabaseUserAccessTokensViewModel QueryViewModelToProceed(PersonalMenuViewModel contextViewModel)

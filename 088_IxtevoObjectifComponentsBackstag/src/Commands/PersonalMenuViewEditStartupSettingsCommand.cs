@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Eigene Einstellungen bearbeiten
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Visibility)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PersonalMenuViewEditStartupSettingsCommand : UpdateViewWithDialogCmd<PersonalMenuViewModel, UserBackstageSettingsDialogModel>
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Opens the active user's attendance records in a document pane. Listed at menu position 200.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PersonalMenuViewShowEmployeePresencesCommand : ExecuteAndProceedCmd<PersonalMenuViewModel, EmployeePresenceRecordingViewModel>
     {
         [NotNull]

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Opens the active user's working days in a document pane. Listed first, at position 100.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class PersonalMenuViewShowWorkingDaysCommand : ProceedToNextViewCmd<PersonalMenuViewModel, UserWorkingDaysViewModel>
     {
         public override void Execute(PersonalMenuViewModel contextViewModel, object contextView)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Project")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectCommandsShowProjectCalendarCommand : GenericProceedToNextViewCmd<ProjectWorkingDaysViewModel>, IGenericConfigurableCommand
     {
         protected override void ShowView(ProjectWorkingDaysViewModel viewModelToShow)
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Project")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectCommandsShowUserCalendarCommand : GenericProceedToNextViewCmd<UserWorkingDaysViewModel>, IGenericConfigurableCommand
     {
         private const string ServiceId = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CalendarService";

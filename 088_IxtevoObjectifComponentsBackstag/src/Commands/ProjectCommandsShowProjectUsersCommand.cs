@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 	/// </summary>
 	[CommandPosition(200)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Project")]
-	[CommandRequiredAccessRight(AccessKind.Change)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProjectCommandsShowProjectUsersCommand : GenericProceedToNextViewCmd<ProjectUsersViewModel>, IGenericConfigurableCommand
 	{
 		/// <inheritdoc />

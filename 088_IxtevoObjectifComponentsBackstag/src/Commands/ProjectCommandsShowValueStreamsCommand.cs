@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 {
 	[CommandPosition(100)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Project")]
-	[CommandRequiredAccessRight(AccessKind.Change)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProjectCommandsShowValueStreamsCommand: GenericProceedToNextViewCmd<ValueStreamsViewModel>, IGenericConfigurableCommand
 	{
 		/// <inheritdoc />

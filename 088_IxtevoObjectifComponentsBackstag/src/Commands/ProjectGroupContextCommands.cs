@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
-    [CommandPosition(1600), DefaultCommand, CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandPosition(1600), DefaultCommand, CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectGroupEntryViewEditProjectGroupCommand : UpdateViewWithDialogCmd<ProjectGroupEntryViewModel, ProjectGroupDialogModel>
     {
         protected override bool GetExecuteAsync(ProjectGroupEntryViewModel contextViewModel, ProjectGroupDialogModel inputViewModel)
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         }
     }
 
-    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectUserDialogAddProjectGroupsCommand : SelectFromDialogAndProcessCmd<ProjectUserDialogModel, AssignableGroupsDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";
@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         }
     }
 
-    [CommandPosition(700), CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandPosition(700), CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectGroupDialogSaveCommand : ViewModelCommand<ProjectGroupDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(ProjectGroupDialogModel contextViewModel, object contextView)
@@ -234,7 +234,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     }
 
 
-    [CommandPosition(900), CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandPosition(900), CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectGroupDialogAddMemberProjectGroupsCommand : SelectFromDialogAndProcessCmd<ProjectGroupDialogModel, AssignableGroupsDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";

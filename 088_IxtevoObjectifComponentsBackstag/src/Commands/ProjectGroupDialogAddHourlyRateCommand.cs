@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Appends an hourly rate to a project group, seeded from the last existing rate.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectGroupDialogAddHourlyRateCommand : ViewModelCommand<ProjectGroupDialogModel>
     {
         public override void Execute(ProjectGroupDialogModel contextViewModel, object contextView)

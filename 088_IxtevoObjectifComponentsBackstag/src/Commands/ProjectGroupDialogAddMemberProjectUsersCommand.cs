@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// appends one group member per picked user.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectGroupDialogAddMemberProjectUsersCommand : SelectFromDialogAndProcessCmd<ProjectGroupDialogModel, AssignableUsersDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
    [CommandPosition(1100)]
-   [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Modify)]
+   [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
    public class ProjectGroupDialogRemoveMemberProjectGroupsCommand : ViewModelCommand<ProjectGroupDialogModel>
    {
       /// <inheritdoc />

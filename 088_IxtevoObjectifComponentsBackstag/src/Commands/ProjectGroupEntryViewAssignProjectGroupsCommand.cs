@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
   /// separate operation does the assignment.
   /// </summary>
   [CommandPosition(1300)]
-  [CommandRequiredAccessRight(AccessKind.Edit)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ProjectGroupEntryViewAssignProjectGroupsCommand
     : SelectFromDialogAndProcessCmd<ProjectGroupEntryViewModel, AssignableGroupsDialogModel>
   {

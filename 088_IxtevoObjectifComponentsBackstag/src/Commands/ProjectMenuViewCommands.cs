@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Command to show the import menu view of a project.
     /// </summary>
-    [CommandPosition(500), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(500), CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectMenuViewShowImportMenuViewCommand : ViewModelCommand<ProjectMenuViewModel>
     {
         /// <summary>
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Command to show the export menu view of a project.
     /// </summary>
-    [CommandPosition(600), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(600), CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectMenuViewShowExportMenuViewCommand : ViewModelCommand<ProjectMenuViewModel>
     {
         /// <summary>
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Command to show the share menu view of a project.
     /// </summary>
-    [CommandPosition(700), CommandRequiredAccessRight(AccessKind.View)]
+    [CommandPosition(700), CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectMenuViewShowShareMenuViewCommand : ViewModelCommand<ProjectMenuViewModel>
     {
         /// <summary>

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(1400)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectMenuViewShowProjectSettingsMenuViewCommand : ViewModelCommand<ProjectMenuViewModel>
     {
         /// <summary>

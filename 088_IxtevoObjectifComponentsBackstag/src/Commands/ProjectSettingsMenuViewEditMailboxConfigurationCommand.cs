@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// write access.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectSettingsMenuViewEditMailboxConfigurationCommand : UpdateViewWithDialogCmd<ProjectSettingsMenuViewModel, ProjectMailboxConfigurationDialogModel>
     {
         public override string Name => BackstageMenuCommandService.BuildCommandNameConsideringProjectStereoType(base.Name);

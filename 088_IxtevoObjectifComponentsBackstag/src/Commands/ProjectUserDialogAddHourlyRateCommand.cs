@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Appends an hourly rate to a project user, seeded from the last existing rate.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectUserDialogAddHourlyRateCommand : ViewModelCommand<ProjectUserDialogModel>
     {
         public override void Execute(ProjectUserDialogModel contextViewModel, object contextView)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Add a project user to a project. 
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Detail)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectUsersViewAddProjectUserCommand : SelectFromDialogAndProcessCmd<ProjectUsersViewModel, ChooseUserDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";

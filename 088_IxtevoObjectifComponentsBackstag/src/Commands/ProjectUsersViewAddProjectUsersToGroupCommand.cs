@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Add selected project users to selected project group
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Detail)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectUsersViewAddProjectUsersToGroupCommand : ExecuteWithDialogCmd<ProjectUsersViewModel, ProjectGroupMemberAvailabilitiesDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";

@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
    [CommandPosition(1200)]
-   [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.CreateOrSetPermissions)]
+   [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.All)]
    public class ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand : ViewModelCommand<ProjectUsersViewModel>
    {
       protected string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";

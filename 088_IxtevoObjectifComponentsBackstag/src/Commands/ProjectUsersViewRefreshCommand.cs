@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 {
 	/// <summary>Command to refresh the list of project users.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(1000)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QuerySelect)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class ProjectUsersViewRefreshCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectUsersViewModel>
 	{
 		/// <summary>

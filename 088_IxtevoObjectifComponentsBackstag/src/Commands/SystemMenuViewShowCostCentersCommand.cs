@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 	/// <summary>
 	/// Opens the cost center list as a document; only administrators can run it.
 	/// </summary>
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	[CommandPosition(700)]
 	public class SystemMenuViewShowCostCentersCommand : ExecuteAndProceedCmd<SystemMenuViewModel, CostCentersViewModel>
 	{

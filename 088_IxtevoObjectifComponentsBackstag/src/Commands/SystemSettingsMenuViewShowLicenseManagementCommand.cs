@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Opens licence management in a document pane, for administrators only.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SystemSettingsMenuViewShowLicenseManagementCommand : ExecuteAndProceedCmd<SystemSettingsMenuViewModel, LicenseManagementViewModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService";

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 	/// <summary>Command to open an available item on a user board.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(900)]
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependentAttribute()]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QuerySelect)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class UserBoardAvailableItemViewOpenCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.UserBoardAvailableItemViewModel>
 	{
 		/// <summary>

@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
-    [CommandRequiredAccessRightAttribute(AccessKind.Rename)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Write)]
     [CommandPositionAttribute(1600)]
     [IsSessionContextIndependent]
     public class UserBoardTileViewRenameTileGroupCommand : UpdateViewWithDialogCmd<UserBoardTileViewModel, RenameTileGroupDialogModel>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// </summary>
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.User")]
-    [CommandRequiredAccessRight(AccessKind.WriteOnOwn)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class UserCommandsEditAvailabilitiesCommand : GenericUpdateViewWithDialogCmd<UserAvailabilitiesViewModel>
     {

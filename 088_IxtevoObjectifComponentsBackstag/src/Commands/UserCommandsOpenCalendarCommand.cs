@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// independently of the session context.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.User")]
     [IsSessionContextIndependent]
     public class UserCommandsOpenCalendarCommand : GenericProceedToNextViewCmd<UserWorkingDaysViewModel>

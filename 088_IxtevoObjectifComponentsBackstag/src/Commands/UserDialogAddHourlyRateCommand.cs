@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// Appends an hourly rate to a user, seeded from the last existing rate.
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UserDialogAddHourlyRateCommand : ViewModelCommand<UserDialogModel>
     {
         public override void Execute(UserDialogModel contextViewModel, object contextView)

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 {
 	/// <summary>Command to save the data of a user dialog and create a new dialog.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(2200)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QueryInsert)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class UserDialogSaveAndNewCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.UserDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 {
 	/// <summary>Command for assigning a user to existing projects.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(2400)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QueryInsert)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class UserViewAssignProjectsCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.UserViewModel, global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.SelectProjectsDialogModel>
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <summary>
     /// Deletes the selected working days after confirmation; needs Administrate rights.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     [CommandPosition(1300)]
     [IsSessionContextIndependent]
     public class UserWorkingDaysViewRemoveAppointmentCommand : ViewModelCommand<UserWorkingDaysViewModel>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// </summary>
     [CommandPositionAttribute(100)]
     [IsSessionContextIndependentAttribute]
-    [CommandRequiredAccessRightAttribute(AccessKind.Change)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Write)]
     [GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.EntityComponent.Entities.ValueStream")]
     [DefaultCommandAttribute]
     public class ValueStreamCommandsEditCommand : GenericUpdateViewWithDialogCmd<ValueStreamDialogModel>

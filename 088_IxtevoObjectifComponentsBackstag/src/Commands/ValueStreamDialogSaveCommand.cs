@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 {
     [CommandPosition(600)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ValueStreamDialogSaveCommand : ViewModelCommand<ValueStreamDialogModel>, IAsyncViewModelCommand
     {
         private const string CreateProjectService = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.ValueStreamService";

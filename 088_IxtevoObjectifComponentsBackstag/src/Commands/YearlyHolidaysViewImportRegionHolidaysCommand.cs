@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
 	[CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.Query)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class YearlyHolidaysViewImportRegionHolidaysCommand : ProceedToNextViewCmd<YearlyHolidaysViewModel, ImportRegionHolidaysDialogModel>
 	{
 		public override void Execute(YearlyHolidaysViewModel contextViewModel, object contextView)

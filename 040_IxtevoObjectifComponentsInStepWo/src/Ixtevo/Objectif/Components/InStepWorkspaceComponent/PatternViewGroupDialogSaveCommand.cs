@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent
     .InStepWorkspaceViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.New | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     [CommandPosition(200)]
     public class PatternViewGroupDialogSaveCommand :
         ViewModelCommand<PatternViewGroupDialogModel>, IAsyncViewModelCommand

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 {
 	/// <summary>Command to save the data of a project group dialog and init the dialog with empty data to create new data.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(300)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QueryInsert)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class PatternProjectGroupDialogSaveAndNewCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		/// <summary>

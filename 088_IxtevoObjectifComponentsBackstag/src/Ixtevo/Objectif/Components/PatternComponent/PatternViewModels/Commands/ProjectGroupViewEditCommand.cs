@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// The command is opening the ProjectGroup dialog and updates the preselected ProjectGroup.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(700)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QuerySelect)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class ProjectGroupViewEditCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.UpdateViewWithDialogCmd<Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.ProjectGroupViewModel, Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel>
 	{
 		/// <summary>Executes the command.</summary>

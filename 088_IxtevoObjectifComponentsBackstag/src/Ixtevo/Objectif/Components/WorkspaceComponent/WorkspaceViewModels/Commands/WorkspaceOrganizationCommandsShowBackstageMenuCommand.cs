@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandContextAttribute("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.WorkspaceOrganizationViewModel")]
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(100)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.QueryVisible)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.List)]
 	public class WorkspaceOrganizationCommandsShowBackstageMenuCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ProceedToNextViewCmd<Ixtevo.RiaFramework.RiaViewModel.ViewModel, BackstageMenuViewModel>
 	{
 		/// <summary>Executes the command.</summary>
