@@ -1084,7 +1084,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
     {
       // Rights are read from the EntityId carried with the row, not queried again from the store.
       if (!entityId.HasChangeStateAccessKind())
-        throw new InsufficientAccessRightsException(AccessKind.PreChangeState, entityId.ElementAccessKind);
+        throw new InsufficientAccessRightsException(AccessKind.ChangeState, entityId.ElementAccessKind);
     }
 
     private static void AssertWriteRight(EntityId entityId)

@@ -223,12 +223,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             // requirements and also changes existing ones.
             if (!packageId.HasCreateAccessKind())
             {
-                throw new InsufficientAccessRightsException(AccessKind.CREATE, packageId.ElementAccessKind);
+                throw new InsufficientAccessRightsException(AccessKind.Create, packageId.ElementAccessKind);
             }
 
             if (!packageId.HasWriteAccessKind())
             {
-                throw new InsufficientAccessRightsException(AccessKind.WRITE, packageId.ElementAccessKind);
+                throw new InsufficientAccessRightsException(AccessKind.Write, packageId.ElementAccessKind);
             }
 
             IStereoType requirementStereoType = SessionExtension.GetGlobalStereoTypeByType(session, typeof(Requirement));

@@ -466,13 +466,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     }
                 // The All checkbox stands for Owner. Checking it replaces the whole set with
                 // Owner, and unchecking it clears everything to None.
-                case AccessKind.Owner: //ALL
+                case AccessKind.All: //ALL
                     if (isAccesKindChecked == false)
                     {
                         return AccessKind.None;
                     }
 
-                    return AccessKind.Owner;
+                    return AccessKind.All;
                 // Any context kind not listed above, such as None, falls through to here.
                 // Unchecking yields List, and checking yields None.
                 default:
@@ -572,11 +572,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         {
             get
             {
-                return ElementHierarchyAccessKind == AccessKind.Owner;
+                return ElementHierarchyAccessKind == AccessKind.All;
             }
             set
             {
-                SetAccessValue(value, AccessKind.Owner);
+                SetAccessValue(value, AccessKind.All);
             }
         }
         #endregion

@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
                     // NoReadAccess is the default and means no access check is made. The
                     // checkEqual flag is passed on to HasAccessKind unchanged.
-                    return _requiredAccessKind == AccessKind.NoReadAccess || SelectedElement.EntityId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual);
+                    return _requiredAccessKind == AccessKind.None || SelectedElement.EntityId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual);
                     }
                 return false;
                 }
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 }
             }
 
-        private AccessKind _requiredAccessKind = AccessKind.NoReadAccess;
+        private AccessKind _requiredAccessKind = AccessKind.None;
         private bool _requiredAccessKindCheckEqual;
 
         public AccessKind RequiredAccessKind

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		private EntityId _selectedStereoTypeId;
 		private bool _refreshAfterTargetContextChanged;
 		private SelectTargetDialogVariationViewModel _selectedVariation;
-		private AccessKind _requiredAccessKind = AccessKind.VIEW;
+		private AccessKind _requiredAccessKind = AccessKind.Read;
 		
 		private bool _isSelectStereoType;
 		private bool _isSelectReferenceTarget;
@@ -793,7 +793,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			{
 				return
 					_selectedTargetId != null &&
-					(_requiredAccessKind == AccessKind.VIEW || _selectedTargetId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual));
+					(_requiredAccessKind == AccessKind.Read || _selectedTargetId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual));
 			}
 		}
 

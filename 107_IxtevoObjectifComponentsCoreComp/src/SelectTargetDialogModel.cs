@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// The default is Select, for which SelectionHasValidAccessRights asks only that a target
         /// is set.
         /// </summary>
-        private AccessKind _requiredAccessKind = AccessKind.Select;
+        private AccessKind _requiredAccessKind = AccessKind.Read;
 
 
         /// <summary />
@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
         /// <summary/>
         public bool SelectionHasValidAccessRights => _selectedTargetId != null &&
-                                                     (_requiredAccessKind == AccessKind.Select || _selectedTargetId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual));
+                                                     (_requiredAccessKind == AccessKind.Read || _selectedTargetId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual));
 
         /// <summary />        
         public bool IsOpenDialogSelectable

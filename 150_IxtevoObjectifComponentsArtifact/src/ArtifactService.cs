@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices
             EntityId ownerEntityId = EntityService.GetEntityId(session, contextEntity);
             // An owner reporting NoRights is let through here; only an owner with some rights but
             // without Create is rejected.
-            if (ownerEntityId != null && !ownerEntityId.ElementAccessKind.HasFlag(AccessKind.Create) && ownerEntityId.ElementAccessKind != AccessKind.NoRights)
+            if (ownerEntityId != null && !ownerEntityId.ElementAccessKind.HasFlag(AccessKind.Create) && ownerEntityId.ElementAccessKind != AccessKind.None)
             {
                 throw new InsufficientAccessRightsException(AccessKind.Create, ownerEntityId.ElementAccessKind);
             }
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices
             // as above, NoRights does not block creation, only a partial right set lacking Create
             // does.
             var accessKind = AccessScope.StereoTypeAccessScope?.GetAccessKind(session.SessionInfo.ContextId, session.SessionInfo.UserId, contextStereoType.Id.ToString(), entityKind) ?? StereoTypeAccessInfo.DefaultHierarchyAccessInfo;
-            if (accessKind != AccessKind.NoRights && !accessKind.HasFlag(AccessKind.Create))
+            if (accessKind != AccessKind.None && !accessKind.HasFlag(AccessKind.Create))
             {
                 throw new InsufficientAccessRightsException(AccessKind.Create, accessKind);
             }

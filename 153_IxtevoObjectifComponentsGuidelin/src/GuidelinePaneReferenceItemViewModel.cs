@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels
 
             // Otherwise the item is listed only with both Read and ListAndNavigate on the element.
             return (ReferencedElementId.ElementAccessKind.HasFlag(AccessKind.Read)) &&
-                (ReferencedElementId.ElementAccessKind.HasFlag(AccessKind.ListAndNavigate));
+                (ReferencedElementId.ElementAccessKind.HasFlag(AccessKind.List));
 
         }
 

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper
 	/// Wraps a domain entity of type 'GuidelineChapter'.
 	/// </summary>
 	[global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapper(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[global::Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKind(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ReadWrite)]
+	[global::Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKind(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
 	public class GuidelineChapter : global::Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -21,11 +21,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
         }
         public static bool HasAccessKindToBeParentElement(this IElement contextElement, RiaSession session)
         {
-            return contextElement.HasContextElementRequiredAccessKind(session, AccessKind.elementPAK0000000__parent);
+            return contextElement.HasContextElementRequiredAccessKind(session, AccessKind.Create);
         }
         public static bool HasAccessKindBePlaceholderElement(this IElement contextElement, RiaSession session)
         {
-            return contextElement.HasContextElementRequiredAccessKind(session, AccessKind.elementPAK0000000__placeholder);
+            return contextElement.HasContextElementRequiredAccessKind(session, AccessKind.Write);
         }
         /// <summary>
         /// Overload for callers that only need the yes or no answer; the element's existing access

@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 return false;
             }
 
-            if (_requiredAccessKind == AccessKind.Empty)
+            if (_requiredAccessKind == AccessKind.NotDefined)
             {
                 return true;
             }
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		
 
         public bool CheckForValidViewModelType { get; set; }
-        private AccessKind _requiredAccessKind = AccessKind.Empty;
+        private AccessKind _requiredAccessKind = AccessKind.NotDefined;
 
         public AccessKind RequiredAccessKind
         {

@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 ProjectUser projectUser = databaseUser.GetProjectUser(contextProject);
                 // Inside a project, admin rights give full access to application functions;
                 // everyone else gets no access by default.
-                sessionInfo.ContextDefaultAccessKind = databaseUser.IsAdminInContext(contextProject, projectUser) ? AccessKind.FullAccess : AccessKind.NoAccess;
+                sessionInfo.ContextDefaultAccessKind = databaseUser.IsAdminInContext(contextProject, projectUser) ? AccessKind.All : AccessKind.None;
             }
             else
             {
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
                 if (organization != null)
                 {
-                    sessionInfo.ContextDefaultAccessKind = databaseUser.IsAdminInContext(organization) ? AccessKind.FullAccess : AccessKind.NoAccess;
+                    sessionInfo.ContextDefaultAccessKind = databaseUser.IsAdminInContext(organization) ? AccessKind.All : AccessKind.None;
                 }
                 else
                 {

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
 	/// </summary>
 	[CommandPosition(200)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ArtifactRelationship")]
-	[CommandRequiredAccessRight(AccessKind.Modify)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	[GenericCommandContextMenuBehavior]
 	public class ArtifactRelationshipGenericCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
 	{

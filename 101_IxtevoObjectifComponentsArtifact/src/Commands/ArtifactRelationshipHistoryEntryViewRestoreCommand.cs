@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
     /// restoring changes the current element.
     /// </summary>
     [CommandPositionAttribute(300)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ArtifactRelationshipHistoryEntryViewRestoreCommand : ViewModelCommand<ArtifactRelationshipHistoryEntryViewModel>
     {
    

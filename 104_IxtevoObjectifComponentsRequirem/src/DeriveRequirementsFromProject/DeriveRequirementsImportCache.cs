@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
         /// </summary>
         public Boolean HasElementAccessKind(RiaSession session, IElement element, AccessKind requiredAccessKind, out AccessKind currentAccessKind)
         {
-            currentAccessKind = AccessKind.Locked;
+            currentAccessKind = AccessKind.Read;
             // The cache is keyed by element Id only, so the EntityId resolved for the first
             // session is reused for any later session passed in.
             if (_entityIdByElementId.TryGetValue(element.Id, out EntityId entityId))
@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
         /// </summary>
         private Boolean HasStereoTypeRight(RiaSession session, Project creationContext, IStereoType contextStereoType, AccessKind requiredRight, Dictionary<Int64, AccessKindInfo> rightByStereoTypeId, out AccessKind currentAccessKind)
         {
-            currentAccessKind = AccessKind.Locked;
+            currentAccessKind = AccessKind.Read;
             // The key is the stereotype id alone, not the creationContext project. The first
             // project checked for a stereotype decides the result for later calls.
             if (rightByStereoTypeId.TryGetValue(contextStereoType.Id, out AccessKindInfo accessKindInfo))

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Chooses a dashboard element as the backstage content through the project browser dialog. It
     /// is disabled while the settings are read-only.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccessRequired)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     [CommandPosition(300)]
     public class BackstageContentSettingsViewSelectContentDashBoardCommand :
         SelectFromDialogAndProcessCmd<BackstageContentSettingsViewModel,

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// chosen values back to the view model.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.NoAccessRequired)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class CountElementsConfigurationPropertyTypeViewSelectValuesCommand : ViewModelCommand<CountElementsConfigurationPropertyTypeViewModel>
     {
         public override void Execute(CountElementsConfigurationPropertyTypeViewModel contextViewModel, object contextView)

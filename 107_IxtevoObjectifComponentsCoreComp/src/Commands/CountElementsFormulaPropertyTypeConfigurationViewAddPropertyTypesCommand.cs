@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// Generated command class from the class CountElementsFormulaPropertyTypeConfigurationView for the transfrom property PropertyTypesSelectionToPropertyTypes.
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(300)]
-    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess)]
+    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public partial class CountElementsFormulaPropertyTypeConfigurationViewAddPropertyTypesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectEntityNamesDialogModel> {
         /// <summary>
         /// Holds the queried property types between QueryDialog and ProcessSelection, since the

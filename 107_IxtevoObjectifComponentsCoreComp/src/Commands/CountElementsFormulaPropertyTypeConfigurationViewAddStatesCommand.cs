@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// Generated command class from the class CountElementsFormulaPropertyTypeConfigurationView for the transfrom property StatesSelectionToStateNames.
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(200)]
-    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess)]
+    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public partial class CountElementsFormulaPropertyTypeConfigurationViewAddStatesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectEntityNamesDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyTypeService"; }

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// Generated command class from the class CountElementsFormulaPropertyTypeConfigurationView for the transfrom property StereoTypesSelectionToStereoTypes.
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(100)]
-    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess)]
+    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public partial class CountElementsFormulaPropertyTypeConfigurationViewAddStereoTypesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectStereoTypesDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService"; }

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Removes the currently selected property type from the formula configuration, in the same way
     /// as the stereotype and state removal commands.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccessRequired)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     [CommandPosition(600)]
     public class CountElementsFormulaPropertyTypeConfigurationViewRemoveSelectedPropertyTypeCommand : ViewModelCommand<CountElementsFormulaPropertyTypeConfigurationViewModel>
 

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Removes the currently selected state from the formula configuration, in the same way as the
     /// stereotype removal command.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccessRequired)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     [CommandPosition(500)]
     public class CountElementsFormulaPropertyTypeConfigurationViewRemoveSelectedStateCommand : ViewModelCommand<CountElementsFormulaPropertyTypeConfigurationViewModel>
 

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Removes the currently selected stereotype from the formula configuration. Needs no access
     /// right, since it only edits the view model being configured.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccessRequired)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     [CommandPosition(400)]
     public class CountElementsFormulaPropertyTypeConfigurationViewRemoveSelectedStereoTypeCommand : ViewModelCommand<CountElementsFormulaPropertyTypeConfigurationViewModel>
 

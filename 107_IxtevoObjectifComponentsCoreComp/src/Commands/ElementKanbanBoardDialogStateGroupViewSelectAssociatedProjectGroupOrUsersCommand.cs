@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// Generated command class from the class ElementKanbanBoardDialogStateGroupView for the transfrom property ProjectGroupsSelectionToProjectGroup.
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(800)]
-    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess)]
+    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public partial class ElementKanbanBoardDialogStateGroupViewSelectAssociatedProjectGroupOrUsersCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementKanbanBoard_KanbanDialog.ElementKanbanBoardDialogStateGroupViewModel, SelectProjectGroupOrUsersDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService"; }

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
   [CommandPosition(400)]
-  [CommandRequiredAccessRight(AccessKind.Null)]
+  [CommandRequiredAccessRight(AccessKind.NotDefined)]
   public class EnumPropertyTypeViewDecreaseValuePositionCommand : ViewModelCommand<EnumPropertyTypeViewModel>
   {
     public override void Execute(EnumPropertyTypeViewModel contextViewModel, object contextView)

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
   [CommandPosition(300)]
-  [CommandRequiredAccessRight(AccessKind.Null)]
+  [CommandRequiredAccessRight(AccessKind.NotDefined)]
   public class EnumPropertyTypeViewIncreaseValuePositionCommand : ViewModelCommand<EnumPropertyTypeViewModel>
   {
     public override void Execute(EnumPropertyTypeViewModel contextViewModel, object contextView)

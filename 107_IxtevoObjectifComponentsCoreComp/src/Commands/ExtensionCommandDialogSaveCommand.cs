@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// <summary>
     /// Command for Saving a <see cref="ExtensionCommandDialogModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     [CommandPosition(1900)]
     public class ExtensionCommandDialogSaveCommand : ViewModelCommand<ExtensionCommandDialogModel>, IAsyncViewModelCommand
     {

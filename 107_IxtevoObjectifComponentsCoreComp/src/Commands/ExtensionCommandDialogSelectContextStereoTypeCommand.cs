@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// <summary>
     /// Command for selecting a context stereo type for a <see cref="ExtensionCommandDialogModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1800)]
     public class ExtensionCommandDialogSelectContextStereoTypeCommand : SelectFromDialogAndProcessCmd<ExtensionCommandDialogModel, SelectStereoTypeDialogModel>
     {

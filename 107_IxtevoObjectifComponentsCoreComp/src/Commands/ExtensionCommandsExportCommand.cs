@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Extension")]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExtensionCommandsExportCommand : GenericExecuteCmd, IAsyncViewModelCommand
     {
         /// <summary>

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.BasicDataWorker)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(2000)]
     public class ExtensionDialogAssignContextStereoTypeCommand : SelectFromDialogAndProcessCmd<ExtensionDialogModel, SelectStereoTypeDialogModel>
     {

@@ -12,7 +12,7 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(3300)]
-    [CommandRequiredAccessRight(AccessKind.CreateAccess)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ExtensionDialogImportCommand : ExecuteCmd<ExtensionDialogModel>, IAsyncViewModelCommand
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.ExtensionService";

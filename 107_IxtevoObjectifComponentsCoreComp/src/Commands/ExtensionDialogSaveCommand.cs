@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(3400)]
-    [CommandRequiredAccessRight(AccessKind.RealizeAccess)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ExtensionDialogSaveCommand : ViewModelCommand<ExtensionDialogModel>
     {
         public override void Execute(ExtensionDialogModel contextViewModel, object contextView)

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(3200)]
-    [CommandRequiredAccessRight(AccessKind.UpdateAccess)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ExtensionDialogSelectImportFileCommand : ViewModelCommand<ExtensionDialogModel>
     {
         public override void Execute(ExtensionDialogModel contextViewModel, object contextView)

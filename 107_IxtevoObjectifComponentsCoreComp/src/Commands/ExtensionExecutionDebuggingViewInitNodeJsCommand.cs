@@ -11,7 +11,7 @@ using IoPath = System.IO.Path;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExtensionExecutionDebuggingViewInitNodeJsCommand : ViewModelCommand<ExtensionExecutionDebuggingViewModel>, IAsyncViewModelCommand
     {
         public override void Execute(ExtensionExecutionDebuggingViewModel contextViewModel, object contextView)
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
 
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExtensionExecutionDebuggingViewStartNodeJsCommand : ViewModelCommand<ExtensionExecutionDebuggingViewModel>
     {
         public override void Execute(ExtensionExecutionDebuggingViewModel contextViewModel, object contextView)

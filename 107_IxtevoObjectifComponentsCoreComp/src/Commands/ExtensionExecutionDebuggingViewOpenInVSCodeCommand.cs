@@ -12,7 +12,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExtensionExecutionDebuggingViewOpenInVSCodeCommand : ViewModelCommand<ExtensionExecutionDebuggingViewModel>
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.ExtensionService";

@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Null)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class ExtensionImportDialogSelectTargetPackageCommand : SelectFromDialogAndProcessCmd<ExtensionImportDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId 

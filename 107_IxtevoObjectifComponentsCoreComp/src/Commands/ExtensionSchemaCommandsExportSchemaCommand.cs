@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(600)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema")]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExtensionSchemaCommandsExportSchemaCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

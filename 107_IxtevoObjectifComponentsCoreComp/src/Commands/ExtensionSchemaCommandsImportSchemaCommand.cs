@@ -11,7 +11,7 @@ using System.Linq;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.BasicDataWorker)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema")]
     [CommandPosition(500)]
     public class ExtensionSchemaCommandsImportSchemaCommand : GenericViewModelCommand

@@ -13,7 +13,7 @@ using System.Linq;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.BasicDataWorker)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(900)]
     public class ExtensionSchemaDialogAssignContextStereoTypeCommand : SelectFromDialogAndProcessCmd<ExtensionSchemaDialogModel, SelectStereoTypeDialogModel>
     {

@@ -5,7 +5,7 @@ using System;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.BasicDataWorker)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(500)]
     public class HourlyRateViewRemoveRateCommand : ViewModelCommand<HourlyRateViewModel>
     {

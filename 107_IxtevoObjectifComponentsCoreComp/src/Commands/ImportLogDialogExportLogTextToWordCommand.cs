@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Saves the import log entries to a text file chosen by the user, showing a busy cursor while
     /// it runs.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccessRequired)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     [CommandPosition(100)]
     public class ImportLogDialogExportLogTextToWordCommand : ViewModelCommand<ImportLogDialogModel>
     {

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 
     public class MultiReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<MultiReviewDialogModel, SelectElementsDialogModel>
     {
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
     
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 
     public class MultiReviewDialogAddReviewerCommand : SelectFromDialogAndProcessCmd<MultiReviewDialogModel, SelectProjectUsersDialogModel>
     {
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
     
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 
 
     public class MultiReviewDialogSaveCommand : ViewModelCommand<MultiReviewDialogModel>, IAsyncViewModelCommand
@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
     
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 
 
     public class MultiReviewDialogRemoveAttachmentCommand : ViewModelCommand<MultiReviewDialogModel>
@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
     
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 
 
     public class MultiReviewDialogRemoveReviewerCommand : ViewModelCommand<MultiReviewDialogModel>

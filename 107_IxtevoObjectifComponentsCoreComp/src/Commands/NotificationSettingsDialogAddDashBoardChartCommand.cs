@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// dashboard charts and key figures to the notification settings.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Unconditional)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.NotDefined)]
     public class NotificationSettingsDialogAddDashBoardChartCommand : SelectFromDialogAndProcessCmd<NotificationSettingsDialogModel, SelectDashBoardChartsOrDashBoardKPIsFromProjectsDialogModel>
     {
         protected override string ModelServiceId

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// chart.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class NotificationSettingsDialogMoveDashBoardItemDownCommand : ViewModelCommand<NotificationSettingsDialogModel>
     {
         public override void Execute(NotificationSettingsDialogModel contextViewModel, object contextView)

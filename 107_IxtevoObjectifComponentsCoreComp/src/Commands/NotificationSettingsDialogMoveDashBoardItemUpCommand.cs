@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// chart.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class NotificationSettingsDialogMoveDashBoardItemUpCommand : ViewModelCommand<NotificationSettingsDialogModel>
     {
         public override void Execute(NotificationSettingsDialogModel contextViewModel, object contextView)

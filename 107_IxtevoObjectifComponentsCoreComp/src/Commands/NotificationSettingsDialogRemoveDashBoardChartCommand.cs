@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Removes the selected dashboard item and moves the selection to the first item that remains.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Unconditional)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.NotDefined)]
     public class NotificationSettingsDialogRemoveDashBoardChartCommand: ViewModelCommand<NotificationSettingsDialogModel>
     {
         public override void Execute(NotificationSettingsDialogModel contextViewModel, object contextView)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// A command <see cref="ViewModelCommand&lt;TContext&gt;"/> to select a Profile via viewmodel command pattern.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProfileViewSelectCommand
         : ViewModelCommand<ProfileViewModel>
     {

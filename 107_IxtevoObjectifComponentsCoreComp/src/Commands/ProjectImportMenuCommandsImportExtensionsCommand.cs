@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
   [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectImportMenuViewModel")]
   [CommandPosition(100)]
-  [CommandRequiredAccessRight(AccessKind.NoWriteConstraint)]
+  [CommandRequiredAccessRight(AccessKind.NotDefined)]
   public class ProjectImportMenuCommandsImportExtensionsCommand : ProceedToNextViewCmd<ViewModel, ExtensionImportDialogModel>
   {
     private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_EXTENSIONS  = ExportImportRights.ImportExtensions;

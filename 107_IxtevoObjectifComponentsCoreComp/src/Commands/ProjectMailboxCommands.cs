@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Fetches new project mails through the mail service and then refreshes the mailbox view.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectMailboxViewGetMailsCommand : ExecuteCmd<ProjectMailboxViewModel>, IAsyncViewModelCommand
     {
         protected override string ModelServiceId

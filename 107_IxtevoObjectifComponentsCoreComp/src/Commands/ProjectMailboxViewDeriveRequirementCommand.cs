@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 dialogData.SelectTargetFilter = GetTypeFilter();
                 dialogData.IsOpenDialogSelectable = true;
                 dialogData.OpenDialogLocalizationKey = "SelectTargetDialog_OpenDialog";
-                dialogData.RequiredAccessKind = AccessKind.Configure;
+                dialogData.RequiredAccessKind = AccessKind.Write;
                 // ToList copies the matches first so items can be removed from the collection
                 // being filtered.
                 dialogData.SettingElementViews.Where(s => s.TargetId.EntityTypeId != "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage").ToList().ForEach(i => dialogData.RemoveItemFromSettingElementViews(i));

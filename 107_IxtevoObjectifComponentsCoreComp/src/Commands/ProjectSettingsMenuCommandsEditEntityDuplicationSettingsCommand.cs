@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Administrate)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectSettingsMenuCommandsEditEntityDuplicationSettingsCommand
         : ExecuteWithDialogCmd<ViewModel, EntityDuplicationSettingsDialogModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Shows the configurable commands pane
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.ProjectAdmin)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     public class ProjectSettingsMenuCommandsShowConfigurableCommandsCommand : ProceedToNextViewCmd<ViewModel, ConfigurableCommandsPaneModel>
     {

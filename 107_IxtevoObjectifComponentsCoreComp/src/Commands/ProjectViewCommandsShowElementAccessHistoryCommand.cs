@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     [CommandPosition(100)]
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ProjectViewModel")]
     [WorkspaceMenuCommand("InfoGroup", rowIndex: 5)]
-    [CommandRequiredAccessRight(AccessKind.RequiresFullAccess)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectViewCommandsShowElementAccessHistoryCommand
         : ProceedToNextViewCmd<ViewModel, ProjectUserElementAccessHistoryViewModel>
     {

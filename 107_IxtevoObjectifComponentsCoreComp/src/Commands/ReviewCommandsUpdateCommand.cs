@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 /// <summary>
 /// Default command that opens an existing review in the review dialog for editing.
 /// </summary>
-[CommandRequiredAccessRight(AccessKind.Update)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 [CommandPosition(100)]
 [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Review")]
 [DefaultCommand]

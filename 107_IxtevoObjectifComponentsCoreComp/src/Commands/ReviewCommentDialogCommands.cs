@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// </summary>
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Review")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ReviewCommandsEditReviewCommentCommand : GenericExecuteAndProceedCmd<ReviewCommentDialogModel>
     {
         protected override string ModelServiceId

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 /// Command that opens an element selection dialog and turns each selected file product into a new
 /// attachment on the review dialog.
 /// </summary>
-[CommandRequiredAccessRight(AccessKind.Insert)]
+[CommandRequiredAccessRight(AccessKind.Create)]
 [CommandPosition(700)]
 public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<ReviewDialogModel, SelectElementsDialogModel>
 {

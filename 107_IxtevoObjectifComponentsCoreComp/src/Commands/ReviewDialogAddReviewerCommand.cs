@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 /// Command that opens a project user selection dialog and adds one review comment for each chosen
 /// reviewer.
 /// </summary>
-[CommandRequiredAccessRight(AccessKind.Insert)]
+[CommandRequiredAccessRight(AccessKind.Create)]
 [CommandPosition(800)]
 public class ReviewDialogAddReviewerCommand : SelectFromDialogAndProcessCmd<ReviewDialogModel, SelectProjectUsersDialogModel>
 {

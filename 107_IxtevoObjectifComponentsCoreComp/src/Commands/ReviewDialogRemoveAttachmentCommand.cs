@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 
-[CommandRequiredAccessRight(AccessKind.Insert)]
+[CommandRequiredAccessRight(AccessKind.Create)]
 [CommandPosition(1100)]
 public class ReviewDialogRemoveAttachmentCommand : ViewModelCommand<ReviewDialogModel>
 {

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 
-[CommandRequiredAccessRight(AccessKind.Insert)]
+[CommandRequiredAccessRight(AccessKind.Create)]
 [CommandPosition(900)]
 public class ReviewDialogSaveCommand : ViewModelCommand<ReviewDialogModel>, IAsyncViewModelCommand
 {

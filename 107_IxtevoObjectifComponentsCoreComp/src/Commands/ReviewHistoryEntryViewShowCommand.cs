@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// revisions.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class ReviewHistoryEntryViewShowCommand : ProceedToNextViewCmd<ReviewHistoryEntryViewModel, ReviewDialogModel>
     {

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Shows the history of a review or review revision; needs revisions enabled in the session.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Review")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ReviewRevision")]

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Opens every diagram selected in the dialog in a document pane.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SelectDiagramsDialogOpenDiagramsCommand : ViewModelCommand<SelectDiagramsDialogModel>
     {
         public override void Execute(SelectDiagramsDialogModel contextViewModel, object contextView)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(2400)]
     [RiaFramework.RiaViewModel.Commands.IsSessionContextIndependentAttribute]
-    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.ReadAccess)]
+    [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     public partial class SelectTargetAndStereoTypeDialogAssignVariationCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.SelectTargetAndStereoTypeDialogModel, SelectElementsDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService"; }

@@ -6,7 +6,7 @@ using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     [CommandPosition(100)]
     public class SelectTargetDialogSaveCommand : ViewModelCommand<SelectTargetDialogModel>

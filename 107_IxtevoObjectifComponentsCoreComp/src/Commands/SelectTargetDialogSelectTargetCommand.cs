@@ -10,7 +10,7 @@ using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     [CommandPosition(0)]
     public class SelectTargetDialogSelectTargetCommand : ViewModelCommand<SelectTargetDialogModel>

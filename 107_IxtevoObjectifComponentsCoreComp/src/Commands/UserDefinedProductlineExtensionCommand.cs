@@ -16,7 +16,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Extensions;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.P4Worker)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UserDefinedProductlineExtensionCommand : ExecuteWithDialogCmd<ViewModel, ExtensionExecutionDialogModel>, IUserDefinedExecuteWithDialogCommand, IAsyncViewModelCommand
     {
         private const string RunExtensionServiceId = "Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionService";

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// A command <see cref="ViewModelCommand{TContext}"/> to select the reference of a user property via viewmodel command pattern.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UserPropertyViewSelectReferenceCommand
         : ViewModelCommand<UserPropertyViewModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 	/// Compare the file with the version in the current version. 
 	/// </summary>
 	[CommandPositionAttribute(700)]
-	[CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Show)]
+	[CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class VersionControlCommitFileViewCompareToCurrentVersionCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.VersionControlCommitFileViewModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		private const string ModelServiceId = "Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.GitHubService";

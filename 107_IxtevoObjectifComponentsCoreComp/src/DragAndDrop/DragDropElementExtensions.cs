@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
         /// Dropping onto an element group needs this access kind on the group, not plain write
         /// access.
         /// </summary>
-        public static AccessKind ElementGroupDropRight { get; } = AccessKind.IsActorLeadArch;
+        public static AccessKind ElementGroupDropRight { get; } = AccessKind.Write;
 
         public static bool CheckElementGroupDropRight(this EntityId contextEntityId)
         {

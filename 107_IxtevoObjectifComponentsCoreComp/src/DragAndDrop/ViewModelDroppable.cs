@@ -711,7 +711,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
       get
       {
         // A copy asks the drag view model for Update, while a move asks it for Move.
-        return AccessKind.Update;
+        return AccessKind.Write;
       }
     }
 
@@ -719,7 +719,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
     {
       get
       {
-        return AccessKind.Move;
+        return AccessKind.Write;
       }
     }
 
@@ -728,7 +728,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
       get
       {
         // Copy and move both require Move on the target.
-        return AccessKind.Move;
+        return AccessKind.Write;
       }
     }
 
@@ -736,7 +736,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
     {
       get
       {
-        return AccessKind.Move;
+        return AccessKind.Write;
       }
     }
 

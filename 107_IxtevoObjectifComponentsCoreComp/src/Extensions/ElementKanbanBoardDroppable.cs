@@ -97,13 +97,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
         public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
             // Moving an element needs UpdateLocked on the element and Update on the target column.
-            return AccessKind.UpdateLocked;
+            return AccessKind.Write;
         }
 
         /// <inheritdoc/>
         public override AccessKind GetRequiredTargetViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
-            return AccessKind.Update;
+            return AccessKind.Write;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 
         public string ContextMenuGroupKey => string.Empty;
 
-        public virtual AccessKind ContextRequiredAccessKind => AccessKind.Iterate;
+        public virtual AccessKind ContextRequiredAccessKind => AccessKind.List;
 
         public bool CreateSubMenu => false;
 

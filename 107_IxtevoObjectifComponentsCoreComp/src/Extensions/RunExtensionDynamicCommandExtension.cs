@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
         /// <summary>
         /// Gets the required <see cref="Ixtevo.RiaFramework.RiaAccessScopes.AccessKind"/>.
         /// </summary>
-        public AccessKind ContextRequiredAccessKind => AccessKind.Modifiable;
+        public AccessKind ContextRequiredAccessKind => AccessKind.Write;
 
         /// <summary>
         /// Gets a value whether check the ContextRequiredAccessKind equal access. 

@@ -20,7 +20,7 @@ using X509Chain = System.Security.Cryptography.X509Certificates.X509Chain;
 namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels.Commands
 {
 	[CommandPositionAttribute(800)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class CustomerRegistrationViewRegisterCommand : ViewModelCommand<CustomerRegistrationViewModel>
 	{
 		/// <summary>

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels.Commands
 {
 	[CommandPositionAttribute(900)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class CustomerRegistrationViewSkipRegistrationCommand : ViewModelCommand<CustomerRegistrationViewModel>
 	{
 		/// <summary>

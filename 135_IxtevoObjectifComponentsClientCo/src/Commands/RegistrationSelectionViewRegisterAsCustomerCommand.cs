@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels.Commands
 {
 	[CommandPositionAttribute(0)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class RegistrationSelectionViewRegisterAsCustomerCommand : ProceedToNextViewCmd<RegistrationSelectionViewModel, CustomerRegistrationViewModel>
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels.Commands
 {
 	[CommandPositionAttribute(100)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class RegistrationSelectionViewRegisterForTrialCommand : ProceedToNextViewCmd<RegistrationSelectionViewModel, TrialRegistrationViewModel>
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels.Commands
 {
     [CommandPositionAttribute(600)]
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class TrialRegistrationViewGoBackCommand : ProceedToNextViewCmd<TrialRegistrationViewModel, RegistrationSelectionViewModel>
     {
         /// <summary>

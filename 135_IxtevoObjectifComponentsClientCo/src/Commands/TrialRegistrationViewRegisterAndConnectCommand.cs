@@ -21,7 +21,7 @@ using Action = System.Action;
 namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels.Commands
 {
     [CommandPositionAttribute(500)]
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class TrialRegistrationViewRegisterAndConnectCommand : ViewModelCommand<TrialRegistrationViewModel>
     {
         /// <summary>

@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
   [CommandPosition(900)]
   [GenericeCommandForEntityType(typeof (Document))]
   [CommandCreatingTypes(typeof (Document))]
-  [CommandRequiredAccessRight(AccessKind.Execute)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentCommandsCreateChildDocumentCommand : GenericExecuteWithDialogCmd<DocumentDialogModel>
   {
     protected override string ModelServiceId

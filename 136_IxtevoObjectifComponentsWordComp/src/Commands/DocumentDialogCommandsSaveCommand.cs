@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     /// </summary>
     [CommandContext(typeof(DocumentDialogModel))]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
 	public class DocumentDialogCommandsSaveCommand : ViewModelCommand<ViewModel>, IAsyncViewModelCommand
     {
         /// <summary>

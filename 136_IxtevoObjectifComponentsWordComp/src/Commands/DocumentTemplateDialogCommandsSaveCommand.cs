@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     /// </summary>
     [CommandContext(typeof(DocumentTemplateDialogModel))]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
 	public class DocumentTemplateDialogCommandsSaveCommand : ViewModelCommand<ViewModel>, IAsyncViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

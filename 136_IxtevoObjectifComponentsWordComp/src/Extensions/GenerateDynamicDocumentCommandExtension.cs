@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Extensions
         public string ContextMenuGroupKey => string.Empty;
 
         /// <inheritdoc />
-        public virtual AccessKind ContextRequiredAccessKind => AccessKind.HtmlView | AccessKind.Edit;
+        public virtual AccessKind ContextRequiredAccessKind => AccessKind.Read | AccessKind.Write;
 
         /// <inheritdoc />
         public bool CreateSubMenu => false;

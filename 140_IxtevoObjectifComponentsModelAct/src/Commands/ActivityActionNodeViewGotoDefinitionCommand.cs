@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// </summary>
     [CommandPosition(2100)]
     [PopupCommand(MenuGrouping.Miscellaneous)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ActivityActionNodeViewGotoDefinitionCommand : ExecuteCmd<ActivityActionNodeViewModel>
     {
         protected override string ModelServiceId

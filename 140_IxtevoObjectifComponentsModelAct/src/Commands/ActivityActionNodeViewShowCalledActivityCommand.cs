@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Commands
 {
 	[CommandPositionAttribute(2000)]
-	[CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.ANY_READ)]
+	[CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class ActivityActionNodeViewShowCalledActivityCommand : ExecuteCmd<ActivityActionNodeViewModel>
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Commands
 {
 	[CommandPositionAttribute(1900)]
-	[CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.READ)]
+	[CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	public class ActivityActionNodeViewShowRefinementCommand : ProceedToNextViewCmd<ActivityActionNodeViewModel, ActivityDiagramWindowModel>
 	{
 		protected string ModelServiceId

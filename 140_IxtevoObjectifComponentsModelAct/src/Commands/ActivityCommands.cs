@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
   /// </summary>
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")]
-  [CommandRequiredAccessRight(AccessKind.Update)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class TestCaseCommandsAssignActivityDiagramCommand : GenericExecuteWithDialogCmd<SelectElementsDialogModel>,
     IGenericConfigurableCommand
   {
@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
       // Only activity diagrams the user may update can be picked in the browser.
       browserDialogModel.AddValidViewModelType(typeof(ActivityDiagramViewModel));
 
-      browserDialogModel.RequiredAccessKind = AccessKind.Update;
+      browserDialogModel.RequiredAccessKind = AccessKind.Write;
 
       return browserDialogModel;
     }

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// </summary>
     [CommandPosition(700)]
     [GenericeCommandForEntityType(ModelActivityViewComponentConstants.ActivityEntityTypeName)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         /// <summary>

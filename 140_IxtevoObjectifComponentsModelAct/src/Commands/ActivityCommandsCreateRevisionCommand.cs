@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
    /// </summary>
    [CommandPosition(500)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity")]
-   [CommandRequiredAccessRight(AccessKind.ReadNew)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    public class ActivityCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
    {
       #region Protected methods

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
    [CommandPosition(100)]
    [DefaultCommand ()]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity")]
-   [CommandRequiredAccessRight(AccessKind.WriteReference)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class ActivityCommandsEditCommand : GenericUpdateViewWithDialogCmd<ActivityDialogModel>
    {
       /// <summary>

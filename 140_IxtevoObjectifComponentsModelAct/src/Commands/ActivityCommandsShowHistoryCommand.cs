@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
    [CommandPosition(600)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity")]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ModelActivityRevision")]
-   [CommandRequiredAccessRight(AccessKind.Reference)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    [IsSessionContextIndependent]
    public class ActivityCommandsShowHistoryCommand : GenericProceedToNextViewCmd<ModelActivityHistoryDialogModel>
    {

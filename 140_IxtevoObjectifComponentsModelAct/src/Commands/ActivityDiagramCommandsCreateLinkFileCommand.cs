@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     // ReSharper disable once InconsistentNaming
     [CommandPosition(900)]
     [GenericeCommandForEntityType(ModelActivityViewComponentConstants.ActivityDiagramEntityTypeName)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityDiagramCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         /// <summary>

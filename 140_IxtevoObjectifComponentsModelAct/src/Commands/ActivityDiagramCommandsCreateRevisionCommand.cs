@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
    /// </summary>
    [CommandPosition(500)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")]
-   [CommandRequiredAccessRight(AccessKind.ReadNew)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    public class ActivityDiagramCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
    {
       #region Protected methods

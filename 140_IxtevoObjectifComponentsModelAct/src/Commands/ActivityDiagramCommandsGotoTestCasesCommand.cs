@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
    /// </summary>
    [CommandPosition(700)]
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")]
-   [CommandRequiredAccessRight (AccessKind.Reference)]
+   [CommandRequiredAccessRight (AccessKind.Read)]
    public class ActivityDiagramCommandsGotoTestCasesCommand : GenericViewModelCommand
    {
       public override void Execute(ViewModel contextViewModel, object contextView)

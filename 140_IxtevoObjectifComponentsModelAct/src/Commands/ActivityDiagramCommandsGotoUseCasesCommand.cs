@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// </summary>
     [CommandPosition(800)]
     [GenericeCommandForEntityType(ModelActivityViewComponentConstants.ActivityDiagramEntityTypeName)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     // ReSharper disable once InconsistentNaming
     public class ActivityDiagramCommandsGotoUseCasesCommand : GenericViewModelCommand
     {

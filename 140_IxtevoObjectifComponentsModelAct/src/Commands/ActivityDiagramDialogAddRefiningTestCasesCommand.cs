@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// as a new refines relationship on the dialog.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityDiagramDialogAddRefiningTestCasesCommand :
         SelectFromDialogAndProcessCmd<ActivityDiagramDialogModel, SelectElementsDialogModel>
     {

@@ -11,7 +11,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Commands
 {
 	[CommandPosition(100)]
-	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.NEW)]
+	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class ActivityDiagramDialogAddRefiningUseCasesCommand : SelectFromDialogAndProcessCmd<ActivityDiagramDialogModel, SelectElementsDialogModel>
     {
         /// <summary>

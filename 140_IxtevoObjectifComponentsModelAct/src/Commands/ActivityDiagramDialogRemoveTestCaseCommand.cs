@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// Unlinks the selected test case from the diagram dialog.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityDiagramDialogRemoveTestCaseCommand : ViewModelCommand<ActivityDiagramDialogModel>
     {
         public override void Execute(ActivityDiagramDialogModel contextViewModel, object contextView)

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// Unlinks the selected use case from the diagram dialog.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityDiagramDialogRemoveUseCaseCommand : ViewModelCommand<ActivityDiagramDialogModel>
     {
         public override void Execute(ActivityDiagramDialogModel contextViewModel, object contextView)

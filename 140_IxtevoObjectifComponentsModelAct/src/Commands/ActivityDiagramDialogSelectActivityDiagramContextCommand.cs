@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// back to the diagram dialog.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Never)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class ActivityDiagramDialogSelectActivityDiagramContextCommand: SelectFromDialogAndProcessCmd<ActivityDiagramDialogModel, SelectElementDialogModel>
     {
         //custom code start

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     // ReSharper disable once InconsistentNaming
     [CommandPosition(100)]
     [GenericeCommandForEntityType(ModelActivityViewComponentConstants.ActivityElementEntityTypeName)]
-    [CommandRequiredAccessRight(AccessKind.Consult)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ActivityElementCommandsGotoBlocksCommand : GenericViewModelCommand
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// </summary>
     [CommandPosition(1000)]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Update | AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
     public class ActivityForkJoinNodeViewEditCommand : UpdateViewWithDialogCmd<ActivityForkJoinNodeViewModel, ActivityForkJoinNodeDialogModel>
     {
         protected override bool GetExecuteAsync(ActivityForkJoinNodeViewModel contextViewModel, ActivityForkJoinNodeDialogModel inputViewModel)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// </summary>
     [CommandPosition(800)]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Update | AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
     public class ActivityObjectNodeViewEditCommand : UpdateViewWithDialogCmd<ActivityObjectNodeViewModel, ActivityObjectNodeDialogModel>
     {
         protected override bool GetExecuteAsync(ActivityObjectNodeViewModel contextViewModel, ActivityObjectNodeDialogModel inputViewModel)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// independently of the session context.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class AssignedActDiagramViewGotoDefinitionCommand : ExecuteCmd<AssignedActDiagramViewModel>
     {

@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 
     // generated from SelectFromDialogAndProcessCmd
     [RiaViewModel.Commands.CommandPosition(1700)]
-    [RiaViewModel.Commands.CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Reference)]
+    [RiaViewModel.Commands.CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Read)]
     public class ActivityActionNodeViewCallActivityCommand : RiaViewModel.Commands.SelectFromDialogAndProcessCmd<ActivityActionNodeViewModel, CoreViewModels.SelectElementDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

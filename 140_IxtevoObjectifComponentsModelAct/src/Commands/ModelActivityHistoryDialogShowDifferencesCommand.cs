@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// active.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     // ReSharper disable once InconsistentNaming
     public class ModelActivityHistoryDialogShowDifferencesCommand : ViewModelCommand<ModelActivityHistoryDialogModel>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// a session context.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class RefinedTestCaseActDiagramViewGotoDefinitionCommand : ExecuteCmd<RefinedTestCaseActDiagramViewModel>
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// Navigates from a refining use case entry to the target use case in the browser.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RefiningUseCaseViewGotoDefinitionCommand : ExecuteCmd<RefiningUseCaseViewModel>
     {
         protected override string ModelServiceId

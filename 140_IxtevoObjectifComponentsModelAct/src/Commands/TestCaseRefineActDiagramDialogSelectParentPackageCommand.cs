@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// packages are filtered so that they sit inside the owning pattern when there is one.
     /// </summary>
     [CommandPositionAttribute(500)]
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class TestCaseRefineActDiagramDialogSelectParentPackageCommand : SelectFromDialogAndProcessCmd<TestCaseRefineActDiagramDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     // ReSharper disable once InconsistentNaming
     [CommandPosition(100)]
     [GenericeCommandForEntityType(ModelActivityViewComponentConstants.UseCaseEntityTypeName)]
-    [CommandRequiredAccessRight(AccessKind.Assign)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseCommandsAssignActivityDiagramCommand : GenericExecuteWithDialogCmd<SelectElementsDialogModel>, IGenericConfigurableCommand
     {
         protected override string ModelServiceId => ModelActivityViewComponentConstants.UseCaseExtensionService;
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             dialogModel.AddValidViewModelType(typeof(ActivityDiagramViewModel));
 
             // Offers only diagrams the user may assign.
-            dialogModel.RequiredAccessKind = AccessKind.Assign;
+            dialogModel.RequiredAccessKind = AccessKind.Write;
 
             return dialogModel;
         }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             // targets use the base rule.
             if (targetViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.Update;
+                return AccessKind.Write;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);

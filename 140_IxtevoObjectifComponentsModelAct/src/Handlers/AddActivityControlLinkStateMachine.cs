@@ -95,11 +95,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 		protected override EdgeJoinConstraintKind EdgeJoinConstraint => EdgeJoinConstraintKind.None;
 		protected override AccessKind GetSourceNodeSemanticElementRequiredAccessKind(GraphNodeViewModel sourceNode)
 		{
-			return AccessKind.EditAccess;
+			return AccessKind.Write;
 		}
 		protected override AccessKind GetTargetNodeSemanticElementRequiredAccessKind(GraphNodeViewModel targetNode)
 		{
-			return AccessKind.EditAccess;
+			return AccessKind.Write;
 		}
 		public override bool HasRightToCreateSemanticElement()
 		{

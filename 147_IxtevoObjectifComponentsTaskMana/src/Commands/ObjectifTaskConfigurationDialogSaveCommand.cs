@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
     /// created yet.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Create | RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Create | RiaAccessScopes.AccessKind.Write)]
     public class ObjectifTaskConfigurationDialogSaveCommand : ViewModelCommand<ObjectifTaskConfigurationDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(ObjectifTaskConfigurationDialogModel contextViewModel, object? contextView)

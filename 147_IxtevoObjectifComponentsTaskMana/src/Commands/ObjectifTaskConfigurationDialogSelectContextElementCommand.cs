@@ -13,7 +13,7 @@ using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Commands
 {
     [CommandPosition(1400)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     public class ObjectifTaskConfigurationDialogSelectContextElementCommand : SelectFromDialogAndProcessCmd<ObjectifTaskConfigurationDialogModel, SelectElementOrActivityDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

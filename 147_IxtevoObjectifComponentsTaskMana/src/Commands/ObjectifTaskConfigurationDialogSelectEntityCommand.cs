@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
     /// Picks the single element a task applies to; needs only Access rights.
     /// </summary>
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(AccessKind.Access)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ObjectifTaskConfigurationDialogSelectEntityCommand :
         SelectFromDialogAndProcessCmd<ObjectifTaskConfigurationDialogModel, SelectEntityNamesDialogModel>
     {

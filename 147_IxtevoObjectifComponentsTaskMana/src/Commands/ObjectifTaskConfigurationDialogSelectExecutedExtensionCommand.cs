@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
     /// access.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ObjectifTaskConfigurationDialogSelectExecutedExtensionCommand :
         SelectFromDialogAndProcessCmd<ObjectifTaskConfigurationDialogModel, SelectElementDialogModel>
     {

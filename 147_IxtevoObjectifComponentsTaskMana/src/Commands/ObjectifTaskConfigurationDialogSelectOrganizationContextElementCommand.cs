@@ -11,7 +11,7 @@ using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Commands
 {
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     public class ObjectifTaskConfigurationDialogSelectOrganizationContextElementCommand : SelectFromDialogAndProcessCmd<ObjectifTaskConfigurationDialogModel, SelectOrganizationElementDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.OrganizationSettingsMenuViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OrganizationSettingsMenuCommandsShowTasksCommand :
         ProceedToNextViewCmd<ViewModel, OrganizationTaskConfigurationsPaneModel>
     {

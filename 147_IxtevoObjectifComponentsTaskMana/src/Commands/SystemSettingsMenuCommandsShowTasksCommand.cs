@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.SystemSettingsMenuViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SystemSettingsMenuCommandsShowTasksCommand :
         ProceedToNextViewCmd<ViewModel, SystemTaskConfigurationsPaneModel>
     {

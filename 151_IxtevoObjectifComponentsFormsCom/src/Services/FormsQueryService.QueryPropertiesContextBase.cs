@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
         /// Checks wether the property should be read-only or not
         /// If it is a revision query, then every property will be readonly
         /// </summary>
-        protected bool GetPropertyIsReadOnly(EntityObjectBase contextEntity, AccessKind rightToCheck = AccessKind.Edit)
+        protected bool GetPropertyIsReadOnly(EntityObjectBase contextEntity, AccessKind rightToCheck = AccessKind.Write)
         {
             // check if it is a revision query
             if (GetPropertyIsReadOnly())
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             {
                 return true;
             }
-            else if (contextEntity?.EntityId != null && contextEntity.EntityId.Version != 0 && !contextEntity.EntityId.ElementAccessKind.HasFlag(rightToCheck) && contextEntity.EntityId.ElementAccessKind != AccessKind.AccessDenied)
+            else if (contextEntity?.EntityId != null && contextEntity.EntityId.Version != 0 && !contextEntity.EntityId.ElementAccessKind.HasFlag(rightToCheck) && contextEntity.EntityId.ElementAccessKind != AccessKind.None)
             {
                 return true;
             }
@@ -300,13 +300,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
         protected bool GetPropertyIsReadOnly(EntityObjectBase contextEntity, MemberInfo memberInfo, bool checkFormAccessRestriction)
         {
-            AccessKind rightToCheck = AccessKind.Edit;
+            AccessKind rightToCheck = AccessKind.Write;
             // CurrentState needs only the Execute right, so a user without Edit can still change
             // state.
             if(memberInfo != null && memberInfo.Name == nameof(IElement.CurrentState))
             {
                 // only execute right is necessary to obtain the current state property
-                rightToCheck = AccessKind.Execute;
+                rightToCheck = AccessKind.Read;
             }
             // The result is read-only if either the entity-level check or the member-level check
             // says so.

@@ -262,7 +262,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
     private void GetStateMachinesForSubStereoTypesForEntity(string propertyName, bool isReadOnly, IState state, EntityObjectBase contextEntity, StereoTypeObject originalContextStereoType, StereoTypeObject requestedPropsContextStereoType, QueryEnumPropertyViewData queryEnumProperty, ref ICollection<QueryEnumPropertyViewData> queryEnumProperties)
     {
       // Sub stereotype state machines are offered only when the entity may be changed.
-      if (GetPropertyIsReadOnly(contextEntity, AccessKind.Change))
+      if (GetPropertyIsReadOnly(contextEntity, AccessKind.Write))
         return;
       List<QueryEnumPropertyViewData> enumPropertyViewDataList = new List<QueryEnumPropertyViewData>();
       List<string> stringList = new List<string>();

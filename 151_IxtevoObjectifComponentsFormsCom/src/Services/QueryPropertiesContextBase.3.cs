@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     &&
                     (isContextSource ||
                      instanceObject.EntityId == null || instanceObject.EntityId.ElementAccessKind.HasFlag(AccessKind.None) ||
-                     instanceObject.EntityId.ElementAccessKind == AccessKind.Owner ||
+                     instanceObject.EntityId.ElementAccessKind == AccessKind.All ||
                      contextUser == null ||
                      contextUser.IsAdminInContextOfElement(_service.Session, instanceObject.ToElement().Instance as IElement)
                      ))
@@ -607,7 +607,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 // the Read flag or the Owner kind grants access. New elements skip the check.
                 if (contextElementEntityId != null && contextElementEntityId.Version != 0 &&
                     !contextElementEntityId.ElementAccessKind.HasFlag(AccessKind.Read) &&
-                    contextElementEntityId.ElementAccessKind != AccessKind.Owner)
+                    contextElementEntityId.ElementAccessKind != AccessKind.All)
                     throw new InsufficientAccessRightsException(
                         AccessKind.Read, contextElementEntityId.ElementAccessKind);
             }

@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                         Position = property.GetValueAsEnumValue(_service).Position
                     },
                 AvailableValues = new ViewDataCollection<QueryEnumPropertyValueViewData>(),
-                IsReadOnly = GetPropertyIsReadOnly(contextElement, AccessKind.Update),
+                IsReadOnly = GetPropertyIsReadOnly(contextElement, AccessKind.Write),
                 PropertySource = QueryPropertySourceKind.Unknown
             };
 
@@ -441,7 +441,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
         {
             // The property is read-only when the caller asks for it or when the context denies the
             // Transition access kind.
-            var stateIsReadOnly = isReadOnly || GetPropertyIsReadOnly(contextEntity, AccessKind.Transition);
+            var stateIsReadOnly = isReadOnly || GetPropertyIsReadOnly(contextEntity, AccessKind.ChangeState);
             var queryEnumPropertyViewData = new QueryEnumPropertyViewData
             {
                 Key = propertyNavigationPath

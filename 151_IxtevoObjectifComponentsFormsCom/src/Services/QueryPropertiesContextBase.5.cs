@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 				ContextStereoTypeHierarchy = stereoType?.HierarchicalSuperStereotypeId,
 				AvailableInStereoTypeId = contextStereoType.HierarchicalSuperStereotypeId,
 				DefaultValue = contextPropertyType.GetPropertyTypeDefaultValue(),
-				IsReadOnly = GetPropertyIsReadOnly(contextEntity, AccessKind.READWRITE),
+				IsReadOnly = GetPropertyIsReadOnly(contextEntity, AccessKind.Write),
 				PropertySource = QueryPropertySourceKind.FormsFlowConfiguration
 			};
 
@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 		{
 			// An explicit read-only flag cannot be overridden; otherwise write access to the
 			// context entity decides.
-			var isReadOnlyProperty = isReadOnly || GetPropertyIsReadOnly(contextEntity, AccessKind.READWRITE);
+			var isReadOnlyProperty = isReadOnly || GetPropertyIsReadOnly(contextEntity, AccessKind.Write);
 			
 			var relationshipViewData = new QueryRelationshipPropertyViewData
 			{

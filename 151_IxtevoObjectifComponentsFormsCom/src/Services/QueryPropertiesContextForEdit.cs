@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             // properties added from navigation steps. AccessKind.None is treated as "no rights
             // information" and leaves everything editable.
             if (checkAccessRights && element != null && element.EntityId != null &&
-                !element.EntityId.ElementAccessKind.HasFlag(AccessKind.Update) &&
+                !element.EntityId.ElementAccessKind.HasFlag(AccessKind.Write) &&
                 element.EntityId.ElementAccessKind != AccessKind.None)
             {
                 queryPropertiesViewData.SetIsReadOnlyRecursive(true);

@@ -66,10 +66,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             if ( checkAccessRights
               && contextEntityAsIElement != null
               && contextEntityAsIElement.EntityId    != null
-              && !((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind).HasFlag( AccessKind.Designer )
+              && !((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind).HasFlag( AccessKind.Write )
               && ((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind) != AccessKind.None )
             {
-                throw new InsufficientAccessRightsException( AccessKind.Designer
+                throw new InsufficientAccessRightsException( AccessKind.Write
                                                            , ((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind) );
             }
 

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Commands
 {
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Visible)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class GuidelinePaneReferenceItemViewGoToDefinitionCommand : ExecuteCmd<GuidelinePaneReferenceItemViewModel>
     {
         protected override string ModelServiceId

@@ -10,7 +10,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Commands
 {
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Visible)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class GuidelinePaneReferenceItemViewOpenCommand : ViewModelCommand<GuidelinePaneReferenceItemViewModel>
     {
         public override void Execute(GuidelinePaneReferenceItemViewModel contextViewModel, object contextView)

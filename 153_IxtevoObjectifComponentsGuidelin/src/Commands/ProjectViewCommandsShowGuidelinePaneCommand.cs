@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ProjectViewModel")]
     [CommandPosition(100)]
     [WorkspaceMenuCommand("InfoGroup", 20)]
-    [CommandRequiredAccessRight(AccessKind.Visible)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class ProjectViewCommandsShowGuidelinePaneCommand : ProceedToNextViewCmd<ViewModel, GuidelinePaneModel>
     {
         protected string ModelServiceId

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.WorkspaceOrganizationViewModel")]
     [CommandPosition(100)]
     [WorkspaceMenuCommand("InfoGroup", 20)]
-    [CommandRequiredAccessRight(AccessKind.Visible)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class WorkspaceOrganizationViewCommandsShowGuidelinePaneCommand : ProceedToNextViewCmd<ViewModel, GuidelinePaneModel>
     {
         protected string ModelServiceId

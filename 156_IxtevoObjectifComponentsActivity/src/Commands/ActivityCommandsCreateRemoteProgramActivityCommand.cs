@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implementation of the command ActivityCommandsCreateRemoteProgramActivityCommand.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.CREATE_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandCreatingTypes("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]
     [IsSessionContextIndependent]
     [GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]

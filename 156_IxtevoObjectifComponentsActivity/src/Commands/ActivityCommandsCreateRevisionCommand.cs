@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [CommandPosition(1100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]
-    [CommandRequiredAccessRight(AccessKind.CreateNew)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [IsSessionContextIndependent]
     public class ActivityCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {

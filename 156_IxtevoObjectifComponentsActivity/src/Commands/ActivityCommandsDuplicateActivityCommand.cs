@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
    /// </summary>
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]
    [CommandPosition(3200)]
-   [CommandRequiredAccessRight(AccessKind.View)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    public class ActivityCommandsDuplicateActivityCommand : GenericExecuteWithDialogCmd<SelectElementOrActivityDialogModel>
    {
       private const string ServiceId = "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ActivityDropService";
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
          // Reset is disabled in the dialog. Elements offered for selection must allow edit access.
          dialogModel.IsResetDisabled = true;
 
-         dialogModel.SetRequiredAccessKind(AccessKind.Edit, false);
+         dialogModel.SetRequiredAccessKind(AccessKind.Write, false);
 
          // Only these three view model types are accepted as selections in the dialog.
          dialogModel.AddValidViewModelTypeByFullName(

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [CommandPosition(1300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Update | AccessKind.CreateNew)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     [IsSessionContextIndependent]
     public class ActivityCommandsEditCommand : GenericUpdateViewWithDialogCmd<ActivityDialogModel>
     {

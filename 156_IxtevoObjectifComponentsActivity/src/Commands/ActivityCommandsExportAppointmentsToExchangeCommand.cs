@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
    /// </summary>
    [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")]
    [CommandPosition(3100)]
-   [CommandRequiredAccessRight(AccessKind.View)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    public class ActivityCommandsExportAppointmentsToExchangeCommand : GenericExecuteCmd, IAsyncViewModelCommand
    {
       protected override string ModelServiceId

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// has a project resource to fall back on.
     /// </summary>
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(AccessKind.ReadWrite)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class ActivityDialogActivityResourceViewRemoveActivityResourceCommand : ViewModelCommand<ActivityDialogActivityResourceViewModel>
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// under an ActivityDialogActivityResourcesViewModel or the command does nothing.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.ReadWrite)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class ActivityDialogActivityResourceViewReplaceActivityResourceCommand : UpdateViewWithDialogCmd<
     ActivityDialogActivityResourceViewModel,

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// <para>Shows the selection dialog and updates the values of the selected items in a message that can be processed by the other modules on client and server side.</para>
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.FullAccess)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
     [IsSessionContextIndependent]
     public class ActivityDialogAddOutputControlFlowCommand : SelectFromDialogAndProcessCmd<ActivityDialogModel, SelectActivityDialogModel>
     {

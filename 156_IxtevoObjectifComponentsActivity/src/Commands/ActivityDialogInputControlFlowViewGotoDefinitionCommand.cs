@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// pushed to the Context Browser. 
     /// </summary>
     [CommandPositionAttribute(1300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent()]
     public class ActivityDialogInputControlFlowViewGotoDefinitionCommand: ExecuteCmd<ActivityDialogInputControlFlowViewModel>
     {

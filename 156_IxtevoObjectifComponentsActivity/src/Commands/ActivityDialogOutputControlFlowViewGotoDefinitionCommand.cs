@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Springt zur Definition der Zielaktivität des ausgehenden Kontrollflusses.
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class ActivityDialogOutputControlFlowViewGotoDefinitionCommand : ExecuteCmd<ActivityDialogOutputControlFlowViewModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// <para>Remove operation for the assocation 'InputActivityPorts'.</para>
     /// </summary>
     [CommandPosition(2200)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.FullAccess)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
     [IsSessionContextIndependent]
     public class ActivityDialogRemoveInputActivityPortCommand : ViewModelCommand<ActivityDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// <para>Remove operation for the assocation 'OutputActivityPorts'.</para>
     /// </summary>
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.FullAccess)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
     [IsSessionContextIndependent]
     public class ActivityDialogRemoveOutputActivityPortCommand : ViewModelCommand<ActivityDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// <para>Remove operation for the assocation 'OutputControlFlows'.</para>
     /// </summary>
     [CommandPosition(2700)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.FullAccess)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
     [IsSessionContextIndependent]
     public class ActivityDialogRemoveOutputControlFlowCommand : ViewModelCommand<ActivityDialogModel>
     {

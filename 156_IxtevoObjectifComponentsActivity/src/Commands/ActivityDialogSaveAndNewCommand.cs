@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// to a freshly initialized dialog that keeps the visual and static settings.
     /// </summary>
     [CommandPosition(3000)]
-    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     [IsSessionContextIndependent]
     public class ActivityDialogSaveAndNewCommand : ViewModelCommand<ActivityDialogModel>, IAsyncViewModelCommand
     {

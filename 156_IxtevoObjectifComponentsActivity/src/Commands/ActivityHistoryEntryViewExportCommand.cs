@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.ReadElement)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ActivityHistoryEntryViewExportCommand : ViewModelCommand<ActivityHistoryEntryViewModel>
     {
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportNewFormat;

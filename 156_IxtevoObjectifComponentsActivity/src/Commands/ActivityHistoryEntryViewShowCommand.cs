@@ -9,7 +9,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.ReadElement)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
 
     public class ActivityHistoryEntryViewShowCommand : ViewModelCommand<ActivityHistoryEntryViewModel>

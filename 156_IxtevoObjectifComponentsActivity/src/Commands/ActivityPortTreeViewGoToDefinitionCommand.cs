@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implements GotoDefinitionCommand for ActivityPortTreeViewModel.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ActivityPortTreeViewGoToDefinitionCommand : ExecuteCmd<ActivityPortTreeViewModel>
     {
         #region  Overridden properties

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implements ShowDiagramsCommand for ActivityPortTreeViewModel.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ActivityPortTreeViewShowDiagramsCommand : ViewModelCommand<ActivityPortTreeViewModel>
     {
         /// <inheritdoc/>

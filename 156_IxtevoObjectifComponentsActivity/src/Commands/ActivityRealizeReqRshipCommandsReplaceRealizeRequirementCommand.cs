@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [CommandPosition(0)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ActivityRealizeReqRship")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActivityRealizeReqRshipCommandsReplaceRealizeRequirementCommand : GenericExecuteWithDialogCmd<ReplaceActivityRealizedRequirementDialogModel>
     {
         /// <summary>

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         ///     Implementation class for UI command 'Remove requirement' on ActivityRealizeReqRshipViewModel
         /// </summary>
         [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(400)]
-        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
         [Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependentAttribute]
         public class ActivityRealizeReqRshipViewRemoveRealizeRequirementCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityRealizeReqRshipViewModel> {
             
@@ -368,7 +368,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         ///     Implementation class for UI command 'Save' on EarnedValueChartInstanceDialogModel
         /// </summary>
         [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(900)]
-        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
         public class EarnedValueChartInstanceDialogSaveCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.EarnedValueChartInstanceDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand {
             
             /// <summary>
@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         ///     Implementation class for UI command 'Save' on OrganizationResourceChartInstanceDialogModel
         /// </summary>
         [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(900)]
-        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
         public class OrganizationResourceChartInstanceDialogSaveCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.OrganizationResourceChartInstanceDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand {
             
             /// <summary>
@@ -490,7 +490,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         ///     Implementation class for UI command 'Save' on ProjectResourceWorkloadChartInstanceDialogModel
         /// </summary>
         [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(1000)]
-        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
         public class ProjectResourceWorkloadChartInstanceDialogSaveCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ProjectResourceWorkloadChartInstanceDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand {
             
             /// <summary>
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         ///     Implementation class for UI command 'Save' on OrganizationRoadMapChartInstanceDialogModel
         /// </summary>
         [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(800)]
-        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
         public class OrganizationRoadMapChartInstanceDialogSaveCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.OrganizationRoadMapChartInstanceDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand {
             
             /// <summary>

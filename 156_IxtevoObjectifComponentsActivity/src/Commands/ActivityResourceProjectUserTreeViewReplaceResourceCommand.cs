@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Provides execution of the ReplaceActivityResourceCommand from any type.
     /// </summary>
     [CommandPosition(2000)]
-    [CommandRequiredAccessRight(AccessKind.CreateNew)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ActivityResourceProjectUserTreeViewReplaceResourceCommand : ExecuteWithDialogCmd<ActivityResourceProjectUserTreeViewModel, ReplaceActivityResourceDialogModel>
     {
         /// <inheritdoc/>

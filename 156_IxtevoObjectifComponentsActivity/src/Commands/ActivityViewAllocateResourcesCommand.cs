@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
 
     [CommandPosition(3700)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.FullAccess)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.All)]
     public class ActivityViewAllocateResourcesCommand : ExecuteWithDialogCmd<ActivityViewModel, ActivityResourceAllocationDialogModel>
     {
         #region Overrides

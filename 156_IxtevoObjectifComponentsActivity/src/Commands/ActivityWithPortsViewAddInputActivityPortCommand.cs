@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Command to add activity ports of input type to an activity.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [RiaFramework.RiaViewModel.Commands.IsSessionContextIndependent]
     public class ActivityWithPortsViewAddInputActivityPortCommand : SelectFromDialogAndProcessCmd<ActivityWithPortsViewModel, SelectElementsDialogModel>
     {

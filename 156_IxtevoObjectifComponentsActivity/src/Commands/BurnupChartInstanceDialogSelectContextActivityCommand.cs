@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Front-End Command to retrieve the ActivityId for the <see cref="BurnupChartInstanceDialogModel.ContextActivityName"/>
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class BurnupChartInstanceDialogSelectContextActivityCommand : SelectFromDialogAndProcessCmd<BurnupChartInstanceDialogModel, SelectElementOrActivityDialogModel>
     {
         /// <inheritdoc />

@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
 	[CommandPosition(3900)]
-	[CommandRequiredAccessRight(AccessKind.Basedata)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ActivityViewRescheduleActivityCommand : ExecuteCmd<ActivityViewModel>, IAsyncViewModelCommand
 	{	
 
@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
 	[CommandPosition(1300)]
-	[CommandRequiredAccessRight(AccessKind.Basedata)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProjectPlanViewRescheduleProjectCommand : ExecuteCmd<ProjectPlanViewModel>, IAsyncViewModelCommand
 	{	
 
@@ -423,7 +423,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
 	[CommandPosition(1400)]
-	[CommandRequiredAccessRight(AccessKind.Basedata)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ActivityProjectPlanViewRescheduleProjectCommand : ExecuteCmd<ActivityProjectPlanViewModel>, IAsyncViewModelCommand
 	{	
 
@@ -484,7 +484,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
 	[CommandPosition(1300)]
-	[CommandRequiredAccessRight(AccessKind.Basedata)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProjectPlanWithWorkloadChartViewRescheduleProjectCommand : ExecuteCmd<ProjectPlanWithWorkloadChartViewModel>, IAsyncViewModelCommand
 	{	
 

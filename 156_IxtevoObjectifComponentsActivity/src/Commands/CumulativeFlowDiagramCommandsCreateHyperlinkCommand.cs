@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>  
     [CommandPosition(500)]
     [GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram")]
-    [CommandRequiredAccessRight(AccessKind.WRITE_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CumulativeFlowDiagramCommandsCreateHyperlinkCommand : GenericViewModelCommand
     {
         public override void Execute(RiaFramework.RiaViewModel.ViewModel contextViewModel, object contextView)

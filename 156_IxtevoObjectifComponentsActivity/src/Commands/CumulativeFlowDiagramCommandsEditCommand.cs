@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>  
     [CommandPosition(200)]
     [GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram")]
-    [CommandRequiredAccessRight(AccessKind.WRITE_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CumulativeFlowDiagramCommandsEditCommand : GenericUpdateViewWithDialogCmd<CumulativeFlowDiagramDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel, CumulativeFlowDiagramDialogModel inputViewModel)

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [CommandPosition(300)]
     [DefaultCommand]
     [GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram")]
-    [CommandRequiredAccessRight(AccessKind.WRITE_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CumulativeFlowDiagramCommandsOpenCommand : GenericProceedToNextViewCmd<CumulativeFlowDiagramPaneModel>
     {
         protected string ModelServiceId => "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.CumulativeFlowDiagramService";

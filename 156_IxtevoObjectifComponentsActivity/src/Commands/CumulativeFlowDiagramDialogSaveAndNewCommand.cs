@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
     [CommandPosition(1900)]
-    [CommandRequiredAccessRight(AccessKind.Insert)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class CumulativeFlowDiagramDialogSaveAndNewCommand : ViewModelCommand<CumulativeFlowDiagramDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

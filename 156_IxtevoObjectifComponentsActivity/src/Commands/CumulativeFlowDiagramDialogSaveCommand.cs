@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
     [CommandPosition(2000)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CumulativeFlowDiagramDialogSaveCommand : ViewModelCommand<CumulativeFlowDiagramDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             dialogModel.AddValidViewModelTypeByFullName(ActivityViewModelTypeFullName);
             dialogModel.AddValidViewModelTypeByFullName(PatternActivityViewModelTypeFullName);
 
-            dialogModel.RequiredAccessKind = AccessKind.Update;
+            dialogModel.RequiredAccessKind = AccessKind.Write;
 
             if (contextViewModel.ContextActivityId != null)
             {

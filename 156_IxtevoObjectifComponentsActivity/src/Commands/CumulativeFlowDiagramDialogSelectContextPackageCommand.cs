@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             dialogModel.AddValidViewModelTypeByFullName(PackageViewModelTypeFullName);
 
-            dialogModel.RequiredAccessKind = AccessKind.Update;
+            dialogModel.RequiredAccessKind = AccessKind.Write;
 
             if (contextViewModel.ContextPackageId != null)
             {

@@ -13,7 +13,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
     [CommandPosition(2100)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CumulativeFlowDiagramDialogSelectContextPackageInPatternCommand : SelectFromDialogAndProcessCmd<CumulativeFlowDiagramDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -11,7 +11,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CumulativeFlowDiagramDialogSelectRealizedStateNamesCommand : ViewModelCommand<CumulativeFlowDiagramDialogModel>
     {
         /// <summary>

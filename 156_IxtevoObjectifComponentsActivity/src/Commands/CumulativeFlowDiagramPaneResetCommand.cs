@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implementation of the command CumulativeFlowDiagramPaneResetCommand.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.WRITE_ELEMENT_OF_TYPE)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class CumulativeFlowDiagramPaneResetCommand : ExecuteCmd<CumulativeFlowDiagramPaneModel>
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [CommandPosition(0)]
     [DefaultCommand]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueChartInstance")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class EarnedValueChartInstanceCommandsShowCommand : GenericProceedToNextViewCmd<EarnedValueReportChartViewModel>
     {
         public override EarnedValueReportChartViewModel QueryViewModelToProceed(ViewModel contextViewModel)

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueTreeMapChartInstance")]
 	[DefaultCommand]
 	[CommandPosition(100)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class EarnedValueTreeMapChartInstanceCommandsOpenCommand : GenericProceedToNextViewCmd<EarnedValueTreeMapChartInstancePaneModel>
 	{
 		protected string ModelServiceId => "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.AgileEarnedValueService";

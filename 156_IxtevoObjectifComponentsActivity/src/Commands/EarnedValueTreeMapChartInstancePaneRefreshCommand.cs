@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
 	[CommandPosition(400)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class EarnedValueTreeMapChartInstancePaneRefreshCommand : ExecuteCmd<EarnedValueTreeMapChartInstancePaneModel>
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.AgileEarnedValueService";

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class FileProductCommandsImportActivitiesFromProjectCommand : GenericExecuteCmd
     {
         #region Constants

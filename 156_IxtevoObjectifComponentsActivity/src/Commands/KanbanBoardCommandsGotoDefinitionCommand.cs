@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 	/// </summary>
 	[CommandPosition(600)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard")]
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [IsSessionContextIndependent]
 	public class KanbanBoardCommandsGotoDefinitionCommand: GenericExecuteCmd {
 

@@ -3,7 +3,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using System.Linq;
 
     [CommandPositionAttribute(CommandPosition.X700_2ndCommandGroup_Create)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class KanbanBoardDialogCreateStateGroupCommand : ViewModelCommand<KanbanBoardDialogModel> {
         public override void Execute(KanbanBoardDialogModel contextViewModel, object contextView) {
             // Only the first selected group counts. With no selection, the new group goes at the

@@ -2,7 +2,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
     
     [CommandPositionAttribute(CommandPosition.X800_2ndCommandGroup_DeleteComponent)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class KanbanBoardDialogRemoveStateGroupCommand : ViewModelCommand<KanbanBoardDialogModel> {
         public override void Execute(KanbanBoardDialogModel contextViewModel, object contextView) {
             if (contextViewModel.SelectedStateGroup != null) {

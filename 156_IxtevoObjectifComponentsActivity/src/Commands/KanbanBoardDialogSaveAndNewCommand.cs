@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using System.Collections.Generic;
     using System.Threading.Tasks;
     [CommandPositionAttribute(CommandPosition.X500_1stCommandGroup_SaveAndNew)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Insert)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Create)]
     public class KanbanBoardDialogSaveAndNewCommand : ViewModelCommand<KanbanBoardDialogModel>, IAsyncViewModelCommand {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";
 

@@ -6,7 +6,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using System.Threading.Tasks;
 
     [CommandPositionAttribute(CommandPosition.X400_1stCommandGroup_Save)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class KanbanBoardDialogSaveCommand : ViewModelCommand<KanbanBoardDialogModel>, IAsyncViewModelCommand {
         public override void Execute(KanbanBoardDialogModel contextViewModel, object contextView) {
             // The dialog leaves the factory before saving, so the saved model is never reused as a

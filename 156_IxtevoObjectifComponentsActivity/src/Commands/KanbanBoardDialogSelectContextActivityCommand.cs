@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using System.Reflection;
 
     [CommandPositionAttribute(CommandPosition.X600_1stCommandGroup_SelectComponent)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class KanbanBoardDialogSelectContextActivityCommand : SelectFromDialogAndProcessCmd<KanbanBoardDialogModel, SelectElementOrActivityDialogModel> {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";
 

@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {
 	[CommandPositionAttribute( 800 )]
-	[CommandRequiredAccessRightAttribute( AccessKind.ContainerWrite )]
+	[CommandRequiredAccessRightAttribute( AccessKind.Write )]
 	public class KanbanBoardDialogStateGroupViewSelectAssociatedProjectGroupOrUsersCommand : SelectFromDialogAndProcessCmd<KanbanBoardDialogStateGroupViewModel, SelectProjectGroupOrUsersDialogModel>
 	{
 		protected override string ModelServiceId

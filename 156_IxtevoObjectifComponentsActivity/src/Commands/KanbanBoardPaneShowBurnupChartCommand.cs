@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// as a modal dialog.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class KanbanBoardPaneShowBurnupChartCommand : ExecuteAndProceedCmd<KanbanBoardPaneModel, BurnupChartInstancePaneDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.AgileEarnedValueService";

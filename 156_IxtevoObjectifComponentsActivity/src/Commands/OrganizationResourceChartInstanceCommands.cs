@@ -65,7 +65,7 @@ public class OrganizationResourceChartInstanceCommandsCreateLinkMailCommand : Ge
 /// </summary>
 [CommandPosition(600)]
 [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance")]
-[CommandRequiredAccessRight(AccessKind.Browse),IsSessionContextIndependent]
+[CommandRequiredAccessRight(AccessKind.List),IsSessionContextIndependent]
 public class OrganizationResourceChartInstanceCommandsGotoDefinitionCommand : GenericExecuteCmd
 {
 	protected override string ModelServiceId

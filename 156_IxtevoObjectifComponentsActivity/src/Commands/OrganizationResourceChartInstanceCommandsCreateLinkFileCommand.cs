@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OrganizationResourceChartInstanceCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OrganizationResourceChartInstanceCommandsEditCommand : GenericUpdateViewWithDialogCmd<OrganizationResourceChartInstanceDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel, OrganizationResourceChartInstanceDialogModel inputViewModel)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance")]
     [DefaultCommand]
     [CommandPosition(0)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationResourceChartInstanceCommandsShowCommand : GenericProceedToNextViewCmd<OrganizationResourcePlanningChartViewModel>
     {
         protected override void ShowView(OrganizationResourcePlanningChartViewModel viewModelToShow)

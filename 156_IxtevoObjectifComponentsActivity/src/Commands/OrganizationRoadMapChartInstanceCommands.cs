@@ -175,7 +175,7 @@ public class OrganizationRoadMapChartInstanceCommandsCreateLinkMailCommand : Gen
 /// </summary>
 [CommandPosition(600)]
 [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstance")]
-[CommandRequiredAccessRight(AccessKind.Browse),IsSessionContextIndependent]
+[CommandRequiredAccessRight(AccessKind.List),IsSessionContextIndependent]
 public class OrganizationRoadMapChartInstanceCommandsGotoDefinitionCommand : GenericExecuteCmd
 {
 	protected override string ModelServiceId

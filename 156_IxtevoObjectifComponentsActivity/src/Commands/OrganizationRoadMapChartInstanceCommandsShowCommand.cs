@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [CommandPosition(0)]
     [DefaultCommand]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstance")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationRoadMapChartInstanceCommandsShowCommand : GenericProceedToNextViewCmd<OrganizationRoadMapViewModel>
     {
         public override OrganizationRoadMapViewModel QueryViewModelToProceed(ViewModel contextViewModel)

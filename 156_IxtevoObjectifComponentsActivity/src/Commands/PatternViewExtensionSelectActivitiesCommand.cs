@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandContext(viewModelType: "Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternViewModel")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Add)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class PatternViewExtensionSelectActivitiesCommand :
     ExecuteWithDialogCmd<ViewModel, SelectActivityHierarchiesDialogModel>
     {
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             }
             // The selection requires update rights on the chosen elements, independent of the add
             // right needed for the command itself.
-            dialogModel.SetRequiredAccessKind(AccessKind.Update, false);
+            dialogModel.SetRequiredAccessKind(AccessKind.Write, false);
             // Only core activity view models are accepted as selectable items in the dialog.
             dialogModel.AddValidViewModelTypeByFullName("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CoreActivityViewModel");
 

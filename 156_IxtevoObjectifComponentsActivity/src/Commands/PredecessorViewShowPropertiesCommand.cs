@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// in a dialog with a <see cref="ControlFlowViewModel"/>.
     /// </summary> 
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.ReadWrite)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class PredecessorViewShowPropertiesCommand : ExecuteWithDialogCmd<PredecessorViewModel, ControlFlowViewModel>
     {

@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
     using System;
     [CommandPositionAttribute(CommandPosition.X200_2ndCommandGroup_CloseDialog)]
-    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Close)]
+    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
     [IsSessionContextIndependentAttribute()]
     public class ProjectPlanExportDialogCloseCommand : ViewModelCommand<ProjectPlanExportDialogModel> {
         public override void Execute(ProjectPlanExportDialogModel contextViewModel, object contextView) {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// then opens the file.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     [IsSessionContextIndependent]
     public class ProjectPlanExportDialogDoExportCommand : ViewModelCommand<ProjectPlanExportDialogModel>, IAsyncViewModelCommand
     {

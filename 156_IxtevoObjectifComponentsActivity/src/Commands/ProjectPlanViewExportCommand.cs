@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Opens the export dialog for a project plan; revision plans cannot be exported.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectPlanViewExportCommand : ViewModelCommand<ProjectPlanViewModel>
     {
         public override void Execute(ProjectPlanViewModel contextViewModel, object contextView)

@@ -188,7 +188,7 @@ public class ProjectResourceWorkloadChartInstanceCommandsCreateLinkMailCommand :
 /// </summary>
 [CommandPosition(600)]
 [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectResourceWorkloadChartInstance")]
-[CommandRequiredAccessRight(AccessKind.Browse),IsSessionContextIndependent]
+[CommandRequiredAccessRight(AccessKind.List),IsSessionContextIndependent]
 public class ProjectResourceWorkloadChartInstanceCommandsGotoDefinitionCommand : GenericExecuteCmd
 {
 	protected override string ModelServiceId

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectResourceWorkloadChartInstance")]
     [DefaultCommand]
     [CommandPosition(0)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectResourceWorkloadChartInstanceCommandsShowCommand : GenericProceedToNextViewCmd<ProjectResourceWorkloadChartViewModel>
     {
         protected override void ShowView(ProjectResourceWorkloadChartViewModel viewModelToShow)

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Command for selecting container of the chart
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.Navigate)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class ProjectResourceWorkloadChartInstanceDialogSelectContextProjectGroupCommand : SelectFromDialogAndProcessCmd<ProjectResourceWorkloadChartInstanceDialogModel, SelectProjectGroupDialogModel>
     {
         /// <summary>

@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [GenericeCommandForEntityType(typeof (ProjectRoadMapChartInstance))]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     public class ProjectRoadMapChartInstanceCommandsEditCommand : GenericUpdateViewWithDialogCmd<ProjectRoadMapChartInstanceDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel, ProjectRoadMapChartInstanceDialogModel inputViewModel)
@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [GenericeCommandForEntityType(typeof (ProjectRoadMapChartInstance))]
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     public class ProjectRoadMapChartInstanceCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         /// <summary>
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [GenericeCommandForEntityType(typeof (ProjectRoadMapChartInstance))]
     [DefaultCommand]
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     public class ProjectRoadMapChartInstanceCommandsShowCommand : GenericProceedToNextViewCmd<ProjectRoadMapViewModel>
     {
         /// <summary>

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
 
 
-	[CommandRequiredAccessRightAttribute( AccessKind.AddToContainer )]
+	[CommandRequiredAccessRightAttribute( AccessKind.Create )]
 	[CommandPositionAttribute( 800 )]
 	public class ProjectRoadMapChartInstanceDialogSaveAndNewCommand : ViewModelCommand<ProjectRoadMapChartInstanceDialogModel>, IAsyncViewModelCommand
 	{

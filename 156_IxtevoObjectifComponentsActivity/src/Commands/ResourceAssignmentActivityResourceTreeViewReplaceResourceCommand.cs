@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Command for replacing an assigned resource with a new resource
     /// </summary>
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(AccessKind.CreateNew)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ResourceAssignmentActivityResourceTreeViewReplaceResourceCommand : ExecuteWithDialogCmd<ResourceAssignmentActivityResourceTreeViewModel, ReplaceActivityResourceDialogModel>
     {
         /// <inheritdoc/>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewModels.ResourceRequestViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.CreateNew)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [IsSessionContextIndependent]
     public class ResourceRequestViewExtensionReplaceResourceRequestCommand : ExecuteWithDialogCmd<ViewModel, ReplaceResourceRequestDialogModel>
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implementation of the command SelectRemoteActivityViewNavigateBackCommand.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.READ_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SelectRemoteActivityViewNavigateBackCommand : ProceedToNextViewCmd<SelectRemoteActivityViewModel, SelectRemoteProjectViewModel>
     {
         /// <summary>

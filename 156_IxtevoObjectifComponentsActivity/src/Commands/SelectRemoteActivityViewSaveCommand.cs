@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implementation of the command SelectRemoteActivityViewSaveCommand.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.CREATE_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class SelectRemoteActivityViewSaveCommand : ViewModelCommand<SelectRemoteActivityViewModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.RemoteActivityService";

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// Implementation of the command SelectRemoteProjectViewContinueCommand.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.READ_ELEMENT)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SelectRemoteProjectViewContinueCommand : ProceedToNextViewCmd<SelectRemoteProjectViewModel, SelectRemoteActivityViewModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     /// another board can be entered.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Insert)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class UserStoryBoardDialogSaveAndNewCommand : ViewModelCommand<UserStoryBoardDialogModel>, IAsyncViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";

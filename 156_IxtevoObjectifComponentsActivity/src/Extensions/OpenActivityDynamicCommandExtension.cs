@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
 
 		public virtual bool ShowInExtendedContextMenuOnly => false;
 
-		public virtual AccessKind ContextRequiredAccessKind => AccessKind.Change;
+		public virtual AccessKind ContextRequiredAccessKind => AccessKind.Write;
 
 		public virtual bool RequiresEqualityAccessKindCheck => false;
 	}

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
             {
                 remainingDragViewModels.RemoveAll(IsRequirement);
                 ErrorProvider.Instance.AddError(
-                    new InsufficientAccessRightsException(AccessKind.Update,
+                    new InsufficientAccessRightsException(AccessKind.Write,
                                                AccessKind.None));
                 return;
             }
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
             }
 
             return requirementViewModel.RequirementElementAccessKind == AccessKind.None
-                 || requirementViewModel.RequirementElementAccessKind.HasFlag(AccessKind.Update);
+                 || requirementViewModel.RequirementElementAccessKind.HasFlag(AccessKind.Write);
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Creates a revision of a form; enabled only when the session allows revisions.
     /// </summary>
-    [CommandRequiredAccessRight( AccessKind.Update )]
+    [CommandRequiredAccessRight( AccessKind.Write )]
     [CommandPosition( 400 )]
     [GenericeCommandForEntityType( "Ixtevo.Objectif.Components.EntityComponent.Entities.Form" )]
     public class FormCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Edits a form in its dialog; read-only users still get the dialog, but it is locked.
     /// </summary>
-    [CommandRequiredAccessRight( AccessKind.Read | AccessKind.Update )]
+    [CommandRequiredAccessRight( AccessKind.Read | AccessKind.Write )]
     [CommandPosition( 100 )]
     [GenericeCommandForEntityType( "Ixtevo.Objectif.Components.EntityComponent.Entities.Form" )]
     public class FormCommandsEditCommand : GenericUpdateViewWithDialogCmd<FormEditDialogModel>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// Navigates from a form or form revision to its definition in the browser; appears in the
     /// popup menu.
     /// </summary>
-    [CommandRequiredAccessRight( AccessKind.Browse )]
+    [CommandRequiredAccessRight( AccessKind.List )]
     [CommandPosition( 300 )]
     [GenericeCommandForEntityType( "Ixtevo.Objectif.Components.EntityComponent.Entities.Form" )]
     [GenericeCommandForEntityType( "Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormRevision" )]

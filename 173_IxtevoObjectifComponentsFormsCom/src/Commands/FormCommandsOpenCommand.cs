@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 {
-    [CommandRequiredAccessRight( AccessKind.Write | AccessKind.ManageContent )]
+    [CommandRequiredAccessRight( AccessKind.Write | AccessKind.All )]
     [CommandPosition(900)]
     [GenericeCommandForEntityType( "Ixtevo.Objectif.Components.EntityComponent.Entities.Form" )]
     [DefaultCommand]

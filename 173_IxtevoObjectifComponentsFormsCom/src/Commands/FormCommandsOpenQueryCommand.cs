@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// Opens the filter dialog of a query form. It reuses the filter of a grid already showing that
     /// form's results.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Form")]
     [CommandPosition(1000)]
     [IsSessionContextIndependent]

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// and proceeding the afterwards gained <see cref="FormHistoryViewModel"/> instance to form view model with history 
     /// format in order to be shown within the view. 
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ReadUpdate)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     [CommandPosition(300)]
     public class FormControlHistoryViewQueryHistoryCommand : ExecuteCmd<FormControlHistoryViewModel>, IAsyncViewModelCommand

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Represents a command, opening a window the difference of the selected form head data history entries.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.ReadUpdate)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(200)]
     [IsSessionContextIndependent]
     public class FormControlHistoryViewShowDifferencesCommand : ViewModelCommand<FormControlHistoryViewModel>

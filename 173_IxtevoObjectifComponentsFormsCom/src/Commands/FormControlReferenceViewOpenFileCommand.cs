@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// A command that opens the file of this product.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.Download)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class FormControlReferenceViewOpenFileCommand : ViewModelCommand<FormControlReferenceViewModel>, IAsyncViewModelCommand
     {

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// A command that opens the folder of the product.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.Download)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class FormControlReferenceViewOpenFolderCommand : ViewModelCommand<FormControlReferenceViewModel>
     {

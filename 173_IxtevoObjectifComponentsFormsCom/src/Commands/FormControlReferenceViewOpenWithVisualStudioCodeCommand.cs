@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Represents a command, navigating to an associated (product) file or directory related to the specified file referencing form control.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(1000)]
     [IsSessionContextIndependent]
     public class FormControlReferenceViewOpenWithVisualStudioCodeCommand : ViewModelCommand<FormControlReferenceViewModel>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Represents a command, creating a property item binding in the form designer properties item.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1300)]
     public class FormDesignerPropertiesItemViewCreateBindingDefaultValueCommand : ViewModelCommand<FormDesignerPropertiesItemViewModel>
     {

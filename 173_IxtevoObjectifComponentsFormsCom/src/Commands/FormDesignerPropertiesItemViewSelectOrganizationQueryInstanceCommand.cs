@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// Selects an organization element as the query for a form designer property. Every step
     /// delegates to FormDesignerSelectQueryHelper, so behaviour changes belong there, not here.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Query)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(2600)]
     public class FormDesignerPropertiesItemViewSelectOrganizationQueryInstanceCommand :
         SelectFromDialogAndProcessCmd<FormDesignerPropertiesItemViewModel, SelectOrganizationElementDialogModel>

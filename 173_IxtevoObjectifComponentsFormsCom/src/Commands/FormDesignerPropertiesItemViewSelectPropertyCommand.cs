@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 {
-	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
 	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPosition(1000)]
 	public class FormDesignerPropertiesItemViewSelectPropertyCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.FormDesignerPropertiesItemViewModel>
 	{

@@ -2,7 +2,7 @@
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 {
-	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Function)]
+	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPosition(1700)]
 	public class FormDesignerWindowSaveAsFileCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.FormDesignerWindowModel>
 	{

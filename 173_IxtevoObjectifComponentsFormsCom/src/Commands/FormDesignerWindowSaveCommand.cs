@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 	///<summary>
 	/// Command at a view model with commit.
 	///</summary>
-	[CommandRequiredAccessRight( AccessKind.ManageContent )]
+	[CommandRequiredAccessRight( AccessKind.All )]
 	[CommandPosition( 1500 )]
 	public class FormDesignerWindowSaveCommand : ViewModelCommand<FormDesignerWindowModel>, IAsyncViewModelCommand
 	{

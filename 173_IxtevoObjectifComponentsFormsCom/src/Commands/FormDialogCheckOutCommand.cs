@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// Represents a command, checking out the form dialog developed in the forms designer.
     /// </summary>
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1400)]
     public class FormDialogCheckOutCommand : ExecuteCmd<FormDialogModel>, IAsyncViewModelCommand
     {

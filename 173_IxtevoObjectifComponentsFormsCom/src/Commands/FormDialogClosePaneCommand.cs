@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// Represents a command, closing the currently opened form designer dialog.
     /// </summary>
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(1500)]
     public class FormDialogClosePaneCommand : ViewModelCommand<FormDialogModel>
     {                

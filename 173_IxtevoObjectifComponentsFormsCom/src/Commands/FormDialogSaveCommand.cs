@@ -5,7 +5,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 {
-	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create | global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit | global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Document)]
+	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRight(global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create | global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write | global::Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
 	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPosition(0)]
 	[global::Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependent]
 	public class FormDialogSaveCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ExecuteCmd<global::Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.FormDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand

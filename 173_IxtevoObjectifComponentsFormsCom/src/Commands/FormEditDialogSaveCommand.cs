@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 	///<summary>
 	/// Command at a view model with commit.
 	///</summary>
-	[CommandRequiredAccessRight( AccessKind.Create | AccessKind.ManageContent )]
+	[CommandRequiredAccessRight( AccessKind.Create | AccessKind.All )]
 	[CommandPosition( 600 )]
 	public class FormEditDialogSaveCommand : ViewModelCommand<FormEditDialogModel>, IAsyncViewModelCommand
 	{

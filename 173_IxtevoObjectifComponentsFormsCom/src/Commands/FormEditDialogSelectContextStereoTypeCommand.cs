@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Command at a view model with commit.
     /// </summary>
-    [CommandRequiredAccessRight( AccessKind.ManageContent )]
+    [CommandRequiredAccessRight( AccessKind.All )]
     [CommandPosition( 800 )]
     public class FormEditDialogSelectContextStereoTypeCommand :
         SelectFromDialogAndProcessCmd<FormEditDialogModel, SelectStereoTypeDialogModel>

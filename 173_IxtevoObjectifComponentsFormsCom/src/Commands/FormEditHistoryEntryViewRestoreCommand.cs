@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// <summary>
     /// Restores a past form revision over the current form; requires Update access.
     /// </summary>
-    [CommandRequiredAccessRight( AccessKind.Update )]
+    [CommandRequiredAccessRight( AccessKind.Write )]
     [CommandPosition( 200 )]
     public class FormEditHistoryEntryViewRestoreCommand : ViewModelCommand<FormEditHistoryEntryViewModel>
     {

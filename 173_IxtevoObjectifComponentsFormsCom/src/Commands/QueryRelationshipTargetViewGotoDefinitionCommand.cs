@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     /// Opens the browser at the definition of the entity a query relationship row points to.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class QueryRelationshipTargetViewGotoDefinitionCommand : ExecuteCmd<QueryRelationshipTargetViewModel>
     {

@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 selectTargetAndStereoTypeDialogModel.SelectTargetFilters =
                     GetFilters(referenceProperty, formDialog, executionContext, acceptedEntityTypeName, acceptedStereoTypeEntityId, ignoreStereoTypeCheck);
                 selectTargetAndStereoTypeDialogModel.AcceptedTargetStereoTypeHierarchies = acceptedTargetStereoTypeHierarchies;
-                selectTargetAndStereoTypeDialogModel.RequiredAccessKind = AccessKind.AccessKindCreate;
+                selectTargetAndStereoTypeDialogModel.RequiredAccessKind = AccessKind.Create;
                 selectTargetAndStereoTypeDialogModel.IsSelectOrganizationElement = isSelectOwner;
                 selectTargetAndStereoTypeDialogModel.IsStereoTypeSelectionDisabled = true;
                 selectTargetAndStereoTypeDialogModel.IsReferenceTargetSelectable = false;

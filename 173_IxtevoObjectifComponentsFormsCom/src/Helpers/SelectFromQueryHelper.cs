@@ -142,12 +142,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
             foreach (var row in dialogModel.QueryGridView.Rows)
             {
                 // Every row is assumed to carry an EntityId; a row without one throws here.
-                row.EntityId.ElementAccessKind = AccessKind.ReadOnly;
+                row.EntityId.ElementAccessKind = AccessKind.Read;
                 if (row.DetailGridRows != null)
                 {
                     foreach (var detailRow in row.DetailGridRows)
                     {
-                        detailRow.EntityId.ElementAccessKind = AccessKind.ReadOnly;
+                        detailRow.EntityId.ElementAccessKind = AccessKind.Read;
                     }
                 }
             }
@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
 
             foreach (var row in rows)
             {
-                row.EntityId.ElementAccessKind = AccessKind.ReadOnly;
+                row.EntityId.ElementAccessKind = AccessKind.Read;
                 if (row.AreLazyChildrenLoaded)
                 {
                     SetRowsReadOnly(row.Rows);

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// </summary>
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Chat")]
-    [CommandRequiredAccessRightAttribute(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     public class ChatCommandsDeleteChatHistoryCommand : GenericExecuteCmd
     {
         #region Const

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// </summary>
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Chat")]
-    [CommandRequiredAccessRightAttribute(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     public class ChatCommandsExportCommand : GenericProceedToNextViewCmd<ExportChatDialogModel>
     {
         #region GenericViewModelCommand

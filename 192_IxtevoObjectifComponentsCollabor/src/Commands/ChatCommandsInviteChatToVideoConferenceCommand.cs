@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// </summary>
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Chat")]
-    [CommandRequiredAccessRightAttribute(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     public class ChatCommandsInviteChatToVideoConferenceCommand : GenericViewModelCommand
     {
         #region Const

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// Dialog command that saves the chat first, then starts its video conference.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRightAttribute(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     public class ChatDialogStartVideoConferenceCommand : ViewModelCommand<ChatDialogModel>
     {
         /// <summary>

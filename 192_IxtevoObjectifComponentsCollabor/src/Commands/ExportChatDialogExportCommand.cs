@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// Dialog command that writes a chat export to the chosen text file in the background.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExportChatDialogExportCommand : ExecuteCmd<ExportChatDialogModel>
     {
         #region Const

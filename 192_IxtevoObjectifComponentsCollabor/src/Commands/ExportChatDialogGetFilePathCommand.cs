@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// Dialog command that lets the user pick the target .txt file for a chat export.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ExportChatDialogGetFilePathCommand : ViewModelCommand<ExportChatDialogModel>
     {
         #region ViewModelCommand<ExportChatDialogModel>

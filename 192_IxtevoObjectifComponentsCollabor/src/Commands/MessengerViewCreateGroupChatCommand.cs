@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// Messenger command that opens the dialog for creating a group chat.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class MessengerViewCreateGroupChatCommand : ViewModelCommand<MessengerViewModel>
     {
         #region ViewModelCommand<MessengerViewModel>

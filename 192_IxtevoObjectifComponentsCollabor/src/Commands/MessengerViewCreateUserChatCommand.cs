@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     /// one.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class MessengerViewCreateUserChatCommand : SelectFromDialogAndProcessCmd<MessengerViewModel, SelectDatabaseUserDialogModel>
     {
         #region Const
