@@ -44,6 +44,14 @@ namespace Ixtevo.RiaFramework.RiaAccessScopes
         /// <summary>
         /// Calculated value for all operations.
         /// </summary>
-        All = List | Read | Write | Create | Delete | ChangeState
+        All = List | Read | Write | Create | Delete | ChangeState,
+        /// <summary>
+        /// User can grant read access on the resource to others.
+        /// </summary>
+        GrantReadAccess = 0x80,
+        /// <summary>
+        /// User can grant write access on the resource to others.
+        /// </summary>
+        GrantWriteAccess = 0x100
     }
 }

@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             {
                 // Only NOT_SUFFICIENT hides the element. Every other access kind, including the
                 // default enum value, leaves it visible.
-                return ExistingOrCalculatedAccessKind != AccessKind.NOT_SUFFICIENT;
+                return ExistingOrCalculatedAccessKind != AccessKind.None;
             }
         }
 

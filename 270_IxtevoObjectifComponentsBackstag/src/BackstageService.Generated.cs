@@ -307,7 +307,7 @@ public partial class BackstageService
                 else
                 {
                     stereoTypeViewData.FunctionScopeAccessKind =
-                        AccessKind.Denied;
+                        AccessKind.None;
                 }
             }
 

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 {
 
     [DomainEntityWrapperAttribute(typeof(IDomainDependency))]
-    [GuaranteedAcceessKind(AccessKind.MultilingualView)]
+    [GuaranteedAcceessKind(AccessKind.Read)]
     [QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
     [IsReferenceOfElementAttribute(typeof(IElement))]
     public class ViewGroupCommandItem : AbstractDomainEntityWrapper

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 	/// </summary>
 	[DomainEntityWrapperAttribute(typeof(IDomainElement))]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.SpecificAccessScopesSpecialQueriesForSpecificItems)]
-	[GuaranteedAcceessKind(AccessKind.ReadAll)]
+	[GuaranteedAcceessKind(AccessKind.Read)]
 	public class ViewGroupLinkItem : AbstractDomainEntityWrapper
 	{
 		/// <summary>

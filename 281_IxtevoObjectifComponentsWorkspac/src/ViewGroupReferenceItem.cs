@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     /// in the application domain.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainDependency))]
-    [GuaranteedAcceessKind(AccessKind.Persistent | AccessKind.Manipulate)]
+    [GuaranteedAcceessKind(AccessKind.Write | AccessKind.Write)]
     [IsReferenceOfElement(typeof(IElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.Default)]
     public class ViewGroupReferenceItem : AbstractDomainEntityWrapper

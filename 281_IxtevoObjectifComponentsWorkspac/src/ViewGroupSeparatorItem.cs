@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     /// every instance in the process.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [GuaranteedAcceessKindAttribute(AccessKind.Create | AccessKind.GetProperties)]
+    [GuaranteedAcceessKindAttribute(AccessKind.Create | AccessKind.Read)]
     [QueryAccessRestriction(QueryAccessRestrictionKind.PropertyBasedAccessRight)]
     public class ViewGroupSeparatorItem : AbstractDomainEntityWrapper
     {

@@ -272,9 +272,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                 && ownerEntityId.ElementAccessKind != Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.None)
                     throw new InsufficientAccessRightsException(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create, ownerEntityId.ElementAccessKind);
             }
-            else if (oldEntityId != null && !oldEntityId.ElementAccessKind.HasFlag(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Configure)
+            else if (oldEntityId != null && !oldEntityId.ElementAccessKind.HasFlag(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)
                 && oldEntityId.ElementAccessKind != Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.None)
-                throw new InsufficientAccessRightsException(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Configure, oldEntityId.ElementAccessKind);
+                throw new InsufficientAccessRightsException(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write, oldEntityId.ElementAccessKind);
 
             #endregion
 

@@ -386,7 +386,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			// HasSemanticElementWriteAccessKind.
 			if (PackageId != null && !PackageId.HasWriteAccessKind())
 			{
-				throw new InsufficientAccessRightsException(AccessKind.WriteAccessKind, PackageId.ElementAccessKind);
+				throw new InsufficientAccessRightsException(AccessKind.Write, PackageId.ElementAccessKind);
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// activity costs are assigned to it.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class CostCategoryViewRemoveCostCategoryCommand : ViewModelCommand<CostCategoryViewModel>
     {
         private const string MODEL_SERVICE_ID = "Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserServices.ProjectDialogService";

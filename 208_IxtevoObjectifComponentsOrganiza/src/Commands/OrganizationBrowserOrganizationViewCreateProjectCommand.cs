@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// <summary>
     /// 'Create Project' command of an <see cref="OrganizationBrowserOrganizationViewModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Other)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(900)]
     public class OrganizationBrowserOrganizationViewCreateProjectCommand : ExecuteCmd<OrganizationBrowserOrganizationViewModel>
     {

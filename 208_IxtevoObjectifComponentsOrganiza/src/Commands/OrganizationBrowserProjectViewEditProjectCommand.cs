@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// <summary>
     /// 'Edit Project' command of an <see cref="OrganizationBrowserProjectViewModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(500)]
     public class OrganizationBrowserProjectViewEditProjectCommand : UpdateViewWithDialogCmd<OrganizationBrowserProjectViewModel, ProjectDialogModel>
     {

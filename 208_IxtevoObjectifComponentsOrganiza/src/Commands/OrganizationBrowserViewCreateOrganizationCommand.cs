@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// <summary>
     /// 'Create Organization' command of an <see cref="OrganizationBrowserViewModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Other)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(200)]
     public class OrganizationBrowserViewCreateOrganizationCommand : ExecuteCmd<OrganizationBrowserViewModel>
     {

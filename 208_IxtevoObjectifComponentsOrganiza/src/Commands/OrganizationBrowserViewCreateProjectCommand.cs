@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// <summary>
     /// 'Create Project' command of an <see cref="OrganizationBrowserViewModel"/>.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Other)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(300)]
     public class OrganizationBrowserViewCreateProjectCommand : ExecuteCmd<OrganizationBrowserViewModel>
     {

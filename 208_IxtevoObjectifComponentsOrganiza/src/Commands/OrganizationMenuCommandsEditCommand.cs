@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.OrganizationMenuViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OrganizationMenuCommandsEditCommand : UpdateViewWithDialogCmd<ViewModel, OrganizationDialogModel>
     {
         /// <inheritdoc />

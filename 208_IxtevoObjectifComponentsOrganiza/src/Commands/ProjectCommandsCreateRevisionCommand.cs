@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// </summary>
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Project")]
-    [CommandRequiredAccessRight(AccessKind.CreateElement)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ProjectCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// </summary>
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Project")]
-    [CommandRequiredAccessRight(AccessKind.Show)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class ProjectCommandsShowHistoryCommand : GenericProceedToNextViewCmd<ProjectHistoryDialogModel>
     {

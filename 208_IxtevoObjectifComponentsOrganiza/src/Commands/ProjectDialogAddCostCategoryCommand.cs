@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectDialogAddCostCategoryCommand : ViewModelCommand<ProjectDialogModel>
     {
         public override void Execute(ProjectDialogModel contextViewModel, object contextView)

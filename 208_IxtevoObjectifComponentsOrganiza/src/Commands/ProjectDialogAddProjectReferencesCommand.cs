@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// are accepted.
     /// </summary>
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectDialogAddProjectReferencesCommand : SelectFromDialogAndProcessCmd<ProjectDialogModel, SelectElementsOrActivitiesFromProjectsDialogModel>
     {
         protected override string ModelServiceId

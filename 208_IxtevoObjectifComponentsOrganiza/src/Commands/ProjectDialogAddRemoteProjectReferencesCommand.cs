@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// authentication, then the projects from that endpoint.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectDialogAddRemoteProjectReferencesCommand : ProceedToNextViewCmd<ProjectDialogModel, SelectRemoteProjectsDialogModel>
     {
         public override void Execute(ProjectDialogModel contextViewModel, object contextView)

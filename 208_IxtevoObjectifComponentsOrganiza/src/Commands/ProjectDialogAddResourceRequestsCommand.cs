@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Describes the ControlProjectSettingsAddResourceRequests of the ProjectDialog.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectDialogAddResourceRequestsCommand : SelectFromDialogAndProcessCmd<ProjectDialogModel, SelectResourcePoolsDialogModel>
     {
         /// <inheritdoc />

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Describes the ProjectDialogRemoveResourceRequestCommand of the ProjectDialogModel.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectDialogRemoveResourceRequestCommand : ViewModelCommand<ProjectDialogModel>
     {
         /// <inheritdoc />

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Runs from the project dialog to set or clear the directory product in the interface
     /// settings.
     /// </summary>
-    [CommandPosition(5000), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(5000), CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectDialogSelectIcsDirectoryCommand : SelectFromDialogAndProcessCmd<ProjectDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId

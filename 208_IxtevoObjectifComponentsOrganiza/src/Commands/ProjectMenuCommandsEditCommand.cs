@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectMenuViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectMenuCommandsEditCommand : UpdateViewWithDialogCmd<ViewModel, ProjectDialogModel>
     {
         /// <inheritdoc />

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [CommandPositionAttribute(500)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ResourcePoolRevision")]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
 
 	public class ResourcePoolCommandsGotoDefinitionCommand : GenericExecuteCmd

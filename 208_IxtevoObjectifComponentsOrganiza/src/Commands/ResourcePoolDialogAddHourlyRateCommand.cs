@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Adds an hourly rate to the resource pool and selects it.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ResourcePoolDialogAddHourlyRateCommand : ViewModelCommand<ResourcePoolDialogModel>
     {
         public override void Execute(ResourcePoolDialogModel contextViewModel, object contextView)

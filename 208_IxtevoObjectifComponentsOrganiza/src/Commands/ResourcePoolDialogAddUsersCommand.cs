@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Describes the ResourcePoolAddUsersCommand of the ResourcePoolDialog.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ResourcePoolDialogAddUsersCommand : SelectFromDialogAndProcessCmd<ResourcePoolDialogModel, SelectUsersDialogModel>
     {
         /// <inheritdoc />

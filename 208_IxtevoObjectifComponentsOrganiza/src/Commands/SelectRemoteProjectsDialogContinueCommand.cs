@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// background task through BeginExecute.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SelectRemoteProjectsDialogContinueCommand : ProceedToNextViewCmd<SelectRemoteProjectsDialogModel, SelectRemoteProjectsViewModel>, IAsyncViewModelCommand
     {
         public override SelectRemoteProjectsViewModel QueryViewModelToProceed(SelectRemoteProjectsDialogModel selectRemoteProjectsDialogModel)

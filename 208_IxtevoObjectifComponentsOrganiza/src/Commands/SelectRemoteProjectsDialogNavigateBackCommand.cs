@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Returns the remote project dialog to the endpoint authentication step.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SelectRemoteProjectsDialogNavigateBackCommand : ProceedToNextViewCmd<SelectRemoteProjectsDialogModel, SelectRemoteServiceEndpointAuthenticationViewModel>
     {
         override public void Execute(SelectRemoteProjectsDialogModel contextViewModel, object contextView)

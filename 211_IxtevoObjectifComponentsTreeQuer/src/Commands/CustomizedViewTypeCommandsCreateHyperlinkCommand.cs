@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
   /// other sharing commands.
   /// </summary>
   [CommandPosition(300),
-   CommandRequiredAccessRight(AccessKind.Evaluate),
+   CommandRequiredAccessRight(AccessKind.Read),
    GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.CustomizedViewType")]
   public class CustomizedViewTypeCommandsCreateHyperlinkCommand : GenericViewModelCommand
   {

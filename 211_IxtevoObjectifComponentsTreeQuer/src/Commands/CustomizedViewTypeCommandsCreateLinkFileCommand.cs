@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
   /// sharing a link does not change the view type.
   /// </summary>
   [CommandPosition(200),
-   CommandRequiredAccessRight(AccessKind.Evaluate),
+   CommandRequiredAccessRight(AccessKind.Read),
    GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.CustomizedViewType")]
   public class CustomizedViewTypeCommandsCreateLinkFileCommand : GenericViewModelCommand
   {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
   /// Sits at position 400, last of the three sharing commands, and needs only Evaluate rights.
   /// </summary>
   [CommandPosition(400),
-   CommandRequiredAccessRight(AccessKind.Evaluate),
+   CommandRequiredAccessRight(AccessKind.Read),
    GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.CustomizedViewType")]
   public class CustomizedViewTypeCommandsCreateLinkMailCommand : GenericViewModelCommand
   {

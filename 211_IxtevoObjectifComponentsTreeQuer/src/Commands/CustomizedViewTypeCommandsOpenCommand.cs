@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     /// <summary>
     /// The default open action for a CustomizedViewType entity, which needs Open rights.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Open)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.CustomizedViewType")]
     [DefaultCommand]

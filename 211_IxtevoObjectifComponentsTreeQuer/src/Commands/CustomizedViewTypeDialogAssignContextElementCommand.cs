@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     /// Opens a filtered browser so the user can pick the element that a customized view type is
     /// bound to, and writes the choice back into the dialog model.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1500)]
     public class CustomizedViewTypeDialogAssignContextElementCommand :
     SelectFromDialogAndProcessCmd<CustomizedViewTypeDialogModel, SelectElementOrActivityDialogModel>

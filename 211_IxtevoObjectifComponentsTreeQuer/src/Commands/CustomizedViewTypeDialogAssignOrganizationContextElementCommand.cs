@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     /// <summary>
     /// Liefert die Organisation unter welcher der Typ definiert wird.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(1900)]
     public class CustomizedViewTypeDialogAssignOrganizationContextElementCommand :
     SelectFromDialogAndProcessCmd<CustomizedViewTypeDialogModel, SelectOrganizationElementDialogModel>

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.Insert)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(1600)]
     public class CustomizedViewTypeDialogSaveAndNewCommand : ViewModelCommand<CustomizedViewTypeDialogModel>, IAsyncViewModelCommand
     {

@@ -7,7 +7,7 @@ using System;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands
 {
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Edit)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     [CommandPosition(1700)]
     public class CustomizedViewTypeDialogSaveCommand : ViewModelCommand<CustomizedViewTypeDialogModel>, IAsyncViewModelCommand
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     /// limited to Activity or Package stereotypes, depending on the selected item.
     /// </summary>
     [CommandPosition(3400)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class CustomizedViewTypeDialogSelectSourceStereoTypeCommand : SelectFromDialogAndProcessCmd<CustomizedViewTypeDialogModel, SelectStereoTypeDialogModel>
     {
         protected override string ModelServiceId

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     /// Lets the user pick the target stereotype, filtered the same way as the source stereotype.
     /// </summary>
     [CommandPosition(3500)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class CustomizedViewTypeDialogSelectTargetStereoTypeCommand : SelectFromDialogAndProcessCmd<CustomizedViewTypeDialogModel, SelectStereoTypeDialogModel>
     {
         protected override string ModelServiceId

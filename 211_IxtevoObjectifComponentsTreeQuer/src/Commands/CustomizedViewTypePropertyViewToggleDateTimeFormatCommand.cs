@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     /// same-named siblings.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.ReadOnly)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class CustomizedViewTypePropertyViewToggleDateTimeFormatCommand : ViewModelCommand<CustomizedViewTypePropertyViewModel>
     {
         public override void Execute(CustomizedViewTypePropertyViewModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// Inserts a new attribute or updates an existing one, then closes the dialog.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class AttributeDialogSaveCommand : ViewModelCommand<AttributeDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 /// Hides captions (roles, cardinalities) of an ClassAggregationLink.
 /// </summary>
 [CommandPosition(2400)]
-[CommandRequiredAccessRight(AccessKind.MOD)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassAggregationLinkViewHideCaptionsCommand : ViewModelCommand<ClassAggregationLinkViewModel>
 {
   /// <inheritdoc/>

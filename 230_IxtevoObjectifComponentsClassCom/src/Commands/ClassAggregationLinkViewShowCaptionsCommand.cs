@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 /// Shows captions (roles, cardinalities) of an ClassAggregationLink.
 /// </summary>
 [CommandPosition(2500)]
-[CommandRequiredAccessRight(AccessKind.MOD)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassAggregationLinkViewShowCaptionsCommand : ViewModelCommand<ClassAggregationLinkViewModel>
 {
   /// <inheritdoc/>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 /// ClassAggregationSharedPart labels means the members of the common and unique labels.
 /// </summary>
 [CommandPosition(100)]
-[CommandRequiredAccessRight(AccessKind.MOD)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassAggregationSharedPartViewHideLabelsCommand : ViewModelCommand<ClassAggregationSharedPartViewModel>
 {
   /// <inheritdoc/>

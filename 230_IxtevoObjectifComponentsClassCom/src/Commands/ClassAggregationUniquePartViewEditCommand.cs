@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 	/// read-only when there is no write access.
 	/// </summary>
 	[CommandPosition(700)]
-	[CommandRequiredAccessRight(AccessKind.Update | AccessKind.Read)]
+	[CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
 	public class ClassAggregationUniquePartViewEditCommand : UpdateViewWithDialogCmd<ClassAggregationUniquePartViewModel, ClassDiagramAggregationDialogModel>
 	{
 		protected override bool GetExecuteAsync(ClassAggregationUniquePartViewModel contextViewModel, ClassDiagramAggregationDialogModel inputViewModel)

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
   /// </summary>
   [CommandPosition(1500)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IClass")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassCommandsGotoDiagramsCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
   /// </summary>
   [CommandPosition(1600)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IClass")]
-  [CommandRequiredAccessRight(AccessKind.CreateRevision)]
+  [CommandRequiredAccessRight(AccessKind.Create)]
   public class ClassCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
   {
     protected override string ModelServiceId {
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
   [CommandPosition(1700)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IClass")]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IClassRevision")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   [IsSessionContextIndependent]
   public class ClassCommandsShowHistoryCommand : GenericProceedToNextViewCmd<ClassHistoryDialogModel>
   {
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
   [CommandPosition(200)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IEnumeration")]
   [DefaultCommand]
-  [CommandRequiredAccessRight(AccessKind.Modify | AccessKind.CreateRevision)]
+  [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
   public class EnumerationCommandsEditCommand : GenericUpdateViewWithDialogCmd<EnumerationDialogModel>
   {
     /// <summary>

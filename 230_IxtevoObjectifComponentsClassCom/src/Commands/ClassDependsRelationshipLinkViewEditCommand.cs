@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 	/// command, and write access controls read-only.
 	/// </summary>
 	[CommandPosition(1800)]
-	[CommandRequiredAccessRight(AccessKind.Update | AccessKind.Read)]
+	[CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
 	public class ClassDependsRelationshipLinkViewEditCommand : UpdateViewWithDialogCmd<ClassDependsRelationshipLinkViewModel, DependsRelationshipLinkDialogModel>
 	{
 		/// <summary>

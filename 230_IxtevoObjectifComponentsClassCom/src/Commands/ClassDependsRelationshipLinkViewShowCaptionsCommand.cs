@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 ///  Shows captions (roles, cardinalities) of a ClassDependsRelationshipLink.
 /// </summary>
 [CommandPosition(2300)]
-[CommandRequiredAccessRight(AccessKind.MOD)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassDependsRelationshipLinkViewShowCaptionsCommand : ViewModelCommand<ClassDependsRelationshipLinkViewModel>
 {
   /// <inheritdoc/>

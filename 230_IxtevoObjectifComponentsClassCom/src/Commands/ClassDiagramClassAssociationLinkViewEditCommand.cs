@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 
 [CommandPosition(1800)]
-[CommandRequiredAccessRight(AccessKind.WriteObject)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassDiagramClassAssociationLinkViewEditCommand : UpdateViewWithDialogCmd<ClassDiagramClassAssociationLinkViewModel, ClassDiagramClassAssociationLinkDialogModel>
 {
     /// <summary>

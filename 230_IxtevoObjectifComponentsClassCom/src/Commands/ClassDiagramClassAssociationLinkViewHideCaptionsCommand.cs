@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 ///  Hides captions (roles, cardinalities) of a ClassDiagramClassAssociationLink.
 /// </summary>
 [CommandPosition(2400)]
-[CommandRequiredAccessRight(AccessKind.MOD)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassDiagramClassAssociationLinkViewHideCaptionsCommand : ViewModelCommand<ClassDiagramClassAssociationLinkViewModel>
 {
   /// <inheritdoc/>

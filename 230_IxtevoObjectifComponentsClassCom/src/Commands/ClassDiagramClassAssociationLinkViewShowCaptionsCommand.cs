@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 ///  Shows captions (roles, cardinalities) of a ClassDiagramClassAssociationLink.
 /// </summary>
 [CommandPosition(2300)]
-[CommandRequiredAccessRight(AccessKind.MOD)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassDiagramClassAssociationLinkViewShowCaptionsCommand : ViewModelCommand<ClassDiagramClassAssociationLinkViewModel>
 {
   /// <inheritdoc/>

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
   /// </summary>
   [CommandPosition(800)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassDiagramCommandsCreateLinkFileCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
   [CommandPosition(1800)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IClass")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassCommandsCreateLinkFileCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
   [CommandPosition(900)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassDiagramCommandsCreateHyperlinkCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
   [CommandPosition(1900)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IClass")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassCommandsCreateHyperlinkCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
   [CommandPosition(1000)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassDiagramCommandsCreateLinkMailCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
   [CommandPosition(2000)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IClass")]
-  [CommandRequiredAccessRight(AccessKind.Modify)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ClassCommandsCreateLinkMailCommand : GenericViewModelCommand
   {
     public override void Execute(ViewModel contextViewModel, object contextView)

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
   [CommandPosition(600)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision")]
-  [CommandRequiredAccessRight(AccessKind.BrowseSubsystem)]
+  [CommandRequiredAccessRight(AccessKind.List)]
   [IsSessionContextIndependent]
   public class ClassDiagramCommandsGotoDefinitionCommand : GenericExecuteCmd
   {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// instead of the class dialog itself.
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class ClassDialogSaveCommand : ViewModelCommand<ClassDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

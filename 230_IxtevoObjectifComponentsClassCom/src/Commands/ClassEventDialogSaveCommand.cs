@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// Saves a class event; new ones are added to the ClassEvents collection of the owning class.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class ClassEventDialogSaveCommand : ViewModelCommand<ClassEventDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

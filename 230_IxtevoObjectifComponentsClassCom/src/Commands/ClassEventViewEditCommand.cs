@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 	/// read-only when the entity itself lacks write access.
 	/// </summary>
 	[CommandPosition(200)]
-	[CommandRequiredAccessRight(AccessKind.Update | AccessKind.Read)]
+	[CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
 	public class ClassEventViewEditCommand : UpdateViewWithDialogCmd<ClassEventViewModel, ClassEventDialogModel>
 	{
 		protected override bool GetExecuteAsync(ClassEventViewModel contextViewModel, ClassEventDialogModel inputViewModel)

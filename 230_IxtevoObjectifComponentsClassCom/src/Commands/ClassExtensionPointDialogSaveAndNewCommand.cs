@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// freshly initialised dialog model, so the user can enter the next one.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Insert)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ClassExtensionPointDialogSaveAndNewCommand : ViewModelCommand<ClassExtensionPointDialogModel>, IAsyncViewModelCommand
 	{
 		#region Constants

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// class.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class ClassPropertyDialogSaveCommand : ViewModelCommand<ClassPropertyDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

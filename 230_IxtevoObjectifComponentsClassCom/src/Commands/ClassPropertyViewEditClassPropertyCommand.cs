@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ClassPropertyViewEditClassPropertyCommand
         : UpdateViewWithDialogCmd<ClassPropertyViewModel, ClassPropertyDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 /// Opens a dialog for setting a new name to an ClassUninterpretedTextField.
 /// </summary>
 [CommandPosition(700)]
-[CommandRequiredAccessRight(AccessKind.DRW)]
+[CommandRequiredAccessRight(AccessKind.Write)]
 public class ClassUninterpretedTextFieldViewEditCommand : UpdateViewWithDialogCmd<ClassUninterpretedTextFieldViewModel, ClassUninterpretedTextFieldDialogModel>
 {
   /// <inheritdoc/>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 	/// Action for Save&New button on a dialog that saves the dialog, and init a new dialog for inserting an entity of similar kind.
 	/// </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.RiaWrite)]
+	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
 	public class DelegateDialogSaveAndNewCommand : ViewModelCommand<DelegateDialogModel>, IAsyncViewModelCommand
 	{
 		// ReSharper disable InconsistentNaming

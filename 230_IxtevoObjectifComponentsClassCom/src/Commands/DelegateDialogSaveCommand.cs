@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// Saves a delegate; new ones go into the Delegates collection of the owning class.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class DelegateDialogSaveCommand : ViewModelCommand<DelegateDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

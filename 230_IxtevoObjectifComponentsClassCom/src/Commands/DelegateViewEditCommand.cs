@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 	/// read-only when the delegate entity has no write access.
 	/// </summary>
 	[CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.Update | AccessKind.Read)]
+	[CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
 	public class DelegateViewEditCommand : UpdateViewWithDialogCmd<DelegateViewModel, DelegateDialogModel>
 	{
 		protected override bool GetExecuteAsync(DelegateViewModel contextViewModel, DelegateDialogModel inputViewModel)

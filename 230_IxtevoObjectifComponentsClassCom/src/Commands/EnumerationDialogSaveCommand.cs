@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// Saves an enumeration through the shared save action and closes the dialog.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class EnumerationDialogSaveCommand : ViewModelCommand<EnumerationDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IEnumerationValue")]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class EnumerationValueCommandsEditCommand : GenericUpdateViewWithDialogCmd<EnumerationValueDialogModel>
     {
         /// <summary>

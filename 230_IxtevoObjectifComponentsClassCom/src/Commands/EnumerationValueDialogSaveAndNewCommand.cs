@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// owner in the same window.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.Insert)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class EnumerationValueDialogSaveAndNewCommand : ViewModelCommand<EnumerationValueDialogModel>, IAsyncViewModelCommand
 	{
 		#region Constants

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// Inserts a new method or updates an existing one, then closes the dialog.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     public class MethodDialogSaveCommand : ViewModelCommand<MethodDialogModel>, IAsyncViewModelCommand
     {
         #region public Methods

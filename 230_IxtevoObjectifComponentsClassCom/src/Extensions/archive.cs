@@ -227,7 +227,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
             // Every other item uses the base rule.
             if (dragViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.Modify;
+                return AccessKind.Write;
 
             }
 

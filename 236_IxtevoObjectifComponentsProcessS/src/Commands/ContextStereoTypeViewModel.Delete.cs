@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(200)]
-   [CommandRequiredAccessRight(AccessKind.Destroy)]
+   [CommandRequiredAccessRight(AccessKind.Delete)]
    public class ContextStereoTypeViewDeleteCommand : ViewModelCommand<ContextStereoTypeViewModel>
    {
       /// <summary>

@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(800)]
-   [CommandRequiredAccessRight(AccessKind.Put)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class ProcessConfigurationTypeAddEntryActionCommand : ViewModelCommand<ProcessConfigurationTypeModel>
    {
       public override bool CanExecute(ProcessConfigurationTypeModel contextViewModel)

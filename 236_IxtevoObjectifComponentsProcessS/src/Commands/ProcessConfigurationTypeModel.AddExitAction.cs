@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(1000)]
-   [CommandRequiredAccessRight(AccessKind.Put)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class ProcessConfigurationTypeAddExitActionCommand : ViewModelCommand<ProcessConfigurationTypeModel>
    {
       public override bool CanExecute(ProcessConfigurationTypeModel contextViewModel)

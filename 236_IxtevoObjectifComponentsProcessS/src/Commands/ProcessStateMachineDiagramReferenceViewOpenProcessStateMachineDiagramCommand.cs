@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	/// </summary>
 	[CommandPosition(500)]
 	[DefaultCommand(Priority = 100)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProcessStateMachineDiagramReferenceViewOpenProcessStateMachineDiagramCommand : ProceedToNextViewCmd<
 		ProcessStateMachineDiagramReferenceViewModel, ProcessStateMachineDiagramWindowModel>
 	{

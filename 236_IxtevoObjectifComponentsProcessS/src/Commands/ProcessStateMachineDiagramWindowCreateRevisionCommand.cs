@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 {
     /// <summary>Defines the ProcessStateMachineDiagramWindowCreateRevisionCommand.</summary>
 	[CommandPosition(1600)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProcessStateMachineDiagramWindowCreateRevisionCommand : ExecuteWithDialogCmd<ProcessStateMachineDiagramWindowModel, RevisionInfoDialogModel>
 	{
         /// <see cref="ExecuteWithDialogCmd{T, T2}.ModelServiceId"/>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	/// Goes to the definition of the selected state machine diagram
 	/// </summary>
 	[CommandPosition(1400)]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class ProcessStateMachineDiagramWindowGoToDefinitionCommand : ExecuteCmd<ProcessStateMachineDiagramWindowModel>
 	{
 		#region Properties

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 {
 	/// <summary>Command which subtracts the selected State position number.</summary>
 	[CommandPosition(1300)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProcessStateMachineDialogDecreaseStatePositionCommand : ViewModelCommand<ProcessStateMachineDialogModel>
 		{
 		/// <see cref="ViewModelCommand{T}"/>

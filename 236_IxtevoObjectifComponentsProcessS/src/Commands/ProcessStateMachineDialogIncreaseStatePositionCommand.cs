@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 {
 	/// <summary>Command which add the selected STATES position number.</summary>
 	[CommandPosition(1200)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProcessStateMachineDialogIncreaseStatePositionCommand : ViewModelCommand<ProcessStateMachineDialogModel>
 		{
 		/// <see cref="ViewModelCommand{T}"/>

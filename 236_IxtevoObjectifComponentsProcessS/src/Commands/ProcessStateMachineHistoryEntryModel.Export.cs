@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Get)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProcessStateMachineHistoryEntryExportCommand : ViewModelCommand<ProcessStateMachineHistoryEntryModel>
     {
         /// <summary>

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Put)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProcessStateMachineHistoryEntryRestoreCommand : ViewModelCommand<ProcessStateMachineHistoryEntryModel>
     {
         public override void Execute(ProcessStateMachineHistoryEntryModel contextViewModel, object contextView)

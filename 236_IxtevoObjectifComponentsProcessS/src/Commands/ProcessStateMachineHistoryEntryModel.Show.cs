@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(0)]
-   [CommandRequiredAccessRight(AccessKind.Get)]
+   [CommandRequiredAccessRight(AccessKind.Read)]
    [IsSessionContextIndependent]
    public class ProcessStateMachineHistoryEntryShowCommand : ViewModelCommand<ProcessStateMachineHistoryEntryModel>
    {

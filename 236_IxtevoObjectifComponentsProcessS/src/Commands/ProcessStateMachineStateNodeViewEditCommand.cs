@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	/// </summary>
 	[CommandPosition(900)]
 	[DefaultCommand]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProcessStateMachineStateNodeViewEditCommand : UpdateViewWithDialogCmd<ProcessStateMachineStateNodeViewModel,
 		ProcessStateNodeDialogModel>
 	{

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	/// state are excluded.
 	/// </summary>
 	[CommandPosition(2100)]
-	[CommandRequiredAccessRight(AccessKind.Edit)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class ProcessStateMachineTransitionLinkViewEditCommand : UpdateViewWithDialogCmd<ProcessStateMachineTransitionLinkViewModel,
 		ProcessTransitionLinkDialogModel>
 	{

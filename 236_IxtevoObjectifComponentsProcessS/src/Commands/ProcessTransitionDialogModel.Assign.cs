@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(400)]
-   [CommandRequiredAccessRight(AccessKind.Put)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class ProcessTransitionDialogAssignEventCommand : ViewModelCommand<ProcessTransitionDialogModel>
    {
       /// <summary>

@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(300)]
-   [CommandRequiredAccessRight(AccessKind.Put)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class ProcessTransitionDialogCreateEventCommand : ViewModelCommand<ProcessTransitionDialogModel>
    {
       /// <summary>

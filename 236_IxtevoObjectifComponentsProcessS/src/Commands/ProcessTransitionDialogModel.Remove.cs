@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewModels.Commands
 {
    [CommandPosition(700)]
-   [CommandRequiredAccessRight(AccessKind.Put)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    public class ProcessTransitionDialogRemoveEventCommand : ViewModelCommand<ProcessTransitionDialogModel>
    {
       public override void Execute(ProcessTransitionDialogModel contextViewModel, object contextView)

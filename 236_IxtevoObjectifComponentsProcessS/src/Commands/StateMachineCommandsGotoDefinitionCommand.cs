@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	[CommandPosition(400)]
 	[GenericeCommandForEntityType(typeof(IStateMachine))]
 	[GenericeCommandForEntityType(typeof(IStateMachineRevision))]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class StateMachineCommandsGotoDefinitionCommand : GenericExecuteCmd
 	{

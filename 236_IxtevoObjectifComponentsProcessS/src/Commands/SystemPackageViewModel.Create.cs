@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
    /// </summary>
    [CommandContext("Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.SystemPackageViewModel")]
    [CommandPosition(300)]
-   [CommandRequiredAccessRight(AccessKind.Post)]
+   [CommandRequiredAccessRight(AccessKind.Write)]
    [CommandCreatingTypes("Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineDiagramReference")]
    public class SystemPackageViewProcessStateMachineCommandsCreateProcessStateMachineDiagramReferenceCommand : ViewModelCommand<ViewModel>
    {

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // instead of the default move access.
             if(targetViewModel.IsElementGroupEntity())
             {
-                return AccessKind.Leave;
+                return AccessKind.ChangeState;
             }
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
         }

@@ -23,7 +23,7 @@ public class ConfigurableAiAssistantConfigurableCommandExtension : IGenericDynam
     public CommandExtensionKind CommandExtensionKind => CommandExtensionKind.Dynamic;
     public int  CommandPosition => 1;
     public string ContextMenuGroupKey => "";
-    public virtual AccessKind ContextRequiredAccessKind => AccessKind.Modify;
+    public virtual AccessKind ContextRequiredAccessKind => AccessKind.Write;
     public bool CreateSubMenu => false;
     public string EntityType => "*";
     public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Instance;

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandPosition(1200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
-    [CommandRequiredAccessRight(AccessKind.AddDocument)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ElementGroupCommandsAddElementGroupItemCommand : GenericViewModelCommand
     {
         /// <summary>

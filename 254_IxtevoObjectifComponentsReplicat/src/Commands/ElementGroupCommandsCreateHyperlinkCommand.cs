@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandPosition(1500)]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ElementGroupCommandsCreateHyperlinkCommand : GenericViewModelCommand {
         /// <inheritdoc cref="GenericViewModelCommand.Execute(RiaFramework.RiaViewModel.ViewModel,object)"/>
         public override void Execute(ViewModel contextViewModel, object contextView) {

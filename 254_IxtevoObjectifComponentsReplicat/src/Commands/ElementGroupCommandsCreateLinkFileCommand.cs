@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandPosition(1400)]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ElementGroupCommandsCreateLinkFileCommand : GenericViewModelCommand {
         /// <inheritdoc cref="GenericViewModelCommand.Execute(RiaFramework.RiaViewModel.ViewModel,object)"/>
         public override void Execute(ViewModel contextViewModel, object contextView) {

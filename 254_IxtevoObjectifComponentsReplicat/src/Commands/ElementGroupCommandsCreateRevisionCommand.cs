@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandPosition(900)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
-    [CommandRequiredAccessRight(AccessKind.CreateElementRevision)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class ElementGroupCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {
         protected override string ModelServiceId

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandPosition(1100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
-    [CommandRequiredAccessRight(AccessKind.ExportRevision)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ElementGroupCommandsExportCommand : GenericExecuteCmd
     {
         protected override string ModelServiceId

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup")]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ElementGroupRevision")]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRightAttribute(AccessKind.Visible)]
+    [CommandRequiredAccessRightAttribute(AccessKind.List)]
     public class ElementGroupCommandsGotoDefinitionCommand : GenericExecuteCmd {
         /// <inheritdoc cref="GenericExecuteCmd.ModelServiceId"/>
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// any element matches none of the group's stereotype criteria.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ElementGroupDialogAddElementGroupItemCommand : SelectFromDialogAndProcessCmd<ElementGroupDialogModel, CoreViewModels.SelectElementGroupItemsDialogModel>
     {
         /// <summary>

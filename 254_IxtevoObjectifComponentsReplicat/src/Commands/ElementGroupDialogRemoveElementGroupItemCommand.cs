@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// Removes the selected item from the dialog's group items.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ElementGroupDialogRemoveElementGroupItemCommand : ViewModelCommand<ElementGroupDialogModel>
     {
         public override void Execute(ElementGroupDialogModel contextViewModel, object contextView)

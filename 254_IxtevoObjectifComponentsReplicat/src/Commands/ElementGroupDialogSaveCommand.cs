@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Commands
 {
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Execute | AccessKind.Write)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     public class ElementGroupDialogSaveCommand : ViewModelCommand<ElementGroupDialogModel>, IAsyncViewModelCommand
     {
         #region Public Methods

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// conditions.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ElementGroupHistoryEntryViewExportCommand : ViewModelCommand<ElementGroupHistoryEntryViewModel>
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// Restores the group to the chosen revision.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ElementGroupHistoryEntryViewRestoreCommand : ViewModelCommand<ElementGroupHistoryEntryViewModel>
     {
         public override void Execute(ElementGroupHistoryEntryViewModel contextViewModel, object contextView)

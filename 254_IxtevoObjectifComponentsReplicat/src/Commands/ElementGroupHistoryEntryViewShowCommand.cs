@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// creates revisions.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class ElementGroupHistoryEntryViewShowCommand : ProceedToNextViewCmd<ElementGroupHistoryEntryViewModel, ElementGroupDialogModel>
     {

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// Import needs Modify access, which is stricter than the Write access export requires.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ImportProjectDialogDoImportCommand : ExecuteCmd<ImportProjectDialogModel>
     {
         private const string SaveSettingModelServiceId = "Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.ReplicationService";

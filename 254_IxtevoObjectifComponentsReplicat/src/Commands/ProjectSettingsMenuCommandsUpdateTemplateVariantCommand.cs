@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 {
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.ManageAccess)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectSettingsMenuCommandsUpdateTemplateVariantCommand : ViewModelCommand<ViewModel>
     {
         /// <summary>

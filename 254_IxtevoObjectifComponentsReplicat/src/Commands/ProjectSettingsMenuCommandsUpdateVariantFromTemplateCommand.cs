@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 {
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.ManageAccess)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectSettingsMenuCommandsUpdateVariantFromTemplateCommand : ViewModelCommand<ViewModel>
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

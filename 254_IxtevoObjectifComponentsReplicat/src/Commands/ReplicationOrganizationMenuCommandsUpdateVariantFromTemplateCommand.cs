@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.OrganizationSettingsMenuViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.ManageAccess)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class ReplicationOrganizationMenuCommandsUpdateVariantFromTemplateCommand : ViewModelCommand<ViewModel>
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

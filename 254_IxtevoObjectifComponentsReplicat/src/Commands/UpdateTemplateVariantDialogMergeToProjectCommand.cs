@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// spans both passes and is committed or rolled back once at the end.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UpdateTemplateVariantDialogMergeToProjectCommand
         : ViewModelCommand<UpdateTemplateVariantDialogModel>
     {

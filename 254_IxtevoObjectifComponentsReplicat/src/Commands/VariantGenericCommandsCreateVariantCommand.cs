@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.Artifact")]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class VariantGenericCommandsCreateVariantCommand : GenericExecuteCmd
     {
         /// <inheritdoc cref="GenericExecuteCmd.ModelServiceId"/>

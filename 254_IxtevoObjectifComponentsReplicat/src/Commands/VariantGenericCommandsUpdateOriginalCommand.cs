@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.Artifact")]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
     [GenericeCommandForEntityType(@"Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class VariantGenericCommandsUpdateOriginalCommand : GenericViewModelCommand
     {
         /// <inheritdoc cref="GenericViewModelCommand.Execute(ViewModel, object)" />

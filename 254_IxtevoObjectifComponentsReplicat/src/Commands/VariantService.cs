@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         // Reset is disabled and read-write data access is required so the user can only pick a
         // variant they are able to modify.
         browserViewModel.IsResetDisabled = true;
-        browserViewModel.RequiredAccessKind = AccessKind.ReadWriteData;
+        browserViewModel.RequiredAccessKind = AccessKind.Write;
         // The tree is fully expanded before it is shown so every variant that is already loaded is
         // visible without clicking through levels.
         ExpandAllChildren(browserViewModel, true);
@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                                                                                         false);
 
         browserViewModel.IsResetDisabled = true;
-        browserViewModel.RequiredAccessKind = AccessKind.ReadWriteData;
+        browserViewModel.RequiredAccessKind = AccessKind.Write;
         ExpandAllChildren(browserViewModel, true);
 
         if (!ViewModelService.ViewService.ShowDialog(browserViewModel, contextView))

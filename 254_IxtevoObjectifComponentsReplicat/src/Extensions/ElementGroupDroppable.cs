@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             // the base requirement.
             if (targetViewModel.IsEntity("Ixtevo.Objectif.Components.EntityComponent.Entities.ElementGroup"))
             {
-                return AccessKind.Derive;
+                return AccessKind.Create;
             }
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
         }

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
          // Moving into an element group tree needs only Derive access on the dragged item.
          if (targetViewModel.IsElementGroupTreeViewModel())
          {
-            return AccessKind.Derive;
+            return AccessKind.Create;
          }
          return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
       }

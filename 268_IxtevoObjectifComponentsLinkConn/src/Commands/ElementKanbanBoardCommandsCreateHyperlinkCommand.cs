@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
     /// </summary>
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers.ElementKanbanBoard")]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Modify)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ElementKanbanBoardCommandsCreateHyperlinkCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
     {
         /// <summary>

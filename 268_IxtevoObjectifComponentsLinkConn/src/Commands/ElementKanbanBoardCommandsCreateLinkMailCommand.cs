@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
     /// </summary>
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers.ElementKanbanBoard")]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Modify)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ElementKanbanBoardCommandsCreateLinkMailCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.GenericViewModelCommand
     {
         /// <summary>

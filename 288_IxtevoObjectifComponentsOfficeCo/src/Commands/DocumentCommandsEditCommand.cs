@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Document")]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.DocumentRevision")]
-  [CommandRequiredAccessRight(AccessKind.ShowInView)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentCommandsEditCommand : GenericUpdateViewWithDialogCmd<DocumentDialogModel>
   {
     protected override bool GetExecuteAsync(ViewModel contextViewModel, DocumentDialogModel inputViewModel) => base.GetExecuteAsync(contextViewModel, inputViewModel);

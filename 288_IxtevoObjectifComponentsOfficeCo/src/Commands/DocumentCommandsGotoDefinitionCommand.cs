@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
   [CommandPosition(300)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Document")]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.DocumentRevision")]
-  [CommandRequiredAccessRight(AccessKind.QueryInfo)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class DocumentCommandsGotoDefinitionCommand : GenericExecuteCmd
   {

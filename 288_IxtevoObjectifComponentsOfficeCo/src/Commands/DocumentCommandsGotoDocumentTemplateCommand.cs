@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 
 	[CommandPosition(600)]
 	[GenericeCommandForEntityType(typeof(Document))]
-	[CommandRequiredAccessRight((AccessKind.Browse))]
+	[CommandRequiredAccessRight((AccessKind.List))]
 	public class DocumentCommandsGotoDocumentTemplateCommand : GenericViewModelCommand
 	{
 		/// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// Lets the user choose the context element of a document, limited to the active project and,
     /// when known, to the context stereotype.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(1000)]
     public class DocumentDialogSelectContextElementCommand : SelectFromDialogAndProcessCmd<DocumentDialogModel, SelectElementOrActivityFromProjectsDialogModel>
     {

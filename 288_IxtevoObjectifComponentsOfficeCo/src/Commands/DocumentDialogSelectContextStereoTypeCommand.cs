@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
   /// context stereotype or its template names one, only matching stereotypes can be selected.
   /// </summary>
   [CommandPosition(1700)]
-  [CommandRequiredAccessRight(AccessKind.Edit)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class DocumentDialogSelectContextStereoTypeCommand : SelectFromDialogAndProcessCmd<DocumentDialogModel, SelectStereoTypeDialogModel>
   {
     /// <summary>

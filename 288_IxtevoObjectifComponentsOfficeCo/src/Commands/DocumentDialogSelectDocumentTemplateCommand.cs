@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// Opens an element browser restricted to packages and document templates; the pick is written
     /// back into the document dialog as template, context stereotype and its hierarchy.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(900)]
     public class DocumentDialogSelectDocumentTemplateCommand : SelectFromDialogAndProcessCmd<DocumentDialogModel, SelectElementDialogModel>
     {

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(400)]
-  [CommandRequiredAccessRight(AccessKind.ExecuteCommand)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentHistoryEntryViewRestoreCommand : ViewModelCommand<DocumentHistoryEntryViewModel>
   {
     /// <summary>

@@ -8,7 +8,7 @@ using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(300)]
-  [CommandRequiredAccessRight(AccessKind.ShowInView)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class DocumentHistoryEntryViewShowCommand : ProceedToNextViewCmd<DocumentHistoryEntryViewModel, DocumentDialogModel>
   {

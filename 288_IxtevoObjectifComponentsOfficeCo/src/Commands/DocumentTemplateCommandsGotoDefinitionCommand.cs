@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 	[CommandPosition(800)]
 	[GenericeCommandForEntityType(typeof(DocumentTemplate))]
 	[GenericeCommandForEntityType(typeof(DocumentTemplateRevision))]
-	[CommandRequiredAccessRight((AccessKind.Browse))]
+	[CommandRequiredAccessRight((AccessKind.List))]
 	[IsSessionContextIndependent]
 	public class DocumentTemplateCommandsGotoDefinitionCommand : GenericExecuteCmd
 	{

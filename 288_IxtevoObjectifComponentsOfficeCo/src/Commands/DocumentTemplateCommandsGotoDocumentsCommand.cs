@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 
 	[CommandPosition(1100)]
 	[GenericeCommandForEntityType(typeof(DocumentTemplate))]
-	[CommandRequiredAccessRight((AccessKind.Browse))]
+	[CommandRequiredAccessRight((AccessKind.List))]
 	public class DocumentTemplateCommandsGotoDocumentsCommand : GenericViewModelCommand
 	{
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 	/// project-level stereotypes when a project is active, otherwise organisation-level ones.
 	/// </summary>
 	[CommandPosition(600)]
-	[CommandRequiredAccessRight(AccessKind.UpdateScope)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class DocumentTemplateDialogSelectContextStereoTypeCommand : SelectFromDialogAndProcessCmd<DocumentTemplateDialogModel, SelectStereoTypeDialogModel>
 	{
 		protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(400)]
-  [CommandRequiredAccessRight(AccessKind.ShowInView)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentTemplateHistoryEntryViewExportCommand : ViewModelCommand<DocumentTemplateHistoryEntryViewModel>
   {
     private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SXMI_EXPORT;

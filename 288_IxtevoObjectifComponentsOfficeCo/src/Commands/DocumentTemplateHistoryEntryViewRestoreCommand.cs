@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(300)]
-  [CommandRequiredAccessRight(AccessKind.ExecuteCommand)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentTemplateHistoryEntryViewRestoreCommand : ViewModelCommand<DocumentTemplateHistoryEntryViewModel>
   {
     public override void Execute(

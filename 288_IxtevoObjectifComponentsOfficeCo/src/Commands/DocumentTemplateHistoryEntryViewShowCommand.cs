@@ -8,7 +8,7 @@ using static Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(200)]
-  [CommandRequiredAccessRight(AccessKind.ShowInView)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class DocumentTemplateHistoryEntryViewShowCommand : ViewModelCommand<DocumentTemplateHistoryEntryViewModel>
   {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 	/// compositions of the context template.
 	/// </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(AccessKind.UpdateScope)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class DocumentTemplateViewSelectChildTemplateCompositionsCommand : ViewModelCommand<DocumentTemplateViewModel>
 	{
 		public override void Execute(DocumentTemplateViewModel contextViewModel, object contextView)

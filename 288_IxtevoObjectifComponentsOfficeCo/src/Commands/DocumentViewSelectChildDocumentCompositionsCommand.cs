@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 	/// document; inside a pattern the choice is limited to that pattern's hierarchy.
 	/// </summary>
 	[CommandPosition(0x2bc)]
-	[CommandRequiredAccessRight(AccessKind.UpdateScope)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class DocumentViewSelectChildDocumentCompositionsCommand : ViewModelCommand<DocumentViewModel>
 	{
 		public override void Execute(DocumentViewModel contextViewModel, object contextView)

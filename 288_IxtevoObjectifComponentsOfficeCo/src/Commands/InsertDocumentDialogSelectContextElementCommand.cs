@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// Lets the user pick the context element of an inserted document from any element except
     /// documents and templates.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(900)]
     public class InsertDocumentDialogSelectContextElementCommand : ExecuteCmd<InsertDocumentDialogModel>
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// Lets the user pick the owner package or document of an inserted document and writes it back
     /// through SetOwnerEntityId.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(800)]
     public class InsertDocumentDialogSelectParentCommand : ExecuteCmd<InsertDocumentDialogModel>
     {

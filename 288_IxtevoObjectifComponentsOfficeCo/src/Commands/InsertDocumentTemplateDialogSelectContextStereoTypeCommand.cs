@@ -14,7 +14,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(900)]
-  [CommandRequiredAccessRight(AccessKind.ExecuteCommand)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class InsertDocumentTemplateDialogSelectContextStereoTypeCommand : ExecuteCmd<InsertDocumentTemplateDialogModel>
   {
     protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -12,7 +12,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Commands
 {
   [CommandPosition(800)]
-  [CommandRequiredAccessRight(AccessKind.ExecuteCommand)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class InsertDocumentTemplateDialogSelectPackageCommand : ExecuteCmd<InsertDocumentTemplateDialogModel>
   {
     protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
   /// Declares the command with no own logic; all behavior comes from the base command.
   /// </summary>
   [CommandPosition(300)]
-  [CommandRequiredAccessRight(AccessKind.ShowInMenu)]
+  [CommandRequiredAccessRight(AccessKind.List)]
   public class UploadDocumentDialogUploadCommand : ViewModelCommand<UploadDocumentDialogModel>
   {
   }

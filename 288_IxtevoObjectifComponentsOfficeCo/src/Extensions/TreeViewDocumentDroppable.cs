@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Ex
             // target uses the base rule for a move below.
             if (targetViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.ChildAdd;
+                return AccessKind.Create;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMoveBelow(dragViewModel, targetViewModel, dropType);

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Ex
             // rule for a move below.
             if (targetViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.ChildAdd;
+                return AccessKind.Create;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMoveBelow(dragViewModel, targetViewModel, dropType);

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// BeginExecute.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.Assign)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class AzureRestApiConfigurationDialogSaveCommand : ViewModelCommand<AzureRestApiConfigurationDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(AzureRestApiConfigurationDialogModel contextViewModel, object contextView)

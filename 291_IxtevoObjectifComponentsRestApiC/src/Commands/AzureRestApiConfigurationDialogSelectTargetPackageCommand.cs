@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// packages.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Assign)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class AzureRestApiConfigurationDialogSelectTargetPackageCommand : SelectFromDialogAndProcessCmd<AzureRestApiConfigurationDialogModel, SelectElementOrActivityDialogModel>
     {
         protected override string ModelServiceId

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Command which opens the RestApi synchronization log dialog in the sytem.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Always)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class AzureRestApiSynchronizationDialogShowSynchronizationLogDialogCommand : ViewModelCommand<AzureRestApiSynchronizationDialogModel>
     {
         /// <summary>

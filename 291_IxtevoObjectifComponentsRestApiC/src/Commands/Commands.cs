@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// configuration dialog.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(AccessKind.NoRestriction)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class AzureRestApiConfigurationDialogSelectAzureProjectCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<AzureRestApiConfigurationDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
     {
         private SelectEntityNamesDialogModel _dialogModel;
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// configuration.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.NoRestriction)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class AzureRestApiConfigurationDialogConfigureImportCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<AzureRestApiConfigurationDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
     {
         private RestApiPropertyMappingDialogModel _dialogModel;
@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// configured application. The outcome is reported through three mutually exclusive flags.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.UpdateItems)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class AzureRestApiSynchronizationDialogExportToAzureDevOpsCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ExecuteCmd<AzureRestApiSynchronizationDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
     {
         protected override String ModelServiceId
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// import adds items.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.CreateSubItems)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class AzureRestApiSynchronizationDialogImportFromAzureDevOpsCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ExecuteCmd<AzureRestApiSynchronizationDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
     {
         private string JiraModelServiceId

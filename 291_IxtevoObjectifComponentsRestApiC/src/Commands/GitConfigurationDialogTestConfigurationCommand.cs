@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Test access to a Git configuration
     /// </summary>
     [CommandPosition( 700 )]
-    [CommandRequiredAccessRight( AccessKind.ItemManagement | AccessKind.ConfigurationManagement )]
+    [CommandRequiredAccessRight( AccessKind.All | AccessKind.All )]
     public class GitConfigurationDialogTestConfigurationCommand :
         ViewModelCommand<GitConfigurationDialogModel>, IAsyncViewModelCommand
     {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectMenuViewModel")]
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Open)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectMenuCommandsOpenAzureRestApiSynchronizationCommand : ProceedToNextViewCmd<ViewModel, AzureRestApiSynchronizationDialogModel>
     {
         #region Private properties

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 	/// import rights.
 	/// </summary>
 	[CommandPosition(200)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[CommandContext(@"Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectMenuViewModel")]
 	public class ProjectMenuCommandsOpenRestApiSynchronizationCommand : ProceedToNextViewCmd<ViewModel, AzureRestApiSynchronizationDialogModel>
 	{

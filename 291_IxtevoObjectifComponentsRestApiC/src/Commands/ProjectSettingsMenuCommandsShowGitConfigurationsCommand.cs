@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.SubobjectReference)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectSettingsMenuCommandsShowGitConfigurationsCommand :
         ProceedToNextViewCmd<ViewModel, GitConfigurationsPaneModel> {
         protected override void ShowView(GitConfigurationsPaneModel viewModelToShow) {

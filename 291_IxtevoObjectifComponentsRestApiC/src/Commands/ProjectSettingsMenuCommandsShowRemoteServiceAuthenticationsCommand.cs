@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     [CommandContext(
         "Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.SubobjectReference)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectSettingsMenuCommandsShowRemoteServiceAuthenticationsCommand
         : ProceedToNextViewCmd<ViewModel, RemoteServiceAuthenticationsPaneModel> {
         public override void Execute(ViewModel contextViewModel, object contextView) {

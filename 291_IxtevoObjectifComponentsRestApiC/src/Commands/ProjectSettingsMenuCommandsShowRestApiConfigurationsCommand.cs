@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectSettingsMenuViewModel")]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.SubobjectReference)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ProjectSettingsMenuCommandsShowRestApiConfigurationsCommand :
         ProceedToNextViewCmd<ViewModel, RestApiConfigurationsPaneModel> {
 

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// </summary>
     [CommandPosition(500)]
     [DefaultCommandAttribute]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RemoteServiceAuthenticationViewEditCommand : ViewModelCommand<RemoteServiceAuthenticationViewModel>
     {
         public override void Execute(RemoteServiceAuthenticationViewModel contextViewModel, object contextView)

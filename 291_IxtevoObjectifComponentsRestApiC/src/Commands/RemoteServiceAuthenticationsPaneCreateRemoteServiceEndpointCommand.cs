@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Opens a fresh endpoint-login dialog from the authentications pane.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.InitNew)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class RemoteServiceAuthenticationsPaneCreateRemoteServiceEndpointCommand : ProceedToNextViewCmd<RemoteServiceAuthenticationsPaneModel, RemoteServiceEndpointAuthenticationDialogModel>
     {
         public override void Execute(RemoteServiceAuthenticationsPaneModel contextViewModel, object contextView)

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Saves the endpoint login and closes the dialog.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RemoteServiceEndpointAuthenticationDialogSaveCommand : ViewModelCommand<RemoteServiceEndpointAuthenticationDialogModel>
     {
         public override void Execute(RemoteServiceEndpointAuthenticationDialogModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// outcome as the dialog status.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.ExecuteCalculation)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RemoteServiceEndpointAuthenticationDialogTryLoginCommand : ExecuteCmd<RemoteServiceEndpointAuthenticationDialogModel>, IAsyncViewModelCommand
     {
         protected override string ModelServiceId

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// </summary>
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers.RestApiConfiguration")]
-    [CommandRequiredAccessRight(AccessKind.Always)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class RestApiConfigurationCommandsImportCommand : GenericProceedToNextViewCmd<RestApiImportExportDialogModel>, IGenericConfigurableCommand
     {
         #region Private properties

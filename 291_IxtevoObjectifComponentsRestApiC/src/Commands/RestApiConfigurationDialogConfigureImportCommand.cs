@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Command to show restApi mapping dialog.
     /// </summary>
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(AccessKind.Always)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class RestApiConfigurationDialogConfigureImportCommand : ViewModelCommand<RestApiConfigurationDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// updated model.
     /// </summary>
     [CommandPosition(1400)]
-    [CommandRequiredAccessRight(AccessKind.Assign)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RestApiConfigurationDialogInitJiraCommand : ExecuteCmd<RestApiConfigurationDialogModel>, IAsyncViewModelCommand
     {
         protected override string ModelServiceId

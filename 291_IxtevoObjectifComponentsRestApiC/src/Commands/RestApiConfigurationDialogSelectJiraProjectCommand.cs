@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Command to show restApi mapping dialog.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Always)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class RestApiConfigurationDialogSelectJiraProjectCommand : ViewModelCommand<RestApiConfigurationDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 	/// filtered to packages.
 	/// </summary>
 	[CommandPosition(1200)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class RestApiConfigurationDialogSelectTargetCommand : ViewModelCommand<RestApiConfigurationDialogModel>
 	{
 		private const string BrowserServiceId = @"Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

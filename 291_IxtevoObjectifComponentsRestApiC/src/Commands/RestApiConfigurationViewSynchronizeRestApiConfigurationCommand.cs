@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 	/// are different for Azure DevOps and Jira.
 	/// </summary>
 	[CommandPosition(1100)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class RestApiConfigurationViewSynchronizeRestApiConfigurationCommand : ProceedToNextViewCmd<RestApiConfigurationViewModel, RestApiSynchronizationDialogModel>
 	{
 		private const string ModelServiceId = @"Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.JiraService";

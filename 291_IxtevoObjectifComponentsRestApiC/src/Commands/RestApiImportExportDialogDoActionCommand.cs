@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Command which performs the action which is selected in the RestApiImportExportDialog in the system.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Always)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class RestApiImportExportDialogDoActionCommand : ViewModelCommand<RestApiImportExportDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

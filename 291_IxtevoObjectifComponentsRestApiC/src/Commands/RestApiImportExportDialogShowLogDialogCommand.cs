@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Command which opens the RestApiImportExportDialog log dialog in the sytem.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Always)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class RestApiImportExportDialogShowLogDialogCommand : ViewModelCommand<RestApiImportExportDialogModel>
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// dialog, either as a success status with output messages or as a failure status.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RestApiSynchronizationDialogExportToJiraCommand : ExecuteCmd<RestApiSynchronizationDialogModel>, IAsyncViewModelCommand
     {
         protected override string ModelServiceId

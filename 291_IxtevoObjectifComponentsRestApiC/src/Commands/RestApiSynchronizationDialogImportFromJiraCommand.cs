@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 	/// through its success and failure flags.
 	/// </summary>
 	[CommandPosition(200)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class RestApiSynchronizationDialogImportFromJiraCommand : ExecuteCmd<RestApiSynchronizationDialogModel>, IAsyncViewModelCommand
 	{
 		protected override string ModelServiceId

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.EntityUpdateTransient)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class AiAssistantItemRequirementViewSaveItemCommand : ExecuteCmd<AiAssistantItemRequirementViewModel>
     {
         #region State

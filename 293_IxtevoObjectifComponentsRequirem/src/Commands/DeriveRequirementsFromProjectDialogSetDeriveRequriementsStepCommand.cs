@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 	/// a source query is set.
 	/// </summary>
 	[CommandPositionAttribute(2000)]
-	[CommandRequiredAccessRight(AccessKind.NoAccess)]
+	[CommandRequiredAccessRight(AccessKind.None)]
 	public class DeriveRequirementsFromProjectDialogSetDeriveRequriementsStepCommand : ViewModelCommand<DeriveRequirementsFromProjectDialogModel>, IAsyncViewModelCommand
 	{
 		public override void Execute(DeriveRequirementsFromProjectDialogModel contextViewModel, object contextView)

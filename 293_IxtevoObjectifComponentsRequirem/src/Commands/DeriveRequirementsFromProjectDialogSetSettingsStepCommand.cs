@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// one, so switching steps needs no persistent write.
     /// </summary>
     [CommandPosition(2100)]
-    [CommandRequiredAccessRight(AccessKind.EntityUpdateTransient)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DeriveRequirementsFromProjectDialogSetSettingsStepCommand :
         ViewModelCommand<DeriveRequirementsFromProjectDialogModel>
     {

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     [CommandPosition(2200)]
-    [CommandRequiredAccessRight(AccessKind.EntityUpdateTransient)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DeriveRequirementsFromProjectDialogShowDeriveLogDialogCommand :
         ViewModelCommand<DeriveRequirementsFromProjectDialogModel>
     {

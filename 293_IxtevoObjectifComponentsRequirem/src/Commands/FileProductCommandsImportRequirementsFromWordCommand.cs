@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandContext(typeof(FileProductViewModel))]
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class FileProductCommandsImportRequirementsFromWordCommand : ExecuteCmd<ViewModel>
     {
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ARTEFACT_IMPORT;

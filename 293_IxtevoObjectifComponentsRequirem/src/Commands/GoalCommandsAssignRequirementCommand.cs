@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(0)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Change)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class GoalCommandsAssignRequirementCommand : GenericExecuteCmd
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

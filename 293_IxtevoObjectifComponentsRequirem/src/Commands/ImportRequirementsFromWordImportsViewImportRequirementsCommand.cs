@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// results view.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ImportRequirementsFromWordImportsViewImportRequirementsCommand : ProceedToNextViewCmd<ImportRequirementsFromWordImportsViewModel, ImportRequirementsFromWordResultsViewModel>, IAsyncViewModelCommand
     {
         protected string ModelServiceId

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ImportRequirementsFromWordImportsViewNavigateBackCommand : ProceedToNextViewCmd<ImportRequirementsFromWordImportsViewModel, ImportRequirementsFromWordSettingsViewModel>
     {
         private string ModelServiceId

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// one is fetched once if opening fails.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ImportRequirementsFromWordImportsViewOpenColoredDocumentCommand : ViewModelCommand<ImportRequirementsFromWordImportsViewModel>, IAsyncViewModelCommand
     {
         public override bool CanExecute(ImportRequirementsFromWordImportsViewModel contextViewModel)

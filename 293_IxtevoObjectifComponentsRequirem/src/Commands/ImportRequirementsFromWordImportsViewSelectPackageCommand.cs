@@ -40,7 +40,7 @@ public class ImportRequirementsFromWordImportsViewSelectPackageCommand : SelectF
     {
         // The dialog only offers targets where the user may create children, since the import adds
         // requirements under the package.
-        dialogModel.SetRequiredAccessKind(AccessKind.CreateChildren, true);
+        dialogModel.SetRequiredAccessKind(AccessKind.Create, true);
 
         // The browser opens expanded to the current package only when one is set and the user can
         // still create there; otherwise it opens at its default.

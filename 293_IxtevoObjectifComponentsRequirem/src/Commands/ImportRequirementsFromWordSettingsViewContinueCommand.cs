@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// it. Execution runs off the UI thread.
     /// </summary>
     [CommandPosition(0)]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ImportRequirementsFromWordSettingsViewContinueCommand : ProceedToNextViewCmd<ImportRequirementsFromWordSettingsViewModel, ImportRequirementsFromWordImportsViewModel>, IAsyncViewModelCommand
     {
         protected string ModelServiceId

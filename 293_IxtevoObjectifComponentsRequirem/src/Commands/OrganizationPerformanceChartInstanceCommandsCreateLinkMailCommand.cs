@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(500)]
 	[GenericeCommandForEntityType(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance))]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OrganizationPerformanceChartInstanceCommandsCreateLinkMailCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

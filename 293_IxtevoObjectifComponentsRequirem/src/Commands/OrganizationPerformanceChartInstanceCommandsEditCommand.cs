@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(200)]
     [GenericeCommandForEntityType(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance))]
-    [CommandRequiredAccessRight(AccessKind.READ_WRITE | AccessKind.DELETE)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Delete)]
     public class OrganizationPerformanceChartInstanceCommandsEditCommand : GenericUpdateViewWithDialogCmd<OrganizationPerformanceChartInstanceDialogModel>
     {
         protected override bool GetExecuteAsync(ViewModel contextViewModel, OrganizationPerformanceChartInstanceDialogModel inputViewModel)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     [CommandPosition(600)]
     [GenericeCommandForEntityType(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance))]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OrganizationPerformanceChartInstanceCommandsGotoDefinitionCommand : GenericExecuteCmd
     {
         protected override string ModelServiceId

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 	/// view.
 	/// </summary>
 	[CommandPositionAttribute(1100)]
-	[CommandRequiredAccessRightAttribute(AccessKind.NoAccess)]
+	[CommandRequiredAccessRightAttribute(AccessKind.None)]
 	public class OrganizationPerformanceChartInstanceDialogSaveCommand : ViewModelCommand<OrganizationPerformanceChartInstanceDialogModel>, IAsyncViewModelCommand
 	{
 		public override void Execute(OrganizationPerformanceChartInstanceDialogModel contextViewModel, object contextView)

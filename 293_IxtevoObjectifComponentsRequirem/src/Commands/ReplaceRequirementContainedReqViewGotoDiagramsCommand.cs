@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// passed back to the replace dialog.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Use)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ReplaceRequirementContainedReqViewGotoDiagramsCommand : ViewModelCommand<ReplaceRequirementContainedReqViewModel>
     {
         public override void Execute(ReplaceRequirementContainedReqViewModel contextViewModel, object contextView)

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 	[GenericeCommandForEntityType( "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementRevision" )]
 	[PopupCommand( 1 )]
 	[IsSessionContextIndependent]
-	[CommandRequiredAccessRight( AccessKind.Visible )]
+	[CommandRequiredAccessRight( AccessKind.List )]
 	public class RequirementCommandsGotoDefinitionCommand : GenericExecuteCmd {
 
 		protected override string ModelServiceId {

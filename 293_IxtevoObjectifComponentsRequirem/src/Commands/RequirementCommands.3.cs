@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 1700)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsGotoGoalsCommand : GenericViewModelCommand
     {
         /// <summary>
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 1800)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsGotoStakeholdersCommand : GenericViewModelCommand
     {
         public static readonly List<Tuple<string, string>> ItemsFilter = new List<Tuple<string, string>>
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 1900)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsGotoTestCasesCommand : GenericViewModelCommand
     {
         public static readonly List<Tuple<string, string>> ItemsFilter = new List<Tuple<string, string>>
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 2000)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsGotoUseCasesCommand : GenericViewModelCommand
     {
         public static readonly List<Tuple<string, string>> ItemsFilter = new List<Tuple<string, string>>
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 2100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsGotoBlocksCommand : GenericViewModelCommand
     {
         public static readonly List<Tuple<string, string>> ItemsFilter = new List<Tuple<string, string>>
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 2200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsGotoRequirementsCommand : GenericViewModelCommand
     {
         public static readonly List<Tuple<string, string>> ItemsFilter = new List<Tuple<string, string>>
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 2300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Browsing)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.List)]
     public class RequirementCommandsGotoRequirementReferencesCommand : GenericViewModelCommand
     {
         /// <summary>
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// requirement's id through the core browser service.
     /// </summary>
     [CommandPosition(commandPosition: 900)]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Browsing)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.List)]
     [IsSessionContextIndependent]
     public class AttachedByRequirementViewGotoDefinitionCommand : ExecuteCmd<AttachedByRequirementViewModel>
     {
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Opens the diagram selection dialog for the requirement referenced by the attached view.
     /// </summary>
     [CommandPosition(commandPosition: 1000)]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     [IsSessionContextIndependent]
     public class AttachedByRequirementViewGotoDiagramsCommand :
         ViewModelCommand<AttachedByRequirementViewModel>
@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// of the requirement.
     /// </summary>
     [CommandPosition(commandPosition: 1300)]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Browsing)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.List)]
     [IsSessionContextIndependent]
     public class RequirementAttachRshipViewGotoDefinitionCommand : ExecuteCmd<RequirementAttachRshipViewModel>
     {
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 2400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
     [CommandPosition(commandPosition: 800)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementsDiagramCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Needs modification rights because it flips the fixed flag on the open requirement dialog.
     /// </summary>
     [CommandPosition(commandPosition: 7000)]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Modification)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogToggleIsFixedCommand : ViewModelCommand<RequirementDialogModel>
     {
@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// that value was never loaded, whatever the dialog currently holds is copied.
     /// </summary>
     [CommandPosition(commandPosition: 7100)]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Modification)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogCopyAccumulatedPlannedWorkloadCommand : ViewModelCommand<RequirementDialogModel>
     {
@@ -393,7 +393,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// the workload service.
     /// </summary>
     [CommandPosition(commandPosition: 7200)]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     [IsSessionContextIndependent]
     public class RequirementDialogQueryAccumulatedPlannedWorkloadCommand : ExecuteCmd<RequirementDialogModel>
     {
@@ -445,7 +445,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(commandPosition: 2500)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     public class RequirementCommandsCreateHyperlinkCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

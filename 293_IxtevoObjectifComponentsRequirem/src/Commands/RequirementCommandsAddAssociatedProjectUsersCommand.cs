@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(2900)]
     [GenericeCommandForEntityType(typeof(Requirement))]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RequirementCommandsAddAssociatedProjectUsersCommand : GenericViewModelCommand
     {
         private string ModelServiceId => "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementService";

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     [CommandPosition(1100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
     [CommandCreatingTypes("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(AccessKind.Acquire)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RequirementCommandsCreateDependentRequirementCommand : GenericViewModelCommand
     {
         private const string ModelServiceId = "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementDialogService";

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(3000)]
     [GenericeCommandForEntityType(typeof(Requirement))]
-    [CommandRequiredAccessRight(AccessKind.Change | AccessKind.Export | AccessKind.Create)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read | AccessKind.Create)]
     public class RequirementCommandsReplaceRequirementCommand : GenericExecuteWithDialogCmd<ReplaceRequirementDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementService";

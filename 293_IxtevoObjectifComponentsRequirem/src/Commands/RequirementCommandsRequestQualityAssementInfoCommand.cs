@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 	/// </summary>
 	[CommandPositionAttribute(3500)]
 	[GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-	[CommandRequiredAccessRight(AccessKind.AnyAccess)]
+	[CommandRequiredAccessRight(AccessKind.All)]
 	public class RequirementCommandsRequestQualityAssementInfoCommand : GenericViewModelCommand
 	{
 		public override void Execute(ViewModel contextViewModel, object contextView)

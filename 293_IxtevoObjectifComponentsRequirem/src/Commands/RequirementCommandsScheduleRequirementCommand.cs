@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     [CommandPosition(2700)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
     [CommandCreatingTypes("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ActivityRealizeReqRship")]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Select)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Read)]
     public class RequirementCommandsScheduleRequirementCommand : GenericViewModelCommand
     {
         private const string RequirementServiceId = "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementService";

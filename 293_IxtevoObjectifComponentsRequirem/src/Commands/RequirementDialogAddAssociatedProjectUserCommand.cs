@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// near 100.
     /// </summary>
     [CommandPosition(7800)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddAssociatedProjectUserCommand : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectProjectUsersWithRelativeWorkloadDialogModel>
     {

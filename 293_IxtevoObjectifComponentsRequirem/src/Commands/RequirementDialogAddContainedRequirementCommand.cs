@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Adds requirements to the contained list.
     /// </summary>
     [CommandPosition(6000)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddContainedRequirementCommand : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsDialogModel>
     {
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Removes selected requirement from the contained list.
     /// </summary>
     [CommandPosition(6100)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveContainedRequirementCommand : ViewModelCommand<RequirementDialogModel>
     {
@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Adds requirements to the containedIn list.
     /// </summary>
     [CommandPosition(6200)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddContainedInRequirementCommand : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsDialogModel>
     {
@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Removes selected requirement from the containedIn list.
     /// </summary>
     [CommandPosition(6300)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveContainedInRequirementCommand : ViewModelCommand<RequirementDialogModel>
     {

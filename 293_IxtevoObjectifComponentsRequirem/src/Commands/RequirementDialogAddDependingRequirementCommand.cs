@@ -12,7 +12,7 @@ using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     [CommandPosition(7500)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Modify)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddDependingRequirementCommand 
         : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsDialogModel>

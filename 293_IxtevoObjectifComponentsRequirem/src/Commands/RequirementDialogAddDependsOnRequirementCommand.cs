@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// requirement dialog.
     /// </summary>
     [CommandPosition(7300)]
-    [CommandRequiredAccessRight(AccessKind.Add)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddDependsOnRequirementCommand : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsDialogModel>
     {

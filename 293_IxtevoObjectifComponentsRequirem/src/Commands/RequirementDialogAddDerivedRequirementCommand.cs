@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// as a derived-from link of the requirement in the dialog.
     /// </summary>
     [CommandPosition(4900)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddDerivedRequirementCommand
         : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsOrActivitiesFromProjectsDialogModel>

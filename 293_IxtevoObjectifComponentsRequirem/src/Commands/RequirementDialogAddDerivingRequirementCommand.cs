@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// as a deriving link, with the picked requirement as the source.
     /// </summary>
     [CommandPosition(5300)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogAddDerivingRequirementCommand
         : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsOrActivitiesFromProjectsDialogModel>

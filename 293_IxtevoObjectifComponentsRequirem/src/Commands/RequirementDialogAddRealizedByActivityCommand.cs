@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(5700)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Change)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class RequirementDialogAddRealizedByActivityCommand : SelectFromDialogAndProcessCmd<RequirementDialogModel, SelectElementsAndActivitiesDialogModel>
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Goto definition command for contained in table dialog.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.Traverse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [IsSessionContextIndependent]
     public class RequirementDialogContainedInViewGotoDefinitionCommand : ExecuteCmd<RequirementDialogContainedInViewModel>
     {

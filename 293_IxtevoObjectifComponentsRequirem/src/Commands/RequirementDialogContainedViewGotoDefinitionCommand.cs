@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Command that executes for a RequirementDialogContainedViewModel and opens all diagrams refering the requirement in a new dialog instead of navigating to them.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RequirementDialogContainedViewGotoDiagramsCommand : ViewModelCommand<RequirementDialogContainedViewModel>
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Creates a requirement when clicking OK in the dialog
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(4600)]
     [IsSessionContextIndependent]
     public class RequirementDialogCreateRequirementCommand : ViewModelCommand<RequirementDialogModel>, IAsyncViewModelCommand

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// variant it has no visibility check.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Select)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Read)]
     public class RequirementDialogDependingViewGotoDiagramsCommand : ViewModelCommand<RequirementDialogDependingViewModel>
     {
         public override void Execute(RequirementDialogDependingViewModel contextViewModel, object contextView)

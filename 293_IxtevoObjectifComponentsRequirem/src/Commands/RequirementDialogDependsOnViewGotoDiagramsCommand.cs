@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Opens the diagram selection for the depends-on target requirement.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Select)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Read)]
     public class RequirementDialogDependsOnViewGotoDiagramsCommand : ViewModelCommand<RequirementDialogDependsOnViewModel>
     {
         public override void Execute(RequirementDialogDependsOnViewModel contextViewModel, object contextView)

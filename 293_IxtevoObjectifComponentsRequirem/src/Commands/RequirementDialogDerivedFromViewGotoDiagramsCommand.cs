@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Select Diagrams Command on an Requirement telling a select diagram dialog is to open and to show on which diagrams the selected  Requirement is already shown.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.SEARCH)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [CommandPosition(300)]
     public class RequirementDialogDerivedFromViewGotoDiagramsCommand : ViewModelCommand<RequirementDialogDerivedFromViewModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Shows the requirement a requirement was derived from, read-only, in a floating pane.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Writeable)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class RequirementDialogDerivedFromViewOpenCommand : ProceedToNextViewCmd<RequirementDialogDerivedFromViewModel, RequirementDialogModel>
     {
         public override void Execute(RequirementDialogDerivedFromViewModel contextViewModel, object contextView)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     ///     the command always uses the same Navigator.
     ///     Only commands which are valid and useful in any context can have the ViewModelContextIndependentCommand attribute.
     /// </remarks>
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(200)]
     [IsSessionContextIndependent]
     public class RequirementDialogDerivingViewGotoDefinitionCommand : ExecuteCmd<RequirementDialogDerivingViewModel>

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Removes the selected user; does nothing if none is selected.
     /// </summary>
     [CommandPosition(7700)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveAssociatedProjectUserCommand : ViewModelCommand<RequirementDialogModel>
     {

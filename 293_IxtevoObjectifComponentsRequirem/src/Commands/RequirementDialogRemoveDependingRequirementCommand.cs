@@ -5,7 +5,7 @@ using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     [CommandPosition(7600)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Modify)]
+    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveDependingRequirementCommand : ViewModelCommand<RequirementDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Removes the derived-from link that is currently selected in the dialog.
     /// </summary>
     [CommandPosition(5100)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveDerivedRequirementCommand : ViewModelCommand<RequirementDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Removes the deriving link that is currently selected in the dialog.
     /// </summary>
     [CommandPosition(5400)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveDerivingRequirementCommand : ViewModelCommand<RequirementDialogModel>
     {

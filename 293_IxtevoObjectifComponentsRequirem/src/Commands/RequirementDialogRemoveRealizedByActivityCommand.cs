@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// </summary>
     [CommandPosition(5800)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Change)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class RequirementDialogRemoveRealizedByActivityCommand : ViewModelCommand<RequirementDialogModel>
     {
         /// <param name="contextViewModel"> Of Type RequirementDialogModel  </param>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     ///     the command always uses the same Navigator.
     ///     Only commands which are valid and useful in any context can have the ViewModelContextIndependentCommand attribute.
     /// </remarks>
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(600)]
     [IsSessionContextIndependent]
     public class RequirementDialogSatisfiedByViewGotoDefinitionCommand : ExecuteCmd<RequirementDialogSatisfiedByViewModel>

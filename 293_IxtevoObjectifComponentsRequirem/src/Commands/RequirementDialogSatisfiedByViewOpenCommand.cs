@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Opens the element that satisfies a requirement in its own dialog, read-only.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Writeable)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class RequirementDialogSatisfiedByViewOpenCommand : ViewModelCommand<RequirementDialogSatisfiedByViewModel>
     {
         public override void Execute(RequirementDialogSatisfiedByViewModel contextViewModel, object contextView)

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Requirement dialog save command.
     /// </summary>
     [CommandPosition(6400)]
-    [CommandRequiredAccessRight(AccessKind.Update | AccessKind.Create)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     [IsSessionContextIndependent]
     public class RequirementDialogSaveCommand : ViewModelCommand<RequirementDialogModel>, IAsyncViewModelCommand
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Needs SEARCH rights to appear, but CanExecute also requires the SXMI export right.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.SEARCH)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [CommandPosition(400)]
     public class RequirementHistoryEntryViewExportCommand : ViewModelCommand<RequirementHistoryEntryViewModel>
     {

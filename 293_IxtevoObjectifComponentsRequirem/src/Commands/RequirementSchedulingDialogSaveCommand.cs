@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Stores the chosen target activity and closes the scheduling dialog.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RequirementSchedulingDialogSaveCommand : ViewModelCommand<RequirementSchedulingDialogModel>
     {
         private const string RequirementDialogServiceId = "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementDialogService";

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Lets the user browse for the activity into which requirements are scheduled.
     /// </summary>
     [CommandPosition(500)]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class RequirementSchedulingDialogSelectTargetActivityCommand : ViewModelCommand<RequirementSchedulingDialogModel>
     {
         private const string BrowserServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     ///</summary>
     [CommandPositionAttribute(3400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-    [CommandRequiredAccessRight(AccessKind.UsageRecordType)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RequirementCommandsCreateJsonHeaderCommand : GenericViewModelCommand 
     {
         private const string _modelServiceId = "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementService";
@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// <para>Show the requirement</para>
     ///</summary>
     [CommandPositionAttribute(2800)]
-    [CommandRequiredAccessRight(AccessKind.UsageRecordType)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RequirementsWithVersionControlCommitsRevisionViewShowCommand : ProceedToNextViewCmd<RequirementsWithVersionControlCommitsRevisionViewModel, RequirementDialogModel>
     {
         public override bool CanExecute(RequirementsWithVersionControlCommitsRevisionViewModel contextViewModel)
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// <para>Restores the complete state of this revision</para>
     ///</summary>
     [CommandPositionAttribute(2900)]
-    [CommandRequiredAccessRight(AccessKind.Manage)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class RequirementsWithVersionControlCommitsRevisionViewRestoreCommand : ViewModelCommand<RequirementsWithVersionControlCommitsRevisionViewModel>
     {
         public override void Execute(RequirementsWithVersionControlCommitsRevisionViewModel contextViewModel, object contextView)
@@ -445,7 +445,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// <para>Export the current state of this revision in the file format of Requirements</para>
     ///</summary>
     [CommandPositionAttribute(3000)]
-    [CommandRequiredAccessRight(AccessKind.UsageRecordType)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RequirementsWithVersionControlCommitsRevisionViewExportCommand : ViewModelCommand<RequirementsWithVersionControlCommitsRevisionViewModel>
     {
         public override void Execute(RequirementsWithVersionControlCommitsRevisionViewModel contextViewModel, object contextView)

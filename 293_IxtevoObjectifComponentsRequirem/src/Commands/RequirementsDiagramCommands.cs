@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementsDiagramRevision")]
 	[PopupCommand(1)]
-	[CommandRequiredAccessRight(AccessKind.Visible)]
+	[CommandRequiredAccessRight(AccessKind.List)]
 	[IsSessionContextIndependent]
 	public class RequirementsDiagramCommandsGotoDefinitionCommand : GenericExecuteCmd
 	{

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     [CommandPosition(commandPosition: 700)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementsDiagramRevision")]
-    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Reading)]
+    [CommandRequiredAccessRight(commandRequiredAccessRight: AccessKind.Read)]
     [IsSessionContextIndependent]
     public class RequirementsDiagramCommandsShowHistoryCommand : GenericProceedToNextViewCmd<RequirementsDiagramHistoryDialogModel>
     {

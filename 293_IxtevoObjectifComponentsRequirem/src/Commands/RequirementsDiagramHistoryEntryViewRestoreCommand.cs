@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Restoring changes the model, so this needs LINK rights rather than the SEARCH rights the
     /// show and export commands need.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.LINK)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(100)]
     public class RequirementsDiagramHistoryEntryViewRestoreCommand : ViewModelCommand<RequirementsDiagramHistoryEntryViewModel>
     {

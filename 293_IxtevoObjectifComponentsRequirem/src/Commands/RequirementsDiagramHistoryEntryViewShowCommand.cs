@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Opens the stored revision of a requirements diagram as a document. Needs only SEARCH rights,
     /// and the command works in any session context.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.SEARCH)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [CommandPosition(0)]
     [IsSessionContextIndependent]
     public class RequirementsDiagramHistoryEntryViewShowCommand : ViewModelCommand<RequirementsDiagramHistoryEntryViewModel>

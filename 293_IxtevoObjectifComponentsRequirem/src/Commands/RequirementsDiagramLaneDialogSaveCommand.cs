@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// changes.
     /// </summary>
     [CommandPosition(1100)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Unspecified)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.NotDefined)]
     public class RequirementsDiagramLaneDialogSaveCommand : ViewModelCommand<RequirementsDiagramLaneDialogModel>, IAsyncViewModelCommand
     {
         public override void Execute(RequirementsDiagramLaneDialogModel contextViewModel, object contextView)

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// back to the lane dialog.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Unspecified)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.NotDefined)]
     public class RequirementsDiagramLaneDialogSelectPackageCommand : SelectFromDialogAndProcessCmd<RequirementsDiagramLaneDialogModel,
         SelectElementDialogModel>
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 	/// is reset even if the restore throws.
 	/// </summary>
 	[CommandPosition(900)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class RequirementsWithHistoryRequirementRevisionViewRestoreCommand : ViewModelCommand<RequirementsWithHistoryRequirementRevisionViewModel>
 	{
 		public override void Execute(RequirementsWithHistoryRequirementRevisionViewModel contextViewModel, object contextView)

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     [CommandPosition(2600)]
     [GenericeCommandForEntityType(typeof(IPackage))]
     [CommandCreatingTypes(typeof(Requirement))]
-    [CommandRequiredAccessRight(AccessKind.Use)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class SystemPackageViewRequirementCommandsDeriveRequirementsCommand : GenericExecuteCmd
     {

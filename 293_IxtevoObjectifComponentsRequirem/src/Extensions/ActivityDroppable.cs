@@ -73,7 +73,7 @@ public abstract class ActivityDroppable<DragViewModelType, TargetViewModelType> 
 		// target, so it needs Write.
 		if (!IsRequirement(dragViewModel))
 		{
-			return AccessKind.AddToParent;
+			return AccessKind.Create;
 		}
 		return AccessKind.Write;
 	}
@@ -168,11 +168,11 @@ public abstract class ActivityDroppable<DragViewModelType, TargetViewModelType> 
 	{
 		if (IsRequirement(dragViewModel))
 		{
-			return AccessKind.Move;
+			return AccessKind.Write;
 		}
 		if (IsActivity(dragViewModel) && IsActivity(targetViewModel))
 		{
-			return AccessKind.Move;
+			return AccessKind.Write;
 		}
 		return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
 	}
@@ -181,7 +181,7 @@ public abstract class ActivityDroppable<DragViewModelType, TargetViewModelType> 
 	{
 		if (IsActivity(dragViewModel) && IsActivity(castedTargetViewModel))
 		{
-			return AccessKind.Move;
+			return AccessKind.Write;
 		}
 		return base.GetRequiredTargetViewModelAccessKindForMove(dragViewModel, castedTargetViewModel, dropType);
 	}

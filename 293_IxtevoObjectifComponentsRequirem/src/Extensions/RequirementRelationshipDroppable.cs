@@ -149,7 +149,7 @@ public class RequirementRelationshipDroppable : ViewModelDroppable<ViewModel, Vi
 
 	public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
 	{
-		return AccessKind.Move;
+		return AccessKind.Write;
 	}
 
 	public override AccessKind GetRequiredTargetViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
@@ -158,7 +158,7 @@ public class RequirementRelationshipDroppable : ViewModelDroppable<ViewModel, Vi
 		// target falls back to the base rule.
 		if (targetViewModel.IsEntity("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal") || targetViewModel.IsEntity("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase") || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel") || targetViewModel.IsEntity("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference") || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel") || IsRequirementOrReqRshipViewModel(targetViewModel))
 		{
-			return AccessKind.Move;
+			return AccessKind.Write;
 		}
 		return base.GetRequiredTargetViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
 	}

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             ViewModel targetViewModel, DragDropType dropType)
         {
             // Report access on the dragged row is enough to move it here.
-            return AccessKind.Report;
+            return AccessKind.Read;
         }
     }
 }

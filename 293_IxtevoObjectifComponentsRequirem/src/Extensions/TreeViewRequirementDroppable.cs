@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 				IsViewModel(targetViewModel, SpecHierarchyViewModelType) ||
 				IsViewModel(targetViewModel, SystemSpecHierarchyViewModelType))
 			{
-				return AccessKind.Update;
+				return AccessKind.Write;
 			}
 
 			// Other targets fall back to the base rule for the target's access kind.

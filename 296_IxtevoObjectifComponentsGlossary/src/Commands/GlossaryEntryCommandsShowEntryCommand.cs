@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 
     [DefaultCommand]
 
-    [CommandRequiredAccessRight(AccessKind.Query)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 
     public class GlossaryEntryCommandsShowEntryCommand : GenericExecuteCmd
     {

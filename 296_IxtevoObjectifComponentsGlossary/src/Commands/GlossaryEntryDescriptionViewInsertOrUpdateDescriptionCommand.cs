@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 	/// EntityId is updated.
 	/// </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(AccessKind.ReadUpdate)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class GlossaryEntryDescriptionViewInsertOrUpdateDescriptionCommand : UpdateViewCmd<GlossaryEntryDescriptionViewModel>
 	{
 		/// <summary>

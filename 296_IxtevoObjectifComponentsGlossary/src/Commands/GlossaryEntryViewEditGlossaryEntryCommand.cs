@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 	/// edit mode.
 	/// </summary>
 	[CommandPosition(400)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class GlossaryEntryViewEditGlossaryEntryCommand : ProceedToNextViewCmd<GlossaryEntryViewModel, GlossaryEntryDescriptionViewModel>
 	{
 		public override void Execute(GlossaryEntryViewModel contextViewModel, object? contextView)

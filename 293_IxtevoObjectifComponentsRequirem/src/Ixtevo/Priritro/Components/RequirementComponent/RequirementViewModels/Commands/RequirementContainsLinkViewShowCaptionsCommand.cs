@@ -10,7 +10,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Class representing the logic for the RequirementContainsLinkViewShowCaptionsCommand
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(2300)]
     public class RequirementContainsLinkViewShowCaptionsCommand : ViewModelCommand<RequirementContainsLinkViewModel>
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Describes the logic to remove a lock
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(4200)]
     [IsSessionContextIndependent]
     public class RequirementDialogCheckInCommand : ExecuteCmd<RequirementDialogModel>, IAsyncViewModelCommand

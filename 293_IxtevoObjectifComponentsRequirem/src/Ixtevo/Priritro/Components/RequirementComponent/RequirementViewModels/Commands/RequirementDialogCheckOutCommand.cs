@@ -12,7 +12,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Describes the logic for check out command
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(4300)]
     [IsSessionContextIndependent]
     public class RequirementDialogCheckOutCommand : ExecuteCmd<RequirementDialogModel>, IAsyncViewModelCommand

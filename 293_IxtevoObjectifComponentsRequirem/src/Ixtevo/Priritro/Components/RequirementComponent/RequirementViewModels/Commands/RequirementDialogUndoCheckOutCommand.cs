@@ -12,7 +12,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Command class representing all command logic for RequirementDialogUndoCheckOutCommand
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(4500)]
     [IsSessionContextIndependent]
     public class RequirementDialogUndoCheckOutCommand : ExecuteCmd<RequirementDialogModel>

@@ -10,7 +10,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Class representing the logic for the RequirementRefinesLinkViewHideCaptionsCommand
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(2400)]
     public class RequirementRefinesLinkViewHideCaptionsCommand : ViewModelCommand<RequirementRefinesLinkViewModel>
     {

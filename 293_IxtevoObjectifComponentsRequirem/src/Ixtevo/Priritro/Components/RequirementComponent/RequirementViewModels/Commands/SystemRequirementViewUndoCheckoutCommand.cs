@@ -15,7 +15,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
     /// <summary>
     /// Command class representing all command logic for SystemRequirementViewUndoCheckoutCommand
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(1600)]
     [IsSessionContextIndependent]
     public class SystemRequirementViewUndoCheckoutCommand : ExecuteCmd<SystemRequirementViewModel>
