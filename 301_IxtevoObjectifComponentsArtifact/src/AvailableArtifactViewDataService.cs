@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
 
             // An undefined access kind counts as available; otherwise the Create flag is required.
             // With no access scope, the default hierarchy access is used.
-            return accessKind == AccessKind.Undefined ||
+            return accessKind == AccessKind.NotDefined ||
                    accessKind.HasFlag(AccessKind.Create);
         }
 

@@ -204,8 +204,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             var elementId = EntityService.GetEntityId(outerSession, element);
             // AccessKind.Null is allowed through, since under read uncommitted it does not mean
             // missing rights.
-            if (elementId != null && elementId.ElementAccessKind != AccessKind.Null && !elementId.ElementAccessKind.HasFlag(AccessKind.ProcessStateWrite))
-                throw new InsufficientAccessRightsException(AccessKind.ProcessStateWrite, elementId.ElementAccessKind);
+            if (elementId != null && elementId.ElementAccessKind != AccessKind.NotDefined && !elementId.ElementAccessKind.HasFlag(AccessKind.ChangeState))
+                throw new InsufficientAccessRightsException(AccessKind.ChangeState, elementId.ElementAccessKind);
 
             if (element.CurrentState == null)
             {

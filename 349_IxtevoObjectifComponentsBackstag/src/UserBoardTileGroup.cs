@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
 
 	[QueryAccessRestriction(QueryAccessRestrictionKind.IgnoredByQueryCaching)]
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[GuaranteedAcceessKind(AccessKind.List | AccessKind.Detail | AccessKind.Create | AccessKind.Question | AccessKind.Update)]
+	[GuaranteedAcceessKind(AccessKind.List | AccessKind.Read | AccessKind.Create | AccessKind.Read | AccessKind.Write)]
 	public class UserBoardTileGroup : AbstractDomainEntityWrapper
 	{
 		private static Func<RiaSession, UserBoardTileGroup, string> _validationMethod;

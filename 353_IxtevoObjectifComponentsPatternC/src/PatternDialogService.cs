@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
 
             // Steuerungselemente können u.U. kein Pattern haben webent Adressierung an der Datengruppe vorgenommen wird
             var elements = inputViewDatas.OfType<QueryCurrentElementStateViewData>()
-                                         .Where(vd => vd.EntityId != null && vd.EntityId.HasAccessKind(RiaAccessScopes.AccessKind.MdGet, false))
+                                         .Where(vd => vd.EntityId != null && vd.EntityId.HasAccessKind(RiaAccessScopes.AccessKind.Read, false))
                                          .Select(vd => EntityService.QueryEntity<IElement>(session, vd.EntityId));
             // The element query is lazy. Elements are resolved only while the collection is built
             // here, and only for input entries with an entity id and MdGet access.

@@ -649,7 +649,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             EntityId entityId = EntityService.GetEntityId(session, mail);
             if (!entityId.HasReadAccessKind())
             {
-                throw new InsufficientAccessRightsException(AccessKind.ReadAccess, entityId.ElementAccessKind);
+                throw new InsufficientAccessRightsException(AccessKind.Read, entityId.ElementAccessKind);
             }
             if (!mail.Seen)
             {
@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             EntityId entityId = EntityService.GetEntityId(session, mail);
             if (!entityId.HasDeleteAccessKind())
             {
-                throw new InsufficientAccessRightsException(AccessKind.DeleteAccess, entityId.ElementAccessKind);
+                throw new InsufficientAccessRightsException(AccessKind.Delete, entityId.ElementAccessKind);
             }
             foreach (FileProduct fileProduct in from attachRship in mail.MailAttachmentRships
                                                 where attachRship.FileProduct.Clients.Count <= 1

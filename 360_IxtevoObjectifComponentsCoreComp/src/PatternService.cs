@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 };
                 // Each entry is marked for clipboard access, so the caller receives patterns as
                 // items to paste, not to edit in place.
-                svd.EntityId.ElementAccessKind = RiaFramework.RiaAccessScopes.AccessKind.Clipboard;
+                svd.EntityId.ElementAccessKind = RiaFramework.RiaAccessScopes.AccessKind.Read;
                 viewData.Elements.Items.Add(svd);
             }
 

@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
                         break;
                     // With an Undefined access kind, only administrative commands run, and only
                     // for an administrator in context; every other command is refused.
-                    case Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Undefined:
+                    case Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.NotDefined:
                         if (!(commandToCheck.IsAdministrativeCommand && isUserAdministrator)) {
                             return false;
                         }
@@ -352,7 +352,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
                         // ElementAccessKind is treated as flags: the command is blocked only when
                         // the context grants none of the required bits. A requirement of None or
                         // Undefined never blocks.
-                        if (requiredAccessKind != Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.None && requiredAccessKind != Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Undefined && (commandContextEntityId.ElementAccessKind & requiredAccessKind) == Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.None) {
+                        if (requiredAccessKind != Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.None && requiredAccessKind != Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.NotDefined && (commandContextEntityId.ElementAccessKind & requiredAccessKind) == Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.None) {
                             return false;
                         }
 

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Edit dialog for the actor generalization link. It requires Change access.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ActorGeneralizationLinkViewEditCommand : UpdateViewWithDialogCmd<ActorGeneralizationLinkViewModel, ActorGeneralizationLinkDialogModel>
     {
         public override bool IsViewModelCommandRedirected(ActorGeneralizationLinkViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

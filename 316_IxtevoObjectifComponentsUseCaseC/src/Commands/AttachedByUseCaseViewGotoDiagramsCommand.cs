@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// </summary>
     [IsSessionContextIndependent]
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.AddGadget)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Create)]
     public class AttachedByUseCaseViewGotoDiagramsCommand : ViewModelCommand<AttachedByUseCaseViewModel>
     {
         /// <inheritdoc />

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// This is the command class of the AttachedByUseCaseViewOpen mouse command
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.ReadScope)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 	public class AttachedByUseCaseViewOpenCommand : ProceedToNextViewCmd<AttachedByUseCaseViewModel, UseCaseDialogModel>
 	{
 		/// <summary>

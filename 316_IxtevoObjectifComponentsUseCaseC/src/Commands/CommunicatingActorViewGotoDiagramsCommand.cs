@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Implementation of CommunicatingActorView.GotoDiagrams command
     /// </summary>
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Execute)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Read)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(700)]
     public class CommunicatingActorViewGotoDiagramsCommand : ViewModelCommand<CommunicatingActorViewModel> {
 		/// <summary>

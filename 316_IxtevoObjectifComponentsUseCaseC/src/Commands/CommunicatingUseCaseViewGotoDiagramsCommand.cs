@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 {
    [CommandPosition(1000)]
-   [CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.View)]
+   [CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
    public class CommunicatingUseCaseViewGotoDiagramsCommand : ViewModelCommand<CommunicatingUseCaseViewModel>
    {
       public override void Execute(CommunicatingUseCaseViewModel contextViewModel, object contextView)

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 {
    [CommandPosition(1100)]
-   [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.View)]
+   [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
    public class CommunicatingUseCaseViewOpenCommand : ProceedToNextViewCmd<CommunicatingUseCaseViewModel, UseCaseDialogModel>
    {
       public override void Execute(CommunicatingUseCaseViewModel contextViewModel, object contextView)

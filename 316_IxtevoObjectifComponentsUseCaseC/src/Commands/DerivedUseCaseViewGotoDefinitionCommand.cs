@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Implementation of DerivedUseCaseView.GotoDefinition command
     /// </summary>
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.View)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Read)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(300)]
     public class DerivedUseCaseViewGotoDefinitionCommand : ExecuteCmd<DerivedUseCaseViewModel> {
 		/// <summary>

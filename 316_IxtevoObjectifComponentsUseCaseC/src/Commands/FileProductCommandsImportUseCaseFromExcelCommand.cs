@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
    /// This command opens an excel import dialog to import a use case.
    /// </summary>
    [CommandPosition(100)]
-   [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.View)]
+   [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
    [CommandContext("Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.FileProductViewModel")]
    public class FileProductCommandsImportUseCaseFromExcelCommand : ExecuteCmd<Ixtevo.RiaFramework.RiaViewModel.ViewModel>
    {

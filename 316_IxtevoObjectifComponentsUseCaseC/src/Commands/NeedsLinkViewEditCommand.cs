@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	/// Edit command for <see cref="Ixtevo.Objectif.Entities.NeedsLink" />
 	/// </summary>
 	[CommandPosition(1800)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class NeedsLinkViewEditCommand : UpdateViewWithDialogCmd<NeedsLinkViewModel, NeedsLinkDialogModel>
 	{
 		/// <summary>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Requires update rights; sits at position 1700, after Show at 1600.
     /// </summary>
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class NeedsLinkViewHideCaptionsCommand : ViewModelCommand<NeedsLinkViewModel>
     {
         public override bool CanExecute(NeedsLinkViewModel contextViewModel)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// stored.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class NeedsLinkViewShowCaptionsCommand : ViewModelCommand<NeedsLinkViewModel>
     {
         public override bool CanExecute(NeedsLinkViewModel contextViewModel)

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// go-to-definition query.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.AccessToReadProperty)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OwnedPersonaViewGotoDefinitionCommand : ExecuteCmd<OwnedPersonaViewModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

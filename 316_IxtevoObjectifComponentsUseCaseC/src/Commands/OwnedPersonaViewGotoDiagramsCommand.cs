@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Opens the diagram selection dialog for the referenced persona.
     /// </summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight(AccessKind.AccessToSaveProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OwnedPersonaViewGotoDiagramsCommand : ViewModelCommand<OwnedPersonaViewModel>
     {
         public override void Execute(OwnedPersonaViewModel contextViewModel, object contextView)

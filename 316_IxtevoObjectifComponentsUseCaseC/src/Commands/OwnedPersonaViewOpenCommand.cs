@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// This is the command class of the OwnedPersonaViewOpen mouse command
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.ReadScope)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OwnedPersonaViewOpenCommand : ProceedToNextViewCmd<OwnedPersonaViewModel, PersonaDialogModel>
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// go-to-definition query. Only read access is required.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.AccessToReadProperty)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class OwningPersonaScenarioViewGotoDefinitionCommand : ExecuteCmd<OwningPersonaScenarioViewModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

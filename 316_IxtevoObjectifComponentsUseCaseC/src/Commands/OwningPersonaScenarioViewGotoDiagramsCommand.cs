@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Opens a dialog listing the diagrams that show the owning persona scenario.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.AccessToSaveProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class OwningPersonaScenarioViewGotoDiagramsCommand : ViewModelCommand<OwningPersonaScenarioViewModel>
     {
         public override void Execute(OwningPersonaScenarioViewModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	/// This is the command class of the OwningPersonaScenarioViewOpen mouse command
 	/// </summary>
 	[CommandPosition(800)]
-	[CommandRequiredAccessRight(AccessKind.ReadScope)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class OwningPersonaScenarioViewOpenCommand : ProceedToNextViewCmd<OwningPersonaScenarioViewModel, PersonaScenarioDialogModel>
 	{
 		/// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.Persona")]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.PersonaRevision")]
     [Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes.PopupCommandAttribute(priority: 1)]
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.PRIVILEGED_READ)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependentAttribute()]
     public class PersonaCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(600)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.Persona")]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.GenericeCommandForEntityTypeAttribute("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.PersonaRevision")]
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.READ)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Read)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependentAttribute()]
     public class PersonaCommandsShowHistoryCommand : GenericProceedToNextViewCmd<PersonaHistoryDialogModel>
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Provides a command to add a requirement
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(3200)]
     public class PersonaDialogAddRequirementCommand
         : SelectFromDialogAndProcessCmd<PersonaDialogModel, SelectElementsDialogModel>

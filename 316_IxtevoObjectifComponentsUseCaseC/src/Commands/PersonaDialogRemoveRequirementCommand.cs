@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Provides a command to remove a requirement.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(3300)]
     public class PersonaDialogRemoveRequirementCommand :
         ViewModelCommand<PersonaDialogModel>

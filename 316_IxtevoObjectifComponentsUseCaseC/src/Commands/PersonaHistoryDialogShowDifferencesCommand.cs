@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// This is the command class of the PersonaHistoryDialogShowDifferences mouse command
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.ReadScope)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class PersonaHistoryDialogShowDifferencesCommand : ViewModelCommand<PersonaHistoryDialogModel>
 	{

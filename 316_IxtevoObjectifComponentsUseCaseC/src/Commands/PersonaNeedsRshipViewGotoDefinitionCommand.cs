@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Provides a command to goto definition.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [CommandPosition(600)]
     public class PersonaNeedsRshipViewGotoDefinitionCommand :
         ExecuteCmd<PersonaNeedsRshipViewModel>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// This is the command class of the PersonaNeedsRshipViewOpen mouse command
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.ReadScope)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
 	public class PersonaNeedsRshipViewOpenCommand : ViewModelCommand<PersonaNeedsRshipViewModel>
 	{
 		/// <summary>

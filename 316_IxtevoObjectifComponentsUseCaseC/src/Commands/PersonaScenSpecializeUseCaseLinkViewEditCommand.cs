@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	/// Edit command for <see cref="Ixtevo.Objectif.Entities.PersonaScenSpecializeUseCaseLink" />
 	/// </summary>
 	[CommandPosition(2600)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class PersonaScenSpecializeUseCaseLinkViewEditCommand : UpdateViewWithDialogCmd<PersonaScenSpecializeUseCaseLinkViewModel, PersonaScenSpecializeUseCaseLinkDialogModel>
 	{
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaScenario")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.PersonaScenarioRevision")]
     [PopupCommand(1)]
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [IsSessionContextIndependent]
     public class PersonaScenarioCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

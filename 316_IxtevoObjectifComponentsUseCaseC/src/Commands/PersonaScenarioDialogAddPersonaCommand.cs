@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// each selected persona gets one new relationship item.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.AccessToModifyProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PersonaScenarioDialogAddPersonaCommand : SelectFromDialogAndProcessCmd<PersonaScenarioDialogModel, SelectElementsDialogModel>
     {
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService";

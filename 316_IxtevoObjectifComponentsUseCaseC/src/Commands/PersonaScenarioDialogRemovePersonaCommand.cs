@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// persona is selected.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.AccessToModifyProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PersonaScenarioDialogRemovePersonaCommand : ViewModelCommand<PersonaScenarioDialogModel>
     {
         public override void Execute(PersonaScenarioDialogModel contextViewModel, object contextView)

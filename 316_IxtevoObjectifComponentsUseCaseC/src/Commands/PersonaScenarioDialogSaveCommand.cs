@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Provides a command to save the model of DialogModel
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update | AccessKind.Create)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     [CommandPosition(600)]
     public class PersonaScenarioDialogSaveCommand
         : ViewModelCommand<PersonaScenarioDialogModel>, IAsyncViewModelCommand

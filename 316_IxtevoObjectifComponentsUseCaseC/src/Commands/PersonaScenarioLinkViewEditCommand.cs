@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	/// Edit command for <see cref="Ixtevo.Objectif.Entities.PersonaScenarioLink" />
 	/// </summary>
 	[CommandPosition(2800)]
-    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+    [CommandRequiredAccessRight(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class PersonaScenarioLinkViewEditCommand : UpdateViewWithDialogCmd<PersonaScenarioLinkViewModel, PersonaScenarioLinkDialogModel>
 	{
 		/// <summary>

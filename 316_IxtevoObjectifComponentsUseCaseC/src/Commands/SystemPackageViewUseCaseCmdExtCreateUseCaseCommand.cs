@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     [CommandPosition(0)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")]
     [CommandCreatingTypes("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase")]
-    [CommandRequiredAccessRight(AccessKind.AccessToCreateTarget)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [IsSessionContextIndependent]
     public class SystemPackageViewUseCaseCmdExtCreateUseCaseCommand : GenericCreateViewWithDialogCmd<UseCaseDialogModel>, IGenericConfigurableCommand, IConfigurableCommand
     {

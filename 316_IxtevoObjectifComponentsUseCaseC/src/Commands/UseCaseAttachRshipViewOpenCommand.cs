@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	/// This is the command class of the UseCaseAttachRshipViewOpen mouse command
 	/// </summary>
 	[CommandPosition(1200)]
-	[CommandRequiredAccessRight(AccessKind.ReadScope)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class UseCaseAttachRshipViewOpenCommand : ViewModelCommand<UseCaseAttachRshipViewModel>
 	{
 		/// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// </summary>
     [CommandPosition(1400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase")]
-    [CommandRequiredAccessRight(AccessKind.Command)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UseCaseCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {
         protected override string ModelServiceId

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// </summary>
     [CommandPosition(1200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase")]
-    [CommandRequiredAccessRight(AccessKind.Query)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UseCaseCommandsOpenSlicingPaneCommand : GenericProceedToNextViewCmd<UseCaseSlicingPaneModel>
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     [CommandPosition(1500)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IUseCaseRevision")]
-    [CommandRequiredAccessRight(AccessKind.Query)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class UseCaseCommandsShowHistoryCommand : GenericProceedToNextViewCmd<UseCaseHistoryDialogModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Edit dialog for the communicates link. It needs Change access to be offered.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseCommunicatesLinkViewEditCommand : UpdateViewWithDialogCmd<UseCaseCommunicatesLinkViewModel, UseCaseCommunicatesLinkDialogModel>
     {
         public override bool IsViewModelCommandRedirected(UseCaseCommunicatesLinkViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Requires update rights; it sits at position 3300, after Show at 3200.
     /// </summary>
     [CommandPosition(3300)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseCommunicatesLinkViewHideCaptionsCommand : ViewModelCommand<UseCaseCommunicatesLinkViewModel>
     {
         public override bool CanExecute(UseCaseCommunicatesLinkViewModel contextViewModel)

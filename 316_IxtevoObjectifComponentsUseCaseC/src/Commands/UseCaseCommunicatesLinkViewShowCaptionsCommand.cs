@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Requires update rights, because it changes stored label visibility.
     /// </summary>
     [CommandPosition(3200)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseCommunicatesLinkViewShowCaptionsCommand : ViewModelCommand<UseCaseCommunicatesLinkViewModel>
     {
         public override bool CanExecute(UseCaseCommunicatesLinkViewModel contextViewModel)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// </summary>
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")]
-    [CommandRequiredAccessRight(AccessKind.Command)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UseCaseDiagramCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {
         protected override List<ViewModel> GetViewModelsToRefresh(ViewModel contextViewModel,

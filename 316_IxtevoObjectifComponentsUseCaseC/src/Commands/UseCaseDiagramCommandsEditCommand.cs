@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")]
 	[CommandPosition(100)]
 	[DefaultCommand]
-	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Edit)]
+	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
 	public class UseCaseDiagramCommandsEditCommand : GenericUpdateViewWithDialogCmd<UseCaseDiagramDialogModel>
 	{
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// access.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseDiagramWindowCopyAsPictureCommand : ViewModelCommand<UseCaseDiagramWindowModel>
     {
         public override void Execute(UseCaseDiagramWindowModel contextViewModel, object contextView)

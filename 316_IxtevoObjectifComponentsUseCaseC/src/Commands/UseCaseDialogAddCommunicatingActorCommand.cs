@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Implementation of UseCaseDialog.AddCommunicatingActor command
     /// </summary>
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Update)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Write)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(1500)]
 	[IsSessionContextIndependent]
     public class UseCaseDialogAddCommunicatingActorCommand : SelectFromDialogAndProcessCmd<UseCaseDialogModel, SelectElementsDialogModel> {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// goals; runs independently of the session context.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class UseCaseDialogAddDerivingGoalCommand :
         SelectFromDialogAndProcessCmd<UseCaseDialogModel, SelectElementsDialogModel>

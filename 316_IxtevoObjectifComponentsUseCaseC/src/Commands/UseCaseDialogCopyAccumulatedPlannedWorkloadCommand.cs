@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// in the dialog.
     /// </summary>
     [CommandPosition(3600)]
-    [CommandRequiredAccessRight(AccessKind.AccessToModifyProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class UseCaseDialogCopyAccumulatedPlannedWorkloadCommand : ViewModelCommand<UseCaseDialogModel>
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// service.
     /// </summary>
     [CommandPosition(3700)]
-    [CommandRequiredAccessRight(AccessKind.AccessToSaveProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class UseCaseDialogQueryAccumulatedPlannedWorkloadCommand : ExecuteCmd<UseCaseDialogModel>
     {

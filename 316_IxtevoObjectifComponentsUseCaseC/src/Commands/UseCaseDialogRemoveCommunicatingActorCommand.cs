@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// <summary>
     /// Implementation of UseCaseDialog.RemoveCommunicatingActor command
     /// </summary>
-    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Update)]
+    [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(AccessKind.Write)]
     [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(1600)]
 	[IsSessionContextIndependent]
     public class UseCaseDialogRemoveCommunicatingActorCommand : ViewModelCommand<UseCaseDialogModel> {

@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 {
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class UseCaseDialogRemoveDerivingGoalCommand : ViewModelCommand<UseCaseDialogModel>
     {

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// and writes its id and name back into the dialog model.
     /// </summary>
     [CommandPosition( 4100 )]
-    [CommandRequiredAccessRight( AccessKind.Expand )]
+    [CommandRequiredAccessRight( AccessKind.List )]
     [IsSessionContextIndependent]
     public class UseCaseDialogSelectArchitectureComponentCommand : SelectFromDialogAndProcessCmd<UseCaseDialogModel, SelectElementDialogModel>
     {

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Flips the dialog's IsFixed flag; running the command twice restores the original value.
     /// </summary>
     [CommandPosition(3500)]
-    [CommandRequiredAccessRight(AccessKind.AccessToModifyProperty)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class UseCaseDialogToggleIsFixedCommand : ViewModelCommand<UseCaseDialogModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Edit dialog for the extends link. It requires Change access.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseExtendsLinkViewEditCommand : UpdateViewWithDialogCmd<UseCaseExtendsLinkViewModel, UseCaseExtendsLinkDialogModel>
     {
         public override bool IsViewModelCommandRedirected(UseCaseExtendsLinkViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Shown as a command, but running it always throws NotSupportedException.
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Command)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UseCaseFlowStepViewMoveUpCommand : ViewModelCommand<UseCaseFlowStepViewModel>
     {
         public override void Execute(UseCaseFlowStepViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Edit dialog for the use case generalization. It requires Change access.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseGeneralizationLinkViewEditCommand : UpdateViewWithDialogCmd<UseCaseGeneralizationLinkViewModel, UseCaseGeneralizationLinkDialogModel>
     {
         public override bool IsViewModelCommandRedirected(UseCaseGeneralizationLinkViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Edit dialog for the includes link. It requires Change access.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseIncludesLinkViewEditCommand : UpdateViewWithDialogCmd<UseCaseIncludesLinkViewModel, UseCaseIncludesLinkDialogModel>
     {
         public override bool IsViewModelCommandRedirected(UseCaseIncludesLinkViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

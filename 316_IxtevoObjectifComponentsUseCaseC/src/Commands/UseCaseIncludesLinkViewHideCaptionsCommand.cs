@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Requires update rights; toggles only the edge label of an includes link.
     /// </summary>
     [CommandPosition(2700)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseIncludesLinkViewHideCaptionsCommand : ViewModelCommand<UseCaseIncludesLinkViewModel>
     {
         public override bool CanExecute(UseCaseIncludesLinkViewModel contextViewModel)

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// Includes links carry only an edge label, so only that flag is toggled.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class UseCaseIncludesLinkViewShowCaptionsCommand : ViewModelCommand<UseCaseIncludesLinkViewModel>
     {
         public override bool CanExecute(UseCaseIncludesLinkViewModel contextViewModel)

@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 		/// </summary>
 		protected override AccessKind GetSourceNodeSemanticElementRequiredAccessKind(GraphNodeViewModel sourceNode)
         {
-            return AccessKind.Modification;
+            return AccessKind.Write;
         }
 
 		protected override AccessKind GetTargetNodeSemanticElementRequiredAccessKind(GraphNodeViewModel targetNode)

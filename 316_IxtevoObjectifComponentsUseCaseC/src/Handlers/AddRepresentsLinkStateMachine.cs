@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             // rule.
             if (sourceNode is PersonaNodeViewModel)
             {
-                return AccessKind.Update;
+                return AccessKind.Write;
             }
 
             return base.GetSourceNodeSemanticElementRequiredAccessKind(sourceNode);
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             {
                 return DefaultAddEdgeAccessKind;
             }
-            return AccessKind.Update;
+            return AccessKind.Write;
 
         }
 

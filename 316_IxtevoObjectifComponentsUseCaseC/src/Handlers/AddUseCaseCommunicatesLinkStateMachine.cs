@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             // Starting from a use case requires tool admin access on the use case.
             if (sourceNode is UseCaseDiagramUseCaseNodeViewModel)
             {
-                return AccessKind.TOOL_ADMIN;
+                return AccessKind.All;
             }
 
             return base.GetSourceNodeSemanticElementRequiredAccessKind(sourceNode);
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
                 return DefaultAddEdgeAccessKind;
             }
 
-            return AccessKind.TOOL_ADMIN;
+            return AccessKind.All;
         }
 
         public override bool HasRightToCreateSemanticElement()

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// instance.
     /// </summary>
     [CommandPosition(2100)]
-    [CommandRequiredAccessRight(AccessKind.Use)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstanceDialogAddContextElementCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
         /// <summary>
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command that removes the currently selected context element from a query instance.
     /// </summary>
     [CommandPosition(2200)]
-    [CommandRequiredAccessRight(AccessKind.Use)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstanceDialogDeleteContextElementCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
         public override bool CanExecute(QueryInstanceDialogModel contextViewModel)

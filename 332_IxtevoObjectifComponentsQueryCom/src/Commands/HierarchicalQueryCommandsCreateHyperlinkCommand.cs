@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// </summary>    
     [CommandPosition(600)]
     [GenericeCommandForEntityType(typeof(HierarchicalQuery))]
-    [CommandRequiredAccessRight(AccessKind.Handle)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class HierarchicalQueryCommandsCreateHyperlinkCommand : GenericViewModelCommand
     {
 

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// </summary>    
     [CommandPosition(700)]
     [GenericeCommandForEntityType(typeof(HierarchicalQuery))]
-    [CommandRequiredAccessRight(AccessKind.Handle)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class HierarchicalQueryCommandsCreateLinkMailCommand : GenericViewModelCommand
     {
         /// <summary>

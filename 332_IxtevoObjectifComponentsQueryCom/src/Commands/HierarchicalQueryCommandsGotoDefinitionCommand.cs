@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     [CommandPosition(400)]
     [GenericeCommandForEntityType(typeof(HierarchicalQuery))]
     [GenericeCommandForEntityType(typeof(HierarchicalQueryRevision))]
-    [CommandRequiredAccessRight(AccessKind.View)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class HierarchicalQueryCommandsGotoDefinitionCommand : GenericExecuteCmd
     {

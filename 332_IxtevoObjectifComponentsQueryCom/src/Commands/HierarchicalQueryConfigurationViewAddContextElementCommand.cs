@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for adding context element to the query configuration.
     /// </summary>
     [CommandPosition(1900)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryConfigurationViewAddContextElementCommand : ViewModelCommand<HierarchicalQueryConfigurationViewModel>
     {
         /// <inheritdoc/>

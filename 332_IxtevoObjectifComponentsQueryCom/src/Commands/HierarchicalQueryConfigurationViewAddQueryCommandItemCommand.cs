@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// <summary>
     /// Behaviour for command that is used to create a QueryCommandItem for a HierarchicalQuery
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccess)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     [CommandPosition(2600)]
     public class HierarchicalQueryConfigurationViewAddQueryCommandItemCommand : ViewModelCommand<HierarchicalQueryConfigurationViewModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// <summary>
     /// Behaviour for command that is used to create a QueryPatternItem for a HierarchicalQuery
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccess)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     [CommandPosition(2700)]
     public class HierarchicalQueryConfigurationViewAddQueryPatternItemCommand : ViewModelCommand<HierarchicalQueryConfigurationViewModel>
     {

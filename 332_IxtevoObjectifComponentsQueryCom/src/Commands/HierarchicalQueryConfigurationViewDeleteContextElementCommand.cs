@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for removing selected context element from the query configuration.
     /// </summary>
     [CommandPosition(2000)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryConfigurationViewDeleteContextElementCommand : ViewModelCommand<HierarchicalQueryConfigurationViewModel>
     {
         /// <inheritdoc/>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for selecting properties in the query configuration.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryDialogSelectQueryPropertiesCommand : ViewModelCommand<HierarchicalQueryDialogModel>
     {
         private string ModelServiceId

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for deleting the selected column.
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryPropertyViewDeleteCommand : ViewModelCommand<HierarchicalQueryPropertyViewModel>
     {
         /// <inheritdoc/>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for raising sort priority for the selected column.
     /// </summary>
     [CommandPosition(1600)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryPropertyViewRaiseSortPriorityCommand : ViewModelCommand<HierarchicalQueryPropertyViewModel>
     {
         /// <inheritdoc/>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for switching date/time format configuration for the selected property in query configuration.
     /// </summary>
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryPropertyViewToggleDateTimeFormatCommand : ViewModelCommand<HierarchicalQueryPropertyViewModel>
     {
         /// <inheritdoc/>

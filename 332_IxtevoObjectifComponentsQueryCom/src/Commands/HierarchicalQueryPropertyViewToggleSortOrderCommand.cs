@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for switching sort order for the selected property in query configuration.
     /// </summary>
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryPropertyViewToggleSortOrderCommand : ViewModelCommand<HierarchicalQueryPropertyViewModel>
     {
         /// <inheritdoc/>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for setting or removing the sorting for the selected column.
     /// </summary>
     [CommandPosition(1400)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class HierarchicalQueryPropertyViewToggleSortingCommand : ViewModelCommand<HierarchicalQueryPropertyViewModel>
     {
         /// <inheritdoc/>

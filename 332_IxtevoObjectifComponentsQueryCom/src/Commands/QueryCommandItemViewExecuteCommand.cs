@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// </summary>
     [CommandPosition(1500)]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryCommandItemViewExecuteCommand : ViewModelCommand<QueryCommandItemViewModel>
     {
         /// <summary>

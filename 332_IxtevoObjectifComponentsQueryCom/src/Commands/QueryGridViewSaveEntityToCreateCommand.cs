@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// <summary>
     /// Behaviour for command that is used to save the entity to create in a query grid
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.NoAccess)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     [CommandPosition(1200)]
     public class QueryGridViewSaveEntityToCreateCommand : ExecuteCmd<QueryGridViewModel>
     {

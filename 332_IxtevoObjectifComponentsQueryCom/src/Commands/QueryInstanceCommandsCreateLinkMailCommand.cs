@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 	/// </summary>
 	[CommandPosition(800)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance")]
-	[CommandRequiredAccessRight(AccessKind.Save)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class QueryInstanceCommandsCreateLinkMailCommand : GenericViewModelCommand
 	{
 		public override void Execute(ViewModel contextViewModel, object contextView)

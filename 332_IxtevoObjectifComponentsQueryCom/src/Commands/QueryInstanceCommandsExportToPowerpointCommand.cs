@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// </summary>
     [CommandPosition(1000)]
     [GenericeCommandForEntityType(typeof(QueryInstance))]
-    [CommandRequiredAccessRight(AccessKind.Handle)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstanceCommandsExportToPowerpointCommand : GenericExecuteCmd
     {
         /// <summary>

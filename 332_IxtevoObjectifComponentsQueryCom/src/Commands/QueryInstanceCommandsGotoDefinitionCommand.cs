@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// </summary>
     [CommandPosition(500), GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.QueryInstanceRevision")]
-    [CommandRequiredAccessRight(AccessKind.Navigate), IsSessionContextIndependent]
+    [CommandRequiredAccessRight(AccessKind.List), IsSessionContextIndependent]
     public class QueryInstanceCommandsGotoDefinitionCommand : GenericExecuteCmd
     {
         #region EditViewCmd

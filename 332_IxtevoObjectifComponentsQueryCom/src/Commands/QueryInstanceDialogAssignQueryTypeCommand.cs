@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Represents the command that lets the user assign a <see cref="QueryType"/> to the
     /// <see cref="QueryInstanceDialogModel"/>.
     /// </summary>
-    [CommandPosition(500), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(500), CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstanceDialogAssignQueryTypeCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
         #region Protected Properties

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Needs only show rights because it changes just this query's stored context menu setting,
     /// which is written back to the dialog model and not applied anywhere here.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Show)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(1900)]
     public class QueryInstanceDialogEditContextMenuConfigurationCommand : ViewModelCommand<QueryInstanceDialogModel>
     {

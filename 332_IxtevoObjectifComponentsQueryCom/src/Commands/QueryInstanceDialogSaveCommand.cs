@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// QueryInstanceDialogSaveCommand
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.Change)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class QueryInstanceDialogSaveCommand : ViewModelCommand<QueryInstanceDialogModel>, IAsyncViewModelCommand
     {
         #region IViewModelCommand Members

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Represents the command that lets the user open the dialog lets the user select the
     /// <see cref="QueryInstanceProperty"/>s.
     /// </summary>
-    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstanceDialogSelectQueryPropertiesCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
         #region Public Methods

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Represents the command that lets the user move a <see cref="QueryInstanceProperty"/>
     /// in the <see cref="QueryInstance"/> down by one row.
     /// </summary>
-    [CommandPosition(900), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(900), CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstancePropertyViewMoveDownCommand : ViewModelCommand<QueryInstancePropertyViewModel>
     {
         #region Public Methods

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Represents the command that lets the user move a <see cref="QueryInstanceProperty"/>
     /// in the <see cref="QueryInstance"/> up by one row.
     /// </summary>
-    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandPosition(800), CommandRequiredAccessRight(AccessKind.Read)]
     public class QueryInstancePropertyViewMoveUpCommand : ViewModelCommand<QueryInstancePropertyViewModel>
     {
         #region Public Methods

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// other would leave them inconsistent.
     /// </summary>
     [CommandPosition(2000)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class QueryInstancePropertyViewToggleDateTimeFormatCommand : ViewModelCommand<QueryInstancePropertyViewModel>
     {
         public override void Execute(QueryInstancePropertyViewModel contextViewModel, object contextView)

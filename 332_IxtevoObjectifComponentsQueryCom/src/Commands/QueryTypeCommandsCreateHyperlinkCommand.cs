@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// </summary>
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryType")]
-    [CommandRequiredAccessRight(AccessKind.Save)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class QueryTypeCommandsCreateHyperlinkCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

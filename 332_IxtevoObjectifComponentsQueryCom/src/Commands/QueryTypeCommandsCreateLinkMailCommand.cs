@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 	/// </summary>
 	[CommandPosition(600)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryType")]
-	[CommandRequiredAccessRight(AccessKind.Save)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class QueryTypeCommandsCreateLinkMailCommand : GenericViewModelCommand
 	{
 		public override void Execute(ViewModel contextViewModel, object contextView)

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// edited. Requires Change rights.
    /// </summary>
    [CommandPositionAttribute(700)]
-   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Change)]
+   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
    public class QueryTypeDialogAssignDetailQueryTypeCommand : ViewModelCommand<QueryTypeDialogModel>
    {
       protected string BrowserServiceId => "Ixtevo.Objectif.Components.QueryComponent.QueryServices.QueryTypeService";
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// Lets the user pick which properties of the detail query instance are shown.
    /// </summary>
    [CommandPositionAttribute(300)]
-   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Change)]
+   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write)]
    public class QueryInstanceDialogSelectDetailQueryPropertiesCommand : ViewModelCommand<QueryInstanceDialogModel>
    {
       public override void Execute(QueryInstanceDialogModel contextViewModel, object contextView)
@@ -402,7 +402,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// Saves a new query type, then replaces the dialog with a fresh one in the same window.
    /// </summary>
    [CommandPositionAttribute(1000)]
-   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.New)]
+   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Create)]
    public class QueryTypeDialogSaveAndNewCommand : ViewModelCommand<QueryTypeDialogModel>, IAsyncViewModelCommand
    {
       private const string ModelServiceId = "Ixtevo.Objectif.Components.QueryComponent.QueryServices.QueryTypeService";
@@ -477,7 +477,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// Saves a query instance, then replaces the dialog with a fresh one in the same window.
    /// </summary>
    [CommandPositionAttribute(900)]
-   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.New)]
+   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Create)]
    public class QueryInstanceDialogSaveAndNewCommand : ViewModelCommand<QueryInstanceDialogModel>, IAsyncViewModelCommand
    {
       private const string ModelServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.DialogService";
@@ -537,7 +537,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// Saves a new or existing query type and closes the dialog.
    /// </summary>
    [CommandPositionAttribute(1100)]
-   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Change | RiaFramework.RiaAccessScopes.AccessKind.New)]
+   [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Write | RiaFramework.RiaAccessScopes.AccessKind.Create)]
    public class QueryTypeDialogSaveCommand : ViewModelCommand<QueryTypeDialogModel>, IAsyncViewModelCommand
    {
       private const string ModelServiceId = "Ixtevo.Objectif.Components.QueryComponent.QueryServices.QueryTypeService";

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Command for switching to the next referenceable parent entity of the selected entity.
     /// </summary>
     [CommandPosition(1200)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindNone)]
+    [CommandRequiredAccessRight(AccessKind.None)]
     public class SelectQueryHierarchyEntityViewReferenceNextParentEntityCommand : ViewModelCommand<SelectQueryHierarchyEntityViewModel>
     {
         /// <inheritdoc/>

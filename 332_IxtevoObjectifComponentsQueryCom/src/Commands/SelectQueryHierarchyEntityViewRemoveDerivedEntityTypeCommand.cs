@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 {
 	[CommandPosition(2400)]
-	[CommandRequiredAccessRight(AccessKind.WriteAccess)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class SelectQueryHierarchyEntityViewRemoveDerivedEntityTypeCommand : DeleteViewCmd<SelectQueryHierarchyEntityViewModel>
 	{
 		public override bool CanExecute(SelectQueryHierarchyEntityViewModel contextViewModel)

@@ -64,11 +64,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
         /// </summary>
         public override AccessKind GetRequiredTargetViewModelAccessKindForMoveAbove(ViewModel dragViewModel, RiaFramework.RiaViewModel.ViewModel castedTargetViewModel, DragDropType dropType)
         {
-            return AccessKind.Modify;
+            return AccessKind.Write;
         }
         public override AccessKind GetRequiredTargetViewModelAccessKindForMoveBelow(ViewModel dragViewModel, RiaFramework.RiaViewModel.ViewModel castedTargetViewModel, DragDropType dropType)
         {
-            return AccessKind.Modify;
+            return AccessKind.Write;
         }
     }
 }

@@ -35,7 +35,7 @@ public abstract class OpenDynamicHierarchicalQueryDynamicCommandExtensionBase
     public    string                                        NoLazySubItemsMessage      => string.Empty;
     public    bool                                          LoadSubItemsLazy           => false;
     public    virtual bool                                  ShowInExtendedContextMenuOnly => false;
-    public    virtual AccessKind                            ContextRequiredAccessKind  => AccessKind.VisibilityAndMandatoryContext;
+    public    virtual AccessKind                            ContextRequiredAccessKind  => AccessKind.Read;
     public    virtual bool                                  RequiresEqualityAccessKindCheck => false;
     public    bool                                          SupportSharedContextMenuGroup   => false;
     public    CommandExtensionKind                          CommandExtensionKind       => CommandExtensionKind.CommandInterface;

@@ -74,12 +74,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
         public override AccessKind GetRequiredTargetViewModelAccessKindForMoveAbove(ViewModel dragViewModel, ViewModel castedTargetViewModel, DragDropType dropType)
         {
             // Reordering writes the neighbours' rank context, so the target row needs Modify.
-            return AccessKind.Modify;
+            return AccessKind.Write;
         }
 
         public override AccessKind GetRequiredTargetViewModelAccessKindForMoveBelow(ViewModel dragViewModel, ViewModel castedTargetViewModel, DragDropType dropType)
         {
-            return AccessKind.Modify;
+            return AccessKind.Write;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
         {
             if (targetViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.Modify;
+                return AccessKind.Write;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
             // base class requirement.
             if (targetViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.Modify;
+                return AccessKind.Write;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);

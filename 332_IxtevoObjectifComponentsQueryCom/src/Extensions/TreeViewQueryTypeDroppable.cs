@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
             // rule.
             if (targetViewModel.IsElementGroupTreeViewModel())
             {
-                return AccessKind.Modify;
+                return AccessKind.Write;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.RelationGroup")]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RelationGroupCommandsEditCommand : GenericUpdateViewWithDialogCmd<RelationGroupDialogModel>
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   /// relation group. It uses the relationship browser of the ReqIF component, not the core browser.
   /// </summary>
   [CommandPosition(1200)]
-  [CommandRequiredAccessRight(AccessKind.AkUpdateProperties)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class RelationGroupDialogAddRelationshipCommand : SelectFromDialogAndProcessCmd<RelationGroupDialogModel, SelectRelationshipsDialogModel>
   {
     /// <summary>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <summary>
     /// Save the dialog
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Insert | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     [CommandPosition(1300)]
     public class RelationGroupDialogSaveCommand : ViewModelCommand<RelationGroupDialogModel>, IAsyncViewModelCommand
     {

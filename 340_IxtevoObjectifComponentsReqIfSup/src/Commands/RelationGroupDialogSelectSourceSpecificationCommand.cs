@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   /// the right to update properties.
   /// </summary>
   [CommandPosition(900)]
-  [CommandRequiredAccessRight(AccessKind.AkUpdateProperties)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class RelationGroupDialogSelectSourceSpecificationCommand : SelectFromDialogAndProcessCmd<RelationGroupDialogModel, SelectElementDialogModel>
   {
     protected override string ModelServiceId

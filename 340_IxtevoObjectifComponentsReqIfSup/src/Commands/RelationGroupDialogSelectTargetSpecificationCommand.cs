@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   /// and changes must be made in both.
   /// </summary>
   [CommandPosition(1000)]
-  [CommandRequiredAccessRight(AccessKind.AkUpdateProperties)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class RelationGroupDialogSelectTargetSpecificationCommand : SelectFromDialogAndProcessCmd<RelationGroupDialogModel, SelectElementDialogModel>
   {
     protected override string ModelServiceId

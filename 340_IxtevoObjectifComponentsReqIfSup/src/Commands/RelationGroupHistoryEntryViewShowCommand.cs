@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Command which opens a RelationGroup dialog.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class RelationGroupHistoryEntryViewShowCommand :
         ProceedToNextViewCmd<RelationGroupHistoryEntryViewModel, RelationGroupDialogModel>
     {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   [CommandPosition(800)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.ReqIfExchange")]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappersRevisions.ReqIfExchangeRevision")]
-  [CommandRequiredAccessRight(AccessKind.AkRead)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [IsSessionContextIndependent]
   public class ReqIfExchangeCommandsShowHistoryCommand : GenericProceedToNextViewCmd<ReqIfExchangeHistoryDialogModel>
   {

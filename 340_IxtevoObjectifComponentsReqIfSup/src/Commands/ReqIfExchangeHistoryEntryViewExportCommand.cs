@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Exports revision as sxmi.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ReqIfExchangeHistoryEntryViewExportCommand : ViewModelCommand<ReqIfExchangeHistoryEntryViewModel>
     {
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportRight;

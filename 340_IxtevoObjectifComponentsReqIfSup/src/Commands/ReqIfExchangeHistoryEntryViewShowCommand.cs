@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Command which opens a ReqIfExchange dialog.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class ReqIfExchangeHistoryEntryViewShowCommand :
         ProceedToNextViewCmd<ReqIfExchangeHistoryEntryViewModel, ReqIfExchangeDialogModel>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Adds a mapping with a unique default name and selects it.
     /// </summary>
     [CommandPosition(600)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
    public class ReqIfExportDialogExchangeViewCreateMappingCommand : ViewModelCommand<ReqIfExportDialogExchangeViewModel>
     {
         public override void Execute(ReqIfExportDialogExchangeViewModel contextViewModel, object contextView)

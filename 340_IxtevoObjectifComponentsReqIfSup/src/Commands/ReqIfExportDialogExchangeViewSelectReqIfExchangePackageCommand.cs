@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// export data.
     /// </summary>
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ReqIfExportDialogExchangeViewSelectReqIfExchangePackageCommand : ExecuteCmd<ReqIfExportDialogExchangeViewModel>
     {
         protected override string ModelServiceId
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 SelectElementDialogModel selectElementDialogModel = (SelectElementDialogModel)ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId,
                     contextViewModel, contextViewModel, new Filter[] { browserDataFilter }, viewModelsToRefresh, executeAsync, null);
                 selectElementDialogModel.IsResetDisabled = true;
-                selectElementDialogModel.RequiredAccessKind = AccessKind.Select;
+                selectElementDialogModel.RequiredAccessKind = AccessKind.Read;
                 // The cursor is reset before the modal dialog opens so that the user does not get
                 // a wait cursor; the finally block resets it again.
                 ViewModelService.CursorService.ResetOverrideCursor();

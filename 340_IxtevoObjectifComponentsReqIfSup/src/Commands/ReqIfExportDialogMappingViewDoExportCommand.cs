@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// the export operation and writes the result to the chosen file.
     /// </summary>
     [CommandPosition(0)]
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class ReqIfExportDialogMappingViewDoExportCommand : ViewModelCommand<ReqIfExportDialogMappingViewModel>
     {
         private BackgroundWorker _backgroundWorker;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
    /// navigating back needs only list rights.
    /// </summary>
    [CommandPosition (300)]
-   [CommandRequiredAccessRight (AccessKind.CreateOperation)]
+   [CommandRequiredAccessRight (AccessKind.Create)]
    public class ReqIfExportDialogSelectElementsViewContinueCommand //Besser hier keine Info Bezüge, sonst sollte man service Operations schaffen
       : ProceedToNextViewCmd<ReqIfExportDialogSelectElementsViewModel, ReqIfExportDialogMappingViewModel>
    {

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       /// same value.
       /// </summary>
       [CommandPosition(1600)]
-      [CommandRequiredAccessRight(AccessKind.ReadSafe)]
+      [CommandRequiredAccessRight(AccessKind.Read)]
    public class ReqIfImportDialogImportViewSelectRelationGroupsPackageCommand : ExecuteCmd<ReqIfImportDialogImportViewModel>
    {
       protected override string ModelServiceId
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             );
             // Selection is limited to packages with read and write access, with no reset option.
             selectDialogView.IsResetDisabled = true;
-            selectDialogView.RequiredAccessKind = AccessKind.ReadWrite;
+            selectDialogView.RequiredAccessKind = AccessKind.Write;
             selectDialogView.RequiredAccessKindCheckEqual = true;
             ViewModelService.CursorService.ResetOverrideCursor();
             // Cancel changes nothing; a confirmed choice that is not a system package clears the

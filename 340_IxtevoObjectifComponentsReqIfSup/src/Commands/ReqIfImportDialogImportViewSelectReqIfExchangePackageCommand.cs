@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       /// filled with the same choice.
       /// </summary>
       [CommandPosition(1400)]
-      [CommandRequiredAccessRight(AccessKind.ReadSafe)]
+      [CommandRequiredAccessRight(AccessKind.Read)]
    public class ReqIfImportDialogImportViewSelectReqIfExchangePackageCommand : ExecuteCmd<ReqIfImportDialogImportViewModel>
    {
       protected override string ModelServiceId
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // Only packages the user can both read and write are selectable, and the dialog offers
             // no reset.
             selectDialogView.IsResetDisabled = true;
-            selectDialogView.RequiredAccessKind = AccessKind.ReadWrite;
+            selectDialogView.RequiredAccessKind = AccessKind.Write;
             selectDialogView.RequiredAccessKindCheckEqual = true;
             ViewModelService.CursorService.ResetOverrideCursor();
             // Nothing changes when the dialog is cancelled; a confirmed choice that is not a

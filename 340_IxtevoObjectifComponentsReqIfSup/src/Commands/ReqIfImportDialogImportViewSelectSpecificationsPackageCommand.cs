@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       /// same choice.
       /// </summary>
       [CommandPosition(1500)]
-      [CommandRequiredAccessRight(AccessKind.ReadSafe)]
+      [CommandRequiredAccessRight(AccessKind.Read)]
    public class ReqIfImportDialogImportViewSelectSpecificationsPackageCommand : ExecuteCmd<ReqIfImportDialogImportViewModel>
    {
       protected override string ModelServiceId
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             );
             // Only packages with read and write access can be chosen, and reset is disabled.
             selectDialogView.IsResetDisabled = true;
-            selectDialogView.RequiredAccessKind = AccessKind.ReadWrite;
+            selectDialogView.RequiredAccessKind = AccessKind.Write;
             selectDialogView.RequiredAccessKindCheckEqual = true;
             ViewModelService.CursorService.ResetOverrideCursor();
             // A cancelled dialog leaves the view model untouched; a selection that is not a system

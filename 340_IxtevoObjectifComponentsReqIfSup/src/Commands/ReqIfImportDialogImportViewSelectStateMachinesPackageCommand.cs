@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   /// yet chosen.
   /// </summary>
   [CommandPosition(1900)]
-  [CommandRequiredAccessRight(AccessKind.Change)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   public class ReqIfImportDialogImportViewSelectStateMachinesPackageCommand : SelectFromDialogAndProcessCmd<ReqIfImportDialogImportViewModel, SelectElementDialogModel>
   {
     #region SelectFromDialogAndProcessCmd overrides
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       // Reset is disabled, and only packages where the user holds exactly change plus write access
       // are offered.
       dialogModel.IsResetDisabled = true;
-      dialogModel.RequiredAccessKind = AccessKind.Change | AccessKind.Write;
+      dialogModel.RequiredAccessKind = AccessKind.Write | AccessKind.Write;
       dialogModel.RequiredAccessKindCheckEqual = true;
     }
 

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   /// Opens the mapping view's import log as a dialog; it needs resolve access.
   /// </summary>
   [CommandPosition( 4000 )]
-  [CommandRequiredAccessRight( AccessKind.Resolve )]
+  [CommandRequiredAccessRight( AccessKind.Read )]
   public class ReqIfImportDialogMappingViewShowLogCommand : ViewModelCommand<ReqIfImportDialogMappingViewModel>
   {
 

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     [CommandPosition(600)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.SpecHierarchy")]
-    [CommandRequiredAccessRight(AccessKind.AccessKindRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SpecHierarchyCommandsCreateHyperlinkCommand : GenericViewModelCommand
     {
         /// <param name="contextViewModel">

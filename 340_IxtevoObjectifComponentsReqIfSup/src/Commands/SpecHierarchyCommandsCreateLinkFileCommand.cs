@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     [CommandPosition(500)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.SpecHierarchy")]
-    [CommandRequiredAccessRight(AccessKind.AccessKindRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SpecHierarchyCommandsCreateLinkFileCommand : GenericViewModelCommand
     {
         /// <param name="contextViewModel">

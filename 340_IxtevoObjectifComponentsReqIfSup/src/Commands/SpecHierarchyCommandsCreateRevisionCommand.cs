@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     [CommandPosition(400)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.SpecHierarchy")]
-    [CommandRequiredAccessRight(AccessKind.AccessKindModify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SpecHierarchyCommandsCreateRevisionCommand : GenericExecuteWithDialogCmd<RevisionInfoDialogModel>
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     [CommandPosition(200)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.SpecHierarchy")]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.AccessKindRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SpecHierarchyCommandsEditCommand : GenericUpdateViewWithDialogCmd<SpecHierarchyDialogModel>
     {
 

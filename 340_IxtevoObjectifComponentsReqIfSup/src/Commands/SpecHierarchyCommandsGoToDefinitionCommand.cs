@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     [CommandPosition(300)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.SpecHierarchy")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappersRevisions.SpecHierarchyRevision")]
-    [CommandRequiredAccessRight(AccessKind.AccessKindGotoDefinition)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class SpecHierarchyCommandsGoToDefinitionCommand : GenericExecuteCmd
     {

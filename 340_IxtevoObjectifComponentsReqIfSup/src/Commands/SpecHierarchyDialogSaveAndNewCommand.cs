@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <see cref="SpecHierarchyDialogSaveAndNewCommand"/>
     /// </summary>
     [CommandPosition(1000)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindCreate)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class SpecHierarchyDialogSaveAndNewCommand : ViewModelCommand<SpecHierarchyDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>

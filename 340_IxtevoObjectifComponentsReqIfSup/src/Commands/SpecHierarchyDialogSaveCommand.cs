@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// SpecHierarchyDialogSaveCommand.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindWrite)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SpecHierarchyDialogSaveCommand : ViewModelCommand<SpecHierarchyDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>Method, to execute ReqIfSupportComponent.SpecificationHierarchyCommandDialogSaveCommand.</summary>

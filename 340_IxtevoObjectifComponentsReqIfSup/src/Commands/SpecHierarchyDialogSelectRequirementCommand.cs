@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <summary>
     /// Select requirement from dialog
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(800)]
     public class SpecHierarchyDialogSelectRequirementCommand : SelectFromDialogAndProcessCmd<SpecHierarchyDialogModel, SelectElementDialogModel>
     {

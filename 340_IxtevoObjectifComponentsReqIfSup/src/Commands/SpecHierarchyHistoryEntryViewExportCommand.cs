@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <see cref="SpecHierarchyHistoryEntryViewExportCommand"/>
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SpecHierarchyHistoryEntryViewExportCommand : ViewModelCommand<SpecHierarchyHistoryEntryViewModel>
     {
         /// <summary>Method, to execute ReqIfSupportComponent.SpecificationHierarchyCommandHistoryEntryViewExportCommand.</summary>

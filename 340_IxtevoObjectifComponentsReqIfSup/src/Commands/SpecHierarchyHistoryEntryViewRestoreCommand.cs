@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <see cref="SpecHierarchyHistoryEntryViewRestoreCommand"/>
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindModify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class SpecHierarchyHistoryEntryViewRestoreCommand : ViewModelCommand<SpecHierarchyHistoryEntryViewModel>
     {
         /// <summary>Method, to execute ReqIfSupportComponent.SpecificationHierarchyCommandHistoryEntryViewRestoreCommand.</summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <see cref="SpecHierarchyHistoryEntryViewShowCommand"/>
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.AccessKindRead)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class SpecHierarchyHistoryEntryViewShowCommand : ProceedToNextViewCmd<SpecHierarchyHistoryEntryViewModel, SpecHierarchyDialogModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <summary>
     /// GotoDefinition command
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [CommandPosition(900)]
     public class SpecRelationReferenceViewGoToClientElementDefinitionCommand : ExecuteCmd<SpecRelationReferenceViewModel>
     {

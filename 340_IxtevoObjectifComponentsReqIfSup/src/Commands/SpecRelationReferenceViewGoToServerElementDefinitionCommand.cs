@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <summary>
     /// GotoDefinition command
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Browse)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     [CommandPosition(1000)]
     public class SpecRelationReferenceViewGoToServerElementDefinitionCommand : ExecuteCmd<SpecRelationReferenceViewModel>
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// <summary>
     /// Save and init new of dialog
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Insert)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(500)]
     public class SpecificationDialogSaveAndNewCommand : ViewModelCommand<SpecificationDialogModel>, IAsyncViewModelCommand
     {

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Exports revision as sxmi.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SpecificationHistoryEntryViewExportCommand : ViewModelCommand<SpecificationHistoryEntryViewModel>
     {
         /// <summary>

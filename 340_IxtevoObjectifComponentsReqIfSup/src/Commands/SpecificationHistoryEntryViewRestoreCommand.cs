@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Executes the restore operation and substitutes the element with the selected revision.
     /// </summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight(AccessKind.ExecuteAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SpecificationHistoryEntryViewRestoreCommand : ViewModelCommand<SpecificationHistoryEntryViewModel>
     {
         /// <summary>

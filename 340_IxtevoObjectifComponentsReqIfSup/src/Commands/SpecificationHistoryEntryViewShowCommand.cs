@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// Command which opens a Specification dialog.
     /// </summary>
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [IsSessionContextIndependent]
     public class SpecificationHistoryEntryViewShowCommand :
         ProceedToNextViewCmd<SpecificationHistoryEntryViewModel, SpecificationDialogModel>

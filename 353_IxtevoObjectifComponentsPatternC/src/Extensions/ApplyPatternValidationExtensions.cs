@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             // The out value carries the access the user actually holds and is reported in the
             // exception next to the required kind.
             if (contextProject.HasStereoTypeAccessKind(session, boundaryEntity.StereoType,
-                    AccessKind.CreateSubStructure, out accessKind) == false)
+                    AccessKind.Create, out accessKind) == false)
             {
                 var contextElementFullTypeName = boundaryEntity.GetElementTypeFullName();
                 var logMessage = boundaryEntity.BuildMessageForBoundaryEntityStereoTypeRights(contextElementFullTypeName);
@@ -37,8 +37,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
                 // Format: "_MESSAGE_|key|stereotype name|rights key". The client side splits on
                 // '|', so a stereotype name containing '|' would shift the arguments.
                 var innerException = new Exception("_MESSAGE_|PatternComponent_Exceptions_NoRightsToCreateElementsWithStereoType|" +
-                                                   boundaryEntity.StereoType.Name + "|" + GetRightsMetalocalizatioString(AccessKind.CreateSubStructure));
-                throw new InsufficientAccessRightsException(AccessKind.CreateSubStructure, accessKind, innerException);
+                                                   boundaryEntity.StereoType.Name + "|" + GetRightsMetalocalizatioString(AccessKind.Create));
+                throw new InsufficientAccessRightsException(AccessKind.Create, accessKind, innerException);
             }
         }
 
@@ -50,10 +50,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             }
 
 			var accessKind = AccessKind.None;
-			if (parentEntity.HasContextElementRequiredAccessKind(session, AccessKind.CreateSubStructure, out accessKind) == false)
+			if (parentEntity.HasContextElementRequiredAccessKind(session, AccessKind.Create, out accessKind) == false)
 			{
-				var exception = LogNoAccessRigthsAndGetInnerException(session, parentEntity, false, AccessKind.CreateSubStructure);
-				throw new InsufficientAccessRightsException(AccessKind.CreateSubStructure, accessKind, exception);
+				var exception = LogNoAccessRigthsAndGetInnerException(session, parentEntity, false, AccessKind.Create);
+				throw new InsufficientAccessRightsException(AccessKind.Create, accessKind, exception);
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
 
 			// A project group needs group structure read rights; any other target needs project
 			// structure read rights.
-			AccessKind requiredAccessKind = targetEntity is ProjectGroup ? AccessKind.GroupStructureRead : AccessKind.ProjectStructureRead;
+			AccessKind requiredAccessKind = targetEntity is ProjectGroup ? AccessKind.Read : AccessKind.Read;
 			var accessKind = AccessKind.None;
 			if (targetEntity.HasContextElementRequiredAccessKind(session, requiredAccessKind, out accessKind) == false)
 			{

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
   /// <summary>
   /// Listed for profile entities and needs write access.
   /// </summary>
-  [CommandRequiredAccessRight(AccessKind.WriteAccess)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Profile")]
   [CommandPosition(100)]
   public class ProfileCommandsEditCommand : GenericUpdateViewWithDialogCmd<ProfileDialogModel>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
   /// The default command for a profile, so opening one shows its configuration window.
   /// </summary>
   [DefaultCommand]
-  [CommandRequiredAccessRight(AccessKind.WriteAccess)]
+  [CommandRequiredAccessRight(AccessKind.Write)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.Profile")]
   [CommandPosition(200)]
   public class ProfileCommandsOpenCommand : GenericProceedToNextViewCmd<ProfileConfigurationWindowModel>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
   /// <summary>
   /// Closing needs only read access, so users who may only look can still close the pane.
   /// </summary>
-  [CommandRequiredAccessRight(AccessKind.ReadAccess)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   [CommandPosition(1000)]
   public class ProfileConfigurationWindowClosePaneCommand : ViewModelCommand<ProfileConfigurationWindowModel>
   {

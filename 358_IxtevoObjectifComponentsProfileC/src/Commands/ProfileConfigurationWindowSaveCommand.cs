@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
   /// <summary>
   /// Saving needs change-permission access, not just write access.
   /// </summary>
-  [CommandRequiredAccessRight(AccessKind.ChangePermissionAccess)]
+  [CommandRequiredAccessRight(AccessKind.All)]
   [CommandPosition(200)]
   public class ProfileConfigurationWindowSaveCommand : ViewModelCommand<ProfileConfigurationWindowModel>
   {

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
       // A move into an element group needs write access on the dragged model; every other target
       // keeps the base rule.
       if (targetViewModel.IsElementGroupTreeViewModel())
-        return AccessKind.WriteAccess;
+        return AccessKind.Write;
 
       return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
     }

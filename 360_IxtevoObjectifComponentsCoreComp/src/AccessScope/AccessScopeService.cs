@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
         /// Rights given to every database administrator, for example a user returned by
         /// BuildDatabaseAdminQuery gets FullAccess, ChangeAccess and Export combined.
         /// </summary>
-        internal static AccessKind AdminAccessKind = AccessKind.FullAccess | AccessKind.ChangeAccess | AccessKind.Export;
+        internal static AccessKind AdminAccessKind = AccessKind.All | AccessKind.Write | AccessKind.Read;
         internal static AccessKind TutorialDefaultAccessKind = AccessKind.None;
 
         internal class DataBaseUserMapping
@@ -154,10 +154,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             {
                 case AccessKind.None:
                     return newRightsToSet;
-                case AccessKind.ReadAccess:
+                case AccessKind.Read:
                     return (newRightsToSet == AccessKind.None) ? existingRights : newRightsToSet;
                 default:
-                    if ((newRightsToSet == AccessKind.None) || (newRightsToSet == AccessKind.ReadAccess))
+                    if ((newRightsToSet == AccessKind.None) || (newRightsToSet == AccessKind.Read))
                     {
                         return existingRights;
                     }

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             // check follows here.
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.NoAccess);
+                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
             }
         }
 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             // rights are not required.
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.NoAccess);
+                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
             }
 
             VerifyAccessKindOfEntitiesToExport(session, contextOrganization.Id, user.Id, elementsToExport);
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.NoAccess);
+                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
             }
         }
 
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.NoAccess);
+                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
             }
 
             VerifyAccessKindOfEntitiesToExport(session, contextProject.Id, user.Id, elementsToExport);
@@ -161,9 +161,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                     // ReadAccess anywhere in the element's hierarchy is enough to block export,
                     // even if higher rights are also assigned.
                     bool isExportNotAllowed =
-                        exportElementAssignedAccesses.Any(ak => ak == AccessKind.ReadAccess);
+                        exportElementAssignedAccesses.Any(ak => ak == AccessKind.Read);
                     hasNoneAccessKind =
-                        exportElementAssignedAccesses.Any(ak => ak == AccessKind.NoAccess);
+                        exportElementAssignedAccesses.Any(ak => ak == AccessKind.None);
                     if (isExportNotAllowed || hasNoneAccessKind)
                     {
                         hasPermission = false;
@@ -178,8 +178,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             }
 
             // NoAccess is reported in preference to ReadAccess when both caused the denial.
-            var missingAccessKind = hasNoneAccessKind ? AccessKind.NoAccess : AccessKind.ReadAccess;
-            throw new InsufficientAccessRightsException(AccessKind.Export, missingAccessKind);
+            var missingAccessKind = hasNoneAccessKind ? AccessKind.None : AccessKind.Read;
+            throw new InsufficientAccessRightsException(AccessKind.Read, missingAccessKind);
         }
 
         private bool IsUserAdminInContext(RiaSession session, Organization contextOrganization)

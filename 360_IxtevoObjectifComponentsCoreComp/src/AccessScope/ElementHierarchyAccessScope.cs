@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                 // Re-read after a possible rebuild, because InitCache swaps in a new dictionary.
                 if (!_hierarchyAccessInfoByProjectOrOrganizationId.TryGetValue(contextId, out hierarchyAccessCache) || !hierarchyAccessCache.Cache.TryGetValue(userId, out hierarchyAccessInfo))
                 {
-                    return AccessKind.NotSet;
+                    return AccessKind.NotDefined;
                 }
             }
             return GetArchivedContextConformAccessKind(session, hierarchyAccessCache, userId, hierarchyAccessInfo.GetAccessKind(hierarchicalElementId));
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                     return GetArchivedContextConformAccessKind(session, hierarchyAccessCache, userId, accessKind);
                 }
             }
-            return AccessKind.NoAccess;
+            return AccessKind.None;
         }
 
         /// <summary>
@@ -216,13 +216,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             var showArchivedContent = session.SessionInfo?.ShowArchivedContent ?? false;
             if (!showArchivedContent)
             {
-                return AccessKind.NotSet;
+                return AccessKind.NotDefined;
             }
 
             // When the user is only a member but no admin: Only write access is reduced to read access. 
             // No Access or Read Access remain the same. 
             // NoAccess is used to have less rights in an archived project because of hierarchy might give more access
-            if (accessKind == AccessKind.NotSet || accessKind == AccessKind.NoAccess)
+            if (accessKind == AccessKind.NotDefined || accessKind == AccessKind.None)
             {
                 return accessKind;
             }

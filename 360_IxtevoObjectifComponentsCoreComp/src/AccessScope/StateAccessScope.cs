@@ -106,7 +106,7 @@ public class StateAccessScope : IStateAccessScope
             else
             {
                 // The project is not in the cache even after the rebuild.
-                result = AccessKind.Invisible;
+                result = AccessKind.None;
             }
         }
         else
@@ -174,7 +174,7 @@ public class StateAccessScope : IStateAccessScope
             }
         }
 
-        return AccessKind.NA;
+        return AccessKind.NotDefined;
     }
 
     private AccessKind GetArchivedContextConformAccessKind(RiaSession session, StateAccessCache projectAccessCache, long userId, AccessKind accessKind)
@@ -185,8 +185,8 @@ public class StateAccessScope : IStateAccessScope
         return !projectAccessCache.IsContextArchived || projectAccessCache.IsUserAdminInContext(userId)
             ? accessKind
             : session.SessionInfo?.ShowArchivedContent ?? false
-                ? accessKind == AccessKind.Invisible || accessKind == AccessKind.NA ? accessKind : AccessKind.ReadOnly
-                : AccessKind.Invisible;
+                ? accessKind == AccessKind.None || accessKind == AccessKind.NotDefined ? accessKind : AccessKind.Read
+                : AccessKind.None;
     }
 
     /// <summary>

@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                 }
                 else //fall back if still not initialized
                 {
-                    accessKind = AccessKind.Editing;
+                    accessKind = AccessKind.Write;
                 }
             }
             else
@@ -451,7 +451,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                                     FunctionalScopeId = functionalScopeStereoTypes.Key,
                                     StereoTypeId = stereoTypeInfo.Key,
                                     StereoTypeInfo = stereoTypeInfo.Value,
-                                    StereoTypeAccessKind = isExpandable ? AccessKind.AllAccess : superStereoTypeWithRight.StereoTypeAccessKind,
+                                    StereoTypeAccessKind = isExpandable ? AccessKind.All : superStereoTypeWithRight.StereoTypeAccessKind,
                                     IsParentAccessKindOverridden = false
                                 };
 

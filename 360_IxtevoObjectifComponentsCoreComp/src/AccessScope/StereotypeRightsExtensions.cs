@@ -59,8 +59,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
       {
         case AccessKind.None:
           return currentStereoTypeAccessKind == AccessKind.None || currentStereoTypeAccessKind == AccessKind.All;
-        case AccessKind.StereoTypeNotActive:
-          return currentStereoTypeAccessKind == AccessKind.StereoTypeNotActive;
+        case AccessKind.NotDefined:
+          return currentStereoTypeAccessKind == AccessKind.NotDefined;
         default:
           return currentStereoTypeAccessKind == AccessKind.None || (currentStereoTypeAccessKind & expectedAccessKind) > 0;
       }
@@ -96,8 +96,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
       {
         case AccessKind.None:
           return currentStereoTypeAccessKind == AccessKind.None || currentStereoTypeAccessKind == AccessKind.All;
-        case AccessKind.StereoTypeNotActive:
-          return currentStereoTypeAccessKind == AccessKind.StereoTypeNotActive;
+        case AccessKind.NotDefined:
+          return currentStereoTypeAccessKind == AccessKind.NotDefined;
         default:
           return currentStereoTypeAccessKind == AccessKind.None || (currentStereoTypeAccessKind & expectedAccessKind) > 0;
       }

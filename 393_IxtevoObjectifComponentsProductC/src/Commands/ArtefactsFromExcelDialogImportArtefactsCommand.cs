@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	/// on success and rolled back on cancel or failure.
 	/// </summary>
 	[CommandPosition(1800)]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class ArtefactsFromExcelDialogImportArtefactsCommand : ExecuteCmd<ArtefactsFromExcelDialogModel>
 	{
 		protected override string ModelServiceId

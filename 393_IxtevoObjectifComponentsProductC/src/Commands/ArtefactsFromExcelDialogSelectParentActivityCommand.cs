@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         protected override void SetupDialog(ArtefactsFromExcelDialogModel contextViewModel, SelectElementOrActivityDialogModel dialogModel)
         {
             // Read-data access is enough to select an element in the dialog.
-            dialogModel.RequiredAccessKind = AccessKind.ReadData;
+            dialogModel.RequiredAccessKind = AccessKind.Read;
             // The preloaded entity is expanded only when it is set and carries write access.
             if (dialogModel.PreloadedEntityId != null && dialogModel.PreloadedEntityId.HasWriteAccessKind())
             {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// confirmed as deletions before the dialog closes.
     /// </summary>
     [CommandPosition(900)]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class CompareDirectoryDialogSaveCommand : ViewModelCommand<CompareDirectoryDialogModel>
     {

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// assignment or owner import type, and opens the revisions side by side in Visual Studio Code.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ConflictEntityDetailViewModel")]
-    [CommandRequiredAccessRight(AccessKind.Import)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(100)]
     public class ConflictEntityDetailViewModelProductCommandsCompareFileRevisionCommand : ExecuteCmd<ViewModel>
     {

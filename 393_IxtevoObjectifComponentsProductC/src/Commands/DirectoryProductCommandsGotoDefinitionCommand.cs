@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.DirectoryProductRevision")]
 	[CommandPosition(1300)]
-	[CommandRequiredAccessRight(AccessKind.Navigate)]
+	[CommandRequiredAccessRight(AccessKind.List)]
 	[IsSessionContextIndependent]
 	public class DirectoryProductCommandsGotoDefinitionCommand: GenericExecuteCmd
 	{

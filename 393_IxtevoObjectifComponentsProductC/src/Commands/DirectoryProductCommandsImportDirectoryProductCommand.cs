@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// <remarks>
     /// Generischer Command für den Elementtyp Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct.
     /// </remarks>
-    [CommandRequiredAccessRight(AccessKind.CreateElements)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [IsSessionContextIndependent]
     [GenericeCommandForEntityType(typeof(DirectoryProduct))]
     [CommandCreatingTypes(typeof(DirectoryProduct))]

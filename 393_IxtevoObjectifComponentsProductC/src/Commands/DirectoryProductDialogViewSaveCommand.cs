@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	/// Saves Directory-ViewModel and closes the View
 	/// </summary>
 	[CommandPosition(1200)]
-	[CommandRequiredAccessRight(AccessKind.Create | AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
 	public class DirectoryProductDialogViewSaveCommand
 		: ViewModelCommand<DirectoryProductDialogViewModel>, IAsyncViewModelCommand
 	{

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	/// A command that triggers a download of the directory of the selected <see cref="DirectoryProductHistoryEntryViewModel"/>.
 	/// </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(AccessKind.Get)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class DirectoryProductHistoryEntryViewGetDirectoryCommand : ViewModelCommand<DirectoryProductHistoryEntryViewModel>, IAsyncViewModelCommand
 	{
 		/// <inheritdoc />

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ExtensionViewModel")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ExtensionViewDirectoryProductCommandsGenerateJavascriptEntryCommand : ExecuteCmd<ViewModel>, IAsyncViewModelCommand {
         /// <summary>
         /// <see cref="ExecuteCommandTemplate{TContextViewModel}.ModelServiceId"/>

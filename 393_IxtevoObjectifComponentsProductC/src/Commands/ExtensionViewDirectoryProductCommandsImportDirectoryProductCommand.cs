@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// assignment check as directory product creation.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ExtensionViewModel")]
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(200)]
     public class ExtensionViewDirectoryProductCommandsImportDirectoryProductCommand : ViewModelCommand<ViewModel>
     {

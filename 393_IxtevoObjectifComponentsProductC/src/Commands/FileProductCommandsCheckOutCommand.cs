@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// <remarks>
     /// Generischer Command für den Elementtyp Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct.
     /// </remarks>
-    [CommandRequiredAccessRight(AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     [GenericeCommandForEntityType(typeof(FileProduct))]
     [CommandPosition(1200)]

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FileProductRevision")]
 	[CommandPosition(1500)]
-	[CommandRequiredAccessRight(AccessKind.Navigate)]
+	[CommandRequiredAccessRight(AccessKind.List)]
 	[IsSessionContextIndependent]
 	public class FileProductCommandsGotoDefinitionCommand: GenericExecuteCmd
 	{

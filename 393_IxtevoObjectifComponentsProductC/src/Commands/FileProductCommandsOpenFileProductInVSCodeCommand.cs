@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FileProductRevision")]
-    [CommandRequiredAccessRight(AccessKind.Import)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(2200)]
     [IsSessionContextIndependent()]
     public class FileProductCommandsOpenFileProductInVSCodeCommand : GenericViewModelCommand

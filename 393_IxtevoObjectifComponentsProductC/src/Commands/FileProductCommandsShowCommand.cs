@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [DefaultCommand(ClientKind=Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.DESKTOP)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]	
 	[CommandPosition(1700)]
-	[CommandRequiredAccessRight(AccessKind.READ)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class FileProductCommandsShowCommand : 
 		GenericProceedToNextViewCmd<ShowFileProductDialogViewModel>

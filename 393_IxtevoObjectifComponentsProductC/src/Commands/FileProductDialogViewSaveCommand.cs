@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	/// Saves File-ViewModel and closes the View.
 	/// </summary>
 	[CommandPosition(2500)]
-	[CommandRequiredAccessRight(AccessKind.Create | AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
 	[IsSessionContextIndependent] // Because Create-File-Dialog should be an independent process, so it can be open separately and async.
 	public class FileProductDialogViewSaveCommand
 		: ViewModelCommand<FileProductDialogViewModel>, IAsyncViewModelCommand

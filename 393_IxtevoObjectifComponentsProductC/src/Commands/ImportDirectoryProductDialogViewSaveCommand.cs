@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// <summary>
     /// ImportDirectoryProductDialogViewSaveCommand 
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.CreateElements | AccessKind.Update)]
+    [CommandRequiredAccessRight(AccessKind.Create | AccessKind.Write)]
     [IsSessionContextIndependent]
     [CommandPosition(400)]
     public class ImportDirectoryProductDialogViewSaveCommand : ViewModelCommand<ImportDirectoryProductDialogViewModel>, IAsyncViewModelCommand

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.PackageDialogModel")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Update)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class PackageDialogCommandsSelectSolutionDirectoryCommand : SelectFromDialogAndProcessCmd<ViewModel, SelectElementDialogModel> {
         /// <summary>
         /// <see cref="NewDialogModelCmd{TContextViewModel, TInputViewModel}.ModelServiceId"/>

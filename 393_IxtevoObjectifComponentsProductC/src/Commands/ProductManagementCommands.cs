@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
     [CommandPosition(1300)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class FileProductCommandsUndoCheckOutCommand : GenericViewModelCommand, IAsyncViewModelCommand
     {
         #region << GenericViewModelCommand >>
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]
     [CommandPosition(1400)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class FileProductCommandsCheckInCommand : GenericViewModelCommand, IAsyncViewModelCommand
     {
         #region << GenericViewModelCommand >>
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
     [CommandPosition(1000)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DirectoryProductCommandsCheckOutCommand : GenericViewModelCommand, IAsyncViewModelCommand
     {
         #region << GenericViewModelCommand >>
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
     [CommandPosition(1100)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DirectoryProductCommandsUndoCheckOutCommand : GenericViewModelCommand, IAsyncViewModelCommand
     {
         #region << GenericViewModelCommand >>
@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct")]
     [CommandPosition(1200)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.Modify)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class DirectoryProductCommandsCheckInCommand : GenericViewModelCommand, IAsyncViewModelCommand
     {
         #region << GenericViewModelCommand >>
@@ -505,7 +505,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 
             // The browser is restricted to elements the user can modify, even though the command
             // itself needs only read access.
-            selectElementDialog.RequiredAccessKind = AccessKind.Modify;
+            selectElementDialog.RequiredAccessKind = AccessKind.Write;
 
             // The preloaded package is expanded only when one is set and the user has write access
             // to it.

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// depend on the session context.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementAttachRshipViewModel")]
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(100)]
     [IsSessionContextIndependent]
     public class RequirementAttachRshipCommandsGetFileCommand : ViewModelCommand<ViewModel>, IAsyncViewModelCommand

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// BeginExecute.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ReviewAttachmentViewModel")]
-    [CommandRequiredAccessRight(AccessKind.Import)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     [CommandPosition(100)]
     public class ReviewAttachRshipCommandsGetFileCommand : ViewModelCommand<ViewModel>, IAsyncViewModelCommand
     {

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// A command to save all files to import which are loaded in the compare dialog.
     /// </summary>
     [CommandPosition(0)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class CompareFileDialogSaveCommand : ViewModelCommand<CompareFileDialogModel>
     {
         /// <inheritdoc />
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// Command to add a satisfied requirement to a <see cref="CompareFileDialogModel"/>.
     /// </summary>
     [CommandPosition(100)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class CompareFileDialogAddSatisfiedRequirementCommand :
         SelectFromDialogAndProcessCmd<CompareFileDialogModel, SelectElementsDialogModel>
     {
@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// Command to remove a satisfied requirement to a <see cref="CompareFileDialogModel"/>.
     /// </summary>
     [CommandPosition(200)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class CompareFileDialogRemoveSatisfiedRequirementCommand :
 	    ViewModelCommand<CompareFileDialogModel>
 	{
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// Command to add a satisfied requirement to a <see cref="CompareFileDialogModel"/> from the recently satisfied ones.
     /// </summary>
     [CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.Use)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class CompareFileDialogAddRecentlySatisfiedRequirementCommand :
         ViewModelCommand<CompareFileDialogModel>
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// <summary>
     /// Moves the file viewer to the next file through the product service. Read access is enough.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(500)]
     public class ShowFileProductDialogViewShowNextFileProductCommand : ExecuteCmd<ShowFileProductDialogViewModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// Moves the file viewer to the previous file through the product service. Read access is
     /// enough.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(600)]
     public class ShowFileProductDialogViewShowPreviousFileProductCommand : ExecuteCmd<ShowFileProductDialogViewModel>
     {

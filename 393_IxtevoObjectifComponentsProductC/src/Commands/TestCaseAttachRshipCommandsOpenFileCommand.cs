@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	/// Opens the file attached to a test case relationship. It needs read access.
 	/// </summary>
 	[CommandContext("Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.TestCaseAttachRshipViewModel")]
-	[CommandRequiredAccessRight(AccessKind.READ)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[CommandPosition(200)]
 	public class TestCaseAttachRshipCommandsOpenFileCommand: ViewModelCommand<ViewModel>, IAsyncViewModelCommand
 	{

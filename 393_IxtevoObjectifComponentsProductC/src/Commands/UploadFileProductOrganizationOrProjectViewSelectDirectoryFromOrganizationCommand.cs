@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// Picks an upload directory from the organization browser and keeps a list of at most five
     /// recent directories. It needs write access.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(300)]
     public class UploadFileProductOrganizationOrProjectViewSelectDirectoryFromOrganizationCommand : SelectFromDialogAndProcessCmd<UploadFileProductOrganizationOrProjectViewModel, SelectOrganizationElementDialogModel>
     {

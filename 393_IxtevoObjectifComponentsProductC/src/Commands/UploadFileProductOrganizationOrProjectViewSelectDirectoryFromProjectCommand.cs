@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// Picks an upload directory from the project browser and keeps a list of at most five recent
     /// directories. It needs write access.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(400)]
     public class UploadFileProductOrganizationOrProjectViewSelectDirectoryFromProjectCommand : SelectFromDialogAndProcessCmd<UploadFileProductOrganizationOrProjectViewModel, SelectElementDialogModel>
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	using System.Linq;
 
 	[CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.Update)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class UploadFileProductsDialogSelectContextCommand :
 		SelectFromDialogAndProcessCmd<UploadFileProductsDialogModel, SelectOrganizationOrProjectDialogModel>
 	{

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// It opens the project browser for a project context and the organization browser for any
     /// other context.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.WRITE)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [CommandPosition(400)]
     public class UploadFileProductsDialogSelectDirectoryCommand : SelectFromDialogAndProcessCmd<UploadFileProductsDialogModel, SelectElementDialogModel>
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// depend on the session context.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseAttachRshipViewModel")]
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(100)]
     [IsSessionContextIndependent]
     public class UseCaseAttachRshipCommandsGetFileCommand : ViewModelCommand<ViewModel>, IAsyncViewModelCommand

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// on the session context.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseAttachRshipViewModel")]
-    [CommandRequiredAccessRight(AccessKind.READ)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(200)]
     [IsSessionContextIndependent]
     public class UseCaseAttachRshipCommandsOpenFileCommand : ViewModelCommand<ViewModel>, IAsyncViewModelCommand

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
 	[CommandPosition(0)]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class OutputViewClearCommand : ViewModelCommand<OutputViewModel>
 	{
 		public override void Execute(OutputViewModel contextViewModel, object contextView)

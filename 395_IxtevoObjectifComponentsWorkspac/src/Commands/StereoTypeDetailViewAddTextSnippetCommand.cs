@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// list.
     /// </summary>
     [CommandPosition(4500)]
-    [CommandRequiredAccessRight(AccessKind.AccessUnknown)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class StereoTypeDetailViewAddTextSnippetCommand : ViewModelCommand<StereoTypeDetailViewModel>
     {
         public override void Execute(StereoTypeDetailViewModel contextViewModel, object contextView)

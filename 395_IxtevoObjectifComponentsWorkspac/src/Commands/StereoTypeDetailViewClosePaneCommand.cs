@@ -7,7 +7,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
 	[CommandPosition(1400)]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class StereoTypeDetailViewClosePaneCommand : ViewModelCommand<StereoTypeDetailViewModel>
 	{
 		public static Predicate<ViewModel> CanClosePredicate

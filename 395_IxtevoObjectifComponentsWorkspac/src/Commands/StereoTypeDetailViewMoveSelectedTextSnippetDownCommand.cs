@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// possible.
     /// </summary>
     [CommandPosition(4700)]
-    [CommandRequiredAccessRight(AccessKind.AccessUnknown)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class StereoTypeDetailViewMoveSelectedTextSnippetDownCommand : ViewModelCommand<StereoTypeDetailViewModel>
     {
         public override void Execute(StereoTypeDetailViewModel contextViewModel, object contextView)

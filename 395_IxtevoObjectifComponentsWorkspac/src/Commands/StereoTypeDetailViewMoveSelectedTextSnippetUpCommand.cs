@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// possible.
     /// </summary>
     [CommandPosition(4600)]
-    [CommandRequiredAccessRight(AccessKind.AccessUnknown)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class StereoTypeDetailViewMoveSelectedTextSnippetUpCommand : ViewModelCommand<StereoTypeDetailViewModel>
     {
         public override void Execute(StereoTypeDetailViewModel contextViewModel, object contextView)

@@ -9,7 +9,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
     [CommandPosition(0)]
-    [CommandRequiredAccessRight(AccessKind.Admin)]
+    [CommandRequiredAccessRight(AccessKind.All)]
     public class StereoTypeDetailViewUpdateStereoTypeCommand : ViewModelCommand<StereoTypeDetailViewModel>
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// when confirmed.
     /// </summary>
     [CommandPosition(2100)]
-    [CommandRequiredAccessRight(AccessKind.AccessUnknown)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class StereoTypePropertyTypeViewConfigureFormulaPropertyTypeCommand : ViewModelCommand<StereoTypePropertyTypeViewModel>
     {
         private string ModelServiceId => "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.WorkspaceService";

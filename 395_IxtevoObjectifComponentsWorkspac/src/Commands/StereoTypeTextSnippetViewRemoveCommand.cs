@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// rest.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.AccessUnknown)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class StereoTypeTextSnippetViewRemoveCommand : ViewModelCommand<StereoTypeTextSnippetViewModel>
     {
         public override void Execute(StereoTypeTextSnippetViewModel contextViewModel, object contextView)

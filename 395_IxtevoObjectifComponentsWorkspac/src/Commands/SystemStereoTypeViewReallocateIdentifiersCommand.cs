@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 	/// Runs the identifier reallocation for one stereotype synchronously, after confirmation.
 	/// </summary>
 	[CommandPosition(900)]
-	[CommandRequiredAccessRight(AccessKind.Modify)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class SystemStereoTypeViewReallocateIdentifiersCommand : ExecuteCmd<SystemStereoTypeViewModel>
 	{
 		protected override string ModelServiceId

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// <summary>
     /// A user defined command to show a pattern.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.AddChild)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class UserDefinedApplyPatternCommand :
         ProceedToNextViewCmd<ViewModel, ViewModel>,
         IUserDefinedProceedToNextViewCommand,

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             // Missing write access makes the form read-only only when the element's access kind is
             // known; AccessUnknown still allows editing. A context outside the current session is
             // always read-only.
-            proceedFormDialogViewModel.IsReadOnly = (!contextViewModel.HasWriteAccessKind && contextViewModel.EntityId.ElementAccessKind != AccessKind.AccessUnknown) 
+            proceedFormDialogViewModel.IsReadOnly = (!contextViewModel.HasWriteAccessKind && contextViewModel.EntityId.ElementAccessKind != AccessKind.NotDefined) 
                 || !CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(proceedFormDialogViewModel.ContextEntityId);
 
             // The warning is logged whenever write access is missing, including when the form

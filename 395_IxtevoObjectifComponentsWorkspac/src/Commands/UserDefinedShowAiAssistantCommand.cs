@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// <summary>
     /// A user defined command to show a configurable ai assistant.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UserDefinedShowAiAssistantCommand :
         ProceedToNextViewCmd<ViewModel, ViewModel>,
         IUserDefinedProceedToNextViewCommand

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// <summary>
     /// A UserDefined command to show a document template.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Execute)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class UserDefinedShowDocumentCommand :
         ViewModelCommand<ViewModel>,
         IRedirectToActionCommand,

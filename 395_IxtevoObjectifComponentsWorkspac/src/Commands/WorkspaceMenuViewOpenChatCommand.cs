@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     /// </summary>
     [CommandPosition(700)]
     [IsSessionContextIndependent]
-    [CommandRequiredAccessRight(AccessKind.AccessUnknown)]
+    [CommandRequiredAccessRight(AccessKind.NotDefined)]
     public class WorkspaceMenuViewOpenChatCommand : ViewModelCommand<WorkspaceMenuViewModel>
     {
         public override void Execute(WorkspaceMenuViewModel contextViewModel, object contextView)

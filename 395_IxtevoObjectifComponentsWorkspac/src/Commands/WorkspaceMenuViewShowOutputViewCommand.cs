@@ -6,7 +6,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
 	[CommandPosition(600)]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class WorkspaceMenuViewShowOutputViewCommand : ProceedToNextViewCmd<WorkspaceMenuViewModel, OutputViewModel>
 	{

@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Extensio
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
 	[CommandPosition(300)]
-	[CommandRequiredAccessRight(AccessKind.Execute)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	[IsSessionContextIndependent]
 	public class WorkspaceOrganizationViewCloseCommand : ViewModelCommand<WorkspaceOrganizationViewModel>
 	{

@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
                 return false;
             }
 
-            return contextViewModel.CommandContextElementId.HasContextElementIdAccessRight(AccessKind.Execute);
+            return contextViewModel.CommandContextElementId.HasContextElementIdAccessRight(AccessKind.Read);
         }
 
         private static bool CanExecuteConfigurableAiAssistantCommand(ViewGroupCommandItemViewModel contextViewModel)

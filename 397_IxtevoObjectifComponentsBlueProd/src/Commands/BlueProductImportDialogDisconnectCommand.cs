@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportViewModels.Commands
 {
 	[CommandPosition(1500)]
-	[CommandRequiredAccessRight(AccessKind.View)]
+	[CommandRequiredAccessRight(AccessKind.Read)]
 	public class BlueProductImportDialogDisconnectCommand : ViewModelCommand<BlueProductImportDialogModel>
 	{
 		public override void Execute(BlueProductImportDialogModel contextViewModel, object contextView)

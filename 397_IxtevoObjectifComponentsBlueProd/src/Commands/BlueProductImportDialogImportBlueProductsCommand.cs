@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 	/// success or rolls back otherwise, and leaves the outcome in the dialog's status flags.
 	/// </summary>
 	[CommandPosition(1000)]
-	[CommandRequiredAccessRight(AccessKind.Modify)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	public class BlueProductImportDialogImportBlueProductsCommand : ExecuteCmd<BlueProductImportDialogModel>, IAsyncViewModelCommand
 	{
 		private static readonly ILog _logger = LogManager.GetLogger(typeof(BlueProductImportDialogImportBlueProductsCommand));

@@ -77,11 +77,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
 		/// </summary>
 		private readonly Dictionary<AccessKind, AccessKind> _accessKindDependencies = new Dictionary<AccessKind, AccessKind>()
 		{
-			{AccessKind.Read, AccessKind.View},
-			{AccessKind.Update, AccessKind.Access},
-			{AccessKind.Delete, AccessKind.Access},
-			{AccessKind.Insert, AccessKind.Access},
-			{AccessKind.Execute, AccessKind.Access},
+			{AccessKind.Read, AccessKind.List},
+			{AccessKind.Write, AccessKind.Read},
+			{AccessKind.Delete, AccessKind.Read},
+			{AccessKind.Create, AccessKind.Read},
+			{AccessKind.ChangeState, AccessKind.Read},
 		};
 
 		public AccessKindTag()
