@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// A session with no RiaSession behind it always vetoes.
 			if (session.TryGetRiaSession(out riaSession))
 			{
-				if ((riaSession.Mode & DataBaseAccessMode.SkipRevisionSaving) != 0)
+				if ((riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
 				{
 					return LifecycleVeto.NoVeto;
 				}
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			{
 				// Each operation checks its own flag, so allowing saves does not allow updates or
 				// deletes.
-				if ((riaSession.Mode & DataBaseAccessMode.SkipRevisionUpdating) != 0)
+				if ((riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
 				{
 					return LifecycleVeto.NoVeto;
 				}
@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			if (session.TryGetRiaSession(out riaSession))
 			{
 				// Deleting needs SkipRevisionDeleting set; without it the revision row is kept.
-				if ((riaSession.Mode & DataBaseAccessMode.SkipRevisionDeleting) != 0)
+				if ((riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
 				{
 					return LifecycleVeto.NoVeto;
 				}

@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
                 // Parts that were deleted at this point are skipped, so a chain of segments shows
                 // only live successors.
-                foreach (IAbstractSharedEdgePartRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+                foreach (IAbstractSharedEdgePartRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
 					// Each successor takes this part's point, so walking further along the chain
 					// stays at the same revision.
@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<IAbstractUniqueEdgePartRevision> filteredRevisions = new List<IAbstractUniqueEdgePartRevision>();
 
                 // Deleted unique parts are omitted in the same way as deleted shared parts.
-                foreach (IAbstractUniqueEdgePartRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+                foreach (IAbstractUniqueEdgePartRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
 					revision.ContextRevisionPointId=this.ContextRevisionPointId;
 
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     
             IList<IAbstractSharedEdgePartRevision> filteredRevisions = new List<IAbstractSharedEdgePartRevision>();
 
-            foreach (IAbstractSharedEdgePartRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+            foreach (IAbstractSharedEdgePartRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
 				revision.ContextRevisionPointId=contextRevisionPointId;
 
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     
             IList<IAbstractUniqueEdgePartRevision> filteredRevisions = new List<IAbstractUniqueEdgePartRevision>();
 
-            foreach (IAbstractUniqueEdgePartRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+            foreach (IAbstractUniqueEdgePartRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
 				revision.ContextRevisionPointId=contextRevisionPointId;
 

@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // AllowInsertGeneratedEntities. A plain NHibernate session always gets a veto.
             if(s.TryGetRiaSession(out riaSession))
             {
-                if(riaSession.Mode.HasFlag(Ixtevo.RiaFramework.RiaServices.Mode.AllowInsertGeneratedEntities))
+                if(riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd))
                 {
                     return NHibernate.Classic.LifecycleVeto.NoVeto;
                 }
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // Updates follow the same rule, gated by the AllowUpdateGeneratedEntities flag.
             if(s.TryGetRiaSession(out riaSession))
             {
-                if(riaSession.Mode.HasFlag(Ixtevo.RiaFramework.RiaServices.Mode.AllowUpdateGeneratedEntities))
+                if(riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate))
                 {
                     return NHibernate.Classic.LifecycleVeto.NoVeto;
                 }
@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // Deletes follow the same rule, gated by the AllowDeleteGeneratedEntities flag.
             if(s.TryGetRiaSession(out riaSession))
             {
-                if(riaSession.Mode.HasFlag(Ixtevo.RiaFramework.RiaServices.Mode.AllowDeleteGeneratedEntities))
+                if(riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete))
                 {
                     return NHibernate.Classic.LifecycleVeto.NoVeto;
                 }

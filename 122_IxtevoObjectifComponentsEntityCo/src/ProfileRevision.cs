@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
                 // Deleted relationship revisions still exist at a revision point but are dropped
                 // here. Callers therefore see only the assignments that were live.
-                foreach (ProjectUserProfileRshpRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+                foreach (ProjectUserProfileRshpRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
 					// Stamps the child with this snapshot's point, so its own navigation resolves
 					// at the same moment in history. Without it, following a link from the child
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 IList<ProjectGroupProfileRshpRevision> filteredRevisions = new List<ProjectGroupProfileRshpRevision>();
 
                 // Deleted group assignments are excluded, in the same way as user assignments.
-                foreach (ProjectGroupProfileRshpRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+                foreach (ProjectGroupProfileRshpRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
 					revision.ContextRevisionPointId=this.ContextRevisionPointId;
 
@@ -319,7 +319,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     
             IList<ProjectUserProfileRshpRevision> filteredRevisions = new List<ProjectUserProfileRshpRevision>();
 
-            foreach (ProjectUserProfileRshpRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+            foreach (ProjectUserProfileRshpRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
 				// Children carry the requested point, so navigation from them stays consistent
 				// with this call and not with the parent's context.
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     
             IList<ProjectGroupProfileRshpRevision> filteredRevisions = new List<ProjectGroupProfileRshpRevision>();
 
-            foreach (ProjectGroupProfileRshpRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+            foreach (ProjectGroupProfileRshpRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
 				revision.ContextRevisionPointId=contextRevisionPointId;
 
@@ -371,7 +371,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     
                 IList<UserProfileRshpRevision> filteredRevisions = new List<UserProfileRshpRevision>();
 
-                foreach (UserProfileRshpRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+                foreach (UserProfileRshpRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
 					revision.ContextRevisionPointId=this.ContextRevisionPointId;
 
@@ -393,7 +393,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     
             IList<UserProfileRshpRevision> filteredRevisions = new List<UserProfileRshpRevision>();
 
-            foreach (UserProfileRshpRevision revision in revisions.Where(q => (RevisionKind)q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+            foreach (UserProfileRshpRevision revision in revisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
 				revision.ContextRevisionPointId=contextRevisionPointId;
 

@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 // A set RevisionSaveEnabled flag vetoes the save. If the ISession has no RIA
                 // session, the save is never vetoed.
-                if ((session.Mode & SaveType.RevisionSaveEnabled) != 0)
+                if ((session.Mode & RiaSessionMode.AllowRevisionAdd) != 0)
                 {
                     return LifecycleVeto.Veto;
                 }
@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             if (s.TryGetRiaSession(out session))
             {
                 // A set RevisionUpdateEnabled flag vetoes the update, the same pattern as OnSave.
-                if ((session.Mode & SaveType.RevisionUpdateEnabled) != 0)
+                if ((session.Mode & RiaSessionMode.AllowRevisionUpdate) != 0)
                 {
                     return LifecycleVeto.Veto;
                 }
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 // A set RevisionDeleteEnabled flag vetoes the delete. Without a RIA session
                 // nothing is vetoed.
-                if ((session.Mode & SaveType.RevisionDeleteEnabled) != 0)
+                if ((session.Mode & RiaSessionMode.AllowRevisionDelete) != 0)
                 {
                     return LifecycleVeto.Veto;
                 }

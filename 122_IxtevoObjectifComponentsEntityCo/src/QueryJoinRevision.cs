@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 IList<QueryJoinRevision> queryJoins = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryJoinRevision>(_session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", "Owner", _queryJoinId, ContextRevisionPointId);
                 IList<QueryJoinRevision> queryJoinsResult = new List<QueryJoinRevision>();
-                foreach (QueryJoinRevision queryJoin in queryJoins.Where(q => q.RevisionKind != Modeling.Enums.RevisionKinds.Deleted))
+                foreach (QueryJoinRevision queryJoin in queryJoins.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
                 {
                     queryJoin.ContextRevisionPointId = ContextRevisionPointId;
                     queryJoinsResult.Add(queryJoin);
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             IList<QueryJoinRevision> queryJoins = RevisionQueryService.GetOwnerMappingRelationshipRevisions<QueryJoinRevision>(_session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", "Owner", _queryJoinId, contextRevisionPointId);
             IList<QueryJoinRevision> queryJoinsResult = new List<QueryJoinRevision>();
-            foreach (QueryJoinRevision queryJoin in queryJoins.Where(q => q.RevisionKind != Modeling.Enums.RevisionKinds.Deleted))
+            foreach (QueryJoinRevision queryJoin in queryJoins.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
             {
                 queryJoin.ContextRevisionPointId = contextRevisionPointId;
                 queryJoinsResult.Add(queryJoin);

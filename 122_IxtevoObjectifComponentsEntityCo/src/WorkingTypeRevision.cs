@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnSave(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(Ixtevo.SharedSchema.RevisionMode.RevisionModeCreate))
+            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnUpdate(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(Ixtevo.SharedSchema.RevisionMode.RevisionModeUpdate))
+            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnDelete(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(Ixtevo.SharedSchema.RevisionMode.RevisionModeDelete))
+            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete))
             {
                 return LifecycleVeto.NoVeto;
             }

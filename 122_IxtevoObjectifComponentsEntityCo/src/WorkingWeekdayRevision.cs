@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnSave(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(Ixtevo.SharedSchema.RevisionMode.RevisionModeCreate))
+            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionAdd))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnUpdate(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(Ixtevo.SharedSchema.RevisionMode.RevisionModeUpdate))
+            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionUpdate))
             {
                 return LifecycleVeto.NoVeto;
             }
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnDelete(ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(Ixtevo.SharedSchema.RevisionMode.RevisionModeDelete))
+            if (s.TryGetRiaSession(out riaSession) && riaSession.Mode.HasFlag(global::Ixtevo.RiaFramework.RiaServices.RiaSessionMode.AllowRevisionDelete))
             {
                 return LifecycleVeto.NoVeto;
             }
