@@ -50,7 +50,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public interface ICursorService
     {
         void StronglyOverrideCursor(CursorState state, Type viewModelType = null);
-        void WeaklyOverrideCursor(CursorState state, Type viewModelType);
+        void WeaklyOverrideCursor(CursorState state, Type viewModelType = null);
         void ResetOverrideCursor();
         void DeleteOverrideCursor();
     }

@@ -29,7 +29,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         DialogResult ConfirmOrCancel(string question, string caption);
         DialogResult ConfirmOrCancel(string question, string caption, DialogResult defaultDialogResult);
         void ConfirmOrCancel(string question, string caption, ViewModel contextViewModel, IViewServiceDelegates.DialogCallback result);
-        bool Confirm(string question, string caption, object contextView);
+        bool Confirm(string question, string caption, object contextView = null);
         bool Confirm(string question, string caption, ConfirmImage icon, object contextView);
         void Confirm(string question, string caption, ViewModel contextViewModel, IViewServiceDelegates.DialogCallback result);
         void ShowMessageBox(string text, string caption, object contextView);

@@ -449,7 +449,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewData<TViewDataType>(viewDataEntityId, depth, filter);
     }
 
-    public static void QueryViewModel(ViewModel viewModel, int depth, ConversationData conversationData = null)
+    public static void QueryViewModel(ViewModel viewModel, int depth = 0, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
@@ -638,28 +638,28 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.UpdateViewModel(viewModelToUpdate, executeAsync, conversationData);
     }
 
-    public static ViewModel UpdateViewModelAndQueryResult(ViewModel contextViewModel, ViewModel viewModelToUpdate, bool executeAsync, ConversationData conversationData = null)
+    public static ViewModel UpdateViewModelAndQueryResult(ViewModel contextViewModel, ViewModel viewModelToUpdate, bool? executeAsync = null, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.UpdateViewModelAndQueryResult(contextViewModel, viewModelToUpdate, executeAsync, conversationData);
+      return Instance.UpdateViewModelAndQueryResult(contextViewModel, viewModelToUpdate, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     /// <summary>
     /// The update and refresh lists are separate, so a view model can be refreshed without being
     /// updated.
     /// </summary>
-    public static void UpdateAndQueryViewModels(IEnumerable<ViewModel> viewModelsToUpdate, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync, ConversationData conversationData = null)
+    public static void UpdateAndQueryViewModels(IEnumerable<ViewModel> viewModelsToUpdate, IEnumerable<ViewModel> viewModelsToRefresh, bool? executeAsync = null, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      Instance.UpdateAndQueryViewModels(viewModelsToUpdate, viewModelsToRefresh, executeAsync, conversationData);
+      Instance.UpdateAndQueryViewModels(viewModelsToUpdate, viewModelsToRefresh, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     public static void InsertViewModel(ViewModel viewModelToInsert, bool executeAsync, ConversationData conversationData = null)
@@ -785,11 +785,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         ViewModel context,
         ViewModel inputViewModel,
         IEnumerable<ViewModel> resultViewModels,
-        bool executeAsync,
+        bool? executeAsync = null,
         ConversationData conversationData = null)
     {
       // An empty filter array is substituted; everything else is forwarded unchanged.
-      return ExecuteOperation(modelServiceId, operationId, context, inputViewModel, new Filter[] { }, resultViewModels, executeAsync, conversationData);
+      return ExecuteOperation(modelServiceId, operationId, context, inputViewModel, new Filter[] { }, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -822,11 +822,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public static ViewModel ExecuteOperation(string modelServiceId, string operationId,
         ViewModel context,
         IEnumerable<ViewModel> inputViewModels,
-        IEnumerable<ViewModel> resultViewModels,
-        bool executeAsync,
+        IEnumerable<ViewModel> resultViewModels = null,
+        bool? executeAsync = null,
         ConversationData conversationData = null)
     {
-      return ExecuteOperation(modelServiceId, operationId, context, inputViewModels, new Filter[] { }, resultViewModels, executeAsync, conversationData);
+      return ExecuteOperation(modelServiceId, operationId, context, inputViewModels, new Filter[] { }, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -1123,6 +1123,19 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       Instance.RefreshViewModel(viewModel, depth, executeAsync);
+    }
+
+    /// <summary>
+    /// Refreshes the view model with the children it has loaded.
+    /// </summary>
+    public static void RefreshViewModel(ViewModel viewModel)
+    {
+      RefreshViewModelsWithAllLoadedChildren(new[] { viewModel }, ExecuteAsyncByDefault);
+    }
+
+    public static void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels)
+    {
+      RefreshViewModelsWithAllLoadedChildren(viewModels, ExecuteAsyncByDefault);
     }
 
     public static void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync)

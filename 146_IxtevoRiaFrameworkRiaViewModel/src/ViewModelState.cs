@@ -14,5 +14,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Deleted = 3,
 
         ContractDataLoading = 4,
+
+        Added = 5,
+
+        Locked = 6,
+
+        ReadOnly = 7,
     }
 }

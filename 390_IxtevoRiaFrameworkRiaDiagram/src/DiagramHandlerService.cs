@@ -24,7 +24,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram
             _handlerFilter = new List<IDiagramHandlerFilter>();
             // Filters are gathered from the entry assembly, the RidApplication assemblies and the
             // Ixtevo assemblies, and each one is created once for the whole process.
-            foreach (RiaAssemblyService.TypeInfo handlerFilter in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IDiagramHandlerFilter) }, new[] { AssemblySearchOption.EntryAssembly, AssemblySearchOption.RidApplication, AssemblySearchOption.IxtevoAssemblies }))
+            foreach (RiaAssemblyService.TypeInfo handlerFilter in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IDiagramHandlerFilter) }, new[] { AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ComponentsDirectories }))
             {
                 ConstructorInfo ctor = handlerFilter.Type.GetConstructor(Type.EmptyTypes);
                 // Filter types that lack a public parameterless constructor are skipped without

@@ -40,7 +40,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     public abstract class AddEdgeStateMachine<TEdgeViewModel> : BaseAddEdgeStateMachine, IDiagramAddHandler, IDiagramAddEdgeStateMachine where TEdgeViewModel : GraphEdgeViewModel, new()
     {
         private bool _isProcessing;
-        public AccessKind DefaultAddEdgeAccessKind = AccessKind.Design;
+        public AccessKind DefaultAddEdgeAccessKind = AccessKind.Create;
 
         protected IList<GraphNodeViewModel> DiagramNodes = new List<GraphNodeViewModel>();
         protected IList<TEdgeViewModel> ContextEdges = new List<TEdgeViewModel>();
@@ -109,13 +109,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             if (!IsAllowedViewModel(enterParams.ViewModel))
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // Turn of add edge state machine if one looks up a multi edge
             if (enterParams.ViewModel is GraphEdgeViewModel edge && edge.IsMultiEdge)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             if (enterParams.ViewModel is DiagramViewModel && EnteredEdgePart == null)
@@ -206,7 +206,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             if (!IsAllowedViewModel(enterParams.ViewModel) || enterParams.ViewModel is GraphNodeViewModel && enterParams.CursorIsStillInside)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             ClearTempViewModels();
@@ -229,12 +229,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // raise mouse events again.
             if (_isProcessing)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             if (!(semanticEventParams is LeftButtonDownEventParams enterParams))
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // While adding edges via PreviewLeftButtonDown 'IsDoubleClick' may occur when edges are added quickly. To avoid this effect one may
@@ -254,7 +254,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 {
                     Cancel();
                     SetCursorState(CursorState.DoNotExecute);
-                    return HandlerResponse.NotHandled;
+                    return HandlerResponse.Unhandled;
                 }
             }
             else // drag and drop
@@ -263,7 +263,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 {
                     Cancel();
                     SetCursorState(CursorState.DoNotExecute);
-                    return HandlerResponse.NotHandled;
+                    return HandlerResponse.Unhandled;
                 }
             }
 
@@ -352,7 +352,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             EnteredEdgePart = null;
             Cancel();
 
-            return HandlerResponse.ContinueRightButtonHandling; // continue path FilterPopup menu display
+            return HandlerResponse.Unhandled; // continue path FilterPopup menu display
         }
 
         public override void Cancel()
@@ -644,7 +644,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
             // For a simple edge, the relationship changes and the split point is added to both split edge parts (one for each relation) - in this case the split point is taken from the split edge part
             // For a MultiEdge with common or inner split point, the split point is added to all edge parts (the edges have a common line) - in this case the split point is taken from the temporary unique edge part
-            if (Scenario == ScenarioKind.Unknown || Scenario == ScenarioKind.CreateSimpleEdge || Scenario == ScenarioKind.AppendToSharedPart ||
+            if (Scenario == ScenarioKind.NotSet || Scenario == ScenarioKind.CreateSimpleEdge || Scenario == ScenarioKind.AppendToSharedPart ||
                     InvolvedEdgePart == null || TmpSharedPart == null || TmpUniquePartForNewRelationship == null ||
                     TmpUniquePartForNewRelationship.WaypointsAsArray == null ||
                     TmpUniquePartForNewRelationship.WaypointsAsArray.Length < 2)
@@ -1016,7 +1016,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                             || edgeVersionAfterSave > (edgeVersionBeforeSave + 1))
                         {
                             // enforced routing, otherwise issues regarding persistent yet not fetched routing of some objects
-                            targetNode.ParentDiagram.RouteLinksAndInitAllLabels(tmpUniquePartNewEdge);
+                            targetNode.ParentDiagram.RouteLinksAndInitAllLabels(new GraphEdgeViewModel[] { tmpUniquePartNewEdge });
                             ViewModelService.UpdateViewModelAndQueryResult(targetNode.ParentDiagram, tmpUniquePartNewEdge);
                         }
                         return;
@@ -1080,7 +1080,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                  targetNodeResetX != targetNode.X || targetNodeResetY != targetNode.Y || targetNodeResetHeight != targetNode.Height ||
                  targetNodeResetWidth != targetNode.Width || targetNodeResetCollapsedHeight != targetNode.CollapsedHeight)
             {
-                targetNode.ParentDiagram.RouteLinksAndInitAllLabels(tmpEdgeViewModel);
+                targetNode.ParentDiagram.RouteLinksAndInitAllLabels(new GraphEdgeViewModel[] { tmpEdgeViewModel });
                 ViewModelService.UpdateViewModelAndQueryResult(targetNode.ParentDiagram, tmpEdgeViewModel);
             }
         }
@@ -1128,7 +1128,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     || edgeVersionAfterSave > (targetEdgeOriginalVersion + 1))
                 {
                     // enforced routing, otherwise issues regarding persistent yet not fetched routing of some objects
-                    SourceNode.ParentDiagram.RouteLinksAndInitAllLabels(targetEdge);
+                    SourceNode.ParentDiagram.RouteLinksAndInitAllLabels(new GraphEdgeViewModel[] { targetEdge });
                     ViewModelService.UpdateViewModelAndQueryResult(SourceNode.ParentDiagram, targetEdge);
                 }
             }
@@ -1184,7 +1184,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     || edgeVersionAfterSave > (edgeVersionBeforeSave + 1))
                 {
                     // enforced routing, otherwise issues regarding persistent yet not fetched routing of some objects
-                    SourceNode.ParentDiagram.RouteLinksAndInitAllLabels(graphEdgeViewModel);
+                    SourceNode.ParentDiagram.RouteLinksAndInitAllLabels(new GraphEdgeViewModel[] { graphEdgeViewModel });
                     ViewModelService.UpdateViewModelAndQueryResult(SourceNode.ParentDiagram, graphEdgeViewModel);
                 }
             }

@@ -94,7 +94,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         SetDiagramBackgroundCursor();
       }
       else
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       return HandlerResponse.Handled;
     }
@@ -122,7 +122,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       EnterEventParams eventParams = semanticEventParams as EnterEventParams;
 
       if (eventParams == null)
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       // Entering a valid context sets the add-mode cursor; any other context resets the override
       // so the add cursor does not linger.

@@ -280,7 +280,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 !(eventParams.ViewModel is RegionViewModel ||
                 eventParams.ViewModel is LaneViewModel))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
 
             IsActive = true;
@@ -293,7 +293,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             SetCursorState(_isSplitValid ? CursorState.SplitAllowed : CursorState.SplitForbidden);
 
-            return HandlerResponse.Execute;
+            return HandlerResponse.Handled;
         }
 
         /// <inheritdoc/>
@@ -305,14 +305,14 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 !(eventParams.ViewModel is RegionViewModel ||
                 eventParams.ViewModel is LaneViewModel))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
        
             // A click without a parent view model, or on a forbidden split, is consumed but
             // changes nothing and does not reset the state.
             if (eventParams.ViewModel.ParentViewModel == null || !_isSplitValid)
             {
-                return HandlerResponse.Execute;
+                return HandlerResponse.Handled;
             }
 
             try
@@ -348,7 +348,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 Reset();
             }
 
-            return HandlerResponse.Execute;
+            return HandlerResponse.Handled;
         }
 
         /// <inheritdoc/>
@@ -357,7 +357,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
             if (!(semanticEventParams is LeaveEventParams))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
             
             // Reset already deletes the override cursor, so the second delete that follows only
@@ -365,7 +365,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             Reset();
             ViewModelService.CursorService.DeleteOverrideCursor();
 
-            return HandlerResponse.Execute;
+            return HandlerResponse.Handled;
         }
 
         #endregion

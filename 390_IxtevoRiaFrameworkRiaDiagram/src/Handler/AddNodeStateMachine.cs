@@ -41,7 +41,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             try
             {
                 var formDiagramServiceTypeInfo = AssemblyReader
-                    .GetExportedNonAbstractClasses(new[] { typeof(IFormDiagramService) }, new[] { default(AssemblySearchOption), AssemblySearchOption.SkipSystemBinDir, AssemblySearchOption.TestAssemblies })?
+                    .GetExportedNonAbstractClasses(new[] { typeof(IFormDiagramService) }, new[] { default(AssemblySearchOption), AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationSubDirectories })?
                     .FirstOrDefault();
                 if (formDiagramServiceTypeInfo == null)
                 {
@@ -224,7 +224,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (semanticEventParams is not MouseMoveEventParams moveEventParams ||
                 moveEventParams.ViewModel is not DiagramViewModel)
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
             // While a click is being processed, moves are swallowed so the preview is not
             // recreated or moved under the open dialog.
@@ -287,7 +287,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 !_isNodePositionValid ||
                 leftButtonDownEventParams.ViewModel is not DiagramViewModel)
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
 
             ViewModelService.CursorService.DeleteOverrideCursor();
@@ -412,7 +412,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if ((semanticEventParams is not LeaveEventParams leaveSematicParams) ||
                 !(leaveSematicParams.ViewModel is DiagramViewModel))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
 
             // The preview is kept while a click is being processed, since the open dialog may move
@@ -473,7 +473,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // A right-button release always removes the preview and asks the caller to end the
             // tool.
             Cancel();
-            return HandlerResponse.CancellationRequested;
+            return HandlerResponse.Cancel;
         }
 
         public override void Cancel()
@@ -491,7 +491,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
         public virtual AccessKind GetRequiredAccessKind()
         {
-            return AccessKind.Authorized;
+            return AccessKind.Create;
         }
 
         protected virtual IEnumerable<Filter> GetFilters()

@@ -195,7 +195,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (IsActive)
             {
                 Cancel();
-                return HandlerResponse.Execute | HandlerResponse.MarkHandled;
+                return HandlerResponse.Handled | HandlerResponse.Handled;
             }
 
             if (!IsActive)
@@ -203,12 +203,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 var eventParams = semanticEventParams as LeftButtonDownEventParams;
                 if (eventParams == null || !(eventParams.ViewModel is DiagramViewModel))
                 {
-                    return HandlerResponse.DoNothing;
+                    return HandlerResponse.Unhandled;
                 }
 
                 if (_isProcessing)
                 {
-                    return HandlerResponse.Execute;
+                    return HandlerResponse.Handled;
                 }
 
                 IsActive = true;
@@ -234,10 +234,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.CreateRegionForbidden, typeof(TRegionViewModel));
                 }
 
-                return HandlerResponse.MarkHandled;
+                return HandlerResponse.Handled;
             }
 
-            return HandlerResponse.Execute;
+            return HandlerResponse.Handled;
         }
 
 
@@ -252,13 +252,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (eventParams == null ||
                 !(eventParams.ViewModel is DiagramViewModel))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
 
             if (_isProcessing)
             {
                 ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.NotIdle, typeof(TRegionViewModel));
-                return HandlerResponse.Execute;
+                return HandlerResponse.Handled;
             }
 
             var currentPosition = eventParams.SemanticPoint;
@@ -300,7 +300,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.CreateRegionForbidden, typeof(TRegionViewModel));
                 }
 
-                return HandlerResponse.Execute;
+                return HandlerResponse.Handled;
             }
 
             if (IsActive && _lastPosition != null)
@@ -330,7 +330,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 }
             }
 
-            return HandlerResponse.Execute;
+            return HandlerResponse.Handled;
         }
 
         /// <inheritdoc/>
@@ -342,7 +342,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _selectRectangle == null ||
                 !(eventParams.ViewModel is DiagramViewModel))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
 
             ViewModelService.CursorService.DeleteOverrideCursor();
@@ -388,7 +388,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             {
                 // Exceptions are swallowed; the finally block still resets the state and the
                 // cursor.
-                return HandlerResponse.Execute | HandlerResponse.MarkHandled;
+                return HandlerResponse.Handled | HandlerResponse.Handled;
             }
             finally
             {
@@ -396,7 +396,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 ViewModelService.CursorService.ResetOverrideCursor();
             }
 
-            return HandlerResponse.Execute | HandlerResponse.MarkHandled;
+            return HandlerResponse.Handled | HandlerResponse.Handled;
         }
 
         /// <inheritdoc/>
@@ -407,19 +407,19 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (eventParams == null ||
                 !(eventParams.ViewModel is DiagramViewModel))
             {
-                return HandlerResponse.DoNothing;
+                return HandlerResponse.Unhandled;
             }
             
             // Leaving the diagram during a drag or a save keeps the state, so the drag continues
             // when the mouse comes back.
             if (IsActive || _isProcessing)
             {
-                return HandlerResponse.Execute;
+                return HandlerResponse.Handled;
             }
             
             Reset();
             ViewModelService.CursorService.DeleteOverrideCursor();
-            return HandlerResponse.Execute;
+            return HandlerResponse.Handled;
             
         }
 
@@ -441,7 +441,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
             Cancel();
             // A right-click always aborts and also stops other handlers from seeing the event.
-            return HandlerResponse.Execute | HandlerResponse.StopPropagation | HandlerResponse.MarkHandled;
+            return HandlerResponse.Handled | HandlerResponse.Handled | HandlerResponse.Handled;
         }
 
         #region Methods fuer Diagram ContextMenu, Diagram Toolbox, direktes BoundaryCalloutHandling und proxy Test

@@ -63,7 +63,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 		private bool HasSemanticElementRequiredAccessKind(GraphNodeViewModel potentialNode, AccessKind requiredAccessKind)
 		{
-			if (requiredAccessKind == AccessKind.NoAccess)
+			if (requiredAccessKind == AccessKind.None)
 			{
 				return true;
 			}
@@ -388,7 +388,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 				SetTmpSubNodePosition(mousePosition);
 				if (TmpSubNode == null)
 				{
-					return HandlerResponse.DoNexteHandlingStep;
+					return HandlerResponse.Unhandled;
 				}
 			}
 			catch
@@ -397,7 +397,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 				// cursor override.
 				Cancel();
 			}
-			return HandlerResponse.CheckOtherHandler;
+			return HandlerResponse.Unhandled;
 		}
 
 		#endregion
@@ -413,13 +413,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 				// A move event without mouse parameters drops the preview and lets the next step
 				// handle it.
 				ResetTmpSubNode();
-				return HandlerResponse.DoNexteHandlingStep;
+				return HandlerResponse.Unhandled;
 			}
 
 			// if we are already processing something, we do not want to redirect events
 			if (_isProcessing)
 			{
-				return HandlerResponse.CheckOtherHandler;
+				return HandlerResponse.Unhandled;
 			}
 
 			SemanticPoint absoluteDiagramPosition = GetAbsoluteDiagramPosition(eventParams);
@@ -451,7 +451,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			}
 
 			ResetTmpSubNode();
-			return HandlerResponse.CheckOtherHandler;
+			return HandlerResponse.Unhandled;
 		}
 
 		private bool IsMouseInsideNodeBoundaries(GraphNodeViewModel nodeViewModel, SemanticPoint absolutePosition)
@@ -515,7 +515,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			catch
 			{
 				Cancel();
-				return HandlerResponse.CheckOtherHandler;
+				return HandlerResponse.Unhandled;
 			}
 		}
 
@@ -536,11 +536,11 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// HandlerRedirectService check for an handler for this event.
 			if (TargetNode == null || IsMouseDownOnNode)
 			{
-				return HandlerResponse.DoNexteHandlingStep;
+				return HandlerResponse.Unhandled;
 			}
 
 			IsMouseDownOnNode = true;
-			return HandlerResponse.MenuClose;
+			return HandlerResponse.Handled;
 		}
 
 		[SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
@@ -553,7 +553,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 			if (eventParams == null || TmpSubNode == null)
 			{
-				return HandlerResponse.Wait;
+				return HandlerResponse.Unhandled;
 			}
 
 			// Reset Default Cursor
@@ -609,7 +609,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					ViewModelService.CursorService.DeleteOverrideCursor();
 				}
 			}
-			return HandlerResponse.Wait;
+			return HandlerResponse.Unhandled;
 		}
 
 		#endregion
@@ -707,7 +707,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		public override HandlerResponse PreviewRightButtonUp(BaseSemanticEventParams semanticEventParams)
 		{
 			Cancel();
-			return HandlerResponse.ResetBehaviour;
+			return HandlerResponse.Cancel;
 		}
 
 		public override void Cancel()
@@ -757,12 +757,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		/// <summary>
 		/// Gets the required access kind on the semantic object the new node shall be added to
 		/// in order to be able to add nodes.
-		/// <para>If not overriden, AccessKind.AddChild is the default.</para>
+		/// <para>If not overriden, AccessKind.Create is the default.</para>
 		/// </summary>
 		/// <returns></returns>
 		public virtual AccessKind GetRequiredAccessKind()
 		{
-			return AccessKind.AddChild;
+			return AccessKind.Create;
 		}
 
 		/// <summary>
@@ -780,7 +780,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		#region Fields
 
 		private bool _isProcessing;
-		public AccessKind DefaultAddSubNodeAccessKind = AccessKind.AddChild;
+		public AccessKind DefaultAddSubNodeAccessKind = AccessKind.Create;
 
 		#endregion
 	}

@@ -58,21 +58,21 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// </summary>
     /// <param name="baseEventParams">The event params.</param>
     /// <returns>
-    /// Returns <see cref="HandlerResponse.SkipAndUpdate"/> if the node was collapsed or expanded, otherwise
-    /// <see cref="HandlerResponse.NotHandled"/>.
+    /// Returns <see cref="HandlerResponse.Handled"/> if the node was collapsed or expanded, otherwise
+    /// <see cref="HandlerResponse.Unhandled"/>.
     /// </returns>
     [SemanticEventHandler(SemanticEvents.Click)]
     public override HandlerResponse Click(BaseSemanticEventParams baseEventParams)
     {
       ClickEventParams eventParams = baseEventParams as ClickEventParams;
       if (eventParams == null || !(eventParams.ViewModel is GraphNodeViewModel))
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       GraphNodeViewModel graphNodeViewModel = eventParams.ViewModel as GraphNodeViewModel;
 
       // Read-only nodes and contexts this machine may not act on are left unchanged.
       if (!CanInvokeForContextViewModel(graphNodeViewModel) || graphNodeViewModel.IsNodeReadOnly)
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       _nodeViewModel = graphNodeViewModel;
       _collapsedHeight = eventParams.CollapsedHeight;
@@ -117,13 +117,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
           Cancel();
           ErrorProvider.Instance.AddError(new Exception("_MESSAGE_|CoreComponent_Exceptions_DiagramModifiedByAnotherUser"));
-          ViewModelService.RefreshViewModel(diagram, query: false);
+          ViewModelService.RefreshViewModel(diagram);
         }
         catch (Exception)
         {
           Cancel();
           ErrorProvider.Instance.AddError(new Exception("_MESSAGE_|CoreComponent_Exceptions_UnknownDiagramError"));
-          ViewModelService.RefreshViewModel(diagram, query: false);
+          ViewModelService.RefreshViewModel(diagram);
         }
         finally
         {
@@ -134,12 +134,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       {
         // If the diagram has no routing parameters for the node, nothing is toggled.
         ViewModelService.CursorService.ResetOverrideCursor();
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
       }
 
       // SkipAndUpdate is returned after the save, including when saving failed and the diagram was
       // refreshed.
-      return HandlerResponse.SkipAndUpdate;
+      return HandlerResponse.Handled;
     }
 
     #endregion

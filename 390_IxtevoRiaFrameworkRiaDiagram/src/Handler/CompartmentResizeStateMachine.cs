@@ -97,7 +97,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// </summary>
     /// <param name="baseEventParams">The semantic event params.</param>
     /// <returns>
-    /// HandlerResponse.ContinueProcessingInStateMachine if the resizing was prepared, HandlerResponse.NotHandled otherwise
+    /// HandlerResponse.Unhandled if the resizing was prepared, HandlerResponse.Unhandled otherwise
     /// </returns>
     [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
     public override HandlerResponse LeftButtonDown(BaseSemanticEventParams baseEventParams)
@@ -106,12 +106,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
       // A negative slider index means no slider was hit.
       if (!(eventParams.ViewModel is GraphNodeViewModel) || SliderIndex < 0)
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       GraphNodeViewModel graphNodeViewModel = eventParams.ViewModel as GraphNodeViewModel;
 
       if (!CanInvokeForContextViewModel(graphNodeViewModel) || graphNodeViewModel.IsNodeReadOnly)
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       _nodeViewModel = graphNodeViewModel;
 
@@ -122,7 +122,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       // CompartmentNames must be set before the drag starts.
       _numberOfCompartments = CompartmentNames.Count;
 
-      return HandlerResponse.ContinueProcessingInStateMachine;
+      return HandlerResponse.Unhandled;
     }
 
     #endregion
@@ -134,7 +134,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// </summary>
     /// <param name="baseEventParams">The semantic event params.</param>
     /// <returns>
-    /// HandlerResponse.Handled if the event concerns the node being resized, HandlerResponse.NotHandled otherwise
+    /// HandlerResponse.Handled if the event concerns the node being resized, HandlerResponse.Unhandled otherwise
     /// </returns>
     [SemanticEventHandler(SemanticEvents.MouseMove)]
     public override HandlerResponse Move(BaseSemanticEventParams baseEventParams)
@@ -142,7 +142,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       MouseMoveEventParams eventParams = baseEventParams as MouseMoveEventParams;
 
       if (eventParams.ViewModel != _nodeViewModel)
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       if (_isReady && eventParams.IsLeftButtonDown)
       {
@@ -308,7 +308,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// </summary>
     /// <param name="baseEventParams">The semantic event params.</param>
     /// <returns>
-    /// HandlerResponse.EndProcessingInStateMachine if the event concerns the node being resized, HandlerResponse.NotHandled otherwise
+    /// HandlerResponse.Handled if the event concerns the node being resized, HandlerResponse.Unhandled otherwise
     /// </returns>
     [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
     public override HandlerResponse LeftButtonUp(BaseSemanticEventParams baseEventParams)
@@ -316,7 +316,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       LeftButtonUpEventParams eventParams = baseEventParams as LeftButtonUpEventParams;
 
       if (eventParams.ViewModel != this._nodeViewModel)
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
 
       // Only saves when an actual move happened; a plain click just ends the gesture.
       if (this.IsActive)
@@ -329,7 +329,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
       _isReady = false;
 
-      return HandlerResponse.EndProcessingInStateMachine;
+      return HandlerResponse.Handled;
     }
     public void PersistDiagramElements(ViewModel contextViewModel)
     {

@@ -19,7 +19,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             {
                 // Either Ctrl key starts a drag. Holding Shift as well at drop time turns it into
                 // a move.
-                return SemanticModifierKeys.LeftCtrl | SemanticModifierKeys.RightCtrl;
+                return SemanticModifierKeys.CtrlLeft | SemanticModifierKeys.CtrlRight;
             }
         }
 
@@ -105,10 +105,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // The cast throws if the event is not a DropEventParams.
             if (semanticEventParams == null) throw new ArgumentNullException("semanticEventParams");
             DropEventParams semanticEventParams2 = (DropEventParams)semanticEventParams;
-            if (semanticEventParams2.TargetViewModel == null) return HandlerResponse.NotHandled;
+            if (semanticEventParams2.TargetViewModel == null) return HandlerResponse.Unhandled;
 
             DiagramViewModelType diagramViewModel = semanticEventParams2.TargetViewModel.GetThisOrParentViewModelOfType<DiagramViewModelType>();
-            if (diagramViewModel == null) return HandlerResponse.NotHandled;
+            if (diagramViewModel == null) return HandlerResponse.Unhandled;
 
             // State must be stored before building, because Persist reads it from fields and not
             // from parameters.
@@ -308,7 +308,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     // Insertion of the copies and deletion of the originals share one
                     // conversation, so they commit or roll back together. A failure in either step
                     // rolls back both and rethrows to the outer handlers.
-                    ConversationData conversationData = ViewModelService.StartConversation(ConversationMode.Partitioned);
+                    ConversationData conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
                     try
                     {
@@ -515,8 +515,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         private bool IsMoveDragDropOperation(SemanticModifierKeys semanticModifierKeys)
         {
             // Either the left or the right key counts for each modifier.
-            bool isCtrlKeyPress = (semanticModifierKeys & SemanticModifierKeys.LeftCtrl) == SemanticModifierKeys.LeftCtrl || (semanticModifierKeys & SemanticModifierKeys.RightCtrl) == SemanticModifierKeys.RightCtrl;
-            bool isShiftKeyPress = (semanticModifierKeys & SemanticModifierKeys.LeftShift) == SemanticModifierKeys.LeftShift || (semanticModifierKeys & SemanticModifierKeys.RightShift) == SemanticModifierKeys.RightShift;
+            bool isCtrlKeyPress = (semanticModifierKeys & SemanticModifierKeys.CtrlLeft) == SemanticModifierKeys.CtrlLeft || (semanticModifierKeys & SemanticModifierKeys.CtrlRight) == SemanticModifierKeys.CtrlRight;
+            bool isShiftKeyPress = (semanticModifierKeys & SemanticModifierKeys.ShiftLeft) == SemanticModifierKeys.ShiftLeft || (semanticModifierKeys & SemanticModifierKeys.ShiftRight) == SemanticModifierKeys.ShiftRight;
 
             return isCtrlKeyPress && isShiftKeyPress;
         }

@@ -18,11 +18,11 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     public override HandlerResponse Wheel(BaseSemanticEventParams semanticEventParams)
     {
 	    if (!(((MouseWheelEventParams)semanticEventParams).ViewModel is DiagramViewModel))
-		    return HandlerResponse.PassToNext;
+		    return HandlerResponse.Unhandled;
 	    var diagram = ((MouseWheelEventParams)semanticEventParams).ViewModel as DiagramViewModel;
 
       if (((MouseWheelEventParams) semanticEventParams).Delta == 0)
-        return HandlerResponse.PassToNext;
+        return HandlerResponse.Unhandled;
 
       // Each notch scales by a fixed step regardless of delta size: one notch in multiplies 1.0 to
       // 1.04, one out divides back to 1.0.
@@ -50,7 +50,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		  if (!(((LeftButtonDownEventParams)semanticEventParams).ViewModel is DiagramViewModel))
 		  {
 			  Cancel();
-			  return HandlerResponse.PassToNext;
+			  return HandlerResponse.Unhandled;
 		  }
 
 		  var diagram = ((LeftButtonDownEventParams) semanticEventParams).ViewModel as DiagramViewModel;
@@ -59,21 +59,21 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 	    _lastPosition = ((LeftButtonDownEventParams) semanticEventParams).SemanticPoint;
       // Only records the start; the event is left for other handlers so selection and bend-point
       // handling still see it.
-      return HandlerResponse.DoNotIntercept;
+      return HandlerResponse.Unhandled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseMove)]
     public override HandlerResponse Move(BaseSemanticEventParams semanticEventParams)
     {
 	    if (!(((MouseMoveEventParams)semanticEventParams).ViewModel is DiagramViewModel))
-		    return HandlerResponse.PassToNext;
+		    return HandlerResponse.Unhandled;
 	    var diagram = ((MouseMoveEventParams) semanticEventParams).ViewModel as DiagramViewModel;
 	    // A move on another diagram or with the button released ends the gesture, so a stale start
 	    // point is never used.
 	    if (!_isReady || diagram != _diagram || !((MouseMoveEventParams) semanticEventParams).IsLeftButtonDown)
 	    {
 		    Cancel();
-		    return HandlerResponse.PassToNext;
+		    return HandlerResponse.Unhandled;
       }
 
       var movePosition = ((MouseMoveEventParams) semanticEventParams).SemanticPoint;
@@ -84,10 +84,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		    // Any Alt, Control or Shift leaves the drag to the selection rectangle instead of
 		    // panning.
 		    if (((MouseMoveEventParams) semanticEventParams).IsLeftButtonDown
-		        && !((MouseMoveEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.LeftAlt)
-		        && !((MouseMoveEventParams)semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.AltGr)
-		        && !((MouseMoveEventParams)semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.Control)
-		        && !((MouseMoveEventParams)semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.Shift))
+		        && !((MouseMoveEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.AltLeft)
+		        && !((MouseMoveEventParams)semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.AltRight)
+		        && !((MouseMoveEventParams)semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.IsCtrl)
+		        && !((MouseMoveEventParams)semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.IsShift))
 		    {
 			    // _lastPosition is not advanced here, so each move pans by the distance from the
 			    // press point.
@@ -97,7 +97,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		    }
 		    _lastPosition = movePosition;
       }
-      return HandlerResponse.PassToNext;
+      return HandlerResponse.Unhandled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
@@ -110,7 +110,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       _isReady = false;
 
       // Finishes on every button release, even when no drag took place.
-      return HandlerResponse.HandledAndFinished;
+      return HandlerResponse.Handled;
     }
   }
 

@@ -26,7 +26,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       if (!(((LeftButtonDownEventParams)semanticEventParams).ViewModel is DiagramViewModel))
       {
         Cancel();
-        return HandlerResponse.PassToNext;
+        return HandlerResponse.Unhandled;
       }
 
       var diagram = ((LeftButtonDownEventParams)semanticEventParams).ViewModel as DiagramViewModel;
@@ -34,7 +34,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       // The handler does nothing on diagrams it may not act on, such as those without write
       // access.
       if (!CanInvokeForContextViewModel(diagram))
-		    return HandlerResponse.PassToNext;
+		    return HandlerResponse.Unhandled;
 
 		  _diagram = diagram;
       _isReady = true;
@@ -58,17 +58,17 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
       // The comparisons are exact, so a press with two modifiers together still clears the
       // selection.
-      if (((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.AltGr 
-		    && ((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.LeftAlt
-		    && ((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.Control
-		    && ((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.Shift
+      if (((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.AltRight 
+		    && ((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.AltLeft
+		    && ((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.IsCtrl
+		    && ((LeftButtonDownEventParams)semanticEventParams).SemanticModifierKeys != SemanticModifierKeys.IsShift
 		    )
 	  {
 		  _diagram.SelectedElements.ForEach(gn => gn.IsSelected = false);
 		  _diagram.SelectedElements.Clear();
 		  _diagram.SelectRectangle = new Rectangle();
       }
-      return HandlerResponse.DoNotIntercept;
+      return HandlerResponse.Unhandled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseRightButtonDown)]
@@ -81,19 +81,19 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		  _diagram.SelectedElements.ForEach(gn => gn.IsSelected = false);
 		  _diagram.SelectedElements.Clear();
 	  }
-      return HandlerResponse.HandledAndSuccessful;
+      return HandlerResponse.Handled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseMove)]
     public override HandlerResponse Move(BaseSemanticEventParams semanticEventParams)
     {
 	    if (!(((MouseMoveEventParams)semanticEventParams).ViewModel is DiagramViewModel))
-		    return HandlerResponse.PassToNext;
+		    return HandlerResponse.Unhandled;
 	    var diagram = ((MouseMoveEventParams) semanticEventParams).ViewModel as DiagramViewModel;
 	    if (!_isReady || diagram != _diagram || !((MouseMoveEventParams) semanticEventParams).IsLeftButtonDown)
 	    {
 		    Cancel();
-		    return HandlerResponse.PassToNext;
+		    return HandlerResponse.Unhandled;
       }
 
       var movePosition = ((MouseMoveEventParams) semanticEventParams).SemanticPoint;
@@ -101,8 +101,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 	    if (_lastPosition != movePosition)
 	    {
 		    IsActive = true;
-		    if (((MouseMoveEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.Control)
-		        || ((MouseMoveEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.Shift))
+		    if (((MouseMoveEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.IsCtrl)
+		        || ((MouseMoveEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.IsShift))
 		    {
 			    // Both corners are divided by their zoom to get diagram coordinates; at zoom 2 a
 			    // move from 100 to 300 gives a width of 100.
@@ -132,7 +132,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			    return HandlerResponse.Handled;
 		    }
       }
-      return HandlerResponse.PassToNext;
+      return HandlerResponse.Unhandled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
@@ -141,15 +141,15 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 	    if (IsActive)
 	    {
 		    IsActive = false;
-		    if (((LeftButtonUpEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.Control)
-		        || ((LeftButtonUpEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.Shift))
+		    if (((LeftButtonUpEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.IsCtrl)
+		        || ((LeftButtonUpEventParams) semanticEventParams).SemanticModifierKeys.HasFlag(SemanticModifierKeys.IsShift))
 		    {
 			    // With a modifier held at release, the selection is rebuilt from the rectangle
 			    // alone.
 			    _diagram.SelectedElements.Clear();
       }
 
-      foreach (var node in _diagram.Elements)
+      foreach (ViewModel node in _diagram.Elements)
       {
         if (node is GraphNodeViewModel)
         {
@@ -214,7 +214,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       _diagram.SelectRectangle = new Rectangle();
     }
 	    _isReady = false;
-      return HandlerResponse.HandledAndFinished;
+      return HandlerResponse.Handled;
     }
 
     /// <summary>

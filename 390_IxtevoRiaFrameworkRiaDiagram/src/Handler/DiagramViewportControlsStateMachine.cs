@@ -362,7 +362,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 		private void ResizeNodes(DiagramViewModel diagramViewModel, NodeResizeKind resizeKind)
 		{
-			var isWidth = (resizeKind & NodeResizeKind.ResizeWidth) > 0;
+			var isWidth = (resizeKind & NodeResizeKind.Width) > 0;
 			var nodesToArrange = diagramViewModel.GetDiagramSelectedNodes()
 												 .Where(node => IsResizeableNode(node) && AcceptsResize(node, isWidth))
 												 .ToList();

@@ -1,5 +1,6 @@
 using Ixtevo.RiaFramework.RiaDiagram.CommonRouting;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using System;
 using System.Collections.Generic;
@@ -156,7 +157,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			if (leftButtonDownEventParams == null || !(leftButtonDownEventParams.ViewModel is GraphEdgePartViewModel))
 			{
 				Cancel();
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			GraphEdgePartViewModel graphEdgePartViewModel = leftButtonDownEventParams.ViewModel as GraphEdgePartViewModel;
 			// Read-only links, deleted parts or diagrams and contexts without access cancel any
@@ -164,7 +165,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			if (graphEdgePartViewModel == null || graphEdgePartViewModel.ParentDiagram == null || graphEdgePartViewModel.IsLinkReadOnly || graphEdgePartViewModel.ParentDiagram.ViewModelState == ViewModelState.Deleted || graphEdgePartViewModel.ViewModelState == ViewModelState.Deleted || !CanInvokeForContextViewModel(graphEdgePartViewModel))
 			{
 				Cancel();
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			_isReady = true;
 			_edgePartToMove = graphEdgePartViewModel;
@@ -177,7 +178,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 				// the previous drag's strategy.
 				if (!_edgePartToMove.ParentDiagram.TryGetRoutingParameters(_pseudoNodeToMove, ResizeMode.SimpleMove, out _routingParam))
 				{
-					return HandlerResponse.NoResponse;
+					return HandlerResponse.Unhandled;
 				}
 			}
 			_routingStrategy = graphEdgePartViewModel.ParentDiagram.RoutingStrategy;
@@ -231,9 +232,9 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			{
 				_routingStrategy.InsertWaypoint(_edgePartToMove, leftButtonDownEventParams.Index - 1, leftButtonDownEventParams.Position);
 				_hasWaypointBeenInserted = true;
-				return HandlerResponse.HandledNoRemove;
+				return HandlerResponse.Handled;
 			}
-			return HandlerResponse.NeedsCapture;
+			return HandlerResponse.HandledSetCapture;
 		}
 
 		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseMove })]
@@ -244,7 +245,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// release are all ignored.
 			if (mouseMoveEventParams == null || mouseMoveEventParams.ViewModel != _edgePartToMove || !_isReady || _isProcessing)
 			{
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			Position position = mouseMoveEventParams.Position;
 			double num = position.Y - _lastPosition.Y;
@@ -253,7 +254,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// does not count as a drag.
 			if (num2 == 0.0 && num == 0.0)
 			{
-				return HandlerResponse.HandledNoRemove;
+				return HandlerResponse.Handled;
 			}
 			base.IsActive = true;
 			// The raw deltas are truncated, and the residue carries into later moves. A zero
@@ -282,7 +283,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 						// other press moves a single waypoint.
 						if (!senderIsWaypoint && !_hasWaypointBeenInserted)
 						{
-							_routingStrategy.MoveEdgeSegment(_edgePartToMove, index - 1, actualDeltaX, actualDeltaY, moveToNearestPossible: true);
+							_routingStrategy.MoveEdgeSegment(_edgePartToMove, index - 1, actualDeltaX, actualDeltaY, true);
 						}
 						else if (_isPseudoNodeMove)
 						{
@@ -292,7 +293,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 						}
 						else
 						{
-							_routingStrategy.MoveWaypoint(_edgePartToMove, index, actualDeltaX, actualDeltaY, simulate: false);
+							_routingStrategy.MoveWaypoint(_edgePartToMove, index, actualDeltaX, actualDeltaY, false);
 						}
 					}
 					catch (Exception)
@@ -314,7 +315,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			if (leftButtonUpEventParams == null || leftButtonUpEventParams.ViewModel != _edgePartToMove)
 			{
 				Cancel();
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			if (base.IsActive && !_isProcessing)
 			{
@@ -328,7 +329,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 						if (_routingStrategy.LiesWithinSomeNode(_pseudoNodeToMove))
 						{
 							Cancel();
-							return HandlerResponse.ReleaseCapture;
+							return HandlerResponse.HandledReleaseCapture;
 						}
 						foreach (GraphEdgePartViewModel followingPart in _pseudoNodeToMove.FollowingParts)
 						{
@@ -340,7 +341,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 						if (_routingStrategy.RecursiveLinkLiesWithinSomeNode(_edgePartToMove))
 						{
 							Cancel();
-							return HandlerResponse.ReleaseCapture;
+							return HandlerResponse.HandledReleaseCapture;
 						}
 					}
 					_routingStrategy.ForceEdgeConstraints(_edgePartToMove);
@@ -351,7 +352,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					{
 						graphEdgePartViewModel = _edgePartToMove.Edge;
 					}
-					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting, ((object)_edgePartToMove.Edge).GetType());
+					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, ((object)_edgePartToMove.Edge).GetType());
 					ViewModelService.UpdateViewModelAndQueryResult(graphEdgePartViewModel, graphEdgePartViewModel);
 				}
 				catch (MultiUserException)
@@ -396,7 +397,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// The residue fields are cleared here, but the truncation residues are not. They are
 			// reset at the next button-down instead.
 			_virtualDeltaX = (_virtualDeltaY = 0.0);
-			return HandlerResponse.ReleaseCapture;
+			return HandlerResponse.HandledReleaseCapture;
 		}
 
 		private bool IsPseudoNodeMove(LeftButtonDownEventParams eventParams)

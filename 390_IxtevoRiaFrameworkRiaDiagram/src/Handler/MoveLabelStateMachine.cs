@@ -50,7 +50,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			LeftButtonDownEventParams leftButtonDownEventParams = semanticEventParams as LeftButtonDownEventParams;
 			if (leftButtonDownEventParams == null || !(leftButtonDownEventParams.ViewModel is GraphEdgePartViewModel))
 			{
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			GraphEdgePartViewModel graphEdgePartViewModel = leftButtonDownEventParams.ViewModel as GraphEdgePartViewModel;
 			DiagramViewModel parentDiagram = graphEdgePartViewModel.ParentDiagram;
@@ -58,14 +58,14 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// previous drag state untouched.
 			if (parentDiagram == null || parentDiagram.ViewModelState == ViewModelState.Deleted || !CanInvokeForContextViewModel(parentDiagram) || graphEdgePartViewModel.ViewModelState == ViewModelState.Deleted)
 			{
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			_edgePart = graphEdgePartViewModel;
 			_labelType = leftButtonDownEventParams.LabelType;
 			_isReady = true;
 			_lastPosition = leftButtonDownEventParams.Position;
 			ResetTruncationResidues();
-			return HandlerResponse.NeedsCapture;
+			return HandlerResponse.HandledSetCapture;
 		}
 
 		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseMove })]
@@ -76,7 +76,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// does not drag the label.
 			if (mouseMoveEventParams == null || mouseMoveEventParams.ViewModel != _edgePart || !_isReady || _isProcessing || !mouseMoveEventParams.IsLeftButtonDown)
 			{
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			Position position = mouseMoveEventParams.Position;
 			double num = position.Y - _lastPosition.Y;
@@ -124,7 +124,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			_lastPosition = position;
 			// The move is reported as handled even when no delta was applied, so other handlers do
 			// not see it.
-			return HandlerResponse.HandledNoRemove;
+			return HandlerResponse.Handled;
 		}
 
 		[SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseLeftButtonUp })]
@@ -133,7 +133,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			LeftButtonUpEventParams leftButtonUpEventParams = semanticEventParams as LeftButtonUpEventParams;
 			if (leftButtonUpEventParams == null || leftButtonUpEventParams.ViewModel != _edgePart)
 			{
-				return HandlerResponse.NoResponse;
+				return HandlerResponse.Unhandled;
 			}
 			if (base.IsActive && !_isProcessing)
 			{
@@ -141,11 +141,11 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 				try
 				{
 					// Constraints pull the label back into its allowed area before it is saved.
-					_edgePart.ParentDiagram.RoutingStrategy.ForceLabelConstraints(_edgePart, _labelType);
+					_edgePart.ParentDiagram.RoutingStrategy.ForceLabelConstraints(_edgePart, _labelType, false);
 					// A topmost shared part is saved through its owning edge, which stores these
 					// labels.
 					GraphEdgePartViewModel item = (_edgePart.IsTopmostSharedPart ? _edgePart.Edge : _edgePart);
-					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting, ((object)item).GetType());
+					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, ((object)item).GetType());
 					ViewModelService.UpdateViewModelAndQueryResult(item, item);
 				}
 				catch (Exception)
@@ -162,7 +162,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			_isProcessing = false;
 			_isReady = false;
 			base.IsActive = false;
-			return HandlerResponse.ReleaseCapture;
+			return HandlerResponse.HandledReleaseCapture;
 		}
 	}
 }

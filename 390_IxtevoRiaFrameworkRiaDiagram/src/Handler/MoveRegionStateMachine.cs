@@ -83,7 +83,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
                 if (regionEventParams is null || !(regionEventParams.ViewModel is RegionViewModel))
                 {
-                    return HandlerResponse.NeedsContext;
+                    return HandlerResponse.Unhandled;
                 }
 
                 _regionToMove = regionEventParams.ViewModel as RegionViewModel;
@@ -105,19 +105,19 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                      _regionToMove.NodeReferences.Any(n => n.ViewModelState == ViewModelState.Locked) ||
                      _regionToMove.RegionNodesRecursive.Any(n => n.ViewModelState == ViewModelState.Locked))
                 {
-                    return HandlerResponse.NeedsContext;
+                    return HandlerResponse.Unhandled;
                 }
                 // Without routing parameters the region cannot be moved, so the event is left to
                 // other handlers.
                 if (!_diagram.TryGetRoutingParameters(_regionToMove, _resizeMode, out _routingParam))
                 {
-                    return HandlerResponse.NeedsContext;
+                    return HandlerResponse.Unhandled;
                 }
 
                 // The dragged region becomes the selection unless it is already part of it.
                 if (!_diagram.SelectedElements.Contains(_regionToMove))
                 {
-                    _diagram.MakeNewSelection(_regionToMove);
+                    _diagram.MakeNewSelection(new[] { _regionToMove });
                 }
                 _isReady = true;
                 _isRegionPositionValid = true;
@@ -149,10 +149,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     _originalEdgeValues.Add(edgeViewModel, originalValues);
                 }
                 ResetTruncationResidues();
-                return HandlerResponse.NeedsContextAndContinue;
+                return HandlerResponse.Unhandled;
             }
 
-            return HandlerResponse.FinishedNoChange;
+            return HandlerResponse.Handled;
         }
 
         /*
@@ -168,7 +168,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                  !_isReady ||
                  _isProcessing)
             {
-                return HandlerResponse.NeedsContext;
+                return HandlerResponse.Unhandled;
             }
 
             Position currentPosition = moveEventParams.Position;
@@ -178,7 +178,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var deltaY = currentPosition.Y - _lastPosition.Y;
             if (deltaX == 0 && deltaY == 0)
             {
-                return HandlerResponse.FinishedNoChange;
+                return HandlerResponse.Handled;
             }
 
             IsActive = true;
@@ -225,7 +225,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // The last position advances even when the truncated deltas are zero, so the next move
             // measures from here.
             _lastPosition = currentPosition;
-            return HandlerResponse.FinishedNoChange;
+            return HandlerResponse.Handled;
         }
 
         /*
@@ -237,7 +237,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var diagramGetLeftButtonUpEventParams = semanticEventParams as LeftButtonUpEventParams;
             if (diagramGetLeftButtonUpEventParams is null || diagramGetLeftButtonUpEventParams.ViewModel != _regionToMove)
             {
-                return HandlerResponse.NeedsContext;
+                return HandlerResponse.Unhandled;
             }
 
             // The drag cursor is removed before saving. Save then shows its own wait cursor.

@@ -96,7 +96,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 // A second press while armed or dragging abandons the current drag and restores
                 // the snapshots instead of starting a new one.
                 Cancel();
-                return HandlerResponse.CaptureEvent;
+                return HandlerResponse.HandledSetCapture;
             }
 
             if (!this.IsActive)
@@ -104,7 +104,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 var eventParams = semanticEventParams as LeftButtonDownEventParams;
 
                 // Is this really a Region or an GraphNode View Model that wraps around the event arguments, or something different?
-                if (!(CheckViewModelType(eventParams))) return HandlerResponse.DoNotHandle;
+                if (!(CheckViewModelType(eventParams))) return HandlerResponse.Unhandled;
 
                 // Remember the starting position in order to determine how far the mouse moved
                 _lastPosition = eventParams.Position;
@@ -133,16 +133,16 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 }
 
                 if (!CanInvokeForContextViewModel(_diagram))
-                    return HandlerResponse.DoNotHandle;
+                    return HandlerResponse.Unhandled;
 
                 // Control-Click opens the context menu and Alt-click starts Region re-sizing
-                if (eventParams.SemanticModifierKeys == SemanticModifierKeys.Control || eventParams.SemanticModifierKeys == SemanticModifierKeys.Alt)
-                    return HandlerResponse.DoNotHandle;
+                if (eventParams.SemanticModifierKeys == SemanticModifierKeys.IsCtrl || eventParams.SemanticModifierKeys == SemanticModifierKeys.IsAlt)
+                    return HandlerResponse.Unhandled;
 
                 // A single selected element, or a click outside the selection, is left to other
                 // handlers, as is a diagram that is only readable.
-                if (!CheckParentDiagramSelection(eventParams) || _diagram.ViewModelState == ViewModelState.Read)
-                    return HandlerResponse.DoNotHandle;
+                if (!CheckParentDiagramSelection(eventParams) || _diagram.ViewModelState == ViewModelState.ReadOnly)
+                    return HandlerResponse.Unhandled;
 
                 // Without routing parameters nothing can be moved or restored, so the event is
                 // passed on and the handler stays unarmed.
@@ -153,7 +153,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     new List<GraphEdgePartViewModel>(),
                     out _routingParam))
                 {
-                    return HandlerResponse.DoNotHandle;
+                    return HandlerResponse.Unhandled;
                 }
 
                 _isReady = true;
@@ -229,10 +229,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 // zero.
                 ResetTruncationResidues();
 
-                return HandlerResponse.HandleAndContinue;
+                return HandlerResponse.HandledAndProcessEvents;
             }
 
-            return HandlerResponse.ContinueHandling;
+            return HandlerResponse.Unhandled;
         }
 
         #endregion LEFTBUTTONDOWN
@@ -304,9 +304,9 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var eventParams = semanticEventParams as MouseMoveEventParams;
 
             if (!CheckViewModelType(eventParams) || !eventParams.IsLeftButtonDown || !_isReady || _isProcessing)
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             if (!CheckParentDiagramSelection(eventParams))
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
 
             var currentPosition = eventParams.Position;
 
@@ -373,7 +373,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                         {
                             // A routing failure restores every snapshot and ends the drag at once.
                             Cancel();
-                            return HandlerResponse.ContinueHandling;
+                            return HandlerResponse.Unhandled;
                         }
                     }
                 }
@@ -383,7 +383,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _lastPosition = currentPosition;
             }
 
-            return HandlerResponse.ContinueHandling;
+            return HandlerResponse.Unhandled;
         }
         #endregion MOVE
 
@@ -405,7 +405,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var eventParams = semanticEventParams as LeftButtonUpEventParams;
 
             if (!CheckViewModelType(eventParams) || !CheckParentDiagramSelection(eventParams))
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
 
             // Clears the Move or MoveNotAvailable cursor set while dragging.
             ViewModelService.CursorService.DeleteOverrideCursor();
@@ -424,7 +424,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 Reset();
             }
 
-            return HandlerResponse.CaptureEvent;
+            return HandlerResponse.HandledSetCapture;
         }
         #endregion LEFTBUTTONUP
 

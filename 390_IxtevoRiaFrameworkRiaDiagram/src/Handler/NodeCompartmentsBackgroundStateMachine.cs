@@ -11,7 +11,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         [SemanticEventHandlerAttribute(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
-            return HandlerResponse.ContinueHandling;
+            return HandlerResponse.Unhandled;
         }
     }
 }

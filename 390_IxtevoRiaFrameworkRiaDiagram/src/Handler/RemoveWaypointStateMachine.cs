@@ -43,7 +43,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					!previewMouseDoubleClickEventParams.IsLeftButtonDown)
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			var graphEdgePartViewModel = previewMouseDoubleClickEventParams.ViewModel as GraphEdgeViewModel;
@@ -52,7 +52,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			if (graphEdgePartViewModel == null || graphEdgePartViewModel != _edgePartViewModel)
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			// The first and last waypoints are the edge ends and are never removed; the index must
@@ -62,20 +62,20 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					|| previewMouseDoubleClickEventParams.Index != _waypointIndex)
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			var diagramViewModel = graphEdgePartViewModel.ParentDiagram;
 			// Read-only links and write access are checked here only, since the press alone
 			// changes nothing.
-			if (diagramViewModel == null || diagramViewModel.ViewModelState == ViewModelState.Zombie
+			if (diagramViewModel == null || diagramViewModel.ViewModelState == ViewModelState.Deleted
 					|| !CanInvokeForContextViewModel(diagramViewModel)
 					|| diagramViewModel.RoutingStrategy == null
 					|| graphEdgePartViewModel.IsLinkReadOnly
 					|| !diagramViewModel.RoutingStrategy.DoesSupportInsertingAndRemovingSingleWaypoints)
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			// The cursor override is reset in finally, so a failing removal never leaves the
@@ -107,29 +107,29 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			{
 				// Presses not on a waypoint leave earlier state untouched, unlike the other
 				// rejections which cancel it.
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			var graphEdgePartViewModel = mouseLeftButtonDown.ViewModel as GraphEdgeViewModel;
-			if (graphEdgePartViewModel == null || graphEdgePartViewModel.ViewModelState == ViewModelState.Zombie)
+			if (graphEdgePartViewModel == null || graphEdgePartViewModel.ViewModelState == ViewModelState.Deleted)
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			if (mouseLeftButtonDown.Index == 0
 					|| (mouseLeftButtonDown.Index == graphEdgePartViewModel.WaypointsAsArray.Length - 1))
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			var diagramViewModel = graphEdgePartViewModel.ParentDiagram;
-			if (diagramViewModel == null || diagramViewModel.ViewModelState == ViewModelState.Zombie
+			if (diagramViewModel == null || diagramViewModel.ViewModelState == ViewModelState.Deleted
 					|| diagramViewModel.RoutingStrategy == null || !diagramViewModel.RoutingStrategy.DoesSupportInsertingAndRemovingSingleWaypoints)
 			{
 				Cancel();
-				return HandlerResponse.PassToNext;
+				return HandlerResponse.Unhandled;
 			}
 
 			_edgePartViewModel = graphEdgePartViewModel;

@@ -80,18 +80,18 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       if (this.IsActive)
       {
         this.Cancel();
-        return HandlerResponse.ContinueAndCancel;
+        return HandlerResponse.Cancel;
       }
       if (!this.IsActive)
       {
       ResizeLaneStateMachine.LeftButtonDownEventParams eventParams = semanticEventParams as ResizeLaneStateMachine.LeftButtonDownEventParams;
       if (eventParams == null || !(eventParams.ViewModel is LaneViewModel) || this._resizeMode != ResizeMode.Top && this._resizeMode != ResizeMode.Left)
-        return HandlerResponse.Continue;
+        return HandlerResponse.Unhandled;
       LaneViewModel viewModel = eventParams.ViewModel as LaneViewModel;
       // Refuse to start on stale (Old) view models, read-only lanes, or lanes whose children or
       // node references are stale, because Save would write these back.
-      if (viewModel.ParentViewModel == null || viewModel.ParentViewModel.ViewModelState == ViewModelState.Old || (viewModel.ViewModelState == ViewModelState.Old || !this.CanInvokeForContextViewModel((ViewModel) viewModel)) || (viewModel.IsLaneReadOnly || viewModel.ChildLanes.Any<LaneViewModel>((Func<LaneViewModel, bool>) (l => l.ViewModelState == ViewModelState.Old)) || viewModel.NodeReferences.Any<NodeReferenceViewModel>((Func<NodeReferenceViewModel, bool>) (n => n.ViewModelState == ViewModelState.Old))))
-        return HandlerResponse.Continue;
+      if (viewModel.ParentViewModel == null || viewModel.ParentViewModel.ViewModelState == ViewModelState.OutOfSync || (viewModel.ViewModelState == ViewModelState.OutOfSync || !this.CanInvokeForContextViewModel((ViewModel) viewModel)) || (viewModel.IsLaneReadOnly || viewModel.ChildLanes.Any<LaneViewModel>((Func<LaneViewModel, bool>) (l => l.ViewModelState == ViewModelState.OutOfSync)) || viewModel.NodeReferences.Any<NodeReferenceViewModel>((Func<NodeReferenceViewModel, bool>) (n => n.ViewModelState == ViewModelState.OutOfSync))))
+        return HandlerResponse.Unhandled;
       this._isReady = true;
       this.ResetTruncationResidues();
       this._laneToResize = viewModel;
@@ -104,7 +104,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       this._diagramRegions = (IList<RegionViewModel>) this._diagram.Regions.ToList<RegionViewModel>();
       // A vertical lane is resized along its height. Elsewhere, the "width" names and deltaX then
       // carry the height and the Y movement.
-      this._handlesHeight = this._laneToResize.Orientation == OrientationKind.VERTICAL;
+      this._handlesHeight = this._laneToResize.Orientation == OrientationKind.Vertical;
       this._offsetToDiagramOrigin = this._laneToResize.LaneOffsetToDiagramOrigin;
       this._inverseResizeMode = this._handlesHeight ? ResizeMode.Bottom : ResizeMode.Right;
       // Mask test on the modifier keys. It is checked before the bottom-right mask, so if both
@@ -116,7 +116,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         // chain. If routing parameters for them can't be obtained, the press is ignored.
         this._nodesToMove = (IList<GraphNodeViewModel>) LaneViewModel.NodesFromLanesRecursive((IEnumerable<GraphNodeViewModel>) this._diagram.Nodes, viewModel.PreviousSiblingLanesRecursiveUpStairs).ToList<GraphNodeViewModel>();
         if (!this._diagram.TryGetRoutingParameters((IEnumerable<GraphNodeViewModel>) this._nodesToMove, ResizeMode.SimpleMove, out this._routingParam))
-          return HandlerResponse.Continue;
+          return HandlerResponse.Unhandled;
         this._minLaneWidth = this._laneToResize.GetCalculatedMinWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, this._resizeMode, this._offsetToDiagramOrigin);
         this._maxRegionWidth = this._handlesHeight ? this._laneRegion.GetCalculatedMaxHeight((IEnumerable<GraphNodeViewModel>) this._diagramNodes, (IEnumerable<RegionViewModel>) this._diagramRegions, this._resizeMode) : this._laneRegion.GetCalculatedMaxWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, (IEnumerable<RegionViewModel>) this._diagramRegions, this._resizeMode);
       }
@@ -129,7 +129,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         laneViewModelList.Add(this._laneToResize);
         this._nodesToMove = (IList<GraphNodeViewModel>) LaneViewModel.NodesFromLanesRecursive((IEnumerable<GraphNodeViewModel>) this._diagram.Nodes, (IList<LaneViewModel>) laneViewModelList).ToList<GraphNodeViewModel>();
         if (!this._diagram.TryGetRoutingParameters((IEnumerable<GraphNodeViewModel>) this._nodesToMove, ResizeMode.SimpleMove, out this._routingParam))
-          return HandlerResponse.Continue;
+          return HandlerResponse.Unhandled;
         // In this mode the previous lane is the one that shrinks. Its minimum is taken for the
         // opposite edge, as that edge is the one moving.
         this._minLaneWidth = this._affectedPreviousLane.GetCalculatedMinWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, this._inverseResizeMode, this._offsetToDiagramOrigin);
@@ -152,9 +152,9 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       this._lastStart = this.GetCurrentStartValue(eventParams.Position, this._laneToResize.Start);
       this._virtualDeltaX = 0.0;
       this._virtualDeltaY = 0.0;
-      return HandlerResponse.ContinueAndActivate;
+      return HandlerResponse.HandledSetCaptureAndProcessEvents;
       }
-      return HandlerResponse.BaseState;
+      return HandlerResponse.Handled;
     }
 
     [SemanticEventHandler(new SemanticEvents[] {SemanticEvents.MouseMove})]
@@ -163,17 +163,17 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     {
       ResizeLaneStateMachine.MouseMoveEventParams eventParams = semanticEventParams as ResizeLaneStateMachine.MouseMoveEventParams;
       if (eventParams == null || eventParams.ViewModel != this._laneToResize || (!eventParams.IsLeftButtonDown || !this._isReady) || this._isProcessing)
-        return HandlerResponse.Continue;
+        return HandlerResponse.Unhandled;
       // With no previous sibling there is no divider to move, so a top or first lane cannot be
       // resized from this edge.
       if (this._affectedPreviousLane == null || this._resizeMode != ResizeMode.Left && this._resizeMode != ResizeMode.Top)
-        return HandlerResponse.Continue;
+        return HandlerResponse.Unhandled;
       double start = this.GetCurrentStartValue(eventParams.Position, this._laneToResize.Start);
       double rawDelta = start - this._lastStart;
       // A zero movement does not activate the drag. This avoids a click without movement later
       // being saved as a change.
       if (rawDelta == 0.0)
-        return HandlerResponse.BaseState;
+        return HandlerResponse.Handled;
       this.IsActive = true;
       double deltaX;
       double deltaY;
@@ -338,7 +338,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
               break;
             }
           default:
-            return HandlerResponse.BaseState;
+            return HandlerResponse.Handled;
         }
         // The clamped delta is applied identically to every lane entry, to the region and to the
         // nodes. If they differed, lanes would drift apart from their contents.
@@ -378,7 +378,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       // Updated after the attempt even if the change was clamped to 0. The clamped part lives in
       // the virtual residue, not in _lastStart.
       this._lastStart = start;
-      return HandlerResponse.BaseState;
+      return HandlerResponse.Handled;
     }
 
     [SemanticEventHandler(new SemanticEvents[] {SemanticEvents.MouseLeftButtonUp})]
@@ -387,12 +387,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     {
       ResizeLaneStateMachine.LeftButtonUpEventParams eventParams = semanticEventParams as ResizeLaneStateMachine.LeftButtonUpEventParams;
       if (eventParams == null || !(eventParams.ViewModel is LaneViewModel) || eventParams.ViewModel != this._laneToResize)
-        return HandlerResponse.Continue;
+        return HandlerResponse.Unhandled;
       // Save runs before Reset, because Reset clears the lane, nodes and routing data that Save
       // sends.
       this.Save();
       this.Reset();
-      return HandlerResponse.ContinueAndCancel;
+      return HandlerResponse.Cancel;
     }
 
     public void Save()
@@ -473,7 +473,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     {
       double num1;
       double num2 = 0.0;
-      if (this._laneToResize.Orientation.Equals((object) OrientationKind.HORIZONTAL))
+      if (this._laneToResize.Orientation.Equals((object) OrientationKind.Horizontal))
       {
         num1 = position.X;
         if (this._laneResizeMode != ResizeLaneStateMachine.LaneResizeMode.ShiftSplitter)

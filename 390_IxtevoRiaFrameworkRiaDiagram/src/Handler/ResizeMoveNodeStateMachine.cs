@@ -70,31 +70,31 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       // A save is in progress, so clicks are swallowed until ResetAfterPersist clears the flag.
       if (_isProcessing)
       {
-        return HandlerResponse.EventConsumed;
+        return HandlerResponse.Handled;
       }
-      bool isNotCtrlLeft = leftButtonDownEventParams.SemanticModifierKeys != SemanticModifierKeys.LeftControl;
-      bool isNotCtrlRight = leftButtonDownEventParams.SemanticModifierKeys != SemanticModifierKeys.RightControl;
+      bool isNotCtrlLeft = leftButtonDownEventParams.SemanticModifierKeys != SemanticModifierKeys.CtrlLeft;
+      bool isNotCtrlRight = leftButtonDownEventParams.SemanticModifierKeys != SemanticModifierKeys.CtrlRight;
       // A new plain press while a drag is ready or running ends it and restores the layout. Ctrl
       // presses fall through, so the selection can be extended.
       if ((_isReady || IsActive) && isNotCtrlLeft && isNotCtrlRight)
       {
         Cancel();
-        return HandlerResponse.HandlerFinished;
+        return HandlerResponse.Handled;
       }
       if (IsActive)
       {
-        return HandlerResponse.EventConsumed;
+        return HandlerResponse.Handled;
       }
       GraphNodeViewModel nodeViewModel = leftButtonDownEventParams.ViewModel as GraphNodeViewModel;
       if (nodeViewModel == null || !CanInvokeForContextViewModel(nodeViewModel) || nodeViewModel.IsNodeReadOnly)
       {
-        return HandlerResponse.NotSupported;
+        return HandlerResponse.Unhandled;
       }
       if (!SelectDiagramElements(nodeViewModel, leftButtonDownEventParams.Position, isNotCtrlLeft, isNotCtrlRight))
       {
-        return HandlerResponse.NotSupported;
+        return HandlerResponse.Unhandled;
       }
-      return HandlerResponse.HandlerInitializing;
+      return HandlerResponse.Unhandled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseMove)]
@@ -105,11 +105,11 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       {
         if (!MoveDiagramElements(mouseMoveEventParams.ViewModel, mouseMoveEventParams.Position))
         {
-          return HandlerResponse.NotSupported;
+          return HandlerResponse.Unhandled;
         }
-        return HandlerResponse.EventConsumed;
+        return HandlerResponse.Handled;
       }
-      return HandlerResponse.NotSupported;
+      return HandlerResponse.Unhandled;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseLeftButtonUp)]
@@ -119,10 +119,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       // A release only counts over the node that is being dragged.
       if (mouseMoveEventParams.ViewModel != _nodeToResizeOrMove)
       {
-        return HandlerResponse.NotSupported;
+        return HandlerResponse.Unhandled;
       }
       PersistDiagramElements(mouseMoveEventParams.ViewModel);
-      return HandlerResponse.HandlerFinished;
+      return HandlerResponse.Handled;
     }
     #endregion
     #endregion

@@ -69,13 +69,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (_isReady || IsActive)
             {
                 Cancel();
-                return HandlerResponse.ActiveAndStop;
+                return HandlerResponse.Handled;
             }
             if (!IsActive)
             {
                 if (!(semanticEventParams is LeftButtonDownEventParams eventArgsMove) ||
                     !(eventArgsMove.ViewModel is RegionViewModel))
-                    return HandlerResponse.NoMatch;
+                    return HandlerResponse.Unhandled;
 
                 var region = eventArgsMove.ViewModel as RegionViewModel;
                 var diagram = region.ParentDiagram;
@@ -83,15 +83,15 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 // be changed by the resize, so the handler declines instead of failing at save
                 // time.
                 if (diagram == null ||
-                    diagram.ViewModelState == ViewModelState.ViewModelReadOnly ||
+                    diagram.ViewModelState == ViewModelState.ReadOnly ||
                     !CanInvokeForContextViewModel(diagram) ||
                     region.IsRegionReadOnly || 
-                    region.ViewModelState == ViewModelState.ViewModelReadOnly ||
-                    region.Lanes.Any(l => l.ViewModelState == ViewModelState.ViewModelReadOnly) ||
-                    region.NodeReferences.Any(l => l.ViewModelState == ViewModelState.ViewModelReadOnly) ||
-                    region.RegionNodesRecursive.Any(n => n.ViewModelState == ViewModelState.ViewModelReadOnly))
+                    region.ViewModelState == ViewModelState.ReadOnly ||
+                    region.Lanes.Any(l => l.ViewModelState == ViewModelState.ReadOnly) ||
+                    region.NodeReferences.Any(l => l.ViewModelState == ViewModelState.ReadOnly) ||
+                    region.RegionNodesRecursive.Any(n => n.ViewModelState == ViewModelState.ReadOnly))
                 {
-                    return HandlerResponse.NoMatch;
+                    return HandlerResponse.Unhandled;
                 }
 
                 _isReady = true;
@@ -140,9 +140,9 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
                 _virtualDeltaX = 0;
                 _virtualDeltaY = 0;
-                return HandlerResponse.ActiveAndConsuming;
+                return HandlerResponse.Handled;
             }
-            return HandlerResponse.Active;
+            return HandlerResponse.Handled;
         }
 
         public class MouseMoveEventParams : BaseSemanticEventParams
@@ -159,7 +159,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 !eventArgsMove.IsLeftButtonDown ||
                 !_isReady ||
                 _isProcessing)
-                return HandlerResponse.NoMatch;
+                return HandlerResponse.Unhandled;
             
             var currentPosition = eventArgsMove.Position;
             // Offset by the region's current origin, which may already have moved during this
@@ -169,7 +169,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var deltaY = currentPosition.Y - _lastPosition.Y;
 
             if (deltaX == 0 && deltaY == 0)
-                return HandlerResponse.Active;
+                return HandlerResponse.Handled;
             // The drag becomes active only after real movement, so a click without motion saves or
             // cancels nothing.
             IsActive = true;
@@ -219,7 +219,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                                 // In complex modes the first lane (Start 0) absorbs the size
                                 // change and the lanes after it only shift along.
                                 var action = _isComplexResizeX
-                                    ? (affectedLaneX.Start == 0 ? ResizeAction.Resize : ResizeAction.Move)
+                                    ? (affectedLaneX.Start == 0 ? ResizeAction.Resize : ResizeAction.Shift)
                                     : ResizeAction.Resize;
                                 _diagram.RoutingStrategy.MoveResizeLane(new LaneResizeParam()
                                 {
@@ -235,7 +235,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                             foreach (var affectedLanesY1 in affectedLanesY)
                             {
                                 var action = _isComplexResizeY
-                                    ? (affectedLanesY1.Start == 0 ? ResizeAction.Resize : ResizeAction.Move)
+                                    ? (affectedLanesY1.Start == 0 ? ResizeAction.Resize : ResizeAction.Shift)
                                     : ResizeAction.Resize;
                                 _diagram.RoutingStrategy.MoveResizeLane(new LaneResizeParam()
                                 {
@@ -260,7 +260,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // Updated even when the whole delta was clamped away, so the next move is measured
             // from the real pointer position.
             _lastPosition = currentPosition;
-            return HandlerResponse.Active;
+            return HandlerResponse.Handled;
 
         }
 
@@ -273,13 +273,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
             if (!(semanticEventParams is LeftButtonUpEventParams eventArgsMove) ||
                 eventArgsMove.ViewModel != _regionToResize)
-                return HandlerResponse.NoMatch;
+                return HandlerResponse.Unhandled;
 
             // Save only persists if a move actually happened; Reset then always clears the drag
             // state.
             Save();
             Reset();
-            return HandlerResponse.ActiveAndStop;
+            return HandlerResponse.Handled;
         }
 
         public void Save()

@@ -73,7 +73,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // handler, so no drag is ever armed for them.
             if (this.CanInvokeForContextViewModel(graphNodeViewModel) == false || graphNodeViewModel.IsNodeReadOnly == true)
             {
-                return HandlerResponse.RedirectToParent;
+                return HandlerResponse.Unhandled;
             }
 
             _nodeViewModel = graphNodeViewModel;
@@ -83,7 +83,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             _isReady = true;
 
-            return HandlerResponse.Success | HandlerResponse.CancelExecutionOnSuccess;
+            return HandlerResponse.Handled | HandlerResponse.Cancel;
         }
 
         [SemanticEventHandler(SemanticEvents.MouseMove)]
@@ -94,7 +94,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // Moves over any node other than the one pressed are not part of this drag.
             if (evt.ViewModel != this._nodeViewModel)
             {
-                return HandlerResponse.RedirectToParent;
+                return HandlerResponse.Unhandled;
             }
 
             if (_isReady == true && evt.IsLeftButtonDown == true)
@@ -105,7 +105,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 // machine active, so a press with no real move does not save on release.
                 if (delta == 0)
                 {
-                    return HandlerResponse.TunnelExecution;
+                    return HandlerResponse.Unhandled;
                 }
 
                 IsActive = true;
@@ -117,7 +117,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _oldPosition = evt.PositionY;
             }
 
-            return HandlerResponse.TunnelExecution;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>
@@ -322,7 +322,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             if (evt.ViewModel != this._nodeViewModel)
             {
-                return HandlerResponse.RedirectToParent;
+                return HandlerResponse.Unhandled;
             }
 
             // Saves only when a move actually changed heights, so a plain click on the divider
@@ -337,7 +337,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             }
 
             _isReady = false;
-            return HandlerResponse.Success | HandlerResponse.CancelExecutionOnSuccess | HandlerResponse.TunnelExecution;
+            return HandlerResponse.Handled | HandlerResponse.Cancel | HandlerResponse.Unhandled;
         }
 
         public void PersistDiagramElements(ViewModel contextViewModel)
