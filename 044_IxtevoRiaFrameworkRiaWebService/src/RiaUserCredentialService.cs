@@ -38,7 +38,7 @@ namespace Ixtevo.RiaFramework.RiaWebService
         // Only web clients get their address overwritten with the transport-level remote address;
         // other client types keep what they sent.
         if((connectedApplicationClientInfo != null) &&
-          (connectedApplicationClientInfo.ConnectedApplicationClientType == ConnectedApplicationClientType.Web))
+          (connectedApplicationClientInfo.ConnectedApplicationClientType == ConnectedApplicationClientType.WebClient))
         {
           OperationContext context = OperationContext.Current;
           MessageProperties properties = context.IncomingMessageProperties;

@@ -192,7 +192,7 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
         /// <exception cref="Exception">Could not create instance of the concrete type.</exception>
         private static void SetEntityExtensionMethods()
         {
-            foreach (Ixtevo.RiaFramework.RiaAssemblyService.TypeInfo implementation in AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(IEntityExtension) }, AssemblySearchOption.IncludeCallingAssembly, AssemblySearchOption.SearchExecutingAssemblyAndReferenceAssemblies, AssemblySearchOption.PreventNamingConflicts))
+            foreach (Ixtevo.RiaFramework.RiaAssemblyService.TypeInfo implementation in AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(IEntityExtension) }, AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ComponentsDirectories))
             {
                 // The reader already filters by this interface; the check guards against a type
                 // that still does not implement it.
@@ -577,9 +577,9 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
 
                     Stopwatch swAccessKind = new Stopwatch();
                     swAccessKind.Start();
-                    // Version -1 is given Modify access without a lookup; all other versions ask
+                    // Version -1 is given Write access without a lookup; all other versions ask
                     // the access scope service for this context and type.
-                    entityId.ElementAccessKind = (entityId.Version == -1) ? Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Modify : RiaAccessScopeService.GetElementAccessKind(riaSession, contextId, element, entityId.EntityTypeId);
+                    entityId.ElementAccessKind = (entityId.Version == -1) ? Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write : RiaAccessScopeService.GetElementAccessKind(riaSession, contextId, element, entityId.EntityTypeId);
                     swAccessKind.Stop();
                     // Timings build up on the session: time for the access-kind lookup alone, and
                     // below the total including context lookup.
@@ -1474,7 +1474,7 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
             _assemblyWithComponentInfos = new List<AssemblyWithComponentInfo>();
             // Only assemblies containing ILifecycle types are mapped; this list drives both the
             // mappings and the empty check in ConnectToDataBase.
-            _assemblyWithComponentInfos.AddRange(AssemblyReader.GetAssemblies(new Type[] { typeof(ILifecycle) }, AssemblySearchOption.IncludeCallingAssembly, AssemblySearchOption.IncludeReferenceReferenceAssembiles));
+            _assemblyWithComponentInfos.AddRange(AssemblyReader.GetAssemblies(new Type[] { typeof(ILifecycle) }, AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ComponentsDirectories));
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
             else if (ex is NHibernate.StaleObjectStateException)
             {
                 createdException = new MultiUserException(
-                    MultiUserExceptionKind.UserDataConflict, 
+                    MultiUserExceptionKind.ElementLockByAnotherUser, 
                     "Entity is locked by another user");
             }
 
@@ -101,7 +101,7 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
                 case 1205:
                 case 3960:
                     createdException = new MultiUserException(
-                        MultiUserExceptionKind.UserDataConflict,
+                        MultiUserExceptionKind.ElementLockByAnotherUser,
                         "_MESSAGE_|MultiUserException_ElementLockByAnotherUser");
                     break;
             }

@@ -24,7 +24,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramServices
         {
             default(AssemblySearchOption),
             AssemblySearchOption.ApplicationDirectory,
-            AssemblySearchOption.PluginDirectory
+            AssemblySearchOption.ComponentsDirectories
         };
 
         static RiaDiagramService()

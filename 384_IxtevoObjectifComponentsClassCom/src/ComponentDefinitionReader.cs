@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.Objectif.Kernel;
 using System.Xml.Linq;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassComponentDefinition
