@@ -48,11 +48,11 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 
             switch (labelType)
             {
-                case LabelType.EdgeLabel:
-                case LabelType.SourceLabel:
-                case LabelType.TargetLabel:
-                case LabelType.EdgeLabelWithSourceLabel:
-                case LabelType.UniquePartLabel:
+                case LabelType.Edge:
+                case LabelType.Source:
+                case LabelType.Target:
+                case LabelType.Common:
+                case LabelType.Unique:
                     return true;
                 default:
                     return false;
@@ -69,17 +69,17 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
         {
             switch (labelType)
             {
-                case LabelType.EdgeLabel:
+                case LabelType.Edge:
                     // The edge label sits on a plain edge or on the topmost shared part of a
                     // multi-edge. Any other shared or unique part has no edge label.
                     return edgePart is GraphEdgeViewModel || edgePart.IsTopmostSharedPart;
-                case LabelType.SourceLabel:
+                case LabelType.Source:
                     return edgePart is GraphEdgeViewModel;
-                case LabelType.TargetLabel:
+                case LabelType.Target:
                     return edgePart is GraphEdgeViewModel;
-                case LabelType.UniquePartLabel:
+                case LabelType.Unique:
                     return edgePart is MultiEdgeUniquePartViewModel;
-                case LabelType.EdgeLabelWithSourceLabel:
+                case LabelType.Common:
                     // The combined label exists only on the topmost part of a multi-edge, or on
                     // its edge object.
                     return (edgePart is GraphEdgeViewModel || edgePart.IsTopmostSharedPart) && edgePart.Edge.IsMultiEdge;
@@ -174,18 +174,18 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
             // skipped.
             if (edgePart is GraphEdgeViewModel)
             {
-                rs.ForceLabelConstraints(edgePart, LabelType.EdgeLabel, setToDefaultPosition);
-                rs.ForceLabelConstraints(edgePart, LabelType.SourceLabel, setToDefaultPosition);
-                rs.ForceLabelConstraints(edgePart, LabelType.TargetLabel, setToDefaultPosition);
+                rs.ForceLabelConstraints(edgePart, LabelType.Edge, setToDefaultPosition);
+                rs.ForceLabelConstraints(edgePart, LabelType.Source, setToDefaultPosition);
+                rs.ForceLabelConstraints(edgePart, LabelType.Target, setToDefaultPosition);
             }
             else if (edgePart.IsTopmostSharedPart)
             {
-                rs.ForceLabelConstraints(edgePart, LabelType.EdgeLabel, setToDefaultPosition);
-                rs.ForceLabelConstraints(edgePart, LabelType.EdgeLabelWithSourceLabel, setToDefaultPosition);
+                rs.ForceLabelConstraints(edgePart, LabelType.Edge, setToDefaultPosition);
+                rs.ForceLabelConstraints(edgePart, LabelType.Common, setToDefaultPosition);
             }
             else if (edgePart is MultiEdgeUniquePartViewModel)
             {
-                rs.ForceLabelConstraints(edgePart, LabelType.UniquePartLabel, setToDefaultPosition);
+                rs.ForceLabelConstraints(edgePart, LabelType.Unique, setToDefaultPosition);
             }
         }
 
@@ -222,7 +222,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                 // For the edge label, GetLabelDistance does not switch the anchor. Every segment
                 // is therefore measured against the box at its current anchor, and only the
                 // winning anchor is applied afterwards.
-                var distance = GetLabelDistance(edgePart, LabelType.EdgeLabel, i, labelToEdgeDistance, out var labelAnchor);
+                var distance = GetLabelDistance(edgePart, LabelType.Edge, i, labelToEdgeDistance, out var labelAnchor);
 
                 if (distance < minDistance)
                 {
@@ -234,7 +234,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 
             // The anchor is switched before the index is stored. Switching moves the stored
             // position so that the box stays put, which keeps the returned distance valid.
-            SwitchLabelAnchor(edge, LabelType.EdgeLabel, minDistanceLabelAnchor);
+            SwitchLabelAnchor(edge, LabelType.Edge, minDistanceLabelAnchor);
 
             // set index to calculated best segment
             edgePart.Edge.EdgeLabelSegmentIndex = minDistanceSegmentIndex;
@@ -264,18 +264,18 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
             // Source-side labels use the first segment. The part's start is the source side when
             // the join kind is SourceToEdge for the combined label, and when it is EdgeToTarget
             // for the unique label.
-            if (labelType == LabelType.SourceLabel ||
-                labelType == LabelType.EdgeLabelWithSourceLabel && edgeJoinKind == EdgeJoinKind.SourceToEdge ||
-                labelType == LabelType.UniquePartLabel && edgeJoinKind == EdgeJoinKind.EdgeToTarget)
+            if (labelType == LabelType.Source ||
+                labelType == LabelType.Common && edgeJoinKind == EdgeJoinKind.SourceToEdge ||
+                labelType == LabelType.Unique && edgeJoinKind == EdgeJoinKind.EdgeToTarget)
             {
                 segmentIndex = 0;
             }
 
             // Target-side labels use the last segment, index Length - 2. For example, 4 waypoints
             // give segment 2.
-            if (labelType == LabelType.TargetLabel ||
-                labelType == LabelType.EdgeLabelWithSourceLabel && edgeJoinKind == EdgeJoinKind.EdgeToTarget ||
-                labelType == LabelType.UniquePartLabel && edgeJoinKind == EdgeJoinKind.SourceToEdge)
+            if (labelType == LabelType.Target ||
+                labelType == LabelType.Common && edgeJoinKind == EdgeJoinKind.EdgeToTarget ||
+                labelType == LabelType.Unique && edgeJoinKind == EdgeJoinKind.SourceToEdge)
             {
                 segmentIndex = waypoints.Length - 2;
             }
@@ -301,7 +301,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
             // Labels other than the edge label take the nearest anchor at once, as a side effect
             // of measuring. The edge label is switched only by the caller, after all segments have
             // been compared.
-            if (labelType != LabelType.EdgeLabel)
+            if (labelType != LabelType.Edge)
             {
                 SwitchLabelAnchor(edgePart, labelType, nearestLabelAnchor);
             }
@@ -328,7 +328,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                 double offsetX, offsetY;
                 switch (labelType)
                 {
-                    case LabelType.EdgeLabel:
+                    case LabelType.Edge:
                         GetLabelOffsetFactors(edge.EdgeLabelAnchor, out offsetX, out offsetY);
                         // The stored X and Y are the anchor point, and the box is found from the
                         // anchor factors. For example, a CenterRight anchor at (100, 50) with size
@@ -340,7 +340,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                             edge.EdgeLabelX + (1.0 - offsetX) * edge.EdgeLabelWidth,
                             edge.EdgeLabelY + (1.0 - offsetY) * edge.EdgeLabelHeight);
                         break;
-                    case LabelType.SourceLabel:
+                    case LabelType.Source:
                         GetLabelOffsetFactors(edge.SourceLabelAnchor, out offsetX, out offsetY);
                         labelUpperLeftCorner = new Position(
                             edge.SourceLabelX - offsetX * edge.SourceLabelWidth,
@@ -349,7 +349,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                             edge.SourceLabelX + (1.0 - offsetX) * edge.SourceLabelWidth,
                             edge.SourceLabelY + (1.0 - offsetY) * edge.SourceLabelHeight);
                         break;
-                    case LabelType.TargetLabel:
+                    case LabelType.Target:
                         GetLabelOffsetFactors(edge.TargetLabelAnchor, out offsetX, out offsetY);
                         labelUpperLeftCorner = new Position(
                             edge.TargetLabelX - offsetX * edge.TargetLabelWidth,
@@ -358,7 +358,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                             edge.TargetLabelX + (1.0 - offsetX) * edge.TargetLabelWidth,
                             edge.TargetLabelY + (1.0 - offsetY) * edge.TargetLabelHeight);
                         break;
-                    case LabelType.EdgeLabelWithSourceLabel:
+                    case LabelType.Common:
                         GetLabelOffsetFactors(edge.CommonLabelAnchor, out offsetX, out offsetY);
                         labelUpperLeftCorner = new Position(
                             edge.CommonLabelX - offsetX * edge.CommonLabelWidth,
@@ -372,7 +372,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                 }
             }
             else if (edgePart is MultiEdgeUniquePartViewModel &&
-                     labelType == LabelType.UniquePartLabel)
+                     labelType == LabelType.Unique)
             {
                 var uniquePart = edgePart as MultiEdgeUniquePartViewModel;
                 GetLabelOffsetFactors(uniquePart.UniqueLabelAnchor, out var offsetX, out var offsetY);
@@ -454,7 +454,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                 var edge = edgePart.Edge;
                 switch (labelType)
                 {
-                    case LabelType.EdgeLabel:
+                    case LabelType.Edge:
                         // The shift coordinate is Y when horizontal and X when vertical. The
                         // stretch coordinate is the reverse. Equal flags therefore select Y.
                         if (isHorizontal == setShiftCoordinate)
@@ -468,7 +468,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 
                         break;
 
-                    case LabelType.SourceLabel:
+                    case LabelType.Source:
                         if (isHorizontal == setShiftCoordinate)
                         {
                             edge.SourceLabelY = offset ? edge.SourceLabelY + value : value;
@@ -480,7 +480,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 
                         break;
 
-                    case LabelType.TargetLabel:
+                    case LabelType.Target:
                         if (isHorizontal == setShiftCoordinate)
                         {
                             edge.TargetLabelY = offset ? edge.TargetLabelY + value : value;
@@ -492,7 +492,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 
                         break;
 
-                    case LabelType.EdgeLabelWithSourceLabel:
+                    case LabelType.Common:
                         if (isHorizontal == setShiftCoordinate)
                         {
                             edge.CommonLabelY = offset ? edge.CommonLabelY + value : value;
@@ -507,7 +507,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
                         break;
                 }
             }
-            else if (edgePart is MultiEdgeUniquePartViewModel && labelType == LabelType.UniquePartLabel)
+            else if (edgePart is MultiEdgeUniquePartViewModel && labelType == LabelType.Unique)
             {
                 var uniquePart = edgePart as MultiEdgeUniquePartViewModel;
                 if (isHorizontal == setShiftCoordinate)

@@ -76,18 +76,18 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 					}
 					switch (param.Action)
 					{
-						case ResizeAction.ResizeThis:
+						case ResizeAction.Resize:
 							param.Lane.Width += signDSize * param.Delta;
 							break;
-						case ResizeAction.MoveSuccessors:
+						case ResizeAction.Shift:
 							param.Lane.Start += signDLocation * param.Delta;
 							break;
 						// Predecessors move opposite to the location sign, for example a delta of
 						// 10 with sign 1 moves Start back by 10.
-						case ResizeAction.MovePredecessors:
+						case ResizeAction.InverseShift:
 							param.Lane.Start -= signDLocation * param.Delta;
 							break;
-						case ResizeAction.MoveThis:
+						case ResizeAction.ShiftAndResize:
 							param.Lane.Start += signDLocation * param.Delta;
 							param.Lane.Width += signDSize * param.Delta;
 							break;
@@ -165,25 +165,25 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 
 				// Each label type is shifted only where ConsiderLabel allows it, so labels it
 				// excludes stay where they are.
-				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Header))
+				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Edge))
 				{
-					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Header, dx, dy);
+					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Edge, dx, dy);
 				}
-				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Trailer))
+				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
 				{
-					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Trailer, dx, dy);
+					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Common, dx, dy);
 				}
-				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceNode))
+				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
 				{
-					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.SourceNode, dx, dy);
+					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Source, dx, dy);
 				}
-				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetNode))
+				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
 				{
-					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.TargetNode, dx, dy);
+					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Target, dx, dy);
 				}
-				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.EdgePart))
+				if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
 				{
-					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.EdgePart, dx, dy);
+					CommonLabelUtilities.OffsetLabel(edgePart, LabelType.Unique, dx, dy);
 				}
 			}
 		}

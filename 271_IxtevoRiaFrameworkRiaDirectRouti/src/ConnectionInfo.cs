@@ -69,9 +69,9 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
                               GraphNodeViewModel node,
                               RoutingParam routingParam)
         {
-            OtherNodeLabelConstraint = LabelConstraint.Undefined;
-            NodeLabelConstraint = LabelConstraint.Undefined;
-            EdgeLabelConstraint = LabelConstraint.Undefined;
+            OtherNodeLabelConstraint = LabelConstraint.None;
+            NodeLabelConstraint = LabelConstraint.None;
+            EdgeLabelConstraint = LabelConstraint.None;
 
             EdgePart = edgePart;
             Node = node;
@@ -109,7 +109,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         /// </summary>
         private void GetEdgeLabelParams(out LabelConstraint resultConstraint, out LabelInvariant resultInvariant)
         {
-            resultConstraint = LabelConstraint.Undefined;
+            resultConstraint = LabelConstraint.None;
             resultInvariant = null;
             GraphEdgeViewModel edge = EdgePart.Edge;
             Position[] allWaypoints = EdgePart.WaypointsAsArray;
@@ -153,7 +153,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         /// </summary>
         private void GetEndLabelParams(bool atThisNode, out LabelConstraint resultConstraint, out LabelInvariant resultInvariant)
         {
-            resultConstraint = LabelConstraint.Undefined;
+            resultConstraint = LabelConstraint.None;
             resultInvariant = null;
             Position[] waypoints = EdgePart.WaypointsAsArray;
             Position endPoint, firstDirectionPoint;

@@ -202,7 +202,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
 
             bool considerSourceNodeLabel = CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source);
             bool considerTargetNodeLabel = CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target);
-            bool considerMiddleLabel = CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Middle);
+            bool considerMiddleLabel = CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Edge);
             if (considerSourceNodeLabel)
             {
                 if (movedIndex == 0 || movedIndex == 1)
@@ -221,11 +221,11 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
             {
                 if (movedIndex == edgePart.Edge.EdgeLabelSegmentIndex)
                 {
-                    LabelUtilities.SetLabelPosition(edgePart, updatedWaypoints[movedIndex], updatedWaypoints[movedIndex + 1], LabelType.Middle, ci.EdgeLabelConstraint, ci.EdgeLabelInvariant);
+                    LabelUtilities.SetLabelPosition(edgePart, updatedWaypoints[movedIndex], updatedWaypoints[movedIndex + 1], LabelType.Edge, ci.EdgeLabelConstraint, ci.EdgeLabelInvariant);
                 }
                 if (movedIndex == edgePart.Edge.EdgeLabelSegmentIndex + 1)
                 {
-                    LabelUtilities.SetLabelPosition(edgePart, updatedWaypoints[movedIndex - 1], updatedWaypoints[movedIndex], LabelType.Middle, ci.EdgeLabelConstraint, ci.EdgeLabelInvariant);
+                    LabelUtilities.SetLabelPosition(edgePart, updatedWaypoints[movedIndex - 1], updatedWaypoints[movedIndex], LabelType.Edge, ci.EdgeLabelConstraint, ci.EdgeLabelInvariant);
                 }
             }
 

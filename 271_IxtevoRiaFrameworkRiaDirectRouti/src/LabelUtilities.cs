@@ -18,7 +18,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       var waypoints = edgePart.WaypointsAsArray;
       // If label is within normal range then leave it alone
       var labelDistance = 0.0;
-      if (labelType == LabelType.EdgeLabel)
+      if (labelType == LabelType.Edge)
       {
         if (!setToDefaultPosition)
         {
@@ -48,17 +48,17 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         var edgeJoinKind = edgePart.Edge.CurrentEdgeJoinKind;
         // Source-end and target-end rules are both checked for join-time labels; which end applies
         // depends on the join kind, and the two conditions never hold together for one label.
-        if (labelType == LabelType.SourceLabel ||
-            (labelType == LabelType.TargetEdgeJoinTimeLabel && edgeJoinKind == EdgeJoinKind.Curved) ||
-            (labelType == LabelType.SourceEdgeJoinTimeLabel && edgeJoinKind == EdgeJoinKind.Direct))
+        if (labelType == LabelType.Source ||
+            (labelType == LabelType.Target && edgeJoinKind == EdgeJoinKind.Curved) ||
+            (labelType == LabelType.Source && edgeJoinKind == EdgeJoinKind.Direct))
         {
           // segment connected to source is used for determining label anchor if source label is specified
           // if available segments are used for displaying end label when jump it placed at target
           edgeSegmentIndex = 0;
         }
-        if (labelType == LabelType.TargetLabel ||
-            (labelType == LabelType.TargetEdgeJoinTimeLabel && edgeJoinKind == EdgeJoinKind.Direct) ||
-            (labelType == LabelType.SourceEdgeJoinTimeLabel && edgeJoinKind == EdgeJoinKind.Curved))
+        if (labelType == LabelType.Target ||
+            (labelType == LabelType.Target && edgeJoinKind == EdgeJoinKind.Direct) ||
+            (labelType == LabelType.Source && edgeJoinKind == EdgeJoinKind.Curved))
         {
           // segment connected to target is used for determining label anchor if target label is specified
           // if available segments are used for displaying end label when jump it placed at source
@@ -68,7 +68,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         {
           labelDistance = CommonLabelUtilities.GetLabelDistance(edgePart, labelType,
                                                       edgeSegmentIndex,
-                                                      GetLabelDistance, ref labelAnchor);
+                                                      GetLabelDistance, out labelAnchor);
         }
         // Positive infinity means the label is beside no part of the chosen segment, so it is
         // placed afresh.
@@ -114,8 +114,8 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       }
       var segmentDirection = segment.NormalizedDirectionVector;
       var perpendicularDirection = new Position(-segmentDirection.Y, segmentDirection.X);
-      var perpendicular1 = new Line(labelAnchor1, perpendicularDirection, isSegment: true);
-      var perpendicular2 = new Line(labelAnchor2, perpendicularDirection, isSegment: true);
+      var perpendicular1 = new Line(labelAnchor1, perpendicularDirection, true);
+      var perpendicular2 = new Line(labelAnchor2, perpendicularDirection, true);
       var intersection1 = EdgeUtilities.GetIntersectionPoint(segment, perpendicular1);
       var intersection2 = EdgeUtilities.GetIntersectionPoint(segment, perpendicular2);
       var intersection1Exists = IsBetween(segmentStart, segmentEnd, intersection1);
@@ -177,7 +177,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       var perpendicularDirection = labelConstraint == LabelConstraint.Clockwise
                                   ? new Position(-segmentNormal.Y, segmentNormal.X)
                                   : new Position(segmentNormal.Y, -segmentNormal.X);
-      var perpendicularFromLabel = new Line(labelInfo.LabelPosition, perpendicularDirection, isSegment: true);
+      var perpendicularFromLabel = new Line(labelInfo.LabelPosition, perpendicularDirection, true);
       var intersection = EdgeUtilities.GetIntersectionPoint(segment, perpendicularFromLabel);
       // The label keeps its position along the segment and only its distance from the segment
       // changes.
@@ -197,10 +197,10 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       var waypoints = edgePart.WaypointsAsArray;
       var edge = edgePart.Edge;
 
-      var considerSource = labelType == LabelType.SourceLabel ||
-                         (labelType == LabelType.TargetEdgeJoinTimeLabel &&
+      var considerSource = labelType == LabelType.Source ||
+                         (labelType == LabelType.Target &&
                           edge.CurrentEdgeJoinKind == EdgeJoinKind.Curved) ||
-                         (labelType == LabelType.SourceEdgeJoinTimeLabel &&
+                         (labelType == LabelType.Source &&
                           edge.CurrentEdgeJoinKind == EdgeJoinKind.Direct);
 
       int edgeSegmentIndex;
@@ -214,7 +214,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         segmentStart = waypoints[0];
         segmentEnd = waypoints[1];
       }
-      else if (labelType != LabelType.EdgeLabel)
+      else if (labelType != LabelType.Edge)
       {
         // get last segment
         edgeSegmentIndex = waypoints.Length - 2;
@@ -232,12 +232,12 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         segmentEnd = waypoints[edgeSegmentIndex + 1];
       }
 
-      var labelInvariant = labelType == LabelType.EdgeLabel
+      var labelInvariant = labelType == LabelType.Edge
                              ? EdgeUtilities.GetDefaultMiddleLabelInvariant(edge)
                              : EdgeUtilities.GetDefaultEndLabelInvariant(edge);
       // AutomaticDetection lets SetLabelPosition choose the side from the segment direction.
-      SetLabelPosition(edgePart, segmentStart, segmentEnd, labelType, LabelConstraint.AutomaticDetection, labelInvariant);
-      if (labelType == LabelType.EdgeLabel)
+      SetLabelPosition(edgePart, segmentStart, segmentEnd, labelType, LabelConstraint.None, labelInvariant);
+      if (labelType == LabelType.Edge)
       {
         edge.EdgeLabelSegmentIndex = edgeSegmentIndex;
       }
@@ -260,7 +260,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       var segmentNormal = segment.NormalizedDirectionVector;
 
       // This is a fix for case when angle is not between -pi/2 and pi/2
-      if (labelConstraint == LabelConstraint.AutomaticDetection)
+      if (labelConstraint == LabelConstraint.None)
       {
         // With AutomaticDetection the anchor is chosen first from the direction alone, and the
         // side is then derived from that anchor so the two always match.
@@ -274,13 +274,13 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       // turns into plus or minus pi/2.
       var segmentAngle = segmentNormal.Y / segmentNormal.X;
 
-      if (labelType == LabelType.EdgeLabel)
+      if (labelType == LabelType.Edge)
       {
         // For edge labels on vertical segments the infinite slope's sign is flipped for one side,
         // so Atan returns the angle that makes the correction below move the label the intended
         // way. GetPerpendicular applies the same flip so stored and applied invariants agree.
         if ((labelConstraint == LabelConstraint.Clockwise && double.IsNegativeInfinity(segmentAngle)) ||
-            (labelConstraint == LabelConstraint.AntiClockwise && double.IsPositiveInfinity(segmentAngle)))
+            (labelConstraint == LabelConstraint.Counterclockwise && double.IsPositiveInfinity(segmentAngle)))
         {
           segmentAngle *= -1;
         }
@@ -292,11 +292,11 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       var labelPosition = segmentStart.Clone();
       // An edge label stores its node distance as a fraction of the segment length; for example
       // 0.5 on a 200-long segment gives 100. End labels store an absolute distance.
-      var nodeDistance = labelType == LabelType.EdgeLabel
+      var nodeDistance = labelType == LabelType.Edge
                            ? labelInvariant.InvariantNodeDistance * EdgeUtilities.GetDistance(segmentStart, segmentEnd)
                            : labelInvariant.InvariantNodeDistance;
       // angle will be between -PI/2 and PI/2
-      if (labelType == LabelType.EdgeLabel)
+      if (labelType == LabelType.Edge)
       {
         // The correction shifts the anchor so the label box, not its corner, sits at the intended
         // spot along the rotated segment; GetMiddleLabelInvariant applies the inverse adjustment.
@@ -314,9 +314,9 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       #endregion
 
       // Join-time labels always get false here.
-      var isLabelVisible = labelType == LabelType.SourceLabel ? edgePart.Edge.IsSourceLabelVisible :
-                           labelType == LabelType.TargetLabel ? edgePart.Edge.IsTargetLabelVisible :
-                           labelType == LabelType.EdgeLabel ? edgePart.Edge.IsEdgeLabelVisible : 
+      var isLabelVisible = labelType == LabelType.Source ? edgePart.Edge.IsSourceLabelVisible :
+                           labelType == LabelType.Target ? edgePart.Edge.IsTargetLabelVisible :
+                           labelType == LabelType.Edge ? edgePart.Edge.IsEdgeLabelVisible : 
                            false;
 
       var labelInfo = new LabelInfo(isLabelVisible, labelAnchor, labelPosition);
@@ -438,7 +438,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
             break;
         }
       }
-      return new LabelInvariant(nodeDistance, edgeDistance, isMiddle: false);
+      return new LabelInvariant(nodeDistance, edgeDistance, isMiddleLabel: false);
     }
     /// <summary>
     /// Inverse of the middle-label placement. The result is divided by the segment length, so a
@@ -482,7 +482,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
             break;
         }
       }
-      return new LabelInvariant(nodeDistance / EdgeUtilities.GetDistance(segmentStart, segmentEnd), edgeDistance, isMiddle: true);
+      return new LabelInvariant(nodeDistance / EdgeUtilities.GetDistance(segmentStart, segmentEnd), edgeDistance, isMiddleLabel: true);
     }
     private static Position GetPerpendicular(Position labelPosition, Position segmentStart, Position segmentEnd, LabelConstraint labelConstraint, bool isMiddleLabel, out double angle, out double edgeDistance)
     {
@@ -491,14 +491,14 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       // The perpendicular here always uses one orientation; only its line through the label
       // matters, since edgeDistance is taken as an unsigned length.
       var perpendicularDirection = new Position(-segmentNormal.Y, segmentNormal.X);
-      var perpendicularFromLabel = new Line(labelPosition, perpendicularDirection, isSegment: true);
+      var perpendicularFromLabel = new Line(labelPosition, perpendicularDirection, true);
 
       var segmentAngle = segmentNormal.Y / segmentNormal.X;
 
       if (isMiddleLabel)
       {
         if ((labelConstraint == LabelConstraint.Clockwise && double.IsNegativeInfinity(segmentAngle)) ||
-            (labelConstraint == LabelConstraint.AntiClockwise && double.IsPositiveInfinity(segmentAngle)))
+            (labelConstraint == LabelConstraint.Counterclockwise && double.IsPositiveInfinity(segmentAngle)))
         {
           segmentAngle *= -1;
         }
@@ -541,7 +541,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
               break;
           }
           break;
-        case LabelConstraint.AntiClockwise:
+        case LabelConstraint.Counterclockwise:
           switch (segmentDirection)
           {
             case SegmentDirection.Top:
@@ -593,13 +593,13 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
     internal static LabelConstraint GetLabelConstraint(SegmentDirection segmentDirection, 
                                                         LabelAnchorKind labelAnchor)
     {
-      var labelConstraint = LabelConstraint.AutomaticDetection;
+      var labelConstraint = LabelConstraint.None;
       switch (segmentDirection)
       {
         case SegmentDirection.TopLeft: 
           if (labelAnchor == LabelAnchorKind.TopRight)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.BottomLeft)
           {
@@ -609,7 +609,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.Top:
           if (labelAnchor == LabelAnchorKind.BottomRight)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.BottomLeft)
           {
@@ -619,7 +619,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.TopRight:
           if (labelAnchor == LabelAnchorKind.BottomRight)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.TopLeft)
           {
@@ -629,7 +629,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.Right:
           if (labelAnchor == LabelAnchorKind.BottomLeft)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.TopLeft)
           {
@@ -639,7 +639,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.BottomRight:
           if (labelAnchor == LabelAnchorKind.BottomLeft)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.TopRight)
           {
@@ -649,7 +649,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.Bottom:
           if (labelAnchor == LabelAnchorKind.TopLeft)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.TopRight)
           {
@@ -659,7 +659,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.BottomLeft:
           if (labelAnchor == LabelAnchorKind.TopLeft)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.BottomRight)
           {
@@ -669,7 +669,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         case SegmentDirection.Left:
           if (labelAnchor == LabelAnchorKind.TopRight)
           {
-            labelConstraint = LabelConstraint.AntiClockwise;
+            labelConstraint = LabelConstraint.Counterclockwise;
           }
           else if (labelAnchor == LabelAnchorKind.BottomRight)
           {
