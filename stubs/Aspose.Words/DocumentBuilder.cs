@@ -1,0 +1,486 @@
+// Stand-in for Aspose.Words' DocumentBuilder (Aspose.Words is a paid library that is not to be used): writes text,
+// paragraphs, bookmarks, tables, hyperlinks and images at a cursor, with the members the project calls. The
+// content is WordprocessingML made with DocumentFormat.OpenXml.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Aspose.Words.Tables;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using A = DocumentFormat.OpenXml.Drawing;
+using DW = DocumentFormat.OpenXml.Drawing.Wordprocessing;
+using PIC = DocumentFormat.OpenXml.Drawing.Pictures;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+
+namespace Aspose.Words
+{
+    public enum Underline
+    {
+        None,
+        Single,
+        Double
+    }
+
+    /// <summary>Character formatting.</summary>
+    public class Font
+    {
+        public double Size { get; set; }
+        public string Name { get; set; }
+        public System.Drawing.Color Color { get; set; }
+        public bool Bold { get; set; }
+        public bool Italic { get; set; }
+        public Underline Underline { get; set; }
+
+        internal Font Copy()
+        {
+            return (Font)MemberwiseClone();
+        }
+
+        /// <summary>The run properties for this formatting; unset values are left out.</summary>
+        internal W.RunProperties ToRunProperties()
+        {
+            var properties = new W.RunProperties();
+            if (!string.IsNullOrEmpty(Name))
+                properties.Append(new W.RunFonts { Ascii = Name, HighAnsi = Name, ComplexScript = Name });
+            if (Bold)
+                properties.Append(new W.Bold());
+            if (Italic)
+                properties.Append(new W.Italic());
+            if (!Color.IsEmpty)
+                properties.Append(new W.Color { Val = string.Format("{0:X2}{1:X2}{2:X2}", Color.R, Color.G, Color.B) });
+            if (Size > 0)
+                properties.Append(new W.FontSize { Val = ((int)Math.Round(Size * 2)).ToString(CultureInfo.InvariantCulture) });
+            if (Underline != Underline.None)
+                properties.Append(new W.Underline { Val = Underline == Underline.Double ? W.UnderlineValues.Double : W.UnderlineValues.Single });
+            return properties;
+        }
+
+        /// <summary>Formatting read from run properties, on top of <paramref name="inherited"/>.</summary>
+        internal static Font From(OpenXmlElement runProperties, Font inherited)
+        {
+            var font = inherited.Copy();
+            if (runProperties == null)
+                return font;
+            var fonts = runProperties.GetFirstChild<W.RunFonts>();
+            if (fonts?.Ascii?.Value != null)
+                font.Name = fonts.Ascii.Value;
+            var size = runProperties.GetFirstChild<W.FontSize>();
+            if (size?.Val?.Value != null)
+                font.Size = double.Parse(size.Val.Value, CultureInfo.InvariantCulture) / 2;
+            var color = runProperties.GetFirstChild<W.Color>();
+            int rgb;
+            if (color?.Val?.Value != null && int.TryParse(color.Val.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
+                font.Color = System.Drawing.Color.FromArgb(255, (rgb >> 16) & 0xFF, (rgb >> 8) & 0xFF, rgb & 0xFF);
+            var bold = runProperties.GetFirstChild<W.Bold>();
+            if (bold != null)
+                font.Bold = bold.Val == null || bold.Val.Value;
+            var italic = runProperties.GetFirstChild<W.Italic>();
+            if (italic != null)
+                font.Italic = italic.Val == null || italic.Val.Value;
+            var underline = runProperties.GetFirstChild<W.Underline>();
+            if (underline?.Val != null)
+                font.Underline = underline.Val.Value == W.UnderlineValues.None ? Underline.None
+                    : underline.Val.Value == W.UnderlineValues.Double ? Underline.Double : Underline.Single;
+            return font;
+        }
+    }
+
+    /// <summary>A paragraph style and its character formatting.</summary>
+    public class Style
+    {
+        internal Style(string name, Font font)
+        {
+            Name = name;
+            Font = font;
+        }
+
+        public string Name { get; private set; }
+
+        public Font Font { get; private set; }
+    }
+
+    /// <summary>The paragraph formatting at the builder's cursor.</summary>
+    public class ParagraphFormat
+    {
+        private readonly DocumentBuilder builder;
+
+        internal ParagraphFormat(DocumentBuilder builder)
+        {
+            this.builder = builder;
+        }
+
+        /// <summary>The style of the current paragraph (or the default paragraph style), its font taken from the styles
+        /// part over the document defaults; what neither sets keeps WordprocessingML's own default (10 pt).</summary>
+        public Style Style
+        {
+            get
+            {
+                var styles = builder.Document.Package.MainDocumentPart.StyleDefinitionsPart?.Styles;
+                var font = new Font { Size = 10 };
+                font = Font.From(styles?.DocDefaults?.RunPropertiesDefault?.RunPropertiesBaseStyle, font);
+                var styleId = builder.CurrentParagraphElement.ParagraphProperties?.ParagraphStyleId?.Val?.Value;
+                var style = styles?.Elements<W.Style>().FirstOrDefault(s => styleId != null
+                    ? s.StyleId?.Value == styleId
+                    : s.Type?.Value == W.StyleValues.Paragraph && s.Default?.Value == true);
+                if (style == null)
+                    return new Style(styleId ?? "Normal", font);
+                return new Style(style.StyleName?.Val?.Value ?? style.StyleId?.Value, Font.From(style.StyleRunProperties, font));
+            }
+        }
+    }
+
+    /// <summary>The formatting of one cell, or the builder's: that of its current cell, which also holds for the cells
+    /// inserted after it.</summary>
+    public class CellFormat
+    {
+        private readonly DocumentBuilder builder;
+        private readonly Cell cell;
+        private PreferredWidth preferredWidth;
+        private CellMerge verticalMerge;
+        private double leftPadding;
+
+        internal CellFormat(DocumentBuilder builder)
+        {
+            this.builder = builder;
+        }
+
+        internal CellFormat(Cell cell)
+        {
+            this.cell = cell;
+        }
+
+        private Cell Target { get { return builder != null ? builder.CurrentCell : cell; } }
+
+        public PreferredWidth PreferredWidth
+        {
+            get { return preferredWidth; }
+            set { preferredWidth = value; WriteWidth(Target); }
+        }
+
+        public CellMerge VerticalMerge
+        {
+            get { return verticalMerge; }
+            set { verticalMerge = value; WriteMerge(Target); }
+        }
+
+        /// <summary>The space between the cell's left border and its text, in points.</summary>
+        public double LeftPadding
+        {
+            get { return leftPadding; }
+            set { leftPadding = value; WritePadding(Target); }
+        }
+
+        /// <summary>Gives a new cell the builder's formatting.</summary>
+        internal void Apply(Cell newCell)
+        {
+            WriteWidth(newCell);
+            WriteMerge(newCell);
+            if (leftPadding != 0)
+                WritePadding(newCell);
+        }
+
+        private void WriteWidth(Cell target)
+        {
+            if (target != null)
+                target.Properties.TableCellWidth = preferredWidth == null
+                    ? null
+                    : new W.TableCellWidth { Type = W.TableWidthUnitValues.Pct, Width = preferredWidth.Fiftieths };
+        }
+
+        private void WriteMerge(Cell target)
+        {
+            if (target != null)
+                target.Properties.VerticalMerge = verticalMerge == CellMerge.None
+                    ? null
+                    : new W.VerticalMerge { Val = verticalMerge == CellMerge.First ? W.MergedCellValues.Restart : W.MergedCellValues.Continue };
+        }
+
+        private void WritePadding(Cell target)
+        {
+            if (target != null)
+                target.Properties.TableCellMargin = new W.TableCellMargin(new W.LeftMargin
+                {
+                    Type = W.TableWidthUnitValues.Dxa,
+                    Width = ((int)Math.Round(leftPadding * 20)).ToString(CultureInfo.InvariantCulture)
+                });
+        }
+    }
+
+    /// <summary>Writes into a document at a cursor: the end of a paragraph, or the place before a node within it.</summary>
+    public class DocumentBuilder
+    {
+        private W.Paragraph paragraph;
+        private OpenXmlElement before;
+        private W.Table table;
+        private W.TableRow row;
+        private int bookmarkId;
+
+        public DocumentBuilder(Document doc)
+        {
+            if (doc == null)
+                throw new ArgumentNullException("doc");
+            Document = doc;
+            Font = new Font();
+            CellFormat = new CellFormat(this);
+            ParagraphFormat = new ParagraphFormat(this);
+            var ids = doc.Element.Descendants<W.BookmarkStart>().Select(b => b.Id?.Value).Where(id => id != null).ToList();
+            bookmarkId = ids.Select(id => { int n; return int.TryParse(id, out n) ? n : 0; }).DefaultIfEmpty(0).Max();
+            MoveToDocumentEnd();
+        }
+
+        public Document Document { get; private set; }
+        public Font Font { get; private set; }
+        public CellFormat CellFormat { get; private set; }
+        public ParagraphFormat ParagraphFormat { get; private set; }
+
+        internal W.Paragraph CurrentParagraphElement { get { return paragraph; } }
+
+        internal Cell CurrentCell
+        {
+            get
+            {
+                var cell = paragraph.Parent as W.TableCell;
+                return cell == null ? null : (Cell)Document.Wrap(cell);
+            }
+        }
+
+        public Paragraph CurrentParagraph
+        {
+            get { return (Paragraph)Document.Wrap(paragraph); }
+        }
+
+        /// <summary>Moves to the end of the document's last paragraph (adding one if the body ends otherwise).</summary>
+        public void MoveToDocumentEnd()
+        {
+            var body = Document.Body;
+            var last = body.LastChild as Paragraph;
+            if (last == null)
+            {
+                last = new Paragraph(Document);
+                body.AppendChild(last);
+            }
+            paragraph = (W.Paragraph)last.Element;
+            before = null;
+        }
+
+        /// <summary>Moves to the end of a paragraph, or before a node that stands within one.</summary>
+        public void MoveTo(Node node)
+        {
+            if (node == null)
+                throw new ArgumentNullException("node");
+            var target = node.Element as W.Paragraph;
+            if (target != null)
+            {
+                paragraph = target;
+                before = null;
+                return;
+            }
+            var element = node.Element;
+            while (element.Parent != null && !(element.Parent is W.Paragraph))
+                element = element.Parent;
+            if (!(element.Parent is W.Paragraph))
+                throw new ArgumentException("The builder can only move into a paragraph or to a node within one.");
+            paragraph = (W.Paragraph)element.Parent;
+            before = element;
+        }
+
+        private void Insert(OpenXmlElement element)
+        {
+            if (before != null)
+                before.InsertBeforeSelf(element);
+            else
+                paragraph.AppendChild(element);
+        }
+
+        public void Write(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+            var run = new W.Run(Font.ToRunProperties());
+            var lines = text.Replace("\r\n", "\n").Split('\n');
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (i > 0)
+                    run.Append(new W.Break());
+                run.Append(new W.Text(lines[i]) { Space = SpaceProcessingModeValues.Preserve });
+            }
+            Insert(run);
+        }
+
+        public void Writeln(string text)
+        {
+            Write(text);
+            InsertParagraph();
+        }
+
+        /// <summary>Ends the paragraph at the cursor; what followed the cursor goes on in a new paragraph, where the cursor
+        /// now stands. Returns that new paragraph.</summary>
+        public Paragraph InsertParagraph()
+        {
+            var next = new W.Paragraph();
+            if (paragraph.ParagraphProperties != null)
+                next.Append(paragraph.ParagraphProperties.CloneNode(true));
+            for (var element = before; element != null;)
+            {
+                var following = element.NextSibling();
+                element.Remove();
+                next.Append(element);
+                element = following;
+            }
+            paragraph.InsertAfterSelf(next);
+            paragraph = next;
+            before = next.ChildElements.FirstOrDefault(Document.IsNodeElement);
+            return CurrentParagraph;
+        }
+
+        public BookmarkStart StartBookmark(string bookmarkName)
+        {
+            var start = new W.BookmarkStart { Name = bookmarkName, Id = (++bookmarkId).ToString(CultureInfo.InvariantCulture) };
+            Insert(start);
+            return (BookmarkStart)Document.Wrap(start);
+        }
+
+        /// <summary>Ends the bookmark of that name most recently started.</summary>
+        public BookmarkEnd EndBookmark(string bookmarkName)
+        {
+            var start = Document.Element.Descendants<W.BookmarkStart>().LastOrDefault(b => b.Name?.Value == bookmarkName);
+            if (start == null)
+                throw new InvalidOperationException("No bookmark named " + bookmarkName + " has been started.");
+            var end = new W.BookmarkEnd { Id = start.Id?.Value };
+            Insert(end);
+            return (BookmarkEnd)Document.Wrap(end);
+        }
+
+        /// <summary>Starts a table at the cursor: the paragraph is split there and the table stands between its parts.</summary>
+        public Table StartTable()
+        {
+            table = new W.Table(new W.TableProperties(new W.TableBorders(
+                new W.TopBorder { Val = W.BorderValues.Single, Size = 4 }, new W.LeftBorder { Val = W.BorderValues.Single, Size = 4 },
+                new W.BottomBorder { Val = W.BorderValues.Single, Size = 4 }, new W.RightBorder { Val = W.BorderValues.Single, Size = 4 },
+                new W.InsideHorizontalBorder { Val = W.BorderValues.Single, Size = 4 }, new W.InsideVerticalBorder { Val = W.BorderValues.Single, Size = 4 })));
+            row = null;
+            bool atStart = before == null
+                ? !paragraph.ChildElements.Any(Document.IsNodeElement)
+                : !before.ElementsBefore().Any(Document.IsNodeElement);
+            if (atStart)
+                paragraph.InsertBeforeSelf(table);
+            else
+            {
+                var rest = paragraph;
+                InsertParagraph();
+                rest.InsertAfterSelf(table);
+            }
+            return (Table)Document.Wrap(table);
+        }
+
+        /// <summary>Adds a cell to the current row (starting a row if needed) and moves into it.</summary>
+        public Cell InsertCell()
+        {
+            if (table == null)
+                throw new InvalidOperationException("StartTable must be called before InsertCell.");
+            if (row == null)
+            {
+                row = new W.TableRow();
+                table.AppendChild(row);
+            }
+            var cellParagraph = new W.Paragraph();
+            var cell = new W.TableCell(new W.TableCellProperties(), cellParagraph);
+            row.AppendChild(cell);
+            var node = (Cell)Document.Wrap(cell);
+            CellFormat.Apply(node);
+            paragraph = cellParagraph;
+            before = null;
+            return node;
+        }
+
+        public Row EndRow()
+        {
+            if (row == null)
+                throw new InvalidOperationException("There is no row to end.");
+            var ended = (Row)Document.Wrap(row);
+            row = null;
+            return ended;
+        }
+
+        /// <summary>Ends the table (writing its column grid) and moves to the paragraph after it.</summary>
+        public Table EndTable()
+        {
+            if (table == null)
+                throw new InvalidOperationException("There is no table to end.");
+            var ended = table;
+            int columns = ended.Elements<W.TableRow>().Select(r => r.Elements<W.TableCell>().Count()).DefaultIfEmpty(0).Max();
+            var grid = new W.TableGrid();
+            for (int i = 0; i < columns; i++)
+                grid.Append(new W.GridColumn());
+            ended.GetFirstChild<W.TableProperties>().InsertAfterSelf(grid);
+            var after = ended.NextSibling() as W.Paragraph;
+            if (after == null)
+            {
+                after = new W.Paragraph();
+                ended.InsertAfterSelf(after);
+            }
+            paragraph = after;
+            before = after.ChildElements.FirstOrDefault(Document.IsNodeElement);
+            table = null;
+            row = null;
+            return (Table)Document.Wrap(ended);
+        }
+
+        /// <summary>Writes a link: to a web address, or with <paramref name="isBookmark"/> to a bookmark of the document.</summary>
+        public void InsertHyperlink(string displayText, string urlOrBookmark, bool isBookmark)
+        {
+            var hyperlink = new W.Hyperlink(new W.Run(Font.ToRunProperties(), new W.Text(displayText ?? urlOrBookmark) { Space = SpaceProcessingModeValues.Preserve }));
+            if (isBookmark)
+                hyperlink.Anchor = urlOrBookmark;
+            else
+                hyperlink.Id = Document.Package.MainDocumentPart.AddHyperlinkRelationship(new Uri(urlOrBookmark, UriKind.RelativeOrAbsolute), true).Id;
+            Insert(hyperlink);
+        }
+
+        /// <summary>Inserts an image at its own size (its pixels at 96 per inch).</summary>
+        public void InsertImage(byte[] imageBytes)
+        {
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(imageBytes)))
+                InsertImage(imageBytes, image.Width * 72.0 / 96.0, image.Height * 72.0 / 96.0);
+        }
+
+        /// <summary>Inserts an image, <paramref name="width"/> by <paramref name="height"/> points.</summary>
+        public void InsertImage(byte[] imageBytes, double width, double height)
+        {
+            if (imageBytes == null)
+                throw new ArgumentNullException("imageBytes");
+            var main = Document.Package.MainDocumentPart;
+            var part = main.AddImagePart(ImageType(imageBytes));
+            using (var data = new MemoryStream(imageBytes))
+                part.FeedData(data);
+            var relationshipId = main.GetIdOfPart(part);
+            long cx = (long)(width * 12700), cy = (long)(height * 12700);
+            uint id = (uint)(main.Document.Descendants<DW.DocProperties>().Count() + 1);
+            var name = "Picture " + id;
+            var inline = new DW.Inline(
+                new DW.Extent { Cx = cx, Cy = cy },
+                new DW.DocProperties { Id = id, Name = name },
+                new A.Graphic(new A.GraphicData(
+                    new PIC.Picture(
+                        new PIC.NonVisualPictureProperties(new PIC.NonVisualDrawingProperties { Id = 0U, Name = name }, new PIC.NonVisualPictureDrawingProperties()),
+                        new PIC.BlipFill(new A.Blip { Embed = relationshipId }, new A.Stretch(new A.FillRectangle())),
+                        new PIC.ShapeProperties(new A.Transform2D(new A.Offset { X = 0L, Y = 0L }, new A.Extents { Cx = cx, Cy = cy }),
+                            new A.PresetGeometry(new A.AdjustValueList()) { Preset = A.ShapeTypeValues.Rectangle })))
+                { Uri = "http://schemas.openxmlformats.org/drawingml/2006/picture" }))
+            { DistanceFromTop = 0U, DistanceFromBottom = 0U, DistanceFromLeft = 0U, DistanceFromRight = 0U };
+            Insert(new W.Run(new W.Drawing(inline)));
+        }
+
+        private static PartTypeInfo ImageType(byte[] bytes)
+        {
+            if (bytes.Length > 3 && bytes[0] == 0xFF && bytes[1] == 0xD8)
+                return ImagePartType.Jpeg;
+            if (bytes.Length > 3 && bytes[0] == (byte)'G' && bytes[1] == (byte)'I' && bytes[2] == (byte)'F')
+                return ImagePartType.Gif;
+            if (bytes.Length > 2 && bytes[0] == (byte)'B' && bytes[1] == (byte)'M')
+                return ImagePartType.Bmp;
+            return ImagePartType.Png;
+        }
+    }
+}
