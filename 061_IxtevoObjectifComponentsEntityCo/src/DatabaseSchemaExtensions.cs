@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         /// <summary>
         /// <para>Summary: Gets the current version of the database schema.</para>
         /// </summary>
-        public static string GetCurrentDatabaseSchemaVersion(ISession session)
+        public static string GetCurrentDatabaseSchemaVersion(this ISession session)
         {
             // UniqueResult throws if more than one row has this schema name; if none is found, the
             // SchemaNumber access throws.

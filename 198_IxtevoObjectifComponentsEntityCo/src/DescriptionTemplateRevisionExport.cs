@@ -125,7 +125,7 @@ public class DescriptionTemplateRevisionExport : EntityRevisionExportBase<Descri
     {
         // The type name comes from the revisioned entity type attribute, so for an entity type
         // named T with id 7 the id is "T_7".
-        var revEntityTypeAttr = RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
+        var revEntityTypeAttr = RiaFramework.RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
         return $"{revEntityTypeAttr.EntityType.Name}_{GetEntityIdentifier(entity, context)}";
     }
 
@@ -134,7 +134,7 @@ public class DescriptionTemplateRevisionExport : EntityRevisionExportBase<Descri
     /// </summary>
     public override void WriteTypeAttribute(DescriptionTemplateRevision entity, XmlWriter xmlWriter, RevisionExportContext context)
     {
-        var revEntityTypeAttr = RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
+        var revEntityTypeAttr = RiaFramework.RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
         xmlWriter.WriteStartAttribute("type", "http://www.omg.org/XMI");
         xmlWriter.WriteQualifiedName(revEntityTypeAttr.EntityType.Name, context.EntitiesNamespace);
         xmlWriter.WriteEndAttribute();

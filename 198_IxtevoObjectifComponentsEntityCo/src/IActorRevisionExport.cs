@@ -3,7 +3,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport

@@ -133,8 +133,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		{
 			switch (context.ExportType)
 			{
-				case ExportType.Undefined:
-				case ExportType.AllPackagedElements:
+				case ExportType.Default:
+				case ExportType.Restore:
 				{
 					// should be exported with OwnedElements
 					foreach (EntityIdentifier childOwnedElementsIdentifier in GetAdditionalChildOwnedElementsIdentifiers(entity, context))

@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // Diagram nodes are pulled in only for revision exports; other export types leave them
             // out.
-            if (context.ExportType == ExportType.RevisionExport)
+            if (context.ExportType == ExportType.RevisionCompare)
             {
                 // Only diagram elements that are nodes are marked. They are marked without their
                 // children, unlike the actions.

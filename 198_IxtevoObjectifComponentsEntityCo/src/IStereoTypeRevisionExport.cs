@@ -534,7 +534,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 
             // Full exports return here after the base call, so relationship partners are not
             // marked through this path.
-            if( context.ExportType != ExportType.Delta )
+            if( context.ExportType != ExportType.Variant )
             {
                 return;
             }

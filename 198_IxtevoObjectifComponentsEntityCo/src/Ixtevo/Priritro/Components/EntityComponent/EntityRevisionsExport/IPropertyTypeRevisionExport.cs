@@ -3,7 +3,7 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using System;
 using System.Xml;
-namespace Ixtevo.Priritro.Components.EntityComponent.EntityRevisionsExport
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {
     /// <summary>
     /// Exporter for one revision of a property type. The base class drives the calls, and every
