@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
     /// static handlers are called on validation, change, save and delete.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Free)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
     [RemovableEntityAttribute(RemovableEntityKind.Unattached,  SemanticElementReferenceKind.Reference)]
     public class HierarchicalQuerySettings: AbstractDomainEntityWrapper
     {
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
 
         #region Generated domain element synthetic primitive properties 
         [DomainElementPropertyAttribute]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Free)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         [RemovableEntityIdentifierReferenceAttribute(typeof(HierarchicalQuery), false, true)]
         public string HierarchicalQueryUuid
         {
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
 
         #region Generated domain element synthetic primitive properties 
         [DomainElementPropertyAttribute]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Free)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public string GridSettings
         {
         get
@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
 
         #region Generated domain element synthetic primitive properties 
         [DomainElementPropertyAttribute]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Free)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public string GridSettingsMobile
         {
         get

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
     /// Wraps an IDomainDependency entity as a query pattern item.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainDependency))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoQueryAccess)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class QueryPatternItem : AbstractDomainEntityWrapper
     {
         /// <summary>

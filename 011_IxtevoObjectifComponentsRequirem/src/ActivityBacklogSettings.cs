@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {
     [DomainEntityWrapper(typeof (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Unrestricted)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class ActivityBacklogSettings : AbstractDomainEntityWrapper
     {
 #region Proxied fields

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     /// what marks it as this kind of link.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainDependency))]
-    [AllowedCopyMoveAction(CopyMoveAction.MoveIn, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Move, false)]
     public class ActivityRealizeReqRship : AbstractDomainEntityWrapper
     {
         /// <summary>

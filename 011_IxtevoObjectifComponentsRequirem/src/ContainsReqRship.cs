@@ -476,7 +476,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         /// The plain-text form of the note is excluded from all queries. Only the RTF Note takes
         /// part in query access.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.DenyToAll)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string NoteAsPlainText
         {
             get => (Instance != null) ? Instance.NoteAsPlainText : null;

@@ -458,7 +458,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             UpdatedMethod?.Invoke(RiaSession, this, propertyName);
         }
       //Note content property tag name RTF as PlainText
-      [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.HiddenBy)]
+      [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
       public string NoteAsPlainText
       {
         // Plain-text form of the RTF note, read from the instance; null when there is no instance.

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     /// Helper class for wrapping entity DeriveRequirementFromProjectSettings
     /// </summary>
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Domain)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
     public class DeriveRequirementFromProjectSettings : AbstractDomainEntityWrapper {
         
         /// <summary>

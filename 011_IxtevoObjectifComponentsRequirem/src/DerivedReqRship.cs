@@ -754,7 +754,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         /// <summary>
         /// Subset of IDependsRelationship::NoteAsPlainText.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.PROHIBITED)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string NoteAsPlainText 
 		{
 			// Read-only and barred from queries by the access restriction; returns null when no

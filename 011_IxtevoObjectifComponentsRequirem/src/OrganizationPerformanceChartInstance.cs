@@ -13,7 +13,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[AllowedCopyMoveAction(CopyMoveAction.Create, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
 	public class OrganizationPerformanceChartInstance : AbstractDomainEntityWrapper
 	{
 		#region Instance

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 	/// Domain Entity Wrapper Class for Entity "Requirement".
 	/// </summary>
     [global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.Paste | CopyMoveAction.Cut | CopyMoveAction.Link, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.Copy, false)]
     public class Requirement : AbstractDomainEntityWrapper, ISimilaritySearchElement
     {
         #region Fields
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         /// ValueAsString. It is not a column of the element itself.
         /// </summary>
         [DomainElementPropertyAttribute()]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.AllowForEntityFilter)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public string Identifier
         {
             get
@@ -1832,7 +1832,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         /// DenyEverywhere keeps this derived value out of queries. The stored RTF field is the one
         /// to query.
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string ContentAsPlainText
         {
             get
@@ -1844,7 +1844,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string SourceOtherAsPlainText
         {
             get
@@ -1856,7 +1856,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string ApproachAndReasonAsPlainText
         {
             get
@@ -1868,7 +1868,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string RiskDescriptionAsPlainText
         {
             get
@@ -1880,7 +1880,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string RiskEstimationAsPlainText
         {
             get
@@ -1892,7 +1892,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string ProceduresAsPlainText
         {
             get
@@ -1904,7 +1904,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string OtherAcceptanceCriteriaAsPlainText
         {
             get
@@ -1916,7 +1916,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
         }
         
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.DenyEverywhere)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string RemarksToAcceptanceAsPlainText
         {
             get

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainDependency))]
     [IsReferenceOfElement(typeof(Requirement))]
-    [AllowedCopyMoveAction(CopyMoveAction.CopyTo, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
     public class RequirementReference : AbstractDomainEntityWrapper
     {
         /// <summary>
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         /// READ ONLY!
         /// </summary>
         /// <value>The NoteAsPlainText.</value>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ClientCanRequest)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string NoteAsPlainText
         {
             get

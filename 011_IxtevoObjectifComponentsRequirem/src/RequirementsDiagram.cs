@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     /// This Wrapper can be instantiated for the Main diagram of a requirements view. 
     /// </summary>
     [DomainEntityWrapper(typeof(IAbstractDiagram))]
-    [Ixtevo.RiaFramework.RiaEntityAttributes.AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.DropOut, false)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.Move, false)]
     public class RequirementsDiagram : AbstractDomainEntityWrapper
     {
         /// <summary>

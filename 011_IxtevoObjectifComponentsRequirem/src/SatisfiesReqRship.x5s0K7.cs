@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
       /// <summary>
       /// Covers getters/setters for the Note as Plain Text.
       /// </summary>
-      [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Public)]
+      [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
       public string NoteAsPlainText
       {
          get

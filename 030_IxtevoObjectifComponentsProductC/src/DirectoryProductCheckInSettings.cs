@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
   /// Represents a wrapper around the Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers.DirectoryProductCheckInSettings entity.
   /// </summary>
   [riaServicesEntityWrapper::DomainEntityWrapperAttribute(typeof(objectifEntityComponentEntities::IDomainElement))]
-  [riaEntityAttributes::QueryAccessRestrictionAttribute(riaEntityAttributes::QueryAccessRestrictionKind.Owner)]
+  [riaEntityAttributes::QueryAccessRestrictionAttribute(riaEntityAttributes::QueryAccessRestrictionKind.ReadWrite)]
   [riaEntityAttributes::RemovableEntityAttribute(riaEntityAttributes::RemovableEntityKind.Owner)]
   public partial class DirectoryProductCheckInSettings : riaServices::AbstractDomainEntityWrapper
   {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers {
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     [RemovableEntity(RemovableEntityKind.Undeletable)]
     public partial class DirectoryProductDownloadSettings : AbstractDomainEntityWrapper {
         /// <summary>

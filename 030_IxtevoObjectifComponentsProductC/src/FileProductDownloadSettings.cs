@@ -11,7 +11,7 @@ using System.Collections.ObjectModel;
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
 {
 	[global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof( Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoRestriction)]
+	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 	[global::Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(global::Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.Removable)]
 	public class FileProductDownloadSettings : global::Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
 	{

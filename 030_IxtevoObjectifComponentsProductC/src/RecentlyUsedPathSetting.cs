@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
 	/// properties read and write through to that element.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[RiaEntityAttributes.QueryAccessRestriction(RiaEntityAttributes.QueryAccessRestrictionKind.NonPublicQueryable)]
+	[RiaEntityAttributes.QueryAccessRestriction(RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
 	[RiaEntityAttributes.RemovableEntity(RiaEntityAttributes.RemovableEntityKind.HierarchicallyRemovable)]
 	public class RecentlyUsedPathSetting : AbstractDomainEntityWrapper
 	{

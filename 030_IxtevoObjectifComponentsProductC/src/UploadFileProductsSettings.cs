@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
     [RemovableEntity(RemovableEntityKind.Removable, SemanticElementReferenceKind.Aggregation)]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Unrestricted)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class UploadFileProductsSettings : AbstractDomainEntityWrapper
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 	/// <summary>
 	/// EntityWrapper for DependsRelationships whose ServerElement is a PackageDiagram.
 	/// </summary>
-	[AllowedCopyMoveAction(CopyMoveAction.Rename | CopyMoveAction.Duplicate)]
+	[AllowedCopyMoveAction(CopyMoveAction.None | CopyMoveAction.Copy)]
 	[DomainEntityWrapper(typeof(EntityComponent.Entities.IDomainDependency))]
 	[IsReferenceOfElement(typeof(PackageDiagram))]
 	public class PackageDiagramReference : AbstractDomainEntityWrapper

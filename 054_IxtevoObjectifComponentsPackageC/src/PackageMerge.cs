@@ -582,7 +582,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
         /// <summary>
         /// Property 'NoteAsPlainText'.     Automatically generated property - regeneration may cause overwriting!
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public String NoteAsPlainText
         {
             get {

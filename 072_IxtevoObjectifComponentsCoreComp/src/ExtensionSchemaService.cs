@@ -543,8 +543,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
             IEnumerable<IVirtualExtensionSchemaProperty> virtualSchemaProperties)
         {
             // Properties with no extension access are left out of both attributes and relations.
-            var getters = properties.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.None).ToList();
-            var virtualExtensionSchemaCollections = relations.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.None).ToList();
+            var getters = properties.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.ReadWrite).ToList();
+            var virtualExtensionSchemaCollections = relations.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.ReadWrite).ToList();
 
             // Non-entity getters become attributes, and virtual properties are appended after
             // them; entity-typed getters become single relations.
@@ -887,7 +887,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
             {
                 Name = entityPropertyInfo.NavigationPath,
                 TypeAsString = entityPropertyInfo.TypeAsString,
-                CanBeEditableAttribute = !isFormulaProperty && entityPropertyInfo.HasSetter && entityPropertyInfo.ExtensionAccessRestriction == QueryAccessRestrictionKind.AllAccess,
+                CanBeEditableAttribute = !isFormulaProperty && entityPropertyInfo.HasSetter && entityPropertyInfo.ExtensionAccessRestriction == QueryAccessRestrictionKind.ReadWrite,
                 CanBeRequiredAttribute = !isFormulaProperty,
                 IsReadOnlyAttribute = true,
                 IsRequiredAttribute = !isFormulaProperty,

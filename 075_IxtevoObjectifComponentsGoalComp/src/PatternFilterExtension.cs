@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
                                                     {
                                                         PredicateType = "IsOfType",
                                                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                                                        CombinationOperatorToPreviousCondition = Operator.Or
+                                                        CombinationOperatorToPreviousCondition = Operator.OR
                                                     });
             // This is joined with And to the IsOfType condition, keeping only elements inside the
             // hierarchy of the context owner's entity. OwnerEntityId must be non-null or this
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
                                                     {
                                                         PredicateType = "IsElementInPatternHierarchy",
                                                         Param = contextViewModel.OwnerEntityId.Id,
-                                                        CombinationOperatorToPreviousCondition = Operator.And,
+                                                        CombinationOperatorToPreviousCondition = Operator.AND,
                                                         Negate = false
                                                     });
         }

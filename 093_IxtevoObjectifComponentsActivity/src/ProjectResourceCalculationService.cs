@@ -1806,14 +1806,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
 			var filter2Condition = new CombinedCondition();
 			filter2Condition.AddSubCondition(activityPatternNotExistsCondition);
-			activityResourceOfActivityLeafFilter.CombinationOperatorToPreviousCondition = Operator.And;
+			activityResourceOfActivityLeafFilter.CombinationOperatorToPreviousCondition = Operator.AND;
 			filter2Condition.AddSubCondition(activityResourceOfActivityLeafFilter);
-			filter2StartDateCondition.CombinationOperatorToPreviousCondition = Operator.And;
+			filter2StartDateCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 			filter2Condition.AddSubCondition(filter2StartDateCondition);
-			filter2EndDateCondition.CombinationOperatorToPreviousCondition = Operator.And;
+			filter2EndDateCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 			filter2Condition.AddSubCondition(filter2EndDateCondition);
 
-			filter2Condition.CombinationOperatorToPreviousCondition = Operator.And;
+			filter2Condition.CombinationOperatorToPreviousCondition = Operator.AND;
 
 			var filter2 = new Ixtevo.RiaFramework.RiaFilter.Filter
 			{
@@ -1860,12 +1860,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
 			var filter2Condition = new CombinedCondition();
 			filter2Condition.AddSubCondition(filter2StartDateCondition);
-			filter2EndDateCondition.CombinationOperatorToPreviousCondition = Operator.And;
+			filter2EndDateCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 			filter2Condition.AddSubCondition(filter2EndDateCondition);
-			activityPatternLeafCondition.CombinationOperatorToPreviousCondition = Operator.And;
+			activityPatternLeafCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 			filter2Condition.AddSubCondition(activityPatternLeafCondition);
 
-			filter2Condition.CombinationOperatorToPreviousCondition = Operator.And;
+			filter2Condition.CombinationOperatorToPreviousCondition = Operator.AND;
 
 			var filter2 = new Ixtevo.RiaFramework.RiaFilter.Filter
 			{

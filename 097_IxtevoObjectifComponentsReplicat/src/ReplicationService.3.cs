@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 {
                     PredicateType = "IsOfType",
                     Param = typeof(Extension).FullName,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             }
             // when getting none sibling variants of file product, we get only directory products
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 {
                     PredicateType = "IsOfType",
                     Param = typeof(DirectoryProduct).FullName,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 
                 CombinedCondition packageExceptionBranchConditionPost = packageExceptionCondition;
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 {
                     PredicateType = "IsOfType",
                     Param = typeof(Extension).FullName,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             }
 
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             {
                 PredicateType = "IsOfType",
                 Param = context.GetType().FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // The element filter takes the condition only after all branches have added to it,
             // because the shared instance keeps changing until here.

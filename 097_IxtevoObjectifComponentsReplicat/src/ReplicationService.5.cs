@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             {
                 Param = typeof(DirectoryProduct).FullName,
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             packageCollString.Condition = combinedCondition;
             typeFilterList.Add(packageCollString);
@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     {
                         Param = parentStereoType.HierarchicalSuperStereotypeId,
                         PredicateType = "AnyElementInHierarchyHasStereotypeHierarchicalIdIn",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     });
 
                     string stereoTypeHierarchy = parentStereoType.GetStereoTypeHierarchy(session);

@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                                                     {
                                                         PredicateType = "IsOfType",
                                                         Param = typeof(PackageDiagram).FullName,
-                                                        CombinationOperatorToPreviousCondition = Operator.Or,
+                                                        CombinationOperatorToPreviousCondition = Operator.OR,
                                                     });
             typeFilter.Condition = typeFilterCondition;
             return typeFilter;

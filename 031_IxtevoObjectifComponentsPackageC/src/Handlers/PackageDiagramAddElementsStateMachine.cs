@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
                 {
                     PredicateType = "IsOfType",
                     Param = item,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 };
                 combinedCondition.AddSubCondition(conditionType);
             }
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
             {
                 PredicateType = "AnyElementInHierarchyHasStereotypeIn",
                 Param = "InternalBlockDiagram,ActivityDiagram",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             };
             combinedCondition.AddSubCondition(conditionStereotype);
 

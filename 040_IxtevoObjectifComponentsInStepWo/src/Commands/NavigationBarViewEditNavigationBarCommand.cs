@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
                     {
                         PredicateType = nameof(ConditionPredicateTypes.IsOfType),
                         Param = allowedType,
-                        CombinationOperatorToPreviousCondition = Operator.OrOp,
+                        CombinationOperatorToPreviousCondition = Operator.OR,
                     });
             }
 
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             // ANDed, so directories count only inside a FileProduct hierarchy.
             var fileDirectoryCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.OrOp,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             };
 
             fileDirectoryCondition.AddSubCondition(
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
                 {
                     PredicateType = nameof(ConditionPredicateTypes.AnyElementInHierarchyHasStereotypeIn),
                     Param = "FileProduct",
-                    CombinationOperatorToPreviousCondition = Operator.AndOp,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
             typeFilterCondition.AddSubCondition(fileDirectoryCondition);
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             // its hierarchy has the InternalBlockDiagram stereotype.
             var activitiesCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.OrOp,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             };
 
             activitiesCondition.AddSubCondition(
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
                 {
                     PredicateType = nameof(ConditionPredicateTypes.AnyElementInHierarchyHasStereotypeIn),
                     Param = "InternalBlockDiagram",
-                    CombinationOperatorToPreviousCondition = Operator.AndOp,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
             typeFilterCondition.AddSubCondition(activitiesCondition);

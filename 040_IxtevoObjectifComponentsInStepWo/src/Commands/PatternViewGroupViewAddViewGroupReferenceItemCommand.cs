@@ -260,26 +260,26 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern" });
             // Throws if patternEntityId is null, but GetFilters only calls this after IsInPattern
             // found a pattern.
-            topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsElementInPatternHierarchy", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+            topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsElementInPatternHierarchy", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
 
             foreach (var viewModelType in
                 NavigationBarTypes.GetValidNavigationBarTypes().Concat(additionalTypes))
             {
-                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = viewModelType, CombinationOperatorToPreviousCondition = Operator.Or });
+                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = viewModelType, CombinationOperatorToPreviousCondition = Operator.OR });
                 // Throws if topMostPackageEntityId is null, so callers must pass a value resolved
                 // by IsInPattern.
-                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = topMostPackageEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = topMostPackageEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
                 // All stereotypes are passed as a single comma separated parameter, so a
                 // stereotype name must not contain a comma.
-                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotypeIn", Param = string.Join(",", validStereotypes), CombinationOperatorToPreviousCondition = Operator.And });
+                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotypeIn", Param = string.Join(",", validStereotypes), CombinationOperatorToPreviousCondition = Operator.AND });
             }
 
             // Elements with certain stereotypes don't have their contents in the pattern hierarchy,
             // thus they cannot be added using the pattern hierarchy only, but has to be added from packages below them.
             foreach (var stereotypedType in NavigationBarTypes.GetValidNavigationBarTypes().Concat(validStereotypes))
             {
-                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = stereotypedType, CombinationOperatorToPreviousCondition = Operator.Or });
-                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = stereotypedType, CombinationOperatorToPreviousCondition = Operator.OR });
+                topCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
             }
 
             return topCondition;

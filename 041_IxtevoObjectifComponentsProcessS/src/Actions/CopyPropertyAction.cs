@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		internal static bool CanRead(PropertyInfo propertyInfo)
 		{
 			QueryAccessRestrictionAttribute queryRestriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-			return propertyInfo.CanRead && ((queryRestriction == null) || (int) queryRestriction.QueryAccessRestrictionKind != (int) QueryAccessRestrictionKind.CannotGetAndQuery);
+			return propertyInfo.CanRead && ((queryRestriction == null) || (int) queryRestriction.QueryAccessRestrictionKind != (int) QueryAccessRestrictionKind.NoAccess);
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 				return true;
 
 			var queryRestriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-			return propertyInfo.CanWrite && (queryRestriction == null || queryRestriction.QueryAccessRestrictionKind == QueryAccessRestrictionKind.QueryForSetOnly);
+			return propertyInfo.CanWrite && (queryRestriction == null || queryRestriction.QueryAccessRestrictionKind == QueryAccessRestrictionKind.ReadOnly);
 		}
 
 		public override void ExecuteAction(RiaSession session, IElement contextElement, ITransitionType transition, IStateMachineAction actionEntity,

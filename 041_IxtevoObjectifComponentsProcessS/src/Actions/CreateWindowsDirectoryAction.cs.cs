@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                         var accessRestrictionAttribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
                         var hasNoRestriction = accessRestrictionAttribute == null;
-                        var canBeRead = hasNoRestriction || accessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.CanRead;
+                        var canBeRead = hasNoRestriction || accessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.ReadOnly;
                         if (!canBeRead)
                         {
                             continue;

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         if (propertyType != typeof(string) && propertyType != typeof(int) && propertyType != typeof(long) && propertyType != typeof(bool) && propertyType != typeof(DateTime)) continue;
 
                         var propertyAttribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-                        if (propertyAttribute != null && propertyAttribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.Create) continue;
+                        if (propertyAttribute != null && propertyAttribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite) continue;
                         if (!propertyInfo.CanWrite) continue;
 
                         // Names are unique in the list: the first entity property of a name wins,
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                     // Mirrors the filter in GetAction: a property is settable only when it carries
                     // no access restriction or the restriction kind is Create.
-                    if (attribute == null || (attribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.Create))
+                    if (attribute == null || (attribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.ReadWrite))
                     {
                         if (propertyInfo.CanWrite)
                         {

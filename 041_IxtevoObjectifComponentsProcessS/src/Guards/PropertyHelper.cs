@@ -831,7 +831,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           continue;
         }
         var queryAccessRestrictionAttribute = Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute.GetFromType(propertyInfo.PropertyType);
-        if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.Hidden) {
+        if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoAccess) {
           continue;
         }
         if (TryGetAvailableReferenceTypes(elementContext, contextStereotype, propertyInfo, propertyType, out var availableEntityInfos)) {
@@ -1303,7 +1303,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
     private static bool CanAddSimpleProperty(PropertyInfo propertyInfo, string displayName, StaticParameterListData propertyListData) {
       var queryAccessRestrictionAttribute = Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-      if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.Hidden) {
+      if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoAccess) {
         return false;
       }
       string referenceTypePropertyName = $"{propertyInfo.DeclaringType.Name}.{propertyInfo.Name}";

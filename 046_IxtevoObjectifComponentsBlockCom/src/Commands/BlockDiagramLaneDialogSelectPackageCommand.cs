@@ -131,13 +131,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 				{
 					PredicateType = "IsOfType",
 					Param = typeof(Pattern),
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 				(rootFilter.Condition as CombinedCondition).AddSubCondition(new PredicateCondition
 				{
 					PredicateType = "IsElementInPatternHierarchy",
 					Param = contextViewModel.Diagram.EntityId.Id,
-					CombinationOperatorToPreviousCondition = Operator.And,
+					CombinationOperatorToPreviousCondition = Operator.AND,
 					Negate = false
 				});
 			}

@@ -122,9 +122,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
       // These conditions are combined in order: package, directory product or pattern, and then
       // the element must lie in the owner's pattern hierarchy.
       finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"});
-      finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct", CombinationOperatorToPreviousCondition = Operator.Or});
-      finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.Or});
-      finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsElementInPatternHierarchy", Param = contextViewModel.OwnerEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And, Negate = false});
+      finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct", CombinationOperatorToPreviousCondition = Operator.OR});
+      finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR});
+      finalPackageCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsElementInPatternHierarchy", Param = contextViewModel.OwnerEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND, Negate = false});
       
       // Order of filters is important as matchers are called in exactly this order
       return new[]

@@ -141,19 +141,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			combinedCondition.AddSubCondition(new PredicateCondition
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			combinedCondition.AddSubCondition(new PredicateCondition
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			// Read from the owner entity, so OwnerEntityId must be set before the filters are
 			// built.
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			{
 				PredicateType = "IsElementInPatternHierarchy",
 				Param = contextViewModel.OwnerEntityId.Id,
-				CombinationOperatorToPreviousCondition = Operator.And,
+				CombinationOperatorToPreviousCondition = Operator.AND,
 				Negate = false
 			});
 

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             {
                 Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType",
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             Filter elementFilter = new Filter

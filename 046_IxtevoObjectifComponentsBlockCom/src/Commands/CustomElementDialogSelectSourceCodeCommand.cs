@@ -140,25 +140,25 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 									                 })
                                     .AddSubCondition(new PredicateCondition
 									                 {
-									                    CombinationOperatorToPreviousCondition = Operator.Or,
+									                    CombinationOperatorToPreviousCondition = Operator.OR,
 									                    PredicateType = "IsOfType",
 									                    Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct"
 									                 })
                                     .AddSubCondition(new PredicateCondition
 									                 {
-									                    CombinationOperatorToPreviousCondition = Operator.Or,
+									                    CombinationOperatorToPreviousCondition = Operator.OR,
 									                    PredicateType = "IsOfType",
 									                    Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct"
 									                 })
                                     .AddSubCondition(new PredicateCondition
 									                 {
-									                    CombinationOperatorToPreviousCondition = Operator.Or,
+									                    CombinationOperatorToPreviousCondition = Operator.OR,
 									                    PredicateType = "IsOfType",
 									                    Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"
 									                 })
 											     .AddSubCondition(new PredicateCondition
 											                   {
-											                     CombinationOperatorToPreviousCondition = Operator.And,
+											                     CombinationOperatorToPreviousCondition = Operator.AND,
 											                     PredicateType = "IsElementInPatternHierarchy",
 											                     Param = contextViewModel.OwnerEntityId.Id,
 											                     Negate = false

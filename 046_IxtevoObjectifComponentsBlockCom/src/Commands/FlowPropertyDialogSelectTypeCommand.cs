@@ -40,21 +40,21 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 			elementsCondition.AddSubCondition(
 				new PredicateCondition
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 			elementsCondition.AddSubCondition(
 				new PredicateCondition
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 			// Directory products are shown so the user can navigate into them, but no directory
 			// view model is registered as a valid selection below.
@@ -63,14 +63,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 			elementsCondition.AddSubCondition(
 				new PredicateCondition
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 
 			var elementsFilter = new Filter

@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
          // Packages stay visible so the user can navigate down to diagrams; the second condition
          // is ORed, so either type passes.
          elementCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = typeof(IPackage).FullName });
-         elementCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram", CombinationOperatorToPreviousCondition = Operator.Or });
+         elementCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram", CombinationOperatorToPreviousCondition = Operator.OR });
 
          filters.Add(new Filter
          {

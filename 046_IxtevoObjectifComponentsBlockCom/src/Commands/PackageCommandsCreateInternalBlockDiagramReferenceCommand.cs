@@ -102,12 +102,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			rootCondition.AddSubCondition(new PredicateCondition {
 				PredicateType = "IsOfType",
 				Param = typeof(Block),
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			rootCondition.AddSubCondition(new PredicateCondition {
 				PredicateType = "IsOfType",
 				Param = typeof(InternalBlockDiagram),
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 
 			var rootFilter = new Filter

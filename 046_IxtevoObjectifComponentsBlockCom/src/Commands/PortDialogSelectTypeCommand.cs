@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             Filter filter = new Filter
             {

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             {
                 Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind",
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             Filter elementFilter = new Filter

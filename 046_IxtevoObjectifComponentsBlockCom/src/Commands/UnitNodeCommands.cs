@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             cc.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
             // This condition is joined to the package condition with And, so changing the operator
             // changes which elements the browser shows.
-            cc.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Unit", CombinationOperatorToPreviousCondition = Operator.And });
+            cc.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Unit", CombinationOperatorToPreviousCondition = Operator.AND });
             filter.Condition = cc;
             return new Filter[] { filter, pkgFilter };
         }
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             Filter filter = new Filter() { ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", CollectionName = "*" };
             CombinedCondition cc = new CombinedCondition();
             cc.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
-            cc.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind", CombinationOperatorToPreviousCondition = Operator.And });
+            cc.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind", CombinationOperatorToPreviousCondition = Operator.AND });
             filter.Condition = cc;
             return new Filter[] { filter, pkgFilter };
         }

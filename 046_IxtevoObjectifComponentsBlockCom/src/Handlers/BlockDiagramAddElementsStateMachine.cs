@@ -332,12 +332,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             foreach (var type in fixtedTypes)
             {
                 CombinedCondition subcondition;
-                subcondition = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.Or };
+                subcondition = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.OR };
                 subcondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = type });
                 // Without a lane package, the fixed types are matched anywhere in the model.
                 if (!string.IsNullOrWhiteSpace(contextPackageId))
                 {
-                    subcondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = contextPackageId, CombinationOperatorToPreviousCondition = Operator.And });
+                    subcondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = contextPackageId, CombinationOperatorToPreviousCondition = Operator.AND });
                 }
 
                 condition.AddSubCondition(subcondition);
@@ -345,10 +345,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
             foreach (var type in semanticTypes)
             {
-                condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = type, CombinationOperatorToPreviousCondition = Operator.Or });
+                condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = type, CombinationOperatorToPreviousCondition = Operator.OR });
             }
 
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotypeIn", Param = "InternalBlockDiagram,ActivityDiagram", CombinationOperatorToPreviousCondition = Operator.Or });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotypeIn", Param = "InternalBlockDiagram,ActivityDiagram", CombinationOperatorToPreviousCondition = Operator.OR });
 
             filter.Condition = condition;
 

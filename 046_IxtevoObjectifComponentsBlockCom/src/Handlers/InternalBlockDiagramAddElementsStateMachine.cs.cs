@@ -217,11 +217,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
       {
         // Each type test is OR-ed with the previous one, so an element matching any single
         // condition passes.
-        filterCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = entityTypeName, CombinationOperatorToPreviousCondition = Operator.Or });
+        filterCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = entityTypeName, CombinationOperatorToPreviousCondition = Operator.OR });
       }
 
       // Elements with these diagram stereotypes in their hierarchy stay selectable as well.
-      filterCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotypeIn", Param = "InternalBlockDiagram,ActivityDiagram", CombinationOperatorToPreviousCondition = Operator.Or });
+      filterCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotypeIn", Param = "InternalBlockDiagram,ActivityDiagram", CombinationOperatorToPreviousCondition = Operator.OR });
 
       filter.Condition = filterCondition;
 

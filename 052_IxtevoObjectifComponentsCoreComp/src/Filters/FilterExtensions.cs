@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Filters
         public static CombinedCondition AddStereoTypeIsOrIsChildByNameCondition(this CombinedCondition condition, string stereoTypeName, bool negate = false)
         {
             // This overload fixes the combination operator to And.
-            return AddStereoTypeIsOrIsChildByNameCondition(condition, stereoTypeName, Operator.And, negate);
+            return AddStereoTypeIsOrIsChildByNameCondition(condition, stereoTypeName, Operator.AND, negate);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Filters
         public static CombinedCondition AddAnyElementInHierarchyIsOfTypeCondition(this CombinedCondition condition, string fullTypeName, bool negate = false)
         {
             // This overload fixes the combination operator to And.
-            return AddAnyElementInHierarchyIsOfTypeCondition(condition, fullTypeName, Operator.And, negate);
+            return AddAnyElementInHierarchyIsOfTypeCondition(condition, fullTypeName, Operator.AND, negate);
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Filters
         /// <param name="combinationOperatorToPreviousCondition">The predicate operator.</param>
         /// <param name="negate">if set to <c>true</c> [negate].</param>
         /// <returns>The combined condition</returns>
-        public static CombinedCondition AddStereoTypeHasNameCondition(this CombinedCondition condition, string stereoTypeName, Operator combinationOperatorToPreviousCondition = Operator.And, bool negate = false)
+        public static CombinedCondition AddStereoTypeHasNameCondition(this CombinedCondition condition, string stereoTypeName, Operator combinationOperatorToPreviousCondition = Operator.AND, bool negate = false)
         {
             // ReSharper disable InvertIf
             if (condition == null)
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Filters
         /// <para>needs to be negated <c>true</c> otherwise not.</para>
         /// </param>
         /// <returns>The condition if the StereoType name is not null</returns>
-        public static PredicateCondition GetStereoTypeHasNameCondition(this string stereoTypeName, Operator predicateOperator = Operator.And, bool negate = false)
+        public static PredicateCondition GetStereoTypeHasNameCondition(this string stereoTypeName, Operator predicateOperator = Operator.AND, bool negate = false)
         {
             // This is the only builder that validates its parameter. The generic AddSubCondition
             // helpers accept a null or empty param unchanged.

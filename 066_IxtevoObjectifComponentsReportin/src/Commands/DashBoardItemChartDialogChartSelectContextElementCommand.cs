@@ -568,7 +568,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // navigable node alongside the chart instances.
             combinedCondition.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"
             });
@@ -579,7 +579,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // therefore hidden, while the route to the owning one stays visible.
             var patternHierarchyCondition = new CombinedCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             patternHierarchyCondition.AddSubCondition(new PredicateCondition()
             {
@@ -590,14 +590,14 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // be swapped.
             patternHierarchyCondition.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsInChildHierarchyOf",
                 Param = contextViewModel.OwningPatternId.Id
             });
 
             var stereotypeNotPatternCondition = new CombinedCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             };
             stereotypeNotPatternCondition.AddSubCondition(new PredicateCondition()
             {
@@ -606,7 +606,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             });
             stereotypeNotPatternCondition.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
                 Negate = true,
@@ -684,7 +684,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // changes.
             combinedCondition.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"
             });
@@ -693,7 +693,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // below the pattern, carries the diagram stereotype and is not itself a pattern.
             var patternHierarchyCondition = new CombinedCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             patternHierarchyCondition.AddSubCondition(new PredicateCondition()
             {
@@ -701,14 +701,14 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             });
             patternHierarchyCondition.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsInChildHierarchyOf",
                 Param = contextViewModel.OwningPatternId.Id
             });
 
             var stereotypeNotPatternCondition = new CombinedCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             };
             stereotypeNotPatternCondition.AddSubCondition(new PredicateCondition()
             {
@@ -717,7 +717,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             });
             stereotypeNotPatternCondition.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
                 Negate = true,
@@ -831,13 +831,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             });
             parentConditions.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"
             });
             parentConditions.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity"
             });
@@ -866,7 +866,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             });
             isNotPatternOrParentOf.AddSubCondition(new PredicateCondition()
             {
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 PredicateType = "IsParentOf",
                 Param = contextViewModel.OwnerEntityId.Id
             });
@@ -907,13 +907,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
                 var activityOrPackageCondition = new CombinedCondition();
                 activityOrPackageCondition.AddSubCondition(new PredicateCondition()
                 {
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Activity"
                 });
                 activityOrPackageCondition.AddSubCondition(new PredicateCondition()
                 {
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Package"
                 });

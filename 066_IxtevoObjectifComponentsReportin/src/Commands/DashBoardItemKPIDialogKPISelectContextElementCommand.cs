@@ -459,13 +459,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 },
                 new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 }
             };
 
@@ -477,14 +477,14 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
 
                 condition.Add(new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             }
 
@@ -512,7 +512,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
                 {
                     PredicateType = "IsParentOf",
                     Param = contextViewModel.OwnerEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 }
             };
 

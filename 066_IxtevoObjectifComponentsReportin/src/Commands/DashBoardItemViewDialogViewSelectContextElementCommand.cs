@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 			{
 				PredicateType = "AnyElementInHierarchyHasStereotype",
 				Param = "HierarchicalQuery",
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			});
 
 			// Outside an organization, customized view types are also required; in a portfolio
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 			{
 				var orgInclude = new CombinedCondition
 				{
-					CombinationOperatorToPreviousCondition = Operator.And
+					CombinationOperatorToPreviousCondition = Operator.AND
 				};
 				orgInclude.AddSubCondition(new PredicateCondition
 				{
@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 					{
 						PredicateType = "ElementIsInProject",
 						Param = WorkspaceService.GetActiveContextId().ToString(),
-						CombinationOperatorToPreviousCondition = Operator.Or,
+						CombinationOperatorToPreviousCondition = Operator.OR,
 					});
 				}
 				include.AddSubCondition(orgInclude);
@@ -346,12 +346,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			});
 
 			var patternCondition = new CombinedCondition
 			{
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			};
 			// Pattern scope: elements above the owning pattern's hierarchical id, and below the
 			// owning pattern itself.
@@ -364,12 +364,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 			{
 				PredicateType = "IsInChildHierarchyOf",
 				Param = contextViewModel.OwningPatternId.Id,
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			});
 
 			var queryInstanceCondition = new CombinedCondition
 			{
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			};
 			// Each stereotype rule here is relaxed for non-pattern elements: stereotype present OR
 			// not a pattern.
@@ -383,13 +383,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
 				Negate = true,
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			patternCondition.AddSubCondition(queryInstanceCondition);
 
 			var hierarchicalQueryCondition = new CombinedCondition
 			{
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			};
 			hierarchicalQueryCondition.AddSubCondition(new PredicateCondition
 			{
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
 				Negate = true,
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			patternCondition.AddSubCondition(hierarchicalQueryCondition);
 
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 			{
 				var customizedViewCondition = new CombinedCondition
 				{
-					CombinationOperatorToPreviousCondition = Operator.And
+					CombinationOperatorToPreviousCondition = Operator.AND
 				};
 				customizedViewCondition.AddSubCondition(new PredicateCondition
 				{
@@ -423,7 +423,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
 					Negate = true,
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 				if (contextViewModel.IsInPortfolio)
 				{
@@ -431,7 +431,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 					{
 						PredicateType = "ElementIsInProject",
 						Param = WorkspaceService.GetActiveContextId().ToString(),
-						CombinationOperatorToPreviousCondition = Operator.Or
+						CombinationOperatorToPreviousCondition = Operator.OR
 					});
 				}
 				patternCondition.AddSubCondition(customizedViewCondition);

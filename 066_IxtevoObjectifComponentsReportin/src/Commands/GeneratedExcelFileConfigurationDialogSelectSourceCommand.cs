@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
       {
         PredicateType = "AnyElementInHierarchyHasStereotype",
         Param = "HierarchicalQuery",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
       packageFilter.Condition = packageCondition;
 
@@ -187,25 +187,25 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
       elementCondition.AddSubCondition(new PredicateCondition
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
       elementCondition.AddSubCondition(new PredicateCondition
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
       elementCondition.AddSubCondition(new PredicateCondition
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
       elementFilter.Condition = elementCondition;
 

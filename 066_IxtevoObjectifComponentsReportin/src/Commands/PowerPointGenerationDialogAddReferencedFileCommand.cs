@@ -131,44 +131,44 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 			                                 {
 				                                 PredicateType = "IsOfType",
 				                                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-				                                 CombinationOperatorToPreviousCondition = Operator.Or
+				                                 CombinationOperatorToPreviousCondition = Operator.OR
 			                                 });
 			elementCondition.AddSubCondition(new PredicateCondition
 			                                 {
 				                                 PredicateType = "IsOfType",
 				                                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-				                                 CombinationOperatorToPreviousCondition = Operator.Or
+				                                 CombinationOperatorToPreviousCondition = Operator.OR
 			                                 });
 			elementCondition.AddSubCondition(new PredicateCondition
 			                                 {
 				                                 PredicateType = "IsOfType",
 				                                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-				                                 CombinationOperatorToPreviousCondition = Operator.Or
+				                                 CombinationOperatorToPreviousCondition = Operator.OR
 			                                 });
 
 			// A file qualifies when it is a file product, is not excluded and has a presentation
 			// extension, with these three joined by And.
 			var powerPointFileCondition = new CombinedCondition
 			                              {
-				                              CombinationOperatorToPreviousCondition = Operator.Or
+				                              CombinationOperatorToPreviousCondition = Operator.OR
 			                              };
 			powerPointFileCondition.AddSubCondition(new PredicateCondition
 			                                        {
 				                                        PredicateType = "IsOfType",
 				                                        Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-				                                        CombinationOperatorToPreviousCondition = Operator.And
+				                                        CombinationOperatorToPreviousCondition = Operator.AND
 			                                        });
 			powerPointFileCondition.AddSubCondition(new PredicateCondition
 			                                        {
 				                                        PredicateType = "ElementHasIdIn",
 				                                        Param = string.Join("|", cannotReferenceItself),
 				                                        Negate = true,
-				                                        CombinationOperatorToPreviousCondition = Operator.And
+				                                        CombinationOperatorToPreviousCondition = Operator.AND
 			                                        });
 
 			var fileExtensionCondition = new CombinedCondition
 			                             {
-				                             CombinationOperatorToPreviousCondition = Operator.And
+				                             CombinationOperatorToPreviousCondition = Operator.AND
 			                             };
 			// Only .pptx and .pptm names pass; the two endings are joined with Or.
 			fileExtensionCondition.AddSubCondition(new PredicateCondition
@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 				                                       PredicateType = "EndsWith",
 				                                       Param = ".pptm",
 				                                       PropertyName = "Name",
-				                                       CombinationOperatorToPreviousCondition = Operator.Or
+				                                       CombinationOperatorToPreviousCondition = Operator.OR
 			                                       });
 
 			powerPointFileCondition.AddSubCondition(fileExtensionCondition);

@@ -85,12 +85,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       parentProjectPredicate.AddSubCondition(new PredicateCondition(){
         PredicateType = "IsParentOrInHierarchyOf",
         Param = WorkspaceService.GetActiveContextId().ToString(),
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
       parentProjectPredicate.AddSubCondition(new PredicateCondition(){
         PredicateType = "IsInChildHierarchyOf",
         Param = WorkspaceService.GetActiveContextId().ToString(),
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
       
       // With no bookmark kind, only the hierarchy condition applies.
@@ -136,17 +136,17 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
           viewTypeCondition.AddSubCondition(new PredicateCondition{
             PredicateType = "CustomizedViewTypeHasViewDataTypeOf", 
             Param = "Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.ProjectPlanViewData",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
           });
           viewTypeCondition.AddSubCondition(new PredicateCondition{
             PredicateType = "CustomizedViewTypeHasViewDataTypeOf", 
             Param = "Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.OrganizationPlanViewData",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
           });
           viewTypeCondition.AddSubCondition(new PredicateCondition{
             PredicateType = "CustomizedViewTypeHasViewDataTypeOf", 
             Param = "Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.ActivityProjectPlanViewData",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
           });
           viewTypeFilter.Condition = viewTypeCondition;
           filters.Add(viewTypeFilter);

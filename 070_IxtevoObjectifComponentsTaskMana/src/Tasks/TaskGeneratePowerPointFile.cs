@@ -68,19 +68,19 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.Tasks
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
             productsCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
 
             // Joined with And to the preceding conditions, so the file part narrows the selection.
             var fileCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             // The file type test and the .pptx name test are joined with Or, so either one
             // qualifies an element.
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.Tasks
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             // Matches by the Name property ending in .pptx, so a file such as Report.pptx passes
             // even without the type test.
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.Tasks
                 PredicateType = "EndsWith",
                 Param = ".pptx",
                 PropertyName = "Name",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             productsCondition.AddSubCondition(fileCondition);
 

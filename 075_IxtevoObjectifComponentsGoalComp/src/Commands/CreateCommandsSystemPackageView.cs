@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
          {
             PredicateType = "IsOfType",
             Param = GoalEntityWrapper.GoalDiagram.FullName,
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
          });
          elementFilter.Condition = elementFilterCondition;
 
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
          {
             PredicateType = "IsOfType",
             Param = GoalEntityWrapper.SystemContextDiagram.FullName,
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
          });
          elementFilter.Condition = elementFilterCondition;
 

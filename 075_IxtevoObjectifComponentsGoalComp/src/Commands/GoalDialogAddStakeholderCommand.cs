@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
       combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Stakeholder" });
       // Negated, so a package is kept only while at least one stakeholder child in it is still
       // unlinked.
-      combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = childIdConjunctiveClause, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+      combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = childIdConjunctiveClause, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
       packageFilter.Condition = combinedCondition;
 
       var stakeholderFilter = new Filter();
@@ -81,10 +81,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
       // Packages stay visible so the tree can be walked down to the stakeholders inside them.
       combinedCondition2.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
       combinedCondition2.AddTypeFilterPatternSubConditions(contextViewModel);
-      combinedCondition2.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder", CombinationOperatorToPreviousCondition = Operator.Or });
+      combinedCondition2.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder", CombinationOperatorToPreviousCondition = Operator.OR });
       // Combined with And after the Or chain, so an already linked stakeholder is filtered out
       // even when its type matches.
-      combinedCondition2.AddSubCondition(new PredicateCondition { PredicateType = "ElementHasIdIn", Param = concatenatedStakeholderIds, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+      combinedCondition2.AddSubCondition(new PredicateCondition { PredicateType = "ElementHasIdIn", Param = concatenatedStakeholderIds, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
       stakeholderFilter.Condition = combinedCondition2;
 
       // Returned with the element filter first and the package filter second.

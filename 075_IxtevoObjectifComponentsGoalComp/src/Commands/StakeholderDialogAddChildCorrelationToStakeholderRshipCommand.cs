@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // ids a and b plus own id c give "a|b|c", and those elements are excluded.
             subTypeFilter.AddSubCondition(new PredicateCondition
             {
-                CombinationOperatorToPreviousCondition = Ixtevo.RiaFramework.RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = Ixtevo.RiaFramework.RiaFilter.Operator.AND,
                 PredicateType = PredicateName.ElementHasIdIn,
                 Param = string.Join("|", correlationToStakeholders),
                 Negate = true

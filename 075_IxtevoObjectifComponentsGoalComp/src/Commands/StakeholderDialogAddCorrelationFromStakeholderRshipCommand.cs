@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // and the negation excludes those elements.
             subTypeFilter.AddSubCondition(new PredicateCondition
             {
-                CombinationOperatorToPreviousCondition = Ixtevo.RiaFramework.RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = Ixtevo.RiaFramework.RiaFilter.Operator.AND,
                 PredicateType = PredicateName.ElementHasIdIn,
                 Param = string.Join("|", correlationFromStakeholders),
                 Negate = true

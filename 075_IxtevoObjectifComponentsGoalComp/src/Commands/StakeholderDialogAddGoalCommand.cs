@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             packageCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Goal" });
             // Hides packages whose children are all goals the stakeholder already owns, so no
             // package shows only goals that cannot be added again.
-            packageCondition.AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = pckgsIn, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+            packageCondition.AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = pckgsIn, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
             Filter packageFilter = new Filter { ContextType = typeof(IPackage).FullName, CollectionName = "Packages", Condition = packageCondition };
             #endregion
             #region SubFilter for Goals
@@ -65,8 +65,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // check removes goals already owned.
             goalCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = typeof(IPackage).FullName });
             PatternFilterExtension.AddTypeFilterPatternSubConditions(goalCondition, contextViewModel);
-            goalCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", CombinationOperatorToPreviousCondition = Operator.Or });
-            goalCondition.AddSubCondition(new PredicateCondition { PredicateType = "ElementHasIdIn", Param = idsIn, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+            goalCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", CombinationOperatorToPreviousCondition = Operator.OR });
+            goalCondition.AddSubCondition(new PredicateCondition { PredicateType = "ElementHasIdIn", Param = idsIn, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
             Filter targetGoalFilter = new Filter { ContextType = typeof(IElement).FullName, CollectionName = "*", Condition = goalCondition };
             #endregion
             return new Filter[] { targetGoalFilter, packageFilter };

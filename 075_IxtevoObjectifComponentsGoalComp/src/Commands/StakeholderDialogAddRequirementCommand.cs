@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = childrenFilterParam,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 
@@ -88,13 +88,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             typeCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = stakeholderIdFilters,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 

@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
                 {
                     PredicateType = "IsOfType",
                     Param = semanticEntityTypeName,
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                 });
             }
             // Internal block and activity diagrams are also matched by stereotype, apart from the
@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             {
                 PredicateType = "AnyElementInHierarchyHasStereotypeIn",
                 Param = "InternalBlockDiagram,ActivityDiagram",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             filter.Condition = combinedCondition;
             return filter;

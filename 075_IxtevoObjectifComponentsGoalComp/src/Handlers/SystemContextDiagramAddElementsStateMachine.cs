@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
                 {
                     PredicateType = "IsOfType",
                     Param = typeName,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 };
                 condition.AddSubCondition(typeCondition);
             }
@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
                 {
                     PredicateType = "AnyElementInHierarchyHasStereotypeIn",
                     Param = string.Join(",", new List<string>{"InternalBlockDiagram", "ActivityDiagram"}),
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 };
                 condition.AddSubCondition(structureCondition);
             }

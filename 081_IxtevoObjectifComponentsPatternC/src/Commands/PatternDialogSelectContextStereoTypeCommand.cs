@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             var stereoTypeFilter = combinedCondition.InitStereoTypeFilter();
             combinedCondition.AddSubCondition(allowedStereoTypeNames.InitStereoTypeIsOrIsChildByName());
             // Project-context global stereotypes are combined with the name condition using And.
-            combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.And));
+            combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.AND));
 
             return new[] { stereoTypeFilter };
         }

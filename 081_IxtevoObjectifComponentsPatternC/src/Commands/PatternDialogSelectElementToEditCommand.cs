@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             {
                 PredicateType = "IsInChildHierarchyOf",
                 Param = contextViewModel.EntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             filter1.Condition = combinedCondition;
 

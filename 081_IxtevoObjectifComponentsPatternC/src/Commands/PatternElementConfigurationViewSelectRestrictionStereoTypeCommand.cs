@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 
             // Names are combined with Or, so a stereotype passes when it is, or descends from, any
             // one of them.
-            combinedCondition.AddSubCondition(stereoTypeNames.InitStereoTypeIsOrIsChildByName(Operator.Or));
+            combinedCondition.AddSubCondition(stereoTypeNames.InitStereoTypeIsOrIsChildByName(Operator.OR));
         }
 
         private void AddStereoTypeContextPredicate(PatternElementConfigurationViewModel contextViewModel, CombinedCondition combinedCondition)
@@ -110,12 +110,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             if (contextViewModel.IsInProject)
             {
                 //Exclude the Stereotypes that are only applicable to the organization-context!
-                combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.And));
+                combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.AND));
             }
             else
             {
                 //Exclude the Stereotypes that are only applicable to the project-context!
-                combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForOrganizationContextGlobalStereoTypes(Operator.And));
+                combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForOrganizationContextGlobalStereoTypes(Operator.AND));
             }
         }
 
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
                                                      CombinedCondition combinedCondition)
         {
             combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetStereoTypeNotInHierarchyOfByNamePredicateWithPredicateCache(
-                                               ActivityRestrictedStereoTypeHierarchies, false, Operator.And));
+                                               ActivityRestrictedStereoTypeHierarchies, false, Operator.AND));
         }
 
         private void AddViewGroupAdditionalPredicates(PatternElementConfigurationViewModel contextViewModel,
@@ -177,12 +177,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             // excludes Organization instead.
             if (contextViewModel.IsInProject)
             {
-                combinedCondition.AddStereoTypeHasNameCondition(ProjectStereoTypeName, Operator.Not, false);
+                combinedCondition.AddStereoTypeHasNameCondition(ProjectStereoTypeName, Operator.AND, false);
             }
 
             else
             {
-                combinedCondition.AddStereoTypeHasNameCondition(OrganizationStereoTypeName, Operator.Not, false);
+                combinedCondition.AddStereoTypeHasNameCondition(OrganizationStereoTypeName, Operator.AND, false);
             }
         }
 

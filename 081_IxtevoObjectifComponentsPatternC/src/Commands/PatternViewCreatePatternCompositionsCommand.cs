@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
                                                   {
                                                       PredicateType = "IsOfType",
                                                       Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                                                      CombinationOperatorToPreviousCondition = Operator.Or
+                                                      CombinationOperatorToPreviousCondition = Operator.OR
                                                   });
 
             var filter = new Filter

@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Pattern",
                     Negate = true,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
             // And hides activities already added as sources, so the same one cannot be picked
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                     PredicateType = "ElementHasIdIn",
                     Param = ids,
                     Negate = true,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
             yield return result;

@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                     PredicateType = "HasStereoTypeOrSubStereoTypeByName",
                     Param = "Templates",
                     Negate = true,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
             // And hides packages already added as sources, so the same one cannot be picked twice.
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                     PredicateType = "ElementHasIdIn",
                     Param = ids,
                     Negate = true,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
             yield return result;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // Negate is false, so this keeps pattern elements that are in the owner's hierarchy
             // rather than excluding them.
@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = contextViewModel.OwnerEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = false
             });
         }

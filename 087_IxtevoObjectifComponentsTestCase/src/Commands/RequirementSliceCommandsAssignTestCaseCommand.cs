@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = notInPreloaded,
-                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.AND,
                 Negate = true,
             });
 
@@ -89,21 +89,21 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase",
-                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.Or,
+                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.OR,
             });
             // Negated, so elements whose id is in the assigned list are left out.
             signalBranchCondition.AddSubCondition(new RiaFilter.PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = entityIdsString,
-                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.AND,
                 Negate = true,
             });
             signalBranchCondition.AddSubCondition(new RiaFilter.PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.Or,
+                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.OR,
             });
             // Pattern elements are kept only if they are in the pattern hierarchy of the slice
             // owner.
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = contextViewModel.OwnerEntityId.Id,
-                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.AND,
                 Negate = false,
             });
 

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             isIgnoredCommentElement.CollectionName = "*";
             CombinedCondition isIgnoredCommentExcludeTestCaseOrContainer = new CombinedCondition();
             isIgnoredCommentExcludeTestCaseOrContainer.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "TestCase" });
-            isIgnoredCommentExcludeTestCaseOrContainer.AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = excludeTestCasesOrContainer, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+            isIgnoredCommentExcludeTestCaseOrContainer.AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = excludeTestCasesOrContainer, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
             isIgnoredCommentElement.Condition = isIgnoredCommentExcludeTestCaseOrContainer;
 
             // Element filter: packages, the type filter patterns of the dialog or test cases, and
@@ -103,8 +103,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             CombinedCondition containsTypeElement = new CombinedCondition();
             containsTypeElement.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
             containsTypeElement.AddTypeFilterPatternSubConditions(contextViewModel);
-            containsTypeElement.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase", CombinationOperatorToPreviousCondition = Operator.Or });
-            containsTypeElement.AddSubCondition(new PredicateCondition { PredicateType = "ElementHasIdIn", Param = excludeElementsString, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+            containsTypeElement.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase", CombinationOperatorToPreviousCondition = Operator.OR });
+            containsTypeElement.AddSubCondition(new PredicateCondition { PredicateType = "ElementHasIdIn", Param = excludeElementsString, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
             isValidTestCase.Condition = containsTypeElement;
 
             return new[]

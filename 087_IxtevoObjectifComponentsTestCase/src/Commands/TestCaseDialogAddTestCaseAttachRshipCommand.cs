@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             packageCondition.AddSubCondition(new PredicateCondition { 
                 PredicateType = "ElementChildrenContainsAllIdsIn", 
                 Param = pattern,
-                CombinationOperatorToPreviousCondition = Operator.And, 
+                CombinationOperatorToPreviousCondition = Operator.AND, 
                 Negate = true
             });
             var packageFilter = new Filter {
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             directoryProductsPackageCondition.AddSubCondition(new PredicateCondition { 
                 PredicateType = "ElementChildrenContainsAllIdsIn", 
                 Param = pattern,
-                CombinationOperatorToPreviousCondition = Operator.And, 
+                CombinationOperatorToPreviousCondition = Operator.AND, 
                 Negate = true
             });
             var directoryProductsPackageFilter = new Filter {
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             directoryProductsDirectoryProductsCondition.AddSubCondition(new PredicateCondition { 
                 PredicateType = "ElementChildrenContainsAllIdsIn", 
                 Param = pattern,
-                CombinationOperatorToPreviousCondition = Operator.And, 
+                CombinationOperatorToPreviousCondition = Operator.AND, 
                 Negate = true
             });
             var directoryProductsDirectoryProductsFilter = new Filter {
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             fileProductCondition.AddSubCondition(new PredicateCondition { 
                 PredicateType = "IsOfType", 
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // The added conditions sit between the container types and the file product type, so
             // their own combination operators decide how they join.
@@ -139,12 +139,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             fileProductCondition.AddSubCondition(new PredicateCondition { 
                 PredicateType = "IsOfType", 
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct", 
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             fileProductCondition.AddSubCondition(new PredicateCondition { 
                 PredicateType = "ElementHasIdIn", 
                 Param = ids, 
-                CombinationOperatorToPreviousCondition = Operator.And, 
+                CombinationOperatorToPreviousCondition = Operator.AND, 
                 Negate = true
             });
             var fileProductFilter = new Filter {

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = paramAllIdsIn,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 
@@ -105,20 +105,20 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             patternAndUseCaseCondition.AddSubCondition(new PredicateCondition()
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = contextViewModel.OwnerEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = false
             });
             patternAndUseCaseCondition.AddSubCondition(new PredicateCondition()
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // Uses the bare id list without the "UseCase?" prefix that
             // ElementChildrenContainsAllIdsIn receives.
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "ElementHasIdIn",
                 Param = idsAsString,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 
@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "AnyElementInHierarchyHasStereotype",
                 Param = "UseCase",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Negate = false
             });
             // Pattern does not have UseCase of passed id
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = parameterElementChildrenContainsAllIdsIn,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 

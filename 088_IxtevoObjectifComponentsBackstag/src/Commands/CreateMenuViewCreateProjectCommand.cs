@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				PredicateType = "HasStereoTypeOrSubStereoTypeByName",
 				Param = "Program",
 				Negate = true,
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			return filter;
 		}

@@ -144,13 +144,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             typeCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             var projectFilter = new Filter
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 PredicateType = "ElementHasIdIn",
                 Param = String.Join("|", contextViewModel.ProjectsQueuedForRemoval.Select(entityId => entityId.Id)),
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             yield return new Filter

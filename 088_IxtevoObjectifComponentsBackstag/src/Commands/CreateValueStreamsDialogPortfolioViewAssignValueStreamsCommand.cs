@@ -91,8 +91,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       {
          //a) Entities with stereotype: All | IElement (include all projects and organizations)
          var projectOrOrganizationCondition = new CombinedCondition();
-         projectOrOrganizationCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition =  RiaFramework.RiaFilter.Operator.OrOperator });
-         projectOrOrganizationCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition =  RiaFramework.RiaFilter.Operator.OrOperator });
+         projectOrOrganizationCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition =  RiaFramework.RiaFilter.Operator.OR });
+         projectOrOrganizationCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition =  RiaFramework.RiaFilter.Operator.OR });
 
          var ctxProjectFilter = new Filter
          {
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
          {
             PredicateType = "ElementHasIdIn",
             Param = string.Join("|", contextViewModel.ProjectsQueuedForRemoval.Select(entityId => entityId.Id)),
-            CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.OrOperator
+            CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.OR
          });
 
          yield return new Filter

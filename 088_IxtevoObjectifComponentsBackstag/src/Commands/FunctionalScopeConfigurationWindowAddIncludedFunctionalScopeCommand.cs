@@ -72,13 +72,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 PredicateType = "AnyElementInHierarchyIsOfType",
                 Param = typeof(FunctionalScope).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = typeof(FunctionalScope).FullName,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
 
             return new Filter

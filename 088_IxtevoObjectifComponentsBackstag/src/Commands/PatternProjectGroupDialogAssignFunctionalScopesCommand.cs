@@ -70,14 +70,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
          {
             PredicateType = "AnyElementInHierarchyIsOfType",
             Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FunctionalScope",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
          });
 
          condition.AddSubCondition(new PredicateCondition
          {
             PredicateType = "IsOfType",
             Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FunctionalScope",
-            CombinationOperatorToPreviousCondition = Operator.And
+            CombinationOperatorToPreviousCondition = Operator.AND
          });
 
          filter.Condition = condition;

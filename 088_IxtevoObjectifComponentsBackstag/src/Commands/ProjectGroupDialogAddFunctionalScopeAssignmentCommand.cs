@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 {
                     PredicateType = "AnyElementInHierarchyIsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FunctionalScope",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
 
             condition.AddSubCondition(
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FunctionalScope",
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
 
             filter.Condition = condition;

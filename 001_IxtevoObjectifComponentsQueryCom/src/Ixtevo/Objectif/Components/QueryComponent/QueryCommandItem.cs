@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent
     namespace QueryEntityWrappers
     {
         [DomainEntityWrapper(typeof(IDomainDependency))]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public class QueryCommandItem : AbstractDomainEntityWrapper
         {
             protected RiaSession RiaSession { get; private set; }
@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent
             /// null value reads back as "".
             /// </summary>
             [DomainElementProperty]
-            [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+            [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
             public string CommandTypeFullName
             {
                 get
