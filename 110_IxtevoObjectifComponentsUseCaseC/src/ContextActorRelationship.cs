@@ -607,7 +607,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         }
         #region QueryAccessRestriction
         
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NotAvailableOnClient)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
         public string DescriptionAsPlainText
         { 
             get

@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         /// This derived property may not be used in queries, so filters have to go through Note or
         /// other stored fields.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string NoteAsPlainText
         {
             get

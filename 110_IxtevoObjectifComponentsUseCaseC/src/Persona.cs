@@ -1503,7 +1503,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         /// the AsPlainText fields, which are marked None.
         /// </summary>
         [DomainElementProperty]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NameOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string Identifier
         {
             get 
@@ -1600,7 +1600,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         /// Derived from the stored RTF and read-only. It returns null when there is no instance,
         /// whereas the RTF getter would fail instead.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string QuoteAsPlainText
         {
             get
@@ -1610,7 +1610,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string PrerequisitesAsPlainText
         {
             get
@@ -1619,7 +1619,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string BusinessGoalsAsPlainText
         {
             get
@@ -1628,7 +1628,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string ShortDescriptionAsPlainText
         {
             get
@@ -1637,7 +1637,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DetailedDescriptionAsPlainText
         {
             get
@@ -1646,7 +1646,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string ExperienceAsPlainText
         {
             get
@@ -1655,7 +1655,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string EducationAsPlainText
         {
             get
@@ -1664,7 +1664,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string CareerGoalsAsPlainText
         {
             get
@@ -1673,7 +1673,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string FavoriteKindOfCommunicationAsPlainText
         {
             get
@@ -1682,7 +1682,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string WorkingEnvironmentAsPlainText
         {
             get
@@ -1691,7 +1691,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string ProfessionalInterestsAsPlainText
         {
             get
@@ -1700,7 +1700,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string TeamplayerQualitiesAsPlainText
         {
             get
@@ -1709,7 +1709,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string FinancialStatusAsPlainText
         {
             get
@@ -1718,7 +1718,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string HousingSituationAsPlainText
         {
             get
@@ -1727,7 +1727,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string HobbiesAsPlainText
         {
             get
@@ -1736,7 +1736,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string PreferencesAsPlainText
         {
             get
@@ -1745,7 +1745,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string AmbitionAsPlainText
         {
             get
@@ -1754,7 +1754,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string TechnicalEquipmentPrivateAsPlainText
         {
             get
@@ -1763,7 +1763,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string TechnicalEquipmentWorkAsPlainText
         {
             get

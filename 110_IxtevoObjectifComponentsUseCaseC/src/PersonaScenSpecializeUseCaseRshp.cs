@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             // handler field only once.
             UpdatedMethod?.Invoke(RiaSession, this, propertyName);
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string NoteAsPlainText
         {
             get

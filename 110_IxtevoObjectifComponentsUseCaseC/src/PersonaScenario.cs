@@ -13,7 +13,7 @@ using System.Threading;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 {
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
-    [AllowedCopyMoveActionAttribute(CopyMoveAction.CopyAllAndCreateCopy, false)]
+    [AllowedCopyMoveActionAttribute(CopyMoveAction.Copy, false)]
     public class PersonaScenario : AbstractDomainEntityWrapper
     {
         private static Func<RiaSession, PersonaScenario, String> _validationMethod;
@@ -457,7 +457,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         {
             PersonaScenario.UpdatedMethod?.Invoke(RiaSession, this, propertyName);
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             get

@@ -649,7 +649,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         /// <summary>
 		/// Accessor for the FormattedLargeText property named 'Note' as plain text.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Everywhere)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public string NoteAsPlainText
 		{
 			get

@@ -15,7 +15,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 {
 	/// <summary>Represents an Ixtevo.Objectif.Components.EntityComponent.Entities.AbstractDiagram domain entity.</summary>
-	[AllowedCopyMoveAction(CopyMoveAction.CopyMove, false), DomainEntityWrapper(typeof(IAbstractDiagram))]
+	[AllowedCopyMoveAction(CopyMoveAction.CopyAndMove, false), DomainEntityWrapper(typeof(IAbstractDiagram))]
 	public class UseCaseDiagram : AbstractDomainEntityWrapper
 	{
 		#region MEMBERS

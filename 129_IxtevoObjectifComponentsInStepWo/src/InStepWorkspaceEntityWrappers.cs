@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceEnt
     /// EntityWrapper: Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceEntityWrappers.NavigationBarSettings
     /// </summary>
     [DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.UserMustSee)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public class NavigationBarSettings : AbstractDomainEntityWrapper
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// moving it as a child.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.AsChild, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Move, false)]
     public class EarnedValueTreeMapChartInstance : AbstractDomainEntityWrapper
     {
         #region Attributes

@@ -12,7 +12,7 @@ using System.Threading;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.No)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     [RemovableEntityAttribute(RemovableEntityKind.Yes, SemanticElementReferenceKind.Bidirectional)]
     public class GanttViewSettings : AbstractDomainEntityWrapper
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// Instances are reached only through the wrapper API and never by direct query; removal is
     /// tied to the view reference held in the element's domain element properties.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Disallowed)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     [RemovableEntity(RemovableEntityKind.GenericDomainElement, SemanticElementReferenceKind.DomainElementProperty)]
     [DomainEntityWrapper(typeof(IDomainElement))]
     public class KanbanBoardInstanceSettings : AbstractDomainEntityWrapper

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// A type to simplify handling of the Organization Resources Chart Instance entity.
     /// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[AllowedCopyMoveAction(CopyMoveAction.PreInput, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.None, false)]
 	public class OrganizationResourceChartInstance : AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// IDomainElement.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.CopyToCloseModel | CopyMoveAction.MoveToCloseModel, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move, false)]
     public class OrganizationRoadMapChartInstance : AbstractDomainEntityWrapper
     {
         private static Func<RiaSession, OrganizationRoadMapChartInstance, string> _validationMethod = null;

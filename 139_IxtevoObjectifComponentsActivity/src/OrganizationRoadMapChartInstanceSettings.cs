@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
     [RemovableEntity(RemovableEntityKind.Removable, Ixtevo.RiaFramework.RiaEntityAttributes.SemanticElementReferenceKind.Unspecified)]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Unspecified)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
     public class OrganizationRoadMapChartInstanceSettings : AbstractDomainEntityWrapper
     {

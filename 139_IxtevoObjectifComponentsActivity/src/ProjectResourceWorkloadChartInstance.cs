@@ -14,7 +14,7 @@ using System.Collections;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.GroupComponentMembership, false)]
+	[AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.None, false)]
 	public class ProjectResourceWorkloadChartInstance : AbstractDomainEntityWrapper
 	{
 		/// <summary>

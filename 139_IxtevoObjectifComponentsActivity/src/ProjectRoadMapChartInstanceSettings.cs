@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// IDomainElementProperty rows, and the owning user is the element's parent.
     /// </summary>
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [RemovableEntity(RemovableEntityKind.Removable, SemanticElementReferenceKind.Throw)]
     public class ProjectRoadMapChartInstanceSettings : AbstractDomainEntityWrapper
     {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// Hooks below are static, so one registration applies to every instance in every session until
     /// it is removed.
     /// </summary>
-    [QueryAccessRestrictionAttribute(addDeleteFilter: QueryAccessRestrictionKind.IgnoreDeleteFilterClasses)]
+    [QueryAccessRestrictionAttribute(addDeleteFilter: QueryAccessRestrictionKind.NoAccess)]
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
     public class ScaledCostViewSettings : AbstractDomainEntityWrapper
     {

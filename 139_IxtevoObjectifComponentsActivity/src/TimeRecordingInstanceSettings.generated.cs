@@ -10,7 +10,7 @@ using Ixtevo.RiaFramework.RiaServices;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
   [RemovableEntity(RemovableEntityKind.Free, SemanticElementReferenceKind.None)]
   public class TimeRecordingInstanceSettings : AbstractDomainEntityWrapper
   {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 /// Represents the user board organization resource planning tile content entity.
 /// </summary>
 [DomainEntityWrapper(typeof(IDomainElement))]
-[QueryAccessRestriction(QueryAccessRestrictionKind.Unrestricted)]
+[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 [RemovableEntity(RemovableEntityKind.Removable)]
 public class UserBoardOrganizationResourcePlanningTileContent : AbstractDomainEntityWrapper
 {

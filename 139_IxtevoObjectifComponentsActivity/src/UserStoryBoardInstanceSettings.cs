@@ -14,7 +14,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.QueryAccessRestrictedOwner)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     [RemovableEntity(RemovableEntityKind.IsRemovableNonRecursive, SemanticElementReferenceKind.ElementReferenceIfContainer)]
     public class UserStoryBoardInstanceSettings : AbstractDomainEntityWrapper
     {
@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 
         [DomainElementProperty]
         [LargeTextFormat("XML")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.QueryAccessRestrictedOwner)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string PinnedStateSettings
         {
             get { var value = ""; var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "PinnedStateSettings"); if (property != null && property.ValueAsString != null) value = property.ValueAsString; return value; }

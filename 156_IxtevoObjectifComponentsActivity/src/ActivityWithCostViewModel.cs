@@ -773,7 +773,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTimeProperty.ToString(),
 				SqlOperator = "<",
 				Param = intervalEnd.Date.AddDays(1).ToString(CultureInfo.InvariantCulture),
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			};
 
       var filter = new Filter
@@ -792,7 +792,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTimeProperty.ToString(),
 				SqlOperator = ">=",
 				Param = intervalStart.Date.ToString(CultureInfo.InvariantCulture),
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			};
       filter = new Filter
 			{

@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				Param = intervalEnd.Date.AddDays(1).ToString(CultureInfo.InvariantCulture)
 			};
 
-			queryConditionStart.CombinationOperatorToPreviousCondition = Operator.And;
+			queryConditionStart.CombinationOperatorToPreviousCondition = Operator.AND;
 
 			Filter filterStart = new Filter()
 			{
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				Param = intervalStart.Date.ToString(CultureInfo.InvariantCulture)
 			};
 
-			queryConditionEnd.CombinationOperatorToPreviousCondition = Operator.And;
+			queryConditionEnd.CombinationOperatorToPreviousCondition = Operator.AND;
 
 			Filter filterEnd = new Filter()
 			{

@@ -852,7 +852,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper
 		/// <summary>
 		/// Gets content as plain text.
 		/// </summary>
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.AllowDisplaying)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 		public string ContentAsPlainText
 		{
 			get

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 	/// hook added once applies to every DashBoard wrapper in the process.
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[AllowedCopyMoveAction(CopyMoveAction.EntityOnly, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
 	public class DashBoard : AbstractDomainEntityWrapper
 	{
         /// <summary>

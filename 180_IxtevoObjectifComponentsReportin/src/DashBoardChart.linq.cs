@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 	/// element's Parent and ReferencedElement.
 	/// </summary>
 	[DomainEntityWrapper(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 	[RemovableEntity(RemovableEntityKind.Removable)]
 	public class DashBoardChart : AbstractDomainEntityWrapper
 	{
@@ -495,7 +495,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 		#region Attribute forwarding
 		
 		[DomainElementProperty]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.FilterInMemory)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public string ChartConfiguration
 		{
 			get

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 	/// Wrapper implementation for element Ixtevo.Objectif.Components.ReportingComponent.DashBoardKPI.
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 	[RemovableEntity(RemovableEntityKind.FromConfiguration)]
 	public class DashBoardKPI : AbstractDomainEntityWrapper
 	{

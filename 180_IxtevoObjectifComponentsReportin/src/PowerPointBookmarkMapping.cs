@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 	#region Attributes
 
 	[DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 	public class PowerPointBookmarkMapping : AbstractDomainEntityWrapper
 	{
 		protected RiaSession RiaSession { get; private set; }

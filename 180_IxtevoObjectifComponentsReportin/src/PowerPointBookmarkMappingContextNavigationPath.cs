@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     /// Entitätenmapping um Modellnavigationspfade auf Powerpoint-Dateien zu mappen.
     /// </summary>
     [DomainEntityWrapper(typeof(RESCOM.IDomainElement))]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Unrestricted)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
     public class PowerPointBookmarkMappingContextNavigationPath : AbstractDomainEntityWrapper
     {
         /// <summary>

@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 {
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Deny)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	public class PowerPointConfiguration : AbstractDomainEntityWrapper
 	{
 		#region Entity Private Member Variables

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
     /// own.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoRestrictions)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [RemovableEntity(RemovableEntityKind.RemoveIfNotReferenced, SemanticElementReferenceKind.Weak)]
     public class FormSettings: AbstractDomainEntityWrapper
     {
@@ -587,7 +587,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
         /// This is a read-only plain-text view of the RTF filter conditions. It yields null when
         /// there is no instance instead of throwing.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoRestrictions)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string QueryInstanceFilterConditionsAsPlainText {
             get { return this.Instance?.GetDomainPropertyValueAsPlainText("QueryInstanceFilterConditions"); }
         }

@@ -141,14 +141,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 

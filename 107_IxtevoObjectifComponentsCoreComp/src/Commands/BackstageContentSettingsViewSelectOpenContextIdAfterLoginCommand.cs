@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 			combinedCondition.AddSubCondition(new PredicateCondition
 			{
 				PredicateType = "CanAccessProject",
-				CombinationOperatorToPreviousCondition = Operator.And
+				CombinationOperatorToPreviousCondition = Operator.AND
 			});
 			projectFilter.Condition = combinedCondition;
 

@@ -116,13 +116,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 PredicateType = "AnyElementInHierarchyHasStereotype",
                 Param = "Activity",
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsInChildHierarchyOf",
                 Param = topMostPackageEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             // Or begins a new alternative here, so the And conditions before it apply only to
             // packages.
@@ -130,24 +130,24 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsInChildHierarchyOf",
                 Param = patternEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             condition.AddSubCondition(new PredicateCondition {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param =  patternEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             var filter = new Filter

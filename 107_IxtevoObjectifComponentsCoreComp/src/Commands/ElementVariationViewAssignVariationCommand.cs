@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = filter,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             contextFilterNodeLikePackage.Condition = combinedCondition;
@@ -131,19 +131,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.VariationPoint",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             combinedCondition1.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Variation",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             combinedCondition1.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = $"{idsToFilterOut}",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             contextFilterNodeLikeOther.Condition = combinedCondition1;

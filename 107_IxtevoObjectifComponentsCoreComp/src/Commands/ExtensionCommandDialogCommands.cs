@@ -201,10 +201,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
             // Keeps packages, or elements with an Extension somewhere in their hierarchy, so the
             // browser can show the path down to extensions.
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyIsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.Or });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyIsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.OR });
             // The And part adds the Extension type check; how it combines with the Or terms
             // depends on the filter's precedence rules.
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.And });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.AND });
             queryComplexInfo.Condition = condition;
             yield return queryComplexInfo;
         }

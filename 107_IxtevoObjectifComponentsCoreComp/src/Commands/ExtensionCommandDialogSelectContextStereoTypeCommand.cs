@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
    
             // The global stereotypes of the project context are always added. They are combined
             // with an Or operator.
-            combiCond.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.Or));
+            combiCond.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.OR));
             
             filter.Condition = combiCond;
             yield return filter;

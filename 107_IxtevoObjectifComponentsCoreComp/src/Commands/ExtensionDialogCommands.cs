@@ -109,14 +109,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         PredicateType = "AnyElementInHierarchyIsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
 
       conditionBuffer.AddSubCondition(new PredicateCondition
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema",
-        CombinationOperatorToPreviousCondition = Operator.AndNot,
+        CombinationOperatorToPreviousCondition = Operator.AND,
       });
 
       // Skipped while the context type is empty, which is when ProcessSelection fills it from the
@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
           PredicateType = "Equals",
           PropertyName = "EntityOrWrapperType",
           Param = contextViewModel.EntityOrWrapperType,
-          CombinationOperatorToPreviousCondition = Operator.Or,
+          CombinationOperatorToPreviousCondition = Operator.OR,
         });
       }
 
@@ -231,14 +231,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         PredicateType = "AnyElementInHierarchyIsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema",
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
 
       conditionBuffer.AddSubCondition(new PredicateCondition
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema",
-        CombinationOperatorToPreviousCondition = Operator.AndNot,
+        CombinationOperatorToPreviousCondition = Operator.AND,
       });
 
       if (!string.IsNullOrEmpty(contextViewModel.EntityOrWrapperType))
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
           PredicateType = "Equals",
           PropertyName = "EntityOrWrapperType",
           Param = contextViewModel.EntityOrWrapperType,
-          CombinationOperatorToPreviousCondition = Operator.Or,
+          CombinationOperatorToPreviousCondition = Operator.OR,
         });
       }
 
@@ -348,21 +348,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         PredicateType = "IsParentOf",
         Param = contextViewModel.EntityId.Id,
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
 
       conditionBuffer.AddSubCondition(new PredicateCondition
       {
         PredicateType = "AnyElementInHierarchyHasStereotype",
         Param = "FileProduct",
-        CombinationOperatorToPreviousCondition = Operator.AndNot,
+        CombinationOperatorToPreviousCondition = Operator.AND,
       });
 
       conditionBuffer.AddSubCondition(new PredicateCondition
       {
         PredicateType = "IsInChildHierarchyOf",
         Param = contextViewModel.EntityId.Id,
-        CombinationOperatorToPreviousCondition = Operator.Or,
+        CombinationOperatorToPreviousCondition = Operator.OR,
       });
 
       filter.Condition = conditionBuffer;

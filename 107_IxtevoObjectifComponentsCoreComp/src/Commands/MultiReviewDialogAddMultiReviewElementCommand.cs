@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = $"{"*"}?{joinedAlreadyAssignedElementsEntityIds}",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true,
             });
 
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 PredicateType = "ElementHasIdIn",
                 Param = joinedAlreadyAssignedElementsEntityIds,
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             };
 
             // For each allowed entity type, adds an Or-joined IsOfType check and then the
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 {
                     PredicateType = "IsOfType",
                     Param = predicateParameter,
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                 });
                 priorElementCondition.AddSubCondition(filterNode);
             }

@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 Condition = new CombinedCondition
                 {
                     new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "FileProduct"},
-                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = usedIdsString, CombinationOperatorToPreviousCondition = Operator.And, Negate = true}
+                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = usedIdsString, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true}
                 }
             };
 
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 Condition = new CombinedCondition
                 {
                     new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "FileProduct"},
-                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = usedIdsString, CombinationOperatorToPreviousCondition = Operator.And, Negate = true}
+                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = usedIdsString, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true}
                 }
             };
 
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 Condition = new CombinedCondition
                 {
                     new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "FileProduct"},
-                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = usedIdsString, CombinationOperatorToPreviousCondition = Operator.And, Negate = true}
+                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = usedIdsString, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true}
                 }
             };
             #endregion
@@ -147,11 +147,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 Condition = new CombinedCondition
                 {
                     new PredicateCondition{ PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"},
-                    new PredicateCondition{ PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct", CombinationOperatorToPreviousCondition = Operator.Or},
-                    new PredicateCondition{ PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.Or},
-                    new PredicateCondition{ PredicateType = "IsElementInPatternHierarchy", Param = contextViewModel.OwnerEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And, Negate = false},
-                    new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct", CombinationOperatorToPreviousCondition = Operator.Or},
-                    new PredicateCondition { PredicateType = "ElementHasIdIn", Param = tmpUsedIdsList, CombinationOperatorToPreviousCondition = Operator.And, Negate = true}
+                    new PredicateCondition{ PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct", CombinationOperatorToPreviousCondition = Operator.OR},
+                    new PredicateCondition{ PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR},
+                    new PredicateCondition{ PredicateType = "IsElementInPatternHierarchy", Param = contextViewModel.OwnerEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND, Negate = false},
+                    new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct", CombinationOperatorToPreviousCondition = Operator.OR},
+                    new PredicateCondition { PredicateType = "ElementHasIdIn", Param = tmpUsedIdsList, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true}
                 }
             };
             #endregion
@@ -193,8 +193,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
             var combinedReviewerRestriction = new CombinedCondition
             {
-                new PredicateCondition { PredicateType = "IsActiveProjectUser", CombinationOperatorToPreviousCondition = Operator.And},
-                new PredicateCondition { PredicateType = "ElementHasIdIn", Param = notUsedIds, Negate = true, CombinationOperatorToPreviousCondition = Operator.And }
+                new PredicateCondition { PredicateType = "IsActiveProjectUser", CombinationOperatorToPreviousCondition = Operator.AND},
+                new PredicateCondition { PredicateType = "ElementHasIdIn", Param = notUsedIds, Negate = true, CombinationOperatorToPreviousCondition = Operator.AND }
             };
 
             return new[] {

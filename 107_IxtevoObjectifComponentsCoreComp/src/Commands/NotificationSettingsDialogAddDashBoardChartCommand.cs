@@ -87,11 +87,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 CollectionName = "*",
                 Condition = new CombinedCondition()
                             .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardChart" })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardChart, CombinationOperatorToPreviousCondition = Operator.And, Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Pattern", CombinationOperatorToPreviousCondition = Operator.And, Negate=true})
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardKPI", CombinationOperatorToPreviousCondition = Operator.Or })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardKPI, CombinationOperatorToPreviousCondition = Operator.And, Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Pattern", CombinationOperatorToPreviousCondition = Operator.And,Negate=true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardChart, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Pattern", CombinationOperatorToPreviousCondition = Operator.AND, Negate=true})
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardKPI", CombinationOperatorToPreviousCondition = Operator.OR })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardKPI, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Pattern", CombinationOperatorToPreviousCondition = Operator.AND,Negate=true })
             };
 
             // Template organisations are excluded in both the chart branch and the key figure
@@ -102,11 +102,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 CollectionName = "ChildOrganizations",
                 Condition = new CombinedCondition()
                             .AddSubCondition(new PredicateCondition { PredicateType = "IsTemplateOrganization", Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardChart", CombinationOperatorToPreviousCondition = Operator.And })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardChart, CombinationOperatorToPreviousCondition = Operator.And, Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "IsTemplateOrganization", CombinationOperatorToPreviousCondition = Operator.Or, Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardKPI", CombinationOperatorToPreviousCondition = Operator.And })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardKPI, CombinationOperatorToPreviousCondition = Operator.And, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardChart", CombinationOperatorToPreviousCondition = Operator.AND })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardChart, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "IsTemplateOrganization", CombinationOperatorToPreviousCondition = Operator.OR, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardKPI", CombinationOperatorToPreviousCondition = Operator.AND })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardKPI, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true })
             };
 
             // Same shape as the organisation filter, applied to projects and using
@@ -117,11 +117,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 CollectionName = "Projects",
                 Condition = new CombinedCondition()
                             .AddSubCondition(new PredicateCondition { PredicateType = "IsTemplateProject", Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardChart", CombinationOperatorToPreviousCondition = Operator.And })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardChart, CombinationOperatorToPreviousCondition = Operator.And, Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "IsTemplateProject", CombinationOperatorToPreviousCondition = Operator.Or, Negate = true })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardKPI", CombinationOperatorToPreviousCondition = Operator.And })
-                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardKPI, CombinationOperatorToPreviousCondition = Operator.And, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardChart", CombinationOperatorToPreviousCondition = Operator.AND })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardChart, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "IsTemplateProject", CombinationOperatorToPreviousCondition = Operator.OR, Negate = true })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "DashBoardKPI", CombinationOperatorToPreviousCondition = Operator.AND })
+                            .AddSubCondition(new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = lstDashBoardKPI, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true })
             };
 
             // Limits the browser to the element types that can contain or be dashboard items.
@@ -130,9 +130,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement",
                 CollectionName = "*",
                 Condition = new CombinedCondition().AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" })
-                .AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition = Operator.Or })
-                .AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition = Operator.Or })
-                .AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard", CombinationOperatorToPreviousCondition = Operator.Or })
+                .AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition = Operator.OR })
+                .AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition = Operator.OR })
+                .AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard", CombinationOperatorToPreviousCondition = Operator.OR })
             };
 
             // The type filter is added first, ahead of the three content filters.

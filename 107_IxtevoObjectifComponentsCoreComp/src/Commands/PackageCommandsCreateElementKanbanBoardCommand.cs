@@ -111,42 +111,42 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 {
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Activity",
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
             condition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsInChildHierarchyOf",
                     Param = topMostPackageEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
             condition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             condition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsInChildHierarchyOf",
                     Param = patternEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
             condition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             condition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsElementInPatternHierarchy",
                     Param = patternEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
 
             filter.Condition = condition;

@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 			// Or joins this to the package check; without it both types would be required at once.
 			typeCondition.AddSubCondition(new PredicateCondition
 				{
-					CombinationOperatorToPreviousCondition = Operator.Or,
+					CombinationOperatorToPreviousCondition = Operator.OR,
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct"
 				});

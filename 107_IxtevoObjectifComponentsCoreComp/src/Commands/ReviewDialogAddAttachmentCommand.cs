@@ -123,7 +123,7 @@ public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<Re
                     {
                         PredicateType = "ElementChildrenContainsAllIdsIn",
                         Param = fileProductIdLists,
-                        CombinationOperatorToPreviousCondition = Operator.And,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                         Negate = true
                     },
             },
@@ -146,7 +146,7 @@ public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<Re
                     {
                         PredicateType = "ElementChildrenContainsAllIdsIn",
                         Param = fileProductIdLists,
-                        CombinationOperatorToPreviousCondition = Operator.And,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                         Negate = true
                     },
             },
@@ -168,7 +168,7 @@ public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<Re
                     {
                         PredicateType = "ElementChildrenContainsAllIdsIn",
                         Param = fileProductIdLists,
-                        CombinationOperatorToPreviousCondition = Operator.And,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                         Negate = true
                     },
             },
@@ -190,20 +190,20 @@ public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<Re
                     {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     },
                     new PredicateCondition
                     {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     },
                     new PredicateCondition
                     {
                         PredicateType = "IsElementInPatternHierarchy",
                         Negate = false,
                         Param = contextViewModel.OwnerEntityId.Id,
-                        CombinationOperatorToPreviousCondition = Operator.And
+                        CombinationOperatorToPreviousCondition = Operator.AND
                     },
 
                     // Include FileProduct files
@@ -211,7 +211,7 @@ public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<Re
                     {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     },
 
                     // Exclude files already attached
@@ -220,7 +220,7 @@ public class ReviewDialogAddAttachmentCommand : SelectFromDialogAndProcessCmd<Re
                         PredicateType = "ElementHasIdIn",
                         Param = fileProductIdList,
                         Negate = true,
-                        CombinationOperatorToPreviousCondition = Operator.And
+                        CombinationOperatorToPreviousCondition = Operator.AND
                     }
             }
         };

@@ -42,14 +42,14 @@ public class ReviewDialogAddReviewerCommand : SelectFromDialogAndProcessCmd<Revi
                 new PredicateCondition
                 {
                     PredicateType = "IsActiveProjectUser",
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 },
                 new PredicateCondition
                 {
                     PredicateType = "ElementHasIdIn",
                     Param = reviewerIdList,
                     Negate = true,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 }
             },
         };

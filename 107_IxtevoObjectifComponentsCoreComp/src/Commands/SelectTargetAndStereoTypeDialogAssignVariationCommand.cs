@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
             packageCondition.AddSubCondition(new PredicateCondition {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = variationParam,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             var packageFilter = new Filter { ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CollectionName = "Packages", Condition = packageCondition };
@@ -105,19 +105,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.VariationPoint",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             validElementCondition.AddSubCondition(new PredicateCondition()
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Variation",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             validElementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = variationPreloadParam,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             var validFilter = new Filter { ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", CollectionName = "*", Condition = validElementCondition };

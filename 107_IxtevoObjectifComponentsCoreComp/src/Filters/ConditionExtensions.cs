@@ -14,13 +14,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         private const string CommaSeparator = ",";
         private const string ElementIdJoinSeparator = "|";
 
-        public static PredicateCondition InitElementHasIdInPredicateCondition(this long elementId, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitElementHasIdInPredicateCondition(this long elementId, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             // The numeric id is turned into text with the current culture's ToString and sent
             // through the string overload, so both overloads produce the same predicate.
             return InitElementHasIdInPredicateCondition(elementId.ToString(), negate, combinationOperatorToPreviousCondition);
         }
-        public static PredicateCondition InitElementHasIdInPredicateCondition(this string elementId, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitElementHasIdInPredicateCondition(this string elementId, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             // One predicate type covers single and multiple ids: Param carries either one id or
             // several joined with "|".
@@ -28,14 +28,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitElementHasIdsInPredicateCondition(this IEnumerable<string> elementIds, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitElementHasIdsInPredicateCondition(this IEnumerable<string> elementIds, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             // Ids are joined with "|", so ids "12" and "34" become Param "12|34". An empty
             // sequence gives an empty Param, and a null sequence makes String.Join throw.
             return InitElementHasIdInPredicateCondition(String.Join(ElementIdJoinSeparator, elementIds), negate, combinationOperatorToPreviousCondition);
         }
 
-        public static PredicateCondition InitHasStereoTypeOrSubStereoTypeByNamePredicateCondition(this string stereoTypeName, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitHasStereoTypeOrSubStereoTypeByNamePredicateCondition(this string stereoTypeName, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "HasStereoTypeOrSubStereoTypeByName", Param = stereoTypeName, Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
@@ -58,33 +58,33 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             CombinedCondition combinedCondition = new CombinedCondition();
             // The group is joined to whatever condition comes before it with Or, unlike the And
             // default used by the single predicates.
-            combinedCondition.CombinationOperatorToPreviousCondition = Operator.Or;
+            combinedCondition.CombinationOperatorToPreviousCondition = Operator.OR;
             // The order of the sub-conditions matters: the second one is joined to the first with
             // Xor, so swapping them changes which operator applies.
             combinedCondition.AddSubCondition(InitIsOfTypePredicateCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", true));
-            combinedCondition.AddSubCondition(InitIsElementInPatternHierarchyPredicateCondition(contextEntityId, false, Operator.Xor));
+            combinedCondition.AddSubCondition(InitIsElementInPatternHierarchyPredicateCondition(contextEntityId, false, Operator.OR));
             return combinedCondition;
         }
 
-        public static PredicateCondition InitIsElementInPatternHierarchyPredicateCondition(this string elementId, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitIsElementInPatternHierarchyPredicateCondition(this string elementId, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsElementInPatternHierarchy", Param = elementId, Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsOfTypePredicateCondition(this string predicateEntityType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitIsOfTypePredicateCondition(this string predicateEntityType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsOfType", Param = predicateEntityType, Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsTemplateOrganization", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsTemplateProjectPredicateCondition(bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitIsTemplateProjectPredicateCondition(bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsTemplateProject", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
@@ -94,13 +94,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// A null validStereoTypeNames leaves Param unset, so the predicate is built without a
         /// stereotype restriction value.
         /// </summary>
-        public static PredicateCondition InitAnyElementInHierarchyHasFormForEditOfElementsPredicateCondition(string validStereoTypeNames = null, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitAnyElementInHierarchyHasFormForEditOfElementsPredicateCondition(string validStereoTypeNames = null, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { Param = validStereoTypeNames, PredicateType = "AnyElementInHierarchyHasFormForEditOfElements", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsFormForEditOfElementsPredicateCondition(string validStereoTypeNames = null, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitIsFormForEditOfElementsPredicateCondition(string validStereoTypeNames = null, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var predicate = new PredicateCondition { Param = validStereoTypeNames, PredicateType = "IsFormForEditOfElements", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
 
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// Names are joined with ",", not "|" as for ids; {"A","B"} gives "A,B". This predicate
         /// never sets Negate, so it always stays at its default.
         /// </summary>
-        public static PredicateCondition InitStereoTypeIsOrIsChildByName(this IEnumerable<string> stereoTypeNames, Operator combinationOperatorToPreviousCondition = Operator.And)
+        public static PredicateCondition InitStereoTypeIsOrIsChildByName(this IEnumerable<string> stereoTypeNames, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "StereoTypeIsOrIsChildByName", Param = string.Join(CommaSeparator, stereoTypeNames), CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;

@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             // project matched by the first condition is treated the same way.
             if (contextEntityId != null && contextEntityId.ContextId > 0L && contextEntityId.ContextKind == ContextKind.Project)
             {
-                filtersCombineCondition.AddSubCondition(contextEntityId.ContextId.InitElementHasIdInPredicateCondition(false, Operator.Or));
+                filtersCombineCondition.AddSubCondition(contextEntityId.ContextId.InitElementHasIdInPredicateCondition(false, Operator.OR));
             }
         }
         /// <summary>
@@ -151,16 +151,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             // Mirrors the project case, for ChildOrganizations and an Organization context kind.
             if (contextEntityId != null && contextEntityId.ContextId > 0L && contextEntityId.ContextKind == ContextKind.Organization)
             {
-                filtersCombineCondition.AddSubCondition(contextEntityId.ContextId.InitElementHasIdInPredicateCondition(false, Operator.Or));
+                filtersCombineCondition.AddSubCondition(contextEntityId.ContextId.InitElementHasIdInPredicateCondition(false, Operator.OR));
             }
         }
 
-        public static Filter InitIsOfTypeFilter(this string contextType, string predicateType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.None)
+        public static Filter InitIsOfTypeFilter(this string contextType, string predicateType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.UNDEFINED)
         {
             return InitIsOfTypeFilter(contextType, AllCollectionName, predicateType, negate, combinationOperatorToPreviousCondition);
         }
 
-        public static Filter InitIsOfTypeFilter(this string contextType, string collectionName, string predicateEntityType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.None)
+        public static Filter InitIsOfTypeFilter(this string contextType, string collectionName, string predicateEntityType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.UNDEFINED)
         {
             return new Filter
             {

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         public static readonly string StereoTypeIsOrIsChildByNamePredicate = "StereoTypeIsOrIsChildByName";
 
         //Project context should see project and global
-        public static CombinedCondition AddPredicateForProjectContextGlobalStereoTypes(this CombinedCondition combinedCondition, Operator predicateOperator = Operator.None)
+        public static CombinedCondition AddPredicateForProjectContextGlobalStereoTypes(this CombinedCondition combinedCondition, Operator predicateOperator = Operator.UNDEFINED)
         {
             // The operator is only set when it is not None, so a first sub-condition can be added
             // without a link to a previous one.
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             {
                 // And-ed to the exclusion, so a stereotype must be outside the forbidden
                 // hierarchies and also in scope.
-                stereoTypeFilter.AddSubCondition(GetPredicate(globalStereoTypeFilterPredicate, globalStereoTypeFilter, false, Operator.And));
+                stereoTypeFilter.AddSubCondition(GetPredicate(globalStereoTypeFilterPredicate, globalStereoTypeFilter, false, Operator.AND));
             }
 
             filter.Condition = stereoTypeFilter;
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
 
             if (!string.IsNullOrEmpty(globalStereoTypeFilter) && !string.IsNullOrEmpty(globalStereoTypeFilterPredicate))
             {
-                stereoTypeFilter.AddSubCondition(GetPredicate(globalStereoTypeFilterPredicate, globalStereoTypeFilter, false, Operator.And));
+                stereoTypeFilter.AddSubCondition(GetPredicate(globalStereoTypeFilterPredicate, globalStereoTypeFilter, false, Operator.AND));
             }
 
             filter.Condition = stereoTypeFilter;
@@ -122,14 +122,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             stereoTypeFilter.AddSubCondition(GetStereoTypeIsOrIsChildByNamePredicate(organizationWhitelistStereoTypeHierarchies, false));
             if (!string.IsNullOrEmpty(globalStereoTypeFilter))
             {
-                stereoTypeFilter.AddSubCondition(GetStereoTypeHasGlobalContextPredicate(globalStereoTypeFilter, false, Operator.And));
+                stereoTypeFilter.AddSubCondition(GetStereoTypeHasGlobalContextPredicate(globalStereoTypeFilter, false, Operator.AND));
             }
 
             // Throws if the blacklist is null. An empty blacklist adds no predicate, which avoids
             // a NotInHierarchy check with an empty parameter.
             if (organizationBlacklistStereoTypeHierarchies.Count > 0)
             {
-                stereoTypeFilter.AddSubCondition(GetStereoTypeNotInHierarchyOfByNamePredicate(organizationBlacklistStereoTypeHierarchies, false, Operator.And));
+                stereoTypeFilter.AddSubCondition(GetStereoTypeNotInHierarchyOfByNamePredicate(organizationBlacklistStereoTypeHierarchies, false, Operator.AND));
             }
 
             filter.Condition = stereoTypeFilter;
@@ -163,22 +163,22 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             return filter;
         }
 
-        public static PredicateCondition GetPredicateForAllGlobalStereoTypes(Operator predicateOperator = Operator.None)
+        public static PredicateCondition GetPredicateForAllGlobalStereoTypes(Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetStereoTypeHasGlobalContextPredicate(GlobalAndProject, false, predicateOperator: predicateOperator);
         }
 
-        public static PredicateCondition GetPredicateForProjectContextGlobalStereoTypes(Operator predicateOperator = Operator.None)
+        public static PredicateCondition GetPredicateForProjectContextGlobalStereoTypes(Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetStereoTypeHasGlobalContextPredicate(GlobalAndProject, false, predicateOperator: predicateOperator);
         }
 
-        public static PredicateCondition GetPredicateForOrganizationContextGlobalStereoTypes(Operator predicateOperator = Operator.None)
+        public static PredicateCondition GetPredicateForOrganizationContextGlobalStereoTypes(Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetStereoTypeHasGlobalContextPredicate(GlobalAndOrganization, false, predicateOperator: predicateOperator);
         }
 
-        private static PredicateCondition GetStereoTypeIsOrIsChildByNamePredicate(IList<string> stereoTypeHierarchies, bool negate, Operator predicateOperator = Operator.None)
+        private static PredicateCondition GetStereoTypeIsOrIsChildByNamePredicate(IList<string> stereoTypeHierarchies, bool negate, Operator predicateOperator = Operator.UNDEFINED)
         {
             // The names are joined with commas, e.g. ["A","B"] becomes "A,B", so a name containing
             // a comma would split into two.
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// the selected stereotypes and in the selected stereotypes all the descending
         /// stereotypes.
         /// </summary>
-        public static PredicateCondition GetStereoTypeNotInHierarchyOfByNamePredicate(IList<string> stereoTypeHierarchies, bool negate, Operator predicateOperator = Operator.None)
+        public static PredicateCondition GetStereoTypeNotInHierarchyOfByNamePredicate(IList<string> stereoTypeHierarchies, bool negate, Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetPredicate(StereoTypeNotInHierarchyOfByNamePredicate, JoinStrings(stereoTypeHierarchies), negate, predicateOperator);
         }
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// the selected stereotypes and in the selected stereotypes all the descending
         /// stereotypes.
         /// </summary>
-        public static PredicateCondition GetStereoTypeNotInHierarchyOfByNamePredicateWithPredicateCache(string rootStereoType, bool negate, Operator predicateOperator = Operator.None)
+        public static PredicateCondition GetStereoTypeNotInHierarchyOfByNamePredicateWithPredicateCache(string rootStereoType, bool negate, Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetPredicate(StereoTypeNotInHierarchyOfByNameWithCachePredicate, rootStereoType, negate, predicateOperator);
         }
@@ -209,18 +209,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// The list overload is private; callers outside this class pass a single root name to the
         /// public overload above.
         /// </summary>
-        private static PredicateCondition GetStereoTypeNotInHierarchyOfByNamePredicateWithPredicateCache(IList<string> stereoTypeHierarchies, bool negate, Operator predicateOperator = Operator.None)
+        private static PredicateCondition GetStereoTypeNotInHierarchyOfByNamePredicateWithPredicateCache(IList<string> stereoTypeHierarchies, bool negate, Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetPredicate(StereoTypeNotInHierarchyOfByNameWithCachePredicate, JoinStrings(stereoTypeHierarchies), negate, predicateOperator);
         }
 
-        public static PredicateCondition GetStereoTypeHasGlobalContextPredicate(string param, bool negate, Operator predicateOperator = Operator.None)
+        public static PredicateCondition GetStereoTypeHasGlobalContextPredicate(string param, bool negate, Operator predicateOperator = Operator.UNDEFINED)
         {
             return GetPredicate(StereoTypeHasGlobalContextPredicate, param, negate, predicateOperator);
         }
         #endregion
 
-        private static PredicateCondition GetPredicate(string predicateName, string param, bool negate, Operator predicateOperator = Operator.None)
+        private static PredicateCondition GetPredicate(string predicateName, string param, bool negate, Operator predicateOperator = Operator.UNDEFINED)
         {
             var stereoTypePredicate = new PredicateCondition
             {
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
 
             // Operator.None means no link is set, leaving the property at whatever default
             // PredicateCondition has.
-            if (predicateOperator != Operator.None)
+            if (predicateOperator != Operator.UNDEFINED)
             {
                 stereoTypePredicate.CombinationOperatorToPreviousCondition = predicateOperator;
             }

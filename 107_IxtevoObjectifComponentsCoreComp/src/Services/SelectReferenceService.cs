@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             {
                 var patternCondition = new CombinedCondition
                 {
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 };
                 patternCondition.AddSubCondition(new PredicateCondition
                 {
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 {
                     PredicateType = "IsElementInPatternHierarchy",
                     Param = contextEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 selectElementOrActivityFilterCondition.AddSubCondition(patternCondition);
             }
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             hasActiveProjectUserCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsActiveProjectUser",
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             var hasActiveProjectUserFilter = new Filter
             {

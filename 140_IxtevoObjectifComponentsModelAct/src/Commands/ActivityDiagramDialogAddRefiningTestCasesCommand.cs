@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = excludeFilterSting,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // Because of the And, an element must be a package or a test case and must not be one
             // of the linked ids. This keeps a test case from being linked twice.
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             {
                 PredicateType = "ElementHasIdIn",
                 Param = idAllString,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 

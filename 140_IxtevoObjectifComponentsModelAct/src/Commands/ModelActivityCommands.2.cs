@@ -149,13 +149,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity",
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
       packageCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram",
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
 
       Filter packageFilter = new Filter()

@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         {
             var condition = new RiaFilter.CombinedCondition();
             condition.AddSubCondition(new RiaFilter.PredicateCondition { PredicateType="IsOfType",Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
-            condition.AddSubCondition(new RiaFilter.PredicateCondition { PredicateType="IsOfType",Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity", CombinationOperatorToPreviousCondition=RiaFilter.Operator.Or });
+            condition.AddSubCondition(new RiaFilter.PredicateCondition { PredicateType="IsOfType",Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity", CombinationOperatorToPreviousCondition=RiaFilter.Operator.OR });
 
             return new RiaFilter.Filter
             {

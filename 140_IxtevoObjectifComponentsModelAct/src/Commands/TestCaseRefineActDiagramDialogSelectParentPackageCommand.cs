@@ -139,35 +139,35 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
                 {
                     PredicateType = "IsInParentHierarchyOf",
                     Param = contextViewModel.OwningPatternHierarchicalId,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
                 combinedCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                 });
 
                 combinedCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsInChildHierarchyOf",
                     Param = contextViewModel.OwningPatternId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
 
                 combinedCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                 });
                 
                 combinedCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsElementInPatternHierarchy",
                     Param = contextViewModel.OwningPatternId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                 });
             }
 

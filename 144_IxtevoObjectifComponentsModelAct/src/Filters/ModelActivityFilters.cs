@@ -18,7 +18,7 @@ Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"});
 // operator, so reordering them or changing an And/Or changes which elements match.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "AnyElementInHierarchyHasStereotype",
 Param = "ActivityDiagram",
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 
 // With no owning pattern, only packages, activity diagrams and model activities are filtered, with
 // no hierarchy limit.
@@ -28,83 +28,83 @@ if (owningpattern != null)
 //Exclude Diagrams in Pattern
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsInParentHierarchyOf",
 Param = owningpattern.HierarchicalOwnerId,
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 // Or starts a new alternative, so a package inside the pattern can match even if the earlier
 // package group rejected it.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsOfType",
 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-CombinationOperatorToPreviousCondition = Operator.Or});
+CombinationOperatorToPreviousCondition = Operator.OR});
 
 condition.AddSubCondition(new PredicateCondition{PredicateType = "AnyElementInHierarchyHasStereotype",
 Param = "ActivityDiagram",
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 
 // This limits the package alternative to elements under the owning pattern's entity, so the choice
 // stays within that pattern.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsInChildHierarchyOf",
 Param = owningpatternEntityId.Id,
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 
 //Exclude already selected diagrams
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsOfType",
 Param = "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram",
-CombinationOperatorToPreviousCondition = Operator.Or});
+CombinationOperatorToPreviousCondition = Operator.OR});
 
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsInChildHierarchyOf",
 Param = owningpatternEntityId.Id,
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 
 // Negate turns this into "id not in list", which drops diagrams already chosen. The list is joined
 // with "|", so ids 4 and 9 give "4|9". An empty list gives an empty string.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "ElementHasIdIn",
 Param = filteredActDiagramIdsString,
-CombinationOperatorToPreviousCondition = Operator.And,
+CombinationOperatorToPreviousCondition = Operator.AND,
 Negate = true});
 
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsOfType",
 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity",
-CombinationOperatorToPreviousCondition = Operator.Or});
+CombinationOperatorToPreviousCondition = Operator.OR});
 
 // Model activities are limited to the pattern's hierarchy, the same way as activity diagrams.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsInChildHierarchyOf",
 Param = owningpatternEntityId.Id,
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 
 condition.AddSubCondition(new PredicateCondition{PredicateType = "ElementHasIdIn",
 Param = filteredModelDiagramIdsString,
-CombinationOperatorToPreviousCondition = Operator.And,
+CombinationOperatorToPreviousCondition = Operator.AND,
 Negate = true});
 
 //Exclude Pattern
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsOfType",
 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-CombinationOperatorToPreviousCondition = Operator.Or});
+CombinationOperatorToPreviousCondition = Operator.OR});
 // The pattern element itself matches only when it is in the owning pattern's hierarchy, so other
 // patterns are not offered.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsElementInPatternHierarchy",
 Param = owningpatternEntityId.Id,
-CombinationOperatorToPreviousCondition = Operator.And});
+CombinationOperatorToPreviousCondition = Operator.AND});
 
 }else
 {
 //Exclude already selected diagrams
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsOfType",
 Param = "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram",
-CombinationOperatorToPreviousCondition = Operator.Or});
+CombinationOperatorToPreviousCondition = Operator.OR});
 
 // These are the same exclusions as in the pattern branch, but without the hierarchy limit.
 condition.AddSubCondition(new PredicateCondition{PredicateType = "ElementHasIdIn",
 Param = filteredActDiagramIdsString,
-CombinationOperatorToPreviousCondition = Operator.And,
+CombinationOperatorToPreviousCondition = Operator.AND,
 Negate = true});
 
 condition.AddSubCondition(new PredicateCondition{PredicateType = "IsOfType",
 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivity",
-CombinationOperatorToPreviousCondition = Operator.Or});
+CombinationOperatorToPreviousCondition = Operator.OR});
 
 condition.AddSubCondition(new PredicateCondition{PredicateType = "ElementHasIdIn",
 Param = filteredModelDiagramIdsString,
-CombinationOperatorToPreviousCondition = Operator.And,
+CombinationOperatorToPreviousCondition = Operator.AND,
 Negate = true});
 }
 

@@ -104,8 +104,8 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
             // extension, so folders leading to extensions stay browsable.
             var condition = new CombinedCondition();
             condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyIsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.And});
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.Or });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyIsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.AND});
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Extension", CombinationOperatorToPreviousCondition = Operator.OR });
 
             filter.Condition = condition;
 

@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers {
 			QueryAccessRestrictionAttribute restriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
 			// Only an explicit Read kind counts here. ReadWrite, None and a missing attribute all
 			// return false.
-			return restriction != null && restriction.FormAccessRestrictionKind == QueryAccessRestrictionKind.Read;
+			return restriction != null && restriction.FormAccessRestrictionKind == QueryAccessRestrictionKind.ReadOnly;
 		}
 
 		/// <summary>
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers {
 			QueryAccessRestrictionAttribute restriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
 			// A missing attribute returns false, not "no restriction"; only an explicit None kind
 			// returns true.
-			return restriction != null && restriction.FormAccessRestrictionKind == QueryAccessRestrictionKind.None;
+			return restriction != null && restriction.FormAccessRestrictionKind == QueryAccessRestrictionKind.ReadWrite;
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency",
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             var filter = new Filter

@@ -359,8 +359,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 			// patterns are shown so the user can navigate to the activities beneath them.
 			var lTypeCondition = new CombinedCondition();
 			lTypeCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
-			lTypeCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.Or });
-			lTypeCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", CombinationOperatorToPreviousCondition = Operator.Or });
+			lTypeCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR });
+			lTypeCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", CombinationOperatorToPreviousCondition = Operator.OR });
 			lElementFilter.Condition = lTypeCondition;
 
 			return new[] { lPackageFilter, lElementFilter };

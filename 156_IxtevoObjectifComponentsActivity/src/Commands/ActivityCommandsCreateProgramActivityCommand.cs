@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 // milestone are kept even when nothing in them is public.
                 combinedCondition.AddSubCondition(new PredicateCondition()
                 {
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Milestone"
                 });

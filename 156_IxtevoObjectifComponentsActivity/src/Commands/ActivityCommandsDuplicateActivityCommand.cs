@@ -166,8 +166,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
               CollectionName = "*",
               Condition = new CombinedCondition()
                   .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")
-                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", Operator.Excluded)
-                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", Operator.Excluded)
+                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", Operator.AND)
+                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", Operator.AND)
           };
 
           Filter elementFilter = new Filter
@@ -176,9 +176,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
               CollectionName = "*",
               Condition = new CombinedCondition()
                   .AddAnyElementInHierarchyHasStereotypeCondition("Pattern", false)
-                  .AddAnyElementInHierarchyHasStereotypeCondition("Activity", Operator.Excluded)
-                      .AddHasStereoTypeOrSubStereoTypeByNameCondition("Milestone", Operator.NotEquals, true)
-                      .AddSubCondition("IsActivityReference", string.Empty, Operator.NotEquals, true)
+                  .AddAnyElementInHierarchyHasStereotypeCondition("Activity", Operator.AND)
+                      .AddHasStereoTypeOrSubStereoTypeByNameCondition("Milestone", Operator.AND, true)
+                      .AddSubCondition("IsActivityReference", string.Empty, Operator.AND, true)
           };
 
           return new[] { packageFilter, elementFilter };

@@ -79,14 +79,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // And-combined, which narrows the whole selection to the owner's pattern hierarchy.
             cc.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = contextViewModel.OwnerEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = false
             });
             filter.Condition = cc;

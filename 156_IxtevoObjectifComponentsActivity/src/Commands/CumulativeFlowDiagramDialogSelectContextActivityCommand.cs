@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             var filter = new Filter() { ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", CollectionName = "*" };
 
             var baseCondition = new CombinedCondition();
-            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", CombinationOperatorToPreviousCondition = Operator.And });
+            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", CombinationOperatorToPreviousCondition = Operator.AND });
 
             // Without an owning pattern only activities are offered; inside a pattern, packages
             // and patterns whose hierarchy carries the "Activity" stereotype are added too.
@@ -92,11 +92,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
             // Each pair is an And-type check followed by an Or-ed stereotype check, so the order
             // of these sub-conditions decides how the combined condition reads.
-            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CombinationOperatorToPreviousCondition = Operator.And });
-            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Activity", CombinationOperatorToPreviousCondition = Operator.Or });
+            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CombinationOperatorToPreviousCondition = Operator.AND });
+            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Activity", CombinationOperatorToPreviousCondition = Operator.OR });
 
-            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.And });
-            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Activity", CombinationOperatorToPreviousCondition = Operator.Or });
+            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.AND });
+            baseCondition.AddSubCondition(new PredicateCondition() { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Activity", CombinationOperatorToPreviousCondition = Operator.OR });
 
             filter.Condition = baseCondition;
             yield return filter;
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // OwningPatternHierarchicalId is used here without a null check; only OwningPatternId
             // is tested above.
             excludeRedundancyCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsInParentHierarchyOf", Param = contextViewModel.OwningPatternHierarchicalId });
-            excludeRedundancyCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+            excludeRedundancyCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
 
             yield return new Filter() { ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", CollectionName = "*", Condition = excludeRedundancyCondition };
         }

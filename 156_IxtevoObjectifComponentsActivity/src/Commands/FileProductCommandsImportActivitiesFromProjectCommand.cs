@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 }
             };
 

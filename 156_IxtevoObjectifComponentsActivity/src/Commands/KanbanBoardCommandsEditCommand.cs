@@ -112,37 +112,37 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 PredicateType = "AnyElementInHierarchyHasStereotype",
                 Param = "Activity",
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             condition.AddSubCondition(new PredicateCondition // + {InPackageHierarchy({PackageId})}
             {
                 PredicateType = "IsInChildHierarchyOf",
                 Param = topMostPackageEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             condition.AddSubCondition(new PredicateCondition // + {TypeParameter.EntityId} must be an activity
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             condition.AddSubCondition(new PredicateCondition // + {InPatternHierarchy({PatternId})}
             {
                 PredicateType = "IsInChildHierarchyOf",
                 Param = patternEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             condition.AddSubCondition(new PredicateCondition // + {TypeParameter.EntityId} must be a pattern
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             condition.AddSubCondition(new PredicateCondition // + {IsElementInPatternHierarchy({PatternId})}
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = patternEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             filter.Condition = condition;
 

@@ -175,22 +175,22 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "AnyElementInHierarchyHasStereotype",
                         Param = "Activity",
-                        CombinationOperatorToPreviousCondition = Operator.Or,
+                        CombinationOperatorToPreviousCondition = Operator.OR,
                     })
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                        CombinationOperatorToPreviousCondition = Operator.AndNot,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                     })
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "AnyElementInHierarchyHasStereotype",
                         Param = "Activity",
-                        CombinationOperatorToPreviousCondition = Operator.Or,
+                        CombinationOperatorToPreviousCondition = Operator.OR,
                     })
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                        CombinationOperatorToPreviousCondition = Operator.AndNot,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                     });
                 filters = new List<Filter>() { filter1, filter2 };
             }

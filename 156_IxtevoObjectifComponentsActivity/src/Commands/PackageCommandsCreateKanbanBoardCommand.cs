@@ -108,37 +108,37 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 PredicateType = nameof(FilterPredicateType.AnyElementInHierarchyHasStereotype),
                 Param = "Activity",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = nameof(FilterPredicateType.IsInChildHierarchyOf),
                 Param = topMostPackageEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = nameof(FilterPredicateType.IsOfType),
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = nameof(FilterPredicateType.IsInChildHierarchyOf),
                 Param = patternEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = nameof(FilterPredicateType.IsOfType),
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = nameof(FilterPredicateType.IsElementInPatternHierarchy),
                 Param = patternEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
 
             filter.Condition = condition;

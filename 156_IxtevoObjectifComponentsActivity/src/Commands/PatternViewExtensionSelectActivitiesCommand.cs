@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // those flagged as activity references.
             allActivitiesWithReferencesFilter.Condition =
                 new CombinedCondition().AddAnyElementInHierarchyHasStereotypeCondition("Activity", false)
-                    .AddSubCondition("IsActivityReference", string.Empty, RiaFramework.RiaFilter.Operator.NotEqual, true);
+                    .AddSubCondition("IsActivityReference", string.Empty, RiaFramework.RiaFilter.Operator.AND, true);
 
             return new List<Filter> { allActivitiesFilter, allActivitiesWithReferencesFilter }.ToArray();
         }

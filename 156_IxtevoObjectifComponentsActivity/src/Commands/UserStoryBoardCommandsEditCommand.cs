@@ -94,14 +94,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // activity inside the pattern, or a pattern that belongs to the pattern's hierarchy.
             var combinedCondition = new CombinedCondition();
             combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Activity", CombinationOperatorToPreviousCondition = Operator.And });
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = topMostPackageEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Activity", CombinationOperatorToPreviousCondition = Operator.AND });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = topMostPackageEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
 
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", CombinationOperatorToPreviousCondition = Operator.Or });
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", CombinationOperatorToPreviousCondition = Operator.OR });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
 
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.Or });
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsElementInPatternHierarchy", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsElementInPatternHierarchy", Param = patternEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
             filter.Condition = combinedCondition;
             
             return filter;

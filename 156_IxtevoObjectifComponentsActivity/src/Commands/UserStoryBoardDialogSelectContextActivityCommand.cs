@@ -159,25 +159,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 {
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Activity",
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
                 isActivityOrPatternCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 isActivityOrPatternCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "AnyElementInHierarchyHasStereotype",
                     Param = "Activity",
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
                 isActivityOrPatternCondition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 var isActivityOrPatternFilter = new Filter
                 {

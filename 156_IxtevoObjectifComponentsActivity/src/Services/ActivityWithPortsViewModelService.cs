@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
             var firstCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.AndAlso
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             firstCondition.AddSubCondition(new PredicateCondition
             {
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
             var secondCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.AndAlso
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             secondCondition.AddSubCondition(new PredicateCondition
             {
@@ -209,14 +209,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
             {
                 PredicateType = "AnyElementInHierarchyIsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.OrElse,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Negate = true
             });
             secondCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-                CombinationOperatorToPreviousCondition = Operator.OrElse,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Negate = false
             });
 

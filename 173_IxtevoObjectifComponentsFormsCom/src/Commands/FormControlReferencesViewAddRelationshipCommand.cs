@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             combinedCondition.AddSubCondition(InitElementHasIdIn(joinedExistingEntityIds));
             if (!string.IsNullOrEmpty(acceptedStereoTypeHierarchicalId))
             {
-                combinedCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(acceptedStereoTypeHierarchicalId, Operator.And));
+                combinedCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(acceptedStereoTypeHierarchicalId, Operator.AND));
             }
             AddPatternCondition(combinedCondition, formDialogModel);
 
@@ -588,7 +588,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             var combinedCondition = new CombinedCondition();
             combinedCondition.AddSubCondition(InitElementHasIdIn(joinedExistingEntityIds));
             // Besides excluding linked users, only active project users are offered.
-            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsActiveProjectUser", CombinationOperatorToPreviousCondition = Operator.And });
+            combinedCondition.AddSubCondition(new PredicateCondition { PredicateType = "IsActiveProjectUser", CombinationOperatorToPreviousCondition = Operator.AND });
             var filter = new Filter
             {
                 ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectUser",
@@ -630,17 +630,17 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             }
             if (acceptedStereoTypeHierarchicalIds.Count == 1)
             {
-                contextCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(acceptedStereoTypeHierarchicalIds[0], Operator.And));
+                contextCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(acceptedStereoTypeHierarchicalIds[0], Operator.AND));
             }
             else
             {
                 // Alternatives are grouped so the stereotype ORs bind together and the group is
                 // ANDed with the rest; the first entry uses Default since it has no predecessor.
-                var innerCondition = new CombinedCondition {CombinationOperatorToPreviousCondition = Operator.And};
+                var innerCondition = new CombinedCondition {CombinationOperatorToPreviousCondition = Operator.AND};
                 var isFirstCondition = true;
                 foreach (var stereoTypeHierarchicalId in acceptedStereoTypeHierarchicalIds)
                 {
-                    innerCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(stereoTypeHierarchicalId, isFirstCondition ? Operator.Default : Operator.Or));
+                    innerCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(stereoTypeHierarchicalId, isFirstCondition ? Operator.AND : Operator.OR));
                     isFirstCondition = false;
                 }
                 contextCondition.AddSubCondition(innerCondition);

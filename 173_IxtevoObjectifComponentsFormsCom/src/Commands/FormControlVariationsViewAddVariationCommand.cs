@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
                     {
                         PredicateType = "AnyElementInHierarchyHasStereotypeHierarchicalIdIn",
                         Param = stereotypeHierarchicalId,
-                        CombinationOperatorToPreviousCondition = Operator.And
+                        CombinationOperatorToPreviousCondition = Operator.AND
                     });
             }
 

@@ -210,7 +210,7 @@ internal static class FormDesignerSelectQueryHelper
         var queryElementCondition = InitCombinedCondition(queryFilter)
             .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")
             .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance",
-                Operator.Or);
+                Operator.OR);
 
         var queryInstanceFilter = CreateFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance");
         // With no bound relationship property the parameter passed is null.
@@ -218,7 +218,7 @@ internal static class FormDesignerSelectQueryHelper
             .AddSubCondition(QueryInstanceHasAnyContextOfPredicate, propertyRelationshipTargetTypeFilterValue);
         if (!string.IsNullOrEmpty(propertyRelationshipStereoType))
             subCondition.AddSubCondition(QueryInstanceHasAnyContextOfPredicate,
-                propertyRelationshipStereoType, Operator.Or);
+                propertyRelationshipStereoType, Operator.OR);
 
         // Order matters to the consumer only by position; the hierarchical filter is inserted at
         // the front below.
@@ -233,9 +233,9 @@ internal static class FormDesignerSelectQueryHelper
         // context filter.
         if (contextViewModel.QueryUsage == FormReferenceKind.HierarchicalQuery)
         {
-            hasQueryCondition.AddAnyElementInHierarchyHasStereotypeCondition("HierarchicalQuery", Operator.Or);
+            hasQueryCondition.AddAnyElementInHierarchyHasStereotypeCondition("HierarchicalQuery", Operator.OR);
             queryElementCondition.AddIsOfTypeCondition(
-                "Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery", Operator.Or);
+                "Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery", Operator.OR);
             var hierarchicalQueryFilter =
                 CreateFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery");
             hierarchicalQueryFilter.Condition = new PredicateCondition

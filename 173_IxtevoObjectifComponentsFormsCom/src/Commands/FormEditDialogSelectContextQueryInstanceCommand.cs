@@ -154,13 +154,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             queryInstanceCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // This And is appended after two Or terms, so the result hinges on how
             // CombinedCondition groups operators, which this code does not show. OwnerEntityId
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = contextViewModel.OwnerEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = false
             });
 

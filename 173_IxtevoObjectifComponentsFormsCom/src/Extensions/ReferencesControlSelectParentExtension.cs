@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                     {
                         PredicateType = "AnyElementInHierarchyHasStereotypeHierarchicalIdIn",
                         Param = stereoTypeId,
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     });
                 }
             }
@@ -365,12 +365,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
 
             var restrictPatternHierarchy = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
 
             var linkPatternsFilter = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
 
             // query type Pattern
@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             {
                 PredicateType = "IsElementInPatternHierarchy",
                 Param = formDialogModel.ContextEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             linkPatternsFilter.AddSubCondition(new PredicateCondition
@@ -397,10 +397,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             {
                 PredicateType = "IsParentOrInHierarchyOf",
                 Param = formDialogModel.ContextEntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
-            var linkPattern = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.And };
+            var linkPattern = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.AND };
             linkPattern.AddSubCondition(restrictPatternHierarchy);
             linkPattern.AddSubCondition(linkPatternsFilter);
 

@@ -21,7 +21,7 @@ internal static class QueryInstanceConditionBuilder
     {
         var baseCondition = new CombinedCondition
         {
-            CombinationOperatorToPreviousCondition = Operator.And
+            CombinationOperatorToPreviousCondition = Operator.AND
         };
 
         var baseQueryNavigationPath = formDialogModel.QueryInstanceContextElementName;
@@ -87,7 +87,7 @@ internal static class QueryInstanceConditionBuilder
         // Multi-selection: each selected value becomes a sub-condition.
         var combinedCondition = new CombinedCondition
         {
-            CombinationOperatorToPreviousCondition = Operator.And
+            CombinationOperatorToPreviousCondition = Operator.AND
         };
         foreach (var item in queryEnumProperty.AvailableValues.Where(v => v.IsSelected))
         {
@@ -98,8 +98,8 @@ internal static class QueryInstanceConditionBuilder
                 // and B with NotEqualTo give "≠A Or ≠B".
                 subCondition.CombinationOperatorToPreviousCondition =
                     queryEnumProperty.FilterConditionType == QueryFilterConditionType.NotEqualTo
-                        ? Operator.Or
-                        : Operator.And;
+                        ? Operator.OR
+                        : Operator.AND;
 
                 combinedCondition.AddSubCondition(subCondition);
             }
@@ -134,7 +134,7 @@ internal static class QueryInstanceConditionBuilder
 
         return new QueryCondition
         {
-            CombinationOperatorToPreviousCondition = Operator.And,
+            CombinationOperatorToPreviousCondition = Operator.AND,
             NavigationPath = navigationPath,
             PropertyName = propertyName,
             Param = param,
