@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 QueryAccessRestrictionAttribute restriction = QueryAccessRestrictionAttribute.GetFromType(property);
                 // Properties marked NotAvailableForQueries are skipped. Other restriction kinds
                 // still pass.
-                if (restriction != null && restriction.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NotAvailableForQueries) // Property is not available via query
+                if (restriction != null && restriction.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoAccess) // Property is not available via query
                 {
                     continue;
                 }

@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
             // as it is, and no parts gives null, meaning no where condition.
             if (combinedConditionBases.Count > 1)
             {
-                conditionBase = CreateCombinedCondition(combinedConditionBases, Operator.And);
+                conditionBase = CreateCombinedCondition(combinedConditionBases, Operator.AND);
             }
             else
             {

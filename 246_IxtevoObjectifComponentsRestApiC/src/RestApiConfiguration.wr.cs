@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
   /// Generated wrapper class for the RestApiConfiguration entity.
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.Entity)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
   public partial class RestApiConfiguration : AbstractDomainEntityWrapper
   {
     /// <summary>

@@ -666,7 +666,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 						PropertyName = "StartDate",
 						NavigationPath = "Activity",
 						Param = filterEndDate.Date.AddDays(1).ToString(CultureInfo.InvariantCulture),
-						CombinationOperatorToPreviousCondition = Operator.And
+						CombinationOperatorToPreviousCondition = Operator.AND
 					};
 					combinedCondition.AddSubCondition(additionalStartDateQueryCondition);
 					QueryCondition additionalEndDateQueryCondition = new QueryCondition
@@ -677,7 +677,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 						PropertyName = "EndDate",
 						NavigationPath = "Activity",
 						Param = filterStartDate.Date.ToString(CultureInfo.InvariantCulture),
-						CombinationOperatorToPreviousCondition = Operator.And
+						CombinationOperatorToPreviousCondition = Operator.AND
 					};
 					combinedCondition.AddSubCondition(additionalEndDateQueryCondition);
 					additionalFilter = combinedCondition;

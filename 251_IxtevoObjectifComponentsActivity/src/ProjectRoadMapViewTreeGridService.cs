@@ -351,25 +351,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             CombinedCondition combinedCondition = new CombinedCondition();
             combinedCondition.AddSubCondition(projectCondition);
 
-            templateProjectCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            templateProjectCondition.CombinationOperatorToPreviousCondition = Operator.AND;
             combinedCondition.AddSubCondition(templateProjectCondition);
 
-            stereoTypeCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            stereoTypeCondition.CombinationOperatorToPreviousCondition = Operator.AND;
             combinedCondition.AddSubCondition(stereoTypeCondition);
 
-            isNotPatternActivityCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            isNotPatternActivityCondition.CombinationOperatorToPreviousCondition = Operator.AND;
             combinedCondition.AddSubCondition(isNotPatternActivityCondition);
 
-            archivedProjectCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            archivedProjectCondition.CombinationOperatorToPreviousCondition = Operator.AND;
             combinedCondition.AddSubCondition(archivedProjectCondition);
 
             foreach (ConditionBase dateCondition in activityDateConditions)
             {
-                dateCondition.CombinationOperatorToPreviousCondition = Operator.And;
+                dateCondition.CombinationOperatorToPreviousCondition = Operator.AND;
                 combinedCondition.AddSubCondition(dateCondition);
             }
 
-            combinedCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            combinedCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 
             Filter filter = new Filter();
             filter.ContextType = typeof(RoadMapActivityViewData).FullName;

@@ -675,7 +675,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 PropertyName = @"StartDate",
                 NavigationPath = @"ActivityResource.Activity",
                 Param = endDate.Date.AddDays(1).ToString(CultureInfo.InvariantCulture),
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             combinedCondition.AddSubCondition(queryCondition1);
             var queryCondition2 = new QueryCondition
@@ -686,7 +686,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 PropertyName = @"EndDate",
                 NavigationPath = @"ActivityResource.Activity",
                 Param = startDate.Date.ToString(CultureInfo.InvariantCulture),
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             combinedCondition.AddSubCondition(queryCondition2);
             return combinedCondition;

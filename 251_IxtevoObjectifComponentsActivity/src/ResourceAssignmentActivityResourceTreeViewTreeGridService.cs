@@ -822,13 +822,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
             var combinedCondition = new CombinedCondition();
             combinedCondition.AddSubCondition(conditionChildStateNotPattern);
-            activityResourceOfLeafActivity.CombinationOperatorToPreviousCondition = Operator.And;
+            activityResourceOfLeafActivity.CombinationOperatorToPreviousCondition = Operator.AND;
             combinedCondition.AddSubCondition(activityResourceOfLeafActivity);
-            conditionIsNotMilestone.CombinationOperatorToPreviousCondition = Operator.And;
+            conditionIsNotMilestone.CombinationOperatorToPreviousCondition = Operator.AND;
             combinedCondition.AddSubCondition(conditionIsNotMilestone);
 
             // The combined block is joined with AND to any condition that comes before it.
-            combinedCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            combinedCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 
             return combinedCondition;
         }

@@ -67,12 +67,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			condition.AddSubCondition( existsActivityResourcesByUserIdCondition );
 			// Or makes an activity visible when the user is either assigned to it or has logged
 			// time on it; the first sub-condition keeps its default operator.
-			existsActivityWorkingTimesByUserIdCondition.CombinationOperatorToPreviousCondition = Operator.Or; //This is the intended result condition
+			existsActivityWorkingTimesByUserIdCondition.CombinationOperatorToPreviousCondition = Operator.OR; //This is the intended result condition
 			condition.AddSubCondition( existsActivityWorkingTimesByUserIdCondition );
 			// The outer And joins this whole block to the grid's other conditions, so the Or
 			// between the two exists tests stays inside the block rather than splitting the
 			// surrounding filter.
-			condition.CombinationOperatorToPreviousCondition = Operator.And; //This condition must be combined with existing conditions. Wrong operator might cause parentheses problems
+			condition.CombinationOperatorToPreviousCondition = Operator.AND; //This condition must be combined with existing conditions. Wrong operator might cause parentheses problems
 
 			return condition;
 		}

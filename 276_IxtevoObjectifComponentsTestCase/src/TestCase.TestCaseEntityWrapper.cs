@@ -547,7 +547,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <summary>
         /// Gets the <b>String</b> representation of the <b>RTF formatted String</b> with name <b>StepDiscription</b> without any formatting information.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.EntiyGetterOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string StepDiscriptionAsPlainText
         {
              get

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
     /// element reference.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.ForceRelationship | CopyMoveAction.RemovingAllImmutableRelationships, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.None | CopyMoveAction.Copy, false)]
     public class TestCase: AbstractDomainEntityWrapper
     {
 
@@ -434,7 +434,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// Property Identifier
         /// </summary>
         [DomainElementProperty()]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string Identifier
         {
             get 
@@ -1071,7 +1071,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// Property Position
         /// </summary>
         [DomainElementProperty()]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public long Position
         {               
             
@@ -1124,7 +1124,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <summary>
         /// Property DescriptionAsPlainText
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string DescriptionAsPlainText
         {
             // Returns null, not an empty string, when there is no instance. The plain-text form is
@@ -1136,7 +1136,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <summary>
         /// Property PreConditionsAsPlainText
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string PreConditionsAsPlainText
         {
             get { return Instance?.GetDomainPropertyValueAsPlainText("PreConditions"); }
@@ -1146,7 +1146,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <summary>
         /// Property TestInputsAsPlainText
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string TestInputsAsPlainText
         {
             get { return Instance?.GetDomainPropertyValueAsPlainText("TestInputs"); }
@@ -1156,7 +1156,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <summary>
         /// Property PostConditionsAsPlainText
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string PostConditionsAsPlainText
         {
             get { return Instance?.GetDomainPropertyValueAsPlainText("PostConditions"); }
@@ -1166,7 +1166,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <summary>
         /// Property ExpectedOutputsAsPlainText
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string ExpectedOutputsAsPlainText
         {
             get { return Instance?.GetDomainPropertyValueAsPlainText("ExpectedOutputs"); }

@@ -765,7 +765,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <remarks>
         /// The value is derived from the 'Note' property. This property may be used in query expressions.
         /// </remarks>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Any)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public String NoteAsPlainText
         {
             get

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 	/// The type is only reached through its wrapped element and the project extension below, since
 	/// direct querying is switched off.
 	/// </summary>
-	[QueryAccessRestrictionAttribute( RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoQueryAccess )]
+	[QueryAccessRestrictionAttribute( RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess )]
 	[DomainEntityWrapperAttribute( typeof( Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement ) )]
 	public class TestSetExecutionSettings : AbstractDomainEntityWrapper
 	{

@@ -3,7 +3,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 {
     [Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
     [Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.IsRemovedIfSemanticElementReferenceIsRemoved, Ixtevo.RiaFramework.RiaEntityAttributes.SemanticElementReferenceKind.IsAssociationType)]
     public class OrganizationSettings : Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
     {

@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 {
 	[DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 	[RemovableEntity(RemovableEntityKind.Irremovable, SemanticElementReferenceKind.Table)]
 	public class ProfileSettings : AbstractDomainEntityWrapper
 	{

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
   /// constructor is what marks that element as a ProjectSettings.
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.Default)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
   [RemovableEntity(RemovableEntityKind.Default, SemanticElementReferenceKind.Default)]
   public class ProjectSettings : AbstractDomainEntityWrapper
   {

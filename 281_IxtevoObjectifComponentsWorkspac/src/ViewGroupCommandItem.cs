@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 
     [DomainEntityWrapperAttribute(typeof(IDomainDependency))]
     [GuaranteedAcceessKind(AccessKind.Read)]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Never)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     [IsReferenceOfElementAttribute(typeof(IElement))]
     public class ViewGroupCommandItem : AbstractDomainEntityWrapper
     {
@@ -557,7 +557,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// </summary>
         [EntityWrapper.DomainElementProperty]
         [ByteArrayFormat("Icon")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoRestriction)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public Byte[] Icon    
         {
             get

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 	/// Class ViewGroupLinkItem wraps <see cref="Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement"/> with subtype Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupLinkItem to a client model class.
 	/// </summary>
 	[DomainEntityWrapperAttribute(typeof(IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.SpecificAccessScopesSpecialQueriesForSpecificItems)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	[GuaranteedAcceessKind(AccessKind.Read)]
 	public class ViewGroupLinkItem : AbstractDomainEntityWrapper
 	{

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     [DomainEntityWrapper(typeof(IDomainDependency))]
     [GuaranteedAcceessKind(AccessKind.Write | AccessKind.Write)]
     [IsReferenceOfElement(typeof(IElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Default)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class ViewGroupReferenceItem : AbstractDomainEntityWrapper
     {
         /// <summary>

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
     [GuaranteedAcceessKindAttribute(AccessKind.Create | AccessKind.Read)]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.PropertyBasedAccessRight)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public class ViewGroupSeparatorItem : AbstractDomainEntityWrapper
     {
         /// <summary>

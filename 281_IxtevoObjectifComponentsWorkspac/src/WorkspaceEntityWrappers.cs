@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency))]
     [GuaranteedAcceessKind((AccessKind)6)]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [IsReferenceOfElement(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement))]
     public class ViewGroupPatternItem : AbstractDomainEntityWrapper
     {
@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 
         [DomainElementProperty]
         [ByteArrayFormat("Icon")]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public byte[] Icon
         {
             get

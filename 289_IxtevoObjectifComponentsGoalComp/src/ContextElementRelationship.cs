@@ -814,7 +814,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Gets the description without any formatting.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Output)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string DescriptionAsPlainText
         {
             // Returns null when there is no instance, while Description returns an empty string

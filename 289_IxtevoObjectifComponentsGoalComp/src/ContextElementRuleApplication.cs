@@ -473,7 +473,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Description
         /// </summary>
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.DiagramOnly)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string DescriptionAsPlainText
         {
             // Unlike Description, this returns null when there is no wrapped instance. It is

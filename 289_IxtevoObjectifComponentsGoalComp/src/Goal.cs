@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
   /// Represents a goal that defines one of the project owners
   /// organizational targets.
   /// </summary>
-  [AllowedCopyMoveAction(CopyMoveAction.Create | CopyMoveAction.Transfer, false), DomainEntityWrapper(typeof(IDomainElement))]
+  [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move, false), DomainEntityWrapper(typeof(IDomainElement))]
   public class Goal : AbstractDomainEntityWrapper
   {
     /// <summary>
@@ -852,7 +852,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// A unique Identifier for the element, to aid cross-references.
     /// </summary>
     [DomainElementProperty]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchDetailPropertyDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public  string Identifier
     {
       get
@@ -1176,7 +1176,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Content.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchResultListDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string ContentAsPlainText 
 	{ 
       get
@@ -1190,7 +1190,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Restrictions.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchResultListDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string RestrictionsAsPlainText 
 	{ 
       get
@@ -1202,7 +1202,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Source.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchResultListDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string SourceAsPlainText 
 	{ 
       get
@@ -1214,7 +1214,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Reason.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchResultListDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string ReasonAsPlainText 
 	{ 
       get
@@ -1226,7 +1226,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Risks.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchResultListDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string RisksAsPlainText 
 	{ 
       get
@@ -1238,7 +1238,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the BenefitForStakeholder.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.SearchResultListDisplay)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string BenefitForStakeholderAsPlainText 
 	{ 
       get

@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		/// </summary>
 		/// <value>Normally, the getter is evaluated at runtime.</value>
 		[global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementProperty]
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public long Weight
 		{
 			get
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		/// Get the Content relation as plain text.
 		/// </summary>
 		/// <value>Normally, the getter is evaluated at runtime.</value>
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind._Default)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public string ContentAsPlainText
 		{
 			get
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		/// Get the EffectOnStakeholders relation as plain text.
 		/// </summary>
 		/// <value>Normally, the getter is evaluated at runtime.</value>
-		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind._Default)]
+		[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
 		public string EffectOnStakeholdersAsPlainText
 		{
 			get

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// to every Stakeholder in every RiaSession.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.LinkCopy, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
     public class Stakeholder : AbstractDomainEntityWrapper
     {
         /// <summary>
@@ -783,7 +783,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// Corresponds to <see cref="DomainProperty"/> (bound to <see cref="DomainElement"/>).
         /// <summary>
         [DomainElementProperty()]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SearchOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string Identifier
         {
             get
@@ -1521,7 +1521,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'Content'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SortingAndSearch)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string ContentAsPlainText
         {
             get
@@ -1534,7 +1534,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'Reasons'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SortingAndSearch)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string ReasonsAsPlainText
         {
             get
@@ -1546,7 +1546,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'FieldOfKnowledge'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SortingAndSearch)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string FieldOfKnowledgeAsPlainText
         {
             get
@@ -1559,7 +1559,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'Involvement'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.SortingAndSearch)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string InvolvementAsPlainText
         {
             get

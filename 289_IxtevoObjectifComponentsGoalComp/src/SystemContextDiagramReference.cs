@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 {
     [DomainEntityWrapper(typeof(IDomainDependency))]
     [IsReferenceOfElement(typeof(SystemContextDiagram))]
-    [AllowedCopyMoveAction(CopyMoveAction.Managed, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.None, false)]
     public class SystemContextDiagramReference: AbstractDomainEntityWrapper
     {
         #region Denormalized from AbstractDomainEntityWrapperWithOwnership

@@ -14,7 +14,7 @@ using System.ComponentModel;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 {
-	[DomainEntityWrapper(typeof(IDomainElement)), AllowedCopyMoveAction(CopyMoveAction.Both, false)]
+	[DomainEntityWrapper(typeof(IDomainElement)), AllowedCopyMoveAction(CopyMoveAction.CopyAndMove, false)]
 	public class SystemContextElement : AbstractDomainEntityWrapper
 	{
 		/// <summary>
@@ -642,7 +642,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		#endregion
 
 		#region Parameterized Queries
-		[QueryAccessRestriction(QueryAccessRestrictionKind.All)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public string DescriptionAsPlainText
 		{
 			get

@@ -15,7 +15,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 {
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.ContextRule, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.None, false)]
     public class SystemContextRule: AbstractDomainEntityWrapper
     {
         static Func<RiaSession, SystemContextRule, string> _validationMethod;
@@ -734,7 +734,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public String DescriptionAsPlainText { get { return Instance?.GetDomainPropertyValueAsPlainText("Description"); } }
 
         #endregion Extensions Section End

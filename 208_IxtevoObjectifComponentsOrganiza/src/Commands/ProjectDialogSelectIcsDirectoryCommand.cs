@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             {
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             filter.Condition = con1;

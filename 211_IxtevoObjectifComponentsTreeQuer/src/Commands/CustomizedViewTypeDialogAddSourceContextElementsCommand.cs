@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                     {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     }
                 );
             }
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 }
             );
 
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                         {
                             PredicateType = "IsParentOrInHierarchyOf",
                             Param = workspace.ContextEntityId.Id,
-                            CombinationOperatorToPreviousCondition = Operator.And
+                            CombinationOperatorToPreviousCondition = Operator.AND
                         }
                     );
             }
@@ -227,7 +227,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                     {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     }
                 );
                 resultCondition.AddSubCondition(
@@ -235,16 +235,16 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                     {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     }
                 );
                 var combConditionHierarchy = new CombinedCondition();
-                combConditionHierarchy.CombinationOperatorToPreviousCondition = Operator.And;
+                combConditionHierarchy.CombinationOperatorToPreviousCondition = Operator.AND;
                 combConditionHierarchy.AddSubCondition(
                     new PredicateCondition() { PredicateType = "IsInParentHierarchyOf", Param = contextViewModel.OwningPatternHierarchicalId }
                     );
                 combConditionHierarchy.AddSubCondition(
-                    new PredicateCondition() { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.Or }
+                    new PredicateCondition() { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.OR }
                     );
                 combConditionActual.AddSubCondition(combConditionHierarchy);
             }
@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             // This is the first subcondition, so its Or operator has no earlier condition to
             // combine with.
             typeCondition.AddSubCondition(
-                new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition= Operator.Or }
+                new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition= Operator.OR }
             );
 
             // always allow simple organization to just provide a Source to clarify the kind and meaning of the attribute
@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             filterConditionActual.Condition = typeCondition;
             yield return filterConditionActual;

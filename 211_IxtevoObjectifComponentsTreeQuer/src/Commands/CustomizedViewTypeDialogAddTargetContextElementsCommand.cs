@@ -185,7 +185,7 @@ public class CustomizedViewTypeDialogAddTargetContextElementsCommand : SelectFro
         // with the type check.
         if (contextViewModel.SelectedViewType.FullyQualifiedName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.RequirementsBacklogViewData")
         {
-            elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "ElementIsInProject", CombinationOperatorToPreviousCondition = Operator.Or });
+            elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "ElementIsInProject", CombinationOperatorToPreviousCondition = Operator.OR });
         }
 
         // The Project and Organization type conditions keep the containers in the tree so their
@@ -193,11 +193,11 @@ public class CustomizedViewTypeDialogAddTargetContextElementsCommand : SelectFro
         // or Project.
         if (childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization" && childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
         {
-            elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition = Operator.And });
+            elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition = Operator.AND });
         }
 
         // mainConditionGroup can also be an organization.
-        elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition = Operator.And });
+        elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition = Operator.AND });
 
         mainConditionGroup.AddSubCondition(elementOrActivityConditions);
 
@@ -208,24 +208,24 @@ public class CustomizedViewTypeDialogAddTargetContextElementsCommand : SelectFro
             // hierarchy condition is added under the context organization.
             if (ViewModelService.SessionInfo is ObjectifSessionInfo objectifSessionInfo && objectifSessionInfo.ContextEntityId != null && childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization" && childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
             {
-                mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsParentOrInHierarchyOf", Param = objectifSessionInfo.ContextEntityId.Id, CombinationOperatorToPreviousCondition = Operator.Or });
+                mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsParentOrInHierarchyOf", Param = objectifSessionInfo.ContextEntityId.Id, CombinationOperatorToPreviousCondition = Operator.OR });
             }
         }
 
         // Mandatory condition, the element being an activity or element should belong to the pattern associated with the active view.
         if (contextViewModel.OwningPatternId != null)
         {
-            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.And });
+            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.AND });
 
             // Either the activity or the element should also be an instance of a pattern included in the active view's context pattern.
-            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CombinationOperatorToPreviousCondition = Operator.And });
+            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CombinationOperatorToPreviousCondition = Operator.AND });
 
             // This group is OR-ed at the top level, beside the main group, not inside it. It keeps
             // items that are above the owning pattern's hierarchical id and below its id.
-            var combinedPatternConditions = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.Or };
+            var combinedPatternConditions = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.OR };
 
             combinedPatternConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsInParentHierarchyOf", Param = contextViewModel.OwningPatternHierarchicalId });
-            combinedPatternConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.And });
+            combinedPatternConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
 
             conditions.AddSubCondition(combinedPatternConditions);
         }

@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             }
 
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             {
                 PredicateType = "IsOfType",
                 Param = contextViewModel.ContextElementFullTypeName,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             elementFilter.Condition = elementFilterCondition;
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                 // with Or.
                 var combinedConditionWithParentHierarchyCondition = new CombinedCondition
                 {
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 };
 
                 combinedConditionWithParentHierarchyCondition.AddSubCondition(new PredicateCondition
@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                 {
                     PredicateType = "IsInChildHierarchyOf",
                     Param = contextViewModel.OwningPatternId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
 
                 patternFilter.Condition = combinedConditionWithParentHierarchyCondition;

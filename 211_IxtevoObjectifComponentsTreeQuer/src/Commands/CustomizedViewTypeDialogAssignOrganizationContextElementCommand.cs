@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             {
                 PredicateType = "IsOfType",
                 Param = contextViewModel.ContextElementFullTypeName,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             elementFilter.Condition = elementFilterCondition;

@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices.Extens
         {
             var propertyAttribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
             if (propertyAttribute != null && propertyAttribute.QueryAccessRestrictionKind ==
-                QueryAccessRestrictionKind.Hidden)
+                QueryAccessRestrictionKind.NoAccess)
                 return false;
 
             if (typeof(ILifecycle).IsAssignableFrom(propertyInfo.PropertyType) ||

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
                 {
                     PredicateType = "IsOfType",
                     Param = semanticEntityTypeName,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             }
             
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
                 {
                     PredicateType = "AnyElementInHierarchyHasStereotypeIn",
                     Param = "InternalBlockDiagram,ActivityDiagram",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             
             filter.Condition = condition;

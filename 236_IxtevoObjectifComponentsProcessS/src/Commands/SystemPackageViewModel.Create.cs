@@ -95,14 +95,14 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
          {
             PredicateType = "IsOfType",
             Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IStateMachine",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
          });
 
          combinedCondition.AddSubCondition(new PredicateCondition
          {
             PredicateType = "IsOfType",
             Param = "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineDiagram",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
          }); 
 
          filter.Condition = combinedCondition;

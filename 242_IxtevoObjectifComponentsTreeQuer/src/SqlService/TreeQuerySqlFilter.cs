@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                 var combinationOperatorToPreviousCondition = string.Empty;
                 if (cachedSubConditions.Count > 0)
                 {
-                    combinationOperatorToPreviousCondition = (cond.CombinationOperatorToPreviousCondition == Operator.NONE)
+                    combinationOperatorToPreviousCondition = (cond.CombinationOperatorToPreviousCondition == Operator.UNDEFINED)
                                                                  ? Operator.AND.ToString()
                                                                  : cond.CombinationOperatorToPreviousCondition.ToString();
                 }

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                                .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")
                                .AddAnyElementInHierarchyIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistant")
                                .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistant",
-                                                     Operator.Or);
+                                                     Operator.OR);
             yield return filter;
         }
 

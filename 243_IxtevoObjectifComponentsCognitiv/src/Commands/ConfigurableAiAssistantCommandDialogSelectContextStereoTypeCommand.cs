@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             }
             // Project-context global stereotypes are OR-combined, so they remain selectable even
             // when they are not children of the context stereotype.
-            StereoTypeFilterHelper.AddPredicateForProjectContextGlobalStereoTypes(accumulatedCondition, RiaFramework.RiaFilter.Operator.Or);
+            StereoTypeFilterHelper.AddPredicateForProjectContextGlobalStereoTypes(accumulatedCondition, RiaFramework.RiaFilter.Operator.OR);
             stereoTypeAllAccessCollectionFilter.Condition = accumulatedCondition;
             
             yield return stereoTypeAllAccessCollectionFilter;

@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             {
                 foreach (var rootStereoTypeModel in parentTypeModel.ArtifactParentRootStereoTypes)
                 {
-                    var anyElementInHierarchyHasStereotypeHierarchicalIdInCondition = InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(rootStereoTypeModel.HierarchicalStereoTypeId, Operator.Or);
+                    var anyElementInHierarchyHasStereotypeHierarchicalIdInCondition = InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(rootStereoTypeModel.HierarchicalStereoTypeId, Operator.OR);
                     combinedCondition.AddSubCondition(anyElementInHierarchyHasStereotypeHierarchicalIdInCondition);
                 }
             }
@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             return stereoTypeFilter;
         }
 
-        static PredicateCondition InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(string param, Operator combinationOperatorToPreviousCondition = Operator.And)
+        static PredicateCondition InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(string param, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             return new PredicateCondition
             {
@@ -415,11 +415,11 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         {
             if (!isFirst)
             {
-                return Operator.Or;
+                return Operator.OR;
             }
 
             isFirst = false;
-            return Operator.And;
+            return Operator.AND;
         }
 
         /// <summary>

@@ -126,7 +126,7 @@ internal static class ConfigurableAiAssistantDialogService
 
         combinedCondition.AddSubCondition(stereoTypeNames.InitStereoTypeIsOrIsChildByName());
 
-        combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.NotIn));
+        combinedCondition.AddSubCondition(StereoTypeFilterHelper.GetPredicateForProjectContextGlobalStereoTypes(Operator.AND));
 
         yield return filter;
     }

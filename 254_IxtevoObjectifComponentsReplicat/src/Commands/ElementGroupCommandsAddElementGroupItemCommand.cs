@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                 {
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplateComposition",
                     PredicateType = "IsOfType",
-                    CombinationOperatorToPreviousCondition = Operator._AND,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     Negate = true
                 });
 

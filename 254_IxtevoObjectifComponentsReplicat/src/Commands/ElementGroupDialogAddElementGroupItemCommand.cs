@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplateComposition",
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             var elementsBySettingFilter = new Filter

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplateComposition",
                         Negate = true,
-                        CombinationOperatorToPreviousCondition = Operator.AndNot
+                        CombinationOperatorToPreviousCondition = Operator.AND
                     })
             };
 

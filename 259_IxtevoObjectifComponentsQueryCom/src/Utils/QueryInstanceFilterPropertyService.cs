@@ -477,7 +477,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
 
                 EditingDateQueryCondition editingDateCondition = new EditingDateQueryCondition();
                 // Every condition built here is ANDed to the previous one.
-                editingDateCondition.CombinationOperatorToPreviousCondition = Operator.And;
+                editingDateCondition.CombinationOperatorToPreviousCondition = Operator.AND;
                 editingDateCondition.NavigationPath = propertyNavigationPath;
                 editingDateCondition.PropertyName = propertyName;
                 // CreationDate maps to the create kind and anything else here to the edit kind;
@@ -509,7 +509,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 }
 
                 EditingUserQueryCondition editingUserCondition = new EditingUserQueryCondition();
-                editingUserCondition.CombinationOperatorToPreviousCondition = Operator.And;
+                editingUserCondition.CombinationOperatorToPreviousCondition = Operator.AND;
                 editingUserCondition.NavigationPath = propertyNavigationPath;
                 editingUserCondition.PropertyName = propertyName;
                 editingUserCondition.EditingKind =

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
             CombinedCondition topCombinedCondition = new CombinedCondition();
             // The single condition excludes document templates; its And operator has no previous
             // condition to join.
-            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", Negate = true, CombinationOperatorToPreviousCondition = Operator.And });
+            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", Negate = true, CombinationOperatorToPreviousCondition = Operator.AND });
 
             return new Filter()
             {
@@ -92,12 +92,12 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
         private static Filter GetProjectContextFilter()
         {
             var combinedCondition = new CombinedCondition();
-            combinedCondition.CombinationOperatorToPreviousCondition = Operator.And;
+            combinedCondition.CombinationOperatorToPreviousCondition = Operator.AND;
             var topCombinedCondition = combinedCondition;
             // The active context id is read twice; both conditions accept the project's parents Or
             // anything in its child hierarchy.
             topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsParentOf", Param = WorkspaceService.GetActiveContextId().ToString() });
-            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsInChildHierarchyOf", Param = WorkspaceService.GetActiveContextId().ToString(), CombinationOperatorToPreviousCondition = Operator.Or });
+            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsInChildHierarchyOf", Param = WorkspaceService.GetActiveContextId().ToString(), CombinationOperatorToPreviousCondition = Operator.OR });
 
             return new Filter()
             {

@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
             // The Or on the second condition makes the filter accept either a package or a
             // document template.
             topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
-            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", CombinationOperatorToPreviousCondition = Operator.Or });
+            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", CombinationOperatorToPreviousCondition = Operator.OR });
 
             return new Filter()
             {

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				})
 			};
 			Filter[] filters = new Filter[2] { filter2, filter };

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 					{
 						PredicateType = "IsOfType",
 						Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Document",
-						CombinationOperatorToPreviousCondition = Operator.Or
+						CombinationOperatorToPreviousCondition = Operator.OR
 					})
 				};
 				return new Filter[2] { filter2, filter };
@@ -154,37 +154,37 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 				{
 					PredicateType = "AnyElementInHierarchyHasStereotype",
 					Param = "Document",
-					CombinationOperatorToPreviousCondition = Operator.And
+					CombinationOperatorToPreviousCondition = Operator.AND
 				})
 					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsInChildHierarchyOf",
 						Param = topMostPackageEntityId.Id,
-						CombinationOperatorToPreviousCondition = Operator.And
+						CombinationOperatorToPreviousCondition = Operator.AND
 					})
 					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsOfType",
 						Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Document",
-						CombinationOperatorToPreviousCondition = Operator.Or
+						CombinationOperatorToPreviousCondition = Operator.OR
 					})
 					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsInChildHierarchyOf",
 						Param = patternEntityId.Id,
-						CombinationOperatorToPreviousCondition = Operator.And
+						CombinationOperatorToPreviousCondition = Operator.AND
 					})
 					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsOfType",
 						Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-						CombinationOperatorToPreviousCondition = Operator.Or
+						CombinationOperatorToPreviousCondition = Operator.OR
 					})
 					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsElementInPatternHierarchy",
 						Param = patternEntityId.Id,
-						CombinationOperatorToPreviousCondition = Operator.And
+						CombinationOperatorToPreviousCondition = Operator.AND
 					})
 			};
 		}

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
             // Both negated tests are joined with And, so documents and document templates are both
             // hidden.
             topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Document", Negate = true });
-            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", Negate = true, CombinationOperatorToPreviousCondition = Operator.And });
+            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", Negate = true, CombinationOperatorToPreviousCondition = Operator.AND });
 
             return new Filter()
             {

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
             CombinedCondition topCombinedCondition = new CombinedCondition();
             topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" });
             // The Or combines both type tests, so packages and documents are both listed.
-            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Document", CombinationOperatorToPreviousCondition = Operator.Or });
+            topCombinedCondition.AddSubCondition(new PredicateCondition() { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Document", CombinationOperatorToPreviousCondition = Operator.OR });
 
             return new Filter()
             {

@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate",
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
       return new Filter()
       {

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 new PredicateCondition {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             var onlyDirectoryProductAndAllPackagesFilter = new Filter {
                 ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", CollectionName = "*",

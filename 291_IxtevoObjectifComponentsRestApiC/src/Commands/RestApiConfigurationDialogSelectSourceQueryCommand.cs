@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 {
                     PredicateType = "QueryInstanceInPackageHierarchyHasContextOf",
                     Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
                 } );
 
             RiaFilter.Filter packageFilter = new RiaFilter.Filter
@@ -146,14 +146,14 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance",
-                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
                 } );
             elementCondition.AddSubCondition(
                 new RiaFilter.PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery",
-                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
                 } );
 
             RiaFilter.Filter elementFilter = new RiaFilter.Filter

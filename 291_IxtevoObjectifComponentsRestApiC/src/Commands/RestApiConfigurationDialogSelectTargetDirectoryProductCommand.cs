@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+                    CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
                 } );
 
             RiaFilter.Filter elementFilter = new RiaFilter.Filter

@@ -141,27 +141,27 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // Excludes the current project, combined with And onto the preceding project check.
             queryCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = contextViewModel.EntityId.Id,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             queryCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             queryCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // The final And attaches the requirement-context check to the preceding query instance
             // test.
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "QueryInstanceHasAnyContextOf",
                 Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             var queryFilter = new Filter

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 })
             };
 

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			}
 			);
 			// And narrows the whole result to elements in the owner's pattern hierarchy, so this
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "IsElementInPatternHierarchy",
 				Param = contextViewModel.OwnerEntityId.Id,
-				CombinationOperatorToPreviousCondition = Operator.And,
+				CombinationOperatorToPreviousCondition = Operator.AND,
 				Negate = false
 			});
 		}

@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = $"*?{joinedExistingSatisfiesReqRshipEntityIds}",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "ElementHasIdIn",
                 Param = joinedExistingSatisfiesReqRshipEntityIds,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             };
 
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     PredicateType = "IsOfType",
                     Param = typeName,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 directEntityFilter.AddSubCondition(elementEntityFilter);
             }

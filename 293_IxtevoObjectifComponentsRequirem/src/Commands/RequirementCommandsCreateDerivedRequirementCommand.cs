@@ -282,17 +282,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-				CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+				CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
 			});
 			combinedCondition.AddSubCondition(new RiaFilter.PredicateCondition()
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-				CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+				CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
 			});
 			var filterCondition = new RiaFilter.CombinedCondition
 			{
-				CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or
+				CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR
 			};
 			filterCondition.AddSubCondition(new RiaFilter.PredicateCondition()
 			{
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			filterCondition.AddSubCondition(new RiaFilter.PredicateCondition()
 			{
 				PredicateType = "ElementIsInProject",
-				CombinationOperatorToPreviousCondition = RiaFilter.Operator.And
+				CombinationOperatorToPreviousCondition = RiaFilter.Operator.AND
 			});
 			combinedCondition.AddSubCondition(filterCondition);
 			filter.Condition = combinedCondition;

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             // children are not all already excluded, so no branch holds only unselectable items.
             var containerCondition = new CombinedCondition();
             containerCondition.AddSubCondition(new PredicateCondition { PredicateType = ANY_ELEMENT_IN_HIERARCHY_HAS_STEREOTYPE, Param = REQUIREMENT_STEREOTYPE });
-            containerCondition.AddSubCondition(new PredicateCondition { PredicateType = ELEMENT_CHILDREN_CONTAINS_ALL_IDS_IN, Param = excludedIdsParam, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+            containerCondition.AddSubCondition(new PredicateCondition { PredicateType = ELEMENT_CHILDREN_CONTAINS_ALL_IDS_IN, Param = excludedIdsParam, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
             containerFilter.Condition = containerCondition;
 
             var elementFilter = new Filter
@@ -91,8 +91,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             var elementCondition = new CombinedCondition();
             elementCondition.AddSubCondition(new PredicateCondition { PredicateType = IS_OF_TYPE, Param = PACKAGE_TYPE });
             elementCondition.AddTypeFilterPatternSubConditions(contextViewModel);
-            elementCondition.AddSubCondition(new PredicateCondition { PredicateType = IS_OF_TYPE, Param = REQUIREMENT_TYPE, CombinationOperatorToPreviousCondition = Operator.Or });
-            elementCondition.AddSubCondition(new PredicateCondition { PredicateType = ELEMENT_HAS_ID_IN, Param = excludedIds, CombinationOperatorToPreviousCondition = Operator.And, Negate = true });
+            elementCondition.AddSubCondition(new PredicateCondition { PredicateType = IS_OF_TYPE, Param = REQUIREMENT_TYPE, CombinationOperatorToPreviousCondition = Operator.OR });
+            elementCondition.AddSubCondition(new PredicateCondition { PredicateType = ELEMENT_HAS_ID_IN, Param = excludedIds, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true });
             elementFilter.Condition = elementCondition;
 
             return new[] { elementFilter , containerFilter };

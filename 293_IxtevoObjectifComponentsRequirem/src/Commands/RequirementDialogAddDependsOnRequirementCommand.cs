@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = patternCondition,
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
 
             });
 
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             // Excluded ids are removed even when the element is otherwise a requirement.
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 PredicateType = "ElementHasIdIn",
                 Param = dependsOnSelfs,
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             // The element filter decides what is shown; the second filter prunes packages with no

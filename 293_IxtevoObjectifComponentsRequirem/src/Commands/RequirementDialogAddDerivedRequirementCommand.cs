@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             packageCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Param = queryTreeParameters,
                 Negate = true
             });
@@ -117,13 +117,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization"
             });
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project"
             });
             // Pattern conditions are inserted after the container types and before the requirement
@@ -132,13 +132,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"
             });
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Param = excludeIdsStr,
                 Negate = true
             });

@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             packageCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Param = queryTreeParameters,
                 Negate = true
             });
@@ -109,13 +109,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization"
             });
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project"
             });
             // Pattern conditions are inserted inside the Or chain, before the requirement type.
@@ -123,13 +123,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"
             });
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Param = excludeIdsStr,
                 Negate = true
             });

@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = activityQuery,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             };
 

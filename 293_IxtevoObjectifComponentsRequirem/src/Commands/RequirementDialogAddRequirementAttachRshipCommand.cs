@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "ElementChildrenContainsAllIdsIn",
 				Param = containsAllParam,
-				CombinationOperatorToPreviousCondition = Operator.And,
+				CombinationOperatorToPreviousCondition = Operator.AND,
 				Negate = true
 			});
 
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "ElementChildrenContainsAllIdsIn",
 				Param = containsAllParam,
-				CombinationOperatorToPreviousCondition = Operator.And,
+				CombinationOperatorToPreviousCondition = Operator.AND,
 				Negate = true
 			});
 
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "ElementChildrenContainsAllIdsIn",
 				Param = containsAllParam,
-				CombinationOperatorToPreviousCondition = Operator.And,
+				CombinationOperatorToPreviousCondition = Operator.AND,
 				Negate = true
 			});
 
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				PredicateType = "IsOfType",
 				Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-				CombinationOperatorToPreviousCondition = Operator.Or
+				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 
 			filter.AddTypeFilterPatternSubConditions(contextViewModel);
@@ -137,13 +137,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-					CombinationOperatorToPreviousCondition = Operator.Or
+					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 			filter.AddSubCondition(new PredicateCondition
 			{
 				PredicateType = "ElementHasIdIn",
 				Param = egsIdsParam,
-				CombinationOperatorToPreviousCondition = Operator.And,
+				CombinationOperatorToPreviousCondition = Operator.AND,
 				Negate = true
 			});
 

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = nonPackagesFilterParam,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             ignoredHierarchyFilter.Condition = ignoredHierarchyCondition;
@@ -69,13 +69,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             nonPackageCondition.AddSubCondition(new PredicateCondition()
             {
                 PredicateType = "ElementHasIdIn",
                 Param = requirementIdsToExclude,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
             nonPackageFilter.Condition = nonPackageCondition;

@@ -125,13 +125,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 condition.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsElementInPatternHierarchy",
                     Param = contextViewModel.Diagram.EntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     Negate = false
                 });
             }

@@ -189,21 +189,21 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "IsOfType",
                 Param = typeof(Organization).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             requirementsCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = typeof(Project).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             // This group is joined with Or to the type checks before it, and inside it the package
             // type is joined with And to ElementIsInProject, so only packages in the project pass.
             var elementTypeCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             };
 
             // Same instance as elementTypeCondition, so the sub conditions added here are the ones
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             packageCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementIsInProject",
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             requirementsCondition.AddSubCondition(elementTypeCondition);

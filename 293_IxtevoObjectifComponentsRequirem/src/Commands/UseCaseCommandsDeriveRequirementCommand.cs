@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             // must both hold. This group is joined to the earlier conditions with OR.
             var packageInProjectCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.OrOperator,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             };
             packageInProjectCondition.AddSubCondition(new PredicateCondition
             {
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             packageInProjectCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementIsInProject",
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
             });
 
             // An element is shown if it is an organization, a project, or a package inside a
@@ -220,13 +220,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization",
-                CombinationOperatorToPreviousCondition = Operator.OrOperator,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             elementCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project",
-                CombinationOperatorToPreviousCondition = Operator.OrOperator,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             elementCondition.AddSubCondition(packageInProjectCondition);
 

@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             foreach (string entityType in entityTypes)
             {
                 var subCondition = new CombinedCondition();
-                subCondition.CombinationOperatorToPreviousCondition = Operator.Or;
+                subCondition.CombinationOperatorToPreviousCondition = Operator.OR;
 
                 subCondition.AddSubCondition(
                     new PredicateCondition()
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                         {
                             PredicateType = "IsInChildHierarchyOf",
                             Param = contextPackageId,
-                            CombinationOperatorToPreviousCondition = Operator.And
+                            CombinationOperatorToPreviousCondition = Operator.AND
                         });
                 }
 
@@ -416,7 +416,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                     {
                         PredicateType = "IsOfType",
                         Param = semanticType,
-                        CombinationOperatorToPreviousCondition = Operator.Or
+                        CombinationOperatorToPreviousCondition = Operator.OR
                     });
             }
 
@@ -425,7 +425,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     PredicateType = "AnyElementInHierarchyHasStereotypeIn",
                     Param = "InternalBlockDiagram,ActivityDiagram",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
 
             filter.Condition = combinedCondition;
