@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 	/// a named property row on that element rather than as a column.
 	/// </summary>
 	[DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
- [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+ [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 public class ApplicationSettings : AbstractDomainEntityWrapper
 {
 	public ApplicationSettings(RiaSession session)
@@ -301,7 +301,7 @@ public class ApplicationSettings : AbstractDomainEntityWrapper
 	}
 
 	[DomainElementProperty()]
- [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+ [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
  public bool SuppressWelcomeScreen
 	{
 		set

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 	/// <summary>
 	/// Wrapper class for CoreEntityDefinition.CognitiveServicesSettings
 	/// </summary>
-	[DomainEntityWrapper(typeof(IDomainElement)), QueryAccessRestriction(QueryAccessRestrictionKind.NoQuery)]
+	[DomainEntityWrapper(typeof(IDomainElement)), QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	public class CognitiveServicesSettings : AbstractDomainEntityWrapper
 	{
 		/// <summary>

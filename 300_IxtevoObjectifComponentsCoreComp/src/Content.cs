@@ -14,7 +14,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers {
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Denied)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	public class SelectElementSettings : AbstractDomainEntityWrapper {
 			
 		protected RiaSession RiaSession { get; private set; }

@@ -21,7 +21,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 {
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
   public class ElementKanbanBoardInstanceSettings : AbstractDomainEntityWrapper
   {
     private static Func<RiaSession, ElementKanbanBoardInstanceSettings, string> _validationMethod;

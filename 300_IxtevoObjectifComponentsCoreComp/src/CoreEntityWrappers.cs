@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 
     #region CLASS FILEPRODUCTSETTING
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.InternalAccessOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     [RemovableEntity(RemovableEntityKind.Detachable)]
     public class FileProductSetting : AbstractDomainEntityWrapper
     {
@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 
         #region PROPERTY: SETTINGKEY
 		[DomainElementProperty]
-		[QueryAccessRestriction(QueryAccessRestrictionKind.InternalAccessOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string SettingKey
         {
             get

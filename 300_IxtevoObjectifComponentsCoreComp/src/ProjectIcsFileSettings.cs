@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
     /// each setting is a named property row on that element.
     /// </summary>
     [DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.DenyAll)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class ProjectIcsFileSettings : AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 	/// A wrapper for the IDomainElement that represents the settings of the select target and stereo type dialog.
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Public)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 	[RemovableEntity(RemovableEntityKind.Universal, SemanticElementReferenceKind.Keep)]
 	public class SelectTargetAndStereoTypeSettings : AbstractDomainEntityWrapper
 	{

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [RemovableEntity(RemovableEntityKind.OnlyWithNoRelation, SemanticElementReferenceKind.OnlyWithDefinition)]
     public class SelectTargetSettings : AbstractDomainEntityWrapper
     {

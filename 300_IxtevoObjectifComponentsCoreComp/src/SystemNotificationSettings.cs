@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 	/// read with a default when absent and created on first write.
 	/// </summary>
 	[DomainEntityWrapper(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.None)]
+	[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
     public class SystemNotificationSettings : AbstractDomainEntityWrapper
 	{
 		#region DomainEntityWrapper

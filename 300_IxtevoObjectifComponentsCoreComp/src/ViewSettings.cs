@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
   /// named property row on that element. Hook lists are static, so every instance shares them.
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [QueryAccessRestriction(QueryAccessRestrictionKind.Case)]
+  [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
   public class ViewSettings : AbstractDomainEntityWrapper
   {
     #region Attributes

@@ -587,7 +587,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
     /// <summary>
     /// Excluded entirely from queries, so it is computed only on read.
     /// </summary>
-    [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.IgnoreAtAll)]
+    [QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
     public string DescriptionAsPlainText
     {
       get

@@ -901,7 +901,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
         /// <summary>
         /// Description property of the domain element as plainText.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public String DescriptionAsPlainText
         {
             get {

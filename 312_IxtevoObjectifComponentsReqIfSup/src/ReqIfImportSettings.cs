@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
 
 
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
-    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Forbidden)]
+    [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     
     [RemovableEntityAttribute(RemovableEntityKind.DeleteReferencingElementIfOwnedByEntity, SemanticElementReferenceKind.TypeReferenceEnumeration)]
 

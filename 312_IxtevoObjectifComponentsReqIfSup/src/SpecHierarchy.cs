@@ -798,7 +798,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
         /// <summary>
         /// Gets plaintext Description.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Property)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             get

@@ -693,7 +693,7 @@ public override void InvokeUpdatedMethods(string propertyName)
 /// <summary>
 /// This property is only exposed for export queries. It returns null when Instance is null.
 /// </summary>
-[QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ExportOnly)]
+[QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
 public string DescriptionAsPlainText
 {
     get

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainDependency))]
 	[IsReferenceOfElement(typeof(ActivityDiagram))]
-	[AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.MoveReference, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move, false)]
 	public class ActivityDiagramReference : AbstractDomainEntityWrapper
 	{
 		/// <summary>

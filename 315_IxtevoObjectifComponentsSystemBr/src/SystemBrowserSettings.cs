@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserEntityW
 	/// This is auto-generated code, do not modify
 	/// </summary>
 	[DomainEntityWrapper( typeof( Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement ) )]
-	[QueryAccessRestriction( QueryAccessRestrictionKind.Denied )]
+	[QueryAccessRestriction( QueryAccessRestrictionKind.NoAccess )]
 	public class SystemBrowserSettings : AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
   /// wrapper in the process, whatever session it belongs to.
   /// </summary>
   [RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapper(typeof(IDomainElement))]
-  [AllowedCopyMoveAction(CopyMoveAction.CopyInSameLevel|CopyMoveAction.CopyInDifferentLevel)]
+  [AllowedCopyMoveAction(CopyMoveAction.CopySameOwner|CopyMoveAction.Copy)]
   public class Block:RiaFramework.RiaServices.AbstractDomainEntityWrapper
   {
 
@@ -934,7 +934,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     }
 
     [RiaFramework.RiaServices.EntityWrapper.DomainElementProperty]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Forbidden)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string Identifier 
     {
       get 
@@ -1284,7 +1284,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         #endregion Subsets
         #region ComputedValue
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.AllowedWithWarning)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string DescriptionAsPlainText 
         {
           get 

@@ -214,7 +214,7 @@ p.PropertyName == "ContainerRoleName");
         /// same three-argument form is repeated on the other cardinality and flag properties.
         /// </summary>
         [global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementPropertyAttribute]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Server)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public string ContainerCardinality
         {
             get
@@ -291,7 +291,7 @@ p.PropertyName == "ContainerCardinality");
 
 
         [global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementPropertyAttribute]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Server)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public string PartCardinality
         {
             get
@@ -331,7 +331,7 @@ p.PropertyName == "PartCardinality");
 
 
         [global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementPropertyAttribute]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Server)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public bool IsComposition
         {
             get
@@ -753,7 +753,7 @@ p.PropertyName == "Description");
         }
 
         [global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementPropertyAttribute]
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Local, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.Server)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly, global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
         public bool ContainerIsNavigable
         {
             get
@@ -1060,7 +1060,7 @@ p.PropertyName == "PartDescription");
             }
         }
 
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             get
@@ -1071,7 +1071,7 @@ p.PropertyName == "PartDescription");
             }
         }
 
-        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.None)]
+        [global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
         public string PartDescriptionAsPlainText
         {
             get

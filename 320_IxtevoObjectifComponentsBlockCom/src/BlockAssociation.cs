@@ -176,7 +176,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
 
 
     [DomainElementProperty]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoQueryAccess)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string FirstCardinality
     {
         get
@@ -250,7 +250,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
     }
 
     [DomainElementProperty]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoQueryAccess)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public Boolean FirstEndIsNavigable
     {
         get
@@ -289,7 +289,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
     }
 
     [DomainElementProperty]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoQueryAccess)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string SecondCardinality
     {
         get
@@ -358,7 +358,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
     }
 
     [DomainElementProperty]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoQueryAccess)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public Boolean SecondEndIsNavigable
     {
         get
@@ -710,7 +710,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
     }
 
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Browse)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public System.String DescriptionAsPlainText
     {
         // The result is null when no instance is wrapped. Otherwise the conversion from the stored

@@ -576,7 +576,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
         /// Identifier of the block interface.
         /// </summary>
         [DomainElementPropertyAttribute()]
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Context)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public string Identifier {
             get {
                 string retVal = "";
@@ -651,7 +651,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
         /// <summary>
         /// Block Interface description in its plain text.
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Normal)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText {
             get {
                 // Returns null when there is no instance. The conversion from RTF is left to

@@ -458,7 +458,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				/// <summary>
 		/// Gets the DescriptionAsPlainText of the underlying instance. <see cref="IDomainElementExtension.GetDomainPropertyValueAsPlainText"/>
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Text)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public string DescriptionAsPlainText
 		{ 
 			get

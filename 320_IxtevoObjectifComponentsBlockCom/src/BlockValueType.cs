@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 /// Represents a <see cref= "Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement" /> of subtype BlockValueType in a <see cref="RiaSession" />.
 /// </summary>
 [DomainEntityWrapper(typeof(IDomainElement))]
-[AllowedCopyMoveActionAttribute(CopyMoveAction.Move | CopyMoveAction.Reference)]
+[AllowedCopyMoveActionAttribute(CopyMoveAction.Move | CopyMoveAction.Copy)]
 public class BlockValueType : AbstractDomainEntityWrapper
 {
     #region common
@@ -680,7 +680,7 @@ public class BlockValueType : AbstractDomainEntityWrapper
         }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.QueryRuleWithIntegrisedConstants)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
     public string DescriptionAsPlainText
     {
         get

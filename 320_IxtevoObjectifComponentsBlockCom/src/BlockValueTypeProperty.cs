@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.CopyForStereotype, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
     public class BlockValueTypeProperty  : AbstractDomainEntityWrapper {
         protected RiaSession RiaSession { get; private set; }
         public IDomainElement Instance { get; private set; }
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
             UpdatedMethod?.Invoke(RiaSession, this, propertyName);
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText 
         {
             get 

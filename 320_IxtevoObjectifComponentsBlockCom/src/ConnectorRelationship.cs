@@ -991,7 +991,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		/// This text form is denied to every query; it is built on read from the stored
 		/// Description.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.DenyAny)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public string DescriptionAsPlainText
 		{
 			get

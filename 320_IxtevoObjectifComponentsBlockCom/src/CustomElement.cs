@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Disabled)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public String DescriptionAsPlainText
         {
             get

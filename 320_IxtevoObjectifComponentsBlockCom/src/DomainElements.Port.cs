@@ -823,7 +823,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             UpdatedMethod?.Invoke(RiaSession, this, propertyName);
         }
     
-        [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             get

@@ -727,7 +727,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// <summary>
         /// Converts property  <c>Description</c> from RTF to plain text.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.All)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             get

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     
     /// <summary>Entity Wrapper Class</summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.AllActions, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.CopyAndMove, false)]
     
     public partial class FlowProperty : AbstractDomainEntityWrapper
     {
@@ -530,7 +530,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		/// Returns the value for the property 'DescriptionAsPlainText'.
 		/// <para>Attribute for the property: QueryAccessRestriction</para>
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.AllowAlways)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public String DescriptionAsPlainText
 		{
 			get 

@@ -1193,7 +1193,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             UpdatedMethod?.Invoke(RiaSession, this, propertyName);
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ServerClient)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             get

@@ -552,7 +552,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
 		#region Query methods
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Default)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
 		public string DescriptionAsPlainText
 		{
 			get {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	/// Wraps the Entity Block Diagram Entity
 	/// </summary>
 	[DomainEntityWrapper(typeof(IAbstractDiagram))]
-	[AllowedCopyMoveAction(CopyMoveAction.CopyPaste, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
 	public class InternalBlockDiagram : AbstractDomainEntityWrapper
 	{
 		/// <summary>

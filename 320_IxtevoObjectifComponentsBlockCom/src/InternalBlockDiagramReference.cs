@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	// Generated class IsReferenceOfElementAttribute has been appended by Ixtevo.EntityExtensionGenerator.FactoryExtension
 	[IsReferenceOfElementAttribute(typeof(InternalBlockDiagram))]
 	// Generated class AllowedCopyMoveActionAttribute has been appended by Ixtevo.EntityExtensionGenerator.FactoryExtension
-	[AllowedCopyMoveActionAttribute(CopyMoveAction.CopyWithDependenciesAllowed, false)]
+	[AllowedCopyMoveActionAttribute(CopyMoveAction.Copy, false)]
  	public class InternalBlockDiagramReference : AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -665,7 +665,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
         #region QueryAccessRestriction Properties
 
-        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.PlainText)]
+        [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadOnly)]
         public string DescriptionAsPlainText
         {
             get

@@ -585,7 +585,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// <summary>
         /// The property wrapper of the plain text value of the domain property '<c>Description</c>' for the instance of the entity '<see cref="Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement">Ixtevo.Objectif.Components.EntityComponent.Entities.DomainElement</see>'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.Exclude)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string DescriptionAsPlainText
         {
              // Returns null rather than an empty string when Instance is null.

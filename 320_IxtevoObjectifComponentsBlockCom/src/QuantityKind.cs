@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	/// It contains a set of typed C# properties to ease the suage of the DomainElement from C# code.
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.All, false)]
+	[AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.CopyAndMove, false)]
 	public class QuantityKind : AbstractDomainEntityWrapper
 	{
 		private static Func<RiaSession, QuantityKind, string> _validationMethod;
@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		/// <summary>
 		/// Instance's description (property 'Description') converted to plain text.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.Read)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 				public String DescriptionAsPlainText
 		{
 			get

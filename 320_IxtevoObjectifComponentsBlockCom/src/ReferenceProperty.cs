@@ -811,7 +811,7 @@ using System.Threading;
         /// entity property DescriptionAsPlainText
         /// </summary>
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NotSupported)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string DescriptionAsPlainText {
             get {
                 // Yields null rather than an empty string when there is no instance.

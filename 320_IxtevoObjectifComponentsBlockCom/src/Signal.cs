@@ -13,7 +13,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 {
-    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.MoveToExternal | CopyMoveAction.Move | CopyMoveAction.MoveAsLink)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.Move | CopyMoveAction.Move)]
     [DomainEntityWrapper(typeof(IDomainElement))]
     public class Signal : AbstractDomainEntityWrapper
     {
@@ -522,7 +522,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		 }
 		}
 
-            [QueryAccessRestriction(QueryAccessRestrictionKind.NotQueryable)]
+            [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
             public String DescriptionAsPlainText
 		{ 
 		 get

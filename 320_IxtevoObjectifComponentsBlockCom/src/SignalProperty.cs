@@ -11,7 +11,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 {
-  [AllowedCopyMoveAction(CopyMoveAction.Reference, false)]
+  [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
   [DomainEntityWrapper(typeof(IDomainElement))]
   public class SignalProperty : AbstractDomainEntityWrapper
   {
@@ -336,7 +336,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
       // This runs the same handler chain as EntityUpdated.
       if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
     }
-    [QueryAccessRestriction(QueryAccessRestrictionKind.QueryAccessDenied)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string DescriptionAsPlainText
     {
       get

@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             UpdatedMethod?.Invoke(this.RiaSession, this, propertyName);
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ProxyPropertyCallNotAllowed)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string DescriptionAsPlainText
         {
             get 

@@ -803,7 +803,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
         /// <summary>Gets the Description value as plain text.</summary>
         /// <value>The Description property value.</value>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.Accessible)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
         public string DescriptionAsPlainText
         {
             // The null-conditional operator makes this return null when there is no instance,

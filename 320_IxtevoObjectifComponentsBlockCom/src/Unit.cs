@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
   /// Manage all UnitNodes (Instances) of this Unit (Class).
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [AllowedCopyMoveAction(CopyMoveAction.LinkTo, inHierarchy: false)]
+  [AllowedCopyMoveAction(CopyMoveAction.Copy, inHierarchy: false)]
   public class Unit : AbstractDomainEntityWrapper
   {
     #region Fields and properties
@@ -479,7 +479,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
       }
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.All)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public string DescriptionAsPlainText
     {
       // This returns null rather than throwing when no instance is present.

@@ -468,7 +468,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
     /// Returns null when there is no instance, whereas Description returns "" when no value is
     /// stored.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.None)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public string DescriptionAsPlainText {
       get {
         IDomainElement instance = Instance;

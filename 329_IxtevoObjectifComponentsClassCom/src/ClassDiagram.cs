@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
     /// These attributes describe how the wrapper is copied or moved and which entity interface it
     /// wraps. The framework reads them, so removing them changes how the type is discovered.
     /// </summary>
-    [AllowedCopyMoveAction(CopyMoveAction.DeepCopy, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
     [DomainEntityWrapper(typeof(IAbstractDiagram))]
     public class ClassDiagram : AbstractDomainEntityWrapper
     {

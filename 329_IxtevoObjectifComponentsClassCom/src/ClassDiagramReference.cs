@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 	/// <remarks>Do not modify this type directly</remarks>
 	[DomainEntityWrapper(typeof(IDomainDependency))]
 	[IsReferenceOfElement(typeof(ClassDiagram))]
-	[AllowedCopyMoveAction(CopyMoveAction.RemoveReference, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.None, false)]
 	public class ClassDiagramReference : AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -542,7 +542,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
              bool HasNoAccessRestriction(EntityTypeInfo entityTypeInfoToCheck)
              {
                  if (entityTypeInfoToCheck == null) return false;
-                 return entityTypeInfoToCheck.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoQueryRestriction;
+                 return entityTypeInfoToCheck.QueryAccessRestrictionKind == QueryAccessRestrictionKind.ReadWrite;
              }
             
             foreach (var prop in properties)

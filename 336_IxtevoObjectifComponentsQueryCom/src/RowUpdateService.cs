@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
         {
             var propertyInfo = rowEntity.GetType().GetProperty(property.Name);
             var attribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-            if (attribute != null && attribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.Update)
+            if (attribute != null && attribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
             {
                 return;
             }
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 }
                 propertyInfo = entity.GetType().GetProperty(property.Name);
                 var attribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-                if (attribute != null && attribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.Update)
+                if (attribute != null && attribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
                 {
                     return;
                 }
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                     return;
                 }
                 var attribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-                if (attribute != null && attribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.Update)
+                if (attribute != null && attribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
                 {
                     return;
                 }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     /// </summary>
     /// <experimental revised="false">May be changed or removed in subsequent releases.</experimental>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.Deny)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class UserBoard : AbstractDomainEntityWrapper
     {
         #region Session

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     /// board tiles of a user. This wrapper is used to manage user boards in the side bar.
     /// </summary>
     //--------------------------------------------------------------------
-    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ALL_QUERIES_ALLOWED)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
     public class UserBoardTileContentCache : AbstractDomainEntityWrapper
     {
         //--------------------------------------------------------------------

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     using System;
     using System.Threading;
 
-	[QueryAccessRestriction(QueryAccessRestrictionKind.IgnoredByQueryCaching)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	[DomainEntityWrapper(typeof(IDomainElement))]
 	[GuaranteedAcceessKind(AccessKind.List | AccessKind.Read | AccessKind.Create | AccessKind.Read | AccessKind.Write)]
 	public class UserBoardTileGroup : AbstractDomainEntityWrapper

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     
     // wrapper for "ViewTypeReference"
     [DomainEntityWrapper(typeof(IDomainElement))]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.Undefined)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class ViewTypeReference : AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

@@ -395,7 +395,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 			{
 				var queryAccessRestrictionAttribute = QueryAccessRestrictionAttribute.GetFromType(type);
 				if (queryAccessRestrictionAttribute != null &&
-					queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.ForbiddenToQuery)
+					queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoAccess)
 				{
 					blackListTypes.Add(type.FullName);
 					return false;

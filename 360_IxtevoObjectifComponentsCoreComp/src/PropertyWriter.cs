@@ -875,7 +875,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         public static bool IsWriteableByQuery(PropertyInfo propertyInfo)
         {
             var queryAccessRestriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-            if (queryAccessRestriction != null && queryAccessRestriction.QueryAccessRestrictionKind != QueryAccessRestrictionKind.Write)
+            if (queryAccessRestriction != null && queryAccessRestriction.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
             {
                 return false;
             }
@@ -886,7 +886,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         public static bool IsWriteableByExtension(PropertyInfo propertyInfo)
         {
             var queryAccessRestriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-            if (queryAccessRestriction != null && queryAccessRestriction.ExtensionAccessRestrictionKind != QueryAccessRestrictionKind.Write)
+            if (queryAccessRestriction != null && queryAccessRestriction.ExtensionAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
             {
                 return false;
             }
@@ -897,7 +897,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         public static bool IsWriteableByForm(PropertyInfo propertyInfo)
         {
             var queryAccessRestriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-            if (queryAccessRestriction != null && queryAccessRestriction.FormAccessRestrictionKind != QueryAccessRestrictionKind.Write)
+            if (queryAccessRestriction != null && queryAccessRestriction.FormAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
             {
                 return false;
             }

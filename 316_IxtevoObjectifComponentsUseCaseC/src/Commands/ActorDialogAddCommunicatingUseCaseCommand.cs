@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
          {
             PredicateType = "ElementChildrenContainsAllIdsIn",
             Param = useCaseReuseFilter,
-            CombinationOperatorToPreviousCondition = Operator.And,
+            CombinationOperatorToPreviousCondition = Operator.AND,
             Negate = true // Already reused
          });
 
@@ -100,26 +100,26 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
          {
             PredicateType = "IsOfType",
             Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-            CombinationOperatorToPreviousCondition = Operator.Or
+            CombinationOperatorToPreviousCondition = Operator.OR
          });
          filter3Condition.AddSubCondition(new PredicateCondition
          {
             PredicateType = "IsElementInPatternHierarchy",
             Param = contextViewModel.OwnerEntityId.Id,
-            CombinationOperatorToPreviousCondition = Operator.And,
+            CombinationOperatorToPreviousCondition = Operator.AND,
             Negate = false
          });
          filter3Condition.AddSubCondition(new PredicateCondition
          {
             PredicateType = "IsOfType",
             Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase",
-            CombinationOperatorToPreviousCondition = Operator.Or  //UseCase as sub element
+            CombinationOperatorToPreviousCondition = Operator.OR  //UseCase as sub element
          });
          filter3Condition.AddSubCondition(new PredicateCondition
          {
             PredicateType = "ElementHasIdIn",
             Param = elementIdsString,
-            CombinationOperatorToPreviousCondition = Operator.And,
+            CombinationOperatorToPreviousCondition = Operator.AND,
             Negate = true // Already reused
          });
 
@@ -215,14 +215,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
          {
             PredicateType = "AnyElementInHierarchyHasStereotype",
             Param = "UseCase",
-            CombinationOperatorToPreviousCondition = Operator.Or,
+            CombinationOperatorToPreviousCondition = Operator.OR,
             Negate = false
          });
          filter2Condition.AddSubCondition(new PredicateCondition
          {
             PredicateType = "ElementChildrenContainsAllIdsIn",
             Param = parameterElementChildrenContainsAllIdsIn,
-            CombinationOperatorToPreviousCondition = Operator.And,
+            CombinationOperatorToPreviousCondition = Operator.AND,
             Negate = true // Already used
          });
 

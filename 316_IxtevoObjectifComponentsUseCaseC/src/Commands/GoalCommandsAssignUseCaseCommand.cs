@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             elemFilterContent.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = typeof(IPackage).FullName });
             // Or to the previous condition, so an element passes when it is a package or a use
             // case. Without Or the two type tests would both have to hold.
-            elemFilterContent.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = typeof(IUseCase).FullName, CombinationOperatorToPreviousCondition = Operator.Or });
+            elemFilterContent.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = typeof(IUseCase).FullName, CombinationOperatorToPreviousCondition = Operator.OR });
             elemFilter.Condition = elemFilterContent;
 
             // The selection list starts empty, so no element is preselected.

@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     PredicateType = "ElementChildrenContainsAllIdsIn",
                     Param = containsAllIdsFilterString,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     Negate = true,
                 });
 
@@ -79,18 +79,18 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                 })
                 .AddSubCondition(new PredicateCondition
                 {
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     PredicateType = "IsElementInPatternHierarchy",
                     Param = contextViewModel.OwnerEntityId.Id,
                     Negate = false,
                 })
                 .AddSubCondition(new PredicateCondition
                 {
-                    CombinationOperatorToPreviousCondition = Operator.Or,
+                    CombinationOperatorToPreviousCondition = Operator.OR,
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaScenario",
                 })
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     PredicateType = "ElementHasIdIn",
                     Param = combinedFilterString,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     Negate = true,
                 });
             // Returned order is element filter, then package filter, then pattern filter.
@@ -158,14 +158,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             {
                 PredicateType = "AnyElementInHierarchyHasStereotype",
                 Param = "PersonaScenario",
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
                 Negate = false,
             })
             .AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = parameterElementChildrenContainsAllIdsIn,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true,
             });
             return patternFilter;

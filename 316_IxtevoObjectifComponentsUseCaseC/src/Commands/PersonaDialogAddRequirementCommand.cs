@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 Condition = new CombinedCondition
                 {
                     new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Requirement" },
-                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = param, CombinationOperatorToPreviousCondition = Operator.And, Negate = true }
+                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = param, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true }
                 }
             };
 
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     // include packages and patterns
                     new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" },
-                    new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.Or },
+                    new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR },
 
                     //filter out patterns, which are not in the context hierarchy
                     new PredicateCondition
@@ -103,14 +103,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                         PredicateType = "IsElementInPatternHierarchy",
                         Negate = false,
                         Param = contextViewModel.OwnerEntityId.Id,
-                        CombinationOperatorToPreviousCondition = Operator.And
+                        CombinationOperatorToPreviousCondition = Operator.AND
                     },
 
                     // include requirements
-                    new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", CombinationOperatorToPreviousCondition = Operator.Or },
+                    new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", CombinationOperatorToPreviousCondition = Operator.OR },
 
                     // filter out alreadly added
-                    new PredicateCondition { PredicateType = "ElementHasIdIn", Param = existingPersonaNeedsParam, CombinationOperatorToPreviousCondition = Operator.And, Negate = true }
+                    new PredicateCondition { PredicateType = "ElementHasIdIn", Param = existingPersonaNeedsParam, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true }
                 }
             };
             // All three filters are returned together so the browser applies the package and
@@ -179,8 +179,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 CollectionName = "*",
                 Condition = new CombinedCondition
                 {
-                    new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Requirement", CombinationOperatorToPreviousCondition = Operator.Or},
-                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = parameterElementChildrenContainsAllIdsIn, CombinationOperatorToPreviousCondition = Operator.And, Negate = true }
+                    new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "Requirement", CombinationOperatorToPreviousCondition = Operator.OR},
+                    new PredicateCondition { PredicateType = "ElementChildrenContainsAllIdsIn", Param = parameterElementChildrenContainsAllIdsIn, CombinationOperatorToPreviousCondition = Operator.AND, Negate = true }
                 }
             };
 

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = idsToBeExcluded,
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             contextFilter.Condition = contextFilterPredicateCondition;
 
@@ -87,14 +87,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.Persona",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             nodeFilterPredicateCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = idString,
                 Negate = true,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
             nodeFilter.Condition = nodeFilterPredicateCondition;
 

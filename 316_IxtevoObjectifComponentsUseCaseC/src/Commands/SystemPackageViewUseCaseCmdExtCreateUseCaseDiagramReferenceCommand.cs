@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = typeof(UseCaseDiagram).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
 
             restrictFilter.Condition = criteria;

@@ -105,9 +105,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             CombinedCondition typeCondition = new CombinedCondition();
             typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(Organization))});
-            typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(Project)), CombinationOperatorToPreviousCondition = Operator.Or});
-            typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(IPackage)), CombinationOperatorToPreviousCondition = Operator.Or});
-            typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(IUseCase)), CombinationOperatorToPreviousCondition = Operator.Or});
+            typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(Project)), CombinationOperatorToPreviousCondition = Operator.OR});
+            typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(IPackage)), CombinationOperatorToPreviousCondition = Operator.OR});
+            typeCondition.AddSubCondition(new PredicateCondition{PredicateType = PredicateCondition.PredicateKind.IsOfType, Param = Print.Type(typeof(IUseCase)), CombinationOperatorToPreviousCondition = Operator.OR});
 
             // Packages are listed only if something in their hierarchy carries the UseCase
             // stereotype, so empty branches are hidden.

@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             {
                 PredicateType = "ElementChildrenContainsAllIdsIn",
                 Param = goalIdsStringFilter,
-                CombinationOperatorToPreviousCondition = RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = RiaFilter.Operator.AND,
                 Negate = true
             });
             var packageFilter = new RiaFilter.Filter
@@ -94,13 +94,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 PredicateType = "IsOfType",
                 Param =
                     "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal",
-                CombinationOperatorToPreviousCondition = RiaFilter.Operator.Or,
+                CombinationOperatorToPreviousCondition = RiaFilter.Operator.OR,
             });
             elementCondition.AddSubCondition(new RiaFilter.PredicateCondition
             {
                 PredicateType = "ElementHasIdIn",
                 Param = goalIdsString,
-                CombinationOperatorToPreviousCondition = RiaFilter.Operator.And,
+                CombinationOperatorToPreviousCondition = RiaFilter.Operator.AND,
                 Negate = true
             });
             var elementFilter = new RiaFilter.Filter

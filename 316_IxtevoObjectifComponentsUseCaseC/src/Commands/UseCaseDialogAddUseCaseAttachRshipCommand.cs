@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                     {
                         PredicateType = "ElementChildrenContainsAllIdsIn",
                         Param = idsFileProductsWithTypes,
-                        CombinationOperatorToPreviousCondition = Operator.And,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                         Negate = true
                     }
 
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                     {
                         PredicateType = "ElementChildrenContainsAllIdsIn",
                         Param = idsFileProductsWithTypes,
-                        CombinationOperatorToPreviousCondition = Operator.And,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                         Negate = true
                     }
 
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                     {
                         PredicateType = "ElementChildrenContainsAllIdsIn",
                         Param = idsFileProductsWithTypes,
-                        CombinationOperatorToPreviousCondition = Operator.And,
+                        CombinationOperatorToPreviousCondition = Operator.AND,
                         Negate = true
                     }
 
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 }
             };
 
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct",
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             });
             // Leaves out file products that are already attached, using the same "|"-joined id
             // list.
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             {
                 PredicateType = "ElementHasIdIn",
                 Param = idsFileProductsAsString,
-                CombinationOperatorToPreviousCondition = Operator.And,
+                CombinationOperatorToPreviousCondition = Operator.AND,
                 Negate = true
             });
 

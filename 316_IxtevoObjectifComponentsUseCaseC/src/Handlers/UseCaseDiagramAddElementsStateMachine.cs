@@ -262,7 +262,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 				{
 					PredicateType = "IsOfType",
 					Param = semanticType,
-					CombinationOperatorToPreviousCondition = Operator.Or,
+					CombinationOperatorToPreviousCondition = Operator.OR,
 				});
 			}
 			// Internal block diagrams and activity diagrams are admitted by stereotype rather than
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 			{
 				PredicateType = "AnyElementInHierarchyHasStereotypeIn",
 				Param = "InternalBlockDiagram,ActivityDiagram",
-				CombinationOperatorToPreviousCondition = Operator.Or,
+				CombinationOperatorToPreviousCondition = Operator.OR,
 			});
 			typeFilter.Condition = combinedCondition;
 			return typeFilter;

@@ -105,19 +105,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             {
                 PredicateType = "IsOfType",
                 Param = typeof(Project).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             semanticCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = typeof(IPackage).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             semanticCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsOfType",
                 Param = typeof(QueryInstance).FullName,
-                CombinationOperatorToPreviousCondition = Operator.Or,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
             Filter semanticFilter = new Filter
             {

@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 {
                     PredicateType = "IsParentOf",
                     Param = contextViewModel.OwnerEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
                 res.Add(new Filter
                 {

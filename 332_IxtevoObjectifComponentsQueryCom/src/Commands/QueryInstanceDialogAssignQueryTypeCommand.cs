@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                                         {
                                             PredicateType = "IsOfType",
                                             Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.QueryType",
-                                            CombinationOperatorToPreviousCondition = Operator.Or
+                                            CombinationOperatorToPreviousCondition = Operator.OR
                                         });
             return new Filter
             {

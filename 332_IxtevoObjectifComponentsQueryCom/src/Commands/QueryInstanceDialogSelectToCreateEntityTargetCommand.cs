@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 }
                 else
                 {
-                    packagePrediate.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = stereoType, CombinationOperatorToPreviousCondition = Operator.Or });
+                    packagePrediate.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = stereoType, CombinationOperatorToPreviousCondition = Operator.OR });
                 }
             }
 
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 if (string.IsNullOrEmpty(entityTargetType))
                     continue;
 
-                entityConditionCombined.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = entityTargetType, CombinationOperatorToPreviousCondition = Operator.Or });
+                entityConditionCombined.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = entityTargetType, CombinationOperatorToPreviousCondition = Operator.OR });
             }
 
             entityTargetFilter.Condition = entityConditionCombined;

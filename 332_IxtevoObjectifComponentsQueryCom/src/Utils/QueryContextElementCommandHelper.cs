@@ -103,23 +103,23 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils
          // patterns or stereotyped elements, or anything inside the owning pattern's hierarchy.
          if (owningPatternId != null)
          {
-            var artifactFilterOr = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.And };
+            var artifactFilterOr = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.AND };
             var firstPart = artifactFilterOr;
-            firstPart.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.Or });
-            firstPart.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = contextStereoTypeName, CombinationOperatorToPreviousCondition = Operator.Or });
+            firstPart.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR });
+            firstPart.AddSubCondition(new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = contextStereoTypeName, CombinationOperatorToPreviousCondition = Operator.OR });
 
-            var baseArtifact = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.And };
+            var baseArtifact = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.AND };
             var secondPart = baseArtifact;
             // Keeps ancestors of the owning pattern visible, so the user can navigate down to it.
             // The hierarchical id is passed as is, and null is not checked here.
             secondPart.AddSubCondition(new PredicateCondition { PredicateType = "IsInParentHierarchyOf", Param = owningPatternHierarchicalId });
             // Combined by Or with the line above, so the pattern's descendants are admitted as
             // well as its ancestors.
-            secondPart.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = owningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.Or });
+            secondPart.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = owningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.OR });
 
             // This Or group is what lets pattern nodes and owned elements through, even though the
             // first group excludes patterns.
-            var orFilter = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.Or };
+            var orFilter = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.OR };
             orFilter.AddSubCondition(firstPart);
             orFilter.AddSubCondition(baseArtifact);
 

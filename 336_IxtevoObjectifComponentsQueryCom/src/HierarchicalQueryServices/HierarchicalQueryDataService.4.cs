@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 {
                     // la colonne est in readonly si il n'y a pas de setteur OU
                     // si la valeur de l'attribut QueryAccessRestriction est différente de WriteAllowed
-                    if (!propertyInfo.HasSetter || propertyInfo.QueryAccessRestriction != QueryAccessRestrictionKind.WriteAllowed)
+                    if (!propertyInfo.HasSetter || propertyInfo.QueryAccessRestriction != QueryAccessRestrictionKind.ReadWrite)
                     {
                         columnViewData.ReadOnly = true;
                     }

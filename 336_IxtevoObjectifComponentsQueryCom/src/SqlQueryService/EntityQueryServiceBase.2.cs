@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
       var queryAccessRestrictionAttribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
       // Hidden columns are dropped entirely, so no alias or field is recorded for them, not even
       // the identifier or version slots below.
-      if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.Hidden) return;
+      if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoAccess) return;
 
       var tableNumber = tableInfo.EntityPersister.GetSubclassPropertyTableNumber(queryProperty.Name);
 
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
       var queryAccessRestrictionAttribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
 
-      if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.Hidden)
+      if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == QueryAccessRestrictionKind.NoAccess)
         return;
 
       bool isReadOnly = !propertyInfo.CanWrite || (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite);

@@ -333,7 +333,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 // The stored condition and every additional filter are combined with AND. As a
                 // result, an additional filter can only narrow the result.
                 var combinedCondition = new CombinedCondition();
-                combinedCondition.CombinationOperatorToPreviousCondition = Operator.And;
+                combinedCondition.CombinationOperatorToPreviousCondition = Operator.AND;
 
                 if (condition != null)
                 {
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 {
                     // This sets the operator on the filter's own condition object, so the filter
                     // stays changed after this call.
-                    filter.Condition.CombinationOperatorToPreviousCondition = Operator.And;
+                    filter.Condition.CombinationOperatorToPreviousCondition = Operator.AND;
                     combinedCondition.AddSubCondition(filter.Condition);
                 }
 
@@ -370,8 +370,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     {
                         // The first emitted sub-condition gets no operator. After that, an
                         // Undefined operator is treated as And.
-                        preOperatorString = (subCondition.CombinationOperatorToPreviousCondition == Operator.Undefined)
-                            ? Operator.And.ToString()
+                        preOperatorString = (subCondition.CombinationOperatorToPreviousCondition == Operator.UNDEFINED)
+                            ? Operator.AND.ToString()
                             : subCondition.CombinationOperatorToPreviousCondition.ToString();
                     }
 

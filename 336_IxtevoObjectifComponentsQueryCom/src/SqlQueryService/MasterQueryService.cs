@@ -512,8 +512,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 					// is never left without an operand.
 					if (subFragments.Count > 0) // only set combination operator, if it is not the first subCondition to avoid sql syntax errors
 					{
-						combinationFragment = subCondition.CombinationOperatorToPreviousCondition == Operator.Null
-								? Operator.And.ToString()
+						combinationFragment = subCondition.CombinationOperatorToPreviousCondition == Operator.UNDEFINED
+								? Operator.AND.ToString()
 								: subCondition.CombinationOperatorToPreviousCondition.ToString();
 					}
 					string subFragment = this.GetContextWhereFragment(subCondition, hierarchicalOwnerIdField, contextHierarchicalOwnerId);

@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             RiaEntityAttributes.QueryAccessRestrictionAttribute queryAccessRestrictionAttribute = RiaEntityAttributes.QueryAccessRestrictionAttribute.GetFromType(reflectionPropertyInfo);
             // Properties marked NotAccessible are left out of the result set without raising an
             // error.
-            if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == RiaEntityAttributes.QueryAccessRestrictionKind.NotAccessible)
+            if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)
             {
                 return;
             }
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             }
 
             RiaEntityAttributes.QueryAccessRestrictionAttribute queryAccessRestrictionAttribute = RiaEntityAttributes.QueryAccessRestrictionAttribute.GetFromType(reflectionPropertyInfo);
-            if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == RiaEntityAttributes.QueryAccessRestrictionKind.NotAccessible)
+            if (queryAccessRestrictionAttribute != null && queryAccessRestrictionAttribute.QueryAccessRestrictionKind == RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)
             {
                 return;
             }

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         PredicateType = "AnyRelationshipHasRequirementsInSpecificationsWithoutIdsIn",
         Param = full_SpecPair,
-        CombinationOperatorToPreviousCondition = Operator.And
+        CombinationOperatorToPreviousCondition = Operator.AND
       });
       Filter reqIfPackageFilter = new Filter()
       {
@@ -205,13 +205,13 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
       // Nested Or group: any of the three relationship subtypes matches. It is joined to the type
       // tests with Or.
       CombinedCondition subtypeCondition = new CombinedCondition()
       {
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       };
       foreach (string elementType in source)
       {
@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         {
           PredicateType = "HasSubtypeName",
           Param = elementType,
-          CombinationOperatorToPreviousCondition = Operator.Or
+          CombinationOperatorToPreviousCondition = Operator.OR
         });
       }
       elementCondition.AddSubCondition((ConditionBase) subtypeCondition);
@@ -229,13 +229,13 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         PredicateType = "AreRequirementsInSpecifications",
         Param = spec_SpecPair,
-        CombinationOperatorToPreviousCondition = Operator.And
+        CombinationOperatorToPreviousCondition = Operator.AND
       });
       elementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
       {
         PredicateType = "ElementHasIdIn",
         Param = joinedViewModeIds,
-        CombinationOperatorToPreviousCondition = Operator.And,
+        CombinationOperatorToPreviousCondition = Operator.AND,
         Negate = true
       });
       Filter elementFilter = new Filter()

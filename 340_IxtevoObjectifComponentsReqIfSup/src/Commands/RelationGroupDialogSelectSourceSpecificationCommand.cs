@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification",
-        CombinationOperatorToPreviousCondition = Operator.Or
+        CombinationOperatorToPreviousCondition = Operator.OR
       });
       Filter modelElementFilter = new Filter()
       {

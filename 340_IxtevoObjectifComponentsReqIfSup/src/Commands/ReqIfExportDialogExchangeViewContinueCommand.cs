@@ -89,19 +89,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
          PredicateType = "IsOfType",
          Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-         CombinationOperatorToPreviousCondition = Operator.Or
+         CombinationOperatorToPreviousCondition = Operator.OR
       });
       combinedCondition.AddSubCondition(new PredicateCondition
       {
          PredicateType = "IsOfType",
          Param = "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification",
-         CombinationOperatorToPreviousCondition = Operator.Or
+         CombinationOperatorToPreviousCondition = Operator.OR
       });
       combinedCondition.AddSubCondition(new PredicateCondition
       {
          PredicateType = "IsOfType",
          Param = "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.RelationGroup",
-         CombinationOperatorToPreviousCondition = Operator.Or
+         CombinationOperatorToPreviousCondition = Operator.OR
       });
       filter2.Condition = combinedCondition;
       return new Filter[]

@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         CollectionName = "*",
         Condition = new CombinedCondition()
                     .AddSubCondition( new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" } )
-                    .AddSubCondition( new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", CombinationOperatorToPreviousCondition = Operator.Or } )
+                    .AddSubCondition( new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", CombinationOperatorToPreviousCondition = Operator.OR } )
       };
 
       return new[] { elementsFilter, contextPackageFilter };

@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 { 
                     PredicateType = "IsOfType", 
                     Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", 
-                    CombinationOperatorToPreviousCondition = Operator.Or 
+                    CombinationOperatorToPreviousCondition = Operator.OR 
                 });
 
             var filterRequirement = new Filter

@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
 
         // Restricted built-in properties are offered only on activities and only for StartDate,
         // EndDate and RestrictionDate, which are then flagged as requested by the activity.
-        if (patternElementProperty.QueryAccessRestriction != QueryAccessRestrictionKind.Allowed)
+        if (patternElementProperty.QueryAccessRestriction != QueryAccessRestrictionKind.ReadWrite)
         {
           var activity = patternElement as Entities.Activity;
           if (activity != null)
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
           }
 
           var accessRestrictionAttribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-          if (accessRestrictionAttribute != null && accessRestrictionAttribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.Allowed)
+          if (accessRestrictionAttribute != null && accessRestrictionAttribute.QueryAccessRestrictionKind != QueryAccessRestrictionKind.ReadWrite)
           {
             continue;
           }

@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
             if (!isMove) 
             {
                 var isCopyAllowed = (allowedAction & CopyMoveAction.Copy) > 0;
-                var isCopyInSameParentAllowed = (allowedAction & CopyMoveAction.CopyInSameParent) > 0;
+                var isCopyInSameParentAllowed = (allowedAction & CopyMoveAction.CopySameOwner) > 0;
                 var isTargetEqualToTargetParent = target.Id == childElement.Owner.Id;
                 // CopyInSameParent takes precedence over Copy. A type carrying it can be copied
                 // only when the target is the child's current owner, even if its Copy bit is also
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
                     {
                         return true;
                     }
-                    errorMessage = BuildErrorMessageForAction(childType, childElement, CopyMoveAction.CopyInSameParent);
+                    errorMessage = BuildErrorMessageForAction(childType, childElement, CopyMoveAction.CopySameOwner);
                     return false;
                 }
                 if (!isCopyAllowed)

@@ -937,8 +937,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                 // User-defined properties are always treated as settable and readable, whatever
                 // attributes exist.
                 publicGetter.HasSetter = true;
-                publicGetter.QueryAccessRestriction = QueryAccessRestrictionKind.Read;
-                publicGetter.ExtensionAccessRestriction = QueryAccessRestrictionKind.Read;
+                publicGetter.QueryAccessRestriction = QueryAccessRestrictionKind.ReadOnly;
+                publicGetter.ExtensionAccessRestriction = QueryAccessRestrictionKind.ReadOnly;
                 publicGetter.IsUserDefinedProperty = true;
                 publicGetter.PropertyDescription = propertyType.Description;
                 publicGetter.UserDefinedPropertyType = propertyType;
@@ -1063,14 +1063,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
         {
             var attribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
             return attribute == null
-                ? QueryAccessRestrictionKind.Read
+                ? QueryAccessRestrictionKind.ReadOnly
                 : attribute.QueryAccessRestrictionKind;
         }
 
         private static QueryAccessRestrictionKind GetQueryAccessRestriction(Type type)
         {
             var attribute = QueryAccessRestrictionAttribute.GetFromType(type);
-            return attribute == null ? QueryAccessRestrictionKind.Read : attribute.QueryAccessRestrictionKind;
+            return attribute == null ? QueryAccessRestrictionKind.ReadOnly : attribute.QueryAccessRestrictionKind;
         }
 
         /// <summary>
@@ -1115,12 +1115,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
         private static QueryAccessRestrictionKind GetQueryAccessRestriction(QueryAccessRestrictionAttribute attribute)
         {
-            return attribute?.QueryAccessRestrictionKind ?? QueryAccessRestrictionKind.Read;
+            return attribute?.QueryAccessRestrictionKind ?? QueryAccessRestrictionKind.ReadOnly;
         }
 
         private static QueryAccessRestrictionKind GetExtensionAccessRestriction(QueryAccessRestrictionAttribute attribute)
         {
-            return attribute?.ExtensionAccessRestrictionKind ?? QueryAccessRestrictionKind.Read;
+            return attribute?.ExtensionAccessRestrictionKind ?? QueryAccessRestrictionKind.ReadOnly;
         }
 
         private static void CollectWrapperOrEntityExtensions(RiaSession session, Type contextType,

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                 // Only an explicit No restriction drops the type; a missing restriction kind keeps
                 // it.
                 if (entityTypeInfo.ContextWrapperOrEntityTypeRestrictionKind.HasValue &&
-                    entityTypeInfo.ContextWrapperOrEntityTypeRestrictionKind.Value == QueryAccessRestrictionKind.No)
+                    entityTypeInfo.ContextWrapperOrEntityTypeRestrictionKind.Value == QueryAccessRestrictionKind.NoAccess)
                 {
                     // this entity type must be skipped
                     continue;

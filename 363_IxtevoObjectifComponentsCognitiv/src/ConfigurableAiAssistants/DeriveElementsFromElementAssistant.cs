@@ -1104,7 +1104,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 propertyTypeKind = propertyInfo.GetPropertyTypeKind();
                 // A property counts as writeable only if it has a setter and, when a
                 // QueryAccessRestriction is present, that restriction is Settable.
-                isWriteable = propertyInfo.CanWrite && (queryAccessRestriction == null || queryAccessRestriction.ExtensionAccessRestrictionKind == QueryAccessRestrictionKind.Settable);
+                isWriteable = propertyInfo.CanWrite && (queryAccessRestriction == null || queryAccessRestriction.ExtensionAccessRestrictionKind == QueryAccessRestrictionKind.ReadWrite);
                 var largeTextFormatAttribute = LargeTextFormatAttribute.GetFromType(propertyInfo);
                 if (largeTextFormatAttribute != null)
                 {

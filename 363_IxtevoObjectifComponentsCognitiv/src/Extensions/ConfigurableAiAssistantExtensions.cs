@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
       // Return all available properties which are text properties.
       return infoCollector.PublicGetters.Where(p =>
-        p.Value.QueryAccessRestriction != QueryAccessRestrictionKind.None &&
+        p.Value.QueryAccessRestriction != QueryAccessRestrictionKind.ReadWrite &&
         p.Value.IsLargeText).Select(p =>
       {
         return new AvailablePropertyViewData

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
             // Outer group; its subconditions are joined with And.
             var andCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
 
             var activityEndDateTo = new QueryCondition
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
                 SqlOperator = "<=",
                 NavigationPath = "Activity",
                 Param = dueDateTo.ToString(CultureInfo.InvariantCulture),
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
 
             andCondition.AddSubCondition(activityEndDateTo);
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
             // condition uses Or, so the group reads (not finished OR ends today or later).
             var orCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
 
             // The first subcondition's own operator has nothing before it to combine with.
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
                 SqlOperator = "=",
                 NavigationPath = "Activity",
                 Param = "false",
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             };
             orCondition.AddSubCondition(activityIsFinished);
 
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
                 SqlOperator = ">=",
                 NavigationPath = "Activity",
                 Param = dueDateFrom.Date.ToString(CultureInfo.InvariantCulture),
-                CombinationOperatorToPreviousCondition = Operator.Or
+                CombinationOperatorToPreviousCondition = Operator.OR
             };
             orCondition.AddSubCondition(activityEndDateFrom);
 

@@ -83,26 +83,26 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.And
+        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.AND
       } );
       combinedCondition.AddSubCondition( new PredicateCondition()
       {
         PredicateType = "IsElementInPatternHierarchy",
         Param = contextViewModel.OwnerEntityId.Id,
-        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.Or,
+        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.OR,
         Negate = false
       } );
       combinedCondition.AddSubCondition( new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
-        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.And
+        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.AND
       } );
       combinedCondition.AddSubCondition( new PredicateCondition()
       {
         PredicateType = "ElementHasIdIn",
         Param = existingReqisString,
-        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.Or,
+        CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.OR,
         Negate = true
       } );
       structureFilter.Condition = combinedCondition;
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         {
           PredicateType = "AnyElementInHierarchyHasStereotype",
           Param = "Requirement",
-          CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.And,
+          CombinationOperatorToPreviousCondition = RiaFramework.RiaFilter.Operator.AND,
           Negate = false
         }
       };

@@ -214,21 +214,21 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             combinedCondition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsOfType",
                     Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", 
-                    CombinationOperatorToPreviousCondition = Operator.Or
+                    CombinationOperatorToPreviousCondition = Operator.OR
                 });
             combinedCondition.AddSubCondition(
                 new PredicateCondition
                 {
                     PredicateType = "IsElementInPatternHierarchy",
                     Param = importDialog.OwnerEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     Negate = false
                 });
 

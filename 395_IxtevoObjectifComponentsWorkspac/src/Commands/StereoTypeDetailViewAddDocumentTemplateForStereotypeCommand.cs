@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
       Filter elementFilter = CreateFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.IElement");
       // Among elements, only packages and document templates are listed, combined with Or.
       InitCombinedCondition(elementFilter).AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", false)
-        .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", Operator.Or, false);
+        .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate", Operator.OR, false);
 
       Filter docTemplateFilter = CreateFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate");
       CombinedCondition stereotypeCombinedCondition = InitCombinedCondition(docTemplateFilter);
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         {
           PredicateType = "ElementHasIdIn",
           Param = String.Join("|", availableTemplateIdList),
-          CombinationOperatorToPreviousCondition = Operator.And,
+          CombinationOperatorToPreviousCondition = Operator.AND,
           Negate = true
         };
         stereotypeCombinedCondition.AddSubCondition(notInListPredicateCondition);

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 CreateFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.IElement");
             InitCombinedCondition(selectElementDialogHierarchicalQueryFilter).AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", false)
                 .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery",
-                    Operator.Or, false);
+                    Operator.OR, false);
 
             var selectableHierarchicalQueryFilter =
                 CreateFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.HierarchicalQuery");
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 {
                     PredicateType = "ElementHasIdIn",
                     Negate = true,
-                    CombinationOperatorToPreviousCondition = Operator.And,
+                    CombinationOperatorToPreviousCondition = Operator.AND,
                     Param = string.Join("|", hierarchicalQueryIds)
                 });
             }

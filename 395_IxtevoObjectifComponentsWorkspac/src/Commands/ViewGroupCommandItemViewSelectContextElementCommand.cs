@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 {
                     PredicateType = "IsParentOf",
                     Param = contextViewModel.OwnerEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
 
                 filters.Add(new Filter
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
             var activeContextId = WorkspaceService.GetActiveContextId().ToString();
             // Descendants of the active element
-            var condition = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.Or };
+            var condition = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.OR };
             condition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsParentOf",
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             {
                 PredicateType = "IsInChildHierarchyOf",
                 Param = activeContextId,
-                CombinationOperatorToPreviousCondition = Operator.And
+                CombinationOperatorToPreviousCondition = Operator.AND
             });
 
             filters.Add(new Filter
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             {
                 // Runs only when the active context is an organization. It keeps organization
                 // elements that lie in that context.
-                var condition2 = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.And };
+                var condition2 = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.AND };
                 condition2.AddSubCondition(new PredicateCondition
                 {
                     PredicateType = "IsOfType",
@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 {
                     PredicateType = "ElementIsInContext",
                     Param = activeContextId,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
 
                 filters.Add(new Filter

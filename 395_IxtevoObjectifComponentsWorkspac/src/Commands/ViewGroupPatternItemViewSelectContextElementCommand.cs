@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 {
                     PredicateType = "IsParentOf",
                     Param = contextViewModel.OwnerEntityId.Id,
-                    CombinationOperatorToPreviousCondition = Operator.And
+                    CombinationOperatorToPreviousCondition = Operator.AND
                 });
 
                 filters.Add(new Filter
