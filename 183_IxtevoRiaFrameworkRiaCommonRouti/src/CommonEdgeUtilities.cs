@@ -160,7 +160,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
         /// </summary>
         /// <param name="waypoints">Array of waypoints.</param>
         /// <returns>Reversed array of waypoints, including first and last waypoint.</returns>
-        public static Position[] GetReverseArray(Position[] waypoints)
+        public static Position[] GetReverseArray(this Position[] waypoints)
         {
             // This returns a new array and leaves the input untouched. For example, [a, b, c]
             // becomes [c, b, a]. A null array throws.

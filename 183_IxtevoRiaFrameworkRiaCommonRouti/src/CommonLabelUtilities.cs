@@ -37,7 +37,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
         /// <param name="edgePart">Shared or unique part of an edge.</param>
         /// <param name="labelType">Type of label to consider.</param>
         /// <returns>True, if <paramref name="labelType"/> should be considered, false otherwise.</returns>
-        public static bool ConsiderLabel(GraphEdgePartViewModel edgePart, LabelType labelType)
+        public static bool ConsiderLabel(this GraphEdgePartViewModel edgePart, LabelType labelType)
         {
             // This acts as a filter over IsValidLabelType. Only the types listed below take part
             // in default placement, even when another type is valid.
@@ -139,7 +139,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
         /// <param name="labelType">The type of label to offset.</param>
         /// <param name="value">The horizontal or vertical offset.</param>
         /// <param name="isHorizontal">True, if the horizontal coordinate is to be offset, otherwise false.</param>
-        public static void OffsetLabelShiftCoordinate(GraphEdgePartViewModel edgePart, LabelType labelType, double value, bool isHorizontal)
+        public static void OffsetLabelShiftCoordinate(this GraphEdgePartViewModel edgePart, LabelType labelType, double value, bool isHorizontal)
         {
             OffsetOrSetLabelShiftOrStretchCoordinate(edgePart, labelType, value, true, true, isHorizontal);
         }

@@ -42,7 +42,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
 		/// <param name="resizeMode"> The resize mode. </param>
 		/// <param name="movementOrientation"> The orientation in which the object should be moved. </param>
 		/// <returns> A simplified resize mode. </returns>
-		public static ResizeMode GetSimplifiedResizeMode(ResizeMode resizeMode, Orientation movementOrientation)
+		public static ResizeMode GetSimplifiedResizeMode(this ResizeMode resizeMode, Orientation movementOrientation)
 		{
 			// Only the four corner modes are reduced; every other mode is returned unchanged.
 			ResizeMode simpleMode = resizeMode;

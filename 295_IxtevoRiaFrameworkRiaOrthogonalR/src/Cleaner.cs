@@ -235,8 +235,8 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         /// <param name="connectionInfo">reference point of edge section, that closest to the node</param>
         /// <param name="capturedWaypointIndex">refindex in case waypoints were grabbed</param>
         /// <returns>updated directed waypoints</returns>
-        public static Position[] RemoveObsoleteEdgePart(Position[] waypoints, NodeParameters nodeToCheckParams, ConnectionInfo connectionInfo, bool atStartIfRecursiveLink, int? capturedWaypointIndex, 
-            bool isEdgeMove, Position nodeDelta, ResizeMode resizeMode)
+        public static Position[] RemoveObsoleteEdgePart(Position[] waypoints, NodeParameters nodeToCheckParams, ConnectionInfo connectionInfo, bool atStartIfRecursiveLink, int? capturedWaypointIndex = null, 
+            bool isEdgeMove = false, Position nodeDelta = null, ResizeMode resizeMode = null)
         {
             if(nodeToCheckParams.Node is MultiEdgePseudoNode) //no removal at this node needed
             {
@@ -344,14 +344,14 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 // model already updated above.
                 Position[] waypointsInOriginalOrder = isEdgeMove ? null : CommonEdgeUtilities.GetReverseArray(edgeWaypoints);
 
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.EdgeLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Edge))
                 {
                     // The edge label sat on a removed segment and is reset. Otherwise its index is
                     // shifted by the number of removed segments. Example: index 5 with 2 removed
                     // becomes 3.
                     if (ownerEdge.EdgeLabelSegmentIndex < lastCoveredIndex)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.EdgeLabel, nodeDelta, resizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Edge, nodeDelta, resizeMode);
                     }
                     else
                     {
@@ -359,17 +359,17 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     }
 
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.SourceLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Source))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.SourceLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Source, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.ConnectionSourceLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Source))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.ConnectionSourceLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Source, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.ConnectionTargetLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Target))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.ConnectionTargetLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Target, nodeDelta, resizeMode);
                 }
             }
             else
@@ -377,21 +377,21 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 Position[] waypointsInOriginalOrder = isEdgeMove ? null : CommonEdgeUtilities.GetReverseArray(edgeWaypoints);
                 // When the cut is at the target end, the indices of segments kept from the source
                 // side are unchanged. Only a label past the surviving range is reset.
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.EdgeLabel) && ownerEdge.EdgeLabelSegmentIndex > waypointArray.Count - 2 - lastCoveredIndex)
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Edge) && ownerEdge.EdgeLabelSegmentIndex > waypointArray.Count - 2 - lastCoveredIndex)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.EdgeLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Edge, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.TargetLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Target))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(isEdgeMove ? null : edgeWaypoints, connectionInfo, LabelType.TargetLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(isEdgeMove ? null : edgeWaypoints, connectionInfo, LabelType.Target, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.ConnectionSourceLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Source))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.ConnectionSourceLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Source, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.ConnectionTargetLabel))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Target))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.ConnectionTargetLabel, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Target, nodeDelta, resizeMode);
                 }
             }
             return edgeWaypoints;

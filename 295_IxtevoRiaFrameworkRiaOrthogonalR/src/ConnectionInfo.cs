@@ -26,7 +26,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         private readonly EdgeRoutingMode _edgeRoutingMode;
 
         public ConnectionInfo(GraphEdgePartViewModel edgePart, GraphNodeViewModel node, bool initLabelConstraints)
-            : this(edgePart, node, Direction.None, EdgeRoutingMode.Fixed, initLabelConstraints, null)
+            : this(edgePart, node, Direction.Undetermined, EdgeRoutingMode.Fixed, initLabelConstraints, null)
         { }
 
         public ConnectionInfo(GraphEdgePartViewModel edgePart, GraphNodeViewModel node, Direction edgeDirection, bool initLabelConstraints)
@@ -100,7 +100,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             IList<GraphNodeViewModel> allNodes = RoutingParam?.AllNodes;
 
 
-            EdgeDirection = edgeDirection == Direction.None ? EdgeUtilities.GetEdgeDirection(edgePart, node, false) : edgeDirection;
+            EdgeDirection = edgeDirection == Direction.Undetermined ? EdgeUtilities.GetEdgeDirection(edgePart, node, false) : edgeDirection;
             
             if (edgePart is GraphEdgeViewModel || edgePart.IsTopmostSharedPart)
             {
@@ -402,16 +402,16 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             switch (edgeDirection)
             {
                 case Direction.Right:
-                    labelConstraint = labelPosition.Y < waypoint.Y ? LabelConstraint.Minus : LabelConstraint.Plus;
+                    labelConstraint = labelPosition.Y < waypoint.Y ? LabelConstraint.Counterclockwise : LabelConstraint.Clockwise;
                     break;
                 case Direction.Left:
-                    labelConstraint = labelPosition.Y > waypoint.Y ? LabelConstraint.Minus : LabelConstraint.Plus;
+                    labelConstraint = labelPosition.Y > waypoint.Y ? LabelConstraint.Counterclockwise : LabelConstraint.Clockwise;
                     break;
                 case Direction.Bottom:
-                    labelConstraint = labelPosition.X > waypoint.X ? LabelConstraint.Minus : LabelConstraint.Plus;
+                    labelConstraint = labelPosition.X > waypoint.X ? LabelConstraint.Counterclockwise : LabelConstraint.Clockwise;
                     break;
                 case Direction.Top:
-                    labelConstraint = labelPosition.X < waypoint.X ? LabelConstraint.Minus : LabelConstraint.Plus;
+                    labelConstraint = labelPosition.X < waypoint.X ? LabelConstraint.Counterclockwise : LabelConstraint.Clockwise;
                     break;
             }
 

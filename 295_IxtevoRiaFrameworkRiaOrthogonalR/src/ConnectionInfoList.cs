@@ -62,17 +62,17 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
 
         #region constructors
 
-        public ConnectionInfoList(GraphNodeViewModel node, Direction direction, bool isDirectionShiftDirection)
-            : this(node, null, direction, isDirectionShiftDirection)
+        public ConnectionInfoList(GraphNodeViewModel node, Direction direction, bool isShiftDirection)
+            : this(node, null, direction, isShiftDirection)
         {
         }
 
-        public ConnectionInfoList(GraphNodeViewModel node, RoutingParam routingParam, Direction direction, bool isDirectionShiftDirection)
+        public ConnectionInfoList(GraphNodeViewModel node, RoutingParam routingParam, Direction direction, bool isShiftDirection)
         {
             _node = node;
             _direction = direction;
-            _isDirectionShiftDirection = isDirectionShiftDirection;
-            if (direction == Direction.Up || direction == Direction.Down)
+            _isDirectionShiftDirection = isShiftDirection;
+            if (direction == Direction.Top || direction == Direction.Bottom)
             {
                 // The usable span leaves CornerMargin free at both ends. For example, X=100,
                 // Width=80 and CornerMargin=10 give a start of 110 and a length of 60.
@@ -541,7 +541,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
 
             //fixed coordinate:
-            double stretchCoordinate = _direction == Direction.Down || _direction == Direction.Right ? movingNodeParamsAfterMove.TopOrLeftBound_Stretch : movingNodeParamsAfterMove.BottomOrRightBound_Stretch;
+            double stretchCoordinate = _direction == Direction.Bottom || _direction == Direction.Right ? movingNodeParamsAfterMove.TopOrLeftBound_Stretch : movingNodeParamsAfterMove.BottomOrRightBound_Stretch;
             
             for (int i = 0; i < resolvingEdges.Count; i++)
             {
@@ -574,7 +574,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                              ResizeMode.SimpleMove);
                     // The coordinate at the other node is that node's own facing bound, not a
                     // value taken from the interval.
-                    resolvingEdges[i].NewCoordinateAtFixedNode = _direction == Direction.Down || _direction == Direction.Right ? np.BottomOrRightBound_Stretch : np.TopOrLeftBound_Stretch;
+                    resolvingEdges[i].NewCoordinateAtFixedNode = _direction == Direction.Bottom || _direction == Direction.Right ? np.BottomOrRightBound_Stretch : np.TopOrLeftBound_Stretch;
                 }
             }
         }

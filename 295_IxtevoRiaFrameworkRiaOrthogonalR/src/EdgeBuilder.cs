@@ -57,12 +57,12 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             var sourceConnectionsInfo = new ConnectionInfoList(
                 sourceNodeParams.Node, 
                 targetDirection,
-                forward: false);
+                false);
             
             var targetConnectionsInfo = new ConnectionInfoList(
                 targetNodeParams.Node, 
                 sourceDirection,
-                forward: false);
+                false);
 
             // The shift coordinate is shared by both points, which keeps the two-point line
             // straight; it lies in the middle of the longest gap free on both nodes.
@@ -121,7 +121,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // then be at least 1.
             if (!isWaypointClicked)
             {
-                var sourceConnectionInfo = new ConnectionInfoList(node.Node, sourceDirection, forward:false);
+                var sourceConnectionInfo = new ConnectionInfoList(node.Node, sourceDirection, false);
                 var middlePoints = IntervalAnalyser.GetSortedIntervalPoints(sourceConnectionInfo);
                 
                 shifting = IntervalAnalyser.GetMiddleOfLongestInterval(
@@ -501,7 +501,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         /// </summary>
         private static bool IsDirectionPairDetermined(Direction sourceNodeDirection, Direction targetNodeDirection)
         {
-            return sourceNodeDirection != Direction.None && targetNodeDirection != Direction.None;
+            return sourceNodeDirection != Direction.Undetermined && targetNodeDirection != Direction.Undetermined;
         }
         #endregion
 
@@ -516,16 +516,16 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // The source node is below the target node.
             if (sourceNodeParams.Middle_Stretch > targetNodeParams.Middle_Stretch)
             {
-                topOrBottomDirectionAtSourceNode = isSourceNodeSubNode_CannotComeTopDown ? Direction.None : Direction.Top;
-                topOrBottomDirectionAtTargetNode = isTargetNodeSubNode_CannotComeTopDown ? Direction.None : Direction.Bottom;
+                topOrBottomDirectionAtSourceNode = isSourceNodeSubNode_CannotComeTopDown ? Direction.Undetermined : Direction.Top;
+                topOrBottomDirectionAtTargetNode = isTargetNodeSubNode_CannotComeTopDown ? Direction.Undetermined : Direction.Bottom;
 
                 return;
             }
             // The source node is above the target node.
             else
             {
-                topOrBottomDirectionAtSourceNode = isSourceNodeSubNode_CannotComeTopDown ? Direction.None : Direction.Bottom;
-                topOrBottomDirectionAtTargetNode = isTargetNodeSubNode_CannotComeTopDown ? Direction.None : Direction.Top;
+                topOrBottomDirectionAtSourceNode = isSourceNodeSubNode_CannotComeTopDown ? Direction.Undetermined : Direction.Bottom;
+                topOrBottomDirectionAtTargetNode = isTargetNodeSubNode_CannotComeTopDown ? Direction.Undetermined : Direction.Top;
 
                 return;
             }
@@ -541,16 +541,16 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // The source node is on the right of the target node.
             if (sourceNodeParams.Middle_Shift > targetNodeParams.Middle_Shift)
             {
-                leftOrRightDirectionAtSourceNode = isSourceNodeSubNode_CannotComeLeftRight ? Direction.None : Direction.Left;
-                leftOrRightDirectionAtTargetNode = isTargetNodeSubNode_CannotComeLeftRight ? Direction.None : Direction.Right;
+                leftOrRightDirectionAtSourceNode = isSourceNodeSubNode_CannotComeLeftRight ? Direction.Undetermined : Direction.Left;
+                leftOrRightDirectionAtTargetNode = isTargetNodeSubNode_CannotComeLeftRight ? Direction.Undetermined : Direction.Right;
 
                 return;
             }
             // The source node is on the left of the target node.
             else
             {
-                leftOrRightDirectionAtSourceNode = isSourceNodeSubNode_CannotComeLeftRight ? Direction.None : Direction.Right;
-                leftOrRightDirectionAtTargetNode = isTargetNodeSubNode_CannotComeLeftRight ? Direction.None : Direction.Left;
+                leftOrRightDirectionAtSourceNode = isSourceNodeSubNode_CannotComeLeftRight ? Direction.Undetermined : Direction.Right;
+                leftOrRightDirectionAtTargetNode = isTargetNodeSubNode_CannotComeLeftRight ? Direction.Undetermined : Direction.Left;
 
                 return;
             }
@@ -783,7 +783,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         /// </summary>
         private static bool IsDirectionHorizontal(Direction nodeDirection)
         {
-            if (nodeDirection == Direction.None || nodeDirection == Direction.Left || nodeDirection == Direction.Right)
+            if (nodeDirection == Direction.Undetermined || nodeDirection == Direction.Left || nodeDirection == Direction.Right)
             {
                 return true;
             }
@@ -795,7 +795,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         {
             switch (nodeDirection)
             {
-                case Direction.None:
+                case Direction.Undetermined:
                 case Direction.Top:
                     return true;
                 case Direction.Bottom:

@@ -29,7 +29,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         /// moved or resized.</param>
         /// <param name = "checkSubNodeConstraints" >Whether on sub nodes only <see cref="RiaDiagramEnums.Constraint.P"/> edges should be created.</param>
         public static void ShiftEdgeSegment(ConnectionInfo connectionInfo, int segmentIndex, double deltaShift, bool resolveCrossedWaypoints,
-            int? capturedWaypointIndex, bool isPseudoNodeMove, bool checkSubNodeConstraints)
+            int? capturedWaypointIndex, bool isPseudoNodeMove = false, bool checkSubNodeConstraints = false)
         {
             ShiftEdgeSegment(connectionInfo, segmentIndex, deltaShift, resolveCrossedWaypoints, capturedWaypointIndex, isPseudoNodeMove,
                 false, checkSubNodeConstraints);
@@ -63,10 +63,10 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             var edgePart = connectionInfo.EdgePart;
             var edge = edgePart.Edge;
             var considerEdgeLabel = edgePart.ConsiderLabel(LabelType.Edge);
-            var considerStartLabel = edgePart.ConsiderLabel(LabelType.EdgeStart);
-            var considerEndLabel = edgePart.ConsiderLabel(LabelType.EdgeEnd);
-            var considerRouteStartLabel = edgePart.ConsiderLabel(LabelType.RouteStart);
-            var considerRouteEndLabel = edgePart.ConsiderLabel(LabelType.RouteEnd);
+            var considerStartLabel = edgePart.ConsiderLabel(LabelType.Source);
+            var considerEndLabel = edgePart.ConsiderLabel(LabelType.Target);
+            var considerRouteStartLabel = edgePart.ConsiderLabel(LabelType.Common);
+            var considerRouteEndLabel = edgePart.ConsiderLabel(LabelType.Unique);
             var waypointArray = (Position[])edgePart.WaypointsAsArray.Clone();
             var orientation = connectionInfo.GetOrientation(segmentIndex);
             var topOrLeft = orientation == Orientation.Vertical;
@@ -83,7 +83,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // Only a user move of the segment touching this node can pull it off the node's side.
             // Moves caused by a node move skip this check.
             if (!moveCausedByNodeMove && shiftedSegmentIndex == 0 &&
-                !EdgeUtilities.DoesSegmentPointAtNode(waypointArray, theNode, segmentIndex, orientation, deltaShift, allowPointAtCornerPoint: true))
+                !EdgeUtilities.DoesSegmentPointAtNode(waypointArray, theNode, segmentIndex, orientation, deltaShift, ignoreCornerMargin: true))
             {
                 // at node
                 if (checkSubNodeConstraints && theNode.IsSubNode)
@@ -114,7 +114,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // This check runs even during node moves and after a bend was added at this node. The
             // moved segment may be both the first and the last segment of the line.
             if (shiftedSegmentIndex == waypointArray.Length - 2 &&
-                !EdgeUtilities.DoesSegmentPointAtNode(waypointArray, otherNode, segmentIndex, orientation, deltaShift, allowPointAtCornerPoint: true))
+                !EdgeUtilities.DoesSegmentPointAtNode(waypointArray, otherNode, segmentIndex, orientation, deltaShift, ignoreCornerMargin: true))
             {
                 // at other node
                 if (checkSubNodeConstraints && otherNode.IsSubNode)
@@ -212,21 +212,21 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 // labels at first node
                 if (considerStartLabel)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.EdgeStart, null, null);
+                    LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.Source, null, null);
                 }
                 if (considerRouteEndLabel)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.RouteEnd, null, null);
+                    LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.Unique, null, null);
                 }
                 if (considerRouteStartLabel)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.RouteStart, null, null);
+                    LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.Common, null, null);
                 }
             }
             if (isNodeWaypointAddedAtOtherNode && considerEndLabel)
             {
                 // labels at second node
-                LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.EdgeEnd, null, null);
+                LabelUtilties.SetLabelToDefaultPosition(null, connectionInfo, LabelType.Target, null, null);
             }
             // A label on the moved segment moves along with it. A label on a neighbouring segment
             // only moves if the stretched segment now needs it to.
@@ -249,22 +249,22 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 // first or last segment
                 if (considerRouteStartLabel)
                 {
-                    edgePart.OffsetLabelShiftCoordinate(LabelType.RouteStart,deltaShift, topOrLeft);
+                    edgePart.OffsetLabelShiftCoordinate(LabelType.Common,deltaShift, topOrLeft);
                 }
                 if (considerRouteEndLabel)
                 {
-                    edgePart.OffsetLabelShiftCoordinate(LabelType.RouteEnd, deltaShift, topOrLeft);
+                    edgePart.OffsetLabelShiftCoordinate(LabelType.Unique, deltaShift, topOrLeft);
                 }
                 if (considerStartLabel)
                 {
-                    edgePart.OffsetLabelShiftCoordinate(LabelType.EdgeStart, deltaShift, topOrLeft);
+                    edgePart.OffsetLabelShiftCoordinate(LabelType.Source, deltaShift, topOrLeft);
                 }
             }
             // Here the raw index is compared, not the mirrored one. So the end label follows the
             // last segment in array order.
             if (considerEndLabel && segmentIndex == waypointArray.Length - 2)
             {
-                edgePart.OffsetLabelShiftCoordinate(LabelType.EdgeEnd, deltaShift, topOrLeft);
+                edgePart.OffsetLabelShiftCoordinate(LabelType.Target, deltaShift, topOrLeft);
             }
 
             // remove obsolete waypoints
@@ -272,14 +272,14 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
 
             // remove obsolete edge parts at nodes
             if (capturedWaypointIndex == null ||
-                !theNode.DoesNodeCoverWaypoint(waypointArray, capturedWaypointIndex.Value, allowPointAtCornerPoint: true))
+                !theNode.DoesNodeCoverWaypoint(waypointArray, capturedWaypointIndex.Value, ignoreCornerMargin: true))
             {
                 // Only the result for this node is kept for the second check. The other node's
                 // result is written back through the edge part.
-                waypointArray = Cleaner.RemoveObsoleteEdgePart(waypointArray, theNode, connectionInfo, true, capturedWaypointIndex);
+                waypointArray = Cleaner.RemoveObsoleteEdgePart(waypointArray, theNode, connectionInfo, true, capturedWaypointIndex, true);
             }
             if (capturedWaypointIndex == null ||
-                !otherNode.DoesNodeCoverWaypoint(waypointArray, capturedWaypointIndex.Value, allowPointAtCornerPoint: true))
+                !otherNode.DoesNodeCoverWaypoint(waypointArray, capturedWaypointIndex.Value, ignoreCornerMargin: true))
             {
                 Cleaner.RemoveObsoleteEdgePart(waypointArray, otherNode, connectionInfo, false, capturedWaypointIndex);
             }
@@ -603,7 +603,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // A line that already meets the node within its corner margins needs no change. Corner
             // points do not count as inside.
             if (EdgeUtilities.DoesSegmentPointAtNode(waypointArray, nodeParams,
-                waypointIndex, orientation, 0, allowPointAtCornerPoint: false))
+                waypointIndex, orientation, 0, ignoreCornerMargin: false))
             {
                 return;
             }

@@ -1,5 +1,6 @@
 using Ixtevo.RiaFramework.RiaCommonRouting;
 using Ixtevo.RiaFramework.RiaDiagram;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
 
 namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
 {
@@ -115,8 +116,8 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                                     node.DiagramRelativeY, node.Width, node.VisibleHeight);
         }
 
-        internal static Direction GetEdgeDirection(GraphEdgePartViewModel edgePart, GraphNodeViewModel node,
-                                                   bool atStartIfRecursiveLink)
+        internal static Direction GetEdgeDirection(this GraphEdgePartViewModel edgePart, GraphNodeViewModel node,
+                                                   bool atStartIfRecursiveLink = false)
         {
             // With a null node list, only a recursive or shared part is safe to pass. Otherwise
             // GetTargetNode receives null.
@@ -297,7 +298,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             return positions[segmentIndex].Y != positions[segmentIndex + 1].Y ? Orientation.Vertical : Orientation.Horizontal;
         }
 
-        internal static Orientation GetOrientation(ConnectionInfo connectionInfo, int segmentIndex)
+        internal static Orientation GetOrientation(this ConnectionInfo connectionInfo, int segmentIndex)
         {
             var positions = connectionInfo.DirectedWaypoints;
             // DirectedWaypoints is ordered from the connection's node, so the segment index is
@@ -400,7 +401,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         }
 
         internal static bool DoesSegmentPointAtNode(Position[] waypoints, NodeParameters nodeParams, int segmentIndex,
-                                                    Orientation orientation, double edgeDeltaShift, bool ignoreCornerMargin)
+                                                    Orientation orientation, double edgeDeltaShift, bool ignoreCornerMargin = false)
         {
             if (nodeParams.Orientation != orientation)
             {
@@ -521,7 +522,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             return ((c1 - c2)*((c1 + (double) deltaShift) - c2)) <= 0;
         }
 
-        internal static bool IsPreviousSegmentDispensable(ConnectionInfo connectionInfo,
+        internal static bool IsPreviousSegmentDispensable(this ConnectionInfo connectionInfo,
                                                           NodeParameters previousNodeParams, int segmentIndex,
                                                           double deltaShift)
         {
@@ -550,7 +551,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             return dispensable;
         }
 
-        internal static bool IsNextSegmentDispensable(ConnectionInfo connectionInfo,
+        internal static bool IsNextSegmentDispensable(this ConnectionInfo connectionInfo,
                                                       NodeParameters nextNodeParams, int segmentIndex, double deltaShift)
         {
             bool dispensable = false;
@@ -607,7 +608,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             return covers;
         }
 
-        internal static bool DoesNodeCoverWaypoint(NodeParameters nodeParams, Position[] waypoints, int wayointIndex, bool ignoreCornerMargin)
+        internal static bool DoesNodeCoverWaypoint(this NodeParameters nodeParams, Position[] waypoints, int wayointIndex, bool ignoreCornerMargin)
         {
             // Pseudo nodes of multi-edges are junctions, not boxes, so they never cover a
             // waypoint.

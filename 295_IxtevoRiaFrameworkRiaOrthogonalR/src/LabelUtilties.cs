@@ -186,7 +186,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
     /// OppositeSide before it is used, so later code sees only Side or OppositeSide.
     /// </summary>
     public static void SetLabelToDefaultPosition(Position[] updatedWaypoints, ConnectionInfo connectionInfo, LabelType labelType,
-      Position labelledNodeDelta, ResizeMode labelledNodeResizeMode)
+      Position labelledNodeDelta = null, ResizeMode labelledNodeResizeMode = null)
     {
       if (!Ixtevo.RiaFramework.RiaCommonRouting.CommonLabelUtilities.ConsiderLabel(connectionInfo.EdgePart, labelType))
       {
@@ -203,12 +203,12 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
       if ((labelType == LabelType.Source || labelType == LabelType.Common || labelType == LabelType.Unique) &&
         connectionInfo.NodeLabelConstraint == LabelConstraint.None)
       {
-        connectionInfo.NodeLabelConstraint = LabelConstraint.OppositeSide;
+        connectionInfo.NodeLabelConstraint = LabelConstraint.Counterclockwise;
       }
 
       if (labelType == LabelType.Target && connectionInfo.OtherNodeLabelConstraint == LabelConstraint.None)
       {
-        connectionInfo.OtherNodeLabelConstraint = LabelConstraint.OppositeSide;
+        connectionInfo.OtherNodeLabelConstraint = LabelConstraint.Counterclockwise;
       }
       // True when the label belongs at the first segment of the directed waypoints. Target labels
       // count as source-side when the connection does not start at this node.
@@ -304,7 +304,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
 
         // Side and OppositeSide put the label on opposite sides of the segment, at
         // DefaultLabelNodeDistance along the segment from the node end.
-        if (newLabelConstraint == LabelConstraint.Side)
+        if (newLabelConstraint == LabelConstraint.Clockwise)
         {
           switch (edgeDirection)
           {
@@ -470,7 +470,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
     private static void SetLabelAnchor(ConnectionInfo ci, LabelType labelType, Direction edgeDirection, LabelConstraint labelConstraint)
     {
       LabelAnchorKind labelAnchorKind;
-      bool considerLabelConstraint = (labelConstraint == LabelConstraint.Side);
+      bool considerLabelConstraint = (labelConstraint == LabelConstraint.Clockwise);
       
       switch (edgeDirection)
       {

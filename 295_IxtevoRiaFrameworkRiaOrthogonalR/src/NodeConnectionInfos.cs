@@ -567,7 +567,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     // signed with delta so the shrink test knows which way the segment moves.
                     c.WantsToResolveSecondSegment = c.DirectedWaypoints.Length == 3
                                                     && !(c.OtherNode is MultiEdgePseudoNode)
-                                                    && EdgeUtilities.DoesSegmentAtConnectionNodeShrinkBelowMin(c, index: 1, c.EdgePart.ArrowMargin, c.ActualShift * Math.Sign(_delta));
+                                                    && EdgeUtilities.DoesSegmentAtConnectionNodeShrinkBelowMin(c, 1, c.EdgePart.ArrowMargin, c.ActualShift * Math.Sign(_delta));
                     if (c.WantsToResolveSecondSegment)
                     {
                         // Retrieve parameters of fixed node
@@ -785,7 +785,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
 
                 // The list is sorted by length, so once one segment stays long enough, all later
                 // ones do as well.
-                if (!EdgeUtilities.DoesSegmentAtConnectionNodeShrinkBelowMin(c, index: 0, c.EdgePart.ArrowMargin, _delta))
+                if (!EdgeUtilities.DoesSegmentAtConnectionNodeShrinkBelowMin(c, 0, c.EdgePart.ArrowMargin, _delta))
                 {
                     // no segment will shrink below min... end of loop
                     break;
@@ -1153,11 +1153,11 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         /// <summary>
         /// Maps a side to the perpendicular side that stretches for the current delta sign. Top and
         /// Bottom map to Left or Right, and Left and Right map to Top or Bottom. Any other value
-        /// ends up as Direction.None, which gives null.
+        /// ends up as Direction.Undetermined, which gives null.
         /// </summary>
         public ConnectionInfoList GetAffectedConnectionInfoList(Direction direction)
         {
-            Direction affectedDirection = Direction.None;
+            Direction affectedDirection = Direction.Undetermined;
 
             switch (direction)
             {
@@ -1175,7 +1175,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         }
 
         /// <summary>
-        /// Returns null for Direction.None or any value other than the four sides.
+        /// Returns null for Direction.Undetermined or any value other than the four sides.
         /// </summary>
         public ConnectionInfoList GetConnectionInfoList(Direction direction)
         {

@@ -13,15 +13,15 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         {
             if (movementOrientation == Orientation.Horizontal)
             {
-                ShiftAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Up, movementOrientation, routingParam);
-                ShiftAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Down, movementOrientation, routingParam);
+                ShiftAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Top, movementOrientation, routingParam);
+                ShiftAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Bottom, movementOrientation, routingParam);
                 StretchAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Left, movementOrientation, routingParam);
                 StretchAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Right, movementOrientation, routingParam);
             }
             else
             {
-                StretchAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Up, movementOrientation, routingParam);
-                StretchAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Down, movementOrientation, routingParam);
+                StretchAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Top, movementOrientation, routingParam);
+                StretchAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Bottom, movementOrientation, routingParam);
                 ShiftAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Left, movementOrientation, routingParam);
                 ShiftAllEdgesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Right, movementOrientation, routingParam);
             }
@@ -31,15 +31,15 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         {
             if (movementOrientation == Orientation.Horizontal)
             {
-                ShiftAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Up, movementOrientation, routingParam);
-                ShiftAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Down, movementOrientation, routingParam);
+                ShiftAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Top, movementOrientation, routingParam);
+                ShiftAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Bottom, movementOrientation, routingParam);
                 StretchAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Left, movementOrientation, routingParam);
                 StretchAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Right, movementOrientation, routingParam);
             }
             else
             {
-                StretchAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Up, movementOrientation, routingParam);
-                StretchAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Down, movementOrientation, routingParam);
+                StretchAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Top, movementOrientation, routingParam);
+                StretchAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Bottom, movementOrientation, routingParam);
                 ShiftAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Left, movementOrientation, routingParam);
                 ShiftAllSubNodesOfDirection(routingStrategy, nodeConnectionInfos, Direction.Right, movementOrientation, routingParam);
             }
@@ -157,7 +157,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     waypoints[waypoints.Length - 1].SetShiftCoordinate(connectionInfo.NewCoordinateAtFixedNode, connectionInfo.IsHorizontal);
                 }
                 var isConnectionAtTheStartNode = connectionInfo.DoesConnectionStartAtNode;
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Label))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Edge))
                 {
                     var segIndex = edgePart.Edge.EdgeLabelSegmentIndex;
                     // The edge label follows the shift only when it sits on the segment touching
@@ -166,11 +166,11 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     if ((isConnectionAtTheStartNode && segIndex == 0) ||
                         (!isConnectionAtTheStartNode && segIndex == waypoints.Length - 2))
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Label, modifyCoordinate,
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Edge, modifyCoordinate,
                             connectionInfo.IsHorizontal);
                     }
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
                 {
                     // When the far end has just been pinned, the target cardinality label there is
                     // reset to its default position. Otherwise it only follows the shift if it is
@@ -178,42 +178,42 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     // together.
                     if (isConnectionAtTheStartNode && needSnewDefault)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.TargetCardinalityLabel);
+                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.Target);
                     }
                     else
                     {
                         if (!isConnectionAtTheStartNode || waypoints.Length == 2)
                         {
-                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.TargetCardinalityLabel,
+                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target,
                                 modifyCoordinate, connectionInfo.IsHorizontal);
                         }
                     }
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
                 {
                     // This mirrors the target cardinality rule above with source and target
                     // swapped.
                     if (!isConnectionAtTheStartNode && needSnewDefault)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.SourceCardinalityLabel);
+                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.Source);
                     }
                     else
                     {
                         if (isConnectionAtTheStartNode || waypoints.Length == 2)
                         {
-                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.SourceCardinalityLabel,
+                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source,
                                 modifyCoordinate, connectionInfo.IsHorizontal);
                         }
                     }
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.SourceLabel, modifyCoordinate,
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate,
                         connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.TargetLabel, modifyCoordinate,
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate,
                         connectionInfo.IsHorizontal);
                 }
             }
@@ -453,26 +453,26 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 }
                 if (LabelUtilties.IsEdgeLabelVisibleAtSegment(connectionInfo, isNodeStartingPoint ? 0 : waypointsLength - 2))
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Label, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Edge, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel) && isNodeStartingPoint)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isNodeStartingPoint)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.SourceCardinalityLabel, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel) && !isNodeStartingPoint)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && !isNodeStartingPoint)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.TargetCardinalityLabel, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
                 // The name aside, this is true for every end that is not a pseudo node, and for a
                 // pseudo node only when the edge is straight. End labels move only in those cases.
                 var isMultiEdgeLabel = !(connectionInfo.Node is MultiEdgePseudoNode) || connectionInfo.IsTrivial;
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel) && isMultiEdgeLabel)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isMultiEdgeLabel)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.SourceLabel, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel) && isMultiEdgeLabel)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && isMultiEdgeLabel)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.TargetLabel, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
                 // The segment index passed here is 1 from the start, or Length - 3 from the end.
                 // That is the segment after the one at the node, which is where the moved bend
@@ -517,24 +517,24 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             waypoints[1].SetStretchCoordinate(ci.NewCoordinateAtFixedNode, ci.IsHorizontal);
             var labelDelta = new Position();
             labelDelta.SetShiftCoordinate(deltaShift, ci.IsHorizontal);
-            LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.Label);
+            LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.Edge);
             // Each cardinality label at the moving end follows the end's offset. The one at the
             // far end goes back to its default because that end was rebuilt.
             if (ci.DoesConnectionStartAtNode)
             {
-                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinalityLabel, modifyCoordinate, ci.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, modifyCoordinate, ci.IsHorizontal);
             }
             else
             {
-                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.SourceCardinalityLabel);
+                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.Source);
             }
             if (!ci.DoesConnectionStartAtNode)
             {
-                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinalityLabel, modifyCoordinate, ci.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, modifyCoordinate, ci.IsHorizontal);
             }
             else
             {
-                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.TargetCardinalityLabel);
+                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.Target);
             }
             return waypoints;
         }
@@ -586,50 +586,50 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             labelDelta.SetStretchCoordinate(deltaStretch, connectionInfo.IsHorizontal);
 
             var outputWaypoints = resultList.ToArray();
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Label))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Edge))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Label);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Edge);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
                 // The cardinality label at the moving end is placed by default against the node's
                 // delta. The far label is reset only when both ends were rebuilt, and is otherwise
                 // moved by diffFromDefault on a single-segment edge.
                 if (connectionInfo.DoesConnectionStartAtNode)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceCardinalityLabel, labelDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, resizeMode);
                 }
                 else if (connectionInfo.ResolveBothEnds)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceCardinalityLabel);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source);
                 }
                 else if (outputWaypoints.Length == 2)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinalityLabel, diffFromDefault, !connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, diffFromDefault, !connectionInfo.IsHorizontal);
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
                 if (!connectionInfo.DoesConnectionStartAtNode)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetCardinalityLabel, labelDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, resizeMode);
                 }
                 else if (connectionInfo.ResolveBothEnds)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetCardinalityLabel);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target);
                 }
                 else if (outputWaypoints.Length == 2)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinalityLabel, diffFromDefault, !connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, diffFromDefault, !connectionInfo.IsHorizontal);
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceLabel, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, resizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetLabel, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, resizeMode);
             }
             return outputWaypoints;
         }
@@ -725,23 +725,23 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 }
             }
             var isNodeStartingPoint = connectionInfo.DoesConnectionStartAtNode;
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel) && isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.SourceCardinalityLabel, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, deltaStretch, connectionInfo.IsHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel) && !isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && !isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.TargetCardinalityLabel, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, deltaStretch, connectionInfo.IsHorizontal);
             }
             // End labels are not moved when the moving end is a pseudo node.
             var isMultiEdgeLabel = !(connectionInfo.Node is MultiEdgePseudoNode);
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel) && isMultiEdgeLabel)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isMultiEdgeLabel)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.SourceLabel, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, deltaStretch, connectionInfo.IsHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel) && isMultiEdgeLabel)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && isMultiEdgeLabel)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.TargetLabel, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, deltaStretch, connectionInfo.IsHorizontal);
             }
             LabelUtilties.MoveEdgeLabelIfNecessary(waypointsClone, connectionInfo, deltaStretch, isNodeStartingPoint ? 0 : waypointsClone.Length - 2, true);
             return waypointsClone;
@@ -809,9 +809,9 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             labelDelta.SetShiftCoordinate(deltaShift, isHorizontal);
             var outputWaypoints = waypoints.ToArray();
             //NOTE: In this case, the edge label always relocates on the tail end of the arrow
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Label))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Edge))
             {
-                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Label, arrow2MoveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Edge, arrow2MoveCoord, isHorizontal);
                 if (shiftedConnectionInfo.DoesConnectionStartAtNode)
                 {
                     // The new point at index 0 adds a segment before the old ones, so a label on
@@ -819,7 +819,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     edge.EdgeLabelSegmentIndex = 1;
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
                 // Cardinality labels are touched only when this node is the label's end, or the
                 // edge had a single segment before.
@@ -827,35 +827,35 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 {
                     if (shiftedConnectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.SourceCardinalityLabel, labelDelta, resizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Source, labelDelta, resizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinalityLabel, arrow2MoveCoord, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, arrow2MoveCoord, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
                 if (CommonNodeUtilities.AreEqual(edge.GetTargetNode(shiftedConnectionInfo.RoutingParam != null ? shiftedConnectionInfo.RoutingParam.AllNodes : null), nodeParams.Node) || waypointsClone.Length == 2)
                 {
                     if (!shiftedConnectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.TargetCardinalityLabel, labelDelta, resizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Target, labelDelta, resizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinalityLabel, arrow2MoveCoord, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, arrow2MoveCoord, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.SourceLabel, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Source, labelDelta, resizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.TargetLabel, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Target, labelDelta, resizeMode);
             }
             return outputWaypoints;
         }
@@ -898,8 +898,8 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
             // The stretch is handled here only when its sign matches the side: a positive stretch
             // on a right or down edge, or a zero or negative stretch on a left or up edge.
-            if (!((deltaStretch > 0 && (connectionInfo.EdgeDirection == Direction.Right || connectionInfo.EdgeDirection == Direction.Down)) ||
-                (deltaStretch <= 0 && (connectionInfo.EdgeDirection == Direction.Left || connectionInfo.EdgeDirection == Direction.Up))))
+            if (!((deltaStretch > 0 && (connectionInfo.EdgeDirection == Direction.Right || connectionInfo.EdgeDirection == Direction.Bottom)) ||
+                (deltaStretch <= 0 && (connectionInfo.EdgeDirection == Direction.Left || connectionInfo.EdgeDirection == Direction.Top))))
             {
                 return StretchFirstSegment(directedWaypoints, connectionInfo, deltaStretch);
             }
@@ -1037,23 +1037,23 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
 
             var isNodeStartingPoint = connectionInfo.DoesConnectionStartAtNode;
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel) && isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.SourceCardinalityLabel, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, moveCoord, isHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel) && !isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && !isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.TargetCardinalityLabel, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, moveCoord, isHorizontal);
             }
 
             var noMarksOnPseudoNodes = !(connectionInfo.Node is MultiEdgePseudoNode);
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel) && noMarksOnPseudoNodes)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && noMarksOnPseudoNodes)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.SourceLabel, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, moveCoord, isHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel) && noMarksOnPseudoNodes)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && noMarksOnPseudoNodes)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.TargetLabel, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, moveCoord, isHorizontal);
             }
 
             LabelUtilties.MoveEdgeLabelIfNecessary(waypoints, connectionInfo, moveCoord, isNodeStartingPoint ? 0 : waypoints.Length - 2, true);
@@ -1266,49 +1266,49 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             var outputWaypoints = waypoints.ToArray();
             // The new segment at index 0 moves the label's segment to index 1, as in
             // AddWaypointAtNode.
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Label))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Edge))
             {
-                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Label, delta, isHorizontal);
+                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Edge, delta, isHorizontal);
                 if (connectionInfo.DoesConnectionStartAtNode)
                 {
                     edge.EdgeLabelSegmentIndex = 1;
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinalityLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
                 if (CommonNodeUtilities.AreEqual(edge.GetSourceNode(), nodeParams.Node) || waypointsClone.Length == 2)
                 {
                     if (connectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceCardinalityLabel, labelDelta, nodeParams.ResizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, nodeParams.ResizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinalityLabel, delta, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, delta, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinalityLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
                 if (CommonNodeUtilities.AreEqual(edge.GetTargetNode(connectionInfo.RoutingParam != null ? connectionInfo.RoutingParam.AllNodes : null), nodeParams.Node) || waypointsClone.Length == 2)
                 {
                     if (!connectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetCardinalityLabel, labelDelta, nodeParams.ResizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, nodeParams.ResizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinalityLabel, delta, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, delta, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceLabel, labelDelta, nodeParams.ResizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, nodeParams.ResizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetLabel))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetLabel, labelDelta, nodeParams.ResizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, nodeParams.ResizeMode);
             }
             return waypoints.ToArray();
         }
@@ -1329,7 +1329,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // routed with no delta; only their X is offset by the parent delta.
             if (simplifiedResizeMode == ResizeMode.Left)
             {
-                if (edgeDirection == Direction.Up || edgeDirection == Direction.Down)
+                if (edgeDirection == Direction.Top || edgeDirection == Direction.Bottom)
                 {
                     subNodeRoutingParam.NewNodeX = subNode.X + subNodeConnectionInfo.ActualShift - parentDelta;
                     subNodeRoutingParam.NewNodeY = subNode.Y;
@@ -1353,7 +1353,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
             else if (simplifiedResizeMode == ResizeMode.Right)
             {
-                if (edgeDirection == Direction.Up || edgeDirection == Direction.Down)
+                if (edgeDirection == Direction.Top || edgeDirection == Direction.Bottom)
                 {
                     subNodeRoutingParam.NewNodeX = subNode.X - subNodeConnectionInfo.ActualShift;
                     subNodeRoutingParam.NewNodeY = subNode.Y;
@@ -1381,7 +1381,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     subNodeRoutingParam.DX = 0;
                     subNodeRoutingParam.DY = subNodeConnectionInfo.ActualShift;
                 }
-                else if (edgeDirection == Direction.Up)
+                else if (edgeDirection == Direction.Top)
                 {
                     subNodeRoutingParam.NewNodeX = subNode.X;
                     subNodeRoutingParam.NewNodeY = subNode.Y;
@@ -1405,7 +1405,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     subNodeRoutingParam.DX = 0;
                     subNodeRoutingParam.DY = -subNodeConnectionInfo.ActualShift;
                 }
-                else if (edgeDirection == Direction.Down)
+                else if (edgeDirection == Direction.Bottom)
                 {
                     subNodeRoutingParam.NewNodeX = subNode.X;
                     subNodeRoutingParam.NewNodeY = subNode.Y + parentDelta;

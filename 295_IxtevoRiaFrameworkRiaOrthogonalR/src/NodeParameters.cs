@@ -12,7 +12,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         /// Shift values lie across the line direction and Stretch values lie along it. For a
         /// Horizontal line, Shift is the Y extent and Stretch is the X extent.
         /// </summary>
-        public NodeParameters(GraphNodeViewModel node, Orientation orientation, ResizeMode resizeMode)
+        public NodeParameters(GraphNodeViewModel node, Orientation orientation, ResizeMode resizeMode = null)
         {
             Node = node;
             Orientation = orientation;
@@ -152,7 +152,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             var subNodeDirection = Node.GetSubNodeDirection();
             switch (subNodeDirection)
             {
-                case Direction.Middle:
+                case Direction.Undetermined:
                 case Direction.Left:
                 case Direction.Right:
                     return true;
@@ -166,7 +166,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             var subNodeDirection = Node.GetSubNodeDirection();
             switch (subNodeDirection)
             {
-                case Direction.Middle:
+                case Direction.Undetermined:
                 case Direction.Top:
                 case Direction.Bottom:
                     return true;

@@ -76,7 +76,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             else if (linkOrientation == Orientation.Horizontal)
                 return subNodeDirection == Direction.Top || subNodeDirection == Direction.Bottom;
             else
-                return subNodeDirection == Direction.Middle;
+                return subNodeDirection == Direction.Undetermined;
         }
 
         /// <summary>

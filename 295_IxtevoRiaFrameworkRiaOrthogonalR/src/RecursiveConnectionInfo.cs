@@ -12,12 +12,12 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
     internal class RecursiveConnectionInfo : ConnectionInfo
     {        
         /// <summary>
-        /// Passes Direction.None so the direction is derived from the edge part and the side it
+        /// Passes Direction.Undetermined so the direction is derived from the edge part and the side it
         /// starts at.
         /// </summary>
         public RecursiveConnectionInfo(GraphEdgePartViewModel edgePart, GraphNodeViewModel node, 
-            bool initLabelConstraints, bool doesStartAtNode) 
-            : this(edgePart, node, Direction.None, initLabelConstraints, doesStartAtNode)
+            bool initLabelConstraints, bool doesStartAtNode = true) 
+            : this(edgePart, node, Direction.Undetermined, initLabelConstraints, doesStartAtNode)
         { }
 
         public RecursiveConnectionInfo(GraphEdgePartViewModel edgePart, GraphNodeViewModel node, 
@@ -38,10 +38,10 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 throw new ArgumentException("Must be recursive link.", nameof(edgePartViewModel));
             }
 
-            // An explicit direction wins; only Direction.None triggers derivation from the edge
+            // An explicit direction wins; only Direction.Undetermined triggers derivation from the edge
             // part, the node and which end starts at it.
             EdgeDirection =
-                edgeDirection == Direction.None
+                edgeDirection == Direction.Undetermined
                     ? EdgeUtilities.GetEdgeDirection(edgePartViewModel, node, doesStartAtNode)
                     : edgeDirection;
             DoesConnectionStartAtNode = doesStartAtNode;

@@ -20,12 +20,12 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
         private EdgeRelevance _relevance;
         private bool _isShrinkAffected;
 
-        public SubNodeInfoList(GraphNodeViewModel parentNode, RoutingParam routingParam, Direction direction, bool isDirectionShiftDirection)
+        public SubNodeInfoList(GraphNodeViewModel parentNode, RoutingParam routingParam, Direction direction, bool isShiftDirection)
         {
             _routingParam = routingParam;
             _parentNode = parentNode;
             _direction = direction;
-            _isDirectionShiftDirection = isDirectionShiftDirection;
+            _isDirectionShiftDirection = isShiftDirection;
             // Left and right sides take the X origin and width, top and bottom take Y and visible
             // height; corner margins are cut from both ends.
             if (direction == Direction.Left || direction == Direction.Right)
