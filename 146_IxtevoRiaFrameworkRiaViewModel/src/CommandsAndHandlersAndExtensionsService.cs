@@ -296,7 +296,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 			return handlerEvents;
 		}
 
-		public static IEnumerable<SemanticEvents> GetViewModelHandlerSemanticEvents(Type handlerType)
+		public static IEnumerable<SemanticEvents> GetViewModelHandlerSemanticEvents(this Type handlerType)
 		{
 			IList<SemanticEvents> events = new List<SemanticEvents>();
 			string fullName = handlerType?.FullName;

@@ -69,7 +69,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView
 
         // The cursor is forced to waiting before the refresh; the finally block always resets it,
         // even on return or error.
-        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting,
+        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait,
           viewModel.GetType());
         // A view model without an entity id is refreshed only when it opts out of that
         // requirement.

@@ -204,7 +204,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView
             {
                 // Recorded before dispatching, so the access history holds the dialog model even
                 // if showing it fails.
-                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.ReadAndWrite, viewModel);
+                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, viewModel);
             }
 
             var showDialogAction = new Action(() =>
@@ -278,7 +278,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView
 
             if (viewModel is IDialogModel)
             {
-                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.ReadAndWrite, viewModel);
+                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, viewModel);
             }
 
             var result = false;

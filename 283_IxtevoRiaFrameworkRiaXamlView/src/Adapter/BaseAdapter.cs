@@ -118,9 +118,9 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
       if (Keyboard.IsKeyDown(Key.LeftCtrl))
         keys |= SemanticModifierKeys.CtrlLeft;
       if (Keyboard.IsKeyDown(Key.RightCtrl))
-        keys |= SemanticModifierKeys.CrtlRight;
+        keys |= SemanticModifierKeys.CtrlRight;
       if (Keyboard.IsKeyDown(Key.Space))
-        keys |= SemanticModifierKeys.SpaceDown;
+        keys |= SemanticModifierKeys.Space;
       if (Keyboard.IsKeyDown(Key.LeftAlt))
         keys |= SemanticModifierKeys.AltLeft;
       if (Keyboard.IsKeyDown(Key.RightAlt))

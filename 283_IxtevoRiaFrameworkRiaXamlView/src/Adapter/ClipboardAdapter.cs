@@ -2,14 +2,14 @@ using System.Windows;
 using System.Windows.Controls;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.ClipboardStateMachine;
 
 namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 {
     /// <summary>
-    /// Adapter to create paremeter object for <see cref="SemanticEvents.RequestCopyToClipboard"/>, <see cref="SemanticEvents.RequestCutToClipboard"/>,
-    /// <see cref="SemanticEvents.RequestPasteFromClipboard"/> for <see cref="ClipboardStateMachine"/>
+    /// Adapter to create paremeter object for <see cref="SemanticEvents.CopyToClipboard"/>, <see cref="SemanticEvents.CutToClipboard"/>,
+    /// <see cref="SemanticEvents.PasteFromClipboard"/> for <see cref="ClipboardStateMachine"/>
     /// </summary>
     public class ClipboardAdapter : BaseAdapter
     {
@@ -21,13 +21,13 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             var parmas = new BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.RequestCopyToClipboard:
+                case SemanticEvents.CopyToClipboard:
                     parmas = CreateCopyToClipboardParams(sender, e);
                     break;
-                case SemanticEvents.RequestCutToClipboard:
+                case SemanticEvents.CutToClipboard:
                     parmas = CreateCutToClipboardParams(sender, e);
                     break;
-                case SemanticEvents.RequestPasteFromClipboard:
+                case SemanticEvents.PasteFromClipboard:
                     parmas = CreatePasteFromClipboardParams(sender, e);
                     break;
             }
@@ -36,11 +36,11 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
         }
 
         /// <summary>
-        /// Create parameters for <see cref="SemanticEvents.RequestCopyToClipboard"/>
+        /// Create parameters for <see cref="SemanticEvents.CopyToClipboard"/>
         /// </summary>
         /// <param name="sender"> Event sender, must be an <see cref="object"/></param>
         /// <param name="e"> Event arguments, must be an <see cref="object"/></param>
-        /// <returns> Parameters for <see cref="SemanticEvents.RequestCopyToClipboard"/><see cref="object"/></returns>
+        /// <returns> Parameters for <see cref="SemanticEvents.CopyToClipboard"/><see cref="object"/></returns>
         protected virtual BaseSemanticEventParams CreateCopyToClipboardParams(object sender, RoutedEventArgs e)
         {
             // Copy and paste share the same builder with isCut false, so subclasses tell them
@@ -49,11 +49,11 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
         }
 
         /// <summary>
-        /// Create parameters for <see cref="SemanticEvents.RequestCutToClipboard"/>
+        /// Create parameters for <see cref="SemanticEvents.CutToClipboard"/>
         /// </summary>
         /// <param name="sender"> Event sender, must be an <see cref="object"/></param>
         /// <param name="e"> Event arguments, must be an <see cref="object"/></param>
-        /// <returns> Parameters for <see cref="SemanticEvents.RequestCutToClipboard"/>, if param is not valid null</returns>
+        /// <returns> Parameters for <see cref="SemanticEvents.CutToClipboard"/>, if param is not valid null</returns>
         protected virtual BaseSemanticEventParams CreateCutToClipboardParams(object sender, RoutedEventArgs e)
         {
             // Cut is the only request that passes isCut as true.
@@ -61,11 +61,11 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
         }
 
         /// <summary>
-        /// Create parameters for <see cref="SemanticEvents.RequestPasteFromClipboard"/>
+        /// Create parameters for <see cref="SemanticEvents.PasteFromClipboard"/>
         /// </summary>
         /// <param name="sender"> Event sender, must be an <see cref="object"/></param>
         /// <param name="e"> Event arguments, must be an <see cref="object"/></param>
-        /// <returns> Parameters for <see cref="SemanticEvents.RequestPasteFromClipboard"/>, </returns>
+        /// <returns> Parameters for <see cref="SemanticEvents.PasteFromClipboard"/>, </returns>
         protected virtual BaseSemanticEventParams CreatePasteFromClipboardParams(object sender, RoutedEventArgs e)
         {
             return CreateClipboardParams(sender, e);

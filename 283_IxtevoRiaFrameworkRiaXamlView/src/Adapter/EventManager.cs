@@ -10,10 +10,6 @@ using System.Windows.Media;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Service;
-using Ixtevo.RiaFramework.RiaViewModel.Data;
-using Ixtevo.RiaFramework.RiaViewModel.Command;
-using Ixtevo.RiaFramework.RiaXamlView.Drawing;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 
@@ -791,7 +787,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             if (_haltProcessingOfEvents)
                 return;
 
-            HandlerResponse handlerResult = HandlerResponse.None;
+            HandlerResponse handlerResult = HandlerResponse.Unhandled;
 
             try
             {
@@ -806,7 +802,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 // IsInvalid from the master aborts it completely: capture is released, the master
                 // is dropped (which resets add-node or add-edge click targets), and the event is
                 // marked handled.
-                if (handlerResult == HandlerResponse.IsInvalid)
+                if (handlerResult == HandlerResponse.Cancel)
                 {
                     CancelCurrentAction();
                     MasterStateMachine = null;
@@ -814,7 +810,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                     // match, so capture is not changed a second time.
                     e.Handled = true;
                 }
-                else if (handlerResult == HandlerResponse.None)
+                else if (handlerResult == HandlerResponse.Unhandled)
                 {
                     // The collection comes from the sender itself, not from an ancestor. Only
                     // machines attached directly to the element that raised the event are run.
@@ -827,14 +823,14 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                             var result = AdaptParametersAndInvoke(sender, e, sm, semanticEvent, invoker);
                             // A None result never overwrites an earlier non-None result. A later
                             // machine answering None leaves the previous answer in place.
-                            if (result != HandlerResponse.None)
+                            if (result != HandlerResponse.Unhandled)
                                 handlerResult = result; // transfer result, and stop invocation
 
                             // IsCaptured_S2 and IsUnCaptured_NotHandled do not stop the loop.
                             // Lower-priority machines still run, and a later stopping response
                             // replaces the result.
-                            if ((handlerResult == HandlerResponse.IsHandled) || (handlerResult == HandlerResponse.IsInvalid) ||
-                                (handlerResult == HandlerResponse.IsUnCaptured) || (handlerResult == HandlerResponse.IsCaptured_S1))
+                            if ((handlerResult == HandlerResponse.Handled) || (handlerResult == HandlerResponse.Cancel) ||
+                                (handlerResult == HandlerResponse.HandledReleaseCapture) || (handlerResult == HandlerResponse.HandledSetCapture))
                                 break;
                         }                             
                     }
@@ -845,10 +841,10 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 // marks handled; IsUnCaptured_NotHandled releases without marking.
                 switch (handlerResult)
                 {
-                    case HandlerResponse.IsHandled:
+                    case HandlerResponse.Handled:
                         e.Handled = true;
                         break;
-                    case HandlerResponse.IsCaptured_S1:
+                    case HandlerResponse.HandledSetCapture:
                         // Run the outgoing add-node or add-edge machine's cleanup before
                         // initialising the incoming one, so the click targets it marked are
                         // cleared before the new machine marks its own. If the order were swapped,
@@ -862,14 +858,14 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                             _capturedElement.CaptureMouse();
                         }
 						break;
-					case HandlerResponse.IsCaptured_S2:
+					case HandlerResponse.HandledSetCaptureAndProcessEvents:
                         if (_capturedElement == null)
                         {
                             _capturedElement = sender;
                             _capturedElement.CaptureMouse();
                         }
 						break;
-					case HandlerResponse.IsUnCaptured:
+					case HandlerResponse.HandledReleaseCapture:
                         e.Handled = true;
                         if (_capturedElement != null)
                         {
@@ -877,7 +873,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                             _capturedElement = null;
                         }
 						break;
-                    case HandlerResponse.IsUnCaptured_NotHandled:
+                    case HandlerResponse.HandledReleaseCaptureAndProcessEvents:
                         if (_capturedElement != null)
                         {
                             _capturedElement.ReleaseMouseCapture();
@@ -907,7 +903,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             if (_haltProcessingOfEvents)
                 return;
 
-            HandlerResponse handlerResult = HandlerResponse.None;
+            HandlerResponse handlerResult = HandlerResponse.Unhandled;
 
             try
             {
@@ -921,12 +917,12 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 
                 // IsInvalid from the master still drops it and cancels capture, even without event
                 // args.
-                if (handlerResult == HandlerResponse.IsInvalid)
+                if (handlerResult == HandlerResponse.Cancel)
                 {
                     CancelCurrentAction();
                     MasterStateMachine = null;
                 }
-                else if (handlerResult == HandlerResponse.None)
+                else if (handlerResult == HandlerResponse.Unhandled)
                 {
                     var stateMachines = sender.GetValue(StateMachineCollectionProperty) as ArrayList;
                     if (stateMachines != null)
@@ -935,11 +931,11 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                         foreach (var sm in stateMachines.OfType<BaseSemanticStateMachine>().OrderByDescending(stateMachine => stateMachine.Priority))
                         {
                             var result = AdaptParametersAndInvoke(sender, null, sm, semanticEvent, invoker);
-                            if (result != HandlerResponse.None)
+                            if (result != HandlerResponse.Unhandled)
                                 handlerResult = result; // transfer result, and stop invocation
 
-                            if ((handlerResult == HandlerResponse.IsHandled) || (handlerResult == HandlerResponse.IsInvalid) ||
-                                (handlerResult == HandlerResponse.IsUnCaptured) || (handlerResult == HandlerResponse.IsCaptured_S1))
+                            if ((handlerResult == HandlerResponse.Handled) || (handlerResult == HandlerResponse.Cancel) ||
+                                (handlerResult == HandlerResponse.HandledReleaseCapture) || (handlerResult == HandlerResponse.HandledSetCapture))
                                 break;
                         }
                     }
@@ -973,7 +969,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             var viewModel = sender.DataContext as ViewModel;
             if ((viewModel != null && viewModel.EntityId != null && !sm.CanInvokeForContextViewModel(viewModel)))
             {
-                return HandlerResponse.None;
+                return HandlerResponse.Unhandled;
             }
 
             var adapter = GetAdapter(sm);
@@ -1035,7 +1031,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 ErrorProvider.Instance.AddError(ex);
                 // A throwing handler counts as IsInvalid. From the master, that drops it; from a
                 // collection machine, it stops the loop and leaves capture unchanged.
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1054,7 +1050,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1073,7 +1069,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1092,7 +1088,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1135,7 +1131,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1154,7 +1150,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1173,7 +1169,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1192,7 +1188,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1211,7 +1207,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1230,7 +1226,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1249,7 +1245,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1268,7 +1264,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1287,7 +1283,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1306,7 +1302,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1325,7 +1321,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1344,7 +1340,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1363,7 +1359,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1382,7 +1378,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1401,7 +1397,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1420,7 +1416,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1443,7 +1439,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1462,7 +1458,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1482,7 +1478,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1503,7 +1499,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1522,7 +1518,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1541,7 +1537,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1560,7 +1556,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1573,7 +1569,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1584,7 +1580,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1595,7 +1591,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 
@@ -1606,7 +1602,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             catch (Exception ex)
             {
                 ErrorProvider.Instance.AddError(ex);
-                return HandlerResponse.IsInvalid;
+                return HandlerResponse.Cancel;
             }
         }
 

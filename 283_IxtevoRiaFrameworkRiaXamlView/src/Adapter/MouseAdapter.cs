@@ -2,8 +2,8 @@ using System.Windows;
 using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.MouseStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.MouseStateMachine;
 
 namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 {
@@ -66,11 +66,11 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 {
                     // XButton1 is checked first, so if both extra buttons are held the event
                     // reports MouseButton4.
-                    parmas.MouseButton = SemanticMouseButton.MouseButton4;
+                    parmas.MouseButton = SemanticMouseButton.XButton1;
                 }
                 else if (mouseEventArgs.XButton2 == MouseButtonState.Pressed)
                 {
-                    parmas.MouseButton = SemanticMouseButton.MouseButton5;
+                    parmas.MouseButton = SemanticMouseButton.XButton2;
                 }
             }
 

@@ -1,6 +1,6 @@
 using System.Windows;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 
 namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 {

@@ -2,14 +2,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.ScrollStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.ScrollStateMachine;
 
 namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 {
     /// <summary>
-    /// Adapter to create paremeter object for <see cref="SemanticEvents.PreviewLeftButtonDown"/>,
-    /// <see cref="SemanticEvents.PreviewLeftButtonUp"/>, <see cref="SemanticEvents.PreviewMouseMove"/>
+    /// Adapter to create paremeter object for <see cref="SemanticEvents.PreviewMouseLeftButtonDown"/>,
+    /// <see cref="SemanticEvents.PreviewMouseLeftButtonUp"/>, <see cref="SemanticEvents.PreviewMouseMove"/>
     ///  for <see cref="ScrollStateMachine"/>
     /// </summary>
     public class ScrollAdapter : BaseAdapter
@@ -22,13 +22,13 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             var parmas = new BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.PreviewLeftButtonDown:
+                case SemanticEvents.PreviewMouseLeftButtonDown:
                     parmas = CreatePreviewLeftButtonDownParams(sender, e);
                     break;
                 case SemanticEvents.PreviewMouseMove:
                     parmas = CreatePreviewMouseMoveParams(sender, e);
                     break;
-                case SemanticEvents.PreviewLeftButtonUp:
+                case SemanticEvents.PreviewMouseLeftButtonUp:
                     parmas = CreatePreviewLeftButtonUpParams(sender, e);
                     break;
             }

@@ -4,14 +4,14 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine;
 
 namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 {
     /// <summary>
-    /// Adapter to create paremeter object for <see cref="SemanticEvents.PreviewLeftButtonDown"/>,
-    /// <see cref="SemanticEvents.PreviewLeftButtonUp"/>, <see cref="SemanticEvents.DoubleClick"/>, <see cref="SemanticEvents.GotFocus"/>,
+    /// Adapter to create paremeter object for <see cref="SemanticEvents.PreviewMouseLeftButtonDown"/>,
+    /// <see cref="SemanticEvents.PreviewMouseLeftButtonUp"/>, <see cref="SemanticEvents.MouseDoubleClick"/>, <see cref="SemanticEvents.GotFocus"/>,
     /// <see cref="SemanticEvents.SelectedItemChanged"/>, <see cref="SemanticEvents.SelectionChanged"/>, <see cref="SemanticEvents.KeyDown"/>
     /// for <see cref="SelectStateMachine"/>
     /// </summary>
@@ -24,13 +24,13 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             var parmas = new BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.PreviewLeftButtonDown:
+                case SemanticEvents.PreviewMouseLeftButtonDown:
                     parmas = CreatePreviewLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.PreviewLeftButtonUp:
+                case SemanticEvents.PreviewMouseLeftButtonUp:
                     parmas = CreatePreviewLeftButtonUpParams(sender, e);
                     break;
-                case SemanticEvents.DoubleClick:
+                case SemanticEvents.MouseDoubleClick:
                     parmas = CreateDoubleClickParams(sender, e);
                     break;
                 case SemanticEvents.GotFocus:
@@ -52,7 +52,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 
         /// <summary>
         /// Create pre-defined <see cref="PreviewLeftButtonDownEventParams"/> for semantic event
-        /// <see cref="SemanticEvents.PreviewLeftButtonDown"/> with assigning base parameters and <see cref="SelectViewModelProperty"/> values from
+        /// <see cref="SemanticEvents.PreviewMouseLeftButtonDown"/> with assigning base parameters and <see cref="SelectViewModelProperty"/> values from
         /// base parameter values <br/>
         /// Override this method to add additional parameter for the semantic event
         /// </summary>
@@ -79,7 +79,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 
         /// <summary>
         /// Create pre-defined <see cref="PreviewLeftButtonUpEventParams"/> for semantic event
-        /// <see cref="SemanticEvents.PreviewLeftButtonUp"/> with assigning base parameters and <see cref="SelectViewModelProperty"/> values from
+        /// <see cref="SemanticEvents.PreviewMouseLeftButtonUp"/> with assigning base parameters and <see cref="SelectViewModelProperty"/> values from
         /// base parameter values <br/>
         /// Override this method to add additional parameter for the semantic event
         /// </summary>
@@ -128,7 +128,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 
         /// <summary>
         /// Create pre-defined <see cref="PreviewDoubleClickEventParams"/> for semantic event
-        /// <see cref="SemanticEvents.DoubleClick"/> with assigning base parameters and <see cref="SelectViewModelProperty"/> values from
+        /// <see cref="SemanticEvents.MouseDoubleClick"/> with assigning base parameters and <see cref="SelectViewModelProperty"/> values from
         /// base parameter values <br/>
         /// Override this method to add additional parameter for the semantic event
         /// </summary>

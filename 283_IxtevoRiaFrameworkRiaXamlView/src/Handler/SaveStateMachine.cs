@@ -37,12 +37,12 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Handler
 			// Other parameter types, or a sender that is not a DependencyObject, are declined for
 			// another handler.
 			if (!(semanticEventParams is SaveSemanticEventParams eventParams))
-				return HandlerResponse.Declined;
+				return HandlerResponse.Unhandled;
 
 			var container = eventParams.Sender as DependencyObject;
 
 			if (container == null)
-				return HandlerResponse.Declined;
+				return HandlerResponse.Unhandled;
 
 			var button = GetEnabledSaveButton(container);
 
@@ -62,7 +62,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Handler
 				command.Execute(button, container);
 			}
 
-			return HandlerResponse.Declined;
+			return HandlerResponse.Unhandled;
 		}
 
 		private Button GetEnabledSaveButton(DependencyObject dpo)
