@@ -1,0 +1,61 @@
+namespace Ixtevo.RiaFramework.RiaServices.AccessScope
+{
+    using System;
+
+    using Ixtevo.RiaFramework.RiaAccessScopes;
+
+    /// <summary>
+    /// The access the session's user has to an element: what the element hierarchy grants in the
+    /// element's context (or the context default of the session), narrowed by the stereotype's
+    /// access, widened by what the entity type guarantees.
+    /// </summary>
+    public static class RiaAccessScopeService
+    {
+        public static AccessKind GetElementAccessKind(RiaSession session, long contextId, IElementEntity element, string entityTypeId)
+        {
+            long userId = session.SessionInfo != null ? session.SessionInfo.UserId : 0;
+            AccessKind accessKind = session.SessionInfo != null ? session.SessionInfo.ContextDefaultAccessKind : AccessKind.NotDefined;
+
+            var hierarchy = AccessScope.ElementHierarchyAccessScope;
+            if (hierarchy != null && element != null && element.ElementHierarchyId != null)
+            {
+                accessKind = hierarchy.GetAccessKind(session, contextId, userId, element.ElementHierarchyId);
+            }
+
+            var stereoTypes = AccessScope.StereoTypeAccessScope;
+            if (stereoTypes != null && element != null && element.StereoTypeId != null)
+            {
+                accessKind &= stereoTypes.GetAccessKind(contextId, userId, element.StereoTypeId);
+            }
+
+            Type entityType;
+            if (entityTypeId != null && EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(entityTypeId, out entityType))
+            {
+                var guaranteed = (GuaranteedAcceessKindAttribute)Attribute.GetCustomAttribute(entityType, typeof(GuaranteedAcceessKindAttribute), true);
+                if (guaranteed != null)
+                {
+                    accessKind |= guaranteed.AccessKind;
+                }
+            }
+            return accessKind;
+        }
+
+        /// <summary>
+        /// The access needed to create an entity of the type: the one its attribute names, else
+        /// Create.
+        /// </summary>
+        public static AccessKind GetDeviatingRequiredAccessKindForInsert(string entityTypeFullName)
+        {
+            Type entityType;
+            if (entityTypeFullName != null && EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(entityTypeFullName, out entityType))
+            {
+                var deviating = (DeviatingRequiredAccessKindForInsertAttribute)Attribute.GetCustomAttribute(entityType, typeof(DeviatingRequiredAccessKindForInsertAttribute), true);
+                if (deviating != null)
+                {
+                    return deviating.AccessKind;
+                }
+            }
+            return AccessKind.Create;
+        }
+    }
+}

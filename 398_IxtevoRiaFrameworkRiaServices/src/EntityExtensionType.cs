@@ -1,0 +1,27 @@
+namespace Ixtevo.RiaFramework.RiaServices
+{
+    using System;
+
+    /// <summary>
+    /// The hooks an entity extension registers on its entity or wrapper type; one flag each
+    /// (see EntityExtensionBase.SetExtensionDelegates and
+    /// <see cref="EntityWrapperExtensionBase{TEntityWrapper}"/>).
+    /// </summary>
+    [Flags]
+    public enum EntityExtensionType
+    {
+        None = 0,
+        Validation = 0x1,
+        DeleteEntity = 0x2,
+        SaveEntity = 0x4,
+        UpdateEntityProperty = 0x8,
+        EntityLifecycleUpdated = 0x10,
+
+        Validate = Validation,
+        OnValidate = Validation,
+        OnDelete = DeleteEntity,
+        Delete = DeleteEntity,
+        OnSave = SaveEntity,
+        OnUpdate = UpdateEntityProperty,
+    }
+}

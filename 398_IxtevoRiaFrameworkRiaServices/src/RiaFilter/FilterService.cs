@@ -1,0 +1,140 @@
+namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    using Ixtevo.RiaFramework.RiaFilter;
+
+    /// <summary>
+    /// Applies the client's filters to the children of a view data in memory. A filter restricts
+    /// the collection it names (or every collection for "*") to the elements of its context type
+    /// that meet its condition; predicate conditions are judged by the predicate of that name,
+    /// conditions of the query language are left to the queries that translate them.
+    /// </summary>
+    public static class FilterService
+    {
+        public const string ANY_COLLECTION = "*";
+
+        private static readonly Lazy<Dictionary<string, IPredicate>> _predicates = new Lazy<Dictionary<string, IPredicate>>(ReadPredicates);
+
+        /// <summary>
+        /// The predicates by name that can judge elements of the given type.
+        /// </summary>
+        public static IEnumerable<KeyValuePair<string, IPredicate>> GetAvailablePredicates(Type contextType)
+        {
+            return _predicates.Value.Where(p => contextType != null && p.Value.ElementType.IsAssignableFrom(contextType)).ToList();
+        }
+
+        public static IEnumerable<object> GetItems(RiaSession session, IEnumerable items, string roleName, IEnumerable<Filter> filter)
+        {
+            return GetItems<object>(session, items == null ? null : items.Cast<object>(), roleName, filter);
+        }
+
+        /// <summary>
+        /// The items of the role that pass every filter for that role; null items give none.
+        /// </summary>
+        public static IEnumerable<T> GetItems<T>(RiaSession session, IEnumerable<T> items, string roleName, IEnumerable<Filter> filter)
+        {
+            if (items == null)
+            {
+                return new List<T>();
+            }
+            var roleFilters = (filter ?? Enumerable.Empty<Filter>())
+                .Where(f => f != null && f.Condition != null && (roleName == ANY_COLLECTION || string.IsNullOrEmpty(f.CollectionName) || f.CollectionName == ANY_COLLECTION || f.CollectionName == roleName))
+                .ToList();
+            if (roleFilters.Count == 0)
+            {
+                return items.ToList();
+            }
+            return items.Where(item => roleFilters.All(f => Passes(session, f, item))).ToList();
+        }
+
+        /// <summary>
+        /// The items that pass every filter, whatever collection it names.
+        /// </summary>
+        public static IEnumerable<T> ApplyFilter<T>(IEnumerable<T> items, RiaSession session, IEnumerable<Filter> filter)
+        {
+            return GetItems(session, items, ANY_COLLECTION, filter);
+        }
+
+        private static bool Passes(RiaSession session, Filter filter, object item)
+        {
+            if (item == null)
+            {
+                return false;
+            }
+            object element = item is IDomainEntityWrapper && !AppliesTo(filter, item) ? ((IDomainEntityWrapper)item).GetInstance() : item;
+            if (!AppliesTo(filter, element))
+            {
+                // A filter for another type of element leaves the element alone.
+                return true;
+            }
+            return Evaluate(session, filter.Condition, element);
+        }
+
+        private static bool AppliesTo(Filter filter, object element)
+        {
+            if (string.IsNullOrEmpty(filter.ContextType) || element == null)
+            {
+                return true;
+            }
+            var type = element.GetType();
+            return type.FullName == filter.ContextType
+                   || type.GetInterfaces().Any(i => i.FullName == filter.ContextType)
+                   || Enumerable.Repeat(type.BaseType, 1).Concat(BaseTypes(type)).Any(t => t != null && t.FullName == filter.ContextType);
+        }
+
+        private static IEnumerable<Type> BaseTypes(Type type)
+        {
+            for (var t = type.BaseType; t != null; t = t.BaseType)
+            {
+                yield return t;
+            }
+        }
+
+        private static bool Evaluate(RiaSession session, ConditionBase condition, object element)
+        {
+            var combined = condition as CombinedCondition;
+            if (combined != null)
+            {
+                bool? result = null;
+                foreach (var subCondition in combined.SubConditions)
+                {
+                    bool value = Evaluate(session, subCondition, element);
+                    result = result == null
+                        ? value
+                        : subCondition.CombinationOperatorToPreviousCondition == Operator.OR ? result.Value || value : result.Value && value;
+                }
+                return result ?? true;
+            }
+            var predicateCondition = condition as PredicateCondition;
+            if (predicateCondition != null)
+            {
+                IPredicate predicate;
+                if (predicateCondition.PredicateType == null || !_predicates.Value.TryGetValue(predicateCondition.PredicateType, out predicate))
+                {
+                    throw new InvalidOperationException(string.Format("Unknown predicate '{0}' in filter.", predicateCondition.PredicateType));
+                }
+                bool value = predicate.Evaluate(session, element, predicateCondition.PropertyName, predicateCondition.Param);
+                return predicateCondition.Negate ? !value : value;
+            }
+            // Conditions of the query language restrict the queries that read the items.
+            return true;
+        }
+
+        private static Dictionary<string, IPredicate> ReadPredicates()
+        {
+            var predicates = new Dictionary<string, IPredicate>();
+            foreach (var type in KnownTypes.GetImplementations(typeof(IPredicate)).Where(t => t.GetConstructor(Type.EmptyTypes) != null))
+            {
+                if (!predicates.ContainsKey(type.Name))
+                {
+                    predicates.Add(type.Name, (IPredicate)Activator.CreateInstance(type));
+                }
+            }
+            return predicates;
+        }
+    }
+}
