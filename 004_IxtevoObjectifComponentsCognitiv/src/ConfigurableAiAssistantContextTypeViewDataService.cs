@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityIsDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             session.SaveOrUpdate(targetEntity);

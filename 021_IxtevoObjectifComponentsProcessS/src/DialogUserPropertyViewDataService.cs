@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
          }
          else
          {
-            throw new MultiUserException(MultiUserExceptionKind.AlreadyDeleted);
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
          }
 
          var oldValueAsReferenceId = targetEntity.ValueAsReference == null
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
          }
          else
          {
-            throw new MultiUserException(MultiUserExceptionKind.AlreadyDeleted);
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
          }
 
          session.SaveOrUpdate(targetEntity);

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       // still fails at the lookup.
       if (targetStates.Count != sourceStates.Count)
       {
-        throw new MultiUserException(MultiUserExceptionKind.StaleDatabaseObject);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       foreach (var targetState in targetStates)
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         if (sourceState == null)
         {
-          throw new MultiUserException(MultiUserExceptionKind.StaleDatabaseObject);
+          throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
         }
 
         // Only positions that differ are written, so states that were not moved are left
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           if (stereoType == null)
           {
             // The stereotype was deleted by another user after the dialog loaded it.
-            throw new MultiUserException(MultiUserExceptionKind.DatabaseObjectDoesNotExist);
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
           }
 
           CheckStereoTypeAlreadyInUse(session, stereoType);

@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
             if (documentEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.StaleState);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             return GenerateDocumentContent(session, documentEntity, documentEntity.ContextElement);

@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
       {
         // An id that no longer resolves is reported as a multi user error, for example when
         // another user deleted the element.
-        throw new MultiUserException(MultiUserExceptionKind.Unknown, "Context entity of dynamic document template does not exist");
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, "Context entity of dynamic document template does not exist");
       }
 
       return contextEntity;

@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // throw.
             if (targetState == null)
             {
-                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.General, string.Format("State with id '{0}' or name '{1}' not found.", targetStateInfo.StateId, targetStateInfo.StateName));
+                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict, string.Format("State with id '{0}' or name '{1}' not found.", targetStateInfo.StateId, targetStateInfo.StateName));
             }
 
             // When the target is already the current state, no change is triggered.

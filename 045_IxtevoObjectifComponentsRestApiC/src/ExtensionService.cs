@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     private void ValidateExtension(Extension inputExtension, IElement contextElement)
     {
       if (inputExtension == null)
-        throw new MultiUserException(MultiUserExceptionKind.EntityQueriedHasBeenDeleted);
+        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
       if (!contextElement.StereoType.HierarchicalSuperStereotypeId.StartsWith(inputExtension.ContextStereoType.HierarchicalSuperStereotypeId, StringComparison.OrdinalIgnoreCase))
       {
         ExtensionService._logger.ErrorFormat("Extension '{0}' cannot be executed for element '{1}': element's stereotype '{2}' is incompatible with the required context stereotype '{3}'.", (object) inputExtension.Name, (object) contextElement.Name, (object) contextElement.StereoType.Name, (object) inputExtension.ContextStereoType.Name);

@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewDat
 			// loaded with, the save is refused and nothing is written.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EditBufferOutdated);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			session.SaveOrUpdate(targetEntity);

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
 				// means another user changed the position since it was read; saving the edited
 				// value would overwrite that change, so the save is refused.
 				if (originalElementPositionId != sourceViewData.ElementPositionId)
-					throw new MultiUserException(MultiUserExceptionKind.EntityStateChanged);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				// Only when the identity and version both match is the shared position entity
 				// edited in place and saved on its own.
 				targetEntity.ElementPosition.Position = sourceViewData.Position;

@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
 			// pipe-separated arguments (element name, lock holder).
 			if (targetEntity.IsElementLocked(session, out Entities.ElementLock elementLock) && elementLock.UserId != SessionExtension.GetDatabaseUser(session).Id)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.NotAllowed, $"_MESSAGE_|CoreComponent_Exceptions_ElementLockByAnotherUser|{targetEntity.Name}|{elementLock.UserName}");
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, $"_MESSAGE_|CoreComponent_Exceptions_ElementLockByAnotherUser|{targetEntity.Name}|{elementLock.UserName}");
 			}
 
 			SettingsServices.UpdateDialogSettings(session, sourceViewData.DialogSettings, sourceViewData.GetType());

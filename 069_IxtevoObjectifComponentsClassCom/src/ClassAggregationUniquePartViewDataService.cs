@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // write is refused before any field is changed.
             if (targetEntity.GetEntityVersion() != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ModifiedOrDeletedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             targetEntity.Name = "";
             targetEntity.Instance.WaypointsAsString = sourceViewData.WaypointsAsString;

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     							// change by another user is not overwritten.
     							if (Ixtevo.RiaFramework.RiaServices.EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 							{
-								throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.ObjectHasBeenUpdateByOtherUser);
+								throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
 							}
 								
 							// A null aggregation in the dialog clears the link's aggregation.

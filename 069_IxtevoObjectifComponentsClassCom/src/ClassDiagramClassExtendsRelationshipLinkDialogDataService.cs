@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // Optimistic concurrency: if the stored version differs from the one the dialog
             // loaded, the save is refused instead of overwriting another user's change.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.ChangedFromAnother);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // A null SemanticElement detaches the relationship from the link.
             if (sourceViewData.SemanticElement == null)

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // written.
             if (targetEntity.GetEntityVersion() != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.UPDATEDBYANOTHERUSER);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             targetEntity.Instance.WaypointsAsString = sourceViewData.WaypointsAsString;
             targetEntity.Instance.CurrentEdgeJoinKind = sourceViewData.CurrentEdgeJoinKind;

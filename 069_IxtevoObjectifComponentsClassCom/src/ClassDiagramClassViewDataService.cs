@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     							// change by another user is not overwritten.
     							if (Ixtevo.RiaFramework.RiaServices.EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 							{
-								throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.ObjectHasBeenUpdateByOtherUser);
+								throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
 							}
 							
 			// The class is saved before its attribute and property lists, which are saved against

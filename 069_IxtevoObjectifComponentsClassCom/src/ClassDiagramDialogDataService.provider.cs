@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
                 session.SaveOrUpdate(targetEntity.DiagramContext);
             }
             else {
-                throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.TreeDeleted);
+                throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityDeleted);
             }
             // Element state is written only when the dialog sent it; a null section leaves the
             // stored state unchanged.

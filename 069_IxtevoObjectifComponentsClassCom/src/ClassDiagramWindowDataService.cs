@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // written, so a partial update never happens.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ModifyModifiedEntity);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.Instance.Name = sourceViewData.Name;
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             }
             else // Versions are not equal
             {
-                throw new MultiUserException(MultiUserExceptionKind.ModifyModifiedEntity);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The diagram is saved before its owned lists so that the child entities reconciled

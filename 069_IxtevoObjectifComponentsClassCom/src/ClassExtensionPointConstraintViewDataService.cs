@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // edits never overwrite it.
             if (targetEntity.GetEntityVersion() != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.UPDATEDBYANOTHERUSER);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             targetEntity.Kind = sourceViewData.Kind;
             targetEntity.Value = sourceViewData.Value;

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
                 // optimistic locking failure - concurrent update
-                throw new MultiUserException(MultiUserExceptionKind.STALE_OBJECT_STATE);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.Name = sourceViewData.Name;

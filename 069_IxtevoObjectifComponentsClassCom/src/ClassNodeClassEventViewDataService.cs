@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             {
                 // Rejects the edit when the stored version differs from the one the client read.
                 // This stops one user's save from overwriting another user's newer change.
-                throw new MultiUserException(MultiUserExceptionKind.ModelModifiedError);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             targetEntity.Name = sourceViewData.Name;
             // Type and stereotype are taken from the ids as sent. A missing id is not checked

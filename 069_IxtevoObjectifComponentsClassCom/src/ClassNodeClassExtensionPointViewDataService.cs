@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// concurrent change is not overwritten.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.OutdatedData);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			((IElement)targetEntity).Name = sourceViewData.Name;
 			((IElement)targetEntity).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             {
                 // The client sends back the version it last read. Any mismatch means another user
                 // saved in between, so nothing is written.
-                throw new MultiUserException(MultiUserExceptionKind.ModelModifiedError);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             targetEntity.Name = sourceViewData.Name;
             // A null or unknown TypeId is not rejected here. Whatever the query returns replaces

@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				// nothing is written and the caller gets a MultiUserException.
 				if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 				{
-					throw new MultiUserException(MultiUserExceptionKind.EntityVersionMismatch);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 			}
 

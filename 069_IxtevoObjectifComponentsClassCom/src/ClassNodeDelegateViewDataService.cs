@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
         protected override void CopyToEntity(RiaSession session, IDelegate targetEntity, ClassNodeDelegateViewData sourceViewData) {
             // Check if entity has been modified in the database in the meantime
             if ((EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)) {
-                throw new MultiUserException(MultiUserExceptionKind.OptimisticConcurrency);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             targetEntity.Name = sourceViewData.Name;
             // A return type id that resolves to nothing clears the return type, and the stereotype

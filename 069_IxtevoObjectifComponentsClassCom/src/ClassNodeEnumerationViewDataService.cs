@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 		{
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ModifiedBySomeoneElse);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			//Kopiering av alla inparametrar i sourceViewData --> i den persistenta instansen targetEntity

@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// any field is written.
 			if (RiaServices.EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityModified);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			targetEntity.Name = sourceViewData.Name;
 			targetEntity.StereoType = RiaServices.EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityModified);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 

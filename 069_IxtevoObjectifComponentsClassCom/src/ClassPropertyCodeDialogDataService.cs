@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       // Handle concurrency exception
       if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
       {
-        throw new MultiUserException(MultiUserExceptionKind.OtherUpdates);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       // A null Code on the view data removes the code from the property.

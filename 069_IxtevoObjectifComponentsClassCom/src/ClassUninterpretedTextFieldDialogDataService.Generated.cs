@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
             // Optimistic concurrency check. If the entity changed since the client read it, the
             // version differs and the save is refused before any field is touched.
             if ((EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)) {
-                throw new MultiUserException(MultiUserExceptionKind.EntityNotTheNewestException);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             IUninterpretedTextFieldExtensions.SetText(targetEntity, sourceViewData.Text);
             targetEntity.Name = sourceViewData.Name;

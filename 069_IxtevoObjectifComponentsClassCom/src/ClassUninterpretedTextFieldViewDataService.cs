@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.UPDATEDBYANOTHERUSER);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         {
             // Rejects a stale save: the stored version must equal the version the client read.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.ChangeCollision);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // The code is saved before its named code list is synchronised, so the owned entries
             // have a persisted owner to attach to.

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// Rejects the edit when the link version moved on since the view data was read.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.OutdatedData);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// Sending no relationship detaches it from the link.
 			if (sourceViewData.DependsRelationship == null)

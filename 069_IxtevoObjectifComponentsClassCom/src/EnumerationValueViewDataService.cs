@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.ModifiedOrDeletedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

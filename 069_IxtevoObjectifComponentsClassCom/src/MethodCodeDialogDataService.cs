@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // Optimistic concurrency: a version differing from the one the client read means
             // someone else saved first, so nothing is written.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.ChangeCollision);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             targetEntity.TechnicalName = sourceViewData.TechnicalName;
             targetEntity.Script = sourceViewData.Script;

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         protected override void CopyToEntity(RiaSession session, INamedCode targetEntity, NamedCodeViewData sourceViewData)
         {
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.ChangeCollision);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             targetEntity.Name = sourceViewData.Name;
             targetEntity.String = sourceViewData.String;

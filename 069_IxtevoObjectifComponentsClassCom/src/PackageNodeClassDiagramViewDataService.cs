@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// Rejects edits made to a version other than the one currently stored.
 			if (RiaServices.EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityModified);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			targetEntity.Instance.Name = sourceViewData.Name;
 			// Name and stereotype are set on the instance, but the diagram itself is what gets

@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
             // another user saved this class meanwhile, so nothing is written and the edit is
             // rejected.
             if (entityVersion != sourceViewData.Version) {
-                throw new MultiUserException(MultiUserExceptionKind.CommonMessage);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // <COPYTOENTITYSTART />
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
                 targetEntity.ElementPosition.Position = sourceViewData.Position;
                 session.SaveOrUpdate(targetEntity.ElementPosition);
             } else // client has sent obsolete data
-                throw new MultiUserException(MultiUserExceptionKind.CommonMessage);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             // <COPYTOENTITYEND />
             session.SaveOrUpdate(targetEntity);
         }

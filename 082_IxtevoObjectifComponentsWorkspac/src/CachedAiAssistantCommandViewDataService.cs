@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
          else
          {
             // Same id with a different version: the stereotype changed since the view was read.
-            throw new MultiUserException(MultiUserExceptionKind.EntityChangedSinceLastRequestWithViewEdit);
+            throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
          }
 
          // The stereotype check above may already have thrown, in which case nothing after it,
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
          }
          else
          {
-            throw new MultiUserException(MultiUserExceptionKind.EntityChangedSinceLastRequestWithViewEdit);
+            throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
          }
 
          // Saved last, so it is only reached when both references passed the version check.

@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.StaleData);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 	
 			session.SaveOrUpdate(targetEntity);

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             // version the client loaded, so a concurrent edit is never overwritten.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityHasChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.TemplateContent = sourceViewData.TemplateContent;

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
          }
          else
          {
-            throw new MultiUserException(MultiUserExceptionKind.EntityChangedSinceLastRequestWithViewEdit);
+            throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
          }
 
          // The command is saved last, after any product update, so both changes go into the same

@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 				// since the client loaded it.
 				if (entityId != sourceViewData.ElementPositionId)
 				{
-					throw new MultiUserException(MultiUserExceptionKind.EntityHasDifferentTimestamp);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 				// Same position entity and same version, so only its numeric position is updated.
 				targetEntity.ElementPosition.Position = sourceViewData.Position;

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             // was read, so the edit is rejected rather than overwriting theirs.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.StaleEntity);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // A default property may arrive without a property type; it then falls back to the

@@ -762,7 +762,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             // because another user already changed the list.
             if (viewDataPersistentHierarchicalQueries.Count > 0)
             {
-                throw new MultiUserException(MultiUserExceptionKind.CURRENT_VERSION_ALREADY_EXISTS);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             foreach (var matchedDocuments in matchedItems)
@@ -772,7 +772,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 var hierachicalQuery = EntityService.QueryEntity<HierarchicalQuery>(session, matchedDocuments.Value.HierarchicalQueryId);
                 if (hierachicalQuery == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.NOT_EXISTS_ANYMORE);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
 
                 matchedDocuments.Key.HierarchicalQuery = hierachicalQuery;
@@ -791,7 +791,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 var hierarchicalQuery = EntityService.QueryEntity<HierarchicalQuery>(session, viewDataNewHierarchicalQuery.HierarchicalQueryId);
                 if (hierarchicalQuery == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.NOT_EXISTS_ANYMORE);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
 
                 var availableHierarchicalQuery = new AvailableHierarchicalQueryForStereotype
@@ -836,7 +836,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
             if (viewDataPersistentDocumentTemplates.Count > 0)
             {
-                throw new MultiUserException(MultiUserExceptionKind.CURRENT_VERSION_ALREADY_EXISTS);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             foreach (var matchedDocuments in matchedItems)
@@ -844,7 +844,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 var documentTemplate = EntityService.QueryEntity<DocumentTemplate>(session, matchedDocuments.Value.DocumentTemplateId);
                 if (documentTemplate == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.NOT_EXISTS_ANYMORE);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
                 matchedDocuments.Key.DocumentTemplate = documentTemplate;
                 matchedDocuments.Key.ExportFormat = matchedDocuments.Value.ExportFormatExtension;
@@ -867,7 +867,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 var documentTemplate = EntityService.QueryEntity<DocumentTemplate>(session, viewDataNewDocumentTemplate.DocumentTemplateId);
                 if (documentTemplate == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.NOT_EXISTS_ANYMORE);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
 
                 var availableDocumentTemplate = new AvailableDocumentTemplateForStereotype

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             // means another user changed the entity meanwhile, and the whole update is rejected.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.TransactionAymmetry);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             if (targetEntity is IEnumPropertyType)

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             // version.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.StaleEntity);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             string errorMessage;

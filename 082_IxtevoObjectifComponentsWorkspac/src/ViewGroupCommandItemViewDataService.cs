@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 			{
 				// The ids match except for their versions, meaning the stored position changed
 				// after the client loaded it, so the save is refused.
-				throw new MultiUserException(MultiUserExceptionKind.DataIsNewer);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// Update the data in the entity

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.DuplicateEntry);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The entity is saved last so that all reference changes above are persisted together.

@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             {
                 // this should never happen as long as we are consistent
                 // with the guarantee that child position id's will be the clients ids.
-                throw new MultiUserException(MultiUserExceptionKind.ObjectWasDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             session.SaveOrUpdate(targetEntity);

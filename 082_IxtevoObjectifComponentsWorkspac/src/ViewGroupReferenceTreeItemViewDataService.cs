@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
       }
       else
       {
-        throw new MultiUserException(MultiUserExceptionKind.SaveOutOfSync);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       // Same rules as for the position: clear, relink, rename in place, or reject a stale version.
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
       }
       else
       {
-        throw new MultiUserException(MultiUserExceptionKind.SaveOutOfSync);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       // Saved last so the item is stored after its position and element changes.

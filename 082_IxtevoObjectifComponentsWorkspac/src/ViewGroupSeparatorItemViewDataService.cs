@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             {
                 // Reached when the ids match apart from version but are not the same reference;
                 // reported to the client as deleted on the server.
-                throw new MultiUserException(MultiUserExceptionKind.DeletedOnServer);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             session.SaveOrUpdate(targetEntity);

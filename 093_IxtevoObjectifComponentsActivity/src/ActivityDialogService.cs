@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 if (activity == null)
                     throw new ArgumentException("ContextEntity is not of type Activity.");
                 if (activity.Version != inputViewData.EntityId.Version)
-                    throw new MultiUserException(MultiUserExceptionKind.EntityModified);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 var entityId = EntityService.GetEntityId(session, activity);
                 if (!entityId.HasWriteAccessKind())
                     throw new InsufficientAccessRightsException(AccessKind.Write, entityId.ElementAccessKind);

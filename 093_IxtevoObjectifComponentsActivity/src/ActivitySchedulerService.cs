@@ -437,7 +437,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         if (ar == null)
                         {
                             // The activity resource no longer exists, can be a sign that the activity resources are edited by two users at the same time
-                            throw new MultiUserException(MultiUserExceptionKind.Created);
+                            throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                         }
                         ar.PlannedWorkingTimeUnit = resourceViewData.PlannedWorkingTimeUnit;
                         ar.PlannedWorkingTime = resourceViewData.PlannedWorkingTime;

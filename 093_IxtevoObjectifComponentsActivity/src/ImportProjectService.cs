@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             if (projectActivity == null)
             {
                 // The selected parent has vanished since the client loaded it.
-                throw new MultiUserException(MultiUserExceptionKind.DeletedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
             
             // import project task info

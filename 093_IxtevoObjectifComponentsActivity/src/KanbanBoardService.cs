@@ -370,7 +370,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // deleted entity.
             if (reqToUpdate == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             // A blank name from the client keeps the stored name instead of saving an empty one.
@@ -394,14 +394,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             if (activityRealizeReqRship == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             // Optimistic check: if the version the client holds is not the stored one, someone
             // else changed the relationship since the card was loaded, and the save is refused.
             if (viewData.EntityId.Version != EntityService.GetEntityVersion(activityRealizeReqRship))
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenUpdated);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             return activityRealizeReqRship;

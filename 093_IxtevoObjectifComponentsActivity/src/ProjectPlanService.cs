@@ -1986,7 +1986,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             {
                 // A stereotype id that no longer resolves is reported as a multi-user not-found
                 // error.
-                throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             return stereoType;

@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // The relationship can outlive its requirement; a missing requirement is reported as a
             // deleted entity so the client treats it like a concurrent delete.
             if (reqToUpdate == null)
-                throw new MultiUserException(MultiUserExceptionKind.EntityIsDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
             // A blank name from the client keeps the current name, so clearing the field never
             // wipes the requirement's name.
@@ -172,11 +172,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             var rship = session.QueryEntity<ActivityRealizeReqRship>(viewData.EntityId);
             if (rship == null)
-                throw new MultiUserException(MultiUserExceptionKind.EntityIsDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             // Optimistic concurrency check: the version the client loaded must equal the stored
             // one, otherwise another user saved in between and the edit is rejected.
             if (viewData.EntityId.Version != EntityService.GetEntityVersion(rship))
-                throw new MultiUserException(MultiUserExceptionKind.EntityIsModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             return rship;
         }
         #endregion

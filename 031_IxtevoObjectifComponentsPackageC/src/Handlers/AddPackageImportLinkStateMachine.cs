@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 			originalEdge.PackageImport = null;
 			tmpUniquePartOld.UniqueNodeId = originalEdge.TargetNodeId;
 
-			tmpUniquePartOld.UpdateLabelInfo(LabelType.IS_UNIQUE_LABEL, originalEdge, LabelType.IS_TARGET_LABEL);
+			tmpUniquePartOld.UpdateLabelInfo(LabelType.Unique, originalEdge, LabelType.Target);
 
 			// After the split, the source becomes the common node and both end node ids are
 			// cleared, as the ends now live on the unique parts.
@@ -194,8 +194,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			// The new unique label is forced to be shown, while the shared part's edge label is
 			// not.
-			ParentDiagram.RoutingStrategy.ForceLabelConstraints(tmpUniquePartNew, LabelType.IS_UNIQUE_LABEL, true);
-			ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.IS_EDGE_LABEL, false);
+			ParentDiagram.RoutingStrategy.ForceLabelConstraints(tmpUniquePartNew, LabelType.Unique, true);
+			ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Edge, false);
 
 			try
 			{
@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			originalEdge.PackageImport = null;
 			tmpUniquePartOld.UniqueNodeId = originalEdge.SourceNodeId;
-			tmpUniquePartOld.UpdateLabelInfo(LabelType.IS_UNIQUE_LABEL, originalEdge, LabelType.IS_SOURCE_LABEL);
+			tmpUniquePartOld.UpdateLabelInfo(LabelType.Unique, originalEdge, LabelType.Source);
 
 			// The old target becomes the common node, so it must be read before TargetNodeId is
 			// cleared.
@@ -258,8 +258,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 			originalEdge.SourceNodeId = null;
 			originalEdge.TargetNodeId = null;
 
-			ParentDiagram.RoutingStrategy.ForceLabelConstraints(tmpUniquePartNew, LabelType.IS_UNIQUE_LABEL, true);
-			ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.IS_EDGE_LABEL, false);
+			ParentDiagram.RoutingStrategy.ForceLabelConstraints(tmpUniquePartNew, LabelType.Unique, true);
+			ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Edge, false);
 
 			try
 			{

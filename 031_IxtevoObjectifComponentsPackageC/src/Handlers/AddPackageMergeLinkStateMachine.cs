@@ -234,7 +234,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			//To force constraints (Because of the bug with MergedPackage attribute that has no name and thus, never consider the diagram when checking constraints according to relationship choosed by user)
             ParentDiagram.RoutingStrategy.ForceLabelConstraints(newUniquePart, LabelType.Unique, true);
-            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Shared, false);
+            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Common, false);
 
 			try
 			{
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			//To force constraints (Because of the bug with MergingPackage attribute that has no name and thus, never consider the diagram when checking constraints according to relationship choosed by user)
             ParentDiagram.RoutingStrategy.ForceLabelConstraints(newUniquePart, LabelType.Unique, true);
-            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Shared, false);
+            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Common, false);
 
 			try
 			{

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 {
     public class PackageDiagramSelectStateMachine : SelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(
             BaseSemanticEventParams semanticEventParams)
         {
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
             return HandlerResponse.Handled;
         }
 
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(
             BaseSemanticEventParams semanticEventParams)
         {

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices.Helper
                     var availableDocumentTemplate = EntityService.QueryEntity<AvailableDocumentTemplateForStereotype>(threadSession, availableDocumentTemplateId);
                     if (availableDocumentTemplate == null)
                     {
-                        throw new MultiUserException(MultiUserExceptionKind.FactSchemeViolation, "Context entity of dynamic document template does not exist");
+                        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, "Context entity of dynamic document template does not exist");
                     }
                     var contextElement = EntityService.QueryEntity<IElement>(threadSession, contextElementEntityId);
                     var document = DocumentFromDocumentTemplateGenerator.CreateDocumentFromDocumentTemplate(threadSession, availableDocumentTemplate, contextElement);

@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Communicat
             // The key is built from the enum type name and the member name, for example
             // "_MESSAGE_|RestApi_RemoteConflictKind_EntityIsDeleted". Renaming the enum or its
             // members changes the localisation keys.
-            throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenDeleted, ExceptionLocalisationPrefix + typeof(RemoteConflictKind).Name + "_" + kind.ToString());
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted, ExceptionLocalisationPrefix + typeof(RemoteConflictKind).Name + "_" + kind.ToString());
         }
 
         private static void HandleInternalServerError(string responseErrorMessage)

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
         /// </summary>
         /// <param name="semanticEventParams">Semantic event data.</param>
         /// <returns>The semantic event handling result.</returns>
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as LeftButtonDownEventParams;
@@ -52,8 +52,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
                 // A lane or region, or any context the base accepts, is passed on to the next
                 // handler; anything else continues normally.
                 return IsValidAddElementsContextViewModel(eventParams.ViewModel)
-                    ? HandlerResponse.SearchNextHandler
-                    : HandlerResponse.Continue;
+                    ? HandlerResponse.Unhandled
+                    : HandlerResponse.Unhandled;
             }
 
             this.InsertPosition = eventParams.SemanticPoint;
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
             // Break is returned whether or not the dialog was confirmed, so no other handler sees
             // this click.
-            return HandlerResponse.Break;
+            return HandlerResponse.Handled;
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
         /// </summary>
         /// <param name="semanticEventParams">The semantic event parameters.</param>
         /// <returns></returns>
-        [SemanticEventHandlerAttribute(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandlerAttribute(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // This is an unchecked as-cast: params of any other type cause a
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
                 // A click on any other kind of diagram deactivates this handler and passes the
                 // event down the chain.
                 IsActive = false;
-                return HandlerResponse.Chain;
+                return HandlerResponse.Unhandled;
             }
 
             this.InsertPosition = leftButtonDownEventParams.SemanticPoint;
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
                 }
             }
 
-            return HandlerResponse.Confirmed;
+            return HandlerResponse.Handled;
         }
 
         /// <summary>

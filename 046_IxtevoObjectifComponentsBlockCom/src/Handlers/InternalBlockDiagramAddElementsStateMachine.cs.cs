@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
   {
     private SemanticPoint InsertPosition { get; set; }
 
-    [SemanticEventHandler(new SemanticEvents[] { SemanticEvents.LeftButtonDown })]
+    [SemanticEventHandler(new SemanticEvents[] { SemanticEvents.MouseLeftButtonDown })]
     public override HandlerResponse LeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
     {
       // The cast yields null for any other parameter type, so the ViewModel access below would
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
         // Deactivating lets another handler take the click instead of this one staying armed on an
         // unrelated window.
         IsActive = false;
-        return HandlerResponse.NotHandled;
+        return HandlerResponse.Unhandled;
       }
 
       InternalBlockDiagramWindowModel diagramViewModel = localSemanticParams.ViewModel as InternalBlockDiagramWindowModel;

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         /// <inheritdoc />
         /// <generated offset="true" />
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
         {
             // The cast yields null for any other event type, so this handler must only be bound to
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         /// <inheritdoc />
         /// <generated offset="true" />
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             var navigateTo = semanticEventParams as SelectStateMachine.PreviewLeftButtonDownEventParams;

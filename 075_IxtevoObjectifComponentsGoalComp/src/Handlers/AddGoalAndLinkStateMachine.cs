@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
 
             // The old edge's target label is copied as the unique part's first label while the
             // edge still holds its target data.
-            uniquePartForOldRelationship.UpdateLabelInfo(LabelType.FirstLabel, semanticEdgePart, LabelType.TargetLabel);
+            uniquePartForOldRelationship.UpdateLabelInfo(LabelType.Source, semanticEdgePart, LabelType.Target);
 
             semanticEdgePart.CurrentEdgeJoinKind = EdgeJoinKind.Unary;
             // After the split, the source node becomes the common node and the edge no longer has
@@ -283,9 +283,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
 		
             // The new branch's first label is forced with true and the shared part's common label
             // with false.
-            ParentDiagram.RoutingStrategy.ForceLabelConstraints(uniquePartForNewRelationship, LabelType.FirstLabel, true);
+            ParentDiagram.RoutingStrategy.ForceLabelConstraints(uniquePartForNewRelationship, LabelType.Source, true);
 
-            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.CommonLabel, false);
+            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Common, false);
             // 15 The edge models are loaded after setting the view models 
             //    because, we shall connect the unique parts necessary during the service call, and the EdgeModelService.
             try {

@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             // This must be read before TargetNodeId is set to null below.
             uniquePartForOldRelationship.UniqueNodeId = semanticEdgePart.TargetNodeId;
 
-            uniquePartForOldRelationship.UpdateLabelInfo(LabelType.FirstLabel, semanticEdgePart, LabelType.TargetLabel);
+            uniquePartForOldRelationship.UpdateLabelInfo(LabelType.Source, semanticEdgePart, LabelType.Target);
 
             semanticEdgePart.CurrentEdgeJoinKind = EdgeJoinKind.Unary;
             // The source node becomes the common node of the split edge.
@@ -262,9 +262,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             semanticEdgePart.SourceNodeId = null;
             semanticEdgePart.TargetNodeId = null;
 		
-            ParentDiagram.RoutingStrategy.ForceLabelConstraints(uniquePartForNewRelationship, LabelType.FirstLabel, true);
+            ParentDiagram.RoutingStrategy.ForceLabelConstraints(uniquePartForNewRelationship, LabelType.Source, true);
 
-            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.CommonLabel, false);
+            ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Common, false);
             // 15 The edge models are loaded after setting the view models 
             //    because, we shall connect the unique parts necessary during the service call, and the EdgeModelService.
             try {

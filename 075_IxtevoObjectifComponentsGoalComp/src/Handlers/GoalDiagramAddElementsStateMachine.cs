@@ -49,14 +49,14 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
 
         SemanticPoint InsertPosition { get; set; }
 
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             BaseAddElementsStateMachine.LeftButtonDownEventParams eventParams = semanticEventParams as BaseAddElementsStateMachine.LeftButtonDownEventParams;
             // A click on any other view model deactivates this handler and leaves the event
             // unprocessed.
             if(!(eventParams.ViewModel is GoalDiagramWindowModel)) {
                 this.IsActive = false;
-                return HandlerResponse.Ignored;
+                return HandlerResponse.Unhandled;
             }
             GoalDiagramWindowModel model = (GoalDiagramWindowModel)eventParams.ViewModel;
             InsertPosition = eventParams.SemanticPoint;
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             if(ViewModelService.ViewService.ShowDialog(selectElementsModel, eventParams.ContainerWindow, null)) {
                 ProcessSelection(model, selectElementsModel, true);
             }
-            return HandlerResponse.Processed;
+            return HandlerResponse.Handled;
         }
 
         #region Interface Implementation

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
     /// </summary>
     public class GoalDiagramSelectStateMachine : Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine
     {
-        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.DoubleClick)]
+        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseDoubleClick)]
         public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewDoubleClick(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             // The "as" cast yields null for any other event type, so this handler relies on being
             // registered only for double-click events.
@@ -28,10 +28,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             }
             // The event is blocked even when the view model is not a goal diagram, so later
             // handlers never see this double-click.
-            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.BlockHandler;
+            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.Handled;
         }
 
-        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseLeftButtonDown)]
         public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewLeftButtonDown(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams;
             if (eventParams.ViewModel is GoalDiagramSimpleViewModel) {
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
                 }));
             }
             // As with double-click, every left click is blocked here, whatever was clicked.
-            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.BlockHandler;
+            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.Handled;
         }
     }
 }

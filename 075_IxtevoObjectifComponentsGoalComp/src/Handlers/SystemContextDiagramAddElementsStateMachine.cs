@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 
         private SemanticPoint InsertPosition { get; set; }
 
-        [SemanticEventHandlerAttribute(SemanticEvents.LeftButtonDoubleClick)]
+        [SemanticEventHandlerAttribute(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // This is a plain "as" cast, so parameters of any other type give null and the next
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             if (leftButtonDownEventParams.ViewModel is not SystemContextDiagramWindowModel)
             {
                 IsActive = false;
-                return HandlerResponse.DoNoActions;
+                return HandlerResponse.Unhandled;
             }
 
             SystemContextDiagramWindowModel diagramViewModel = (SystemContextDiagramWindowModel)leftButtonDownEventParams.ViewModel;
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
                 ProcessSelection(diagramViewModel, selectElementsDialog, true);
             }
 
-            return HandlerResponse.Ok;
+            return HandlerResponse.Handled;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
     /// </summary>
     public class SystemContextDiagramSelectStateMachine : Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine
     {
-        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.DoubleClick)]
+        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseDoubleClick)]
         public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewDoubleClick(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             // The cast yields null for other event types; the handler relies on being bound only
             // to double-click.
@@ -27,10 +27,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
                 }
             }
             // Blocks the event for every view model, not only for system context diagrams.
-            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.BlockHandler;
+            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.Handled;
         }
 
-        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseLeftButtonDown)]
         public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewLeftButtonDown(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams;
             if (eventParams.ViewModel is SystemContextDiagramSimpleViewModel) {
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
                 }));
             }
             // Every left click is consumed here.
-            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.BlockHandler;
+            return Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse.Handled;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
         /// Catches any double click on a <see cref="DiagramViewModel"/> and executes 
         /// its default command if it exists.
         /// </summary>
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             if (semanticEventParams is LeftButtonDownEventParams args)
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
                     contextId = null;
                 }
             }
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
         /// </summary>
         public string DefaultCommandFullTypeName { get; set; }
 
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             if (semanticEventParams is PreviewLeftButtonDownEventParams args)
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
                         // default command.
                         if (!hasDefaultCommand)
                         {
-                            return HandlerResponse.NotHandled;
+                            return HandlerResponse.Unhandled;
                         }
 
                         return HandlerResponse.Handled;
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
                     }
                 }
             }
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
                     }
                 }
             }
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>

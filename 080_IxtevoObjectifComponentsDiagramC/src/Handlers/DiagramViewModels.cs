@@ -118,7 +118,7 @@ public  class AddNoteNodeStateMachine : AddNodeStateMachine<NoteNodeViewModel>
       get
       {
         // Marks the save as handled at this level and clears the graph node selection afterwards.
-        return HandlerResponse.Processed | HandlerResponse.At_This_Level | HandlerResponse.Must_Unselect_Graph_Node;
+        return HandlerResponse.Handled | HandlerResponse.Handled | HandlerResponse.Handled;
       }
     }
 

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                 }
                 catch (MultiUserException multiUserException)
                 {
-                    if (multiUserException.Kind == MultiUserExceptionKind.VersionConflict)
+                    if (multiUserException.Kind == MultiUserExceptionKind.EntityVersionConflict)
                     {
                         // Refreshing first brings the model to the stored version so the second
                         // lock attempt can pass the check.

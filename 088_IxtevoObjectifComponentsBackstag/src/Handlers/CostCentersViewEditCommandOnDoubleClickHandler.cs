@@ -12,26 +12,26 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
     /// </summary>
     public class CostCentersViewEditCommandOnDoubleClickHandler : ExtendableSelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.DoubleClick)]
+        [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             PreviewDoubleClickEventParams eventParameters = semanticEventParams as PreviewDoubleClickEventParams;
 
             if (eventParameters == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             if (eventParameters.SenderViewModel is not CostCenterViewModel contextViewModel)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             var command = new CostCenterViewEditCommand();
 
             if (command.CanExecute(contextViewModel) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             command.Execute(contextViewModel, null);

@@ -11,20 +11,20 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
     /// </summary>
     public class DatabaseUsersViewEditCommandOnDoubleClickHandler : ExtendableSelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.DoubleClick)]
+        [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             PreviewDoubleClickEventParams eventParameters = semanticEventParams as PreviewDoubleClickEventParams;
 
             if (eventParameters == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // Other view models are left to further handlers by returning NotHandled.
             if (eventParameters.SenderViewModel is not DatabaseUserViewModel contextViewModel)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             var command = new DatabaseUserViewEditCommand();
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
             // it.
             if (command.CanExecute(contextViewModel) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             command.Execute(contextViewModel, null);

@@ -14,14 +14,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
     {
         #region Handler Actions
 
-        [SemanticEventHandler(SemanticEvents.DoubleClick)]
+        [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             PreviewDoubleClickEventParams eventParameters = semanticEventParams as PreviewDoubleClickEventParams;
 
             if (eventParameters == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // Each entry type has its own edit command, so the checks dispatch on the sender's
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
             }
 
             // Senders of any other type pass through unhandled.
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
 
             if (command.CanExecute(contextViewModel) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             command.Execute(contextViewModel, null);
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
 
             if (command.CanExecute(contextViewModel) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             command.Execute(contextViewModel, null);

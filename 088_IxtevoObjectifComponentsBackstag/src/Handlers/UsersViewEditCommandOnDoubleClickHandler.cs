@@ -11,20 +11,20 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
     /// </summary>
     public class UsersViewEditCommandOnDoubleClickHandler : ExtendableSelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.DoubleClick)]
+        [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             PreviewDoubleClickEventParams eventParameters = semanticEventParams as PreviewDoubleClickEventParams;
 
             if (eventParameters == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // Any other sender is not handled here, which leaves the event to other handlers.
             if (eventParameters.SenderViewModel is not UserViewModel contextViewModel)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             var command = new UserViewEditCommand();
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
             // allowed.
             if (command.CanExecute(contextViewModel) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             command.Execute(contextViewModel, null);
