@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 				}
 				else
 				{
-					throw new MultiUserException(MultiUserExceptionKind.ElementVersionMismatch);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 			}
 

@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			else
 			{
 				// throw optimistic lock exception
-				throw new MultiUserException(MultiUserExceptionKind.OptimisticLock);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			session.SaveOrUpdate(targetEntity);

@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             // calls fail on a stale version.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityChangedException);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             if (sourceViewData.IsQueryOnly)
             {

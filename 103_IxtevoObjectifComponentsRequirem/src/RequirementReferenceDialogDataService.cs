@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 session.SaveOrUpdate(targetEntity.Requirement);
             }
             else {
-                throw new MultiUserException(MultiUserExceptionKind.Modified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             if (sourceViewData.Element != null) {

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         session.SaveOrUpdate(targetEntity.Requirement);
       }
       else
-        throw new MultiUserException(MultiUserExceptionKind.ElementModified);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       session.SaveOrUpdate(targetEntity);
     }

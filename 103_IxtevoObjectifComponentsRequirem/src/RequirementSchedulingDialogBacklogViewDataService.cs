@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.Outdated);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			
 			session.SaveOrUpdate(targetEntity);

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.MismatchingCurrentState);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The requirement is saved before its owned story links are synchronised from the view

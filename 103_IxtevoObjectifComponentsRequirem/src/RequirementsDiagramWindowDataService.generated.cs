@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			// save since then changes the entity's version, so a stale window is refused before
 			// any field is written.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeBySomeoneElse);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
 			// A diagram saved without a stereotype falls back to the global
 			// "RequirementsDiagramWindow" stereotype, so the lookup on the next line always
@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 				}
 				else
 				{
-					throw new MultiUserException(MultiUserExceptionKind.ChangesMadeBySomeoneElse);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 			}
 			// The diagram is saved before its owned lists, so each list is written under a diagram

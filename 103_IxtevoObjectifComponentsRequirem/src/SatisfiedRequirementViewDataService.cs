@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             }
             else {
                 // Same element but another version means someone else changed it meanwhile.
-                throw new MultiUserException(MultiUserExceptionKind.ItemChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

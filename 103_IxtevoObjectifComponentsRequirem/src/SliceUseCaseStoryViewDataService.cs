@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			        session.SaveOrUpdate(targetEntity.UseCaseStory);
 			    } else {
 			        throw new RiaFramework.RiaServiceInterface.MultiUserException(
-			            RiaFramework.RiaServiceInterface.MultiUserExceptionKind.ConstraintViolation);
+			            RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
 			    }
 			}
 			session.SaveOrUpdate(targetEntity);

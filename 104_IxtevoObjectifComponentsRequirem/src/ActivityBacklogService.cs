@@ -235,14 +235,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       var requirementEntity = EntityService.QueryEntity<Requirement>(session, viewData.EntityId);
 
       if (requirementEntity == null)
-        throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
       var entityId = EntityService.GetEntityId(session, requirementEntity);
 
       // Optimistic concurrency check: the version sent by the client must match the current entity
       // version, otherwise the whole save is rejected before any field is touched.
       if (viewData.EntityId.Version != entityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       // Each update helper compares first and asserts rights only when the value actually changes,
       // so a user without write access can still save a row whose values are unchanged.
@@ -264,12 +264,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       var activityRealizeReqRship = EntityService.QueryEntity<ActivityRealizeReqRship>(session, viewData.EntityId);
 
       if (activityRealizeReqRship == null)
-        throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
       var entityId = EntityService.GetEntityId(session, activityRealizeReqRship);
 
       if (viewData.EntityId.Version != entityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       var requirement = activityRealizeReqRship.Requirement;
       var requirementEntityId = EntityService.GetEntityId(session, requirement);
@@ -295,12 +295,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       var requirementReferenceEntity = EntityService.QueryEntity<RequirementReference>(session, viewData.EntityId);
 
       if (requirementReferenceEntity == null || requirementReferenceEntity.Requirement == null)
-        throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
       var entityId = EntityService.GetEntityId(session, requirementReferenceEntity);
 
       if (viewData.EntityId.Version != entityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       var requirement = requirementReferenceEntity.Requirement;
       var requirementEntityId = EntityService.GetEntityId(session, requirement);
@@ -308,7 +308,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       // Both the reference row and the referenced requirement are version-checked, because edits
       // are written to the requirement while the row identity is the reference.
       if (viewData.RequirementId.Version != requirementEntityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       UpdatePlannedWorkload(session, requirement, requirementEntityId, viewData.PlannedWorkload);
       UpdateName(session, requirement, requirementEntityId, viewData.Name);
@@ -326,12 +326,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       var useCaseEntity = EntityService.QueryEntity<IUseCase>(session, viewData.EntityId);
 
       if (useCaseEntity == null)
-        throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
       var entityId = EntityService.GetEntityId(session, useCaseEntity);
 
       if (viewData.EntityId.Version != entityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       UpdatePlannedWorkload(session, useCaseEntity, entityId, viewData.PlannedWorkload);
       UpdateName(session, useCaseEntity, entityId, viewData.Name);
@@ -366,12 +366,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       var useCaseReferenceEntity = EntityService.QueryEntity<UseCaseReference>(session, viewData.EntityId);
 
       if (useCaseReferenceEntity == null || useCaseReferenceEntity.UseCase == null)
-        throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
       var entityId = EntityService.GetEntityId(session, useCaseReferenceEntity);
 
       if (viewData.EntityId.Version != entityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       var useCase = useCaseReferenceEntity.UseCase;
       var useCaseEntityId = EntityService.GetEntityId(session, useCase);
@@ -379,7 +379,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       // Both the reference row and the referenced use case are version-checked, because edits are
       // written to the use case while the row identity is the reference.
       if (viewData.UseCaseId.Version != useCaseEntityId.Version)
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       UpdatePlannedWorkload(session, useCase, useCaseEntityId, viewData.PlannedWorkload);
       UpdateName(session, useCase, useCaseEntityId, viewData.Name);
@@ -451,7 +451,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       // The view definition itself is version-checked, so values are not mapped through a view
       // type whose attributes changed after the client loaded it.
       if (viewData.QueryId.Version != EntityService.GetEntityVersion(viewType))
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       // Only attributes without an AttributeUuid are handled here. Others are ignored by this
       // save.
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       var useCase = useCaseReference.UseCase;
 
       if (viewData.QueryId.Version != EntityService.GetEntityVersion(viewType))
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       foreach (var attr in viewType.CustomizedViewAttributes.Where(attr => !attr.AttributeUuid.HasValue))
       {
@@ -610,7 +610,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
         return;
 
       if (viewData.QueryId.Version != EntityService.GetEntityVersion(viewType))
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       foreach (var attr in viewType.CustomizedViewAttributes.Where(attr => !attr.AttributeUuid.HasValue))
       {
@@ -673,7 +673,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
         return;
 
       if (viewData.QueryId.Version != EntityService.GetEntityVersion(viewType))
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       foreach (var attr in viewType.CustomizedViewAttributes.Where(attr => !attr.AttributeUuid.HasValue))
       {
@@ -738,7 +738,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
         return;
 
       if (viewData.QueryId.Version != EntityService.GetEntityVersion(viewType))
-        throw new MultiUserException(MultiUserExceptionKind.EntityOutdated);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
       foreach (var attr in viewType.CustomizedViewAttributes.Where(attr => !attr.AttributeUuid.HasValue))
       {

@@ -714,7 +714,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
                 if (requirement == null)
                 {
-                    throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.OperationImpossible);
+                    throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
                 }
 
                 var selectVariantOwnerDialog = replicationService.GetSelectVariantOwnerDialog(session, requirement, Enumerable.Empty<ViewData>(), Enumerable.Empty<Filter>()) as SelectVariantOwnerDialogData;

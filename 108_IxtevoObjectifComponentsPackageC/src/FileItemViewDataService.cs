@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // from the version the client last read.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.WriteAgainstNewVersion);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The owner id from the client reassigns the item to that source file, so moving an
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.WriteAgainstNewVersion);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

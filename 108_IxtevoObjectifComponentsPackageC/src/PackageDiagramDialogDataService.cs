@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.ConcurrencyViolation);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Element state is applied only when the client sent it, and a null keeps the stored

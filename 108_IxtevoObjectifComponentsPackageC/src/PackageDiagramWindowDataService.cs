@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
       {
         // Same context but a different version means the client's copy is older than the stored
         // one, so the edit is rejected as stale instead of overwriting another user's change.
-        throw new MultiUserException(MultiUserExceptionKind.Stale);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
       // The diagram is saved before its child lists, so each list is saved against an owner
       // already in the session.

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.StaleRevision);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             // Only these three sub-views are written back. The history view and the additional
             // children are never saved from the dialog.

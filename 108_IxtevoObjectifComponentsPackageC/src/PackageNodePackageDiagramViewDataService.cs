@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // Optimistic concurrency: if the stored version differs from the one the client
             // loaded, the edit is rejected rather than overwriting another user's change.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.ConflictException);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             targetEntity.Name  = sourceViewData.Name;
             // The stereotype is always replaced from the sent id, so the client must send it back

@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // anything is persisted.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.DataChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             #endregion
             #region Do Persist

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // rejected before anything is written.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ConcurrentModifications);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             
             //Create new revision if the name of targetEntity changed from sourceViewData
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
         {
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ConcurrentModifications);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             
             session.SaveOrUpdate(targetEntity);

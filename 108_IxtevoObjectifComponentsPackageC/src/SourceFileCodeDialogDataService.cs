@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // the save stops before anything is written.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.OutdatedEntity);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             #endregion
             #region Body

@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
 		{
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.NotExistent);
+				throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 			}
 			targetEntity.TechnicalName = sourceViewData.TechnicalName;
 			targetEntity.Path = sourceViewData.Path;
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.NotExistent);
+				throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 			}
 			session.SaveOrUpdate(targetEntity);
 		}

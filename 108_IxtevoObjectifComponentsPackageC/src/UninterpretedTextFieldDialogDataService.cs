@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // Refuses the save when another user changed the field since it was loaded.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ChangingObjectByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.SetText(sourceViewData.Text);

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // between, so the edit is refused before anything is changed.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ChangingObjectByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.Name = sourceViewData.Name;
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.ChangingObjectByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

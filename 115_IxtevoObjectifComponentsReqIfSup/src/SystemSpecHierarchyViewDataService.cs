@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
             else
             {
                 // Same position but a different version means another user changed it meanwhile.
-                throw new MultiUserException(MultiUserExceptionKind.Locked);
+                throw new MultiUserException(MultiUserExceptionKind.ElementLockByAnotherUser);
             }
             // The hierarchy is saved before its children, so the child list is reconciled against
             // a persisted owner.

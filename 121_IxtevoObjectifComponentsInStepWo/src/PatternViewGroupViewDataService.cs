@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.Update);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 				{
 					// Same element but a different version means the target changed since the view
 					// data was read.
-					throw new MultiUserException(MultiUserExceptionKind.SelfModifiedException);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 			}
 

@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
             {
                 // The client edited an older version of the project; saving would overwrite
                 // another user's change.
-                throw new MultiUserException(MultiUserExceptionKind.EntityModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Write the actual data in an entity

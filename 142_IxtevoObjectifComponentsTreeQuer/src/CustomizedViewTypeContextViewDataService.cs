@@ -97,7 +97,7 @@ public class CustomizedViewTypeContextViewDataService : EntityViewDataServiceBas
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.Version);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

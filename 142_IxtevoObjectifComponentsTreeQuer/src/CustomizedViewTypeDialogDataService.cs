@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityWasAlreadyChanged);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// The entity is saved before its owned compositions so they have a persisted owner.

@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
                 }
                 else
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.EntityHasChanged);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
 

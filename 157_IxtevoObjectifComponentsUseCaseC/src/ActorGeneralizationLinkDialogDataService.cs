@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// changed.
 			if(EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.InvalidVersion);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			
 			// A null semantic element detaches the generalization from the link without deleting

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
             // loaded, another user has saved this connector since, so the edit is rejected rather
             // than overwriting their change.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version) {
-                throw new MultiUserException(MultiUserExceptionKind.ExpiredData);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Fills in the type's global stereotype when the client sent none, so the stereotype

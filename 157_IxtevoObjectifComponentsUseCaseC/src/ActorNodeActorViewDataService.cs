@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // overwriting it.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Update);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // An automatic revision is recorded at commit only when the name differs.

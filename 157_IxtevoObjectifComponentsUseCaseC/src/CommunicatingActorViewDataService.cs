@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.Other);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

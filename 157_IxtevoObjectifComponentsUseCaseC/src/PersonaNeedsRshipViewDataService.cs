@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.DataVersionConflict);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// Rejects the save when another user has changed the node since the dialog loaded it.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.OutdatedData);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The dialog stores an empty name, while saving from the diagram view stores
 			// "PersonaNode". Which one a node ends up with depends on where it was last saved.

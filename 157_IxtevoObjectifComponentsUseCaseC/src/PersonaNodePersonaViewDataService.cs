@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             if (sourceViewData.IsQueryOnly)
                 return;
             if (targetEntity.GetEntityVersion() != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.Optimistic);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             // Compared before the name is overwritten; a revision is scheduled only for an actual
             // rename and is written when the transaction commits.
             if (targetEntity.Name != sourceViewData.PersonaName)

@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// field is touched.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.OutdatedData);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The name and stereotype are fixed on every save, whatever the client sent.
 			targetEntity.Instance.Name = "PersonaNode";

@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// Optimistic concurrency: an edit made against an older version is rejected before
 			// anything is changed.
 			if (targetEntity.GetEntityVersion() != sourceViewData.Version)
-				throw new MultiUserException(MultiUserExceptionKind.Optimistic);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
 			// A view without a stereotype falls back to the global "RepresentsLink" stereotype, so
 			// the link never saves without one.

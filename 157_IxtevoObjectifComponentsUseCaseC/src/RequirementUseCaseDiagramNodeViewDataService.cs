@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// stored entity, otherwise the save is rejected before any field is touched, so a
 			// stale edit never partly overwrites another user's change.
 			if (EntityService.GetEntityVersion((object)targetEntity) != sourceViewData.Version)
-			    throw new MultiUserException (MultiUserExceptionKind.ModifiedByOtherUser);
+			    throw new MultiUserException (MultiUserExceptionKind.EntityVersionConflict);
         			// A view datum that arrives without a stereotype is given the global
         			// stereotype registered under this node type's name, so the stereotype lookup
         			// further down always receives an id.

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // Rejects the save when the entity changed since the client loaded it, so a stale edit
             // cannot overwrite a newer one.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.OptimisticConcurrencyException);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // A missing stereotype falls back to the global default, and the view data itself is
             // updated so the caller sees the id that was stored.

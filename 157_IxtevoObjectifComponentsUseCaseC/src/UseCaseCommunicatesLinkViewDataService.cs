@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // nested relationship update below.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.OldObjectWrittenInMyObject);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             // Mirrors the read path: a client that sent no stereotype gets the default link
             // stereotype, so the stored link never ends up without one through this path.

@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             } else {
             // This is reached when the ids match ignoring version but are different objects, which
             // the code reports as a deletion by another user.
-            throw new MultiUserException(MultiUserExceptionKind.DeletedByOtherUser);
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
             if(sourceViewData.Element != null)
             {

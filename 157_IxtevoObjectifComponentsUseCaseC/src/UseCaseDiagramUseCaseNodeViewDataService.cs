@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // write is refused before any field is touched.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ModifiedOrDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // A node shape carries no name of its own and always takes the global "UseCaseNode"

@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				// The version is compared before any field is touched, so a stale edit is rejected
 				// with the diagram unchanged. A mismatch means the diagram was saved by someone
 				// else after this view data was loaded.
-				throw new MultiUserException(MultiUserExceptionKind.ParallelEditingError);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			targetEntity.Instance.Name = sourceViewData.Name;
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				// This is reached when the context is the same entity but the ids are not equal,
 				// i.e. the context was modified after this view data was loaded. It is treated
 				// like a version clash on the diagram.
-				throw new MultiUserException(MultiUserExceptionKind.ParallelEditingError);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The diagram is saved before its owned collections, so the child lists below are
 			// saved against an already persisted owner.

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// Rejects the edit if another user saved the relationship since the client loaded it.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ConcurrentlyUpdatedByAnotherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			
 			if (targetEntity.Instance.StereoType == null)

@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // Stale view data is rejected before any field is touched, so a rejected save leaves
             // the entity unchanged.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.OptimisticConcurrencyException);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // A missing stereotype falls back to the global "UseCaseExtendsLink" one, written back
             // into the view data.

@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       // change is made.
       if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
       {
-        throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenModified);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       if (sourceViewData.SemanticElement == null)

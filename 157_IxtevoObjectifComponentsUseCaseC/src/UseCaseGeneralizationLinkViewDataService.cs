@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // MultiUserException is raised before a single field changes.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.DifferingVersionsOnUpdate);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             // A view data built for a new link may come back without a stereotype; falling back to
             // the global "UseCaseGeneralizationLink" stereotype keeps the lookup at the end of the

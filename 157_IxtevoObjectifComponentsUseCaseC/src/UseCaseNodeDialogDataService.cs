@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // dialog loaded, another user saved this node first, so the save is rejected before
             // any field is written.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.ConcurrencyViolation);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
 
             // Nodes carry no name of their own; the stereotype marks the element as a use-case

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // another user saved first, so the whole update is rejected.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Update);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The revision is only requested when the name actually changes, and it is taken at

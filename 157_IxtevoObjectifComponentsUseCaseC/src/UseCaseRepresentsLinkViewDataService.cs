@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // Optimistic concurrency: an edit based on an older version than the stored one is
             // rejected rather than overwriting a newer change.
             if (targetEntity.GetEntityVersion() != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.Optimistic);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             session.SaveOrUpdate(targetEntity);
         }
 

@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     {
                         // Reaching here means the ids match apart from version, which is reported
                         // as a multi-user conflict instead of overwriting the project names.
-                        throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityQueryProblem);
+                        throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
                     }
                 }
             }

@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // The ids match apart from version here, so any version difference means another
                 // user changed the activity since it was read.
                 if (!(sourceActivityId == sourceViewData.SourceActivityId))
-                    throw new MultiUserException(MultiUserExceptionKind.Interference);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 EntityId projectId = targetEntity.SourceActivity.Project == null
                                ? ( EntityId ) null
                                : EntityService.GetEntityId(session, ( object ) targetEntity.SourceActivity.Project);
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     // SchedulingPrecision is written to the shared project only when its version
                     // is unchanged, which guards against overwriting another user's edit.
                     if (!(projectId == sourceViewData.ProjectId))
-                        throw new MultiUserException(MultiUserExceptionKind.Interference);
+                        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                     targetEntity.SourceActivity.Project.SchedulingPrecision =
                       sourceViewData.ProjectSchedulingPrecision;
                     session.SaveOrUpdate(( object ) targetEntity.SourceActivity.Project);

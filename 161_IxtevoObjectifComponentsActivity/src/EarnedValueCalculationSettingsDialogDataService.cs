@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityChanged);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
             session.SaveOrUpdate(targetEntity);

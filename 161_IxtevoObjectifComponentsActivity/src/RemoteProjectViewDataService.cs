@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.VersionNotValidAnymore);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 {
                     // Same activity at another version means someone else saved it in between, so
                     // the rename is refused rather than overwriting their change.
-                    throw new MultiUserException(MultiUserExceptionKind.MultiUserModificationConflict);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
 

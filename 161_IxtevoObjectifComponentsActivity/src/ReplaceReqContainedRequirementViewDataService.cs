@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.RevisionNumberMismatch);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityWasDeleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 					} 
 					else 
 					{ 
-						throw new MultiUserException(MultiUserExceptionKind.VersionConflict);
+						throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 					} 
 					// Saved innermost first: the database user, then the user, then the project
 					// user, and the associated user last.
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 				} 
 				else 
 				{ 
-					throw new MultiUserException(MultiUserExceptionKind.VersionConflict);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				} 
 				session.SaveOrUpdate(targetEntity.ProjectUser);
 			} 
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 			{ 
 				// Same id ignoring version but a different version: the project user was changed
 				// by someone else after the client read it.
-				throw new MultiUserException(MultiUserExceptionKind.VersionConflict);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			} 
 			 
 			// This will save or update target entity and all children.

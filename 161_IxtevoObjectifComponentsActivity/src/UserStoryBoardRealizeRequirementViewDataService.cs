@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 				// Reached when the identities match ignoring version but the full ids, version
 				// included, do not, meaning the requirement was changed by someone else after the
 				// client read it.
-				throw new MultiUserException(MultiUserExceptionKind.VersionConflict);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			} 
 			 
 			// This will save or update target entity and all children.

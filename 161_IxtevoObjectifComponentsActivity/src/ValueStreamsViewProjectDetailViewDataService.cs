@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 				session.SaveOrUpdate(targetEntity.ValueStreamProject);
 			}
 			else
-				throw new MultiUserException(MultiUserExceptionKind.EntityDeletedOrModifiedByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			session.SaveOrUpdate(targetEntity);
 		}
 

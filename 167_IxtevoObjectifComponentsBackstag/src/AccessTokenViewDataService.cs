@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 			{
 				// Reached when the ids match apart from version, so the right changed since the
 				// client read it and the save is refused.
-				throw new MultiUserException(MultiUserExceptionKind.UserRightsHaveChanged);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			session.SaveOrUpdate(targetEntity);
 		}

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             else
             {
                 //The user forgot to refresh the dialog
-                throw new MultiUserException(MultiUserExceptionKind.ConcurrentSaveOperation);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

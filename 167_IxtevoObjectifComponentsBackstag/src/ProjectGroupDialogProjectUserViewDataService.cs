@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 {
                     // Same database user but a different version means another session changed it
                     // since it was read.
-                    throw new MultiUserException(MultiUserExceptionKind.ChildHasBeenChanged);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
                 session.SaveOrUpdate(targetEntity.User);
             }
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 // Same user but a different version means the user was changed concurrently, so
                 // the edit is rejected.
-                throw new MultiUserException(MultiUserExceptionKind.ChildHasBeenChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

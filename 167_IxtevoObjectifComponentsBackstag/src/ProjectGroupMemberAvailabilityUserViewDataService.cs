@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 {
                     // Reached when the ids match ignoring version but differ as references, so the
                     // stored record changed since it was read.
-                    throw new MultiUserException(MultiUserExceptionKind.EntityAlreadyChanged);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
                 // The user is saved after its account link may have changed, and before the
                 // ProjectUser.
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 // Same id with a different version: another user changed the linked user, so the
                 // save is refused.
-                throw new MultiUserException(MultiUserExceptionKind.EntityAlreadyChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
       // changed the template in the meantime.
       if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
       {
-        throw new MultiUserException(MultiUserExceptionKind.OutdatedInformationEncountered);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       targetEntity.Name = sourceViewData.Name;

@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 }
                 else
                 {
-                    throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EditOutdated);
+                    throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
 

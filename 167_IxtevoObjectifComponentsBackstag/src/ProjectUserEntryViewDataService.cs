@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 					// Both ids name the same login account but the versions differ, so the login
 					// account was saved by someone else after this form was loaded; the edit is
 					// refused rather than overwriting that change.
-					throw new MultiUserException(MultiUserExceptionKind.UpdatedByOtherUser);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 
 				session.SaveOrUpdate(targetEntity.User);
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 				// Same member record id with a different version means the record was changed
 				// elsewhere since loading, so the edit is rejected instead of silently overwriting
 				// it.
-				throw new MultiUserException(MultiUserExceptionKind.UpdatedByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			
 			session.SaveOrUpdate(targetEntity);

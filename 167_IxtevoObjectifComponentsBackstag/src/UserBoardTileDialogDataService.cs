@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
       }
       else
       {
-        throw new MultiUserException(MultiUserExceptionKind.EntityConcurrentlyChanged);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
       session.SaveOrUpdate(targetEntity);
     }

@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             else
             {
                 // Same element but with a different version is reported as a multi-user conflict.
-                throw new MultiUserException( MultiUserExceptionKind.ItemAlreadyDeleted );
+                throw new MultiUserException( MultiUserExceptionKind.EntityDeleted );
             }
 
             session.SaveOrUpdate( targetEntity );

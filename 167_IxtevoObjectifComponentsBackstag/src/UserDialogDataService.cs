@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesNotAllowed);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			if (sourceViewData.Element != null)

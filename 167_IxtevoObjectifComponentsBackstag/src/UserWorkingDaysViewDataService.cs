@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         session.SaveOrUpdate(targetEntity.DatabaseUser);
       }
       else
-        throw new MultiUserException(MultiUserExceptionKind.ObjectUpdatedByCurrentUser);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       // The user is saved after its database user and before its owned working days.
       session.SaveOrUpdate(targetEntity);
       ViewDataServiceFactory.SaveOwnedEntityList(session, targetEntity, targetEntity.WorkingDays, sourceViewData.WorkingDays);

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 // The same container with a different version means someone else changed it, so
                 // the save is refused as a write conflict.
-                throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.WriteConflict);
+                throw new RiaFramework.RiaServiceInterface.MultiUserException(RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }
 
             if (sourceViewData.Element != null)

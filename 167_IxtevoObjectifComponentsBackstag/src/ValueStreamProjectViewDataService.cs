@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 // Same id but a different version means the state changed in the meantime; this is
                 // reported as a multi-user conflict instead of overwriting it.
-                throw new MultiUserException(MultiUserExceptionKind.MarkedAsDeletedError);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
             session.SaveOrUpdate(targetEntity);
 		}

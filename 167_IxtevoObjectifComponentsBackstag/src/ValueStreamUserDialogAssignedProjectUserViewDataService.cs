@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 				
 				else
 				{
-					throw new MultiUserException(MultiUserExceptionKind.EntityChanged);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 				
 				session.SaveOrUpdate(targetEntity.User);
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 			
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityChanged);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			
 			// Saved last so every branch that did not throw persists the assignment.

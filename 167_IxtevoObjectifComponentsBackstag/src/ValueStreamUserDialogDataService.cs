@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityAlreadyChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 // Same id but a different version means someone else changed the state; reported
                 // as a multi-user conflict instead of overwriting it.
-                throw new MultiUserException(MultiUserExceptionKind.MarkedAsDeletedError);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
             if (sourceViewData.ValueStreamProject == null)
             {

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 // A version mismatch aborts before any field is written, so a rejected save leaves
                 // the entity unchanged.
-                throw new MultiUserException(MultiUserExceptionKind.OtherEntityModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.Description = sourceViewData.Description;

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
                 if (elementLock.UserId != dbUser.Id)
                 {
                     throw new MultiUserException(
-                        MultiUserExceptionKind.ObjectLock,
+                        MultiUserExceptionKind.ElementLockByAnotherUser,
                         string.Format(
                             "_MESSAGE_|CoreComponent_Exceptions_ElementLockByAnotherUser|{0}|{1}",
                             elementToLock.Name,
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
                 if (elementLock.UserId != user.Id && !isUserAdmin)
                 {
                     throw new MultiUserException(
-                        MultiUserExceptionKind.ObjectLock,
+                        MultiUserExceptionKind.ElementLockByAnotherUser,
                         string.Format(
                             "_MESSAGE_|CoreComponent_Exceptions_ElementLockByAnotherUser|{0}|{1}",
                             elementToUnlock.Name,

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
                 session.SaveOrUpdate(targetEntity.IcsDirectoryProduct);
             }
             else
-                throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityInstanceDifferentFromViewDataInstance);
+                throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
     
             // Saved last, after the product link has been settled, so the record is stored with
             // its final link.

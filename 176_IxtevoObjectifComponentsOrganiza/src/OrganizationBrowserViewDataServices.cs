@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             {
                 // The ids match when version is ignored but not in full, so the client edited an
                 // older version of the server element and the save is refused.
-                throw new MultiUserException(MultiUserExceptionKind.OutdatedEntity);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             else
             {
                 // A matching id whose version differs is treated as a concurrent edit.
-                throw new MultiUserException(MultiUserExceptionKind.OptimisticLockFailure);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

@@ -97,12 +97,12 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
               session.SaveOrUpdate((object) targetEntity.User.DatabaseUser);
             }
             else
-              throw new MultiUserException(MultiUserExceptionKind.Modification);
+              throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
           }
           session.SaveOrUpdate((object) targetEntity.User);
         }
         else
-          throw new MultiUserException(MultiUserExceptionKind.Modification);
+          throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
       session.SaveOrUpdate((object) targetEntity);
     }

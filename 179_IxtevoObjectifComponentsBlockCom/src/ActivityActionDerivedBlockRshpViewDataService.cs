@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 targetEntity.ModelActivityAction.Name = sourceViewData.ModelActivityActionName;
                 				session.SaveOrUpdate(targetEntity.ModelActivityAction);
 			}
-			else throw new MultiUserException(MultiUserExceptionKind.WannaBe);
+			else throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
 			// The same three-way rule is applied to the client element of the wrapped instance.
 			EntityId targetServerElementEntityId = targetEntity.Instance.ClientElement == null ? null : EntityService.GetEntityId(session, targetEntity.Instance.ClientElement);
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 targetEntity.Instance.ClientElement.Name = sourceViewData.ClientElementName;
                 				session.SaveOrUpdate(targetEntity.Instance.ClientElement);
 			}
-			else throw new MultiUserException(MultiUserExceptionKind.WannaBe);
+			else throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // The relationship itself is saved last, after both links have been set.
             session.SaveOrUpdate(targetEntity);

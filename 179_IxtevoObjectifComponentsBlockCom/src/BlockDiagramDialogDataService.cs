@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.DeletedConcurency);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             // A null Element leaves the instance's element state unchanged.

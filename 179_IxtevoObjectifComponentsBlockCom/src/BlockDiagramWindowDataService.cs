@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				// Reached only when the client's id names the current context but is not equal to
 				// it, taken as a stale version after another user's change. Name, stereotype and
 				// description have already been written to the instance at this point.
-				throw new MultiUserException(MultiUserExceptionKind.ObjectHasBeenChangedByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ObjectHasBeenChangedByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The diagram itself is saved before its owned child lists are synchronised against
 			// it.

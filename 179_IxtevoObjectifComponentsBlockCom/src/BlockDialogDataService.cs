@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 // Same directory but a different version means another user changed it in the
                 // meantime, so the save is refused.
-                throw new MultiUserException(MultiUserExceptionKind.EntityForced);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             if (sourceViewData.Element != null)
             {

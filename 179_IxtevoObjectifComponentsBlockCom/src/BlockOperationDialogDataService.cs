@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 // Same entity but a different version means someone else changed it since the
                 // dialog was loaded.
-                throw new MultiUserException(MultiUserExceptionKind.UserDataModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Same rule as for Response: clear on null, relink on a different entity, rename on an
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.UserDataModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Same rule again for the source-code link.
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.UserDataModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // ..Handle non related elements..

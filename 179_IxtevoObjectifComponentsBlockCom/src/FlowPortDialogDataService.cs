@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityIsAlreadyCheckedOut);
+				throw new MultiUserException(MultiUserExceptionKind.ElementLockByAnotherUser);
 			}
 			if (sourceViewData.Element != null)
 			{

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 // Same element but a different version means the type changed underneath this
                 // edit, so the write is refused.
-                throw new MultiUserException(MultiUserExceptionKind.MU_WAS_DELETED);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
             
             session.SaveOrUpdate(targetEntity);

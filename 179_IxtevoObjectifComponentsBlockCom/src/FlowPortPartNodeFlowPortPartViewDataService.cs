@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 else
                 {
                   // The type was changed by another user since this view data was read.
-                  throw new MultiUserException(MultiUserExceptionKind.ViewItemModified);
+                  throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
               else
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
           else
           {
             // The flow port was changed by another user since this view data was read.
-            throw new MultiUserException(MultiUserExceptionKind.ViewItemModified);
+            throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
           }
         }
         else

@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityIsAlreadyCheckedOut);
+				throw new MultiUserException(MultiUserExceptionKind.ElementLockByAnotherUser);
 			}
 			// Element data is only written back when the dialog supplied it; otherwise the
 			// instance keeps its stored values.

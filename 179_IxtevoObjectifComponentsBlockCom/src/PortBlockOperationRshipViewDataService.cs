@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 				session.SaveOrUpdate(targetEntity.BlockOperation);
 			}
 			else
-				throw new MultiUserException(MultiUserExceptionKind.ConcurrencyConflict);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			session.SaveOrUpdate(targetEntity);
 		}
 		protected override PortBlockOperationRship CreateEntity(RiaSession session, object parentEntity)

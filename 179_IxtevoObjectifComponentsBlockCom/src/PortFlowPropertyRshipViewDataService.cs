@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				session.SaveOrUpdate(targetEntity.FlowProperty);
             }
 			else
-				throw new MultiUserException(MultiUserExceptionKind.PropertyChanged);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // Saved only after the flow property branch passes, so a version conflict leaves the
             // link unsaved.

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 // This is thrown after the flags and name were already set on the entity, so the
                 // caller's rollback decides whether those edits stay.
-                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.Locked);
+                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.ElementLockByAnotherUser);
             }
 
             session.SaveOrUpdate(targetEntity);

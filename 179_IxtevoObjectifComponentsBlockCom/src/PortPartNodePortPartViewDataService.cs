@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 {
                     // The same type key with another version means someone else changed it since
                     // the client loaded it.
-                    throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.Locked);
+                    throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.ElementLockByAnotherUser);
                 }
                 // The port is saved only when it was edited in place; a newly chosen port is only
                 // referenced.
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 // The client's port version no longer matches the stored one, so the whole write
                 // is refused.
-                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.Locked);
+                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.ElementLockByAnotherUser);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			{
 				// Same port but a different version means the port was changed by someone else
 				// since it was read, so the save is refused.
-				throw new MultiUserException(MultiUserExceptionKind.ObjectIsModified);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The part is saved after the port so that the port's rename is saved first.
 			session.SaveOrUpdate(targetEntity);

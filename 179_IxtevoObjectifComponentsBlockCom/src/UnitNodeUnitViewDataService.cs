@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenChangedByAnotherUserAlready);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Saved after the quantity kind branch, so a multi-user conflict leaves the unit

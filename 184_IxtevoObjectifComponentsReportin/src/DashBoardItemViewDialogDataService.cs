@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.DeletedEntity);
+				throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 			}
 
 			session.SaveOrUpdate(targetEntity);

@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.DatabaseUserChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Saved in every branch that does not throw, so an unlink or a relink is also stored.

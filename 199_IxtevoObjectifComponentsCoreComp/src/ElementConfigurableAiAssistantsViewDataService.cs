@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.Simple);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

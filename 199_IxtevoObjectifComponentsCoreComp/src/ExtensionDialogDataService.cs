@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
             }
             else {
                 throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(
-                    Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.StaleState);
+                    Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }
 
             Ixtevo.RiaFramework.RiaViewData.EntityId mainScriptId = targetEntity.MainScript == null
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
             }
             else {
                 throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(
-                    Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.StaleState);
+                    Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }
 
             Ixtevo.RiaFramework.RiaViewData.EntityId requestSchemaId = targetEntity.RequestSchema == null
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
             }
             else {
                 throw new Ixtevo.RiaFramework.RiaServiceInterface.MultiUserException(
-                    Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.StaleState);
+                    Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Element state is optional in the submitted data. When it is absent, the element side

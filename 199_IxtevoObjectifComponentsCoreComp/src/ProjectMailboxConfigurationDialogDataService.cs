@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ForeignKeyConstraintFailed);
+				throw new MultiUserException(MultiUserExceptionKind.ParentEntityDeleted);
 			}
 
 			session.SaveOrUpdate(targetEntity);

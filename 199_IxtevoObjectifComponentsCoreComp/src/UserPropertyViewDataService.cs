@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         {
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.VersionConflict);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             targetEntity.ValueAsReference = EntityService.QueryEntity<IElement>(session, sourceViewData.ValueAsReferenceId);

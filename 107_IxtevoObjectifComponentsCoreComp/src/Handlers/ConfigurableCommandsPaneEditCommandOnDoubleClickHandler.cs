@@ -9,21 +9,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
     /// </summary>
     public class ConfigurableCommandsPaneEditCommandOnDoubleClickHandler : ExtendableSelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             if (!(semanticEventParams is PreviewDoubleClickEventParams args))
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             if (!(args.SenderViewModel is IConfigurableCommandsPaneCommandView configurableCommandsPaneCommandView))
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // Handled only if the item reports that the edit command actually ran.
-            return configurableCommandsPaneCommandView.TryExecuteEditCommand() ? HandlerResponse.HandledWithDataModification : HandlerResponse.NotHandled;
+            return configurableCommandsPaneCommandView.TryExecuteEditCommand() ? HandlerResponse.Handled : HandlerResponse.Unhandled;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
         public bool FocusEventSourceAfterExecution { get; set; }
 
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonUp)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonUp)]
         public override HandlerResponse PreviewLeftButtonUp(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             // Every event, handled or not, restarts the window. A steady run of clicks each under
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             if (DateTime.Now - _lastExecution < _executionDelta)
             {
                 _lastExecution = DateTime.Now;
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // The cast is not null-checked, so this handler assumes it only receives
@@ -60,13 +60,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                         ExecuteActionsForOrignialSource(args.OriginalSource, args.ViewModel);
 
                         _lastExecution = DateTime.Now;
-                        return HandlerResponse.HandledWithDataModification;
+                        return HandlerResponse.Handled;
                     }
                 }
             }
 
             _lastExecution = DateTime.Now;
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             if (DateTime.Now - _lastExecution < _executionDelta)
             {
                 _lastExecution = DateTime.Now;
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             var args = semanticEventParams as KeyDownEventParams;
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // not extend the 400 ms window.
             if (args.Key != Key.Enter && args.Key != Key.Return)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             if (args.ViewModel != null)
@@ -130,12 +130,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                     command.Execute(args.ViewModel, args.SenderViewModel);
 
                     _lastExecution = DateTime.Now;
-                    return HandlerResponse.HandledWithDataModification;
+                    return HandlerResponse.Handled;
                 }
             }
 
             _lastExecution = DateTime.Now;
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         private static IViewModelCommand GetDefaultCommandForViewModel(ViewModel viewModel)

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (clbParams.ViewModel == null || clbParams.ViewModel.IsRevisionViewModel)
             {
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             }
 
             var viewModelType = clbParams.ViewModel.GetType();
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (methodInfo == null)
             {
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             }
 
             // The invoked method must return graph node view models, otherwise the cast gives
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // handle the event.
             if (!viewModelsToCopy.Any())
             {
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             }
 
             // Nodes without a semantic element are skipped; the rest go to the clipboard as
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (clbParams.ViewModel == null || clbParams.ViewModel.IsRevisionViewModel)
             {
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             }
 
             var viewModelsFromClipboard = ClipboardService.GetViewModelsfromClipBoard();
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (methodInfo == null)
             {
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             }
 
             object ddIns = null;

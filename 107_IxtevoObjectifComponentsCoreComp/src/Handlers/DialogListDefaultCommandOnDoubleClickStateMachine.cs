@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
     /// </summary>
     public class DialogListDefaultCommandOnDoubleClickStateMachine : SelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var args = semanticEventParams as PreviewDoubleClickEventParams;
@@ -20,9 +20,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             if(args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Win,
                 args.ModifierKeys.AreRedirectionKeysPressed(), true, isMouseDoubleClick) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
-            return HandlerResponse.HandledWithDataModification;
+            return HandlerResponse.Handled;
         }
 
         [SemanticEventHandler(SemanticEvents.KeyDown)]
@@ -33,16 +33,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (args.Key != Key.Enter && args.Key != Key.Return)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             bool isMouseDoubleClick = false;
             if(args.ViewModel.ExecuteDefaultCommand(args.SenderViewModel, ClientKind.Win,
             args.ModifierKeys.AreRedirectionKeysPressed(), true, isMouseDoubleClick) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
-            return HandlerResponse.HandledWithDataModification;
+            return HandlerResponse.Handled;
         }
     }
 }

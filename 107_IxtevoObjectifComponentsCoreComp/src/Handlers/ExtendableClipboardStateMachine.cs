@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // take the event.
             if (clbParams.TargetViewModel == null || clbParams.TargetViewModel.IsRevisionViewModel)
             {
-                return HandlerResponse.DoNotHandle;
+                return HandlerResponse.Unhandled;
             }
 
             // Parent view models are collected only when the flag asks for it, so they are

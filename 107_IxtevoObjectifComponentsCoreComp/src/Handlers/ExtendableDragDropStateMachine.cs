@@ -102,14 +102,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         /// </summary>
         /// <param name="semanticEventParams">Event args.</param>
         /// <returns><see cref="HandlerResponse.PartiallyHandled"/> if <see cref="ViewPreviewLeftButtonDownEventParams.IsScrolling"/> or the base implementation's response.</returns>
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // A press on a scroll bar or a similar control must not arm the drag. The base method
             // is skipped here, so IsReadyForDragging is not set by this press.
             if (((ViewPreviewLeftButtonDownEventParams)semanticEventParams).IsScrolling)
             {
-                return HandlerResponse.PartiallyHandled;
+                return HandlerResponse.Handled;
             }
 
             return base.PreviewLeftButtonDown(semanticEventParams);
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // partially handled.
             if (args.IsScrolling)
             {
-                return HandlerResponse.PartiallyHandled;
+                return HandlerResponse.Handled;
             }
 
             var currentPoint = args.SemanticPoint;
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                 }
             }
 
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         [SemanticEventHandler(SemanticEvents.MouseMove)]
         public override HandlerResponse Move(BaseSemanticEventParams semanticEventParams)
         {
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                 ViewModelService.DragDropService.AdjustDragCursor(false, false, false, args.EventArgs);
                 UpdateDragDropState(args.ContainerElement, args.TargetElement, ViewDropLocation.None);
 
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             var targetAllowsOnDrop = false;
@@ -611,10 +611,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             {
                 UpdateDragDropState(semanticEventParams.ContainerElement, null, ViewDropLocation.None);
 
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
 
         /// <summary>

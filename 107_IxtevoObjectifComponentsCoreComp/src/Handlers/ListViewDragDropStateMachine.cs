@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             if (eventParams.DragViewModels == null)
             {
                 ViewModelService.DragDropService.AdjustDragCursor(false, false, false, eventParams.EventArgs);
-                return HandlerResponse.Suppressed;
+                return HandlerResponse.Handled;
             }
 
             // When the cursor is not over any item, the marker is cleared but the cursor is left

@@ -20,19 +20,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             MailViewModel selectedMailViewModel = semanticEventParams.ViewModel as MailViewModel;
             if (selectedMailViewModel == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             MailboxViewModel mailboxViewModel = selectedMailViewModel.ParentViewModel as MailboxViewModel;
             if (mailboxViewModel == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             ProjectMailboxViewModel projectMailboxViewModel = mailboxViewModel.ParentViewModel as ProjectMailboxViewModel;
             if (projectMailboxViewModel == null)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // Skips reloading when the shown description belongs to the same entity, comparing
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                 projectMailboxViewModel.SelectedMailDescription.EntityId != null &&
                 projectMailboxViewModel.SelectedMailDescription.EntityId.EqualsIgnoreVersion(selectedMailViewModel.EntityId))
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             var mailDescriptionViewModel = ViewModelService.ExecuteOperation(
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             projectMailboxViewModel.SelectedMailDescription = mailDescriptionViewModel;
 
             // Always NotHandled, so other handlers still see the selection change.
-            return HandlerResponse.NotHandled;
+            return HandlerResponse.Unhandled;
         }
     }
 }

@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
         #endregion
 
         #region public methods
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(
             BaseSemanticEventParams semanticEventParams) {
             TreeViewPreviewLeftButtonDownEventParams eventParams =
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
 
             // While the tree is scrolling, the press is consumed so that no drag starts.
             if (eventParams.IsScrolling) {
-                return HandlerResponse.DiscardConsumed;
+                return HandlerResponse.Handled;
             }
             return base.PreviewLeftButtonDown(semanticEventParams);
         }
@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
 
             // Mouse moves during scrolling are consumed so that no drag is started or continued.
             if (eventParams.IsScrolling) {
-                return HandlerResponse.DiscardConsumed;
+                return HandlerResponse.Handled;
             }
             return base.Move(semanticEventParams);
         }
@@ -165,14 +165,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             if (eventParams.DragViewModels == null) {
                 ViewModelService.DragDropService.AdjustDragCursor(
                     false, false, false, eventParams.EventArgs);
-                return HandlerResponse.Discard;
+                return HandlerResponse.Cancel;
             }
             // The cursor is over no view model, such as empty space in the tree, so the drop
             // marker is cleared.
             if (eventParams.TargetViewModel == null) {
                 ViewModelService.DragDropService.UpdateDragHelper(
                     eventParams.ContainerElement, eventParams.TargetElement, TreeViewDropLocation.None);
-                return HandlerResponse.Exit;
+                return HandlerResponse.Cancel;
             }
 
             // Both checks use AllAtLeastOne over the dragged items. The drop is offered only as
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
                 ViewModelService.DragDropService.UpdateDragHelper(
                     eventParams.ContainerElement, eventParams.TargetElement, droppingAreaPosition);
             }
-            return HandlerResponse.Exit;
+            return HandlerResponse.Cancel;
         }
 
         /// <summary>
@@ -308,10 +308,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
         public override HandlerResponse Drop(BaseSemanticEventParams semanticEventParams) {
             // The pattern test also rejects null and other event parameter types without throwing.
             if (!(semanticEventParams is TreeViewDropEventParams eventParams)) {
-                return HandlerResponse.Discard;
+                return HandlerResponse.Cancel;
             }
             if (eventParams.DragViewModels == null) {
-                return HandlerResponse.Discard;
+                return HandlerResponse.Cancel;
             }
 
             // Drops onto an element group skip the confirmation dialog. They are told apart by the
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
 				// helper is then not reset here, because the finally block below is not reached.
 				this.ConfirmMove(eventParams, out bool confirmation);
 				if (!confirmation) {
-					return HandlerResponse.Exit;
+					return HandlerResponse.Cancel;
 				}
 			}
 
@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
                     eventParams.ContainerElement, null, TreeViewDropLocation.None);
             }
 
-            return HandlerResponse.Exit;
+            return HandlerResponse.Cancel;
         }
 
         [SemanticEventHandler(SemanticEvents.QueryContinueDrag)]
@@ -374,9 +374,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             if (eventParams.IsCancel) {
                 ViewModelService.DragDropService.UpdateDragHelper(
                     semanticEventParams.ContainerElement, null, TreeViewDropLocation.None);
-                return HandlerResponse.Discard;
+                return HandlerResponse.Cancel;
             }
-            return HandlerResponse.Discard;
+            return HandlerResponse.Cancel;
         }
 
         public HandlerResponse DropOnNewParent(BaseSemanticEventParams semanticEventParams) {
@@ -390,7 +390,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
                     (eventParams.TargetViewModel.EntityId == dragViewModel.OwnerEntityId &&
                     eventParams.SemanticModifierKeys != SemanticModifierKeys.Control &&
                     eventParams.SemanticModifierKeys != SemanticModifierKeys.Alt))) {
-                return HandlerResponse.Discard; // nothing to do here
+                return HandlerResponse.Cancel; // nothing to do here
             }
 
             // Control or Alt turns the drop into a copy. Without them it is a move.
@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             } else {
                 CopyDragViewModels(eventParams);
             }
-            return HandlerResponse.Exit;
+            return HandlerResponse.Cancel;
         }
 
         private void ConfirmMove(DropEventParams dropEventParams, out bool confirmation) {

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
     /// </summary>
     public class XamDataGridDefaultCommandOnDoubleClickHandler : ExtendableSelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var args = semanticEventParams as PreviewDoubleClickEventParams;
@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (success)
             {
-                return HandlerResponse.HandledWithDataModification;
+                return HandlerResponse.Handled;
             }
 
             success =  args.SenderViewModel.ExecuteDefaultCommand(
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                 areRedirectKeysPressed,
                 isMouseDoubleClick: false);
 
-            return success ? HandlerResponse.HandledWithDataModification : HandlerResponse.NotHandled;
+            return success ? HandlerResponse.Handled : HandlerResponse.Unhandled;
         }
 
         [SemanticEventHandler(SemanticEvents.KeyDown)]
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             if (args.Key != Key.Enter && args.Key != Key.Return)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
 
             // On Enter, the mouse double-click flag is passed as true, unlike the double-click
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             var success = args.SenderViewModel.ExecuteDefaultCommand(args.ViewModel, ClientKind.Win,
                 args.ModifierKeys.AreRedirectionKeysPressed(), false, true);
 
-            return success ? HandlerResponse.HandledWithDataModification : HandlerResponse.NotHandled;
+            return success ? HandlerResponse.Handled : HandlerResponse.Unhandled;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
     /// </summary>
     public class XamDataGridDefaultCommandOnDoubleClickStateMachine : ExtendableSelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var args = semanticEventParams as PreviewDoubleClickEventParams;
@@ -20,9 +20,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             if(args.SenderViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Win,
             args.ModifierKeys.AreRedirectionKeysPressed(), false, isMouseDoubleClick) == false)
             {
-                return HandlerResponse.NotHandled;
+                return HandlerResponse.Unhandled;
             }
-            return HandlerResponse.HandledWithDataModification;
+            return HandlerResponse.Handled;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	{
 		[SemanticEventHandlerAttribute(new SemanticEvents[]
 		{
-			SemanticEvents.PreviewDoubleClick
+			SemanticEvents.PreviewMouseDoubleClick
 		})]
 		public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
 		{
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 
 		[SemanticEventHandlerAttribute(new SemanticEvents[]
 		{
-			SemanticEvents.PreviewLeftButtonDown
+			SemanticEvents.PreviewMouseLeftButtonDown
 		})]
 		public override HandlerResponse PreviewLeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
 		{

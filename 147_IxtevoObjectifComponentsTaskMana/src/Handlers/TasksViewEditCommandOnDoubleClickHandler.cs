@@ -17,17 +17,17 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
 		/// Double-clicking a task configuration opens its edit dialog; any other sender, or a
 		/// command that cannot run, is passed on unhandled.
 		/// </summary>
-		[SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+		[SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
 		public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
 		{
 			var eventParams = semanticEventParams as SelectStateMachine.PreviewDoubleClickEventParams;
 
-			if (eventParams == null) return HandlerResponse.DontHandle;
+			if (eventParams == null) return HandlerResponse.Unhandled;
 
 			var senderViewModel = eventParams.SenderViewModel as ObjectifTaskConfigurationViewModel;
 			if (senderViewModel == null)
 			{
-				return HandlerResponse.DontHandle;
+				return HandlerResponse.Unhandled;
 			}
 
 			// A fresh command each time, so CanExecute checks the clicked item's current state and
@@ -36,10 +36,10 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
 			if (editCommand.CanExecute(senderViewModel))
 			{
 				editCommand.Execute(senderViewModel, null);
-				return HandlerResponse.Handle;
+				return HandlerResponse.Handled;
 			}
 
-			return HandlerResponse.DontHandle;
+			return HandlerResponse.Unhandled;
 
 		}
 	}

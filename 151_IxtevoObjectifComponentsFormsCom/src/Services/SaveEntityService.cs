@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 // version. Any intervening save aborts this one before anything is written.
                 if (_inputViewData.EntityId.Version != contextElement.GetEntityVersion())
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.FresherChanged);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
 
@@ -996,7 +996,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
                 if ((enumProperty.ContextEntityId != null) && enumProperty.ContextEntityId.Version != currentContextEntity.GetEntityVersion())
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.FresherChanged);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
 
@@ -1075,7 +1075,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
                 if ((property.ContextEntityId != null) && property.ContextEntityId.Version != currentContextEntity.GetEntityVersion())
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.FresherChanged);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
 
@@ -1573,7 +1573,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     contextElement = iElementWrapper.GetInstance() as IElement;
                     if (contextElement == null)
                     {
-                        throw new MultiUserException(MultiUserExceptionKind.Deleted);
+                        throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                     }
                 }
             }
@@ -1616,7 +1616,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
             if (contextElement == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Deleted);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             if (contextElement.CurrentState == null)
@@ -1643,7 +1643,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 var instance = domainEntityWrapper.GetInstance() as IElement;
                 if (instance == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.Deleted);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
 
                 buildInPropertyInfo = instance.GetType().GetProperty(propertyName);

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Handle
     /// </summary>
     public class ActivityDateChangedStateMachine : BaseSemanticStateMachine
     {
-        [SemanticEventHandler(new SemanticEvents[] { SemanticEvents.PreviewLeftButtonUp })]
+        [SemanticEventHandler(new SemanticEvents[] { SemanticEvents.PreviewMouseLeftButtonUp })]
         public override HandlerResponse PreviewLeftButtonUp(BaseSemanticEventParams semanticEventParams)
         {
             ActivityViewModel changedActivityViewModel = null;
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Handle
                     ProjectPlanViewModelUtil.InvokeProjectPlanChildViewModelsChanged(projectPlanViewModelToRefresh);
                 }
 
-                return HandlerResponse.HandlerContinue;
+                return HandlerResponse.Unhandled;
             }
         }
 

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Handle
 		/// Runs the item's default command on double-click and reports the event handled; with no
 		/// view model or no default command it falls through as not handled.
 		/// </summary>
-		[SemanticEventHandlerAttribute(SemanticEvents.PreviewDoubleClick)]
+		[SemanticEventHandlerAttribute(SemanticEvents.PreviewMouseDoubleClick)]
 		public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
 		{
 			 var previewArgs = semanticEventParams as PreviewDoubleClickEventParams;
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Handle
 						 return HandlerResponse.Handled;
 				  }
 			 }
-			 return HandlerResponse.NotHandled;
+			 return HandlerResponse.Unhandled;
 		}
 		/// <summary>
 		/// A generic command marked default wins only if it is the road map port wrapper with
