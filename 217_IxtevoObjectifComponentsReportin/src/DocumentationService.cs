@@ -878,7 +878,7 @@ public class DocumentationService : IModelService
 
         if (fileProduct == null)
         {
-            throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
         }
 
         var powerPointConfiguration = fileProduct.GetPowerPointConfiguration(session).FirstOrDefault();
@@ -1582,7 +1582,7 @@ public class DocumentationService : IModelService
 
         if (fileProduct == null)
         {
-            throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+            throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
         }
 
         var excelConfguration = fileProduct.GetGeneratedExcelFileConfiguration(session).FirstOrDefault();

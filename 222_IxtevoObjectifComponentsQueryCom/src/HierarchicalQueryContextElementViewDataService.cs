@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 session.SaveOrUpdate(targetEntity.ContextElement);
             }
             else
-                throw new MultiUserException(MultiUserExceptionKind.ReferencedEntityVersionOutOfDate);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // Saved in every path except the stale-version one, which throws first.
             session.SaveOrUpdate(targetEntity);

@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.ConflictingData);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
 			{
 				// Same element but a different version means the client edited a stale copy, so
 				// the change is rejected.
-				throw new MultiUserException(MultiUserExceptionKind.ChangeWithoutBaseline);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// Saved last so that the element reference set above is persisted with the entity.

@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         session.SaveOrUpdate((object) targetEntity.ToCreateEntityTarget);
       }
       else
-        throw new MultiUserException(MultiUserExceptionKind.SSVersionMismatch);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       // The query is saved before its owned lists so that new children can refer to a persisted
       // owner.
       session.SaveOrUpdate((object) targetEntity);

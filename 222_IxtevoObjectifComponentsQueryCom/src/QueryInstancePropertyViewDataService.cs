@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             {
                 // Same position but a different version means it was changed elsewhere since it
                 // was read.
-                throw new MultiUserException(MultiUserExceptionKind.Update);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 targetEntity.QueryType.ContextElementFullName = sourceViewData.QueryTypeContextElementFullName;
                 session.SaveOrUpdate(targetEntity.QueryType);
             }
-            else throw new MultiUserException(MultiUserExceptionKind.UpdatedByElse);
+            else throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             // Saved before the owned command and pattern lists so those lists are written against
             // a persisted owner.
             session.SaveOrUpdate(targetEntity);

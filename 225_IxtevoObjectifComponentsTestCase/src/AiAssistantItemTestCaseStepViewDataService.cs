@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.Concurrency);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			session.SaveOrUpdate(targetEntity);

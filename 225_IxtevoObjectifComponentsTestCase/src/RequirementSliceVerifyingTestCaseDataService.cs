@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.DEL_ENTITY_CHANGED);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
 

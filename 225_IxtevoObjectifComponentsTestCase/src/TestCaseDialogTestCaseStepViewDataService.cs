@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.DeletedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             session.SaveOrUpdate(targetEntity);

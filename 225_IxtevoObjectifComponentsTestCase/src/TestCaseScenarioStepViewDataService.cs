@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.OptimisticLockFail);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
         }

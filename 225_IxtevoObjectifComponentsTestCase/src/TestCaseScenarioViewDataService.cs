@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.OptimisticLockFail);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             session.SaveOrUpdate(targetEntity);
             // Steps are saved after the scenario itself, so that they are written against the

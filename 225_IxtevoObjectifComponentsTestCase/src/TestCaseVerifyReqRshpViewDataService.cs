@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                 }
                 else
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.DataConflict);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
             }
             // Saved last so that the test case and requirement set above are part of it.

@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             {
                 // Raised before any save in this method, so the diagram and its links stay
                 // unchanged.
-                throw new MultiUserException(MultiUserExceptionKind.UserChangedConcurrentlyInOtherSession);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             if (sourceViewData.Element != null)
                 ViewDataServiceFactory.UpdateViewData(session, targetEntity.Instance, sourceViewData.Element);

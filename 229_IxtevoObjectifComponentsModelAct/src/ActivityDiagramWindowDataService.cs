@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // loaded it, and the rename is refused instead of overwriting their change.
                 if (!(diagramContextId == sourceViewData.DiagramContextId))
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.MessageForUser);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
 
                 // Only the context's name is written back, and only when the client still points

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.SaveAgainstInvalidState);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// Save entity
 			session.SaveOrUpdate(targetEntity);

@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
             }
             else if (buffSharedElementId != sourceViewData.SharedElementId)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ModifiedByOtherClient);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             // The message is saved before its owned status list so the list items have a persisted
             // owner.

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.CannotChangeOwnerElement);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			session.SaveOrUpdate(targetEntity);

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     // overwrite.
                     if(!overwriteChanges && contentViewModel.Version > EntityId.FromXmlString(documentInfo.EntityId).Version)
                     {
-                        throw new MultiUserException(MultiUserExceptionKind.Overwrite);
+                        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                     }
 
                     using (var stream = new FileStream(documentPath, FileMode.Open, FileAccess.Read))
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     // true.
                     if(!overwriteChanges && contentViewModel.Version > EntityId.FromXmlString(documentInfo.EntityId).Version)
                     {
-                        throw new MultiUserException(MultiUserExceptionKind.Overwrite);
+                        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                     }
 
                     using (var stream = new FileStream(documentPath, FileMode.Open, FileAccess.Read))

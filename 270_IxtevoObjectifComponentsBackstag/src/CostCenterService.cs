@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             var costCenter = EntityService.QueryEntity<CostCenter>(session, costCenterView.EntityId);
             if (costCenter == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityHasBeenModifiedByAnotherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             costCenter.Remove();
 

@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         {
             if (userToUpdate == null || userToUpdate.IsEntityPersistent == false || userToUpdate.IsDisabled)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             var databaseUserIdentityKey = dialogViewData.DatabaseUserLogin;
@@ -942,7 +942,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             var dbUser = EntityService.QueryEntity(session, dbUserId) as DatabaseUser;
             if (dbUser == null || dbUser.IsDisabled)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             return CreateUserForExistingDBUser(session, organization, dbUser, isAdmin);
@@ -952,7 +952,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         {
             if (dbUser == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             if (organization.Users.Any(u => u.DatabaseUser == dbUser))
@@ -1387,7 +1387,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 var deleteDatabaseUser = EntityService.QueryEntity<DatabaseUser>(session, viewData.EntityId);
                 if (deleteDatabaseUser == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.EntityNotFound);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
 
                 if (editDatabaseUser == deleteDatabaseUser)

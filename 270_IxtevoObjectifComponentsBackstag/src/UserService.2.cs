@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 			// determine if valid user and not already assigned
 			if (user == null || user.IsDisabled)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.PersistentEntityNotFound);
+				throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 			}
 
 			ProjectUser projectUserCandidate = UserExtension.GetProjectUser(user, project);
@@ -271,13 +271,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
 			if (!project.IsEntityPersistent)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.PersistentEntityNotFound);
+				throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 			}
 
 			Project selectedProject = project.Project;
 			if (selectedProject is null || selectedProject.IsDeleted)
 			{
-				throw new MultiUserException(MultiUserExceptionKind.PersistentEntityNotFound);
+				throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 			}
 
 			DatabaseUser databaseUser = session.GetDatabaseUser();

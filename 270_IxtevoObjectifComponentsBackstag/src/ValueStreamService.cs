@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 // A selected budget that can no longer be loaded means someone else removed it,
                 // which is reported as a multi-user conflict.
                 if (!(EntityService.QueryEntity(session, budgetViewDataToDelete.EntityId) is ProjectBudget projectBudgetToDelete)) {
-                    throw new MultiUserException(MultiUserExceptionKind.EntityNotFoundInDatabase);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
                 projectBudgetToDelete.Remove();
             }

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityChangedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             #endregion
 
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityChangedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             #endregion
             session.SaveOrUpdate(targetEntity);

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			{
 				// Rejects the save rather than overwrite a name another user changed after this
 				// form was read.
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// QueryInstance
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// TargetPackage
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// DirectoryProduct
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// Runs only after all four links pass their checks, so a version conflict on any link

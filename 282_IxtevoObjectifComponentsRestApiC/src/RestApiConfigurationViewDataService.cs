@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			{
 				// Rejects the save so a name changed by another user since loading is not
 				// overwritten.
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// QueryInstance
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// TargetPackage
@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// DirectoryProduct
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.ChangesMadeByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// Reached only when no link raised a conflict.

@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataSer
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.OtherUserIsEditingData);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

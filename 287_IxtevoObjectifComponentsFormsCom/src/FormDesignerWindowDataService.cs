@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityLockedByOtherUser);
+                throw new MultiUserException(MultiUserExceptionKind.ElementLockByAnotherUser);
             }
 
             session.SaveOrUpdate(targetEntity);

@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.ObjectModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             if (sourceViewData.Element != null)

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Adapter
 			var eventParams = new BaseSemanticStateMachine.BaseSemanticEventParams();
 
 			// Any other event yields empty base parameters with no activity set.
-			if (semanticEvent == SemanticEvents.PreviewLeftButtonUp)
+			if (semanticEvent == SemanticEvents.PreviewMouseLeftButtonUp)
 			{
 				eventParams = CreatePreviewLeftButtonUpParams(sender, e);
 			}

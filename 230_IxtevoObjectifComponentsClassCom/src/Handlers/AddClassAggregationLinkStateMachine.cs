@@ -178,7 +178,7 @@ public class AddClassAggregationLinkStateMachine : AddEdgeStateMachine<ClassAggr
         // before the edge becomes a shared-trunk join.
         existingClassAggregationLink.Aggregation = null;
         classAggregationUniquePartTo.UniqueNodeId = existingClassAggregationLink.TargetNodeId;
-        classAggregationUniquePartTo.UpdateLabelInfo(LabelType.Unique, existingClassAggregationLink, LabelType.QueryTarget);
+        classAggregationUniquePartTo.UpdateLabelInfo(LabelType.Unique, existingClassAggregationLink, LabelType.Target);
 
         // Once the edge is a OneEndNodeInCommon join, it is anchored by the common source node, so
         // its own source and target ids are cleared.
@@ -188,7 +188,7 @@ public class AddClassAggregationLinkStateMachine : AddEdgeStateMachine<ClassAggr
         existingClassAggregationLink.TargetNodeId = null;
 
         ParentDiagram.RoutingStrategy.ForceLabelConstraints(classAggregationUniquePartFrom, LabelType.Unique, true);
-        ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Aggregation, false);
+        ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Source, false);
         
         try
         {

@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 			clickedEdge.CurrentEdgeJoinKind = EdgeJoinKind.Shared;
 			tmpUniquePart2.UniqueNodeId = clickedEdge.TargetNodeId;
 			// Label data is copied before the source and target node ids are cleared below.
-			tmpUniquePart2.UpdateLabelInfo(LabelType.EdgeTarget, clickedEdge, LabelType.EdgeLabel);
+			tmpUniquePart2.UpdateLabelInfo(LabelType.Target, clickedEdge, LabelType.Edge);
 
 			//-----------------
 			// Prepare the edge
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 			//----------------------
 			// diagram route (label positioning)
 			//----------------------
-			ParentDiagram.RoutingStrategy.ForceLabelConstraints(tmpUniquePart1, LabelType.EdgeTarget, true);
+			ParentDiagram.RoutingStrategy.ForceLabelConstraints(tmpUniquePart1, LabelType.Target, true);
 			// The new branch's target label is forced into place; the shared part's edge label
 			// constraint is turned off.
 			ParentDiagram.RoutingStrategy.ForceLabelConstraints(TmpSharedPart, LabelType.Edge, false);

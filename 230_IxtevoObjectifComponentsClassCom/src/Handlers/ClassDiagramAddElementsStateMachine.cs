@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
         /// Sets up a dialog for selecting the Class element that is to be added.
         /// </summary>
         /// <param name="semanticEventParams">This object bundles the event parameters.</param>
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown1)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             LeftButtonDownEventParams specificSemanticEventParams = semanticEventParams as LeftButtonDownEventParams;
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
             if (!(specificSemanticEventParams.ViewModel is ClassDiagramWindowModel contextViewModel))
             {
                 IsActive = false;
-                return HandlerResponse.Ignored;
+                return HandlerResponse.Unhandled;
             }
 
             // The click point is in zoomed view units and is divided by the zoom to get logical

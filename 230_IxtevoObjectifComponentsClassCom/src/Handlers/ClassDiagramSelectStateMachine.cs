@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
     public class ClassDiagramSelectStateMachine : SelectStateMachine
     {
         /// <inheritdoc />
-        [SemanticEventHandler(SemanticEvents.LeftDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
         {
             SelectStateMachine.PreviewDoubleClickEventParams eventParams = semanticEventParams as SelectStateMachine.PreviewDoubleClickEventParams;
@@ -37,11 +37,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
                 }
             }
 
-            return HandlerResponse.MarkAsHandled;
+            return HandlerResponse.Handled;
         }
 
         /// <inheritdoc />
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             SelectStateMachine.PreviewLeftButtonDownEventParams eventParams = semanticEventParams as SelectStateMachine.PreviewLeftButtonDownEventParams;
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
                 });
             }
 
-            return HandlerResponse.MarkAsHandled;
+            return HandlerResponse.Handled;
         }
     }
 }

@@ -7,7 +7,7 @@ public class IntentRecognitionPredictionItemDoubleClickStateMachine : SelectStat
 {
     private DefaultCommandOnDoubleClickStateMachine _defaultStateMachine = new DefaultCommandOnDoubleClickStateMachine();
 
-    [SemanticEventHandler(SemanticEvents.DefaultDoubleClick)]
+    [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
     public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
     {
         // Only prediction items are logged; every double click is still forwarded to the default
@@ -20,7 +20,7 @@ public class IntentRecognitionPredictionItemDoubleClickStateMachine : SelectStat
         return _defaultStateMachine.PreviewDoubleClick(semanticEventParams);
     }
 
-    [SemanticEventHandler(SemanticEvents.KeyDownDel)]
+    [SemanticEventHandler(SemanticEvents.KeyDown)]
     public override HandlerResponse KeyDown(BaseSemanticEventParams semanticEventParams)
     {
         return default;

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             var conflictEntitiyModel = semanticEventParams.ViewModel as ConflictEntityViewModel;
             if (conflictEntitiyModel == null)
             {
-                return HandlerResponse.Ignored;
+                return HandlerResponse.Unhandled;
             }
 
             // Walks up the parent chain, starting with the entity itself, to the nearest
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                 conflictEntityDetailViewModel.ConflictEntity = conflictEntitiyModel;
             }
             conflictBrowserViewModel.DetailConflict = conflictEntityDetailViewModel;
-            return HandlerResponse.SemanticOperationSucceeded;
+            return HandlerResponse.Handled;
         }
 
         /// <summary>

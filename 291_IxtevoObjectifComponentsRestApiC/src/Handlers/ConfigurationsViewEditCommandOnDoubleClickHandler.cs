@@ -10,11 +10,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Handlers
         /// Handles double-clicks on both REST and Git list items; other senders pass on to later
         /// handlers.
         /// </summary>
-        [SemanticEventHandler(SemanticEvents.ListViewDoubleClicked)]
+        [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
         {
 			var args = semanticEventParams as PreviewDoubleClickEventParams;
-			if (args == null) return HandlerResponse.ContinueProcessing;
+			if (args == null) return HandlerResponse.Unhandled;
 
 			RestApiConfigurationViewModel configurationViewModel = args.SenderViewModel as RestApiConfigurationViewModel;
 
@@ -24,27 +24,27 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Handlers
 				GitConfigurationViewModel gitConfigurationViewModel = args.SenderViewModel as GitConfigurationViewModel;
 				if (gitConfigurationViewModel == null)
 				{
-					return HandlerResponse.ContinueProcessing;
+					return HandlerResponse.Unhandled;
 				}
 
 				GitSettingsViewEditCommand gitSettingsViewEditCommand = new GitSettingsViewEditCommand();
 				if (!gitSettingsViewEditCommand.CanExecute(gitConfigurationViewModel))
 				{
-					return HandlerResponse.ContinueProcessing;
+					return HandlerResponse.Unhandled;
 				}
 
 				gitSettingsViewEditCommand.Execute(gitConfigurationViewModel, null);
 				// Stops further handlers once the editor opened.
-				return HandlerResponse.PreventFurtherProcessing;
+				return HandlerResponse.Handled;
 			}
 
 			RestApiConfigurationViewEditCommand restApiConfigurationViewEditCommand = new RestApiConfigurationViewEditCommand();
 			if (!restApiConfigurationViewEditCommand.CanExecute(configurationViewModel))
 			{
-				return HandlerResponse.ContinueProcessing;
+				return HandlerResponse.Unhandled;
 			}
 			restApiConfigurationViewEditCommand.Execute(configurationViewModel, null);
-			return HandlerResponse.PreventFurtherProcessing;
+			return HandlerResponse.Handled;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         #region Semantic Handling 
  
-        [SemanticEventHandler(SemanticEvents.LeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             LeftButtonDownEventParams leftButtonDownParams = semanticEventParams as LeftButtonDownEventParams;
@@ -57,10 +57,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 
                 if (IsValidAddElementsContextViewModel(leftButtonDownParams.ViewModel))
                 {
-                    return HandlerResponse.Last;
+                    return HandlerResponse.Handled;
                 }
 
-                return HandlerResponse.Purge;
+                return HandlerResponse.Cancel;
             }
 
             // InsertPosition shares the instance held by the event params, so the rounding below
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 ProcessSelection(contextViewModel, selectElementsDialogModel, true);
             }
 
-            return HandlerResponse.Active;
+            return HandlerResponse.HandledSetCapture;
         }
         #endregion
 

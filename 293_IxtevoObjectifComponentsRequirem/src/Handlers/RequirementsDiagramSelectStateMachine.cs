@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		/// <param name="semanticEventParams">Die Event Parameter.</param>
 		/// <returns>True, falls keine weitere Verarbeitung erfolgen soll.</returns>
-		[SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+		[SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
 		public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
 		{
 			ViewModel selectedModel = semanticEventParams.ViewModel;
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		/// <param name="semanticEventParams">Die Event Parameter.</param>
 		/// <returns>Die Antwort des Handlers.</returns>
-		[SemanticEventHandler(RiaFramework.RiaViewModel.Handler.SemanticEvents.PreviewLeftButtonDown)]
+		[SemanticEventHandler(RiaFramework.RiaViewModel.Handler.SemanticEvents.PreviewMouseLeftButtonDown)]
 		public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
 		{
 			var mouseState = semanticEventParams as PreviewLeftButtonDownEventParams;

@@ -16,24 +16,24 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Handle
 		{
 			var glossaryEntryViewModel = semanticEventParams.ViewModel as GlossaryEntryViewModel;
 			if (glossaryEntryViewModel == null)
-				return HandlerResponse.Continue;
+				return HandlerResponse.Unhandled;
 
 			var glossaryWindowModel = glossaryEntryViewModel.ParentViewModel as GlossaryWindowModel;
 			if (glossaryWindowModel == null)
-				return HandlerResponse.Continue;
+				return HandlerResponse.Unhandled;
 
 			// Reselecting the entry already shown does nothing, so no prompt appears and the
 			// history stays unchanged.
 			if (glossaryWindowModel.SelectedGlossaryEntryDescription != null && glossaryWindowModel.SelectedGlossaryEntryDescription.EntityId != null &&
 			    glossaryWindowModel.SelectedGlossaryEntryDescription.EntityId.EqualsIgnoreVersion(glossaryEntryViewModel.EntityId))
 			{
-				return HandlerResponse.Continue;
+				return HandlerResponse.Unhandled;
 			}
 
 			// During a delete, the selection changes caused by removing the item must not prompt
 			// or change history.
 			if (glossaryWindowModel.IsDeleting)
-				return HandlerResponse.Continue;
+				return HandlerResponse.Unhandled;
 
 			#region confirm dialog Handling
 
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Handle
 						}
 						break;
 					case DialogResult.Cancel:
-						return HandlerResponse.Continue;
+						return HandlerResponse.Unhandled;
 				}
 			}
 
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Handle
 
 			glossaryWindowModel.NeedToConfirmCancelEditing = false;
 
-			return HandlerResponse.Continue;
+			return HandlerResponse.Unhandled;
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Handle
 
 			var glossaryWindowModel = semanticEventParams.ViewModel as GlossaryWindowModel;
 			if (glossaryWindowModel == null)
-				return HandlerResponse.Continue;
+				return HandlerResponse.Unhandled;
 
 			if (mouseEventParams.MouseButton == SemanticMouseButton.ExtraButton1)
 			{

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 			// from ParentViewModel instead of the data context itself.
 			switch (labelType)
 			{
-				case LabelType.Single:
+				case LabelType.Unique:
 					if (DataContext is MultiEdgeSharedPartViewModel || !(DataContext is GraphEdgeViewModel))
 					{
 						parentPath = "ParentViewModel.";
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 			// the Single label also triggers the routing step.
 			if (edgePart is GraphEdgeViewModel edge)
 			{
-				if (control.LabelType == LabelType.Single)
+				if (control.LabelType == LabelType.Unique)
 				{
 					HandleEdgeLabel(control, routingStrategy, edge);
 				}
@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 				{
 					// A Single label on a shared part updates the owning edge only when the part
 					// is the top-most shared part.
-					if (edgePart.IsTopmostSharedPart && control.LabelType == LabelType.Single)
+					if (edgePart.IsTopmostSharedPart && control.LabelType == LabelType.Unique)
 					{
 						GraphEdgeViewModel edge = edgePart.Edge;
 						HandleEdgeLabel(control, routingStrategy, edge);

@@ -94,32 +94,32 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
             if (edgePartVM is GraphEdgeViewModel)
             {
                 var edgeVMasEdge = edgePartVM as GraphEdgeViewModel;
-                if (movableLabel.LabelType == LabelType.Label)
+                if (movableLabel.LabelType == LabelType.Edge)
                 {
                     HandleEdgeLabel(movableLabel, routingStrategy, edgeVMasEdge);
                 }
-                else if (movableLabel.LabelType == LabelType.SourceMultiplicity)
+                else if (movableLabel.LabelType == LabelType.Source)
                 {
                     edgeVMasEdge.SourceLabelHeight = height;
                     edgeVMasEdge.SourceLabelWidth = width;
                 }
-                else if (movableLabel.LabelType == LabelType.TargetMultiplicity)
+                else if (movableLabel.LabelType == LabelType.Target)
                 {
                     edgeVMasEdge.TargetLabelHeight = height;
                     edgeVMasEdge.TargetLabelWidth = width;
                 }
-                else if (movableLabel.LabelType == LabelType.SourceTargetLabel)
+                else if (movableLabel.LabelType == LabelType.Edge)
                 {
                     edgeVMasEdge.CommonLabelHeight = height;
                     edgeVMasEdge.CommonLabelWidth = width;
                 }
             }
-            else if (edgePartVM is MultiEdgeUniquePartViewModel && movableLabel.LabelType == LabelType.UniqueLabel)
+            else if (edgePartVM is MultiEdgeUniquePartViewModel && movableLabel.LabelType == LabelType.Unique)
             {
                 (edgePartVM as MultiEdgeUniquePartViewModel).UniqueLabelHeight = height;
                 (edgePartVM as MultiEdgeUniquePartViewModel).UniqueLabelWidth = movableLabel.DesiredSize.Width;
             }
-            else if (edgePartVM.IsTopmostSharedPart && movableLabel.LabelType == LabelType.Label)
+            else if (edgePartVM.IsTopmostSharedPart && movableLabel.LabelType == LabelType.Edge)
             {
                 var edgeVMasEdge = edgePartVM.Edge;
                 HandleEdgeLabel(movableLabel, routingStrategy, edgeVMasEdge);

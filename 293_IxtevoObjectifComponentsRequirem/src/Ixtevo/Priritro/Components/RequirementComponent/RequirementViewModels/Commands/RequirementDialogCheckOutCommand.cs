@@ -63,7 +63,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
                 {
                     // On HasNewerVersion the model is fully reloaded and the lock retried once;
                     // any other conflict, or a second failure, goes to the outer handler.
-                    if (e.Kind == MultiUserExceptionKind.HasNewerVersion)
+                    if (e.Kind == MultiUserExceptionKind.EntityVersionConflict)
                     {
                         // Int32.MaxValue is passed as the refresh depth so the whole model is
                         // reloaded before the retry.
