@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             var targetState = EntityService.QueryEntity<IState>(session, input.EntityId);
 
             if (targetState == null)
-                throw new MultiUserException(MultiUserExceptionKind.EntityIdNotFound, "State not found.");
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted, "State not found.");
 
             return ChangeState(session, element, targetState, useInnerSessionsForMultipleTransitions);
         }
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         public static ResultViewData ChangeState(RiaSession outerSession, IElement element, IState targetState, bool useInnerSessionsForMultipleTransitions)
         {
-            if (element.IsEntityDeleted) throw new MultiUserException(MultiUserExceptionKind.EntityIdNotFound);
+            if (element.IsEntityDeleted) throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
             // This redundant AccessKindCheck is necessary for the operation 'Baton', because this
             // operation starts a transaction that is the only transaction for the flow soap call.

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
       }
       else
       {
-        throw new MultiUserException(MultiUserExceptionKind.DataChangedException);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
 

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
 			IElement result = EntityService.QueryEntity<IElement>(session, contextEntityId);
 			// A missing entity is reported as a change by another user, since the id came from the
 			// client.
-			if (result == null) { throw new MultiUserException(MultiUserExceptionKind.ElementChangedByOtherUser, "Context entity of dynamic hierarchical query does not exist"); }
+			if (result == null) { throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, "Context entity of dynamic hierarchical query does not exist"); }
 			return result;
 		}
 

@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
 
             if (dynamicQueryContextEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.SomeOneDeletedYou);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             return dynamicQueryContextEntity;

@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             // is rejected before any field is touched.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.OtherModifications);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             // A link saved without a stereotype falls back to the global "GoalAndLink" stereotype,
             // so it never goes to the entity without one.

@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices {
 				targetEntity.DiagramContext.Name = sourceViewData.DiagramContextName;
 				session.SaveOrUpdate(targetEntity.DiagramContext);
 			} else {
-				throw new MultiUserException(MultiUserExceptionKind.EntityUpdatedByAnotherSession);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// A null element view data leaves the element state untouched.

@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.OldDataInUIException);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The diagram is saved before its owned lists, so the child saves below run against a

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices {
 		protected override void CopyToEntity(RiaSession session, GoalNode targetEntity, GoalNodeDialogData sourceViewData) {
 			// Any version mismatch rejects the whole edit before anything is changed.
 			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version) {
-				throw new MultiUserException(MultiUserExceptionKind.EntityUpdatedByAnotherSession);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			// Node name and stereotype are always fixed values; the view data does not supply

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             // A mismatch means another user saved this node after the client read it, so the save
             // is rejected before any field is changed.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version) {
-                throw new MultiUserException(MultiUserExceptionKind.EntityChanged);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
             // Whatever stereotype the client sent is overwritten, so every saved node gets the
             // global "GoalNode" stereotype.

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			// Ensure entity is still unchanged
 			if ((EntityService.GetEntityVersion(targetEntity) != ((ViewData)(sourceViewData)).Version))
 			{
-				throw new MultiUserException(MultiUserExceptionKind.EntityChangedByAnotherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			
 			// Set default value in case empty

@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				// meanwhile, so the save is refused rather than overwriting their edit.
 				if (!(actualTargetElementId == sourceViewData.TargetElementId))
 				{
-					throw new MultiUserException(MultiUserExceptionKind.TargetElementChanged);
+					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
 				targetEntity.TargetElement.Name = sourceViewData.TargetElementName;
 				// The renamed target is saved before the link itself.

@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       }
       else
       {
-        throw new MultiUserException(MultiUserExceptionKind.NotVisible);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
 
       // The relationship is saved after the goal so a new or renamed target is in the session when

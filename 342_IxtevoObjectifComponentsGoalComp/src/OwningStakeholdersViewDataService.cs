@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             {
                // The client's stakeholder version no longer matches the stored one, so the edit is
                // rejected rather than overwriting newer data.
-               throw new MultiUserException(MultiUserExceptionKind.ClientIsOutOfDate);
+               throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
            
             session.SaveOrUpdate(targetEntity);

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices {
         /// </summary>
         protected override void CopyToEntity(RiaSession session, PlannedSystemNode targetEntity, PlannedSystemNodeDialogData sourceViewData) {
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.EntityWasModified);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // The node instance always gets an empty name and the global "PlannedSystemNode"
             // stereotype, whatever the dialog holds.

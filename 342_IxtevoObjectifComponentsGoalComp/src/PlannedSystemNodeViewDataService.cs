@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             // read, someone else changed the node, so the write is rejected before anything is
             // touched.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.InvalidVersion);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // Copy ViewData to languageDependent entity
             sourceViewData.StereoTypeId = EntityService.GetEntityId(session, session.GetGlobalStereoTypeByName("PlannedSystemNode"));

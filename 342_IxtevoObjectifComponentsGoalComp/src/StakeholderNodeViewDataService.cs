@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             // rejected before any field is written.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityModifiedSinceLastCheckout);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The client's stereotype id is overwritten, so every saved node carries the global

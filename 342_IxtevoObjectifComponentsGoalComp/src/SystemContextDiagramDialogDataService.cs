@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.IdToDeleteNotFound);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             // Element state is written back only when the client sent it.

@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			}
 			else
 			{
-				throw new MultiUserException(MultiUserExceptionKind.MasterManyToOneRelationMismatch);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The diagram is saved before its owned lists, so SaveOwnedEntityList works against a
 			// persisted owner.

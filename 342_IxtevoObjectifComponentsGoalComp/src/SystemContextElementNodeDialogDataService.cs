@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         {
             // Rejects the write if the entity's version differs from the one the client read.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
-                throw new MultiUserException(MultiUserExceptionKind.InvalidVersion);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
             // Copy ViewData to languageDependent entity
 

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
      // START: generated OCC check code snippet:SystemContextRuleNodeDialogDataService.CopyToEntity
       if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
       {
-        throw new MultiUserException(MultiUserExceptionKind.WrongVersion);
+        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
       // END: generated OCC check code snippet:SystemContextRuleNodeDialogDataService.CopyToEntity
 

@@ -476,7 +476,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             Pattern pattern = GetEntity(session, patternSettingDialogData.EntityId) as Pattern;
             if (pattern == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Create);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             IList<PatternToExport> patternsToExport = new List<PatternToExport>();
@@ -509,7 +509,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             PatternComposition patternComposition = GetEntity(session, subPatternComposition.EntityId) as PatternComposition;
             if (patternComposition == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Create);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // The composition's child must match the id sent by the client, otherwise the stored
@@ -543,7 +543,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             IElement patternElementToExport = GetEntity(session, patternElement.EntityId);
             if (patternElementToExport == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Create);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // When extending, a context element is recorded on its pattern and never exported as
@@ -571,7 +571,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             IElement newParentEntity = GetEntity(session, patternElement.NewTargetId);
             if (newParentEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EditNonExisting);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             if (patternElement.IsPlaceholderElement)

@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
                 // the Pattern instance might be deleted in another process
                 if (patternEntityId != null && patternEntityId.EntityTypeId == typeof(Pattern).FullName)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.NotFound);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
 
                 throw new ArgumentException("inputViewDatas are not correct, expected instance of Pattern entity at position 0", "inputViewDatas");

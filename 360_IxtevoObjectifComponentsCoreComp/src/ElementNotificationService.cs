@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // caller expects a view back.
             if (contextUser == null || contextEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.RiaContextNotAvailable);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // locate element context or dependency target

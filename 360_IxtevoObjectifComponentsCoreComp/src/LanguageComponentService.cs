@@ -1423,7 +1423,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             
             BinaryFile binaryFile = EntityService.QueryEntity<BinaryFile>(session, binaryFileInfoData.EntityId);
             if (binaryFile == null) 
-            { throw new MultiUserException(MultiUserExceptionKind.NotExisting); }
+            { throw new MultiUserException(MultiUserExceptionKind.EntityDeleted); }
 
             binaryFile.Content = binaryFileInfoData.Content;
             session.SaveOrUpdate(binaryFile);

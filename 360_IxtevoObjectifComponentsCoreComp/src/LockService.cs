@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (elementToLock.Version != viewData.EntityId.Version)
                 {
                     // Elements earlier in the list stay locked when a later one fails this check.
-                    throw new MultiUserException(MultiUserExceptionKind.VersionMismatch, "Unable to lock element. Version differs");
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, "Unable to lock element. Version differs");
                 }
 
                 elementToLock.Lock(session);

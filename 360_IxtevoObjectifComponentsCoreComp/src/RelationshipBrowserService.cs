@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                 // A null result means the entity is gone or the user may not access it, which is
                 // reported as a multi-user error.
-                if (obj == null) { throw new MultiUserException(MultiUserExceptionKind.EntityDoesNotExistOrNoAccess); }
+                if (obj == null) { throw new MultiUserException(MultiUserExceptionKind.EntityDeleted); }
 
                 var objectType = obj.GetType();
 

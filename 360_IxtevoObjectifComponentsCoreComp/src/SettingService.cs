@@ -461,7 +461,7 @@ public class SettingService : IModelService
 		object obj = EntityService.QueryEntity(session, firstViewData.EntityId);
 		if (obj == null)
 		{
-			throw new MultiUserException(MultiUserExceptionKind.ELEMENT_NOT_FOUND);
+			throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 		}
 		ElementAccess elementAccess = obj as ElementAccess;
 		if (elementAccess != null)

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 			} else {
 				// The same entity with a different version means another user saved it after this
 				// client loaded it.
-				throw new MultiUserException(MultiUserExceptionKind.EntityChangedByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
 			EntityId documentTemplateId = (IElement)targetEntity.DocumentTemplate == null ? null : EntityService.GetEntityId(session, targetEntity.DocumentTemplate);
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 				targetEntity.DocumentTemplate.Name = sourceViewData.DocumentTemplateName;
 				session.SaveOrUpdate(targetEntity.DocumentTemplate);
 			} else {
-				throw new MultiUserException(MultiUserExceptionKind.EntityChangedByOtherUser);
+				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 			// The assignment is saved only after both references pass, so a conflict on either one
 			// leaves it unsaved.

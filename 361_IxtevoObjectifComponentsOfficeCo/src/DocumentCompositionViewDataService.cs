@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             }
             else
             {
-                throw new MultiUserException(MultiUserExceptionKind.VersionConflict);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             session.SaveOrUpdate(targetEntity);

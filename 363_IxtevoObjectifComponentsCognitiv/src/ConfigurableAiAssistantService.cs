@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 .QueryEntity<ConfigurableAiAssistant>(session, configurableAiAssistantId);
             if (configurableAssistantConfiguration == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.RuntimeException,
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict,
                     "ConfigurableAssistantConfiguration not found");
             }
 
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 .QueryEntity<ConfigurableAiAssistant>(session, resultViewData.ConfigurableAiAssistantId);
             if (configurableAssistantConfiguration == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.RuntimeException,
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict,
                     "ConfigurableAssistantConfiguration not found");
             }
 
@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 .QueryEntity<ConfigurableAiAssistant>(session, dataTransferViewData.ConfigurableAiAssistantId);
             if (configurableAssistantConfiguration == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.RuntimeException,
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict,
                     "ConfigurableAssistantConfiguration not found");
             }
 

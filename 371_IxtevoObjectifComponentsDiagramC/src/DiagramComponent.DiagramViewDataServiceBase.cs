@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices {
             // conflict.
             int currentVersion = EntityService.GetEntityVersion(targetEntity);
             if (currentVersion != sourceViewData.Version) {
-                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.WriteConflict_ExplicitOwnerRequired);
+                throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }
             /* Source: IAbstractDiagramNode */
             

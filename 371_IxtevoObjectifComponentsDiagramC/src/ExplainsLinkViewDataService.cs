@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices
             // the call throws and nothing on the entity changes.
             if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
-                throw new MultiUserException(MultiUserExceptionKind.Optimistic);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             // Name and stereotype are overwritten on every save, whatever the client sent. An

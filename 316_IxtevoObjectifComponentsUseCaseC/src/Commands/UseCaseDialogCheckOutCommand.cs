@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     // Only a version mismatch is retried; any other multi-user error goes to the
                     // error provider below.
-                    if (multiUserException.Kind != MultiUserExceptionKind.VersionMissmatch)
+                    if (multiUserException.Kind != MultiUserExceptionKind.EntityVersionConflict)
                     {
                         throw;
                     }

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 
 		#region event handling methods
 
-		[SemanticEventHandler(new[] { SemanticEvents.LeftButtonDown })]
+		[SemanticEventHandler(new[] { SemanticEvents.MouseLeftButtonDown })]
 		public override HandlerResponse LeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
 		{
 			LeftButtonDownEventParams args = semanticEventParams as LeftButtonDownEventParams;
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 			if (!(args.ViewModel is UseCaseDiagramWindowModel))
 			{
 				IsActive = false;
-				return HandlerResponse.Continue;
+				return HandlerResponse.Unhandled;
 			}
 
 			UseCaseDiagramWindowModel diagramViewModel = (UseCaseDiagramWindowModel)args.ViewModel;
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 
 			// Finish is returned whether the dialog was confirmed or cancelled, so the handler
 			// ends after one click either way.
-			return HandlerResponse.Finish; // permit to update added UseCase position
+			return HandlerResponse.Handled; // permit to update added UseCase position
 		}
 
 		#endregion

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
     /// </summary>
     public class UseCaseDiagramSelectStateMachine : SelectStateMachine
     {
-        [SemanticEventHandler(SemanticEvents.PreviewDoubleClick)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
         public override HandlerResponse PreviewDoubleClick(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as SelectStateMachine.PreviewDoubleClickEventParams;
@@ -32,10 +32,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
                     throw new ApplicationException("Das ViewModel UseCaseDiagramViewModel enthält kein Command UseCaseDiagramCommandsOpenCommand.");
                 }
             }
-            return HandlerResponse.HANDLED;
+            return HandlerResponse.Handled;
         }
 
-        [SemanticEventHandler(SemanticEvents.PreviewLeftButtonDown)]
+        [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             var eventParams = semanticEventParams as SelectStateMachine.PreviewLeftButtonDownEventParams;
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
                     CoreComponent.CoreViewServices.WpfViewService.PaneService.OpenInDocumentContentHost(diagramModel);
                 }));
             }
-            return HandlerResponse.HANDLED;
+            return HandlerResponse.Handled;
         }
     }
 }

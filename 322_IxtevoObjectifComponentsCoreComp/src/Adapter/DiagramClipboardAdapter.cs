@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             var eventParams = CreateBaseParams<ClipboardEventParams>(sender, e, true);
             if (sender is FrameworkElement)
                 eventParams.ViewModel = (sender as FrameworkElement).DataContext as ViewModel;
-            eventParams.IsCut = semanticEvent == SemanticEvents.PerformCut;
+            eventParams.IsCut = semanticEvent == SemanticEvents.CutToClipboard;
             return eventParams;
         }
     }

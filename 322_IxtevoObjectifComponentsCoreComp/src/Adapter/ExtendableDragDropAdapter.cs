@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.PreviewLeftButtonDown:
+                case SemanticEvents.PreviewMouseLeftButtonDown:
                     result = CreatePreviewLeftButtonDownParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:

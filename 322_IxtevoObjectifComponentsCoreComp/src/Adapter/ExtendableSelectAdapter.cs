@@ -21,13 +21,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             // Events with no case get a plain empty parameter, not the base adapter's result.
             switch (semanticEvent)
             {
-                case SemanticEvents.DoubleClick:
+                case SemanticEvents.MouseDoubleClick:
                     result = base.CreateDoubleClickParams(sender, e);
                     break;
-                case SemanticEvents.PreviewLeftButtonDown:
+                case SemanticEvents.PreviewMouseLeftButtonDown:
                     result = base.CreatePreviewLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.PreviewLeftButtonUp:
+                case SemanticEvents.PreviewMouseLeftButtonUp:
                     result = base.CreatePreviewLeftButtonUpParams(sender, e);
                     break;
                 case SemanticEvents.GotFocus:

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
         case SemanticEvents.Drop:
           eventParam = CreateDropParams(sender, e);
           break;
-        case SemanticEvents.PreviewLeftButtonDown:
+        case SemanticEvents.PreviewMouseLeftButtonDown:
           eventParam = CreatePreviewLeftButtonDownParams(sender, e);
           break;
         case SemanticEvents.MouseMove:

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
       BaseSemanticEventParams eventParam = new BaseSemanticEventParams();
       switch (semanticEvent)
       {
-        case SemanticEvents.PreviewLeftButtonDown:
+        case SemanticEvents.PreviewMouseLeftButtonDown:
           eventParam = CreatePreviewLeftButtonDownParams(sender, e);
           break;
 

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             {
                 result = this.CreateKeyDownEventParams(sender, e);
             }
-            else if (semanticEvent == SemanticEvents.DoubleClick)
+            else if (semanticEvent == SemanticEvents.MouseDoubleClick)
             {
                 result = this.CreateMouseDoubleClickEventParamas(sender, e);
             }

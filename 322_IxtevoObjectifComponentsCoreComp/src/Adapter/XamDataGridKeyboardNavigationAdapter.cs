@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
         {
             var evtArgs = new BaseSemanticEventParams();
             // Any event other than UpdateSelectionPreviewKeyDown returns empty base params.
-            if (semanticEvent == SemanticEvents.UpdateSelectionPreviewKeyDown) {
+            if (semanticEvent == SemanticEvents.PreviewKeyDown) {
                 evtArgs = CreatePreviewKeyDownParams(sender, e);
             }
             return evtArgs;

@@ -34,14 +34,14 @@ public class XamGridStateSelectionStateMachine : BaseSemanticStateMachine
   {
     // Busy tells the event manager the click was not handled here.
     if (baseEventParams.ContainerElement is not FrameworkElement originalSource)
-      return HandlerResponse.Busy;
+      return HandlerResponse.Handled;
     // If no Button ancestor is found, originalSource becomes null and the next line dereferences
     // it.
     if (typeof(Button) != originalSource.GetType())
       originalSource = TryFindParent<Button>(originalSource);
 
     if (originalSource.DataContext is not ViewModel viewModel || viewModel.ViewModelState == ViewModelState.Undefined)
-      return HandlerResponse.Busy;
+      return HandlerResponse.Handled;
     DependencyObject dependencyObject = originalSource;
     CreateStateSelectionMenu(originalSource, dependencyObject, viewModel, "", null);
 
@@ -56,7 +56,7 @@ public class XamGridStateSelectionStateMachine : BaseSemanticStateMachine
         dragDropStateMachine.Cancel();
     }
 
-    return HandlerResponse.Processed;
+    return HandlerResponse.Handled;
   }
 
   private static void CreateStateSelectionMenu(FrameworkElement originalSource, DependencyObject dependencyObject,

@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // The row entity may have been deleted by another user after the grid was loaded.
             if (rowEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ObjectRemoved);
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             // Only normal activities are editable; reference activities would fail the source id
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 // whole update is rejected rather than writing to the wrong element.
                 if (!EntityService.GetEntityId(Session, sourceEntity).CompletelyEquals(cellValue.SourceEntityId))
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.ProbableUpdateOrDelete);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
 
                 var newValue = cellValue.CellValue;
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     // concurrent change.
                     if (iElement.ElementRank != null)
                     {
-                        throw new MultiUserException(MultiUserExceptionKind.ProbableUpdateOrDelete);
+                        throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                     }
 
                     var elementRank = new ElementRank();

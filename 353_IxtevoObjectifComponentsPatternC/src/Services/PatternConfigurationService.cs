@@ -315,7 +315,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Services
 
             // A restriction id that no longer resolves is reported as an ignorable concurrent
             // update rather than silently clearing the restriction.
-            throw new MultiUserException(MultiUserExceptionKind.ConcurrentUpdatesIgnorable);
+            throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
         }
 
@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Services
             var defaultTargetElement = EntityService.QueryEntity<IElement>(_session, data.DefaultTargetElementId);
             if (defaultTargetElement == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.ConcurrentUpdatesIgnorable);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             string errorMessage;

@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             var sourceEntityAsEntityType = contextEntity as TContextEntityType ?? contextElement as TContextEntityType;
             if (sourceEntityAsEntityType == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.RetrieveFailed);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             var aiAssistantPaneViewData = new AiAssistantPaneViewData();
@@ -621,7 +621,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 var sourceEntityAsEntityType = sourceEntity as TContextEntityType ?? contextElement as TContextEntityType;
                 if (sourceEntityAsEntityType == null)
                 {
-                    throw new MultiUserException(MultiUserExceptionKind.RetrieveFailed);
+                    throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
 
                 if (assistantViewData == null)
@@ -678,7 +678,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             var contextEntity = sourceEntity as TContextEntityType ?? contextElement as TContextEntityType;
             if (contextEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.RetrieveFailed);
+                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }
 
             return ProcessResult(contextEntity, assistantViewData);

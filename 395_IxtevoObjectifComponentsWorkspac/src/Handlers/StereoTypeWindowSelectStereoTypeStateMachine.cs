@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Hand
             // handlers.
             if (semanticEventParams.ViewModel is not SystemStereoTypeViewModel stereoTypeViewModel)
             {
-                return HandlerResponse.NoInterest;
+                return HandlerResponse.Unhandled;
             }
 
             ViewModel root = stereoTypeViewModel;
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Hand
 
             if (root is not SystemStereoTypesViewModel systemStereoTypesViewModel)
             {
-                return HandlerResponse.NoInterest;
+                return HandlerResponse.Unhandled;
             }
 
             // Re-selecting the type already shown skips the detail query, so an open detail view
@@ -38,14 +38,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Hand
                 systemStereoTypesViewModel.SelectedStereoTypeDetails.EntityId != null
                 && systemStereoTypesViewModel.SelectedStereoTypeDetails.EntityId.Equals(stereoTypeViewModel.EntityId))
             {
-                return HandlerResponse.NoInterest;
+                return HandlerResponse.Unhandled;
             }
 
             systemStereoTypesViewModel.SelectedStereoTypeDetails = ViewModelService.QueryViewModel<StereoTypeDetailViewModel>(stereoTypeViewModel);
 
             // NoInterest is returned even after the details were set, so other handlers still see
             // the selection change.
-            return HandlerResponse.NoInterest;
+            return HandlerResponse.Unhandled;
         }
     }
 }

@@ -861,7 +861,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
             {
                 ErrorProvider.Instance.AddError(mue);
 
-                if (mue.Kind == MultiUserExceptionKind.ObjectDeleted)
+                if (mue.Kind == MultiUserExceptionKind.EntityDeleted)
                 {
                     var failedAppointment = this._allActivities.FirstOrDefault(a => a.DataItem == workingDayViewModel);
                     if (failedAppointment != null)
