@@ -1,7 +1,7 @@
 using System.Windows;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using System;
 
@@ -40,13 +40,13 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.ENTER:
+                case SemanticEvents.MouseEnter:
                     baseSemanticEventParam = this.CreateEnterParams(sender, e);
                     break;
-                case SemanticEvents.LEAVE:
+                case SemanticEvents.MouseLeave:
                     baseSemanticEventParam = this.CreateLeaveParams(sender, e);
                     break;
-                case SemanticEvents.PREVIEW_LEFT_BUTTON_DOWN:
+                case SemanticEvents.PreviewMouseLeftButtonDown:
                     baseSemanticEventParam = this.CreateLeftButtonDownParams(sender, e);
                     break;
                 default:
@@ -58,7 +58,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
         }
 
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.PREVIEW_LEFT_BUTTON_DOWN"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.PreviewMouseLeftButtonDown"/>.
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event args.</param>
@@ -71,7 +71,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
         }
 
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.ENTER"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.MouseEnter"/>.
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event args.</param>
@@ -102,7 +102,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
         }
 
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.LEAVE"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.MouseLeave"/>.
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event args.</param>

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 
 namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
@@ -43,13 +43,13 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.LEFT_BUTTON_DOWN:
+                case SemanticEvents.MouseLeftButtonDown:
                     semEventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.ENTER:
+                case SemanticEvents.MouseEnter:
                     semEventParams = this.CreateEnterParams(sender, e);
                     break;
-                case SemanticEvents.LEAVE:
+                case SemanticEvents.MouseLeave:
                     semEventParams = this.CreateLeaveParams(sender, e);
                     break;
                 default:

@@ -3,7 +3,7 @@ using System.Windows;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -43,13 +43,13 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.LEFT_BUTTON_DOWN:
+                case SemanticEvents.MouseLeftButtonDown:
                     semEventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LEAVE:
+                case SemanticEvents.MouseLeave:
                     semEventParams = this.CreateLeaveParams(sender, e);
                     break;
-                case SemanticEvents.MOVE:
+                case SemanticEvents.MouseMove:
                     semEventParams = this.CreateMoveParams(sender, e);
                     break;
                 default:
@@ -60,7 +60,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             return semEventParams;
         }
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.LEFT_BUTTON_DOWN"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.MouseLeftButtonDown"/>.
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event args.</param>
@@ -75,7 +75,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
         }
 
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.MOVE"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.MouseMove"/>.
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event args.</param>
@@ -90,7 +90,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
         }
 
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.LEAVE"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.MouseLeave"/>.
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The event args.</param>

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using System.Windows.Controls;
 using Ixtevo.RiaFramework.RiaDiagram;
@@ -43,13 +43,13 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.LEFT_BUTTON_DOWN:
+                case SemanticEvents.MouseLeftButtonDown:
                     semEventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.MOVE:
+                case SemanticEvents.MouseMove:
                     semEventParams = this.CreateMouseMoveParams(sender, e);
                     break;
-                case SemanticEvents.LEAVE:
+                case SemanticEvents.MouseLeave:
                     semEventParams = this.CreateLeaveParams(sender, e);
                     break; 
                 default:
@@ -103,7 +103,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
 
         /// <summary>
-        /// Creates the params for semantic event <see cref="SemanticEvents.MOVE"/>.
+        /// Creates the params for semantic event <see cref="SemanticEvents.MouseMove"/>.
         /// Adds the mouse position. No padding. Uses <see cref="BaseSemanticStateMachine.NeededCoordinates.MouseOnly"/>.
         /// In case of canvas panning the adapter adds the viewport offset.
         /// </summary>

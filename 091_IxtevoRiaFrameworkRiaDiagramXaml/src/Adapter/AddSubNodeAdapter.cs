@@ -1,9 +1,9 @@
 namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 {
     using Ixtevo.RiaFramework.RiaDiagram;
-    using Ixtevo.RiaFramework.RiaDiagram.Handler.BaseAddSubNodeStateMachine;
+    using static Ixtevo.RiaFramework.RiaDiagram.Handler.BaseAddSubNodeStateMachine;
     using Ixtevo.RiaFramework.RiaViewModel.Handler;
-    using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+    using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
     using Ixtevo.RiaFramework.RiaXamlView.Adapter;
     using System.Windows;
     using System.Windows.Input;
@@ -23,7 +23,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                 case SemanticEvents.PreviewMouseLeftButtonDown:
                     eventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = this.CreateLeftButtonUpParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:

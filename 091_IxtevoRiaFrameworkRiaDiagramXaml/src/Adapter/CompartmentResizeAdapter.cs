@@ -21,16 +21,16 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = CreateLeftButtonUpParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:
                     eventParams = CreateMouseMoveParams(sender, e);
                     break;
-                case SemanticEvents.Leave:
+                case SemanticEvents.MouseLeave:
                     eventParams = CreateMouseLeaveParams(sender, e);
                     break;
             }

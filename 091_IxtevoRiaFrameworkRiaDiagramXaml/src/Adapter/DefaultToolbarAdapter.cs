@@ -1,7 +1,7 @@
 namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 {
     using Ixtevo.RiaFramework.RiaViewModel.Handler;
-    using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+    using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
     using Ixtevo.RiaFramework.RiaXamlView.Adapter;
     using System.Windows;
 

@@ -22,16 +22,16 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 
             switch (semanticEvent)
             {
-                case SemanticEvents.PreviewLeftButtonDown:
+                case SemanticEvents.PreviewMouseLeftButtonDown:
                     eventParams = CreatePreviewLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = CreateLeftButtonUpParams(sender, e);
                     break;
-                case SemanticEvents.RightButtonDown:
+                case SemanticEvents.MouseRightButtonDown:
                     eventParams = CreateRightButtonDownParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:

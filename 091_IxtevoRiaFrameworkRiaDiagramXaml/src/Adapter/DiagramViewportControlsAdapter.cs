@@ -54,7 +54,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                 case SemanticEvents.KeyDown:
                     eventParams = CreateKeyDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = CreateLeftButtonUpParams(sender, e);
                     break;
             }

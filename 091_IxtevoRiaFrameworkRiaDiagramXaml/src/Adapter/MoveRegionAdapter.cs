@@ -21,11 +21,11 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             BaseSemanticStateMachine.BaseSemanticEventParams eventParams = new BaseSemanticStateMachine.BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = CreateLeftButtonDownParams(sender, e);
                     break;
 
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = CreateLeftButtonUpParams(sender, e);
                     break;
 

@@ -1,8 +1,8 @@
 namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 {
-    using Ixtevo.RiaFramework.RiaDiagram.Handler.RemoveWaypointStateMachine;
+    using static Ixtevo.RiaFramework.RiaDiagram.Handler.RemoveWaypointStateMachine;
     using Ixtevo.RiaFramework.RiaViewModel.Handler;
-    using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+    using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
     using Ixtevo.RiaFramework.RiaXamlView.Adapter;
     using System.Windows;
     using System.Windows.Input;
@@ -18,7 +18,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             BaseSemanticEventParams eventParams = new BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
 

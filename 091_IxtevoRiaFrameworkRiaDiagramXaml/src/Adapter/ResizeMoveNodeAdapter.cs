@@ -1,8 +1,8 @@
 namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 {
-    using Ixtevo.RiaFramework.RiaDiagram.Handler.ResizeMoveNodeStateMachine;
+    using static Ixtevo.RiaFramework.RiaDiagram.Handler.ResizeMoveNodeStateMachine;
     using Ixtevo.RiaFramework.RiaViewModel.Handler;
-    using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+    using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
     using Ixtevo.RiaFramework.RiaXamlView.Adapter;
     using System.Windows;
     using System.Windows.Input;
@@ -18,10 +18,10 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             var eventParams = new BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = this.CreateLeftButtonUpParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:

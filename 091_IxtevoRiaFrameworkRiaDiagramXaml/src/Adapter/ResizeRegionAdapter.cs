@@ -1,8 +1,8 @@
 namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 {
-    using Ixtevo.RiaFramework.RiaDiagram.Handler.ResizeRegionStateMachine;
+    using static Ixtevo.RiaFramework.RiaDiagram.Handler.ResizeRegionStateMachine;
     using Ixtevo.RiaFramework.RiaViewModel.Handler;
-    using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+    using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
     using Ixtevo.RiaFramework.RiaXamlView.Adapter;
     using System.Windows;
     using System.Windows.Input;
@@ -19,10 +19,10 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             // Unmapped events yield an empty base parameter object.
             switch (semanticEvent)
             {
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = this.CreateLeftButtonUpParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:

@@ -2,9 +2,9 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
 {
     using System;
     using System.Collections;
-    using Ixtevo.RiaFramework.RiaDiagram.Handler.VariableCompartmentResizeStateMachine;
+    using static Ixtevo.RiaFramework.RiaDiagram.Handler.VariableCompartmentResizeStateMachine;
     using Ixtevo.RiaFramework.RiaViewModel.Handler;
-    using Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
+    using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
     using Ixtevo.RiaFramework.RiaXamlView.Adapter;
     using System.Windows;
     using System.Windows.Input;
@@ -20,10 +20,10 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             var eventParams = new BaseSemanticEventParams();
             switch (semanticEvent)
             {
-                case SemanticEvents.LeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     eventParams = this.CreateLeftButtonDownParams(sender, e);
                     break;
-                case SemanticEvents.LeftButtonUp:
+                case SemanticEvents.MouseLeftButtonUp:
                     eventParams = this.CreateLeftButtonUpParams(sender, e);
                     break;
                 case SemanticEvents.MouseMove:
