@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 var viewData = new AssociatedProjectUserDetailViewData
                 {
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                    DataServiceKind = DataServiceKind.Queried,
+                    DataServiceKind = DataServiceKind.QueryDataService,
                     
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     WorkingTime = queryResult.BuiltInDomainElementPropertyValue<long>(viewDataSqlResultRow, "WorkingTime"),

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				var viewData = new AssociatedProjectUserRequirementViewData
 				{
 					QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-					DataServiceKind = DataServiceKind.Low,
+					DataServiceKind = DataServiceKind.TreeQueryService,
 					EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow, queryResult.TreeQuery.ContextRevisionPoint),
 					TimeStamp = (System.DateTime)queryResultRow[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]],
 					AdditionalValues = queryResult.GetAdditionalColumnValues(queryResultRow)

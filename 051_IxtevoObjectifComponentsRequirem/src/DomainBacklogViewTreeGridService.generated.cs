@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				viewData.QueryId = EntityService.GetEntityId(session, ((object)customizedViewType ?? viewType));
 				viewData.Name = (customizedViewType != null) ? customizedViewType.Name : String.Empty;
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.TreeView;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(sqlResultRow);
 

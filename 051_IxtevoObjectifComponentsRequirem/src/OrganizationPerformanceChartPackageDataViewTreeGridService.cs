@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // The customized view type wins when present; otherwise the plain view type's id
                 // becomes the query id.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeGridService;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The revision point of the query goes into the entity id, so a later lazy load
                 // can read the same revision through GetRevisionPointId.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);

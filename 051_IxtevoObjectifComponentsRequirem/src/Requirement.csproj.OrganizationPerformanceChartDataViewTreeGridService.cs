@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 					// The cast to object lets the ?? operator combine the two unrelated types. The
 					// customized view type takes priority when it is present.
 					viewData.QueryId = session.GetEntityId(customizedViewType ?? (object)viewType);
-					viewData.DataServiceKind = DataServiceKind.TreeGridService;
+					viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 					// The entity id combines the row's identifiers with the query's context
 					// revision point. GetOriginalId later strips the revision part back off.
 					viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);

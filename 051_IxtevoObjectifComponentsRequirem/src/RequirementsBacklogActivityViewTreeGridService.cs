@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
          new RequirementsBacklogActivityViewData
          {
              QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-             DataServiceKind = DataServiceKind.TreeQueryView,
+             DataServiceKind = DataServiceKind.TreeQueryService,
              EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint)
          };
          

@@ -447,7 +447,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             {
                 // QueryId points at the customized view type when there is one, and at the view
                 // type otherwise.
-                var viewData = new RequirementsBacklogPackageViewData { QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IElement)viewType), DataServiceKind = DataServiceKind.General, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint) };
+                var viewData = new RequirementsBacklogPackageViewData { QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IElement)viewType), DataServiceKind = DataServiceKind.TreeQueryService, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint) };
 
                 viewData.Name = (string)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]];
                 viewData.StereoTypeName = (string)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["StereoTypeName"]];

@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // QueryId identifies the customized view type when there is one, and the base view
                 // type otherwise.
                 viewData.QueryId = Ixtevo.RiaFramework.RiaServices.EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeGridData;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 
                 // The entity id is built at the query's context revision point, so revision
                 // queries point at the matching revision.

@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                         Name = customizedViewType != null ? customizedViewType.Name : string.Empty,
                         // just create a new ViewDataCollection that will hold the ViewData for all required properties.
                         GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
-                        DataServiceKind = DataServiceKind.Entity,
+                        DataServiceKind = DataServiceKind.TreeQueryService,
                         EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                         AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataSqlResultRow)
                     };

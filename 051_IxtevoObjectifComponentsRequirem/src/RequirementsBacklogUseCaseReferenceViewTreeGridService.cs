@@ -371,7 +371,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 var viewData = new RequirementsBacklogUseCaseReferenceViewData
                                    {
                                        QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                                       DataServiceKind = DataServiceKind.TreeGrid,
+                                       DataServiceKind = DataServiceKind.TreeQueryService,
                                        EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                                        Identifier = (string)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["Identifier"]]
                                    };

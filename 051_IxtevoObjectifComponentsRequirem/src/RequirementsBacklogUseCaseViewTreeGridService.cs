@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // When a customized view type is present, it identifies the query; otherwise the
                 // base view type does.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType);
-                viewData.DataServiceKind = DataServiceKind.QueryData;
+                viewData.DataServiceKind = DataServiceKind.QueryDataService;
                 // The entity id is built with the tree query's context revision point, so rows
                 // read from revision tables identify the matching revision.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint);

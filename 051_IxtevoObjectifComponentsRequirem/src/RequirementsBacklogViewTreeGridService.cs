@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				viewData.QueryId = session.GetEntityId(customizedViewType ?? (object)viewType);
 				viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
 				viewData.GridColumns = new RiaFramework.RiaViewData.ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.TreeGridService;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(queryResultRow);
 

@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				// otherwise to the base view type, so two customizations of the same view get
 				// distinct ids.
 				RequirementsSchedulingActivityRealizeReqRshipViewData viewData = new RequirementsSchedulingActivityRealizeReqRshipViewData { QueryId = session.GetEntityId(customizedViewType ?? (object)viewType) };
-				viewData.DataServiceKind = DataServiceKind.Synchronous;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.RelativeWorkload = queryResult.BuiltInDomainElementPropertyValue<System.Double>(viewDataResultRow, "RelativeWorkload");
 				viewData.Identifier = queryResult.BuiltInDomainElementPropertyValue<System.String>(viewDataResultRow, "Identifier");

@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // makes the value-type casts (long, DateTime, WorkloadUnit) throw.
                 var viewData = new RequirementsSchedulingActivityViewData() { 
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType), 
-                    DataServiceKind = DataServiceKind.TreeGridService, 
+                    DataServiceKind = DataServiceKind.TreeQueryService, 
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
 
                     WorkloadUnit = (WorkloadUnit)resultRow[queryResult.BuiltInPropertyQueryResultAliases["WorkloadUnit"]],

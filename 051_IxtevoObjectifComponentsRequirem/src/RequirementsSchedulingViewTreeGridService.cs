@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                     Name = customizedViewType != null ? customizedViewType.Name : string.Empty,
                     GridColumns =
                         new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
-                    DataServiceKind = DataServiceKind.TreeGrid,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row,
                         queryResult.TreeQuery.ContextRevisionPoint),
                     AdditionalValues = queryResult.GetAdditionalColumnValues(row)

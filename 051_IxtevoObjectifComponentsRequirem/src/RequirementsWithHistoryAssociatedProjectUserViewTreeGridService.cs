@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 RequirementsWithHistoryAssociatedProjectUserViewData requirementsWithHistoryAssociatedProjectUserViewData = new RequirementsWithHistoryAssociatedProjectUserViewData
                 {
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                    DataServiceKind = DataServiceKind.ServerCalculatingClient,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, item, queryResult.TreeQuery.ContextRevisionPoint)
                 };
                 // The alias lookup uses the BuiltInPropertyName values set in the Create*Property

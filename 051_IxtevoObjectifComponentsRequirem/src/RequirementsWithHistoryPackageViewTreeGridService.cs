@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 RequirementsWithHistoryPackageViewData viewData = new RequirementsWithHistoryPackageViewData
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType),
-                    DataServiceKind = DataServiceKind.Micrel,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
 
                     Name = (string)resultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],

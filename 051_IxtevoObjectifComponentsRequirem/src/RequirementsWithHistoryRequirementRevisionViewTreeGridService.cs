@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				// The customized view type, when present, takes precedence over the base view type
 				// for the query id.
 				viewData.QueryId = EntityService.GetEntityId(session, (object) customizedViewType ?? (object) viewType);
-				viewData.DataServiceKind = Ixtevo.RiaFramework.RiaViewData.DataServiceKind.RevisionData;
+				viewData.DataServiceKind = Ixtevo.RiaFramework.RiaViewData.DataServiceKind.TreeQueryService;
 				// The entity id is built at the query's context revision point, so rows from
 				// revision tables identify a specific revision.
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);

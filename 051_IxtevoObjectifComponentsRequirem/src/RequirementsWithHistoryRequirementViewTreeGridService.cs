@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             foreach (Hashtable viewDataResultRow in baseQueryResultRows) {
                 RequirementsWithHistoryRequirementViewData viewData = new RequirementsWithHistoryRequirementViewData {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                    DataServiceKind = DataServiceKind.TreeGridService,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     Identifier = queryResult.BuiltInDomainElementPropertyValue<string>(viewDataResultRow, "Identifier"),
                     Name = (string)viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				viewData.QueryId = session.GetEntityId(customizedViewType ?? (object)viewType);
 				viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
 				viewData.GridColumns = new ViewDataCollection<Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.Ria;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataSqlResultRow);
 				// The Package child is attached while each row is built, because the matching

@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				// The query id comes from the customized view type when one exists, and from the
 				// base view type otherwise.
 				viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-				viewData.DataServiceKind = DataServiceKind.RDS;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 
 				//BUILT-IN PROPERTIES

@@ -123,7 +123,7 @@ public class RequirementsWithVersionControlCommitsPackageViewTreeGridService : T
       foreach(var viewDataResultRow in subQueryViewDataResultRows) {
          RequirementsWithVersionControlCommitsPackageViewData viewData = new RequirementsWithVersionControlCommitsPackageViewData();
          viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-         viewData.DataServiceKind = DataServiceKind.Database;
+         viewData.DataServiceKind = DataServiceKind.TreeQueryService;
          // The entity id is built against the query's context revision point, so the same package
          // read at another revision gets a different id. GetOriginalId later strips the id back to
          // the element id.

@@ -492,7 +492,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                     // The customized view type, when present, takes precedence over the base view
                     // type for the query id.
                     viewData.QueryId = session.GetEntityId((object)customizedViewType ?? viewType);
-                    viewData.DataServiceKind = DataServiceKind.RequirementsWithVersionControlCommits;
+                    viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                    
                     viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlRow, queryResult.TreeQuery.ContextRevisionPoint);
                     viewData.Identifier = queryResult.BuiltInDomainElementPropertyValue<string>(sqlRow, "Identifier");

@@ -112,7 +112,7 @@ private RequirementsWithVersionControlCommitsRevisionViewData CreateVersionContr
             Date = requirementHistoryEntryViewData.ElementHistoryEntryView.Date,
             UserName = requirementHistoryEntryViewData.ElementHistoryEntryView.UserName,
             EntityVersion = requirementHistoryEntryViewData.ElementHistoryEntryView.EntityVersion,
-            DataServiceKind = DataServiceKind.TreeQueryRiaServices,
+            DataServiceKind = DataServiceKind.TreeQueryService,
             QueryId = session.GetEntityId(customizedViewType)
         };
 
@@ -990,7 +990,7 @@ viewTypePath.TargetElementFullName == "Ixtevo.Objectif.Components.EntityComponen
 						var viewData = new RequirementsWithVersionControlCommitsRevisionViewData
                         {
                                 QueryId = session.GetEntityId((object)customizedViewType ?? viewType),
-                                DataServiceKind = DataServiceKind.TreeQueryRiaServices,
+                                DataServiceKind = DataServiceKind.TreeQueryService,
                                 EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                                 Identifier = queryResult.BuiltInDomainElementPropertyValue<string>(viewDataSqlResultRow, "Identifier"),
 				Content = queryResult.BuiltInDomainElementPropertyValue<string>(viewDataSqlResultRow, "Content"),

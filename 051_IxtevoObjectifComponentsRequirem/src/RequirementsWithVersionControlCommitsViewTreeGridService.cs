@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                     QueryId = session.GetEntityId(customizedViewType ?? (object)viewType),
                     Name = customizedViewType != null ? (customizedViewType as IElement).Name : String.Empty,
                     GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
-                    DataServiceKind = DataServiceKind.Tree,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataSqlResultRow)
                 };
