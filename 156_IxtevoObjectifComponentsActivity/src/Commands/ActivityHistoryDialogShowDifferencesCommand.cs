@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             }
             var request = new ViewModelRequest(typeof(ProjectPlanDifferenceViewModel),
                                                differenceInfo,
-                                               DataServiceKind.BackgroundApplicationService);
+                                               DataServiceKind.ViewDataService);
             var result =
                 ViewModelService.QueryViewModels(new List<ViewModelRequest>
                     { request }).FirstOrDefault() as ProjectPlanDifferenceViewModel;
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             }
             var request = new ViewModelRequest(typeof(ActivityProjectPlanDifferenceViewModel),
                                                differenceInfo,
-                                               DataServiceKind.BackgroundApplicationService);
+                                               DataServiceKind.ViewDataService);
             var result =
                 ViewModelService.QueryViewModels(new List<ViewModelRequest>
                     { request }).FirstOrDefault() as ActivityProjectPlanDifferenceViewModel;

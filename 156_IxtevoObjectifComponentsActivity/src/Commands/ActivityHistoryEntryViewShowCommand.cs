@@ -76,11 +76,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 ViewModelRequest viewModelRequest;
                 if (dialogModel.ContextProjectPlanViewModel is ProjectPlanViewModel)
                 {
-                    viewModelRequest = new ViewModelRequest(typeof(ProjectPlanViewModel), dialogModel.ContextProjectPlanViewModel.QueryId, null, revisionId.RevisionPointId, DataServiceKind.ByPlan);
+                    viewModelRequest = new ViewModelRequest(typeof(ProjectPlanViewModel), dialogModel.ContextProjectPlanViewModel.QueryId, null, revisionId.RevisionPointId, DataServiceKind.ViewDataService);
                 }
                 else if (dialogModel.ContextProjectPlanViewModel is ActivityProjectPlanViewModel)
                 {
-                    viewModelRequest = new ViewModelRequest(typeof(ActivityProjectPlanViewModel), dialogModel.ContextProjectPlanViewModel.QueryId, null, revisionId.RevisionPointId, DataServiceKind.ByPlan);
+                    viewModelRequest = new ViewModelRequest(typeof(ActivityProjectPlanViewModel), dialogModel.ContextProjectPlanViewModel.QueryId, null, revisionId.RevisionPointId, DataServiceKind.ViewDataService);
                 }
                 else
                 {
