@@ -346,7 +346,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             var thisViewData = new ActivityCostRowViewData
             {
             QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-            DataServiceKind = DataServiceKind.TreeQueryKind,
+            DataServiceKind = DataServiceKind.TreeQueryService,
             EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, thisViewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
             Name = (string)thisViewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],
             TimeStamp = (System.DateTime)thisViewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]],

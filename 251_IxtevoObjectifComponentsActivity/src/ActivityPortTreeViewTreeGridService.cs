@@ -217,7 +217,7 @@ public override string SourceEntityTableName { get { return "ACTIVITYPORT"; } }
             ActivityPortTreeViewData viewData = new ActivityPortTreeViewData
             {
                 QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                DataServiceKind = DataServiceKind.MultiType,
+                DataServiceKind = DataServiceKind.TreeQueryService,
                 EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
                 IsInput = (bool)resultRow[queryResult.BuiltInPropertyQueryResultAliases["IsInput"]],
                 Name = (string)resultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],

@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 viewData.Name = (customizedViewType != null ? customizedViewType.Name : string.Empty);
                 viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
                 
-                viewData.DataServiceKind = DataServiceKind.TreeQueryGridService;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
                 viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataSqlResultRow);
                 CreateChildViewDatasForViewCompositions(session, viewType, customizedViewType, queryResult, viewData, viewDataSqlResultRow);

@@ -116,7 +116,7 @@ viewData.GridColumns =
         new ViewDataCollection<GridColumnViewData>(
             GetTreeGridColumns(queryResult.TreeQuery));
 
-        viewData.DataServiceKind = DataServiceKind.TreeQuery;
+        viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 
         viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(
         session, queryResultRow, 

@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             }
             var ppMainRefViewData = baselineViewData as ActivityProjectPlanViewData;
             var ppDifferenceViewData = new ActivityProjectPlanDifferenceViewData();
-            ppDifferenceViewData.DataServiceKind = DataServiceKind.Difference;
+            ppDifferenceViewData.DataServiceKind = DataServiceKind.TreeQueryService;
             ppDifferenceViewData.EntityId = ppMainViewData.EntityId;
             ppDifferenceViewData.QueryId = ppMainViewData.QueryId;
             ppDifferenceViewData.CurrentActivityProjectPlan = ppMainViewData;

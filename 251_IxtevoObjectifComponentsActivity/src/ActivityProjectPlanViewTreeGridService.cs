@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				viewData.QueryId = session.GetEntityId(customizedViewType ?? (IElement)viewType);
 				viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.QueryAndTransactionalView;
+				viewData.DataServiceKind = DataServiceKind.QueryDataService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				// A null column becomes DateTime.MinValue through GetValueOrDefault, so a missing
 				// working-day start never throws here.

@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The customized view type, when present, takes precedence over the base view type
                 // as the query id.
                 viewData.QueryId = session.GetEntityId(customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeQuery;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 
                 // Every built-in alias read here must be present in the query result, or the

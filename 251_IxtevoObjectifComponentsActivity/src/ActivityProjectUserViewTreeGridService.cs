@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
                 viewData.GridColumns = new ViewDataCollection<Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
 
-                viewData.DataServiceKind = DataServiceKind.TreeView;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is created at the query's context revision point, so rows read
                 // from the revision table resolve to the entity as it was at that revision.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);

@@ -461,7 +461,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ActivityRealizeActivityViewData
                                {
                                    QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType),
-                                   DataServiceKind = DataServiceKind.Detail,
+                                   DataServiceKind = DataServiceKind.TreeQueryService,
                                    EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                                    WorkloadUnit = (WorkloadUnit)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["WorkloadUnit"]],
                                    DurationUnit = (TimeUnit)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["DurationUnit"]],

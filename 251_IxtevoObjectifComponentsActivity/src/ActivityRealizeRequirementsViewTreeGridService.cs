@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				viewData.QueryId = EntityService.GetEntityId(session, ((object)customizedViewType ?? viewType));
 				viewData.Name = ((IElement)customizedViewType != null) ? customizedViewType.Name : string.Empty;
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.Entity;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				// The unboxing cast needs the column value to be exactly a boxed long, matching
 				// the Int64 type declared for this property below. A DB null would make the

@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
                     Name = customizedViewType != null ? customizedViewType.Name : string.Empty,
                     GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
-                    DataServiceKind = DataServiceKind.TreeQuerySql,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     DefaultWorkingTimePerDay = (viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["DefaultWorkingTimePerDay"]] as long?).GetValueOrDefault(),
                     ProjectId = queryResult.GetResultEntityId(viewDataResultRow, "ProjectId", "PROJECT"),

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ActivityResourceProjectUserDetailViewData
                                    {
                                        QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType),
-                                       DataServiceKind = DataServiceKind.TreeGridService,
+                                       DataServiceKind = DataServiceKind.TreeQueryService,
                                        EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow,
                                                                                                    queryResult.
                                                                                                        TreeQuery.

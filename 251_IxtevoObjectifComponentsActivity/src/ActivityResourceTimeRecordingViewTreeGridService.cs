@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices {
                 // otherwise. The QueryId therefore identifies the customization the rows were
                 // built for.
                 viewData.QueryId = Ixtevo.RiaFramework.RiaServices.EntityService.GetEntityId(session, ((object)(customizedViewType)??(viewType)));
-                viewData.DataServiceKind = global::Ixtevo.RiaFramework.RiaViewData.DataServiceKind.TreeQueryData;
+                viewData.DataServiceKind = global::Ixtevo.RiaFramework.RiaViewData.DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so the same
                 // row can yield different ids in revision queries and in live queries.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);

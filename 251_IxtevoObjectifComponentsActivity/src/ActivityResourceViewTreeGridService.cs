@@ -827,7 +827,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 ActivityResourceViewData viewData = new ActivityResourceViewData
                                                         {
                     QueryId           = EntityService.GetEntityId( session, customizedViewType ?? ( object )viewType ),
-                    DataServiceKind   = DataServiceKind.TreeQuery,
+                    DataServiceKind   = DataServiceKind.TreeQueryService,
                     EntityId          = queryResult.TreeQuery.SourceTable.CreateEntityId( session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint ),
                     PlannedWorkingTimeUnit = ( EntityComponent.EntityEnums.TimeUnit )viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases[ "PlannedWorkingTimeUnit" ]],
                     PlannedWorkingTime = ( long )viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases[ "PlannedWorkingTime" ]],

@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ActivityResourceWorkingTimeRecordingViewData
                                {
                                    QueryId = session.GetEntityId(customizedViewType ?? (object) viewType),
-                                   DataServiceKind = DataServiceKind.ObjectifDataService,
+                                   DataServiceKind = DataServiceKind.TreeQueryService,
                                    EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session,
                                                                                                viewDataResultRow,
                                                                                                queryResult.TreeQuery.ContextRevisionPoint),

@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         var viewData = new ActivityResourceWorkloadCalculationViewData
         {
           QueryId = EntityService.GetEntityId(session, (customizedViewType ?? (object) viewType)),
-          DataServiceKind = DataServiceKind.Tree,
+          DataServiceKind = DataServiceKind.TreeQueryService,
           EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, tuple, queryResult.TreeQuery.ContextRevisionPoint),
           PlannedWorkingTime = (long)tuple[queryResult.BuiltInPropertyQueryResultAliases[constPlannedWorkingTime]],
           TotalPlannedWorkingTime = (long)tuple[queryResult.BuiltInPropertyQueryResultAliases[constTotalPlannedWorkingTime]],

@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			{
 				var viewData = new ActivityTimeRecordingViewData();
 				viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-				viewData.DataServiceKind = DataServiceKind.IRiaDataRowService;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint);
 				// Built-in columns are unboxed directly, so each row must hold a non-null value of
 				// exactly the declared type, for example long and not int.

@@ -435,7 +435,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ActivityTreeViewData
                                {
                                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                                    DataServiceKind = DataServiceKind.TreeGridService,
+                                    DataServiceKind = DataServiceKind.TreeQueryService,
                                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(
                                         session,
                                         resultRow,

@@ -670,7 +670,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// The customized view type takes precedence over the plain view type as the query
 				// id.
 				viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-				viewData.DataServiceKind = Ixtevo.RiaFramework.RiaViewData.DataServiceKind.TreeGridQueryService;
+				viewData.DataServiceKind = Ixtevo.RiaFramework.RiaViewData.DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, record, queryResult.TreeQuery.ContextRevisionPoint);
 				// Each built-in column is read through the alias map and cast directly. A missing
 				// alias throws KeyNotFoundException, and a DBNull in a non-nullable column throws

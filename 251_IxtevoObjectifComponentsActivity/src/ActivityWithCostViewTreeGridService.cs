@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// Each view data gets its own copy of the column collection, because the second
 				// loop clears and rewrites it for each row.
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(base.GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.TreeGrid;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(resultRow);
 

@@ -352,7 +352,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // A customized view type takes precedence over the plain view type as the query
                 // identity.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeQuery;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so rows read
                 // from revision tables identify the entity at that point in time.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);

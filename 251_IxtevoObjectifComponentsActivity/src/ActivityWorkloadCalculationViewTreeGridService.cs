@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var resultViewData = new ActivityWorkloadCalculationViewData
                                      {
                                          QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType),
-                                         DataServiceKind = DataServiceKind.TreeGrid,
+                                         DataServiceKind = DataServiceKind.TreeQueryService,
                                          EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow,
                                                                                                      queryResult.TreeQuery.ContextRevisionPoint),
                                          IsStarted =

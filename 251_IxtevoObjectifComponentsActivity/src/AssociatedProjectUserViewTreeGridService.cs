@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new AssociatedProjectUserViewData
                 {
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                    DataServiceKind = DataServiceKind.DataServices,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(
                                 session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     WorkingTime = queryResult.BuiltInDomainElementPropertyValue<Int64>(viewDataSqlResultRow, "WorkingTime"),

@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The customized view type takes precedence as the query identity when one is
                 // given, falling back to the plain view type.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.NONE;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the tree query's context revision point, so the
                 // same row read from the revision table identifies the calendar at that point in
                 // its history.

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The query id comes from the customised view type when one is given, so
                 // customised and plain views get different ids.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null? (object)customizedViewType: viewType);
-                viewData.DataServiceKind = DataServiceKind.ActivityService;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so revision
                 // rows resolve to the entity they belong to.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);

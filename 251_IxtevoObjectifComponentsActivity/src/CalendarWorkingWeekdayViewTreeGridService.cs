@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The query id is taken from the customized view type when there is one, otherwise
                 // from the base view type.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeQuery;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 
                 // The entity id comes from the source table and the context revision point, so a
                 // revision query yields the id of the entity, not of the revision row.

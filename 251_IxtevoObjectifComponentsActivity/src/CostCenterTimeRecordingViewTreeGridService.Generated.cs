@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices {
                 // The query id comes from the customized view type when one is given and from the
                 // plain view type otherwise.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.User;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so the same
                 // row can identify a revision rather than the current entity.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);

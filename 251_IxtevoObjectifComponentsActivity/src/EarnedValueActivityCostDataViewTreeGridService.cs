@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     queryEntity = viewType;
                 }
                 viewData.QueryId = EntityService.GetEntityId(session, queryEntity);
-                viewData.DataServiceKind = DataServiceKind.TreeGrid;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built with the query's ContextRevisionPoint, so the same row
                 // read at a different revision point gives a different id.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);

@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The id of the customized view type takes precedence over the base view type when
                 // one is given.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.Server;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(
                     session,
                     viewDataSqlResultRow,

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
                 /// From base class
                 viewData.QueryId = session.GetEntityId(customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.Default;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId =  queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 
                 /// Built in properties

@@ -155,7 +155,7 @@ public class OrganizationPlanViewTreeGridService : TreeGridServiceBase
             var viewData = new OrganizationPlanViewData { QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType) };
             viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
             viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
-            viewData.DataServiceKind = DataServiceKind.ManageView;
+            viewData.DataServiceKind = DataServiceKind.TreeQueryService;
             viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
             // This is a direct cast of the OrganizationName column alias; it throws if the alias
             // was not registered in BuiltInPropertyQueryResultAliases, which happens when

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				var viewDataObject = new OrganizationResourceDataViewData()
 				{
 					QueryId = EntityService.GetEntityId(session, (customizedViewType ?? (object)viewType)),
-					DataServiceKind = DataServiceKind.TreeGridQueryService,
+					DataServiceKind = DataServiceKind.TreeQueryService,
 					EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint),
 					AdditionalValues = queryResult.GetAdditionalColumnValues(row)
 				};

@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         var viewData = new OrganizationResourceRequestDataViewData
          {
             QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IView) viewType),
-            DataServiceKind = DataServiceKind.Tree,
+            DataServiceKind = DataServiceKind.TreeQueryService,
             EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
             WorkTime = (long)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["WorkTime"]],
             DateFrom = (DateTime?)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["DateFrom"]],

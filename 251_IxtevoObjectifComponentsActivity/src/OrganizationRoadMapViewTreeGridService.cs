@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new OrganizationRoadMapViewData
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                    DataServiceKind = DataServiceKind.TreeQuery,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint),
                 };
 

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 OrganizationTimeRecordingRowViewData viewData = new OrganizationTimeRecordingRowViewData
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                    DataServiceKind = DataServiceKind.TreeGrid,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     OrganizationKind = (OrganizationKind)resultRow[queryResult.BuiltInPropertyQueryResultAliases["OrganizationKind"]],
                     Name = (string)resultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],

@@ -507,7 +507,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new PredecessorViewData
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                    DataServiceKind = DataServiceKind.TreeGridQueryService,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     RelationshipType = (ControlFlowRelationshipType)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["RelationshipType"]],
                     IsLoopBack = (bool)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["IsLoopBack"]],

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				var viewData = new ProjectCalendarRootActivityViewData()
 								   {
 										QueryId = EntityService.GetEntityId(session, ((object)customizedViewType) ?? viewType),
-										DataServiceKind = DataServiceKind.CoreTreeQueryService,
+										DataServiceKind = DataServiceKind.TreeQueryService,
 										EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
 										StartDate = (DateTime) resultRow[queryResult.BuiltInPropertyQueryResultAliases["StartDate"]],
 										EndDate = (DateTime) resultRow[queryResult.BuiltInPropertyQueryResultAliases["EndDate"]],

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         ProjectCalendarViewData viewData = new ProjectCalendarViewData()
         {
           QueryId = EntityService.GetEntityId(session, (customizedViewType == null) ? (Entity)viewType : (Entity)customizedViewType),
-          DataServiceKind = DataServiceKind.Composite,
+          DataServiceKind = DataServiceKind.TreeQueryService,
           EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
           DefaultWorkingDayStartTime = (System.DateTime)sqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["DefaultWorkingDayStartTime"]],
           DefaultWorkingDayEndTime = (System.DateTime)sqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["DefaultWorkingDayEndTime"]],

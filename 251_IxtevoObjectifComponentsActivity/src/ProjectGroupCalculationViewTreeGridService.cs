@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // A customized view type takes precedence over the plain view type as the query
                 // id.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.EntityFrameworkKousa;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built with the query's context revision point, so rows read at
                 // a revision point carry that point in their id.
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint);

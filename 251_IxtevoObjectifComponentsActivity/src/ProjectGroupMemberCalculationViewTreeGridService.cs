@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// The query id comes from the customized view type when there is one, and from the
 				// base view type otherwise.
 				viewData.QueryId = EntityService.GetEntityId(session, (customizedViewType ?? (object)viewType));
-				viewData.DataServiceKind = DataServiceKind.QueryService;
+				viewData.DataServiceKind = DataServiceKind.QueryDataService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.MemberProjectUserId = queryResult.GetResultEntityId(row, "MemberProjectUserId", "PROJECTUSER");
 				// The cast is an unboxing cast, so the column value must already be a non-null

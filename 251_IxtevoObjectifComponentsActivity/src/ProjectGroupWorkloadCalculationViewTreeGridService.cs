@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// plain view type otherwise, so customized and standard views of the same data get
 				// distinct ids.
 				viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-				viewData.DataServiceKind = DataServiceKind.TreeGrid;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				// The context revision point is passed so that rows read from the revision table
 				// produce ids of the revision at that point, not of the live entity.
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices{
          foreach (System.Collections.Hashtable sqlResultRow in sqlResultRows) {
             // QueryId comes from the customized view type when one is given, falling back to the
             // plain view type, so customized and plain queries get different ids.
-            ProjectGroupsCalculationViewData viewData = new ProjectGroupsCalculationViewData { QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType), DataServiceKind = DataServiceKind.Query, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint), AdditionalValues = queryResult.GetAdditionalColumnValues(sqlResultRow) };
+            ProjectGroupsCalculationViewData viewData = new ProjectGroupsCalculationViewData { QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType), DataServiceKind = DataServiceKind.QueryDataService, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint), AdditionalValues = queryResult.GetAdditionalColumnValues(sqlResultRow) };
 
 
             CreateChildViewDatasForViewCompositions(session, viewType, customizedViewType, queryResult, viewData, sqlResultRow);

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
             ProjectPlanDifferenceViewData projectPlanDifferenceViewData =
                 new ProjectPlanDifferenceViewData();
-            projectPlanDifferenceViewData.DataServiceKind = DataServiceKind.QueryViewData;
+            projectPlanDifferenceViewData.DataServiceKind = DataServiceKind.QueryDataService;
             projectPlanDifferenceViewData.EntityId = currentProjectPlanViewData.EntityId;
             projectPlanDifferenceViewData.QueryId = currentProjectPlanViewData.QueryId;
             projectPlanDifferenceViewData.CurrentProjectPlan = currentProjectPlanViewData;

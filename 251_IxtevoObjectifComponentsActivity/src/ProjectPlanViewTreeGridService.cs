@@ -610,7 +610,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                                        GridColumns =
                                            new ViewDataCollection<GridColumnViewData>(
                                                GetTreeGridColumns(queryResult.TreeQuery)),
-                                       DataServiceKind = DataServiceKind.TreeQueryQuery,
+                                       DataServiceKind = DataServiceKind.TreeQueryService,
                                        EntityId =
                                            queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlRow,
                                                                                             queryResult.TreeQuery.ContextRevisionPoint),

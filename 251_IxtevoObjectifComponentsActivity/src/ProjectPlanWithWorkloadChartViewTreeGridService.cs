@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
           Name = customizedViewType != null ? customizedViewType.Name : String.Empty,
           GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
-          DataServiceKind = DataServiceKind.EntityDataService,
+          DataServiceKind = DataServiceKind.TreeQueryService,
           EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
 					//Belege das Text die Property DefaultWorkingDayStartTime mit dem Wert der entsprechenden Spalte in der Datenbank"
           DefaultWorkingDayStartTime = (DateTime)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["DefaultWorkingDayStartTime"]],

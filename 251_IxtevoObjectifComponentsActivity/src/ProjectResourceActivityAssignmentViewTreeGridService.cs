@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 					QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
 					Name = customizedViewType != null ? customizedViewType.Name : string.Empty,
 					GridColumns = new ViewDataCollection<GridColumnViewData>(this.GetTreeGridColumns(queryResult.TreeQuery)),
-					DataServiceKind = DataServiceKind.TreeGrid,
+					DataServiceKind = DataServiceKind.TreeQueryService,
 					EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
 					AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataSqlResultRow)
 				};

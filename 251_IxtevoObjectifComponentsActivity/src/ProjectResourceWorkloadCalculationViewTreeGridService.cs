@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			    // When a customized view type is given, its id becomes the query id in place of
 			    // the base view type's id.
 			    viewData.QueryId = EntityService.GetEntityId(session, customizedViewType == null ? (object)viewType : (object)customizedViewType);
-			    viewData.DataServiceKind = RiaFramework.RiaViewData.DataServiceKind.TreeGrid;
+			    viewData.DataServiceKind = RiaFramework.RiaViewData.DataServiceKind.TreeQueryService;
 			    // The entity id is built against the query's context revision point, so the same
 			    // project read at another revision gets a different id.
 			    viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow, queryResult.TreeQuery.ContextRevisionPoint);

@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 ProjectRoadMapViewData viewData = new ProjectRoadMapViewData();
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeGrid;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow, queryResult.TreeQuery.ContextRevisionPoint);
                 viewData.ReportMinDate = queryResult.BuiltInDomainElementPropertyValue<System.DateTime?>(queryResultRow, "ReportMinDate");
                 viewData.ReportMaxDate = queryResult.BuiltInDomainElementPropertyValue<System.DateTime?>(queryResultRow, "ReportMaxDate");

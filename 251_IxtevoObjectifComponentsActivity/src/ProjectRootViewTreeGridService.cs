@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // QueryId refers to the customized view type when one is given, otherwise to the
                 // plain view type.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? viewType as object);
-                viewData.DataServiceKind = DataServiceKind.Query;
+                viewData.DataServiceKind = DataServiceKind.QueryDataService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint);
 
                 // Built-in values are read through the aliases the query result assigned. Each one

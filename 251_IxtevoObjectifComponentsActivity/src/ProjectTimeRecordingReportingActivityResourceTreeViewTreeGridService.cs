@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The customized view type is preferred as the query identity when it exists, so
                 // customized and plain views get distinct query ids.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.ViewTreeData;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, dataRow, queryResult.TreeQuery.ContextRevisionPoint);
                 // These casts unbox directly, so the planned working time columns must never be
                 // null in the result. A null value would throw here instead of defaulting to zero.

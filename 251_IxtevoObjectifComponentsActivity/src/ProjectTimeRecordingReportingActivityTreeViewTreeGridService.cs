@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 ProjectTimeRecordingReportingActivityTreeViewData viewData = new ProjectTimeRecordingReportingActivityTreeViewData();
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType);
-                viewData.DataServiceKind = DataServiceKind.ProcessChainService;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
                 // These are hard casts. A null date or name in the database arrives as DBNull and
                 // makes the cast throw, so StartDate, EndDate and Name must never be null for the

@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ProjectTimeRecordingReportingCostCenterTreeViewData
                     {
                         QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                        DataServiceKind = DataServiceKind.TreeGrid,
+                        DataServiceKind = DataServiceKind.TreeQueryService,
                         EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                 };
             

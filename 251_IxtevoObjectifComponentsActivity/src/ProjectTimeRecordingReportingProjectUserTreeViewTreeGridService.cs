@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ProjectTimeRecordingReportingProjectUserTreeViewData
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                    DataServiceKind = DataServiceKind.TreeQuery,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     StereoTypeId = queryResult.GetResultEntityId(resultRow, "StereoTypeId", "IStereoType"),
                     Name = (string)resultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],

@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ProjectTimeRecordingRowViewData
                 {
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                    DataServiceKind = DataServiceKind.Query,
+                    DataServiceKind = DataServiceKind.QueryDataService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     Name = (string)viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]],
 

@@ -433,7 +433,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
                     Name = ((IElement)customizedViewType != null ? customizedViewType.Name : string.Empty),
                     GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
-                    DataServiceKind = DataServiceKind.TreeQuery,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlRow, queryResult.TreeQuery.ContextRevisionPoint),
                     AdditionalValues = queryResult.GetAdditionalColumnValues(sqlRow)
                 };

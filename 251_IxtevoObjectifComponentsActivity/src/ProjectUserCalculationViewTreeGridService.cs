@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The query id comes from the customized view type when one is given, otherwise
                 // from the plain view type.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.TREE_QUERY_DATA_SERVICE;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 
                 viewData.UserId = queryResult.GetResultEntityId(viewDataResultRow, "UserId", "USER");

@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           QueryId = EntityService.GetEntityId( session, customizedViewType ?? (object)viewType ),
           Name = customizedViewType != null ? customizedViewType.Name : string.Empty,
           GridColumns = new ViewDataCollection<GridColumnViewData>( GetTreeGridColumns( queryResult.TreeQuery ) ),
-          DataServiceKind = DataServiceKind.ExclusiveDataDeltaQuery,
+          DataServiceKind = DataServiceKind.QueryDataService,
           EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId( session, resultRow, queryResult.TreeQuery.ContextRevisionPoint ),
           AdditionalValues = queryResult.GetAdditionalColumnValues( resultRow )
         };

@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// The query id comes from the customized view when there is one, so that client
 				// requests return to the same customized query.
 				viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-				viewData.DataServiceKind = DataServiceKind.TreeQuery;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.Identifier = queryResult.BuiltInDomainElementPropertyValue<string>(viewDataSqlResultRow, "Identifier");
 				viewData.Content = queryResult.BuiltInDomainElementPropertyValue<string>(viewDataSqlResultRow, "Content");

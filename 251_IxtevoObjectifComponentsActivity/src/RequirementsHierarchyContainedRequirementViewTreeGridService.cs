@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 RequirementsHierarchyContainedRequirementViewData viewData = new RequirementsHierarchyContainedRequirementViewData()
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                    DataServiceKind = DataServiceKind.TreeGrid,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint), TimeStamp = (System.DateTime)row[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]],
 
                     Identifier = queryResult.BuiltInDomainElementPropertyValue<string>(row, "Identifier"),

@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // The query id is that of the customized view when one is given, and of the base view
             // type otherwise.
             viewData.QueryId = EntityService.GetEntityId(session, (object) customizedViewType == null ? (object) viewType : (object) customizedViewType);
-            viewData.DataServiceKind = DataServiceKind.TreeGridService;
+            viewData.DataServiceKind = DataServiceKind.TreeQueryService;
             viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
             // RelativeWorkload is a domain element property, so it is read through the typed
             // helper and not by a result alias like the plain columns below.

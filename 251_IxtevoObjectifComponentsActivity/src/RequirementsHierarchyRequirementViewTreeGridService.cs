@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// QueryId identifies the customized view type when one exists, and otherwise the
 				// base view type.
 				viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : (object)viewType);
-				viewData.DataServiceKind = DataServiceKind.TreeQueryDataService;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				// The entity id combines the row's identifier with the query's context revision
 				// point. GetOriginalId and GetRevisionPointId later split it back apart.
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);

@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ResourceActivityCalculationViewData()
                 {
                      QueryId = EntityService.GetEntityId(session, (object)customizedViewType!=null?(object)customizedViewType:viewType)
-                     , DataServiceKind = DataServiceKind.EditorCustomized
+                     , DataServiceKind = DataServiceKind.TreeQueryService
                      , EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint)
                      ,
                 };

@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The customized view type's id is used when there is one, otherwise the plain
                 // view type's id.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeQuery;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 
 				// these properties are hardcoded here, but may be overridden below by built-in property values 
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);				

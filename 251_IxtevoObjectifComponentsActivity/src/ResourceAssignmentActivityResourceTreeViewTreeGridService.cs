@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ResourceAssignmentActivityResourceTreeViewData
                                    {
                                        QueryId = EntityService.GetEntityId(session, customizedViewType ?? (Entity)viewType),
-                                       DataServiceKind = DataServiceKind.TreeGridView,
+                                       DataServiceKind = DataServiceKind.TreeQueryService,
                                        EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint),
                                        PlannedWorkingTimeUnit = (TimeUnit)row[queryResult.BuiltInPropertyQueryResultAliases["PlannedWorkingTimeUnit"]],
                                        PlannedWorkingTime = (long)row[queryResult.BuiltInPropertyQueryResultAliases["PlannedWorkingTime"]],

@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var baseViewData = new ResourceAssignmentProjectGroupTreeViewData
                 {
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType),
-                    DataServiceKind = DataServiceKind.TreeGrid,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
                 };
 

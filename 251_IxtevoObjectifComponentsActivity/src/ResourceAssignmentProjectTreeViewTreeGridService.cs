@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ResourceAssignmentProjectTreeViewData();
                 // A customized view type takes precedence over the base view type as the query id.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-                viewData.DataServiceKind = DataServiceKind.TreeGrid;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, queryResultRow,
                   queryResult.TreeQuery.ContextRevisionPoint);
 

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var resourceAssignmentResourceRequestTreeViewData = new ResourceAssignmentResourceRequestTreeViewData
                                                                         {
                                                                             QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
-                                                                            DataServiceKind = DataServiceKind.TreeQuery,
+                                                                            DataServiceKind = DataServiceKind.TreeQueryService,
                                                                             EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint)
                                                                         };
 

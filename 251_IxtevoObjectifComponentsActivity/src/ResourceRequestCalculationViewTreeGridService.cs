@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     new ResourceRequestCalculationViewData
                     {
                         QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                        DataServiceKind = DataServiceKind.ActivityService,
+                        DataServiceKind = DataServiceKind.TreeQueryService,
                         EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
                         WorkTime = (long)resultRow[queryResult.BuiltInPropertyQueryResultAliases["WorkTime"]],
                         DateFrom =

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ActivityViewDatas.ResourceRequestWorkloadCalculationViewData
                 {
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-                    DataServiceKind = DataServiceKind.ReadOnly,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, dataRow, queryResult.TreeQuery.ContextRevisionPoint),
 
                     WorkTime = ((long)dataRow[queryResult.BuiltInPropertyQueryResultAliases["WorkTime"]]),

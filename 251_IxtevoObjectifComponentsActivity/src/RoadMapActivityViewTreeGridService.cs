@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				var viewData = new RoadMapActivityViewData
 								{
 									QueryId=EntityService.GetEntityId(session, (object)customizedViewType ?? viewType),
-									DataServiceKind=DataServiceKind.TreeGridData,
+									DataServiceKind=DataServiceKind.TreeQueryService,
 									EntityId=queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
 									StartDate = (System.DateTime)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["StartDate"]],
 									EndDate = (System.DateTime)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["EndDate"]],

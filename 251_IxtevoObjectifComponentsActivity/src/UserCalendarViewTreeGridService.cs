@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// A customized view type, when present, takes precedence over the base view type
 				// as the query identity.
 				viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType);
-				viewData.DataServiceKind = DataServiceKind.Tree;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataResultRow);
 				CreateChildViewDatasForViewCompositions(session, viewType, customizedViewType, queryResult, viewData, viewDataResultRow);

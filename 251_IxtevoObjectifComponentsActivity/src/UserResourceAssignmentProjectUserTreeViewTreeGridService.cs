@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // A customized view type takes precedence over the base view type when the query
                 // id is derived.
                 viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? ((object)viewType));
-                viewData.DataServiceKind = DataServiceKind.Object;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(
                     session,

@@ -91,7 +91,7 @@ public class UserResourceAssignmentUserTreeViewTreeGridService : TreeGridService
 		 	// The query id is that of the customized view type when there is one, otherwise that
 		 	// of the plain view type.
 		 	viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
-			viewData.DataServiceKind = DataServiceKind.TreeQuery;
+			viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 			viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, result, queryResult.TreeQuery.ContextRevisionPoint);
 			viewData.StereoTypeName = (string)result[queryResult.BuiltInPropertyQueryResultAliases["StereoTypeName"]];
 			viewData.StereoTypeId = queryResult.GetResultEntityId(result, "StereoTypeId", "IStereoType");

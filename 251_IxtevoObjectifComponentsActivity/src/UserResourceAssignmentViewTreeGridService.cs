@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
                     Name = customizedViewType != null ? customizedViewType.Name : string.Empty,
                     GridColumns = new ViewDataCollection<GridColumnViewData>(this.GetTreeGridColumns(queryResult.TreeQuery)),
-                    DataServiceKind = DataServiceKind.SimpleView,
+                    DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataResultRow)
                 };

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The query id comes from the customized view type when one is present, so
                 // customized and default views of the same type get distinct ids.
                 viewData.QueryId = EntityService.GetEntityId(session, ((customizedViewType != null) ? (object)customizedViewType : viewType));
-                viewData.DataServiceKind = DataServiceKind.TreeQuery;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so the same
                 // row can yield a different id when the query targets a revision table rather than
                 // the live table.
