@@ -358,7 +358,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
                 // A customized view type, when present, takes precedence over the base view type
                 // as the query id.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.DataStore;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, rowData, queryResult.TreeQuery.ContextRevisionPoint);
             // Each value is found through the alias registered under its BuiltInPropertyName, so
             // the key here must match the name set in the matching Create...Property method; a

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
                 resultViewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
 
                 //Set meta data
-                resultViewData.DataServiceKind = DataServiceKind.ReadOnly;
+                resultViewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built from the source table and the query's revision point, so
                 // the same row can give different ids for different revision points.
                 resultViewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 				viewData.QueryId = EntityService.GetEntityId(session, (Object)customizedViewType ?? viewType);
 				viewData.Name = customizedViewType != null ? customizedViewType.Name : String.Empty; ;
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(base.GetTreeGridColumns(queryResult.TreeQuery));
-				viewData.DataServiceKind = DataServiceKind.TreeQuery;
+				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				// The entity id is built from the source package table and the query's context
 				// revision point, so rows read at a stored revision map to that revision rather
 				// than to the current entity.

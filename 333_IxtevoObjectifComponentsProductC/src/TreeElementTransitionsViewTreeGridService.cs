@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
                 // The customized view type takes precedence when present, so the query id names
                 // what the user actually sees.
                 viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
-                viewData.DataServiceKind = DataServiceKind.Tree;
+                viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint);
                 // The row key comes from the built-in alias registered under "EventTypeName" in
                 // CreateEventTypeNameProperty, so both names must stay the same; a missing alias

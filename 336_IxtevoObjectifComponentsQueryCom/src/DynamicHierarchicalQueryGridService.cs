@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
 			{
 				EntityId = entityId,
 				QueryId = entityId,
-				DataServiceKind = DataServiceKind.ObjectifDataService,
+				DataServiceKind = DataServiceKind.ViewDataService,
 				DynamicQueryContextEntityId = dynamicQueryContextElementId,
 				ContextElementId = dynamicQueryContextElementId,
 				ContextElementName = contextElementOfDynamicQuery.Name,

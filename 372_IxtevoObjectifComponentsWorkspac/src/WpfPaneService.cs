@@ -435,7 +435,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                 EntityId entityId = null;
                 EntityId parentId = null;
                 EntityId revisionParentId = null;
-                DataServiceKind dataServiceKind = DataServiceKind.None;
+                DataServiceKind dataServiceKind = DataServiceKind.ViewDataService;
                 long instanceId = -1;
                 XElement serializedViewModelData = null;
 
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                         // Revision and Hierarchy view models are queried with their parent and
                         // revision-parent ids. All other kinds are queried as a singular reference
                         // to the entity.
-                        if (dataServiceKind == DataServiceKind.Revision || dataServiceKind == DataServiceKind.Hierarchy)
+                        if (dataServiceKind == DataServiceKind.ViewDataService || dataServiceKind == DataServiceKind.ViewDataService)
                         {
                             viewModelRequest = new ViewModelRequest(viewModelType, entityId, 0, parentId, revisionParentId, dataServiceKind);
                         }

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             {
                 EntityId = EntityService.GetEntityId(Session, property),
                 DisplayName = property.DisplayName,
-                DataServiceKind = DataServiceKind.ServerClient,
+                DataServiceKind = DataServiceKind.ViewDataService,
                 QueryId = EntityService.GetEntityId(Session, property.HierarchicalQuery),
                 DynamicQueryContextEntityId = DynamicQueryContextEntity == null ? null : EntityService.GetEntityId(Session, DynamicQueryContextEntity),
                 SortIndex = property.SortIndex,

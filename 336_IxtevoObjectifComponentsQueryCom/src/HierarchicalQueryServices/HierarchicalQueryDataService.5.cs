@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             var resultRow = new HierarchicalQueryRowViewData();
             resultRow.EntityId = entityId;
             resultRow.CellValues = new ViewDataCollection<CellValueViewData>();
-            resultRow.DataServiceKind = DataServiceKind.Server;
+            resultRow.DataServiceKind = DataServiceKind.ViewDataService;
             // A row reached through a navigation info is identified by that navigation info; a
             // top-level row is identified by the query itself.
             resultRow.QueryId = EntityService.GetEntityId(Session, parentNavigationInfo ?? (object)query);

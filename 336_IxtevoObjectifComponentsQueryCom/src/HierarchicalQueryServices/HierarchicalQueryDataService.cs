@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				Name = HierarchicalQuery.Name,
 				ShowMultiLineRTF = HierarchicalQuery.ShowMultiLineRTF,
 				ShowRTFAsPlainText = HierarchicalQuery.ShowRTFAsPlainText,
-				DataServiceKind = DataServiceKind.HierarchicalQueryDataService,
+				DataServiceKind = DataServiceKind.QueryDataService,
 				Columns = new ViewDataCollection<ColumnViewData>()
 			};
 

@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             var queryProperties = QueryInstance.QueryProperties;
             foreach (Hashtable row in sqlResult)
             {
-                var rowViewData = new RowViewData { DataServiceKind = DataServiceKind.Query, QueryId = Session.GetEntityId(QueryInstance) };
+                var rowViewData = new RowViewData { DataServiceKind = DataServiceKind.QueryDataService, QueryId = Session.GetEntityId(QueryInstance) };
                 rowViewData.Values = new Dictionary<string, object>();
 
                 long queryContextId = 0;

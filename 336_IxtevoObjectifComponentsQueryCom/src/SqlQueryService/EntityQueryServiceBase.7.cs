@@ -480,7 +480,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     EntityId = EntityService.GetEntityId(Session, queryProperty),
                     Key = queryProperty.Uuid.ToString(),
                     DisplayName = queryProperty.DisplayName,
-                    DataServiceKind = DataServiceKind.IsQueryContext,
+                    DataServiceKind = DataServiceKind.QueryDataService,
                     QueryId = EntityService.GetEntityId(Session, QueryInstance),
                     SortIndex = queryProperty.SortIndex,
                     SortOrder = queryProperty.SortOrder,

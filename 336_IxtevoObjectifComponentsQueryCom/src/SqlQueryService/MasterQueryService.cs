@@ -889,7 +889,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 			QueryGridViewData queryGridViewData = new QueryGridViewData()
 			{
 				EntityId = entityId,
-				DataServiceKind = DataServiceKind.View,
+				DataServiceKind = DataServiceKind.ViewDataService,
 				QueryId = EntityService.GetEntityId(Session, QueryInstance),
 				Columns = new ViewDataCollection<ColumnViewData>()
 			};
@@ -1066,7 +1066,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 			{
 				EntityId = EntityService.GetEntityId(this.Session, this._detailQueryService.QueryInstance),
 				Key = "Details",
-				DataServiceKind = DataServiceKind.View,
+				DataServiceKind = DataServiceKind.ViewDataService,
 				QueryId = EntityService.GetEntityId(Session, this._detailQueryService.QueryInstance),
 				PropertyTypeKind = PropertyTypeKind.DetailExpanderColumn,
 				DetailGridColumns = new ViewDataCollection<ColumnViewData>(), 

@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Sett
         public static bool TryParseViewModelSerializationId(string serializationId, ref string viewModelTypeFullName, ref long instanceId)
         {
             EntityId entityId = null;
-            var state = DataServiceKind.Local;
+            var state = DataServiceKind.ViewDataService;
             EntityId queryId = null;
             EntityId dynamicQueryContextEntityId = null;
             XElement additionalSerializationInfo = null;
@@ -360,7 +360,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Sett
             viewModelTypeFullName = null;
             EntityId entityId = null;
             long instanceId = 0;
-            var state = DataServiceKind.Local;
+            var state = DataServiceKind.ViewDataService;
             EntityId queryId = null;
             EntityId dynamicQueryContextEntityId = null;
             XElement additionalSerializationInfo = null;
