@@ -1444,17 +1444,17 @@ namespace Ixtevo.RiaFramework.RiaWebServiceClient
 
                 switch (fault.FaultType)
                 {
-                    case MultiUserFaultType.Concurrency:
-                        ex = new MultiUserException(MultiUserExceptionKind.Concurrency, fault.Message, innerEx);
+                    case MultiUserFaultType.ElementLockByAnotherUser:
+                        ex = new MultiUserException(MultiUserExceptionKind.ElementLockByAnotherUser, fault.Message, innerEx);
                         break;
-                    case MultiUserFaultType.DirtyProducer:
-                        ex = new MultiUserException(MultiUserExceptionKind.DirtyProducer, fault.Message, innerEx);
+                    case MultiUserFaultType.ParentDeleted:
+                        ex = new MultiUserException(MultiUserExceptionKind.ParentEntityDeleted, fault.Message, innerEx);
                         break;
-                    case MultiUserFaultType.ProducerChanged:
-                        ex = new MultiUserException(MultiUserExceptionKind.ProducerChanged, fault.Message, innerEx);
+                    case MultiUserFaultType.EntityVersionConflict:
+                        ex = new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, fault.Message, innerEx);
                         break;
-                    case MultiUserFaultType.ProducerVanished:
-                        ex = new MultiUserException(MultiUserExceptionKind.ProducerVanished, fault.Message, innerEx);
+                    case MultiUserFaultType.EntityDeleted:
+                        ex = new MultiUserException(MultiUserExceptionKind.EntityDeleted, fault.Message, innerEx);
                         break;
                 }
             }
@@ -1533,17 +1533,17 @@ namespace Ixtevo.RiaFramework.RiaWebServiceClient
 
                 switch (multiUserFault.FaultType)
                 {
-                    case MultiUserFaultType.Concurrency:
-                        ex = new MultiUserException(MultiUserExceptionKind.Concurrency, multiUserFault.Message, innerEx);
+                    case MultiUserFaultType.ElementLockByAnotherUser:
+                        ex = new MultiUserException(MultiUserExceptionKind.ElementLockByAnotherUser, multiUserFault.Message, innerEx);
                         break;
-                    case MultiUserFaultType.DirtyProducer:
-                        ex = new MultiUserException(MultiUserExceptionKind.DirtyProducer, multiUserFault.Message, innerEx);
+                    case MultiUserFaultType.ParentDeleted:
+                        ex = new MultiUserException(MultiUserExceptionKind.ParentEntityDeleted, multiUserFault.Message, innerEx);
                         break;
-                    case MultiUserFaultType.ProducerChanged:
-                        ex = new MultiUserException(MultiUserExceptionKind.ProducerChanged, multiUserFault.Message, innerEx);
+                    case MultiUserFaultType.EntityVersionConflict:
+                        ex = new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, multiUserFault.Message, innerEx);
                         break;
-                    case MultiUserFaultType.ProducerVanished:
-                        ex = new MultiUserException(MultiUserExceptionKind.ProducerVanished, multiUserFault.Message, innerEx);
+                    case MultiUserFaultType.EntityDeleted:
+                        ex = new MultiUserException(MultiUserExceptionKind.EntityDeleted, multiUserFault.Message, innerEx);
                         break;
                 }
             }
