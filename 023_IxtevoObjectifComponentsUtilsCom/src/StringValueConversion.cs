@@ -38,9 +38,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
         public static string PropertyValuesDelimiter(isPropertyTypeType propertyTypeType)
         {
             // using semi-colons for multi-value strings used search and display
-            if ((propertyTypeType == isPropertyTypeType.ptTxtString)
-                || (propertyTypeType == isPropertyTypeType.ptDate)
-                || (propertyTypeType == isPropertyTypeType.ptMixed))
+            if ((propertyTypeType == isPropertyTypeType.AlphaNumeric)
+                || (propertyTypeType == isPropertyTypeType.DateValue)
+                || (propertyTypeType == isPropertyTypeType.Mixed))
             { return "; "; }
 
             // All property types not listed above are joined with a comma and a space.

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
         {
             // This relies on the enum order: every unit after Hours depends on ticksPerDay. A zero
             // or negative day length gives 0 instead of a divide-by-zero on the way back.
-            if ((timeUnit > TimeUnit.Hours) && (ticksPerDay <= 0))
+            if ((timeUnit > TimeUnit.Hour) && (ticksPerDay <= 0))
             {
                 return 0;
             }
@@ -50,34 +50,34 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
 
             switch (timeUnit)
             {
-                case TimeUnit.Ticks:
+                case TimeUnit.Tick:
                     // Casting to long truncates toward zero. Values beyond the long range give an
                     // unspecified result rather than an exception.
                     ticks = (long)timeValue;
                     break;
-                case TimeUnit.Seconds:
+                case TimeUnit.Second:
                     ticks = (long)(timeValue * 10000000);
                     break;
-                case TimeUnit.Minutes:
+                case TimeUnit.Minute:
                     ticks = (long)(timeValue * 600000000);
                     break;
-                case TimeUnit.Hours:
+                case TimeUnit.Hour:
                     ticks = (long)(timeValue * 36000000000);
                     break;
-                case TimeUnit.Days:
+                case TimeUnit.Day:
                     ticks = (long)(timeValue * ticksPerDay);
                     break;
-                case TimeUnit.WorkDays:
+                case TimeUnit.Week:
                     // One WorkDays unit is 5 days. With the default day length, 1 unit =
                     // 1,440,000,000,000 ticks.
                     ticks = (long)(timeValue * ticksPerDay * WORK_DAYS_PER_WEEK);
                     break;
-                case TimeUnit.WorkMonths:
+                case TimeUnit.Month:
                     // One WorkMonths unit is 20 days. With the default day length, 1.5 units =
                     // 8,640,000,000,000 ticks.
                     ticks = (long)(timeValue * ticksPerDay * WORK_DAYS_PER_MONTH);
                     break;
-                case TimeUnit.WorkYears:
+                case TimeUnit.Year:
                     ticks = (long)(timeValue * ticksPerDay * WORK_DAYS_PER_YEAR);
                     break;
                 default:
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
         {
             // The guard uses the same enum order as in Calculate. A zero or negative day length
             // gives 0 rather than Infinity or NaN.
-            if ((timeUnit > TimeUnit.Hours) && (ticksPerDay <= 0))
+            if ((timeUnit > TimeUnit.Hour) && (ticksPerDay <= 0))
             {
                 return 0;
             }
@@ -142,30 +142,30 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
 
             switch (timeUnit)
             {
-                case TimeUnit.Ticks:
+                case TimeUnit.Tick:
                     timeUnitValue = ticks;
                     break;
-                case TimeUnit.Seconds:
+                case TimeUnit.Second:
                     timeUnitValue = ticks / 10000000.0;
                     break;
-                case TimeUnit.Minutes:
+                case TimeUnit.Minute:
                     timeUnitValue = ticks / 600000000.0;
                     break;
-                case TimeUnit.Hours:
+                case TimeUnit.Hour:
                     timeUnitValue = ticks / 36000000000.0;
                     break;
-                case TimeUnit.Days:
+                case TimeUnit.Day:
                     timeUnitValue = ticks / (double)ticksPerDay;
                     break;
-                case TimeUnit.WorkDays:
+                case TimeUnit.Week:
                     // The long product is computed before the cast to double, so it could overflow
                     // only for a very large ticksPerDay.
                     timeUnitValue = ticks / (double)(ticksPerDay * WORK_DAYS_PER_WEEK);
                     break;
-                case TimeUnit.WorkMonths:
+                case TimeUnit.Month:
                     timeUnitValue = ticks / (double)(ticksPerDay * WORK_DAYS_PER_MONTH);
                     break;
-                case TimeUnit.WorkYears:
+                case TimeUnit.Year:
                     timeUnitValue = ticks / (double)(ticksPerDay * WORK_DAYS_PER_YEAR);
                     break;
                 default:
@@ -198,24 +198,24 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
         {
             // Hours is the only workload unit that does not use ticksPerDay, so it still converts
             // when the day length is invalid.
-            if ((workloadUnit != WorkloadUnit.Hours) && (ticksPerDay <= 0))
+            if ((workloadUnit != WorkloadUnit.ManHours) && (ticksPerDay <= 0))
             {
                 return 0;
             }
 
             switch (workloadUnit)
             {
-                case WorkloadUnit.Hours:
+                case WorkloadUnit.ManHours:
                     return (long)(timeValue * 36000000000);
-                case WorkloadUnit.Days:
+                case WorkloadUnit.ManDays:
                     return (long)(timeValue * ticksPerDay);
-                case WorkloadUnit.Weeks:
+                case WorkloadUnit.ManWeeks:
                     // A week is 5 working days, a month is 20 and a year is 220, matching the
                     // TimeUnit work units.
                     return (long)(timeValue * ticksPerDay * WORK_DAYS_PER_WEEK);
-                case WorkloadUnit.Months:
+                case WorkloadUnit.ManMonths:
                     return (long)(timeValue * ticksPerDay * WORK_DAYS_PER_MONTH);
-                case WorkloadUnit.Years:
+                case WorkloadUnit.ManYears:
                     return (long)(timeValue * ticksPerDay * WORK_DAYS_PER_YEAR);
                 default:
                     throw new InvalidEnumArgumentException();
@@ -231,23 +231,23 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
         /// <returns></returns>
         public static double ConvertTicksInTimeUnit(long ticks, WorkloadUnit workloadUnit, long ticksPerDay = DEFAULT_TICKS_PER_DAY)
         {
-            if ((workloadUnit != WorkloadUnit.Hours) && (ticksPerDay <= 0))
+            if ((workloadUnit != WorkloadUnit.ManHours) && (ticksPerDay <= 0))
             {
                 return 0;
             }
 
             switch (workloadUnit)
             {
-                case WorkloadUnit.Hours:
+                case WorkloadUnit.ManHours:
                     // 36,000,000,000 ticks is one hour, so 72,000,000,000 ticks gives 2.0.
                     return ticks / 36000000000.0;
-                case WorkloadUnit.Days:
+                case WorkloadUnit.ManDays:
                     return ticks / (double)ticksPerDay;
-                case WorkloadUnit.Weeks:
+                case WorkloadUnit.ManWeeks:
                     return ticks / (double)(ticksPerDay * WORK_DAYS_PER_WEEK);
-                case WorkloadUnit.Months:
+                case WorkloadUnit.ManMonths:
                     return ticks / (double)(ticksPerDay * WORK_DAYS_PER_MONTH);
-                case WorkloadUnit.Years:
+                case WorkloadUnit.ManYears:
                     return ticks / (double)(ticksPerDay * WORK_DAYS_PER_YEAR);
                 default:
                     throw new InvalidEnumArgumentException();

@@ -16,26 +16,26 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
         {
             // An unknown workload unit falls through the switch and stays Ticks instead of
             // throwing, so the value would be read as raw ticks.
-            TimeUnit timeUnit = TimeUnit.Ticks;
+            TimeUnit timeUnit = TimeUnit.Tick;
 
             switch (workloadUnit)
             {
-                    case WorkloadUnit.Hours :        
-                        timeUnit = TimeUnit.Hours;
+                    case WorkloadUnit.ManHours :        
+                        timeUnit = TimeUnit.Hour;
                         break;
-                    case WorkloadUnit.Days  :
-                        timeUnit = TimeUnit.Days;
+                    case WorkloadUnit.ManDays  :
+                        timeUnit = TimeUnit.Day;
                         break;
-                    case WorkloadUnit.Weeks  :
+                    case WorkloadUnit.ManWeeks  :
                         // Weeks map to WorkDays because both are scaled by WORK_DAYS_PER_WEEK in
                         // TickCalculator.
-                        timeUnit = TimeUnit.WorkDays;
+                        timeUnit = TimeUnit.Week;
                         break;
-                    case WorkloadUnit.Months :        
-                        timeUnit = TimeUnit.WorkMonths;
+                    case WorkloadUnit.ManMonths :        
+                        timeUnit = TimeUnit.Month;
                         break;
-                    case WorkloadUnit.Years  :
-                    timeUnit = TimeUnit.WorkYears;
+                    case WorkloadUnit.ManYears  :
+                    timeUnit = TimeUnit.Year;
                         break;    
             }
 

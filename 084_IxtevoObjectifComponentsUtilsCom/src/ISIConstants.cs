@@ -833,7 +833,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         Case40Element = 19,
         OrganizationalUnit = 20,
         Project = 21,
-        ProjectUser = 22
+        ProjectUser = 22,
+        Mixed = 23
     }
 
     public enum isPropertyVisibleState
