@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// back.
     /// </summary>
     [ViewModel(typeof(BinaryFileViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ContextSensitive)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class BinaryFileViewModel : ValidatingViewModel
     {
         protected override void Validate()

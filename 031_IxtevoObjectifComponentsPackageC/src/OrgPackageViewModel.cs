@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 	/// its sort order follows PackageSortKind.
 	/// </summary>
 	[ViewModel(typeof(OrgPackageViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.PreferredChildren)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class OrgPackageViewModel : ViewModel
 	{
 		private string _name;

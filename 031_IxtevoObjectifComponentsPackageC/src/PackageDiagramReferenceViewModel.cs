@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// but owns neither, so only the two ids are written back to view data.
     /// </summary>
     [ViewModel(typeof(PackageDiagramReferenceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeviantCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class PackageDiagramReferenceViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 {
 	[ViewModel(typeof(PackageDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Duplicate | SupportedExtendedViewModelCommandKind.Delete | SupportedExtendedViewModelCommandKind.Move) ]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic) ]
 	public class PackageDiagramViewModel : ViewModel
 	{
 		public override CommandExtensionKind ValidCommandExtensionKinds

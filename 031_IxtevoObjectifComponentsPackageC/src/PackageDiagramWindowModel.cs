@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// methods.
     /// </summary>
     [ViewModel( typeof( PackageDiagramWindowData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.CreateNewDiagServ )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic )]
     public class PackageDiagramWindowModel : DiagramViewModel
     {
         /// <summary>

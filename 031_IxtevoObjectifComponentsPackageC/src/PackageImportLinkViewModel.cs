@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 /// casts to that type, so any other view data throws InvalidCastException.
 /// </summary>
 [ViewModel(typeof(PackageImportLinkViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ShowExpression)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 public class PackageImportLinkViewModel : GraphEdgeViewModel
 {
 	private bool _isEdgeLabelVisible;

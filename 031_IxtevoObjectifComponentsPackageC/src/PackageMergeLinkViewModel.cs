@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 	/// ids.
 	/// </summary>
 	[ViewModelAttribute(typeof(PackageMergeLinkViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Remove|SupportedExtendedViewModelCommandKind.Copy)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic)]
 	public class PackageMergeLinkViewModel : GraphEdgeViewModel
 	{
         #region Fields

@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 {
 	[ViewModel(typeof(PackageNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Duplicate | SupportedExtendedViewModelCommandKind.Delete | SupportedExtendedViewModelCommandKind.Move)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class PackageNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

@@ -676,7 +676,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 	/// This is the view model of a package node on a package diagram, with its name and stereotype.
 	/// </summary>
 	[ViewModelAttribute(typeof(PackageNodePackageDiagramViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.RenameMVCmd)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
     public class PackageNodePackageDiagramViewModel : ValidatingViewModel
 	{
 		private String _name;

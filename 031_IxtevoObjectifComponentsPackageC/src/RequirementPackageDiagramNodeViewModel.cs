@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// A class representing an instance in a PackageDiagram.
     /// </summary>
     [ViewModel( typeof( RequirementPackageDiagramNodeViewData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Duplicate )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic )]
     public partial class RequirementPackageDiagramNodeViewModel : GraphNodeViewModel
     {
         #region Properties

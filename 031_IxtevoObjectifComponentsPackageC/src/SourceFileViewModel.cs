@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 	///     Provides the view model for the source file object
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof (Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas.SourceFileViewData))]
-	[Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Rename)]
+	[Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class SourceFileViewModel : ValidatingViewModel
     {
 		#region  property SubElements and handling -----------------------

@@ -15,8 +15,8 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 {
 	[ViewModel(typeof(SystemPackageViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateOrUpdateView
-		 | SupportedExtendedViewModelCommandKind.DeleteView)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+		 | SupportedExtendedViewModelCommandKind.Generic)]
 	public class SystemPackageViewModel : ValidatingViewModel
 	{
 		private string _technicalName;

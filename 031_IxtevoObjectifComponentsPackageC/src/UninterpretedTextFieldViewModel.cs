@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels {
 /// Dialog-capable, validating view model for an uninterpreted text field.
 /// </summary>
 [ViewModelAttribute(typeof(UninterpretedTextFieldViewData))]
-[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Dialog)]
+[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
 public class UninterpretedTextFieldViewModel : global::Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel {
     /// <summary>
     /// Name of the text to be uninterpreted.

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// ViewModel class for view group item being a referenced package diagram.
     /// </summary>
 	[ViewModel(typeof(ViewGroupItemReferencedPackageDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SelectionCommand | SupportedExtendedViewModelCommandKind.DeletionCommand | SupportedExtendedViewModelCommandKind.CutCommand)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedPackageDiagramViewModel : ViewModel
     {
 		private string _name;

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// override, and all setters are internal.
     /// </summary>
     [ViewModel(typeof(BlockAggregationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ConnectionPointCompatibility)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockAggregationViewModel : ViewModel
     {
         private string _stereoTypeName;

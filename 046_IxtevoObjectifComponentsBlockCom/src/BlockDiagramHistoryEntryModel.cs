@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// commands except Delete.
     /// </summary>
     [ViewModel(typeof(BlockDiagramHistoryEntryData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Delete)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockDiagramHistoryEntryModel : ViewModel
     {
         #region Private fields

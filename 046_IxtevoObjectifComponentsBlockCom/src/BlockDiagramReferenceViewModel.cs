@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// the context for those edits.
     /// </summary>
     [ViewModel(typeof(BlockDiagramReferenceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllowDevianceEdit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class BlockDiagramReferenceViewModel : ValidatingViewModel
     {
         private string _name;

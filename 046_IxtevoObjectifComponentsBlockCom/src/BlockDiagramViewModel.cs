@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   ///   ViewModel for BlockDiagram
   /// </summary>
   [ViewModel(typeof (BlockDiagramViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SubHeaderCommands | SupportedExtendedViewModelCommandKind.ElementNavigatorCommands
-    | SupportedExtendedViewModelCommandKind.SearchResultCommands)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic
+    | SupportedExtendedViewModelCommandKind.Generic)]
   public class BlockDiagramViewModel : ViewModel
   {
     //  attributbackers

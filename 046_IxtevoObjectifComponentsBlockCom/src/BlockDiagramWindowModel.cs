@@ -13,7 +13,7 @@ using System.Collections.ObjectModel;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {
     [ViewModelAttribute(typeof(BlockDiagramWindowData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllowEditDiagramCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockDiagramWindowModel : DiagramViewModel
     {
         public override CommandExtensionKind ValidCommandExtensionKinds

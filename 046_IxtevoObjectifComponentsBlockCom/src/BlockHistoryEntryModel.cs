@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// except Delete.
     /// </summary>
     [ViewModel(typeof(BlockHistoryEntryData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Delete)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockHistoryEntryModel : ViewModel
     {
         #region Private fields

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// stereotype details beside the name.
   /// </summary>
   [ViewModel(typeof(BlockInterfaceNodeBlockInterfaceOperationViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GotoMasterModel)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class BlockInterfaceNodeBlockInterfaceOperationViewModel : ValidatingViewModel
   {
     public string Name

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     /// <remarks />
     [ViewModel(typeof(BlockInterfaceNodeBlockInterfaceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ShowSemanticInModelBrowserCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockInterfaceNodeBlockInterfaceViewModel : ValidatingViewModel
     {
         #region Member Variables

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// rules as the block node, and it also supports the Remove command.
 	/// </summary>
 	[ViewModel(typeof (BlockInterfaceNodeSimpleViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Remove)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class BlockInterfaceNodeSimpleViewModel : ViewModel
 	{
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// compartment heights) and the block interface it shows.
 	/// </summary>
 	[ViewModel(typeof(BlockInterfaceNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Model | SupportedExtendedViewModelCommandKind.Deviation)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class BlockInterfaceNodeViewModel : GraphNodeViewModel
 	{
 		#region Properties

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// Read-only display of an operation: every setter is internal and no data is copied back.
   /// </summary>
   [ViewModel(typeof(BlockInterfaceOperationViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GotoMasterModel)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class BlockInterfaceOperationViewModel : ViewModel
   {
     public string Name

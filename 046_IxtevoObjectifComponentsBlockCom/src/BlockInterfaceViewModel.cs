@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// and exposes them, plus the current element state, to the diagram and property browser.
     /// </summary>
     [ViewModel(typeof(BlockInterfaceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Model | SupportedExtendedViewModelCommandKind.Deviation)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class BlockInterfaceViewModel : ViewModel
     {
         #region Properties

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// from the data side.
     /// </summary>
     [ViewModel(typeof(BlockNodeBlockViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.TabView)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     // Generated on request of view - manual modifications will not be updated automatically!
     public class BlockNodeBlockViewModel : ValidatingViewModel
     {

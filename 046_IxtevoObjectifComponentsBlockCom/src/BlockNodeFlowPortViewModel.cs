@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
     /// loaded view data.
     /// </summary>
     [ViewModelAttribute(typeof(BlockNodeFlowPortViewData))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.DevianceCommand)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class BlockNodeFlowPortViewModel : ViewModel {
         
         private bool _in;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// name, stereotype and type.
     /// </summary>
     [ViewModel(typeof(BlockNodeFlowPropertyViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllowDevianceEdit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class BlockNodeFlowPropertyViewModel : ViewModel
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// Implements the view-model BlockNodeReferencePropertyViewModel
 	/// </summary>
 	[ViewModel(typeof(BlockNodeReferencePropertyViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DiagramElement)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class BlockNodeReferencePropertyViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{
 		public BlockNodeReferencePropertyViewModel()

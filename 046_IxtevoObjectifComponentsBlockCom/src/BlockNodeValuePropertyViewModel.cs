@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// change events, and the EditCommand setting enables editing from this node.
   /// </summary>
   [ViewModel(typeof (BlockNodeValuePropertyViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.EditCommand)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class BlockNodeValuePropertyViewModel : ViewModel
   {
     private string _defaultValue;

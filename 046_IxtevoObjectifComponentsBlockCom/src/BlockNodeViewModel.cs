@@ -17,8 +17,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     [ViewModel(typeof (BlockNodeViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.CreateConnector |
-        SupportedExtendedViewModelCommandKind.OpenEditingFlyout
+        SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic
     )]
     public partial class BlockNodeViewModel : GraphNodeViewModel
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     [ViewModel(typeof(BlockOperationHistoryEntryViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None,
-                              SupportedExtendedViewModelCommandKind.Revise)]
+                              SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockOperationHistoryEntryViewModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

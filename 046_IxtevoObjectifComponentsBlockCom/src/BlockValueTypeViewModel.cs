@@ -16,10 +16,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
 	/// and it has no CopyToViewData, so edits are never written back from here.
 	/// </summary>
 	[ViewModel(typeof(BlockValueTypeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Paste
-     |SupportedExtendedViewModelCommandKind.PasteChildren
-     |SupportedExtendedViewModelCommandKind.PasteLink
-     | SupportedExtendedViewModelCommandKind.PasteLinkChildren)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+     |SupportedExtendedViewModelCommandKind.Generic
+     |SupportedExtendedViewModelCommandKind.Generic
+     | SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockValueTypeViewModel : ViewModel {
 
 		private string _name;

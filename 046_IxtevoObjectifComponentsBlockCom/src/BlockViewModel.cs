@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// Tree model of a block. It holds the block's name and stereotype, and one collection per kind
     /// of sub-element, all merged into SubElements for display.
     /// </summary>
-    [ViewModel(typeof(BlockViewData)),ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ConnectorEnd)]
+    [ViewModel(typeof(BlockViewData)),ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class BlockViewModel : ViewModel
     {
         private readonly ViewModelCollection<StandardPortViewModel> _standardPorts = new ViewModelCollection<StandardPortViewModel>();

@@ -14,7 +14,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 
 [ViewModelAttribute( typeof( SignalViewData ) )]
-[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Deviance | SupportedExtendedViewModelCommandKind.CreateNew | SupportedExtendedViewModelCommandKind.AddRemoveFromDelivery )]
+[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
 public class SignalViewModel : ViewModel
 {
     private string _name;
@@ -204,7 +204,7 @@ public class SignalViewModel : ViewModel
 }
 
 [ViewModelAttribute( typeof( SignalPropertyViewData ) )]
-[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Deviance )]
+[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic )]
 public class SignalPropertyViewModel : ViewModel
 {
     private string _name;
@@ -558,7 +558,7 @@ public class SignalPropertyDialogModel : ValidatingViewModel, IDialogModel
 }
 
 [ViewModelAttribute( typeof( SignalNodeSignalPropertyViewData ) )]
-[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Deviance )]
+[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic )]
 public class SignalNodeSignalPropertyViewModel : ViewModel
 {
     private string _typeName;
@@ -688,7 +688,7 @@ public class SignalNodeSignalPropertyViewModel : ViewModel
 }
 
 [ViewModelAttribute( typeof( SignalNodeViewData ) )]
-[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Deviance | SupportedExtendedViewModelCommandKind.CreateNew | SupportedExtendedViewModelCommandKind.AddRemoveFromDelivery )]
+[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
 public class SignalNodeViewModel : GraphNodeViewModel
 {
     public SignalNodeViewModel()

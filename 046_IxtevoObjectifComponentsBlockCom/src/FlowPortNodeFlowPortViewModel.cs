@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// only clears messages.
     /// </summary>
     [ViewModel(typeof(FlowPortNodeFlowPortViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Copyable)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class FlowPortNodeFlowPortViewModel : ValidatingViewModel
     {
         private bool _in;

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// Block port view model.
     /// </summary>
     [ViewModel(typeof(FlowPortNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Modifying)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class FlowPortNodeViewModel : GraphNodeViewModel
     {
         private const double BLOCK_PORT_LABEL_OFFSET = 3;

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// ViewModel of FlowPort.
     /// </summary>
     [ViewModel(typeof(FlowPortViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Modifying)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class FlowPortViewModel : ViewModel
     {
         private string _name;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
    /// are denied for it.
    /// </summary>
    [ViewModel( typeof( FlowPropertyViewData ) )]
-   [ViewModelCommandSettings( RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.DenyDeviation )]
+   [ViewModelCommandSettings( RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic )]
    public class FlowPropertyViewModel : ViewModel
    {
       #region Constructors

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
    /// deviation commands are denied.
    /// </summary>
    [ViewModel( typeof( FlowSpecificationNodeFlowPropertyViewData ) )]
-   [ViewModelCommandSettings( RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.DenyDeviation )]
+   [ViewModelCommandSettings( RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic )]
    public class FlowSpecificationNodeFlowPropertyViewModel : ViewModel
    {
       #region Constructors

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// StereoTypeId and IsQueryOnly are written back to view data.
     /// </summary>
     [ViewModel(typeof(FlowSpecificationNodeFlowSpecificationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Copyable)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class FlowSpecificationNodeFlowSpecificationViewModel : ValidatingViewModel
     {
         /// <summary>

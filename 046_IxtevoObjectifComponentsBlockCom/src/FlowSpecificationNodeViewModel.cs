@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
    /// nested flow specification; it maps to FlowSpecificationNodeViewData.
    /// </summary>
    [ViewModel( typeof( FlowSpecificationNodeViewData ) )]
-   [ViewModelCommandSettings( RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Delete )]
+   [ViewModelCommandSettings( RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic )]
    public class FlowSpecificationNodeViewModel : GraphNodeViewModel
    {
       #region Constructors

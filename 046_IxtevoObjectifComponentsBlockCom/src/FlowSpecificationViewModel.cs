@@ -13,9 +13,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// View model for a flow specification containing flow properties.
     /// </summary>
     [ViewModel(typeof(FlowSpecificationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Creating
-                              | SupportedExtendedViewModelCommandKind.Deleting
-                              | SupportedExtendedViewModelCommandKind.Modifying)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+                              | SupportedExtendedViewModelCommandKind.Generic
+                              | SupportedExtendedViewModelCommandKind.Generic)]
     public class FlowSpecificationViewModel : ViewModel
     {
         private readonly ViewModelCollection<FlowPropertyViewModel> _flowProperties = new ViewModelCollection<FlowPropertyViewModel>();

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// children, so the semantic child is part of the check.
     /// </summary>
     [ViewModel(typeof(GeneralisationRelationshipLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.UseChildrenToGetIsValid)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GeneralisationRelationshipLinkViewModel : GraphEdgeViewModel
     {
         private string _waypointsAsString;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// from its own validation errors.
     /// </summary>
     [ViewModel(typeof(GeneralisationSetNodeGeneralisationSetViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.IsValid)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GeneralisationSetNodeGeneralisationSetViewModel : ValidatingViewModel
     {
         private bool _isCoverageComplete;

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// side the node sits on, through Direction.
     /// </summary>
     [ViewModel(typeof(GeneralisationSetNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SubDiagramCommands)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GeneralisationSetNodeViewModel : GraphNodeViewModel
     {
         private long _zIndex;

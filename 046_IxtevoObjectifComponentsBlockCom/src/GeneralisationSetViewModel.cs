@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// nothing is written back from here.
     /// </summary>
     [ViewModel(typeof(GeneralisationSetViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.IsValid)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GeneralisationSetViewModel : ViewModel
     {
         private string _name;

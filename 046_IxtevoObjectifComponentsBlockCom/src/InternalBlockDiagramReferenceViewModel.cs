@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// InternalBlockDiagramId is the context for those edits.
     /// </summary>
     [ViewModel(typeof(InternalBlockDiagramReferenceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllowDevianceEdit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class InternalBlockDiagramReferenceViewModel : ValidatingViewModel
     {
         private string _name;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// Elements list, the children list and the view-data copy.
 	/// </summary>
 	[ViewModel(typeof(InternalBlockDiagramWindowData))]
-	[ViewModelCommandSettings(firstExtensionKind: SupportedExtendedViewModelCommandKind.Sort)]
+	[ViewModelCommandSettings(firstExtensionKind: SupportedExtendedViewModelCommandKind.Generic)]
 	public class InternalBlockDiagramWindowModel : DiagramViewModel
 	{
 		String _name;

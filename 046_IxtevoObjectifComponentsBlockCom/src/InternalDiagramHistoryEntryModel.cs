@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     [ViewModel(typeof(InternalDiagramHistoryEntryData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None,
-                                  SupportedExtendedViewModelCommandKind.Delete)]
+                                  SupportedExtendedViewModelCommandKind.Generic)]
     public class InternalDiagramHistoryEntryModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// applies a default size whenever a dimension is not positive.
     /// </summary>
     [ViewModel(typeof(PartNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ConnectionPointCompatibility)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class PartNodeViewModel : GraphNodeViewModel
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	 /// ViewModel representing a PortBlockOperationRship.
 	 /// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.PortBlockOperationRshipViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.None, Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.ShowDevianceDetails)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.None, Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic)]
     public class PortBlockOperationRshipViewModel : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel
 	{
 		#region Fields

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     [ViewModel(typeof(PortHistoryEntryViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None,
-                              SupportedExtendedViewModelCommandKind.Revise)]
+                              SupportedExtendedViewModelCommandKind.Generic)]
     public class PortHistoryEntryViewModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

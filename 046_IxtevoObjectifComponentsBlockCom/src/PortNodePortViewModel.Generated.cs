@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// The <code>PortNodePortViewModel</code> defines a view model that represents the <code>PortNodePortViewData</code> view data type.
 	/// </summary>
 	[ViewModel(typeof(global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.PortNodePortViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SetProperty)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class PortNodePortViewModel : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel
 	{
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// Represents the element part of a element part node
   /// </summary>
   [ViewModel(typeof(PortPartNodePortPartViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeleteFromModel)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public partial class PortPartNodePortPartViewModel : ValidatingViewModel
   {
     /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// whenever X or Y changes.
     /// </summary>
     [ViewModelAttribute(typeof(PortPartNodeViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Deviance)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class PortPartNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

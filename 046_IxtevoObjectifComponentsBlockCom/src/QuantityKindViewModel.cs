@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// </summary>
 
 	[ViewModel(typeof(QuantityKindViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Reservable | SupportedExtendedViewModelCommandKind.CreateRevision | SupportedExtendedViewModelCommandKind.CreateVariant)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class QuantityKindViewModel : ViewModel
 	{
 		/// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// owns the initial value child view models.
   /// </summary>
   [ViewModel(typeof(ReferenceNodeReferencePropertyViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Update)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class ReferenceNodeReferencePropertyViewModel : ValidatingViewModel
   {
     private string _cardinality;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// Implements the view-model ReferenceNodeViewModel
 	/// </summary>
 	[ViewModel(typeof(ReferenceNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DiagramElement)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ReferenceNodeViewModel : Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel
 	{
 		/// <summary>

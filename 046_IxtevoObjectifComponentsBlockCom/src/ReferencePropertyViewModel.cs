@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		/// ReferencePropertyViewData, and only the Edit command is allowed.
 		/// </summary>
 		[global::Ixtevo.RiaFramework.RiaViewModel.ViewModelAttribute(typeof(global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.ReferencePropertyViewData))]
-	[global::Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute(global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Edit)]
+	[global::Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute(global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
 	public class ReferencePropertyViewModel : global::Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{
 		private string _cardinality;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// RequirementBlockDiagramNodeViewData through the ViewModel attribute.
 	/// </summary>
 	[ViewModel(typeof(RequirementBlockDiagramNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.PropertyChange | SupportedExtendedViewModelCommandKind.ReferenceChange)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class RequirementBlockDiagramNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

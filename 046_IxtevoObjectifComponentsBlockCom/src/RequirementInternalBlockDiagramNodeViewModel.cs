@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// move-down command extensions.
     /// </summary>
     [ViewModel(typeof(RequirementInternalBlockDiagramNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Diagram)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementInternalBlockDiagramNodeViewModel : GraphNodeViewModel
     {
         public RequirementInternalBlockDiagramNodeViewModel()

@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {
 	[ViewModel(typeof(StandardPortNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Custom)]	
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]	
 	public class StandardPortNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

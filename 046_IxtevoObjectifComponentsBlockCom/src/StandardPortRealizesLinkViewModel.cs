@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// when that view data arrives and syncs through CopyFromViewData and CopyToViewData.
 	/// </summary>
 	[ViewModel(typeof(BlockViewDatas.StandardPortRealizesLinkViewData))]
-  	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Navigation)]
+  	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class StandardPortRealizesLinkViewModel : GraphEdgeViewModel
 	{
 		public StandardPortRealizesLinkViewModel()

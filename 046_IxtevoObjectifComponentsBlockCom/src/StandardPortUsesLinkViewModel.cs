@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// property here is copied to and from StandardPortUsesLinkViewData.
     /// </summary>
     [ViewModel(typeof(StandardPortUsesLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeleteSelectedElement)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class StandardPortUsesLinkViewModel
         : GraphEdgeViewModel
     {

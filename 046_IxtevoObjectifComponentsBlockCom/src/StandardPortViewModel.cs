@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// The setters are internal, so only this assembly updates them.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.StandardPortViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Tree)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class StandardPortViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
     {
         #region Fields

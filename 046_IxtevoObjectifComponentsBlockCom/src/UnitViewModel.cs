@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// </summary>
 
 	[ViewModel(typeof(UnitViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Reservable | SupportedExtendedViewModelCommandKind.CreateRevision | SupportedExtendedViewModelCommandKind.CreateVariant)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class UnitViewModel : ViewModel
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// ValuePropertyViewData; there is no value type or default value here.
   /// </summary>
   [ViewModel(typeof (ValuePropertyViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.EditCommand)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class ValuePropertyViewModel : ViewModel
   {
     private string _name;

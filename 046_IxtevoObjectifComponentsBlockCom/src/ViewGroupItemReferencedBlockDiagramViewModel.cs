@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// member.
 	/// </summary>
 	[ViewModelAttribute(typeof(ViewGroupItemReferencedBlockDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Menu | SupportedExtendedViewModelCommandKind.ContextMenu)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedBlockDiagramViewModel : ViewModel
 	{
 		#region Properties

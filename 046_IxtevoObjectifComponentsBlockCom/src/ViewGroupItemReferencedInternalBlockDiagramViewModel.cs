@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// display.
 	/// </summary>
 	[ViewModelAttribute(typeof(ViewGroupItemReferencedInternalBlockDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Menu | SupportedExtendedViewModelCommandKind.ContextMenu)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedInternalBlockDiagramViewModel : ViewModel
 	{
 		#region Properties

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
     /// so the name, type name and hierarchy are display-only here.
     /// </summary>
     [ViewModel(typeof(DashBoardViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OwnTabItemRightTag)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class DashBoardViewModel : ValidatingViewModel
     {
         #region Public Properties

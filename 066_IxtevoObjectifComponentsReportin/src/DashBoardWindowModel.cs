@@ -17,7 +17,7 @@ using System.Xml.Linq;
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 {
     [ViewModel(typeof(DashBoardWindowData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ServiceCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class DashBoardWindowModel : ValidatingViewModel, IExtendedInitializingView
     {
         /*!

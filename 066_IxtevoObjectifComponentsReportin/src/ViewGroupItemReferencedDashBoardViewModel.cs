@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels {
 	/// Representation of the <see cref="IViewGroupItemReferencedDashBoard"/>.
 	/// </summary>
 	[ViewModel(typeof(ViewGroupItemReferencedDashBoardViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Explore)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedDashBoardViewModel : ViewModel {
 		#region private fields
 

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels {
     /// two types through this attribute when syncing.
     /// </summary>
     [ViewModel(typeof(ContextElementRuleApplicationLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Paste)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ContextElementRuleApplicationLinkViewModel : GraphEdgeViewModel {
         private bool _isEdgeLabelVisible;
         private bool _isSourceLabelVisible;

@@ -10,8 +10,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// The main view model class of <see cref="ContextRuleApplicationLinkViewData"/>.
     /// </summary>
     [ViewModel(typeof(ContextRuleApplicationLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete
-        |SupportedExtendedViewModelCommandKind.DeepCopyPaste)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+        |SupportedExtendedViewModelCommandKind.Generic)]
     public class ContextRuleApplicationLinkViewModel : global::Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel
     {     
         /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	/// View model fpr GoalAndLink
 	/// </summary>
 	[ViewModel(typeof(GoalAndLinkViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeleteFromParent)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class GoalAndLinkViewModel : GraphEdgeViewModel
 	{
 		/// <inheritdoc />

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// <see cref="GoalConflictLinkViewData"/> provides access to a ViewData object
     /// </summary>
     [ViewModel(typeof(GoalConflictLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Remove)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalConflictLinkViewModel : GraphEdgeViewModel
     {
         /// <summary>

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
   /// </summary>
   [ViewModelAttribute(typeof(GoalDiagramNodeViewData))]
   [ViewModelCommandSettingsAttribute(
-    SupportedExtendedViewModelCommandKind.ChildCommands | SupportedExtendedViewModelCommandKind.StateChangeCommands)]
+    SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
   public class GoalDiagramNodeViewModel : GraphNodeViewModel
   {
 

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// Goal diagram view model
     /// </summary>
     [ViewModel(typeof(GoalDiagramViewData)),
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.NotSupported)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None)]
     public class GoalDiagramViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// this edge.
     /// </summary>
     [ViewModel(typeof(GoalOwnsLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Layout)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalOwnsLinkViewModel : GraphEdgeViewModel
     {
         private bool _isEdgeLabelVisible;

@@ -9,7 +9,7 @@ using System.Collections.ObjectModel;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
 	[ViewModel(typeof(GoalViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateDetailViewNewDiagram)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class GoalViewModel : ValidatingViewModel
 	{
 		private string _name;

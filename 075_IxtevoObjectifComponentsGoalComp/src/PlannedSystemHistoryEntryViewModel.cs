@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// entry.
     /// </summary>
     [ViewModel(typeof(PlannedSystemHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Revision)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class PlannedSystemHistoryEntryViewModel : ViewModel
     {
 

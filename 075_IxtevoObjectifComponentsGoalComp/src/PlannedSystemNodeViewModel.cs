@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	/// expansion, stereotype and colour in sync with PlannedSystemNodeViewData.
 	/// </summary>
 	[ViewModel(typeof (PlannedSystemNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.RefactoringCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class PlannedSystemNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

@@ -9,8 +9,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// View model describing a planned system.
     /// </summary>
     [ViewModel(typeof(PlannedSystemViewData))]
-    [ViewModelCommandSettings(settings: SupportedExtendedViewModelCommandKind.CopyPaste |
-                                                SupportedExtendedViewModelCommandKind.CopyOnly)]
+    [ViewModelCommandSettings(settings: SupportedExtendedViewModelCommandKind.Generic |
+                                                SupportedExtendedViewModelCommandKind.Generic)]
     public class PlannedSystemViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// Represents the source end of a correlation and supports the Deviance command kind.
     /// </summary>
     [ViewModel(typeof(StakeholderCorrelationFromRshipViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Deviance)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic)]
     public class StakeholderCorrelationFromRshipViewModel : ValidatingViewModel
     {
         private StakeholderDialogStakeholderViewModel _correlationFromStakeholder;

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// models as children, and reports validation per property.
     /// </summary>
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.CheckinView)]
+        SupportedExtendedViewModelCommandKind.Generic)]
     [ViewModel(typeof(StakeholderCorrelationLinkViewData))]
     public class StakeholderCorrelationLinkViewModel : GraphEdgeViewModel
     {

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// Represents the target end of a correlation and supports the Deviance command kind.
     /// </summary>
     [ViewModel(typeof(StakeholderCorrelationToRshipViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Deviance)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic)]
     public class StakeholderCorrelationToRshipViewModel : ValidatingViewModel
     {
         private StakeholderDialogStakeholderViewModel _correlationToStakeholder;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	/// copied to and from a StakeholderNodeViewData.
 	/// </summary>
 	[ViewModelAttribute(typeof(StakeholderNodeViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Command | SupportedExtendedViewModelCommandKind.RichCommand)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class StakeholderNodeViewModel : GraphNodeViewModel
 	{
 		#region Private Data

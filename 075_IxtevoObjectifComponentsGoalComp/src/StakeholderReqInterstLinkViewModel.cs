@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// the edge label view model as children.
     /// </summary>
     [ViewModel(typeof(StakeholderReqInterstLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Move)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class StakeholderReqInterstLinkViewModel : GraphEdgeViewModel
     {
         #region Fields

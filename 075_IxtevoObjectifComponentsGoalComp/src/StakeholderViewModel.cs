@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	/// read-only copies.
 	/// </summary>
 	[ViewModelAttribute(typeof(StakeholderViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Command | SupportedExtendedViewModelCommandKind.RichCommand)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class StakeholderViewModel : ValidatingViewModel
 	{
 		#region Private Data

@@ -14,7 +14,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     /// besides that child.
     /// </summary>
     [ViewModel( typeof( SystemContextDiagramHistoryEntryData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Node, SupportedExtendedViewModelCommandKind.ExtendOnly | SupportedExtendedViewModelCommandKind.Double )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
     public class SystemContextDiagramHistoryEntryModel
                     : ViewModel
     {

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
     [ViewModel(typeof(SystemContextDiagramNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateNewStakeholderID | SupportedExtendedViewModelCommandKind.OpenOutgoingSystemContextDiagram)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemContextDiagramNodeViewModel : GraphNodeViewModel
     {
         private long _zIndex;

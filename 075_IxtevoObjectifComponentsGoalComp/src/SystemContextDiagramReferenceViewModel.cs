@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
   /// written back, the names and hierarchy are display values filled from view data.
   /// </summary>
   [ViewModel(typeof (SystemContextDiagramReferenceViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ShowHyperlink)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class SystemContextDiagramReferenceViewModel : ValidatingViewModel
   {
     private string _name;

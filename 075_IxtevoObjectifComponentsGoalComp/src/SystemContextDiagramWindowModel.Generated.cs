@@ -25,7 +25,7 @@ using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.SystemContextDiagramWindowData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings((Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Diagnostics))]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings((Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic))]
     public partial class SystemContextDiagramWindowModel : Ixtevo.RiaFramework.RiaDiagram.DiagramViewModel
     {
         private string _name;

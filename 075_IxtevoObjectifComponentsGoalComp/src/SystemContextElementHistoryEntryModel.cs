@@ -13,7 +13,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     /// One element history row holding a single ElementHistoryEntryViewModel child.
     /// </summary>
     [ViewModel( typeof( SystemContextElementHistoryEntryData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Node, SupportedExtendedViewModelCommandKind.ExtendOnly | SupportedExtendedViewModelCommandKind.Double )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
     public class SystemContextElementHistoryEntryModel
                     : ViewModel
     {

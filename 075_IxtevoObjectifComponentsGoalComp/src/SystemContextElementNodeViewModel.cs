@@ -12,8 +12,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels {
 	/// it, and it owns one semantic child that carries the element's own data.
 	/// </summary>
 	[ViewModel(typeof(SystemContextElementNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Move |
-		SupportedExtendedViewModelCommandKind.Resize)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+		SupportedExtendedViewModelCommandKind.Generic)]
 	public class SystemContextElementNodeViewModel : GraphNodeViewModel {
 		/// <summary>
 		/// Default size is set before any view data arrives, so a node created in code is never

@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using GoalViewDatas=Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 [ViewModel(typeof(GoalViewDatas::SystemContextElementViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ValidationContext)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 public class SystemContextElementViewModel : ValidatingViewModel
 {
     #region Constructors

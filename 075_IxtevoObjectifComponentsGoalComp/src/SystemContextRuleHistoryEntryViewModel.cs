@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     ///   View model for historic entity related to a system rule
     /// </summary>
     [ViewModel(typeof(SystemContextRuleHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.UpdateCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemContextRuleHistoryEntryViewModel : ViewModel
     {
         /// <summary>

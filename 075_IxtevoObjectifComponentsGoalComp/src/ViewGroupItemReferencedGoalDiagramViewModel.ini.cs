@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
     [ViewModel(typeof(ViewGroupItemReferencedGoalDiagramViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenOutgoingGoalDiagram)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedGoalDiagramViewModel : ViewModel
     {
 

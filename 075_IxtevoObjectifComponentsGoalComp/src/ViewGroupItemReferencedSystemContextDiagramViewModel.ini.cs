@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
     [ViewModel(typeof(ViewGroupItemReferencedSystemContextDiagramViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenOutgoingSystemContextDiagram)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedSystemContextDiagramViewModel : ViewModel
     {
 

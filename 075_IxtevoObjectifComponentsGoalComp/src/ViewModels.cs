@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for an interested stakeholder.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.InterestedStakeholderViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.DetailsEdit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class InterestedStakeholderViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
     {
         private long _weight;
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for an interesting requirement.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.InterestingRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.DetailsNavigate | SupportedExtendedViewModelCommandKind.DetailsEdit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class InterestingRequirementViewModel : ValidatingViewModel
     {
         private long _weight;
@@ -535,7 +535,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for an owned goal.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.OwnedGoalViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.DetailsNavigate | SupportedExtendedViewModelCommandKind.DetailsEdit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class OwnedGoalViewModel : ValidatingViewModel
     {
         private long _weight;
@@ -776,7 +776,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for a reference to a goal diagram.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.GoalDiagramReferenceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DetailsNavigate)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalDiagramReferenceViewModel : ValidatingViewModel
     {
         private string _name;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
     /// open it.
     /// </summary>
     [ViewModel(typeof(ApplyPatternElementToEditViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.NoAdditionalCommands)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None)]
     public class ApplyPatternElementToEditViewModel : ValidatingViewModel
     {
         private string _formToUseContextStereoTypeName;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 	/// view models.
 	/// </summary>
 	[ViewModel(typeof(AiAssistantItemTestCaseViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AiAssistant)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class AiAssistantItemTestCaseViewModel : ValidatingViewModel
 	{
 		/// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels {
     /// are read in but never written out.
     /// </summary>
     [ViewModel( typeof( TestCaseAttachRshipViewData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.CreateNew, SupportedExtendedViewModelCommandKind.Deviance )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Dynamic )]
     public class TestCaseAttachRshipViewModel : ValidatingViewModel {
 
         private string _fileProductCheckOutUserFullName;

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// View model for one history entry, wrapping a single ElementHistoryEntryViewModel.
     /// </summary>
     [ViewModel(typeof(TestCaseHistoryEntryViewData))]
-    [ViewModelCommandSettings(CopyCommandSupport = SupportedExtendedViewModelCommandKind.FromCSLAToVdat, DeleteCommandSupport = SupportedExtendedViewModelCommandKind.FromCSLAToVdat)]
+    [ViewModelCommandSettings(CopyCommandSupport = SupportedExtendedViewModelCommandKind.Generic, DeleteCommandSupport = SupportedExtendedViewModelCommandKind.Generic)]
     public class TestCaseHistoryEntryViewModel : ViewModel
     {        
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

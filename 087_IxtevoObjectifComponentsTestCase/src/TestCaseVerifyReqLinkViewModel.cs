@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
   /// InvalidCastException.
   /// </summary>
   [ViewModel( typeof( TestCaseVerifyReqLinkViewData ) )]
-  [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.UserLogging )]
+  [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic )]
   public class TestCaseVerifyReqLinkViewModel : GraphEdgeViewModel
   {
     /// <summary>

@@ -14,9 +14,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// </summary>
     [ViewModel(typeof(TestCaseVerifyReqRshpViewData))]
     [ViewModelCommandSettings(
-        CopyCommandSupport = SupportedExtendedViewModelCommandKind.FromCSLAToVdat,
-        DeleteCommandSupport = SupportedExtendedViewModelCommandKind.FromCSLAToVdat,
-        DevianceCommandSupport = SupportedExtendedViewModelCommandKind.FromVdatToCSLA | SupportedExtendedViewModelCommandKind.FromCSLAToVdat
+        CopyCommandSupport = SupportedExtendedViewModelCommandKind.Generic,
+        DeleteCommandSupport = SupportedExtendedViewModelCommandKind.Generic,
+        DevianceCommandSupport = SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic
         )]
     public class TestCaseVerifyReqRshpViewModel : ValidatingViewModel
     {        

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// relationship and its edge label as child view models.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModelAttribute(typeof(Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas.TestCaseVerifyUseCaseLinkViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Clipboard)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class TestCaseVerifyUseCaseLinkViewModel : GraphEdgeViewModel
     {
         #region fields

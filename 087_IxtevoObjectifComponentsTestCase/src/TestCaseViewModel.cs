@@ -12,9 +12,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 {
     [ViewModel(typeof(TestCaseViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.DragDropFromContainerViewModel
-        | SupportedExtendedViewModelCommandKind.DragDropToContainerViewModel
-        | SupportedExtendedViewModelCommandKind.Rename)]
+        SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Generic)]
     public class TestCaseViewModel : ViewModel
     {
         private string _name;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
   /// model only reads view data and has no CopyToViewData.
   /// </summary>
   [ViewModel( typeof( VerifyingTestCaseViewData ) )]
-  [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Logging, SupportedExtendedViewModelCommandKind.UserLogging )]
+  [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic )]
   public class VerifyingTestCaseViewModel : ViewModel
   {
     public VerifyingTestCaseViewModel()

@@ -974,7 +974,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 	/// Viewmodel for <see cref="ProjectGroupFunctionalScopeAssignmentViewData"/>.
 	/// </summary>
 	[ViewModel(typeof(ProjectGroupFunctionalScopeAssignmentViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Deviate)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class ProjectGroupFunctionalScopeAssignmentViewModel : ValidatingViewModel
 	{
 		#region Properties
@@ -1136,7 +1136,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 	/// Viewmodel for <see cref="ProjectUserFunctionalScopeAssignmentViewData"/>.
 	/// </summary>
 	[ViewModel(typeof(ProjectUserFunctionalScopeAssignmentViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Deviate)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class ProjectUserFunctionalScopeAssignmentViewModel : ValidatingViewModel
 	{
 		#region Properties

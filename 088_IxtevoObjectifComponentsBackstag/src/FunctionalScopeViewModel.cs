@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
    /// setting is declared by the attribute.
    /// </summary>
    [ViewModel(typeof(FunctionalScopeViewData))]
-   [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Create)]
+   [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
    public class FunctionalScopeViewModel : ValidatingViewModel
    {
       #region Public Properties

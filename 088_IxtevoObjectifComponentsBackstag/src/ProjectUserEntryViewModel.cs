@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     /// CopyFromViewData and CopyToViewData, and every validation rule currently records no error.
     /// </summary>
     [ViewModel(typeof(ProjectUserEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DevianceIsEditable)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ProjectUserEntryViewModel : ValidatingViewModel
     {
         #region Private variables

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     /// sync back to stored records, and the names are display-only.
     /// </summary>
     [ViewModel(typeof(ProjectUsersViewIncludedFunctionalScopeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Add)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ProjectUsersViewIncludedFunctionalScopeViewModel : ValidatingViewModel
     {
         private string _includingFunctionalScopeName;

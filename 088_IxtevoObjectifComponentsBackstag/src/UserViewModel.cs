@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {
 	[ViewModel(typeof(UserViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeleteViewModel)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class UserViewModel : ViewModel
     {
         #region Constructors

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 	/// <summary>
 	/// Represents a value stream within the value streams view
 	/// </summary>
-	[ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Details )]
+	[ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic )]
 	[ViewModel( typeof( BackstageViewDatas::ValueStreamsViewValueStreamViewData ) )]
 	public partial class ValueStreamsViewValueStreamViewModel : ValidatingViewModel
 	{
