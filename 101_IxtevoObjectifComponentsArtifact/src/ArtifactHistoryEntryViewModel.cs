@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels
     /// ElementHistoryEntryViewModel child and supports the revision command.
     /// </summary>
     [ViewModel(typeof (ArtifactHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Revision)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class ArtifactHistoryEntryViewModel : ViewModel
     {
         public ElementHistoryEntryViewModel ElementHistoryEntryView

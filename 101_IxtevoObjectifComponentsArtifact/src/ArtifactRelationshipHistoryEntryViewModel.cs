@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels
     /// mirrors ArtifactHistoryEntryViewModel.
     /// </summary>
     [ViewModel(typeof (ArtifactRelationshipHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Revision)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class ArtifactRelationshipHistoryEntryViewModel : ViewModel
     {
         public ElementHistoryEntryViewModel ElementHistoryEntryView

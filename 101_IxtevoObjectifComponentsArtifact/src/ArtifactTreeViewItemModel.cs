@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels
     /// through GetChildren.
     /// </summary>
     [ViewModel(typeof(ArtifactTreeViewItemData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.FastCreation)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ArtifactTreeViewItemModel : ValidatingViewModel
     {
         private string _name;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 	/// <para>Supported commands in <see cref="ViewModelCommandSettings"/>: SupportsDevianceCommands</para>
 	/// </summary>
 [ViewModel(typeof(Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementAccessViewData))]
-[ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.SupportsDevianceCommands)]public class ElementAccessViewModel
+[ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic)]public class ElementAccessViewModel
 		: Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{
 		/// <summary>

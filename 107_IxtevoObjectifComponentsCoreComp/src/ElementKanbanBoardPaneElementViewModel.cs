@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// and assigned users.
     /// </summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementKanbanBoardPaneElementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AddLink)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ElementKanbanBoardPaneElementViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     ///   View model containing element kanban board specific properties.
     /// </summary>
     [ViewModel(typeof (ElementKanbanBoardViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.MasterDataManagement)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ElementKanbanBoardViewModel : ValidatingViewModel
     {
         private string _name;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 /// Stereotype name and hierarchy are shown but never written back.
 /// </summary>
 [ViewModel(typeof(ExtensionSchemaViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SupportsDelete | SupportedExtendedViewModelCommandKind.SupportsRevert | SupportedExtendedViewModelCommandKind.SupportsSave)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 public class ExtensionSchemaViewModel : ValidatingViewModel
 {
     private string _name;

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 /// AdditionalChildren through a composite list, sorted by SubElementsSortCriteria.
 /// </summary>
 [ViewModel(typeof(ExtensionViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SupportsDelete | SupportedExtendedViewModelCommandKind.SupportsRevert | SupportedExtendedViewModelCommandKind.SupportsSave)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 public class ExtensionViewModel : ValidatingViewModel
 {
     private string _name;

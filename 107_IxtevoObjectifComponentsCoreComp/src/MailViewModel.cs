@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 	/// <summary>Viewmodel for <see cref="Mail"/></summary>
 	[ViewModel(typeof(MailViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class MailViewModel : ValidatingViewModel
 	{
 		/// <summary>

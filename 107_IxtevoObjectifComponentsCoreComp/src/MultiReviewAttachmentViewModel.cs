@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 	/// filled from the view data and never written back.
 	/// </summary>
 	[ViewModel(typeof(MultiReviewAttachmentViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Export, SupportedExtendedViewModelCommandKind.DataCopy)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
 	public class MultiReviewAttachmentViewModel : ValidatingViewModel
 	{
 		private string _fileProductFileExtension;

@@ -7,9 +7,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 	[ViewModel(typeof(MultiReviewElementViewData))]
 	[ViewModelCommandSettings(
-		  SupportedExtendedViewModelCommandKind.Add
-		| SupportedExtendedViewModelCommandKind.Edit
-		| SupportedExtendedViewModelCommandKind.Remove)]
+		  SupportedExtendedViewModelCommandKind.Generic
+		| SupportedExtendedViewModelCommandKind.Generic
+		| SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class MultiReviewElementViewModel : ValidatingViewModel
 	{
         #region Properties

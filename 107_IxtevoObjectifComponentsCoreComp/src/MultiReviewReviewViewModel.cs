@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// A dialogview for instances of persistent class <see cref="Ixtevo.Objectif.CoreComponentModel.MultiReviewReview"/>.
     /// </summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.MultiReviewReviewViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Edit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     
     public partial class MultiReviewReviewViewModel : ValidatingViewModel 
     {

@@ -7,9 +7,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 	[ViewModel(typeof(MultiReviewViewData))]
 	[ViewModelCommandSettings(
-		  SupportedExtendedViewModelCommandKind.Add
-		| SupportedExtendedViewModelCommandKind.Edit
-		| SupportedExtendedViewModelCommandKind.Remove)]
+		  SupportedExtendedViewModelCommandKind.Generic
+		| SupportedExtendedViewModelCommandKind.Generic
+		| SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class MultiReviewViewModel : ValidatingViewModel
 	{
         #region Properties

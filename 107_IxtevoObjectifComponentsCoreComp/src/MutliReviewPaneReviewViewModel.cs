@@ -8,9 +8,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 	[ViewModel(typeof(MutliReviewPaneReviewViewData))]
 	[ViewModelCommandSettings(
-		  SupportedExtendedViewModelCommandKind.Add
-		| SupportedExtendedViewModelCommandKind.Edit
-		| SupportedExtendedViewModelCommandKind.Remove)]
+		  SupportedExtendedViewModelCommandKind.Generic
+		| SupportedExtendedViewModelCommandKind.Generic
+		| SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class MutliReviewPaneReviewViewModel : ValidatingViewModel
 	{
         #region Properties

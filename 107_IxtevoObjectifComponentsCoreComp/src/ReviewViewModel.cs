@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 
 	[ViewModel(typeof(ReviewViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DoCommandObjectWork)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class ReviewViewModel : ViewModel
 	{
 		private string _name;

@@ -10,7 +10,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 
 [ViewModel(typeof(ViewGroupItemReferencedElementKanbanBoardData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GetPropertyValues)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 public partial class ViewGroupItemReferencedElementKanbanBoardModel : ViewModel
 {
     /// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     // ActivityElement child.
     [ViewModel(typeof(ActivityActionNodeViewData))]
     #region ViewModelCommands
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateNewCone | SupportedExtendedViewModelCommandKind.CreateAlternativeDeviances | SupportedExtendedViewModelCommandKind.ApplyStereotype)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     #endregion
     public class ActivityActionNodeViewModel : GraphNodeViewModel
     {

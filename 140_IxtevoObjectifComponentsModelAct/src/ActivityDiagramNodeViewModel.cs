@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	/// except StereoTypeName and StereoTypeCustomColor.
 	/// </summary>
 	[ViewModelAttribute(typeof(ActivityDiagramNodeViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.CreateContextEntity)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ActivityDiagramNodeViewModel : GraphNodeViewModel
 	{
 		public override CommandExtensionKind ValidCommandExtensionKinds

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// </summary>
     [ViewModel(typeof(ActivityDiagramReferenceViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Delete)]
+        SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityDiagramReferenceViewModel : ValidatingViewModel
     {
         public ActivityDiagramReferenceViewModel() { }

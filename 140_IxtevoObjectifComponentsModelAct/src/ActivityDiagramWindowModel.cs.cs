@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	/// A graphical Activity Diagram
 	/// </summary>
 	[ViewModel(typeof(ActivityDiagramWindowData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Show)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ActivityDiagramWindowModel : DiagramViewModel
 	{
 		public ActivityDiagramWindowModel() 

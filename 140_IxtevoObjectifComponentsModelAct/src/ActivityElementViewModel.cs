@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 {
     //-A
     //+P=ModelActivityViewDatas.ActivityElementViewData
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GetRelatedModels)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     [ViewModelAttribute(typeof(ActivityElementViewData))]
     public class ActivityElementViewModel : ViewModel
     {

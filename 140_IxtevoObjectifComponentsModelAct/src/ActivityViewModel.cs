@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// Export is the only extended command enabled for activities.
     /// </summary>
     [ViewModelAttribute(typeof (ActivityViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Export)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityViewModel : ViewModel
     {
         public ActivityViewModel()

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     }
 
     [ViewModel( typeof( ModelActivityDiagramHistoryEntryData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.RestoreModelElementCommand )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic )]
     public class ModelActivityDiagramHistoryEntryModel : ViewModel {
         public ElementHistoryEntryViewModel ElementHistoryEntryView {
             get { return this._elementHistoryEntryView; }

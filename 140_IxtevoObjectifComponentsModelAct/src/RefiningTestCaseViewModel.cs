@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// data, the name and stereotype hierarchy are read-only here.
     /// </summary>
     [ViewModel(typeof(RefiningTestCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Open, SupportedExtendedViewModelCommandKind.Deviance)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Dynamic)]
     public class RefiningTestCaseViewModel : ValidatingViewModel
     {
         public RefiningTestCaseViewModel() { }

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// deviance updates.
     /// </summary>
     [ViewModel( typeof( RefiningUseCaseViewData ) ) ]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.UpdateActivityDeviance )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic )]
     public class RefiningUseCaseViewModel : ValidatingViewModel {
         private string _targetUseCaseName;
         private EntityId _targetUseCaseId;

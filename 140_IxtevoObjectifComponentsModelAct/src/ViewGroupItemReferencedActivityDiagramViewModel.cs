@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	/// commands.
 	/// </summary>
 	[ViewModelAttribute(typeof(ViewGroupItemReferencedActivityDiagramViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Clone | SupportedExtendedViewModelCommandKind.GoTo)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedActivityDiagramViewModel : ViewModel
 	{
 		public override CommandExtensionKind ValidCommandExtensionKinds

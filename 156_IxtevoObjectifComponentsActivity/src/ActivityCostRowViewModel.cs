@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// Row view model for one activity in the cost view. It exposes each figure both as a typed
     /// property and through a string indexer, so grid columns can be bound by name.
     /// </summary>
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.DataContextOperation)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
     [ViewModel(typeof(ActivityCostRowViewData))]
     [IsRefreshContextData()]
     public class ActivityCostRowViewModel : ValidatingViewModel, IRowViewModel

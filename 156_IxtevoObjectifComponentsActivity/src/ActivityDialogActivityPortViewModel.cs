@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// current states and accepted states are edited here and copied back through CopyToViewData.
     /// </summary>
     [ViewModelAttribute((typeof(ActivityDialogActivityPortViewData)))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.DisplayOnly, SupportedExtendedViewModelCommandKind.EditableInDataBrowser)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityDialogActivityPortViewModel : ValidatingViewModel
     {
         private bool _isInput;

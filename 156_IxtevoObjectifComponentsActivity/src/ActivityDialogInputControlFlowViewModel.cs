@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// whose other end is the source activity.
     /// </summary>
     [ViewModelAttribute((typeof(ActivityDialogInputControlFlowViewData)))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.NotApplicable, SupportedExtendedViewModelCommandKind.EditableInDataBrowser)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityDialogInputControlFlowViewModel : ValidatingViewModel
     {
         private ControlFlowRelationshipType _relationshipType;

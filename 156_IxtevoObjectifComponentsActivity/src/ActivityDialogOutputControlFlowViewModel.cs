@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// flow whose other end is the target activity.
     /// </summary>
     [ViewModelAttribute((typeof(ActivityDialogOutputControlFlowViewData)))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.NotApplicable, SupportedExtendedViewModelCommandKind.EditableInDataBrowser)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityDialogOutputControlFlowViewModel : ValidatingViewModel
     {
         private ControlFlowRelationshipType _relationshipType;

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     /// BaselineStartDate and BaselineEndDate.
     /// </summary>
     [ViewModel( typeof( ActivityDifferenceViewData ) )]
-[ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.FlyoutMenu )]
+[ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic )]
     [IsRefreshContextData]
     public class ActivityDifferenceViewModel : ValidatingViewModel, IActivityView {
         #region Private Fields

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// <summary>View model class for ActivityHistoryEntryViewModel.</summary>
     /// <seealso cref="Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.ActivityHistoryEntryViewData"/>
     [ViewModel(typeof(ActivityHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.ExecuteState)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public partial class ActivityHistoryEntryViewModel
         : ViewModel
     {

@@ -9,7 +9,7 @@ using Objectif.AnalysisCore.Constants;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel(typeof(ActivityPortTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ExtendedCommandKind)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ActivityPortTreeViewModel: ViewModel
     {
         

@@ -20,10 +20,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	/// </summary>
 	[ViewModel(typeof(ActivityRealizeActivityViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Open
-        | SupportedExtendedViewModelCommandKind.Delete
-        | SupportedExtendedViewModelCommandKind.Create
-        | SupportedExtendedViewModelCommandKind.Duplicate
+        SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Generic
         )]
 	public class ActivityRealizeActivityViewModel : ValidatingViewModel
 	{

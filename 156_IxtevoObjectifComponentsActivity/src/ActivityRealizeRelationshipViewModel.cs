@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     /// assigned project users, with extra columns reachable by name through the string indexer.
     /// </summary>
     [ViewModel(typeof(ActivityRealizeRelationshipViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.StateChange)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityRealizeRelationshipViewModel : ValidatingViewModel {
         /// <summary>
         /// Deviance commands act on the realized requirement, not on this relationship row, so only

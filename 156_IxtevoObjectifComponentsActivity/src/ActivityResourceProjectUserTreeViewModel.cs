@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel(typeof(ActivityResourceProjectUserTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DevianceRelease)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ActivityResourceProjectUserTreeViewModel : ViewModel
     {
         private TimeUnit _plannedWorkingTimeUnit;

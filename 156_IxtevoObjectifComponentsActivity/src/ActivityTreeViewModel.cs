@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// bindings.
     /// </summary>
     [ViewModel(typeof(ActivityTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.NavigateToHierarchyParent | SupportedExtendedViewModelCommandKind.CopyViewModelId)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityTreeViewModel : ViewModel
     {
         #region SubElements

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
   /// Realize requirement relational ship view model.
   /// </summary>
   [ViewModel(typeof(ActivityRealizeReqRshipViewData))]
-      [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Save, SupportedExtendedViewModelCommandKind.NavigateToDeviance)]
+      [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Dynamic)]
       
   public class ActivityRealizeReqRshipViewModel : ValidatingViewModel
   {

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     
     [ViewModelAttribute(typeof(ActivityViewData))]
     [IsRefreshContextDataAttribute()]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.DeleteCommand | SupportedExtendedViewModelCommandKind.ForwardCommand)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityViewModel : ValidatingViewModel, IActivityView {
         
         private bool _isExpanded;

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// Class ActivityWithPortsActivityPortViewModel.
     /// </summary>
     [ViewModel(typeof(ActivityWithPortsActivityPortViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Service)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public partial class ActivityWithPortsActivityPortViewModel : ValidatingViewModel
     {
         #region Fields

@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
   /// no copy back.
   /// </summary>
   [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.BurnupChartInstanceViewData))]
-  [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Reports)]
+  [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
   public class BurnupChartInstanceViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel {
     private string _name;
     private string _stereoTypeName;

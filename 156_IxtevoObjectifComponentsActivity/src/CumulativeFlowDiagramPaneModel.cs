@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// copied values.
     /// </summary>
     [ViewModel(typeof(CumulativeFlowDiagramPaneData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CancelCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class CumulativeFlowDiagramPaneModel : ViewModel
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 	
 
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenCumulativeFlowDiagram)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 [ViewModel(typeof(CumulativeFlowDiagramViewData))]
 public  class CumulativeFlowDiagramViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel 
 {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     typeof(global::Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.EarnedValueAnalysisViewData)
   )]
   [ViewModelCommandSettings(
-    global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.EditCountConnections
+    global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic
   )]
   public class EarnedValueAnalysisViewModel : global::Ixtevo.RiaFramework.RiaViewModel.ViewModel
   {

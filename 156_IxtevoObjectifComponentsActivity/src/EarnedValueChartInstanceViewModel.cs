@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// Backs one earned-value chart instance; it allows direct data-value set commands.
     /// </summary>
     [ViewModelAttribute(typeof(EarnedValueChartInstanceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SetDataValues)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class EarnedValueChartInstanceViewModel : ValidatingViewModel
     {
 

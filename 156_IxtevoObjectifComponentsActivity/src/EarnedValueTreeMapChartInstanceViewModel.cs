@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// Earned value tree map chart instance view model.
     /// </summary>
     [ViewModel(typeof (EarnedValueTreeMapChartInstanceViewData)),
-    ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CopyInstance)]
+    ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class EarnedValueTreeMapChartInstanceViewModel :
         ValidatingViewModel
     {

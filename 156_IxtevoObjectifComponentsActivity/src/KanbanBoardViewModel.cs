@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// A single board as a row, with its name and type. It opens the board itself as a document.
     /// </summary>
     [ViewModel(typeof(KanbanBoardViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenView)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class KanbanBoardViewModel : ValidatingViewModel
     {
         #region Properties

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// Editable row for a resource chart instance, showing its name and stereotype.
     /// </summary>
     [ViewModel(typeof(OrganizationResourceChartInstanceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Edit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class OrganizationResourceChartInstanceViewModel : ValidatingViewModel
     {
         private string _name;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	/// View model for one roadmap chart instance, tracking its name and the element type it uses.
 	/// </summary>
 	[ViewModel(typeof(OrganizationRoadMapChartInstanceViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Clone)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class OrganizationRoadMapChartInstanceViewModel : ValidatingViewModel
 	{
 		private string _name;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// Children come from the view data and are also exposed through SubElements for tree binding.
     /// </summary>
     [ViewModel(typeof(PatternActivityViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SetAsDifferential)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class PatternActivityViewModel : ViewModel
     {
         private string _name;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// View model for editing a chart's name and type, with Save as its supported command.
     /// </summary>
     [ViewModel(typeof(ProjectResourceWorkloadChartInstanceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Save)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ProjectResourceWorkloadChartInstanceViewModel : ValidatingViewModel
     {
         private string? _name;

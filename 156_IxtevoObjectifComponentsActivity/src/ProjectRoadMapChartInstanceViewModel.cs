@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// View state for one roadmap chart instance: its name and the element type it is built on.
     /// </summary>
     [ViewModel(typeof(ProjectRoadMapChartInstanceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.RuntimeData)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ProjectRoadMapChartInstanceViewModel : ValidatingViewModel
     {
         private string _name;

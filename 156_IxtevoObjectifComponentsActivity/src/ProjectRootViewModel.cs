@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel(typeof(ProjectRootViewData))]
     [IsRefreshContextData]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.First | SupportedExtendedViewModelCommandKind.New | SupportedExtendedViewModelCommandKind.Delete)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public partial class ProjectRootViewModel : ValidatingViewModel, IActivityView, IGanttViewProjectSettings
     {
         /// <summary>

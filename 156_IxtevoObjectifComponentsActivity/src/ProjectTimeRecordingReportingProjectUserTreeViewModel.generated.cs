@@ -24,10 +24,10 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel( typeof( ProjectTimeRecordingReportingProjectUserTreeViewData ) )]
-      [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.BeginEdit |
-        SupportedExtendedViewModelCommandKind.RejectEdit |
-        SupportedExtendedViewModelCommandKind.ValidateEdit |
-        SupportedExtendedViewModelCommandKind.CreateAndAssignViewModel )]
+      [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic )]
     public class ProjectTimeRecordingReportingProjectUserTreeViewModel : ValidatingViewModel, IRowViewModel
     {
 

@@ -17,7 +17,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
 	[ViewModel(typeof(RequirementsHierarchyContainedRequirementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.TagList)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class RequirementsHierarchyContainedRequirementViewModel : ValidatingViewModel
 	{
 		#region Properties

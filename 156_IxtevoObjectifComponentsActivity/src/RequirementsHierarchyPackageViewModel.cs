@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// command settings.
     /// </summary>
     [ViewModel(typeof(RequirementsHierarchyPackageViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Paste)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsHierarchyPackageViewModel : ValidatingViewModel
     {
         public ObservableCompositeList SubElements

@@ -10,7 +10,7 @@ using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     [ViewModel(typeof(RequirementsHierarchyRealizingActivityViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllExceptHelp)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All)]
     public class RequirementsHierarchyRealizingActivityViewModel :ValidatingViewModel {
         private double _relativeWorkload;
         private WorkloadUnit _workloadUnit;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// RequirementsHierarchyRequirementViewData and supports only the Get command kind.
     /// </summary>
     [ViewModel(typeof(RequirementsHierarchyRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Get)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsHierarchyRequirementViewModel : ValidatingViewModel
     {
         private ObservableCompositeList _subElements;

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// CopyToViewData cast to.
     /// </summary>
     [ViewModel(typeof(ResourceAssignmentActivityResourceTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Deviances)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ResourceAssignmentActivityResourceTreeViewModel	:	ValidatingViewModel
     {
     	private TimeUnit _plannedWorkingTimeUnit;

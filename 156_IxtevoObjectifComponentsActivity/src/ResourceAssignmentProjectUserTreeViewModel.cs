@@ -10,7 +10,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel(typeof(ResourceAssignmentProjectUserTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeviationOverview)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public partial class ResourceAssignmentProjectUserTreeViewModel : ValidatingViewModel
     {
         /// <summary>

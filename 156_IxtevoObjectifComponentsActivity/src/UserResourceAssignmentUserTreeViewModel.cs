@@ -15,9 +15,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     /// <summary />
     [ViewModelAttribute(typeof(UserResourceAssignmentUserTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SortDescending |
-                              SupportedExtendedViewModelCommandKind.SortAscending |
-                              SupportedExtendedViewModelCommandKind.Command)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic)]
     public class UserResourceAssignmentUserTreeViewModel
         : ValidatingViewModel
     {

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	/// The view model representing a requirement in the user story board realize requirement view.
 	/// </summary>
 	[ViewModel(typeof(UserStoryBoardRealizeRequirementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.RemoveAccessControlList)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class UserStoryBoardRealizeRequirementViewModel : ValidatingViewModel
 	{
 		#region RelativeWorkload

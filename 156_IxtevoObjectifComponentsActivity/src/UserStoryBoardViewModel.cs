@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// command.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(UserStoryBoardViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenViewKind)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class UserStoryBoardViewModel : ValidatingViewModel
     {
         

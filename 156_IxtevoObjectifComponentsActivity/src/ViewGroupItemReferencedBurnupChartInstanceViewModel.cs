@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	/// View Model for ViewGroupItemReferencedBurnupChartInstanceViewData.
 	/// </summary>
 	[ViewModel(typeof(ViewGroupItemReferencedBurnupChartInstanceViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ItemHeaderClickCommand)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedBurnupChartInstanceViewModel : ViewModel
 	{
 		#region Properties

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// ViewGroupItemReferencedCumulativeFlowDiagram - View Model implementation. Read-only-Transient reference to read-only master data.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedCumulativeFlowDiagramViewData)), 
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Update)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedCumulativeFlowDiagramViewModel : ViewModel
     {
         private string _name;

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// ViewGroupItemReferencedEarnedValueAnalysis - View Model implementation. Read-only-Transient reference to read-only master data.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedEarnedValueAnalysisViewData)), 
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Update)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedEarnedValueAnalysisViewModel : ViewModel
     {
         private string _name;

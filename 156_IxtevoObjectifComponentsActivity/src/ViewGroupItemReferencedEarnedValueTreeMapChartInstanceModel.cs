@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// ViewGroupItemReferencedEarnedValueTreeMapChartInstance - View Model implementation. Read-only-Transient reference to read-only master data.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedEarnedValueTreeMapChartInstanceData)), 
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Update)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedEarnedValueTreeMapChartInstanceModel : ViewModel
     {
         private string _name;

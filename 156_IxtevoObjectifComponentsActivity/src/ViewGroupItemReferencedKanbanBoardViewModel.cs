@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// ViewGroupItemReferencedKanbanBoard - View Model implementation. Read-only-Transient reference to read-only master data.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedKanbanBoardViewData)), 
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Update)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedKanbanBoardViewModel : ViewModel
     {
         private string _name;

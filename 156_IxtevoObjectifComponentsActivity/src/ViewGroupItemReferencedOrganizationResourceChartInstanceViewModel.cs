@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// ViewGroupItemReferencedOrganizationResourceChartInstance - View Model implementation. Read-only-Transient reference to read-only master data.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedOrganizationResourceChartInstanceViewData)), 
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Update)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedOrganizationResourceChartInstanceViewModel : ViewModel
     {
         private string _name;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// entry, which is loaded lazily.
     /// </summary>
     [ViewModel(typeof(FormHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.IsLoadedLazily)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class FormHistoryEntryViewModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

@@ -12,9 +12,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	/// edit, delete and copy commands.
 	/// </summary>
 	[ViewModelAttribute(typeof(FormViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Edit |
-				SupportedExtendedViewModelCommandKind.Delete |
-				SupportedExtendedViewModelCommandKind.Copy)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+				SupportedExtendedViewModelCommandKind.Generic |
+				SupportedExtendedViewModelCommandKind.Generic)]
 	public class FormViewModel : ViewModel
 	{
 		#region Properties

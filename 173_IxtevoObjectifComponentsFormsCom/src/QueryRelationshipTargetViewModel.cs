@@ -16,7 +16,7 @@ using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 namespace  Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 {
 	[ViewModelAttribute(typeof(QueryRelationshipTargetViewData))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Study, SupportedExtendedViewModelCommandKind.Configuration)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class QueryRelationshipTargetViewModel : ValidatingViewModel, IQueryPropertyValue
     {
         #region Deviance
