@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// projects, and can hold additional children.
     /// </summary>
     [ViewModel(typeof(OrganizationBrowserOrganizationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CopyPaste)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class OrganizationBrowserOrganizationViewModel : ValidatingViewModel
     {
         #region constructor

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// it contains. It derives from plain ViewModel, so there is no Validate step.
     /// </summary>
     [ViewModel(typeof(OrganizationBrowserProjectViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CopyPaste)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class OrganizationBrowserProjectViewModel : ViewModel
     {
         #region constructor

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Represents a view of a resource user in a resource pool in an organization
     /// </summary>
     [ViewModel(typeof(ResourcePoolUserViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ArchiveViewModelCommandKind)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ResourcePoolUserViewModel : ViewModel
     {
 

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// Represents the resources pool of an organization
     /// </summary>
     [ViewModel(typeof(ResourcePoolViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ArchiveViewModelCommandKind)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ResourcePoolViewModel : ViewModel
     {
         /// <summary>

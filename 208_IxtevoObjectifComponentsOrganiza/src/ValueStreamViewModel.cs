@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     /// through SubElements for the tree.
     /// </summary>
     [ViewModel(typeof(OrganizationBrowserViewDatas.ValueStreamViewData))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.StandardEvaluation)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
     public class ValueStreamViewModel : ViewModel
     {
         #region private backing fields

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
     /// Commit is declared as its supported extended command.
     /// </summary>
     [ViewModel(typeof(CustomizedViewTypeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Commit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class CustomizedViewTypeViewModel : ValidatingViewModel, ITreeViewModel
     {
         /// <summary>

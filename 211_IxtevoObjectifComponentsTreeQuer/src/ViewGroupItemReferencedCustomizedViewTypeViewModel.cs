@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
     /// Provides access to TreeQuery 'ViewGroupItemReferencedCustomizedViewType'.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedCustomizedViewTypeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.UseCommonModelCommandExtensions)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ViewGroupItemReferencedCustomizedViewTypeViewModel : ViewModel, ITreeViewModel
     {
         #region Private fields

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 	/// filled only from view data because the setters are internal.
 	/// </summary>
 	[ViewModel(typeof(AttributeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllNew)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All)]
 	public class AttributeViewModel : ViewModel
 	{
 		/// <summary>

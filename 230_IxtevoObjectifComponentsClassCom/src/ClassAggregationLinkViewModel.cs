@@ -13,7 +13,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 {
 	[ViewModel( typeof( ClassAggregationLinkViewData ) )]
-	[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Remove )]
+	[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Generic )]
 	public class ClassAggregationLinkViewModel : GraphEdgeViewModel
 	{
 		public ClassAggregationLinkViewModel()

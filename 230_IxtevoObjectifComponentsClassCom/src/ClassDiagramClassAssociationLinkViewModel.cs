@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 	/// to and from that view data.
 	/// </summary>
 	[ViewModelAttribute(typeof(ClassDiagramClassAssociationLinkViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Move)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ClassDiagramClassAssociationLinkViewModel : GraphEdgeViewModel
 	{
 		private bool _isEdgeLabelVisible;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// waypoints, end nodes, stereotype and the semantic relationship shown by the edge.
     /// </summary>
     [ViewModel(typeof(ClassDiagramClassExtendsRelationshipLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DiagramEdgeCommands)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ClassDiagramClassExtendsRelationshipLinkViewModel : GraphEdgeViewModel
     {
         #region Constructors

@@ -14,8 +14,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// </summary>
     [ViewModel(typeof(ClassDiagramHistoryEntryData))]
     [ViewModelCommandSettings(
-    SupportedExtendedViewModelCommandKind.HistoryViewCmd,
-    SupportedExtendedViewModelCommandKind.ReferenceRevisionCmd)]
+    SupportedExtendedViewModelCommandKind.Generic,
+    SupportedExtendedViewModelCommandKind.Generic)]
     public class ClassDiagramHistoryEntryModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// command.
     /// </summary>
     [ViewModel(typeof(ClassDiagramReferenceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeviationCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ClassDiagramReferenceViewModel : ValidatingViewModel
     {
         private string _stereoTypeName;

@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// ViewModel class for <see cref="ClassDiagramWindowData"/>
     /// </summary>
     [ViewModel(typeof(ClassDiagramWindowData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete |
-                              SupportedExtendedViewModelCommandKind.Properties)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic)]
     public class ClassDiagramWindowModel : DiagramViewModel
     {
         #region Fields

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// A generated  class. Do not change this source file, all changes will be overwritten
     /// </summary>
     [ViewModel(typeof(ClassGeneralisationLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete|SupportedExtendedViewModelCommandKind.Copy|SupportedExtendedViewModelCommandKind.Cut)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic)]
     public partial class ClassGeneralisationLinkViewModel : GraphEdgeViewModel  {
 
 

@@ -14,8 +14,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// </summary>
     [ViewModel(typeof(ClassHistoryEntryData))]
     [ViewModelCommandSettings(
-    SupportedExtendedViewModelCommandKind.HistoryViewCmd,
-    SupportedExtendedViewModelCommandKind.ReferenceRevisionCmd)]
+    SupportedExtendedViewModelCommandKind.Generic,
+    SupportedExtendedViewModelCommandKind.Generic)]
     public class ClassHistoryEntryModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

@@ -460,7 +460,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 	/// CopyToViewData, so its values flow only from view data.
 	/// </summary>
 	[ViewModel(typeof(ViewGroupItemReferencedClassDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SupportsReferenceAdding)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedClassDiagramViewModel : ViewModel
 	{
 		private string _name;

@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// stereotype.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(RequirementClassDiagramNodeClassDiagramViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.NewEntity)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementClassDiagramNodeClassDiagramViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
     {
         public RequirementClassDiagramNodeClassDiagramViewModel()

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// rename.
     /// </summary>
     [ViewModel(typeof (EnumerationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.InlineRename)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class EnumerationViewModel : ViewModel
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// <viewmodelinfo dataclass="MethodViewData" />
     /// <viewmodelcommandsettings supporteddefaultcommands="EditGeneralizationUnit"/>
     [ViewModel(typeof(MethodViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.EditGeneralizationUnit)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class MethodViewModel : ViewModel
     {
         private string _technicalName;

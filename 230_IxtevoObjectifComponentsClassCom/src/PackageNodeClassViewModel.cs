@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
   /// ViewModel class for the PackageNodeClass entity
   /// </summary>
   [ViewModel(typeof(PackageNodeClassViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ToggleRenderMode)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class PackageNodeClassViewModel : ValidatingViewModel
   {
     private string _name;

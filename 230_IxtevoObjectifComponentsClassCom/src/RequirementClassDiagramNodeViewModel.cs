@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
    /// Binds this node to RequirementClassDiagramNodeViewData; both copy methods cast to that type.
    /// </summary>
    [ViewModel(typeof(RequirementClassDiagramNodeViewData))]
-   [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.PermanentAndCreateExistingExtension)]
+   [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic)]
    public class RequirementClassDiagramNodeViewModel : GraphNodeViewModel
    {
       /// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
   /// ViewModel class for the composit Entity System class
   /// </summary>
   [ViewModel(typeof(SystemClassViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OldSetAll)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All)]
   public class SystemClassViewModel : ValidatingViewModel
   {
     /// <summary>

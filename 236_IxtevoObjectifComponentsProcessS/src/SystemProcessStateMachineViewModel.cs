@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// Also known as a SystemProcessStateMachineView.
     /// </summary>
     [ViewModel(typeof(SystemProcessStateMachineViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AddToModelIfParent)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemProcessStateMachineViewModel : ValidatingViewModel
     {
         // Basic data

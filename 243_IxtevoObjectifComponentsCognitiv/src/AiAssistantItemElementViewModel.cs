@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     /// child properties, and selectable through the select command.
     /// </summary>
     [ViewModel(typeof(AiAssistantItemElementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Select)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class AiAssistantItemElementViewModel : ValidatingViewModel
     {
         #region constructors

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     /// Represents the view model for the AI Assistant pane.
     /// </summary>
     [ViewModelAttribute(typeof(AiAssistantPaneViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenView)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class AiAssistantPaneViewModel : ValidatingViewModel, IExtendedInitializingView
     {
         /// <inheritdoc/>

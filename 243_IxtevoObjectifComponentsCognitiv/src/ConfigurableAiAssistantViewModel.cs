@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     /// Represents the view model for a configurable AI assistant.
     /// </summary>
     [ViewModelAttribute(typeof(ConfigurableAiAssistantViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenView)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ConfigurableAiAssistantViewModel : ValidatingViewModel
     {
         private string _name;

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 {
     [ViewModel(typeof(QualityAssessmentItemViewData))]
 	
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ImportStateValidation)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class QualityAssessmentItemViewModel : ValidatingViewModel
     {
 		#region Properties

@@ -10,7 +10,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels
 { 
 	[ViewModel(typeof(QualityAssessmentSimilarityItemViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Reference | SupportedExtendedViewModelCommandKind.Refresh)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class QualityAssessmentSimilarityItemViewModel : ValidatingViewModel
 	{
 		#region Properties

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
 	[ViewModel(typeof(ElementGroupHistoryEntryViewData))]
 	[ViewModelCommandSettings(dontAllowTargeting: SupportedExtendedViewModelCommandKind.None,
-									  dontAllowDeviance: SupportedExtendedViewModelCommandKind.Copy)]
+									  dontAllowDeviance: SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class ElementGroupHistoryEntryViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{
 		/// <summary>

@@ -9,8 +9,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {
 	[ViewModel(typeof(ElementGroupItemViewData))]
-	[ViewModelCommandSettings(dontAllowTargeting: SupportedExtendedViewModelCommandKind.Cut | SupportedExtendedViewModelCommandKind.Paste | SupportedExtendedViewModelCommandKind.Copy,
-									  dontAllowDeviance: SupportedExtendedViewModelCommandKind.Cut | SupportedExtendedViewModelCommandKind.Copy)]
+	[ViewModelCommandSettings(dontAllowTargeting: SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic,
+									  dontAllowDeviance: SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public partial class ElementGroupItemViewModel : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel
     {
 		private string _name;

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
     /// Represents an ElementGroup.
     /// </summary>
     [ViewModel(typeof(ElementGroupViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Import)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ElementGroupViewModel : ValidatingViewModel
 	{
         /// <summary>

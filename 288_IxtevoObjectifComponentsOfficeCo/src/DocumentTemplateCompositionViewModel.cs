@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
 	/// element links, position, lock holder and the current user's admin right for the document.
 	/// </summary>
 	[ViewModel(typeof(DocumentTemplateCompositionViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.RefreshViewModelCommand)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class DocumentTemplateCompositionViewModel : ValidatingViewModel
 	{
 		#region Fields

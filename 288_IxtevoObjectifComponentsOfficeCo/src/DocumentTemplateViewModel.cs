@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
   /// observed ids cover the stereotype, context, position and lock owner.
   /// </summary>
   [ViewModel(typeof (DocumentTemplateViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DialogCommands)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class DocumentTemplateViewModel : ViewModel
   {
     private string _name;

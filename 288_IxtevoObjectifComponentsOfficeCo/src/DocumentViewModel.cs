@@ -13,10 +13,10 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
 {
     [ViewModel(typeof (DocumentViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.InsertAndCreateParent | 
-        SupportedExtendedViewModelCommandKind.DeleteAndCreateParent |
-        SupportedExtendedViewModelCommandKind.MoveUpDown |
-        SupportedExtendedViewModelCommandKind.SaveAdminPermissionsAndCreateByTemplate)]
+        SupportedExtendedViewModelCommandKind.Generic | 
+        SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic)]
     public class DocumentViewModel : ViewModel, IDocumentLockedByUserView
     {
         private readonly ViewModelCollection<DocumentCompositionViewModel> _childDocumentCompositions =

@@ -12,9 +12,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
     /// Represents a Document that is referenced by a ViewGroupItem.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedDocumentViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateBookmark |
-                              SupportedExtendedViewModelCommandKind.CreateCanvasFillWithGraphic |
-                              SupportedExtendedViewModelCommandKind.CreateMarkerFillWithGraphic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedDocumentViewModel : ViewModel, IDocumentLockedByUserView
     {
         private string _name;

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
     /// queries and attachment option, and mirrors RestApiConfigurationViewData field by field.
     /// </summary>
     [ViewModel(typeof(RestApiConfigurationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Packages)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class RestApiConfigurationViewModel : ValidatingViewModel  
     {
         

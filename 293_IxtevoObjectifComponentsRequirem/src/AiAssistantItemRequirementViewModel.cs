@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(AiAssistantItemRequirementViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-         SupportedExtendedViewModelCommandKind.PlugInHandled)]
+         SupportedExtendedViewModelCommandKind.Dynamic)]
     public class AiAssistantItemRequirementViewModel : ValidatingViewModel
     {
         private string _identifier;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// A view model for <see cref="AttachedByRequirement">AttachedByRequirement</see> elements.
     /// </summary>
     [ViewModel(typeof(AttachedByRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ViewMenuCommandCreate, SupportedExtendedViewModelCommandKind.IsRootSelectionContext)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
     public class AttachedByRequirementViewModel : ViewModel
     {
         #region Fields

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
   /// bulk copy of unchanged data fires no events.
   /// </summary>
   [ViewModelAttribute(typeof(BlockDiagramSatisfiesReqLinkViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OBJECT_USERGUIDE)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class BlockDiagramSatisfiesReqLinkViewModel : GraphEdgeViewModel
   {
     #region Member Variables

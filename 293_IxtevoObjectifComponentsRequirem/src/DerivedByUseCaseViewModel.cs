@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// view data.
     /// </summary>
     [ViewModel(typeof(global::Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.DerivedByUseCaseViewData))]
-    [ViewModelCommandSettings(RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.NotSupported, RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.ExecuteAndUndo)]
+    [ViewModelCommandSettings(RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.None, RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class DerivedByUseCaseViewModel : ValidatingViewModel
     {
         #region Storage

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// identifier and stereotype.
     /// </summary>
     [ViewModel(typeof(ImportRequirementsFromWordResultViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Clone | SupportedExtendedViewModelCommandKind.SetValue)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class ImportRequirementsFromWordResultViewModel : ViewModel
     {
 

@@ -17,8 +17,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(InternalBlockDiagramSatisfiesReqLinkViewData)
         )]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ViewModelCommand |
-        SupportedExtendedViewModelCommandKind.DesignatedViewModelCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic)]
     public class InternalBlockDiagramSatisfiesReqLinkViewModel : GraphEdgeViewModel
     {
         // ViewModel propertyfields

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// requirements derived from a mail description.
     /// </summary>
     [ViewModelAttribute(typeof(MailDescriptionDerivedRequirementViewData))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.EditDerivedByMailDescriptionRelations)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic)]
     public class MailDescriptionDerivedRequirementViewModel : ValidatingViewModel
     {
         private MailDescriptionRequirementViewModel _requirement;

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     /** ViewModel for chart instance, i.e. an organization that is to be plotted on the diagram. */
     [ViewModel(typeof(OrganizationPerformanceChartInstanceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Add)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class OrganizationPerformanceChartInstanceViewModel : ViewModel
     {
         private string _name;

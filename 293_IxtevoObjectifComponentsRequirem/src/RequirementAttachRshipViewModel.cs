@@ -10,8 +10,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(RequirementAttachRshipViewData))]
     [ViewModelCommandSettings(
-    SupportedExtendedViewModelCommandKind.AddNewComment,
-    SupportedExtendedViewModelCommandKind.StartUserTopic)]
+    SupportedExtendedViewModelCommandKind.Generic,
+    SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementAttachRshipViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// RequirementContainsLinkSingleSemanticViewModel child.
     /// </summary>
     [ViewModel(typeof(RequirementContainsLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CommandDescriptorSet)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementContainsLinkViewModel : GraphEdgeViewModel
     {
         #region Local Property fields

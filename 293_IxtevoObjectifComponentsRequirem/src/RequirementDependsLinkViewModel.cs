@@ -20,8 +20,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// is held as a child view model, reached through SemanticElement.
     /// </summary>
     [ViewModel(typeof(RequirementDependsLinkViewData))]
-	 [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Drop | 
-      									SupportedExtendedViewModelCommandKind.DragSettings
+	 [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | 
+      									SupportedExtendedViewModelCommandKind.Generic
       				     )]
     public class RequirementDependsLinkViewModel : Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel
     {

@@ -10,8 +10,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(RequirementDialogContainedInViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.AddNewComment,
-        SupportedExtendedViewModelCommandKind.StartUserTopic)]
+        SupportedExtendedViewModelCommandKind.Generic,
+        SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementDialogContainedInViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     /// <summary>Kravdialog - ingående krav</summary>
     [ViewModel(typeof(RequirementDialogContainedViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.EditForm)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementDialogContainedViewModel : ValidatingViewModel
     {
         private ReqDialogRequirementViewModel _targetRequirement;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     [ViewModel(typeof(RequirementDialogDependingViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Deviance | SupportedExtendedViewModelCommandKind.Navigate)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public partial class RequirementDialogDependingViewModel
         : ValidatingViewModel
     {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
   /// </summary>
   [ViewModel(typeof(RequirementDialogDerivedFromViewData))]
 #pragma warning disable CA1506 // Avoid excessive class coupling
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Deviance)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic)]
   public partial class RequirementDialogDerivedFromViewModel : ValidatingViewModel
   {
     /// <summary>

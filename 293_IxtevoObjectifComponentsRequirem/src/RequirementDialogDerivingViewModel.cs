@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
   /// </summary>
   [ViewModel(typeof(RequirementDialogDerivingViewData))]
 #pragma warning disable CA1506
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Deviance)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic)]
   public partial class RequirementDialogDerivingViewModel : ValidatingViewModel
   {
     /// <summary>

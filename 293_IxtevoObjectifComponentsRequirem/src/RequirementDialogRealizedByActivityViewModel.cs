@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     /// <summary>Kravdialog: Realiseras av aktivitet</summary>
     [ViewModel(typeof(RequirementDialogRealizedByActivityViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.EditForm)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementDialogRealizedByActivityViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
   using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 
   [ViewModelAttribute(typeof(RequirementDialogSatisfiedByViewData))]
-  [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Save, SupportedExtendedViewModelCommandKind.DeviatedCommand)]
+  [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Dynamic)]
   public partial class RequirementDialogSatisfiedByViewModel : ValidatingViewModel
   {
     string _elementName;

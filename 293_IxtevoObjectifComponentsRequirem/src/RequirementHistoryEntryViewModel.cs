@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(RequirementHistoryEntryViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None,
-        SupportedExtendedViewModelCommandKind.Refresh)]
+        SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementHistoryEntryViewModel : ViewModel
     {
         /// <summary>

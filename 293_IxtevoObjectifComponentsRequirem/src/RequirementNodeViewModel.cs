@@ -13,8 +13,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 	/// child.
 	/// </summary>
 	[ViewModel(typeof(RequirementNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GoToParent |
-                                SupportedExtendedViewModelCommandKind.ShowAllPropertiesDialog)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+                                SupportedExtendedViewModelCommandKind.Generic)]
 	public class RequirementNodeViewModel : GraphNodeViewModel
 	{
 		public RequirementNodeViewModel()

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
     
     [ViewModel(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.RequirementReferenceViewData))]
-	 [ViewModelCommandSettings((SupportedExtendedViewModelCommandKind.Drag))]
+	 [ViewModelCommandSettings((SupportedExtendedViewModelCommandKind.Generic))]
     public partial class RequirementReferenceViewModel : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel
     {
 		

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
   /// and there is no CopyToViewData, so data flows from the server only.
   /// </summary>
   [ViewModelAttribute(typeof(RequirementSatisfiedByViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OBJECT_USERGUIDE, SupportedExtendedViewModelCommandKind.OBJECT_USERGUIDE)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
   public class RequirementSatisfiedByViewModel : ViewModel
   {
     public RequirementSatisfiedByViewModel()

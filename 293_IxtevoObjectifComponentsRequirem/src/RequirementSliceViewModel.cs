@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// A view model for <see cref="RequirementSlice">RequirementSliceViewModel</see> elements.
     /// </summary>
     [ViewModel(typeof(RequirementSliceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.IsSubject)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementSliceViewModel : ValidatingViewModel
     {
         #region Fields

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 	/// indexer gives one lookup for named and dynamic values.
 	/// </summary>
 	[ViewModelAttribute(typeof(RequirementsWithHistoryRequirementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete | SupportedExtendedViewModelCommandKind.Copy | SupportedExtendedViewModelCommandKind.Refresh)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class RequirementsWithHistoryRequirementViewModel: ValidatingViewModel
 	{
 		private readonly ViewModelCollection<ViewModel> _additionalChildRows = new ViewModelCollection<ViewModel>();

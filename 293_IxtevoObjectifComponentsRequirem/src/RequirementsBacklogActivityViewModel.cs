@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 	/// exposing fixed fields and extra values through one string indexer.
 	/// </summary>
 	[ViewModel(typeof(RequirementsBacklogActivityViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.UndoRedoAware)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class RequirementsBacklogActivityViewModel : ValidatingViewModel, IComparable
 	{
 		#region Fields

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// Predecessors: <P> <L Id="107255" Name="RequirementsBacklogView"/> </P> 
     /// </Description>
     [ViewModelAttribute(typeof(RequirementsBacklogPackageViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DynamicContextCommands)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class RequirementsBacklogPackageViewModel 
         : ValidatingViewModel
     {

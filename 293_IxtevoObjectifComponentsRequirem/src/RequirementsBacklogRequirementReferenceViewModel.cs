@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     using Ixtevo.RiaFramework.RiaViewModel;
 
     [ViewModel(typeof(RequirementsBacklogRequirementReferenceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.IsExportable | SupportedExtendedViewModelCommandKind.IsLocatable | SupportedExtendedViewModelCommandKind.IsAgilePlanable)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsBacklogRequirementReferenceViewModel : ValidatingViewModel, IComparable
     {
         private readonly ViewModelCollection<ViewModel> _additionalChildRows = new ViewModelCollection<ViewModel>();

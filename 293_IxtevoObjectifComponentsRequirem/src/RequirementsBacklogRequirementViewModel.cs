@@ -14,7 +14,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
 	[ViewModel(typeof(RequirementsBacklogRequirementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AcceptChanges | SupportedExtendedViewModelCommandKind.Cancellation | SupportedExtendedViewModelCommandKind.TwoPhaseEdit)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class RequirementsBacklogRequirementViewModel : ValidatingViewModel, IComparable
 	{
 		private string _identifier;

@@ -15,10 +15,10 @@ using Ixtevo.RiaFramework.RiaViewModel;
 /// ViewModel for the RequirementsBacklogUseCaseReference item.
 /// </summary>
 [ViewModel(typeof(RequirementsBacklogUseCaseReferenceViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Revise
-	| SupportedExtendedViewModelCommandKind.Delete
-	| SupportedExtendedViewModelCommandKind.Export
-	| SupportedExtendedViewModelCommandKind.NavigateToModel)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+	| SupportedExtendedViewModelCommandKind.Generic
+	| SupportedExtendedViewModelCommandKind.Generic
+	| SupportedExtendedViewModelCommandKind.Generic)]
 public class RequirementsBacklogUseCaseReferenceViewModel : ValidatingViewModel, IComparable
 {
 	#region PropertyDeclarations

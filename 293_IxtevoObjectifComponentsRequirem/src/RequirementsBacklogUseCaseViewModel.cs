@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     using Ixtevo.RiaFramework.RiaViewModel;
 
     [ViewModel(typeof(RequirementsBacklogUseCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Cut | SupportedExtendedViewModelCommandKind.Copy | SupportedExtendedViewModelCommandKind.Paste)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     /// <summary>
     /// Requirements backlog use case view model.
     /// </summary>

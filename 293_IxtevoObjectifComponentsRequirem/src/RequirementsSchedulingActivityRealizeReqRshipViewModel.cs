@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// type and throw InvalidCastException if handed any other ViewData.
     /// </summary>
     [ViewModel(typeof(RequirementsSchedulingActivityRealizeReqRshipViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All ^ SupportedExtendedViewModelCommandKind.Erase)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All ^ SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsSchedulingActivityRealizeReqRshipViewModel : ValidatingViewModel
     {
         private double _relativeWorkload;

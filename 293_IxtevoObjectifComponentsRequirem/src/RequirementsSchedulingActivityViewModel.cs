@@ -12,7 +12,7 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Hand
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     [ViewModel(typeof(RequirementsSchedulingActivityViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateCommands | SupportedExtendedViewModelCommandKind.DeleteCommand | SupportedExtendedViewModelCommandKind.UniqueNameGenerator)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsSchedulingActivityViewModel : ValidatingViewModel
     {
         //~ Methods ..............................................................................................................

@@ -10,7 +10,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ChildRowsFilter)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class RequirementsWithHistoryPackageViewModel
 	{
 		private Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ObservableCompositeList _subElements;

@@ -11,7 +11,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
 	[ViewModel(typeof(RequirementsWithHistoryRequirementRevisionViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Deviance)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic)]
 	public partial class RequirementsWithHistoryRequirementRevisionViewModel
 		: ValidatingViewModel
 	{

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// child rows and key-based extra values, kept in step with the package view data.
     /// </summary>
     [ViewModel(typeof(RequirementsWithVersionControlCommitsPackageViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete | SupportedExtendedViewModelCommandKind.Deactivate | SupportedExtendedViewModelCommandKind.Modify | SupportedExtendedViewModelCommandKind.ListGroup)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsWithVersionControlCommitsPackageViewModel : ValidatingViewModel
     {
         public bool IsExpanded { get; set; }

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     using Objectif.Components.CoreComponent.CoreViewServices;
 
     [ViewModel(typeof(RequirementsWithVersionControlCommitsRevisionViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DeviancesForContextMenuOnObjects, SupportedExtendedViewModelCommandKind.CommandEditor)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic, SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementsWithVersionControlCommitsRevisionViewModel : ValidatingViewModel
     {
         public bool IsExpanded { get; set; }

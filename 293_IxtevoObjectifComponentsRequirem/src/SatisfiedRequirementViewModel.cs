@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     /// <summary>Kravställt krav</summary>
     [ViewModel(typeof(SatisfiedRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.EditForm)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class SatisfiedRequirementViewModel : ValidatingViewModel
     {
         /// <summary>

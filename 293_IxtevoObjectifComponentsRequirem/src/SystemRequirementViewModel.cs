@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 	/// SubElements.
 	/// </summary>
 	[ViewModel(typeof(SystemRequirementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Move | SupportedExtendedViewModelCommandKind.MoveToFolder | SupportedExtendedViewModelCommandKind.MoveToParent)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class SystemRequirementViewModel: ValidatingViewModel
 	{
 		public SystemRequirementViewModel()

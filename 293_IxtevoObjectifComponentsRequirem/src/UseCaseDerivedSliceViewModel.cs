@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// but has no validation.
     /// </summary>
     [ViewModel(typeof(UseCaseDerivedSliceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Reset | SupportedExtendedViewModelCommandKind.WorkingCopy)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseDerivedSliceViewModel : ViewModel
     {
         #region Fields

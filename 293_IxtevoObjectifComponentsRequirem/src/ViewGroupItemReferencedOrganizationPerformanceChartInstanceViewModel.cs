@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// Coherent view values and operations for entity type ViewGroupItemReferencedOrganizationPerformanceChartInstanceViewData. 
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedOrganizationPerformanceChartInstanceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.BuiltIn)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedOrganizationPerformanceChartInstanceViewModel : ViewModel 
     {
         private string _name;

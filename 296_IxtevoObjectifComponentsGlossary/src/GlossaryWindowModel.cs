@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels
 	/// edited, and the back and forward history as entity ids.
 	/// </summary>
 	[ViewModel(typeof(GlossaryWindowData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Query)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class GlossaryWindowModel : ViewModel
 	{
 		public GlossaryEntryDescriptionViewModel SelectedGlossaryEntryDescription
