@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels {
     /// </summary>
     [ViewModel(typeof(ActorGeneralizationLinkViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.SelectDiagramElementFromModel
+        SupportedExtendedViewModelCommandKind.Generic
     )]
     public class ActorGeneralizationLinkViewModel : GraphEdgeViewModel
     {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// from ActorHistoryEntryData.
 	/// </summary>
 	[ViewModelAttribute(typeof(ActorHistoryEntryData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Open)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
 	public class ActorHistoryEntryModel
 		: Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{

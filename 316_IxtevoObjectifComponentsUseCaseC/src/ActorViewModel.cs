@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// details.
     /// </summary>
     [ViewModel(typeof(ActorViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.InspectElement)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ActorViewModel : ValidatingViewModel
     {
         private string _name;

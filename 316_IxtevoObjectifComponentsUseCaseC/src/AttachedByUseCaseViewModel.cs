@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// state; offers the client use case command.
     /// </summary>
     [ViewModel(typeof(AttachedByUseCaseViewData))]
-    [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.ClientUseCase)]
+    [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.Generic)]
     public class AttachedByUseCaseViewModel : ViewModel
     {
         #region Fields

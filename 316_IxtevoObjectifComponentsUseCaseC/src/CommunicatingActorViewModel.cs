@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// View model for a communicating actor.
     /// </summary>
     [ViewModel(typeof(CommunicatingActorViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.LinkConnectorKinds)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class CommunicatingActorViewModel
         : ValidatingViewModel
     { 

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// ViewData: CommunicatingUseCaseViewData
     /// </summary>
     [ViewModel(typeof(CommunicatingUseCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.CreateLink)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class CommunicatingUseCaseViewModel : ValidatingViewModel
     {
         private string _UseCaseName;

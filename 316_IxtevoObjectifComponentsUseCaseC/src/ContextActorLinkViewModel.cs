@@ -17,8 +17,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// Link Vertex description.
     /// </summary>
     [ViewModel(typeof(ContextActorLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SetDefaultLabelPositions |
-        SupportedExtendedViewModelCommandKind.SetDefaultWaypoints)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Generic)]
     public class ContextActorLinkViewModel : GraphEdgeViewModel
     {
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// both create and update commands.
 	/// </summary>
 	[ViewModel(typeof(DerivingGoalViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Create, SupportedExtendedViewModelCommandKind.Update)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
 	public class DerivingGoalViewModel : ValidatingViewModel
 	{
 		#region GoalName

@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 {
 [ViewModel(typeof(NeedsLinkViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Analyse | SupportedExtendedViewModelCommandKind.Requirement)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 
 	public class NeedsLinkViewModel : GraphEdgeViewModel
 	{

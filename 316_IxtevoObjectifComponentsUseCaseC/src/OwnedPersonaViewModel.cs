@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// ViewData: OwnedPersonaViewData
     /// </summary>
     [ViewModel(typeof(OwnedPersonaViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.CreateLink)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class OwnedPersonaViewModel : ValidatingViewModel
     {
         private string _PersonaIdentifier;

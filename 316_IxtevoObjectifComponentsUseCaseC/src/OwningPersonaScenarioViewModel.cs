@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// ViewData: OwningPersonaScenarioViewData
     /// </summary>
     [ViewModel(typeof(OwningPersonaScenarioViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.CreateLink)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class OwningPersonaScenarioViewModel : ValidatingViewModel
     {
         private string _PersonaScenarioName;

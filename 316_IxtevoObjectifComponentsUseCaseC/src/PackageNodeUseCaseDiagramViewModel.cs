@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
   /// it supports the view-element command.
   /// </summary>
   [ViewModel(typeof(PackageNodeUseCaseDiagramViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ViewElement)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class PackageNodeUseCaseDiagramViewModel : ValidatingViewModel
   {
     private string _name;

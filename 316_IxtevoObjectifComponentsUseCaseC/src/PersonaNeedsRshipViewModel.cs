@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
   /// like the actual PersonaNeedsRshipViewData.
   /// </summary>
   [ViewModel(typeof(PersonaNeedsRshipViewData))]
-  [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.ContextMenu | SupportedExtendedViewModelCommandKind.DragAndDrop)]
+  [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
   public class PersonaNeedsRshipViewModel : ValidatingViewModel
   {
     #region RequirementName

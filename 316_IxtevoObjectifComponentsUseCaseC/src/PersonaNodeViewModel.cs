@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// persona, read from and written to PersonaNodeViewData.
 	/// </summary>
 	[ViewModel(typeof(PersonaNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Move | SupportedExtendedViewModelCommandKind.DevianceTypeColorization)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class PersonaNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

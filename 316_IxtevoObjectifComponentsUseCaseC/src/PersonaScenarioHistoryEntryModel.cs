@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// built from PersonaScenarioHistoryEntryData.
 	/// </summary>
 	[ViewModelAttribute(typeof(PersonaScenarioHistoryEntryData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Open)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
 	public class PersonaScenarioHistoryEntryModel
 		: Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// CopyToViewData cast to; any other view data type throws InvalidCastException there.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(PersonaScenarioLinkViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.MegaPanelDetailCommands)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class PersonaScenarioLinkViewModel : GraphEdgeViewModel
     {
         #region PRIVATE_MEMBERS

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// model for the scenario element itself.
     /// </summary>
     [ViewModel(typeof (PersonaScenarioNodeViewData))]
-[ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.BranchSelection | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.CustomColor)]
+[ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic)]
     public class PersonaScenarioNodeViewModel : GraphNodeViewModel
     {
         private long _zIndex;

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// Editable scenario name and stereotype, with rename support as the extended command.
     /// </summary>
     [ViewModel(typeof(PersonaScenarioViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Rename)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class PersonaScenarioViewModel : ValidatingViewModel
     {
         string _name;

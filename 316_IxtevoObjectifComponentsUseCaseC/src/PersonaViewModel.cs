@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// committed together rather than per field.
 	/// </summary>
 	[ViewModelAttribute(typeof(PersonaViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Apply)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class PersonaViewModel : ViewModel
 	{
 		/// <summary>

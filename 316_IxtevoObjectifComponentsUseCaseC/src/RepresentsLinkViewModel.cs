@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// Diagram edge between a use case and a persona. It supports break points and an edge label.
 	/// </summary>
 	[ViewModel(typeof(RepresentsLinkViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.BreakPoint | SupportedExtendedViewModelCommandKind.EdgeLabel)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class RepresentsLinkViewModel : GraphEdgeViewModel
 	{
 		public RepresentsLinkViewModel()

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// the file product; supports deviance and attachment removal commands.
     /// </summary>
     [ViewModel(typeof(UseCaseAttachRshipViewData))]
-    [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.Deviance | SupportedExtendedViewModelCommandKind.RemoveAttachment)]
+    [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseAttachRshipViewModel : ValidatingViewModel
     {
         #region Fields

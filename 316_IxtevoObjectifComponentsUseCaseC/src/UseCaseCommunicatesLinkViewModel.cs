@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels {
     /// Duplication uses the intermediary ids when node ids cannot be resolved.
     /// </summary>
     [ViewModel(typeof(UseCaseCommunicatesLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Duplicate)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseCommunicatesLinkViewModel : GraphEdgeViewModel {
         public UseCaseCommunicatesLinkViewModel() {
         }

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
   /// and the actor it shows; it can be a connection end.
   /// </summary>
   [ViewModel(typeof(UseCaseDiagramActorNodeViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Connectable)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
   public class UseCaseDiagramActorNodeViewModel : GraphNodeViewModel
   {
     private long _zIndex;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// built from UseCaseDiagramHistoryEntryData.
 	/// </summary>
 	[ViewModelAttribute(typeof(UseCaseDiagramHistoryEntryData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Open)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
 	public class UseCaseDiagramHistoryEntryModel
 		: Ixtevo.RiaFramework.RiaViewModel.ViewModel
 	{

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	// GENERATED source file for <<ViewModel>> UseCaseDiagramReferenceViewModel - don't change this file
 
 	[ViewModel(typeof(UseCaseDiagramReferenceViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ShowDevianceHierarchy)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class UseCaseDiagramReferenceViewModel : ValidatingViewModel
 	{
 		/// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	///View model for the diagram semantic node Use Case.
 	///</summary>
 	[ViewModel(typeof(UseCaseDiagramUseCaseNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateDeviationDuplicationLinkCommand)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class UseCaseDiagramUseCaseNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// node and link collections and the diagram's stereotype, context and revision time.
     /// </summary>
     [ViewModel(typeof(UseCaseDiagramWindowData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DuplicateSpecificationElement)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseDiagramWindowModel : DiagramViewModel
     {
         private string _name;

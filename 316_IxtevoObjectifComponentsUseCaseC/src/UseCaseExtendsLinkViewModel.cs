@@ -9,7 +9,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 {
     [ViewModel(typeof(UseCaseExtendsLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Delete)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseExtendsLinkViewModel : GraphEdgeViewModel
     {
 

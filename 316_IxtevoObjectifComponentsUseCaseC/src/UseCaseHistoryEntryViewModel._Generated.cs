@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	// GENERATED source file for <<ViewModel>> UseCaseHistoryEntryViewModel - don't change this file
 
 	[ViewModel(typeof(UseCaseHistoryEntryViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.NoExtraCommands, SupportedExtendedViewModelCommandKind.ShowInModelExplorer)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
 	public class UseCaseHistoryEntryViewModel : ViewModel
 	{
 		/// <summary>

@@ -13,9 +13,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// IncludesLink
     /// </summary>
     [ViewModel(typeof(UseCaseIncludesLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.SelectionChangedOnDiagram
-                              | SupportedExtendedViewModelCommandKind.MappingFinishedOnDiagram
-                              | SupportedExtendedViewModelCommandKind.Geometry)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+                              | SupportedExtendedViewModelCommandKind.Generic
+                              | SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseIncludesLinkViewModel : GraphEdgeViewModel
 
     {

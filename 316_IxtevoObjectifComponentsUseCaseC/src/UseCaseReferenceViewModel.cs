@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// client use case command.
     /// </summary>
     [ViewModel(typeof(UseCaseReferenceViewData))]
-    [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.ClientUseCase)]
+    [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseReferenceViewModel : ValidatingViewModel
     {
         #region Fields

@@ -21,7 +21,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 {
     [ViewModel(typeof(UseCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.RecentAcquire | SupportedExtendedViewModelCommandKind.Observing | SupportedExtendedViewModelCommandKind.ClosingObserving)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseViewModel : ViewModel
     {
 

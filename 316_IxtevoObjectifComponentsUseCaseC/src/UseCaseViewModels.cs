@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// writes the layout back through CopyToViewData.
     /// </summary>
     [ViewModel(typeof(RequirementUseCaseDiagramNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.AllowListItemReferenceCommand | SupportedExtendedViewModelCommandKind.CanShowChangeTypeCommands)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementUseCaseDiagramNodeViewModel : GraphNodeViewModel
     {
         #region Datamembers

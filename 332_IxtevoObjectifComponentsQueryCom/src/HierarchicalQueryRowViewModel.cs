@@ -14,7 +14,7 @@ using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 {
   [ViewModel(typeof(HierarchicalQueryRowViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DevianceQueryRowShowDeviances | SupportedExtendedViewModelCommandKind.RevisionCommands | SupportedExtendedViewModelCommandKind.ObjectBasedDevianceCommands)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
   public class HierarchicalQueryRowViewModel : ValidatingViewModel, IHierarchicalQueryRowViewModel, IRowViewModel
   {
     private Dictionary<string, object> _values;

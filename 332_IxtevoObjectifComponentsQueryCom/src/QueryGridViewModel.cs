@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
     /// The view model for QueryGridViewData.
     /// </summary>
     [ViewModel(typeof(QueryGridViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.ExtendedViewModelCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class QueryGridViewModel : ValidatingViewModel, ISettingsView, IContextMenuConfigurationProvider, IExtendedInitializingView
     {
         private string _name;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
     /// command extensions, both by the attribute and by ValidCommandExtensionKinds.
     /// </summary>
     [ViewModel(typeof(SystemHierarchicalQueryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GridTreeField)]   
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]   
     public class SystemHierarchicalQueryViewModel : ValidatingViewModel, ITreeViewModel
     {
         #region CTR

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 	/// only from the loaded view data.
 	/// </summary>
 	[ViewModel(typeof(SystemQueryReferenceViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.OpenDuplicates)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class SystemQueryReferenceViewModel : ViewModel
 	{		
 		private string _name;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 	/// stereotype, detail query type and context stereotype ids.
 	/// </summary>
 	[ViewModel(typeof(SystemQueryTypeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateDevianceCommand | SupportedExtendedViewModelCommandKind.EditCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemQueryTypeViewModel : ViewModel
     {
         #region Fields

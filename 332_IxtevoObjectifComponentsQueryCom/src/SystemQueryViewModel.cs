@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
     /// deviance command.
     /// </summary>
     [ViewModel(typeof(SystemQueryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.CreateDevianceCommand)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class SystemQueryViewModel
         : ViewModel
         , ITreeViewModel

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
     /// hierarchical-query tree commands.
     /// </summary>
     [ViewModel(typeof( QueryViewDatas::ViewGroupItemReferencedHierarchicalQueryViewData) )]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.HierarchicalQueryTreeViewModel)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedHierarchicalQueryViewModel : ViewModel, ITreeViewModel
     {
         private string _name;

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
     /// hierarchical-query tree commands.
     /// </summary>
     [ViewModel(typeof( QueryViewDatas::ViewGroupItemReferencedQueryInstanceViewData) )]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.HierarchicalQueryTreeViewModel)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedQueryInstanceViewModel : ViewModel, ITreeViewModel
     {
         /// <summary>

@@ -13,8 +13,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     [ViewModel(typeof(SystemRelationGroupViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Goto
-        | SupportedExtendedViewModelCommandKind.Search)]
+        SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemRelationGroupViewModel : ValidatingViewModel
     {
         private string _name;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 
     
     [RiaViewModel.ViewModelAttribute(typeof(SystemSpecHierarchyViewData))]
-    [RiaViewModel.ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Deviance)]
+    [RiaViewModel.ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Dynamic)]
     public class SystemSpecHierarchyViewModel : RiaViewModel.ValidatingViewModel {
         
         private bool _isExpanded;

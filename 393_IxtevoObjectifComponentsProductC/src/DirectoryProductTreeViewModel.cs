@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// for grid cells.
     /// </summary>
     [ViewModel(typeof(DirectoryProductTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Link)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
     public class DirectoryProductTreeViewModel : ValidatingViewModel
     {
         #region Subelement

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// children, and shows them all in one list through SubElements.
     /// </summary>
     [ViewModel(typeof(DirectoryProductViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.LinkAsParent | SupportedExtendedViewModelCommandKind.ListOfLinkedElements | SupportedExtendedViewModelCommandKind.Save)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
     public class DirectoryProductViewModel
         : ValidatingViewModel
     {

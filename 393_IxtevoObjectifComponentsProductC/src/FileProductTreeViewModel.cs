@@ -19,9 +19,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// tree (version history). 
     /// </summary>
     [ViewModel(typeof (FileProductTreeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Edit |
-					SupportedExtendedViewModelCommandKind.Delete |
-					SupportedExtendedViewModelCommandKind.New)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+					SupportedExtendedViewModelCommandKind.Generic |
+					SupportedExtendedViewModelCommandKind.Generic)]
 	public class FileProductTreeViewModel : ValidatingViewModel, ICheckOutFileProductView
 	{
 		#region Private Fields

@@ -16,9 +16,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// from CheckOutUserId.
     /// </summary>
     [ViewModel(typeof(FileProductViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.LinkAsParent |
-                              SupportedExtendedViewModelCommandKind.ListOfLinkedElements |
-                              SupportedExtendedViewModelCommandKind.Save)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic |
+                              SupportedExtendedViewModelCommandKind.Generic)]
     public class FileProductViewModel
         : ValidatingViewModel, ICheckOutFileProductView
     {

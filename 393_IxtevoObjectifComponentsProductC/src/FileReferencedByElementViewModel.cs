@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
   /// through CopyFromViewData and are never copied back.
   /// </summary>
   [ViewModel(typeof(FileReferencedByElementViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.DevianceNavigation)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic)]
   public class FileReferencedByElementViewModel : ViewModel
   {
     private string _elementName;

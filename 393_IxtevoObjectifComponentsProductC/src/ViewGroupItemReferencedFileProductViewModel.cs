@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 	/// lock.
 	/// </summary>
 	[ViewModel(typeof(ViewGroupItemReferencedFileProductViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.QueryPropertiesWithTree)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedFileProductViewModel : ViewModel,
 		ICheckOutFileProductView
 	{
