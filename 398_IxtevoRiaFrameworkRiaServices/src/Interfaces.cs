@@ -18,7 +18,7 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         long ContextRevisionPointId { get; set; }
 
-        bool DeletedRevisionStub { get; }
+        bool DeletedRevisionStub { get; set; }
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ namespace Ixtevo.RiaFramework.RiaServices
             return modelService != null;
         }
 
-        public static ViewData ExecuteCommand(RiaSession session, string serviceId, string operationId, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public static ViewData ExecuteCommand(RiaSession session, string serviceId, string operationId, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter = null)
         {
             IModelService modelService;
             if (!TryGetModelService(session, serviceId, out modelService))

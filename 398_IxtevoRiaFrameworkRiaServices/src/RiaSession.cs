@@ -377,6 +377,11 @@ namespace Ixtevo.RiaFramework.RiaServices
             return EntityService.UnproxyEntity<T>(this, entity);
         }
 
+        public object UnproxyEntity(object entity)
+        {
+            return EntityService.UnproxyEntity(this, entity);
+        }
+
         public object GetWrapperInstance(string subTypeName, object instance)
         {
             return EntityService.GetWrapperInstance(this, subTypeName, instance);
@@ -436,9 +441,19 @@ namespace Ixtevo.RiaFramework.RiaServices
             return ViewDataServiceFactory.QueryViewDataCollection<T>(this, sourceEntities);
         }
 
-        public ViewDataCollection<T> QueryViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts) where T : ViewData
+        public ViewDataCollection<T> QueryViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts = null) where T : ViewData
         {
             return ViewDataServiceFactory.QueryViewDataCollection<T>(this, sourceEntities, depth, filter, grandChildCounts);
+        }
+
+        public LazyViewDataCollection<T> QueryLazyViewDataCollection<T>(long? count, System.Collections.IEnumerable sourceEntities) where T : ViewData
+        {
+            return ViewDataServiceFactory.QueryLazyViewDataCollection<T>(this, count, sourceEntities);
+        }
+
+        public LazyViewDataCollection<T> QueryLazyViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts) where T : ViewData
+        {
+            return ViewDataServiceFactory.QueryLazyViewDataCollection<T>(this, sourceEntities, depth, filter, grandChildCounts);
         }
 
         public T InitViewData<T>() where T : ViewData
