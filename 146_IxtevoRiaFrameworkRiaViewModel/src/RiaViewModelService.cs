@@ -386,22 +386,39 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, resultViewModels, executeAsync, true, conversationData);
         }
 
+        public virtual ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, IEnumerable<ViewModel> resultViewModels, bool executeAsync, bool registerResultInViewModelFactory, ConversationData conversationData)
+        {
+            return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, resultViewModels, executeAsync, registerResultInViewModelFactory, conversationData, true);
+        }
+
+        public virtual ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, IEnumerable<ViewModel> resultViewModels, bool executeAsync, bool registerResultInViewModelFactory, ConversationData conversationData, bool checkAndSetBusyFlag)
+        {
+            return ExecuteOperation(modelServiceId, operationId, contextViewModel, ContextViewDataId(contextViewModel, devianceContextEntity), inputViewModels, filter, resultViewModels, executeAsync, registerResultInViewModelFactory, conversationData, checkAndSetBusyFlag);
+        }
+
         /// <summary>
         /// Runs the operation on the server. The result view data becomes a view model (registered
         /// in the factory when asked); the sub trees of the result view models are copied into them.
-        /// Executed asynchronously, the call returns null.
+        /// Executed asynchronously, the call returns null. Without checkAndSetBusyFlag the call
+        /// leaves IsBusy alone.
         /// </summary>
-        public virtual ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, IEnumerable<ViewModel> resultViewModels, bool executeAsync, bool registerResultInViewModelFactory, ConversationData conversationData)
+        public virtual ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel contextViewModel, ViewDataId contextViewDataId, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, IEnumerable<ViewModel> resultViewModels, bool executeAsync, bool registerResultInViewModelFactory, ConversationData conversationData, bool checkAndSetBusyFlag)
         {
             ViewModel result = null;
             var resultModels = (resultViewModels ?? Enumerable.Empty<ViewModel>()).Where(vm => vm != null).ToList();
-            var call = PrepareOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, resultModels, conversationData);
-            Execute(executeAsync, () =>
+            var call = PrepareOperation(modelServiceId, operationId, contextViewDataId, inputViewModels, filter, resultModels, conversationData);
+            Action operation = () =>
             {
                 var viewData = call();
                 if (viewData != null)
                     result = registerResultInViewModelFactory ? ViewModelFactory.GetOrCreate(null, viewData) : ViewModelFactory.Instance.CreateViewModel(null, viewData);
-            });
+            };
+            if (checkAndSetBusyFlag)
+                Execute(executeAsync, operation);
+            else if (executeAsync)
+                Task.Run(() => { try { operation(); } catch (Exception ex) { AddErrorToErrorProvider(ex); } });
+            else
+                operation();
             return result;
         }
 
@@ -422,7 +439,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 
         public virtual TViewData ExecuteOperation<TViewData>(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, ConversationData conversationData) where TViewData : ViewData
         {
-            var call = PrepareOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, new List<ViewModel>(), conversationData);
+            var call = PrepareOperation(modelServiceId, operationId, ContextViewDataId(contextViewModel, devianceContextEntity), inputViewModels, filter, new List<ViewModel>(), conversationData);
             return (TViewData)Run(call);
         }
 
@@ -719,11 +736,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// Builds the server call of an operation from the current state of the view models, so an
         /// asynchronous run sends what the caller saw.
         /// </summary>
-        private Func<ViewData> PrepareOperation(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, List<ViewModel> resultViewModels, ConversationData conversationData)
+        private static ViewDataId ContextViewDataId(ViewModel contextViewModel, EntityId devianceContextEntity)
         {
-            ViewDataId contextId = null;
-            if (contextViewModel != null)
-                contextId = devianceContextEntity != null ? new ViewDataId(contextViewModel.ViewDataId.ViewDataTypeId, devianceContextEntity) : contextViewModel.ViewDataId;
+            if (contextViewModel == null)
+                return null;
+            return devianceContextEntity != null ? new ViewDataId(contextViewModel.ViewDataId.ViewDataTypeId, devianceContextEntity) : contextViewModel.ViewDataId;
+        }
+
+        private Func<ViewData> PrepareOperation(string modelServiceId, string operationId, ViewDataId contextId, IEnumerable<ViewModel> inputViewModels, IEnumerable<Filter> filter, List<ViewModel> resultViewModels, ConversationData conversationData)
+        {
             var inputs = (inputViewModels ?? Enumerable.Empty<ViewModel>()).Where(vm => vm != null).Select(vm => vm.InternalGetViewData()).ToList();
             var filterXml = (filter ?? Enumerable.Empty<Filter>()).Select(f => f.ToXml()).ToList();
             var subTreeRequests = GetSubTreeRequests(resultViewModels).ToList();
