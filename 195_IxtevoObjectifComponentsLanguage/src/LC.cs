@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
                 {
                     // Only exported, non-abstract classes that implement one of the three
                     // interfaces are returned.
-                    var exportedInterfacesAndClasses = AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(ILanguageComponent), typeof(ILanguage), typeof(ILanguageComponentsServerWrapper) }, AssemblySearchOption.CurrentTopLevel);
+                    var exportedInterfacesAndClasses = AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(ILanguageComponent), typeof(ILanguage), typeof(ILanguageComponentsServerWrapper) }, AssemblySearchOption.ApplicationDirectory);
                     // If several server wrapper types exist only the first is created; if none
                     // exists, GetLanguageComponentsServerWrapper throws.
                     TypeInfo lcServerWrapperTypeInfo = exportedInterfacesAndClasses.FirstOrDefault(ti => typeof(ILanguageComponentsServerWrapper).IsAssignableFrom(ti.Type));
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
         /// <param name="extendedType">The type of object to be extended</param>
         /// <param name="parameters">Optional method parameters</param>
         /// <returns>The value of the called extension method</returns>
-        public static object InvokeExtensionMethod(string methodName, Type extendedType, object[] parameters)
+        public static object InvokeExtensionMethod(string methodName, Type extendedType, params object[] parameters)
         {
             // create unique extension name
             var extensionName = String.Format("{0}#{1}#{2}", extendedType.ToString(), methodName, parameters != null ? parameters.Count().ToString() : "0");

@@ -1,6 +1,4 @@
 using Antlr.Runtime.Tree;
-using LanguageLib;
-using LanleVel;
 using System.Collections.Generic;
 using System.Linq;
 

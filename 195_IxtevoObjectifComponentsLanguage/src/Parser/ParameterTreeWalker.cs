@@ -1,6 +1,4 @@
 using Antlr.Runtime.Tree;
-using LanguageLib;
-using LanleVel;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 
 namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser

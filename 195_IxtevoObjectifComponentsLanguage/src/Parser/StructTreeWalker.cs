@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Antlr.Runtime.Tree;
-using LanguageLib;
-using LanleVel;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 
 namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser

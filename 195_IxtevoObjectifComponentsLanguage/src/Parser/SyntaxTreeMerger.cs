@@ -1,7 +1,5 @@
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Antlr.Runtime.Tree;
-using LanguageLib;
-using LanleVel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         /// <summary>
         /// Merges two class walkers. Class members are interleaved in source order, and unmatched
         /// members are kept or dropped according to SortOrder and DropOptions. Throws
-        /// ArgumentException when the two classes compare NotEqual.
+        /// ArgumentException when the two classes compare Different.
         /// </summary>
         public static ITree Merge(this ClassTreeWalker walker, ClassTreeWalker otherWalker, SyntaxTreeMergerContext context)
         {
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
             // header, declaration and member container are combined.
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
                     // the earliest equal entry always wins.
                     MemberTreeWalker otherMember = thisMembers.FirstOrDefault(m =>
                         m.CompareTo(thisMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (otherMember != null)
                     {
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
                     // added twice.
                     MemberTreeWalker thisMember = otherMembers.FirstOrDefault(m =>
                         m.CompareTo(otherMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (thisMember == null)
                     {
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     CodeblockTreeWalker otherMember = thisMembers.FirstOrDefault(m =>
                         m.CompareTo(thisMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (otherMember != null)
                     {
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     CodeblockTreeWalker thisMember = otherMembers.FirstOrDefault(m =>
                         m.CompareTo(otherMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     // A matched second-side block is left for the first-side pass. Unmatched ones
                     // wait in otherCb, and a previous one still waiting is pushed out unmerged.
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -414,7 +414,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -446,7 +446,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -480,7 +480,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     EnumerationValueTreeWalker otherMember = thisMembers.FirstOrDefault(m =>
                         m.CompareTo(thisMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (otherMember != null)
                     {
@@ -547,7 +547,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     EnumerationValueTreeWalker thisMember = otherMembers.FirstOrDefault(m =>
                         m.CompareTo(otherMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (thisMember == null)
                     {
@@ -581,7 +581,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -613,7 +613,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -681,7 +681,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -713,7 +713,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -783,7 +783,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -822,7 +822,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     MemberTreeWalker otherMember = thisMembers.FirstOrDefault(m =>
                         m.CompareTo(thisMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (otherMember != null)
                     {
@@ -848,7 +848,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     MemberTreeWalker thisMember = otherMembers.FirstOrDefault(m =>
                         m.CompareTo(otherMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (thisMember == null)
                     {
@@ -882,7 +882,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -914,7 +914,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -962,7 +962,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -994,7 +994,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -1042,7 +1042,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -1092,7 +1092,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
             // namespace header is combined as equal on every call.
             TreeWalkerCompareValue compareValue = TreeWalkerCompareValue.Equal;
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -1128,7 +1128,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     MemberTreeWalker otherMember = thisMembers.FirstOrDefault(m =>
                         m.CompareTo(thisMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (otherMember != null)
                     {
@@ -1154,7 +1154,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     MemberTreeWalker thisMember = otherMembers.FirstOrDefault(m =>
                         m.CompareTo(otherMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (thisMember == null)
                     {
@@ -1175,7 +1175,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -1209,7 +1209,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -1284,7 +1284,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;
@@ -1323,7 +1323,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     MemberTreeWalker otherMember = thisMembers.FirstOrDefault(m =>
                         m.CompareTo(thisMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (otherMember != null)
                     {
@@ -1349,7 +1349,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
 
                     MemberTreeWalker thisMember = otherMembers.FirstOrDefault(m =>
                         m.CompareTo(otherMember, context.SyntaxTreeToDatabaseObject)
-                        != TreeWalkerCompareValue.NotEqual);
+                        != TreeWalkerCompareValue.Different);
 
                     if (thisMember == null)
                     {
@@ -1387,7 +1387,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
         {
             TreeWalkerCompareValue compareValue = walker.CompareTo(otherWalker, context.SyntaxTreeToDatabaseObject);
 
-            if (compareValue == TreeWalkerCompareValue.NotEqual)
+            if (compareValue == TreeWalkerCompareValue.Different)
                 throw new ArgumentException("Tree walkers must be equal in any way.");
 
             ITree newTree;

@@ -1,0 +1,59 @@
+namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
+{
+    // The walker kinds: each tree walker class names its own kind, by which it is told apart from
+    // the others; the members a walker exposes are in the ITreeWalker*Property interfaces.
+    public interface IClassDeclTreeWalker { }
+    public interface IClassTreeWalker { }
+    public interface ICodeblockTreeWalker { }
+    public interface ICompilationUnitTreeWalker { }
+    public interface IConstantDeclTreeWalker { }
+    public interface IConstantTreeWalker { }
+    public interface IConstructorDeclTreeWalker { }
+    public interface IDelegateDeclTreeWalker { }
+    public interface IDelegateTreeWalker { }
+    public interface IDestructorDeclTreeWalker { }
+    public interface IDestructorTreeWalker { }
+    public interface IEnumerationDeclTreeWalker { }
+    public interface IEnumerationTreeWalker { }
+    public interface IEnumerationValueDeclTreeWalker { }
+    public interface IEnumerationValueTreeWalker { }
+    public interface IEventAddTreeWalker { }
+    public interface IEventDeclTreeWalker { }
+    public interface IEventRemoveTreeWalker { }
+    public interface IEventTreeWalker { }
+    public interface IFieldDeclTreeWalker { }
+    public interface IFieldTreeWalker { }
+    public interface IIndexerDeclTreeWalker { }
+    public interface IIndexerGetTreeWalker { }
+    public interface IIndexerSetTreeWalker { }
+    public interface IIndexerTreeWalker { }
+    public interface IInterfaceDeclTreeWalker { }
+    public interface IInterfaceEventDeclTreeWalker { }
+    public interface IInterfaceEventTreeWalker { }
+    public interface IInterfaceGetTreeWalker { }
+    public interface IInterfaceIndexerDeclTreeWalker { }
+    public interface IInterfaceIndexerTreeWalker { }
+    public interface IInterfaceMethodDeclTreeWalker { }
+    public interface IInterfaceMethodTreeWalker { }
+    public interface IInterfacePropertyDeclTreeWalker { }
+    public interface IInterfacePropertyTreeWalker { }
+    public interface IInterfaceSetTreeWalker { }
+    public interface IInterfaceTreeWalker { }
+    public interface IMethodDeclTreeWalker { }
+    public interface IMethodTreeWalker { }
+    public interface INamespaceTreeWalker { }
+    public interface IOperatorDeclTreeWalker { }
+    public interface IOperatorTreeWalker { }
+    public interface IParameterTreeWalker { }
+    public interface IPreProcessorDirectiveTreeWalker { }
+    public interface IPropertyDeclTreeWalker { }
+    public interface IPropertyGetTreeWalker { }
+    public interface IPropertySetTreeWalker { }
+    public interface IPropertyTreeWalker { }
+    public interface IReturnTypeTreeWalker { }
+    public interface IStructDeclTreeWalker { }
+    public interface IStructTreeWalker { }
+    public interface ITypeParameterTreeWalker { }
+    public interface ITypeTreeWalker { }
+    public interface IUtfTreeWalker { }
+}
