@@ -24,11 +24,11 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         public abstract Type EntityType { get; }
 
-        internal abstract ViewData Query(RiaSession session, object sourceEntity, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts);
+        internal abstract ViewData Query(RiaSession session, Type viewDataType, object sourceEntity, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts);
 
         internal abstract void QueryInto(RiaSession session, ViewData resultViewData, object sourceEntity, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts);
 
-        internal abstract ViewData Init(RiaSession session, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter);
+        internal abstract ViewData Init(RiaSession session, Type viewDataType, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter);
 
         internal abstract object Insert(RiaSession session, ViewData viewData, object parentEntity, object parentViewDataContextEntity);
 
@@ -270,9 +270,20 @@ namespace Ixtevo.RiaFramework.RiaServices
             return entity is TEntity;
         }
 
-        internal override ViewData Query(RiaSession session, object sourceEntity, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts)
+        /// <summary>
+        /// A view data of the type asked for when it derives from TViewData without a service of
+        /// its own, else of TViewData.
+        /// </summary>
+        private static TViewData NewViewData(Type viewDataType)
         {
-            var resultViewData = new TViewData();
+            return viewDataType != null && viewDataType != typeof(TViewData) && typeof(TViewData).IsAssignableFrom(viewDataType) && !viewDataType.IsAbstract
+                ? (TViewData)Activator.CreateInstance(viewDataType)
+                : new TViewData();
+        }
+
+        internal override ViewData Query(RiaSession session, Type viewDataType, object sourceEntity, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts)
+        {
+            var resultViewData = NewViewData(viewDataType);
             this.QueryInto(session, resultViewData, sourceEntity, parentEntity, entityType, depth, filter, childCounts);
             return resultViewData;
         }
@@ -301,9 +312,9 @@ namespace Ixtevo.RiaFramework.RiaServices
             this.AfterCopyFromEntity(session, resultViewData, parentEntity, typedEntity, entityType, depth, effectiveFilter);
         }
 
-        internal override ViewData Init(RiaSession session, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+        internal override ViewData Init(RiaSession session, Type viewDataType, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            var resultViewData = new TViewData();
+            var resultViewData = NewViewData(viewDataType);
             if (parentEntity != null)
             {
                 EntityId ownerId;

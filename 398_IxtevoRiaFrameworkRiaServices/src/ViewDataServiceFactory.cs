@@ -193,13 +193,14 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         public static ViewData QueryViewData(RiaSession session, ViewDataId viewDataId, int depth, IEnumerable<Filter> filter)
         {
-            var service = GetService(FindViewDataType(viewDataId.ViewDataTypeId));
+            var viewDataType = FindViewDataType(viewDataId.ViewDataTypeId);
+            var service = GetService(viewDataType);
             if (viewDataId.EntityId == null)
             {
-                return service.Init(session, null, null, depth, filter);
+                return service.Init(session, viewDataType, null, null, depth, filter);
             }
             object entity = EntityService.QueryEntity(session, viewDataId.EntityId);
-            return entity == null ? null : service.Query(session, entity, null, null, depth, filter, null);
+            return entity == null ? null : service.Query(session, viewDataType, entity, null, null, depth, filter, null);
         }
 
         public static ViewData QueryViewData(RiaSession session, string viewDataTypeFullName, object sourceEntity, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts)
@@ -329,7 +330,7 @@ namespace Ixtevo.RiaFramework.RiaServices
             {
                 grandChildCounts.TryGetChildCount(entityId.Id, out childCounts);
             }
-            var viewData = service.Query(session, item, parentEntity, entityType, depth, filter, childCounts);
+            var viewData = service.Query(session, viewDataType, item, parentEntity, entityType, depth, filter, childCounts);
             if (filter != null && viewData != null && viewData.Filter == null)
             {
                 viewData.Filter = filter.Select(f => f.ToXml()).ToList();
@@ -366,12 +367,13 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// </summary>
         public static T InitViewData<T>(RiaSession session, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter) where T : ViewData
         {
-            return (T)GetService(typeof(T)).Init(session, parentEntity, entityType, depth, filter);
+            return (T)GetService(typeof(T)).Init(session, typeof(T), parentEntity, entityType, depth, filter);
         }
 
         public static ViewData InitViewData(RiaSession session, string viewDataTypeFullName, object parentEntity, int depth, IEnumerable<Filter> filter)
         {
-            return GetService(FindViewDataType(viewDataTypeFullName)).Init(session, parentEntity, null, depth, filter);
+            var viewDataType = FindViewDataType(viewDataTypeFullName);
+            return GetService(viewDataType).Init(session, viewDataType, parentEntity, null, depth, filter);
         }
 
         #endregion

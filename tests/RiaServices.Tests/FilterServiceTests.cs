@@ -1,0 +1,35 @@
+namespace RiaServices.Tests
+{
+    using System.Linq;
+
+    using Ixtevo.RiaFramework.RiaFilter;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaServices.RiaFilter;
+
+    using Xunit;
+
+    public class NameStartsWith : PredicateBase<Item>
+    {
+        public override bool Invoke(RiaSession session, Item element, string propertyName, string param)
+        {
+            return element.Name.StartsWith(param);
+        }
+    }
+
+    public class FilterServiceTests
+    {
+        [Fact]
+        public void TheItemsOfTheFilteredRoleMustMeetTheCombinedPredicateConditions()
+        {
+            var condition = new CombinedCondition();
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "NameStartsWith", Param = "a" });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "NameStartsWith", Param = "b", CombinationOperatorToPreviousCondition = Operator.OR });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "NameStartsWith", Param = "ax", Negate = true, CombinationOperatorToPreviousCondition = Operator.AND });
+            var filter = new[] { new Filter("f") { CollectionName = "Children", Condition = condition } };
+            var items = new[] { "a1", "ax1", "b1", "c1" }.Select(n => new Item { Name = n }).ToList();
+
+            Assert.Equal(new[] { "a1", "b1" }, FilterService.GetItems(null, items, "Children", filter).Select(i => i.Name));
+            Assert.Equal(4, FilterService.GetItems(null, items, "Other", filter).Count());
+        }
+    }
+}
