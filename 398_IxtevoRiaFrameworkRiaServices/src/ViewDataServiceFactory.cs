@@ -170,11 +170,16 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
-        /// The view data of the entity; null for no entity. A key-value pair (entity, view data
-        /// type) is read into that view data type.
+        /// The view data of the entity. Without an entity, T's service builds the view data from
+        /// nothing (view data that is not read from one entity, such as a dialog's). A key-value
+        /// pair (entity, view data type) is read into that view data type.
         /// </summary>
         public static T QueryViewData<T>(RiaSession session, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter) where T : ViewData
         {
+            if (sourceEntity == null)
+            {
+                return (T)GetService(typeof(T)).Query(session, typeof(T), null, null, entityType, depth, filter, null);
+            }
             return (T)QueryItem(session, typeof(T), sourceEntity, null, entityType, depth, filter, null);
         }
 
@@ -205,7 +210,12 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         public static ViewData QueryViewData(RiaSession session, string viewDataTypeFullName, object sourceEntity, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts)
         {
-            return QueryItem(session, FindViewDataType(viewDataTypeFullName), sourceEntity, null, null, depth, filter, grandChildCounts);
+            var viewDataType = FindViewDataType(viewDataTypeFullName);
+            if (sourceEntity == null)
+            {
+                return GetService(viewDataType).Query(session, viewDataType, null, null, null, depth, filter, null);
+            }
+            return QueryItem(session, viewDataType, sourceEntity, null, null, depth, filter, grandChildCounts);
         }
 
         /// <summary>
