@@ -665,10 +665,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // adds nothing.
                 foreach (Func<ActivityBudget, ISession, string> validationMethod in ValidationMethod.GetInvocationList())
                 {
-                    // The newline is added after each result once the message is non-empty, so it
-                    // follows a message rather than sitting between messages. For example, with
-                    // validators returning "A" then "B", the message is "AB" plus a newline.
-                    message += validationMethod(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
                 if (!String.IsNullOrEmpty(message))
                 {

@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<ActivityRealizePackageRship, NHibernate.ISession, string> tempValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<ActivityRealizePackageRship, NHibernate.ISession, string>>())
                 {
                     // A null or empty result from a delegate adds nothing to the message.
-                    resultMessage += tempValidationMethod(this, _session) + (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine);
+                    resultMessage += (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine) + tempValidationMethod(this, _session);
                 }
 
                 // Validation fails only when at least one delegate returned text. If every

@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<ActivityRealizeUseCaseRship, NHibernate.ISession, string> tempValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<ActivityRealizeUseCaseRship, NHibernate.ISession, string>>())
                 {
                     // A null or empty result adds no text.
-                    resultMessage += tempValidationMethod(this, _session) + (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine);
+                    resultMessage += (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine) + tempValidationMethod(this, _session);
                 }
 
                 // Validation throws only if some delegate returned non-empty text.

@@ -332,9 +332,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// single message.
 				foreach(Func<ActivityWorkingTime, ISession, string> s in ValidationMethod.GetInvocationList().Cast<Func<ActivityWorkingTime, ISession, string>>())
 				{
-					// The separator is appended after a result only when earlier output exists, so
-					// validators that return null or empty add nothing.
-					errorOutput += s(this, _session) + (string.IsNullOrEmpty(errorOutput) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					errorOutput += (string.IsNullOrEmpty(errorOutput) ? "" : Environment.NewLine) + s(this, _session);
 				}
 
 				if(!string.IsNullOrEmpty(errorOutput))

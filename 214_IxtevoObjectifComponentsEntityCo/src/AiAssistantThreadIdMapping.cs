@@ -451,11 +451,9 @@ public class AiAssistantThreadIdMapping : ILifecycle, IValidatable
 				@delegate
 				in vm.GetInvocationList().Cast<Func<AiAssistantThreadIdMapping, ISession, string>>())
 			{
-				// A separator is added only after the first non-empty message. For messages "a"
-				// and "b" the result is "ab\n".
+				// The messages are joined with a line break between them.
 				errorJalvonor +=
-					@delegate(this, _session) +
-						(string.IsNullOrEmpty(errorJalvonor) ? "" : Environment.NewLine);
+					(string.IsNullOrEmpty(errorJalvonor) ? "" : Environment.NewLine) + @delegate(this, _session);
 			}
 			if (!string.IsNullOrEmpty(errorJalvonor))
 			{

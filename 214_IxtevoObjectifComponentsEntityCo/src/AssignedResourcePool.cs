@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 string validationResult = string.Empty;
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<AssignedResourcePool, ISession, string>>())
                 {
-                    validationResult += item(this, _session) + (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine);
+                    validationResult += (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine) + item(this, _session);
                 }
                 if (!string.IsNullOrEmpty(validationResult))
                 {

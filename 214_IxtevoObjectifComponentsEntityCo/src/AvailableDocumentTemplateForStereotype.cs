@@ -557,11 +557,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 var jalvonor = string.Empty;
                 foreach (Func<AvailableDocumentTemplateForStereotype, NHibernate.ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<AvailableDocumentTemplateForStereotype, NHibernate.ISession, string>>())
                 {
-                    // Each validator's message is appended, and a newline is added only after the
-                    // accumulated text is already non-empty. So with messages "A" and "B" the
-                    // result is "AB" followed by a newline, and the separator trails instead of
-                    // sitting between them. Any non-empty total aborts with ValidationFailure.
-                    jalvonor = jalvonor + validationMethod(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    jalvonor = jalvonor + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
                 if (!string.IsNullOrEmpty(jalvonor))
                 {

@@ -325,7 +325,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		        // ValidationFailure.
 		        foreach (Func<Component,ISession, string> validate in ValidationMethod.GetInvocationList().Cast<Func<Component,ISession, string>>())
 		        {
-			        result += validate(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+			        result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validate(this, _session);
 		        }
 		        if (!string.IsNullOrEmpty(result))
 		        {

@@ -545,11 +545,9 @@ public class ConfigurableAiAssistantUserPrompts : ILifecycle, IValidatable
 				@delegate
 				in vm.GetInvocationList().Cast<Func<ConfigurableAiAssistantUserPrompts, ISession, string>>())
 			{
-				// A newline is appended after a message only once earlier output exists. So for
-				// messages "a", "b", "c" the result is "ab\nc\n".
+				// The messages are joined with a line break between them.
 				errorJalvonor +=
-					@delegate(this, _session) +
-						(string.IsNullOrEmpty(errorJalvonor) ? "" : Environment.NewLine);
+					(string.IsNullOrEmpty(errorJalvonor) ? "" : Environment.NewLine) + @delegate(this, _session);
 			}
 			if (!string.IsNullOrEmpty(errorJalvonor))
 			{

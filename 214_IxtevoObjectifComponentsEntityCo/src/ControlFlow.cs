@@ -138,9 +138,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
                 foreach (Func<ControlFlow, ISession, string> entityValidation in ValidationMethod.GetInvocationList().Cast<Func<ControlFlow, ISession, string>>())
                 {
-                    // All validator results are joined into one message, and the separator is only
-                    // added once earlier output exists.
-                    errorOutput += entityValidation(this, _session) + (string.IsNullOrEmpty(errorOutput) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    errorOutput += (string.IsNullOrEmpty(errorOutput) ? "" : Environment.NewLine) + entityValidation(this, _session);
                 }
 
                 // throw here to end the validation

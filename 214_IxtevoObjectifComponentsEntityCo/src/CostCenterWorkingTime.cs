@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 string jalvonor = string.Empty;
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<CostCenterWorkingTime, ISession, string>>())
-                    jalvonor += item(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine);
+                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + item(this, _session);
 
                 if (!string.IsNullOrEmpty(jalvonor))
                     throw new ValidationFailure(jalvonor);

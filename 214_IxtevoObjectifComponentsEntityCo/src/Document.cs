@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 var message = string.Empty;
                 foreach (Func<Document, ISession, string> itm in ValidationMethod.GetInvocationList())
-                    message += itm(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + itm(this, _session);
                 if (!string.IsNullOrEmpty(message))
                     throw new ValidationFailure(message);
             }

@@ -532,7 +532,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				string errorMessage = string.Empty;
 				foreach (Func<ElementGroupCriterion, NHibernate.ISession, string> validationMethod in ValidationMethod.GetInvocationList())
 				{
-					errorMessage +=  validationMethod(this, _session) + (string.IsNullOrEmpty(errorMessage) ? "" : Environment.NewLine);					
+					errorMessage +=  (string.IsNullOrEmpty(errorMessage) ? "" : Environment.NewLine) + validationMethod(this, _session);					
 				}
 				if (!string.IsNullOrEmpty(errorMessage))
 				{

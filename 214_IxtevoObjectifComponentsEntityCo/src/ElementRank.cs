@@ -579,7 +579,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // Each delegate is called on its own so all messages are collected.
                 foreach (Func<ElementRank, NHibernate.ISession, string> tempValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<ElementRank, NHibernate.ISession, string>>())
                 {
-                    resultMessage += tempValidationMethod(this, _session) + (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine);
+                    resultMessage += (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine) + tempValidationMethod(this, _session);
                 }
 
                 // Throws only if some delegate returned text. If every delegate returns null or

@@ -580,10 +580,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// only the last handler's result.
 				foreach (Func<EntityDuplicationSettings, ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<EntityDuplicationSettings, ISession, string>>())
 				{
-					// Messages are concatenated; the newline is added after a part only when
-					// earlier text exists. With results "A" and "B" the text is "AB" plus a
-					// newline, and an empty result from the first handler adds no separator.
-					message += validationMethod(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(this, _session);
 				}
 				// Empty or null returns from every handler count as passing.
 				if (!string.IsNullOrEmpty(message))

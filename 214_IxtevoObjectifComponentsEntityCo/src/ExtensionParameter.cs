@@ -534,7 +534,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // current session. A validator returns null or an empty string to accept.
                 foreach (Func<ExtensionParameter, NHibernate.ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<ExtensionParameter, NHibernate.ISession, string>>())
                 {
-                    result += item(this, this._session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(this, this._session);
                 }
 
                 // One ValidationFailure carries all the messages together. If every validator

@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (ValidationMethod != null) {
 				string errors = string.Empty;
 				foreach (var temp in ValidationMethod.GetInvocationList().Cast<Func<ExtensionSchema, ISession, string>>()) {
-					errors += temp(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + temp(this, _session);
 				}
 				if (!string.IsNullOrEmpty(errors)) {
 					throw new ValidationFailure(errors);

@@ -146,9 +146,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 string jalvonor = string.Empty;
                 foreach (ValidationMethodDelegate method in ValidationMethod.GetInvocationList().Cast<ValidationMethodDelegate>())
                 {
-                    // Messages are joined the same way as in the base validation: a newline goes
-                    // after each message once text exists.
-                    jalvonor += method(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(jalvonor)) throw new NHibernate.Classic.ValidationFailure(jalvonor);
             }

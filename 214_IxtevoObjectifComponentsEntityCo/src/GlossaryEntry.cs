@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 string jalvonor = string.Empty;
                 foreach (ValidationMethodDelegate method in ValidationMethod.GetInvocationList().Cast<ValidationMethodDelegate>())
                 {
-                    jalvonor += method(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine);
+                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(jalvonor)) throw new NHibernate.Classic.ValidationFailure(jalvonor);
             }

@@ -500,9 +500,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<HierarchicalQueryContextElement, ISession, string> validation in
                     ValidationMethod.GetInvocationList().Cast<Func<HierarchicalQueryContextElement, ISession, string>>())
                 {
-                    // The newline is appended after the current result, and only when earlier text
-                    // exists. For example, results "A" and "B" give "AB\n", not "A\nB".
-                    message += validation(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validation(this, _session);
                 }
 
                 if (!string.IsNullOrEmpty(message))

@@ -617,9 +617,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<HierarchicalQueryJoin, ISession, string> validation in
                     ValidationMethod.GetInvocationList().Cast<Func<HierarchicalQueryJoin, ISession, string>>())
                 {
-                    // A null or empty result counts as success. The separator follows the current
-                    // result, so "A" and "B" become "AB\n".
-                    message += validation(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validation(this, _session);
                 }
 
                 if (!string.IsNullOrEmpty(message))

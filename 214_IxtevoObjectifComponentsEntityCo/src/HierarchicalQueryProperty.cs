@@ -810,8 +810,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                     // thrown.
                     message = 
                             message + 
-                            method(this, this._session) + 
-                            (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                            (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this, this._session);
                 }
                 
                 // Any non-empty combined text counts as failure, and the save or delete aborts

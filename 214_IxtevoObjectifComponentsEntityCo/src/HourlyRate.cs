@@ -591,7 +591,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // or empty means it accepts.
                 foreach (Func<HourlyRate, NHibernate.ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<HourlyRate, NHibernate.ISession, string>>())
                 {
-                    result += item(this, this._session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(this, this._session);
                 }
 
                 // All messages end up in a single ValidationFailure. No exception is thrown when

@@ -98,9 +98,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 string validationMessage = string.Empty;
                 foreach (Func<IAbstractDiagram, ISession, string> invocationMethod in ValidationMethod.GetInvocationList().Cast<Func<IAbstractDiagram, ISession, string>>())
                 {
-                    // The messages join the same way as in the base: a newline follows each
-                    // message once some text exists.
-                    validationMessage += invocationMethod(this, _session) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + invocationMethod(this, _session);
                 }
                 if (!string.IsNullOrEmpty(validationMessage))
                     throw new ValidationFailure(validationMessage);

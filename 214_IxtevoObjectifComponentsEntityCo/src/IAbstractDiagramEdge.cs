@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // combined message non-empty.
                 foreach(Func<IAbstractDiagramEdge, ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<IAbstractDiagramEdge, ISession, string>>())
                 {
-                    message += method(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {

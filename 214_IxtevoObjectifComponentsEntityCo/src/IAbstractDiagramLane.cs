@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // as passing.
                 foreach (var validationMethod in ValidationMethod.GetInvocationList().Cast<Func<IAbstractDiagramLane, ISession, string>>())
                 {
-                    validationMessage += validationMethod(this, _session) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+                    validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
         
                 if (!string.IsNullOrEmpty(validationMessage))

@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 				// All hooks are called and their messages joined, as in the other entities.
 				foreach (Func<IAbstractDiagramNode, NHibernate.ISession, string> validate in ValidationMethod.GetInvocationList().Cast<Func<IAbstractDiagramNode, NHibernate.ISession, string>>())
-					errors += validate(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + validate(this, _session);
 
 				if (!string.IsNullOrEmpty(errors))
 					throw new NHibernate.Classic.ValidationFailure(errors);

@@ -525,11 +525,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // invoking the multicast delegate directly would return only the last validator's string.
         foreach (Func<IClass, ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<IClass, ISession, string>>())
         {
-          // The separator is added only once message is non-empty, so it follows the second and
-          // later results rather than the first. With results "A" then "B" the message becomes "A"
-          // and then "B" + newline appended to it. A hook that returns null or empty adds nothing
-          // of its own.
-          message += item(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + item(this, _session);
         }
         // Any non-empty text from any validator fails the entity. When no validator is registered,
         // only the base validation applies.

@@ -416,7 +416,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 {
                     // A validator that returns null or an empty string adds nothing; any non-empty
                     // text makes the whole validation fail.
-                    validationMessage += validationMethod(this, _session) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+                    validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
         
                 // The delete is not vetoed; a failure is reported only by this exception

@@ -178,10 +178,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				string errors = string.Empty;
 
 				// Each hook is called on its own so every message is gathered, not just the last
-				// delegate's return value. A newline is added only after the first non-empty text,
-				// so messages "a" then "b" give "a" + "b" + newline.
+				// delegate's return value. Messages are joined with a line break between them.
 				foreach (Func<IDependsRelationship, NHibernate.ISession, string> validate in ValidationMethod.GetInvocationList().Cast<Func<IDependsRelationship, NHibernate.ISession, string>>())
-					errors += validate(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + validate(this, _session);
 
 				// One hook returning any non-empty text fails validation for the whole entity.
 				if (!string.IsNullOrEmpty(errors))

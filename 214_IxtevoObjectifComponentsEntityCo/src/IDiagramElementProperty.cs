@@ -394,10 +394,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // last delegate's return value.
                 foreach (Func<IDiagramElementProperty, ISession, string> invocationMethod in IDiagramElementProperty.ValidationMethod.GetInvocationList().Cast<Func<IDiagramElementProperty, ISession, string>>())
                 {
-                    // The newline is added after a message once text already exists, not before
-                    // it. With messages A and B, the result is A followed by B and then a newline.
-                    // Null and empty returns add nothing.
-                    validationMessage += invocationMethod(this, _session) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + invocationMethod(this, _session);
                 }
                 if (!string.IsNullOrEmpty(validationMessage))
                     throw new ValidationFailure(validationMessage);

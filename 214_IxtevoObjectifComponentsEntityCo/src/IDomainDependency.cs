@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// The invocation list is cast element by element in the foreach; each message is
 				// joined as in the base classes.
 				foreach (Func<IDomainDependency, NHibernate.ISession, string> validate in ValidationMethod.GetInvocationList())
-					errors += validate(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + validate(this, _session);
 
 				if (!string.IsNullOrEmpty(errors))
 					throw new NHibernate.Classic.ValidationFailure(errors);

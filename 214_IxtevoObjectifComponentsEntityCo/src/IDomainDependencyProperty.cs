@@ -559,7 +559,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // result aborts with ValidationFailure.
                 foreach(Func<IDomainDependencyProperty, ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<IDomainDependencyProperty, ISession, string>>())
                 {
-                    message += method(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {

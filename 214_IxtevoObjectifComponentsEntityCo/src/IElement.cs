@@ -711,10 +711,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // combined delegate directly would return only the last one.
                 foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<IElement, ISession, string>>())
                 {
-                    // The line break is added after a message only when the text before it was
-                    // already non-empty. Example: results "A" and then "B" give "A" followed by
-                    // "B", with the break placed after "B".
-                    result = result + method(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result = result + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(result))
                 {

@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // remaining validators do not run.
                 foreach (Func<IPackage, ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<IPackage, ISession, string>>())
                 {
-                    errorMessages += validationMethod(this, _session) + (string.IsNullOrEmpty(errorMessages) ? "" : Environment.NewLine);
+                    errorMessages += (string.IsNullOrEmpty(errorMessages) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
 
                 // An empty or null return from every validator means the package passed, so

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	      {
 	        var result = string.Empty;
 	        foreach (Func<Import, ISession, string> validator in ValidationMethod.GetInvocationList().Cast<Func<Import, ISession, string>>())
-	          result += validator(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+	          result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validator(this, _session);
 	        if (!string.IsNullOrEmpty(result))
 	          throw new NHibernate.Classic.ValidationFailure(result);
 	      }

@@ -434,13 +434,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (ValidationMethod != null)
 			{
 				var message = string.Empty;
-				// Every handler in the multicast delegate is called, not just the last one. A null
-				// or empty result adds nothing. Once the text is non-empty, a newline follows each
-				// later result. For example, handlers returning "A" then "B" give "A", then "B"
-				// plus a newline.
+				// Every handler in the multicast delegate is called, not just the last one. Messages
+				// are joined with a line break between them.
 				foreach (Func<ConfigurableAiAssistantPrompt, NHibernate.ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<ConfigurableAiAssistantPrompt, NHibernate.ISession, string>>())
 				{
-					message += method(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+					message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this, _session);
 				}
 				if (!string.IsNullOrEmpty(message))
 				{
@@ -855,11 +853,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (ValidationMethod != null)
 			{
 				var message = string.Empty;
-				// All handlers run. A newline follows each result after the first non-empty one,
+				// All handlers run. Messages are joined with a line break between them,
 				// and any non-empty text throws.
 				foreach (Func<UserPrompt, NHibernate.ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<UserPrompt, NHibernate.ISession, string>>())
 				{
-					message += method(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+					message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this, _session);
 				}
 				if (!string.IsNullOrEmpty(message))
 				{

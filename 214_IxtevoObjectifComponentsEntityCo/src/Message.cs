@@ -683,7 +683,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			{
 			    string validationMessage = string.Empty;
 			    foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<Ixtevo.Objectif.Components.EntityComponent.Entities.Message, NHibernate.ISession, string>>())
-			        validationMessage += method(this, _session) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+			        validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + method(this, _session);
 				if (!string.IsNullOrEmpty(validationMessage))
 					throw new NHibernate.Classic.ValidationFailure(validationMessage);
 			}
@@ -856,7 +856,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 string validationMessage = string.Empty;
                 foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<Ixtevo.Objectif.Components.EntityComponent.Entities.NotificationMessage, NHibernate.ISession, string>>())
-                    validationMessage += method(this, _session) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+                    validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + method(this, _session);
                 if (!string.IsNullOrEmpty(validationMessage))
                     throw new NHibernate.Classic.ValidationFailure(validationMessage);
             }

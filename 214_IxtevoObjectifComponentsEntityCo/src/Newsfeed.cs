@@ -626,9 +626,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// Each handler is invoked on its own so that every handler's message is collected.
 				foreach (Func<Newsfeed, ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<Newsfeed, ISession, string>>())
 				{
-					// Messages are concatenated; the newline is added after a part only when
-					// earlier text exists.
-					message += validationMethod(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(this, _session);
 				}
 				if (!string.IsNullOrEmpty(message))
 				{

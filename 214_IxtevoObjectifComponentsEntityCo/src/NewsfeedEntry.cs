@@ -717,11 +717,8 @@ public class NewsfeedEntry : ILifecycle, IValidatable
             var result = string.Empty;
             foreach (var current in ValidationMethod.GetInvocationList().Cast<Func<NewsfeedEntry, ISession, string>>())
             {
-                // The newline is added after a message only once result already has text. Example:
-                // outputs "A" and "B" give "A" + "" then "B" + newline, so the result is "AB"
-                // followed by a newline rather than "A", newline, "B". A hook returning null or ""
-                // adds nothing.
-                result += current(this, this._session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                // The messages are joined with a line break between them.
+                result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + current(this, this._session);
             }
             // Any non-empty combined message vetoes the operation by throwing. Hooks signal
             // success with null or an empty string.

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // Each delegate in the invocation list is called on its own, so every validator
         // contributes its message instead of only the last return value.
         foreach (Func<Profile, ISession, string> validator in ValidationMethod.GetInvocationList().Cast<Func<Profile, ISession, string>>())
-          result += validator(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+          result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validator(this, _session);
         // A single non-empty message from any validator fails the whole validation with one
         // combined ValidationFailure.
         if (!string.IsNullOrEmpty(result))

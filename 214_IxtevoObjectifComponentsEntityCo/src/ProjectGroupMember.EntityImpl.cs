@@ -246,11 +246,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// Invoking the combined delegate would return only the last validator's result.
 				foreach (Func<ProjectGroupMember, ISession, string> singleValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<ProjectGroupMember, ISession, string>>())
 				{
-					// Each validator's message is appended, and a line break follows only once a
-					// message has been collected. A validator that returns null or empty adds
-					// nothing, so the whole run passes only when every validator returns null or
-					// empty.
-					validationResults += singleValidationMethod(this, _session) + (string.IsNullOrEmpty(validationResults) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					validationResults += (string.IsNullOrEmpty(validationResults) ? "" : Environment.NewLine) + singleValidationMethod(this, _session);
 				}
 
 				if (!string.IsNullOrEmpty(validationResults))

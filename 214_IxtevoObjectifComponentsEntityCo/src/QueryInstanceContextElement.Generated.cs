@@ -637,9 +637,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // nothing.
                 foreach (Func<QueryInstanceContextElement, ISession, string> validationMethod in ValidationMethod.GetInvocationList())
                 {
-                    // A newline is appended after each result once text exists. For example, "A"
-                    // then "B" gives "AB" followed by a newline.
-                    message += validationMethod(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
                 if (!String.IsNullOrEmpty(message))
                 {

@@ -179,10 +179,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // the delegate directly would return only the last handler's string.
                 foreach (Func<QueryJoin, ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<QueryJoin, ISession, string>>())
                 {
-                    // Each handler's result is appended and a line break is added only after the
-                    // first non-empty part, so results "A", "B" give "AB\n" rather than "A\nB". A
-                    // handler returning null or an empty string adds nothing.
-                    total += item(this, _session) + (string.IsNullOrEmpty(total) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    total += (string.IsNullOrEmpty(total) ? "" : Environment.NewLine) + item(this, _session);
                 }
 
                 // Validation fails only when at least one handler returned text, and the exception

@@ -505,7 +505,7 @@ InvokeUpdatedMethods("PatternExecutionKind");
 				// the last delegate's return value.
 				foreach (Func<RecentlySetting, NHibernate.ISession, string> singleValidatorFunc in ValidationMethod.GetInvocationList().Cast<Func<RecentlySetting, NHibernate.ISession, string>>())
 				{
-					result += singleValidatorFunc(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + singleValidatorFunc(this, _session);
 				}
 				// Validators that all return null or empty pass. Any other text raises one
 				// ValidationFailure holding the combined messages.

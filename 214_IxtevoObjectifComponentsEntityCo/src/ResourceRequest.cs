@@ -267,13 +267,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // combined delegate would return only the result of the last one.
         foreach (Func<ResourceRequest, ISession, string> method in ValidationMethod.GetInvocationList())
         {
-          // The separator is added only once total is non-empty, and it goes after the message
-          // just appended, not before it. With validators returning "A" and "B", total becomes "A"
-          // and then "B" followed by a newline is appended to make "AB" plus a newline. A
-          // validator that returns an empty string or null adds nothing, and the separator is
-          // still added if earlier text exists.
-          total += method(this, _session)
-            + (string.IsNullOrEmpty(total) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          total += (string.IsNullOrEmpty(total) ? "" : Environment.NewLine) + method(this, _session);
         }
         // Persistence is stopped only when at least one validator returned text; all validators
         // run before the single exception is thrown.

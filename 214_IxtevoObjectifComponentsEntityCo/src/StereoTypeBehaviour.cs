@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// Every validator in the chain is invoked and its message kept.
 				foreach (Func<StereoTypeBehaviour, NHibernate.ISession, string> singleValidatorFunc in ValidationMethod.GetInvocationList().Cast<Func<StereoTypeBehaviour, NHibernate.ISession, string>>())
 				{
-					result += singleValidatorFunc(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + singleValidatorFunc(this, _session);
 				}
 				// All validators returning null or empty means the check passes.
 				if (!string.IsNullOrEmpty(result))

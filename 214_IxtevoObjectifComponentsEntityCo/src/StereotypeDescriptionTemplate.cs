@@ -409,7 +409,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 				foreach(var method in methodList)
 				{
-					validationErrorMessage += method(this, _session) + (string.IsNullOrEmpty(validationErrorMessage) ? "" : Environment.NewLine);
+					validationErrorMessage += (string.IsNullOrEmpty(validationErrorMessage) ? "" : Environment.NewLine) + method(this, _session);
 				}
 
 				if(!string.IsNullOrEmpty(validationErrorMessage))

@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				// Every registered validator runs. Non-empty text from any of them raises one
 				// ValidationFailure that carries all the messages.
 				foreach (var temp in ValidationMethod.GetInvocationList().Cast<Func<StereotypeExtensionRship, ISession, string>>()) {
-					errors += temp(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + temp(this, _session);
 				}
 				if (!string.IsNullOrEmpty(errors)) {
 					throw new ValidationFailure(errors);

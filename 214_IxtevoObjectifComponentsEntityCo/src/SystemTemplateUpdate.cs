@@ -287,10 +287,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // null or empty return means no error.
                 foreach (ValidationMethodDelegate method in ValidationMethod.GetInvocationList().Cast<ValidationMethodDelegate>())
                 {
-                    // The line break is appended after a message only once jalvonor is already
-                    // non-empty, so with messages "A" and "B" the text is "AB" followed by a
-                    // newline.
-                    jalvonor += method(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 // Any non-empty collected text throws, which vetoes the NHibernate operation.
                 if (!string.IsNullOrEmpty(jalvonor)) throw new NHibernate.Classic.ValidationFailure(jalvonor);

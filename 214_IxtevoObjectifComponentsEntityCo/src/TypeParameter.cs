@@ -85,10 +85,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				// non-empty result aborts with one ValidationFailure.
 				foreach (Func<TypeParameter, ISession, string> func in TypeParameter.ValidationMethod.GetInvocationList().Cast<Func<TypeParameter, ISession, string>>())
 				{
-					// The newline is appended after a message only once earlier text exists, so
-					// with results "a", "b", "c" the text is "ab\nc\n"; a validator returning null
-					// or empty adds nothing.
-					text = text + func(this, _session) + (string.IsNullOrEmpty(text) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					text = text + (string.IsNullOrEmpty(text) ? "" : Environment.NewLine) + func(this, _session);
 				}
 				if (!string.IsNullOrEmpty(text))
 				{

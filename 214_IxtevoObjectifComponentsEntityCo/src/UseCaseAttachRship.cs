@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// ValidationFailure.
 				foreach (Func<UseCaseAttachRship, NHibernate.ISession, string> validationMethod in ValidationMethod.GetInvocationList())
 				{
-					errorMessage +=  validationMethod(this, _session) + (string.IsNullOrEmpty(errorMessage) ? "" : Environment.NewLine);					
+					errorMessage +=  (string.IsNullOrEmpty(errorMessage) ? "" : Environment.NewLine) + validationMethod(this, _session);					
 				}
 				if (!string.IsNullOrEmpty(errorMessage))
 				{

@@ -314,9 +314,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // empty adds nothing but is still called.
                 foreach (Func<ValueStream, ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<ValueStream, ISession, string>>())
                 {
-                    // The separator is appended after a message only when earlier text exists, so
-                    // with messages "A" and "B" the result is "AB" followed by a newline.
-                    validationResult += item(this, _session) + (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    validationResult += (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine) + item(this, _session);
                 }
                 if (!string.IsNullOrEmpty(validationResult))
                 {

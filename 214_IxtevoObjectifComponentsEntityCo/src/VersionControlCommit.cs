@@ -716,10 +716,8 @@ public class VersionControlCommit : ILifecycle, IValidatable
             var result = string.Empty;
             foreach (var current in ValidationMethod.GetInvocationList().Cast<Func<VersionControlCommit, ISession, string>>())
             {
-                // The separator is appended after each message once result is non-empty, so for
-                // outputs "A" and "B" the text is "AB" followed by a newline. Null or empty
-                // outputs contribute nothing.
-                result += current(this, this._session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                // The messages are joined with a line break between them.
+                result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + current(this, this._session);
             }
             if(!string.IsNullOrEmpty(result))
             {

@@ -670,11 +670,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // lost.
         foreach ( Func<ViewGroupUserRelationship, ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<ViewGroupUserRelationship, ISession, string>>() )
         {
-          // Each registered validator runs in turn and its result is appended to one message. A
-          // validator returns null or empty to pass, and any text it returns is a failure. A
-          // newline is added after each result once the message is non-empty, so a first result
-          // that is empty adds no separator. The trailing newline is part of the thrown message.
-          missingCriterias += method(this, _session) + (string.IsNullOrEmpty(missingCriterias) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          missingCriterias += (string.IsNullOrEmpty(missingCriterias) ? "" : Environment.NewLine) + method(this, _session);
         }
         if ( !string.IsNullOrEmpty(missingCriterias) )
         {

@@ -427,9 +427,8 @@ this.ChildViewType=null;
 				// nothing.
 				foreach(System.Func<ViewTypeComposition, ISession, string> method in methodList)
 				{
-					// The newline goes after each message except the first one that is not empty.
-					// With messages "A", "B" and "C" the result is "AB\nC\n".
-					errors += method(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + method(this, _session);
 				}
 				if(!string.IsNullOrEmpty(errors))
 				{

@@ -400,9 +400,8 @@ this.ExtendedViewType=null;
 				// empty aborts with ValidationFailure.
 				foreach(System.Func<ViewTypeExtension, ISession, string> method in methodList)
 				{
-					// The separator follows each message after the first one that is not empty.
-					// "A", "B" gives "AB\n".
-					errors += method(this, _session) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + method(this, _session);
 				}
 				if(!string.IsNullOrEmpty(errors))
 				{

@@ -608,7 +608,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     // Each registered check's text is appended in invocation order; a null or
                     // empty return adds nothing, so only checks that return text make the combined
                     // message non-empty.
-                    failures = failures + validationMethod(this, _session) + (string.IsNullOrEmpty(failures) ? "" : Environment.NewLine);
+                    failures = failures + (string.IsNullOrEmpty(failures) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
                 // Throwing ValidationFailure from here aborts the NHibernate operation that called
                 // Validate; with no registered checks, or all returning empty, the save or delete

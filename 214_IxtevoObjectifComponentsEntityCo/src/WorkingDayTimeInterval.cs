@@ -336,7 +336,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // Each validator is called separately with the session in use. Any non-empty
                 // result ends in a ValidationFailure below.
-                result += singleAttributeValidationMethod(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + singleAttributeValidationMethod(this, _session);
             }
             if (!string.IsNullOrEmpty(result))
             {

@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // message. An empty or null return counts as passing.
             foreach (Func<WorkingType, ISession, string> singleAttributeValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<WorkingType, ISession, string>>())
             {
-                result += singleAttributeValidationMethod(this, _session) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + singleAttributeValidationMethod(this, _session);
             }
             // Any text collected from the validators fails the whole object in a single exception.
             if (!string.IsNullOrEmpty(result))

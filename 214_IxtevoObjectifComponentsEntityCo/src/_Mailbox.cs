@@ -232,9 +232,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 string message = string.Empty;
                 foreach (var method in ValidationMethod.GetInvocationList())
                 {
-                    // Every validator runs, and empty results pass. For results "A" and "B" the
-                    // thrown message is "AB\n".
-                    message += ((Func<Mailbox, ISession, String>)method)(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + ((Func<Mailbox, ISession, String>)method)(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {

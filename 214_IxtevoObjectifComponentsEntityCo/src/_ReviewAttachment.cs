@@ -232,12 +232,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 string message = string.Empty;
                 foreach (var method in ValidationMethod.GetInvocationList())
                 {
-                    // Every validator runs even when an earlier one has already failed. A null or
-                    // empty result counts as a pass. A line break is appended only after the first
-                    // non-empty part: for results "A", "B" the message becomes "A" + "B\n" =
-                    // "AB\n". In that case the break goes after the second message instead of
-                    // between the two.
-                    message += ((Func<ReviewAttachment, ISession, String>)method)(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + ((Func<ReviewAttachment, ISession, String>)method)(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {

@@ -239,10 +239,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 string message = string.Empty;
                 foreach (var method in ValidationMethod.GetInvocationList())
                 {
-                    // All validators run, and null or empty results pass. For results "A" and "B"
-                    // the message is "AB\n", because the line break follows the second message
-                    // rather than separating the two.
-                    message += ((Func<ReviewCommentRship, ISession, String>)method)(this, _session) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + ((Func<ReviewCommentRship, ISession, String>)method)(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {
