@@ -134,9 +134,8 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnector
             if (_fileInfo.Extension.Equals(LinkFileInfo.GetFileExtension(), StringComparison.InvariantCultureIgnoreCase)
                 && LinkFileReader.TryReadProductlineLinkFile(_fileInfo, out var productlineLink))
             {
-                // ref keeps _currentServerVersion at its previous value (null on first use) if the
-                // call fails. The failure path does not read it.
-                if (!ServerMetaDataExchangeClient.TryGetServerVersion(productlineLink.ServiceEndpointAddress, ref _currentServerVersion))
+                // The failure path does not read _currentServerVersion.
+                if (!ServerMetaDataExchangeClient.TryGetServerVersion(productlineLink.ServiceEndpointAddress, out _currentServerVersion))
                 {
                     _logger.Warn("TryGetServerVersion failed. Try to open Link with WindowsClient anyway.");
                     OpenProductlineLinkInWindowsClient(productlineLink);
