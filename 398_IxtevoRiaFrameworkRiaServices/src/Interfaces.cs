@@ -12,6 +12,15 @@ namespace Ixtevo.RiaFramework.RiaServices
     /// </summary>
     public interface IRevision
     {
+        /// <summary>
+        /// The id of the revision row itself; OriginalId is the id of the entity it copies.
+        /// </summary>
+        long Id { get; }
+
+        Guid Uuid { get; }
+
+        Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind RevisionKind { get; }
+
         long OriginalId { get; }
 
         long RevisionPointId { get; }
