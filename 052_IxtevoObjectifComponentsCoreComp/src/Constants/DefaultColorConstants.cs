@@ -21,11 +21,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants
         {
             switch (projectKind)
             {
-                case ProjectKind.Template:
+                case ProjectKind.TemplateProject:
                     return TemplateProjectColor;
                 case ProjectKind.Tutorial:
                     return TutorialProjectColor;
-                case ProjectKind.Default:
+                case ProjectKind.Project:
                 default:
                     return ProjectColor;
             }

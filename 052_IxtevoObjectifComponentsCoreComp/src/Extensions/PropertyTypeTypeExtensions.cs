@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions
     {
       // This is an equality test against Formula, so any future formula-like enum value would need
       // to be added here.
-      return propertyType == PropertyTypeType.Formula;
+      return propertyType == PropertyTypeType.PTT_FORMULAPROPERTY;
     }
   }
 }
