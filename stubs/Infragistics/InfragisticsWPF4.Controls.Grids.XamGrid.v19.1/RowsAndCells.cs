@@ -241,6 +241,22 @@ namespace Infragistics.Controls.Grids
             set { isSelected = value; OnPropertyChanged(); }
         }
 
+        /// <summary>Whether the cell is its grid's active cell; cleared, the grid has no active cell.</summary>
+        public bool IsActive
+        {
+            get => isActive;
+            set
+            {
+                if (isActive == value) return;
+                isActive = value;
+                OnPropertyChanged();
+                if (!value) ActiveCellCleared?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        internal event EventHandler ActiveCellCleared;
+        private bool isActive;
+
         /// <summary>The value of the row data's property named by the column's key.</summary>
         public virtual object Value
         {
@@ -272,7 +288,6 @@ namespace Infragistics.Controls.Grids
         }
 
         public bool IsInEditMode => IsEditing;
-        public bool IsActive => Row?.IsActive == true;
         public bool IsDataChanged { get; internal set; }
         public Style EditorStyleResolved => Column?.CellStyle;
 

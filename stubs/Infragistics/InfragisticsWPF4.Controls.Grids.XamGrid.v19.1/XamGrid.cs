@@ -94,9 +94,25 @@ namespace Infragistics.Controls.Grids
                 var changing = new ActiveCellChangingEventArgs { NewActiveCell = value, PreviousActiveCell = activeCell };
                 ActiveCellChanging?.Invoke(this, changing);
                 if (changing.Cancel) return;
+                var previous = activeCell;
                 activeCell = value;
+                if (previous != null)
+                {
+                    previous.ActiveCellCleared -= OnActiveCellCleared;
+                    previous.IsActive = false;
+                }
+                if (value != null)
+                {
+                    value.IsActive = true;
+                    value.ActiveCellCleared += OnActiveCellCleared;
+                }
                 ActiveCellChanged?.Invoke(this, EventArgs.Empty);
             }
+        }
+
+        private void OnActiveCellCleared(object sender, EventArgs e)
+        {
+            if (ReferenceEquals(sender, activeCell)) ActiveCell = null;
         }
 
         /// <summary>The data item of the active cell's row; set, the first cell of the item's row becomes active (null clears).</summary>

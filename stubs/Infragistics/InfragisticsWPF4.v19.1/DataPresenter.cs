@@ -56,6 +56,7 @@ namespace Infragistics.Windows.DataPresenter
         public static readonly RoutedEvent RecordFilterDropDownPopulatingEvent = Register<RecordFilterDropDownPopulatingEventArgs>(nameof(RecordFilterDropDownPopulating));
         public static readonly RoutedEvent ExecutingCommandEvent = Register<ExecutingCommandEventArgs>(nameof(ExecutingCommand));
         public static readonly RoutedEvent RecordActivatingEvent = Register<RecordActivatingEventArgs>(nameof(RecordActivating));
+        public static readonly RoutedEvent RecordActivatingDirectEvent = Register<RecordActivatingEventArgs>(nameof(RecordActivatingDirect));
         public static readonly RoutedEvent RecordExpandingEvent = Register<RecordExpandingEventArgs>(nameof(RecordExpanding));
         public static readonly RoutedEvent RecordExpandedEvent = Register<RecordExpandedEventArgs>(nameof(RecordExpanded));
         public static readonly RoutedEvent RecordCollapsingEvent = Register<RecordCollapsingEventArgs>(nameof(RecordCollapsing));
@@ -180,6 +181,9 @@ namespace Infragistics.Windows.DataPresenter
         public event EventHandler<RecordFilterDropDownPopulatingEventArgs> RecordFilterDropDownPopulating { add => AddHandler(RecordFilterDropDownPopulatingEvent, value); remove => RemoveHandler(RecordFilterDropDownPopulatingEvent, value); }
         public event EventHandler<ExecutingCommandEventArgs> ExecutingCommand { add => AddHandler(ExecutingCommandEvent, value); remove => RemoveHandler(ExecutingCommandEvent, value); }
         public event EventHandler<RecordActivatingEventArgs> RecordActivating { add => AddHandler(RecordActivatingEvent, value); remove => RemoveHandler(RecordActivatingEvent, value); }
+
+        /// <summary>Raised before a record the user clicks becomes active (then RecordActivating follows); cancelling keeps the active record.</summary>
+        public event EventHandler<RecordActivatingEventArgs> RecordActivatingDirect { add => AddHandler(RecordActivatingDirectEvent, value); remove => RemoveHandler(RecordActivatingDirectEvent, value); }
         public event EventHandler<RecordExpandingEventArgs> RecordExpanding { add => AddHandler(RecordExpandingEvent, value); remove => RemoveHandler(RecordExpandingEvent, value); }
         public event EventHandler<RecordExpandedEventArgs> RecordExpanded { add => AddHandler(RecordExpandedEvent, value); remove => RemoveHandler(RecordExpandedEvent, value); }
         public event EventHandler<RecordCollapsingEventArgs> RecordCollapsing { add => AddHandler(RecordCollapsingEvent, value); remove => RemoveHandler(RecordCollapsingEvent, value); }
@@ -460,7 +464,15 @@ namespace Infragistics.Windows.DataPresenter
             switch (item)
             {
                 case Cell cell: ActiveCell = cell; return ReferenceEquals(activeCell, cell);
-                case Record record: ActiveRecord = record; return ReferenceEquals(activeRecord, record);
+                case Record record:
+                    if (!ReferenceEquals(activeRecord, record))
+                    {
+                        var direct = new RecordActivatingEventArgs(record) { RoutedEvent = RecordActivatingDirectEvent };
+                        RaiseEvent(direct);
+                        if (direct.Cancel) return false;
+                    }
+                    ActiveRecord = record;
+                    return ReferenceEquals(activeRecord, record);
                 default: return false;
             }
         }

@@ -318,6 +318,9 @@ namespace Infragistics.Windows.DataPresenter
         public Cell this[string fieldName] => this[Fields.FirstOrDefault(f => f.Name == fieldName) ?? throw new ArgumentException("No field " + fieldName, nameof(fieldName))];
         public Cell this[int index] => this[Fields.ElementAt(index)];
 
+        /// <summary>The position of the cell's field among the layout's fields, or -1.</summary>
+        public int IndexOf(Cell cell) => cell == null || !ReferenceEquals(cell.Record, record) ? -1 : Fields.ToList().IndexOf(cell.Field);
+
         public IEnumerator<Cell> GetEnumerator() => Fields.Select(f => this[f]).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
