@@ -103,16 +103,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon
                     typeName,
                     typeof(int).FullName,
                     typeof(long).FullName,
-                    PropertyTypeType.Unknown.ToString(),  //initial
-                    PropertyTypeType.Numeric.ToString(),
-                    PropertyTypeType.DecimalNumeric.ToString(),
-                    PropertyTypeType.Enum.ToString(),
-                    PropertyTypeType.TextBlock.ToString()
+                    PropertyTypeType.PTT_STRINGPROPERTY.ToString(),  //initial
+                    PropertyTypeType.PTT_NUMERICPROPERTY.ToString(),
+                    PropertyTypeType.PTT_DOUBLEPROPERTY.ToString(),
+                    PropertyTypeType.PTT_ENUMPROPERTY.ToString(),
+                    PropertyTypeType.PTT_LARGESTRINGPROPERTY.ToString()
                 };
             }
             if (typeName == typeof(bool).FullName || typeName == typeof(bool).Name)
             {
-                return new List<string> { typeName, PropertyTypeType.Flag.ToString() };
+                return new List<string> { typeName, PropertyTypeType.PTT_BOOLEANPROPERTY.ToString() };
             }
             // DateTime and nullable DateTime share one list. The nullable short name is
             // "Nullable`1", so that check also matches other nullable types with the same short
@@ -122,8 +122,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon
             {
                 var list = new List<string> { typeof(DateTime).FullName,
                 typeof(DateTime?).FullName,
-                PropertyTypeType.Date.ToString(),
-                PropertyTypeType.Timestamp.ToString() };
+                PropertyTypeType.PTT_DATEPROPERTY.ToString(),
+                PropertyTypeType.PTT_DATETIMEPROPERTY.ToString() };
                 // When the short name was passed, it is appended so the list still contains the
                 // name the caller gave.
                 if (!list.Contains(typeName))

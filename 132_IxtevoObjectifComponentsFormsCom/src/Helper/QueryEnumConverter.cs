@@ -16,17 +16,17 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Helper
             switch (queryPropertySourceKind)
             {
                 case QueryPropertySourceKind.Unknown:
-                    return QueryPropertyKind.Base;
+                    return QueryPropertyKind.BUILD_IN_PROPERTY;
                 case QueryPropertySourceKind.Entity:
-                    return QueryPropertyKind.Base;
+                    return QueryPropertyKind.BUILD_IN_PROPERTY;
                 case QueryPropertySourceKind.DomainEntityWrapper:
-                    return QueryPropertyKind.DomainEntityWrapper;
+                    return QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY;
                 case QueryPropertySourceKind.Calculated:
-                    return QueryPropertyKind.Calculated;
+                    return QueryPropertyKind.CALCULATED_PROPERTY;
                 case QueryPropertySourceKind.UserDefined:
-                    return QueryPropertyKind.UserDefined;
+                    return QueryPropertyKind.USER_DEFINED_PROPERTY;
                 default:
-                    return QueryPropertyKind.Base;
+                    return QueryPropertyKind.BUILD_IN_PROPERTY;
             }
         }
 
@@ -35,19 +35,19 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Helper
         /// </summary>
         public static QueryPropertySourceKind GetPropertySourceKindFromPropertyKind(QueryPropertyKind queryPropertyKind)
         {
-            // This mapping is not the inverse of the one above. UserSelection and unlisted kinds
-            // become Entity, which maps back to Base, so a round trip loses UserSelection.
+            // This mapping is not the inverse of the one above. Collection properties and unlisted kinds
+            // become Entity, which maps back to BUILD_IN_PROPERTY, so a round trip loses them.
             switch (queryPropertyKind)
             {
-                case QueryPropertyKind.Base:
+                case QueryPropertyKind.BUILD_IN_PROPERTY:
                     return QueryPropertySourceKind.Entity;
-                case QueryPropertyKind.UserDefined:
+                case QueryPropertyKind.USER_DEFINED_PROPERTY:
                     return QueryPropertySourceKind.UserDefined;
-                case QueryPropertyKind.DomainEntityWrapper:
+                case QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY:
                     return QueryPropertySourceKind.DomainEntityWrapper;
-                case QueryPropertyKind.Calculated:
+                case QueryPropertyKind.CALCULATED_PROPERTY:
                     return QueryPropertySourceKind.Calculated;
-                case QueryPropertyKind.UserSelection:
+                case QueryPropertyKind.COLLECTION_PROPERTY:
                     return QueryPropertySourceKind.Entity;
                 default:
                     return QueryPropertySourceKind.Entity;
