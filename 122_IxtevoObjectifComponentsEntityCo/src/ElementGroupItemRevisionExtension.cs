@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // The type and column names are string literals matched against the mapping; the
             // lookup uses entity.Id against ElementGroupItemId.
-            return session.GetRevisionByRevisionPointId<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemId", "ElementGroupItemRevisionPointId", entity.Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<ElementGroupItemRevision>(session, "ElementGroupItemRevision", "ElementGroupItemId", "ElementGroupItemRevisionPointId", entity.Id, revisionPointId);
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // Revisions are matched on entity.Uuid here, unlike the Id used by the revision-point
             // and last-revision lookups.
-            return nhibernateSession.GetRevisionsByRevisionTime<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<ElementGroupItemRevision>(nhibernateSession, "ElementGroupItemRevision", "ElementGroupItemRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // Matches on entity.Id against the ElementGroupItemId column.
-            return session.GetLastRevision<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemId", "ElementGroupItemRevisionPointId", entity.Id);
+            return RevisionQueryService.GetLastRevision<ElementGroupItemRevision>(session, "ElementGroupItemRevision", "ElementGroupItemId", "ElementGroupItemRevisionPointId", entity.Id);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
           // Only the revision type, revision-point column, start point and system Uuid reach the
           // query; the entity instance is ignored.
-          return session.GetDeletedEntities<ElementGroupItemRevision>("ElementGroupItemRevision", "ElementGroupItemRevisionPointId", startRevisionPointId, systemUuid);
+          return RevisionQueryService.GetDeletedEntities<ElementGroupItemRevision>(session, "ElementGroupItemRevision", "ElementGroupItemRevisionPointId", startRevisionPointId, systemUuid);
         }
     }
 

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // The entity type and column names are passed as strings, so renaming a mapped
             // property requires changing these literals; the lookup matches on the entity's Id.
-            return session.GetRevisionByRevisionPointId<ElementGroupRevision>("ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", entity.Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<ElementGroupRevision>(session, "ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", entity.Id, revisionPointId);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // This overload matches revisions on the entity's Uuid, while the revision-point and
             // last-revision lookups match on Id.
-            return nhibernateSession.GetRevisionsByRevisionTime<ElementGroupRevision>("ElementGroupRevision", "ElementGroupRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<ElementGroupRevision>(nhibernateSession, "ElementGroupRevision", "ElementGroupRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // The lookup matches on entity.Id against the ElementGroupId column, the same key the
             // revision-point lookup uses.
-            return session.GetLastRevision<ElementGroupRevision>("ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", entity.Id);
+            return RevisionQueryService.GetLastRevision<ElementGroupRevision>(session, "ElementGroupRevision", "ElementGroupId", "ElementGroupRevisionPointId", entity.Id);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Only the revision type, revision-point column, start point and system Uuid reach the
             // query; the entity instance plays no part in the result.
-            return session.GetDeletedEntities<ElementGroupRevision>("ElementGroupRevision", "ElementGroupRevisionPointId", startRevisionPointId, systemUuid);
+            return RevisionQueryService.GetDeletedEntities<ElementGroupRevision>(session, "ElementGroupRevision", "ElementGroupRevisionPointId", startRevisionPointId, systemUuid);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Entities;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services;

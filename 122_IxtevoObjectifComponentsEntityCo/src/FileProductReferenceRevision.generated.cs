@@ -15,7 +15,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 {
 		[Serializable]
-		[RevisionedEntityTypeAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.FileProductReference))]
 		public partial class FileProductReferenceRevision : IElementRevision
 		{
     }

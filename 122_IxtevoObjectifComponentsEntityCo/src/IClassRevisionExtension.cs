@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 
          // Vracam readOnly listu revizija koji nisu nastali izmenom
-         return new ReadOnlyCollection<IClassRevision>(listRevisions.Where(rev => rev.RevisionKind != RevisionObjectKind.Update).ToList());
+         return new ReadOnlyCollection<IClassRevision>(listRevisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Update).ToList());
       }         
                   
             

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				// Revisions whose kind is Original are left out, so only revisions recorded as
 				// changes at or before the context point are listed; an owner with none yields an
 				// empty collection, not null.
-				foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+				foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					// Each child is stamped with this activity's context point so that its own
 					// navigation properties read the model at the same revision instead of its own
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ModelActivityFlowRevision> activeRevisions = new List<ModelActivityFlowRevision>();
 				// Same filter and stamping as for elements: Original revisions are skipped and
 				// each flow inherits this activity's context point.
-				foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+				foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					activeRevisions.Add(revision);
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				IList<ModelActivityPartitionRevision> activeRevisions = new List<ModelActivityPartitionRevision>();
 				// Same filter and stamping as for elements: Original revisions are skipped and
 				// each partition inherits this activity's context point.
-				foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+				foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 				{
 					revision.ContextRevisionPointId = ContextRevisionPointId;
 					activeRevisions.Add(revision);
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				contextRevisionPointId);
 			IList<ModelActivityElementRevision> activeRevisions = new List<ModelActivityElementRevision>();
 			// Original revisions are excluded here as in the property form.
-			foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+			foreach (ModelActivityElementRevision revision in relationshipRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The point passed in is stamped on each child, not ContextRevisionPointId, so
 				// later navigation from the child stays at the caller's chosen revision.
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				_modelActivityId,
 				contextRevisionPointId);
 			IList<ModelActivityFlowRevision> activeRevisions = new List<ModelActivityFlowRevision>();
-			foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+			foreach (ModelActivityFlowRevision revision in relationshipRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The caller's point is stamped on each flow so its own lookups use that revision.
 				revision.ContextRevisionPointId = contextRevisionPointId;
@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				_modelActivityId,
 				contextRevisionPointId);
 			IList<ModelActivityPartitionRevision> activeRevisions = new List<ModelActivityPartitionRevision>();
-			foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != ElementRevisionglobal::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
+			foreach (ModelActivityPartitionRevision revision in relationshipRevisions.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete))
 			{
 				// The caller's point is stamped on each partition so its own lookups use that
 				// revision.

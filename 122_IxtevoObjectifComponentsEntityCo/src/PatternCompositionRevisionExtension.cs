@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // The lookup uses entity.Id against the PatternCompositionId column; these strings
             // must match the mapped names.
-            return session.GetRevisionByRevisionPointId<PatternCompositionRevision>("PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", entity.Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<PatternCompositionRevision>(session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", entity.Id, revisionPointId);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var nhibernateSession = session.GetNHibernateSession();
 
             // Revisions are matched on entity.Uuid here, unlike the Id-based lookups.
-            return nhibernateSession.GetRevisionsByRevisionTime<PatternCompositionRevision>("PatternCompositionRevision", "PatternCompositionRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<PatternCompositionRevision>(nhibernateSession, "PatternCompositionRevision", "PatternCompositionRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // Matches on entity.Id against the PatternCompositionId column.
-            return session.GetLastRevision<PatternCompositionRevision>("PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", entity.Id);
+            return RevisionQueryService.GetLastRevision<PatternCompositionRevision>(session, "PatternCompositionRevision", "PatternCompositionId", "PatternCompositionRevisionPointId", entity.Id);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
           // The entity instance is ignored; only the type, column, start point and system Uuid
           // reach the query.
-          return session.GetDeletedEntities<PatternCompositionRevision>("PatternCompositionRevision", "PatternCompositionRevisionPointId", startRevisionPointId, systemUuid);
+          return RevisionQueryService.GetDeletedEntities<PatternCompositionRevision>(session, "PatternCompositionRevision", "PatternCompositionRevisionPointId", startRevisionPointId, systemUuid);
         }
     }
 

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
             // The lookup uses entity.Id against the PatternId column; these strings must match the
             // mapped names.
-            return session.GetRevisionByRevisionPointId<PatternRevision>("PatternRevision", "PatternId", "PatternRevisionPointId", entity.Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<PatternRevision>(session, "PatternRevision", "PatternId", "PatternRevisionPointId", entity.Id, revisionPointId);
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             var nhibernateSession = session.GetNHibernateSession();
 
             // Revisions are matched on entity.Uuid here, unlike the Id-based lookups.
-            return nhibernateSession.GetRevisionsByRevisionTime<PatternRevision>("PatternRevision", "PatternRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<PatternRevision>(nhibernateSession, "PatternRevision", "PatternRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             }
 
             // Matches on entity.Id against the PatternId column.
-            return session.GetLastRevision<PatternRevision>("PatternRevision", "PatternId", "PatternRevisionPointId", entity.Id);
+            return RevisionQueryService.GetLastRevision<PatternRevision>(session, "PatternRevision", "PatternId", "PatternRevisionPointId", entity.Id);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
           // The entity instance plays no part in the query; only the type, column, start point and
           // system Uuid do.
-          return session.GetDeletedEntities<PatternRevision>("PatternRevision", "PatternRevisionPointId", startRevisionPointId, systemUuid);
+          return RevisionQueryService.GetDeletedEntities<PatternRevision>(session, "PatternRevision", "PatternRevisionPointId", startRevisionPointId, systemUuid);
         }
 
         /// <summary>

@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnSave(ISession s)
 		{
 			RiaSession riaSession;
-			if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSession.RiaMode.AllowCreate) != RiaSession.RiaMode.AllowCreate)
+			if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) != RiaSessionMode.AllowRevisionAdd)
 			{
 				return LifecycleVeto.Veto;
 			}
@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnUpdate(ISession s)
 		{
 			RiaSession riaSession;
-			if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSession.RiaMode.AllowUpdate) != RiaSession.RiaMode.AllowUpdate)
+			if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) != RiaSessionMode.AllowRevisionUpdate)
 			{
 				return LifecycleVeto.Veto;
 			}
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		LifecycleVeto ILifecycle.OnDelete(ISession s)
 		{
 			RiaSession riaSession;
-			if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSession.RiaMode.AllowDelete) != RiaSession.RiaMode.AllowDelete)
+			if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) != RiaSessionMode.AllowRevisionDelete)
 			{
 				return LifecycleVeto.Veto;
 			}

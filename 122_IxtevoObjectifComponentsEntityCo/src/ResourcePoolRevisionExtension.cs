@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // Deleted revisions are filtered out in memory after the query. The result can
             // therefore be empty even when revision points fall inside the range, and it keeps the
             // id order.
-            return new ReadOnlyCollection<ResourcePoolRevision>(listOfRevisions.Where(rev => rev.RevisionKind != Ixtevo.Objectif.Domain.EntityEnums.RevisionKindCode.Deleted).ToList());
+            return new ReadOnlyCollection<ResourcePoolRevision>(listOfRevisions.Where(rev => rev.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete).ToList());
         }
     }
 }

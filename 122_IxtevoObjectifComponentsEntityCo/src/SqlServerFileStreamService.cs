@@ -42,7 +42,7 @@ internal class SqlServerFileStreamService
 
 			dbCommand.CommandType = System.Data.CommandType.Text;
                   
-			var currentTransaction = session.GetCurrentTransaction();
+			var currentTransaction = session.Transaction;
       if (currentTransaction is null) 
       {
         throw new Exception("Transaction must be not null.");
@@ -82,7 +82,7 @@ internal class SqlServerFileStreamService
 
 		dbCommand.CommandType = System.Data.CommandType.Text;
                   
-		var currentTransaction = session.GetCurrentTransaction();
+		var currentTransaction = session.Transaction;
     if (currentTransaction is null) 
     {
       throw new Exception("Transaction must be not null.");
@@ -108,7 +108,7 @@ internal class SqlServerFileStreamService
 
 		dbCommand.CommandType = System.Data.CommandType.Text;
 
-		var currentTransaction = session.GetCurrentTransaction();
+		var currentTransaction = session.Transaction;
     if (currentTransaction is null) 
     {
       throw new Exception("Transaction must be not null.");

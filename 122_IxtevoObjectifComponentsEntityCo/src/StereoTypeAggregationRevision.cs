@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       NHibernate.Classic.LifecycleVeto NHibernate.Classic.ILifecycle.OnSave(NHibernate.ISession s)
       {
          RiaSession session;
-         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.AllowRevisionAdd))
+         return (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionAdd))
             ? NHibernate.Classic.LifecycleVeto.NoVeto
             : NHibernate.Classic.LifecycleVeto.Veto;
       }
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       NHibernate.Classic.LifecycleVeto NHibernate.Classic.ILifecycle.OnUpdate(NHibernate.ISession s)
       {
          RiaSession session;
-         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.AllowRevisionUpdate))
+         return (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionUpdate))
             ? NHibernate.Classic.LifecycleVeto.NoVeto
             : NHibernate.Classic.LifecycleVeto.Veto;
       }
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       NHibernate.Classic.LifecycleVeto NHibernate.Classic.ILifecycle.OnDelete(NHibernate.ISession s)
       {
          RiaSession session;
-         return (!s.TryGetRiaSession(out session) || !session.Mode.IsFlagSet(RiaSessionMode.AllowRevisionDelete))
+         return (!s.TryGetRiaSession(out session) || !session.Mode.HasFlag(RiaSessionMode.AllowRevisionDelete))
             ? NHibernate.Classic.LifecycleVeto.NoVeto
             : NHibernate.Classic.LifecycleVeto.Veto;
       }

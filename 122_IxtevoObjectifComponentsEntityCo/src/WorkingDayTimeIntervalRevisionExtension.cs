@@ -34,12 +34,12 @@ public static class WorkingDayTimeIntervalRevisionExtension
         // Table and column names are plain strings, so a renamed table or column fails only when
         // the query runs, not at compile time.
         return RevisionQueryService.GetRevisionByRevisionPointId<WorkingDayTimeIntervalRevision>(
-            session: session,
-            revisionTableName: "WorkingDayTimeIntervalRevision",
-            idName: "WorkingDayTimeIntervalId",
-            revisionPointName: "WorkingDayTimeIntervalRevisionPointId",
-            id: entity.Id,
-            revisionPointId: revisionPointId);
+            session,
+            "WorkingDayTimeIntervalRevision",
+            "WorkingDayTimeIntervalId",
+            "WorkingDayTimeIntervalRevisionPointId",
+            entity.Id,
+            revisionPointId);
     }
 
     public static ReadOnlyCollection<WorkingDayTimeIntervalRevision> GetRevisionsByRevisionTime(this WorkingDayTimeInterval entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
@@ -56,12 +56,12 @@ public static class WorkingDayTimeIntervalRevisionExtension
         // Unlike the other lookups, the time range query is keyed by the entity's Uuid rather than
         // its Id.
         return RevisionQueryService.GetRevisionsByRevisionTime<WorkingDayTimeIntervalRevision>(
-            session: session.GetNHibernateSession(),
-            revisionTableName: "WorkingDayTimeIntervalRevision",
-            revisionPointIdName: "WorkingDayTimeIntervalRevisionPointId",
-            uuid: entity.Uuid,
-            startRevisionTime: startRevisionTime,
-            endRevisionTime: endRevisionTime);
+            session.GetNHibernateSession(),
+            "WorkingDayTimeIntervalRevision",
+            "WorkingDayTimeIntervalRevisionPointId",
+            entity.Uuid,
+            startRevisionTime,
+            endRevisionTime);
     }
 
     public static WorkingDayTimeIntervalRevision GetLastRevision(this WorkingDayTimeInterval entity, RiaSession session)
@@ -78,11 +78,11 @@ public static class WorkingDayTimeIntervalRevisionExtension
         }
 
         return RevisionQueryService.GetLastRevision<WorkingDayTimeIntervalRevision>(
-            session: session,
-            revisionTableName: "WorkingDayTimeIntervalRevision",
-            idName: "WorkingDayTimeIntervalId",
-            revisionPointName: "WorkingDayTimeIntervalRevisionPointId",
-            id: entity.Id);
+            session,
+            "WorkingDayTimeIntervalRevision",
+            "WorkingDayTimeIntervalId",
+            "WorkingDayTimeIntervalRevisionPointId",
+            entity.Id);
     }
 
     public static IEnumerable<WorkingDayTimeIntervalRevision> GetDeletedEntities(this WorkingDayTimeInterval entity, RiaSession session, Guid systemUuid)

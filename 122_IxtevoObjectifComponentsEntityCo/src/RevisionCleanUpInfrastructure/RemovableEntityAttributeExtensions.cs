@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
       if (typeof(IDomainEntityWrapper).IsAssignableFrom(knownEntityOrWrapperType))
       {
         knownWrapperType = knownEntityOrWrapperType;
-        knownEntityType = EntityWrapper.DomainEntityWrapperAttribute.GetFromType(knownWrapperType)?.EntityType;
+        knownEntityType = Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute.GetFromType(knownWrapperType)?.EntityType;
       }
 
       if (knownEntityType == null)
