@@ -304,7 +304,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 var results = Insert(requests, conversationData);
                 viewModels = new List<ViewModel>();
                 for (int i = 0; i < results.Count; i++)
-                    viewModels.Add(ViewModelFactory.GetOrCreate(i < requests.Count ? requests[i].ContextViewModel : null, results[i]));
+                {
+                    var context = i < requests.Count ? requests[i].ContextViewModel : null;
+                    var viewModel = ViewModelFactory.GetOrCreate(context, results[i]);
+                    // The new item goes into the context's collection the request names.
+                    if (context != null && viewModel != null)
+                        context.InternalAddChild(viewModel, requests[i].OwnerCollectionPropertyName);
+                    viewModels.Add(viewModel);
+                }
             });
             return viewModels;
         }
@@ -343,10 +350,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         }
 
         /// <summary>
-        /// Marks the deleted view model as deleted and takes it and its children out of the factory.
+        /// Takes the deleted view model out of its parent, marks it deleted and removes it and its
+        /// children from the factory.
         /// </summary>
         public virtual void DeleteRelatedViewModels(ViewModel viewModel)
         {
+            viewModel.ParentViewModel?.InternalRemoveChild(viewModel);
             viewModel.InternalSetDeleted();
             ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModel, true);
         }

@@ -69,9 +69,27 @@ namespace RiaFramework.Client.Tests
         }
 
         public IList<ViewData> InitViewDatas(SessionInfo s, ConversationData c, IEnumerable<InitRequest> r, out IList<ServerMessageInfo> m) => throw new NotSupportedException();
-        public IList<ViewData> InsertViewDatasAndQueryResult(SessionInfo s, ConversationData c, IEnumerable<InsertRequest> r, out IList<ViewData> a, out IList<EntityId> e, out IList<ServerMessageInfo> m, out IList<QualityAssessmentInfo> q) => throw new NotSupportedException();
+        public List<ViewData> Inserted = new List<ViewData>();
+        public List<ViewDataId> Deleted = new List<ViewDataId>();
+
+        /// <summary>The inserted view data comes back persisted, with the id "new".</summary>
+        public IList<ViewData> InsertViewDatasAndQueryResult(SessionInfo s, ConversationData c, IEnumerable<InsertRequest> r, out IList<ViewData> a, out IList<EntityId> e, out IList<ServerMessageInfo> m, out IList<QualityAssessmentInfo> q)
+        {
+            a = new List<ViewData>(); e = new List<EntityId>(); m = new List<ServerMessageInfo>(); q = new List<QualityAssessmentInfo>();
+            var results = new List<ViewData>();
+            foreach (var request in r)
+            {
+                Inserted.Add(request.ViewDataToInsert);
+                request.ViewDataToInsert.EntityId = new EntityId("Element", "new", 1);
+                results.Add(request.ViewDataToInsert);
+            }
+            return results;
+        }
         public IList<ViewData> UpdateViewDatasAndQueryResult(SessionInfo s, ConversationData c, IEnumerable<ViewData> v, IEnumerable<QueryRequest> r, out IList<EntityId> e, out IList<ServerMessageInfo> m, out IList<QualityAssessmentInfo> q) => throw new NotSupportedException();
-        public void DeleteViewDatas(SessionInfo s, ConversationData c, IEnumerable<ViewDataId> v, out IList<EntityId> e, out IList<ServerMessageInfo> m, out IList<QualityAssessmentInfo> q) => throw new NotSupportedException();
+        public void DeleteViewDatas(SessionInfo s, ConversationData c, IEnumerable<ViewDataId> v, out IList<EntityId> e, out IList<ServerMessageInfo> m, out IList<QualityAssessmentInfo> q)
+        {
+            Deleted.AddRange(v); e = new List<EntityId>(); m = new List<ServerMessageInfo>(); q = new List<QualityAssessmentInfo>();
+        }
         public void BeginExecuteOperation(SessionInfo s, ConversationData c, string ms, string op, ViewDataId ctx, IEnumerable<ViewData> i, out IList<ServerMessageInfo> m, out IList<QualityAssessmentInfo> q) => throw new NotSupportedException();
         public void ExecuteLogOffClientOperation(SessionInfo s, string ms, string op) => throw new NotSupportedException();
         public ViewData ExecuteLogOnClientOperation(string ms, string op, ViewData i, IEnumerable<string> f, out SessionInfo s, out IList<ServerMessageInfo> m) => throw new NotSupportedException();

@@ -26,6 +26,23 @@ namespace RiaFramework.Client.Tests
     {
     }
 
+    [ViewModel(typeof(ViewData))]
+    public class FolderViewModel : ViewModel
+    {
+        private readonly ViewModelCollection<NamedViewModel> _items = new ViewModelCollection<NamedViewModel>();
+        public ViewModelCollection<NamedViewModel> Items => _items;
+
+        // As the generated view models do: a named child goes into its collection.
+        protected override void AddChild(ViewModel childViewModel, string propertyName)
+        {
+            if (propertyName == nameof(Items))
+                _items.Add((NamedViewModel)childViewModel);
+            else
+                base.AddChild(childViewModel, propertyName);
+            childViewModel.SetParentViewModel(this);
+        }
+    }
+
     public class RenameCommand : ViewModelCommand<NamedViewModel>
     {
         public bool Allowed = true;
@@ -132,6 +149,29 @@ namespace RiaFramework.Client.Tests
 
             Assert.Equal(observer.ViewDataId, Client.Server.Queries.Single().ViewDataId);
             Assert.Equal("after", observer.Name);
+        }
+    
+
+        [Fact]
+        public void InsertedElementJoinsItsOwnerAndLeavesItWhenDeleted()
+        {
+            Client.Start();
+            var folder = new FolderViewModel();
+            folder.Init(new EntityId("Folder", "f", 1), null);
+            var created = new NamedViewModel { Name = "new one" };
+            created.InitNew(folder.EntityId);
+
+            var inserted = ViewModelService.InsertViewModelAndQueryResult<NamedViewModel>(folder, created, "Items");
+
+            Assert.Equal("new one", ((NamedViewData)Client.Server.Inserted.Single()).Name);
+            Assert.Same(inserted, folder.Items.Single());
+            Assert.Equal("new", inserted.EntityId.Id);
+
+            ViewModelService.DeleteViewModel(inserted, false);
+
+            Assert.Equal(inserted.ViewDataId, Client.Server.Deleted.Single());
+            Assert.Empty(folder.Items);
+            Assert.Equal(ViewModelState.Deleted, inserted.ViewModelState);
         }
     }
 }
