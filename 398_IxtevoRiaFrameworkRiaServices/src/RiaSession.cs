@@ -38,6 +38,8 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         private readonly List<ServerMessageInfo> _serverMessages = new List<ServerMessageInfo>();
 
+        private readonly List<QualityAssessmentInfo> _qualityAssessmentInfos = new List<QualityAssessmentInfo>();
+
         private readonly Guid _sessionId;
 
         private readonly int _threadId;
@@ -186,6 +188,14 @@ namespace Ixtevo.RiaFramework.RiaServices
         public IList<ServerMessageInfo> ServerMessages
         {
             get { return _serverMessages; }
+        }
+
+        /// <summary>
+        /// The elements whose quality the client is to assess after this request.
+        /// </summary>
+        public IList<QualityAssessmentInfo> QualityAssessmentInfos
+        {
+            get { return _qualityAssessmentInfos; }
         }
 
         public bool BeforeOperationCompletedInvoked { get; private set; }
@@ -402,6 +412,45 @@ namespace Ixtevo.RiaFramework.RiaServices
             return EntityService.GetModifiedEntityIds(this, insertedEntities, updatedEntities, deletedEntities);
         }
 
+        public object ToMostInheritedEntityOrWrapperType(object entityOrWrapper)
+        {
+            return EntityService.ToMostInheritedEntityOrWrapperType(this, entityOrWrapper);
+        }
+
+        /// <summary>
+        /// The id of an entity read by a query, with its context and the user's access to it.
+        /// </summary>
+        public EntityId CreateEntityId(string entityTypeId, string entitySuperTypeId, string id, long version, string stereoTypeId, string currentStateId, string hierarchicalOwnerId, long contextId, ContextKind contextKind)
+        {
+            var entityId = new EntityId(entityTypeId, entitySuperTypeId, id, version, stereoTypeId, currentStateId, contextId) { ContextKind = contextKind };
+            if (!string.IsNullOrWhiteSpace(hierarchicalOwnerId))
+            {
+                entityId.ElementAccessKind = this.GetElementAccessKind(contextId, hierarchicalOwnerId, entityTypeId, stereoTypeId, currentStateId);
+                this.CountCreatedEntityIdsWithAccessKind++;
+            }
+            return entityId;
+        }
+
+        public Ixtevo.RiaFramework.RiaAccessScopes.AccessKind GetElementAccessKind(long contextId, string hierarchicalOwnerId, string entityTypeId, string stereoTypeId, string currentStateId)
+        {
+            return Ixtevo.RiaFramework.RiaServices.AccessScope.RiaAccessScopeService.GetElementAccessKind(this, contextId, hierarchicalOwnerId, entityTypeId, stereoTypeId, currentStateId);
+        }
+
+        public ViewData ExecuteCommand(string serviceId, string operationId, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        {
+            return ModelServiceFactory.ExecuteCommand(this, serviceId, operationId, contextEntity, inputViewDatas, filter);
+        }
+
+        public ViewData ExecuteCommand(string serviceId, string operationId, object contextEntity, params ViewData[] inputViewDatas)
+        {
+            return ModelServiceFactory.ExecuteCommand(this, serviceId, operationId, contextEntity, inputViewDatas, null);
+        }
+
+        public IEnumerable<T> GetItems<T>(IEnumerable<T> items, string roleName, IEnumerable<Filter> filter)
+        {
+            return Ixtevo.RiaFramework.RiaServices.RiaFilter.FilterService.GetItems(this, items, roleName, filter);
+        }
+
         public T GetElementContext<T>(EntityId entityId, ContextSearchOption searchOption = ContextSearchOption.Default) where T : class
         {
             return RiaContextService.GetElementContext<T>(this, entityId, searchOption);
@@ -474,6 +523,16 @@ namespace Ixtevo.RiaFramework.RiaServices
         public T InitViewData<T>(object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter) where T : ViewData
         {
             return ViewDataServiceFactory.InitViewData<T>(this, parentEntity, entityType, depth, filter);
+        }
+
+        public IEnumerable<KeyValuePair<object, Type>> LoadExtendingEntities<TParentViewData>(string extensionPointName, object parentEntity, IEnumerable<Filter> filter) where TParentViewData : ViewData
+        {
+            return ViewDataServiceFactory.LoadExtendingEntities<TParentViewData>(this, extensionPointName, parentEntity, filter);
+        }
+
+        public void SaveOwnedEntityList<TEntity, TViewData>(object ownerEntity, IEnumerable<TEntity> ownedEntities, ViewDataCollection<TViewData> viewDatas) where TViewData : ViewData
+        {
+            ViewDataServiceFactory.SaveOwnedEntityList(this, ownerEntity, ownedEntities, viewDatas);
         }
 
         public EntityId InsertViewData(ViewData viewData)
@@ -571,6 +630,29 @@ namespace Ixtevo.RiaFramework.RiaServices
             }
         }
 
+        /// <summary>
+        /// Asks the client to assess the element's quality after this request; an element is
+        /// listed once.
+        /// </summary>
+        public void AddQualityAssessmentInfo(EntityId entityId, QualityAssessmentInfoReason reason, QualityAssessmentInfoKind kind, bool showOutput)
+        {
+            lock (_qualityAssessmentInfos)
+            {
+                if (_qualityAssessmentInfos.Any(i => i.EntityId != null && i.EntityId.EqualsIgnoreVersion(entityId)))
+                {
+                    return;
+                }
+                _qualityAssessmentInfos.Add(new QualityAssessmentInfo
+                {
+                    EntityId = entityId,
+                    ContextId = entityId != null ? entityId.ContextId : (long?)null,
+                    QualityAssessmentInfoReason = reason,
+                    QualityAssessmentInfoKind = kind,
+                    ShowQualityAssessmentOutput = showOutput,
+                });
+            }
+        }
+
         #endregion
 
         #region operation
@@ -610,6 +692,14 @@ namespace Ixtevo.RiaFramework.RiaServices
         #endregion
 
         #region dispose
+
+        /// <summary>
+        /// Ends the session (as Dispose).
+        /// </summary>
+        public void Close()
+        {
+            this.Dispose();
+        }
 
         public void Dispose()
         {

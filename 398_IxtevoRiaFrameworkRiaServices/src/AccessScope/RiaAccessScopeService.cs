@@ -13,19 +13,33 @@ namespace Ixtevo.RiaFramework.RiaServices.AccessScope
     {
         public static AccessKind GetElementAccessKind(RiaSession session, long contextId, IElementEntity element, string entityTypeId)
         {
+            return GetElementAccessKind(session, contextId, element != null ? element.ElementHierarchyId : null, entityTypeId, element != null ? element.StereoTypeId : null, null);
+        }
+
+        /// <summary>
+        /// The state of the element narrows the access further where a state scope exists.
+        /// </summary>
+        public static AccessKind GetElementAccessKind(RiaSession session, long contextId, string hierarchicalOwnerId, string entityTypeId, string stereoTypeId, string currentStateId)
+        {
             long userId = session.SessionInfo != null ? session.SessionInfo.UserId : 0;
             AccessKind accessKind = session.SessionInfo != null ? session.SessionInfo.ContextDefaultAccessKind : AccessKind.NotDefined;
 
             var hierarchy = AccessScope.ElementHierarchyAccessScope;
-            if (hierarchy != null && element != null && element.ElementHierarchyId != null)
+            if (hierarchy != null && !string.IsNullOrEmpty(hierarchicalOwnerId))
             {
-                accessKind = hierarchy.GetAccessKind(session, contextId, userId, element.ElementHierarchyId);
+                accessKind = hierarchy.GetAccessKind(session, contextId, userId, hierarchicalOwnerId);
             }
 
             var stereoTypes = AccessScope.StereoTypeAccessScope;
-            if (stereoTypes != null && element != null && element.StereoTypeId != null)
+            if (stereoTypes != null && !string.IsNullOrEmpty(stereoTypeId))
             {
-                accessKind &= stereoTypes.GetAccessKind(contextId, userId, element.StereoTypeId);
+                accessKind &= stereoTypes.GetAccessKind(contextId, userId, stereoTypeId);
+            }
+
+            var states = AccessScope.StateAccessScope;
+            if (states != null && !string.IsNullOrEmpty(currentStateId))
+            {
+                accessKind &= states.GetAccessKind(session, contextId, currentStateId);
             }
 
             Type entityType;

@@ -64,13 +64,25 @@ namespace Ixtevo.RiaFramework.RiaServices.EntityWrapper
     }
 
     /// <summary>
-    /// Reads <see cref="RevisionOfDomainEntityWrapperAttribute"/> from a revision wrapper type.
+    /// What <see cref="RevisionOfDomainEntityWrapperAttribute"/> says of a revision wrapper type:
+    /// the wrapper type it is the revision of.
     /// </summary>
-    public static class RevisionOfDomainEntityWrapper
+    public class RevisionOfDomainEntityWrapper
     {
-        public static RevisionOfDomainEntityWrapperAttribute GetFromType(Type type)
+        private RevisionOfDomainEntityWrapper(Type entityWrapperType)
         {
-            return type == null ? null : (RevisionOfDomainEntityWrapperAttribute)Attribute.GetCustomAttribute(type, typeof(RevisionOfDomainEntityWrapperAttribute), false);
+            this.EntityType = entityWrapperType;
+        }
+
+        public Type EntityType { get; private set; }
+
+        /// <summary>
+        /// Null when the type is not marked.
+        /// </summary>
+        public static RevisionOfDomainEntityWrapper GetFromType(Type type)
+        {
+            var attribute = type == null ? null : (RevisionOfDomainEntityWrapperAttribute)Attribute.GetCustomAttribute(type, typeof(RevisionOfDomainEntityWrapperAttribute), false);
+            return attribute == null ? null : new RevisionOfDomainEntityWrapper(attribute.EntityType);
         }
     }
 
