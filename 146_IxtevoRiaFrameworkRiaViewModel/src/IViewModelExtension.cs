@@ -85,4 +85,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         IList<string> GetContextViewModelTypes();
         IList<string> GetBlacklistedEntityTypes();
     }
+
+    /// <summary>
+    /// A dynamic command extension that is offered only in some functional scopes.
+    /// </summary>
+    public interface IFunctionalScopeAvailabilityHandler
+    {
+        bool IsAvailableInFunctionalScopes(ViewModel contextViewModel);
+    }
 }
