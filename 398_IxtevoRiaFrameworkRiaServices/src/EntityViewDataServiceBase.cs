@@ -18,7 +18,7 @@ namespace Ixtevo.RiaFramework.RiaServices
     /// turn these into the CopyFrom/CopyTo methods the services override. The static helpers
     /// filter a role's children for the services.
     /// </summary>
-    public abstract class EntityViewDataServiceBase : IEntityViewDataService
+    public abstract class EntityViewDataServiceBase : IEntityViewDataService, IViewDataService
     {
         public abstract Type ViewDataType { get; }
 
@@ -66,7 +66,7 @@ namespace Ixtevo.RiaFramework.RiaServices
     /// A view-data service for view data of type TViewData read from entities of type TEntity
     /// (an entity or wrapper type; object for view data that is not read from one entity).
     /// </summary>
-    public abstract class EntityViewDataServiceBase<TViewData, TEntity> : EntityViewDataServiceBase
+    public abstract class EntityViewDataServiceBase<TViewData, TEntity> : EntityViewDataServiceBase, IViewDataService<TViewData>
         where TViewData : ViewData, new()
         where TEntity : class
     {

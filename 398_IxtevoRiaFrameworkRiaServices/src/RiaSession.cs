@@ -24,7 +24,7 @@ namespace Ixtevo.RiaFramework.RiaServices
     /// under the thread that opened it. Disposing closes the transaction (committing what is still
     /// open) and the persistence session.
     /// </summary>
-    public class RiaSession : IDisposable
+    public class RiaSession : IRiaSession, IDisposable
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(RiaSession));
 
@@ -224,11 +224,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         public bool TransactionWasRolledBack
         {
             get { return this.PlatformSpecificSession.TransactionWasRolledBack; }
-        }
-
-        public bool TransactionWasCommitted
-        {
-            get { return this.PlatformSpecificSession.TransactionWasCommitted; }
         }
 
         #endregion

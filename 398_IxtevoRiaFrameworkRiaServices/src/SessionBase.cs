@@ -52,15 +52,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// </summary>
         public abstract bool LocksDB { get; }
 
-        /// <summary>
-        /// Takes the database lock for a conversation that locks the database; false when it
-        /// cannot be had. Released by <see cref="ReleaseDbLock"/> or on dispose.
-        /// </summary>
-        internal bool TakeDbLock()
-        {
-            return this.LocksDB || this.RequestDbLock();
-        }
-
         protected abstract bool RequestDbLock();
 
         protected abstract void ReleaseDbLock();

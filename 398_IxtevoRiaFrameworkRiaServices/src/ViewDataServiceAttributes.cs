@@ -52,3 +52,45 @@ namespace Ixtevo.RiaFramework.RiaServices
         public Type EntityType { get; set; }
     }
 }
+
+namespace Ixtevo.RiaFramework.RiaServices
+{
+    using System;
+
+    /// <summary>
+    /// A service that builds view data.
+    /// </summary>
+    public interface IViewDataService
+    {
+    }
+
+    /// <summary>
+    /// A service that builds view data of type TViewData.
+    /// </summary>
+    public interface IViewDataService<TViewData> : IViewDataService
+    {
+    }
+
+    /// <summary>
+    /// Names a service interface the marked class implements for the server; a class marked as
+    /// IViewDataService of a view data type is the service of that type.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    public class ServiceAttribute : Attribute
+    {
+        public ServiceAttribute(Type serviceType)
+        {
+            this.ServiceType = serviceType;
+        }
+
+        public Type ServiceType { get; private set; }
+    }
+
+    /// <summary>
+    /// Marks a service written by hand rather than generated from the model.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public class CompiledRiaServiceAttribute : Attribute
+    {
+    }
+}

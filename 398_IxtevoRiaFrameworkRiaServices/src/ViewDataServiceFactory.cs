@@ -147,7 +147,14 @@ namespace Ixtevo.RiaFramework.RiaServices
                 return associated.ViewDataType;
             }
             var entityViewData = (EntityViewDataAttribute)Attribute.GetCustomAttribute(serviceType, typeof(EntityViewDataAttribute), false);
-            return entityViewData != null ? entityViewData.ViewDataType : null;
+            if (entityViewData != null && entityViewData.ViewDataType != null)
+            {
+                return entityViewData.ViewDataType;
+            }
+            return serviceType.GetCustomAttributes(typeof(ServiceAttribute), false).Cast<ServiceAttribute>()
+                .Where(a => a.ServiceType != null && a.ServiceType.IsGenericType && a.ServiceType.GetGenericTypeDefinition() == typeof(IViewDataService<>))
+                .Select(a => a.ServiceType.GetGenericArguments()[0])
+                .FirstOrDefault();
         }
 
         #endregion
