@@ -49,6 +49,7 @@ namespace Infragistics.Controls.Grids
         public Style HeaderStyle { get; set; }
         public HorizontalAlignment HeaderTextHorizontalAlignment { get; set; }
         public ColumnLayout ColumnLayout { get; internal set; }
+        internal XamGrid Grid { get; set; }
 
         /// <summary>Whether the key must name a property of the row data.</summary>
         protected virtual bool RequiresBoundDataKey => true;
@@ -112,6 +113,10 @@ namespace Infragistics.Controls.Grids
         public FixedState IsFixed { get; set; }
         public AllowToolTips AllowToolTips { get; set; }
         public Style CellStyle { get; set; }
+
+        /// <summary>The style of the column's cells: its own, else the grid's.</summary>
+        public Style CellStyleResolved => CellStyle ?? Grid?.CellStyle;
+
         public HorizontalAlignment HorizontalContentAlignment { get; set; } = HorizontalAlignment.Stretch;
         public DataTemplate GroupByItemTemplate { get; set; }
         public SummaryColumnSettings SummaryColumnSettings { get; set; } = new SummaryColumnSettings();
@@ -139,7 +144,18 @@ namespace Infragistics.Controls.Grids
     /// <summary>A column whose cells can be edited.</summary>
     public abstract class EditableColumn : Column
     {
+        /// <summary>The template of the editor in the filter row.</summary>
+        public DataTemplate FilterEditorTemplate { get; set; }
+
+        /// <summary>The template of the editor in the add-new row.</summary>
+        public DataTemplate AddNewRowEditorTemplate { get; set; }
+
         public EditingSettingsBaseOverride EditingSettings { get; set; } = new EditingSettingsBaseOverride();
+    }
+
+    /// <summary>A column whose cells show the row data's property named by the key as text.</summary>
+    public class TextColumn : EditableColumn
+    {
     }
 
     /// <summary>A column with no property of its own on the row data; its cells show the template.</summary>
@@ -217,6 +233,7 @@ namespace Infragistics.Controls.Grids
         }
 
         public ColumnLayout ColumnLayout { get; }
+        internal XamGrid Grid { get; set; }
 
         /// <summary>Every column, the ones inside group columns included.</summary>
         public ReadOnlyKeyedColumnBaseCollection<ColumnBase> AllColumns =>
@@ -231,6 +248,8 @@ namespace Infragistics.Controls.Grids
         protected override void InsertItem(int index, ColumnBase item)
         {
             item.ColumnLayout = ColumnLayout;
+            item.Grid = Grid;
+            if (item is ColumnLayout layout) layout.Columns.Grid = Grid;
             base.InsertItem(index, item);
         }
 

@@ -34,7 +34,7 @@ namespace Infragistics.Controls.Grids
         public RowsManagerBase Manager { get; }
         public abstract RowType RowType { get; }
         public CellsPanel Control { get; internal set; }
-        public ColumnLayout ColumnLayout { get; internal set; }
+        public ColumnLayout ColumnLayout => Manager?.ColumnLayout;
         public RowBase ParentRow { get; internal set; }
         public bool IsSelected { get; set; }
         public bool IsActive { get; internal set; }
@@ -43,24 +43,17 @@ namespace Infragistics.Controls.Grids
         /// <summary>How deep the row's band is: 0 for the grid's own rows.</summary>
         public int Level => Manager?.Level ?? 0;
 
-        public CellBaseCollection Cells => cells ?? (cells = new CellBaseCollection(CreateCells()));
+        /// <summary>One cell per data column of the row's layout.</summary>
+        public CellBaseCollection Cells => cells ?? (cells = new CellBaseCollection(
+            (Manager?.Columns?.DataColumns ?? (IEnumerable<Column>)new List<Column>()).Select(CreateCell).ToList()));
 
-        internal virtual IColumnSource ColumnSource => null;
+        /// <summary>Makes the row's cell of the column.</summary>
+        internal virtual CellBase CreateCell(Column column) => column.CreateDataCell(this);
 
-        private IList<CellBase> CreateCells()
-        {
-            var columns = ColumnSource;
-            if (columns == null) return new List<CellBase>();
-            return columns.DataColumns.Select(c => c.CreateDataCell(this)).ToList();
-        }
+        internal XamGrid Grid => Manager?.Grid;
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-    }
-
-    internal interface IColumnSource
-    {
-        ReadOnlyKeyedColumnBaseCollection<Column> DataColumns { get; }
     }
 
     /// <summary>The cells of a row, also found by the column's key.</summary>
@@ -75,11 +68,8 @@ namespace Infragistics.Controls.Grids
     /// <summary>A data row: its item, and the child bands of its child collections.</summary>
     public class Row : ExpandableRowBase
     {
-        private readonly ColumnBaseCollection columns;
-
-        public Row(int index, RowsManagerBase manager, object data, ColumnBaseCollection columns) : base(index, manager, data)
+        public Row(int index, RowsManagerBase manager, object data) : base(index, manager, data)
         {
-            this.columns = columns;
             ChildBands = new ChildBandCollection();
         }
 
@@ -89,26 +79,16 @@ namespace Infragistics.Controls.Grids
 
         /// <summary>The data columns of the row's layout, found by key.</summary>
         public ReadOnlyKeyedColumnBaseCollection<Column> Columns =>
-            columns?.DataColumns ?? new ReadOnlyKeyedColumnBaseCollection<Column>(new List<Column>());
-
-        internal override IColumnSource ColumnSource => columns == null ? null : new RowColumns(columns);
-
-        private sealed class RowColumns : IColumnSource
-        {
-            private readonly ColumnBaseCollection columns;
-            public RowColumns(ColumnBaseCollection columns) { this.columns = columns; }
-            public ReadOnlyKeyedColumnBaseCollection<Column> DataColumns => columns.DataColumns;
-        }
+            Manager?.Columns?.DataColumns ?? new ReadOnlyKeyedColumnBaseCollection<Column>(new List<Column>());
     }
 
-    /// <summary>The rows of a child collection under one row.</summary>
+    /// <summary>The rows of a child collection under one row, laid out by one column layout.</summary>
     public class ChildBand : ExpandableRowBase
     {
-        public ChildBand(int index, RowsManagerBase manager, Row parentRow, ColumnLayout layout) : base(index, manager, null)
+        public ChildBand(int index, RowsManagerBase manager, Row parentRow, RowsManager rowsManager) : base(index, manager, null)
         {
             ParentRow = parentRow;
-            ColumnLayout = layout;
-            Rows = new RowCollection();
+            Rows = new RowCollection(rowsManager);
         }
 
         public override RowType RowType => RowType.ChildBand;
@@ -121,10 +101,10 @@ namespace Infragistics.Controls.Grids
     /// <summary>The header row of a group of rows with one value of the grouped column.</summary>
     public class GroupByRow : Row
     {
-        public GroupByRow(int index, RowsManagerBase manager, GroupByDataContext groupByData) : base(index, manager, groupByData, null)
+        public GroupByRow(int index, RowsManagerBase manager, GroupByDataContext groupByData) : base(index, manager, groupByData)
         {
             GroupByData = groupByData;
-            Rows = new RowCollection();
+            Rows = new RowCollection(manager as RowsManager);
         }
 
         public override RowType RowType => RowType.GroupByRow;
@@ -144,22 +124,11 @@ namespace Infragistics.Controls.Grids
     /// <summary>The filter row: one filter cell per data column.</summary>
     public class FilterRow : RowBase
     {
-        private readonly ColumnBaseCollection columns;
-
-        public FilterRow(RowsManagerBase manager, ColumnBaseCollection columns) : base(-1, manager, null)
-        {
-            this.columns = columns;
-        }
+        public FilterRow(RowsManagerBase manager) : base(-1, manager, null) { }
 
         public override RowType RowType => RowType.FilterRow;
 
-        internal override IColumnSource ColumnSource => null;
-
-        public new CellBaseCollection Cells => filterCells ?? (filterCells = new CellBaseCollection(
-            (columns?.DataColumns ?? new ReadOnlyKeyedColumnBaseCollection<Column>(new List<Column>()))
-            .Select(c => (CellBase)new FilterRowCell(this, c)).ToList()));
-
-        private CellBaseCollection filterCells;
+        internal override CellBase CreateCell(Column column) => new FilterRowCell(this, column);
     }
 
     /// <summary>The header row of a layout.</summary>
@@ -169,11 +138,13 @@ namespace Infragistics.Controls.Grids
         public override RowType RowType => RowType.HeaderRow;
     }
 
-    /// <summary>The list of rows of one band, and its filter row.</summary>
+    /// <summary>What a list of rows shares: its grid, level, layout and columns.</summary>
     public abstract class RowsManagerBase
     {
         public int Level { get; internal set; }
         public ColumnLayout ColumnLayout { get; internal set; }
+        internal ColumnBaseCollection Columns => ColumnLayout?.Columns;
+        internal XamGrid Grid { get; set; }
     }
 
     /// <summary>Manages the data rows of one band: its filter row and the column grouped by.</summary>
@@ -181,24 +152,20 @@ namespace Infragistics.Controls.Grids
     {
         private FilterRow filterRowTop;
 
-        public RowsManager(ColumnBaseCollection columns)
+        internal RowsManager(XamGrid grid, ColumnLayout layout, int level)
         {
-            Columns = columns;
+            Grid = grid;
+            ColumnLayout = layout;
+            Level = level;
         }
 
-        internal ColumnBaseCollection Columns { get; }
-        public FilterRow FilterRowTop => filterRowTop ?? (filterRowTop = new FilterRow(this, Columns));
+        public FilterRow FilterRowTop => filterRowTop ?? (filterRowTop = new FilterRow(this));
         public Column GroupedColumn { get; internal set; }
     }
 
     /// <summary>The rows of a grid or band.</summary>
     public class RowCollection : ObservableCollection<Row>
     {
-        public RowCollection()
-        {
-            Manager = new RowsManager(null);
-        }
-
         internal RowCollection(RowsManager manager)
         {
             Manager = manager;
@@ -300,20 +267,15 @@ namespace Infragistics.Controls.Grids
         /// <summary>Handles a mouse press on the cell; says whether a drag selection begins.</summary>
         protected virtual DragSelectType OnCellMouseDown(MouseEventArgs e)
         {
-            if (Control == null) return DragSelectType.None;
-            var grid = FindGrid(Control);
-            if (grid != null) grid.ActiveCell = this;
-            return DragSelectType.Cell;
+            var grid = Row?.Grid;
+            if (grid == null) return DragSelectType.None;
+            grid.ActiveCell = this;
+            return ReferenceEquals(grid.ActiveCell, this) ? DragSelectType.Cell : DragSelectType.None;
         }
 
         internal string RecyclingKey => RecyclingIdentifier;
-
-        private static XamGrid FindGrid(DependencyObject element)
-        {
-            while (element != null && !(element is XamGrid))
-                element = System.Windows.Media.VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element);
-            return element as XamGrid;
-        }
+        internal ColumnContentProviderBase ContentProvider { get; set; }
+        internal DragSelectType HandleMouseDown(MouseEventArgs e) => OnCellMouseDown(e);
     }
 
     /// <summary>A cell of the filter row.</summary>
@@ -360,10 +322,19 @@ namespace Infragistics.Controls.Grids.Primitives
         /// <summary>The filters of the rows under this one.</summary>
         public RowFiltersCollection RowFiltersCollection { get; } = new RowFiltersCollection();
 
+        /// <summary>Whether the row shows its children; a change asks the grid's RowExpansionChanging first.</summary>
         public bool IsExpanded
         {
             get => isExpanded;
-            set { isExpanded = value; OnPropertyChanged(); }
+            set
+            {
+                if (isExpanded == value) return;
+                var grid = Grid;
+                if (grid != null && !grid.OnRowExpansionChanging(this)) return;
+                isExpanded = value;
+                OnPropertyChanged();
+                grid?.OnRowExpansionChanged(this);
+            }
         }
     }
 

@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using Infragistics.Controls.Grids.Primitives;
 
@@ -19,7 +20,8 @@ using Infragistics.Controls.Grids.Primitives;
 
 namespace Infragistics.Controls.Grids
 {
-    /// <summary>The grid: its items become rows, its columns cells.</summary>
+    /// <summary>The grid: its items become rows, shown as panels of cell controls, one per data column; a row's
+    /// child collections named by the column layouts among its columns become child bands.</summary>
     public class XamGrid : ItemsControl
     {
         public static readonly DependencyProperty ColumnLayoutHeaderVisibilityProperty = DependencyProperty.Register(
@@ -34,25 +36,69 @@ namespace Infragistics.Controls.Grids
         public static readonly DependencyProperty CellStyleProperty = DependencyProperty.Register(
             nameof(CellStyle), typeof(Style), typeof(XamGrid));
 
+        private readonly ColumnLayout rootLayout;
+        private readonly HashSet<ColumnLayout> assignedLayouts = new HashSet<ColumnLayout>();
+        private readonly Dictionary<object, Row> rowsByItem = new Dictionary<object, Row>(ReferenceEqualityComparer.Instance);
         private CellBase activeCell;
+        private SortingSettings sortingSettings;
+        private GroupBySettings groupBySettings;
+        private List<Column> groupedColumns = new List<Column>();
+        private SelectionSettings selectionSettings;
+        private SelectedRowsCollection selectedRows = new SelectedRowsCollection();
 
         public XamGrid()
         {
-            Columns = new ColumnBaseCollection(null);
-            Rows = new RowCollection();
-            GroupBySettings = new GroupBySettings();
-            SortingSettings = new SortingSettings();
+            rootLayout = new ColumnLayout { Key = string.Empty };
+            rootLayout.Columns.Grid = this;
+            Rows = new RowCollection(new RowsManager(this, rootLayout, 0));
             FilteringSettings = new FilteringSettings();
             SelectionSettings = new SelectionSettings();
+            SortingSettings = new SortingSettings();
+            GroupBySettings = new GroupBySettings();
             Columns.CollectionChanged += (s, e) => InvalidateData();
         }
 
-        public ColumnBaseCollection Columns { get; }
+        public ColumnBaseCollection Columns => rootLayout.Columns;
         public RowCollection Rows { get; }
-        public GroupBySettings GroupBySettings { get; set; }
-        public SortingSettings SortingSettings { get; set; }
         public FilteringSettings FilteringSettings { get; set; }
-        public SelectionSettings SelectionSettings { get; set; }
+
+        /// <summary>The selection; a change of its SelectedRows raises SelectedRowsCollectionChanged.</summary>
+        public SelectionSettings SelectionSettings
+        {
+            get => selectionSettings;
+            set
+            {
+                if (selectionSettings != null) selectionSettings.SelectedRows.CollectionChanged -= OnSelectedRowsChanged;
+                selectionSettings = value ?? new SelectionSettings();
+                selectionSettings.SelectedRows.CollectionChanged += OnSelectedRowsChanged;
+                selectedRows = new SelectedRowsCollection();
+                foreach (var row in selectionSettings.SelectedRows) selectedRows.Add(row);
+            }
+        }
+
+        /// <summary>The sort state; a column added to its SortedColumns sorts the rows (ColumnSorting may cancel).</summary>
+        public SortingSettings SortingSettings
+        {
+            get => sortingSettings;
+            set
+            {
+                if (sortingSettings != null) sortingSettings.SortedColumns.CollectionChanged -= OnSortedColumnsChanged;
+                sortingSettings = value ?? new SortingSettings();
+                sortingSettings.SortedColumns.CollectionChanged += OnSortedColumnsChanged;
+            }
+        }
+
+        /// <summary>The grouping; a change of its GroupByColumns raises GroupByCollectionChanged.</summary>
+        public GroupBySettings GroupBySettings
+        {
+            get => groupBySettings;
+            set
+            {
+                if (groupBySettings != null) groupBySettings.GroupByColumns.CollectionChanged -= OnGroupByColumnsChanged;
+                groupBySettings = value ?? new GroupBySettings();
+                groupBySettings.GroupByColumns.CollectionChanged += OnGroupByColumnsChanged;
+            }
+        }
 
         public ColumnLayoutHeaderVisibility ColumnLayoutHeaderVisibility
         {
@@ -110,11 +156,6 @@ namespace Infragistics.Controls.Grids
             }
         }
 
-        private void OnActiveCellCleared(object sender, EventArgs e)
-        {
-            if (ReferenceEquals(sender, activeCell)) ActiveCell = null;
-        }
-
         /// <summary>The data item of the active cell's row; set, the first cell of the item's row becomes active (null clears).</summary>
         public object ActiveItem
         {
@@ -155,100 +196,254 @@ namespace Infragistics.Controls.Grids
 
         private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e) => InvalidateData();
 
-        /// <summary>Builds the rows again from the items: one Row per item, its cells per data column.</summary>
+        /// <summary>Builds the rows again from the items: one Row per item (kept for items already shown), with its child bands.</summary>
         public void InvalidateData() => InvalidateData(true);
 
         public void InvalidateData(bool resetScrollPosition)
         {
-            var previous = Rows.ToDictionary(r => r.Data ?? r, r => r, ReferenceEqualityComparer.Instance);
-            if (AutoGenerateColumns && Columns.Count == 0 && ItemsSource != null)
-            {
-                var first = ItemsSource.Cast<object>().FirstOrDefault();
-                if (first != null)
-                    foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(first))
-                        Columns.Add(new Column { Key = property.Name });
-            }
+            var items = (ItemsSource ?? (IEnumerable)new object[0]).Cast<object>().ToList();
+            if (items.Count > 0) AssignLayout(rootLayout, 0, items[0].GetType());
+            if (AutoGenerateColumns && Columns.Count == 0 && items.Count > 0)
+                foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(items[0]))
+                    if (property.PropertyType == typeof(string) || !typeof(IEnumerable).IsAssignableFrom(property.PropertyType))
+                        Columns.Add(new TextColumn { Key = property.Name });
+            Rows.Reset(BuildRows(items, Rows.Manager, null));
+            rowsByItem.Clear();
+            foreach (var row in Rows.Where(r => r.Data != null && !rowsByItem.ContainsKey(r.Data))) rowsByItem[row.Data] = row;
+            if (activeCell != null && !Rows.Contains(activeCell.Row as Row)) ActiveCell = null;
+        }
+
+        private List<Row> BuildRows(IList<object> items, RowsManager manager, Row parent)
+        {
+            var existing = (parent == null ? (IEnumerable<Row>)Rows : parent.ChildBands.SelectMany(b => b.Rows))
+                .Where(r => r.Data != null && ReferenceEquals(r.Manager, manager))
+                .GroupBy(r => r.Data, ReferenceEqualityComparer.Instance).ToDictionary(g => g.Key, g => g.First(), ReferenceEqualityComparer.Instance);
             var rows = new List<Row>();
-            int index = 0;
-            foreach (var item in (IEnumerable)ItemsSource ?? Items)
+            for (int i = 0; i < items.Count; i++)
             {
-                if (item != null && previous.TryGetValue(item, out var existing))
+                var item = items[i];
+                if (item != null && existing.TryGetValue(item, out var row))
                 {
-                    existing.Index = index++;
-                    rows.Add(existing);
+                    row.Index = i;
+                    rows.Add(row);
+                    BuildChildBands(row, manager);
                     continue;
                 }
-                var row = new Row(index++, Rows.Manager, item, Columns);
+                row = new Row(i, manager, item) { ParentRow = parent };
+                BuildChildBands(row, manager);
                 rows.Add(row);
                 InitializeRow?.Invoke(this, new InitializeRowEventArgs { Row = row });
             }
-            Rows.Reset(rows);
-            if (activeCell != null && !rows.Contains(activeCell.Row)) activeCell = null;
+            return rows;
         }
 
-        /// <summary>Makes the cell active and puts it in edit mode, when the events let it.</summary>
+        /// <summary>For each column layout among the row's columns, the rows of the data's collection property named by the layout's key.</summary>
+        private void BuildChildBands(Row row, RowsManager manager)
+        {
+            var layouts = (manager.Columns ?? new ColumnBaseCollection(null)).OfType<ColumnLayout>().ToList();
+            foreach (var band in row.ChildBands.Where(b => !layouts.Contains(b.Rows.Manager.ColumnLayout)).ToList()) row.ChildBands.Remove(band);
+            if (row.Data == null) return;
+            foreach (var layout in layouts)
+            {
+                var property = string.IsNullOrEmpty(layout.Key) ? null : TypeDescriptor.GetProperties(row.Data).Find(layout.Key, false);
+                if (!(property?.GetValue(row.Data) is IEnumerable children) || children is string) continue;
+                var childItems = children.Cast<object>().ToList();
+                var band = row.ChildBands.FirstOrDefault(b => ReferenceEquals(b.Rows.Manager.ColumnLayout, layout));
+                if (band == null)
+                {
+                    band = new ChildBand(row.ChildBands.Count, manager, row, new RowsManager(this, layout, manager.Level + 1));
+                    row.ChildBands.Add(band);
+                }
+                if (childItems.Count > 0) AssignLayout(layout, manager.Level + 1, childItems[0].GetType());
+                band.Rows.Reset(BuildRows(childItems, band.Rows.Manager, row));
+            }
+        }
+
+        /// <summary>Raises ColumnLayoutAssigned the first time a layout is given data.</summary>
+        private void AssignLayout(ColumnLayout layout, int level, Type dataType)
+        {
+            if (!assignedLayouts.Add(layout)) return;
+            ColumnLayoutAssigned?.Invoke(this, new ColumnLayoutAssignedEventArgs { ColumnLayout = layout, Level = level, Key = layout.Key, DataType = dataType });
+        }
+
+        protected override DependencyObject GetContainerForItemOverride() => new CellsPanel();
+        protected override bool IsItemItsOwnContainerOverride(object item) => item is CellsPanel;
+
+        /// <summary>Fills the row's panel with a cell control per cell, its content from the column's content provider.</summary>
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            if (!(element is CellsPanel panel) || item == null || !rowsByItem.TryGetValue(item, out var row)) return;
+            panel.Row = row;
+            panel.DataContext = item;
+            row.Control = panel;
+            panel.Children.Clear();
+            foreach (var cell in row.Cells.OfType<Cell>())
+            {
+                var control = new CellControl { Cell = cell, Style = row.CellStyle ?? cell.Style ?? cell.Column.CellStyleResolved };
+                cell.Control = control;
+                cell.ContentProvider = cell.Column.CreateContentProvider();
+                control.Content = cell.ContentProvider?.ResolveDisplayElement(cell, CellBinding(cell));
+                control.PreviewMouseLeftButtonDown += (s, e) => cell.HandleMouseDown(e);
+                control.MouseDoubleClick += (s, e) =>
+                {
+                    CellDoubleClicked?.Invoke(this, new CellClickedEventArgs { Cell = cell });
+                    EnterEditMode(cell);
+                };
+                control.SizeChanged += (s, e) => OnCellSizeChanged(cell.Column, e.NewSize.Width);
+                panel.Children.Add(control);
+                CellControlAttached?.Invoke(this, new CellControlAttachedEventArgs { Cell = cell });
+                cell.ContentProvider?.AdjustDisplayElement(cell);
+            }
+        }
+
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            if (element is CellsPanel panel)
+            {
+                foreach (var cell in panel.Row?.Cells.OfType<Cell>() ?? Enumerable.Empty<Cell>()) cell.ContentProvider?.ResetContent();
+                if (panel.Row != null) panel.Row.Control = null;
+                panel.Children.Clear();
+            }
+            base.ClearContainerForItemOverride(element, item);
+        }
+
+        /// <summary>F2 edits the active cell, Enter keeps the edit, Escape drops it.</summary>
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            base.OnPreviewKeyDown(e);
+            if (e.Handled) return;
+            if (e.Key == Key.F2 && activeCell is Cell cell && !cell.IsEditing) e.Handled = EnterEditMode(cell);
+            else if (e.Key == Key.Enter && activeCell is Cell editing && editing.IsEditing) e.Handled = ExitEditMode(false);
+            else if (e.Key == Key.Escape && activeCell is Cell cancelled && cancelled.IsEditing) e.Handled = ExitEditMode(true);
+        }
+
+        /// <summary>Makes the cell active and shows its editor, when the events and the column let it.</summary>
         public bool EnterEditMode(CellBase cellBase)
         {
-            if (!(cellBase is Cell cell) || cell.IsEditing) return false;
+            if (!(cellBase is Cell cell) || cell.IsEditing || !cell.Column.CanEdit) return false;
             var entering = new BeginEditingCellEventArgs { Cell = cell };
             CellEnteringEditMode?.Invoke(this, entering);
             if (entering.Cancel) return false;
             ActiveCell = cell;
+            if (!ReferenceEquals(activeCell, cell)) return false;
+            var control = cell.Control;
+            var editor = cell.ContentProvider?.ResolveEditor(cell, cell.Value, control?.ActualWidth ?? 0, control?.ActualHeight ?? 0, CellBinding(cell, BindingMode.TwoWay));
+            if (editor != null && control != null) control.Content = editor;
             cell.IsEditing = true;
-            CellEnteredEditMode?.Invoke(this, new EditingCellEventArgs { Cell = cell, Editor = cell.Control?.Content as FrameworkElement });
+            CellEnteredEditMode?.Invoke(this, new EditingCellEventArgs { Cell = cell, Editor = editor });
             return true;
         }
 
+        /// <summary>Leaves edit mode: CellExitingEditMode may keep it; an accepted value is written to the row's data.</summary>
         public bool ExitEditMode(bool cancel)
         {
             if (!(activeCell is Cell cell) || !cell.IsEditing) return true;
-            var exiting = new ExitEditingCellEventArgs { Cell = cell, EditingCanceled = cancel, Editor = cell.Control?.Content as FrameworkElement };
+            var editor = cell.Control?.Content as FrameworkElement;
+            var value = cell.ContentProvider == null ? null : cell.ContentProvider.ResolveValueFromEditor(cell);
+            var exiting = new ExitEditingCellEventArgs { Cell = cell, EditingCanceled = cancel, Editor = editor, NewValue = value };
             CellExitingEditMode?.Invoke(this, exiting);
             if (exiting.Cancel) return false;
+            if (!exiting.EditingCanceled && cell.Column.Key != null && cell.Row?.Data != null)
+            {
+                var property = TypeDescriptor.GetProperties(cell.Row.Data).Find(cell.Column.Key, false);
+                if (property != null && !property.IsReadOnly && !Equals(property.GetValue(cell.Row.Data), exiting.NewValue))
+                {
+                    property.SetValue(cell.Row.Data, ConvertTo(exiting.NewValue, property.PropertyType));
+                    cell.IsDataChanged = true;
+                }
+            }
             cell.IsEditing = false;
+            cell.ContentProvider?.EditorRemoved();
+            if (cell.Control != null) cell.Control.Content = cell.ContentProvider?.ResolveDisplayElement(cell, CellBinding(cell));
             CellExitedEditMode?.Invoke(this, new CellExitedEditingEventArgs { Cell = cell });
             return true;
         }
 
         public void ScrollCellIntoView(CellBase cell) => cell?.Control?.BringIntoView();
 
-        /// <summary>Sorts by the column: raises ColumnSorting, sets its direction and ColumnSorted.</summary>
-        protected internal void SortColumn(Column column, SortDirection direction)
+        private static Binding CellBinding(Cell cell, BindingMode mode = BindingMode.OneWay) =>
+            string.IsNullOrEmpty(cell.Column?.Key) ? null : new Binding(cell.Column.Key) { Source = cell.Row?.Data, Mode = mode };
+
+        private static object ConvertTo(object value, Type type)
         {
-            var sorting = new SortingCancellableEventArgs { Column = column, NewSortDirection = direction, PreviousSortDirection = column.IsSorted };
-            ColumnSorting?.Invoke(this, sorting);
-            if (sorting.Cancel) return;
-            column.IsSorted = direction;
-            ColumnSorted?.Invoke(this, new SortedColumnEventArgs { Column = column, PreviousSortDirection = sorting.PreviousSortDirection });
+            if (value == null || type.IsInstanceOfType(value)) return value;
+            var target = Nullable.GetUnderlyingType(type) ?? type;
+            var converter = TypeDescriptor.GetConverter(target);
+            return converter.CanConvertFrom(value.GetType()) ? converter.ConvertFrom(value) : Convert.ChangeType(value, target, System.Globalization.CultureInfo.CurrentCulture);
         }
 
-        protected internal void OnColumnResized(IList<Column> columns) =>
-            ColumnResized?.Invoke(this, new ColumnResizedEventArgs(new ReadOnlyCollection<Column>(columns)));
+        /// <summary>A cell control's new width is its column's: ColumnResized reports a changed width.</summary>
+        private void OnCellSizeChanged(Column column, double width)
+        {
+            if (column == null || Math.Abs(column.ActualWidth - width) < 0.5) return;
+            column.ActualWidth = width;
+            ColumnResized?.Invoke(this, new ColumnResizedEventArgs(new ReadOnlyCollection<Column>(new[] { column })));
+        }
 
-        protected internal void OnCellControlAttached(Cell cell) =>
-            CellControlAttached?.Invoke(this, new CellControlAttachedEventArgs { Cell = cell });
+        /// <summary>Sorts by the sorted columns: each added column asks ColumnSorting, takes its direction and raises ColumnSorted.</summary>
+        private void OnSortedColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                foreach (var column in Columns.DataColumns.Where(c => !sortingSettings.SortedColumns.Contains(c))) column.IsSorted = SortDirection.None;
+            foreach (var column in e.OldItems?.OfType<Column>() ?? Enumerable.Empty<Column>()) column.IsSorted = SortDirection.None;
+            foreach (var column in e.NewItems?.OfType<Column>().ToList() ?? new List<Column>())
+            {
+                var previous = column.IsSorted;
+                var direction = previous == SortDirection.None ? sortingSettings.FirstSortDirection : previous;
+                var sorting = new SortingCancellableEventArgs { Column = column, NewSortDirection = direction, PreviousSortDirection = previous };
+                ColumnSorting?.Invoke(this, sorting);
+                if (sorting.Cancel)
+                {
+                    sortingSettings.SortedColumns.Remove(column);
+                    continue;
+                }
+                column.IsSorted = sorting.NewSortDirection;
+                ColumnSorted?.Invoke(this, new SortedColumnEventArgs { Column = column, PreviousSortDirection = previous });
+            }
+            ApplySort();
+        }
 
-        protected internal void OnColumnLayoutAssigned(ColumnLayoutAssignedEventArgs e) => ColumnLayoutAssigned?.Invoke(this, e);
+        /// <summary>Orders the shown items by the sorted columns' keys and directions.</summary>
+        internal void ApplySort()
+        {
+            Items.SortDescriptions.Clear();
+            foreach (var column in sortingSettings.SortedColumns.Where(c => c.IsSorted != SortDirection.None && !string.IsNullOrEmpty(c.Key)))
+                Items.SortDescriptions.Add(new SortDescription(column.Key,
+                    column.IsSorted == SortDirection.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
+        }
 
-        protected internal void OnGroupByCollectionChanged(IList<Column> previous, IList<Column> current) =>
-            GroupByCollectionChanged?.Invoke(this, new GroupByCollectionChangedEventArgs(previous, current));
+        private void OnGroupByColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            var previous = groupedColumns;
+            groupedColumns = groupBySettings.GroupByColumns.ToList();
+            GroupByCollectionChanged?.Invoke(this, new GroupByCollectionChangedEventArgs(previous, groupedColumns));
+        }
 
-        protected internal bool OnRowExpansionChanging(ExpandableRowBase row)
+        private void OnSelectedRowsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            var previous = selectedRows;
+            selectedRows = new SelectedRowsCollection();
+            foreach (var row in selectionSettings.SelectedRows) selectedRows.Add(row);
+            foreach (var row in previous.Where(r => !selectedRows.Contains(r))) row.IsSelected = false;
+            foreach (var row in selectedRows) row.IsSelected = true;
+            SelectedRowsCollectionChanged?.Invoke(this, new SelectionCollectionChangedEventArgs<SelectedRowsCollection>(previous, selectedRows));
+        }
+
+        private void OnActiveCellCleared(object sender, EventArgs e)
+        {
+            if (ReferenceEquals(sender, activeCell)) ActiveCell = null;
+        }
+
+        internal bool OnRowExpansionChanging(ExpandableRowBase row)
         {
             var e = new CancellableRowExpansionChangedEventArgs { Row = row };
             RowExpansionChanging?.Invoke(this, e);
             return !e.Cancel;
         }
 
-        protected internal void OnRowExpansionChanged(ExpandableRowBase row) =>
+        internal void OnRowExpansionChanged(ExpandableRowBase row) =>
             RowExpansionChanged?.Invoke(this, new RowExpansionChangedEventArgs { Row = row });
-
-        protected internal void OnSelectedRowsChanged(SelectedRowsCollection previous, SelectedRowsCollection current) =>
-            SelectedRowsCollectionChanged?.Invoke(this, new SelectionCollectionChangedEventArgs<SelectedRowsCollection>(previous, current));
-
-        protected internal void OnCellDoubleClicked(Cell cell) => CellDoubleClicked?.Invoke(this, new CellClickedEventArgs { Cell = cell });
-
-        protected internal void OnFiltering(CancellableFilteringEventArgs e) => Filtering?.Invoke(this, e);
 
         private sealed class ReferenceEqualityComparer : IEqualityComparer<object>
         {

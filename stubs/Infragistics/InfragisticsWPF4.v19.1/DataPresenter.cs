@@ -217,6 +217,10 @@ namespace Infragistics.Windows.DataPresenter
             return Search(Records).FirstOrDefault(r => Equals(r.DataItem, dataItem));
         }
 
+        /// <summary>The records of the data items, searched in the child records too where asked.</summary>
+        public DataRecord[] GetRecordsFromDataItems(IEnumerable dataItems, bool recursive) =>
+            (dataItems ?? Enumerable.Empty<object>()).Cast<object>().Select(item => GetRecordFromDataItem(item, recursive)).Where(r => r != null).ToArray();
+
         /// <summary>Scrolls the record's presenter into view, expanding its ancestors.</summary>
         public void BringRecordIntoView(Record record)
         {
