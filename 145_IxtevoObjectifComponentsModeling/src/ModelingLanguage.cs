@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 	/// to the original parser's full grammar implementation.
 	/// </summary>
 	[LanguageName("Modeling", "Modeling")]
-	[LanguageType(Const.LanguageType.LANGUAGE_GENERATOR)]
+	[LanguageType(Const.LanguageType.ModelingLanguage)]
 	public class ModelingLanguage : LanguageBase, ILanguage, ILanguageInternal
 	{
 		#region Member implementations.
@@ -179,13 +179,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 			switch (idealLanguageElementType)
 			{
-				case Const.LanguageElementType.UmlClass:
-				case Const.LanguageElementType.UmlEnumeration:
-				case Const.LanguageElementType.UmlConstruct:
-				case Const.LanguageElementType.UmlDestruct:
-				case Const.LanguageElementType.UmlAttribute:
-				case Const.LanguageElementType.UmlOperation:
-				case Const.LanguageElementType.UmlEnumValue:
+				case Const.LanguageElementType.CLASS:
+				case Const.LanguageElementType.ENUMERATION:
+				case Const.LanguageElementType.CONSTRUCTOR:
+				case Const.LanguageElementType.DESTRUCTOR:
+				case Const.LanguageElementType.FIELD:
+				case Const.LanguageElementType.METHOD:
+				case Const.LanguageElementType.ENUMERATION_VALUE:
 				{
 					known = true;
 					break;
@@ -201,9 +201,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 		public ModifierCombination GetVisibilities(Const.LanguageElementType languageElementType)
 		{
 			// Visibilities are bit flags: private 1, protected 2, public 4, internal 8. With the
-			// All check only one flag may be set, unless its value is on the whitelist.
+			// whitelist check only one flag may be set, unless its value is on the whitelist.
 			ModifierCombination modifierCombination = 
-				new ModifierCombination(null, ModifierCombinationCheck.All);
+				new ModifierCombination(null, ModifierCombinationCheck.UseWhitelist);
 		
 			modifierCombination.AddModifier("protected", 2L);
 			modifierCombination.AddModifier("internal", 8L);
@@ -224,40 +224,32 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 			// Only member kinds get the "static" specifier; type, parameter and enum value kinds
 			// get an empty combination, and unlisted kinds throw.
 			ModifierCombination modifierCombination = 
-				new ModifierCombination(null, ModifierCombinationCheck.SetMustMatch);
+				new ModifierCombination(null, ModifierCombinationCheck.UseWhitelist);
 
 			switch (languageElementType)
 			{
-				case Const.LanguageElementType.UmlAttribute:
-				case Const.LanguageElementType.UmlClassAttribute:
-				case Const.LanguageElementType.UmlOperation:
-				case Const.LanguageElementType.UmlClassMethod:
-				case Const.LanguageElementType.UmlClassClassMember:
-				case Const.LanguageElementType.VisualClassField:
-				case Const.LanguageElementType.VisualClassAttribute:
-				case Const.LanguageElementType.VisualMethod:
-				case Const.LanguageElementType.VisualClassMethod:
-				case Const.LanguageElementType.VisualClassMember:
+				case Const.LanguageElementType.FIELD:
+				case Const.LanguageElementType.METHOD:
+				case Const.LanguageElementType.FIELD_DECLARATION:
+				case Const.LanguageElementType.METHOD_DECLARATION:
 				{
 					modifierCombination.AddModifier("static", 1L);
 					break;
 				}
-				case Const.LanguageElementType.UmlClass:
-				case Const.LanguageElementType.UmlInterface:
-				case Const.LanguageElementType.UmlEnumeration:
-				case Const.LanguageElementType.UmlInterfaceClassMember:
-				case Const.LanguageElementType.UmlConstruct:
-				case Const.LanguageElementType.UmlDestruct:
-				case Const.LanguageElementType.UmlEnumValue:
-				case Const.LanguageElementType.UmlParameter:
-				case Const.LanguageElementType.VisualClass:
-				case Const.LanguageElementType.VisualInterface:
-				case Const.LanguageElementType.VisualEnum:
-				case Const.LanguageElementType.VisualInterfaceClassMember:
-				case Const.LanguageElementType.VisualConstruct:
-				case Const.LanguageElementType.VisualDestruct:
-				case Const.LanguageElementType.VisualEnumValue:
-				case Const.LanguageElementType.VisualClassParameter:
+				case Const.LanguageElementType.CLASS:
+				case Const.LanguageElementType.INTERFACE:
+				case Const.LanguageElementType.ENUMERATION:
+				case Const.LanguageElementType.CONSTRUCTOR:
+				case Const.LanguageElementType.DESTRUCTOR:
+				case Const.LanguageElementType.ENUMERATION_VALUE:
+				case Const.LanguageElementType.PARAMETER:
+				case Const.LanguageElementType.CLASS_DECLARATION:
+				case Const.LanguageElementType.INTERFACE_DECLARATION:
+				case Const.LanguageElementType.ENUMERATION_DECLARATION:
+				case Const.LanguageElementType.CONSTRUCTOR_DECLARATION:
+				case Const.LanguageElementType.DESTRUCTOR_DECLARATION:
+				case Const.LanguageElementType.ENUMERATION_VALUE_DECLARATION:
+				case Const.LanguageElementType.PARAMETER_DECLARATION:
 				{
                     break;
 				}
@@ -341,37 +333,37 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 			// value throws instead of returning false.
 			switch (languageElementType)
 			{
-				case Const.LanguageElementType.VisualConstruct:
+				case Const.LanguageElementType.CONSTRUCTOR_DECLARATION:
 				{
 					result = modelerParser.constructor_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualDestruct:
+				case Const.LanguageElementType.DESTRUCTOR_DECLARATION:
 				{
 					result = modelerParser.destructor_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualEnum:
+				case Const.LanguageElementType.ENUMERATION_DECLARATION:
 				{
 					result = modelerParser.enumeration_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualEnumValue:
+				case Const.LanguageElementType.ENUMERATION_VALUE_DECLARATION:
 				{
 					result = modelerParser.enumeration_value_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualClassField:
+				case Const.LanguageElementType.FIELD_DECLARATION:
 				{
 					result = modelerParser.field_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualMethod:
+				case Const.LanguageElementType.METHOD_DECLARATION:
 				{
 					result = modelerParser.method_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualClassParameter:
+				case Const.LanguageElementType.PARAMETER_DECLARATION:
 				{
 					result = modelerParser.parameter_declaration_standalone();
 					break;
@@ -562,37 +554,37 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 			switch (languageElementType)
 			{
-				case Const.LanguageElementType.VisualConstruct:
+				case Const.LanguageElementType.CONSTRUCTOR_DECLARATION:
 				{
 					result = generator.lg_constructor_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualDestruct:
+				case Const.LanguageElementType.DESTRUCTOR_DECLARATION:
 				{
 					result = generator.lg_destructor_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualEnum:
+				case Const.LanguageElementType.ENUMERATION_DECLARATION:
 				{
 					result = generator.lg_enumeration_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualEnumValue:
+				case Const.LanguageElementType.ENUMERATION_VALUE_DECLARATION:
 				{
 					result = generator.lg_enumeration_value_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualClassField:
+				case Const.LanguageElementType.FIELD_DECLARATION:
 				{
 					result = generator.lg_field_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualMethod:
+				case Const.LanguageElementType.METHOD_DECLARATION:
 				{
 					result = generator.lg_method_declaration_standalone();
 					break;
 				}
-				case Const.LanguageElementType.VisualClassParameter:
+				case Const.LanguageElementType.PARAMETER_DECLARATION:
 				{
 					result = generator.lg_parameter_declaration_standalone();
 					break;
@@ -749,14 +741,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 			switch (idealLanguageElementType)
 			{
-				case Const.LanguageElementType.UmlAttribute:
-				case Const.LanguageElementType.VisualClassField:
+				case Const.LanguageElementType.FIELD:
+				case Const.LanguageElementType.FIELD_DECLARATION:
 				{
 					syntaxTokens.Keywords = GetAttributeKeywords();
 					break;
 				}
-				case Const.LanguageElementType.UmlOperation:
-				case Const.LanguageElementType.VisualMethod:
+				case Const.LanguageElementType.METHOD:
+				case Const.LanguageElementType.METHOD_DECLARATION:
 				{
 					syntaxTokens.Keywords = GetMethodKeywords();
 					break;
@@ -795,12 +787,12 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 			{
 				switch (idealLanguageElementType)
 				{
-					case Const.LanguageElementType.UmlConstruct:
-					case Const.LanguageElementType.UmlDestruct:
-					case Const.LanguageElementType.UmlAttribute:
-					case Const.LanguageElementType.VisualConstruct:
-					case Const.LanguageElementType.VisualDestruct:
-					case Const.LanguageElementType.VisualClassField:
+					case Const.LanguageElementType.CONSTRUCTOR:
+					case Const.LanguageElementType.DESTRUCTOR:
+					case Const.LanguageElementType.FIELD:
+					case Const.LanguageElementType.CONSTRUCTOR_DECLARATION:
+					case Const.LanguageElementType.DESTRUCTOR_DECLARATION:
+					case Const.LanguageElementType.FIELD_DECLARATION:
 					{
 						// Protected and internal are each allowed next to the other, which matches
 						// the "protected internal" combination in GetVisibilities.
@@ -820,8 +812,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 													 .AddGroup(groupTypeLiteral);
 						break;
 					}
-					case Const.LanguageElementType.UmlOperation:
-					case Const.LanguageElementType.VisualMethod:
+					case Const.LanguageElementType.METHOD:
+					case Const.LanguageElementType.METHOD_DECLARATION:
 					{
 						groupVisibility.AddItem("public").AddItem("private").AddItem("protected")
 									  .AddItem("internal")
@@ -838,8 +830,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 						syntaxTokens.AddGroupStack("Param", '(', ',').AddGroup(groupTypeLiteral);
 						break;
 					}
-					case Const.LanguageElementType.UmlEnumeration:
-					case Const.LanguageElementType.VisualEnum:
+					case Const.LanguageElementType.ENUMERATION:
+					case Const.LanguageElementType.ENUMERATION_DECLARATION:
 					{
 						groupVisibility.AddItem("public").AddItem("private").AddItem("protected")
 									  .AddItem("internal")
@@ -855,8 +847,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 													 .AddGroup(groupConstant);
 						break;
 					}
-					case Const.LanguageElementType.UmlEnumValue:
-					case Const.LanguageElementType.VisualEnumValue:
+					case Const.LanguageElementType.ENUMERATION_VALUE:
+					case Const.LanguageElementType.ENUMERATION_VALUE_DECLARATION:
 					{
 						break;
 					}
@@ -870,8 +862,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 	            // while methods also get "nothing" as a return type.
 	            switch (idealLanguageElementType)
 	            {
-	                case Const.LanguageElementType.UmlAttribute:
-	                case Const.LanguageElementType.VisualClassField:
+	                case Const.LanguageElementType.FIELD:
+	                case Const.LanguageElementType.FIELD_DECLARATION:
 	                {
 	                    if (groupTypeLiteral != null)
 	                    {
@@ -880,8 +872,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 	                    break;
 	                }
-	                case Const.LanguageElementType.UmlOperation:
-	                case Const.LanguageElementType.VisualMethod:
+	                case Const.LanguageElementType.METHOD:
+	                case Const.LanguageElementType.METHOD_DECLARATION:
 	                {
 	                    if (groupTypeLiteral != null)
 	                    {

@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
             return result;
         }
 
-        public SyntaxTokenGroupStack AddGroupStack(string stackName, char[] triggers)
+        public SyntaxTokenGroupStack AddGroupStack(string stackName, params char[] triggers)
         {
             if (inUpdate <= 0)
                 throw new Exception("Cannot add group stack while not in update mode.");
