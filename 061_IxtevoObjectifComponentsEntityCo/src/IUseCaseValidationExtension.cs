@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 

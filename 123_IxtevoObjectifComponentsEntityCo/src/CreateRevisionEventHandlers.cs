@@ -12,6 +12,7 @@ using System.Data;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandlers
 {
