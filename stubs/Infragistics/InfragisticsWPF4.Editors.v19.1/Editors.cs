@@ -1,7 +1,8 @@
 // Stand-in for Infragistics' WPF value editors (InfragisticsWPF4.Editors.v19.1, namespace
-// Infragistics.Windows.Editors): ValueEditor and the date-time, text, numeric, check and combo editors,
-// as plain WPF controls that hold a value, with the members the project uses. Written from the callers;
-// no masked-input or drop-down engine is rebuilt.
+// Infragistics.Windows.Editors): ValueEditor and the date-time, text, numeric and check editors and the combo items,
+// as plain WPF controls that hold a value, with the members the project uses (the combo editor of this
+// namespace is in InfragisticsWPF4.v19.1, so that the XAML's shared URI names only the other XamComboEditor).
+// Written from the callers; no masked-input or drop-down engine is rebuilt.
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -13,6 +14,7 @@ using System.Windows.Input;
 using Infragistics.Windows.Editors.Events;
 
 [assembly: System.Windows.Markup.XmlnsDefinition("http://infragistics.com/Editors", "Infragistics.Windows.Editors")]
+[assembly: System.Windows.Markup.XmlnsDefinition("http://schemas.infragistics.com/xaml", "Infragistics.Windows.Editors")]
 [assembly: System.Windows.Markup.XmlnsDefinition("http://schemas.infragistics.com/xaml", "Infragistics.Controls.Editors")]
 [assembly: System.Windows.Markup.XmlnsDefinition("http://schemas.infragistics.com/xaml", "Infragistics.Controls.Editors.Primitives")]
 
@@ -292,115 +294,6 @@ namespace Infragistics.Windows.Editors
         }
     }
 
-    /// <summary>Edits a value chosen from a list: the items source or the items provider's items.</summary>
-    public class XamComboEditor : TextEditorBase
-    {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
-            nameof(ItemsSource), typeof(IEnumerable), typeof(XamComboEditor));
-        public static readonly DependencyProperty ItemsProviderProperty = DependencyProperty.Register(
-            nameof(ItemsProvider), typeof(ComboBoxItemsProvider), typeof(XamComboEditor));
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(
-            nameof(SelectedItem), typeof(object), typeof(XamComboEditor),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedItemChanged));
-        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(
-            nameof(SelectedIndex), typeof(int), typeof(XamComboEditor), new FrameworkPropertyMetadata(-1, OnSelectedIndexChanged));
-        public static readonly DependencyProperty DisplayMemberPathProperty = DependencyProperty.Register(
-            nameof(DisplayMemberPath), typeof(string), typeof(XamComboEditor));
-        public static readonly DependencyProperty ValuePathProperty = DependencyProperty.Register(
-            nameof(ValuePath), typeof(string), typeof(XamComboEditor));
-        public static readonly DependencyProperty IsEditableProperty = DependencyProperty.Register(
-            nameof(IsEditable), typeof(bool), typeof(XamComboEditor), new FrameworkPropertyMetadata(KnownBoxes.TrueBox));
-        public static readonly DependencyProperty DropDownButtonDisplayModeProperty = DependencyProperty.Register(
-            nameof(DropDownButtonDisplayMode), typeof(DropDownButtonDisplayMode), typeof(XamComboEditor));
-        public static readonly RoutedEvent SelectedItemChangedEvent = EventManager.RegisterRoutedEvent(
-            nameof(SelectedItemChanged), RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<object>), typeof(XamComboEditor));
-
-        public event RoutedPropertyChangedEventHandler<object> SelectedItemChanged
-        {
-            add => AddHandler(SelectedItemChangedEvent, value);
-            remove => RemoveHandler(SelectedItemChangedEvent, value);
-        }
-
-        public IEnumerable ItemsSource
-        {
-            get => (IEnumerable)GetValue(ItemsSourceProperty);
-            set => SetValue(ItemsSourceProperty, value);
-        }
-
-        public ComboBoxItemsProvider ItemsProvider
-        {
-            get => (ComboBoxItemsProvider)GetValue(ItemsProviderProperty);
-            set => SetValue(ItemsProviderProperty, value);
-        }
-
-        public object SelectedItem
-        {
-            get => GetValue(SelectedItemProperty);
-            set => SetValue(SelectedItemProperty, value);
-        }
-
-        public int SelectedIndex
-        {
-            get => (int)GetValue(SelectedIndexProperty);
-            set => SetValue(SelectedIndexProperty, value);
-        }
-
-        public string DisplayMemberPath
-        {
-            get => (string)GetValue(DisplayMemberPathProperty);
-            set => SetValue(DisplayMemberPathProperty, value);
-        }
-
-        public string ValuePath
-        {
-            get => (string)GetValue(ValuePathProperty);
-            set => SetValue(ValuePathProperty, value);
-        }
-
-        public bool IsEditable
-        {
-            get => (bool)GetValue(IsEditableProperty);
-            set => SetValue(IsEditableProperty, value);
-        }
-
-        public DropDownButtonDisplayMode DropDownButtonDisplayMode
-        {
-            get => (DropDownButtonDisplayMode)GetValue(DropDownButtonDisplayModeProperty);
-            set => SetValue(DropDownButtonDisplayModeProperty, value);
-        }
-
-        /// <summary>The items chosen from: the items source, else the items provider's items.</summary>
-        public IList Items
-        {
-            get
-            {
-                var source = ItemsSource ?? ItemsProvider?.ItemsSource ?? ItemsProvider?.Items;
-                var list = new ArrayList();
-                if (source != null) foreach (var item in source) list.Add(item);
-                return list;
-            }
-        }
-
-        private string ResolvedValuePath => ValuePath ?? ItemsProvider?.ValuePath;
-
-        private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var editor = (XamComboEditor)d;
-            var items = editor.Items;
-            editor.SetCurrentValue(SelectedIndexProperty, items.IndexOf(e.NewValue));
-            editor.SetCurrentValue(ValueProperty, ComboBoxItemsProvider.ReadPath(e.NewValue, editor.ResolvedValuePath));
-            editor.RaiseEvent(new RoutedPropertyChangedEventArgs<object>(e.OldValue, e.NewValue, SelectedItemChangedEvent));
-        }
-
-        private static void OnSelectedIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var editor = (XamComboEditor)d;
-            var items = editor.Items;
-            var index = (int)e.NewValue;
-            editor.SetCurrentValue(SelectedItemProperty, index >= 0 && index < items.Count ? items[index] : null);
-        }
-    }
-
     /// <summary>The items a combo editor chooses from, with the paths of their display text and value.</summary>
     public class ComboBoxItemsProvider : FrameworkElement
     {
@@ -431,7 +324,8 @@ namespace Infragistics.Windows.Editors
 
         public ObservableCollection<object> Items { get; } = new ObservableCollection<object>();
 
-        internal static object ReadPath(object item, string path)
+        /// <summary>The value of the item's property named by the path (the item itself without a path or property).</summary>
+        public static object ReadPath(object item, string path)
         {
             if (item == null || string.IsNullOrEmpty(path)) return item;
             var property = System.ComponentModel.TypeDescriptor.GetProperties(item).Find(path, false);
