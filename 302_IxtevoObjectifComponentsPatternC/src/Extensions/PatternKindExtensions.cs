@@ -9,12 +9,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas.Extension
         /// </summary>
         public static bool IsExtensionPattern(this PatternKind patternKindToCheck) {
             return patternKindToCheck == PatternKind.Extension
-                || patternKindToCheck == PatternKind.RefinementAndExtension;
+                || patternKindToCheck == PatternKind.RefinementAndExtention;
         }
 
         public static bool IsRefinementPattern(this PatternKind patternKindToCheck) {
             return patternKindToCheck == PatternKind.Refinement
-                || patternKindToCheck == PatternKind.RefinementAndExtension;
+                || patternKindToCheck == PatternKind.RefinementAndExtention;
         }
 
         /// <summary>
