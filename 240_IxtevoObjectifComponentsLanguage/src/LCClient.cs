@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient
 
             string codeString = String.Empty;
 
-            ((ILanguageInternal)language).Generate(LanguageElementType.LangElemCodeblocks, walker.Tree, ref codeString);
+            ((ILanguageInternal)language).Generate(LanguageElementType.CODE, walker.Tree, out codeString);
 
             return codeString;
         }
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient
         {
             ITree tree = null;
 
-            if (!((ILanguageInternal)language).Parse(LanguageCommon.Const.LanguageElementType.LangElemCodeblocks, codeFromEditor, out tree))
+            if (!((ILanguageInternal)language).Parse(LanguageCommon.Const.LanguageElementType.CODE, codeFromEditor, out tree))
             {
                 throw new ArgumentException("Cannot parse code from editor!");
             }
@@ -444,7 +444,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient
             // Repository and disk trees are merged with class sort order. On conflicts, local MDD
             // elements win and non-MDD elements are renamed, and nothing is dropped.
             ITree mergedTree = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser.SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, treeFromRepository, treeFromDisk,
-                SyntaxTreeSortOrder.ClassSortOrder, SyntaxTreeMddWinner.MddLocal, SyntaxTreeNonMddWinner.NonMddRename, SyntaxTreeDropOptions.NoDrop, SyntaxTreeFurtherOptions.MergeForward, null);
+                SyntaxTreeSortOrder.FirstTreeOrder, SyntaxTreeMddWinner.SecondTree, SyntaxTreeNonMddWinner.SecondTree, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.None, null);
             return Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser.SyntaxTreeConverter.SyntaxTreeToList(mergedTree);
         }
 

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
         #region Konstruktoren
 
-        public DeclarationOfAttribute(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.InternPropertyAttributeDecl, language, systemTypes) { }
+        public DeclarationOfAttribute(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.FIELD_DECLARATION, language, systemTypes) { }
 
         #endregion
 
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                     return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType, VisibleText?.Trim());
                 }
 
-                return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.InternPropertyConstantDecl, VisibleText?.Trim());
+                return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.CONSTANT_DECLARATION, VisibleText?.Trim());
             }
         }
 
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
         protected override bool Parse(string declaration)
         {
             Antlr.Runtime.Tree.ITree tree = null;
-            bool parsed = Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), ref tree) && tree != null;
+            bool parsed = Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), out tree) && tree != null;
 
             if (parsed)
             {
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 tree = null;
                 // This gate checks PropertyConstantDecl, while the parse itself uses the internal
                 // rule InternPropertyConstantDecl.
-                parsed = Language.KnowsElementsOfType(LanguageElementType.PropertyConstantDecl) && ((ILanguageInternal)Language).Parse(LanguageElementType.InternPropertyConstantDecl, declaration?.Trim(), ref tree) && tree != null;
+                parsed = Language.KnowsElementsOfType(LanguageElementType.CONSTANT_DECLARATION) && ((ILanguageInternal)Language).Parse(LanguageElementType.CONSTANT_DECLARATION, declaration?.Trim(), out tree) && tree != null;
                 if (parsed)
                 {
                     IsConstant = true;
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 walker.Modifiers = modifiers.Split(' ');
                 walker.Init = Init;
                 string result = null;
-                try { ((ILanguageInternal)Language).Generate(LanguageElementType, walker.Tree, ref result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(LanguageElementType, walker.Tree, out result); } catch { }
                 return result ?? string.Empty;
             }
             else
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 walker.Modifiers = modifiers.Split(' ');
                 walker.Init = Init;
                 string result = null;
-                try { ((ILanguageInternal)Language).Generate(LanguageElementType.InternPropertyConstantDecl, walker.Tree, ref result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(LanguageElementType.CONSTANT_DECLARATION, walker.Tree, out result); } catch { }
                 return result ?? string.Empty;
             }
         }

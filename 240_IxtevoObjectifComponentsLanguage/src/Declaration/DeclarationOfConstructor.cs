@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		/// <param name="language">The language this declaration is written in.</param>
 		/// <param name="systemTypes">The system types of the underlying language.</param>
 		public DeclarationOfConstructor(ILanguage language, IList<string> systemTypes)
-			: base(LanguageElementType.Constructor, language, systemTypes)
+			: base(LanguageElementType.CONSTRUCTOR_DECLARATION, language, systemTypes)
 		{
 		}
 
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 			// The short-circuit order matters. The parser is only called for element types the
 			// language knows, and a successful parse that yields no tree still counts as a
 			// failure.
-			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), ref tree) && (tree != null))
+			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), out tree) && (tree != null))
 			{
 				Walker = new ConstructorDeclTreeWalker(tree, Language);
 				
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 				// never throws.
 				try
 				{
-					((ILanguageInternal)Language).Generate(LanguageElementType, Walker.Tree, ref declaration);
+					((ILanguageInternal)Language).Generate(LanguageElementType, Walker.Tree, out declaration);
 				}
 				catch
 				{}

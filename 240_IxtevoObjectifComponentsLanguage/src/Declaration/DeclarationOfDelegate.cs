@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		/// <param name="language">The language the declaration is written in.</param>
 		/// <param name="systemTypes">The system types of the surrounding language.</param>
 		public DeclarationOfDelegate(ILanguage language, IList<string> systemTypes)
-			: base(LanguageElementType.Delegate, language, systemTypes)
+			: base(LanguageElementType.DELEGATE_DECLARATION, language, systemTypes)
 		{
 		}
 
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		{
 			ITree tree = null;
 			
-			if (this.Language.KnowsElementsOfType(this.LanguageElementType) && ((ILanguageInternal)this.Language).Parse(this.LanguageElementType, declaration == null ? null : declaration.Trim(), ref tree) && (tree != null))
+			if (this.Language.KnowsElementsOfType(this.LanguageElementType) && ((ILanguageInternal)this.Language).Parse(this.LanguageElementType, declaration == null ? null : declaration.Trim(), out tree) && (tree != null))
 			{
 				// The walker is used only to extract the parts. InternalToString builds a fresh
 				// walker from the stored properties instead.
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 			// Generate is not wrapped in a try block here, unlike the other declaration kinds, so
 			// its exceptions reach ToString.
 			string declaration = string.Empty;
-			((ILanguageInternal)this.Language).Generate(this.LanguageElementType, delegateDeclTW.Tree, ref declaration);
+			((ILanguageInternal)this.Language).Generate(this.LanguageElementType, delegateDeclTW.Tree, out declaration);
 
 			return declaration.Trim();
 		}		

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		/// <param name="language">The language this declaration is written in.</param>
 		/// <param name="systemTypes">The system types of the underlying language.</param>
 		public DeclarationOfDestructor(ILanguage language, IList<string> systemTypes)
-			: base(LanguageElementType.Destructor, language, systemTypes)
+			: base(LanguageElementType.DESTRUCTOR_DECLARATION, language, systemTypes)
 		{
 		}
 		
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 			// Parse follows the constructor pattern, but with a destructor tree walker.
 			ITree tree = null;
 
-			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), ref tree) && (tree != null))
+			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), out tree) && (tree != null))
 			{
 				Walker = new DestructorDeclTreeWalker(tree, Language);
 				
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 				// Generation errors are swallowed and give an empty result.
 				try
 				{
-					((ILanguageInternal)Language).Generate(LanguageElementType, Walker.Tree, ref declaration);
+					((ILanguageInternal)Language).Generate(LanguageElementType, Walker.Tree, out declaration);
 				}
 				catch
 				{}

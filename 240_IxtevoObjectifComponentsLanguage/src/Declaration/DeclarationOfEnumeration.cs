@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		/// <param name="language">The language this declaration is written in.</param>
 		/// <param name="systemTypes">The system types of the underlying language.</param>
 		public DeclarationOfEnumeration(ILanguage language, IList<string> systemTypes)
-			: base(LanguageElementType.Enumeration, language, systemTypes)
+			: base(LanguageElementType.ENUMERATION_DECLARATION, language, systemTypes)
 		{
 		}
 		
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		{
 			ITree tree = null;
 			
-			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), ref tree) && (tree != null))
+			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), out tree) && (tree != null))
 			{
 				Walker = new EnumerationDeclTreeWalker(tree, Language);
 				
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
 				try
 				{
-					((ILanguageInternal)Language).Generate(LanguageElementType, Walker.Tree, ref declaration);
+					((ILanguageInternal)Language).Generate(LanguageElementType, Walker.Tree, out declaration);
 				}
 				catch
 				{}

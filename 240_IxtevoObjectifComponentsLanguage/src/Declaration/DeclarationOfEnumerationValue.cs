@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		/// <param name="language">The language this declaration is written in.</param>
 		/// <param name="systemTypes">The system types of the surrounding language.</param>
 		public DeclarationOfEnumerationValue (ILanguage language, IList<string> systemTypes)
-			: base(LanguageElementType.EnumerationValue, language, systemTypes)
+			: base(LanguageElementType.ENUMERATION_VALUE_DECLARATION, language, systemTypes)
 		{
 		}
 
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 			ITree tree = null;
 			// An enumeration value carries no modifiers, so only the name and the initializer are
 			// taken from the tree.
-			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), ref tree) && (tree != null))
+			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), out tree) && (tree != null))
 			{
 				EnumerationValueDeclTreeWalker enumerationValueDeclTW = new EnumerationValueDeclTreeWalker(tree, Language);
 				this.Name = enumerationValueDeclTW.Name;
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 			string declaration = string.Empty;
 			try
 			{
-				((ILanguageInternal)Language).Generate(LanguageElementType, enumerationValueDeclTW.Tree, ref declaration);
+				((ILanguageInternal)Language).Generate(LanguageElementType, enumerationValueDeclTW.Tree, out declaration);
 			}
 			catch
 			{}

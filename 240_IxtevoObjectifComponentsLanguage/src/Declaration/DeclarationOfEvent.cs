@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		/// <param name="language">The language the declaration is written in.</param>
 		/// <param name="systemTypes">The system types of the surrounding language.</param>
 		public DeclarationOfEvent(ILanguage language, IList<string> systemTypes)
-			: base(LanguageElementType.Event, language, systemTypes)
+			: base(LanguageElementType.EVENT_DECLARATION, language, systemTypes)
 		{
 		}
 
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 		{
 			ITree tree = null;
 			
-			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), ref tree) && (tree != null))
+			if (Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration == null ? null : declaration.Trim(), out tree) && (tree != null))
 			{
 				EventDeclTreeWalker eventDeclTW = new EventDeclTreeWalker(tree, Language);
 				
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 			// Generation errors are swallowed, and the declaration then stays empty.
 			try
 			{
-				((ILanguageInternal)Language).Generate(LanguageElementType, eventDeclTW.Tree, ref declaration);
+				((ILanguageInternal)Language).Generate(LanguageElementType, eventDeclTW.Tree, out declaration);
 			}
 			catch
 			{}

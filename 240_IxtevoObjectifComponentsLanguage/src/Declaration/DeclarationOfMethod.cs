@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
         #region Konstruktoren
 
-        public DeclarationOfMethod(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.InternMethodDecl, language, systemTypes) { }
+        public DeclarationOfMethod(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.METHOD_DECLARATION, language, systemTypes) { }
 
         #endregion
 
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                     if (IsMethod)
                         return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType, VisibleText?.Trim());
                     else
-                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.InternOperatorDecl, VisibleText?.Trim());
+                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.OPERATOR_DECLARATION, VisibleText?.Trim());
                 }
                 catch
                 {
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
             Antlr.Runtime.Tree.ITree tree = null;
             // The method rule is tried first. The operator rule is tried only if the language
             // knows operator declarations.
-            bool parsed = Language.KnowsElementsOfType(LanguageElementType.MethodDecl) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), ref tree) && tree != null;
+            bool parsed = Language.KnowsElementsOfType(LanguageElementType.METHOD_DECLARATION) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), out tree) && tree != null;
 
             if (parsed)
             {
@@ -89,10 +89,10 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 Visibilities.SelectedBitmask = Visibilities.ToBitmask(visibilities);
                 Specifiers.SelectedBitmask = Specifiers.ToBitmask(specifiers);
             }
-            else if (Language.KnowsElementsOfType(LanguageElementType.OperatorDecl))
+            else if (Language.KnowsElementsOfType(LanguageElementType.OPERATOR_DECLARATION))
             {
                 tree = null;
-                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.InternOperatorDecl, declaration?.Trim(), ref tree) && tree != null;
+                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.OPERATOR_DECLARATION, declaration?.Trim(), out tree) && tree != null;
                 if (parsed)
                 {
                     Walker = new OperatorDeclTreeWalker(tree, Language);
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 }
 
                 ((ITreeWalkerModifiersProperty)Walker).Modifiers = modifiers.Split(' ');
-                try { ((ILanguageInternal)Language).Generate(IsMethod ? LanguageElementType : LanguageElementType.InternOperatorDecl, Walker.Tree, ref result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(IsMethod ? LanguageElementType : LanguageElementType.OPERATOR_DECLARATION, Walker.Tree, out result); } catch { }
             }
 
             // Unlike the attribute and property output, this result is trimmed.

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
         #region Konstruktoren
 
-        public DeclarationOfOperator(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.InternOperatorDecl, language, systemTypes) { }
+        public DeclarationOfOperator(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.OPERATOR_DECLARATION, language, systemTypes) { }
 
         #endregion
 
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
         protected override bool Parse(string declaration)
         {
             Antlr.Runtime.Tree.ITree tree = null;
-            bool parsed = Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), ref tree) && tree != null;
+            bool parsed = Language.KnowsElementsOfType(LanguageElementType) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), out tree) && tree != null;
 
             if (parsed)
             {
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
             walker.Modifiers = modifiers.Trim().Split(' ');
             walker.Parameters = Parameters;
             string result = string.Empty;
-            try { ((ILanguageInternal)Language).Generate(LanguageElementType, walker.Tree, ref result); } catch { }
+            try { ((ILanguageInternal)Language).Generate(LanguageElementType, walker.Tree, out result); } catch { }
             return result.Trim();
         }
 

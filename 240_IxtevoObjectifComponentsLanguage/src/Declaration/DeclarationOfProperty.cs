@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
         #region Konstruktoren
 
-        public DeclarationOfProperty(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.InternPropertyDecl, language, systemTypes) { }
+        public DeclarationOfProperty(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.PROPERTY_DECLARATION, language, systemTypes) { }
 
         #endregion
 
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                     if (!IsIndexer)
                         return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType, VisibleText?.Trim());
                     else
-                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.InternPropertyIndexerDecl, VisibleText?.Trim());
+                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.INDEXER_DECLARATION, VisibleText?.Trim());
                 }
                 catch
                 {
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
         protected override bool Parse(string declaration)
         {
             Antlr.Runtime.Tree.ITree tree = null;
-            bool parsed = Language.KnowsElementsOfType(LanguageElementType.PropertyDecl) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), ref tree) && tree != null;
+            bool parsed = Language.KnowsElementsOfType(LanguageElementType.PROPERTY_DECLARATION) && ((ILanguageInternal)Language).Parse(LanguageElementType, declaration?.Trim(), out tree) && tree != null;
             if (parsed)
             {
                 // A plain property does not reset Parameters, so values from an earlier indexer
@@ -125,11 +125,11 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 Type = walker.Type;
                 Name = walker.Name;
             }
-            else if (Language.KnowsElementsOfType(LanguageElementType.PropertyIndexerDecl))
+            else if (Language.KnowsElementsOfType(LanguageElementType.INDEXER_DECLARATION))
             {
                 // Clears any partial tree from the failed property attempt.
                 tree = null;
-                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.InternPropertyIndexerDecl, declaration?.Trim(), ref tree) && tree != null;
+                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.INDEXER_DECLARATION, declaration?.Trim(), out tree) && tree != null;
                 if (parsed)
                 {
                     IsIndexer = true;
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 string result = null;
                 // A generation exception leaves the result null, which is returned as an empty
                 // string.
-                try { ((ILanguageInternal)Language).Generate(LanguageElementType, walker.Tree, ref result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(LanguageElementType, walker.Tree, out result); } catch { }
                 return result ?? string.Empty;
             }
             else
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 walker.Modifiers = modifiers.Split(' ');
                 walker.Parameters = Parameters;
                 string result = null;
-                try { ((ILanguageInternal)Language).Generate(LanguageElementType.InternPropertyIndexerDecl, walker.Tree, ref result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(LanguageElementType.INDEXER_DECLARATION, walker.Tree, out result); } catch { }
                 return result ?? string.Empty;
             }
         }
