@@ -520,7 +520,9 @@ namespace Infragistics.Windows.DataPresenter
         {
             Fields = new FieldCollection(this);
             SortedFields = new FieldSortDescriptionCollection();
-            RecordFilters = new RecordFilterCollection();
+            SortedFields.CollectionChanged += (s, e) => DataPresenter?.OnSorted(this);
+            RecordFilters = new RecordFilterCollection(this);
+            RecordFilters.CollectionChanged += (s, e) => RecordFilters.Refresh();
         }
 
         public FieldCollection Fields { get; }
@@ -569,7 +571,17 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>The record filters of a layout.</summary>
     public class RecordFilterCollection : ObservableCollection<RecordFilter>
     {
+        private readonly FieldLayout owner;
+
+        internal RecordFilterCollection(FieldLayout owner)
+        {
+            this.owner = owner;
+        }
+
         public RecordFilter this[string fieldName] => this.FirstOrDefault(f => f.FieldName == fieldName);
+
+        /// <summary>Applies the filters to the presenter's records again.</summary>
+        public void Refresh() => owner.DataPresenter?.OnRecordFilterChanged(null);
     }
 
     /// <summary>The conditions a field's values must meet for its record to show.</summary>

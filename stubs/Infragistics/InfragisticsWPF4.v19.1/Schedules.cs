@@ -355,57 +355,8 @@ namespace Infragistics.Controls.Schedules
             return result?.Activities.Where(a => a.IsVisible && range.IntersectsWith(new DateRange(a.Start, a.End))).ToList() ?? new List<ActivityBase>();
         }
 
-        public ActivityBase CreateNew(ActivityType type, out DataErrorInfo error)
-        {
-            error = null;
-            return DataConnector?.CreateNew(type, out error);
-        }
-
-        public bool BeginEdit(ActivityBase activity, out DataErrorInfo error)
-        {
-            error = null;
-            return DataConnector != null && DataConnector.BeginEdit(activity, out error);
-        }
-
-        public ActivityOperationResult EndEdit(ActivityBase activity, bool force) => DataConnector?.EndEdit(activity, force);
-
-        public bool CancelEdit(ActivityBase activity, out DataErrorInfo error)
-        {
-            error = null;
-            return DataConnector != null && DataConnector.CancelEdit(activity, out error);
-        }
-
+        /// <summary>Removes the activity through the connector.</summary>
         public ActivityOperationResult Remove(ActivityBase activity) => DataConnector?.Remove(activity);
-
-        /// <summary>Moves the activities by the offset: ActivitiesDragging (cancellable), an edit of each, then ActivitiesDragged.</summary>
-        public bool MoveActivities(IList<ActivityBase> activities, TimeSpan offset)
-        {
-            var dragging = new ActivitiesDraggingEventArgs(activities);
-            ActivitiesDragging?.Invoke(this, dragging);
-            if (dragging.Cancel) return false;
-            foreach (var activity in activities)
-            {
-                if (!BeginEdit(activity, out _)) continue;
-                activity.Start += offset;
-                activity.End += offset;
-                EndEdit(activity, false);
-            }
-            ActivitiesDragged?.Invoke(this, new ActivitiesDraggedEventArgs(activities));
-            RefreshDisplay();
-            return true;
-        }
-
-        /// <summary>Gives the activity a new end: ActivityResizing (cancellable), then an edit.</summary>
-        public bool ResizeActivity(ActivityBase activity, DateTime newEnd)
-        {
-            var resizing = new ActivityResizingEventArgs(activity);
-            ActivityResizing?.Invoke(this, resizing);
-            if (resizing.Cancel || !BeginEdit(activity, out _)) return false;
-            activity.End = newEnd;
-            EndEdit(activity, false);
-            RefreshDisplay();
-            return true;
-        }
 
         /// <summary>Asks whether the activity's dialog may show (ActivityDialogDisplaying); true when no handler cancels.</summary>
         public bool DisplayActivityDialog(ActivityBase activity)
@@ -422,8 +373,9 @@ namespace Infragistics.Controls.Schedules
         }
     }
 
-    /// <summary>A calendar view in Outlook's style: a plain ItemsControl of the data manager's activities in the selected range.</summary>
-    public class XamOutlookCalendarView : ItemsControl
+    /// <summary>A calendar view in Outlook's style: a plain list of the data manager's activities in the shown range.
+    /// A double click asks for the activity's dialog (ActivityDialogDisplaying); Delete removes the selected activities.</summary>
+    public class XamOutlookCalendarView : ListBox
     {
         public static readonly DependencyProperty DataManagerProperty = DependencyProperty.Register(
             nameof(DataManager), typeof(XamScheduleDataManager), typeof(XamOutlookCalendarView), new PropertyMetadata(null, OnDataManagerChanged));
@@ -435,8 +387,29 @@ namespace Infragistics.Controls.Schedules
 
         public XamOutlookCalendarView()
         {
+            SelectionMode = SelectionMode.Extended;
             SelectedActivities = new ObservableCollection<ActivityBase>();
             SelectedActivities.CollectionChanged += (s, e) => SelectedActivitiesChanged?.Invoke(this, new SelectedActivitiesChangedEventArgs());
+            SelectionChanged += (s, e) =>
+            {
+                foreach (var removed in e.RemovedItems.OfType<ActivityBase>()) SelectedActivities.Remove(removed);
+                foreach (var added in e.AddedItems.OfType<ActivityBase>().Where(a => !SelectedActivities.Contains(a))) SelectedActivities.Add(added);
+            };
+        }
+
+        protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (SelectedItem is ActivityBase activity) DataManager?.DisplayActivityDialog(activity);
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (e.Handled || e.Key != Key.Delete || DataManager == null) return;
+            foreach (var activity in SelectedActivities.ToList()) DataManager.Remove(activity);
+            DataManager.RefreshDisplay();
+            e.Handled = true;
         }
 
         public XamScheduleDataManager DataManager
