@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas {
 	using System.Runtime.Serialization;
 	using Ixtevo.RiaFramework.RiaViewData;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+	using DateTimeFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.DateTimeFormat;
 	using CoreViewDatas = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 
 	/// <summary>
