@@ -58,20 +58,20 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Impor
         /// </summary>
         public void ProcessStringProperty(string defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.String;
+            PropertyType = PropertyTypeType.PTT_STRINGPROPERTY;
             ValueAsText = !string.IsNullOrEmpty(configurationValue) ? configurationValue : defaultValue;
         }
 
         public void ProcessLargeStringProperty(string defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.LargeString;
+            PropertyType = PropertyTypeType.PTT_LARGESTRINGPROPERTY;
             LargeTextFormat = LargeTextFormat.Undefined;
             ValueAsText = !string.IsNullOrEmpty(configurationValue) ? configurationValue : defaultValue;
         }
 
         public void ProcessLinkProperty(string defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.Link;
+            PropertyType = PropertyTypeType.PTT_LINKPROPERTY;
             ValueAsText = !string.IsNullOrEmpty(configurationValue) ? configurationValue : defaultValue;
         }
 
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Impor
         /// </summary>
         public void ProcessBoolProperty(bool? defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.Bool;
+            PropertyType = PropertyTypeType.PTT_BOOLEANPROPERTY;
 
             if(!string.IsNullOrEmpty(configurationValue))
             {
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Impor
         /// </summary>
         public void ProcessLongProperty(long? defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.Long;
+            PropertyType = PropertyTypeType.PTT_NUMERICPROPERTY;
             long longValue;
             ValueAsLong = long.TryParse(configurationValue, out longValue) ? longValue : defaultValue;
         }
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Impor
         /// </summary>
         public void ProcessDoubleProperty(double? defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.Double;
+            PropertyType = PropertyTypeType.PTT_DOUBLEPROPERTY;
             try
             {
                 ValueAsDouble = XmlConvert.ToDouble(configurationValue);
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Impor
         /// </summary>
         public void ProcessDateTimeProperty(DateTime? defaultValue, bool isDateTime, string configurationValue)
         {
-            PropertyType = isDateTime ? PropertyTypeType.DateTime : PropertyTypeType.Date;
+            PropertyType = isDateTime ? PropertyTypeType.PTT_DATETIMEPROPERTY : PropertyTypeType.PTT_DATEPROPERTY;
             ValueAsDateTime = defaultValue;
         }
 
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Impor
         /// </summary>
         public void ProcessEnumProperty(IList<string> values, string defaultValue, string configurationValue)
         {
-            PropertyType = PropertyTypeType.Enum;
+            PropertyType = PropertyTypeType.PTT_ENUMPROPERTY;
             ValueAsText = !string.IsNullOrEmpty(configurationValue) && values.Contains(configurationValue) ? configurationValue : defaultValue;
             // Adds to the existing list, so calling this twice gives duplicate values.
             foreach(var value in values)
