@@ -30,7 +30,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         private SessionInfo _sessionInfo;
         private ConnectedApplicationClientInfo _connectedApplicationClientInfo;
         private int _busyCount;
-        private RefreshQueue _refreshQueue;
+        private readonly RefreshQueue _refreshQueue = new RefreshQueue();
         private readonly HashSet<ViewModel> _refreshingViewModels = new HashSet<ViewModel>();
         private Thread _refreshThread;
 
@@ -41,7 +41,6 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// </summary>
         public virtual void Init()
         {
-            _refreshQueue = new RefreshQueue();
             ViewModelsToRefreshAtOnce = 10;
             ExecuteAsyncByDefault = false;
             UseAutomaticAsyncRefresh = false;
@@ -536,7 +535,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 if (_refreshingViewModels.Contains(viewModel))
                     return true;
             }
-            return _refreshQueue != null && _refreshQueue.Contains(viewModel);
+            return _refreshQueue.Contains(viewModel);
         }
 
         #endregion
