@@ -17,12 +17,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     /// <summary>
     /// Return the extensions execution type
     /// </summary>
-    /// <returns>EntityExtensionType.EntityPersistedExtension combined with EntityExtensionType.EntityUpdatedExtension</returns>
+    /// <returns>EntityExtensionType.DeleteEntity, SaveEntity and UpdateEntityProperty combined</returns>
     public override EntityExtensionType GetExtensionType()
     {
       // Registers for both persistence and update events, so OnUpdate is called for property
       // changes as well.
-      return EntityExtensionType.EntityPersistedExtension | EntityExtensionType.EntityUpdatedExtension;
+      return EntityExtensionType.DeleteEntity | EntityExtensionType.SaveEntity | EntityExtensionType.UpdateEntityProperty;
     }
 
     /// <summary>

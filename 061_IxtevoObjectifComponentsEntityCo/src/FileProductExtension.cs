@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 userWorkingFolder = new WorkingFolder()
                 {
                     Name = string.Empty,
-                    StereoType = session.GetGlobalStereoTypeByType(typeof(WorkingFolder)),
+                    StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(WorkingFolder)),
                     DatabaseUser = databaseUser,
                     FileProduct = fileProduct,
                     ParentFileProduct = fileProduct

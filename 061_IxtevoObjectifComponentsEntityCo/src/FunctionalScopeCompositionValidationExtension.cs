@@ -1,6 +1,7 @@
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {
-   using Entities;
+   using Ixtevo.Objectif.Components.EntityComponent.Entities;
+   using Ixtevo.RiaFramework.RiaServices;
    using Ixtevo.RiaFramework.RiaServicesNHibernate;
    using NHibernate;
    using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {

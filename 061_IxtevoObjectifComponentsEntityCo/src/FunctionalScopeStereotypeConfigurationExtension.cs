@@ -1,6 +1,7 @@
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using NHibernate;

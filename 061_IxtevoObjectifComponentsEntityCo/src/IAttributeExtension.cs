@@ -29,15 +29,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // An attribute signature is tried first, so text that parses both ways is reversed as
             // an attribute signature.
-            isAttributeSignature = language.KnowsElementsOfType(LanguageElementType.Attribute)
-                                    && language.Parse(LanguageElementType.AttributeSignature, signature, out signatureTree);
+            isAttributeSignature = language.KnowsElementsOfType(LanguageElementType.FIELD)
+                                    && language.Parse(LanguageElementType.FIELD_DECLARATION, signature, out signatureTree);
 
             if (!isAttributeSignature)
             {
                 // Tried only when the attribute form fails; the language must know association
                 // roles before parsing is attempted.
-                isAssociationRoleSignature = language.KnowsElementsOfType(LanguageElementType.AssociationRole)
-                                           && language.Parse(LanguageElementType.AssociationRoleSignature, signature, out signatureTree);
+                isAssociationRoleSignature = language.KnowsElementsOfType(LanguageElementType.PROPERTY)
+                                           && language.Parse(LanguageElementType.PROPERTY_DECLARATION, signature, out signatureTree);
             }
 
             if (!isAttributeSignature && !isAssociationRoleSignature)
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // The element type passed here must match whichever parse succeeded, because
             // signatureTree holds that parse's result.
-            LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, isAttributeSignature ? LanguageElementType.AttributeSignature : LanguageElementType.AssociationRoleSignature, attribute, language, signatureTree);
+            LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, isAttributeSignature ? LanguageElementType.FIELD_DECLARATION : LanguageElementType.PROPERTY_DECLARATION, attribute, language, signatureTree);
         }
 
         public static String GetSignature(this IAttribute attribute)
@@ -56,10 +56,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             LanguageElementType variant = LC.GetLanguageComponentsServerWrapper().GetBasicLanguageElementType(attribute);
             // The basic element type is combined with DescribingElement, and the same combined
             // type is used to generate the text below.
-            IList<object> signatureTree = LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(variant | LanguageElementType.DescribingElement, attribute, language);
+            IList<object> signatureTree = LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(variant | LanguageElementType.DECLARATION, attribute, language);
 
             String signature = null;
-            if (!language.Generate(variant | LanguageElementType.DescribingElement, signatureTree, out signature))
+            if (!language.Generate(variant | LanguageElementType.DECLARATION, signatureTree, out signature))
             {
                 throw new Exception(string.Format("Cannot generate signature for attribute '{0}'.", attribute.Name));
             }

@@ -26,14 +26,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // The language must know events before parsing is attempted; otherwise the signature
             // is rejected as invalid.
-            if (!(language.KnowsElementsOfType(LanguageElementType.Event)
-              && language.Parse(LanguageElementType.EventSignature, signature, out signatureTree)))
+            if (!(language.KnowsElementsOfType(LanguageElementType.EVENT)
+              && language.Parse(LanguageElementType.EVENT_DECLARATION, signature, out signatureTree)))
             {
                 throw new Exception("Signature is not valid.");
             }
 
             // Applies the parsed tree to the event within the given session.
-            LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, LanguageElementType.EventSignature, classEvent, language, signatureTree);
+            LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, LanguageElementType.EVENT_DECLARATION, classEvent, language, signatureTree);
         }
 
         public static String GetSignature(this IClassEvent classEvent)
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
             // The tree is built and generated with the same EventSignature type; a failed
             // generation throws rather than returning null.
-            if (!language.Generate(LanguageElementType.EventSignature, LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(LanguageElementType.EventSignature, classEvent, language), out signature))
+            if (!language.Generate(LanguageElementType.EVENT_DECLARATION, LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(LanguageElementType.EVENT_DECLARATION, classEvent, language), out signature))
             {
                 throw new Exception("Cannot generate signature.");
             }

@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IAttribute newOrUpdatedAttribute = null;
             switch (ret)
             {
-                case CanAddResult.AddByCode:
+                case CanAddResult.ItemCanBeAdded:
                     {
                         newOrUpdatedAttribute = new IAttribute();
                         newOrUpdatedAttribute.Owner = cls;
@@ -414,7 +414,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         session.SaveOrUpdate(newOrUpdatedAttribute);
                     }
                     break;
-                case CanAddResult.EditByCode:
+                case CanAddResult.ItemAlreadyExists:
                     {
                         // On EditByCode the existing attribute from the language check is updated;
                         // its name and access right stay as they are.
@@ -611,7 +611,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IDelegate newOrUpdatedDelegate;
             switch (ret)
             {
-                case CanAddResult.AddByCode:
+                case CanAddResult.ItemCanBeAdded:
                     {
                         newOrUpdatedDelegate = new IDelegate();
                         newOrUpdatedDelegate.Owner = cls;
@@ -620,7 +620,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         newOrUpdatedDelegate.SetSignature(session, declaration);
                     }
                     break;
-                case CanAddResult.EditByCode:
+                case CanAddResult.ItemAlreadyExists:
                     {
                         newOrUpdatedDelegate = (IDelegate)tmpResult;
                         newOrUpdatedDelegate.SetSignature(session, declaration);
@@ -715,7 +715,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IClassProperty newOrUpdatedProperty;
             switch (ret)
             {
-                case CanAddResult.AddByCode:
+                case CanAddResult.ItemCanBeAdded:
                     {
                         newOrUpdatedProperty = new IClassProperty();
                         newOrUpdatedProperty.Owner = cls;
@@ -725,7 +725,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         session.SaveOrUpdate(newOrUpdatedProperty);
                     }
                     break;
-                case CanAddResult.EditByCode:
+                case CanAddResult.ItemAlreadyExists:
                     {
                         newOrUpdatedProperty = (IClassProperty)tmpResult;
                         newOrUpdatedProperty.SetSignature(session, declaration);
@@ -758,7 +758,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IMethod newOrUpdatedMethod;
             switch (ret)
             {
-                case CanAddResult.AddByCode:
+                case CanAddResult.ItemCanBeAdded:
                     {
                         newOrUpdatedMethod = new IMethod();
                         newOrUpdatedMethod.Owner = cls;
@@ -770,7 +770,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                         session.SaveOrUpdate(newOrUpdatedMethod);
                     }
                     break;
-                case CanAddResult.EditByCode:
+                case CanAddResult.ItemAlreadyExists:
                     {
                         newOrUpdatedMethod = (IMethod)tmpResult;
                         newOrUpdatedMethod.SetSignature(session, declaration);

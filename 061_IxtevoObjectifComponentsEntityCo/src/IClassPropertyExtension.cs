@@ -23,15 +23,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			bool isReference = false;
 			// The property form is tried first, so a signature both forms accept is reversed as a
 			// property; the reference form is parsed only when that fails.
-			isProperty = lang.KnowsElementsOfType(LanguageElementType.PROPERTY) && lang.Parse(LanguageElementType.PROPERTY_DEFINING_STATEMENT, signature, out tree);
+			isProperty = lang.KnowsElementsOfType(LanguageElementType.PROPERTY) && lang.Parse(LanguageElementType.PROPERTY_DECLARATION, signature, out tree);
 			if (!isProperty)
-				isReference = lang.KnowsElementsOfType(LanguageElementType.REFERENCE) && lang.Parse(LanguageElementType.REFERENCE_DEFINING_STATEMENT, signature, out tree);
+				isReference = lang.KnowsElementsOfType(LanguageElementType.INDEXER) && lang.Parse(LanguageElementType.INDEXER_DECLARATION, signature, out tree);
 
 			if (!isProperty && !isReference)
 				throw new Exception("Signature is not valid.");
 
 			// The element type passed here must match the form that parsed the tree.
-			LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, (isProperty ? LanguageElementType.PROPERTY_DEFINING_STATEMENT : LanguageElementType.REFERENCE_DEFINING_STATEMENT), classProperty, lang, tree);
+			LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, (isProperty ? LanguageElementType.PROPERTY_DECLARATION : LanguageElementType.INDEXER_DECLARATION), classProperty, lang, tree);
 		}
 
 		public static string GetSignature(this IClassProperty classProperty)
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			string signature = null;
 			// The full-signature flag is combined with the basic element type, and the tree is
 			// built and generated with the same combined type.
-			if (!lang.Generate(type | LanguageElementType.FULL_SIGNATURE, LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(type | LanguageElementType.FULL_SIGNATURE, classProperty, lang), out signature))
+			if (!lang.Generate(type | LanguageElementType.DECLARATION, LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(type | LanguageElementType.DECLARATION, classProperty, lang), out signature))
 				throw new Exception("Cannot generate signature.");
 			return signature;
 		}

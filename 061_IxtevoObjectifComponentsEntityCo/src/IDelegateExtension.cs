@@ -18,10 +18,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			IList<object> tree = null;
 			// A language that does not know search-set definitions rejects every signature before
 			// parsing.
-			if (!(lang.KnowsElementsOfType(LanguageElementType.SEARCH_SET_DEFINITION) && lang.Parse(LanguageElementType.SEARCH_SET_DEFINING_STATEMENT, signature, out tree)))
+			if (!(lang.KnowsElementsOfType(LanguageElementType.DELEGATE) && lang.Parse(LanguageElementType.DELEGATE_DECLARATION, signature, out tree)))
 				throw new Exception("Signature is not valid.");
 
-			LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, LanguageElementType.SEARCH_SET_DEFINING_STATEMENT, _delegate, lang, tree);
+			LC.GetLanguageComponentsServerWrapper().ReverseSignature(session, LanguageElementType.DELEGATE_DECLARATION, _delegate, lang, tree);
 		}
 
 		public static string GetSignature(this IDelegate _delegate)
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			string signature = null;
 			// Generation uses the same defining-statement type that SetSignature parses, so a
 			// generated signature is in the form SetSignature accepts.
-			if (!lang.Generate(LanguageElementType.SEARCH_SET_DEFINING_STATEMENT, LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(LanguageElementType.SEARCH_SET_DEFINING_STATEMENT, _delegate, lang), out signature))
+			if (!lang.Generate(LanguageElementType.DELEGATE_DECLARATION, LC.GetLanguageComponentsServerWrapper().ConstructSignatureTreeAsList(LanguageElementType.DELEGATE_DECLARATION, _delegate, lang), out signature))
 				throw new Exception("Cannot generate signature.");
 			return signature;
 		}

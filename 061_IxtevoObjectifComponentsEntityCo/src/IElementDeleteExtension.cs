@@ -71,6 +71,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
       RemoveElements<Review>(session, entity, "ElementToReview");
     }
 
+    /// <summary>
+    /// Deletes the rows of T whose reference property points at the element.
+    /// </summary>
+    private void RemoveElements<T>(ISession session, IElement entity, string referencePropertyName) where T : class
+    {
+      foreach (var element in session.CreateCriteria<T>().Add(Restrictions.Eq(referencePropertyName, entity)).List<T>())
+      {
+        session.Delete(element);
+      }
+    }
+
     private void RemoveReferencingDomainElementProperties(ISession session, IElement referencedEntity)
     {
       var referencingEntities = session.CreateCriteria<IDomainElementProperty>().Add(Restrictions.Eq("ValueAsReference", referencedEntity)).List<IDomainElementProperty>();

@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions {
         [Obsolete("This method should not be used. Please use overload which has 'contextProjectOrOrganization' parameter.")]
         public static void SetPropertyValueAsEnumValue ( this IElement element, RiaSession session, string propertyName, string newValue ) {
             // The conversion from the enum value name is left to the property itself.
-            element.SetPropertyValue( session, propertyName, p => p.SetValueAsEnumValue( newValue ) );
+            element.SetPropertyValue( session, propertyName, p => IElementExtension.SetValueAsEnumValue( p, newValue ) );
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions {
         /// <param name="newValueId">New id of the property as enum.</param>
         [Obsolete("This method should not be used. Please use overload which has 'contextProjectOrOrganization' parameter.")]
         public static void SetPropertyValueAsEnumValueId ( this IElement element, RiaSession session, string propertyName, string newValueId ) {
-            element.SetPropertyValue( session, propertyName, p => p.SetValueAsEnumValueId( newValueId ) );
+            element.SetPropertyValue( session, propertyName, p => IElementExtension.SetValueAsEnumValueId( p, newValueId ) );
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions {
         [Obsolete("This method should not be used. Please use overload which has 'contextProjectOrOrganization' parameter.")]
         public static void SetPropertyValueAsReferencesList ( this IElement element, RiaSession session, string propertyName,
                 IEnumerable<IElement> referencedElements ) {
-            element.SetPropertyValue( session, propertyName, p => p.SetValueAsReferencesList( referencedElements ) );
+            element.SetPropertyValue( session, propertyName, p => IElementExtension.SetValueAsReferencesList( p, referencedElements ) );
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.RiaFramework.RiaServices;
 using System;
 using System.Collections.Generic;
@@ -31,7 +32,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IList<object> signatureTree = null;
             // Parse is only attempted when the language declares textual enumerations; otherwise
             // signatureTree stays null and the call fails below.
-            bool isEnumeration = language.KnowsElementsOfType(Const.LanguageElementType.TEXTUAL_ENUMERATION)
+            bool isEnumeration = language.KnowsElementsOfType(Const.LanguageElementType.ENUMERATION)
                                  && language.Parse(Const.LanguageElementType.ENUMERATION, signature,
                                                    out signatureTree);
             // A parse failure and a language without textual enumerations both end here with the

@@ -1,5 +1,6 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.RiaFramework.RiaServices;
 using System;
 using System.Collections.Generic;
@@ -37,14 +38,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Order of attempts matters: method, then constructor, destructor and getter; the
             // first syntax that parses wins, so text valid in two forms is read as the earlier
             // one.
-            bool hasSucceededRead = language.KnowsElementsOfType(Const.LanguageElementType.TEXTUAL_METHOD)
+            bool hasSucceededRead = language.KnowsElementsOfType(Const.LanguageElementType.METHOD)
                                     && language.Parse(Const.LanguageElementType.METHOD, signature, out signatureTree);
             if (!hasSucceededRead)
             {
                 // Each fallback overwrites signatureTree through its out parameter, so only the
                 // tree of the last attempt is passed on.
                 hasSucceededRead =
-                    language.KnowsElementsOfType(Const.LanguageElementType.TEXTUAL_CONSTRUCTOR)
+                    language.KnowsElementsOfType(Const.LanguageElementType.CONSTRUCTOR)
                     && language.Parse(Const.LanguageElementType.CONSTRUCTOR, signature, out signatureTree);
                 if (hasSucceededRead)
                 {
@@ -54,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             if (!hasSucceededRead)
             {
                 hasSucceededRead =
-                    language.KnowsElementsOfType(Const.LanguageElementType.TEXTUAL_DESTRUCTOR)
+                    language.KnowsElementsOfType(Const.LanguageElementType.DESTRUCTOR)
                     && language.Parse(Const.LanguageElementType.DESTRUCTOR, signature, out signatureTree);
                 if (hasSucceededRead)
                 {
@@ -64,11 +65,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             if (!hasSucceededRead)
             {
                 hasSucceededRead =
-                    language.KnowsElementsOfType(Const.LanguageElementType.TEXTUAL_GETTER)
-                    && language.Parse(Const.LanguageElementType.GETTER, signature, out signatureTree);
+                    language.KnowsElementsOfType(Const.LanguageElementType.PROPERTY_ACCESSOR)
+                    && language.Parse(Const.LanguageElementType.PROPERTY_ACCESSOR, signature, out signatureTree);
                 if (hasSucceededRead)
                 {
-                    languageElementType = Const.LanguageElementType.GETTER;
+                    languageElementType = Const.LanguageElementType.PROPERTY_ACCESSOR;
                 }
             }
             // Reached only when none of the four forms parsed or the language knows none of them.
@@ -101,10 +102,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             string result;
             // The same combined flag is used for building the tree and generating, so both agree
             // on the signature form.
-            bool success = language.Generate(elementType | Const.LanguageElementType.TEXTUAL_SIGNATURE,
+            bool success = language.Generate(elementType | Const.LanguageElementType.DECLARATION,
                                              LC.GetLanguageComponentsServerWrapper().
                                                                      ConstructSignatureTreeAsList(
-                                                                         elementType | Const.LanguageElementType.TEXTUAL_SIGNATURE,
+                                                                         elementType | Const.LanguageElementType.DECLARATION,
                                                                          method, language), out result);
             if (!success)
             {

@@ -719,7 +719,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
                 // Relative packages add their Name, not their TechnicalName, so the path follows
                 // the names shown in the model.
-                path = Path.Combine(removeInvalidPathCharacters ? package.Name.GetValidFileName() : package.Name, path);
+                path = Path.Combine(removeInvalidPathCharacters ? StringValueConversion.GetValidFileName(package.Name) : package.Name, path);
                 package = package.ParentAsPackage;
             }
 

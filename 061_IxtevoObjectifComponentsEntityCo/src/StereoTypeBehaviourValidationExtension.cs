@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         var context = stereoTypeBehaviour.StateMachine.GetElementContext();
         // The last argument passes this behaviour's own Id, so it is not reported as a conflict
         // with itself.
-        var existingStateMachine = session.GetAssignedStateMachineForContext(stereoTypeBehaviour.StereoType, context, false, stereoTypeBehaviour.Id);
+        var existingStateMachine = IStateMachineExtension.GetAssignedStateMachineForContext(session, stereoTypeBehaviour.StereoType, context, false, stereoTypeBehaviour.Id);
         // Any other state machine found for the same stereotype and element context blocks the
         // save, and the message names both of them.
         if (existingStateMachine != null)
