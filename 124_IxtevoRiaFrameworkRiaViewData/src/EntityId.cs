@@ -69,6 +69,14 @@ namespace Ixtevo.RiaFramework.RiaViewData
             ContextId = contextId;
         }
 
+        /// <summary>
+        /// An id for looking an entity up by type and id alone; the version is not known (0).
+        /// </summary>
+        public EntityId(Type entityType, string id) :
+            this(entityType, id, 0)
+        {
+        }
+
         public EntityId(Type entityType, string id, long version) :
             this(entityType, id, version, null)
         {
