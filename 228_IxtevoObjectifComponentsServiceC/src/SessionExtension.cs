@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
                 // A cached null still counts as a hit when the key is present, so once a null
                 // context is stored, later Default lookups return null until the session is
                 // cleared.
-                if (SessionAspectContainer.TryGetExtendedSessionData(SESSION_CONTEXT_OR_DEFAULT_PROPERTY_NAME, out context))
+                if (session.TryGetExtendedSessionData(SESSION_CONTEXT_OR_DEFAULT_PROPERTY_NAME, out context))
                 {
                     if (element == null)
                     {
