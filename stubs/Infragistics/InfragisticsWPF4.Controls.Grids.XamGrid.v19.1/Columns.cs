@@ -336,10 +336,6 @@ namespace Infragistics.Controls.Grids
     /// <summary>Editing settings that a column or cell sets for itself.</summary>
     public class EditingSettingsBaseOverride : DependencyObject
     {
-        public bool? AllowEditing { get; set; }
-        public bool? IsEnterKeyEditingEnabled { get; set; }
-        public bool? IsF2EditingEnabled { get; set; }
-        public bool? IsOnCellActiveEditingEnabled { get; set; }
         public MouseEditingAction? IsMouseActionEditingEnabled { get; set; }
 
         /// <summary>The mouse action that starts editing: the one set here, else a double click.</summary>
@@ -366,8 +362,6 @@ namespace Infragistics.Controls.Grids
     {
         public SortedColumnsCollection SortedColumns { get; } = new SortedColumnsCollection();
         public SortDirection FirstSortDirection { get; set; } = SortDirection.Ascending;
-        public bool AllowSorting { get; set; } = true;
-        public bool AllowMultipleColumnSorting { get; set; }
     }
 
     /// <summary>The sorted columns in sort order.</summary>

@@ -133,9 +133,6 @@ namespace Infragistics.Controls.Grids
 
     public class CancellableFilteringEventArgs : CancellableEventArgs
     {
-        public Column Column { get; set; }
-        public FilterOperand FilteringOperand { get; set; }
-        public object FilterValue { get; set; }
     }
 
     /// <summary>The data context of a filter row cell's editor: the cell and the value filtered by.</summary>

@@ -28,7 +28,6 @@ namespace Infragistics
         public static readonly object HorizontalAlignmentStretchBox = HorizontalAlignment.Stretch;
         public static readonly object VerticalAlignmentStretchBox = VerticalAlignment.Stretch;
 
-        public static object FromValue(bool value) => value ? TrueBox : FalseBox;
     }
 }
 
@@ -432,11 +431,7 @@ namespace Infragistics.Windows.Editors.Events
 
         public ValueEditor Editor { get; }
         public bool ForceExitEditMode { get; }
-        public string ErrorMessage { get; set; }
-        public InvalidValueBehavior InvalidValueBehavior { get; set; }
     }
-
-    public enum InvalidValueBehavior { Default, DisplayErrorMessage, RetainValue, RevertValue }
 }
 
 namespace Infragistics.Windows.Editors.UIAutomationPeers

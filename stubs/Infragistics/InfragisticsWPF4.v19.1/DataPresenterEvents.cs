@@ -124,7 +124,6 @@ namespace Infragistics.Windows.DataPresenter.Events
     {
         public InitializeRecordEventArgs(Record record) { Record = record; }
         public Record Record { get; }
-        public bool ReInitialize { get; set; }
     }
 
     public enum RecordUpdatingAction { AcceptChanges, CancelUpdateRetainChanges, CancelUpdateDiscardChanges }

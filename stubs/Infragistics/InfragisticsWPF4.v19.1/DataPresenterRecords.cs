@@ -659,8 +659,6 @@ namespace Infragistics.Windows.DataPresenter
     public class FieldLayoutSettings : DependencyObject
     {
         public SelectionType SelectionTypeRecord { get; set; } = SelectionType.Default;
-        public SelectionType SelectionTypeCell { get; set; } = SelectionType.Default;
-        public SelectionType SelectionTypeField { get; set; } = SelectionType.Default;
         public bool? AutoGenerateFields { get; set; }
         public bool? AllowAddNew { get; set; }
         public bool? AllowDelete { get; set; }
@@ -671,7 +669,6 @@ namespace Infragistics.Windows.DataPresenter
         public DataRecordSizingMode DataRecordSizingMode { get; set; }
         public AutoFitMode AutoFitMode { get; set; }
         public ExpansionIndicatorDisplayMode ExpansionIndicatorDisplayMode { get; set; }
-        public Style DataRecordPresenterStyle { get; set; }
         public StyleSelector DataRecordPresenterStyleSelector { get; set; }
     }
 
@@ -696,14 +693,8 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>An entry of a filter drop-down: a condition or value and the text shown.</summary>
     public class FilterDropDownItem : Editors.ComboBoxDataItem
     {
-        public FilterDropDownItem(object value, string displayText) : this(value, displayText, false) { }
+        public FilterDropDownItem(object value, string displayText) : base(value, displayText) { }
 
-        public FilterDropDownItem(object value, string displayText, bool isCellValue) : base(value, displayText)
-        {
-            IsCellValue = isCellValue;
-        }
-
-        public bool IsCellValue { get; }
         public bool IsSpecialOperand => Value is SpecialFilterOperandFactory.BlanksOperand;
     }
 

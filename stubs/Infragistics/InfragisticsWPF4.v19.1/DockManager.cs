@@ -447,7 +447,6 @@ namespace Infragistics.Windows.DockManager
         public bool AllowDockingTop { get; set; } = true;
         public bool AllowDockingBottom { get; set; } = true;
         public bool AllowPinning { get; set; } = true;
-        public bool AllowClose { get; set; } = true;
 
         public event EventHandler<PaneClosingEventArgs> Closing;
         public event EventHandler<PaneClosedEventArgs> Closed;
@@ -508,8 +507,6 @@ namespace Infragistics.Windows.DockManager
             Closed?.Invoke(this, new PaneClosedEventArgs());
             return true;
         }
-
-        internal void OnOptionsMenuOpening(PaneOptionsMenuOpeningEventArgs e) => OptionsMenuOpening?.Invoke(this, e);
 
         internal void RemoveFromParent()
         {

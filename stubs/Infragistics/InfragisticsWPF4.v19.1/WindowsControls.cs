@@ -284,29 +284,21 @@ namespace Infragistics.Windows
 {
     using Infragistics.Windows.Themes;
 
-    /// <summary>Registers an assembly's resource sets by grouping; the registered sets are found by theme and grouping.</summary>
+    /// <summary>Registers an assembly's resource sets by grouping: a registered set's resources join the application's.</summary>
     public abstract class AssemblyResourceSetLoader
     {
-        private static readonly List<ResourceSet> Registered = new List<ResourceSet>();
-
         /// <summary>Registers the sets of the grouping, or of every grouping when it is null.</summary>
         protected abstract void OnRegisterResourceSets(string groupingName);
 
+        /// <summary>Has the loader register the sets of the grouping (every grouping when null).</summary>
         public void RegisterResourceSets(string groupingName) => OnRegisterResourceSets(groupingName);
 
+        /// <summary>Merges the set's resources into the application's resources, once.</summary>
         public static void RegisterResourceSet(ResourceSet resourceSet)
         {
             if (resourceSet == null) throw new ArgumentNullException(nameof(resourceSet));
-            lock (Registered)
-            {
-                Registered.RemoveAll(r => r.Theme == resourceSet.Theme && r.Grouping == resourceSet.Grouping);
-                Registered.Add(resourceSet);
-            }
-        }
-
-        public static ResourceSet GetResourceSet(string theme, string grouping)
-        {
-            lock (Registered) return Registered.FirstOrDefault(r => r.Theme == theme && r.Grouping == grouping);
+            var merged = Application.Current?.Resources.MergedDictionaries;
+            if (merged != null && !merged.Contains(resourceSet.Resources)) merged.Add(resourceSet.Resources);
         }
     }
 }
@@ -347,7 +339,6 @@ namespace Infragistics.Windows.Controls
     public class ConditionEvaluationContext
     {
         public object CurrentValue { get; set; }
-        public Type PreferredComparisonDataType { get; set; }
         public bool IgnoreCase { get; set; } = true;
     }
 
