@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices
             // the operation fails.
             if (newNodeEntityId == null)
             {
-                session.AddServerMessage(MessageType.Information, "AddNodeWithFormToPackageDiagramExtension.AddNodeToDiagram(): newNodeEntityId is not set", null);
+                session.AddServerMessage(MessageType.Info, "AddNodeWithFormToPackageDiagramExtension.AddNodeToDiagram(): newNodeEntityId is not set", null);
                 // The text is a message key, so it must keep matching the client's resources.
                 throw new Exception("Diagram_CreateNodeWithForm_Message_Node_NotCreated");
             }

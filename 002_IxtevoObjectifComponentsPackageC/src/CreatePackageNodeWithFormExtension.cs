@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices
             var stereoType = session.GetGlobalStereoTypeByName("PackageNode");
 		    if (stereoType == null)
 		    {
-		        session.AddServerMessage(MessageType.Information, "CreatePackageNodeWithFormExtension.InitNode(): PackageNode stereotype could not be found", null);
+		        session.AddServerMessage(MessageType.Info, "CreatePackageNodeWithFormExtension.InitNode(): PackageNode stereotype could not be found", null);
                 throw new Exception("Diagram_CreateNodeWithForm_Message_NodeStereoType_DoesNotExist");
 		    }
 

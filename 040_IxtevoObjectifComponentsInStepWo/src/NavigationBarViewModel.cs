@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         {
             // A view model that is no longer in its initial state is registered with the factory
             // again before querying.
-            if (ViewModelState != ViewModelState.Initial)
+            if (ViewModelState != ViewModelState.UnInitialized)
             {
                 ViewModelFactory.Instance.AddViewModel(null, this);
             }

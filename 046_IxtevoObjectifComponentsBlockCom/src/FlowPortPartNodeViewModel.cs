@@ -453,24 +453,24 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             // west side gives -43.
             var direction = this.GetSubNodeDirection();
 
-            if (direction == Direction.East)
+            if (direction == Direction.Right)
             {
                 this.LabelOffsetX = this.Width + 3;
                 this.LabelOffsetY = -3;
             }
-            else if (direction == Direction.West)
+            else if (direction == Direction.Left)
             {
                 this.LabelOffsetX = -(labelWidth + 3);
                 this.LabelOffsetY = -3;
             }
-            else if (direction == Direction.South)
+            else if (direction == Direction.Bottom)
             {
                 // On the south side the label is raised above the node by its own height plus 3; a
                 // 20-high node with a two-line label 32 high gives LabelOffsetY -55.
                 this.LabelOffsetX = this.Width - 3;
                 this.LabelOffsetY = -(this.Height + labelHeight + 3);
             }
-            else if (direction == Direction.North)
+            else if (direction == Direction.Top)
             {
                 this.LabelOffsetY = 3;
                 this.LabelOffsetX = this.Width - 3;

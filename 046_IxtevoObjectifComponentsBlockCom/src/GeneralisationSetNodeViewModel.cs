@@ -471,24 +471,24 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         public void CalculateLabelOffset(double labelWidth, double labelHeight)
         {
             RiaFramework.RiaDiagram.Direction direction = GetSubNodeDirection();
-            if (direction == RiaFramework.RiaDiagram.Direction.East)
+            if (direction == RiaFramework.RiaDiagram.Direction.Right)
             {
                 LabelOffsetX = Width + 3;
                 LabelOffsetY = -3;
             }
-            else if (direction == RiaFramework.RiaDiagram.Direction.West)
+            else if (direction == RiaFramework.RiaDiagram.Direction.Left)
             {
                 LabelOffsetX = -(labelWidth + 3);
                 LabelOffsetY = -3;
             }
-            else if (direction == RiaFramework.RiaDiagram.Direction.North)
+            else if (direction == RiaFramework.RiaDiagram.Direction.Top)
             {
                 // Only the north and west cases use the measured label size. The other cases
                 // ignore labelWidth or labelHeight.
                 LabelOffsetX = Width - 3;
                 LabelOffsetY = -(Height + labelHeight + 3);
             }
-            else if (direction == RiaFramework.RiaDiagram.Direction.South)
+            else if (direction == RiaFramework.RiaDiagram.Direction.Bottom)
             {
                 LabelOffsetY = 3;
                 LabelOffsetX = Width - 3;

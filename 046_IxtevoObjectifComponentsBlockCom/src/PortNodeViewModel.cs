@@ -365,16 +365,16 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 			// 40 by 30 label: E gives (23, -3), W gives (-43, -3), N gives (17, -53), S and any
 			// other side give (17, 3).
 			Direction direction = GetSubNodeDirection();
-			if (direction == Direction.E) {
+			if (direction == Direction.Right) {
 				LabelOffsetX = Width + smartLabelOffset;
 				LabelOffsetY = -smartLabelOffset;
-			} else if (direction == Direction.W) {
+			} else if (direction == Direction.Left) {
 				LabelOffsetX = -(labelWidth + smartLabelOffset);
 				LabelOffsetY = -smartLabelOffset;
-			} else if (direction == Direction.N) {
+			} else if (direction == Direction.Top) {
 				LabelOffsetX = Width - smartLabelOffset;
 				LabelOffsetY = -(Height + labelHeight + smartLabelOffset);
-			} else if (direction == Direction.S) {
+			} else if (direction == Direction.Bottom) {
 				LabelOffsetY = 3;
 				LabelOffsetX = Width - smartLabelOffset;
 			} else {

@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration
             }
 
             // A missing entity id is treated as an Element, so key lookups use that kind.
-            string entityType = entityId == null ? EntityIdKind.Element.ToString() : entityId.EntityIdKind.ToString();
+            string entityType = entityId == null ? EntityIdKind.Entity.ToString() : entityId.EntityIdKind.ToString();
 
             // Key layout is Command|Context|TopMost|StereoType|ViewModel|EntityKind, the same
             // order GetContextMenuContextAvailabilities writes. Lookups then fall back from most

@@ -672,7 +672,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewM
 	        // IsSearchInProgress and is rethrown, so the caller sees it in e.Error.
 	        if (ex is ValidationException)
 	        {
-	            OutputProvider.Instance.AddMessage(MessageType.Validation, ex.Message);
+	            OutputProvider.Instance.AddMessage(MessageType.Error, ex.Message);
 	            return;
 	        }
 	    }

@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
             foreach (
                 var commandView in
-                    commandViews.Where(cmd => cmd.ViewModelState == ViewModelState.New))
+                    commandViews.Where(cmd => cmd.ViewModelState == ViewModelState.Added))
             {
                 FunctionalScopeConfigurationCommandViewModel parentCommandView;
                 // A new command copies the parent's IsHidden when a parent view has a command with

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             PackageDialogModel dialogViewModel = base.QueryDialog(contextViewModel);
             // Revisions are historical snapshots, so a revision id forces read-only even when the
             // user has write access.
-            dialogViewModel.IsReadOnly = !dialogViewModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == EntityIdKind.RevisionId;
+            dialogViewModel.IsReadOnly = !dialogViewModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == EntityIdKind.EntityRevision;
             // Any active organization in the workspace switches on the organization variant,
             // whatever the package's own context kind is.
             if (WorkspaceService.GetActiveOrganization() != null)

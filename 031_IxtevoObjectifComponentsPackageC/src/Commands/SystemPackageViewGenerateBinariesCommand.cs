@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             bool isOk = false;
             // The conversation is opened outside the try block so that it can be rolled back in
             // catch.
-            ConversationData transactionId = ViewModelService.StartConversation(ConversationMode.ClientToServer);
+            ConversationData transactionId = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             // The server session is dropped once the operation completes, whatever the outcome.
             transactionId.ClearSessionAfterOperationCompleted = true;
 

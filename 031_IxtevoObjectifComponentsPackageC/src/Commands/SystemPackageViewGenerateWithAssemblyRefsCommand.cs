@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             bool isOk = false;
             // The conversation is started before the try block, so the catch block can roll back
             // the same conversation.
-            ConversationData transactionId = ViewModelService.StartConversation(ConversationMode.ClientToServer);
+            ConversationData transactionId = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             // The server session is cleared after the operation, whether the conversation is
             // committed or rolled back.
             transactionId.ClearSessionAfterOperationCompleted = true;

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.GreyedWait, typeof (PackageContainmentLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageContainmentLinkViewModel));
 				// Save is overridden below to call SetContainment, so _targetNode must be set
 				// before this call.
 				Save();

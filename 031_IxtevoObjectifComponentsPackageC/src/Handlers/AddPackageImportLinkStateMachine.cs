@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 			// The wait cursor and temporary view models are always reset, even when saving throws.
 			try
 			{
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitOverwritable, typeof (PackageImportLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
 				Save();
 			}
 			finally
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitOverwritable, typeof (PackageImportLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
 				// When chaining from the middle of an edge, the part is inserted at index 0 of
 				// UniqueImportParts instead of running the edge service operation.
 				if (Scenario == ScenarioKind.MiddleOfEdgeToChain)
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitOverwritable, typeof (PackageImportLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
 				if (Scenario == ScenarioKind.MiddleOfEdgeToChain)
 				{
 					ViewModelService.InsertViewModelAndQueryResult<PackageImportLinkUniquePartViewModel>(ClickedEdgePart, tmpUniquePart, "UniqueImportParts", 0);
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitOverwritable, typeof (PackageImportLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
 				ViewModelService.UpdateViewModelAndQueryResult(ClickedEdgePart, ClickedEdgePart);
 			}
 			finally
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitOverwritable, typeof (PackageImportLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
 				ViewModelService.UpdateViewModelAndQueryResult(originalEdge, originalEdge);
 			}
 			finally

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
             // wait cursor in place.
             try
             {
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.GreyedWait, typeof(PackageMergeLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageMergeLinkViewModel));
 				Save();
             }
             finally
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.GreyedWait, typeof(PackageMergeLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageMergeLinkViewModel));
 
 				// The clicked part is sent as both the changed view model and the one to requery,
 				// so the split is saved in one update.
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.GreyedWait, typeof(PackageMergeLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageMergeLinkViewModel));
 
 				// MoveMerge inserts the new end at index 0 of UniqueMergeParts; other scenarios
 				// run the edge service method chosen by PrepareServiceCall.
@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.GreyedWait, typeof(PackageMergeLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageMergeLinkViewModel));
 
 				// Unlike the target-side split, the entered edge rather than the clicked part is
 				// updated and requeried.
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.GreyedWait, typeof(PackageMergeLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageMergeLinkViewModel));
 
 				// Same MoveMerge rule as in HandleSharedPartTowardsTargetNode.
 				if (Scenario == ScenarioKind.MoveMerge) //Insertion à une place donnée

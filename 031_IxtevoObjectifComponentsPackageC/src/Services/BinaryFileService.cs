@@ -49,11 +49,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
       // Set only when the user declines the forced reverse, which skips the duration message.
       var cancel = false;
 
-      var conversationData = ViewModelService.StartConversation(ConversationMode.OwnSession);
+      var conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
       conversationData.ClearSessionAfterOperationCompleted = true;
       try
       {
-        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, null);
+        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, null);
         var contentViewModel = (BinaryFileInfoModel)ViewModelService.ExecuteOperation(ServiceId, GetBinaryFileInfoOperationId, contextViewModel, contextViewModel, null, false, conversationData);
         var filePath = Path.Combine(contentViewModel.AbsolutePath, contentViewModel.Name + contentViewModel.Extension);
         if (!File.Exists(filePath))

@@ -82,13 +82,13 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
       // back only when neither ran, such as after an early return.
       var rollBack = true;
 
-      var conversationData = ViewModelService.StartConversation(ConversationMode.OwnSession);
+      var conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
       // The conversation runs in its own session, which is cleared once the operation ends, so
       // model changes made here stay apart from other sessions until commit.
       conversationData.ClearSessionAfterOperationCompleted = true;
       try
       {
-        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, null);
+        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, null);
         message = LocalizationService.BuildMessage("PackageComponent_Messages_ReverseEngineerFromFileSystem1");
         OutputProvider.Instance.AddMessage(message);
         // A missing folder is thrown as an error and reported through the catch block like any

@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
             var commitConversation = true;
             
             var conversation =
-                ViewModelService.StartConversation(ConversationMode.ChildOfCurrentConversation);
+                ViewModelService.StartConversation(ConversationMode.ReadWrite);
             // The session is cleared after each operation in this child conversation. Nothing from
             // it survives unless it is committed.
             conversation.ClearSessionAfterOperationCompleted = true;

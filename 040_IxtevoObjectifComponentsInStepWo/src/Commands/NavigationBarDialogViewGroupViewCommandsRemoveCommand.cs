@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     {
       string confirmCaption = this.GetConfirmCaption();
       string confirmQuestion = this.GetConfirmQuestion(isOrgContext);
-      return ViewModelService.ViewService.ConfirmOrCancel(string.Format(confirmQuestion, (object) viewGroupName), confirmCaption) == DialogResult.Confirmed;
+      return ViewModelService.ViewService.ConfirmOrCancel(string.Format(confirmQuestion, (object) viewGroupName), confirmCaption) == DialogResult.OK;
     }
 
     /// <summary>Gets confirm question</summary>

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
             // One write conversation spans both operations, so the move and the reference creation
             // commit or roll back together.
-            ConversationData conversationData = ViewModelService.StartConversation(ConversationMode.Write);
+            ConversationData conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             try
             {

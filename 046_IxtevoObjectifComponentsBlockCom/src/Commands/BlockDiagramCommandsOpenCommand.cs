@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         /// fails.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView) {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyNoInteraction, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
             try {
                 base.Execute(contextViewModel, contextView);
             } finally {

@@ -194,14 +194,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                 return emptyPositions;
             }
 
-            SemanticPoint initialTopLeftPosition = calcData.GetInitialSubNodePosition(Direction.Down);
+            SemanticPoint initialTopLeftPosition = calcData.GetInitialSubNodePosition(Direction.Bottom);
 
             curY = initialTopLeftPosition.Y;
             curX = initialTopLeftPosition.X;
 
             List<SemanticPoint> leftwardPositions = new List<SemanticPoint>();
 
-            double maxWidth = calcData.GetMaxPosition(Direction.Down).X;
+            double maxWidth = calcData.GetMaxPosition(Direction.Bottom).X;
 
             // Same stepping along X: each slot must fit completely before maxWidth.
             while (curX + calcData.SubNodeSize.Width <= maxWidth)
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
                 // A slot inside the container on both axes matches no direction and is copied
                 // unchanged, which gives a duplicate position.
-                Direction currentBorderDirection = Direction.NotSet;
+                Direction currentBorderDirection = Direction.Undetermined;
 
                 if (posX < 0)
                 {
@@ -258,11 +258,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                 }
                 else if (posY < 0)
                 {
-                    currentBorderDirection = Direction.Down;
+                    currentBorderDirection = Direction.Bottom;
                 }
                 else if (posY + calcData.SubNodeSize.Height > calcData.ContainerNodeSize.Height)
                 {
-                    currentBorderDirection = Direction.Up;
+                    currentBorderDirection = Direction.Top;
                 }
 
                 if (currentBorderDirection == Direction.Right)
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                     // offset by half a sub node from its first slot.
                     if (posY > calcData.GetMaxPosition(Direction.Right).Y)
                     {
-                        var newPosition = calcData.GetInitialSubNodePosition(Direction.Up);
+                        var newPosition = calcData.GetInitialSubNodePosition(Direction.Top);
 
                         posX = newPosition.X + containerBorderMargin;
                         posY = newPosition.Y;
@@ -285,17 +285,17 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
                     if (posY < calcData.GetMinPosition(Direction.Left).Y)
                     {
-                        var newPosition = calcData.GetInitialSubNodePosition(Direction.Down);
+                        var newPosition = calcData.GetInitialSubNodePosition(Direction.Bottom);
 
                         posX = newPosition.X + containerBorderMargin;
                         posY = newPosition.Y;
                     }
                 }
-                else if (currentBorderDirection == Direction.Down)
+                else if (currentBorderDirection == Direction.Bottom)
                 {
                     posX -= containerBorderMargin;
 
-                    if (posX < calcData.GetMinPosition(Direction.Down).X)
+                    if (posX < calcData.GetMinPosition(Direction.Bottom).X)
                     {
                         var newPosition = calcData.GetInitialSubNodePosition(Direction.Right);
 
@@ -303,11 +303,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         posY = newPosition.Y + containerBorderMargin;
                     }
                 }
-                else if (currentBorderDirection == Direction.Up)
+                else if (currentBorderDirection == Direction.Top)
                 {
                     posX += containerBorderMargin;
 
-                    if (posX > calcData.GetMaxPosition(Direction.Up).X)
+                    if (posX > calcData.GetMaxPosition(Direction.Top).X)
                     {
                         var newPosition = calcData.GetInitialSubNodePosition(Direction.Left);
 

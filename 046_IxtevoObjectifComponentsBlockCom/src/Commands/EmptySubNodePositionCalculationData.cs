@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             {
                 var x = emptyPositions[currentIndex].X;
                 var y = emptyPositions[currentIndex].Y;
-                var defaultSide = Direction.None;
+                var defaultSide = Direction.Undetermined;
 
                 // The side is inferred from which edge the slot sticks out over; a slot matching
                 // none gets Direction.None and is copied unchanged.

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         /// A busy cursor blocks interaction while opening; the finally always resets it.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView) {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyNoInteraction, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
             try {
                 base.Execute(contextViewModel, contextView);
             } finally {

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             {
                 // Blocks interaction while the export runs; the finally block resets the cursor
                 // even when the export throws, so the UI never stays locked.
-                ViewModelService.CursorService.StronglyOverrideCursor( CursorState.BusyNoInteraction, typeof( InternalBlockDiagramWindowModel ) );
+                ViewModelService.CursorService.StronglyOverrideCursor( CursorState.Busy, typeof( InternalBlockDiagramWindowModel ) );
                 RevisionService.ExportDiagramRevision( contextViewModel );
             }
             finally

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor( CursorState.BusyNoInteraction,
+                ViewModelService.CursorService.StronglyOverrideCursor( CursorState.Busy,
                                                                        typeof( InternalDiagramHistoryEntryModel ) );
                 RevisionService.ExportRevision( contextViewModel.ElementHistoryEntryView );
             }

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             {
                 // The cursor override is released in finally, so a failed restore cannot leave the
                 // application blocked.
-                ViewModelService.CursorService.StronglyOverrideCursor( CursorState.BusyNoInteraction,
+                ViewModelService.CursorService.StronglyOverrideCursor( CursorState.Busy,
                                                                        typeof( InternalDiagramHistoryEntryModel ) );
                 RevisionService.RestoreRevision( contextViewModel.ElementHistoryEntryView );
             }

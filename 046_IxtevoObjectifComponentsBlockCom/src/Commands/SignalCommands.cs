@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
                 if (!tmpNode.SatisfiesNodeOverlapConstraint(diagram.Regions.ToList()) || newContainerDiagramLane != contextViewModel.ContainerDiagramLane)
                 {
-                    OutputProvider.Instance.AddMessage(MessageType.Information, LocalizationManager.Instance.LocalizeString("Diagram_CreateNewNode_Message_NoFreeSpace"));
+                    OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationManager.Instance.LocalizeString("Diagram_CreateNewNode_Message_NoFreeSpace"));
                     // The saved node stays saved. Only the new dialog is dropped, with an
                     // information message about the missing space.
                     return null;

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
 	{
 		public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
 		{
-			return Direction.SouthEast;
+			return Direction.Right;
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
 	{
 		public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
 		{
-			return Direction.SouthEast;
+			return Direction.Right;
 		}
 
 		public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, EntityId semanticElementId)

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
         {
             // The direction name is ignored; nodes from this builder are always placed below the
             // context node.
-            return Ixtevo.RiaFramework.RiaDiagram.Direction.Down;
+            return Ixtevo.RiaFramework.RiaDiagram.Direction.Bottom;
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions {
             newSubNode.GeneralisationSet.Init(semanticElementId, semanticElementOwnerId);
             newSubNode.GeneralisationSet.IsQueryOnly = true;
             // Offsets the sub node inside its owner block, relative to the up direction.
-            newSubNode.SetSubNodeOffsetPosition(-10, 3, Direction.Up);
+            newSubNode.SetSubNodeOffsetPosition(-10, 3, Direction.Top);
         }
 
     }

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
         /// <returns>The Ixtevo.RiaFramework.RiaDiagram.Direction where the node will be placed</returns>
         public override Ixtevo.RiaFramework.RiaDiagram.Direction GetNodePlacementDirection(Ixtevo.RiaFramework.RiaDiagram.DiagramViewModel diagram, string directionName)
         {
-            return Ixtevo.RiaFramework.RiaDiagram.Direction.Down;
+            return Ixtevo.RiaFramework.RiaDiagram.Direction.Bottom;
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             // edge and restores the cursor, even if Save throws.
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.AddElement, typeof(ItemFlowLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.New, typeof(ItemFlowLinkViewModel));
                 Save();
             }
             finally

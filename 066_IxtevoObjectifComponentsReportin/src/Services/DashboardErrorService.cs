@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 	/// </summary>
 	public static class DashboardErrorService
 	{
-		private const MessageType MESSAGE_TYPE = MessageType.ERROR;
+		private const MessageType MESSAGE_TYPE = MessageType.Error;
 
 		public static void WriteBundleErrorMessage(string calculationFullType, string innerMessage)
 		{

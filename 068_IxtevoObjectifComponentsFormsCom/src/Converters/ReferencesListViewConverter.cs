@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         return CoreComponent.CoreViewServices.WorkspaceService.GetActiveProject() != null;
       }
 
-      return parentEntityId.ContextKind != ContextKind.Database;
+      return parentEntityId.ContextKind != ContextKind.None;
     }
   }
 }

@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             // The context falls back to the owner entity when the designer has none; a
             // relationship context restricts controls to those available for relationships.
             EntityId contextEntityId = designer.EntityId ?? designer.OwnerEntityId;
-            FormControlContextAvailabilityKind layoutContext = contextEntityId != null && contextEntityId.ContextKind == ContextKind.Relationship ? FormControlContextAvailabilityKind.Relationship : FormControlContextAvailabilityKind.Entity;
+            FormControlContextAvailabilityKind layoutContext = contextEntityId != null && contextEntityId.ContextKind == ContextKind.None ? FormControlContextAvailabilityKind.Relationship : FormControlContextAvailabilityKind.Entity;
 
             // Suggestions are set up before preselection and expansion, because suggesting can add
             // copy items that must also be reset and expanded.

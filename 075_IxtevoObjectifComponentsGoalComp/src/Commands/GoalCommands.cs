@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 // The cursor is overridden before the restore so the user sees the wait state for
                 // the whole call; the finally block always resets it, even if the restore throws.
-                RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(RiaViewModel.CursorState.Waiting, typeof(GoalHistoryEntryViewModel));
+                RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(RiaViewModel.CursorState.Wait, typeof(GoalHistoryEntryViewModel));
                 CoreViewModels.Services.RevisionService.RestoreRevision(contextViewModel.ElementHistoryEntryView);
             }
             finally
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             try
             {
-                RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(RiaViewModel.CursorState.Waiting, typeof(GoalHistoryEntryViewModel));
+                RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(RiaViewModel.CursorState.Wait, typeof(GoalHistoryEntryViewModel));
                 CoreViewModels.Services.RevisionService.ExportRevision(contextViewModel.ElementHistoryEntryView);
             }
             finally

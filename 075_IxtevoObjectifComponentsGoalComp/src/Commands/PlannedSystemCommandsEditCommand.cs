@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             base.SetupDialog(contextViewModel,dialogModel);
             // Revisions are snapshots, so the dialog opens read-only for them even when the user
             // has write access; a user without write access also only gets to view.
-            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Revision)
+            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.EntityRevision)
             {
                dialogModel.IsReadOnly = true; 
             }

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             base.SetupDialog(contextViewModel,dialogModel);
             // Revisions are never editable, and missing write access also forces view-only, so the
             // same dialog serves both the edit and the view case.
-            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Revision)
+            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.EntityRevision)
             {
                dialogModel.IsReadOnly = true; 
             }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // The parent only takes the diagram when the dialog closed through OpenDiagram and a
             // diagram was actually opened.
-            if (dialogResult == DialogResult.OpenDiagram 
+            if (dialogResult == DialogResult.OK 
                 && viewModelToShow.LastOpenedDiagram != null)
             {
                 // Set by reflection, so the parent view model must have a public writable

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // LastOpenedDiagram is written on the parent through reflection, so the parent type
             // must have a public settable property with that name. Without one, GetProperty
             // returns null and SetValue throws.
-            if (dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null)
+            if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null)
             {
                 contextViewModel.ParentViewModel.GetType().GetProperty("LastOpenedDiagram").SetValue(contextViewModel.ParentViewModel, viewModelToShow.LastOpenedDiagram, null);
             }

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // while in contrast to this, the probability that the command on the revisioned view model will be enabled is rather small.
             // Note that this also prevents succeeding restore commands from being enabled, as all commands on the dialog are disabled
             // by means of this setting it as readonly dialog.
-            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == EntityIdKind.Revision)
+            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == EntityIdKind.EntityRevision)
             {
                 // Only ever set to true here, never reset to false, so a read-only state set by
                 // the base setup is kept.

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             base.SetupDialog(contextViewModel, dialogModel);
             // The dialog is read-only without write access, or when the id is a revised entity, so
             // a revision is never edited through this dialog.
-            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == EntityIdKind.Revised) dialogModel.IsReadOnly = true;
+            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == EntityIdKind.EntityRevision) dialogModel.IsReadOnly = true;
         }
         //--- End of Additional Code Section ---
         #endregion

@@ -16,9 +16,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             switch (directionName)
             {
                 case ConflictsLinkBuilder.DirectionServers:
-                    return Direction.Up;
+                    return Direction.Top;
                 case ConflictsLinkBuilder.DirectionClients:
-                    return Direction.Down;
+                    return Direction.Bottom;
                 default:
                     throw new ContextBuilderException($"Unknown direction name '{directionName}'.");
             }

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             try {				
                 // The cursor override sits inside the try so that the finally block always resets
                 // it, even when the save throws.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Edit, typeof(GoalAndLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalAndLinkViewModel));
                 // 4 Save the	changes
                 Save();
             }
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             // 15 The edge models are loaded after setting the view models 
             //    because, we shall connect the unique parts necessary during the service call, and the EdgeModelService.
             try {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Edit, typeof(GoalAndLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalAndLinkViewModel));
 
                 // The clicked part is sent back as both the item and the query target, so the
                 // service stores the reshaped edge and returns its refreshed state.
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             PrepareServiceCall(uniquePartForNewRelationship, semanticEdgePart, out viewModels, out operationType, out edgePartToModel);
 
             try {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Edit, typeof(GoalAndLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalAndLinkViewModel));
                 // In the Split scenario the new part is inserted at index 0 of UniqueGoalAndParts,
                 // and the prepared operation is not used.
                 if (Scenario == ScenarioKind.Split) {

@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             try {				
                 // The cursor override sits inside the try so that the finally block always resets
                 // it.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Edit, typeof(GoalOrLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalOrLinkViewModel));
                 // 4 Save the	changes
                 Save();
             }
@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             // 15 The edge models are loaded after setting the view models 
             //    because, we shall connect the unique parts necessary during the service call, and the EdgeModelService.
             try {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Edit, typeof(GoalOrLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalOrLinkViewModel));
 
                 // The view models are fully set before the service call, because the unique parts
                 // are connected during that call.
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             PrepareServiceCall(uniquePartForNewRelationship, semanticEdgePart, out viewModels, out operationType, out edgePartToModel);
 
             try {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Edit, typeof(GoalOrLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalOrLinkViewModel));
                 // The Split scenario inserts the new part at the head of UniqueGoalOrParts, and
                 // every other scenario runs the prepared edge model operation.
                 if (Scenario == ScenarioKind.Split) {

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ExecuteCommand, typeof(StakeholderCorrelationLinkViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(StakeholderCorrelationLinkViewModel));
                 this.Save();
             }
             finally

@@ -157,11 +157,11 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         private ViewModel QueryDialog(PatternDialogModel contextViewModel)
         {
             string operationId;
-            if (contextViewModel.ContextProjectOrOrganizationId?.ContextKind == ContextKind.PROJECT)
+            if (contextViewModel.ContextProjectOrOrganizationId?.ContextKind == ContextKind.Project)
             {
                 operationId = OperationId;
             }
-            else if (contextViewModel.ContextProjectOrOrganizationId?.ContextKind == ContextKind.ORGANIZATION)
+            else if (contextViewModel.ContextProjectOrOrganizationId?.ContextKind == ContextKind.Organization)
             {
                 operationId = OrganizationContextOperationId;
             }
@@ -197,8 +197,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         /// </summary>
         public override bool CanExecute(PatternDialogModel contextViewModel)
         {
-            if (!(contextViewModel?.ContextProjectOrOrganizationId?.ContextKind == ContextKind.PROJECT) &&
-                !(contextViewModel?.ContextProjectOrOrganizationId?.ContextKind == ContextKind.ORGANIZATION))
+            if (!(contextViewModel?.ContextProjectOrOrganizationId?.ContextKind == ContextKind.Project) &&
+                !(contextViewModel?.ContextProjectOrOrganizationId?.ContextKind == ContextKind.Organization))
             {
                 return false;
             }

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 			// throws.
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(PatternHistoryEntryViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PatternHistoryEntryViewModel));
 				// The export reads the entry's underlying history view.
 				RevisionService.ExportRevision(contextViewModel.ElementHistoryEntryView);
 			}

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 			try
 			{
 				// The owner type ties the wait cursor to history entry views.
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(PatternHistoryEntryViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PatternHistoryEntryViewModel));
 				// The restore acts on the entry's underlying history view, not on the view model.
 				RevisionService.RestoreRevision(contextViewModel.ElementHistoryEntryView);
 			}

@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public DynamicViewModelCommandExecutionContext ExecutionContext
         {
-            get { return DynamicViewModelCommandExecutionContext.LeftClick; }
+            get { return DynamicViewModelCommandExecutionContext.Client; }
         }
 
         public virtual bool ShowInContextMenu

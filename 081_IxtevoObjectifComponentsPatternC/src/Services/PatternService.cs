@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
                 // Cancel. It is also dropped before the later returns so it is not kept alive
                 // after closing.
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(selectPatternDialogAsViewModel, true);
-                if (selectResult != DialogResult.Ok)
+                if (selectResult != DialogResult.OK)
                 {
                     return;
                 }

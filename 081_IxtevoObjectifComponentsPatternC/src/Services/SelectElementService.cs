@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
 					// until processing is done.
 					ViewModelFactory.RemoveViewModelInstanceFromFactory(selectDialog, true);
 
-					if (result == DialogResult.Ok)
+					if (result == DialogResult.OK)
 					{
 						ProcessSelection(commandContext, selectDialog, false);
 					}

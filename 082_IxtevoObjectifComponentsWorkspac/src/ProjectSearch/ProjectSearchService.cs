@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                             item.QueryInstanceCurrentStateId.ToString(),
                             item.QueryInstanceHierarchicalOwnerId,
                             _contextProject.Id,
-                            ContextKind.CurrentProject),
+                            ContextKind.Project),
                     Name = item.QueryInstanceName,
                     StereoTypeHierarchy = GetStereoTypeHierarchy(item),
                     QueryObjectifType = item.QueryInstanceContextElementFullName,
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                             item.QueryInstanceQueryTypeCurrentStateId.ToString(),
                             item.QueryInstanceQueryTypeHierarchicalOwnerId,
                             _contextProject.Id,
-                            ContextKind.CurrentProject),
+                            ContextKind.Project),
                     QueryStereoType = contextStereoTypeObject?.StereoTypeName,
                     StereoTypeId = contextStereoTypeObject == null
                         ? null
@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                             item.QueryInstanceOwnerCurrentStateId.ToString(),
                             item.QueryInstanceOwnerHierarchicalOwnerId,
                             _contextProject.Id,
-                            ContextKind.CurrentProject)
+                            ContextKind.Project)
                 };
 
                 queries.Add(searchQuery);
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                             query.QueryInstanceCurrentStateId.ToString(),
                             query.QueryInstanceHierarchicalOwnerId,
                             _contextProject.Id,
-                            ContextKind.CurrentProject);
+                            ContextKind.Project);
                 }
 
                 Guid selectedStereoTypeUuid;

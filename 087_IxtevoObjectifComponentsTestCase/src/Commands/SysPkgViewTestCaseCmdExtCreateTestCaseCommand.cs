@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		/// </summary>
 		public override void Execute(ViewModel contextViewModel, object contextView, Action<ViewModel> processResultAction)
 		{
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.SettingProperty, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
 			try
 			{
 				TestCaseDialogModel dialog = InitDialog(contextViewModel) as TestCaseDialogModel;

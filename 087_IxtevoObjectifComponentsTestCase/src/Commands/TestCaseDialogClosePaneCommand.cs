@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                         // answer keeps the dialog open.
                         var result = ViewModelService.ViewService.ConfirmOrCancel(LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose"),
                                                                                   LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose"));
-                        if (result == DialogResult.OkYes) {
+                        if (result == DialogResult.OK) {
                             // A null EntityId marks a test case not yet stored, so it is inserted
                             // instead of updated.
                             if (dialogModel.EntityId == null) {

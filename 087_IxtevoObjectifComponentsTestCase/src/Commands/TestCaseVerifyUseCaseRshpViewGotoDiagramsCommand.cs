@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		{
 			// A diagram is copied to the parent only when the user confirmed and actually opened
 			// one; cancel or no selection leaves the parent's value untouched.
-			if(dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null )
+			if(dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null )
 			{
 				((TestCaseDialogModel)contextViewModel.ParentViewModel).LastOpenedDiagram = viewModelToShow.LastOpenedDiagram;
 			}

@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		public SelectTargetDialogModel InitSelectTarget(ViewModel contextViewModel)
 		{
 			// The wait cursor is always reset in the finally block, even if the query throws.
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 			SelectTargetDialogModel selectTargetDialog;
 			try
 			{
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 				return null;
 			}
 
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 			ViewModel messageDialogModel;
 			try
 			{

@@ -146,7 +146,7 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 				result.BooleanResult = false;
 				break;
 			case DialogResult.Cancel:
-			case DialogResult.Abort:
+			case DialogResult.None:
 				return null;
 			default:
 				return null;

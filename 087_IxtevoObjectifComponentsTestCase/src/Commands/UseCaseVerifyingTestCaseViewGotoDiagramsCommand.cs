@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		private void OnDialogClosed(UseCaseVerifyingTestCaseViewModel contextViewModel, SelectDiagramsDialogModel viewModelToShow, DialogResult dialogResult)
 		{
 			// The parent's diagram changes only on Ok with a diagram actually opened.
-			if(dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null )
+			if(dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null )
 			{
 				// Set by reflection because the parent type is not known here; a parent without a
 				// LastOpenedDiagram property throws.

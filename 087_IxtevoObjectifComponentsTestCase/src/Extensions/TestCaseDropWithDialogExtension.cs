@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
             {
                 // The wait cursor is reset in the finally block, so it is cleared on the early
                 // returns and on exceptions as well.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.CursorWaiting, typeof(ViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 
                 if (sd.SelectedDropOperation.Name == SelectDropOperationDialogAddPredecessorTestCase)
                 {

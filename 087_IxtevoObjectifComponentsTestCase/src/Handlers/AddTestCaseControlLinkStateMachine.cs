@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Handle
 			// even if Save throws.
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.SettingProperty, typeof(TestCaseControlLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(TestCaseControlLinkViewModel));
 				this.Save();
 			}
 			finally

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Handle
 			// throws, so a failed save leaves no half-drawn edge or stuck cursor.
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.SettingProperty, typeof(TestCaseVerifyReqLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(TestCaseVerifyReqLinkViewModel));
 				this.Save();
 			}
 			finally

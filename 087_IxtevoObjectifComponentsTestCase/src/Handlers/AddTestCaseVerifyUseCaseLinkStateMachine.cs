@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Handle
 			// save still leaves the diagram in its normal state.
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.SettingProperty, typeof(TestCaseVerifyUseCaseLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(TestCaseVerifyUseCaseLinkViewModel));
 				this.Save();
 			}
 			finally

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// </summary>
         public override void Execute(CreateOrganizationViewModel contextViewModel, object contextView)
         {
-            var conversation = ViewModelService.StartConversation(ConversationMode.CreateNew);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
 

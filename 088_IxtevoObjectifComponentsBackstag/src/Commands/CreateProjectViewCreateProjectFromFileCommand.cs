@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // One conversation spans the file upload, the operation and the commit, so a failure
             // anywhere can be rolled back as a unit.
-            var conversation = ViewModelService.StartConversation(ConversationMode.Normal);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             _backgroundWorker = new BackgroundWorker();
             _backgroundWorker.WorkerSupportsCancellation = true;
             _backgroundWorker.DoWork += (s, e) => ExecuteDispatched(contextViewModel, contextView, conversation);

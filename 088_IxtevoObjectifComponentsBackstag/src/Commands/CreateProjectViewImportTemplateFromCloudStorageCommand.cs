@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // The upload and the create operation share one conversation, so they are committed or
             // rolled back together.
-            var conversation = ViewModelService.StartConversation(ConversationMode.SharedConnection);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             ViewModel viewModelWithFilePath;
 

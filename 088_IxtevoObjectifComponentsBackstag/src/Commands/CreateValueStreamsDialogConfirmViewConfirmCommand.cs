@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         {
             // Project creation and the value-stream update share one modifying conversation, so
             // either both are committed or both are rolled back.
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.Modifying);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             CreateProjectViewModel projectToCreate = projectConfirmView.CreateProjectDialog.CreateProjectView;
             try
             {

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // Inserting new value streams and updating the portfolio share one modifying
             // conversation, so a failure in either rolls both back together.
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.Modifying);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 // Only value streams without an EntityId are new and need inserting; the ones that

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       {
          // The wait cursor is forced only while the dialog model is built, and the finally block
          // resets it even if building throws, so it never stays stuck during the dialog.
-         ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(CreateProjectViewModel));
+         ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(CreateProjectViewModel));
 
          CreateValueStreamsDialogCreateProjectDialogModel viewModelToProceed;
          try

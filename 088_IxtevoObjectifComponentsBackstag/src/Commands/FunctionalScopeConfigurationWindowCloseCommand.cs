@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 
                 DialogResult result = ViewModelService.ViewService.ConfirmOrCancel(LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose"),
                                                                                    LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose"));
-                if (result == DialogResult.Confirmed)
+                if (result == DialogResult.OK)
                 {
                     if (!string.IsNullOrEmpty(SaveCommand) &&
                         model.Commands.ContainsKey(SaveCommand))
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 }
                 // Cancel here still allows the close, discarding changes. Any other result keeps
                 // the window open.
-                if (result == DialogResult.Canceled)
+                if (result == DialogResult.Cancel)
                 {
                     return true;
                 }

@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
                         // Initialize also the WorkingType ViewModel of the WorkingDayViewModel because we need valid ids
                         iCalImportWorkingDay.InitNew(null);
-                        if (iCalImportWorkingDay.WorkingType.ViewModelState == ViewModelState.New)
+                        if (iCalImportWorkingDay.WorkingType.ViewModelState == ViewModelState.Added)
                         {
                             iCalImportWorkingDay.WorkingType.InitNew(null);
                         }

@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // Upload and creation share one database conversation, so a failure in either can be
             // rolled back together.
-            var conversation = ViewModelService.StartConversation(ConversationMode.AccessDatabase);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             ViewModel importedProject = null;
 
             try

@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
 			if(ApplicationService.WorkspaceIsVisible)
 			{
-				OutputProvider.Instance.AddMessage(MessageType.Information, endOfCalculationStr);
+				OutputProvider.Instance.AddMessage(MessageType.Info, endOfCalculationStr);
 			}
 			else
 			{

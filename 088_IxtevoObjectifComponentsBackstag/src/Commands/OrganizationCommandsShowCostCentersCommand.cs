@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			{
 				// The cursor override is scoped to the system menu view model type, as in the
 				// database users command.
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(SystemMenuViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(SystemMenuViewModel));
 
 				List<ViewModel> paneContentViewModels;
 

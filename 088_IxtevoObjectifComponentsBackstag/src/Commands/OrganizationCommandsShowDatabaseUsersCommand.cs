@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(SystemMenuViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(SystemMenuViewModel));
 				List<ViewModel> paneContentViewModels;
 
 				paneContentViewModels =

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			{
 				// The cursor override is scoped to the personal menu view model type, not the
 				// organization or system menu.
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(PersonalMenuViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PersonalMenuViewModel));
 
 				EmployeePresenceRecordingViewModel result = (EmployeePresenceRecordingViewModel)ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel);
 

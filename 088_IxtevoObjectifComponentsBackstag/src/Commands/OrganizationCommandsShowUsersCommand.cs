@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WAIT, typeof(OrganizationMenuViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(OrganizationMenuViewModel));
 				// Each run queries a new view model and caches it, even when a users pane is
 				// already open.
 				var result = ViewModelService.QueryViewModel<UsersViewModel>(DevianceContextEntityId, ViewModelQueryDepth);

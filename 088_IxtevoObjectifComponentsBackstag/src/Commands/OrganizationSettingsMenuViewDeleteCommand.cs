@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				message = (string)LocalizationService.Localize("DeleteOrganization_DeleteQuestion");
 			}
 
-			return ViewModelService.ViewService.ConfirmOrCancel(message, messageBoxCaption) == DialogResult.Ok;
+			return ViewModelService.ViewService.ConfirmOrCancel(message, messageBoxCaption) == DialogResult.OK;
 		}
 
 	    public override bool CanExecute(OrganizationSettingsMenuViewModel contextViewModel)

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 }
                 // The wait cursor is released in the finally block, so an exception from the
                 // service call cannot leave it stuck.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(PersonalMenuViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PersonalMenuViewModel));
                 // The service operation returns the attendance view model; a result of another
                 // type makes the cast throw.
                 var queryViewModel = (EmployeePresenceRecordingViewModel)ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, Enumerable.Empty<ViewModel>());

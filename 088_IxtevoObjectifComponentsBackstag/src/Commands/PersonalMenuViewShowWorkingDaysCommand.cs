@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             ApplicationService.WorkspaceIsVisible = true;
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(PersonalMenuViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PersonalMenuViewModel));
 
                 // Working days need an active workspace context; when none is open, the user's
                 // organization workspace is loaded and opened first.

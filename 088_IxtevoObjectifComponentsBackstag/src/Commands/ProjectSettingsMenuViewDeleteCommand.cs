@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 message = (string)LocalizationService.Localize("DeleteProject_DeleteQuestion");
             }
             // Only an explicit OK counts as confirmation.
-            return ViewModelService.ViewService.ConfirmOrCancel(message, messageBoxCaption) == DialogResult.Ok;
+            return ViewModelService.ViewService.ConfirmOrCancel(message, messageBoxCaption) == DialogResult.OK;
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
          // The start message is written before the null check, so a null context logs "start" with
          // no matching "finish".
-         OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Output,
+         OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Info,
             string.Format((string)LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Start")));
 
          if (contextViewModel == null)
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
          // throwing.
          ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, inputViewModels);
 
-         OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Output,
+         OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Info,
             string.Format((string)LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Finish")));
       }
    }

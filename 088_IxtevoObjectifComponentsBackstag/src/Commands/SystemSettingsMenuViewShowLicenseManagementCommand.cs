@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 // The finally block resets the wait cursor, including after the early returns from
                 // the cache lookups.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(SystemSettingsMenuViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(SystemSettingsMenuViewModel));
                 // An open licence pane is reused first, so repeated clicks do not open a second
                 // pane.
                 var cachedByPaneVms = WpfViewService.PaneService.GetPaneViewModels(cur => cur is LicenseManagementViewModel).ToList();

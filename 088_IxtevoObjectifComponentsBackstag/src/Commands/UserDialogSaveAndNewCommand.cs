@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			if (resultViewModel.BooleanResult)
 			{
 				string message = $"_MESSAGE_|UserValidationExtension_Validation_DatabaseUserAlreadyExists|{contextViewModel.DatabaseUserLogin}";
-				OutputProvider.Instance.AddMessage(MessageType.WarningMessage, message);
+				OutputProvider.Instance.AddMessage(MessageType.Warning, message);
 			}
 			return InitDialog(contextViewModel.UsersView);
 		}

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				// The text is a message key in the form "_MESSAGE_|key|argument", with the login
 				// passed as the argument.
 				string message = $"_MESSAGE_|UserValidationExtension_Validation_DatabaseUserAlreadyExists|{contextViewModel.DatabaseUserLogin}";
-				global::Ixtevo.RiaFramework.RiaViewModel.OutputProvider.Instance.AddMessage(global::Ixtevo.RiaFramework.RiaServiceInterface.MessageType.WarningMessage, message);
+				global::Ixtevo.RiaFramework.RiaViewModel.OutputProvider.Instance.AddMessage(global::Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Warning, message);
 			}
 		}
 

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyAppStarting, typeof (UsersViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof (UsersViewModel));
                 var contextVMSnapshot = WorkspaceService.GetActiveOrganization();
                 // The operation runs against the active organization, and the users view is passed
                 // as the view model to refresh.

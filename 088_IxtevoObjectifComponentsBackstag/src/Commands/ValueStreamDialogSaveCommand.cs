@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             string originalFilePath = ProjectToCreate.XMIFilePath;
             bool originalValueFromXMI = ProjectToCreate.IsValueStreamProjectCreation;
 
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.Modifying);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             
             try
             {

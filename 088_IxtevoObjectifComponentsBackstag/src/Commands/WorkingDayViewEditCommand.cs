@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             catch (MultiUserException)
             {
                 ViewModelService.RefreshViewModel(contextViewModel, IxtevoCells.DataCellId.EntireCellLine, false);
-                OutputProvider.Instance.AddMessage(MessageType.NotificationError, LocalizationService.BuildMessage("MultiUserException_EntityVersionConflict"));
+                OutputProvider.Instance.AddMessage(MessageType.Error, LocalizationService.BuildMessage("MultiUserException_EntityVersionConflict"));
             }
         }
 

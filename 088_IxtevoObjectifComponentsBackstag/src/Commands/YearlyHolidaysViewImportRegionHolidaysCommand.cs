@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			foreach(var workingDayViewModel in holidays)
 			{
 				workingDayViewModel.InitNew();
-				if(workingDayViewModel.WorkingType.ViewModelState == ViewModelState.Unspecified)
+				if(workingDayViewModel.WorkingType.ViewModelState == ViewModelState.UnInitialized)
 				{
 					workingDayViewModel.WorkingType.InitNew();
 				}

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
             {
                 // The busy cursor is forced during the refresh and always reset in finally. A
                 // failed refresh is ignored.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.InProcess);
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy);
 
                 ViewModelService.ExecuteOperation(
                     ModelServiceId,
@@ -142,8 +142,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
             // row while the list is unchanged.
             var rowsWithSameDate = employeePresences.Where(ep => ep.Date.Date == employeePresenceRow.Date.Date).ToList();
             var rowIsAdditionalDate = rowsWithSameDate.Count > 1;
-            var rowToReset = (rowsWithSameDate.Count == 0 && employeePresenceRow.ViewModelState == ViewModelState.NewViewOnly)
-                             || (rowsWithSameDate.Count == 1 && employeePresenceRow.ViewModelState == ViewModelState.Current);
+            var rowToReset = (rowsWithSameDate.Count == 0 && employeePresenceRow.ViewModelState == ViewModelState.Added)
+                             || (rowsWithSameDate.Count == 1 && employeePresenceRow.ViewModelState == ViewModelState.Synchronized);
             var rowRecordsWorkingTime = updatedRow != null;
             var rowExists = !(employeePresences.IndexOf(employeePresenceRow) == -1);
 

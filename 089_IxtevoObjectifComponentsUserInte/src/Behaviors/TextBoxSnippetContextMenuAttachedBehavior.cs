@@ -929,7 +929,7 @@ public class TextBoxSnippetContextMenuAttachedBehavior
             var contextViewModel = textBox.GetValue(ContextElementProperty) as ViewModel ?? textBox.DataContext as ViewModel;
             // Deleted or uninstantiated view models leave the defaults cleared, so no snippets are
             // offered for them.
-            if (contextViewModel == null || contextViewModel.ViewModelState is ViewModelState.Deleted or ViewModelState.Uninstantiated)
+            if (contextViewModel == null || contextViewModel.ViewModelState is ViewModelState.Deleted or ViewModelState.UnInitialized)
             {
                 return;
             }

@@ -1608,7 +1608,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                                                         bool applyFilters, XmlDocument contextMenuConfiguration,
                                                         Style contextMenuItemStyle, PlacementMode placementMode = PlacementMode.MousePoint, bool filterGenericCommandsNotAllowedInDialog = false)
         {
-            if (contextViewModel == null || contextViewModel.ViewModelState == ViewModelState.Removed)
+            if (contextViewModel == null || contextViewModel.ViewModelState == ViewModelState.Deleted)
             {
                 return null;
             }
@@ -1712,13 +1712,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                 ViewModel placementViewModel = placementTarget.DataContext as ViewModel ??
                                                (parentItemsControl != null ? parentItemsControl.DataContext as ViewModel : null);
 
-                if (placementViewModel == null || placementViewModel.ViewModelState == ViewModelState.Removed)
+                if (placementViewModel == null || placementViewModel.ViewModelState == ViewModelState.Deleted)
                 {
                     if (parentItemsControl != null && parentItemsControl.ItemsSource is InitialsGridProperty[])
                     {
                         placementViewModel = (VisualTreeHelper.GetParent(parentItemsControl) as FrameworkElement)
                                              ?.DataContext as ViewModel;
-                        if(placementViewModel == null || placementViewModel.ViewModelState == ViewModelState.Removed)
+                        if(placementViewModel == null || placementViewModel.ViewModelState == ViewModelState.Deleted)
                         {
                             return null;
                         }
@@ -1788,7 +1788,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             if (!multiSelectionAllowed) return new[] { holder };
 
             ViewModel topMostViewModel = holder.TopMostViewModel;
-            if (topMostViewModel.ViewModelState == ViewModelState.Removed) return new List<ViewModel>();
+            if (topMostViewModel.ViewModelState == ViewModelState.Deleted) return new List<ViewModel>();
 
             IEnumerable<ViewModel> selectedChildren = topMostViewModel.GetSelectedChildren(true);
             return selectedChildren.Count() > 1 ? selectedChildren : new List<ViewModel> { holder };

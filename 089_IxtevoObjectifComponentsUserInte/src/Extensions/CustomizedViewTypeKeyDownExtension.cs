@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 
             // Elements are deleted only after the user confirms; the application view model is the
             // target of the operation.
-            if (ViewModelService.ViewService.ConfirmOrCancel(message, caption) == DialogResult.Ok)
+            if (ViewModelService.ViewService.ConfirmOrCancel(message, caption) == DialogResult.OK)
             {
                 ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CoreComponent.CoreServices.DeleteElementsService", 
                     "DeleteElements",

@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             stopwatchStart.Stop();
             _logger.InfoFormat("Schedule - Complete: {0} s", stopwatchStart.Elapsed.TotalSeconds);
             SchedulingCoreObjectsHandler.RiaSession.AddServerMessage(
-                RiaFramework.RiaServiceInterface.MessageType.Information,
+                RiaFramework.RiaServiceInterface.MessageType.Info,
                 $"ProjectScheduler.Schedule: {stopwatchStart.Elapsed.TotalSeconds:0.00} s");
         }
 

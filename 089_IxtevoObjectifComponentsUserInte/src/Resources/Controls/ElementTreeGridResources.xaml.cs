@@ -389,7 +389,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             }
 
             // DialogResult.Left is the confirming choice, and any other answer cancels.
-            if (ViewModelService.ViewService.ConfirmOrCancel(question, caption) == DialogResult.Left)
+            if (ViewModelService.ViewService.ConfirmOrCancel(question, caption) == DialogResult.OK)
             {
                 try
                 {

@@ -373,7 +373,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             }
 
             // Only entities of kind StereoType get the embedded image here.
-            if (cachedStereoType.StereoTypeEntityIdKind != EntityIdKind.StereoType)
+            if (cachedStereoType.StereoTypeEntityIdKind != EntityIdKind.Entity)
             {
                 return;
             }

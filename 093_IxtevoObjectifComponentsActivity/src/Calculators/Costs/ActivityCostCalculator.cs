@@ -1156,7 +1156,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             switch (entityId.EntityIdKind)
             {
                 // Revision rows are rejected, so only live activities are costed.
-                case EntityIdKind.Revision:
+                case EntityIdKind.EntityRevision:
                     {
                         throw new NotSupportedException("Costview on revisions is not supported");
                     }

@@ -126,7 +126,7 @@ namespace Ixtevo.Priritro.Components.GoalComponent.GoalViewModels.Extensions
 			// A target without an EntityId is placed below the source before the branch is routed.
 			if (target.EntityId == null)
 			{
-				goalDiagram.RoutingStrategy.PlaceNodeRelativeToFixedNode(source, target, Direction.Down);
+				goalDiagram.RoutingStrategy.PlaceNodeRelativeToFixedNode(source, target, Direction.Bottom);
 			}
 
 			// The new branch joins at the last waypoint of the shared part, which is the point it
@@ -142,11 +142,11 @@ namespace Ixtevo.Priritro.Components.GoalComponent.GoalViewModels.Extensions
 			// first, so if both lack an id only the target is moved.
 			if (target.EntityId == null)
 			{
-				goalDiagram.RoutingStrategy.PlaceNodeRelativeToFixedNode(source, target, Direction.Down);
+				goalDiagram.RoutingStrategy.PlaceNodeRelativeToFixedNode(source, target, Direction.Bottom);
 			}
 			else if (source.EntityId == null)
 			{
-				goalDiagram.RoutingStrategy.PlaceNodeRelativeToFixedNode(target, source, Direction.Up);
+				goalDiagram.RoutingStrategy.PlaceNodeRelativeToFixedNode(target, source, Direction.Top);
 			}
 
 			goalDiagram.RoutingStrategy.RouteNewEdge(goalAndLinkViewModel);
