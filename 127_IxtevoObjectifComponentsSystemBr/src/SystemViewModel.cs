@@ -353,7 +353,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewMod
 
             // A view model that is not yet synced is registered with the factory and passed in the
             // preload list. This lets the operation fill it in rather than a separate instance.
-            if (ViewModelState != ViewModelState.Synced)
+            if (ViewModelState != ViewModelState.Synchronized)
             {
                 ViewModelFactory.Instance.AddViewModel(null, this);
                 viewModelsToPreload = new SystemViewModel[] { this };

@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels
         /// </summary>
         public bool ReferencedElementHasAccessKind(AccessKind accessKindToCheck)
         {
-            return ViewModelState == ViewModelState.Creation
+            return ViewModelState == ViewModelState.Added
                 || ReferencedElementId == null
                 || ReferencedElementId.ElementAccessKind == AccessKind.None
                 || (ReferencedElementId.ElementAccessKind & accessKindToCheck) > 0;

@@ -815,7 +815,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			// behind SubElements.
 			InitRootActivityList();
 			// Only views backed by a real entity id are editable.
-			IsEditable = EntityIdKind.Real == modelData.EntityIdKind;
+			IsEditable = EntityIdKind.Entity == modelData.EntityIdKind;
 			// This runs after the grid columns are copied, so every current column gets a filter.
 			InitGridFilter();
 			// CurrentGanttViewSettings is a separate, parentless copy of the Gantt settings. Later
@@ -1104,7 +1104,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		public ViewModel InitializeViewModel(XElement additionalSerializationInfo)
 		{
 			ActivityProjectPlanViewModel[] viewModelArray = new ActivityProjectPlanViewModel[0];
-			if (ViewModelState != ViewModelState.Released)
+			if (ViewModelState != ViewModelState.UnInitialized)
 			{
 				ViewModelFactory.Instance.AddViewModel(null, this);
 				viewModelArray = new[] { this };

@@ -609,7 +609,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             // Editable only for main entities that are not part of a program and for which write
             // access is held. Referenced or other entity kinds stay read-only whatever the access
             // rights are.
-            IsEditable = (viewData2.EntityIdKind == EntityIdKind.Main) && !IsProgramActivity && HasWriteAccessKind;
+            IsEditable = (viewData2.EntityIdKind == EntityIdKind.Entity) && !IsProgramActivity && HasWriteAccessKind;
             // Activities that are neither Automatic nor UserFixed, such as Referenced ones, are
             // forced to no restriction and automatic calculation, whatever the view data said.
             if (SchedulingKind != ActivitySchedulingKind.Automatic && SchedulingKind != ActivitySchedulingKind.UserFixed)

@@ -1221,29 +1221,29 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         // with no prefix is shown as information.
         if (message.StartsWith("E|"))
         {
-          messageType = MessageType.ShowAsError;
+          messageType = MessageType.Error;
           // TrimStart removes every leading 'E' and '|', not just the prefix, so a key that itself
           // starts with that letter loses it too.
           localizedMessage = LocalizationService.Localize(message.TrimStart('E').TrimStart('|'));
         }
         else if (message.StartsWith("W|"))
         {
-          messageType = MessageType.ShowAsWarning;
+          messageType = MessageType.Warning;
           localizedMessage = LocalizationService.Localize(message.TrimStart('W').TrimStart('|'));
         }
         else if (message.StartsWith("I|"))
         {
-          messageType = MessageType.ShowAsInformation;
+          messageType = MessageType.Info;
           localizedMessage = LocalizationService.Localize(message.TrimStart('I').TrimStart('|'));
         }
         else if (message.StartsWith("D|"))
         {
-          messageType = MessageType.ShowAsDone;
+          messageType = MessageType.Info;
           localizedMessage = LocalizationService.Localize(message.TrimStart('D').TrimStart('|'));
         }
         else
         {
-          messageType = MessageType.ShowAsInformation;
+          messageType = MessageType.Info;
           localizedMessage = LocalizationService.Localize(message);
         }
 

@@ -837,7 +837,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             // A view model that the server has not yet initialized is registered in the factory
             // and sent with the query, so the server's answer can be matched to this instance.
-            if (ViewModelState != ViewModelState.ServerInitialized)
+            if (ViewModelState != ViewModelState.Synchronized)
             {
                 ViewModelFactory.Instance.AddViewModel(null, this);
                 viewModels = new OrganizationPlanViewModel[] { this };

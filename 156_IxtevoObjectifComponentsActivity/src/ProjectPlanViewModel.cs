@@ -373,7 +373,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             // Editing is allowed only when the data refers to an original entity. Any other id
             // kind loads as read-only.
-            IsEditable = projectPlanViewData.EntityIdKind == EntityIdKind.Original;
+            IsEditable = projectPlanViewData.EntityIdKind == EntityIdKind.Entity;
 
             // The filter is created once and then reused. A filter is attempted for every column
             // after the columns have been copied in, so new columns get one on each load.
@@ -839,7 +839,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             ProjectPlanViewModel[] additionalViewModels = new ProjectPlanViewModel[] { };
             // In the Delta state this model is neither registered with the factory nor passed
             // along as an additional model. Only a full model is registered before the query runs.
-            if (this.ViewModelState != ViewModelState.Delta)
+            if (this.ViewModelState != ViewModelState.OutOfSync)
             {
                 ViewModelFactory.Instance.AddViewModel(null, this);
                 additionalViewModels = new ProjectPlanViewModel[] { this };

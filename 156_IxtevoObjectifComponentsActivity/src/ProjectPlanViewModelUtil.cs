@@ -781,7 +781,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             {
               // add message to PleaseNote in OutputProvider
               var message = "_MESSAGE_|InlineCreationOfActivities_CreateActivityView_RootActivityCreated|" + createRootActivityInfo.Name;
-              OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.PleaseNote, message);
+              OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Info, message);
               createActivityViewModel.SetActivityAsOwner(createRootActivityInfo.EntityId);
             }
             break;

@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             Name = ownViewData.Name;
             AdditionalValues = ownViewData.AdditionalValues;
             // Only views bound to a real entity id can be edited.
-            IsEditable = ownViewData.EntityIdKind == EntityIdKind.Real;
+            IsEditable = ownViewData.EntityIdKind == EntityIdKind.Entity;
             // InitGridFilter keeps an existing filter instance across reloads and only tries to
             // add column filters, so a reload does not replace the filter object that the view may
             // already be bound to.
@@ -981,7 +981,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         public ViewModel InitializeViewModel(XElement additionalSerializationInfo)
         {
             ProjectPlanWithWorkloadChartViewModel[] requiredParams = new ProjectPlanWithWorkloadChartViewModel[] { };
-            if (ViewModelState != ViewModelState.UndefinedState)
+            if (ViewModelState != ViewModelState.UnInitialized)
             {
                 ViewModelFactory.Instance.AddViewModel(null, this);
                 requiredParams = new[] { this };

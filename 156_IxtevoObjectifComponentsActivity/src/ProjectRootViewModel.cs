@@ -592,7 +592,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             // Editable only for internal ids with write access. IsProgramActivity is always false
             // on this type.
-            IsEditable = data.EntityIdKind == EntityIdKind.InternalId && !IsProgramActivity && HasWriteAccessKind;
+            IsEditable = data.EntityIdKind == EntityIdKind.Entity && !IsProgramActivity && HasWriteAccessKind;
             // Stored after the subset check, so the next copy compares against this copy's root.
             PrevSingleRootActivityId = SingleRootActivityId;
             CanHaveInlineActivityButton = true;

@@ -906,7 +906,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		{
 			// The cursor override is always reset in the finally block, even when the refresh
 			// throws.
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.TreeQueries, this.GetType());
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, this.GetType());
 			try
 			{
 				ViewModelService.RefreshViewModel(this, Int32.MaxValue, false);

@@ -358,7 +358,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 			// A wait cursor is shown during the reload. It is reset in finally, so an exception
 			// during the refresh does not leave it stuck.
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, viewModelAccess.ContextViewModel.GetType());
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, viewModelAccess.ContextViewModel.GetType());
 			try
 			{
 				ViewModelService.RefreshViewModel(viewModelAccess.ContextViewModel, Int32.MaxValue, false);

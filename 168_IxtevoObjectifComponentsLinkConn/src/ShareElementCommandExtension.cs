@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
         public long Weight => 0L;
 
         /// <inheritdoc cref="IDynamicViewModelCommandExtension.ExecutionContext" />
-        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.ShowContext;
+        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Client;
 
         /// <inheritdoc cref="IDynamicViewModelCommandExtension.ShowInContextMenu" />
         public virtual bool ShowInContextMenu => false;

@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 				{
 					// A fresh binding must be initialised before it is added. One that is already
 					// initialised is reused as is.
-					if (requestedBinding.ViewModelState == ViewModelState.Created)
+					if (requestedBinding.ViewModelState == ViewModelState.Added)
 						requestedBinding.InitNew(null, this);
 					// The prefix marks the binding for ClearAlwaysRequestedProperties. The random
 					// nine-digit suffix (100000000 to 999999999) gives it a distinct key.

@@ -681,7 +681,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 						// A binding that is still NotInitialized is initialised here with this
 						// control as its parent before it joins the collection. One that is
 						// already initialised is added as it is.
-						if (alwaysRequestedProperty.ViewModelState == ViewModelState.NotInitialized)
+						if (alwaysRequestedProperty.ViewModelState == ViewModelState.UnInitialized)
 							alwaysRequestedProperty.InitNew(null, this);
 						// The key is "AlwaysRequestedProperty_" plus a nine-digit number from
 						// 100000000 to 999999998, for example "AlwaysRequestedProperty_482915730".

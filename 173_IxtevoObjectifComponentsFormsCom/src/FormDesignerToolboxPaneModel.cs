@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			// Falls back to the owner's id when the window has none; only a closed context id
 			// selects ClosedContext, and a null id counts as open.
 			var entityId = windowModel.EntityId ?? windowModel.OwnerEntityId;
-			var contextKind = (entityId != null && entityId.ContextKind == RiaViewData.ContextKind.ClosedContext)
+			var contextKind = (entityId != null && entityId.ContextKind == RiaViewData.ContextKind.None)
 				? FormControlContextAvailabilityKind.ClosedContext
 				: FormControlContextAvailabilityKind.OpenContext;
 			var availableControlItems = FormControlAttribute.GetAvailableFormControls(true, contextKind, windowModel.FormUsageKind);

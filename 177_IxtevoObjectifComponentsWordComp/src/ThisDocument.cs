@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 Logger.LogInfo("Compare documents...");
                 Compare(ofDocumentInfo.RevisedFilePath);
             }
-            else if (EntityId.FromXmlString(ofDocumentInfo.EntityId).EntityIdKind == EntityIdKind.Empty)
+            else if (EntityId.FromXmlString(ofDocumentInfo.EntityId).EntityIdKind == EntityIdKind.Entity)
             {
                 InitAddIn(ofDocumentInfo);
             }

@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                     sessionInfo.UserGuid = databaseUser.Uuid;
                     sessionInfo.UserId = databaseUser.Id;
                     // Any user without a named license is treated as concurrent.
-                    sessionInfo.LicenseKind = databaseUser.IsNamedUserLicenseAssigned ? LicenseKind.Named: LicenseKind.Concurrent;
+                    sessionInfo.LicenseKind = databaseUser.IsNamedUserLicenseAssigned ? LicenseKind.NamedUserClient: LicenseKind.FloatingClient;
 
                     // Left unset when the user has no organization user; when there are several,
                     // the first one is taken.

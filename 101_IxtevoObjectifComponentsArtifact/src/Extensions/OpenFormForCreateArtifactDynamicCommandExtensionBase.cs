@@ -409,7 +409,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Extens
 
         public DynamicViewModelCommandExecutionContext ExecutionContext
         {
-            get { return DynamicViewModelCommandExecutionContext.ForNormalContextMenu; }
+            get { return DynamicViewModelCommandExecutionContext.Entity; }
         }
 
         public virtual bool ShowInContextMenu

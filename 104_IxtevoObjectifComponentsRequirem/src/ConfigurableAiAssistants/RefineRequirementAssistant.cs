@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 			// warning and no items.
 			if (modelProperty?.Value == null)
 			{
-				Session.AddServerMessage(MessageType.Warn, "No requirements found in the result." );
+				Session.AddServerMessage(MessageType.Warning, "No requirements found in the result." );
 				return paneData;
 			}
 

@@ -60,8 +60,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             }
             // The server-side temp file and its deletion take part in one conversation, so a
             // failure rolls both back.
-            ConversationData temporaryConversation = ViewModelService.StartConversation(ConversationMode.Escort);
-            OutputProvider.Instance.AddMessage(MessageType.Information, LocalizationService.BuildMessage("ExtensionExport_Output_SavingData"));
+            ConversationData temporaryConversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
+            OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.BuildMessage("ExtensionExport_Output_SavingData"));
             try
             {
                 // The server first builds the package as a temp file; its path is then streamed

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
             // Upload, conflict check and import share one standalone conversation and are
             // committed only together.
-            ConversationData temporaryConversation = ViewModelService.StartConversation(ConversationMode.Standalone);
+            ConversationData temporaryConversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             // A new extension has no EntityId yet, so the owner's id is used for its localizable
             // texts.
             EntityId localizableTextsOwner = contextViewModel.EntityId ?? contextViewModel.OwnerEntityId;

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
         public override void Execute(ExtensionImportDialogModel contextViewModel, object contextView)
         {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 
             try
             {

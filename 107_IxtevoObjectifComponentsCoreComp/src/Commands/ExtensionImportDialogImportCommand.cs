@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       var entityContext = new EntityContextViewModel();
       entityContext.Init(contextViewModel.TargetPackageId); // the import can be for a subpackage
 
-      var conversation = ViewModelService.StartConversation(ConversationMode.NoStore);
+      var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
       try
       {
         var tempFileViewModel = (TempFileViewModel) ViewModelService.ExecuteOperation(

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 }
 
                 ExtensionSchemaJsonSchemaViewModel schemaViewModel = ViewModelService.QueryViewModel<ExtensionSchemaJsonSchemaViewModel>(DevianceContextEntityId);
-                OutputProvider.Instance.AddMessage(MessageType.Information, LocalizationService.BuildMessage("JsonSchemaExport_Output_SavingData"));
+                OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.BuildMessage("JsonSchemaExport_Output_SavingData"));
                 // From here on the "saving" message exists, so a failure must complete it.
                 errorOccured = true;
 

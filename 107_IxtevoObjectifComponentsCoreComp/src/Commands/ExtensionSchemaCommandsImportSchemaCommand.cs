@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 // A null or non-import result is treated as a successful import.
                 if (schemaResult == null || !schemaResult.IsContextStereoTypeIncompatible)
                 {
-                    OutputProvider.Instance.AddMessage(MessageType.Information, LocalizationService.BuildMessage("JsonSchemaImport_Output_Successful"));
+                    OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.BuildMessage("JsonSchemaImport_Output_Successful"));
                     return;
                 }
 
@@ -65,10 +65,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     return;
                 }
 
-                schemaImportViewModel.AllowReassigningContextStereoType = dialogResult == DialogResult.Ok;
+                schemaImportViewModel.AllowReassigningContextStereoType = dialogResult == DialogResult.OK;
                 ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel,
                     DevianceContextEntityId, new[] { schemaImportViewModel }, Enumerable.Empty<ViewModel>());
-                OutputProvider.Instance.AddMessage(MessageType.Information, LocalizationService.BuildMessage("JsonSchemaImport_Output_Successful"));
+                OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.BuildMessage("JsonSchemaImport_Output_Successful"));
             }
             catch (Exception ex)
             {

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                                                           DevianceContextEntityId, inputViewModels,
                                                           viewModelsToRefresh,
                                                           GetExecuteAsync(contextViewModel),
-                                                          ViewModelService.StartConversation(ConversationMode.Cluster)) as ReviewCommentDialogModel;
+                                                          ViewModelService.StartConversation(ConversationMode.ReadWrite)) as ReviewCommentDialogModel;
                 // A null result means the service returned no dialog for this user, reported as
                 // not authorized.
                 if (dialogModel != null) ShowViewToProceed(dialogModel);
@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                                                           DevianceContextEntityId, inputViewModels,
                                                           viewModelsToRefresh,
                                                           GetExecuteAsync(contextViewModel),
-                                                          ViewModelService.StartConversation(ConversationMode.Cluster));
+                                                          ViewModelService.StartConversation(ConversationMode.ReadWrite));
                 else
                     return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel,
                                                           DevianceContextEntityId, inputViewModels,

@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 switch (outputMessage.MessageType)
                 {
                     case OutputMessageType.Info:
-                        OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Information,
+                        OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Info,
                             outputMessage.Message);
                         break;
                     case OutputMessageType.Error:

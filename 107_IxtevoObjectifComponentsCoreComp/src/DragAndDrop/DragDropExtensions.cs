@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <returns></returns>
 		public static bool IsViewModelAllowDropOn(ViewModel targetViewModel, IEnumerable<ViewModel> dragViewModels, DragDropType dropType)
 		{
-			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.Invalid)
+			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
 			if (dragViewModels == null || !dragViewModels.Any())
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <returns></returns>
 		public static bool IsViewModelAllowDropOn(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType, bool isMultiDrop)
 		{
-			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.Invalid)
+			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
 			// Dropping an item on itself, ignoring version, is refused for move and link but
@@ -216,10 +216,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 
 		private static bool IsParentOfViewModel(ViewModel parentViewModel, ViewModel viewModel)
 		{
-			if (viewModel == null || viewModel.ViewModelState == ViewModelState.Invalid)
+			if (viewModel == null || viewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
-			if (parentViewModel == null || parentViewModel.ViewModelState == ViewModelState.Invalid)
+			if (parentViewModel == null || parentViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
 			// First checks the target among the drag view model's children, then walks the
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <returns></returns>
 		public static bool IsViewModelAllowDropAboveOrBelow(ViewModel targetViewModel, IEnumerable<ViewModel> dragViewModels, DragDropType dropType)
 		{
-			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.Invalid)
+			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
 			if (dragViewModels == null || !dragViewModels.Any())
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <returns></returns>
 		public static bool IsViewModelAllowDropAboveOrBelow(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
 		{
-			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.Invalid)
+			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
 			if (dropType != DragDropType.Copy &&
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		private static bool IsInPattern(ViewModel viewModel, out EntityId patternEntityId)
 		{
 			patternEntityId = null;
-			if (viewModel == null || viewModel.ViewModelState == ViewModelState.Invalid)
+			if (viewModel == null || viewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
 
 			// The view model's own owner is checked before walking up, so the nearest enclosing

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
                 : string.Empty;
         }
 
-        public virtual ConfirmImage GetConfirmIcon(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels, DragDropType dropType) => ConfirmImage.Warning;
+        public virtual ConfirmImage GetConfirmIcon(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels, DragDropType dropType) => ConfirmImage.Exclamation;
 
         public virtual string GetConfirmQuestion(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels, DragDropType dropType)
         {

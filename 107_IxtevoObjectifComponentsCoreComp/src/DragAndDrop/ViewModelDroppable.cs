@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
     {
       // A drag view model whose entity is already deleted is never draggable, whatever the typed
       // override returns; this check runs before the cast, so no override sees deleted items.
-      if (dragViewModel.ViewModelState == ViewModelState.EntityDeleted)
+      if (dragViewModel.ViewModelState == ViewModelState.Deleted)
         return false;
 
       // This cast is outside any try block, so a view model of another type throws

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
     public bool SupportSharedContextMenuGroup => true;
     public string ContextMenuGroupKey => "DynamicGenericChatGroup_CreateChat";
 
-    public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Local;
+    public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Client;
     public virtual bool ShowInContextMenu => true;
     public virtual bool ShowInExtendedContextMenuOnly => false;
     public virtual AccessKind ContextRequiredAccessKind => AccessKind.Read;

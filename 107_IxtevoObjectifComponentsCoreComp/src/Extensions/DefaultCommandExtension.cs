@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 
 		private static IViewModelCommand GetDefaultCommandForViewModel(this ViewModel viewModel, ClientKind clientKind, bool ignoreShowGenericCommandsAttribute, bool withEqualityCheck)
 		{
-			if (viewModel == null || viewModel.ViewModelState == ViewModelState.Undefined)
+			if (viewModel == null || viewModel.ViewModelState == ViewModelState.UnInitialized)
 			{
 				return null;
 			}
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 		public static IViewModelCommand GetDefaultFormCommand(this ViewModel viewModel, IGenericViewModelCommand fallbackDefaultCommamd)
 		{
 			// A null view model, or one in the Undefined state, never has a default form.
-			if (viewModel == null || viewModel.ViewModelState == ViewModelState.Undefined)
+			if (viewModel == null || viewModel.ViewModelState == ViewModelState.UnInitialized)
 			{
 				return null;
 			}

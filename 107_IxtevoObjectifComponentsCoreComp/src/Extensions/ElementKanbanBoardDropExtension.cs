@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
             // 5 and a warning icon.
             var hasElups = targetStateGroup.HasDefinedWiPLimit && (el.Count() + 1) > targetStateGroup.WorkInProgressLimit;
 
-            return hasElups ? ConfirmImage.Warninig : ConfirmImage.Question;
+            return hasElups ? ConfirmImage.Exclamation : ConfirmImage.Question;
         }
     }
 }

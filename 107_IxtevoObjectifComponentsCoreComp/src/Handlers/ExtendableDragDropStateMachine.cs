@@ -673,7 +673,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                     // was not asked for separately.
                     if (dropWasConfirmed && anyExtensionHasDialog)
                     {
-                        OutputProvider.Instance.AddMessage(MessageType.Note, LocalizationService.Localize("_MESSAGE_|DragDropStateMachine_DropOperationNotDetermined"));
+                        OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("_MESSAGE_|DragDropStateMachine_DropOperationNotDetermined"));
                     }
                 }
             }
@@ -779,7 +779,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
                     if (dropWasConfirmed && anyExtensionHasDialog)
                     {
-                        OutputProvider.Instance.AddMessage(MessageType.Note, LocalizationService.Localize("_MESSAGE_|DragDropStateMachine_DropOperationNotDetermined"));
+                        OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("_MESSAGE_|DragDropStateMachine_DropOperationNotDetermined"));
                     }
                 }
             }
@@ -844,7 +844,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
                     if (dropWasConfirmed && anyExtensionHasDialog)
                     {
-                        OutputProvider.Instance.AddMessage(MessageType.Note, LocalizationService.Localize("_MESSAGE_|DragDropStateMachine_DropOperationNotDetermined"));
+                        OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("_MESSAGE_|DragDropStateMachine_DropOperationNotDetermined"));
                     }
                 }
             }
@@ -928,8 +928,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         {
             bool altIsDown = (modifierKeys & SemanticModifierKeys.AltLeft) == SemanticModifierKeys.AltLeft
     || (modifierKeys & SemanticModifierKeys.AltRight) == SemanticModifierKeys.AltRight;
-            bool ctrlIsDown = (modifierKeys & SemanticModifierKeys.ControlLeft) == SemanticModifierKeys.ControlLeft
-                || (modifierKeys & SemanticModifierKeys.ControlRight) == SemanticModifierKeys.ControlRight;
+            bool ctrlIsDown = (modifierKeys & SemanticModifierKeys.CtrlLeft) == SemanticModifierKeys.CtrlLeft
+                || (modifierKeys & SemanticModifierKeys.CtrlRight) == SemanticModifierKeys.CtrlRight;
 
             // Link needs both Ctrl and Alt, and it is checked before Copy. Otherwise Ctrl+Alt
             // would already count as Copy.

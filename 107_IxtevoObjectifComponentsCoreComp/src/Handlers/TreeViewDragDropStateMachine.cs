@@ -388,14 +388,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             if (eventParams.DragViewModels.Any(dragViewModel =>
                     eventParams.TargetViewModel == dragViewModel ||
                     (eventParams.TargetViewModel.EntityId == dragViewModel.OwnerEntityId &&
-                    eventParams.SemanticModifierKeys != SemanticModifierKeys.Control &&
-                    eventParams.SemanticModifierKeys != SemanticModifierKeys.Alt))) {
+                    eventParams.SemanticModifierKeys != SemanticModifierKeys.IsCtrl &&
+                    eventParams.SemanticModifierKeys != SemanticModifierKeys.IsAlt))) {
                 return HandlerResponse.Cancel; // nothing to do here
             }
 
             // Control or Alt turns the drop into a copy. Without them it is a move.
-            if (eventParams.SemanticModifierKeys != SemanticModifierKeys.Alt &&
-                    eventParams.SemanticModifierKeys != SemanticModifierKeys.Control) {
+            if (eventParams.SemanticModifierKeys != SemanticModifierKeys.IsAlt &&
+                    eventParams.SemanticModifierKeys != SemanticModifierKeys.IsCtrl) {
                 MoveDragViewModels(eventParams);
             } else {
                 CopyDragViewModels(eventParams);

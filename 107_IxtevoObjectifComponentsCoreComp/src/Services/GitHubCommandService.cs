@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
                 // The file is downloaded only when no cached copy exists for this repository,
                 // commit and path; later calls reuse it.
-                var conversationData = ViewModelService.StartConversation(ConversationMode.Push);
+                var conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                 // FileMode.Open expects CreateTempFile to have created the file; the download then
                 // writes into that stream.
                 using (var fileStream = new FileStream(tempFilePath, FileMode.Open))

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                 // A version id carries no usable context of its own, so the revision service is
                 // asked for the owning context id and kind before deciding whether a workspace
                 // must be opened.
-                if (entityIdToExpand.EntityIdKind == EntityIdKind.EntityVersionId) {
+                if (entityIdToExpand.EntityIdKind == EntityIdKind.Entity) {
                     var result = ViewModelService.ExecuteOperation(RevisionServiceId, QueryRevisionContextIdOperationId,
                         contextViewModel, entityIdToExpand, new List<ViewModel>(), new List<ViewModel>(), false) as ResultViewModel;
                     if (result != null) {
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                 // critical message is shown and nothing is expanded, rather than falling back to
                 // entityIdToExpand.
                 if (specializedEntityIdToExpand == null) {
-                    OutputProvider.Instance.AddMessage(MessageType.Critical, LocalizationService.Localize("_MESSAGE_|CoreComponent_Exceptions_GoToDefinitionFailed"));
+                    OutputProvider.Instance.AddMessage(MessageType.Error, LocalizationService.Localize("_MESSAGE_|CoreComponent_Exceptions_GoToDefinitionFailed"));
                     return;
                 }
             }

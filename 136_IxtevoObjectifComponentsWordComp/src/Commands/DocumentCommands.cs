@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         // History is written only after a successful commit; a failure rolls back and skips it.
         ViewModelService.CommitConversation(convData);
 
-        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.DataElement, documentViewModel);
+        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, documentViewModel);
       }
       catch (Exception)
       {
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
         ViewModelService.CommitConversation(convData);
 
-        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.DataElement, viewModel);
+        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, viewModel);
       }
       catch (Exception)
       {
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         jalvonor = LocalizationService.BuildMessage("WordComponent_Messages_FinishedGenerateDocument");
         OutputProvider.Instance.AddToLastMessage(jalvonor);
 
-        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.DataElement, documentViewModel);
+        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, documentViewModel);
       }
       catch (InsufficientAccessRightsException)
       {
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
           : ViewModelService.QueryViewModel<DocumentViewModel>(this.DevianceContextEntityId);
       
       // Editing needs a write conversation; the read-only show commands use the default mode.
-      ConversationData convData = ViewModelService.StartConversation(ConversationMode.Write);
+      ConversationData convData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
       try
       {
@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         ViewModelService.RefreshViewModelsWithAllLoadedChildren(
           ViewModelFactory.GetViewModels((ViewModel vm) => vm.GetObservedEntitiesFromList(new[] { documentViewModel.EntityId }).Any()), true);
 
-        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.DataElement, documentViewModel);
+        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, documentViewModel);
       }
       catch (Exception ex)
       {
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
           ? (DocumentViewModel) contextViewModel
           : ViewModelService.QueryViewModel<DocumentViewModel>(this.DevianceContextEntityId);
 
-      ConversationData convData = ViewModelService.StartConversation(ConversationMode.Write);
+      ConversationData convData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
       try
       {
@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
         ViewModelService.CommitConversation(convData);
 
-        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.DataElement, documentViewModel);
+        ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, documentViewModel);
       }
       catch (InsufficientAccessRightsException)
       {

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             var caption = contextViewModel.TryGetName() ?? String.Empty;
 		    if (WpfViewService.ApplicationService.ShowSaveFileDialog("PDF (*.pdf)|*.pdf|Word (*.docx)|*.docx", ref caption))
             {
-                var conversation = ViewModelService.StartConversation(ConversationMode.Read);
+                var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
 
                 try
                 {

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 }
                 else
                 {
-                    var conversation = ViewModelService.StartConversation(ConversationMode.Update);
+                    var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                     try
                     {
                         // The data format is taken from the base template's file extension, so it

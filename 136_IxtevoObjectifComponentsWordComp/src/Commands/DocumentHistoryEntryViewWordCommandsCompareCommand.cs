@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             }
 
             // A read conversation is enough because comparing only loads document content.
-            var conversation = ViewModelService.StartConversation(ConversationMode.Read);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
             try
             {
                 WordViewService.DocumentLoader.CompareDocuments(historyentryModel, conversation, true);

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             var historyentryModel = contextViewModel as DocumentHistoryEntryViewModel;
 
             // A read conversation is enough because opening only loads the stored content.
-            var conversation = ViewModelService.StartConversation(ConversationMode.Read);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
             try
             {
                 WordViewService.DocumentLoader.OpenDocument(historyentryModel, conversation, true, caption: null);

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
             if (documentModel.EntityId == null)
             {
-                var conversation = ViewModelService.StartConversation(ConversationMode.Update);
+                var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                 try
                 {
                     documentModel.DataFormat = Path.GetExtension(WORDDOCUMENT.BASE_TEMPLATE_FILE_NAME);

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             }
 
             // A read conversation is enough because comparing only loads template content.
-            var conversation = ViewModelService.StartConversation(ConversationMode.Read);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
             try
             {
                 WordViewService.DocumentLoader.CompareDocumentTemplates(historyentryModel, conversation, true);

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             // The as-cast yields null for a view model of another type, and that null is passed on
             // to OpenDocumentTemplate.
             var historyentryModel = contextViewModel as DocumentTemplateHistoryEntryViewModel;
-            var conversation = ViewModelService.StartConversation(ConversationMode.Read);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
 
             try
             {

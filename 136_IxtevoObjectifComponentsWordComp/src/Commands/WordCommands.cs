@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             else
             {
                 // Without a document template, the base template file is copied into the document, so the format is Word
-                ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ResilientReadWrite);
+                ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                 try
                 {
                     // The format is taken from the base template file's extension, for example
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             ViewModel parent = dialogModel.ParentViewModel;
 
             // The base template file is copied into the document template, so the format is Word
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ResilientReadWrite);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 dialogModel.DataFormat = System.IO.Path.GetExtension(WORDDOCUMENT.BASE_TEMPLATE_FILE_NAME);

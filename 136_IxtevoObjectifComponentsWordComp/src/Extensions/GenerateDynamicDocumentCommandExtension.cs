@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Extensions
         public string EntityType => "*";
 
         /// <inheritdoc />
-        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Ui;
+        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Client;
 
         /// <inheritdoc />
         public string GroupName => string.Empty;
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Extensions
         private void ShowDocument(ViewModel contextViewModel, EntityId devianceEntityId, EntityId documentTemplateId, string contextStereoTpeName)
         {
             // ContinueOuter joins an outer conversation if one exists.
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ContinueOuter);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 // run dynamic document generation operation service

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
             // The wait cursor is reset in the finally block, so it is released whether creation
             // succeeds or throws.
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ResilientReadWrite);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             DocumentViewModel documentViewModel = null;
             try
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
             }
 
             // Open the document in a new conversation
-            conversation = ViewModelService.StartConversation(ConversationMode.ResilientReadWrite);
+            conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             try
             {

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 			// leaves the busy cursor on.
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.AsyncOperation, typeof(ActivityActionNodeViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ActivityActionNodeViewModel));
 				var inputViewModel = ViewModelService.QueryViewModel<ActivityViewModel>(contextViewModel.ActivityElement.CalledModelActivityId);
 				GotoDefinitionService.GotoDefinition(inputViewModel, inputViewModel.EntityId, ModelServiceId, OperationId, GetViewModelsToRefresh(contextViewModel), GetExecuteAsync(contextViewModel));
 			}

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             {
                 // The working cursor is forced for the window type so routing many links shows
                 // progress; the finally block always resets it, even if routing throws.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ShownWorking, typeof(ActivityDiagramWindowModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ActivityDiagramWindowModel));
                 // Execute always runs synchronously here, passing false, so the cursor stays until
                 // routing is done.
                 UpdateViewModel(contextViewModel, false);

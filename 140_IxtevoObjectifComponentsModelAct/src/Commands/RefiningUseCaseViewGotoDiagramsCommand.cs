@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         /// </summary>
         private void OnDialogClosed(RefiningUseCaseViewModel contextViewModel, SelectDiagramsDialogModel viewModelToShow, DialogResult dialogResult)
         {
-            if (dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null)
+            if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null)
             {
                 ((ActivityDiagramDialogModel)contextViewModel.ParentViewModel).LastOpenedDiagram = viewModelToShow.LastOpenedDiagram;
             }

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
                 // The service result text is treated as a localization key. A null result throws
                 // here and is reported as an error by the catch block.
-                OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Information, LocalizationService.Localize(serviceResult.StringResult));
+                OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Info, LocalizationService.Localize(serviceResult.StringResult));
             }
             catch (System.Exception e)
             {

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
             // Everything from generation to download runs inside one conversation, so a failure at
             // any step can be rolled back as a whole.
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.WithEventAggregation);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 ExecuteGeneration(contextViewModel, activityExportToVisioKonfigurationViewModel, conversation);

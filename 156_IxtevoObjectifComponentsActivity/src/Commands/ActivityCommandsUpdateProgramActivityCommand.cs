@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 // Any other failure is reported as a cancelled operation plus the exception text,
                 // and is not rethrown to the caller.
                 OutputProvider.Instance.AddToLastMessage(MessageType.Info, LocalizationService.Localize(@"ExecuteOperation_MessageWrapper_Cancel"));
-                OutputProvider.Instance.AddMessage(MessageType.Exception, e.Message);
+                OutputProvider.Instance.AddMessage(MessageType.Error, e.Message);
             }
         }
 

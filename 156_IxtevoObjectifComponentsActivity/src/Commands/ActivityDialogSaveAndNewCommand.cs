@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             contextViewModel.SafeProcessResultActionAndSetProcessResultAction(subViewModel, processResult);
             if (processResult != null)
             {
-                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.ManualEdit, processResult);
+                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, processResult);
             }
 
             // Copy visual data from context ViewModel to initialized Dialog ViewModel.

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 		{
 			return (contextViewModel != null)
 				&& (contextViewModel.CurrentActivity != null)
-				&& (contextViewModel.CurrentActivity.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.IdKindNormal)
+				&& (contextViewModel.CurrentActivity.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Entity)
 				&& base.CanExecute(contextViewModel)
 				&& ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
 		}
@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 				&& base.CanExecute(contextViewModel)
 				&& ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions
 				&& (contextViewModel.CurrentActivity != null)
-				&& (contextViewModel.CurrentActivity.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.IdKindNormal);
+				&& (contextViewModel.CurrentActivity.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Entity);
 		}
 
 		public override void Execute(ActivityDifferenceViewModel contextViewModel, object contextView)

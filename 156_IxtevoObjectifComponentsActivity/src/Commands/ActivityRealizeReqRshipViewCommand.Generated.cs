@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 contextViewModel.SafeProcessResultAction(resultViewModel);
                 if (resultViewModel != null)
                 {
-                    ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.SaveElement, resultViewModel);
+                    ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, resultViewModel);
                 }
                 // The model is marked clean and IsWorking is reset before the view is closed.
                 // BeginExecute's continuation resets IsWorking again, whether the save succeeded

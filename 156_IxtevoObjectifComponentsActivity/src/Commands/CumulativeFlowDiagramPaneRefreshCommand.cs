@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// </summary>
         public override void Execute(CumulativeFlowDiagramPaneModel contextViewModel, object contextView)
         {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting, typeof(CumulativeFlowDiagramPaneModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(CumulativeFlowDiagramPaneModel));
             try
             {
                 base.Execute(contextViewModel, contextView);

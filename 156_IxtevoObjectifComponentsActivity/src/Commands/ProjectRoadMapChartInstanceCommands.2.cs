@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // opening; the road map is still shown.
             if (viewModelToShow?.InvalidDateNowExceedsMaxDateError != null)
             {
-                OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.FunctionalError,
+                OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Error,
                     LocalizationService.Localize(viewModelToShow.InvalidDateNowExceedsMaxDateError));
             }
 

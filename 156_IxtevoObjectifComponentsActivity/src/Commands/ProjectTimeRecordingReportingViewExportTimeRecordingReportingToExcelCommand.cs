@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // before any local file is created.
             var result =ExportToTempFile(contextViewModel);
             
-            var conversationData = ViewModelService.StartConversation(ConversationMode.ObjectGraphTransfer);
+            var conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             // FileMode.Create truncates any existing file at that path. The stream is closed
             // before the file is opened.
             using (var stream = new FileStream(name, FileMode.Create))

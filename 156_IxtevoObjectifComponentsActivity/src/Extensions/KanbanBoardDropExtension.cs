@@ -176,17 +176,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
         {
             if (!(targetViewModel is KanbanBoardPaneStateGroupViewModel targetStateGroup) || !remainingDragViewModels.Any())
             {
-                return ConfirmImage.Info;
+                return ConfirmImage.None;
             }
 
             var count = (targetStateGroup.ParentViewModel as KanbanBoardPaneModel).Requirements.Where(x => targetStateGroup.StateNames.Contains(x.RequirementCurrentStateName)).OrderBy(req => req.RequirementName).Count();
 
             if(targetStateGroup.HasDefinedWiPLimit && count + 1 > targetStateGroup.WorkInProgressLimit)
             {
-                return ConfirmImage.Warning;
+                return ConfirmImage.Exclamation;
             }
 
-            return ConfirmImage.Info;
+            return ConfirmImage.None;
         }
     }
 }

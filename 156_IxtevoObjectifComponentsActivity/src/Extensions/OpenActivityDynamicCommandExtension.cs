@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
 			return new string[0];
 		}
 
-		public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Global;
+		public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Workspace;
 
 		public virtual bool ShowInContextMenu => true;
 

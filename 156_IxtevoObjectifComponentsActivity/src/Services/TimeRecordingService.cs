@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 			// Null or empty input returns before the cursor is overridden, so no reset is needed.
 			if (viewModel == null || inputViewModels == null || !inputViewModels.Any()) { return; }
 
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.AppStarting, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
 			try
 			{
 				if (viewModel is ActivityTimeRecordingViewModel activityRow)

@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
         private UserPropertyReferenceContext ReferenceContext(QueryRelationshipPropertyViewModel relationshipProp)
         {
             var topModel = relationshipProp.TopMostViewModel as FormDialogModel;
-            if (topModel != null && topModel.ContextEntityId != null && topModel.ContextEntityId.ContextKind == ContextKind.ContextOfOrganization)
+            if (topModel != null && topModel.ContextEntityId != null && topModel.ContextEntityId.ContextKind == ContextKind.Organization)
             {
                 return UserPropertyReferenceContext.OrgUsingOrgContext;
             }

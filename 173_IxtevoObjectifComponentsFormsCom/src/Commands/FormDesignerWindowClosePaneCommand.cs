@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 								LocalizationService.Localize( "Dialog_ConfirmQuestion_ConfirmClose" ),
 								LocalizationService.Localize( "Dialog_ConfirmCaption_ConfirmClose" ) );
 
-							if( result == DialogResult.Confirm )
+							if( result == DialogResult.OK )
 							{
 								// When present, the save command runs synchronously; after a
 								// failed validation the close still proceeds.
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 							}
 
 							// Ignore closes without saving; any other answer keeps the pane open.
-							return result == DialogResult.Ignore;
+							return result == DialogResult.No;
 						}
 
 						return true;

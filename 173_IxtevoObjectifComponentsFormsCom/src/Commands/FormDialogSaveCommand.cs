@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 				return createdViewModel;
 			}
 
-			global::Ixtevo.RiaFramework.RiaViewModel.ViewModelService.AddViewModelsToElementAccessHistory(global::Ixtevo.RiaFramework.RiaViewModel.TypeOfElementAccess.Create, createdViewModel);
+			global::Ixtevo.RiaFramework.RiaViewModel.ViewModelService.AddViewModelsToElementAccessHistory(global::Ixtevo.RiaFramework.RiaViewModel.TypeOfElementAccess.Created, createdViewModel);
 
 			contextViewModel.ProcessResultAction?.Invoke(createdViewModel);
 

@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         /// </value>
         public DynamicViewModelCommandExecutionContext ExecutionContext
         {
-            get { return DynamicViewModelCommandExecutionContext.EditMode; }
+            get { return DynamicViewModelCommandExecutionContext.Entity; }
         }
 
         /// <summary>

@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             {
                 // The wait cursor is reset in the finally block, so an exception from the service
                 // cannot leave it set.
-                ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.WaitCursor, null);
+                ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.Wait, null);
                 // An entity already open in a dialog is not opened again; a message view model is
                 // returned instead and shown by ShowDialog.
                 if (DialogContextCache.ContainsDialogContext(devianceEntityId))
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         {
             try
             {
-                ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.WaitCursor, null);
+                ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.Wait, null);
                 
                 // Handle case, that something anyways went wrong and the current entity can not be edit with form editor.
                 RevisionOpenedMessageViewModel messageViewModel = viewModelToShow as RevisionOpenedMessageViewModel;
@@ -521,7 +521,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             return Constants.FormBlacklistEntityTypes.EntitiesOrWrappers;
         }
 
-        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.SingleDevianceEntity;
+        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Entity;
 
         public virtual bool ShowInContextMenu => true;
 

@@ -492,7 +492,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         {
             get
             {
-                return DynamicViewModelCommandExecutionContext.View;
+                return DynamicViewModelCommandExecutionContext.Client;
             }
         }
 

@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             return FormBlacklistEntityTypes.EntityOrWrapperRevisions;
         }
 
-        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Selected;
+        public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Entity;
         
         public virtual bool ShowInContextMenu => true;
 

@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 }
                 catch (Exception e)
                 {
-                    OutputProvider.Instance.AddMessage(MessageType.Failure,
+                    OutputProvider.Instance.AddMessage(MessageType.Error,
                         LocalizationService.BuildMessage("UploadService_UploadFromFileSystem_Failure", e.Message));
                 }
             }).ContinueWith(p =>

@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
                 {
                     // In a design context only rows from the same context may be linked, so rows
                     // from other contexts are removed.
-                    if (contextEntityId.ContextKind == ContextKind.Design)
+                    if (contextEntityId.ContextKind == ContextKind.Project)
                     {
                         foreach (var row in selectFromQueryDialogModel.QueryGridView.Rows.ToList())
                         {
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
             var property = contextViewModel.TopMostViewModel;
             EntityId contextEntityId = property?.EntityId ?? property?.OwnerEntityId;
 
-            if (contextEntityId != null && contextEntityId.ContextKind == ContextKind.Design)
+            if (contextEntityId != null && contextEntityId.ContextKind == ContextKind.Project)
             {
                 RemoveRows(hierarchicalQueryGridView, row => row.EntityId != null && 
                                                              row.EntityId.ContextId != contextEntityId.ContextId);

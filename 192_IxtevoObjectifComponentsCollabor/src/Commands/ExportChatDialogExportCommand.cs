@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
         {
             // The Started message must be added first, because both continuations append to the
             // last message.
-            OutputProvider.Instance.AddMessage(MessageType.Information, string.Format(LocalizationService.Localize("ChatExport_Started"), contextViewModel.Name)); 
+            OutputProvider.Instance.AddMessage(MessageType.Info, string.Format(LocalizationService.Localize("ChatExport_Started"), contextViewModel.Name)); 
 
             return Task.Factory.StartNew(() =>
             {
