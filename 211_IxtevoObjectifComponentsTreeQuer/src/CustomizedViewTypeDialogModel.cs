@@ -838,7 +838,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
             if (viewTypePropertySelectionViewModel == null)
                 return;
 
-            if (e.PropertyName != "ViewModelState" || viewTypePropertySelectionViewModel.ViewModelState != ViewModelState.Loaded)
+            if (e.PropertyName != "ViewModelState" || viewTypePropertySelectionViewModel.ViewModelState != ViewModelState.Synchronized)
                 return;
 
             ChildCustomizedViewTypeViewModel childCustomizedViewType = viewTypePropertySelectionViewModel.ParentViewModel as ChildCustomizedViewTypeViewModel;

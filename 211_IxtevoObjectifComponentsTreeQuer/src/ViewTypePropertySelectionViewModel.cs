@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 					// Names, properties and navigation paths are rebuilt only once the view model
 					// reaches the Regular state. The order matters: navigation paths look keys up
 					// in the property list, and both use LocalizedName.
-					if (e.PropertyName == nameof(ViewModelState) && ViewModelState == ViewModelState.Regular)
+					if (e.PropertyName == nameof(ViewModelState) && ViewModelState == ViewModelState.Synchronized)
 					{
 						LocalizeName();
 						// RefreshProperties also refreshes FilterProperties, so there is no

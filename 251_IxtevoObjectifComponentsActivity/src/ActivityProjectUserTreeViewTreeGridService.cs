@@ -325,7 +325,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // count. In every other case DistributedBudget keeps the value it already has.
                 if (!activity.AreLazyChildrenLoaded && activity.ChildActivities.Count > 0 )
                 {
-                    if (activity.EntityId.EntityIdKind == EntityIdKind.Revision)
+                    if (activity.EntityId.EntityIdKind == EntityIdKind.EntityRevision)
                     {
                         // Revision ids are resolved against ActivityRevision and live ids against
                         // Activity. If the lookup returns null, DistributedBudget is left

@@ -528,7 +528,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     // A revision id must be resolved through ActivityRevision and a model id
                     // through Activity. Mixing them would sum budgets from the wrong point in
                     // history. If the entity cannot be found, DistributedBudget is left untouched.
-                    if (activity.EntityId.EntityIdKind == EntityIdKind.Revision)
+                    if (activity.EntityId.EntityIdKind == EntityIdKind.EntityRevision)
                     {
                         var activityRevision = EntityService.QueryEntity<ActivityRevision>(session, activity.EntityId);
                         if (activityRevision != null)

@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     // A revision id means the grid is showing the tree as it stood at a revision
                     // point, so the children are read from the revision entity rather than from
                     // the current activity.
-                    if (viewData.EntityId.EntityIdKind == EntityIdKind.EntityRevisionId)
+                    if (viewData.EntityId.EntityIdKind == EntityIdKind.EntityRevision)
                     {
                         var activityRevision = EntityService.QueryEntity<ActivityRevision>(session, viewData.EntityId);
                         if (activityRevision != null)

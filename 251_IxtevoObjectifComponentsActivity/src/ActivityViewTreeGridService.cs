@@ -733,7 +733,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			// The batched SQL reads only the current ACTIVITY and IElement tables. It is used only
 			// when no row in the page is a revision. If even one row is a RevisionId, every parent
 			// below falls back to loading its children one entity at a time.
-			if (!collection.Any(viewData => viewData.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.RevisionId))
+			if (!collection.Any(viewData => viewData.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.EntityRevision))
 			{
 				LoadChildActivityDetails(session.GetNHibernateSession(), collection);
 				childActivityDetailsLoaded = true;
@@ -757,7 +757,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 					{
 						// Revision rows load the ActivityRevision so the children match the same
 						// revision point. Current rows load the live Activity.
-						if(viewData.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.RevisionId)
+						if(viewData.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.EntityRevision)
                         {
                             var activityRevision = Ixtevo.RiaFramework.RiaServices.EntityService.QueryEntity<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ActivityRevision>(session, viewData.EntityId);
                             if (activityRevision != null)
@@ -816,7 +816,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// same text share one entry. Whichever kind comes first decides the cached text.
 				if (!knownStereoTypes.TryGetValue(stereoTypeKey, out stereoTypeHierarchy))
 				{
-					if (viewData.StereoTypeId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.CurrentId)
+					if (viewData.StereoTypeId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Entity)
 					{
 						stereoTypeHierarchy = Ixtevo.RiaFramework.RiaServices.EntityService.QueryEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType>(session, viewData.StereoTypeId).GetStereoTypeHierarchy(session);
 					}
@@ -840,7 +840,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// Current stereotypes resolve their color against the activity's project. If there
 				// is no project, they use the element context. Revision stereotypes match on the
 				// session context ids instead.
-				if(viewData.StereoTypeId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.CurrentId) 
+				if(viewData.StereoTypeId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Entity) 
 				{
 					var activity = Ixtevo.RiaFramework.RiaServices.EntityService.QueryEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.Activity>(session, viewData.EntityId);
 					viewData.StereoTypeCustomColor = 
@@ -1028,7 +1028,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			}
 			var assignedResourcesProperty = new CoreComponent.CoreViewDatas.Types.AssignedResourcesProperty();
 			// The activity id is passed only for current rows. Revision rows pass null.
-			CoreComponent.CoreServices.Helper.AssignedResourcesPropertyHelper.InitAssignedResourcesPropertyForActivity(assignedResourcesProperty, activityViewData.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.CurrentId ? activityViewData.Id : null);
+			CoreComponent.CoreServices.Helper.AssignedResourcesPropertyHelper.InitAssignedResourcesPropertyForActivity(assignedResourcesProperty, activityViewData.EntityId.EntityIdKind == Ixtevo.RiaFramework.RiaViewData.EntityIdKind.Entity ? activityViewData.Id : null);
 			assignedResourcesProperty.Names = string.Join(", ", assignedResourceNames.OrderBy(name => name));
 
 			activityViewData.AssignedResources = Newtonsoft.Json.JsonConvert.SerializeObject(assignedResourcesProperty);

@@ -227,11 +227,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     var childEntityId = subTreeRequest.ViewDataId.EntityId;
                     // Revision point 0 matches only requests for current entities; a non-zero
                     // value matches only revision entities with that revision point.
-                    if (revisionPointId == 0 && childEntityId.EntityIdKind == EntityIdKind.Current)
+                    if (revisionPointId == 0 && childEntityId.EntityIdKind == EntityIdKind.Entity)
                     {
                         returnValue.Add (subTreeRequest);
                     }
-                    else if (revisionPointId != 0 && childEntityId.EntityIdKind == EntityIdKind.Revision && TreeGridServiceBase.GetRevisionPointId (childEntityId) == revisionPointId)
+                    else if (revisionPointId != 0 && childEntityId.EntityIdKind == EntityIdKind.EntityRevision && TreeGridServiceBase.GetRevisionPointId (childEntityId) == revisionPointId)
                     {
                         returnValue.Add (subTreeRequest);
                     }

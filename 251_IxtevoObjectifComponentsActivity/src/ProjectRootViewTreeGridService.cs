@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 Project projectEntity = null;
                 // The project entity is loaded only for ids that are not Approot. It stays null
                 // otherwise, and code below must tolerate that.
-                if(projectView.EntityId.EntityIdKind != EntityIdKind.Approot)
+                if(projectView.EntityId.EntityIdKind != EntityIdKind.Entity)
                 {
                     projectEntity = EntityService.QueryEntity<Project>(session, projectView.EntityId);
                 }
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     // The stereotype hierarchy is resolved here only for Approot stereotype ids.
                     // Results are cached per id in stereoTypeHierarchies, so each stereotype is
                     // queried once per call.
-                    if(projectView.StereoTypeId.EntityIdKind == EntityIdKind.Approot)
+                    if(projectView.StereoTypeId.EntityIdKind == EntityIdKind.Entity)
                     {
                         var currentStereoTypeId = projectView.StereoTypeId.Id;
 

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
         {
             CheckSystemId(documentInfo.SystemId);
             var result = new OfficeDocumentInfo();
-            var conversation = ViewModelService.StartConversation(ConversationMode.Write);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 var contentViewModel = ViewModelService.QueryViewModel<DocumentTemplateContentViewModel>(EntityId.FromXmlString(documentInfo.EntityId), 0, conversation);
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
         {
             CheckSystemId(documentInfo.SystemId);
             var result = new OfficeDocumentInfo();
-            var conversation = ViewModelService.StartConversation(ConversationMode.Write);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 var contentViewModel = ViewModelService.QueryViewModel<DocumentContentViewModel>(EntityId.FromXmlString(documentInfo.EntityId), 0, conversation);
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
 
             var result = new OfficeDocumentInfo();
 
-            var conversation = ViewModelService.StartConversation(ConversationMode.Write);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 var window = System.Windows.Application.Current.MainWindow as System.Windows.Window;
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
 
             var result = new OfficeDocumentInfo();
 
-            var conversation = ViewModelService.StartConversation(ConversationMode.Write);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 var window = System.Windows.Application.Current.MainWindow as System.Windows.Window;

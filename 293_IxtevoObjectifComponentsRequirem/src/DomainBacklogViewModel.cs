@@ -287,9 +287,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels 
         /// selection and still updates the packages.
         /// </summary>
         public void UpdateRowsAlternativeSelection(ViewModel gridViewModel, ViewModel activeRowViewModel) {
-            if (lastSelectedViewModel != null && activeRowViewModel != null && activeRowViewModel.ViewModelState != ViewModelState.Null && lastSelectedViewModel.EqualsIgnoreVersion(activeRowViewModel.EntityId)) {
+            if (lastSelectedViewModel != null && activeRowViewModel != null && activeRowViewModel.ViewModelState != ViewModelState.UnInitialized && lastSelectedViewModel.EqualsIgnoreVersion(activeRowViewModel.EntityId)) {
                 return;
-            } else if (activeRowViewModel != null && activeRowViewModel.ViewModelState == ViewModelState.Null) {
+            } else if (activeRowViewModel != null && activeRowViewModel.ViewModelState == ViewModelState.UnInitialized) {
                 return;
             }
 

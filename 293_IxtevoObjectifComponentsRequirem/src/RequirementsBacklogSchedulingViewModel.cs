@@ -462,13 +462,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		{
 			// Compares ignoring version, so a row whose entity was saved again in the meantime
 			// still counts as the same selection.
-			if (this.lastSelectedViewModel != null && activeRowViewModel != null && activeRowViewModel.ViewModelState != Ixtevo.RiaFramework.RiaViewModel.ViewModelState.New && this.lastSelectedViewModel.EqualsIgnoreVersion(activeRowViewModel.EntityId))
+			if (this.lastSelectedViewModel != null && activeRowViewModel != null && activeRowViewModel.ViewModelState != Ixtevo.RiaFramework.RiaViewModel.ViewModelState.Added && this.lastSelectedViewModel.EqualsIgnoreVersion(activeRowViewModel.EntityId))
 			{
 				return;
 			}
 
 			// A New row has no stored entity yet, so selection is not propagated for it.
-			if (activeRowViewModel != null && activeRowViewModel.ViewModelState == Ixtevo.RiaFramework.RiaViewModel.ViewModelState.New)
+			if (activeRowViewModel != null && activeRowViewModel.ViewModelState == Ixtevo.RiaFramework.RiaViewModel.ViewModelState.Added)
 			{
 				return;
 			}

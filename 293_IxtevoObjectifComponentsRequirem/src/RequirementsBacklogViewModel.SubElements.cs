@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         {
             // Null passes this check and is handed to the helper; only an obsolete package is
             // ignored.
-            if (activeBacklogModel is { ViewModelState: ViewModelState.Obsolete })
+            if (activeBacklogModel is { ViewModelState: ViewModelState.OutOfSync })
             {
                 return;
             }

@@ -276,13 +276,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         {
             // Skips the update when the same entity is activated again, ignoring version
             // differences, so re-selecting a row does no work.
-            if (lastSelectedViewModel != null && activeRowViewModel != null && activeRowViewModel.ViewModelState != ViewModelState.Obsolete && lastSelectedViewModel.EqualsIgnoreVersion(activeRowViewModel.EntityId))
+            if (lastSelectedViewModel != null && activeRowViewModel != null && activeRowViewModel.ViewModelState != ViewModelState.OutOfSync && lastSelectedViewModel.EqualsIgnoreVersion(activeRowViewModel.EntityId))
             {
                 return;
             }
 
             // Obsolete rows are never forwarded to the selection helper.
-            if (activeRowViewModel is { ViewModelState: ViewModelState.Obsolete })
+            if (activeRowViewModel is { ViewModelState: ViewModelState.OutOfSync })
             {
                 return;
             }

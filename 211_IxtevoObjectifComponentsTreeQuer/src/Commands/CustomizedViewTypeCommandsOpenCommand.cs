@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
             try
             {
                 ViewModel diffViewModel = Execute(contextViewModel, false);
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             // ChangeContextElement-Fall: Wenn bereits eine TopMostView mit derselben View-To-Compare geöffnet ist,
             // muss die existierende TopMostView aktiviert und zurückgegeben werden.
             var existingTopMostView = ViewModelFactory.GetViewModels(v => v.QueryId != null && v.QueryId.EqualsIgnoreVersion(DevianceContextEntityId)
-                                            && v.EntityId != null && v.EntityId.EntityIdKind == EntityIdKind.Simple
+                                            && v.EntityId != null && v.EntityId.EntityIdKind == EntityIdKind.Entity
                                             && v.IsTopMostViewModel
                                             && !diffViewsToIgnore.Contains(v.ViewDataId.ViewDataTypeId))
                                             .FirstOrDefault();

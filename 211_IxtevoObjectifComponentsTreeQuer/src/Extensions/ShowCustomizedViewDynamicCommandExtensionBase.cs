@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Exte
 
         public DynamicViewModelCommandExecutionContext ExecutionContext
         {
-            get { return DynamicViewModelCommandExecutionContext.Unknown; }
+            get { return DynamicViewModelCommandExecutionContext.None; }
         }
 
         public virtual AccessKind ContextRequiredAccessKind

@@ -907,7 +907,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
 
             // A change to a sort property is only recorded while an operation is still running.
             // The reorder happens when the state change to finished arrives.
-            if (IsSortProperty(e.PropertyName) && activityView.ViewModelState != ViewModelState.InternalOperationProcessFinished)
+            if (IsSortProperty(e.PropertyName) && activityView.ViewModelState != ViewModelState.Synchronized)
             {
                 // register the changed activity for refreshing parents
                 _changedActivitiesForRefreshParents.Add(activityView);
@@ -920,7 +920,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
                 HandleItemViewModelExpansionChanged(activityView);
                 return;
             }
-            else if (e.PropertyName == "HasInlineCreateActivityRow" && activityView.ViewModelState == ViewModelState.InternalOperationProcessFinished)
+            else if (e.PropertyName == "HasInlineCreateActivityRow" && activityView.ViewModelState == ViewModelState.Synchronized)
             {
                 RefreshGanttChartItemChildren(activityView);
                 if (activityView.HasInlineCreateActivityRow)
@@ -942,7 +942,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
 
             // on external changes we must wait until the internal operation is finished, unstable state changes can occur because this may take some time
 
-            if (activityView.ViewModelState != ViewModelState.InternalOperationProcessFinished)
+            if (activityView.ViewModelState != ViewModelState.Synchronized)
             {
                 // wait for refresh of whole tree because of refreshing some dependencies
                 return;
@@ -953,7 +953,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
             // rebuild of its children. The activity itself is not refreshed now.
             for (var parent = activityView.ParentViewModel as IActivityView; parent != null; parent = parent.ParentViewModel as IActivityView)
             {
-                if (parent.ViewModelState != ViewModelState.InternalOperationProcessFinished)
+                if (parent.ViewModelState != ViewModelState.Synchronized)
                 {
                     allParentsUnchanged = false;
                     _viewModelsWhereSubElementsChanged.Add(parent.AsViewModel); // this parent needs a complete refresh -> not use _changedActivitiesForRefreshParents here
@@ -1030,7 +1030,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
 
         private void HandleItemViewModelExpansionChanged(IActivityView activityView)
         {
-            if (activityView.ViewModelState == ViewModelState.InternalOperationProcessFinished)
+            if (activityView.ViewModelState == ViewModelState.Synchronized)
             {
                 var ganttChartItem = GetGanttChartItemByActivity(activityView);
                 // Flags are recomputed only when the row and the activity disagree, which avoids

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             {
                 // The busy cursor is reset in finally, so a failed restore does not leave it
                 // stuck.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ApplicationBusy, typeof (ClassDiagramHistoryEntryModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof (ClassDiagramHistoryEntryModel));
 
                 RevisionService.RestoreRevision(contextViewModel.ElementHistoryEntryView);
             }
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         {
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ApplicationBusy, typeof (ClassDiagramHistoryEntryModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof (ClassDiagramHistoryEntryModel));
 
                 RevisionService.ExportRevision(contextViewModel.ElementHistoryEntryView);
             }

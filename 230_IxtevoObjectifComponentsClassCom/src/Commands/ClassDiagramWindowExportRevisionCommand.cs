@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             {
                 // The busy cursor covers the export and is reset in finally even if the export
                 // throws.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ApplicationBusy, typeof (ClassDiagramWindowModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof (ClassDiagramWindowModel));
 
                 RevisionService.ExportDiagramRevision(contextViewModel);
             }

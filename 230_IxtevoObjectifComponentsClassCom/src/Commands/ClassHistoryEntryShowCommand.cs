@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             try
             {
                 // The cursor override is tied to this model type and is always reset in finally.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ApplicationBusy, typeof (ClassHistoryEntryModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof (ClassHistoryEntryModel));
 
 		        RevisionService.RestoreRevision(contextViewModel.ElementHistoryEntryView);
             }
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         {
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.ApplicationBusy, typeof (ClassHistoryEntryModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof (ClassHistoryEntryModel));
 
                 RevisionService.ExportRevision(contextViewModel.ElementHistoryEntryView);
             }

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			// Stays true until the commit succeeds, so the finally block rolls back on every early
 			// return (declined confirmation, identical files, diff declined).
 			bool transactionNeedsRollback = true;
-			ConversationData transaction = ViewModelService.StartConversation(ConversationMode.DataConsistent);
+			ConversationData transaction = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             try
 			{

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 	{
 		public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
 		{
-			return Direction.Down;
+			return Direction.Bottom;
 		}
 
 		public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, EntityId semanticElementId)

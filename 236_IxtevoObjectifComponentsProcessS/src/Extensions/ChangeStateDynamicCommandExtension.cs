@@ -545,7 +545,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             // Commands are only run by a later explicit execution, never while the menu is being
             // built.
-            get { return DynamicViewModelCommandExecutionContext.SubsequentExcecuteOnly; }
+            get { return DynamicViewModelCommandExecutionContext.None; }
         }
 
         public virtual bool ShowInContextMenu

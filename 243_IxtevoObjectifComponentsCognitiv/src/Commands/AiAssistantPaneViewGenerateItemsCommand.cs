@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                                         EntityId = null,
                                         ContextId = generatedItem.InstanceId,
                                         ContextTypeName = generatedItem.GetType().Name,
-                                        QualityAssessmentInfoReason = RiaFramework.RiaServiceInterface.QualityAssessmentInfoReason.ContentChanged,
+                                        QualityAssessmentInfoReason = RiaFramework.RiaServiceInterface.QualityAssessmentInfoReason.InsertOrUpdate,
                                         ShowQualityAssessmentOutput = false,
                                         QualityAssessmentInfoKind = RiaFramework.RiaServiceInterface.QualityAssessmentInfoKind.DefaultWithExternalVisibility,
                                     };

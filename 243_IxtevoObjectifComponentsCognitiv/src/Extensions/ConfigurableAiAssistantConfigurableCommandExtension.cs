@@ -26,7 +26,7 @@ public class ConfigurableAiAssistantConfigurableCommandExtension : IGenericDynam
     public virtual AccessKind ContextRequiredAccessKind => AccessKind.Write;
     public bool CreateSubMenu => false;
     public string EntityType => "*";
-    public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Instance;
+    public DynamicViewModelCommandExecutionContext ExecutionContext => DynamicViewModelCommandExecutionContext.Entity;
     public string GroupName => "";
     public bool LoadSubItemsLazy => false;
     public string Name => GetType().FullName;

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             {
                 // One transactional conversation covers export, download and temp-file deletion,
                 // so a failure anywhere rolls them all back.
-                var currentConversation = ViewModelService.StartConversation(ConversationMode.Transactional);
+                var currentConversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                 try
                 {
                     ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal);

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                 DialogResult doSave = ViewModelService.ViewService.ConfirmOrCancel(GetConfirmRemoveInvalidItemsQuestion(),
                     GetConfirmRemoveInvalidItemsCaption());
 
-                if (doSave == DialogResult.Okay)
+                if (doSave == DialogResult.OK)
                 {
                     // The removal is dispatched because it changes the GroupItems collection that
                     // the view is bound to.

@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                     // whatever the result.
                     ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true);
 
-                    if (result != DialogResult.Ok)
+                    if (result != DialogResult.OK)
                     {
                         return;
                     }

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             dialogModel.OperationFailed = false;
             dialogModel.OperationSucceeded = false;
 
-            var conversation = ViewModelService.StartConversation(ConversationMode.READ_ONLY);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
 
             try
             {

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
             // Every server step below shares this conversation, so one rollback undoes the export,
             // the download and the deletion together.
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ContextModify);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 // Export project can be very time expensive (acm export), attach the command to the current conversation.

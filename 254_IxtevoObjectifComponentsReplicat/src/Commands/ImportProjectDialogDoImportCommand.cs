@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         public override void Execute(ImportProjectDialogModel contextViewModel, object contextView)
         {
             // limit changes caused by user actions to ModifyConversation mode
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ModifyConversation);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             
             // Import PIM
             var backgroundWorker = new BackgroundWorker();

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             // The conversation is started here, before the worker runs, so both background passes
             // and the completion handlers share the same one.
             var conversation = ViewModelService
-                .StartConversation(ConversationMode.READ_WRITE);
+                .StartConversation(ConversationMode.ReadWrite);
             var backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
             backgroundWorker.DoWork += (s, e) =>
             {

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 {
                     foreach (var message in output.Messages)
                     {
-                        OutputProvider.Instance.AddMessage(MessageType.Success, LocalizationService.Localize(message.Message));
+                        OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize(message.Message));
                     }
                 }
 

@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 contextViewModel.ClientFilePath = null;
             }
 
-            var conversation = ViewModelService.StartConversation(ConversationMode.READ_WRITE);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 contextViewModel.ClientFilePath = GetServerFile(contextViewModel, conversation);

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 throw new ArgumentException("ParentViewModel is not ImportRequirementsFromWordDialogModel");
             }
 
-            var conversation = ViewModelService.StartConversation(ConversationMode.Implicit);
+            var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
                 // The upload must come first, because the server query below reads the file that

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		{
 			// The hourglass is forced on while the dialog model loads; the finally block always
 			// resets it, even after a failure.
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.HourGlass, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 			try
 			{
 				RequirementDialogModel requirementDialogModel = ViewModelService.InitViewModel<RequirementDialogModel>(contextViewModel, base.DialogModelQueryDepth, null);

@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 
             RequirementDialogModel dialogModel = Init(contextViewModel, contextView);
 
@@ -477,7 +477,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Waiting, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 
             // The finally block resets the waiting cursor even if the base command throws.
             try

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		public override void Execute(ViewModel contextViewModel, object contextView)
 		{
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 			try
 			{
 				var requirementDialogModel = Init(contextViewModel, contextView);

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			QualityAssessmentInfo qualityAssessmentInfo = new QualityAssessmentInfo
 			{
 				EntityId = DevianceContextEntityId,
-				QualityAssessmentInfoReason = QualityAssessmentInfoReason.RequestQualityAssessmentInfoCommand,
+				QualityAssessmentInfoReason = QualityAssessmentInfoReason.Requested,
 				ShowQualityAssessmentOutput = true,
 				QualityAssessmentInfoKind = QualityAssessmentInfoKind.RequirementQualityAssessmentInfo
 			};

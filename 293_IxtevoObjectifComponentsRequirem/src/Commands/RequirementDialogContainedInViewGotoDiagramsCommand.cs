@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             // Only an OpenAndClose result carries the last opened diagram back; other results
             // leave the parent's value untouched.
-            if (dialogResult == DialogResult.OpenAndClose)
+            if (dialogResult == DialogResult.OK)
             {
                 // The cast assumes the contained-in view always sits inside a
                 // RequirementDialogModel; any other parent throws here.

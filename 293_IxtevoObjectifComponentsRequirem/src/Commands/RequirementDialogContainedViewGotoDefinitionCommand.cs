@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             // The parent is only updated on accept and only when a diagram was actually opened;
             // the cast assumes the row's parent is a RequirementDialogModel.
-            if (dialogResult == DialogResult.Accepted && viewModelToShow.LastOpenedDiagram != null)
+            if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null)
             {
                 RequirementDialogModel requirementDialogModel = (RequirementDialogModel)contextViewModel.ParentViewModel;
                 requirementDialogModel.LastOpenedDiagram = viewModelToShow.LastOpenedDiagram;

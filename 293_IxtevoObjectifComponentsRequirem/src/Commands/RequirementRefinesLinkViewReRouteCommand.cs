@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
          {
             // The busy cursor is forced while routing runs; the finally block always restores it,
             // even if routing or the update throws.
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusySymbol, typeof(RequirementNodeViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(RequirementNodeViewModel));
 
             // Routing takes a collection, so the single link is wrapped in a one-element
             // collection.

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             // The hourglass is forced while the dialog is queried from the server and is reset in
             // the finally block, even if the query or the cast throws.
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.HourGlass, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 
             try
             {
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         public Task DeriveRequirementsAsync(ViewModel contextViewModel, SelectTargetAndStereoTypeDialogModel selectTargetDialog)
         {
-            OutputProvider.Instance.AddMessage(MessageType.Hint, LocalizationService.Localize("DeriveRequirementsCommand_Started"));
+            OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("DeriveRequirementsCommand_Started"));
 
             var context = WorkspaceService.GetActiveProject() ?? contextViewModel;
 
@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// </summary>
         public void DeriveRequirements(ViewModel contextViewModel, SelectTargetAndStereoTypeDialogModel selectTargetDialog)
         {
-            OutputProvider.Instance.AddMessage(MessageType.Hint, LocalizationService.Localize("DeriveRequirementsCommand_Started"));
+            OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("DeriveRequirementsCommand_Started"));
 
             var context = WorkspaceService.GetActiveProject() ?? contextViewModel;
 

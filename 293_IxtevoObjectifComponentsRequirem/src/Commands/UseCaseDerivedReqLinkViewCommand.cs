@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             // The last opened diagram is copied to the parent only on OK and only when one was
             // actually opened; the cast assumes the parent is a RequirementDialogModel.
-            if (dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null) 
+            if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null) 
             {
                 ((RequirementDialogModel)contextViewModel.ParentViewModel).LastOpenedDiagram = viewModelToShow.LastOpenedDiagram;
             }

@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
 		public SelectTargetDialogModel InitSelectTarget(ViewModel contextViewModel)
 		{
-			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, typeof(ViewModel));
+			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 			try
 			{
 				var input = new SelectTargetSettingViewModel();

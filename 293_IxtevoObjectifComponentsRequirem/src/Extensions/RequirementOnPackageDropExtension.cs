@@ -567,7 +567,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 OutputProvider.Instance.AddMessage(
                     message.MessageType == OutputMessageType.Information
-                        ? MessageType.Information
+                        ? MessageType.Info
                         : message.MessageType == OutputMessageType.Warning
                             ? MessageType.Warning
                             : MessageType.Error,
@@ -590,7 +590,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 OutputProvider.Instance.AddMessage(
                     message.MessageType == OutputMessageType.Information
-                        ? MessageType.Information
+                        ? MessageType.Info
                         : message.MessageType == OutputMessageType.Warning
                             ? MessageType.Warning
                             : MessageType.Error,

@@ -26,9 +26,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             switch (directionName)
             {
                 case "Servers":
-                    return Direction.RightDown;
+                    return Direction.Right;
                 case "Clients":
-                    return Direction.LeftUp;
+                    return Direction.Left;
                 default:
                     throw new ContextBuilderException("Unknown direction name '" + directionName + "'.");
             }

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				// The busy cursor and Save share a try block so the finally part always clears the
 				// temporary edge and resets the cursor, even when Save throws.
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyHourglass, typeof(BlockDiagramSatisfiesReqLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(BlockDiagramSatisfiesReqLinkViewModel));
 				this.Save();
 			}
 			finally

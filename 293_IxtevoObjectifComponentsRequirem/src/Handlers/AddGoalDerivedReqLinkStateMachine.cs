@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 				// The cursor override and the temporary edge are always undone in the finally
 				// block, even when Save throws.
 				ViewModelService.CursorService.StronglyOverrideCursor(
-					RiaFramework.RiaViewModel.CursorState.AddCursor,
+					RiaFramework.RiaViewModel.CursorState.New,
 					typeof(GoalDerivedReqLinkViewModel));
 				Save();
 			}

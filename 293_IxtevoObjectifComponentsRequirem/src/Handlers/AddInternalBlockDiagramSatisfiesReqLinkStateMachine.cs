@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			{
 				// The try/finally makes sure the temporary edge is cleared and the cursor reset
 				// even if Save throws.
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyHourglass, typeof(InternalBlockDiagramSatisfiesReqLinkViewModel));
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(InternalBlockDiagramSatisfiesReqLinkViewModel));
 				this.Save();
 			}
 			finally

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			try
 			{
 				ViewModelService.CursorService.StronglyOverrideCursor(
-					RiaFramework.RiaViewModel.CursorState.AddCursor,
+					RiaFramework.RiaViewModel.CursorState.New,
 					typeof(RequirementDependsLinkViewModel));
 				Save();
 			}

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 				// The finally block always resets the cursor and clears the temporary edge,
 				// whether Save succeeds or fails.
 				ViewModelService.CursorService.StronglyOverrideCursor(
-					RiaFramework.RiaViewModel.CursorState.AddCursor,
+					RiaFramework.RiaViewModel.CursorState.New,
 					typeof(UseCaseDerivedReqLinkViewModel));
 				Save();
 			}

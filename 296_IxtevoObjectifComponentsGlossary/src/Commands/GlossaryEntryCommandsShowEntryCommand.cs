@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
         {
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.BusyWorking,
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy,
                     typeof (GlossaryWindowModel));
 
                 var activeProject = WorkspaceService.GetActiveProject();

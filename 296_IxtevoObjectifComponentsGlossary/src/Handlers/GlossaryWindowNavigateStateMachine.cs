@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Handle
 			if (glossaryWindowModel == null)
 				return HandlerResponse.Unhandled;
 
-			if (mouseEventParams.MouseButton == SemanticMouseButton.ExtraButton1)
+			if (mouseEventParams.MouseButton == SemanticMouseButton.XButton1)
 			{
 				var cmd = new GlossaryWindowNavigateBackwardCommand();
 
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Handle
 					cmd.Execute(glossaryWindowModel, null);
 				}
 			}
-			else if (mouseEventParams.MouseButton == SemanticMouseButton.ExtraButton2)
+			else if (mouseEventParams.MouseButton == SemanticMouseButton.XButton2)
 			{
 				var cmd = new GlossaryWindowNavigateForwardCommand();
 

@@ -40,21 +40,21 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
                 case "Distribute":
                     // The check is written flag by flag; a flag that is not listed here never
                     // shows the Distribute spacer.
-                    if ((NodeAlignmentKind.HorizontalCorners & kind) > 0 ||
-                        (NodeAlignmentKind.HorizontalCenters & kind) > 0 ||
-                        (NodeAlignmentKind.HorizontalCenterOfObject & kind) > 0 ||
-                        (NodeAlignmentKind.VerticalCorners & kind) > 0 ||
-                        (NodeAlignmentKind.VerticalCenters & kind) > 0 ||
-                        (NodeAlignmentKind.VerticalCenterOfObject & kind) > 0)
+                    if ((NodeAlignmentKind.Horizontal & kind) > 0 ||
+                        (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0 ||
+                        (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0 ||
+                        (NodeAlignmentKind.Vertical & kind) > 0 ||
+                        (NodeAlignmentKind.AlignVerticalCenter & kind) > 0 ||
+                        (NodeAlignmentKind.AlignVerticalCenter & kind) > 0)
 
                         return Visibility.Visible;
                     else
                         return Visibility.Collapsed;
 
                 case "Align":
-                    if ((NodeAlignmentKind.HorizontalCorners & kind) > 0 ||
-                       (NodeAlignmentKind.HorizontalCenters & kind) > 0 ||
-                       (NodeAlignmentKind.HorizontalCenterOfObject & kind) > 0)
+                    if ((NodeAlignmentKind.Horizontal & kind) > 0 ||
+                       (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0 ||
+                       (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0)
 
                         return Visibility.Visible;
                     else

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, activityViewModel.ProjectPlanView.GetType());
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, activityViewModel.ProjectPlanView.GetType());
 				new ActivityChangedHandler().ChangeActivityStereoType((IActivityView)activityViewModel);
 
 			}
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
 			try
 			{
-				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.WaitCursor, activity.ProjectPlanView.GetType());
+				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, activity.ProjectPlanView.GetType());
 				// Keyboard modifiers decide whether the default command is redirected.
 				activity.AsViewModel.ExecuteDefaultCommand(activity.ProjectPlanView.AsViewModel, ClientKind.None, Keyboard.Modifiers.AreRedirectionKeysPressed(), false);
 			}

@@ -784,7 +784,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Views
       {
          xamTreeGrid.ResetPreventRecordExpandCollapse();
          ViewModelService.CursorService.StronglyOverrideCursor(
-            CursorState.WaitCursor,
+            CursorState.Wait,
             contextViewModel.GetType());
          // int.MaxValue as the depth loads the whole hierarchy. The wait cursor set here is reset
          // in the finally block of each caller, even on failure.

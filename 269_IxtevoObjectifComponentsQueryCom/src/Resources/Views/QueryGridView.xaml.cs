@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Views
             }
             // Deletion runs only on a positive answer. Cancel or any other result leaves all rows
             // as they are.
-            if (ViewModelService.ViewService.ConfirmOrCancel(confirmQuestion, confirmCaption) != DialogResult.Positive)
+            if (ViewModelService.ViewService.ConfirmOrCancel(confirmQuestion, confirmCaption) != DialogResult.OK)
             {
                 return;
             }

@@ -79,7 +79,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
                                 LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose"),
                                 LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose"));
 
-                            if (confirm == DialogResult.Ok)
+                            if (confirm == DialogResult.OK)
                             {
                                 // With no EntityId the requirement was never stored, so it is
                                 // inserted under AdditionalChildren instead of updated.
@@ -181,7 +181,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
         public override void Execute(RequirementDialogModel contextViewModel, Object contextView)
         {
             // The running cursor is reset in finally, or by Close when the pane actually closes.
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Running, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
             
             try
             {

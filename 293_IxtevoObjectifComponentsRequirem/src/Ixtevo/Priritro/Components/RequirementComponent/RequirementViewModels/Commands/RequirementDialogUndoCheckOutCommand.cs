@@ -71,7 +71,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
         public override void Execute(RequirementDialogModel contextViewModel, Object contextView)
         {
             // most last because of possible strange refreshing to this view model from the services
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Running, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
           
             try
             {
