@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient
                 // Fault types ordered before Overwrite mean the item is not present in the target
                 // to be overwritten, so the user is offered an insert instead; negative values
                 // fall through and the save counts as failed.
-                if (faultType >= 0 && faultType < MultiUserFaultType.Overwrite)
+                if (faultType >= 0 && faultType < MultiUserFaultType.EntityVersionConflict)
                 {
                     // Templates and documents use separate service calls and prompt texts, chosen
                     // by the document kind.
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient
                         }
                     }
                 }
-                else if (faultType == MultiUserFaultType.Overwrite)
+                else if (faultType == MultiUserFaultType.EntityVersionConflict)
                 {
                     if (_documentInfo.DocumentKind.Equals(OFFICEDOCUMENT.DOCUMENT_KIND_TEMPLATE))
                     {

@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 		{
 			// The derived state property is announced only when the view reaches Complete, not on
 			// every state change.
-			if (e.PropertyName == "ViewModelState" && QueryTypePropertySelectionView.ViewModelState == ViewModelState.Complete)
+			if (e.PropertyName == "ViewModelState" && QueryTypePropertySelectionView.ViewModelState == ViewModelState.Synchronized)
 			{
 				FirePropertyChanged("QueryTypePropertySelectionViewModelState");
 			}
@@ -333,7 +333,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 			get
 			{
 				// With no selection view the state reads Uninitialized.
-				return QueryTypePropertySelectionView != null ? QueryTypePropertySelectionView.ViewModelState : ViewModelState.Uninitialized;
+				return QueryTypePropertySelectionView != null ? QueryTypePropertySelectionView.ViewModelState : ViewModelState.UnInitialized;
 			}
 		}
 

@@ -983,7 +983,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             }
 
             /// ensure query grid becomes member of the viewmodelfactory whever we get here
-            if (ViewModelState != ViewModelState.None)
+            if (ViewModelState != ViewModelState.UnInitialized)
                 ViewModelFactory.Instance.AddViewModel(null, this);
 
             var relatedViewModels = new List<ViewModel>();

@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
         /// </summary>
         private void QueryTypePropertySelectionViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "ViewModelState" && ViewModelState == ViewModelState.Ready)
+            if (e.PropertyName == "ViewModelState" && ViewModelState == ViewModelState.Synchronized)
             {
                 // Order matters only in that RefreshProperties must run before
                 // RefreshFilterProperties, which it calls itself.

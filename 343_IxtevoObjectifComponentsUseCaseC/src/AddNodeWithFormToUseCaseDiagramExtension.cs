@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
 			// detail while the exception carries a resource key for the client.
 			if (newNodeEntityId == null)
 			{
-				session.AddServerMessage(MessageType.InternalError, "AddNodeWithFormToUseCaseDiagramExtension.AddNodeToDiagram(): newNodeEntityId is not set");
+				session.AddServerMessage(MessageType.Error, "AddNodeWithFormToUseCaseDiagramExtension.AddNodeToDiagram(): newNodeEntityId is not set");
 				throw new Exception(@"Diagram_CreateNodeWithForm_Message_Node_NotCreated");
 			}
 		}

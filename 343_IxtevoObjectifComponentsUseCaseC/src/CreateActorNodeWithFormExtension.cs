@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
 			IStereoType actorStereoTypeNode = session.GetGlobalStereoTypeByName("ActorNode");
 			if (actorStereoTypeNode == null)
 			{
-				session.AddServerMessage(MessageType.InternalError, "CreateActorNodeWithFormExtension.InitNode(): ActorNode stereotype could not be found");
+				session.AddServerMessage(MessageType.Error, "CreateActorNodeWithFormExtension.InitNode(): ActorNode stereotype could not be found");
 				// The exception message is a resource key shown to the client, not free text.
 				throw new Exception(@"Diagram_CreateNodeWithForm_Message_NodeStereoType_DoesNotExist");
 			}

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
 			IStereoType personaStereoTypeNode = session.GetGlobalStereoTypeByName("PersonaNode");
 			if (personaStereoTypeNode == null)
 			{
-				session.AddServerMessage(MessageType.InternalError, "CreatePersonaNodeWithFormExtension.InitNode(): PersonaNode stereotype could not be found");
+				session.AddServerMessage(MessageType.Error, "CreatePersonaNodeWithFormExtension.InitNode(): PersonaNode stereotype could not be found");
 				// Resource key for the client message, shared with the other node extensions.
 				throw new Exception(@"Diagram_CreateNodeWithForm_Message_NodeStereoType_DoesNotExist");
 			}

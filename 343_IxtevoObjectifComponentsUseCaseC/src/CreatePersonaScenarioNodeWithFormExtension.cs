@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
 			IStereoType personaScenarioStereoTypeNode = session.GetGlobalStereoTypeByName("PersonaScenarioNode");
 			if (personaScenarioStereoTypeNode == null)
 			{
-				session.AddServerMessage(MessageType.InternalError, "CreatePersonaScenarioNodeWithFormExtension.InitNode(): PersonaScenarioNode stereotype could not be found");
+				session.AddServerMessage(MessageType.Error, "CreatePersonaScenarioNodeWithFormExtension.InitNode(): PersonaScenarioNode stereotype could not be found");
 				// Resource key for the client, shared with the other node extensions.
 				throw new Exception(@"Diagram_CreateNodeWithForm_Message_NodeStereoType_DoesNotExist");
 			}

@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
 			IStereoType useCaseStereoTypeNode = session.GetGlobalStereoTypeByName("UseCaseNode");
 			if (useCaseStereoTypeNode == null)
 			{
-				session.AddServerMessage(MessageType.InternalError, "CreateUseCaseNodeWithFormExtension.InitNode(): UseCaseNode stereotype could not be found");
+				session.AddServerMessage(MessageType.Error, "CreateUseCaseNodeWithFormExtension.InitNode(): UseCaseNode stereotype could not be found");
 				// Resource key for the client, shared with the other node extensions.
 				throw new Exception(@"Diagram_CreateNodeWithForm_Message_NodeStereoType_DoesNotExist");
 			}

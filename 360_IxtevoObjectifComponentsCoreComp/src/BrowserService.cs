@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 // Only revision ids are resolved here. A plain entity id leaves elementRevision
                 // null and the method returns null.
-                if (inputToPreload.PreLoadedEntityId != null && inputToPreload.PreLoadedEntityId.EntityIdKind == EntityIdKind.EntityRevisionId)
+                if (inputToPreload.PreLoadedEntityId != null && inputToPreload.PreLoadedEntityId.EntityIdKind == EntityIdKind.EntityRevision)
                 {
                     object target = EntityService.QueryEntity(session, inputToPreload.PreLoadedEntityId);
                     if (target is IElementRevision)
@@ -428,7 +428,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // it. If the lookup yields nothing, the original context is kept.
             if ((inputToPreload != null) && (inputToPreload.PreLoadedEntityId != null))
             {
-                if (inputToPreload.PreLoadedEntityId.EntityIdKind == EntityIdKind.EntityRevisionId)
+                if (inputToPreload.PreLoadedEntityId.EntityIdKind == EntityIdKind.EntityRevision)
                 {
                     // For a revision id, the current element with the same Uuid supplies the
                     // context. The revision itself is never browsed.
@@ -1476,7 +1476,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 if (inputToPreload.PreLoadedEntityId != null)
                 {
-                    if (inputToPreload.PreLoadedEntityId.EntityIdKind == EntityIdKind.EntityRevisionId)
+                    if (inputToPreload.PreLoadedEntityId.EntityIdKind == EntityIdKind.EntityRevision)
                     {
                         // A revision id that does not resolve to an ActivityRevision leaves the
                         // result null and ends in instance-not-found.

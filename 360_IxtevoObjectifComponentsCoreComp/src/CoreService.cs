@@ -135,12 +135,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 throw new Exception("InputViewData EntityId must be set.");
             }
             
-            if (inputViewData.EntityId.ContextKind == ContextKind.ProjectContext)
+            if (inputViewData.EntityId.ContextKind == ContextKind.Project)
             {
                 var project = EntityService.QueryEntity<Project>(session, inputViewData.EntityId.ContextId);
                 result = ViewDataServiceFactory.QueryViewData<SimpleElementViewData>(session, project);
             }
-            else if (inputViewData.EntityId.ContextKind == ContextKind.OrganizationContext)
+            else if (inputViewData.EntityId.ContextKind == ContextKind.Organization)
             {
                 var project = EntityService.QueryEntity<Organization>(session, inputViewData.EntityId.ContextId);
                 result = ViewDataServiceFactory.QueryViewData<SimpleElementViewData>(session, project);

@@ -86,11 +86,11 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 _logger.Info($"CognitiveServices - Service configured");
                 if (!String.IsNullOrEmpty(llmService))
                 {
-                    session.AddServerMessage(MessageType.Information, $"_MESSAGE_|QualityAssessment_ConfigureLlmService_Succeeded|{llmService}", null, true);
+                    session.AddServerMessage(MessageType.Info, $"_MESSAGE_|QualityAssessment_ConfigureLlmService_Succeeded|{llmService}", null, true);
                 }
                 else
                 {
-                    session.AddServerMessage(MessageType.Information, $"_MESSAGE_|QualityAssessment_ConfigureLlmService_Empty_Succeeded", null, true);
+                    session.AddServerMessage(MessageType.Info, $"_MESSAGE_|QualityAssessment_ConfigureLlmService_Empty_Succeeded", null, true);
                 }
             }
             catch (Exception ex)

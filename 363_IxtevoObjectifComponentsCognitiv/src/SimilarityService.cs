@@ -491,7 +491,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
                 _logger.Info("CognitiveServices - Database created");
 
-                session.AddServerMessage(MessageType.Information, "_MESSAGE_|SimilarityService_CreateDatabase_Succeeded", null, true);
+                session.AddServerMessage(MessageType.Info, "_MESSAGE_|SimilarityService_CreateDatabase_Succeeded", null, true);
             }
             catch (Exception exception)
             {
@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     return retVal;
                 }
 
-                session.AddServerMessage(MessageType.Information, "_MESSAGE_|SimilarityService_CreateDatabase_TransmitData_Succeeded", null, true);
+                session.AddServerMessage(MessageType.Info, "_MESSAGE_|SimilarityService_CreateDatabase_TransmitData_Succeeded", null, true);
             }
             catch (Exception exception)
             {

@@ -1018,7 +1018,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
 
             if (viewModel is IDialogModel)
             {
-                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.DoubleClickProfile, new[] { viewModel });
+                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, new[] { viewModel });
             }
 
             string paneViewModelName = GetPaneCommonNamePart(viewModel, true);
@@ -1169,7 +1169,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                     // A revision header is used only when a real revisionDate was passed. The
                     // overloads without a date pass new DateTime(), which equals
                     // DateTime.MinValue, so they get the name header.
-                    if (viewModel.EntityId != null && viewModel.EntityId.EntityIdKind == EntityIdKind.Revision &&
+                    if (viewModel.EntityId != null && viewModel.EntityId.EntityIdKind == EntityIdKind.EntityRevision &&
                         revisionDate != DateTime.MinValue)
                     {
                         SetContentPaneHeaderToRevisionNameBinding(viewModel, targetPane, revisionDate);

@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			string jalvonor = null;
 			// Path syntax is only checked for absolute paths on an existing entity whose id is of
 			// kind Main; new entities and other id kinds skip this check.
-			if(!IsRelativeWorkingFolderPath && !(EntityId == null || EntityId.EntityIdKind != EntityIdKind.Main)) // shortcut evaluation
+			if(!IsRelativeWorkingFolderPath && !(EntityId == null || EntityId.EntityIdKind != EntityIdKind.Entity)) // shortcut evaluation
 			{
 				// Path.GetFullPath throws an exception if it is invalid
 				try

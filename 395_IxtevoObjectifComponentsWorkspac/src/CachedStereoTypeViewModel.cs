@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         /// <summary>
         /// Returns Undefined instead of throwing when no EntityId has been assigned yet.
         /// </summary>
-        public EntityIdKind StereoTypeEntityIdKind{ get {return EntityId != null ? EntityId.EntityIdKind : EntityIdKind.Undefined; }}
+        public EntityIdKind StereoTypeEntityIdKind{ get {return EntityId != null ? EntityId.EntityIdKind : EntityIdKind.Entity; }}
         public string StereoTypeHierarchy
         {
             get { return _stereoTypeHierarchy; }

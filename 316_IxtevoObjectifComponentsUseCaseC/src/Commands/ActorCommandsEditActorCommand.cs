@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             base.SetupDialog(contextViewModel, dialogModel);
             // Revisions are always read-only, whatever the user's rights.
-            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == RiaFramework.RiaViewData.EntityIdKind.Revision)
+            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == RiaFramework.RiaViewData.EntityIdKind.EntityRevision)
             {
                 dialogModel.IsReadOnly = true;
             }

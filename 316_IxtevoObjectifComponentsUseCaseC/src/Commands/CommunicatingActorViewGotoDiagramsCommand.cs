@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 		/// reference on Ok. Only Ok with a chosen diagram updates it.
 		/// </summary>
 		private void OnDialogClosed(CommunicatingActorViewModel contextViewModel, SelectDiagramsDialogModel viewModelToShow, DialogResult dialogResult) {
-			if (dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null) {
+			if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null) {
 				// store diagram in goalevel, so that option diagram is preselected next time
 				(contextViewModel.ParentViewModel as UseCaseDialogModel).LastOpenedDiagram = viewModelToShow.LastOpenedDiagram;
 			}

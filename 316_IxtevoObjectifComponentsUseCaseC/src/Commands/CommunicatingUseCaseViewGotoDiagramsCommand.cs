@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
       {
          // The link's parent is assumed to be an actor dialog; the diagram last opened is stored
          // there only when the dialog is confirmed.
-         if (dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null)
+         if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null)
          {
             ((ActorDialogModel) contextViewModel.ParentViewModel).LastOpenedDiagram =
                viewModelToShow.LastOpenedDiagram;

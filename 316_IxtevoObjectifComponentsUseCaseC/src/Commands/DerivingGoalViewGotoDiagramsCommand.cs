@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 		/// reference on Ok.
 		/// </summary>
 		private void OnDialogClosed(DerivingGoalViewModel contextViewModel, SelectDiagramsDialogModel viewModelToShow, DialogResult dialogResult) {
-			if (dialogResult == DialogResult.Ok && viewModelToShow.LastOpenedDiagram != null) {
+			if (dialogResult == DialogResult.OK && viewModelToShow.LastOpenedDiagram != null) {
 				// store diagram in goalevel, so that option diagram is preselected next time
 				(contextViewModel.ParentViewModel as UseCaseDialogModel).LastOpenedDiagram = viewModelToShow.LastOpenedDiagram;
 			}

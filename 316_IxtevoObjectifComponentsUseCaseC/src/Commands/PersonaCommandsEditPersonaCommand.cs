@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             base.SetupDialog(contextViewModel, dialogModel);
             // Revisions are shown read-only even to users with write access, so past states cannot
             // be edited through this dialog.
-            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == RiaFramework.RiaViewData.EntityIdKind.Revision)
+            if (!dialogModel.HasWriteAccessKind || DevianceContextEntityId.EntityIdKind == RiaFramework.RiaViewData.EntityIdKind.EntityRevision)
             {
                 dialogModel.IsReadOnly = true;
             }

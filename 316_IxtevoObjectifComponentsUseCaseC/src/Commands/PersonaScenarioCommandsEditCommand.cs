@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             base.SetupDialog(contextViewModel, dialogModel);
 
             // setting the dialogs read-only flag according to the dialog model's write access
-            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == EntityIdKind.READONLY)
+            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == EntityIdKind.Entity)
             {
                 dialogModel.IsReadOnly = true;
             }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                         LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose"),
                         LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose"));
 
-                    if (result == DialogResult.Confirm)
+                    if (result == DialogResult.OK)
                     {
                         // Only update the viewmodel if it is not newly created
                         if (dialogModel.EntityId == null)
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                         return true;
                     }
 
-                    if (result == DialogResult.Reject)
+                    if (result == DialogResult.No)
                     {
                         // Reject discards the edits and closes; any other answer keeps the pane
                         // open.

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 				if (useCase != null)
 				{
 					// Only an actually saved use case is recorded in the access history.
-					ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Save, useCase);
+					ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, useCase);
 				}
 			}
 			// Parent, last opened diagram and static data are carried over so the new dialog

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                     list.Add(useCaseNodeDialogModel.ParentViewModel);
                 }
                 ViewModel viewModel = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.UseCaseService", "SaveUseCaseNodeDialog", useCaseNodeDialogModel, useCaseNodeDialogModel, list, false, null);
-                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Changed, new ViewModel[] { viewModel });
+                ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, new ViewModel[] { viewModel });
             }
             else
             {
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 // Only new use cases that the service returned are added to the access history.
                 if (flag && viewModel2 != null)
                 {
-                    ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Changed, new ViewModel[] { viewModel2 });
+                    ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, new ViewModel[] { viewModel2 });
                 }
             }
             // Cleared only after a successful save; an exception leaves the dialog dirty and open.

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         {
             // New actor nodes are always placed below the context node, whatever the direction
             // name.
-            return Direction.Down;
+            return Direction.Bottom;
         }
 
         /// <summary>

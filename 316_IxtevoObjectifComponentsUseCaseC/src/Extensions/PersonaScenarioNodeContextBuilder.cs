@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 	{
 		public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
 		{
-			return Direction.Outgoing;
+			return Direction.Undetermined;
 		}
 		
 		public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, EntityId semanticElementId)

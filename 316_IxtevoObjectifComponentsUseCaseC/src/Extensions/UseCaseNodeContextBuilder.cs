@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         /// <inheritdoc/>
         public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
         {
-            return Direction.Down;
+            return Direction.Bottom;
         }
 
         /// <inheritdoc/>

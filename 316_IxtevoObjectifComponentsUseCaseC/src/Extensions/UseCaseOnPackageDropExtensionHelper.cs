@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             SelectTargetAndStereoTypeDialogModel selectDialog;
 
             // The cursor is reset in the finally block even if the settings query throws.
-            ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Executing, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Busy, typeof(ViewModel));
             try
             {
                 var setting = new SelectTargetAndStereoTypeSettingViewModel();
@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
                                                        ViewModel targetViewModel, string modelServiceId, string operationId)
         {
             //shortcut to model query process
-            ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Executing, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Busy, typeof(ViewModel));
             try
             {
                 return ViewModelService.ExecuteOperation(modelServiceId,

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             try
             {
                 ViewModelService.CursorService.StronglyOverrideCursor(
-                    CursorState.Waiting,
+                    CursorState.Wait,
                     typeof(ActorGeneralizationLinkViewModel));
                 Save();
             }

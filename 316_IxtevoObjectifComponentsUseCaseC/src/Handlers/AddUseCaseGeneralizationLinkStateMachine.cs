@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             try
             {
                 ViewModelService.CursorService.StronglyOverrideCursor(
-                    CursorState.Waiting,
+                    CursorState.Wait,
                     typeof(UseCaseGeneralizationLinkViewModel));
                 Save();
             }

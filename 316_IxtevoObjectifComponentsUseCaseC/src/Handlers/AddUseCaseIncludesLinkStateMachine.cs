@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             try
             {
                 ViewModelService.CursorService.StronglyOverrideCursor(
-                    CursorState.Waiting,
+                    CursorState.Wait,
                     typeof(UseCaseIncludesLinkViewModel));
                 Save();
             }

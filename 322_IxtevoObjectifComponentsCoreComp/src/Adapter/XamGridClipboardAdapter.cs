@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             if (dataObjects == null)
                 return new List<ViewModel>();
             // Each data item is kept once, and view models in the Destroyed state are dropped.
-            return dataObjects.OfType<ViewModel>().Distinct().Where(vm => vm.ViewModelState != ViewModelState.Destroyed).ToList();
+            return dataObjects.OfType<ViewModel>().Distinct().Where(vm => vm.ViewModelState != ViewModelState.Deleted).ToList();
         }
     }
 }

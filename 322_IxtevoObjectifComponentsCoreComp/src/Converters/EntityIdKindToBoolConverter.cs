@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       // EntityIdKind, including null, always give true.
       if (value is EntityIdKind)
       {
-        return ((EntityIdKind)value) == EntityIdKind.InDb;
+        return ((EntityIdKind)value) == EntityIdKind.Entity;
       }
       else
       {

@@ -89,7 +89,7 @@ public static class XamDataGridStateSelectionMenuExtension
       originalSource = UiHelper.TryFindParent<Grid>(originalSource);
 
     // An undefined state has no transitions to offer, so no menu is built.
-    if (originalSource.DataContext is not ViewModel viewModel || viewModel.ViewModelState == ViewModelState.Undefined)
+    if (originalSource.DataContext is not ViewModel viewModel || viewModel.ViewModelState == ViewModelState.UnInitialized)
       return;
     var dependencyObject = (DependencyObject)sender;
     CreateStateSelectionMenu(originalSource, dependencyObject, viewModel, string.Empty, string.Empty, null);

@@ -40,7 +40,7 @@ public class XamGridStateSelectionStateMachine : BaseSemanticStateMachine
     if (typeof(Button) != originalSource.GetType())
       originalSource = TryFindParent<Button>(originalSource);
 
-    if (originalSource.DataContext is not ViewModel viewModel || viewModel.ViewModelState == ViewModelState.Undefined)
+    if (originalSource.DataContext is not ViewModel viewModel || viewModel.ViewModelState == ViewModelState.UnInitialized)
       return HandlerResponse.Handled;
     DependencyObject dependencyObject = originalSource;
     CreateStateSelectionMenu(originalSource, dependencyObject, viewModel, "", null);

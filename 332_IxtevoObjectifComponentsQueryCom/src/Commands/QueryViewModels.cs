@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             else
             {
                // A server-saved conversation is opened for the large data transfer.
-               var conversation = ViewModelService.StartConversation(ConversationMode.ServerSaved);
+               var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                //open output file and push the bytes of the generated file into it
                using (var excelFile = new FileStream(filePath, FileMode.Create))
                {

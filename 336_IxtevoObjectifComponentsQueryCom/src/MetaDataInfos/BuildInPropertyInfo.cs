@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
         }
 
         internal override LargeTextFormat LargeTextFormat => GetLargeTextFormat(PropertyInfo);
-        internal override bool IsUtc => GetTimeFormatKind(PropertyInfo) == TimeFormatKind.Utc;
+        internal override bool IsUtc => GetTimeFormatKind(PropertyInfo) == TimeFormatKind.UTC;
         internal Type RelatedUnitType { get; set; }
     }
 }

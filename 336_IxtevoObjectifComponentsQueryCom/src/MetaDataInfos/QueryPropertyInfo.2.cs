@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos 
             }
         }
         internal override LargeTextFormat LargeTextFormat { get { return GetLargeTextFormat(PropertyInfo); } }
-        internal override bool IsUtc { get { return GetTimeFormatKind(PropertyInfo) == TimeFormatKind.Utc; } }
+        internal override bool IsUtc { get { return GetTimeFormatKind(PropertyInfo) == TimeFormatKind.UTC; } }
         internal Type RelatedUnitType { get; set; }
     }
 

@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 rowViewData.Values = new Dictionary<string, object>();
 
                 long queryContextId = 0;
-                ContextKind queryContextKind = ContextKind.Default;
+                ContextKind queryContextKind = ContextKind.None;
 
                 // This row-to-hashtable map is the only link back to the raw columns once the list
                 // is reordered. The colouring step reads UUID, colour and project kind from it.

@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     }
 
                     long contextId = EntityStore.EntityStore.EntityStore.DefaultContextId;
-                    ContextKind contextKind = ContextKind.Invalid;
+                    ContextKind contextKind = ContextKind.Undefined;
                     if (RiaContextService.TryGetContextId(hierarchicalOwnerIdString, out contextId, out contextKind))
                     {
                         contextIds.Add(contextId);

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// </summary>
         public override void Execute(ReqIfExportDialogMappingViewModel contextViewModel, object contextView)
         {
-            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.CopyOnScrap);
+            ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 
             _backgroundWorker = new BackgroundWorker();
             _backgroundWorker.WorkerSupportsCancellation = true;

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
          // Queries are suppressed on this conversation; it stays open across both phases and is
          // only closed by HandleSucceeded, HandleFailure or the rollback in the completed handler.
-         var conversation = ViewModelService.StartConversation(ConversationMode.SuppressQueries);
+         var conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
 
          // Cancellation is off here, so e.Cancelled in the completed handler is never true for
          // this worker.

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             try
             {
                 // The wait cursor is reset in the finally block even if the export throws.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.CursorStateWait, typeof(SpecHierarchyHistoryEntryViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(SpecHierarchyHistoryEntryViewModel));
                 RevisionService.ExportRevision(contextViewModel.ElementHistoryEntryView);
             }
             finally

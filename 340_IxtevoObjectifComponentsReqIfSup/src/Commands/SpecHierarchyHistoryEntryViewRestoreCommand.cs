@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             {
                 // A strong wait cursor is set for the whole restore; the finally block resets it
                 // even if the restore throws.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.CursorStateWait, typeof(SpecHierarchyHistoryEntryViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(SpecHierarchyHistoryEntryViewModel));
                 // Exceptions from the restore are not caught here and pass on to the caller after
                 // the cursor is reset.
                 RevisionService.RestoreRevision(contextViewModel.ElementHistoryEntryView);

@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             {
                 // The wait cursor is always reset in the finally block, even when the server
                 // operation throws.
-                ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Waiting, typeof(SpecHierarchyViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Wait, typeof(SpecHierarchyViewModel));
 
                 // A move relocates the dragged hierarchies, while any other drop type adds new
                 // ones under the target.

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             {
                 // The wait cursor is tied to the target's runtime type, not a fixed view model
                 // type.
-                ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Waiting, targetViewModel.GetType());
+                ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Wait, targetViewModel.GetType());
 
                 ViewModelService.ExecuteOperation(ReqIfDropServiceName,
                     dropType == DragDropType.Move

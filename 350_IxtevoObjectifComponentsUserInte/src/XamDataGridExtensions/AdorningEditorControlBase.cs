@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.XamDataGr
 				var method = AssociatedGridView.GetType().GetMethod(nameof(XamMultiColoredGridView.TriggerRecordUpdate));
 				// The update is skipped while the view model is reading data, so loading values
 				// does not trigger row updates.
-				if (method != null && gridCell.Record.DataItem is ViewModel viewModel && viewModel.ViewModelState != ViewModelState.DataReading)
+				if (method != null && gridCell.Record.DataItem is ViewModel viewModel && viewModel.ViewModelState != ViewModelState.ContractDataLoading)
 				{
 					method.Invoke(AssociatedGridView, new[] { gridCell.Record.DataItem });
 				}

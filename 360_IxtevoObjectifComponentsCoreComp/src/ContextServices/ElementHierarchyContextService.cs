@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ContextServices
 				Id = elementToAdd.Id,
 				HierarchicalOwnerId = elementToAdd.HierarchicalOwnerId,
 				ContextKind = contextKind,
-				EntityIdKind = EntityIdKind.Original
+				EntityIdKind = EntityIdKind.Entity
 			};
 			uniqueHids.Add(elementToAdd.HierarchicalOwnerId);
 			newCache.Add(info);
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ContextServices
 						Id = id,
 						HierarchicalOwnerId = hierarchicalOwnerId,
 						ContextKind = contextKind,
-						EntityIdKind = EntityIdKind.Revision
+						EntityIdKind = EntityIdKind.EntityRevision
 					};
 					uniqueHids.Add(hierarchicalOwnerId);
 					cache.Add(contextInfo);
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ContextServices
 					// Only original entities whose super type is the element type are resolved
 					// through the element itself; any failure falls through to the context id and
 					// then to the session's active project or organization.
-					if(elementId.EntityIdKind == EntityIdKind.Original && elementId.EntitySuperTypeId == ElementFullTypeName)
+					if(elementId.EntityIdKind == EntityIdKind.Entity && elementId.EntitySuperTypeId == ElementFullTypeName)
 					{
 						var element = EntityService.QueryEntity<IElement>(session, elementId);
 						var contextResult = session.GetContextOrDefault(element!,contextSearchOption);

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 {
                     // The DoNothing answer is what sets deletion of the element states of removed
                     // stereotypes; any other non-cancel answer keeps them.
-                    model.DeleteElementStatesForRemovedStereoTypes = result == RiaFramework.RiaViewModel.DialogResult.DoNothing;
+                    model.DeleteElementStatesForRemovedStereoTypes = result == RiaFramework.RiaViewModel.DialogResult.None;
                     DialogResult = true;
                 }
             }

@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 					excelImportSettings.ParentElementId = excelDialogModel.EntityId;
 					inputViewModels.Add(excelImportSettings);
 
-					if (conversation.ConversationMode == ConversationMode.Update)
+					if (conversation.ConversationMode == ConversationMode.ReadWrite)
 					{
 						// start excel import asynchronously (wait only if required)
 						ViewModelService.BeginExecuteOperation(
@@ -166,14 +166,14 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 						// Polls the conversation state once a second until it leaves Active; there
 						// is no timeout, so a conversation that stays Active blocks the worker
 						// indefinitely.
-						var state = RiaConversationState.Active;
-						while (state == RiaConversationState.Active)
+						var state = RiaConversationState.OPEN;
+						while (state == RiaConversationState.OPEN)
 						{
 							Thread.Sleep(TimeSpan.FromSeconds(1d));
 							Exception ex = null;
 							state = ViewModelService.GetState(conversation, ref ex);
 						}
-						if (state == RiaConversationState.Finished)
+						if (state == RiaConversationState.CLOSED)
 						{
 							// The asynchronous call returns no model, so the error flag and error
 							// dialog are fetched separately afterwards.

@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         /// </summary>
         private static string DownloadFile(GetFileProductViewModel fileProductViewModel)
         {
-            var conv = ProductConversationService.StartProductConversation(ConversationMode.Write);
+            var conv = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
             var dialogModel = DownloadService.CreateConflictDialogForOpeningFile();
             var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             bool useOriginalFileName;

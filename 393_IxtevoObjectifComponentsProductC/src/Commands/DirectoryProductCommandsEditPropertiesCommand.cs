@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         protected override void SetupDialog(ViewModel contextViewModel, DirectoryProductDialogViewModel dialogModel)
         {
             base.SetupDialog(contextViewModel, dialogModel);
-            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == EntityIdKind.RevisionEntityId)
+            if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == EntityIdKind.EntityRevision)
             {
                 dialogModel.IsReadOnly = true;
             }

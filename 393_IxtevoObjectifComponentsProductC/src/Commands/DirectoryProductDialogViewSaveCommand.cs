@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 
 					if (query == DialogResult.Yes)
 					{
-						conversationData = ProductConversationService.StartProductConversation(ConversationMode.Cached);
+						conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadOnly);
 
 						var setWorkingFolderPathViewModel = new QuerySetWorkingFolderPathViewModel();
 						setWorkingFolderPathViewModel.InitNew(contextViewModel.EntityId);

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                 try
                 {
                     data = ProductConversationService.StartProductConversation(
-                        ConversationMode.MultipleConversationAllowed);
+                        ConversationMode.ReadWrite);
 
                     // A null conversation is turned into an exception, so the catch reports it as
                     // a check-out failure.

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             try
             {
                 data = ProductConversationService.StartProductConversation(
-                    ConversationMode.MultipleConversationAllowed);
+                    ConversationMode.ReadWrite);
                 bool operationAborted;
                 // operationAborted is true when the user cancels; the file is then neither opened
                 // nor recorded, and the conversation is rolled back.
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                     var elementViewModel = new SimpleElementViewModel();
                     elementViewModel.Init(DevianceContextEntityId);
                     ViewModelService.AddViewModelsToElementAccessHistory(
-                        TypeOfElementAccess.Open,
+                        TypeOfElementAccess.Opened,
                         new ViewModel[] { elementViewModel });
                 }
                 else

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             // history.
             var vm = new SimpleElementViewModel();
             ((ViewModel)vm).Init(DevianceContextEntityId);
-            ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.ReadAccess, vm);
+            ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, vm);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 		        ConversationData conversationData = null;
 		        try
 		        {
-		            conversationData = Services.ProductConversationService.StartProductConversation(ConversationMode.Cached);
+		            conversationData = Services.ProductConversationService.StartProductConversation(ConversationMode.ReadOnly);
 
 		            // A null conversation is treated as another conversation still being active,
 		            // and is reported as such.

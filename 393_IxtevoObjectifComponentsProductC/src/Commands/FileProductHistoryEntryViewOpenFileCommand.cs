@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			try
 			{
 				// Shadow mode is used here, while saving a revision elsewhere uses Cached mode.
-				conversationData = Services.ProductConversationService.StartProductConversation(ConversationMode.Shadow);
+				conversationData = Services.ProductConversationService.StartProductConversation(ConversationMode.ReadOnly);
 
 				var overrideWithLastVersion =
 					                   Services.DownloadService.CreateConflictDialogForOpeningFile();

@@ -520,7 +520,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                     // The dialog is removed from the factory on every result, before the OK check,
                     // so a cancelled dialog is released too.
                     ViewModelFactory.RemoveViewModelInstanceFromFactory(selectElementDialog, andUpdateConversation: true);
-                    if (result != DialogResult.Ok)
+                    if (result != DialogResult.OK)
                         return;
 
                     // Confirming without a selection clears the package, with a null id and an

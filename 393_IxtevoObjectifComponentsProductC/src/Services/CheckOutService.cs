@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("CheckOutService_CheckInDirectory_Started", directoryProductViewModel.Name));
 
             // Start conversation to rollback all changes.
-            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.CreateAndMergeIntoParentConversation);
+            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
             // A null conversation means a product conversation could not be started. Nothing has
             // been changed yet at this point, so throwing leaves no state behind.
             if (conversationData == null)
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("CheckOutService_UndoCheckOutDirectory_Started", directoryProductViewModel.Name));
 
             // Start conversation to rollback all changes.
-            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.CreateAndMergeIntoParentConversation);
+            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
             if (conversationData == null)
             {
                 // This should not /happen.
@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             }
 
             // Start conversation to rollback all changes.
-            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.CreateAndMergeIntoParentConversation);
+            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
             if (conversationData == null)
             {
                 // This should not /happen.
@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             }
 
             // Start conversation to rollback all changes.
-            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.CreateAndMergeIntoParentConversation);
+            var conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
             if (conversationData == null)
             {
                 // This should not /happen.

@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             {
                 // Creation, the content upload and the commit all share this conversation, so a
                 // failure at any step rolls back the whole product.
-                conversationData = ProductConversationService.StartProductConversation(ConversationMode.WriteMultipleConversations);
+                conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
 
                 if (conversationData == null)
                     throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             ConversationData conversation = null;
             try
             {
-                var conversationMode = ConversationMode.CreateAlwaysNewConversation;
+                var conversationMode = ConversationMode.ReadWrite;
 
                 // CreateAlwaysNewConversation asks for a new conversation; a product conversation
                 // already tracked makes this throw, which lands in the catch below.

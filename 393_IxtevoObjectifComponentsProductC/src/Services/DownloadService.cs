@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			try
 			{
 				// Set up conversation
-				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ConversationExclusive);
+				conversationData = ProductConversationService.StartProductConversation(ConversationMode.DbLockingReadWrite);
 
 				if (conversationData == null)
 					throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			try
 			{
 				// Set up conversation
-				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ConversationMultiplexed);
+				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
 
 				if (conversationData == null)
 					throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			try
 			{
 				// Set up conversation
-				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ConversationMultiplexed);
+				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
 
 				if (conversationData == null)
 					throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));
@@ -428,7 +428,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			try
 			{
 				// Set up conversation
-				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ConversationMultiplexed);
+				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
 
 				if (conversationData == null)
 					throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));
@@ -480,7 +480,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 				DirectoryProductViewModel directoryViewModel = ViewModelService.QueryViewModel<DirectoryProductViewModel>(dialogModel.EntityId, QueryMode.LockingOff, null);
 
 				// Set up conversation
-				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ConversationMultiplexed);
+				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
 
 				if (conversationData == null)
 					throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));
@@ -1010,7 +1010,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			try
 			{
 				// Set up conversation
-				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ConversationMultiplexed);
+				conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
 
                 // Ensure using the conversation for file products
 				ProductConversationService.UseConversationForProducts(conversationData);

@@ -1343,7 +1343,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             {
                 // The conversation runs in rollback mode, and every failure below rolls it back
                 // explicitly.
-                conversationData = ProductConversationService.StartProductConversation(ConversationMode.Rollback);
+                conversationData = ProductConversationService.StartProductConversation(ConversationMode.ReadWrite);
                 if (conversationData == null)
                 {
                     throw new NotSupportedException(LocalizationService.BuildMessage("Services_Exception_MultipleConversations"));

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         {
             // The busy cursor covers loading the dialog and is reset in finally even if loading or
             // showing throws.
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.InProgress, typeof(ViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
             try
             {
                 var dialog = this.QueryDialog(contextViewModel);

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             }
 
             // The busy cursor is reset in finally even if the service call throws.
-            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.InProgress, typeof(SystemStereoTypeViewModel));
+            ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(SystemStereoTypeViewModel));
 
             try
             {

@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
             {
                 // Projects and organizations carry the font themselves, so they are read directly
                 // from the active view model and never cached.
-                if (contextEntityId.ContextKind == ContextKind.WorkspaceOrganization)
+                if (contextEntityId.ContextKind == ContextKind.Organization)
                 {
                     var workspaceOrganizationViewModel = WorkspaceService.GetActiveOrganizationById(
                            new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", contextEntityId.ContextId.ToString(), 0))

@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Sett
             var serializationId = new XElement("SerializationId");
             switch (viewModel.ViewModelState)
             {
-                case ViewModelState.BaseEdited:
-                case ViewModelState.WorkingCopy:
+                case ViewModelState.OutOfSync:
+                case ViewModelState.Synchronized:
                     serializationId.Add(new XElement("ViewModelTypeFullName", viewModel.GetType().FullName));
                     // Optional parts are left out rather than written empty. On reading, a missing
                     // element leaves the matching ref argument exactly as the caller passed it.
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Sett
                     _logger.Info(serializationId);
                     return serializationId.ToString();
 
-                case ViewModelState.New:
+                case ViewModelState.Added:
                     return null;
 
                 case ViewModelState.Deleted:

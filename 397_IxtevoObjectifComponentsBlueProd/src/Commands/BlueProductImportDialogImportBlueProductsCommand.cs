@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 			{
 				// If the conversation cannot be started, nothing has run yet, so the import is
 				// only marked failed and the exception is rethrown without any rollback.
-				importConversation = ViewModelService.StartConversation(ConversationMode.Auto);
+				importConversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 			}
 			catch (Exception e)
 			{
@@ -66,18 +66,18 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 				_logger.Info("Start BeginExecuteOperation");
 				ViewModelService.BeginExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, importConversation);
 				Exception exception = null;
-				RiaConversationState state = RiaConversationState.Executing;
+				RiaConversationState state = RiaConversationState.EXECUTING;
 				// Polls once a minute, so even a quick import reports its result only after at
 				// least 60 seconds. There is no upper bound, and the loop ends only when the state
 				// leaves Executing.
-				while (state == RiaConversationState.Executing)
+				while (state == RiaConversationState.EXECUTING)
 				{
 					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(60));
 					state = ViewModelService.GetState(importConversation, ref exception);
 				}
 
 				_logger.InfoFormat("RiaConversationState was no longer EXECUTING. Current State is {0}", state);
-				if (state == RiaConversationState.Success)
+				if (state == RiaConversationState.CLOSED)
 				{
 					// The import info is read before the commit, inside the same conversation. A
 					// failure here is only logged, so the import still commits and is reported as

@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
                         // Only an entry in the Unloaded state is saved here, on a later dispatcher
                         // pass; in any other state Seen is set on the view model alone and this
                         // method does not save it.
-                        if (newsfeedEntryViewModel.ViewModelState == ViewModelState.Unloaded)
+                        if (newsfeedEntryViewModel.ViewModelState == ViewModelState.UnInitialized)
                         {
                             Action updateAction = () =>  // PRQA S 3358, 4681 
                             {

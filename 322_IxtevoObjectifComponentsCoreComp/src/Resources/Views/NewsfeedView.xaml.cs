@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
         // A missing selection or an entry not yet saved (Inserted state) shows a blank page
         // instead of a URL.
         if (!(this.NewsfeedListBox.SelectedItem is NewsfeedEntryViewModel newsfeedEntry)
-          || newsfeedEntry.ViewModelState == RiaFramework.RiaViewModel.ViewModelState.Inserted)
+          || newsfeedEntry.ViewModelState == RiaFramework.RiaViewModel.ViewModelState.Added)
         {
           this.NewsFeedWebViewControl.WebView.Source = new Uri("about:blank");
           return;
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
         // Navigation completing with no saved entry selected, such as the blank page, marks
         // nothing as read.
         if (this.NewsfeedListBox.SelectedItem is NewsfeedEntryViewModel newsfeedEntry
-          && (newsfeedEntry.ViewModelState != RiaFramework.RiaViewModel.ViewModelState.Inserted))
+          && (newsfeedEntry.ViewModelState != RiaFramework.RiaViewModel.ViewModelState.Added))
         {
           // The update is sent only the first time an entry is shown, so already-read entries
           // trigger no save.
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
             RiaFramework.RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Busy, typeof(RiaFramework.RiaViewModel.ViewModel));
             // Only entries in Current state are written back; entries in other states just get the
             // flag set locally.
-            if (newsfeedEntry.ViewModelState == RiaFramework.RiaViewModel.ViewModelState.Current)
+            if (newsfeedEntry.ViewModelState == RiaFramework.RiaViewModel.ViewModelState.Synchronized)
             {
               ViewModelService.ViewService.Dispatch(new Action(() =>
               {

@@ -53,12 +53,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
         /// True only for a property marked time-zone neutral. A property without a time format
         /// attribute, or an entry without reflected property info, counts as not UTC.
         /// </summary>
-        public bool IsUtc => ContextPropertyInfo != null && GetTimeFormatKind(ContextPropertyInfo) == TimeFormatKind.TimeZoneNeutral;
+        public bool IsUtc => ContextPropertyInfo != null && GetTimeFormatKind(ContextPropertyInfo) == TimeFormatKind.UTC;
 
         private TimeFormatKind GetTimeFormatKind(PropertyInfo propertyInfo)
         {
             var attrib = TimeFormatAttribute.GetFromType(propertyInfo);
-            return attrib == null ? TimeFormatKind.Unspecified : attrib.TimeFormatKind;
+            return attrib == null ? TimeFormatKind.Local : attrib.TimeFormatKind;
         }
 
         public string PropertyDescription { get; set; }

@@ -452,7 +452,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
             {
                 // The cursor is forced back to the default while editing ends. The finally block
                 // below always resets this override, even when an exception is swallowed.
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Default);
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal);
 
                 var employeePresenceEntry = e.Cell.Row.Data as EmployeePresenceEntryViewModel;
                 if (employeePresenceEntry == null)

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
                     // Cancel is passed as the default answer, so only an explicit Ok deletes.
                     if (ViewModelService.ViewService.ConfirmOrCancel(message, caption, RiaFramework.RiaViewModel.DialogResult.Cancel) ==
-                      RiaFramework.RiaViewModel.DialogResult.Ok)
+                      RiaFramework.RiaViewModel.DialogResult.OK)
                     {
                         // Delete users
                         const string serviceId = @"Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";

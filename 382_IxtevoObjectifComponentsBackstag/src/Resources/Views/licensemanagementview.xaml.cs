@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                         content = LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Content_SingleTarget");
                     }
 
-                    if (ViewModelService.ViewService.ConfirmOrCancel(content, caption) == DialogResult.Ok)
+                    if (ViewModelService.ViewService.ConfirmOrCancel(content, caption) == DialogResult.OK)
                     {
                         const string className = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService";
                         const string methodName = "RemoveNamedUserLicenseAssignment";
