@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
     /// Fills the dialog's project list and copies nothing from sourceEntity, so the dialog view
     /// data does not depend on which entity it is built from.
     /// </summary>
-    protected override void CopyFromEntity(RiaSession session, BlueProductImportDialogData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<RiaFilter.Filter> filter)
+    protected override void CopyFromEntity(RiaSession session, BlueProductImportDialogData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
     {
       // BODY_CUSTOM_METHODS - DO NOT REMOVE THIS COMMENT
       IEnumerable<object> sourceEntityNonNull = new List<object>();

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
     /// Left empty on purpose: a project view data is returned exactly as created, and no field is
     /// copied from sourceEntity or parentEntity.
     /// </summary>
-    protected override void CopyFromEntity(RiaSession session, BlueProjectViewData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<RiaFilter.Filter> filter)
+    protected override void CopyFromEntity(RiaSession session, BlueProjectViewData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
     {
       // BODY_CUSTOM_METHODS - DO NOT REMOVE THIS COMMENT
 
