@@ -47,19 +47,15 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 {
                     switch (propertyType)
                     {
-                        case PropertyTypeKind.Bool:
+                        case PropertyTypeKind.Boolean:
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Equals);
                             
                             break;
                         
                         // These kinds fall through to the default branch, so they get the full set
                         // including Contains and the ordering comparisons.
-                        case PropertyTypeKind.Binary:
-                        case PropertyTypeKind.Blob:
-                        case PropertyTypeKind.Color:
-                        case PropertyTypeKind.Guid:
-                        case PropertyTypeKind.Image:
-                        case PropertyTypeKind.Xml:
+                        case PropertyTypeKind.Picture:
+                        case PropertyTypeKind.XHtml:
                         default:
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Contains);
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.NotContains);
@@ -76,12 +72,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                         case PropertyTypeKind.Currency:
                         case PropertyTypeKind.DateTime:
                         case PropertyTypeKind.Double:
-                        case PropertyTypeKind.Integer:
-                        case PropertyTypeKind.Float:
-                        case PropertyTypeKind.Rating:
-                        case PropertyTypeKind.Decimal:
-                        case PropertyTypeKind.Percentage:
-                        case PropertyTypeKind.Duration:
+                        case PropertyTypeKind.Number:
+                        case PropertyTypeKind.PercentageAsNumber:
+                        case PropertyTypeKind.PercentageAsDouble:
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Equals);
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.NotEquals);
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Less);
@@ -92,7 +85,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                         
                         // Enumerations get only equality and inequality, since only the enumerated
                         // values can be compared.
-                        case PropertyTypeKind.Enumeration:
+                        case PropertyTypeKind.Enum:
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Equals);
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.NotEquals);
                             

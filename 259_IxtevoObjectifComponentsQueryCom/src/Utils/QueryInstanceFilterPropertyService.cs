@@ -29,30 +29,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 return result;
             }
 
-            // Computed once so the loop compares against the same string name of the severity
-            // type.
-            string eSeverityType = PropertyTypeType.SeverityType.ToString();
-
             foreach (QueryPropertyViewData queryProperty in queryProperties.Items)
             {
-                // Derived type properties are never offered for filtering.
-                if (queryProperty.PropertyKind == QueryPropertyKind.DerivedTypeProperty)
-                {
-                    continue;
-                }
-
                 // Calculated properties are kept only for the six creation and modification
                 // columns that get their own filter conditions.
-                if (queryProperty.PropertyKind == QueryPropertyKind.CalculatedProperty &&
+                if (queryProperty.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY &&
                     !IsFilterableCalculatedColumn(queryProperty))
-                {
-                    continue;
-                }
-
-                // Object properties of the severity type are excluded; other object properties
-                // stay.
-                if (queryProperty.PropertyKind == QueryPropertyKind.ObjectProperty &&
-                    queryProperty.PropertyType == eSeverityType)
                 {
                     continue;
                 }
@@ -75,10 +57,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
             // type.
             switch (conditionType)
             {
-                case QueryFilterConditionType.Contains:
+                case QueryFilterConditionType.Like:
                     return "LIKE";
 
-                case QueryFilterConditionType.NotContains:
+                case QueryFilterConditionType.NotLike:
                     return "NOT LIKE";
 
                 case QueryFilterConditionType.Equals:
@@ -99,7 +81,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 case QueryFilterConditionType.LessOrEqual:
                     return "<=";
 
-                // Invalid and any unlisted type fall back to LIKE, matching the Contains fallback
+                // Undefined and any unlisted type fall back to LIKE, matching the Like fallback
                 // of the reverse mapping.
                 default:
                     return "LIKE";
@@ -117,10 +99,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
             switch (sqlOperator.ToUpperInvariant())
             {
                 case "LIKE":
-                    return QueryFilterConditionType.Contains;
+                    return QueryFilterConditionType.Like;
 
                 case "NOT LIKE":
-                    return QueryFilterConditionType.NotContains;
+                    return QueryFilterConditionType.NotLike;
 
                 case "=":
                 // IS and IS NOT, as used for null comparisons, read back as Equals and NotEquals,
@@ -144,9 +126,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 case "<=":
                     return QueryFilterConditionType.LessOrEqual;
 
-                // Unknown operators read back as Contains.
+                // Unknown operators read back as Like.
                 default:
-                    return QueryFilterConditionType.Contains;
+                    return QueryFilterConditionType.Like;
             }
         }
 
@@ -159,23 +141,20 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
             PropertyTypeKind propertyTypeKind)
         {
             List<QueryFilterConditionType> supportedConditions = new List<QueryFilterConditionType>();
-            // Invalid always comes first, so a list for any kind holds at least one entry, for no
+            // Undefined always comes first, so a list for any kind holds at least one entry, for no
             // selection.
-            supportedConditions.Add(QueryFilterConditionType.Invalid);
+            supportedConditions.Add(QueryFilterConditionType.Undefined);
 
             switch (propertyTypeKind)
             {
-                case PropertyTypeKind.String:
-                // Guid is treated like text here, while the hierarchical condition list gives Guid
-                // ordering comparisons too.
-                case PropertyTypeKind.Guid:
-                    supportedConditions.Add(QueryFilterConditionType.Contains);
-                    supportedConditions.Add(QueryFilterConditionType.NotContains);
+                case PropertyTypeKind.Text:
+                    supportedConditions.Add(QueryFilterConditionType.Like);
+                    supportedConditions.Add(QueryFilterConditionType.NotLike);
                     supportedConditions.Add(QueryFilterConditionType.Equals);
                     supportedConditions.Add(QueryFilterConditionType.NotEquals);
                     break;
 
-                case PropertyTypeKind.Bool:
+                case PropertyTypeKind.Boolean:
                     supportedConditions.Add(QueryFilterConditionType.Equals);
                     break;
 
@@ -192,15 +171,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                     break;
 
                 case PropertyTypeKind.Double:
-                case PropertyTypeKind.Integer:
-                case PropertyTypeKind.Float:
-                case PropertyTypeKind.Rating:
-                // Color is treated like a number here but like text in the hierarchical condition
-                // list.
-                case PropertyTypeKind.Color:
-                case PropertyTypeKind.Decimal:
-                case PropertyTypeKind.Percentage:
-                case PropertyTypeKind.Duration:
+                case PropertyTypeKind.Number:
+                case PropertyTypeKind.PercentageAsNumber:
+                case PropertyTypeKind.PercentageAsDouble:
                     supportedConditions.Add(QueryFilterConditionType.Equals);
                     supportedConditions.Add(QueryFilterConditionType.NotEquals);
                     supportedConditions.Add(QueryFilterConditionType.Greater);
@@ -209,14 +182,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                     supportedConditions.Add(QueryFilterConditionType.LessOrEqual);
                     break;
 
-                case PropertyTypeKind.Enumeration:
+                case PropertyTypeKind.Enum:
                     supportedConditions.Add(QueryFilterConditionType.Equals);
                     supportedConditions.Add(QueryFilterConditionType.NotEquals);
                     break;
 
                 default:
-                    supportedConditions.Add(QueryFilterConditionType.Contains);
-                    supportedConditions.Add(QueryFilterConditionType.NotContains);
+                    supportedConditions.Add(QueryFilterConditionType.Like);
+                    supportedConditions.Add(QueryFilterConditionType.NotLike);
                     supportedConditions.Add(QueryFilterConditionType.Equals);
                     supportedConditions.Add(QueryFilterConditionType.NotEquals);
                     supportedConditions.Add(QueryFilterConditionType.Greater);
@@ -237,15 +210,15 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
         public static QueryFilterConditionType GetDefaultFilterConditionTypeForPropertyTypeKind(
             PropertyTypeKind propertyTypeKind)
         {
-            // Only String and Enumeration get a default; every other kind starts with Invalid,
+            // Only Text and Enum get a default; every other kind starts with Undefined,
             // meaning no preselected comparison.
-            QueryFilterConditionType defaultFilterCondition = QueryFilterConditionType.Invalid;
+            QueryFilterConditionType defaultFilterCondition = QueryFilterConditionType.Undefined;
 
-            if (propertyTypeKind == PropertyTypeKind.String)
+            if (propertyTypeKind == PropertyTypeKind.Text)
             {
-                defaultFilterCondition = QueryFilterConditionType.Contains;
+                defaultFilterCondition = QueryFilterConditionType.Like;
             }
-            else if (propertyTypeKind == PropertyTypeKind.Enumeration)
+            else if (propertyTypeKind == PropertyTypeKind.Enum)
             {
                 defaultFilterCondition = QueryFilterConditionType.Equals;
             }
@@ -299,22 +272,22 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
 
             if (!dateTimeValue.HasValue)
             {
-                // With no date, a LastMinute restriction is written;
+                // With no date, a NoDate restriction is written;
                 // GetDateValueFromFilterParameter reads it back as null, so an empty date survives
                 // a round trip.
                 filterParameterValue = DateTimeExtensions.GetFormattedDate(
-                    FilterDateRestrictionKind.LastMinute,
+                    FilterDateRestrictionKind.NoDate,
                     default(DateTime),
                     0L,
-                    DateTimeShiftKind.None);
+                    DateTimeShiftKind.Day);
             }
             else
             {
                 filterParameterValue = DateTimeExtensions.GetFormattedDate(
-                    FilterDateRestrictionKind.SpecifiedDate,
+                    FilterDateRestrictionKind.Date,
                     dateTimeValue.Value,
                     0L,
-                    DateTimeShiftKind.None);
+                    DateTimeShiftKind.Day);
             }
 
             // Date conversion always succeeds, so a date filter is built even when no value was
@@ -344,7 +317,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 return null;
             }
 
-            if (value.FilterDateRestrictionKind == FilterDateRestrictionKind.LastMinute)
+            if (value.FilterDateRestrictionKind == FilterDateRestrictionKind.NoDate)
             {
                 return null;
             }
@@ -367,8 +340,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
             // rejected for Contains.
             filterParameterValue = (queryPropertyValue != null) ? queryPropertyValue.ToString() : string.Empty;
 
-            if (filterConditionType == QueryFilterConditionType.Contains ||
-                filterConditionType == QueryFilterConditionType.NotContains)
+            if (filterConditionType == QueryFilterConditionType.Like ||
+                filterConditionType == QueryFilterConditionType.NotLike)
             {
                 // An empty or blank Contains value returns false, so no condition is built instead
                 // of one that would match everything with "%%".
