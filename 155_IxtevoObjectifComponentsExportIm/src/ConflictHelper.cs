@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return;
             }
  
-            if (conflictKind == XmiImportConflictKind.Deviance)
+            if (conflictKind == XmiImportConflictKind.Attribute)
             {
                 // A deviance replaces a DeletedInSource entry for the same entity under the same
                 // parent, so both never remain together.

@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             get
             {
                 return (from p in SourceReplicationPoints
-                        where p.ReplicationPointInformationKind == ReplicationPointInformationKind.Source &&
+                        where p.ReplicationPointInformationKind == ReplicationPointInformationKind.Branch &&
                               p.Id == SourceReplicationPoints.Max(inner => inner.Id)
                         select p).FirstOrDefault();
             }

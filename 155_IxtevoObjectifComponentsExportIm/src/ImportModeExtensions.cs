@@ -3,8 +3,8 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enume
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 {
     /// <summary>
-    /// Import modes overlap. For example, MergeIntoVariantSraSracs counts as both merge and variant
-    /// mode, and MergeIntoVariantSracs counts as both variant and check mode.
+    /// Import modes overlap. For example, MergeIntoVariant counts as both merge and variant
+    /// mode, and CheckOnlyMergeIntoVariant counts as both variant and check mode.
     /// </summary>
     public static class ImportModeExtensions
     {
@@ -15,9 +15,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
  
         public static bool IsImportInMergeMode(this ImportMode importModeToCheck)
         {
-            // MergeIntoPattern is not a merge mode here, and neither are MergeIntoVariantSracs or
-            // MergeIntoVariantLreSracs.
-            return importModeToCheck is ImportMode.Merge or ImportMode.MergeIntoVariantSraSracs or ImportMode.MergeIntoVariantLreSraSracs;
+            // ExtendByPattern is not a merge mode here, and neither are CheckOnlyMergeIntoVariant or
+            // CheckOnlyMergeFromVariant.
+            return importModeToCheck is ImportMode.Merge or ImportMode.MergeIntoVariant or ImportMode.MergeFromVariant;
         }
  
         public static bool IsImportInPatternMode(this ImportContextBase importType)
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
  
         public static bool IsImportInPatternMode(this ImportMode importModeToCheck)
         {
-            return importModeToCheck is ImportMode.ImportIntoPattern or ImportMode.MergeIntoPattern;
+            return importModeToCheck is ImportMode.CreateFromPattern or ImportMode.ExtendByPattern;
         }
  
         public static bool IsImportInVariantMode(this ImportContextBase importType)
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
  
         public static bool IsImportInVariantMode(this ImportMode importModeToCheck)
         {
-            return importModeToCheck is ImportMode.CreateVariant or ImportMode.MergeIntoVariantSracs or ImportMode.MergeIntoVariantLreSracs or ImportMode.MergeIntoVariantSraSracs or ImportMode.MergeIntoVariantLreSraSracs;
+            return importModeToCheck is ImportMode.CreateVariant or ImportMode.CheckOnlyMergeIntoVariant or ImportMode.CheckOnlyMergeFromVariant or ImportMode.MergeIntoVariant or ImportMode.MergeFromVariant;
         }
  
         public static bool IsImportInCheckMode(this ImportContextBase importType)
@@ -54,9 +54,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
  
         public static bool IsImportInCheckMode(this ImportMode importModeToCheck)
         {
-            // The two variant merges without Sra are treated as check-only, so they take part in
+            // The two check-only variant merges are variant modes, so they take part in
             // the check-mode checks.
-            return importModeToCheck is ImportMode.CheckOnly or ImportMode.MergeIntoVariantSracs or ImportMode.MergeIntoVariantLreSracs;
+            return importModeToCheck is ImportMode.CheckOnly or ImportMode.CheckOnlyMergeIntoVariant or ImportMode.CheckOnlyMergeFromVariant;
         }
  
         /// <summary>

@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             // non-abstract classes implementing IPostImportService.
             AddServices(AssemblyReader.GetExportedNonAbstractClasses(
                 new[] { typeof(IPostImportService) },
-                new[] { default(AssemblySearchOption), AssemblySearchOption.PluginsDirectory, AssemblySearchOption.ComponentsDirectory }));
+                new[] { default(AssemblySearchOption), AssemblySearchOption.ExtensionsDirectories, AssemblySearchOption.ComponentsDirectories }));
         }
 
         private static void AddServices(IEnumerable<TypeInfo> typeInfos)

@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return null;
 
             // match to variant in source project.
-            if (sourceReplicationPoint.ReplicationPointInformationKind == ReplicationPointInformationKind.ProjectUuid)
+            if (sourceReplicationPoint.ReplicationPointInformationKind == ReplicationPointInformationKind.Branch)
             {
                 return context.TargetReplicationPoints.FirstOrDefault(target => target.SourceUuid == sourceReplicationPoint.Uuid);
             }
