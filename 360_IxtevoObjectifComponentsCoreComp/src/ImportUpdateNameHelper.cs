@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.EntityService;
+using static Ixtevo.RiaFramework.RiaServices.EntityService;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices

@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.EntityService;
+using static Ixtevo.RiaFramework.RiaServices.EntityService;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using NHibernate;
 using NHibernate.Metadata;
