@@ -5,7 +5,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
-using static Ixtevo.RiaFramework.RiaPersistency.RiaSessionExtensions.Constants;
 using NHibernate.Metadata;
 using System;
 using System.Collections;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaViewModel;
 using ObjectifReplication.EntityEnums;
-using static UiLocalization.LocalizationService;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {

@@ -3,7 +3,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using static UiLocalization.LocalizationService;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {

@@ -20,7 +20,6 @@ using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
-using static Ixtevo.Objectif.Core.Diagram.ModelTreeNodeContextProvider;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 {

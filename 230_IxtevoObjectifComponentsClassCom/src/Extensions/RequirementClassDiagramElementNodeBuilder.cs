@@ -15,7 +15,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using static Ixtevo.Objectif.Core.Diagram.ModelTreeNodeContextProvider;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 {
