@@ -11,6 +11,7 @@ namespace RiaServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    [Ixtevo.RiaFramework.RiaServices.AccessScope.GuaranteedAcceessKind(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.List)]
     public class Item
     {
         public long Id { get; set; }

@@ -33,25 +33,42 @@ namespace Ixtevo.RiaFramework.RiaServices.AccessScope
             var stereoTypes = AccessScope.StereoTypeAccessScope;
             if (stereoTypes != null && !string.IsNullOrEmpty(stereoTypeId))
             {
-                accessKind &= stereoTypes.GetAccessKind(contextId, userId, stereoTypeId);
+                accessKind = Narrow(accessKind, stereoTypes.GetAccessKind(contextId, userId, stereoTypeId));
             }
 
             var states = AccessScope.StateAccessScope;
             if (states != null && !string.IsNullOrEmpty(currentStateId))
             {
-                accessKind &= states.GetAccessKind(session, contextId, currentStateId);
+                accessKind = Narrow(accessKind, states.GetAccessKind(session, contextId, currentStateId));
             }
 
             Type entityType;
             if (entityTypeId != null && EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(entityTypeId, out entityType))
             {
                 var guaranteed = (GuaranteedAcceessKindAttribute)Attribute.GetCustomAttribute(entityType, typeof(GuaranteedAcceessKindAttribute), true);
-                if (guaranteed != null)
+                if (guaranteed != null && guaranteed.AccessKind != AccessKind.NotDefined)
                 {
-                    accessKind |= guaranteed.AccessKind;
+                    accessKind = accessKind == AccessKind.None || accessKind == AccessKind.NotDefined ? guaranteed.AccessKind : accessKind | guaranteed.AccessKind;
                 }
             }
             return accessKind;
+        }
+
+        /// <summary>
+        /// What both grant; an undefined side does not restrict, and nothing in common is None.
+        /// </summary>
+        private static AccessKind Narrow(AccessKind accessKind, AccessKind restriction)
+        {
+            if (accessKind == AccessKind.NotDefined)
+            {
+                return restriction;
+            }
+            if (restriction == AccessKind.NotDefined)
+            {
+                return accessKind;
+            }
+            var common = accessKind & restriction & ~AccessKind.None;
+            return common == AccessKind.NotDefined ? AccessKind.None : common;
         }
 
         /// <summary>
