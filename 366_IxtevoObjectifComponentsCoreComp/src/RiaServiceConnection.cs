@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
     public static ClientKind ClientKind { get; set; }
 
     /// <summary>
-    /// Any ClientKind not listed maps to Unknown.
+    /// Any ClientKind not listed maps to Undefined.
     /// </summary>
     public static ConnectedApplicationClientType ConnectedApplicationClientType
     {
@@ -35,15 +35,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
       {
         switch (ClientKind)
         {
-          case ClientKind.UserInterface:
-            return ConnectedApplicationClientType.UserInterface;
-          case ClientKind.WebService:
-            return ConnectedApplicationClientType.WebService;
-          case ClientKind.CommandLine:
-            return ConnectedApplicationClientType.CommandLine;
+          case ClientKind.Client:
+            return ConnectedApplicationClientType.DesktopClient;
+          case ClientKind.WebClient:
+            return ConnectedApplicationClientType.WebClient;
+          case ClientKind.TabletClient:
+            return ConnectedApplicationClientType.MobileClient;
         }
 
-        return ConnectedApplicationClientType.Unknown;
+        return ConnectedApplicationClientType.Undefined;
       }
     }
 
@@ -69,10 +69,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         var companyName = fileVersionInfo.CompanyName;
         var productName = !string.IsNullOrEmpty(fileVersionInfo.ProductName) ? fileVersionInfo.ProductName : fileVersionInfo.FileDescription;
 
-        // Every kind other than UserInterface reads the WebService key. Example: company X,
+        // Every kind other than Client reads the WebService key. Example: company X,
         // product P, version 3.2 for a UI client gives Software\X\P\3.2\Client.
-        var registryPath = $@"Software\{companyName}\{productName}\{productMajorPart}.{productMinorPart}\{(ClientKind == ClientKind.UserInterface ? "Client" : "WebService")}";
-        var registryPathWow64 = $@"Software\Wow6432Node\{companyName}\{productName}\{productMajorPart}.{productMinorPart}\{(ClientKind == ClientKind.UserInterface ? "Client" : "WebService")}";
+        var registryPath = $@"Software\{companyName}\{productName}\{productMajorPart}.{productMinorPart}\{(ClientKind == ClientKind.Client ? "Client" : "WebService")}";
+        var registryPathWow64 = $@"Software\Wow6432Node\{companyName}\{productName}\{productMajorPart}.{productMinorPart}\{(ClientKind == ClientKind.Client ? "Client" : "WebService")}";
 
         // The native path is tried first, then the 32-bit view under Wow6432Node.
         using (var key = Registry.LocalMachine.OpenSubKey(registryPath) ?? Registry.LocalMachine.OpenSubKey(registryPathWow64))

@@ -4,7 +4,7 @@ using System;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 {
 	/// <summary>
-	/// Defaults are ClientKind.None, priority 0 and no restriction; each shorter constructor fixes
+	/// Defaults are ClientKind.Client, priority 0 and no restriction; each shorter constructor fixes
 	/// the unnamed values to these.
 	/// </summary>
 	[AttributeUsage( AttributeTargets.Class, AllowMultiple = false )]
@@ -20,12 +20,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 
 
         public DefaultCommandAttribute( ) :
-            this( ClientKind.None, 0, false )
+            this( ClientKind.Client, 0, false )
 		{
 		}
 
         public DefaultCommandAttribute(bool restrictedForStrgOrShiftExecution) :
-            this(ClientKind.None, 0, restrictedForStrgOrShiftExecution)
+            this(ClientKind.Client, 0, restrictedForStrgOrShiftExecution)
         {
         }
 
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 		}
 
 		public DefaultCommandAttribute( int priority ) :
-            this( ClientKind.None, priority, false)
+            this( ClientKind.Client, priority, false)
 		{
 		}
 

@@ -27,13 +27,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 		}
 
 		/// <summary>
-		/// All out values are set before the null check, so callers get int.MinValue, AllClients
+		/// All out values are set before the null check, so callers get int.MinValue, Client
 		/// and false when the method returns false.
 		/// </summary>
 		public static bool IsDefaultCommand(this IViewModelCommand command, out int priority, out ClientKind clientKind, out bool restrictedForStrgOrShiftExecution)
 		{
 			priority = int.MinValue;
-			clientKind = ClientKind.AllClients;
+			clientKind = ClientKind.Client;
 			restrictedForStrgOrShiftExecution = false;
 
 			if (command == null)
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 				return false;
 			}
 
-			// The client kind must match exactly; a command marked AllClients is not picked when a
+			// The client kind must match exactly; a command marked for another kind is not picked when a
 			// specific kind is requested.
 			if (cmdClientKind != expectedClientKind)
 			{
