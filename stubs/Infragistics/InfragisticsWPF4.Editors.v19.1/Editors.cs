@@ -436,9 +436,6 @@ namespace Infragistics.Windows.Editors.Events
 
 namespace Infragistics.Windows.Editors.UIAutomationPeers
 {
-    /// <summary>The automation peer of a value editor.</summary>
-    public class ValueEditorAutomationPeer : System.Windows.Automation.Peers.FrameworkElementAutomationPeer
-    {
-        public ValueEditorAutomationPeer(ValueEditor owner) : base(owner) { }
-    }
+    /// <summary>Keeps the namespace that the project's using directives name; no type of it is used.</summary>
+    internal static class NamespaceMarker { }
 }
