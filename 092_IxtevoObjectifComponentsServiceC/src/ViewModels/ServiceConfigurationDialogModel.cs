@@ -14,7 +14,6 @@ using System.Security.AccessControl;
 using System.Text.RegularExpressions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Views;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaAssemblyService;
 
