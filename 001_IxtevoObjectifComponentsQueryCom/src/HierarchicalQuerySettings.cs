@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
-    [RemovableEntityAttribute(RemovableEntityKind.Unattached,  SemanticElementReferenceKind.Reference)]
+    [RemovableEntityAttribute(RemovableEntityKind.RemovableEntity,  SemanticElementReferenceKind.ForeignKey)]
     public class HierarchicalQuerySettings: AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
-    [RemovableEntity(RemovableEntityKind.WhenNotReferencedFromOutside, SemanticElementReferenceKind.ReferenceRepository)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class QueryInstanceSettings : AbstractDomainEntityWrapper
     {
         #region EntityWrapper

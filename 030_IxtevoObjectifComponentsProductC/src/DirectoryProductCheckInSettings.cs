@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
   /// </summary>
   [riaServicesEntityWrapper::DomainEntityWrapperAttribute(typeof(objectifEntityComponentEntities::IDomainElement))]
   [riaEntityAttributes::QueryAccessRestrictionAttribute(riaEntityAttributes::QueryAccessRestrictionKind.ReadWrite)]
-  [riaEntityAttributes::RemovableEntityAttribute(riaEntityAttributes::RemovableEntityKind.Owner)]
+  [riaEntityAttributes::RemovableEntityAttribute(riaEntityAttributes::RemovableEntityKind.RemovableEntity)]
   public partial class DirectoryProductCheckInSettings : riaServices::AbstractDomainEntityWrapper
   {
     #region Base entity methods and properties

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers {
     
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
-    [RemovableEntity(RemovableEntityKind.Undeletable)]
+    [RemovableEntity(RemovableEntityKind.UserSetting)]
     public partial class DirectoryProductDownloadSettings : AbstractDomainEntityWrapper {
         /// <summary>
         /// Every hook receives this session along with the wrapper, and both constructors require

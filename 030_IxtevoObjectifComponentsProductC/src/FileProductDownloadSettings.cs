@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
 {
 	[global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof( Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
 	[global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(global::Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
-	[global::Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(global::Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.Removable)]
+	[global::Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(global::Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.RemovableEntity)]
 	public class FileProductDownloadSettings : global::Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
 	{
 		protected Ixtevo.RiaFramework.RiaServices.RiaSession RiaSession { get; private set; }

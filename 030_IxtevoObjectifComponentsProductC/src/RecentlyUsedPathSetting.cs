@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
 	[RiaEntityAttributes.QueryAccessRestriction(RiaEntityAttributes.QueryAccessRestrictionKind.NoAccess)]
-	[RiaEntityAttributes.RemovableEntity(RiaEntityAttributes.RemovableEntityKind.HierarchicallyRemovable)]
+	[RiaEntityAttributes.RemovableEntity(RiaEntityAttributes.RemovableEntityKind.RemovableEntity)]
 	public class RecentlyUsedPathSetting : AbstractDomainEntityWrapper
 	{
 		protected RiaSession RiaSession { get; private set; }

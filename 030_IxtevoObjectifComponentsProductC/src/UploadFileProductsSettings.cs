@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
     /// Wraps a domain element holding the upload settings for product files.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [RemovableEntity(RemovableEntityKind.Removable, SemanticElementReferenceKind.Aggregation)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class UploadFileProductsSettings : AbstractDomainEntityWrapper
     {

@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
         {
             var objectifTaskInfos = AssemblyReader.GetExportedNonAbstractClasses(
                 new Type[] { typeof(IObjectifTask) }, 
-                new[] { AssemblySearchOption.CanBeRegisteredAtTaskManager, AssemblySearchOption.SearchSubdirectories });
+                new[] { AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories });
 
             foreach (var objectifTaskInfo in objectifTaskInfos)
             {

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
 				// When chaining from the middle of an edge, the part is inserted at index 0 of
 				// UniqueImportParts instead of running the edge service operation.
-				if (Scenario == ScenarioKind.MiddleOfEdgeToChain)
+				if (Scenario == ScenarioKind.SplitSimpleEdge)
 				{
 					ViewModelService.InsertViewModelAndQueryResult<PackageImportLinkUniquePartViewModel>(ClickedEdgePart, tmpUniquePart, "UniqueImportParts", 0);
 					return;
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 			try
 			{
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof (PackageImportLinkViewModel));
-				if (Scenario == ScenarioKind.MiddleOfEdgeToChain)
+				if (Scenario == ScenarioKind.SplitSimpleEdge)
 				{
 					ViewModelService.InsertViewModelAndQueryResult<PackageImportLinkUniquePartViewModel>(ClickedEdgePart, tmpUniquePart, "UniqueImportParts", 0);
 					return;

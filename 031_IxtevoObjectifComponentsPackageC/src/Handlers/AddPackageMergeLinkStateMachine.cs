@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 
 				// MoveMerge inserts the new end at index 0 of UniqueMergeParts; other scenarios
 				// run the edge service method chosen by PrepareServiceCall.
-				if (Scenario == ScenarioKind.MoveMerge) //Insertion à une place donnée
+				if (Scenario == ScenarioKind.AppendToSharedPart) //Insertion à une place donnée
 				{
 					ViewModelService.InsertViewModelAndQueryResult<PackageMergeLinkUniquePartViewModel>(ClickedEdgePart, newUniquePart, "UniqueMergeParts", 0, false);
 				}
@@ -402,7 +402,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
 				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(PackageMergeLinkViewModel));
 
 				// Same MoveMerge rule as in HandleSharedPartTowardsTargetNode.
-				if (Scenario == ScenarioKind.MoveMerge) //Insertion à une place donnée
+				if (Scenario == ScenarioKind.AppendToSharedPart) //Insertion à une place donnée
 				{
 					ViewModelService.InsertViewModelAndQueryResult<PackageMergeLinkUniquePartViewModel>(ClickedEdgePart, newUniquePart, "UniqueMergeParts", 0, false);
 				}

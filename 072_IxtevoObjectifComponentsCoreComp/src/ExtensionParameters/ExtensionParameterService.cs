@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         {
             // Finds every exported non-abstract class implementing IExtensionParameterProvider in
             // all searchable assemblies; each needs a default constructor for later instantiation.
-            var parameterProviderTypeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[]{typeof(IExtensionParameterProvider)}, new[]{AssemblySearchOption.All});
+            var parameterProviderTypeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[]{typeof(IExtensionParameterProvider)}, new[]{AssemblySearchOption.ComponentsDirectories});
             foreach (var providerTypeInfo in parameterProviderTypeInfos)
             {
                 lock (KnownParameterProvidersLockObject)

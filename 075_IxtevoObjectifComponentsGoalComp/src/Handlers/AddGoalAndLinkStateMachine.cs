@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalAndLinkViewModel));
                 // In the Split scenario the new part is inserted at index 0 of UniqueGoalAndParts,
                 // and the prepared operation is not used.
-                if (Scenario == ScenarioKind.Split) {
+                if (Scenario == ScenarioKind.SplitSimpleEdge) {
                     ViewModelService.InsertViewModelAndQueryResult<GoalAndUniquePartViewModel>(ClickedEdgePart, uniquePartForNewRelationship, @"UniqueGoalAndParts",
                         0, false, null);
                 } else {

@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Normal, typeof(GoalOrLinkViewModel));
                 // The Split scenario inserts the new part at the head of UniqueGoalOrParts, and
                 // every other scenario runs the prepared edge model operation.
-                if (Scenario == ScenarioKind.Split) {
+                if (Scenario == ScenarioKind.SplitSimpleEdge) {
                     ViewModelService.InsertViewModelAndQueryResult<GoalOrUniquePartViewModel>(ClickedEdgePart, uniquePartForNewRelationship, @"UniqueGoalOrParts",
                         0, false, null);
                 } else {
