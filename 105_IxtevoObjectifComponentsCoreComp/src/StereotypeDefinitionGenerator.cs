@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
                 // skipped. A reader returning null adds no document.
                 foreach (TypeInfo type in AssemblyReader.GetExportedNonAbstractClasses(
                     new[] { typeof(StereotypeDefinitionReaderBase) },
-                    new[] { default(AssemblySearchOption), AssemblySearchOption.ComponentAssemblies, AssemblySearchOption.ExecutingDirectory }))
+                    new[] { default(AssemblySearchOption), AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationDirectory }))
                 {
                     ConstructorInfo constructorInfo = type.Type.GetConstructor(Type.EmptyTypes);
                     if (constructorInfo == null)

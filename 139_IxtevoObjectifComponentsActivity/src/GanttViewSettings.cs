@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
     [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
-    [RemovableEntityAttribute(RemovableEntityKind.Yes, SemanticElementReferenceKind.Bidirectional)]
+    [RemovableEntityAttribute(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class GanttViewSettings : AbstractDomainEntityWrapper
     {
         /// <summary>

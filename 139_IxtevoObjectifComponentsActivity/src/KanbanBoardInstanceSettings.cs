@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// tied to the view reference held in the element's domain element properties.
     /// </summary>
     [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
-    [RemovableEntity(RemovableEntityKind.GenericDomainElement, SemanticElementReferenceKind.DomainElementProperty)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.DomainElementPropertyWithUuid)]
     [DomainEntityWrapper(typeof(IDomainElement))]
     public class KanbanBoardInstanceSettings : AbstractDomainEntityWrapper
     {

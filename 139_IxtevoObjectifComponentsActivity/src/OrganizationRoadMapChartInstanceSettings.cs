@@ -9,7 +9,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
-    [RemovableEntity(RemovableEntityKind.Removable, Ixtevo.RiaFramework.RiaEntityAttributes.SemanticElementReferenceKind.Unspecified)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, Ixtevo.RiaFramework.RiaEntityAttributes.SemanticElementReferenceKind.None)]
     [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     [DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
     public class OrganizationRoadMapChartInstanceSettings : AbstractDomainEntityWrapper

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 	/// parent.
 	/// </summary>
 	[DomainEntityWrapper(typeof (IDomainElement))]
-	[RemovableEntity(RemovableEntityKind.Component, SemanticElementReferenceKind.ValueReference)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
 	[QueryAccessRestriction]
 	public class ProjectResourceWorkloadChartInstanceSettings: AbstractDomainEntityWrapper
 	{

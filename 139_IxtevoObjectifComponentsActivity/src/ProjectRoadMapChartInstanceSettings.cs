@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// </summary>
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-    [RemovableEntity(RemovableEntityKind.Removable, SemanticElementReferenceKind.Throw)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
     public class ProjectRoadMapChartInstanceSettings : AbstractDomainEntityWrapper
     {
         #region Properties

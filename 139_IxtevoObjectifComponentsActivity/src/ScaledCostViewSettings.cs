@@ -13,7 +13,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
 	[DomainEntityWrapper(typeof (IDomainElement))]
-	[RemovableEntity(RemovableEntityKind.Component, SemanticElementReferenceKind.ValueReference)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
 	[QueryAccessRestriction]
 	public partial class ScaledCostViewSettings: AbstractDomainEntityWrapper
 	{

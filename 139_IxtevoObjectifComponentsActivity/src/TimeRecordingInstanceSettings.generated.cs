@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
   [DomainEntityWrapper(typeof(IDomainElement))]
   [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-  [RemovableEntity(RemovableEntityKind.Free, SemanticElementReferenceKind.None)]
+  [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
   public class TimeRecordingInstanceSettings : AbstractDomainEntityWrapper
   {
     /// <summary>

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
   /// Entity wrapper class for domain entities of subtype <see cref="UserBoardEarnedValueTileContent"/>
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [RemovableEntity(RemovableEntityKind.CanRemoveSemanticElementAndDescendants, SemanticElementReferenceKind.AllReferences)]
+  [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
   [QueryAccessRestriction]
   public class UserBoardEarnedValueTileContent : AbstractDomainEntityWrapper
   {

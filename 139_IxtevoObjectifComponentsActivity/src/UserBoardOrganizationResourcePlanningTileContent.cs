@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 /// </summary>
 [DomainEntityWrapper(typeof(IDomainElement))]
 [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-[RemovableEntity(RemovableEntityKind.Removable)]
+[RemovableEntity(RemovableEntityKind.RemovableEntity)]
 public class UserBoardOrganizationResourcePlanningTileContent : AbstractDomainEntityWrapper
 {
 	#region Public accessors

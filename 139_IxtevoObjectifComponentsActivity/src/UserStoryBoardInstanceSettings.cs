@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
-    [RemovableEntity(RemovableEntityKind.IsRemovableNonRecursive, SemanticElementReferenceKind.ElementReferenceIfContainer)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class UserStoryBoardInstanceSettings : AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

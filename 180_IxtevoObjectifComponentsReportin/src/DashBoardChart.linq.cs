@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 	/// </summary>
 	[DomainEntityWrapper(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-	[RemovableEntity(RemovableEntityKind.Removable)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity)]
 	public class DashBoardChart : AbstractDomainEntityWrapper
 	{
 		protected RiaSession RiaSession { get; private set; }

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-	[RemovableEntity(RemovableEntityKind.FromConfiguration)]
+	[RemovableEntity(RemovableEntityKind.ConfigurationSetting)]
 	public class DashBoardKPI : AbstractDomainEntityWrapper
 	{
 		/// <summary>

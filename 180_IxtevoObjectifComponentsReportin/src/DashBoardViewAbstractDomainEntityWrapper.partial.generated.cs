@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     using System.Collections.ObjectModel;
     
     [DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [RemovableEntity(RemovableEntityKind.DomainElementType)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity)]
     public partial class DashBoardView : AbstractDomainEntityWrapper
     {
         /// <summary>

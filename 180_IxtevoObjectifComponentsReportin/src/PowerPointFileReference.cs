@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction]
-    [RemovableEntity(RemovableEntityKind.Allow)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity)]
     public class PowerPointFileReference : AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
 	[QueryAccessRestriction(default(QueryAccessRestrictionKind))]
-	[RemovableEntity(RemovableEntityKind.IsRemovableWithoutReference, SemanticElementReferenceKind.AggregationReference)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
 	public class FormDesignerSettings : AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-    [RemovableEntity(RemovableEntityKind.RemoveIfNotReferenced, SemanticElementReferenceKind.Weak)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
     public class FormSettings: AbstractDomainEntityWrapper
     {
         /// <summary>

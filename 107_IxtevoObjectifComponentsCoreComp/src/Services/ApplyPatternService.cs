@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             // used depends on the scan order.
             return AssemblyReader.GetExportedNonAbstractClasses(
                 new[] { typeof(IApplyPatternService) },
-                new[] { default(AssemblySearchOption), AssemblySearchOption.SearchAllAssemblies }).FirstOrDefault();
+                new[] { default(AssemblySearchOption), AssemblySearchOption.ComponentsDirectories }).FirstOrDefault();
         }
 
         public static bool CanApplyTo(ViewModel contextViewModel)
