@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         private static void InitValueStreamsViewDetailItemFactory()
         {
             // Search for all classes that are derived from IValueStreamsViewDetailItem
-            foreach (TypeInfo typeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IValueStreamsViewDetailItem) }, new[] { AssemblySearchOption.AllAssemblies }))
+            foreach (TypeInfo typeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IValueStreamsViewDetailItem) }, new[] { AssemblySearchOption.ComponentsDirectories }))
             {
                 String fullName = ((IValueStreamsViewDetailItem)typeInfo.InvokeDefaultConstructor()).GetType().FullName;
 

@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 {
     [Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
     [Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestriction(Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind.ReadWrite)]
-    [Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.IsRemovedIfSemanticElementReferenceIsRemoved, Ixtevo.RiaFramework.RiaEntityAttributes.SemanticElementReferenceKind.IsAssociationType)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.RemovableEntity, Ixtevo.RiaFramework.RiaEntityAttributes.SemanticElementReferenceKind.ForeignKey)]
     public class OrganizationSettings : Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
     {
         #region Private static fields

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 {
 	[DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-	[RemovableEntity(RemovableEntityKind.Irremovable, SemanticElementReferenceKind.Table)]
+	[RemovableEntity(RemovableEntityKind.UserSetting, SemanticElementReferenceKind.ForeignKey)]
 	public class ProfileSettings : AbstractDomainEntityWrapper
 	{
 		protected RiaSession RiaSession { get; private set; }

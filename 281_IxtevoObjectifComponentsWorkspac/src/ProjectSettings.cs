@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
   [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-  [RemovableEntity(RemovableEntityKind.Default, SemanticElementReferenceKind.Default)]
+  [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
   public class ProjectSettings : AbstractDomainEntityWrapper
   {
     /// <summary>

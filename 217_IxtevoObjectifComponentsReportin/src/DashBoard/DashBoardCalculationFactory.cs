@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
             //gather all types implementing IDashBoardCalculation interface
             var dashBoardCalculationTypes = AssemblyReader.GetExportedNonAbstractClasses(
                 new[] { typeof(IDashBoardCalculation) },
-                AssemblySearchOption.AllAssemblies);
+                AssemblySearchOption.ComponentsDirectories);
 
             // Every calculation type is built once with its default constructor during the scan,
             // so a missing or throwing constructor stops the scan at that type.

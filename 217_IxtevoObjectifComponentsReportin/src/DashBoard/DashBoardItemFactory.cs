@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
             //gather all types implementing IDashBoardItem interface
             var dashBoardItemTypes = AssemblyReader.GetExportedNonAbstractClasses(
                 new[] { typeof(IDashBoardItem) },
-                AssemblySearchOption.AllAssemblies);
+                AssemblySearchOption.ComponentsDirectories);
 
             // Every type is built once with its default constructor during the scan, so an
             // IDashBoardItem without one, or with a constructor that throws, stops the scan at

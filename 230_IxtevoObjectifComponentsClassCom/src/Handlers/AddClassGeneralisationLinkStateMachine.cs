@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 				// In event part creation the new branch is inserted directly into the shared
 				// part's unique parts; otherwise the edge model service runs the prepared
 				// operation.
-				if (Scenario == ScenarioKind.EventPartCreation)
+				if (Scenario == ScenarioKind.CreateSimpleEdge)
 				{
 					ViewModelService.InsertViewModelAndQueryResult<ClassGeneralisationUniquePartViewModel>(ClickedEdgePart, tmpUniquePart, "UniqueClassGenParts");
 				}

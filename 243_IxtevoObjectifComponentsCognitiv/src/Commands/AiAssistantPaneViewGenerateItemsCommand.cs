@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                                         ContextTypeName = generatedItem.GetType().Name,
                                         QualityAssessmentInfoReason = RiaFramework.RiaServiceInterface.QualityAssessmentInfoReason.InsertOrUpdate,
                                         ShowQualityAssessmentOutput = false,
-                                        QualityAssessmentInfoKind = RiaFramework.RiaServiceInterface.QualityAssessmentInfoKind.DefaultWithExternalVisibility,
+                                        QualityAssessmentInfoKind = RiaFramework.RiaServiceInterface.QualityAssessmentInfoKind.NotDefined,
                                     };
 
                     ViewModelService.HandleQualityAssementInfos(new[] { qaRequest }, async: true);

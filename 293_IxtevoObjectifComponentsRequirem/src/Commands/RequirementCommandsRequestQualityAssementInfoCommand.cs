@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 				EntityId = DevianceContextEntityId,
 				QualityAssessmentInfoReason = QualityAssessmentInfoReason.Requested,
 				ShowQualityAssessmentOutput = true,
-				QualityAssessmentInfoKind = QualityAssessmentInfoKind.RequirementQualityAssessmentInfo
+				QualityAssessmentInfoKind = QualityAssessmentInfoKind.All
 			};
 
 			// A single-item array is passed because the handler takes a batch of assessment infos.
