@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
     #region CLASS FILEPRODUCTSETTING
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
-    [RemovableEntity(RemovableEntityKind.Detachable)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity)]
     public class FileProductSetting : AbstractDomainEntityWrapper
     {
 		protected RiaSession RiaSession { get; private set; }

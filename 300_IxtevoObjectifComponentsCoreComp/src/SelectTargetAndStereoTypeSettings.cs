@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainElement))]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-	[RemovableEntity(RemovableEntityKind.Universal, SemanticElementReferenceKind.Keep)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
 	public class SelectTargetAndStereoTypeSettings : AbstractDomainEntityWrapper
 	{
 	#region members

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 
     [DomainEntityWrapper(typeof(IDomainElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-    [RemovableEntity(RemovableEntityKind.OnlyWithNoRelation, SemanticElementReferenceKind.OnlyWithDefinition)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.None)]
     public class SelectTargetSettings : AbstractDomainEntityWrapper
     {
         #region EntityWrapper members

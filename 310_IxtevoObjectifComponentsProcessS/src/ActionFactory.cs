@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // IAction classes once per process.
                 foreach (var actionEntry in AssemblyReader.GetExportedNonAbstractClasses(
                     new Type[] { typeof(IAction) },
-                    new AssemblySearchOption[] { default(AssemblySearchOption), AssemblySearchOption.Plugins, AssemblySearchOption.Components }))
+                    new AssemblySearchOption[] { default(AssemblySearchOption), AssemblySearchOption.ExtensionsDirectories, AssemblySearchOption.ComponentsDirectories }))
                 {
                     // Dictionary.Add throws on a duplicate key, so two discovered classes with the
                     // same full type name make the static constructor fail.

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // IGuard classes.
                 foreach (var guardEntry in AssemblyReader.GetExportedNonAbstractClasses(
                     new Type[] { typeof(IGuard) },
-                    new AssemblySearchOption[] { default(AssemblySearchOption), AssemblySearchOption.Plugins, AssemblySearchOption.Components }))
+                    new AssemblySearchOption[] { default(AssemblySearchOption), AssemblySearchOption.ExtensionsDirectories, AssemblySearchOption.ComponentsDirectories }))
                 {
                     // A duplicate full type name makes Add throw, which fails the static
                     // constructor.

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
 {
 	[DomainEntityWrapper(typeof(IDomainElement))]
 	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
-	[RemovableEntity(RemovableEntityKind.Ripple, SemanticElementReferenceKind.Aggregated)]
+	[RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
 	public class ReqIfExportSettings : AbstractDomainEntityWrapper
 	{
 		// Session passed to all subscribers

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
     [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
     
-    [RemovableEntityAttribute(RemovableEntityKind.DeleteReferencingElementIfOwnedByEntity, SemanticElementReferenceKind.TypeReferenceEnumeration)]
+    [RemovableEntityAttribute(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
 
 
     public class ReqIfImportSettings : AbstractDomainEntityWrapper

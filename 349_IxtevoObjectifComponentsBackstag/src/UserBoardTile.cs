@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     [DomainEntityWrapper(typeof (IDomainElement))]
     [GuaranteedAcceessKind(AccessKind.Read | AccessKind.Read | AccessKind.Create)]
     [QueryAccessRestriction]
-    [RemovableEntity(RemovableEntityKind.Always, SemanticElementReferenceKind.Referencing)]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class UserBoardTile : AbstractDomainEntityWrapper
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     /// wrapper.
     /// </summary>
     [Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.WRITE_PERMISSIONS_REMOVEABLE)]
+    [Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntity(Ixtevo.RiaFramework.RiaEntityAttributes.RemovableEntityKind.RemovableSetting)]
     //--------------------------------------------------------------------
     // Wrapped entity: IDomainElement
     /// <summary>

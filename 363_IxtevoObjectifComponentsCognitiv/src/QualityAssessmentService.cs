@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             // UpdateVectorDataBaseEntry looks for an assessment info that the call below adds on
             // the first save.
             UpdateVectorDataBaseEntry(riaSession, similaritySearchElement, serviceUrl);
-            AddElementToAssessmentInfos(riaSession, similaritySearchElement, QualityAssessmentInfoReason.Requested, QualityAssessmentInfoKind.Warning);
+            AddElementToAssessmentInfos(riaSession, similaritySearchElement, QualityAssessmentInfoReason.Requested, QualityAssessmentInfoKind.NotDefined);
         }
 
         /// <summary>

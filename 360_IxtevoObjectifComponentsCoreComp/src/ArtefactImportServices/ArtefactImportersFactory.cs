@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                          {
                              typeof(IArtefactImporter)
                          },
-                         AssemblySearchOption.SearchIxtevoAssemblies | AssemblySearchOption.SearchOwnAssembly))
+                         AssemblySearchOption.ComponentsDirectories | AssemblySearchOption.ApplicationDirectory))
             {
                 var artefactImporter = (IArtefactImporter) artefactImporterInfo.InvokeDefaultConstructor();
                 var artefactTypeFullName = artefactImporter.ArtefactType.FullName;

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                          {
                              typeof(IArtefactMetaInfoService)
                          },
-                         AssemblySearchOption.SearchIxtevoAssemblies | AssemblySearchOption.SearchOwnAssembly))
+                         AssemblySearchOption.ComponentsDirectories | AssemblySearchOption.ApplicationDirectory))
             {
                 var artefactMetaInfoService =
                     (IArtefactMetaInfoService) artifactMetaInfoServiceInfo.InvokeDefaultConstructor();

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProper
 
         private static void Init()
         {
-            foreach (var typeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ICalculatedQueryProperty) }, new[] { AssemblySearchOption.SearchMspAssemblies }))
+            foreach (var typeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ICalculatedQueryProperty) }, new[] { AssemblySearchOption.ComponentsDirectories }))
             {
                 // Each class needs a default constructor; an instance is created only to read its
                 // context type.

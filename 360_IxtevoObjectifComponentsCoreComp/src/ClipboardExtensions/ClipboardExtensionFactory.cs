@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
         {
             IEnumerable<TypeInfo> clipboardExtensionTypes = AssemblyReader.GetExportedNonAbstractClasses(
                 new[] { typeof(IClipboardExtension) },
-                new[] { default(AssemblySearchOption), AssemblySearchOption.ServerExtensions, AssemblySearchOption.CoreComponents });
+                new[] { default(AssemblySearchOption), AssemblySearchOption.ExtensionsDirectories, AssemblySearchOption.CoreComponentDirectories });
             foreach (TypeInfo extensionType in clipboardExtensionTypes)
             {
                 // Types without a public parameterless constructor are skipped rather than failing

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormExtension
 
     private static void Init()
     {
-      var availableTypes = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IFormExtension) }, default(AssemblySearchOption), AssemblySearchOption.ExcludeLocalExtensions, AssemblySearchOption.WithOutIxtevoAssemblies);
+      var availableTypes = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IFormExtension) }, default(AssemblySearchOption), AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ThirdPartyDirectories);
       foreach (var availableType in availableTypes)
       {
         // Only types with a public parameterless constructor are kept, because TryGetExtension

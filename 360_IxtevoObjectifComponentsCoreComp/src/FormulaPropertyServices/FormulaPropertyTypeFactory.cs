@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyS
 
 		private static void InitFormulaPropertyTypeFactory()
 		{
-			var formulaPropertyTypeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IFormulaPropertyType) }, AssemblySearchOption.SearchAllAssemblies);
+			var formulaPropertyTypeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IFormulaPropertyType) }, AssemblySearchOption.ComponentsDirectories);
 			foreach (var info in formulaPropertyTypeInfos)
 			{
 				// Each found class is created once here only to read its runtime full name, which

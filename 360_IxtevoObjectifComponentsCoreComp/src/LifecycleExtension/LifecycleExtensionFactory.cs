@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.LifecycleExtensi
     }
     private static void Init()
     {
-      var availableTypes = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ILifecycleExtension) }, default(AssemblySearchOption), AssemblySearchOption.ExcludeLocalExtensions, AssemblySearchOption.WithOutIxtevoAssemblies);
+      var availableTypes = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ILifecycleExtension) }, default(AssemblySearchOption), AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ThirdPartyDirectories);
       foreach (var availableType in availableTypes)
       {
         if (!typeof(ILifecycleExtension).IsAssignableFrom(availableType.Type) ||

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.QueryDataService
 
         private static void Init()
         {
-            foreach (var foundAssemblyTypeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IQueryDataService) }, AssemblySearchOption.AllAssemblies))
+            foreach (var foundAssemblyTypeInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IQueryDataService) }, AssemblySearchOption.ComponentsDirectories))
             {
                 // Every service class needs a public default constructor; one instance is built
                 // only to read its QueryType.
