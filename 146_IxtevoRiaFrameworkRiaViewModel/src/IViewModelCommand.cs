@@ -43,6 +43,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// </summary>
     public interface IUserDefinedViewModelCommand : IViewModelCommand
     {
+        string CommandName { get; }
+        bool IsTopLevelCommandInContextMenu { get; }
+        string ContextMenuGroupName { get; }
+        string AvailableForStereoType { get; }
+        RiaViewData.EntityId DevianceContextEntityId { get; }
         Dictionary<string, string> Localizations { get; }
         string DisplayNameFallback { get; }
         IEnumerable<CommandCreatingTypesAttribute> CommandCreatingTypes { get; }
