@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			writer.WriteAttributeString("ActivityKind", context.XmlEnumConvert.ToString(entity.ActivityKind));
 			if (base.ExportProperty("CustomColor", context))
 			{
-				int? customColor = entity.CustomColor;
+				long? customColor = entity.CustomColor;
 				if (customColor != null)
 				{
 					writer.WriteAttributeString("CustomColor", XmlConvert.ToString(customColor.Value));

@@ -152,7 +152,7 @@ public class ClassExtendsRelationshipRevisionExport : EntityRevisionExportBase<C
         // The type name comes from the revisioned entity type attribute, not from the revision
         // class name, so the id names the entity type. For example, an entity type named T with id
         // 42 gives "T_42".
-        var revEntityTypeAttr = RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
+        var revEntityTypeAttr = RiaFramework.RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
         return $"{revEntityTypeAttr.EntityType.Name}_{GetEntityIdentifier(entity, context)}";
     }
 
@@ -162,7 +162,7 @@ public class ClassExtendsRelationshipRevisionExport : EntityRevisionExportBase<C
     /// </summary>
     public override void WriteTypeAttribute(ClassExtendsRelationshipRevision entity, XmlWriter xmlWriter, RevisionExportContext context)
     {
-        var revEntityTypeAttr = RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
+        var revEntityTypeAttr = RiaFramework.RiaEntityAttributes.RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
         xmlWriter.WriteStartAttribute("type", "http://www.omg.org/XMI");
         xmlWriter.WriteQualifiedName(revEntityTypeAttr.EntityType.Name, context.EntitiesNamespace);
         xmlWriter.WriteEndAttribute();

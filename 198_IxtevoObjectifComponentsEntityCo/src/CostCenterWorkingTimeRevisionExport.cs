@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport {
             var childEntity = entity.GetCostCenter(context.RevisionExportCache);
             // Returns null when the revision cache resolves no cost centre, and callers
             // dereference the result without checking.
-            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), childEntity.GetIdentifier(context)) : null;
+            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), EntityManager.GetIdentifier(childEntity, context)) : null;
         }
 
         public override string GetCuid(CostCenterWorkingTimeRevision entity, RevisionExportContext context) {
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport {
 
         private EntityIdentifier GetAssociatedUserIdentifier(CostCenterWorkingTimeRevision entity, RevisionExportContext context) {
             var childEntity = entity.GetUser(context.RevisionExportCache);
-            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), childEntity.GetIdentifier(context)) : null;
+            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), EntityManager.GetIdentifier(childEntity, context)) : null;
         }
 
         /// <summary>

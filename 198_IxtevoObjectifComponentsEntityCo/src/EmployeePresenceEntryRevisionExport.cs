@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport {
         private static EntityIdentifier GetParentEmployeePresenceIdentifier(EmployeePresenceEntryRevision entity, RevisionExportContext context) {
             var childEntity = entity.GetEmployeePresence(context.RevisionExportCache);
             // Null when no employee presence is found in the revision export cache.
-            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), childEntity.GetIdentifier(context)) : null;
+            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), EntityManager.GetIdentifier(childEntity, context)) : null;
         }
     }
 }

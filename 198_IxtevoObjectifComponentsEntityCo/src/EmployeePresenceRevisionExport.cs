@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport {
             // any marking in the caller changes state.
             var marked = new Collection<EntityIdentifier>();
             foreach (var childEntityInstance in entity.GetEmployeePresenceEntries(context.RevisionExportCache).Where(predicate)) {
-                var identifier = new EntityIdentifier(childEntityInstance.GetType(), childEntityInstance.GetIdentifier(context));
+                var identifier = new EntityIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context));
                 marked.Add(identifier);
             }
             return marked;
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport {
 
         private static EntityIdentifier GetParentDatabaseUserIdentifier(EmployeePresenceRevision entity, RevisionExportContext context) {
             var childEntity = entity.GetDatabaseUser(context.RevisionExportCache);
-            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), childEntity.GetIdentifier(context)) : null;
+            return childEntity != null ? new EntityIdentifier(childEntity.GetType(), EntityManager.GetIdentifier(childEntity, context)) : null;
         }
 
         public override object GetEntityIdentifier(EmployeePresenceRevision entity, RevisionExportContext context) {

@@ -33,14 +33,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			writer.WriteAttributeString("EditCommandIsTopLevelCommandInContextMenu", XmlConvert.ToString(entity.EditCommandIsTopLevelCommandInContextMenu));
 			writer.WriteAttributeString("CreateCommandIsTopLevelCommandInContextMenu", XmlConvert.ToString(entity.CreateCommandIsTopLevelCommandInContextMenu));
 			
-			if (ExportProperty(nameof(IDialogRevision.CreateCommandContextMenuGroupName), context))
+			if (ExportProperty(nameof(FormRevision.CreateCommandContextMenuGroupName), context))
 			{
 				if (entity.CreateCommandContextMenuGroupName != null)
 				{
 					writer.WriteAttributeString("CreateCommandContextMenuGroupName", entity.CreateCommandContextMenuGroupName);
 				}
 			}
-			if (ExportProperty(nameof(IDialogRevision.EditCommandContextMenuGroupName), context))
+			if (ExportProperty(nameof(FormRevision.EditCommandContextMenuGroupName), context))
 			{
 				if (entity.EditCommandContextMenuGroupName != null)
 				{
@@ -51,14 +51,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			writer.WriteAttributeString("CreateCommandContextMenuWeight", XmlConvert.ToString(entity.CreateCommandContextMenuWeight));
 			writer.WriteAttributeString("EditCommandContextMenuWeight", XmlConvert.ToString(entity.EditCommandContextMenuWeight));
 			
-			if (ExportProperty(nameof(IDialogRevision.CreateCommandLocalizations), context))
+			if (ExportProperty(nameof(FormRevision.CreateCommandLocalizations), context))
 			{
 				if (entity.CreateCommandLocalizations != null)
 				{
 					writer.WriteAttributeString("CreateCommandLocalizations", entity.CreateCommandLocalizations);
 				}
 			}
-			if (ExportProperty(nameof(IDialogRevision.EditCommandLocalizations), context))
+			if (ExportProperty(nameof(FormRevision.EditCommandLocalizations), context))
 			{
 				if (entity.EditCommandLocalizations != null)
 				{
@@ -66,14 +66,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 				}
 			}
 			
-			if (ExportProperty(nameof(IDialogRevision.CreateCommandIcon), context))
+			if (ExportProperty(nameof(FormRevision.CreateCommandIcon), context))
 			{
 				if (entity.CreateCommandIcon != null)
 				{
 					writer.WriteAttributeString("CreateCommandIcon", Convert.ToBase64String(entity.CreateCommandIcon));
 				}
 			}
-			if (ExportProperty(nameof(IDialogRevision.EditCommandIcon), context))
+			if (ExportProperty(nameof(FormRevision.EditCommandIcon), context))
 			{
 				if (entity.EditCommandIcon != null)
 				{

@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // A revision loaded without a context revision point gets the export's own revision
             // point id. Later lookups through the revision export cache then resolve against the
             // point being exported. This changes the loaded entity itself, not a copy made here.
-            if (entity.ContextRevisionPoint == null)
+            if (entity.ContextRevisionPointId == 0)
             {
                 entity.ContextRevisionPointId = context.ContextRevisionPointId;
             }

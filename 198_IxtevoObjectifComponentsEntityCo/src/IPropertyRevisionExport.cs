@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 
             foreach (ElementPropertyReferenceRevision elementPropertyReferenceRevision in entity.GetElementPropertyReferences(context.RevisionExportCache).Where(filterChildEntityFunction))
             {
-                EntityIdentifier entityIdentifier = new EntityIdentifier(elementPropertyReferenceRevision.GetType(), elementPropertyReferenceRevision.GetIdentifier(context));
+                EntityIdentifier entityIdentifier = new EntityIdentifier(elementPropertyReferenceRevision.GetType(), EntityManager.GetIdentifier(elementPropertyReferenceRevision, context));
                 entityIdentifiers.Add(entityIdentifier);
             }
 
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             IElementRevision parent = entity.GetParent(context.RevisionExportCache);
             if (parent != null)
             {
-                return new EntityIdentifier(parent.GetType(), parent.GetIdentifier(context));
+                return new EntityIdentifier(parent.GetType(), EntityManager.GetIdentifier(parent, context));
             }
             return null;
         }
@@ -234,7 +234,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             IPropertyTypeRevision parent = entity.GetPropertyTypeWhereIAmDefault(context.RevisionExportCache);
             if (parent != null)
             {
-                return new EntityIdentifier(parent.GetType(), parent.GetIdentifier(context));
+                return new EntityIdentifier(parent.GetType(), EntityManager.GetIdentifier(parent, context));
             }
             return null;
         }
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             {
                 return null;
             }
-            return new EntityIdentifier(associatedValueAsReference.GetType(), associatedValueAsReference.GetIdentifier(context));
+            return new EntityIdentifier(associatedValueAsReference.GetType(), EntityManager.GetIdentifier(associatedValueAsReference, context));
         }
 
         private EntityIdentifier GetAssociatedValueAsEnumValueIdentifier(IPropertyRevision entity, RevisionExportContext context)
@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             {
                 return null;
             }
-            return new EntityIdentifier(associatedValueAsEnumValue.GetType(), associatedValueAsEnumValue.GetIdentifier(context));
+            return new EntityIdentifier(associatedValueAsEnumValue.GetType(), EntityManager.GetIdentifier(associatedValueAsEnumValue, context));
         }
 
         private EntityIdentifier GetAssociatedPropertyTypeIdentifier(IPropertyRevision entity, RevisionExportContext context)
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             {
                 return null;
             }
-            return new EntityIdentifier(associatedPropertyType.GetType(), associatedPropertyType.GetIdentifier(context));
+            return new EntityIdentifier(associatedPropertyType.GetType(), EntityManager.GetIdentifier(associatedPropertyType, context));
         }
 
         #endregion
