@@ -32,6 +32,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
 
         Help,
 
-        ResetQueryFilter
+        ResetQueryFilter,
+
+        /// <summary>
+        /// The cancel button of layouts before 2.0.1; the upgrade to 2.0.1 replaces it with a close
+        /// button.
+        /// </summary>
+        [DisabledEnumValue]
+        Cancel
     }
 }

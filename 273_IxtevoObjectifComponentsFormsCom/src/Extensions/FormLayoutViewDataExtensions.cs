@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions
 
 			public FoundBinding(
 				BindingViewData bindingViewData, 
-				RelationshipPropertyKind relationshipPropertyKind = RelationshipPropertyKind.Undefined, 
+				RelationshipPropertyKind relationshipPropertyKind = RelationshipPropertyKind.None, 
 				EntityId queryInstanceEntityId = null, 
 				List<string> requestedAdditionalProperties = null, 
 				bool isReadOnlyBinding = false, 
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions
 		{
 			// These two values are declared outside the loops and never reset, so a kind set for
 			// one binding carries over to later bindings and conditions of the same control.
-			RelationshipPropertyKind relationshipPropertyKind = RelationshipPropertyKind.Undefined;
+			RelationshipPropertyKind relationshipPropertyKind = RelationshipPropertyKind.None;
 			List<string> requestedAdditionalProperties = null;
 
 			if (formControl.Bindings != null)
@@ -180,16 +180,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions
 					{
 						if (formControl is FormControlReferenceViewData && binding.Key == "Property")
 						{
-							relationshipPropertyKind = RelationshipPropertyKind.ReferenceControl;
+							relationshipPropertyKind = RelationshipPropertyKind.Single;
 						}
 						else if (formControl is FormControlReferencesViewData && binding.Key == "Property")
 						{
-							relationshipPropertyKind = RelationshipPropertyKind.References;
+							relationshipPropertyKind = RelationshipPropertyKind.Multiple;
 						}
 						else if (formControl is FormControlVariationsViewData)
 						{
 							// because the variation control doesn't use bindings, we need some default values here
-							relationshipPropertyKind = RelationshipPropertyKind.References;
+							relationshipPropertyKind = RelationshipPropertyKind.Multiple;
 							requestedAdditionalProperties = new List<string> { "VariationPoint.Name" };
 						}
 
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions
 							{
 								// Only the first query-instance reference whose control name
 								// matches is used.
-								referenceQueryInstanceIdViewData = formElementReferences.ChildFormReferences.Items.FirstOrDefault(formRef => formRef.ReferenceKind == FormReferenceKind.QueryInstance && formRef.ControlName == formControl.Name);
+								referenceQueryInstanceIdViewData = formElementReferences.ChildFormReferences.Items.FirstOrDefault(formRef => formRef.ReferenceKind == FormReferenceKind.Selection && formRef.ControlName == formControl.Name);
 							}
 						}
 
@@ -249,16 +249,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions
 						{
 							if (formControl is FormControlReferenceViewData && condition.BoundPropertyName == "Property")
 							{
-								relationshipPropertyKind = RelationshipPropertyKind.ReferenceControl;
+								relationshipPropertyKind = RelationshipPropertyKind.Single;
 							}
 							else if (formControl is FormControlReferencesViewData && condition.BoundPropertyName == "Property")
 							{
-								relationshipPropertyKind = RelationshipPropertyKind.References;
+								relationshipPropertyKind = RelationshipPropertyKind.Multiple;
 							}
 							else if (formControl is FormControlVariationsViewData)
 							{
 								// because the variation control doesn't use bindings, we need some default values here
-								relationshipPropertyKind = RelationshipPropertyKind.References;
+								relationshipPropertyKind = RelationshipPropertyKind.Multiple;
 								requestedAdditionalProperties = new List<string> { "VariationPoint.Name" };
 							}
 
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions
 							{
 								if (formControl is FormControlReferencesViewData || formControl is FormControlReferringElementsViewData)
 								{
-									referenceQueryInstanceIdViewData = formElementReferences.ChildFormReferences.Items.FirstOrDefault(formRef => formRef.ReferenceKind == FormReferenceKind.QueryInstance && formRef.ControlName == formControl.Name);
+									referenceQueryInstanceIdViewData = formElementReferences.ChildFormReferences.Items.FirstOrDefault(formRef => formRef.ReferenceKind == FormReferenceKind.Selection && formRef.ControlName == formControl.Name);
 								}
 							}
 

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
         }
 
         /// <summary>
-        /// Since 2.0.2 the default ControlSizing value is <see cref="ControlSizingKind.Fit"/> instead of <see cref="ControlSizingKind.Fixed"/>.
+        /// Since 2.0.2 the default ControlSizing value is <see cref="ControlSizingKind.Fit"/> instead of <see cref="ControlSizingKind.Control"/>.
         /// In previous validated layouts the value is empty, i.e. null and will therefore be deserialized with <see cref="ControlSizingKind.Fit"/> set.
         /// To preserve the established size values in each control all validated layouts must be updated with this method.
         /// </summary>
@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
             {
                 if (control is FormControlLabeledViewData labeledControl)
                 {
-                    labeledControl.ControlSizing = ControlSizingKind.Fixed;
+                    labeledControl.ControlSizing = ControlSizingKind.Control;
                 }
                 // The checks are independent ifs, so a control matching several types gets every
                 // matching treatment.

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 		{
 			// Layouts before 2.0.3 carry no container type, so they are set explicitly to None
 			// instead of relying on a default.
-			layoutToUpgrade.ContainerType = FormLayoutContainerKind.None;
+			layoutToUpgrade.ContainerType = FormLayoutContainerKind.ModalDialog;
 			return layoutToUpgrade;
 		}
 	}

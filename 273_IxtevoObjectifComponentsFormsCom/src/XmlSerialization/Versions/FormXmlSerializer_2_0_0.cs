@@ -1031,7 +1031,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                     throw new XmlException("Could not read attribute Visibility of element Label.", null, lineInfo.LineNumber, lineInfo.LinePosition);
                                 }
 
-                                attribute = VisibilityKind.Standard.ToString();
+                                attribute = VisibilityKind.Visible.ToString();
                             }
 
                             label.Visibility = (VisibilityKind)Enum.Parse(typeof(VisibilityKind), attribute);
@@ -1472,7 +1472,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                     throw new XmlException("Could not read attribute BoundPropertyName of element Condition.", null, lineInfo.LineNumber, lineInfo.LinePosition);
                                 }
                                 // In non-strict mode a missing Operator becomes Undefined.
-                                var comparisonOperator = ConditionOperatorKind.Undefined;
+                                var comparisonOperator = ConditionOperatorKind.Equality;
                                 var attribute = reader.GetAttribute("Operator");
                                 try
                                 {
@@ -1483,7 +1483,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                             throw new XmlException("Could not read attribute Operator of element ConditionTarget.", null, lineInfo.LineNumber, lineInfo.LinePosition);
                                         }
 
-                                        attribute = ConditionOperatorKind.Undefined.ToString();
+                                        attribute = ConditionOperatorKind.Equality.ToString();
                                     }
 
                                     comparisonOperator = (ConditionOperatorKind)Enum.Parse(typeof(ConditionOperatorKind), attribute);
@@ -2215,7 +2215,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                 throw new XmlException("Could not read attribute Type of element DateTimeBox.", null, lineInfo.LineNumber, lineInfo.LinePosition);
                             }
 
-                            type = FormControlDateTimeBoxType.Default.ToString();
+                            type = FormControlDateTimeBoxType.Date.ToString();
                         }
 
                         dateTimeBox.Type = (FormControlDateTimeBoxType)Enum.Parse(typeof(FormControlDateTimeBoxType), type);
@@ -2467,7 +2467,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                             }
 
                             // In non-strict mode a missing SourceType becomes QuerySource.
-                            sourceType = FormControlVariationsSourceType.QuerySource.ToString();
+                            sourceType = FormControlVariationsSourceType.AssignedVariations.ToString();
                         }
 
                         variations.SourceType = (FormControlVariationsSourceType)Enum.Parse(typeof(FormControlVariationsSourceType), sourceType);

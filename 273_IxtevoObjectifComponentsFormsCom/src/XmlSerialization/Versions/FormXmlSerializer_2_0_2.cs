@@ -731,7 +731,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					if ( strict )
 						throw new XmlException("Could not read attribute HorizontalAlignment.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 					else
-						sHorizontalAlignment = HorizontalAlignmentKind.Default.ToString();
+						sHorizontalAlignment = HorizontalAlignmentKind.Left.ToString();
 				}
 				formControl.HorizontalAlignment = (HorizontalAlignmentKind)System.Enum.Parse(typeof(HorizontalAlignmentKind), sHorizontalAlignment);
 			}
@@ -748,7 +748,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					if ( strict )
 						throw new XmlException("Could not read attribute VerticalAlignment.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 					else
-						sVerticalAlignment = VerticalAlignmentKind.Default.ToString();
+						sVerticalAlignment = VerticalAlignmentKind.Top.ToString();
 				}
 				formControl.VerticalAlignment = (VerticalAlignmentKind)System.Enum.Parse(typeof(VerticalAlignmentKind),
 				                                                                         sVerticalAlignment);
@@ -868,7 +868,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					if ( strict )
 						throw new XmlException("Could not read attribute ControlSizing.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 					else
-						sControlSizing = ControlSizingKind.Horizontal.ToString();
+						sControlSizing = ControlSizingKind.ControlAndLabels.ToString();
 				}
 				formControlLabeled.ControlSizing = (ControlSizingKind)System.Enum.Parse(typeof(ControlSizingKind), sControlSizing);
 			}
@@ -1042,7 +1042,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 								if ( strict )
 									throw new XmlException("Could not read attribute TextAlignment of element Label.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 								else
-									sTextAlignment = LabelTextAlignmentKind.Default.ToString();
+									sTextAlignment = LabelTextAlignmentKind.Left.ToString();
 							}
 							label.TextAlignment = (LabelTextAlignmentKind)System.Enum.Parse(typeof(LabelTextAlignmentKind), sTextAlignment);
 						}
@@ -1059,7 +1059,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 								if ( strict )
 									throw new XmlException("Could not read attribute TextVerticalAlignment of element Label.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 								else
-									sTextVerticalAlignment = LabelTextVerticalAlignmentKind.Default.ToString();
+									sTextVerticalAlignment = LabelTextVerticalAlignmentKind.Center.ToString();
 							}
 							label.TextVerticalAlignment = (LabelTextVerticalAlignmentKind)System.Enum.Parse(typeof(LabelTextVerticalAlignmentKind), sTextVerticalAlignment);
 						}
@@ -1375,7 +1375,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 								
 								// Equals is the fallback operator when the attribute is missing in
 								// non-strict mode.
-								ConditionOperatorKind targetOperator = ConditionOperatorKind.Equals;
+								ConditionOperatorKind targetOperator = ConditionOperatorKind.Equality;
 								var sTargetOperator = reader.GetAttribute("Operator");
 								try
 								{
@@ -1384,7 +1384,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 										if (strict)
 											throw new XmlException("Could not read attribute Operator of element ConditionTarget.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 										else
-											sTargetOperator = ConditionOperatorKind.Equals.ToString();
+											sTargetOperator = ConditionOperatorKind.Equality.ToString();
 									}
 									targetOperator = (ConditionOperatorKind)Enum.Parse(typeof(ConditionOperatorKind), sTargetOperator);
 								}
@@ -1894,7 +1894,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 							if ( strict )
 								throw new XmlException("Could not read attribute Type of element Reference.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 							else
-								sReferenceType = FormControlReferenceNavigationKind.NavigateToDefault.ToString();
+								sReferenceType = FormControlReferenceNavigationKind.GoToDefinition.ToString();
 						}
 						reference.NavigationKind = (FormControlReferenceNavigationKind)System.Enum.Parse(typeof(FormControlReferenceNavigationKind), sReferenceType);
 					}
@@ -1924,7 +1924,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 							if ( strict )
 								throw new XmlException("Could not read attribute Sorting of element ReferringElements.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 							else
-								sSorting = RelationshipSortingKind.None.ToString();
+								sSorting = RelationshipSortingKind.Undefinded.ToString();
 						}
 						refElems.Sorting = (RelationshipSortingKind)System.Enum.Parse(typeof(RelationshipSortingKind), sSorting);
 					}
@@ -1988,7 +1988,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 							if ( strict )
 								throw new XmlException("Could not read attribute Sorting of element References.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 							else
-								sSorting = RelationshipSortingKind.None.ToString();
+								sSorting = RelationshipSortingKind.Undefinded.ToString();
 						}
 						refs.Sorting = (RelationshipSortingKind)System.Enum.Parse(typeof(RelationshipSortingKind), sSorting);
 					}
@@ -2274,7 +2274,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 							if ( strict )
 								throw new XmlException("Could not read attribute SourceType of element Variations.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
 							else
-								sSourceType = FormControlVariationsSourceType.Reference.ToString();
+								sSourceType = FormControlVariationsSourceType.AssignedVariations.ToString();
 						}
 						variations.SourceType = (FormControlVariationsSourceType)Enum.Parse(typeof(FormControlVariationsSourceType), sSourceType);
 					}

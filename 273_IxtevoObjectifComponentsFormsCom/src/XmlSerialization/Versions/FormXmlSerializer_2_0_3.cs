@@ -613,7 +613,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					}
 					formLayout.Title = DeserializeProperty<string>("Title", null, "Layout", reader, strict);
 					formLayout.AllowSaveAndNew = DeserializeProperty<bool>("AllowSaveAndNew", true, "Layout", reader, strict);
-					formLayout.ContainerType = DeserializeProperty<FormLayoutContainerKind>("ContainerType", FormLayoutContainerKind.Static, "Layout", reader, strict);
+					formLayout.ContainerType = DeserializeProperty<FormLayoutContainerKind>("ContainerType", FormLayoutContainerKind.ModalDialog, "Layout", reader, strict);
 
 					this.DeserializeRecursive(formLayout, reader, deserializeDesignerProperties, strict);
 				}
@@ -639,8 +639,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 				formControl.Name = formControl.CreateUniqueName();
 			}
 
-			formControl.HorizontalSizing = DeserializeProperty<CellSizingKind>("HorizontalSizing", CellSizingKind.Variable, null, reader, strict);
-			formControl.VerticalSizing = DeserializeProperty<CellSizingKind>("VerticalSizing", CellSizingKind.Variable, null, reader, strict);
+			formControl.HorizontalSizing = DeserializeProperty<CellSizingKind>("HorizontalSizing", CellSizingKind.Star, null, reader, strict);
+			formControl.VerticalSizing = DeserializeProperty<CellSizingKind>("VerticalSizing", CellSizingKind.Star, null, reader, strict);
 			formControl.HorizontalAlignment = DeserializeProperty<HorizontalAlignmentKind>("HorizontalAlignment", HorizontalAlignmentKind.Left, null, reader, strict);
 			formControl.VerticalAlignment = DeserializeProperty<VerticalAlignmentKind>("VerticalAlignment", VerticalAlignmentKind.Top, null, reader, strict);
 			formControl.IsEnabled = DeserializeProperty<bool>("IsEnabled", true, null, reader, strict);
@@ -659,7 +659,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 		{
 			DeserializeFormControlProperties((FormControlViewData) formControlLabeled, reader, deserializeDesignerProperties, strict);
 
-			formControlLabeled.ControlSizing = DeserializeProperty<ControlSizingKind>("ControlSizing", ControlSizingKind.Variable, null, reader, strict);
+			formControlLabeled.ControlSizing = DeserializeProperty<ControlSizingKind>("ControlSizing", ControlSizingKind.ControlAndLabels, null, reader, strict);
 		}
 
 		private void DeserializeLayoutButtons(
@@ -687,14 +687,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
 				// Type is read with strict forced on, because it decides which button class is
 				// created; unknown types fall back to the base button class.
-				var type = DeserializeProperty<FormLayoutButtonType>("Type", FormLayoutButtonType.Unknown, "LayoutButton", reader, true);
+				var type = DeserializeProperty<FormLayoutButtonType>("Type", FormLayoutButtonType.CheckOut, "LayoutButton", reader, true);
 				FormLayoutButtonViewData formButton;
 				switch (type)
 				{
-					case FormLayoutButtonType.CloseButton:
+					case FormLayoutButtonType.Close:
 						formButton = new FormLayoutCloseButtonViewData();
 						break;
-					case FormLayoutButtonType.HelpButton:
+					case FormLayoutButtonType.Help:
 						formButton = new FormLayoutHelpButtonViewData();
 						break;
 					default:
@@ -787,7 +787,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 				label.Italic = DeserializeProperty<bool>("Italic", false, "Label", reader, strict);
 				// Location is read with strict forced on, so a label without Location always
 				// fails.
-				label.Location = DeserializeProperty<LabelLocationKind>("Location", LabelLocationKind.None, "Label", reader, true);
+				label.Location = DeserializeProperty<LabelLocationKind>("Location", LabelLocationKind.Left, "Label", reader, true);
 
 				reader.ReadStartElement(); // This throws an exception, if the current element doesn't match what was expected.
 
@@ -1063,7 +1063,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					
 					var boundPropertyName = DeserializeProperty<string>("BoundPropertyName", null, "Condition", reader, strict);
 					// The Operator attribute defaults to Equal when it is missing.
-					var operation = DeserializeProperty<ConditionOperatorKind>("Operator", ConditionOperatorKind.Equal, "ConditionTarget", reader, strict);
+					var operation = DeserializeProperty<ConditionOperatorKind>("Operator", ConditionOperatorKind.Equality, "ConditionTarget", reader, strict);
 					var valueToCompare = DeserializeProperty<string>("ValueToCompare", null, "Condition", reader, strict);
 					var valueToSet = DeserializeProperty<string>("ValueToSet", null, "Condition", reader, strict);
 
@@ -1169,7 +1169,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 				formPanel = new FormControlGroupBoxViewData
 				{
 					Header = DeserializeProperty<string>("Header", null, "GroupBox", reader, strict),
-					Style = DeserializeProperty<FormControlGroupBoxStyleKind>("Style", FormControlGroupBoxStyleKind.Standard, "GroupBox", reader, strict),
+					Style = DeserializeProperty<FormControlGroupBoxStyleKind>("Style", FormControlGroupBoxStyleKind.Classic, "GroupBox", reader, strict),
 					Controls = new ViewDataCollection<FormControlViewData>()
 				};
 			}
@@ -1344,7 +1344,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					{
 						IsSelectButtonVisible = DeserializeProperty<bool>("IsSelectButtonVisible", true, "Reference", reader, strict),
 						IsNavigationButtonVisible = DeserializeProperty<bool>("IsNavigationButtonVisible", false, "Reference", reader, strict),
-						NavigationKind = DeserializeProperty<FormControlReferenceNavigationKind>("NavigationKind", FormControlReferenceNavigationKind.Window, "Reference", reader, strict),
+						NavigationKind = DeserializeProperty<FormControlReferenceNavigationKind>("NavigationKind", FormControlReferenceNavigationKind.Open, "Reference", reader, strict),
 					};
 				}
 				else if (reader.Name == "ReferringElements")
@@ -1352,7 +1352,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					// New form control ReferringElements and its properties.
 					formControl = new FormControlReferringElementsViewData()
 					{
-						Sorting = DeserializeProperty<RelationshipSortingKind>("Sorting", RelationshipSortingKind.Default, "ReferringElements", reader, strict),
+						Sorting = DeserializeProperty<RelationshipSortingKind>("Sorting", RelationshipSortingKind.Undefinded, "ReferringElements", reader, strict),
 					};
 				}
 				else if (reader.Name == "References")
@@ -1362,7 +1362,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					{
 						IsAddButtonVisible = DeserializeProperty<bool>("IsAddButtonVisible", true, "References", reader, strict),
 						IsRemoveButtonVisible = DeserializeProperty<bool>("IsRemoveButtonVisible", true, "References", reader, strict),
-						Sorting = DeserializeProperty<RelationshipSortingKind>("Sorting", RelationshipSortingKind.Default, "References", reader, strict),
+						Sorting = DeserializeProperty<RelationshipSortingKind>("Sorting", RelationshipSortingKind.Undefinded, "References", reader, strict),
 					};
 				}
 				else if (reader.Name == "DateTimeBox")
@@ -1411,7 +1411,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					{
 						IsAddButtonVisible = DeserializeProperty<bool>("IsAddButtonVisible", true, "Variations", reader, strict),
 						IsRemoveButtonVisible = DeserializeProperty<bool>("IsRemoveButtonVisible", true, "Variations", reader, strict),
-						SourceType = DeserializeProperty<FormControlVariationsSourceType>("SourceType", FormControlVariationsSourceType.WorkingCopy, "Variations", reader, strict),
+						SourceType = DeserializeProperty<FormControlVariationsSourceType>("SourceType", FormControlVariationsSourceType.AssignedVariations, "Variations", reader, strict),
 					};
 				}
 				else if (reader.Name == "History")

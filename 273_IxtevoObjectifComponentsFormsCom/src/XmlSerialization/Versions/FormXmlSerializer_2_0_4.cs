@@ -698,7 +698,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                     // A missing AllowSaveAndNew defaults to true and a missing ContainerType
                     // defaults to Window.
                     layout.AllowSaveAndNew = this.DeserializeProperty("AllowSaveAndNew", true, "Layout", reader, strict);
-                    layout.ContainerType = this.DeserializeProperty("ContainerType", FormLayoutContainerKind.Window, "Layout", reader, strict);
+                    layout.ContainerType = this.DeserializeProperty("ContainerType", FormLayoutContainerKind.ModalDialog, "Layout", reader, strict);
                     // The reader is still on the Layout start tag. The recursive call reads the
                     // shared control properties from it and finally consumes its end tag.
                     this.DeserializeRecursive(layout, reader, deserializeDesignerProperties, strict);
@@ -727,8 +727,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
             // Missing sizing and alignment attributes default to Fixed, Left and Top. Missing
             // IsEnabled and IsVisible default to true.
-            formControl.HorizontalSizing = this.DeserializeProperty("HorizontalSizing", CellSizingKind.Fixed, null, reader, strict);
-            formControl.VerticalSizing = this.DeserializeProperty("VerticalSizing", CellSizingKind.Fixed, null, reader, strict);
+            formControl.HorizontalSizing = this.DeserializeProperty("HorizontalSizing", CellSizingKind.Auto, null, reader, strict);
+            formControl.VerticalSizing = this.DeserializeProperty("VerticalSizing", CellSizingKind.Auto, null, reader, strict);
             formControl.HorizontalAlignment = this.DeserializeProperty("HorizontalAlignment", HorizontalAlignmentKind.Left, null, reader, strict);
             formControl.VerticalAlignment = this.DeserializeProperty("VerticalAlignment", VerticalAlignmentKind.Top, null, reader, strict);
             formControl.IsEnabled = this.DeserializeProperty("IsEnabled", true, null, reader, strict);
@@ -745,7 +745,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
         private void DeserializeFormControlProperties(FormControlLabeledViewData formControlLabeled, XmlReader reader, bool deserializeDesignerProperties, bool strict)
         {
             this.DeserializeFormControlProperties(formControlLabeled as FormControlViewData, reader, deserializeDesignerProperties, strict);
-            formControlLabeled.ControlSizing = this.DeserializeProperty("ControlSizing", ControlSizingKind.Fixed, null, reader, strict);
+            formControlLabeled.ControlSizing = this.DeserializeProperty("ControlSizing", ControlSizingKind.Control, null, reader, strict);
         }
 
         /// <summary>
@@ -768,11 +768,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                         // Type is always required, because it decides which button subclass to
                         // create. Types other than CloseWindow and Help give a plain
                         // FormLayoutButtonViewData.
-                        var buttonType = this.DeserializeProperty("Type", FormLayoutButtonType.Unknown, "LayoutButton", reader, true);
+                        var buttonType = this.DeserializeProperty("Type", FormLayoutButtonType.CheckOut, "LayoutButton", reader, true);
                         FormLayoutButtonViewData formButton;
                         switch (buttonType)
                         {
-                            case FormLayoutButtonType.CloseWindow: formButton = new FormLayoutCloseButtonViewData(); break;
+                            case FormLayoutButtonType.Close: formButton = new FormLayoutCloseButtonViewData(); break;
                             case FormLayoutButtonType.Help: formButton = new FormLayoutHelpButtonViewData(); break;
                             default: formButton = new FormLayoutButtonViewData(); break;
                         }
@@ -977,7 +977,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                 // values converted to their absolute value and the "always
                                 // requested" prefix removed.
                                 binding.DefaultValue = !formControl.GetType().IsAssignableFrom(typeof(FormControlComboBoxViewData)) && !formControl.GetType().IsAssignableFrom(typeof(FormControlCheckedListBoxViewData)) ?
-                                    FormToXmlSerializer.ConvertStringToTargetType(defaultValue, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, convertEnumToAbsoluteValue: true, removeAlwaysRequestedPropertyPrefix: true, defaultValueTypeString: defaultValueType) :
+                                    FormToXmlSerializer.ConvertStringToTargetType(defaultValue, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: true, returnNullOnEmpty: true, defaultValueType: defaultValueType) :
                                     defaultValue;
                                 binding.DefaultValueType = defaultValueType;
                             }
@@ -1048,7 +1048,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                     // the others - in the same layout - with the same name are serialized with a special prefix.
                                     // For the same reason, we use false for "convertEnumToAbsoluteValue":
                                     // Since the enum has been serialized and is not a binding, we don't have to apply this conversion.
-                                    var convertedValue = FormToXmlSerializer.ConvertStringToTargetType(value, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, convertEnumToAbsoluteValue: false, removeAlwaysRequestedPropertyPrefix: false);
+                                    var convertedValue = FormToXmlSerializer.ConvertStringToTargetType(value, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: false, returnNullOnEmpty: false);
 
                                     if (target != null && culture != null)
                                     {
@@ -1140,7 +1140,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                             if (reader.Name == "Condition")
                             {
                                 var boundPropertyName = this.DeserializeProperty<string>("BoundPropertyName", null, "Condition", reader, strict);
-                                var op = this.DeserializeProperty("Operator", ConditionOperatorKind.Equal, "ConditionTarget", reader, strict);
+                                var op = this.DeserializeProperty("Operator", ConditionOperatorKind.Equality, "ConditionTarget", reader, strict);
                                 var valueToCompare = this.DeserializeProperty<string>("ValueToCompare", null, "Condition", reader, strict);
                                 var valueToSet = this.DeserializeProperty<string>("ValueToSet", null, "Condition", reader, strict);
 
@@ -1154,11 +1154,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
                                     // By using false for "removeAlwaysRequestedPropertyPrefix" we reconstruct an "always requested property".
                                     // Since the bindings have already been transformed in this method, the conditions also contain the prefix. It has to be removed for further processing.
-                                    var convertedValueToSet = FormToXmlSerializer.ConvertStringToTargetType(valueToSet, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, convertEnumToAbsoluteValue: true, removeAlwaysRequestedPropertyPrefix: false);
+                                    var convertedValueToSet = FormToXmlSerializer.ConvertStringToTargetType(valueToSet, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: true, returnNullOnEmpty: false);
                                     // The target's default value is converted again for every
                                     // condition, but it is only stored when that target's entry is
                                     // first created.
-                                    var convertedDefaultValue = FormToXmlSerializer.ConvertStringToTargetType(defaultValue, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, convertEnumToAbsoluteValue: true, removeAlwaysRequestedPropertyPrefix: false);
+                                    var convertedDefaultValue = FormToXmlSerializer.ConvertStringToTargetType(defaultValue, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: true, returnNullOnEmpty: false);
 
                                     // Conditions without a BoundPropertyName are dropped.
                                     // Duplicate conditions are all kept, since no de-duplication
@@ -1244,7 +1244,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                 panel = new FormControlGroupBoxViewData()
                             {
                                 Header = this.DeserializeProperty<string>("Header", null, "GroupBox", reader, strict),
-                                Style = this.DeserializeProperty("Style", FormControlGroupBoxStyleKind.TitleBar, "GroupBox", reader, strict),
+                                Style = this.DeserializeProperty("Style", FormControlGroupBoxStyleKind.Modern, "GroupBox", reader, strict),
                                 Controls = new ViewDataCollection<FormControlViewData>()
                             };
             }
@@ -1405,14 +1405,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                       {
                                           IsSelectButtonVisible = this.DeserializeProperty("IsSelectButtonVisible", true, "Reference", reader, strict),
                                           IsNavigationButtonVisible = this.DeserializeProperty("IsNavigationButtonVisible", false, "Reference", reader, strict),
-                                          NavigationKind = this.DeserializeProperty("NavigationKind", FormControlReferenceNavigationKind.ReferencingControl, "Reference", reader, strict),
+                                          NavigationKind = this.DeserializeProperty("NavigationKind", FormControlReferenceNavigationKind.GoToDefinition, "Reference", reader, strict),
                                       };
                 }
                 else if (reader.Name == "ReferringElements")
                 {
                     formControl = new FormControlReferringElementsViewData()
                                       {
-                                          Sorting = this.DeserializeProperty("Sorting", RelationshipSortingKind.None, "ReferringElements", reader, strict)
+                                          Sorting = this.DeserializeProperty("Sorting", RelationshipSortingKind.Undefinded, "ReferringElements", reader, strict)
                                       };
                 }
                 else if (reader.Name == "References")
@@ -1422,7 +1422,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                           IsAddButtonVisible = this.DeserializeProperty("IsAddButtonVisible", true, "References", reader, strict),
                                           IsAddButtonWithCreateVisible = this.DeserializeProperty("IsAddButtonWithCreateVisible", true, "References", reader, strict),
                                           IsRemoveButtonVisible = this.DeserializeProperty("IsRemoveButtonVisible", true, "References", reader, strict),
-                                          Sorting = this.DeserializeProperty("Sorting", RelationshipSortingKind.None, "References", reader, strict)
+                                          Sorting = this.DeserializeProperty("Sorting", RelationshipSortingKind.Undefinded, "References", reader, strict)
                                       };
                 }
                 else if (reader.Name == "DateTimeBox")
@@ -1474,7 +1474,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                       {
                                           IsAddButtonVisible = this.DeserializeProperty("IsAddButtonVisible", true, "Variations", reader, strict),
                                           IsRemoveButtonVisible = this.DeserializeProperty("IsRemoveButtonVisible", true, "Variations", reader, strict),
-                                          SourceType = this.DeserializeProperty("SourceType", FormControlVariationsSourceType.FullList, "Variations", reader, strict)
+                                          SourceType = this.DeserializeProperty("SourceType", FormControlVariationsSourceType.AssignedVariations, "Variations", reader, strict)
                                       };
                 }
                 else if (reader.Name == "History")
