@@ -974,8 +974,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                 // FormControlComboBoxViewData or
                                 // FormControlCheckedListBoxViewData, or a type those derive from.
                                 // Otherwise it is converted to the target property type, with enum
-                                // values converted to their absolute value and the "always
-                                // requested" prefix removed.
+                                // values kept as their name and an empty value read as null, as
+                                // the 2.0.3 reader does.
                                 binding.DefaultValue = !formControl.GetType().IsAssignableFrom(typeof(FormControlComboBoxViewData)) && !formControl.GetType().IsAssignableFrom(typeof(FormControlCheckedListBoxViewData)) ?
                                     FormToXmlSerializer.ConvertStringToTargetType(defaultValue, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: true, returnNullOnEmpty: true, defaultValueType: defaultValueType) :
                                     defaultValue;
@@ -1044,10 +1044,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                         throw new XmlException(string.Format("There is no property called {0} for the control {1}.", target, formControl.GetType().Name), null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
                                     }
 
-                                    // We use to false "removeAlwaysRequestedPropertyPrefix", because if a binding is an "always requested property", then all
-                                    // the others - in the same layout - with the same name are serialized with a special prefix.
-                                    // For the same reason, we use false for "convertEnumToAbsoluteValue":
-                                    // Since the enum has been serialized and is not a binding, we don't have to apply this conversion.
+                                    // A localized value is not a binding: an enum value is parsed to the enum itself, as the
+                                    // 2.0.3 reader does.
                                     var convertedValue = FormToXmlSerializer.ConvertStringToTargetType(value, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: false, returnNullOnEmpty: false);
 
                                     if (target != null && culture != null)
@@ -1152,8 +1150,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                         throw new XmlException(string.Format("There is no property called {0} for the control {1}.", target, formControl.GetType().Name), null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
                                     }
 
-                                    // By using false for "removeAlwaysRequestedPropertyPrefix" we reconstruct an "always requested property".
-                                    // Since the bindings have already been transformed in this method, the conditions also contain the prefix. It has to be removed for further processing.
+                                    // Condition values keep enum values as their name, as the 2.0.3 reader does.
                                     var convertedValueToSet = FormToXmlSerializer.ConvertStringToTargetType(valueToSet, targetPropertyInfo != null ? targetPropertyInfo.PropertyType : null, strict: strict, dontConvertEnum: true, returnNullOnEmpty: false);
                                     // The target's default value is converted again for every
                                     // condition, but it is only stored when that target's entry is
