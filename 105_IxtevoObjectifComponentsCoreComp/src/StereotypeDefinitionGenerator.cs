@@ -14,6 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
+    using TypeInfo = Ixtevo.RiaFramework.RiaAssemblyService.TypeInfo;
     using NHibernate;
     using NHibernate.Criterion;
 
@@ -464,7 +465,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
                 propertyType.IsBuildIn = true;
                 propertyType.Uuid = userPropertyInfo.Uuid;
                 IProperty property = propertyType.CreateDefaultValue();
-                if (propertyType.Type != PropertyTypeType.Enum)
+                if (propertyType.Type != PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     SetDefaultValue(property, userPropertyInfo.DefaultValue);
                 }
@@ -488,11 +489,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
 
                 // Format must match an enum member name exactly. Enum.Parse throws on anything
                 // else, and that exception aborts the surrounding transaction.
-                if (propertyType.Type == PropertyTypeType.LargeBinary && !string.IsNullOrEmpty(userPropertyInfo.Format))
+                if (propertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY && !string.IsNullOrEmpty(userPropertyInfo.Format))
                 {
                     propertyType.ByteArrayFormat = (ByteArrayFormat)Enum.Parse(typeof(ByteArrayFormat), userPropertyInfo.Format);
                 }
-                else if (propertyType.Type == PropertyTypeType.LargeText && !string.IsNullOrEmpty(userPropertyInfo.Format))
+                else if (propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY && !string.IsNullOrEmpty(userPropertyInfo.Format))
                 {
                     propertyType.LargeTextFormat = (LargeTextFormat)Enum.Parse(typeof(LargeTextFormat), userPropertyInfo.Format);
                 }
@@ -513,37 +514,37 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
             switch (userPropertyInfo.Type)
             {
                 case "Decision":
-                    return PropertyTypeType.Bool;
+                    return PropertyTypeType.PTT_BOOLEANPROPERTY;
                 case "LargeText":
-                    return PropertyTypeType.LargeText;
+                    return PropertyTypeType.PTT_LARGESTRINGPROPERTY;
                 case "Number":
-                    return PropertyTypeType.Long;
+                    return PropertyTypeType.PTT_NUMERICPROPERTY;
                 case "LargeBinary":
-                    return PropertyTypeType.LargeBinary;
+                    return PropertyTypeType.PTT_BYTEARRAYPROPERTY;
                 case "DateTime":
-                    return PropertyTypeType.DateTime;
+                    return PropertyTypeType.PTT_DATETIMEPROPERTY;
                 case "Text":
-                    return PropertyTypeType.String;
+                    return PropertyTypeType.PTT_STRINGPROPERTY;
                 case "Date":
-                    return PropertyTypeType.Date;
+                    return PropertyTypeType.PTT_DATEPROPERTY;
                 case "FloatingPointNumber":
-                    return PropertyTypeType.Double;
+                    return PropertyTypeType.PTT_DOUBLEPROPERTY;
                 case "ElementReference":
-                    return PropertyTypeType.Reference;
+                    return PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY;
                 case "ElementReferences":
-                    return PropertyTypeType.MultiReference;
+                    return PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY;
                 case "Link":
-                    return PropertyTypeType.Link;
+                    return PropertyTypeType.PTT_LINKPROPERTY;
                 default:
                     if (userPropertyInfo.EnumValues.Count > 0)
                     {
-                        return PropertyTypeType.Enum;
+                        return PropertyTypeType.PTT_ENUMPROPERTY;
                     }
 
                     break;
             }
 
-            return PropertyTypeType.String;
+            return PropertyTypeType.PTT_STRINGPROPERTY;
         }
 
         /// <summary>
@@ -555,15 +556,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
         {
             switch (property.PropertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     property.ValueAsBool = bool.Parse(value);
                     break;
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     property.ValueAsLong = long.Parse(value);
                     break;
-                case PropertyTypeType.Enum:
-                case PropertyTypeType.DateTime:
-                case PropertyTypeType.LargeBinary:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                     break;
                 default:
                     property.ValueAsString = value;
