@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 
             //When we add a new entity, we have to initialize the mandatory fields, because the data are not filled later.
             entity.Name = String.Empty;
-            entity.StereoType = ((Entities.ObjectifDomainModelEntities)entity.DomainModel).GetGlobalStereoTypeByType(entity.GetType().BaseType);
+            entity.StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, entity.GetType().BaseType);
             // The source is the parent cast to Requirement; a parent that is another element
             // leaves Parent unset, so the source becomes null.
             entity.SourceRequirement = (Requirement)entity.Parent;

@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			entity.Name = String.Empty;
 			// The global stereotype is looked up by the base type of the runtime class, so a
 			// subclass still gets its parent class's stereotype.
-			entity.StereoType = ((Entities.ObjectifDomainModelEntities)entity.DomainModel).GetGlobalStereoTypeByType(entity.GetType().BaseType);
+			entity.StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, entity.GetType().BaseType);
 
             // A workload of zero or less is raised to 1; a positive value from construction is
             // kept.

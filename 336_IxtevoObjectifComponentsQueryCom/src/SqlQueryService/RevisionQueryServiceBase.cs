@@ -26,6 +26,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
     /// </summary>
     internal abstract class RevisionQueryServiceBase : QueryServiceBase<RevisionTableInfo, RevisionQueryPropertyInfo>
     {
+        /// <summary>
+        /// Full name of the description element type; query joins to descriptions name it as their target.
+        /// </summary>
+        protected const string DescriptionEntityFullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.IDescription";
+
         protected readonly EntityRevisions.IElementRevision ContextProjectOrOrganization;
         protected internal readonly EntityRevisions.QueryInstanceRevision QueryInstance;
         protected readonly EntityRevisions.IElementRevision ContextElement;
@@ -183,7 +188,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             {
                 // Properties reached through a description join are skipped, matching
                 // GetFromFragment, which never creates a table info for those joins.
-                if (queryProperty.QueryJoin != null && queryProperty.QueryJoin.TargetElementFullName == typeof(Entities.IDescription).FullName)
+                if (queryProperty.QueryJoin != null && queryProperty.QueryJoin.TargetElementFullName == DescriptionEntityFullName)
                 {
                     continue;
                 }
@@ -543,7 +548,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             AbstractEntityPersister parentEntityPersister = (AbstractEntityPersister)parentClassMetadata;
             foreach (EntityRevisions.QueryJoinRevision queryJoin in queryJoins)
             {
-                if (queryJoin.TargetElementFullName == typeof(Entities.IDescription).FullName)
+                if (queryJoin.TargetElementFullName == DescriptionEntityFullName)
                 {
                     continue;
                 }
