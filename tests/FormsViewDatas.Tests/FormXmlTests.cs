@@ -1,0 +1,55 @@
+using System.Linq;
+using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
+using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
+using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerialization;
+using Ixtevo.RiaFramework.RiaViewData;
+using Xunit;
+
+namespace FormsViewDatas.Tests
+{
+    public class FormXmlTests
+    {
+        private static FormLayoutViewData Layout(string version, params FormLayoutButtonViewData[] buttons)
+        {
+            var layout = new FormLayoutViewData
+            {
+                Title = "Edit",
+                LayoutVersion = version,
+                ContainerType = FormLayoutContainerKind.DocumentPane,
+                Buttons = new ViewDataCollection<FormLayoutButtonViewData>(),
+                Controls = new ViewDataCollection<FormControlViewData>(),
+            };
+            foreach (var button in buttons)
+                layout.Buttons.Add(button);
+            return layout;
+        }
+
+        [Fact]
+        public void LayoutReadsBackAsWritten()
+        {
+            var xml = FormToXmlSerializer.Serialize(Layout(null,
+                new FormLayoutCloseButtonViewData { Type = FormLayoutButtonType.Close, CloseCaption = "Close", CancelCaption = "Cancel" },
+                new FormLayoutHelpButtonViewData { Type = FormLayoutButtonType.Help, Caption = "?" }), false);
+
+            var read = FormToXmlSerializer.Deserialize(xml, false, true);
+
+            Assert.Equal("Edit", read.Title);
+            Assert.Equal(FormLayoutContainerKind.DocumentPane, read.ContainerType);
+            Assert.Equal(new[] { FormLayoutButtonType.Close, FormLayoutButtonType.Help }, read.Buttons.Items.Select(b => b.Type).ToArray());
+            Assert.IsType<FormLayoutCloseButtonViewData>(read.Buttons.Items[0]);
+        }
+
+        [Fact]
+        public void CancelButtonOfA200LayoutIsUpgradedToACloseButton()
+        {
+            var xml = FormToXmlSerializer.Serialize(Layout("2.0.0",
+                new FormLayoutButtonViewData { Type = FormLayoutButtonType.Cancel, Caption = "Cancel" }), false, true);
+
+            var read = FormToXmlSerializer.Deserialize(xml, false);
+
+            var close = Assert.IsType<FormLayoutCloseButtonViewData>(Assert.Single(read.Buttons.Items));
+            Assert.Equal(FormLayoutButtonType.Close, close.Type);
+            Assert.Equal("Cancel", close.CancelCaption);
+        }
+    }
+}
