@@ -15,24 +15,24 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     [ViewModel(typeof(BackstageContentSettingsViewData))]
     public class BackstageContentSettingsViewModel : ValidatingViewModel, IBackstageContentSettings
     {
-        private Enumerations.BackstageContentKind _backstageContentKind;
+        private CoreViewDatas.Enumerations.BackstageContentKind _backstageContentKind;
         private EntityId _contentDashBoardId;
         private string _contentDashBoardName;
         private Boolean _isReadOnly;
         private EntityId _openContextIdAfterLogin;
         private string _openContextIdAfterLoginName;
-        private Enumerations.OpenContextKind _openContextKind;
+        private CoreViewDatas.Enumerations.OpenContextKind _openContextKind;
 
         #region Properties
 
-        public Enumerations.BackstageContentKind BackstageContentKind
+        public CoreViewDatas.Enumerations.BackstageContentKind BackstageContentKind
         {
             get { return _backstageContentKind; }
             set
             {
                 if (_backstageContentKind != value)
                 {
-                    Enumerations.BackstageContentKind oldValue = _backstageContentKind;
+                    CoreViewDatas.Enumerations.BackstageContentKind oldValue = _backstageContentKind;
                     _backstageContentKind = value;
                     Validate();
                     FirePropertyChanged("BackstageContentKind");
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // A name is required only for the special-context dashboard kind, and the error is
             // reported on the name property although the missing value is the id.
-            if (BackstageContentKind == Enumerations.BackstageContentKind.SpecialContextDashboard && _contentDashBoardId == null)
+            if (BackstageContentKind == CoreViewDatas.Enumerations.BackstageContentKind.SpecialContextDashboard && _contentDashBoardId == null)
             {
                 message = (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
             }
@@ -259,14 +259,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             }
         }
 
-        public Enumerations.OpenContextKind OpenContextKind
+        public CoreViewDatas.Enumerations.OpenContextKind OpenContextKind
         {
             get { return _openContextKind; }
             set
             {
                 if (_openContextKind != value)
                 {
-                    Enumerations.OpenContextKind oldValue = _openContextKind;
+                    CoreViewDatas.Enumerations.OpenContextKind oldValue = _openContextKind;
                     _openContextKind = value;
                     Validate();
                     FirePropertyChanged("OpenContextKind");
@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // When the special-context kind is chosen, a context id must be selected; the error is
             // attached to the displayed name.
-            if (OpenContextKind == Enumerations.OpenContextKind.SpecialContext && _openContextIdAfterLogin == null)
+            if (OpenContextKind == CoreViewDatas.Enumerations.OpenContextKind.SpecialContext && _openContextIdAfterLogin == null)
             {
                 message = (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
             }

@@ -4,9 +4,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels {
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Newtonsoft.Json;
-    using SI.Common.Messages;
-    using SI.Gui.Common.Logging;
-    using SI.Gui.Common.Tools;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// </summary>
         readonly ViewModelCollection<SelectDatabaseUserViewModel> _databaseUsers = new ViewModelCollection<SelectDatabaseUserViewModel>();
         private ObservableCompositeList _subElements;
-        private Enumerations.TreeViewSortCriteria _subElementsSortCriteria = Enumerations.TreeViewSortCriteria.Alphabetical;
+        private CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = CoreViewServices.Enumerations.TreeViewSortCriteria.Name;
         private Boolean _isResetDisabled = false;
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             get { return _subElements; }
         }
 
-        public Enumerations.TreeViewSortCriteria SubElementsSortCriteria
+        public CoreViewServices.Enumerations.TreeViewSortCriteria SubElementsSortCriteria
         {
             get
             {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(300)]
     [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
-    public partial class CountElementsFormulaPropertyTypeConfigurationViewAddPropertyTypesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectEntityNamesDialogModel> {
+    public partial class CountElementsFormulaPropertyTypeConfigurationViewAddPropertyTypesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectEntityNamesDialogModel> {
         /// <summary>
         /// Holds the queried property types between QueryDialog and ProcessSelection, since the
         /// dialog only carries names and ids.
@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
         /// <summary>
         /// Command interaction implementation.
         /// </summary>
-        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, object contextView) {
+        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, object contextView) {
             // Property types depend on the chosen stereotypes, so nothing happens while none
             // exist.
             if (contextViewModel.StereoTypes == null || !contextViewModel.StereoTypes.Any()) {

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(200)]
     [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
-    public partial class CountElementsFormulaPropertyTypeConfigurationViewAddStatesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectEntityNamesDialogModel> {
+    public partial class CountElementsFormulaPropertyTypeConfigurationViewAddStatesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectEntityNamesDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyTypeService"; }
         }
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
         /// function=AddStatesFunction
         ///  .
         /// </summary>
-        public override IEnumerable<RiaFramework.RiaViewModel.ViewModel> ProcessSelection(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, SelectEntityNamesDialogModel dialogModel) {
+        public override IEnumerable<RiaFramework.RiaViewModel.ViewModel> ProcessSelection(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, SelectEntityNamesDialogModel dialogModel) {
 
             // States are compared by name only, so selecting a state already in the list is
             // ignored.
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
         /// <summary>
         /// Command interaction implementation.
         /// </summary>
-        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, object contextView) {
+        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, object contextView) {
             // States depend on the chosen stereotypes, so without any stereotype the command does
             // nothing; this repeats the CanExecute check for callers that execute directly.
             if (contextViewModel.StereoTypes == null || !contextViewModel.StereoTypes.Any()) {
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
         /// <summary>
         /// Modify automatically generated command.
         /// </summary>
-        public override bool CanExecute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel) {
+        public override bool CanExecute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel) {
             // Disabled until at least one stereotype exists, matching the guard in Execute.
             return base.CanExecute(contextViewModel) && contextViewModel.StereoTypes != null && contextViewModel.StereoTypes.Any();
         }

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(100)]
     [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
-    public partial class CountElementsFormulaPropertyTypeConfigurationViewAddStereoTypesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectStereoTypesDialogModel> {
+    public partial class CountElementsFormulaPropertyTypeConfigurationViewAddStereoTypesCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel, SelectStereoTypesDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService"; }
         }
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
         /// function=AddStereoTypesFunction
         ///  .
         /// </summary>
-        public override IEnumerable<RiaFramework.RiaViewModel.ViewModel> ProcessSelection(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, SelectStereoTypesDialogModel dialogModel) {
+        public override IEnumerable<RiaFramework.RiaViewModel.ViewModel> ProcessSelection(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, SelectStereoTypesDialogModel dialogModel) {
 
             // Only stereotype items are taken from the selected children, including nested ones.
             foreach (SystemStereoTypeSimpleViewModel selectedStereoType in dialogModel.GetSelectedChildren(true).OfType< SystemStereoTypeSimpleViewModel>()) {
@@ -44,14 +44,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
             return null;
         }
 
-        public override SelectStereoTypesDialogModel QueryDialog(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel) {
+        public override SelectStereoTypesDialogModel QueryDialog(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel) {
             return RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, Enumerable.Empty<RiaFramework.RiaViewModel.ViewModel>(), false) as SelectStereoTypesDialogModel;
         }
 
         /// <summary>
         /// Command interaction implementation.
         /// </summary>
-        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FormulaProperties.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, object contextView) {
+        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CountElementsFormulaPropertyTypeConfigurationViewModel contextViewModel, object contextView) {
             base.Execute(contextViewModel, contextView);
         }
     }

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
     /// </summary>
     [RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(800)]
     [RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
-    public partial class ElementKanbanBoardDialogStateGroupViewSelectAssociatedProjectGroupOrUsersCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementKanbanBoard_KanbanDialog.ElementKanbanBoardDialogStateGroupViewModel, SelectProjectGroupOrUsersDialogModel> {
+    public partial class ElementKanbanBoardDialogStateGroupViewSelectAssociatedProjectGroupOrUsersCommand : RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementKanbanBoardDialogStateGroupViewModel, SelectProjectGroupOrUsersDialogModel> {
         protected override string ModelServiceId {
             get { return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService"; }
         }
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
         /// <summary>
         /// Command interaction implementation.
         /// </summary>
-        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementKanbanBoard_KanbanDialog.ElementKanbanBoardDialogStateGroupViewModel contextViewModel, object contextView) {
+        public override void Execute(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementKanbanBoardDialogStateGroupViewModel contextViewModel, object contextView) {
             base.Execute(contextViewModel, contextView);
         }
     }

@@ -1,15 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Context;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Constraints;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Graphics;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.GraphicStyles;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Navigation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.FileComponent.FileViewModels;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.Services;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
