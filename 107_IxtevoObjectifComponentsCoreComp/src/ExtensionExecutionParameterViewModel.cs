@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		    string validationError = null;
 		    // Only null counts as missing. Zero is a valid value, so 0.0 passes a required Double
 		    // parameter.
-		    if (IsRequired && Type == ExtensionParameterType.Double && _valueAsDouble == null)
+		    if (IsRequired && Type == ExtensionParameterType.Number && _valueAsDouble == null)
 		    {
                 validationError =  LocalizationService.Localize("ExtensionExecutionDialog_Validation_ValueIsRequired");
             }
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // For Password parameters with a secret entered, the plain text replaces ValueAsString
             // in the view data. If no secret was entered, the ValueAsString copied above is kept.
-            if (Type == ExtensionParameterType.Password && ValueAsSecret != null)
+            if (Type == ExtensionParameterType.Secret && ValueAsSecret != null)
 		    {
 			    executionParameter.ValueAsString = PasswordService.ConvertToUnsecureString(ValueAsSecret);
 		    }

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
         /// <summary>
         /// Exporting a revision requires the SymXmi export right.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.CanExportSymXmi;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>Executes the specified context view model.</summary>
         /// <param name="contextViewModel">The context view model.</param>

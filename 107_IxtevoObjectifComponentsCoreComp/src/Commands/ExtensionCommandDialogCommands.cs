@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// </summary>
 
     [CommandPosition(700)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ExtensionCommandViewEditCommand : UpdateViewWithDialogCmd<ExtensionCommandViewModel, ExtensionCommandDialogModel>
     {
         public override void Execute(ExtensionCommandViewModel contextViewModel, object contextView)
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// Implementation of SelectCommandGenericViewModel for entity type: ExtensionCommand.
     /// </summary>
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.List)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.List)]
     public class ExtensionCommandDialogSelectExtensionCommand : SelectFromDialogAndProcessCmd<ExtensionCommandDialogModel, SelectElementDialogModel>
     {
         protected override string ModelServiceId

@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema")]
     [CommandPosition(100)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     [DefaultCommand]
     public class ExtensionSchemaCommandsEditCommand : GenericUpdateViewWithDialogCmd<ExtensionSchemaDialogModel>
     {
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema")]
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.List)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.List)]
     public class ExtensionSchemaCommandsOpenFileCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.List)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.List)]
     public class ExtensionSchemaCommandsOpenInVSCodeCommand : GenericViewModelCommand
     {
         public override void Execute(ViewModel contextViewModel, object contextView)

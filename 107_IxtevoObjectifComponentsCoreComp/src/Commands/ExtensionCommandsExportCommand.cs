@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
         /// Beyond the read access right, export also needs this export/import right; see
         /// CanExecute.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_EXPORT_EXTENSIONS = ExportImportRights.Extension_Export;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_EXPORT_EXTENSIONS = ExportImportRights.ExportExtensions;
 
         protected override string ModelServiceId => "Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.ExtensionService";
 

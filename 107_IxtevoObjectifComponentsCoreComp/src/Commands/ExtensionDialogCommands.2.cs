@@ -12,7 +12,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 {
     [CommandPosition(2400)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ExtensionDialogAddCustomParameterCommand : ViewModelCommand<ExtensionDialogModel>
     {
         public override void Execute(ExtensionDialogModel contextViewModel, object contextView)
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
 
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ExtensionDialogAddBuiltInParameterCommand : ViewModelCommand<ExtensionDialogModel>
     {
         public override void Execute(ExtensionDialogModel contextViewModel, object contextView)
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     }
 
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(RiaAccessScopes.AccessKind.Write)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write)]
     public class ExtensionDialogRemoveParameterCommand : ViewModelCommand<ExtensionDialogModel>
     {
         public override void Execute(ExtensionDialogModel contextViewModel, object contextView)

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
   /// <summary>
   /// A command to browse the next referenced sub schema
   /// </summary>
-  [CommandPosition(commandPosition: 1100)]
+  [CommandPosition(position: 1100)]
   [CommandRequiredAccessRight(AccessKind.Read)]
   public class ExtensionSchemaEntityViewReferenceNextSubSchemaCommand : ViewModelCommand<ExtensionSchemaEntityViewModel>
   {

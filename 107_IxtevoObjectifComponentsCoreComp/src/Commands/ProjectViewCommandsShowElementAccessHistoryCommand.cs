@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
     /// </summary>
     [CommandPosition(100)]
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ProjectViewModel")]
-    [WorkspaceMenuCommand("InfoGroup", rowIndex: 5)]
+    [WorkspaceMenuCommand("InfoGroup", commandWeight: 5)]
     [CommandRequiredAccessRight(AccessKind.All)]
     public class ProjectViewCommandsShowElementAccessHistoryCommand
         : ProceedToNextViewCmd<ViewModel, ProjectUserElementAccessHistoryViewModel>
