@@ -216,19 +216,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             }
             else if (reasonToSend == ReasonForSendingNotification.ElementAdded)
             {
-                return ReasonForSendingSystemNotification.Added;
+                return ReasonForSendingSystemNotification.ElementAdded;
             }
             else if (reasonToSend == ReasonForSendingNotification.ElementChanged)
             {
-                return ReasonForSendingSystemNotification.Changed;
+                return ReasonForSendingSystemNotification.ElementChanged;
             }
             else if (reasonToSend == ReasonForSendingNotification.ElementDeleted)
             {
-                return ReasonForSendingSystemNotification.Deleted;
+                return ReasonForSendingSystemNotification.ElementDeleted;
             }
             else if (reasonToSend == ReasonForSendingNotification.ElementMoved)
             {
-                return ReasonForSendingSystemNotification.Moved;
+                return ReasonForSendingSystemNotification.ElementMoved;
             }
             else if (reasonToSend == ReasonForSendingNotification.StateAction)
             {
@@ -1065,7 +1065,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 return string.Empty;
             }
 
-            if (reasonForSendingNotification == ReasonForSendingSystemNotification.Changed)
+            if (reasonForSendingNotification == ReasonForSendingSystemNotification.ElementChanged)
             {
                 if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
@@ -1090,7 +1090,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                     }
                 }
             }
-            else if (reasonForSendingNotification == ReasonForSendingSystemNotification.Deleted)
+            else if (reasonForSendingNotification == ReasonForSendingSystemNotification.ElementDeleted)
             {
                 if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
@@ -1101,7 +1101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                     return string.Format("The element '{0}' was deleted.", contextElementName);
                 }
             }
-            else if (reasonForSendingNotification == ReasonForSendingSystemNotification.Added)
+            else if (reasonForSendingNotification == ReasonForSendingSystemNotification.ElementAdded)
             {
                 if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
@@ -1126,7 +1126,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                     }
                 }
             }
-            else if (reasonForSendingNotification == ReasonForSendingSystemNotification.Moved)
+            else if (reasonForSendingNotification == ReasonForSendingSystemNotification.ElementMoved)
             {
                 if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {

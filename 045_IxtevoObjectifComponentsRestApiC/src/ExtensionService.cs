@@ -348,12 +348,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       {
         switch (param.Type)
         {
-          case ExtensionParameterType.Boolean:
+          case ExtensionParameterType.Bool:
             return param.ValueAsBool.HasValue;
           case ExtensionParameterType.String:
           case ExtensionParameterType.Smart:
             return param.ValueAsString != null;
-          case ExtensionParameterType.Double:
+          case ExtensionParameterType.Number:
             return param.ValueAsDouble.HasValue;
           default:
             return true;

@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         if (sourceEntity == null)
         {
             // A new method starts as Void; existing methods take their own Kind further down.
-            resultViewData.Kind = MethodKind.Void;
+            resultViewData.Kind = MethodKind.METHODKIND_METHOD;
         }
         DatabaseUser dbuser = session.GetDatabaseUser();
         resultViewData.TabPositionSettings = SettingsServices.GetTabPositionSettings(session,dbuser, resultViewData.GetType());
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			if (string.IsNullOrEmpty(sourceViewData.Signature))
 			{
 				sourceViewData.Signature = string.Format("nothing {0}()",sourceViewData.Name.Replace(" ","_"));
-				sourceViewData.Kind = MethodKind.Void;
+				sourceViewData.Kind = MethodKind.METHODKIND_METHOD;
 			}
 			// The language defaults are applied to the incoming dialog data, not to the entity,
 			// and assume parentEntity is an IElement whenever the language is empty.

@@ -33,8 +33,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         /// </summary>
         private readonly ObservableCollection<KeyValuePair<TimeUnit, string>> _durationTimeUnits = new ObservableCollection<KeyValuePair<TimeUnit, string>>
         {
-            new KeyValuePair<TimeUnit, string>(TimeUnit.minute, LocalizationService.Localize("AvailabilityEditor_DurationUnit_Minutes").ToString()),
-            new KeyValuePair<TimeUnit, string>(TimeUnit.hour, LocalizationService.Localize("AvailabilityEditor_DurationUnit_Hours").ToString())
+            new KeyValuePair<TimeUnit, string>(TimeUnit.Minute, LocalizationService.Localize("AvailabilityEditor_DurationUnit_Minutes").ToString()),
+            new KeyValuePair<TimeUnit, string>(TimeUnit.Hour, LocalizationService.Localize("AvailabilityEditor_DurationUnit_Hours").ToString())
         };
 
         private TimeUnit _availableWorkingTimeUnit;

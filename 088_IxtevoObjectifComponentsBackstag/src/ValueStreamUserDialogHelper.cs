@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             projectUserCalendar.CalendarType = CalendarType.Specific;
             projectUserCalendar.ValidFromDate = validFromDate;
             projectUserCalendar.ValidToDate = validToDate;
-            projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Hours;
+            projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Hour;
 
             // Working time comes from the user's remaining time for this calendar, keyed by the
             // numeric calendar Id, and is 0 when no entry exists; long.Parse throws if the Id is
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             projectUserCalendar.CalendarType = CalendarType.Specific;
             projectUserCalendar.ValidFromDate = null;
             projectUserCalendar.ValidToDate = null;
-            projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Hours;
+            projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Hour;
             projectUserCalendar.AvailableWorkingTime = dialogModel.ValueStreamProjectDefaultWorkingTimePerDay;
 
             // Working weekdays are copied from the project calendar valid on the project end date;

@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 {
                     // A default resource is created with the project's working time per day, so an
                     // activity is never scheduled with zero resources.
-                    activityService.CreateActivityResource(activity, activity.Project.DefaultWorkingTimePerDay, TimeUnit.Days);
+                    activityService.CreateActivityResource(activity, activity.Project.DefaultWorkingTimePerDay, TimeUnit.Day);
                 }
             }
             session.Flush();

@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
     private void SetDefaultWorkload(Activity activity)
     {
-      activity.WorkloadUnit = WorkloadUnit.ManDay;
+      activity.WorkloadUnit = WorkloadUnit.ManDays;
       // Workload and FixedPlannedWorkload get the same tick value: one man-day converted with the
       // project's working time per day.
       activity.Workload = TickCalculator.Calculate(DEFAULT_WORKLOAD_IN_MAN_DAYS, activity.WorkloadUnit, activity.Project.DefaultWorkingTimePerDay);

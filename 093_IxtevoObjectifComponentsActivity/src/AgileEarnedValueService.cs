@@ -2073,7 +2073,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
         private double MinutesToManDays(Activity activity, double minutes)
         {
-            return this.TicksToManDays(activity, TickCalculator.Calculate(minutes, TimeUnit.Min));
+            return this.TicksToManDays(activity, TickCalculator.Calculate(minutes, TimeUnit.Minute));
         }
 
         /// <summary>

@@ -590,7 +590,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 defaultWorkingTimePerDay = project.DefaultWorkingTimePerDay;
             }
 
-            return WorkloadUnitConverter.Convert(ticks, WorkloadUnit.ManDay, defaultWorkingTimePerDay);
+            return WorkloadUnitConverter.Convert(ticks, WorkloadUnit.ManDays, defaultWorkingTimePerDay);
         }
 
         /// <summary>

@@ -297,11 +297,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     var activityResource = toDelete.FirstOrDefault(ar => ar.ProjectUser == projectUser);
                     if (activityResource == null)
                     {
-                        activityService.CreateActivityResource(child, (long)(project.DefaultWorkingTimePerDay * partialWork), TimeUnit.Days, projectUser);
+                        activityService.CreateActivityResource(child, (long)(project.DefaultWorkingTimePerDay * partialWork), TimeUnit.Day, projectUser);
                     }
                     else
                     {
-                        activityResource.PlannedWorkingTimeUnit = TimeUnit.Days;
+                        activityResource.PlannedWorkingTimeUnit = TimeUnit.Day;
                         activityResource.PlannedWorkingTime = (long)(project.DefaultWorkingTimePerDay * partialWork);
                         // The derived totals are reset, so the working-time calculation after the
                         // flush rebuilds them.
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         activityResource.PlannedWorkingTimeOnFirstDay = 0L;
                         activityResource.PlannedWorkingTimeOnLastDay = 0L;
                         activityResource.RemainingWorkingTime = 0L;
-                        activityResource.RemainingWorkingTimeUnit = TimeUnit.Days;
+                        activityResource.RemainingWorkingTimeUnit = TimeUnit.Day;
                     }
                 }
             }

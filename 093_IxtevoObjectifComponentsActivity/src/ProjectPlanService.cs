@@ -2232,7 +2232,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             }
 
             var activityService = new ActivityService(session);
-            activityService.CreateActivityResource(newActivity, newActivity.Project.DefaultWorkingTimePerDay, TimeUnit.Days);
+            activityService.CreateActivityResource(newActivity, newActivity.Project.DefaultWorkingTimePerDay, TimeUnit.Day);
 
             // The flush comes before the scheduling handler is built, so the new activity and its
             // resource are visible to the queries it runs.

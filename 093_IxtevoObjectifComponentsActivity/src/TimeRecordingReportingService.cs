@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                             break;
                         case TreeQueryPropertyTypeKind.DateTime:
                             reportColInfo.Datatype = ReportCellDataType.NUMBER;
-                            if (col.DateTimeFormat == DateTimeFormat.DateOnly)
+                            if (col.DateTimeFormat == DateTimeFormat.Date)
                             {
                                 reportColInfo.CellStyleFormat = ReportCellStyleFormat.DECIMAL_2_CELL;
                             }

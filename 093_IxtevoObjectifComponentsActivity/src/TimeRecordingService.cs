@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         OffsetFromStart = offsetFromStart,
                         OffsetFromFinish = offsetFromFinish,
                         PlannedWorkingTime = plannedWorkingTime,
-                        PlannedWorkingTimeUnit = TimeUnit.Hours
+                        PlannedWorkingTimeUnit = TimeUnit.Hour
                     };
                 }
             }
@@ -595,7 +595,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 return 0;
             }
 
-            return (long)TickCalculator.ConvertTicksInTimeUnit(Math.Max(0, activeCalendar.AvailableWorkingTime), TimeUnit.ExactMinutes, 8 * TimeSpan.TicksPerHour);
+            return (long)TickCalculator.ConvertTicksInTimeUnit(Math.Max(0, activeCalendar.AvailableWorkingTime), TimeUnit.Minute, 8 * TimeSpan.TicksPerHour);
         }
 
         private static IList<WorkingDay> GetUserWorkingDays(RiaSession session, User currentUser, DateTime date)

@@ -389,7 +389,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             var orgaTemplate = orgas.FirstOrDefault();
             // Same rule as for projects: the Ouid target must have OrganizationKind.Template.
-            if (orgaTemplate.OrganizationKind != OrganizationKind.Template)
+            if (orgaTemplate.OrganizationKind != OrganizationKind.TemplateOrganization)
             {
                 throw new Exception("_MESSAGE_|ReplicationService_Exceptions_NotTemplate|" + orgaTemplate.Name);
             }

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices.Helper
             using (var documentStream = new MemoryStream())
             {               
                 GenerateDocumentStream(session, availableDocumentTemplateId, contextElementEntityId, documentStream, out string documentName);
-                bool isPdf = template.ExportFormat == FileExtensionKind.PdfDocument;
+                bool isPdf = template.ExportFormat == FileExtensionKind.PDF;
                 string extension = isPdf ? ".pdf" : ".docx";
                 string fileName = documentName + extension;
                 // A file with the same name in the target directory is reused and overwritten;

@@ -802,7 +802,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			{
 				// Workload ticks are converted to hours, the unit used on the work item side;
 				// import converts hours back with TickCalculator.Calculate.
-				return TickCalculator.ConvertTicksInTimeUnit(requirement.PlannedWorkload, WorkloadUnit.Hours);
+				return TickCalculator.ConvertTicksInTimeUnit(requirement.PlannedWorkload, WorkloadUnit.ManHours);
 			}
 
 			if (_classPropertyResolver == null)
@@ -1861,7 +1861,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			{
 				double workloadHours = fieldValue != null ? Convert.ToDouble(fieldValue) : 0;
 				// A missing workload value sets the planned workload to zero.
-				requirement.PlannedWorkload = TickCalculator.Calculate((double)workloadHours, WorkloadUnit.Hours);
+				requirement.PlannedWorkload = TickCalculator.Calculate((double)workloadHours, WorkloadUnit.ManHours);
 				return;
 			}
 

@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                     return "string";
                 case ExtensionParameterType.Number:
                     return "number";
-                case ExtensionParameterType.Boolean:
+                case ExtensionParameterType.Bool:
                     return "boolean";
                 default:
                     return "*";

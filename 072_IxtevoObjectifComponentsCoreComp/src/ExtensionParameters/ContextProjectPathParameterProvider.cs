@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 			{
 					Name = "projectPath" ,
 					SemanticNameLocalizationKey = "BuiltInExtensionParameter_ProjectPath",
-					Type = ExtensionParameterType.STRING ,
+					Type = ExtensionParameterType.String ,
 					Description = "Path of the context project in the form {ParentOrganization}\\{ParentProject}\\{ProjectName}"
 			};
 		}

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 			{
 					Name = "serviceEndpoint" ,
 					SemanticNameLocalizationKey = "BuiltInExtensionParameter_ServiceEndpoint",
-					Type = ExtensionParameterType.STRING ,
+					Type = ExtensionParameterType.String ,
 					Description = "HTTP endpoint of the application service that is running this extension function"
 			};
 		}

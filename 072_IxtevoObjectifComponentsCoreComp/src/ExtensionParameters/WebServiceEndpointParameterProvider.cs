@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 			{
 					Name = "webServiceEndpoint" ,
 					SemanticNameLocalizationKey = "BuiltInExtensionParameter_WebServiceEndpoint",
-					Type = ExtensionParameterType.STRING ,
+					Type = ExtensionParameterType.String ,
 					Description = "HTTP endpoint of the connected web service instance in case there is one"
 			};
 		}

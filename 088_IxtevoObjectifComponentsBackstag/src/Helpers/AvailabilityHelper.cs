@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
             {
                 newAvailability.ValidFromDate = null;
                 newAvailability.ValidToDate = null;
-                newAvailability.AvailableWorkingTimeUnit = TimeUnit.Days;
+                newAvailability.AvailableWorkingTimeUnit = TimeUnit.Day;
                 // Unset dates mean an unbounded period; the unit defaults to days.
                 newAvailability.FillTimeIntervals();
             }

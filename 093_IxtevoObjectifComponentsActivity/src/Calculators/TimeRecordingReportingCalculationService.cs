@@ -485,7 +485,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                         }
                         break;
                     }
-                case TimeScaleUnit.FullTime:
+                case TimeScaleUnit.Complete:
                     {
                         // The whole period becomes a single interval.
                         timeIntervals.Add(new ScaledCostInterval

@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
                             artefactImportLogEntry.Messages.Add(jalvonor);
                             continue;
                         }
-                        activityService.CreateActivityResource(artefact, activityUser.Project.DefaultWorkingTimePerDay, TimeUnit.Hours, activityUser);
+                        activityService.CreateActivityResource(artefact, activityUser.Project.DefaultWorkingTimePerDay, TimeUnit.Hour, activityUser);
                         successfullyAddedResource = true;
                     }
 
@@ -221,31 +221,31 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
                     // Minutes are converted to hours since there is no minute unit, e.g. 90 min
                     // becomes 1.5 hours.
                     workload /= 60M;
-                    parsedWorkloadUnit = WorkloadUnit.Hours;
+                    parsedWorkloadUnit = WorkloadUnit.ManHours;
                     break;
                 case "std.":
                 case "fstd.":
                 case "fh":
                 case "h":
-                    parsedWorkloadUnit = WorkloadUnit.Hours;
+                    parsedWorkloadUnit = WorkloadUnit.ManHours;
                     break;
                 case "ftag":
                 case "tag":
                 case "fd":
                 case "d":
-                    parsedWorkloadUnit = WorkloadUnit.Days;
+                    parsedWorkloadUnit = WorkloadUnit.ManDays;
                     break;
                 case "woche":
                 case "fw":
                 case "fwoche":
                 case "w":
-                    parsedWorkloadUnit = WorkloadUnit.Weeks;
+                    parsedWorkloadUnit = WorkloadUnit.ManWeeks;
                     break;
                 case "monat":
                 case "fm":
                 case "fmonat":
                 case "m":
-                    parsedWorkloadUnit = WorkloadUnit.Months;
+                    parsedWorkloadUnit = WorkloadUnit.ManMonths;
                     break;
                 default:
                     // do nothing, default is already set above
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
             ref ArtefactImportLogEntry artefactImportLogEntry)
         {
             //durationUnit is always in days for imported activities, see AP.OBJT-3101
-            artefact.DurationUnit = TimeUnit.Days;
+            artefact.DurationUnit = TimeUnit.Day;
 
             Project contextProject = session.GetContextOrDefault() as Project;
 

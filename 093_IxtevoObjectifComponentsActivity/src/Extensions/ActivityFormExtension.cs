@@ -303,9 +303,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
                 RestrictionDate = restrictionDate,
                 Restriction = restrictionKind,
                 Duration = TimeSpan.FromHours(8).Ticks,
-                DurationUnit = TimeUnit.Days,
+                DurationUnit = TimeUnit.Day,
                 Workload = TimeSpan.FromHours(8).Ticks,
-                WorkloadUnit = WorkloadUnit.Hours,
+                WorkloadUnit = WorkloadUnit.ManHours,
                 SchedulingKind = schedulingKind
             };
         }

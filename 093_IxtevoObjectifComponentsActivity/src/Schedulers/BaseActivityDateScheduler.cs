@@ -107,12 +107,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
 		protected bool SchedulingPrecisonIsDayPrecision()
 		{
-			return SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.Day;
+			return SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.DayPrecision;
 		}
 
 		protected bool SchedulingPrecisionIsTickPrecision()
 		{
-			return SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.Tick;
+			return SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.TickPrecision;
 		}
 
 		/// <summary>

@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                             // otherwise the date is shifted to a valid start.
                             case ControlFlowRelationshipType.FinishToStart:
                                 var finishDate = GetSourceActivityFinishDateWithDelay(inputControlFlow);
-                                if (SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.Days)
+                                if (SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.DayPrecision)
                                 {
                                     if (SchedulingCoreObjectsHandler.ProjectWorkingDayCalculator.IsWorkingDayEndTime(finishDate))
                                     {
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                                 break;
                             case ControlFlowRelationshipType.StartToStart:
                                 var startDate = GetSourceActivityStartDateWithDelay(inputControlFlow);
-                                    if (SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.Days)
+                                    if (SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision == SchedulingPrecision.DayPrecision)
                                     {
                                         if (SchedulingCoreObjectsHandler.ProjectWorkingDayCalculator.IsWorkingDayEndTime(startDate))
                                         {

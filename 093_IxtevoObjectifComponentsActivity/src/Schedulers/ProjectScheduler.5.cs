@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             };
             // The activity duration is converted to whole units with a fixed factor and rounded
             // up, so any partial unit counts as a full one.
-            newNode.Duration = (int)Math.Ceiling(Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter.WorkloadUnitConverter.Convert(activity.Duration, WorkloadUnit.PersonHour, 288000000000L));
+            newNode.Duration = (int)Math.Ceiling(Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter.WorkloadUnitConverter.Convert(activity.Duration, WorkloadUnit.ManHours, 288000000000L));
             if (context.CopyCurrentStateIcon)
             {
                 newNode.ActivityCurrentStateIcon = activity.CurrentState.Icon;
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 activityEndNode.ActivityCurrentStateIcon = activity.CurrentState.Icon;
             }
 
-            int duration = (int)Math.Ceiling(Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter.WorkloadUnitConverter.Convert(activity.Duration, WorkloadUnit.PersonHour, 288000000000L));
+            int duration = (int)Math.Ceiling(Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter.WorkloadUnitConverter.Convert(activity.Duration, WorkloadUnit.ManHours, 288000000000L));
             activityStartNode.Duration = duration;
             SetRestrictionDatesAsLimit(context, activity, activityStartNode);
 

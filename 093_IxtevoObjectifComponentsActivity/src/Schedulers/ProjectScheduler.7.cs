@@ -71,16 +71,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		{
 			switch (controlFlow.RelationshipType)
 			{
-				case ControlFlowRelationshipType.FinishStart:
+				case ControlFlowRelationshipType.FinishToStart:
 					networkEdge.DelayType = NetworkEdgeRelationShipType.FinishStart;
 					break;
-				case ControlFlowRelationshipType.FinishFinish:
+				case ControlFlowRelationshipType.FinishToFinish:
 					networkEdge.DelayType = NetworkEdgeRelationShipType.FinishFinish;
 					break;
-				case ControlFlowRelationshipType.StartStart:
+				case ControlFlowRelationshipType.StartToStart:
 					networkEdge.DelayType = NetworkEdgeRelationShipType.StartStart;
 					break;
-				case ControlFlowRelationshipType.StartFinish:
+				case ControlFlowRelationshipType.StartToFinish:
 					networkEdge.DelayType = NetworkEdgeRelationShipType.StartFinish;
 					break;
 			}

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 changed = true;
                 // Flushed right after creation so the new resource is persisted before the
                 // working-time calculation.
-                unspecifiedResource = ActivityService.CreateActivityResource(SchedulingCoreObjectsHandler.RiaSession, ScheduleBaseActivity, referencedActivityField, TimeUnit.Hours);
+                unspecifiedResource = ActivityService.CreateActivityResource(SchedulingCoreObjectsHandler.RiaSession, ScheduleBaseActivity, referencedActivityField, TimeUnit.Hour);
                 SchedulingCoreObjectsHandler.RiaSession.SaveOrUpdate(unspecifiedResource);
                 SchedulingCoreObjectsHandler.RiaSession.Flush();
             }

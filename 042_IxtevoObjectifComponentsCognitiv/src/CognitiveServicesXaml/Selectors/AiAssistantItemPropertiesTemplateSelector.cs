@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     // Large text uses the rich-text editor only for RichText format; every other
                     // format falls back to the plain string template.
                     case PropertyTypeKind.LargeText:
-                        var resourceName = propertyViewModel.LargeTextFormat == LargeTextFormat.RichText
+                        var resourceName = propertyViewModel.LargeTextFormat == LargeTextFormat.RTF
                             ? "RTFStringPropertyTemplate"
                             : "StringPropertyTemplate";
                         return Application.Current.TryFindResource(resourceName) as DataTemplate;

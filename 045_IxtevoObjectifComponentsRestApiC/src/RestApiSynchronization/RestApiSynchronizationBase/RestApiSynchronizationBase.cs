@@ -1460,7 +1460,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
                 // The tracker value is read as hours and converted to ticks, with a working day of
                 // 8 hours (8 × 36,000,000,000 = 288,000,000,000 ticks). A null value stores zero
                 // workload.
-                requirement.PlannedWorkload = TickCalculator.Calculate(doubleFieldValue, WorkloadUnit.Hours, TimeSpan.TicksPerHour * 8);
+                requirement.PlannedWorkload = TickCalculator.Calculate(doubleFieldValue, WorkloadUnit.ManHours, TimeSpan.TicksPerHour * 8);
                 return;
             }
 
@@ -1683,7 +1683,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             {
                 // The reverse of the import conversion: ticks are converted to hours, again with
                 // an 8-hour day.
-                return TickCalculator.ConvertTicksInTimeUnit(requirement.PlannedWorkload, WorkloadUnit.Hours, TimeSpan.TicksPerHour * 8);
+                return TickCalculator.ConvertTicksInTimeUnit(requirement.PlannedWorkload, WorkloadUnit.ManHours, TimeSpan.TicksPerHour * 8);
             }
 
             if (_classPropertyResolver == null)

@@ -527,7 +527,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
                     break;
 
-                case TimeScaleUnit.Quartal:
+                case TimeScaleUnit.Quarter:
                     for (DateTime i = firstDay; i <= lastDay; i = lastDayOfTimeInterval, i = i.AddDays(1))
                     {
                         TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, ref firstDayOfTimeInterval, ref lastDayOfTimeInterval, culturInfo);
@@ -577,7 +577,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
                     break;
 
-                case TimeScaleUnit.All:
+                case TimeScaleUnit.Complete:
                     {
                         var scaledColKeysByColKey = new Dictionary<string, string>();
                         foreach (var colKey in colKeys)
