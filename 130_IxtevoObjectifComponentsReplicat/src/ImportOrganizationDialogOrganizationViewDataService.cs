@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
             {
                 // True only for OrganizationKind.Template; every other kind reads as not a
                 // template.
-                resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.Template;
+                resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.TemplateOrganization;
             }
 
             if (sourceEntity != null)

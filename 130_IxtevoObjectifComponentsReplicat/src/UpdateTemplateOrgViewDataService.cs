@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 
             if (sourceEntity != null)
             {
-                resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.Template;
+                resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.TemplateOrganization;
                 // Called on StereoType without a null check, unlike the id and name handling in
                 // the other services.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);

@@ -184,10 +184,10 @@ public class GeneratedDynamicDocumentViewModel : ValidatingViewModel, IGenerated
 
         switch (ExportFormatExtension)
         {
-            case FileExtensionKind.Docx:
+            case FileExtensionKind.DOCX:
                 WordViewService.DocumentLoader.OpenDocumentAndSilentUpload(this, StartupKind.Edit, conversation, TargetDirectoryProductId);
                 break;
-            case FileExtensionKind.Pdf:
+            case FileExtensionKind.PDF:
                 WordViewService.DocumentLoader.OpenDocumentAsPdfAndSilentUpload(this, conversation, TargetDirectoryProductId);
                 break;
             default:

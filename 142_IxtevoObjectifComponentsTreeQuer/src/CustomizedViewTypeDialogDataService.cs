@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 
 			// Defaults for a new entity; they are overwritten from sourceEntity when one exists.
 			resultViewData.WorkloadUnit = WorkloadUnit.ManDays;
-			resultViewData.TimeUnit = TimeUnit.Days;
+			resultViewData.TimeUnit = TimeUnit.Day;
 
 			// The owning pattern comes from the entity itself, or for a new entity from a Pattern
 			// parent or from the pattern owning an element parent. It stays null for any other

@@ -525,7 +525,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 ModelActivity = activityDiagram.Activity,
                 Name = newNodeViewDatum.ActivityElement.Name ?? string.Empty,
                 Note = newNodeViewDatum.ActivityElement.Note,
-                Kind = ActivityElementKind.Initial,
+                Kind = ActivityElementKind.Control_Activity_Initial,
                 StereoType = stereotype
             };
 
@@ -611,7 +611,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 ModelActivity = activityDiagram.Activity,
                 Name = newNodeViewDatum.ActivityElement.Name ?? string.Empty,
                 Note = newNodeViewDatum.ActivityElement.Note,
-                Kind = ActivityElementKind.Decision,
+                Kind = ActivityElementKind.Control_Decision,
                 StereoType = stereotype
             };
 
@@ -695,7 +695,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 ModelActivity = activityDiagram.Activity,
                 Name = newNodeViewDatum.ActivityElement.Name ?? string.Empty,
                 Note = newNodeViewDatum.ActivityElement.Note,
-                Kind = ActivityElementKind.ActivityFinal,
+                Kind = ActivityElementKind.Control_Activity_Final,
                 StereoType = stereotype
             };
 
@@ -779,7 +779,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 ModelActivity = activityDiagram.Activity,
                 Name = newNodeViewDatum.ActivityElement.Name ?? string.Empty,
                 Note = newNodeViewDatum.ActivityElement.Note,
-                Kind = ActivityElementKind.FlowFinal,
+                Kind = ActivityElementKind.Control_Flow_Final,
                 StereoType = stereotype
             };
 
@@ -864,7 +864,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 ModelActivity = activityDiagram.Activity,
                 Name = newNodeViewDatum.ActivityElement.Name,
                 Note = newNodeViewDatum.ActivityElement.Note,
-                Kind = ActivityElementKind.ForkJoin,
+                Kind = ActivityElementKind.Control_ForkJoin,
                 StereoType = stereotype
             };
 

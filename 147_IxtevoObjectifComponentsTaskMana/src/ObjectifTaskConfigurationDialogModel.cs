@@ -939,7 +939,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
             {
                 // The interval is moved off OneMinute before that value is removed from the
                 // choices, so the bound Interval always stays among AvailableTaskIntervals.
-                if (Interval == TaskInterval.OneMinute)
+                if (Interval == TaskInterval.EveryMinute)
                 {
                     Interval = TaskInterval.FifteenMinutes;
                 }

@@ -647,7 +647,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
             if (IsOneMinuteIntervalAllowed)
                 return;
 
-            if (Interval != TaskInterval.OneMinute)
+            if (Interval != TaskInterval.EveryMinute)
                 return;
 
             Interval = TaskInterval.OneMinutePlusOneSecond;

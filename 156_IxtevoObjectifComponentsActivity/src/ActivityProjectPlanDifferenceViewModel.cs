@@ -476,7 +476,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <remarks>
         /// This is the base unit that is used form manday and labour hour.
         /// </remarks>
-        public WorkloadUnit WorkloadUnit => CurrentActivityProjectPlan == null ? WorkloadUnit.Manday : CurrentActivityProjectPlan.WorkloadUnit;
+        public WorkloadUnit WorkloadUnit => CurrentActivityProjectPlan == null ? WorkloadUnit.ManDays : CurrentActivityProjectPlan.WorkloadUnit;
 
         #endregion WorkloadUnit
         #region TimeUnit

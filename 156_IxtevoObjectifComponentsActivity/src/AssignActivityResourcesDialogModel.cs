@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 // The default planned effort is the resource's available time per day, always
                 // stated in person days.
                 newActivityResource.PlannedWorkingTime = availableActivityResource.AvailableWorkingTimePerDay;
-                newActivityResource.PlannedWorkingTimeUnit = TimeUnit.PersonDay;
+                newActivityResource.PlannedWorkingTimeUnit = TimeUnit.Day;
                 newActivityResource.ProjectGroupId = availableActivityResource.ProjectGroupId;
                 newActivityResource.ProjectUserId = availableActivityResource.ProjectUserId;
                 newActivityResource.ResourceRequestId = availableActivityResource.ResourceRequestId;

@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     // The proposed time is a daily figure stored in minutes, taken from the
                     // candidate's availability.
                     newSelectedResource.PlannedWorkingTime = GetPlannedWorkingTime(availableActivityResource);
-                    newSelectedResource.PlannedWorkingTimeUnit = TimeUnit.Minutes;
+                    newSelectedResource.PlannedWorkingTimeUnit = TimeUnit.Minute;
                     newSelectedResource.ProjectGroupId = availableActivityResource.ProjectGroupId;
                     newSelectedResource.ProjectUserId = availableActivityResource.ProjectUserId;
                     newSelectedResource.ResourceRequestId = availableActivityResource.ResourceRequestId;

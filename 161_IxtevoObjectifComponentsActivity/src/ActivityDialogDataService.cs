@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 //init defaults
                 resultViewData.PercentageDone = 0;
                 resultViewData.Restriction = restriction;
-                resultViewData.WorkloadUnit = WorkloadUnit.HOURS;
+                resultViewData.WorkloadUnit = WorkloadUnit.ManHours;
                 resultViewData.IsStarted = false;
                 resultViewData.IsFinished = false;
                 resultViewData.ActualWorkTime = 0;
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 resultViewData.ProjectDefaultActivityCalculationMode = project == null ? ActivityCalculationMode.AUTOMATICALLY : project.DefaultActivityCalculationMode;
                 resultViewData.StartDate = startDate;
                 resultViewData.EndDate = resultViewData.StartDate.AddHours(8);
-                resultViewData.DurationUnit = TimeUnit.HOURS;
+                resultViewData.DurationUnit = TimeUnit.Hour;
                 resultViewData.Duration = System.TimeSpan.FromHours(8).Ticks;
                 resultViewData.RestrictionDate = restrictionDate;
                 resultViewData.Workload = System.TimeSpan.FromHours(8).Ticks;

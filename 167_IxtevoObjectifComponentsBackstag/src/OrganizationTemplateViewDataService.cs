@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             ICriteria criteria = session.GetNHibernateSession().CreateCriteria<Organization>();
             // Any '%' or '_' in the stored id would act as a LIKE wildcard.
             criteria.Add(Restrictions.Like("HierarchicalOwnerId", sourceEntity.HierarchicalOwnerId + "%"));
-            criteria.Add(Restrictions.Like("OrganizationKind", OrganizationKind.Template));
+            criteria.Add(Restrictions.Like("OrganizationKind", OrganizationKind.TemplateOrganization));
             return criteria.List<Organization>();
         }
 

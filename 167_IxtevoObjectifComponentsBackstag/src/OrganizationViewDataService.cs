@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             if (sourceEntity != null)
             {
-                resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.Template;
+                resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.TemplateOrganization;
                 // The stereotype is dereferenced here without a null check; the null check further
                 // down covers only the id and name.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);

@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         if (sourceEntity is Organization)
         {
           // Organizations always get colour 0; only projects carry a custom colour.
-          resultViewData.ContentKind = (((Organization)sourceEntity).OrganizationKind == OrganizationKind.TopOrganization) ?
+          resultViewData.ContentKind = (((Organization)sourceEntity).OrganizationKind == OrganizationKind.Organization) ?
             UserBoardTileContentKind.LargeTopOrganizationTile : UserBoardTileContentKind.LargeSubOrganizationTile;
           resultViewData.TileOrProjectCustomColor = 0;
         }

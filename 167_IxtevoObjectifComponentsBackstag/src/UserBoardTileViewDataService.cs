@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                     resultViewData.Note = organization.Note;
                     // Customer organisations show as Client; every other organisation kind shows
                     // as Organization.
-                    resultViewData.ContentKind = organization.OrganizationKind == OrganizationKind.Customer
+                    resultViewData.ContentKind = organization.OrganizationKind == OrganizationKind.Organization
                         ? UserBoardTileContentKind.Client
                         : UserBoardTileContentKind.Organization;
                 }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             Project portfolio = sourceEntity.Container;
             Project vsProject = sourceEntity.ValueStreamProject;
-            if (vsProject.ProjectStatus == ProjectStatusKind.CLOSED || vsProject.ProjectStatus == ProjectStatusKind.FINISHED)
+            if (vsProject.ProjectStatus == ProjectStatusKind.Finished || vsProject.ProjectStatus == ProjectStatusKind.Finished)
                 throw new Exception("_MESSAGE_|ValueStreamUserDialog_Error_Finished_Project");
 
             // set min and max start and end times for project analysis
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             /***************************************
              * Common mask attributes
              ***************************************/
-            resultViewData.WorkingTimeUnit = TimeUnit.HOUR;
+            resultViewData.WorkingTimeUnit = TimeUnit.Hour;
 
             // An empty candidate list means nobody is left to assign, and the dialog is refused.
             if (portfolioUsers == null || !portfolioUsers.Any())
@@ -313,8 +313,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 .Where(p => p.IsActive
                     && !p.IsDisabled
                     && p.Project.ProjectKind == ProjectKind.PROJECT
-                    && p.Project.ProjectStatus != ProjectStatusKind.CLOSED
-                    && p.Project.ProjectStatus != ProjectStatusKind.FINISHED)
+                    && p.Project.ProjectStatus != ProjectStatusKind.Finished
+                    && p.Project.ProjectStatus != ProjectStatusKind.Finished)
                 .ToList();
 
             if (!usedUserCalendars.Any())

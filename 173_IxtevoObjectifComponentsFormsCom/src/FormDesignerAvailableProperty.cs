@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     public FormDesignerAvailableProperty(string propertyName, string propertyType, bool isCollectionProperty,
                                          ByteArrayFormat byteArrayFormat = ByteArrayFormat.None,
-                                         LargeTextFormat largeTextFormat = LargeTextFormat.None,
+                                         LargeTextFormat largeTextFormat = LargeTextFormat.Undefined,
                                          bool isSubsetsProperty = false, bool isElementProperty = false,
                                          bool? contextIsSource = null, string contextStereoType = null,
                                          IList<LocalizationKeyInfo> localizations = null,

@@ -1049,9 +1049,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         private void HandleFormCommandSettings(bool formIsConfiguredAsCreateForm)
         {
             bool formUsageKindIsStereoTypeTabForm = FormUsageKind == FormUsageKind.StereoTypeTabForm;
-            IsEditCommandConfigurable = formUsageKindIsStereoTypeTabForm && FormExecutionKind != FormExecutionKind.CreateForm;
+            IsEditCommandConfigurable = formUsageKindIsStereoTypeTabForm && FormExecutionKind != FormExecutionKind.Create;
             IsCreateCommandConfigurable = formUsageKindIsStereoTypeTabForm && formIsConfiguredAsCreateForm &&
-                                          FormExecutionKind != FormExecutionKind.EditForm;
+                                          FormExecutionKind != FormExecutionKind.Edit;
         }
 
         /// <summary>
@@ -1076,7 +1076,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             // FormExecutionKinds. Setting FormExecutionKind here raises PropertyChanged again,
             // which re-enters this handler; the second pass finds the list unchanged and stops, so
             // there is no loop.
-            FormExecutionKind = formIsConfiguredAsCreateForm ? FormExecutionKind.CreateAndEditForm : FormExecutionKind.EditForm;
+            FormExecutionKind = formIsConfiguredAsCreateForm ? FormExecutionKind.CreateAndEdit : FormExecutionKind.Edit;
         }
 
         /// <summary>
@@ -1104,7 +1104,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             foreach (KeyValuePair<FormExecutionKind, string> formExecutionKind in _availableFormExecutionKindsWithLocalizations)
             {
                 // A create form offers every execution kind; any other form keeps only EditForm.
-                if (formIsConfiguredAsCreateForm || formExecutionKind.Key == FormExecutionKind.EditForm)
+                if (formIsConfiguredAsCreateForm || formExecutionKind.Key == FormExecutionKind.Edit)
                 {
                     newFormExecutionKinds[formExecutionKind.Key] = formExecutionKind.Value;
                 }   
@@ -1140,8 +1140,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             // A top-level flag is only stored for a command the execution kind actually offers, so
             // an edit-only form never saves a top-level create command and a create-only form
             // never saves a top-level edit command.
-            formEditDialogData.CreateCommandIsTopLevelCommandInContextMenu = FormExecutionKind != FormExecutionKind.EditForm && CreateCommandIsTopLevelCommandInContextMenu;
-            formEditDialogData.EditCommandIsTopLevelCommandInContextMenu = FormExecutionKind != FormExecutionKind.CreateForm && EditCommandIsTopLevelCommandInContextMenu;
+            formEditDialogData.CreateCommandIsTopLevelCommandInContextMenu = FormExecutionKind != FormExecutionKind.Edit && CreateCommandIsTopLevelCommandInContextMenu;
+            formEditDialogData.EditCommandIsTopLevelCommandInContextMenu = FormExecutionKind != FormExecutionKind.Create && EditCommandIsTopLevelCommandInContextMenu;
         }
 
         /// <summary>

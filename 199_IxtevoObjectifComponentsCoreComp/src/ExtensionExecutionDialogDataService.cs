@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             resultViewData.ExtensionParameters.Items.RemoveAll(extParam => extParam.IsBuiltIn || !extParam.IsDynamic); // Remove built-in parameters and static parameters
             // Secret values are cleared so they never reach the client; HasValueAsSecret still
             // says whether a value exists.
-            resultViewData.ExtensionParameters.Items.Where<ExtensionExecutionParameterViewData>(param => param.Type == ExtensionParameterType.ValueAsSecret).ForEach(param => param.ValueAsString = null);
+            resultViewData.ExtensionParameters.Items.Where<ExtensionExecutionParameterViewData>(param => param.Type == ExtensionParameterType.Secret).ForEach(param => param.ValueAsString = null);
         }
         #endregion | Overrides after all entities are copied
 

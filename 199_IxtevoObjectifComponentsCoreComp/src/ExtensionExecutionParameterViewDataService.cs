@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             {
                 // Computed from the stored value before the dialog service clears secret values,
                 // so the client can tell a secret exists without seeing it.
-                resultViewData.HasValueAsSecret = sourceEntity.Type == ExtensionParameterType.ValueAsSecret && !String.IsNullOrEmpty(sourceEntity.ValueAsString);
+                resultViewData.HasValueAsSecret = sourceEntity.Type == ExtensionParameterType.Secret && !String.IsNullOrEmpty(sourceEntity.ValueAsString);
             }
 
             if (sourceEntity != null)

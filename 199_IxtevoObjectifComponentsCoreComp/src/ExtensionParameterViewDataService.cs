@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 // entity just below, so a later decrypt with the stored name matches.
                 sourceViewData.ValueAsString = this.Encrypt(sourceViewData.ValueAsString, this.GetParameterSecretEntropy(sourceViewData));
             }
-            if (sourceViewData.Type == ExtensionParameterType.Boolean)
+            if (sourceViewData.Type == ExtensionParameterType.Bool)
             {
                 // A Boolean parameter never stores null; a missing value becomes false.
                 sourceViewData.ValueAsBool = sourceViewData.ValueAsBool.GetValueOrDefault(false);

@@ -55,11 +55,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 {
                     // Package imports contribute all the types owned by the exported package; type
                     // imports add that single type directly, and other kinds are ignored.
-                    if (import.Kind == ImportKind.PACKAGE)
+                    if (import.Kind == ImportKind.PACKAGE_IMPORT)
                     {
                         packageIds.Add(import.ExportedPackage.Id);
                     }
-                    else if (import.Kind == ImportKind.TYPE)
+                    else if (import.Kind == ImportKind.TYPE_IMPORT)
                     {
                         directTypes.Add(import.ExportedType);
                     }

@@ -196,12 +196,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Extens
 			if (relativeRankXamColumn != null && !xamGrid.SortingSettings.SortedColumns.Any())
 			{
 				requirementsBacklogPackageViewModel.SortExpressions.Clear();
-				requirementsBacklogPackageViewModel.SortExpressions.Add("RelativeRank", relativeRankColumn != null && relativeRankColumn.SortOrder == SortOrderKind.Ascending ? "Ascending" : "Descending");
+				requirementsBacklogPackageViewModel.SortExpressions.Add("RelativeRank", relativeRankColumn != null && relativeRankColumn.SortOrder == SortOrderKind.ASCENDING ? "Ascending" : "Descending");
 				if (isInitialSort)
 				{
 					// FirstSortDirection is set before the column is added, so the column is added
 					// in the saved direction.
-					xamGrid.SortingSettings.FirstSortDirection = (relativeRankColumn != null) && (relativeRankColumn.SortOrder == SortOrderKind.Ascending) ? SortDirection.Ascending : SortDirection.Descending;
+					xamGrid.SortingSettings.FirstSortDirection = (relativeRankColumn != null) && (relativeRankColumn.SortOrder == SortOrderKind.ASCENDING) ? SortDirection.Ascending : SortDirection.Descending;
 					xamGrid.SortingSettings.SortedColumns.Add(relativeRankXamColumn);
 				}
 			}

@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 			object existingEntity;
 			if ((syntaxTreeToDatabaseObject != null) && syntaxTreeToDatabaseObject.TryGetValue(walker.Tree, out existingEntity))
 				return (IMethod)existingEntity;
-			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.Constructor) && m.IsEntityPersistent))
+			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.METHODKIND_CONSTRUCTOR) && m.IsEntityPersistent))
 			{
 				ConstructorTreeWalker childWalker = new ConstructorTreeWalker(null, walker.Language);
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 			object existingEntity;
 			if ((syntaxTreeToDatabaseObject != null) && syntaxTreeToDatabaseObject.TryGetValue(walker.Tree, out existingEntity))
 				return (IMethod)existingEntity;
-			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.Destructor) && m.IsEntityPersistent))
+			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.METHODKIND_DESTRUCTOR) && m.IsEntityPersistent))
 			{
 				DestructorTreeWalker childWalker = new DestructorTreeWalker(null, walker.Language);
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
@@ -564,7 +564,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 			object existingEntity;
 			if ((syntaxTreeToDatabaseObject != null) && syntaxTreeToDatabaseObject.TryGetValue(walker.Tree, out existingEntity))
 				return (IMethod)existingEntity;
-			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.Method) && m.IsEntityPersistent))
+			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.METHODKIND_METHOD) && m.IsEntityPersistent))
 			{
 				InterfaceMethodTreeWalker childWalker = new InterfaceMethodTreeWalker(null, walker.Language);
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
@@ -608,7 +608,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 			object existingEntity;
 			if ((syntaxTreeToDatabaseObject != null) && syntaxTreeToDatabaseObject.TryGetValue(walker.Tree, out existingEntity))
 				return (IMethod)existingEntity;
-			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.Method) && m.IsEntityPersistent))
+			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.METHODKIND_METHOD) && m.IsEntityPersistent))
 			{
 				MethodTreeWalker childWalker = new MethodTreeWalker(null, walker.Language);
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
@@ -628,7 +628,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 			object existingEntity;
 			if ((syntaxTreeToDatabaseObject != null) && syntaxTreeToDatabaseObject.TryGetValue(walker.Tree, out existingEntity))
 				return (IMethod)existingEntity;
-			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.Operator) && m.IsEntityPersistent))
+			foreach (IMethod childEntity in entity.Methods.Where(m => (m.Kind == MethodKind.METHODKIND_OPERATOR) && m.IsEntityPersistent))
 			{
 				OperatorTreeWalker childWalker = new OperatorTreeWalker(null, walker.Language);
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();

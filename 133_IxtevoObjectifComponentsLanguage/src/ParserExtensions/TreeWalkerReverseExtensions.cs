@@ -536,7 +536,7 @@ public static class TreeWalkerReverseExtensions
 
     public static void Reverse(this ConstructorDeclTreeWalker walker, IMethod entity, TreeWalkerReverseContext context)
     {
-        entity.Kind = MethodKind.Constructor;
+        entity.Kind = MethodKind.METHODKIND_CONSTRUCTOR;
         if (context.Options.Includes(TreeWalkerReverseOptions.SetSemanticName))
         {
             entity.Name = walker.Name;
@@ -599,7 +599,7 @@ public static class TreeWalkerReverseExtensions
 
     public static void Reverse(this DestructorDeclTreeWalker walker, IMethod entity, TreeWalkerReverseContext context)
     {
-        entity.Kind = MethodKind.Destructor;
+        entity.Kind = MethodKind.METHODKIND_DESTRUCTOR;
         if (context.Options.Includes(TreeWalkerReverseOptions.SetSemanticName))
         {
             entity.Name = walker.Name;
@@ -1060,7 +1060,7 @@ public static class TreeWalkerReverseExtensions
 
     public static void Reverse(this InterfaceMethodDeclTreeWalker walker, IMethod entity, TreeWalkerReverseContext context)
     {
-        entity.Kind = MethodKind.Function;
+        entity.Kind = MethodKind.METHODKIND_METHOD;
         if (context.Options.Includes(TreeWalkerReverseOptions.SetSemanticName))
         {
             entity.Name = walker.Name;
@@ -1147,7 +1147,7 @@ public static class TreeWalkerReverseExtensions
 
     public static void Reverse(this MethodDeclTreeWalker walker, IMethod entity, TreeWalkerReverseContext context)
     {
-        entity.Kind = MethodKind.Function;
+        entity.Kind = MethodKind.METHODKIND_METHOD;
         if (context.Options.Includes(TreeWalkerReverseOptions.SetSemanticName))
         {
             entity.Name = walker.Name;
@@ -1347,7 +1347,7 @@ public static class TreeWalkerReverseExtensions
 
     public static void Reverse(this OperatorDeclTreeWalker walker, IMethod entity, TreeWalkerReverseContext context)
     {
-        entity.Kind = MethodKind.Operator;
+        entity.Kind = MethodKind.METHODKIND_OPERATOR;
         if (context.Options.Includes(TreeWalkerReverseOptions.SetSemanticName))
         {
             entity.Name = walker.Name;
@@ -1949,7 +1949,7 @@ public static class TreeWalkerReverseExtensions
         // The defaults are Public and no specifiers. The adapters bind the modifier sets to these
         // locals, so setting SelectedBitmask below writes the decoded values back through the
         // callbacks.
-        AccessRight tempAccessType = AccessRight.Public;
+        AccessRight tempAccessType = AccessRight.ACCESS_PUBLIC;
         ModifierCombination visibilities = walker.Language.GetVisibilities(walker.LanguageElementType);
         new ModifierToPersistenceAdapterForBitmask(visibilities, (long)tempAccessType, bitmask =>
         {

@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
             resultViewData.PropertyType = propertyType.Type.ToString();
             resultViewData.ByteArrayFormat = propertyType.ByteArrayFormat;
             // A large text format is kept only for String properties; every other type gets None.
-            resultViewData.LargeTextFormat = resultViewData.PropertyType == PropertyTypeType.String.ToString() ? propertyType.LargeTextFormat : LargeTextFormat.None;
+            resultViewData.LargeTextFormat = resultViewData.PropertyType == PropertyTypeType.String.ToString() ? propertyType.LargeTextFormat : LargeTextFormat.Undefined;
             resultViewData.PropertyDescription = propertyType.Description;
 
             // An enum literal whose type is an Enumeration with a parent is shown as a collection

@@ -13,7 +13,7 @@ public class ActivityResourceAllocationDialogAddResourceCommand : ViewModelComma
         {
             // New resource rows default to 1 hour of planned work.
             var item = contextViewModel.CreateItemInActivityResources(raiseCollectionChanged: true); // default
-            item.PlannedWorkingTimeUnit = TimeUnit.Hours;  // 1 hour
+            item.PlannedWorkingTimeUnit = TimeUnit.Hour;  // 1 hour
             // Work time is stored in ticks of 100 ns: 1 h = 3600 s × 10^7 ticks/s =
             // 36,000,000,000.
             item.PlannedWorkingTime = 36000000000L;        // 3600*10^7 embedded conversion from hours --> ticks (10^7)

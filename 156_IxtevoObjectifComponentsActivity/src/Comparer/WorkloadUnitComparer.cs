@@ -12,10 +12,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Compar
         /// </summary>
         private static readonly Dictionary<WorkloadUnit, int> MappedTestEnums = new()
         {
-            {WorkloadUnit.Mandays, 0},
-            {WorkloadUnit.Manhours, 1},
-            {WorkloadUnit.Manmonths, 2},
-            {WorkloadUnit.Manweeks, 3},
+            {WorkloadUnit.ManDays, 0},
+            {WorkloadUnit.ManHours, 1},
+            {WorkloadUnit.ManMonths, 2},
+            {WorkloadUnit.ManWeeks, 3},
             {WorkloadUnit.None, 4}
         };
 

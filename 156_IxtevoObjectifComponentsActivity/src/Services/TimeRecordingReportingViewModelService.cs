@@ -34,13 +34,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
             string intervalKey;
             switch (timeScaleUnit)
             {
-                case TimeScaleUnit.Days:
+                case TimeScaleUnit.Day:
                     // The key uses the culture's short date pattern, so the same date gives
                     // different keys in different cultures.
                     intervalKey = intervalStartDate.Date.ToString("d", culturInfo);
                     break;
 
-                case TimeScaleUnit.Weeks:
+                case TimeScaleUnit.Week:
                     TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(intervalStartDate, timeScaleUnit, out DateTime firstDayOfWeek, out DateTime unusedLastDayOfWeek, culturInfo);
                     // The week is taken from the first day of the week interval, using the
                     // culture's first weekday. With FirstDay, week 1 is the week containing 1
@@ -53,19 +53,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
                     intervalKey = $"{weekOfYearValue:d2} {intervalStartDate.Year}";
                     break;
 
-                case TimeScaleUnit.Months:
+                case TimeScaleUnit.Month:
                     intervalKey = $"{intervalStartDate.Month:d2} {intervalStartDate.Year}";
                     break;
 
-                case TimeScaleUnit.Quarters:
+                case TimeScaleUnit.Quarter:
                     intervalKey = $"Q{TimeScaleCalculator.GetQuarterOfDate(intervalStartDate)} {intervalStartDate.Year}";
                     break;
 
-                case TimeScaleUnit.Years:
+                case TimeScaleUnit.Year:
                     intervalKey = $"{intervalStartDate.Year}";
                     break;
 
-                case TimeScaleUnit.All:
+                case TimeScaleUnit.Complete:
                     intervalKey = "All";
                     break;
 

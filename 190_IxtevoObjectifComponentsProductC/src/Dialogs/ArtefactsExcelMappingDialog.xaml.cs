@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
                         if (removedPropertyViewModel.ArtefactPropertyUnit ==
                             typeof(WorkloadUnit).FullName)
                         {
-                            viewModel.WorkloadUnit = WorkloadUnit.HumanDays;
+                            viewModel.WorkloadUnit = WorkloadUnit.ManDays;
                         }
                     }
                 }
