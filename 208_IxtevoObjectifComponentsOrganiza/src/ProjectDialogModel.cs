@@ -1518,10 +1518,10 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             
             return new[]
             {
-                statusValues.GetValue((int)ProjectStatusKind.Proposed), 
+                statusValues.GetValue((int)ProjectStatusKind.Preplanning), 
                 statusValues.GetValue((int)ProjectStatusKind.Approved), 
-                statusValues.GetValue((int)ProjectStatusKind.Planned), 
-                statusValues.GetValue((int)ProjectStatusKind.Active)
+                statusValues.GetValue((int)ProjectStatusKind.Preplanning), 
+                statusValues.GetValue((int)ProjectStatusKind.Open)
             };
         }
 

@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             object parentEntity, ActivityActionNodeSemanticViewData sourceViewData)
         {
             ModelActivityElement newElement = CreateEntity(session, parentEntity);
-            newElement.Kind = ActivityElementKind.ACTION;
+            newElement.Kind = ActivityElementKind.Action;
             newElement.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_ACTION);
 
             return newElement;

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             var result = CreateEntity(session, parentEntity);
 
-            result.Kind = ActivityFlowKind.CONTROL_FLOW;
+            result.Kind = ActivityFlowKind.ControlFlow;
             result.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_CONTROL_FLOW);
 
             return result;

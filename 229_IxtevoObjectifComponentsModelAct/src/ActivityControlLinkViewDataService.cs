@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				// Calculation of IsEdgeLabelVisible:
 				var flow = sourceEntity.ActivityFlow;
 				var element = flow.SourceModelActivityElement;
-				resultViewData.IsEdgeLabelVisible = !string.IsNullOrEmpty(flow.Guard) || element.OutgoingModelActivityFlow.Count(f => f.Kind == ActivityFlowKind.Normal) > 1;
+				resultViewData.IsEdgeLabelVisible = !string.IsNullOrEmpty(flow.Guard) || element.OutgoingModelActivityFlow.Count(f => f.Kind == ActivityFlowKind.ControlFlow) > 1;
 			}
 			if (sourceEntity != null)
 			{
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				var element = flow.SourceModelActivityElement;
 				// Uses the same edge-label rule as the live entity: a guard, or more than one
 				// Normal outgoing flow from the source.
-				resultViewData.IsEdgeLabelVisible = !string.IsNullOrEmpty(flow.Guard) || element.OutgoingModelActivityFlow.Count(f => f.Kind == ActivityFlowKind.Normal) > 1;
+				resultViewData.IsEdgeLabelVisible = !string.IsNullOrEmpty(flow.Guard) || element.OutgoingModelActivityFlow.Count(f => f.Kind == ActivityFlowKind.ControlFlow) > 1;
 			}
 			if (sourceEntity != null)
 			{

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyToEntity(RiaSession session, ModelActivityElement targetEntity, ActivityDecisionElementDialogData sourceViewData)
         {
             // Kind is overwritten on every save, so the entity is always stored as a DecisionNode.
-            targetEntity.Kind = ActivityElementKind.DecisionNode;
+            targetEntity.Kind = ActivityElementKind.Control_Decision;
 
             // Note and name are copied as given. Null values overwrite what was stored.
             targetEntity.Note = sourceViewData.Note;

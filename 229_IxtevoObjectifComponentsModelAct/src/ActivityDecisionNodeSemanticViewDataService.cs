@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // Kind and stereotype are set after the parent link; a parent that matches no branch
             // yields null here and this line throws.
-            entity.Kind = ActivityElementKind.Decision;
+            entity.Kind = ActivityElementKind.Control_Decision;
             ((IElement)entity).StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_DECISION);
 
             return entity;

@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyToEntity(RiaSession session, ModelActivityElement targetEntity, ActivityFinalElementDialogData sourceViewData)
         {
             // Kind is set on each save, so the entity is always stored as an ActivityFinalNode.
-            targetEntity.Kind = ActivityElementKind.ActivityFinalNode;
+            targetEntity.Kind = ActivityElementKind.Control_Activity_Final;
 
             // Note and name overwrite the stored values as received, null included.
             targetEntity.Note = sourceViewData.Note;

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // A parent that matches no branch of the overload below yields null, and this line
             // then throws.
-            entity.Kind = ActivityElementKind.Final;
+            entity.Kind = ActivityElementKind.Control_Activity_Final;
             ((IElement)entity).StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_FINAL);
 
             return entity;

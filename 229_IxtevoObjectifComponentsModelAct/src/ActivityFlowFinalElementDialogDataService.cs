@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyToEntity(RiaSession session, ModelActivityElement targetEntity, ActivityFlowFinalElementDialogData sourceViewData)
         {
             // Kind is forced on each save, so the entity is always stored as a FlowFinalNode.
-            targetEntity.Kind = ActivityElementKind.FlowFinalNode;
+            targetEntity.Kind = ActivityElementKind.Control_Flow_Final;
 
             // Note and name are copied as received, including null values.
             targetEntity.Note = sourceViewData.Note;

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             // Kind is forced on every save, so the stored kind is always ForkJoinNode whatever the
             // entity held before.
-            targetEntity.Kind = ActivityElementKind.ForkJoinNode;
+            targetEntity.Kind = ActivityElementKind.Control_ForkJoin;
 
             #region User Db save
             //Save to user DB settings

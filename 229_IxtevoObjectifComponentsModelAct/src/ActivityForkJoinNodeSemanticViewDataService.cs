@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             object parentEntity, ActivityForkJoinNodeSemanticViewData sourceViewData)
         {
             ModelActivityElement newElement = CreateEntity(session, parentEntity);
-            newElement.Kind = ActivityElementKind.FORKJOIN;
+            newElement.Kind = ActivityElementKind.Control_ForkJoin;
             newElement.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_FORK_JOIN);
 
             return newElement;

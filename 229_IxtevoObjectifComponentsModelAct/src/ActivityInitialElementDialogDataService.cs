@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyToEntity(RiaSession session, ModelActivityElement targetEntity, ActivityInitialElementDialogData sourceViewData)
         {
             // Kind is forced on each save, so the entity is always stored as an InitialNode.
-            targetEntity.Kind = ActivityElementKind.InitialNode;
+            targetEntity.Kind = ActivityElementKind.Control_Activity_Initial;
 
             // Note and name are written as received, including null values.
             targetEntity.Note = sourceViewData.Note;

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // A parent that matches no branch of the overload below yields null, and this line
             // then throws.
-            entity.Kind = ActivityElementKind.Initial;
+            entity.Kind = ActivityElementKind.Control_Activity_Initial;
             ((IElement)entity).StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_INITIAL);
 
             return entity;

@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             object parentEntity, ActivityObjectNodeSemanticViewData sourceViewData)
         {
             ModelActivityElement newElement = CreateEntity(session, parentEntity);
-            newElement.Kind = ActivityElementKind.OBJECT;
+            newElement.Kind = ActivityElementKind.Object;
             newElement.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_OBJECT);
 
             return newElement;

@@ -205,9 +205,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 			if (Declaration is DeclarationOfMethod)
 			{
 				if(!((DeclarationOfMethod)Declaration).IsOperator)
-					data.Kind = MethodKind.Function;
+					data.Kind = MethodKind.METHODKIND_METHOD;
 				else
-					data.Kind = MethodKind.OperatorFunction;
+					data.Kind = MethodKind.METHODKIND_OPERATOR;
 				data.IsPartial = ((DeclarationOfMethod)Declaration).IsPartial;
 			}
 		}
@@ -283,10 +283,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 						// _declaration null, and the next assignment throws.
 						switch (Kind)
 						{
-							case MethodKind.Constructor: _declaration = new DeclarationOfConstructor(language, types); break;
-							case MethodKind.Destructor: _declaration = new DeclarationOfDestructor(language, types); break;
-							case MethodKind.Function:
-							case MethodKind.OperatorFunction: _declaration = new DeclarationOfMethod(language, types);break;
+							case MethodKind.METHODKIND_CONSTRUCTOR: _declaration = new DeclarationOfConstructor(language, types); break;
+							case MethodKind.METHODKIND_DESTRUCTOR: _declaration = new DeclarationOfDestructor(language, types); break;
+							case MethodKind.METHODKIND_METHOD:
+							case MethodKind.METHODKIND_OPERATOR: _declaration = new DeclarationOfMethod(language, types);break;
 						}
 						_declaration.SemanticName = Name;
 						_declaration.DeclarationAsString = Signature;
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 		{
 			get
 			{
-				return Kind == MethodKind.Destructor;
+				return Kind == MethodKind.METHODKIND_DESTRUCTOR;
 			}
 		}
 		#endregion
@@ -439,7 +439,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 		{
 			get
 			{
-				return Kind == MethodKind.Function || Kind == MethodKind.OperatorFunction;
+				return Kind == MethodKind.METHODKIND_METHOD || Kind == MethodKind.METHODKIND_OPERATOR;
 			}
 		}
 		#endregion
@@ -452,7 +452,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 		{
 			get
 			{
-				return Kind != MethodKind.Destructor;
+				return Kind != MethodKind.METHODKIND_DESTRUCTOR;
 			}
 		}
 		#endregion

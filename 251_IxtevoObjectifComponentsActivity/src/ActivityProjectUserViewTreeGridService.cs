@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 viewData.Settings = GetSettings(session, customizedViewType, viewData.GridColumns.Items);
                 if (customizedViewType != null)
                     viewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy(session);
-                viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.PersonnelWeek;
+                viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManWeeks;
                 viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Day;
             }
 

@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// Without a customized view type, units default to Second for workload and
 				// Millisecond for time.
 				viewData.WorkloadUnit = (IElement)customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Second;
-				viewData.TimeUnit = (IElement)customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Millisecond;
+				viewData.TimeUnit = (IElement)customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Tick;
 			}
 			return result;
 		}

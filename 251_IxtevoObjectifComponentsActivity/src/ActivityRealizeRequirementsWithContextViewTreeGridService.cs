@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 }
 
                 // Without a customized view, units default to person-days and days.
-                viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.PersonDay;
+                viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManDays;
                 viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Day;
             }
 

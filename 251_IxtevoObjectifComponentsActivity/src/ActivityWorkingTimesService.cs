@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // TotalAvailability when there is no presence.
             workingTimePerDayViewData.ActivityPlannedWorkingTime =
                     (long)TickCalculator.ConvertTicksInTimeUnit(Math.Max(0, plannedWorkingTime),
-                        TimeUnit.Millisecond, 288000000000L);
+                        TimeUnit.Tick, 288000000000L);
 
             //calculate if employee has presence at the date of workingTimePerDayViewData
             long employeePresence = TimeRecordingService.GetAvailableEmployeePresence(employee?.User, date);
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // zero counts as no presence, and the converted planned time is used instead.
             workingTimePerDayViewData.TotalAvailability = hasEmployeePresence ? employeePresence :
                 (long)TickCalculator.ConvertTicksInTimeUnit(Math.Max(0, plannedWorkingTime),
-                    TimeUnit.Millisecond, 288000000000L);
+                    TimeUnit.Tick, 288000000000L);
 
             long totalWorkingTime = TimeRecordingProposalCalculator.CalculateTotalWorkingTimes(session,
                 employee, date);

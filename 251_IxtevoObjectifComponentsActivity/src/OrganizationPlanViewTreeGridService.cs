@@ -182,7 +182,7 @@ public class OrganizationPlanViewTreeGridService : TreeGridServiceBase
                 viewData.StereoTypeHierarchy = Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension.GetStereoTypeHierarchy(customizedViewType.StereoType,session);
             }
 
-            viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.H;
+            viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManHours;
             viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Day;
 
             viewData.ActivityLabelSettings = new GanttActivityLabelSettings();

@@ -670,10 +670,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // days for time.
                 viewData.WorkloadUnit = (customizedViewType != null)
                                             ? customizedViewType.WorkloadUnit
-                                            : WorkloadUnit.Hours;
+                                            : WorkloadUnit.ManHours;
                 viewData.TimeUnit = (customizedViewType != null)
                                             ? customizedViewType.TimeUnit
-                                            : TimeUnit.WorkingDays;
+                                            : TimeUnit.Day;
 
                 viewData.ActivityLabelSettings = new GanttActivityLabelSettings();
                 if (customizedViewType != null)

@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           viewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy(session);
         }
         // The defaults when there is no customized view type are PersonDay and Day.
-        viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.PersonDay;
+        viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManDays;
         viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Day;
         viewData.ActivityLabelSettings = new GanttActivityLabelSettings();
         if (customizedViewType != null)

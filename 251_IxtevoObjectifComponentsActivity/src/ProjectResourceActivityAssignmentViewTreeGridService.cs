@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				}
 				// Without a customized view the units fall back to hours for workload and days for
 				// time; with one, its own settings are used as they stand.
-				viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Hour;
+				viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManHours;
 				viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Day;
 			}
 

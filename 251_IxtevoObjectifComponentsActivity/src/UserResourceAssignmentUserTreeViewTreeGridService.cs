@@ -153,7 +153,7 @@ public class UserResourceAssignmentUserTreeViewTreeGridService : TreeGridService
 		var workloadCalculationService = new ProjectResourceCalculationService();
 		// A single calculation call covers every user on this level, over the widest range found,
 		// at day granularity.
-		var workloads = workloadCalculationService.CalculateUserWorkloads(session, resourceIds, workloadCalculationStart, workloadCalculationEnd, TimeUnit.Days);
+		var workloads = workloadCalculationService.CalculateUserWorkloads(session, resourceIds, workloadCalculationStart, workloadCalculationEnd, TimeUnit.Day);
 		SetResourceWorkloads(session, userViewDatas, workloads);
 	}
 	private void SetResourceWorkloads(RiaSession session, IEnumerable<UserResourceAssignmentUserTreeViewData> resultViewDatas, UsersWorkloadViewData workloads) {

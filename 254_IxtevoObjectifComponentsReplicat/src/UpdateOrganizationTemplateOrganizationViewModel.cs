@@ -134,6 +134,6 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
          }
       }
 
-      public bool IsTemplate => OrganizationKind == OrganizationKind.Template;
+      public bool IsTemplate => OrganizationKind == OrganizationKind.TemplateOrganization;
    }
 }

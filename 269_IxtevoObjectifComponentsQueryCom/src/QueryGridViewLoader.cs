@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                 columnToSort = columns.FirstOrDefault(c => c.PropertyTypeKind == PropertyTypeKind.EnumWithIcon);
                 if (columnToSort != null) {
                     columnToSort.SortIndex = 0;
-                    columnToSort.SortOrder = SortOrderKind.Descending;
+                    columnToSort.SortOrder = SortOrderKind.DESCENDING;
 
                     // Hierarchical grids keep their own sort field name, which has to be
                     // re-derived from the columns after the SortIndex above was set.
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
             // the primary sort and SortIndex 1 the secondary. Example: columns B (1, Descending)
             // and A (0) give A ascending, then B descending.
             foreach (KeyValuePair<ColumnViewModel, Field> fc in fieldsToSortDictionary.OrderBy(kvp => kvp.Key.SortIndex)) {
-                ListSortDirection direction = fc.Key.SortOrder == SortOrderKind.Descending
+                ListSortDirection direction = fc.Key.SortOrder == SortOrderKind.DESCENDING
                                                   ? ListSortDirection.Descending
                                                   : ListSortDirection.Ascending;
                 fieldLayout.SortedFields.Add(new FieldSortDescription(fc.Value.Name, direction, false));
@@ -708,7 +708,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                     unboundField.Settings.Width = new FieldLength(18, FieldLengthUnitType.Pixel);
                 }
                 else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Text &&
-                         columnViewModel.LargeTextFormat == LargeTextFormat.RichText) {
+                         columnViewModel.LargeTextFormat == LargeTextFormat.RTF) {
                     ConfigureRichTextEditorUnboundField(unboundField, columnViewModel, allowRecordFiltering, showRtfAsPlainText);
                 }
                 else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.State) {
@@ -794,7 +794,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
         /// A null column list is allowed.
         /// </summary>
         private static bool IsCellVirtualizationAllowed(DataPresenterBase dataPresenter, IEnumerable<ColumnViewModel> columns) {
-            if ((columns != null && columns.Any(c => (c.PropertyTypeKind == PropertyTypeKind.Text) && (c.LargeTextFormat == LargeTextFormat.RichText)))
+            if ((columns != null && columns.Any(c => (c.PropertyTypeKind == PropertyTypeKind.Text) && (c.LargeTextFormat == LargeTextFormat.RTF)))
                 || (GetShowMultiLineRTF(dataPresenter)))           
             {
                 return false;   
@@ -883,7 +883,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
         /// </summary>
         private static StyleSelector GetDateTimeStyleSelector(DateTimeFormat dateTimeFormat, bool isReadOnly) {
             switch (dateTimeFormat) {
-                case DateTimeFormat.DateAndTime:
+                case DateTimeFormat.DateTime:
                     return new DateTimeEditorStyleSelector() { ReadOnly = isReadOnly };
                 case DateTimeFormat.Date:
                     return new DateEditorStyleSelector() { ReadOnly = isReadOnly };

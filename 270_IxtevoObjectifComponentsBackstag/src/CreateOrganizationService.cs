@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 return;
             }
 
-            createdOrganization.OrganizationKind = organizationCreationConfig.IsTemplate ? OrganizationKind.Template : OrganizationKind.Regular;
+            createdOrganization.OrganizationKind = organizationCreationConfig.IsTemplate ? OrganizationKind.TemplateOrganization : OrganizationKind.Organization;
             createdOrganization.ShortName = organizationCreationConfig.ShortName;
 
             if (organizationCreationConfig.IsTemplate)
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 createdOrganization.GeographicalRegion = session.QueryEntity<GeographicalRegion>(organizationCreationConfig.GeographicalRegionId);
             }
 
-            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.Template ? ProjectKind.ProjectTemplate : ProjectKind.RegularProject;
+            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.TemplateOrganization ? ProjectKind.ProjectTemplate : ProjectKind.RegularProject;
             SynchronizeChildOrganizationKind(createdOrganization, createdOrganization.OrganizationKind, projectKind);
         }
 
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 throw new Exception("_MESSAGE_|CreateOrganizationService_Exceptions_InvalidOwnerOrganization");
             }
 
-            if (ownerOrganization.OrganizationKind == OrganizationKind.Template && !organization.CreateAsTemplate)
+            if (ownerOrganization.OrganizationKind == OrganizationKind.TemplateOrganization && !organization.CreateAsTemplate)
             {
                 throw new Exception("_MESSAGE_|CreateOrganizationService_Exceptions_OnlyTemplatesInTemplatesAllowed");
             }
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             }
 
             organization.OrganizationKind = organizationKind;
-            if (organizationKind == OrganizationKind.Regular)
+            if (organizationKind == OrganizationKind.Organization)
             {
                 // reset the "OrgWizardConfiguration":
                 organization.OrgWizardConfiguration = null;
@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             createdOrganization.StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Organization));
             createdOrganization.Owner = ownerOrganization;
 
-            createdOrganization.OrganizationKind = createOrganizationViewData.CreateAsTemplate ? OrganizationKind.Template : OrganizationKind.Regular;
+            createdOrganization.OrganizationKind = createOrganizationViewData.CreateAsTemplate ? OrganizationKind.TemplateOrganization : OrganizationKind.Organization;
             createdOrganization.GeographicalRegion = session.QueryEntity<GeographicalRegion>(createOrganizationViewData.GeographicalRegionId);
 
             session.Save(createdOrganization);
@@ -550,14 +550,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 throw new Exception("_MESSAGE_|CreateOrganizationService_Exceptions_CouldNotCreateOrganization");
             }
 
-            createdOrganization.OrganizationKind = createOrganizationViewData.CreateAsTemplate ? OrganizationKind.Template : OrganizationKind.Regular;
+            createdOrganization.OrganizationKind = createOrganizationViewData.CreateAsTemplate ? OrganizationKind.TemplateOrganization : OrganizationKind.Organization;
             createdOrganization.ShortName = createOrganizationViewData.ShortName;
             if (createOrganizationViewData.CreateAsTemplate)
             {
                 createdOrganization.GeographicalRegion = session.QueryEntity<GeographicalRegion>(createOrganizationViewData.GeographicalRegionId);
             }
 
-            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.Template ? ProjectKind.ProjectTemplate : ProjectKind.RegularProject;
+            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.TemplateOrganization ? ProjectKind.ProjectTemplate : ProjectKind.RegularProject;
             SynchronizeChildOrganizationKind(createdOrganization, createdOrganization.OrganizationKind, projectKind);
 
             // remove the temporary file
@@ -676,7 +676,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             IList<Organization> templates = (session.PlatformSpecificSession as NHibernateSession).NHibernateISession
                 .CreateCriteria(typeof(Organization))
-                .Add(Restrictions.Eq("OrganizationKind", OrganizationKind.Template))
+                .Add(Restrictions.Eq("OrganizationKind", OrganizationKind.TemplateOrganization))
                 .List<Organization>();
 
             IList<GeographicalRegion> geoRegions = session.GetNHibernateSession()
@@ -816,7 +816,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 ParentOrganizationUuid = parentOrganizationGuid,
                 TopMostOrganizationId = parentOrganization.GetTopmostOrganization().Id,
                 OrganizationToOwnerOrganizationMapping = organizationToOwnerOrganizationMapping,
-                CreateOrganizationSettings = new CreateOrgOrProjectImportSettings(organizationCreationConfig.OrganizationKind == OrganizationKind.Template),
+                CreateOrganizationSettings = new CreateOrgOrProjectImportSettings(organizationCreationConfig.OrganizationKind == OrganizationKind.TemplateOrganization),
             };
             return organizationCreationInfo;
         }
@@ -856,7 +856,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             organizationCreationConfig.XmiFilePath = createOrganizationViewData.XMIFilePath;
             organizationCreationConfig.TargetOrganizationId = createOrganizationViewData.SelectedOrganizationId;
             organizationCreationConfig.GeographicalRegionId = createOrganizationViewData.GeographicalRegionId;
-            organizationCreationConfig.OrganizationKind = createOrganizationViewData.CreateAsTemplate ? OrganizationKind.Template : OrganizationKind.Regular;
+            organizationCreationConfig.OrganizationKind = createOrganizationViewData.CreateAsTemplate ? OrganizationKind.TemplateOrganization : OrganizationKind.Organization;
         }
 
         /// <summary>

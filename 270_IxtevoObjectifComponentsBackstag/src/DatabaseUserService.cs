@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             {
                 User = user,
                 AvailableWorkingTime = availableWorkingTimeInTicks,
-                AvailableWorkingTimeUnit = TimeUnit.Days
+                AvailableWorkingTimeUnit = TimeUnit.Day
             };
 
             foreach (Weekday weekday in Enum.GetValues(typeof(Weekday)))

@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             criteria.Add(Restrictions.Eq("ProjectKind", ProjectKind.RealProject));
             // Closed projects are left out; other statuses count as active. Only real projects
             // qualify, which excludes other project kinds.
-            criteria.Add(Restrictions.Not(Restrictions.Eq("ProjectStatus", ProjectStatusKind.Closed)));
+            criteria.Add(Restrictions.Not(Restrictions.Eq("ProjectStatus", ProjectStatusKind.Finished)));
             return criteria.List<Project>().ToList();
         }
 

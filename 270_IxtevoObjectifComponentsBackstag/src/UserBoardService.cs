@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         {            
             bool IsProjectAccessible(Project project)
             {
-                if (project.ProjectStatus == ProjectStatusKind.ARCHIVED)
+                if (project.ProjectStatus == ProjectStatusKind.Archived)
                 {
                     return false;
                 }
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             foreach (Project curProject in allProjects)
             {
                 UserBoardAvailableItemViewData itemViewData = session.QueryViewData<UserBoardAvailableItemViewData>(curProject, 0);
-                itemViewData.IsArchivedProject = curProject.ProjectStatus == ProjectStatusKind.ARCHIVED;
+                itemViewData.IsArchivedProject = curProject.ProjectStatus == ProjectStatusKind.Archived;
                 outputView.AvailableProjects.Add(itemViewData);
             }
             return outputView;

@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 		public static bool GetDefaultWorkingTimeForNewProjectUser(User user, Project project, out long workingDayAvailableWorkingTime, out TimeUnit workingDayAvailableWorkingTimeUnit)
 		{
 			workingDayAvailableWorkingTime = TimeSpan.FromHours(8).Ticks;
-			workingDayAvailableWorkingTimeUnit = TimeUnit.D;
+			workingDayAvailableWorkingTimeUnit = TimeUnit.Day;
 
 			IEnumerable<Calendar> collection = user.Calendars;
 			if (collection.Count() == 0) return false;

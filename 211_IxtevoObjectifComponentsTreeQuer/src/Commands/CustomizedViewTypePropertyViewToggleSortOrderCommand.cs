@@ -22,9 +22,9 @@ public class CustomizedViewTypePropertyViewToggleSortOrderCommand : ViewModelCom
         {
             // Only the direction changes here. An unsorted property flips the direction of its
             // sorted same-named sibling if one exists; otherwise nothing changes.
-            contextViewModel.SortOrder = contextViewModel.SortOrder == SortOrderKind.Ascending
-                                                      ? SortOrderKind.Descending
-                                                      : SortOrderKind.Ascending;
+            contextViewModel.SortOrder = contextViewModel.SortOrder == SortOrderKind.ASCENDING
+                                                      ? SortOrderKind.DESCENDING
+                                                      : SortOrderKind.ASCENDING;
         }
         else
         {
@@ -37,9 +37,9 @@ public class CustomizedViewTypePropertyViewToggleSortOrderCommand : ViewModelCom
 
             if (relatedSortedProperty != null)
             {
-                relatedSortedProperty.SortOrder = relatedSortedProperty.SortOrder == SortOrderKind.Ascending
-                                                      ? SortOrderKind.Descending
-                                                      : SortOrderKind.Ascending;
+                relatedSortedProperty.SortOrder = relatedSortedProperty.SortOrder == SortOrderKind.ASCENDING
+                                                      ? SortOrderKind.DESCENDING
+                                                      : SortOrderKind.ASCENDING;
             }
         }
 

@@ -49,7 +49,7 @@ public class CustomizedViewTypePropertyViewToggleSortingCommand : ViewModelComma
             // indexes 0 and 1 already exist, the property gets 2.
             var currentMaxSortingIndex = allProperties.Max(i => i.SortIndex);
             contextViewModel.SortIndex = !currentMaxSortingIndex.HasValue ? 0 : currentMaxSortingIndex + 1;
-            contextViewModel.SortOrder = SortOrderKind.Ascending;
+            contextViewModel.SortOrder = SortOrderKind.ASCENDING;
         }
         else
         {
@@ -62,7 +62,7 @@ public class CustomizedViewTypePropertyViewToggleSortingCommand : ViewModelComma
             }
 
             contextViewModel.SortIndex = null;
-            contextViewModel.SortOrder = SortOrderKind.Ascending;
+            contextViewModel.SortOrder = SortOrderKind.ASCENDING;
         }
 
         // On ProjectPlan all the same properties (even if they are different view instances) need to be sorted the same way.

@@ -124,12 +124,12 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Util
         // Descending order swaps both the states and their rows so the pairing stays consistent.
         if (value1 is StateViewModel || value2 is StateViewModel)
         {
-          return GridColumn.SortOrder == SortOrderKind.Ascending
+          return GridColumn.SortOrder == SortOrderKind.ASCENDING
             ? SortStateViewModel(value1 as StateViewModel, value2 as StateViewModel, x, y)
             : SortStateViewModel(value2 as StateViewModel, value1 as StateViewModel, y, x);
         }
 
-        return GridColumn.SortOrder == SortOrderKind.Ascending
+        return GridColumn.SortOrder == SortOrderKind.ASCENDING
           ? _comparer.Compare(value1, value2)
           : _comparer.Compare(value2, value1);
       }

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             // The dialog model is loaded for the deviance context entity, so ClassName refers to
             // the class the constructor is added to.
             var dialogModel = ViewModelService.InitViewModel<MethodDialogModel>(DevianceContextEntityId, DialogModelQueryDepth);
-            dialogModel.Kind = MethodKind.Constructor;
+            dialogModel.Kind = MethodKind.METHODKIND_CONSTRUCTOR;
             dialogModel.Declaration.SemanticName = "Constructor";
             // The declaration is built from the class name converted to an identifier, followed by
             // empty parentheses; for a class named Order it becomes "Order()".

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             // The dialog model is loaded for the deviance context entity, so ClassName names the
             // class that owns the destructor.
             var dialogModel = ViewModelService.InitViewModel<MethodDialogModel>(DevianceContextEntityId, DialogModelQueryDepth);
-            dialogModel.Kind = MethodKind.Destructor;
+            dialogModel.Kind = MethodKind.METHODKIND_DESTRUCTOR;
             dialogModel.Declaration.SemanticName = "Destructor";
             // The declaration is a tilde plus the class identifier and empty parentheses; for a
             // class named Order it becomes "~Order()".

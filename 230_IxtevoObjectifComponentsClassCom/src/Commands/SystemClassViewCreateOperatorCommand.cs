@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             var dialog = ViewModelService.InitViewModel<MethodDialogModel>(contextViewModel, DialogModelQueryDepth);
             // Setting the kind marks the dialog dirty; resetting the flag keeps an untouched
             // dialog from counting as changed.
-            dialog.Kind = MethodKind.OPERATOR;
+            dialog.Kind = MethodKind.METHODKIND_OPERATOR;
             ((ViewModel)dialog).IsDirty = false;
 
             ViewModelService.ViewService.ShowDialog(dialog, contextView);

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
         /// </summary>
         protected override bool CheckAdditionalDragViewModelConditions(ClassNodeMethodViewModel dragViewModel, DragDropType dropType)
         {
-            if (dragViewModel.Kind == MethodKind.Constructor || dragViewModel.Kind == MethodKind.Destructor)
+            if (dragViewModel.Kind == MethodKind.METHODKIND_CONSTRUCTOR || dragViewModel.Kind == MethodKind.METHODKIND_DESTRUCTOR)
             {
                 return false;
             }

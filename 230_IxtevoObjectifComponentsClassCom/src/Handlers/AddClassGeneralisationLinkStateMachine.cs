@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 			((ViewModel)newRelationship).InitNew(targetNode.SemanticElementId);
 			// The new link is public and unnamed; the source node is the superclass and the target
 			// node the subclass.
-			newRelationship.AccessType = AccessRight.Public;
+			newRelationship.AccessType = AccessRight.ACCESS_PUBLIC;
 			newRelationship.SuperClassId = SourceNode.SemanticElementId;
 			newRelationship.SubClassId = targetNode.SemanticElementId;
 			newRelationship.Name = "";
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 			tmpUniquePart1.Generalisation = new ClassGeneralisationLinkSemanticViewModel
 			{
 				Name = "",
-				AccessType = AccessRight.Public,
+				AccessType = AccessRight.ACCESS_PUBLIC,
 				SubClassId = targetNode.SemanticElementId,
 				SuperClassId = SourceNode.SemanticElementId,
 				StereoTypeId = clickedEdge.Generalisation.StereoTypeId

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Import
         {
             // Template status is not stored separately; IsTemplate is derived from this kind, so
             // change the kind to make a template.
-            OrganizationKind = OrganizationKind.NormalOrganization;
+            OrganizationKind = OrganizationKind.Organization;
         }
 
         /// <summary>

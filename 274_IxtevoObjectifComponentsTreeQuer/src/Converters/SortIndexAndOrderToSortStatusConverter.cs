@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters
             }
 
             // Every order other than Ascending shows the descending arrow.
-            return sortOrder == SortOrderKind.Ascending ? SortStatus.Ascending : SortStatus.Descending;
+            return sortOrder == SortOrderKind.ASCENDING ? SortStatus.Ascending : SortStatus.Descending;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             var scaleInterval = new TimeSpan();
             switch (schedulingPrecision)
             {
-                case SchedulingPrecision.Day:
+                case SchedulingPrecision.DayPrecision:
                     scaleInterval = new TimeSpan(1, 0, 0, 0);
                     break;
                 case SchedulingPrecision.Hour:

@@ -854,7 +854,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             TimeSpan updateScaleInterval = TimeSpan.Zero;
             switch (schedulingPrecision)
             {
-                case SchedulingPrecision.Days:
+                case SchedulingPrecision.DayPrecision:
                     updateScaleInterval = new TimeSpan(1, 0, 0, 0);
                     break;
                 case SchedulingPrecision.Hours:

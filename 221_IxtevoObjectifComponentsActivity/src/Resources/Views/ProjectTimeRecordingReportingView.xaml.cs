@@ -130,14 +130,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             {
                 // Months is the fallback width rule when the grid has no view model yet, which
                 // gives every period column a minimum width of 80.
-                var timeScaleUnit = TimeScaleUnit.MONTHS;
+                var timeScaleUnit = TimeScaleUnit.Month;
                 var  viewmodel = this.XamGridView.DataContext as ProjectTimeRecordingReportingViewModel;
                 if (viewmodel != null)
                 {
                     timeScaleUnit = viewmodel.TimeScaleUnit;
                 }
                 int width;
-                if (timeScaleUnit == TimeScaleUnit.TOTAL)
+                if (timeScaleUnit == TimeScaleUnit.Complete)
                 {
                     // The complete column has a key starting with All| and gets a width needed to show the full column title
                     width = column.Key.StartsWith("All|") ? 150 : 80;
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
             switch (timeScaleUnit)
             {
-                case TimeScaleUnit.DAYS:
+                case TimeScaleUnit.Day:
                 {
                     var culture = LocalizationManager.Instance.BestMatchingCulture;
                     foreach (var column in this.XamGridView.Columns.AllColumns.OfType<GroupColumn>())
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     }
                 }
                 break;
-                case TimeScaleUnit.WEEKS:
+                case TimeScaleUnit.Week:
                 {
                     foreach (var column in this.XamGridView.Columns.AllColumns.OfType<GroupColumn>())
                     {
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     }
                 }
                 break;
-                case TimeScaleUnit.MONTHS:
+                case TimeScaleUnit.Month:
                 {
                     foreach (var column in this.XamGridView.Columns.AllColumns.OfType<GroupColumn>())
                     {
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     }
                 }
                 break;
-                case TimeScaleUnit.QUARTERS:
+                case TimeScaleUnit.Quarter:
                 {
                     foreach (var column in this.XamGridView.Columns.AllColumns.OfType<GroupColumn>())
                     {
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     }
                 }
                 break;
-                case TimeScaleUnit.YEARS:
+                case TimeScaleUnit.Year:
                 {
                     foreach (var column in this.XamGridView.Columns.AllColumns.OfType<GroupColumn>())
                     {
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     }
                 }
                 break;
-                case TimeScaleUnit.TOTAL:
+                case TimeScaleUnit.Complete:
                 {
                     var culture = LocalizationManager.Instance.BestMatchingCulture;
                     foreach (var column in this.XamGridView.Columns.AllColumns.OfType<GroupColumn>())

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
                 case TreeQueryDomainElementPropertyTypeKind.Text:
                     return "ValueAsString";
                 case TreeQueryDomainElementPropertyTypeKind.LargeText:
-					if (LargeTextFormat == LargeTextFormat.RichText)
+					if (LargeTextFormat == LargeTextFormat.RTF)
 					{
 						return "ValueAsRtf";
                     }

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 			ColumnCaption = columnCaption;
 			_propertyType = propertyType;
 			IsSelectable = true;
-            LargeTextFormat = LargeTextFormat.None;
+            LargeTextFormat = LargeTextFormat.Undefined;
             ByteArrayFormat = ByteArrayFormat.None;
         }
 
