@@ -913,7 +913,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             // Weeks.
             if (TimeUnit == TimeUnit.None || TimeUnit == TimeUnit.InputOutput)
             {
-                TimeUnit = TimeUnit.Weeks;
+                TimeUnit = TimeUnit.Week;
             }
             // The available kinds depend on IsOrgContext and IsPortfolioContext, which look up the
             // parent dialog model, so they are built here rather than in the constructor, where no

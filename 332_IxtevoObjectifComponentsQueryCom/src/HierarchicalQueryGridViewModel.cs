@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             }
             // Multi-line RTF stays on only if the view data asks for it and at least one column
             // holds RTF text; with no RTF column it is always off.
-            ShowMultiLineRTF = ShowMultiLineRTF && Columns.Any(c => c.LargeTextFormat == LargeTextFormat.Rtf);
+            ShowMultiLineRTF = ShowMultiLineRTF && Columns.Any(c => c.LargeTextFormat == LargeTextFormat.RTF);
             // Saved layout and default sort are applied only on the first load, so a later reload
             // does not overwrite column order, widths or sorting the user changed in this session.
             if (!_isInitialized)
@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
                 if (firstSortableIndex != null)
                 {
                     firstSortableIndex.SortIndex = 0;
-                    firstSortableIndex.SortOrder = SortOrderKind.Desc;
+                    firstSortableIndex.SortOrder = SortOrderKind.DESCENDING;
                     InitSortFieldNameFromColumns();
                 }
             }
@@ -527,7 +527,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             if (sortField != null)
             {
                 SortFieldName = sortField.Key;
-                IsSortAscending = (sortField.SortOrder == SortOrderKind.Asc);
+                IsSortAscending = (sortField.SortOrder == SortOrderKind.ASCENDING);
             }
             else
             {
@@ -543,7 +543,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
             foreach (ColumnViewModel column in Columns.Where(c => c.SortIndex.HasValue).OrderBy(c => c.SortIndex.Value))
             {
-                SortedColumns.Add(column.Key, column.SortOrder == SortOrderKind.Asc);
+                SortedColumns.Add(column.Key, column.SortOrder == SortOrderKind.ASCENDING);
             }
         }
 
@@ -570,7 +570,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
                 if (column != null)
                 {
                     column.SortIndex = sortListIndex;
-                    column.SortOrder = sortedColumn.Value ? SortOrderKind.Asc : SortOrderKind.Desc;
+                    column.SortOrder = sortedColumn.Value ? SortOrderKind.ASCENDING : SortOrderKind.DESCENDING;
                     sortListIndex++;
                 }
             }

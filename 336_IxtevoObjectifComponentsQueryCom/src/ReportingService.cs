@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 };
                 // Only descriptions stored as rich text need conversion; empty or whitespace
                 // values are passed through unchanged.
-                if (!string.IsNullOrWhiteSpace(wsInfo.Description) && colDescription.LargeTextFormat == LargeTextFormat.Stamm_Dokumentation_Richtext)
+                if (!string.IsNullOrWhiteSpace(wsInfo.Description) && colDescription.LargeTextFormat == LargeTextFormat.RTF)
                 {
                     wsInfo.Description = RtfConverter.ConvertToText(wsInfo.Description);
                 }

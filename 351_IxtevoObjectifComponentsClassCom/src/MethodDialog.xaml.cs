@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
         {
             MethodDialogModel dataContext = this.DataContext as MethodDialogModel;
             if (dataContext == null || dataContext.Declaration == null ||
-                dataContext.Kind != MethodKind.CONSTRUCTOR)
+                dataContext.Kind != MethodKind.METHODKIND_CONSTRUCTOR)
             {
                 return;
             }

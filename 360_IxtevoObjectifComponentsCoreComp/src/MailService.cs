@@ -370,13 +370,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             switch (mailClientKind)
             {
                 case EmailReceiveClientKind.Microsoft_Exchange:
-                    return MailReceiveProtocolKind.Microsoft_Exchange;
+                    return MailReceiveProtocolKind.Exchange;
                 case EmailReceiveClientKind.POP3:
-                    return MailReceiveProtocolKind.POP3;
+                    return MailReceiveProtocolKind.Pop3;
                 case EmailReceiveClientKind.IMAP:
-                    return MailReceiveProtocolKind.IMAP;
+                    return MailReceiveProtocolKind.Imap;
                 default:
-                    return MailReceiveProtocolKind.None;
+                    return MailReceiveProtocolKind.Unknown;
             }
         }
 

@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     if (value is string stringValue && RtfConversion.RtfConverter.IsRtf(stringValue))
                     {
                         var largeTextFormatAttribute = LargeTextFormatAttribute.GetFromType(propertyInfo);
-                        if (largeTextFormatAttribute == null || !Enum.TryParse(largeTextFormatAttribute.Format, out LargeTextFormat format) || format != LargeTextFormat.RichText)
+                        if (largeTextFormatAttribute == null || !Enum.TryParse(largeTextFormatAttribute.Format, out LargeTextFormat format) || format != LargeTextFormat.RTF)
                         {
                             value = RtfConversion.RtfConverter.GetRtfAsPlainText(stringValue, true);
                         }
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 case PropertyTypeType.LongIcon:
                     // RTF plain text is saved as normal text
                     if (propertyType.Type == PropertyTypeType.String || propertyType.Type == PropertyTypeType.LongString
-                        || propertyType.LargeTextFormat != LargeTextFormat.RichText)
+                        || propertyType.LargeTextFormat != LargeTextFormat.RTF)
                     {
                         if (value is string stringValue && RtfConversion.RtfConverter.IsRtf(stringValue))
                         {

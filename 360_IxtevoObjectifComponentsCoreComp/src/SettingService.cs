@@ -762,7 +762,7 @@ public class SettingService : IModelService
 		}
 		if (elementContext is Organization organization)
 		{
-			return organization.OrganizationKind == OrganizationKind.TEMPLATE_ORGANIZATION;
+			return organization.OrganizationKind == OrganizationKind.TemplateOrganization;
 		}
 		return false;
 	}

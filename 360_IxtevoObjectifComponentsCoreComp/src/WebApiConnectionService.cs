@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             var nSession = session.GetNHibernateSession();
             var currentUser = session.GetDatabaseUser();
             var orgList = nSession.CreateCriteria(typeof(Organization))
-                                  .Add(NHibernate.Criterion.Restrictions.Not(NHibernate.Criterion.Restrictions.Eq("OrganizationKind", OrganizationKind.Template)))
+                                  .Add(NHibernate.Criterion.Restrictions.Not(NHibernate.Criterion.Restrictions.Eq("OrganizationKind", OrganizationKind.TemplateOrganization)))
                                   .List<Organization>();
             // Administrators see every non-template organization; everyone else only those
             // CanOpenOrganization allows. Filtering happens in memory after the full query.

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
             IElement p = null;
             IElement relSource = null;
 
-            foreach (IDependsRelationship rel in element.GetDependencies(DependencyDirection.Outgoing)) {
+            foreach (IDependsRelationship rel in element.GetDependencies(DependencyDirection.ELEMENT_AS_CLIENT)) {
                 relSource = rel.ServerElement;
                 // The element must be the client side of the dependency, that is, the generated
                 // end.
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
             IElement p = null;
             IElement relTarget = null;
 
-            foreach (IDependsRelationship rel in element.GetDependencies(DependencyDirection.Incoming)) {
+            foreach (IDependsRelationship rel in element.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER)) {
                 relTarget = rel.ClientElement;
                 // The element must be the server side, that is, the model element that was
                 // generated from.

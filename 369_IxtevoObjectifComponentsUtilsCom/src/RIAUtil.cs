@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetEntity(IClass businessView)
     {
       Assert.RejectWithException.IfNull(businessView, "BusinessView not found.");
-      foreach( IDependsRelationship dep in businessView.GetDependencies( DependencyDirection.Out ) )
+      foreach( IDependsRelationship dep in businessView.GetDependencies( DependencyDirection.ELEMENT_AS_CLIENT ) )
       {
         if( dep.StereoType.Name == "Query" || dep.StereoType.Name == "CmdDependency" )
         {
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
           // reached there is returned only if it is an entity.
           while( stereotype != null && stereotype.StereoType.Name == "Stereotype" )
           {
-            IDependsRelationship stereotypeComposition = stereotype.GetDependencies( DependencyDirection.Out ).FirstOrDefault( d => d.StereoType.Name == "StereotypeComposition" );
+            IDependsRelationship stereotypeComposition = stereotype.GetDependencies( DependencyDirection.ELEMENT_AS_CLIENT ).FirstOrDefault( d => d.StereoType.Name == "StereotypeComposition" );
             if( stereotypeComposition == null )
               break;
             stereotype = stereotypeComposition.ServerElement as IClass;
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetViewDataClass( IClass businessView )
     {
       IClass viewData =  null;
-      foreach( IDependsRelationship dep in businessView.GetDependencies( DependencyDirection.In ) )
+      foreach( IDependsRelationship dep in businessView.GetDependencies( DependencyDirection.ELEMENT_AS_SERVER ) )
       {
         if( dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "ViewData" )
         {
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetViewDataServiceClass(IClass businessView)
     {
       IClass viewDataService = null;
-      foreach (IDependsRelationship dep in businessView.GetDependencies(DependencyDirection.In))
+      foreach (IDependsRelationship dep in businessView.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER))
       {
         if (dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "ViewDataService")
         {
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetViewModelClass(IClass businessView)
     {
       IClass viewModel = null;
-      foreach (IDependsRelationship dep in businessView.GetDependencies(DependencyDirection.In))
+      foreach (IDependsRelationship dep in businessView.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER))
       {
         if (dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "ViewModel")
         {
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetDomainEntityWrapperClass(IClass businessEntity)
     {
       IClass domainEntityWrapper = null;
-      foreach (IDependsRelationship dep in businessEntity.GetDependencies(DependencyDirection.In))
+      foreach (IDependsRelationship dep in businessEntity.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER))
       {
         if (dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "DomainEntityWrapper")
         {
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetNHibernateClass( IClass businessEntity )
     {
       IClass nHibernateClass = null;
-      foreach( IDependsRelationship dep in businessEntity.GetDependencies( DependencyDirection.In ) )
+      foreach( IDependsRelationship dep in businessEntity.GetDependencies( DependencyDirection.ELEMENT_AS_SERVER ) )
       {
         if( dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "NHibernateClass" )
         {
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetNHibernateRevisionClass(IClass businessEntity)
     {
       IClass nHibernateClass = null;
-      foreach (IDependsRelationship dep in businessEntity.GetDependencies(DependencyDirection.In))
+      foreach (IDependsRelationship dep in businessEntity.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER))
       {
         if (dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "EntityRevision")
         {
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IClass GetPimClass( IClass nHibernateClass )
     {
       IClass pim = null;
-      foreach( IDependsRelationship dep in nHibernateClass.GetDependencies( DependencyDirection.Out ) )
+      foreach( IDependsRelationship dep in nHibernateClass.GetDependencies( DependencyDirection.ELEMENT_AS_CLIENT ) )
       {
         if( dep.StereoType.Name == "Transformed" && dep.ServerElement.StereoType.Name == "BusinessEntity" )
         {
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static IAttribute GetEntityAttribute( IAttribute viewAttribute)
     {
       IAttribute entityAttribute = null;
-      foreach( IDependsRelationship dep in viewAttribute.GetDependencies( DependencyDirection.Out ) )
+      foreach( IDependsRelationship dep in viewAttribute.GetDependencies( DependencyDirection.ELEMENT_AS_CLIENT ) )
       {
         if( dep.StereoType.Name == "Binding" )
         {
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
         return null;
       }
       IClassProperty viewDataProperty = null;
-      foreach (IDependsRelationship dep in element.GetDependencies(DependencyDirection.In))
+      foreach (IDependsRelationship dep in element.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER))
       {
         if (dep.StereoType.Name == "Transformed" && dep.ClientElement.StereoType.Name == "Property" && ((IClassProperty)dep.ClientElement).Parent.StereoType.Name == "ViewData")
         {
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     public static bool CheckViewDataAttributeWasTransformed(IClassProperty viewDataProperty)
     {
       bool wasTransformed = false;
-      foreach (IDependsRelationship dep in viewDataProperty.GetDependencies(DependencyDirection.Out))
+      foreach (IDependsRelationship dep in viewDataProperty.GetDependencies(DependencyDirection.ELEMENT_AS_CLIENT))
       {
         if (dep.StereoType.Name == "Transformed")
         {
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     /// </summary>
     public static IClass GetBoundedEntity(IAttribute viewAttribute)
     {
-      foreach (IDependsRelationship dep in viewAttribute.GetDependencies(DependencyDirection.Out))
+      foreach (IDependsRelationship dep in viewAttribute.GetDependencies(DependencyDirection.ELEMENT_AS_CLIENT))
       {
         if (dep.StereoType.Name == "Binding")
         {
@@ -655,7 +655,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       IEnumeration psmEnumeretion = null;
 
       Assert.RejectWithException.IfNull(pimEnumeration, "Enumeration not found.");
-      foreach (IDependsRelationship dep in pimEnumeration.GetDependencies(DependencyDirection.In))
+      foreach (IDependsRelationship dep in pimEnumeration.GetDependencies(DependencyDirection.ELEMENT_AS_SERVER))
       {
         string stereoTypeName = dep.ClientElement.StereoType.Name;
         if (dep.StereoType.Name == "Transformed")

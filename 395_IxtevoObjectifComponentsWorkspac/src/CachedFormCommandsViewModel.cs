@@ -480,7 +480,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             get
             {
                 // True for CREATE and BOTH. BOTH counts for both create and edit.
-                return this.FormExecutionKind == FormExecutionKind.CREATE || this.FormExecutionKind == FormExecutionKind.BOTH;
+                return this.FormExecutionKind == FormExecutionKind.Create || this.FormExecutionKind == FormExecutionKind.CreateAndEdit;
             }
         }
 
@@ -491,7 +491,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             get
             {
                 // True for EDIT and BOTH.
-                return this.FormExecutionKind == FormExecutionKind.EDIT || this.FormExecutionKind == FormExecutionKind.BOTH;
+                return this.FormExecutionKind == FormExecutionKind.Edit || this.FormExecutionKind == FormExecutionKind.CreateAndEdit;
             }
         }
 

@@ -823,7 +823,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 				// LargeTextFormat
 				if (pt.Type != PropertyTypeType.LargeText)
 				{
-					pt.LargeTextFormat = LargeTextFormat.Rtf;
+					pt.LargeTextFormat = LargeTextFormat.RTF;
 				}
 			}
 		}

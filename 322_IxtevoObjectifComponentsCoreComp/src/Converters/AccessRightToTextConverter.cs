@@ -12,13 +12,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             AccessRight accessRight = (AccessRight)value;
             switch (accessRight) {
                 // none is shown as "default".
-                case AccessRight.none: return "default";
+                case AccessRight.ACCESS_DEFAULT: return "default";
                 case AccessRight.@internal: return "internal";
                 case AccessRight.@private: return "private";
                 case AccessRight.@protected: return "protected";
-                case AccessRight.protectedInternal: return "protected internal";
+                case AccessRight.ACCESS_PROTECTED_INTERNAL: return "protected internal";
                 case AccessRight.@public: return "public";
-                case AccessRight.undefined: return "undefined";
+                case AccessRight.ACCESS_UNDEFINED: return "undefined";
             }
             return value;
         }

@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
         {
             // Forms that edit an existing entity are refused; only create-style forms fit, hence
             // the create access check below.
-            if (contextViewModel.ReferencedFormFormExecutionKind == FormExecutionKind.EditOfExistingEntity)
+            if (contextViewModel.ReferencedFormFormExecutionKind == FormExecutionKind.Edit)
                 return false;
 
             return contextViewModel.CommandContextElementId.HasCreateAccessKind();

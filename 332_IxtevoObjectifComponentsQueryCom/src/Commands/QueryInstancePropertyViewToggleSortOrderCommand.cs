@@ -24,14 +24,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
         public override void Execute(QueryInstancePropertyViewModel contextViewModel, object contextView)
         {
             // Any value other than Ascending, including an unset one, becomes Ascending.
-            if (contextViewModel.SortOrder == SortOrderKind.Ascending)
+            if (contextViewModel.SortOrder == SortOrderKind.ASCENDING)
             {
                 // Only the direction flips; the sort index is left untouched.
-                contextViewModel.SortOrder = SortOrderKind.Descending;
+                contextViewModel.SortOrder = SortOrderKind.DESCENDING;
             }
             else
             {
-                contextViewModel.SortOrder = SortOrderKind.Ascending;
+                contextViewModel.SortOrder = SortOrderKind.ASCENDING;
             }
         }
     }

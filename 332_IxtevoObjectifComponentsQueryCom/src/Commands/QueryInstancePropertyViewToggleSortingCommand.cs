@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 // Appends after the current last sort key: indices 0,1,2 give the new property 3.
                 contextViewModel.SortIndex = maxSortPriority.HasValue ? maxSortPriority + 1 : 0;
                 // A newly sorted property always starts ascending.
-                contextViewModel.SortOrder = SortOrderKind.Ascending;
+                contextViewModel.SortOrder = SortOrderKind.ASCENDING;
             }
             else
             {
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 
                 contextViewModel.SortIndex = null;
                 // Reset so a later re-enable starts ascending.
-                contextViewModel.SortOrder = SortOrderKind.Ascending;
+                contextViewModel.SortOrder = SortOrderKind.ASCENDING;
             }
         }
     }

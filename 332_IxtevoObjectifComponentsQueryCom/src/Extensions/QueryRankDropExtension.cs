@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
             rankingGridViewModels.Add(gridViewModel);
             // An explicit grid sort wins; otherwise the rank column's own sort order decides which
             // way "below" counts.
-            bool isSortAscending = !string.IsNullOrEmpty(gridViewModel.SortFieldName) ? gridViewModel.IsSortAscending : rankColumn.SortOrder == SortOrderKind.Ascending;
+            bool isSortAscending = !string.IsNullOrEmpty(gridViewModel.SortFieldName) ? gridViewModel.IsSortAscending : rankColumn.SortOrder == SortOrderKind.ASCENDING;
             var relativeRankKey = rankColumn.Key;
 
             // All dragged rows receive the same returned rank; SetRelativeRankByDrop works out the

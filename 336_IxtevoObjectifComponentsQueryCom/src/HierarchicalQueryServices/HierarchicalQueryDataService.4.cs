@@ -366,11 +366,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             var attribute = LargeTextFormatAttribute.GetFromType(propertyInfo);
             if (attribute == null)
             {
-                return LargeTextFormat.None;
+                return LargeTextFormat.Undefined;
             }
 
             LargeTextFormat result;
-            return Enum.TryParse<LargeTextFormat>(attribute.Format, out result) ? result : LargeTextFormat.None;
+            return Enum.TryParse<LargeTextFormat>(attribute.Format, out result) ? result : LargeTextFormat.Undefined;
         }
 
         /// <summary>

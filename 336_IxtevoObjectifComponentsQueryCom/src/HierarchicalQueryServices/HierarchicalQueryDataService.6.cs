@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             LargeTextFormat? expectedLargeTextFormat,
             out bool isResolved)
         {
-            bool isLargeTextFormatProperty = IsValidLargeTextFormatProperty(expectedPropertyTypeKind, expectedLargeTextFormat, LargeTextFormat.RtfText);
+            bool isLargeTextFormatProperty = IsValidLargeTextFormatProperty(expectedPropertyTypeKind, expectedLargeTextFormat, LargeTextFormat.RTF);
             expectedPropertyTypeKind = null;
             expectedLargeTextFormat = null;
 
@@ -374,7 +374,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
             if (expectedPropertyTypeKind.HasValue && expectedLargeTextFormat.HasValue)
             {
-                if (expectedPropertyTypeKind == PropertyTypeKind.String && expectedLargeTextFormat != LargeTextFormat.RtfText)
+                if (expectedPropertyTypeKind == PropertyTypeKind.String && expectedLargeTextFormat != LargeTextFormat.RTF)
                 {
                     if (propertyValue is string value
                         && !string.IsNullOrWhiteSpace(value)

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
             else if (typeof(string).IsAssignableFrom(propertyType))
             {
                 // Reads LargeTextFormat from PropertyInfo, which has to be set before Init runs.
-                if (LargeTextFormat == LargeTextFormat.Rtf &&
+                if (LargeTextFormat == LargeTextFormat.RTF &&
                     (TableInfo.ContextEntityType.Name == "IDomainElement" ||
                      TableInfo.ContextEntityType.Name == "IDomainDependency"))
                 {

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos 
         internal TTableInfoType TableInfo { get { return _tableInfo; } }
 
         internal virtual PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.Unknown; } }
-        internal virtual LargeTextFormat LargeTextFormat { get { return LargeTextFormat.None; } }
+        internal virtual LargeTextFormat LargeTextFormat { get { return LargeTextFormat.Undefined; } }
         internal virtual bool IsUtc { get { return false; } }
         internal Dictionary<long, string> EnumValues { get; set; }
 
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos 
 
             // A missing attribute, or a format string that does not parse as a LargeTextFormat
             // member, both fall back to None.
-            return formatAttribute == null ? LargeTextFormat.None : (Enum.TryParse(formatAttribute.Format, out LargeTextFormat format) ? format : LargeTextFormat.None);
+            return formatAttribute == null ? LargeTextFormat.Undefined : (Enum.TryParse(formatAttribute.Format, out LargeTextFormat format) ? format : LargeTextFormat.Undefined);
         }
         internal static bool IsImageByteArrayFormat(PropertyInfo propertyInfo) {
             var formatAttribute = ByteArrayFormatAttribute.GetFromType(propertyInfo);
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos 
             {
                 // Only element and dependency contexts store rich text in the ValueAsRtf column; a
                 // rich-text string on any other context type falls through to ValueAsString.
-                if (LargeTextFormat == LargeTextFormat.RichText)
+                if (LargeTextFormat == LargeTextFormat.RTF)
                 { //check for large text colums
                     switch (TableInfo.ContextEntityType.Name)
                     {

@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
             {
                 // Mixed formats, or no property types at all, give LargeTextFormat.None.
                 var ltf = _propertyTypes.Select(pt => pt.LargeTextFormat).Distinct();
-                return ltf.Count() == 1 ? ltf.First() : LargeTextFormat.None;
+                return ltf.Count() == 1 ? ltf.First() : LargeTextFormat.Undefined;
             }
         }
         #endregion

@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 					subOrganizationWithSubProjectAdminsFragment.AppendLine(" AND Not Exists ");
 					subOrganizationWithSubProjectAdminsFragment.AppendLine(" (Select 1 From Organization templateSubOrganization ");
 					subOrganizationWithSubProjectAdminsFragment.AppendLine("  Inner Join IElement As organizationElement On templateSubOrganization.OrganizationID = organizationElement.IElementID ");
-					subOrganizationWithSubProjectAdminsFragment.AppendLine(string.Format("  Where templateSubOrganization.OrganizationKind = {0} ", (long)OrganizationKind.Template));
+					subOrganizationWithSubProjectAdminsFragment.AppendLine(string.Format("  Where templateSubOrganization.OrganizationKind = {0} ", (long)OrganizationKind.TemplateOrganization));
 					subOrganizationWithSubProjectAdminsFragment.AppendLine(string.Format("AND organizationElement.HierarchicalOwnerId like '{0}_%' ", hierarchicalOwnerId));
 					subOrganizationWithSubProjectAdminsFragment.AppendLine(string.Format("AND {0} like organizationElement.HierarchicalOwnerId + '%_') ", queryTypeTableinfo.HierarchicalOwnerIdField));
 
@@ -601,7 +601,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 				existFragment.AppendLine(string.Format("AND {0}.ProjectStatus <> {1}", _contextProjectAlias, (long)ProjectStatusKind.Archived));
 				if (!isProject)
 				{
-					existFragment.AppendLine(string.Format("AND {0}.OrganizationKind <> {1} ", _contextOrgAlias, (long)OrganizationKind.Template));
+					existFragment.AppendLine(string.Format("AND {0}.OrganizationKind <> {1} ", _contextOrgAlias, (long)OrganizationKind.TemplateOrganization));
 				}
 
 				// The project must lie strictly below the context, and the query row must lie
@@ -665,7 +665,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 			existFragment.AppendLine(string.Format("AND ctx.ProjectStatus <> {0}", (long)ProjectStatusKind.Archived));
 			if (!isProject)
 			{
-				existFragment.AppendLine(string.Format("AND ctx_org.OrganizationKind <> {0} ", (long)OrganizationKind.Template));
+				existFragment.AppendLine(string.Format("AND ctx_org.OrganizationKind <> {0} ", (long)OrganizationKind.TemplateOrganization));
 			}
 			existFragment.AppendLine("AND ctx_e.HierarchicalOwnerId like '" + contextHierarchicalOwnerId + "_%' ");
 			existFragment.AppendLine("AND " + hierarchicalOwnerIdField + " like ctx_e.HierarchicalOwnerId + '%_'");
@@ -1268,7 +1268,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
 			foreach (var sortKey in sortKeyCollection)
 			{
-				var isAscending = sortKey.Value == SortOrderKind.Ascending;
+				var isAscending = sortKey.Value == SortOrderKind.ASCENDING;
 
 				// sort enum according to the value inside the index (not to the key)
 				IDictionary<long, long> sortedUserDefinedEnumValuesForColumn;

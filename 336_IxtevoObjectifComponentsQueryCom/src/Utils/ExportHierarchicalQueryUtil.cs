@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                 if (sortedData == null)
                 {
                     // This is the first time sorted is called, so OrderBy must be called first.
-                    if (columnToSort.SortOrder == SortOrderKind.Ascending)
+                    if (columnToSort.SortOrder == SortOrderKind.ASCENDING)
                     {
                         sortedData = rowData.OrderBy(r => GetComparableData(r, columnToSort));
                     }
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                 else
                 {
                     // As it is the second or later check subsequent is called.
-                    if (columnToSort.SortOrder == SortOrderKind.Ascending)
+                    if (columnToSort.SortOrder == SortOrderKind.ASCENDING)
                     {
                         // ThenBy keeps the earlier ordering and only breaks ties; a new OrderBy
                         // would discard it.

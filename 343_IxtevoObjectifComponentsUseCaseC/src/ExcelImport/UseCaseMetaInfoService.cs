@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.ExcelImpor
                     {
                         ArtefactPropertyName = propertyName,
                         ArtefactPropertyUnit = typeof(WorkloadUnit).FullName,
-                        DefaultValue = WorkloadUnit.MMm.ToString(),
+                        DefaultValue = WorkloadUnit.ManMonths.ToString(),
                         ExistingPropertyValuesForMapping = Enum.GetValues(typeof(WorkloadUnit)).Cast<object>().ToList()
                     };
             }

@@ -278,7 +278,7 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
                     case PropertyTypeType.LargeText:
                         // Only RTF large text is processed. Large text in any other format keeps
                         // its placeholders.
-                        if (property.PropertyType.LargeTextFormat == LargeTextFormat.Rtf)
+                        if (property.PropertyType.LargeTextFormat == LargeTextFormat.RTF)
                         {
                             UpdatePropertyPlaceholders(applyPatternInfo, entity, property, name, identifier, true, false);
                         }

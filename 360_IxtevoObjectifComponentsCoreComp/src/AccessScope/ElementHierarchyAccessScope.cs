@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                 // The first flag is always false here, while CreateProjectCache passes true for
                 // tutorial projects, so tutorial handling can differ between a full build and a
                 // per-project refresh.
-                HierarchyAccessCache hierarchyCache = new HierarchyAccessCache(false, project.ProjectStatus == ProjectStatusKind.Archive);
+                HierarchyAccessCache hierarchyCache = new HierarchyAccessCache(false, project.ProjectStatus == ProjectStatusKind.Archived);
                 //get parent organization users of the project
                 cacheWatch.ContextDatabaseUsersWatch.Start();
                 // For a tutorial project, ordinary members of parent organizations are taken in as
@@ -451,7 +451,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             {
                 var hierarchyCache = new HierarchyAccessCache();
                 cacheWatch.ContextDatabaseUsersWatch.Start();
-                var dbAdminOrUsersInContext = GetContextOrganizationUsers(hierarchyCache, dbAdmins, organizationUsers, organization.HierarchicalOwnerId, organization.OrganizationKind == OrganizationKind.Corporate);
+                var dbAdminOrUsersInContext = GetContextOrganizationUsers(hierarchyCache, dbAdmins, organizationUsers, organization.HierarchicalOwnerId, organization.OrganizationKind == OrganizationKind.Organization);
                 cacheWatch.ContextDatabaseUsersWatch.Stop();
 
                 cacheWatch.GetContextElementHierarchyWatch.Start();
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
         {
             var cacheWatch = new CacheLoadWatch(CacheLoadWatch.Context.Project);
             cacheWatch.CacheBuilderWatch.Start();
-            var hierarchyCache = new HierarchyAccessCache(project.ProjectKind == ProjectKind.Tutorial, project.ProjectStatus == ProjectStatusKind.Archive);
+            var hierarchyCache = new HierarchyAccessCache(project.ProjectKind == ProjectKind.Tutorial, project.ProjectStatus == ProjectStatusKind.Archived);
             var nhSession = session.GetNHibernateSession();
 
             // get all users with access into parent organizations including external tool users

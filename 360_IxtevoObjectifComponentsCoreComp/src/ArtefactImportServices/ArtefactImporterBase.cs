@@ -1123,26 +1123,26 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
 
             switch (unit)
             {
-                case WorkloadUnit.Day:
+                case WorkloadUnit.ManDays:
                     // Effort is multiplied by an 8-hour working day in 100-nanosecond ticks
                     // (10,000,000 per second). Example: 1.5 days gives 1.5 * 8 * 3600 * 10^7 =
                     // 432,000,000,000 ticks.
                     resultTicksAsDecimal = ticksAsDecimal * 8 * 60 * 60 * 10000000;
                     break;
-                case WorkloadUnit.Week:
+                case WorkloadUnit.ManWeeks:
                     // A week counts as 5 working days of 8 hours. Example: 1 week gives 5 *
                     // 288,000,000,000 = 1,440,000,000,000 ticks.
                     resultTicksAsDecimal = ticksAsDecimal * 8 * 60 * 60 * 10000000 * 5;
                     break;
-                case WorkloadUnit.Month:
+                case WorkloadUnit.ManMonths:
                     // A month counts as 20 working days of 8 hours.
                     resultTicksAsDecimal = ticksAsDecimal * 8 * 60 * 60 * 10000000 * 20;
                     break;
-                case WorkloadUnit.Year:
+                case WorkloadUnit.ManYears:
                     // A year counts as 220 working days of 8 hours.
                     resultTicksAsDecimal = ticksAsDecimal * 8 * 60 * 60 * 10000000 * 220;
                     break;
-                case WorkloadUnit.Hour:
+                case WorkloadUnit.ManHours:
                     // An hour is a plain clock hour of 36,000,000,000 ticks, with no working-day
                     // factor.
                     resultTicksAsDecimal = ticksAsDecimal * 60 * 60 * 10000000;

@@ -23,15 +23,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
             var value = Convert(session, ticks, unit);
             switch (unit)
             {
-                case WorkloadUnit.ManHour:
+                case WorkloadUnit.ManHours:
                     return $"{string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value)} ManHours";
-                case WorkloadUnit.ManDay:
+                case WorkloadUnit.ManDays:
                     return $"{string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value)} ManDays";
-                case WorkloadUnit.ManWeek:
+                case WorkloadUnit.ManWeeks:
                     return $"{string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value)} ManWeeks";
-                case WorkloadUnit.ManMonth:
+                case WorkloadUnit.ManMonths:
                     return $"{string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value)} ManMonths";
-                case WorkloadUnit.ManYear:
+                case WorkloadUnit.ManYears:
                     return $"{string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value)} ManYears";
                 default:
                     return string.Empty;
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
         public override void Init(RiaSession session)
         {
             // The default unit is set before base initialization runs.
-            Unit = WorkloadUnit.ManDay;
+            Unit = WorkloadUnit.ManDays;
             base.Init(session);
         }
     }

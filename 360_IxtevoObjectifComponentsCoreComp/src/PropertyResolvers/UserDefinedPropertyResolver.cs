@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                 case PropertyTypeType.Rtf:
                     // Plain text conversion is applied only when the definition's large text
                     // format is actually RTF. Otherwise the stored string is returned unchanged.
-                    if (userDefinedProperty.PropertyType.LargeTextFormat == LargeTextFormat.Rtf && getRtfAsPlainText)
+                    if (userDefinedProperty.PropertyType.LargeTextFormat == LargeTextFormat.RTF && getRtfAsPlainText)
                     {
                         return userDefinedProperty.ValueAsStringAsPlainText;
                     }

@@ -142,14 +142,14 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils.Gen
       // existing one gets the signature and name rewritten to follow the semantic name and type.
       if (_connectWithAttribute) {
         if (_attributeIsNew) {
-          _targetAttribute.AccessType = AccessRight.Private;
+          _targetAttribute.AccessType = AccessRight.ACCESS_PRIVATE;
         } else {
           _targetAttribute.SetSignature(_session, CreateAttributeSignature() + (init ?? String.Empty));
           _targetAttribute.Name = _semanticTargetName;
         }
       }
       if (_propertyIsNew) {
-        _targetProperty.AccessType = AccessRight.Public;
+        _targetProperty.AccessType = AccessRight.ACCESS_PUBLIC;
       } else {
         _targetProperty.SetSignature(_session, CreatePropertySignature());
         _targetProperty.Name = _semanticTargetName;

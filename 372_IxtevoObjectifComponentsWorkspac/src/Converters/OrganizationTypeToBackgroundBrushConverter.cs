@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
             {
                 // A null or non-OrganizationKind value throws on this cast; the catch leaves brush
                 // null so the fallback below applies.
-                if ((OrganizationKind)value == OrganizationKind.Template)
+                if ((OrganizationKind)value == OrganizationKind.TemplateOrganization)
                 {
                     brush = Application.Current.TryFindResource(Brushes.OrganisationTemplateColorBrush) as SolidColorBrush;
                 }

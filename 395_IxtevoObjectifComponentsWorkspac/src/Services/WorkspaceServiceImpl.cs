@@ -1739,7 +1739,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 
 			WorkspaceOrganizationViewModel organization = GetActiveOrganization() as WorkspaceOrganizationViewModel;
 
-			return organization != null && organization.OrganizationKind == OrganizationKind.Template;
+			return organization != null && organization.OrganizationKind == OrganizationKind.TemplateOrganization;
 		}
 
 		public bool CurrentUserIsProjectAdminInContext()

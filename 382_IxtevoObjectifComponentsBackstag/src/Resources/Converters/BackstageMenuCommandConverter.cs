@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 							AddCommand(viewModel, viewModelCommands, result, ORGANIZATION_SETTINGS_MENU_TASKMANAGER_COMMAND);
 							// The parent is expected to be an OrganizationMenuViewModel. Its
 							// OrganizationKind is read directly.
-							if ((organizationSettingsMenu.ParentViewModel as OrganizationMenuViewModel).OrganizationKind == OrganizationKind.ReplicationTemplate)
+							if ((organizationSettingsMenu.ParentViewModel as OrganizationMenuViewModel).OrganizationKind == OrganizationKind.TemplateOrganization)
 							{
 								AddCommand(viewModel, viewModelCommands, result, ORGANIZATION_MENU_EDIT_CONFIGURATION_COMMAND);
 								// With no owner entity, neither update command is offered. Both
