@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas
 		/// </summary>
 		[DataMember]
 		[ViewDataChildView]
-		[DataExtensionProperty(dataExtensionPropertyName:"ChildReqDescriptiveLinks")]
+		[DataExtensionProperty(parentPropertyName:"ChildReqDescriptiveLinks")]
 		public RequirementDialogReqDescriptiveLinksViewData RequirementDialogReqDescriptiveLinksView { get; set; }
 	}
 }
