@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates
                 throw new ArgumentNullException(nameof(activity));
             }
 
-            if (activity.ActivityKind != ActivityKind.AtomicActivity)
+            if (activity.ActivityKind != ActivityKind.Activity)
             {
                 return false;
             }

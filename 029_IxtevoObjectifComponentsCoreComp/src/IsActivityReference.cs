@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates
             {
                 throw new ArgumentNullException("activity");
             }
-            return activity.ActivityKind != ActivityKind.Simple;
+            return activity.ActivityKind != ActivityKind.Activity;
         }
     }
 }

@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
                 // A position is assigned only in user-sorted packages, and it goes after the
                 // current maximum.
-                if (documentEntity.Package.PackageSortKind == PackageSortKind.UserSort)
+                if (documentEntity.Package.PackageSortKind == PackageSortKind.Position)
                 {
                     documentEntity.SetPosition(documentEntity.Package.GetMaxElementPosition() + 1);
                 }
@@ -777,7 +777,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 Checksum = string.Empty
             };
 
-            if (documentEntity.Package != null && documentEntity.Package.PackageSortKind == PackageSortKind.UserSort)
+            if (documentEntity.Package != null && documentEntity.Package.PackageSortKind == PackageSortKind.Position)
             {
                 documentEntity.SetPosition(documentEntity.Package.GetMaxElementPosition() + 1);
             }

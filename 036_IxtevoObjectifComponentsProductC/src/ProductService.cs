@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             // complete; OnEntry runs before OnRolledBackEntry for the same file.
             session.BeforeOperationCompletedEvent += delegate
             {
-                ActionHandler.ExecuteActions(session, fileProduct, null, InvokeType.OnEntry);
+                ActionHandler.ExecuteActions(session, fileProduct, null, InvokeType.EntryStateAction);
                 ActionHandler.ExecuteActions(session, fileProduct, null, InvokeType.OnRolledBackEntry);
             };
 

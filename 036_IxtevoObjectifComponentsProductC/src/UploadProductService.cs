@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
         {
             session.BeforeOperationCompletedEvent += (_, _) =>
             {
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnEntry);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
                 ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnUpdate);
             };
         }
@@ -758,7 +758,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
 
                 if (directory != null)
                 {
-                    double? maxDirSize = directory.UploadFileSizeLimit == UploadFileSizeLimit.UnlimitedWithLimitedFileSize ? maxFileSize : directory.GetContextElementMaxSizeLimit(false);
+                    double? maxDirSize = directory.UploadFileSizeLimit == UploadFileSizeLimit.Limited ? maxFileSize : directory.GetContextElementMaxSizeLimit(false);
                     QueryDirectoryProductViewData existingDirectoryViewData = new QueryDirectoryProductViewData
                     {
                         Name = queryDirectoryProductViewData.Name,
@@ -805,7 +805,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 DirectoryProduct directory = contextDirectory.SubDirectoryProducts.FirstOrDefault(directory => directory.Name == Path.GetFileName(queryDirectoryProductViewData.Name));
                 if (directory != null)
                 {
-                    double? maxDirSize = directory.UploadFileSizeLimit == UploadFileSizeLimit.UnlimitedWithLimitedFileSize ? fileMaxSizeLimit : directory.GetContextElementMaxSizeLimit(false);
+                    double? maxDirSize = directory.UploadFileSizeLimit == UploadFileSizeLimit.Limited ? fileMaxSizeLimit : directory.GetContextElementMaxSizeLimit(false);
                     QueryDirectoryProductViewData existingDirectoryViewData = new QueryDirectoryProductViewData
                     {
                         Name = queryDirectoryProductViewData.Name,

@@ -645,7 +645,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                             // the new state are deferred until the operation completes.
                             if (req.Instance.CurrentState != null)
                             {
-                                ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, req.Instance, null, InvokeType.Exit);
+                                ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, req.Instance, null, InvokeType.ExitStateAction);
                             }
                             req.Instance.CurrentState = matchingState;
                             InitActionsForInitialState(session, req.Instance);
@@ -713,9 +713,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             session.BeforeOperationCompletedEvent += (a, c) =>
             {
                 ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, contextElement, null,
-                    InvokeType.Entry);
+                    InvokeType.EntryStateAction);
                 ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, contextElement, null,
-                    InvokeType.Do);
+                    InvokeType.StateAction);
             };
         }
 

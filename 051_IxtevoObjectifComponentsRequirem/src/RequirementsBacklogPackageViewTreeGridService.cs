@@ -617,7 +617,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
                           // Activities scheduled by workload add their Workload, and all others
                           // add their FixedPlannedWorkload. An empty set sums to 0.
-                          backlog.PlannedWorkload = activities.Sum(a => a.SchedulingKind == ActivitySchedulingKind.Workload
+                          backlog.PlannedWorkload = activities.Sum(a => a.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
                                                                 ? a.Workload
                                                                 : a.FixedPlannedWorkload);
                     
@@ -671,7 +671,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // package's own ElementPosition, or 32767 when it has none. Its planned workload
                 // sums all realizing activities without the owner filtering.
                 defaultBacklog.Position = package.ElementPosition != null ? package.ElementPosition.Position : 32767;
-                defaultBacklog.PlannedWorkload = package.ActivityRealizePackageRships.Sum(rShip => rShip.Activity.SchedulingKind == ActivitySchedulingKind.Workload ? rShip.Activity.Workload : rShip.Activity.FixedPlannedWorkload);
+                defaultBacklog.PlannedWorkload = package.ActivityRealizePackageRships.Sum(rShip => rShip.Activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? rShip.Activity.Workload : rShip.Activity.FixedPlannedWorkload);
                 defaultBacklog.AccumulatedWorkload = accumulatedWorkloadCalculator.CalculateAccumulatedWorkload(session, package);
             }
 

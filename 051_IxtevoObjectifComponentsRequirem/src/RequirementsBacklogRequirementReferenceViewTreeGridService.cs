@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         {
             TreeQueryProperty newProperty = new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon");
 
-            newProperty.ByteArrayFormat = ByteArrayFormat.Png;
+            newProperty.ByteArrayFormat = ByteArrayFormat.Image;
             newProperty.BuiltInPropertyName = "CurrentStateIcon";
             newProperty.IsBuiltInProperty = true;
 

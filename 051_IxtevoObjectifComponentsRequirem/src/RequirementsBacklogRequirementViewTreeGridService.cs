@@ -841,7 +841,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         {
             // The state icon is delivered as PNG bytes.
             TreeQueryProperty property = new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon");
-            property.ByteArrayFormat = ByteArrayFormat.Png;
+            property.ByteArrayFormat = ByteArrayFormat.Image;
             property.BuiltInPropertyName = "CurrentStateIcon";
             property.IsBuiltInProperty = true;
             return property;

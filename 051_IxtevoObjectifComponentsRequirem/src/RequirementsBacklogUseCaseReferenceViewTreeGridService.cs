@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                                                             displayName,
                                                             "Icon")
             {
-                ByteArrayFormat = ByteArrayFormat.Bmp, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true
+                ByteArrayFormat = ByteArrayFormat.Image, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true
             };
             return property;
         }

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 		// The icon bytes are tagged as a PNG image of the completion state, so the grid renders
 		// them as an image rather than treating them as raw data.
 		TreeQueryColumnValueProperty property = new TreeQueryColumnValueProperty(attributeTable, typeof(System.Byte[]), viewAttribute.Name, displayName, "Icon");
-		property.ByteArrayFormat = ByteArrayFormat.CompletionStatePng;
+		property.ByteArrayFormat = ByteArrayFormat.Image;
 		property.BuiltInPropertyName = "CurrentStateIcon";
 		property.IsBuiltInProperty = true;
 		return property;

@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreateCurrentStateIconProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon") { ByteArrayFormat = ByteArrayFormat.BitmapN, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true };
+            return new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon") { ByteArrayFormat = ByteArrayFormat.Image, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true };
         }
 
         private TreeQueryProperty CreateCurrentStateNameProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)

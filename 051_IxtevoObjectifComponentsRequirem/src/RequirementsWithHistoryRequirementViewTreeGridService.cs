@@ -625,10 +625,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         private Dictionary<string, PropertyTypeType> GetUserDefinedProperties(CustomizedViewType customizedViewType)
         {
             var content = customizedViewType.ChildCustomizedViewTypeCompositions.FirstOrDefault();
-            var propertyTypes = customizedViewType.CustomizedViewAttributes.Where(a => a.AttributeKind == ViewAttributeKind.StereoTypeProperty && a.StereoTypePropertyType != null).Select(a => a.StereoTypePropertyType).ToList();
+            var propertyTypes = customizedViewType.CustomizedViewAttributes.Where(a => a.AttributeKind == ViewAttributeKind.USER_DEFINED_PROPERTY && a.StereoTypePropertyType != null).Select(a => a.StereoTypePropertyType).ToList();
             if (content != null)
             {
-                propertyTypes.AddRange(content.ChildCustomizedViewType.CustomizedViewAttributes.Where(a => a.AttributeKind == ViewAttributeKind.StereoTypeProperty && a.StereoTypePropertyType != null).Select(a => a.StereoTypePropertyType));
+                propertyTypes.AddRange(content.ChildCustomizedViewType.CustomizedViewAttributes.Where(a => a.AttributeKind == ViewAttributeKind.USER_DEFINED_PROPERTY && a.StereoTypePropertyType != null).Select(a => a.StereoTypePropertyType));
             }
             propertyTypes = propertyTypes.Where(attribute => attribute != null).Distinct().ToList();
             var propertyTypeIdTypeTuples = new Dictionary<string,PropertyTypeType>();

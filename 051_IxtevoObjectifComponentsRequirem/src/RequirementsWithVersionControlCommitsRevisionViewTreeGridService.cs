@@ -249,11 +249,11 @@ private RequirementsWithVersionControlCommitsRevisionViewData CreateVersionContr
     private Dictionary<string, PropertyTypeType> GetUserDefinedProperties(CustomizedViewType parentCustomizedViewType, CustomizedViewType customizedViewType)
     {
         var customizedViewAttributes = parentCustomizedViewType.CustomizedViewAttributes
-            .Where((CustomizedViewAttribute a) => a.AttributeKind == ViewAttributeKind.StereoTypeProperty && a.StereoTypePropertyType != null);
+            .Where((CustomizedViewAttribute a) => a.AttributeKind == ViewAttributeKind.USER_DEFINED_PROPERTY && a.StereoTypePropertyType != null);
         
         var propertyTypes = customizedViewAttributes.Select((CustomizedViewAttribute a) => a.StereoTypePropertyType).ToList();
         
-        customizedViewAttributes = customizedViewType.CustomizedViewAttributes.Where((CustomizedViewAttribute a) => a.AttributeKind == ViewAttributeKind.StereoTypeProperty && a.StereoTypePropertyType != null);
+        customizedViewAttributes = customizedViewType.CustomizedViewAttributes.Where((CustomizedViewAttribute a) => a.AttributeKind == ViewAttributeKind.USER_DEFINED_PROPERTY && a.StereoTypePropertyType != null);
         
         propertyTypes.AddRange(customizedViewAttributes.Select((CustomizedViewAttribute a) => a.StereoTypePropertyType));
 

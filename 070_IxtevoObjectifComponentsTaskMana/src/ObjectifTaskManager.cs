@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 							}
 
 							if (taskConfig.OrganizationId != null && taskConfig.OrganizationOrganizationKind == OrganizationKind.Template ||
-							    taskConfig.ProjectId != null && taskConfig.ProjectProjectKind == ProjectKind.Template)
+							    taskConfig.ProjectId != null && taskConfig.ProjectProjectKind == ProjectKind.TemplateProject)
 							{
 								continue;
 							}

@@ -600,7 +600,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
             // Combined patterns are checked for both rights. Each flag is written only when the
             // pattern kind covers it, so for a pure Extension pattern CanBeRefinementPattern keeps
             // whatever value it had before.
-            if (PatternKind == PatternKind.Refinement || PatternKind == PatternKind.Combined)
+            if (PatternKind == PatternKind.Refinement || PatternKind == PatternKind.RefinementAndExtention)
             {
                 // Refinement is matched against the context stereotype hierarchy, while extension
                 // below is matched against the pattern context hierarchy.
@@ -608,7 +608,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
                     && HasValidStereoType(model.ContextElementStereoTypeHierarchy, ContextStereoTypeHierarchy);
             }
 
-            if (PatternKind == PatternKind.Extension || PatternKind == PatternKind.Combined)
+            if (PatternKind == PatternKind.Extension || PatternKind == PatternKind.RefinementAndExtention)
             {
                 CanBeExtensionPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Create)
                     && HasValidStereoType(model.ContextElementStereoTypeHierarchy, PatternContextStereoTypeHierarchy);

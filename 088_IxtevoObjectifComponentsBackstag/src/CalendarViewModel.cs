@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }
         }
 
-        public string UndefinedValidFromDateCaption => CalendarType == CalendarType.Project ? LocalizationService.Localize("AvailabilityEditor_UndefinedDate_ProjectStart").ToString() : LocalizationService.Localize("AvailabilityEditor_UndefinedDate").ToString();
+        public string UndefinedValidFromDateCaption => CalendarType == CalendarType.ProjectCalendar ? LocalizationService.Localize("AvailabilityEditor_UndefinedDate_ProjectStart").ToString() : LocalizationService.Localize("AvailabilityEditor_UndefinedDate").ToString();
         
         private void ValidateCalendarType()
         {
@@ -325,7 +325,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             SetValidationError(nameof(CalendarType), errorMessage);
         }
 
-        public string UndefinedValidToDateCaption => CalendarType == CalendarType.Project ? LocalizationService.Localize("AvailabilityEditor_UndefinedDate_ProjectEnd").ToString() : LocalizationService.Localize("AvailabilityEditor_UndefinedDate").ToString();
+        public string UndefinedValidToDateCaption => CalendarType == CalendarType.ProjectCalendar ? LocalizationService.Localize("AvailabilityEditor_UndefinedDate_ProjectEnd").ToString() : LocalizationService.Localize("AvailabilityEditor_UndefinedDate").ToString();
 
         public CalendarType CalendarType
         {

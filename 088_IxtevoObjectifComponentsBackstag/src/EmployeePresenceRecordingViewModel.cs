@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 return true;
             }
 
-            return workingDay.WorkingKind == WorkingKind.WorkingDay;
+            return workingDay.WorkingKind == WorkingKind.Working;
         }
 
         /// <summary>

@@ -417,7 +417,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 workingType = this.CreateItemInAllAvailableWorkingTypes(true);
                 workingType.Name = "ICalHolidaysImport";
                 workingType.Color = -6571175L;
-                workingType.WorkingKind = WorkingKind.Holiday;
+                workingType.WorkingKind = WorkingKind.NonWorking;
             }
 
             // Must stay the last statement: every earlier language-model assignment may have set

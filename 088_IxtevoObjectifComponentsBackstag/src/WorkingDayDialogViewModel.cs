@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         /// </summary>
         private readonly ObservableCollection<KeyValuePair<WorkingKind, string>> _workingKinds = new ObservableCollection<KeyValuePair<WorkingKind, string>>
             {
-                new KeyValuePair<WorkingKind, string>(WorkingKind.NonWorkingTime, "@Arbeitsfreie Zeit"),
+                new KeyValuePair<WorkingKind, string>(WorkingKind.NonWorking, "@Arbeitsfreie Zeit"),
                 new KeyValuePair<WorkingKind, string>(WorkingKind.Working, "@Arbeitszeit")
             };
 

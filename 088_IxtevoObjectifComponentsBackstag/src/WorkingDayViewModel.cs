@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             {
                 // The kind label is the default. A real working type replaces it, and a type named
                 // "ICalHolidaysImport" shows the day's Description instead.
-                var name = WorkingKind == WorkingKind.NonWorkingTime ? $"{LocalizationService.Localize("WorkingDayViewModel_NonWorkingTime")}" : $"{LocalizationService.Localize("WorkingDayViewModel_WorkingTime")}";
+                var name = WorkingKind == WorkingKind.NonWorking ? $"{LocalizationService.Localize("WorkingDayViewModel_NonWorkingTime")}" : $"{LocalizationService.Localize("WorkingDayViewModel_WorkingTime")}";
                 if (WorkingType != null && !WorkingType.IsUndefinedWorkingType)
                 {
                     name = WorkingType.Name == "ICalHolidaysImport" ? Description : WorkingType.Name;

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     : TimeSpan.FromHours(8),
                 DefaultEndTimeOfDay =
                     project != null ? project.DefaultWorkingDayEndTime.TimeOfDay : TimeSpan.FromHours(16),
-                DefaultActivityCalculationMode = project == null ? ActivityCalculationMode.Effort : project.DefaultActivityCalculationMode
+                DefaultActivityCalculationMode = project == null ? ActivityCalculationMode.FixedWorkload : project.DefaultActivityCalculationMode
             };
 
             foreach (var projectUserId in inputViewData.ProjectUserIds)
@@ -391,11 +391,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 previousEnd = activity.EndDate;
             }
             //Calculation mode for non-schedulable activity and derived values is removed
-            if (inputViewData.SchedulingKind != ActivitySchedulingKind.SubActivityAggregated &&
-                inputViewData.SchedulingKind != ActivitySchedulingKind.Schedulable)
+            if (inputViewData.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling &&
+                inputViewData.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 inputViewData.Restriction = ActivityRestrictionKind.AsSoonAsPossible;
-                inputViewData.CalculationMode = ActivityCalculationMode.Duration;
+                inputViewData.CalculationMode = ActivityCalculationMode.FixedDuration;
             }
 
             // Update all attributes that might be changed in the UI
@@ -406,12 +406,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             
             var oldCalculationMode = activity.CalculationMode;
             var newCalculationMode = inputViewData.ActivityCalculationKind;
-            if (newRestrictionKind == ActivityRestrictionKind.StartNoEarlierThan ||
-                newRestrictionKind == ActivityRestrictionKind.StartNoLaterThan ||
-                newRestrictionKind == ActivityRestrictionKind.StartFlexible ||
-                newRestrictionKind == ActivityRestrictionKind.FinishFlexible ||
-                newRestrictionKind == ActivityRestrictionKind.FinishNoEarlierThan ||
-                newRestrictionKind == ActivityRestrictionKind.FinishNoLaterThan
+            if (newRestrictionKind == ActivityRestrictionKind.StartNotEarlierThan ||
+                newRestrictionKind == ActivityRestrictionKind.StartNotLaterThan ||
+                newRestrictionKind == ActivityRestrictionKind.AsSoonAsPossible ||
+                newRestrictionKind == ActivityRestrictionKind.AsLateAsPossible ||
+                newRestrictionKind == ActivityRestrictionKind.FinishNotEarlierThan ||
+                newRestrictionKind == ActivityRestrictionKind.FinishNotLaterThan
             )
             {
                 if (!inputViewData.RestrictionDate.HasValue)
@@ -522,25 +522,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 case ActivityViewDatas.Constants.ActivityCalculationKind.FinishRestrictionChanged:
                 case ActivityViewDatas.Constants.ActivityCalculationKind.FinishRestrictionDateAdjusted:
                 case ActivityViewDatas.Constants.ActivityCalculationKind.FinishRestrictionToStartRestriction:
-                    if (oldRestrictionKind == ActivityRestrictionKind.StartFlexible)
+                    if (oldRestrictionKind == ActivityRestrictionKind.AsSoonAsPossible)
                         activityDateScheduler =
                             new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler,
                                 activity,
-                                oldCalculationMode == ActivityCalculationMode.Effort);
+                                oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     else
                         activityDateScheduler =
                             new SingleEndActivityDateScheduler(schedulingCoreObjectsHandler,
-                                activity, oldCalculationMode == ActivityCalculationMode.Effort);
+                                activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     break;
                 case ActivityViewDatas.Constants.ActivityCalculationKind.DurationRive:
-                    if (activity.Restriction == ActivityRestrictionKind.StartFlexible)
-                        activityDateScheduler = new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, oldCalculationMode == ActivityCalculationMode.Effort);
+                    if (activity.Restriction == ActivityRestrictionKind.AsSoonAsPossible)
+                        activityDateScheduler = new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     else
-                        activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, oldCalculationMode == ActivityCalculationMode.Effort);
+                        activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     break;
                 case ActivityViewDatas.Constants.ActivityCalculationKind.EffortRive:
                     activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler,
-                        activity, oldCalculationMode == ActivityCalculationMode.Effort);
+                        activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     break;
                 case ActivityViewDatas.Constants.ActivityCalculationKind.None:
                 default:
@@ -1127,7 +1127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             }
 
             dialogData.PreSelectedResourceIds = preSelectedResourceIds;
-            dialogData.IsReadOnly = (activity.SchedulingKind == ActivitySchedulingKind.SubActivityAggregated &&
+            dialogData.IsReadOnly = (activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling &&
                                      activity.ChildActivities.Any()) || !dialogData.EntityId.HasWriteAccessKind();
           
             return dialogData;

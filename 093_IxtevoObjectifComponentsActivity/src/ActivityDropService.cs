@@ -1037,8 +1037,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             session.SaveOrUpdate(activityPort);
 
             activityPort.CurrentState = activityPort.GetInitialState(session, activity.Project);
-            ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.EntryAction);
-            ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.StartAction);
+            ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.EntryStateAction);
+            ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.EntryStateAction);
         }
 
         public ViewData QuerySelectTargetDialogForActivityDuplicate(RiaSession session, object contextEntity,

@@ -276,11 +276,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 throw new Exception(string.Format("_MESSAGE_|ActivityComponent_Exception_IsNoReference|{0}", activity.Name));
             }
 
-            if (activity.ActivityKind == ActivityKind.Local)
+            if (activity.ActivityKind == ActivityKind.LocalActivityReference)
             {
                 return UpdateLocalActivityReference(session, activity);
             }
-            if (activity.ActivityKind == ActivityKind.External)
+            if (activity.ActivityKind == ActivityKind.RemoteActivityReference)
             {
                 return UpdateExternalActivityReference(session, activity);
             }
@@ -361,8 +361,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // after creation.
             var resultExternalActivity = new Activity
             {
-                SchedulingKind = ActivitySchedulingKind.AsapPlanned,
-                ActivityKind = ActivityKind.External,
+                SchedulingKind = ActivitySchedulingKind.AutomaticScheduling,
+                ActivityKind = ActivityKind.RemoteActivityReference,
                 RemoteProject = session.QueryEntity<RemoteProject>(selectedRemoteProject.EntityId),
                 Name = selectedRemoteActivity.Name,
                 StereoType = MapStereoType(session, parentActivity.Project, selectedRemoteActivity.StereoTypeName, selectedRemoteActivity.StereoTypeHierarchy),
@@ -393,8 +393,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             var resultActivity = new Activity
             {
-                SchedulingKind = ActivitySchedulingKind.AsapPlanned,
-                ActivityKind = ActivityKind.Local,
+                SchedulingKind = ActivitySchedulingKind.AutomaticScheduling,
+                ActivityKind = ActivityKind.LocalActivityReference,
                 ReferencedActivity = sourceActivity,
                 Name = GetActivityReferenceName(sourceActivity.Name, sourceActivity.Project.ShortName),
                 StereoType = MapStereoType(session, currentProject, sourceActivity.StereoType.Name, sourceActivity.StereoType.GetStereoTypeHierarchy(session)),
@@ -427,7 +427,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             // Same workload rule as in UpdateActivityFromViewData. Keep both places in step, or a
             // fresh reference and a refreshed one will disagree.
-            if (sourceActivity.SchedulingKind == ActivitySchedulingKind.EffortPlanned)
+            if (sourceActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
             {
                 resultActivity.FixedPlannedWorkload = sourceActivity.Workload;
                 resultActivity.Workload = sourceActivity.Workload;
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // For effort-planned sources the current workload becomes the fixed plan. For other
             // kinds the source's fixed planned workload is used for both fields, so Workload
             // always equals FixedPlannedWorkload after an update.
-            if (viewData.SchedulingKind == ActivitySchedulingKind.EffortPlanned)
+            if (viewData.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
             {
                 activityToUpdate.FixedPlannedWorkload = viewData.Workload;
                 activityToUpdate.Workload = viewData.Workload;
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             activityToUpdate.EarnedValueProgressCalculationKind = viewData.EarnedValueProgressCalculationKind;  
             // Only external references own a RemoteProject. For local ones this property is not
             // touched.
-            if (activityToUpdate.ActivityKind == ActivityKind.External)
+            if (activityToUpdate.ActivityKind == ActivityKind.RemoteActivityReference)
             {
                 activityToUpdate.RemoteProject.Name = viewData.ProjectName;
             }  

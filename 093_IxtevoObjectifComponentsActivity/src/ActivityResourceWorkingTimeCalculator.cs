@@ -427,10 +427,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
 				// An entry with intervals counts as working even if it is NonAvailable, since only
 				// part of the day may be blocked.
-				return userWorkingDayPerDate.Any(wd => wd.WorkingDayTimeIntervals.Items.Count > 0 || wd.WorkingKind == WorkingKind.Available);
+				return userWorkingDayPerDate.Any(wd => wd.WorkingDayTimeIntervals.Items.Count > 0 || wd.WorkingKind == WorkingKind.Working);
 			}
 
-			return userWorkingDayPerDate.Any(wd => wd.WorkingKind == WorkingKind.Available);
+			return userWorkingDayPerDate.Any(wd => wd.WorkingKind == WorkingKind.Working);
 		}
 
 		/// <summary>
@@ -489,10 +489,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 					return true;
 				}
 
-				return projectWorkingDayPerDate.Any(wd => wd.WorkingDayTimeIntervals.Items.Count > 0 || wd.WorkingKind == WorkingKind.Available);
+				return projectWorkingDayPerDate.Any(wd => wd.WorkingDayTimeIntervals.Items.Count > 0 || wd.WorkingKind == WorkingKind.Working);
 			}
 
-			return projectWorkingDayPerDate.Any(wd => wd.WorkingKind == WorkingKind.Available);
+			return projectWorkingDayPerDate.Any(wd => wd.WorkingKind == WorkingKind.Working);
 		}
 
 		/// <summary>
@@ -562,7 +562,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 			}
 
 			return userCalendar.WorkingDays.Items
-				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.Available)
+				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.Working)
 				.ToList()
 				.SelectMany(wd => wd.WorkingDayTimeIntervals.Items).Select(ti => new IntraDayTimeInterval(ti.StartTime.TimeOfDay, ti.EndTime.TimeOfDay)).ToList();
 		}
@@ -575,7 +575,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 			}
 
 			return userCalendar.WorkingDays.Items
-				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.NonAvailable)
+				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.NonWorking)
 				.ToList()
 				.SelectMany(wd => wd.WorkingDayTimeIntervals.Items)
 				.Select(ti => new IntraDayTimeInterval(ti.StartTime.TimeOfDay, ti.EndTime.TimeOfDay))
@@ -614,7 +614,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 			}
 
 			return projectCalendar.WorkingDays.Items
-				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.Available)
+				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.Working)
 				.ToList()
 				.SelectMany(wd => wd.WorkingDayTimeIntervals.Items).Select(ti => new IntraDayTimeInterval(ti.StartTime.TimeOfDay, ti.EndTime.TimeOfDay)).ToList();
 		}
@@ -627,7 +627,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 			}
 
 			return projectCalendar.WorkingDays.Items
-				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.NonAvailable)
+				.Where(wd => wd.StartDate.Date <= date.Date && wd.EndDate.Date >= date.Date && wd.WorkingKind == WorkingKind.NonWorking)
 				.ToList()
 				.SelectMany(wd => wd.WorkingDayTimeIntervals.Items)
 				.Select(ti => new IntraDayTimeInterval(ti.StartTime.TimeOfDay, ti.EndTime.TimeOfDay))
@@ -660,10 +660,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 					return true;
 				}
 
-				return userWorkingDayPerDate.Any(wd => wd.WorkingDayTimeIntervals.Items.Count > 0 || wd.WorkingKind == WorkingKind.Available);
+				return userWorkingDayPerDate.Any(wd => wd.WorkingDayTimeIntervals.Items.Count > 0 || wd.WorkingKind == WorkingKind.Working);
 			}
 
-			return userWorkingDayPerDate.Any(wd => wd.WorkingKind == WorkingKind.Available);
+			return userWorkingDayPerDate.Any(wd => wd.WorkingKind == WorkingKind.Working);
 		}
 
 		/// <summary>

@@ -540,7 +540,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             var contextActivity = activity;
 
-            if (contextActivity.ActivityKind == ActivityKind.Referenced)
+            if (contextActivity.ActivityKind == ActivityKind.LocalActivityReference)
             {
                 contextActivity = contextActivity.ReferencedActivity;
             }
@@ -671,7 +671,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             var contextActivity = activity;
 
-            if (contextActivity.ActivityKind == ActivityKind.Referenced)
+            if (contextActivity.ActivityKind == ActivityKind.LocalActivityReference)
             {
                 contextActivity = contextActivity.ReferencedActivity;
             }
@@ -815,7 +815,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             Activity parentActivity = contextActivity;
             // Bookings are summed over the referenced activity's hierarchy, because a referenced
             // activity has no bookings of its own.
-            if (parentActivity.ActivityKind == ActivityKind.Referenced)
+            if (parentActivity.ActivityKind == ActivityKind.LocalActivityReference)
             {
                 parentActivity = parentActivity.ReferencedActivity;
             }
@@ -863,7 +863,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             topRequirementData = null;
 
-            if (contextActivity.ActivityKind == ActivityKind.External)
+            if (contextActivity.ActivityKind == ActivityKind.RemoteActivityReference)
             {
                 // Get the values from this activity in the remote project
                 return this.GetKeyPerformanceIndicatorExternally(session, reportDate, null, contextActivity, existingDataPoints);
@@ -879,7 +879,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // values continue from their running totals.
             this.UpdateActualWorkloadAndCostsBeforeReportDate(session, workingDayCalculator, contextActivity, reportDate, existingDataPoints, out lastIndicatorDate, out lastIndicatorActualWorkload, out lastIndicatorActualCosts, out actualWorkingTimes, out actualCosts);
             // Locally get values summarized from activity including referenced ones in other project from this project
-            if (contextActivity.ActivityKind == ActivityKind.Referenced)
+            if (contextActivity.ActivityKind == ActivityKind.LocalActivityReference)
             {
                 contextActivity = contextActivity.ReferencedActivity;
             }
@@ -1048,12 +1048,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             foreach (var referencedActivity in this.GetLeafActivities(contextActivity).Where(cur => cur.IsReferenced() && !cur.IsMilestone()).ToList())
             {
                 var evaluationDatapoints = this.FindKeyPerformanceIndicators(session, referencedActivity).ToList();
-                if (referencedActivity.ActivityKind == ActivityKind.Referenced)
+                if (referencedActivity.ActivityKind == ActivityKind.LocalActivityReference)
                 {
                     this.GetKeyPerformanceIndicatorLocally(session, reportDate, currentKPI, referencedActivity, evaluationDatapoints);
                 }
 
-                if (referencedActivity.RemoteActivityUuid != null && referencedActivity.ActivityKind == ActivityKind.External)
+                if (referencedActivity.RemoteActivityUuid != null && referencedActivity.ActivityKind == ActivityKind.RemoteActivityReference)
                 {
                     this.GetKeyPerformanceIndicatorExternally(session, reportDate, currentKPI, referencedActivity, evaluationDatapoints);
                 }
@@ -1255,7 +1255,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             // Only standard activities count here. Referenced and external leaves are added up
             // separately from their own sources.
-            foreach (Activity currentActivity in evaProcessActivities.Where(cur => cur.ActivityKind == ActivityKind.Standard)) 
+            foreach (Activity currentActivity in evaProcessActivities.Where(cur => cur.ActivityKind == ActivityKind.Activity)) 
             {
                 var workloadInTicks = GetTotalPlannedWorkloadInTicks(currentActivity);
                 var totalPlannedCosts = GetTotalPlannedCosts(currentActivity);
@@ -1639,7 +1639,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         private long GetTotalPlannedWorkloadInTicks(Activity activity)
         {
             long result;
-            if (activity.SchedulingKind != ActivitySchedulingKind.Free)
+            if (activity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
                 result = activity.FixedPlannedWorkload;
             }

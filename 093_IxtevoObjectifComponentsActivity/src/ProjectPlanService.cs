@@ -139,8 +139,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             {
                 //parent activity can only be scheduled by changing childs
                 if (activity.IsNotParent()
-                    || activity.SchedulingKind == ActivitySchedulingKind.FixedWorkload
-                    || (activity.SchedulingKind == ActivitySchedulingKind.Undefined && activity.InputControlFlows.Any() == false))
+                    || activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
+                    || (activity.SchedulingKind == ActivitySchedulingKind.NoScheduling && activity.InputControlFlows.Any() == false))
                 {
                     //don't schedule if activity is finished or actual start date was set because it would change the actual start date in formula calculation
                     if (!activity.IsStarted || originalActivityStartDate == activityViewData.StartDate)
@@ -217,13 +217,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             switch (activity.Restriction)
             {
                 case ActivityRestrictionKind.MustStartOn:
-                case ActivityRestrictionKind.StartNoEarlierThan:
-                case ActivityRestrictionKind.StartNoLaterThan:
+                case ActivityRestrictionKind.StartNotEarlierThan:
+                case ActivityRestrictionKind.StartNotLaterThan:
                     activity.RestrictionDate = activityViewData.StartDate;
                     break;
                 case ActivityRestrictionKind.MustFinishOn:
-                case ActivityRestrictionKind.FinishNoEarlierThan:
-                case ActivityRestrictionKind.FinishNoLaterThan:
+                case ActivityRestrictionKind.FinishNotEarlierThan:
+                case ActivityRestrictionKind.FinishNotLaterThan:
                     activity.RestrictionDate = activityViewData.EndDate;
                     break;
                 default:
@@ -829,9 +829,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             // After scheduling, automatically scheduled activities lose their restriction and fall
             // back to fixed duration. Manual and Undefined ones keep what the user set.
-            if (activity.SchedulingKind != ActivitySchedulingKind.ManualScheduling && activity.SchedulingKind != ActivitySchedulingKind.Undefined)
+            if (activity.SchedulingKind != ActivitySchedulingKind.ManualScheduling && activity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
-                activity.Restriction = ActivityRestrictionKind.Unconstrained;
+                activity.Restriction = ActivityRestrictionKind.AsSoonAsPossible;
                 activity.CalculationMode = ActivityCalculationMode.FixedDuration;
             }
 
@@ -1049,8 +1049,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             {
                 //reschedule if successors of any activity were updated
                 if (activity.IsNotParent()
-                    || activity.SchedulingKind == ActivitySchedulingKind.FixedWorkload
-                    || (activity.SchedulingKind == ActivitySchedulingKind.Undefined && activity.InputControlFlows.Any() == false))
+                    || activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
+                    || (activity.SchedulingKind == ActivitySchedulingKind.NoScheduling && activity.InputControlFlows.Any() == false))
                 {
                     this.RiaSession = session;
 
@@ -1085,8 +1085,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             {
                 //reschedule if successors or predecessors of any activity
                 if (activity.IsNotParent()
-                    || activity.SchedulingKind == ActivitySchedulingKind.FixedWorkload
-                    || (activity.SchedulingKind == ActivitySchedulingKind.Undefined && activity.InputControlFlows.Any() == false))
+                    || activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
+                    || (activity.SchedulingKind == ActivitySchedulingKind.NoScheduling && activity.InputControlFlows.Any() == false))
                 {
                     this.RiaSession = session;
 
@@ -1143,7 +1143,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 // Undefined falls back to the project's default calculation mode. A missing
                 // activity reports false.
                 hasFixedResources = activity.CalculationMode == ActivityCalculationMode.FixedResources
-                                    || (activity.CalculationMode == ActivityCalculationMode.Undefined
+                                    || (activity.CalculationMode == ActivityCalculationMode.UseProjectDefault
                                         && activity.Project.DefaultActivityCalculationMode == ActivityCalculationMode.FixedResources);
             }
             return new ResultViewData
@@ -1710,9 +1710,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 this.ScheduleActivity(rootActivity, currentActivityCalculationKind);
             }
 
-            if (rootActivity.SchedulingKind != ActivitySchedulingKind.ManualScheduling && rootActivity.SchedulingKind != ActivitySchedulingKind.Undefined)
+            if (rootActivity.SchedulingKind != ActivitySchedulingKind.ManualScheduling && rootActivity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
-                rootActivity.Restriction = ActivityRestrictionKind.Unconstrained;
+                rootActivity.Restriction = ActivityRestrictionKind.AsSoonAsPossible;
                 rootActivity.CalculationMode = ActivityCalculationMode.FixedDuration;
             }
 
@@ -2094,7 +2094,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // Workload stays constant unless the activity is fixed-duration and not FixedWorkload
             // scheduled.
             var isWorkloadConstant = activity.CalculationMode != ActivityCalculationMode.FixedDuration ||
-                                     activity.SchedulingKind == ActivitySchedulingKind.FixedWorkload;
+                                     activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling;
 
             SingleEndActivityDateScheduler singleEndActivityDateScheduler =
                 new SingleEndActivityDateScheduler(
@@ -2189,7 +2189,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 StereoType = stereoType,
                 StartDate = now,
                 RestrictionDate = restrictionDate,
-                Restriction = ActivityRestrictionKind.StartNoEarlierThan,
+                Restriction = ActivityRestrictionKind.StartNotEarlierThan,
                 PercentageDone = 0,
                 WorkloadUnit = WorkloadUnit.Undefined,
                 IsStarted = false,

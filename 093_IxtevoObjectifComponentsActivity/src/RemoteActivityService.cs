@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
           // arrive only through the refresh that follows the creation.
           Activity activityReference = new Activity
           {
-             SchedulingKind = ActivitySchedulingKind.Automatic,
+             SchedulingKind = ActivitySchedulingKind.AutomaticScheduling,
              ActivityKind = ActivityKind.RemoteActivityReference,
              RemoteProject = EntityService.QueryEntity<RemoteProject>(session, selectedRemoteProject.EntityId),
           };
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
        {
           Activity activityReference = new Activity
           {
-             SchedulingKind = ActivitySchedulingKind.Automatic,
+             SchedulingKind = ActivitySchedulingKind.AutomaticScheduling,
              ActivityKind = ActivityKind.LocalActivityReference,
              ReferencedActivity = sourceActivity,
           };
@@ -353,7 +353,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
           // Same workload rule as when refreshing: for a manually scheduled source, Workload is
           // copied into both fields; otherwise FixedPlannedWorkload is copied into both.
-          if (sourceActivity.SchedulingKind == ActivitySchedulingKind.Manual)
+          if (sourceActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
           {
              activityReference.FixedPlannedWorkload = sourceActivity.Workload;
              activityReference.Workload = sourceActivity.Workload;
@@ -425,7 +425,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
           // A manually scheduled source carries its real value in Workload, so both fields take
           // it. An automatic source is mirrored from its FixedPlannedWorkload into both fields,
           // which keeps the reference's own workload fixed to the planned value of the source.
-          if (viewData.SchedulingKind == ActivitySchedulingKind.Manual)
+          if (viewData.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
           {
              activityToUpdate.FixedPlannedWorkload = viewData.Workload;
              activityToUpdate.Workload = viewData.Workload;

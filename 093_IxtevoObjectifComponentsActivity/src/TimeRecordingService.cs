@@ -605,7 +605,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             criteria.Add(Restrictions.Eq("User", currentUser));
             criteria.Add(Restrictions.Le("StartDate", date));
             criteria.Add(Restrictions.Ge("EndDate", date));
-            criteria.Add(Restrictions.Eq("WorkingKind", WorkingKind.NoPersonsWorkTime));
+            criteria.Add(Restrictions.Eq("WorkingKind", WorkingKind.NonWorking));
             var userWorkingDays = criteria.List<WorkingDay>();
             return userWorkingDays;
         }

@@ -373,7 +373,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             // full access.
             var contextUser = session.GetProjectUserOrDefault();
             // SingleUser folders does not contain ProjectUser object
-            return project.ProjectKind == ProjectKind.SingleUser && contextUser == null;
+            return project.ProjectKind == ProjectKind.Project && contextUser == null;
         }
 
         private static void UpdateContextEntityRights(

@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             }
 
             // Only top projects are accepted as templates here.
-            if (contextProject.ProjectKind != ProjectKind.TopProject)
+            if (contextProject.ProjectKind != ProjectKind.Project)
             {
                 throw new ArgumentException("contextEntity is not template.", "contextEntity");
             }

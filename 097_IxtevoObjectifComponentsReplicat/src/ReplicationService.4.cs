@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             var import = new EntitiesExportImport.EntitiesExportImport();
 
             ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfProjectToExport(session, project, 
-                project.ProjectKind == ProjectKind.Template);
+                project.ProjectKind == ProjectKind.TemplateProject);
 
             // Write the project to the given stream.
             if (exportPackageDialog.IsFullSystemExport)

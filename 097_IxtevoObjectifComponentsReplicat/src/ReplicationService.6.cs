@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             var projectTemplate = projects.FirstOrDefault();
             // The element found through Ouid must itself be a template. Any other ProjectKind is
             // rejected by name.
-            if (projectTemplate.ProjectKind != ProjectKind.Template)
+            if (projectTemplate.ProjectKind != ProjectKind.TemplateProject)
             {
                 throw new Exception($"_MESSAGE_|ReplicationService_Exceptions_NotTemplate|{projectTemplate.Name}");
             }

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices.LifecycleE
                 {
                     contextEntity.SetPosition(contextEntity.ParentAsOrganization.GetMaxElementPosition<IPackage>() + 1);
                 }
-                else if (contextEntity.ParentAsPackage != null && contextEntity.ParentAsPackage.PackageSortKind == PackageSortKind.SortByPosition)
+                else if (contextEntity.ParentAsPackage != null && contextEntity.ParentAsPackage.PackageSortKind == PackageSortKind.Position)
                 {
                     contextEntity.SetPositionIfParentSortable();
                 }

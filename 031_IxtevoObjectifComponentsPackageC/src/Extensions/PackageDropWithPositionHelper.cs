@@ -75,13 +75,13 @@ public static class PackageDropWithPositionHelper
         // and the target's topmost view model is a project browser of the matching kind.
         if (parentViewModel is SystemPackageViewModel systemPackageVm)
         {
-            return systemPackageVm.PackageSortKind == PackageSortKind.Adjustable &&
+            return systemPackageVm.PackageSortKind == PackageSortKind.Position &&
                    validProjectBrowserTypes.Contains(targetViewModel.TopMostViewModel.GetType().FullName!);
         }
 
         if (parentViewModel is OrgPackageViewModel orgPackageVm)
         {
-            return orgPackageVm.PackageSortKind == PackageSortKind.Adjustable &&
+            return orgPackageVm.PackageSortKind == PackageSortKind.Position &&
                    validOrganizationBrowserTypes.Contains(targetViewModel.TopMostViewModel.GetType().FullName!);
         }
         // At the top level under a browser root, the dragged and target packages must be of the

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             // Entry and State invocations create the revision at once; every other invoke type
             // defers it to the before-commit hook.
-            bool isCreatingRevisionImmediately = invokeType == InvokeType.Entry || invokeType == InvokeType.State;
+            bool isCreatingRevisionImmediately = invokeType == InvokeType.EntryStateAction || invokeType == InvokeType.StateAction;
 
             if (isCreatingRevisionImmediately)
             {

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             get
             {
-                yield return InvokeType.OnEntry;
+                yield return InvokeType.EntryStateAction;
                 yield return InvokeType.OnEntryAndExit;
             }
         }

@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // self-transition checks below apply.
             if (transition != null)
             {
-                if (invokeType == InvokeType.Exit || invokeType == InvokeType.EventAndState)
+                if (invokeType == InvokeType.ExitStateAction || invokeType == InvokeType.EventAndState)
                 {
                     // transition target state must equal contextelement state,
                     // this may have changed as the result of method before that invoked this method,
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         return;
                 }
 
-                if (invokeType == InvokeType.Entry)
+                if (invokeType == InvokeType.EntryStateAction)
                 {
                     // transition source state must equal contextelement state
                     if (contextElement.CurrentState != null && contextElement.CurrentState != transition.SourceState)

@@ -83,8 +83,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 							// activity actions see the initial state.
 							element.CurrentState =
 								element.StereoType.GetInitialState(sender, elementContext);
-							ActionHandler.ExecuteActions(sender, element, null, InvokeType.OnEntryState);
-							ActionHandler.ExecuteActions(sender, element, null, InvokeType.ActivityState);
+							ActionHandler.ExecuteActions(sender, element, null, InvokeType.EntryStateAction);
+							ActionHandler.ExecuteActions(sender, element, null, InvokeType.StateAction);
 						}
 					}
 				}

@@ -2148,7 +2148,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				{
 					ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(
 						session,
-						requirement.Instance, null, InvokeType.OnLeave);
+						requirement.Instance, null, InvokeType.ExitStateAction);
 				}
 
 				requirement.Instance.CurrentState = newState;
@@ -2162,9 +2162,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			session.BeforeOperationCompletedEvent += delegate
 			{
 				ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session,
-					contextElement, null, InvokeType.Init);
+					contextElement, null, InvokeType.EntryStateAction);
 				ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session,
-					contextElement, null, InvokeType.OnEnter);
+					contextElement, null, InvokeType.EntryStateAction);
 			};
 		}
 

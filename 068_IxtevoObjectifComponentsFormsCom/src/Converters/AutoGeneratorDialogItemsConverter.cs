@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
             // A missing filter flag is tolerated only for Search forms; other forms keep the
             // current value.
-            if (!(values[1] is bool filterUsedProperties) && layoutKind != FormUsageKind.Search)
+            if (!(values[1] is bool filterUsedProperties) && layoutKind != FormUsageKind.EditQueryFilter)
             {
                 return Binding.DoNothing;
             }

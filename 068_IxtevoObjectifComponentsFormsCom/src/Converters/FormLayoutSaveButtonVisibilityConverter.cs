@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             // Search forms always show the button; uncommitted changes always show it; dirty state
             // of this or the parent form shows it only while the tab is not the inactive dirty
             // one.
-            return formLayoutKind == FormUsageKind.Search ||
+            return formLayoutKind == FormUsageKind.EditQueryFilter ||
                    isChanged ||
                    ((isInParentFormDirty || isDirty) && !isInactiveTabAndDirty)
                 ? System.Windows.Visibility.Visible

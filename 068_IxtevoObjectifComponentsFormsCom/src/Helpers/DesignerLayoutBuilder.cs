@@ -48,12 +48,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
 			// Search forms get a Search button and every other usage gets an OK button, so a
 			// layout built by this method never gains both.
-			if (formUsageKind == FormUsageKind.Search && layout.Buttons.All(button => button.Type != FormLayoutButtonType.Search))
+			if (formUsageKind == FormUsageKind.EditQueryFilter && layout.Buttons.All(button => button.Type != FormLayoutButtonType.Search))
 			{
 				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.Search;
 			}
 
-			if (formUsageKind != FormUsageKind.Search && layout.Buttons.All(button => button.Type != FormLayoutButtonType.OK))
+			if (formUsageKind != FormUsageKind.EditQueryFilter && layout.Buttons.All(button => button.Type != FormLayoutButtonType.OK))
 			{
 				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.OK;
 			}

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			// column counter advances even when a button model is missing.
 			CreateCommandButton(layout.Buttons.FirstOrDefault(b => b.Type == FormLayoutButtonType.Save), buttonRow, column++, isDesignerWindow);
 			
-			if (formUsageKind == FormUsageKind.Query)
+			if (formUsageKind == FormUsageKind.EditQueryFilter)
 			{
 				CreateCommandButton(layout.Buttons.FirstOrDefault(b => b.Type == FormLayoutButtonType.Reset), buttonRow, column++, isDesignerWindow);
 			}
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 						buttonModel.Caption = LocalizationManager.Instance.LocalizeString("ContentPane_Edit");
 						break;
 					case FormLayoutButtonType.Save:
-						if (usageKind == FormUsageKind.Query)
+						if (usageKind == FormUsageKind.EditQueryFilter)
 						{
 							buttonModel.Caption = LocalizationManager.Instance.LocalizeString("Forms_Dialog_Button_OpenQuery");
 						}
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			{
 				// In query forms the run-query button stays enabled even while validation fails;
 				// it is only the default button when valid.
-				if (usageKind != FormUsageKind.Query)
+				if (usageKind != FormUsageKind.EditQueryFilter)
 				{
 					button.SetOneWayBindingToSource(UIElement.IsEnabledProperty, "SelfAndChildrenAreValid", dialogViewModel);
 				}
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			{
 				// Reset is fixed at creation from the usage kind and not bound, so it does not
 				// follow later usage changes.
-				button.Visibility = usageKind == FormUsageKind.Query ? Visibility.Visible : Visibility.Collapsed;
+				button.Visibility = usageKind == FormUsageKind.EditQueryFilter ? Visibility.Visible : Visibility.Collapsed;
 			}
 
 			button.SetValue(Grid.ColumnProperty, column);
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 				case FormLayoutButtonType.CheckOut     : return nameof(FormDialogCheckOutCommand);
                 // Forms hosted in panes need the pane close command, not the dialog close command.
                 case FormLayoutButtonType.Close        : return containerKind == FormLayoutContainerKind.Dialog ? nameof(FormDialogCloseCommand) : nameof(FormDialogClosePaneCommand);
-				case FormLayoutButtonType.Save         : return dialogModel != null && dialogModel.FormUsageKind == FormUsageKind.Query ? nameof(FormDialogRunQueryCommand) : nameof(FormDialogSaveCommand);
+				case FormLayoutButtonType.Save         : return dialogModel != null && dialogModel.FormUsageKind == FormUsageKind.EditQueryFilter ? nameof(FormDialogRunQueryCommand) : nameof(FormDialogSaveCommand);
 				case FormLayoutButtonType.Help         : return nameof(FormDialogHelpCommand);
 				case FormLayoutButtonType.Reset        : return nameof(FormDialogResetQueryFilterCommand);
 				// Types such as SaveAndClose or SaveToClipboard have no command mapping and throw

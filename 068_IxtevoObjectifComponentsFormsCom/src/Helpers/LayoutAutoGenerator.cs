@@ -136,10 +136,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
             // Dialog forms get no Name TextBox. The name is mandatory only with a designer whose
             // context is not a relationship.
-            if (designer == null || designer.FormUsageKind != FormUsageKind.Dialog)
+            if (designer == null || designer.FormUsageKind != FormUsageKind.EditElementProperties)
             {
                 // Add Name TextBox as first control.
-                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(designer != null && !designer.IsContextRelationship && designer.FormUsageKind != FormUsageKind.Dialog);
+                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(designer != null && !designer.IsContextRelationship && designer.FormUsageKind != FormUsageKind.EditElementProperties);
                 layout.AddContent(nameTextbox);
             }
 
@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             if (nameProperty != null)
             {
                 nameProperty.HandledByAutoGenerator = true;
-                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(formUsageKind != FormUsageKind.Dialog && designer != null && !designer.IsContextRelationship);
+                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(formUsageKind != FormUsageKind.EditElementProperties && designer != null && !designer.IsContextRelationship);
                 panelToModify.AddContent(nameTextbox);
             }
 
@@ -542,7 +542,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             FormJoinViewModel controlStateProperty = joins.FirstOrDefault(prop => prop.NavigationProperty == "CurrentState" && prop.TargetElementName == "IState" && !(prop.ParentViewModel is FormJoinViewModel));
             // In Dialog usage the state join is left unhandled here, so HandleOtherProperties
             // gives it the CheckedListBox chosen by GetBestMachingControlType.
-            if (controlStateProperty != null && formUsageKind != FormUsageKind.Dialog)
+            if (controlStateProperty != null && formUsageKind != FormUsageKind.EditElementProperties)
             {
                 controlStateProperty.HandledByAutoGenerator = true;
                 FormControlStateViewModel controlState = CreateStateControl();
@@ -940,7 +940,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             else if (join.NavigationProperty == "CurrentState" && join.TargetElementName == "IState")
             {
                 // STEP_State-Joins can only be displayed in Stereotype ControlState Controls or CheckedListBoxes, depending on the usage kind.
-                Type controlType = formUsageKind == FormUsageKind.Dialog ? typeof(FormControlCheckedListBoxViewModel) : typeof(FormControlStateViewModel);
+                Type controlType = formUsageKind == FormUsageKind.EditElementProperties ? typeof(FormControlCheckedListBoxViewModel) : typeof(FormControlStateViewModel);
                 if (!IsControlValidInContext(controlType, contextAvailability, formUsageKind))
                 {
                     return null;
@@ -984,7 +984,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             formLayout.InitNew(null, designer);
             // Dialog layouts are titled after the query instance; others after the stereotype, or
             // "Form" without a designer.
-            if (designer != null && designer.FormUsageKind == FormUsageKind.Dialog)
+            if (designer != null && designer.FormUsageKind == FormUsageKind.EditElementProperties)
             {
                 formLayout.Title = string.Format(LocalizationManager.Instance.LocalizeString("FormDesigner_FormLayout_InitialTitle_EditQueryFilter"), designer.ContextQueryInstanceName);
             }
@@ -1082,7 +1082,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             // on Dialog forms; any other usage kind is always rejected. For example, a value of 3
             // passes for both, 2 only for Dialog.
             if ((formUsageKind == FormUsageKind.Normal && ((int)formControlAttribute.FormControlSupportedUsageKind & 1) > 0)
-                || (formUsageKind == FormUsageKind.Dialog && ((int)formControlAttribute.FormControlSupportedUsageKind & 2) > 0))
+                || (formUsageKind == FormUsageKind.EditElementProperties && ((int)formControlAttribute.FormControlSupportedUsageKind & 2) > 0))
             {
                 return true;
             }

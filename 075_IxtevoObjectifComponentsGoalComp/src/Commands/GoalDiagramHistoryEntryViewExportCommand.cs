@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPositionAttribute(200)]
     public class GoalDiagramHistoryEntryViewExportCommand : ViewModelCommand<GoalDiagramHistoryEntryViewModel> {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportSxmi;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>
         /// Exports the goal diagram revision of the selected entry. The finally block resets the

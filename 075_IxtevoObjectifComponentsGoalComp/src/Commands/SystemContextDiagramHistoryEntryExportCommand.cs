@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPositionAttribute(400)]
     public class SystemContextDiagramHistoryEntryExportCommand : ViewModelCommand<SystemContextDiagramHistoryEntryModel> {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportSxmi;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>
         /// Exports the selected system context diagram revision. The finally block always resets

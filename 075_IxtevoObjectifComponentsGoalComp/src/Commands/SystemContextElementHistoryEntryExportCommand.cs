@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
     [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPositionAttribute(200)]
     public class SystemContextElementHistoryEntryExportCommand : ViewModelCommand<SystemContextElementHistoryEntryModel> {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportSxmi;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>
         /// Exports the context element revision of the selected entry. The wait cursor is reset in

@@ -68,9 +68,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // The dialog's project kind is set to match the kind queried just below, so the dialog
             // and its list agree on templates.
-            viewModelToProceed.ProjectKindToImport = ProjectKind.Template;
+            viewModelToProceed.ProjectKindToImport = ProjectKind.TemplateProject;
             var availableProjects = this.QueryAvailableProjects(
-                ProjectKind.Template,
+                ProjectKind.TemplateProject,
                 ""
             );
 

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
         public IEnumerable<AvailableProjectFromCloudStorageViewModel> QueryAvailableProjectTemplates(CreateProjectViewModel contextViewModel)
         {
-            return CreateMenuViewImportProjectTemplateFromCloudStorageCommand.QueryAvailableProjects(ProjectKind.Template, contextViewModel.TargetStereoType.ToString());
+            return CreateMenuViewImportProjectTemplateFromCloudStorageCommand.QueryAvailableProjects(ProjectKind.TemplateProject, contextViewModel.TargetStereoType.ToString());
         }
 
         public void AddProjectTemplates(CreateProjectViewModel contextViewModel, IEnumerable<AvailableProjectFromCloudStorageViewModel> availableTemplates)

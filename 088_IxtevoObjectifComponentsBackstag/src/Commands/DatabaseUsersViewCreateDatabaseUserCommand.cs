@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             // The license count is copied from the list view so the dialog can check it without
             // another server call.
             dialogModel.CountOfLocalNamedUserLicensesOnServer = contextViewModel.CountOfLocalNamedUserLicensesOnServer;
-            dialogModel.ExportImportRights = ExportImportRights.Everything;
+            dialogModel.ExportImportRights = ExportImportRights.All;
             return dialogModel;
         }
     }

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         newUser.Initials = selectedADUser.Initials;
         newUser.Mobile = selectedADUser.Mobile;
         newUser.Phone = selectedADUser.Phone;
-        newUser.ExportImportRights = ExportImportRights.AllRights;
+        newUser.ExportImportRights = ExportImportRights.All;
         selectedAdUsersDialogModels.Add(newUser);
       }
 

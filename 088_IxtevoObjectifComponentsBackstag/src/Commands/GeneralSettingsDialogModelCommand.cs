@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 // A new working type starts as a holiday with a fixed default colour value.
                 emptyWorkingType = contextViewModel.CreateItemInAllAvailableWorkingTypes(true);
                 emptyWorkingType.Color = -6571175L;
-                emptyWorkingType.WorkingKind = WorkingKind.Holiday;
+                emptyWorkingType.WorkingKind = WorkingKind.NonWorking;
                 contextViewModel.SelectedWorkingType = emptyWorkingType;
             }
         }

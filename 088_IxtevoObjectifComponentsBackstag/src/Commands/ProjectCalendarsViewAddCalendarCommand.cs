@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             CalendarViewModel newCalendar = contextViewModel.CreateItemInCalendars(true);
 
             AvailabilityHelper.InitNewAvailability(newCalendar, lastCalendar);
-            newCalendar.CalendarType = CalendarType.Project;
+            newCalendar.CalendarType = CalendarType.ProjectCalendar;
         }
     }
 }

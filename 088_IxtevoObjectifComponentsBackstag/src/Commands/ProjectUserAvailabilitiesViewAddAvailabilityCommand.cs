@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             AvailabilityHelper.InitNewAvailability(newCalendar, lastCalendar);
             // Set after the helper so that this type always wins over any copied type.
-            newCalendar.CalendarType = CalendarType.ProjectUser;
+            newCalendar.CalendarType = CalendarType.ProjectUserCalendar;
         }
     }
 }

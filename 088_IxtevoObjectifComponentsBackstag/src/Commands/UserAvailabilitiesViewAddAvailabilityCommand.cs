@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             AvailabilityHelper.InitNewAvailability(newCalendar, lastCalendar);
             // The type is set after the helper runs, so it always ends up as User whatever the
             // helper copied.
-            newCalendar.CalendarType = CalendarType.User;
+            newCalendar.CalendarType = CalendarType.UserCalendar;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             WorkingDayTimeIntervalViewModel workingDayTimeIntervalViewModel = workingDayViewModel.CreateItemInWorkingDayTimeIntervals(true);
 
-            workingDayViewModel.WorkingKind = WorkingKind.Available;
+            workingDayViewModel.WorkingKind = WorkingKind.Working;
 
             // No selection at all (both dates at DateTime.MinValue) gives today's date and leaves
             // the interval times unset.

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         newUser.DatabaseUserInitials = selectedADUser.Initials;
         newUser.DatabaseUserMobile = selectedADUser.Mobile;
         newUser.DatabaseUserPhone = selectedADUser.Phone;
-        newUser.ExportImportRights = ExportImportRights.AllRights;
+        newUser.ExportImportRights = ExportImportRights.All;
         selectedAdUsersDialogModels.Add(newUser);
       }
 

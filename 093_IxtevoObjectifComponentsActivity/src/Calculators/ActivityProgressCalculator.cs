@@ -22,14 +22,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
             // Calculated children add their Workload and all others their FixedPlannedWorkload.
             var activitySum = activity.ChildActivities.Sum(
-                ca => ca.SchedulingKind == ActivitySchedulingKind.Calculated
+                ca => ca.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
                           ? ca.Workload
                           : ca.FixedPlannedWorkload);
 
             var oldMilestoneOffset = 0L;
             // A fixed parent planned above its children adds the excess as remaining work, so
             // progress cannot reach 100 from the children alone.
-            if (activity.SchedulingKind != ActivitySchedulingKind.Calculated && activity.FixedPlannedWorkload > activitySum) {
+            if (activity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && activity.FixedPlannedWorkload > activitySum) {
                 oldMilestoneOffset = Math.Max(0, activity.FixedPlannedWorkload - activitySum);
                 activitySum = activity.FixedPlannedWorkload;
             }

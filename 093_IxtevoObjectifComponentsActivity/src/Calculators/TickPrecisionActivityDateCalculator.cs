@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
             InitializeTotalWorkingTime();
 
-            var remainingWorkload = CalculationBaseActivity.SchedulingKind == ActivitySchedulingKind.EndDateFixed
+            var remainingWorkload = CalculationBaseActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling
                 ? CalculationBaseActivity.Workload
                 : CalculationBaseActivity.FixedPlannedWorkload;
             foreach (var activityResource in ActivityResources)
@@ -549,7 +549,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
             InitializeTotalWorkingTime();
 
-            var remainingWorkload = CalculationBaseActivity.SchedulingKind == ActivitySchedulingKind.EndDateFixed
+            var remainingWorkload = CalculationBaseActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling
                                         ? CalculationBaseActivity.Workload
                                         : CalculationBaseActivity.FixedPlannedWorkload;
             foreach (var activityResource in ActivityResources)
@@ -935,7 +935,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             FetchCalculationBaseActivityResources();
 
             if ((CalculationBaseActivity.SchedulingKind ==
-                 ActivitySchedulingKind.EndDateFixed
+                 ActivitySchedulingKind.ManualScheduling
                      ? CalculationBaseActivity.Workload
                      : CalculationBaseActivity.FixedPlannedWorkload) == 0)
             {
@@ -1351,7 +1351,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
             // Activities without workload keep their date.
             if ((CalculationBaseActivity.SchedulingKind ==
-                 ActivitySchedulingKind.EndDateFixed
+                 ActivitySchedulingKind.ManualScheduling
                      ? CalculationBaseActivity.Workload
                      : CalculationBaseActivity.FixedPlannedWorkload) <= 0)
             {
@@ -1395,7 +1395,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             }
 
             if ((CalculationBaseActivity.SchedulingKind ==
-                 ActivitySchedulingKind.EndDateFixed
+                 ActivitySchedulingKind.ManualScheduling
                      ? CalculationBaseActivity.Workload
                      : CalculationBaseActivity.FixedPlannedWorkload) <= 0)
             {

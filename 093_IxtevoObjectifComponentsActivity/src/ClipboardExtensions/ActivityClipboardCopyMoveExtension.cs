@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Clipboar
         };
       }
 
-      if (targetActivity.ActivityKind != ActivityKind.Actual)
+      if (targetActivity.ActivityKind != ActivityKind.Activity)
       {
         return new ErrorResultViewData
         {
@@ -406,7 +406,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Clipboar
         AddDistinctMessage(errorMessages, "ActivityClipboard_Error_CannotCopyOrMoveExternalActivities");
       }
 
-      var actualActivities = GetNotValidElements(activities, a => a.ActivityKind == ActivityKind.Actual);
+      var actualActivities = GetNotValidElements(activities, a => a.ActivityKind == ActivityKind.Activity);
       if (actualActivities.Count > 0)
       {
         AddDistinctMessage(errorMessages, "ActivityClipboard_Error_CannotCopyOrMoveActivityReferences");

@@ -11,12 +11,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 	{
 		internal static bool IsReferenced(this Activity activity)
 		{
-			return activity.ActivityKind != ActivityKind.NotReferenced;
+			return activity.ActivityKind != ActivityKind.Activity;
 		}
 
 		internal static bool IsNotReferenced(this Activity activity)
 		{
-			return activity.ActivityKind == ActivityKind.NotReferenced;
+			return activity.ActivityKind == ActivityKind.Activity;
 		}
 
 		/// <summary>
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 	    internal static ActivityCalculationMode GetActivityCalculationMode(this Activity activity)
 	    {
 	        var calculationMode = activity.CalculationMode;
-	        if (calculationMode == ActivityCalculationMode.None)
+	        if (calculationMode == ActivityCalculationMode.UseProjectDefault)
 	        {
 	            calculationMode = activity.Project.DefaultActivityCalculationMode;
 	        }

@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
                                                               Activity contextActivity)
         {
             var hasChildActivities = contextActivity.Id != 0 && contextActivity.ChildActivities.Count > 0;
-            if (contextActivity.SchedulingKind == ActivitySchedulingKind.FixedDuration && hasChildActivities)
+            if (contextActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling && hasChildActivities)
             {
                 SetIsReadOnlyForCalculationProperties(queryPropertiesViewData);
             }
@@ -254,11 +254,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 
             DateTime startDate;
             DateTime? restrictionDate = null;
-            ActivityRestrictionKind restrictionKind = ActivityRestrictionKind.None;
+            ActivityRestrictionKind restrictionKind = ActivityRestrictionKind.AsSoonAsPossible;
             // contextProject is never null by this point, so the project's default scheduling kind
             // is always the one used.
             var schedulingKind = contextProject == null
-                                     ? ActivitySchedulingKind.FixedDuration
+                                     ? ActivitySchedulingKind.AutomaticScheduling
                                      : contextProject.DefaultActivitySchedulingKind;
 
             if (parentAsActivity != null)
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
                     // that setting gives today 08:30.
                     startDate = startDate.Add(parentAsActivity.Project.DefaultWorkingDayStartTime.TimeOfDay);
                     restrictionDate = startDate;
-                    restrictionKind = ActivityRestrictionKind.StartNoEarlierThan;
+                    restrictionKind = ActivityRestrictionKind.StartNotEarlierThan;
                 }
             }
             else if (parentAsPattern != null && parentAsPattern.PatternActivities.Count > 0)

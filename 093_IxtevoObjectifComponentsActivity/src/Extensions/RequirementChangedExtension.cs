@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 								var activity = realize.Activity;
                                 if (activity != null && activity.Project != null
 								    && activity.Project.ParentActivityProgressCalculation
-								    == ParentActivityProgressCalculationKind.Automatic)
+								    == ParentActivityProgressCalculationKind.Calculated)
 								{
 									RecalculatePercentageDone(session, activity);
 								}
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
                 return;
             }
 
-            if (activity.IsParent() && (activity.Project == null || activity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Manual))
+            if (activity.IsParent() && (activity.Project == null || activity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Manually))
             {
                 return;
             }

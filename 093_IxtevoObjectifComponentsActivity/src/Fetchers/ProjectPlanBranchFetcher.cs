@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers
                     // no activities.
                     _startDate = DateTime.Now.Date.AddHours(8);
                     _endDate = _startDate.AddHours(8);
-                    _schedulingKind = ActivitySchedulingKind.None;
+                    _schedulingKind = ActivitySchedulingKind.NoScheduling;
 
                     // try set startdate from earliest startdate of patternactivities
                     Activity firstPatternActivity =

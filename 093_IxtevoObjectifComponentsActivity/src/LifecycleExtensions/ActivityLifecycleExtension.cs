@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                         return;
                     }
 
-                    if (activity.SchedulingKind == ActivitySchedulingKind.Predecessor)
+                    if (activity.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         // In predecessor scheduling the current workload becomes the fixed planned
                         // workload before the date calculations read it.
@@ -319,7 +319,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                             activity.Duration = activityDateCalculator.CalculateDurationInTicks(activity.StartDate, activity.EndDate);
                             break;
                         case nameof(Activity.StartDate):
-                            activity.Restriction = ActivityRestrictionKind.StartDateFixed;
+                            activity.Restriction = ActivityRestrictionKind.MustStartOn;
                             activity.RestrictionDate = activity.StartDate;
                             activity.EndDate = activityDateCalculator.CalculateEndDateWithFixedDuration(activity.StartDate);
                             break;
@@ -336,9 +336,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                             // The restriction date follows the new end, and the start moves back,
                             // only when the end fixes the activity or crosses its flexible limit;
                             // otherwise only the duration is recomputed.
-                            if ((activity.Restriction == ActivityRestrictionKind.FlexEndEarly && activity.EndDate > activity.RestrictionDate)
-                                || (activity.Restriction == ActivityRestrictionKind.FlexEndLate && activity.EndDate < activity.RestrictionDate)
-                                || activity.Restriction == ActivityRestrictionKind.EndDateFixed)
+                            if ((activity.Restriction == ActivityRestrictionKind.AsSoonAsPossible && activity.EndDate > activity.RestrictionDate)
+                                || (activity.Restriction == ActivityRestrictionKind.AsLateAsPossible && activity.EndDate < activity.RestrictionDate)
+                                || activity.Restriction == ActivityRestrictionKind.MustFinishOn)
                             {
                                 activity.RestrictionDate = activity.EndDate;
                                 activity.StartDate = activityDateCalculator.CalculateStartDateWithFixedDuration(activity.EndDate);
@@ -368,17 +368,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                         case nameof(Activity.Workload):
                             // With an end-date-fixed restriction scheduling works from the start;
                             // otherwise the end, or for end-date edits the duration, is scheduled.
-                            activityDateScheduler = activity.Restriction == ActivityRestrictionKind.EndDateFixed
-                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.Calculated)
-                                : new SingleEndActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.Calculated);
+                            activityDateScheduler = activity.Restriction == ActivityRestrictionKind.MustFinishOn
+                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload)
+                                : new SingleEndActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
                             break;
                         case nameof(Activity.EndDate):
-                            activityDateScheduler = activity.Restriction == ActivityRestrictionKind.EndDateFixed
-                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.Calculated)
-                                : new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.Calculated);
+                            activityDateScheduler = activity.Restriction == ActivityRestrictionKind.MustFinishOn
+                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload)
+                                : new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
                             break;
                         case nameof(Activity.Duration):
-                            activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.Calculated);
+                            activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
                             break;
                         default:
                             return;
@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                         session.Flush();
                     }
 
-                    if (activity.SchedulingKind == ActivitySchedulingKind.Predecessor)
+                    if (activity.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         activity.FixedPlannedWorkload = activity.Workload;
                     }

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
                                                    SqlOperator = "!=",
                                                    PropertyName = "ProjectKind",
                                                    NavigationPath = "ResourceRequest.Project",
-                                                   Param = ProjectKind.SubProject.ToString(),
+                                                   Param = ProjectKind.Project.ToString(),
                                                };
             filters.Add(new Filter
                             {
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
                                                 SqlOperator = "!=",
                                                 PropertyName = "ProjectKind",
                                                 NavigationPath = "ProjectUser.Project",
-                                                Param = ProjectKind.SubProject.ToString(),
+                                                Param = ProjectKind.Project.ToString(),
                                             };
             filters.Add(new Filter
                             {

@@ -38,14 +38,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		/// </summary>
 		internal bool RecalculateWorkloadForExistingResources()
 		{
-			if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Normal)
+			if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
 			{
 				// In WORKLOAD mode, either set on the activity or inherited through DEFAULT from
 				// the project, the end date is recomputed from the start before effort, so effort
 				// is measured against the new end.
-				if((ScheduleBaseActivity.CalculationMode == ActivityCalculationMode.WORKLOAD 
-					|| (ScheduleBaseActivity.CalculationMode == ActivityCalculationMode.DEFAULT
-					&& SchedulingCoreObjectsHandler.SchedulingBaseProject.DefaultActivityCalculationMode == ActivityCalculationMode.WORKLOAD))){
+				if((ScheduleBaseActivity.CalculationMode == ActivityCalculationMode.FixedWorkload 
+					|| (ScheduleBaseActivity.CalculationMode == ActivityCalculationMode.UseProjectDefault
+					&& SchedulingCoreObjectsHandler.SchedulingBaseProject.DefaultActivityCalculationMode == ActivityCalculationMode.FixedWorkload))){
 						ChangeActivityEndDate(CalculateEndDate(ScheduleBaseActivity.StartDate));
 				}
 				
@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				
 				// Normal activities report their live Workload; all other kinds report the fixed
 				// planned value.
-				var workloadToConvert = ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Normal
+				var workloadToConvert = ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
 					? ScheduleBaseActivity.Workload
 					: ScheduleBaseActivity.FixedPlannedWorkload;
 				
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 			}
 			else
 			{
-				var workloadToConvert = ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Normal
+				var workloadToConvert = ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
 					? ScheduleBaseActivity.Workload
 					: ScheduleBaseActivity.FixedPlannedWorkload;
 				workloadInWorkloadUnit = TickCalculator.ConvertTicksInTimeUnit(workloadToConvert, timeUnit);

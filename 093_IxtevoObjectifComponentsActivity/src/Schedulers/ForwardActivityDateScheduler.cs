@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
             // PMS 8719: If something changed and the scheduling kind is different from None we need to recalculate the workload for the resources, because
             // there is no resource allocation in the prename ui while the None scheduling kind is active.
-            if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.None)
+            if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
                 // The short-circuit skips recalculation once a date change was found; it runs only
                 // when nothing else changed.
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             var sourceOwnersInUnscheduledRange = inputControlFlows.Where(input => input.Value.Any(
                     cf => cf.SourceActivity == input.Key &&
                           cf.TargetActivity == ScheduleBaseActivity
-                          && (cf.SourceActivity.SchedulingKind != ActivitySchedulingKind.None))).Select(act => act.Key).ToList();
+                          && (cf.SourceActivity.SchedulingKind != ActivitySchedulingKind.NoScheduling))).Select(act => act.Key).ToList();
 
             // Each predecessor's flow list is trimmed in place; a predecessor drops out entirely
             // when it lies under a non-None source that already feeds this activity directly, so
@@ -211,11 +211,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 controlFlows.Value.RemoveAll(
                     cf =>
                         cf.TargetActivity != ScheduleBaseActivity &&
-                        cf.TargetActivity.SchedulingKind == ActivitySchedulingKind.Manual);
+                        cf.TargetActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling);
 
                 // Under a manually scheduled ancestor other than the root, only predecessors
                 // inside that ancestor's branch count.
-                if (!Equals(manualScheduledParentOrRootActivity, null) && manualScheduledParentOrRootActivity != SchedulingCoreObjectsHandler.RootActivity && manualScheduledParentOrRootActivity.SchedulingKind == ActivitySchedulingKind.Manual)
+                if (!Equals(manualScheduledParentOrRootActivity, null) && manualScheduledParentOrRootActivity != SchedulingCoreObjectsHandler.RootActivity && manualScheduledParentOrRootActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
                 {
                     controlFlows.Value.RemoveAll(cf => !IsChildOf(manualScheduledParentOrRootActivity, cf.SourceActivity));
                 }
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 {
                     // When the predecessor's owner is scheduled (not None), only flows leaving the
                     // predecessor itself are kept.
-                    controlFlows.Value.RemoveAll(cf => cf.SourceActivity != controlFlows.Key && (keyOwner.SchedulingKind != ActivitySchedulingKind.None));
+                    controlFlows.Value.RemoveAll(cf => cf.SourceActivity != controlFlows.Key && (keyOwner.SchedulingKind != ActivitySchedulingKind.NoScheduling));
                 }
             
                 if (sourceOwnersInUnscheduledRange.Any(sourceActivity => IsChildOf(sourceActivity, controlFlows.Key)))
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 {
                     if (!IsParent(ScheduleBaseActivity))
                     {
-                        if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Automatic &&
+                        if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling &&
                             ScheduleBaseActivity.Restriction != ActivityRestrictionKind.AsLateAsPossible)
                         {
                             earliestStartDate = manualScheduledParentOrRootActivity.StartDate;
@@ -319,7 +319,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
 
             // Non-manual activities may never start before their scheduled ancestor or the root.
-            if (!Equals(manualScheduledParentOrRootActivity, null) && ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Manual)
+            if (!Equals(manualScheduledParentOrRootActivity, null) && ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.ManualScheduling)
             {
                 earliestStartDate = DateTimeComparer.GetLatestDate(manualScheduledParentOrRootActivity.StartDate, earliestStartDate);
             }
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 !Equals(activity, null) && activity != SchedulingCoreObjectsHandler.RootActivity;
                 activity = activity.Owner as Activity)
             {
-                if (activity.SchedulingKind != ActivitySchedulingKind.None)
+                if (activity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
                 {
                     return activity;
                 }
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
             // A summary with kind None has no dates of its own that count; the earliest leaf start
             // below it is used instead.
-            if (inputActivities.Any() && inputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.None)
+            if (inputActivities.Any() && inputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.NoScheduling)
             {
                 inputActivityStartDate = inputActivities.Min(child => GetParentActivityStartDateRecursive(child));
             }
@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             DateTime inputActivityEndDate;
 
             // As for start dates, a None-kind summary takes the latest finish of its leaves.
-            if (inputActivities.Any() && inputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.None)
+            if (inputActivities.Any() && inputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.NoScheduling)
             {
                 inputActivityEndDate = inputActivities.Max(child => GetParentActivityFinishDateRecursive(child));
             }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // Scheduled parents take planned costs from their own resource assignments. They
             // return here, so dates, duration, workload, placeholder resource and progress are
             // left unchanged for them.
-            if (this.ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Unspecified)
+            if (this.ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
                 activityRecalculatedInternalPersonalPlannedCosts = this.ScheduleBaseActivity.ActivityResources.Sum(ar => ar.TotalInternalPersonalPlannedCosts);
                 activityRecalculatedExternalPersonalPlannedCosts = this.ScheduleBaseActivity.ActivityResources.Sum(ar => ar.TotalExternalPersonalPlannedCosts);
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // Calculate workload from child activities and set them as rolled up workload.
             long workloadInResourceTicks = this.ScheduleBaseActivity.ChildActivities.Count == 0
                 ? this.ScheduleBaseActivity.Workload
-                : this.ScheduleBaseActivity.ChildActivities.Sum(ca => ca.SchedulingKind == ActivitySchedulingKind.Unspecified ? ca.Workload : ca.FixedPlannedWorkload);
+                : this.ScheduleBaseActivity.ChildActivities.Sum(ca => ca.SchedulingKind == ActivitySchedulingKind.NoScheduling ? ca.Workload : ca.FixedPlannedWorkload);
 
             // Changes dates, duration, workload and costs.
             bool hasActivityBeenModified = this.ChangeActivityStartDate(activityStartDate) |
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
         private bool RecalculateActivityResourcesForUnspecifiedResource()
         {
-            if (this.ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Unspecified)
+            if (this.ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
                 return false;
             }
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
 
             // Unplanned parents span from the earliest child start to the latest child end.
-            if (this.ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Unspecified
+            if (this.ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.NoScheduling
                 && childActivitiesSource.Any())
             {
                 foreach (Activity childActivity in childActivitiesSource)
@@ -262,7 +262,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     endDate = DateTimeComparer.GetLatestDate(endDate, childActivity.EndDate);
                 }
             }
-            else if (this.ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Fixed
+            else if (this.ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
                 && childActivitiesSource.Any())
             {
                 foreach (Activity childActivity in childActivitiesSource)

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         /// </summary>
         private void CalculateParentActivityDelays(Activity activity)
         {
-            if (activity.Parent == null || activity.Parent.SchedulingKind != ActivitySchedulingKind.Flexible)
+            if (activity.Parent == null || activity.Parent.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 return;
             }

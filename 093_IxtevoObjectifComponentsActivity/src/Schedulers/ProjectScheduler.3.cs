@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
 						// Manual parents also fail when an incoming control flow restriction
 						// cannot be met. Automatic parents only mirror their children.
-						if (parentActivity.SchedulingKind == ActivitySchedulingKind.Manual)
+						if (parentActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
 						{
 							var restrictionNotPossibleVar = parentActivity.RestrictionNotPossible;
 							if (SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists.ContainsKey(parentActivity))
@@ -162,12 +162,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 			Activity schedulingBranchStartActivity, IList<long> processedControlFlows)
 		{
 			if (IsParent(activity)) { return; }
-			if (activity.SchedulingKind == ActivitySchedulingKind.Manual) { return; }
+			if (activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling) { return; }
 
 			// In the ALAP-only pass, non-ALAP activities and ALAP activities already ending on the
 			// project end date are left untouched. They are kept as start vertices for the later
 			// pass.
-			if (scheduleOnlyAlapActivities && (activity.Restriction != ActivityRestrictionKind.ALAP || SchedulingCoreObjectsHandler.EndDate == activity.EndDate))
+			if (scheduleOnlyAlapActivities && (activity.Restriction != ActivityRestrictionKind.AsLateAsPossible || SchedulingCoreObjectsHandler.EndDate == activity.EndDate))
 			{
 				AddStartActivity(activity);
 				return;
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 					// Complex. Otherwise the activity becomes a start vertex.
 					var testPredecessors = predecessors.Any(
 						predecessor =>
-							predecessor.Key.SchedulingKind != ActivitySchedulingKind.Manual &&
+							predecessor.Key.SchedulingKind != ActivitySchedulingKind.ManualScheduling &&
 							predecessor.Key.SchedulingKind != ActivitySchedulingKind.Complex);
 					if (testPredecessors)
 					{
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
 								// From an unchanged activity only ALAP predecessors are followed,
 								// since they may still move towards the later dates.
-								if (!changed && predecessor.Restriction != ActivityRestrictionKind.ALAP)
+								if (!changed && predecessor.Restriction != ActivityRestrictionKind.AsLateAsPossible)
 									continue;
 
 								// FetchForUpdate() or FetchActivity() (a prefetch method) is necessary because we do not have a NHibernate session. 
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				// Only automatic parents have their children pushed. The parent itself is
 				// scheduled right after the push, and its children follow before any other start
 				// activity.
-				if (activity.GetChildActivities(SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher).Any() && activity.SchedulingKind == ActivitySchedulingKind.Automatic)
+				if (activity.GetChildActivities(SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher).Any() && activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
 				{
 					PushChildActivities(activity, stack);
 				}

@@ -33,18 +33,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		{
 			// Summary activities below the root are passed through only when they are ASAP.
 			// Otherwise their dates are left alone and their successors are not visited.
-			if (IsParent(element) && !IsRoot(element) && element.SchedulingKind != ActivitySchedulingKind.ASAP)
+			if (IsParent(element) && !IsRoot(element) && element.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
 			{
 				return;
 			}
-			if (IsRoot(element) && element.SchedulingKind == ActivitySchedulingKind.Automatic)
+			if (IsRoot(element) && element.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
 			{
 				return;
 			}
 
 			// Fixed activities keep their dates. Only the workload is recalculated, and their
 			// successors are not visited from here.
-			if (element.SchedulingKind == ActivitySchedulingKind.Fixed)
+			if (element.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
 			{
 				if (CanSchedule(element))
 				{
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
 			// Successors are still walked without a date change in two cases: an ASAP-mode start
 			// activity, or a fixed-start activity in backward scheduling.
-			if (scheduled || (isStartActivity && this._projectSchedulingMode == ProjectSchedulingMode.ScheduleASAPActivitiesAsStandardBehaviour) || (isBackwardScheduling && element.Restriction == ActivityRestrictionKind.FixedStartDateTime))
+			if (scheduled || (isStartActivity && this._projectSchedulingMode == ProjectSchedulingMode.ScheduleASAPActivitiesAsStandardBehaviour) || (isBackwardScheduling && element.Restriction == ActivityRestrictionKind.MustStartOn))
 			{
 				if (scheduled)
 				{
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				{
 					// Descending is only worthwhile if at least one successor is neither Fixed nor
 					// ALAP.
-					if (nextActivities.Any(a => a.Key.SchedulingKind != ActivitySchedulingKind.Fixed && a.Key.SchedulingKind != ActivitySchedulingKind.ALAP))
+					if (nextActivities.Any(a => a.Key.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && a.Key.SchedulingKind != ActivitySchedulingKind.ALAP))
 					{
 						// Keep recursing to the last element (by sequence time) in the network plan
 						var scheduledActivites = new List<Activity>();
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
 									// This stays set once any non-fixed-start successor ends
 									// exactly on the scheduling end date. It is never reset here.
-									this._forceProjectFinishDateCalculation |= e.Restriction != ActivityRestrictionKind.FixedStartDateTime && e.EndDate == this.SchedulingCoreObjectsHandler.EndDate;
+									this._forceProjectFinishDateCalculation |= e.Restriction != ActivityRestrictionKind.MustStartOn && e.EndDate == this.SchedulingCoreObjectsHandler.EndDate;
 
 									// Check for cyclic constraints
 									var flows = nextActivities[e];
@@ -154,11 +154,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 											// In ASAP mode, successors pinned by a finish
 											// restriction, or fixed to start after this activity
 											// ends, are not moved.
-											if (e.Restriction == ActivityRestrictionKind.FinishNoEarlierThanDateTime || e.Restriction == ActivityRestrictionKind.FixedFinishDateTime)
+											if (e.Restriction == ActivityRestrictionKind.FinishNotEarlierThan || e.Restriction == ActivityRestrictionKind.FixedFinishDateTime)
 											{
 												scheduleChild = false;
 											}
-											if (e.Restriction == ActivityRestrictionKind.FixedStartDateTime && e.StartDate > element.EndDate)
+											if (e.Restriction == ActivityRestrictionKind.MustStartOn && e.StartDate > element.EndDate)
 											{
 												scheduleChild = false;
 											}
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 										// None of the target nodes have been scheduled by this activity. This update the network plan to contain the end nodes.
 										if (changedActivitiesCount == changedActivityIds.Count && !this.IsParent(element))
 										{
-											if (isBackwardScheduling && element.Restriction == ActivityRestrictionKind.FixedStartDateTime)
+											if (isBackwardScheduling && element.Restriction == ActivityRestrictionKind.MustStartOn)
 											{
 												this.AddFinalActivity(element);
 											}
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		{
 			if (this.IsNotRoot(activity))
 			{
-				if (this.IsNotParent(activity) || activity.SchedulingKind == ActivitySchedulingKind.ASAP)
+				if (this.IsNotParent(activity) || activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
 				{
 					this.AddStartActivity(activity);
 					this.ChangedActivities.Add(activity);
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 					}
 				}
 			}
-			else if (this.IsNotParent(activity) || activity.SchedulingKind != ActivitySchedulingKind.Automatic)
+			else if (this.IsNotParent(activity) || activity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
 			{
 				this.AddStartActivity(activity);
 				this.ChangedActivities.Add(activity);
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 			// start. For example, candidates starting on the 5th and the 8th give the 5th.
 			var activities = this.NetworkPlan.InputIncidenceLists.Where(kvp => kvp.Value.Count == 0).Select(kvp => kvp.Key);
 			activities = activities.Where(a => !(this.SchedulingCoreObjectsHandler.IsParent(a) && this.SchedulingCoreObjectsHandler.IsAutomaticScheduling(a)));
-			activities = activities.Where(a => (a.Restriction != ActivityRestrictionKind.Automatic && a.Restriction != ActivityRestrictionKind.FixedStartDateTime) || a.GetChildActivities(this.SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher).Any());
+			activities = activities.Where(a => (a.Restriction != ActivityRestrictionKind.AsSoonAsPossible && a.Restriction != ActivityRestrictionKind.MustStartOn) || a.GetChildActivities(this.SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher).Any());
 
 			// With no candidates, the scheduling start date is used as it is.
 			System.DateTime projectStartDate = this.SchedulingCoreObjectsHandler.StartDate;
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				criteria.Add(Restrictions.Eq("IgnoreChildren", false));
 				criteria.Add(Subqueries.NotExists(existsChildActivities));
 				criteria.Add(Restrictions.Not(Restrictions.In("Id", block)));
-				criteria.Add(Restrictions.Eq("Restriction", ActivityRestrictionKind.Automatic));
+				criteria.Add(Restrictions.Eq("Restriction", ActivityRestrictionKind.AsSoonAsPossible));
 
 				unrelatedActivities.AddRange(criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<Activity>());
 			}

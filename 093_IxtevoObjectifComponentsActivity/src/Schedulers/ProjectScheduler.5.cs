@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             var finalAlapActivities =
                 finalALAPActivitiesCandidates.Where(
                         a =>
-                            a.Restriction == ActivityRestrictionKind.AtTheLatest
+                            a.Restriction == ActivityRestrictionKind.AsLateAsPossible
                             && !ChangedActivities.Contains(a)
                             && (a.IgnoreChildren || !SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher.GetChildActivities(a).Any())
                             && SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher.GetOutputControlFlows(a).Count() == 0)
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // Latest-possible activities are excluded so the finish date does not depend on them.
             // They are scheduled against this date later.
             activitiesWithoutOutputControlFlows =
-                activitiesWithoutOutputControlFlows.Where(a => a.Restriction != ActivityRestrictionKind.AtTheLatest);
+                activitiesWithoutOutputControlFlows.Where(a => a.Restriction != ActivityRestrictionKind.AsLateAsPossible);
             // This falls back to the current end date when no end activity remains.
             var newProjectFinishDate = SchedulingCoreObjectsHandler.EndDate;
             if (activitiesWithoutOutputControlFlows.Any())
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                         .Add(Restrictions.Like("HierarchicalOwnerId", RootElement.HierarchicalOwnerId + "%"))
                         .Add(Subqueries.NotExists(notExistsChildSubquery))
                         .Add(Restrictions.Not(Restrictions.In("Id", idBlock)))
-                        .Add(Restrictions.Not(Restrictions.Eq("Restriction", ActivityRestrictionKind.AtTheLatest)))
+                        .Add(Restrictions.Not(Restrictions.Eq("Restriction", ActivityRestrictionKind.AsLateAsPossible)))
                         .Add(Restrictions.Gt("EndDate", newProjectFinishDate))
                         .AddOrder(Order.Desc("EndDate"));
                     var candidate = finalActivityCriteria

@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         private void SetRestrictionDatesAsLimit(NetworkPlanContext context, Activity activity, NetworkNode networkNode)
         {            
             bool setFixed = false;
-            if (activity.SchedulingKind == ActivitySchedulingKind.Task)
+            if (activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
             {
                 // fixierter Ablauf immer starten ab StartDate
                 setFixed = true;
@@ -350,13 +350,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     // own start.
                     networkNode.EarliestStart = ProjectDurationScheduler.CalculateDurationInDays(context.Project, context.ProjectWorkingDayCalculator, context.StartDate, activity.StartDate);
                     break;
-                case ActivityRestrictionKind.FinishNoEarlierThan:
+                case ActivityRestrictionKind.FinishNotEarlierThan:
                     networkNode.EarliestFinish = ProjectDurationScheduler.CalculateDurationInDays(context.Project, context.ProjectWorkingDayCalculator, context.StartDate, activity.RestrictionDate.Value);
                     // The earliest start is taken back from the finish. For example, a finish no
                     // earlier than day 20 with duration 5 gives an earliest start of 15.
                     networkNode.EarliestStart = networkNode.EarliestFinish - networkNode.Duration;
                     break;
-                case ActivityRestrictionKind.FinishNoLaterThan:
+                case ActivityRestrictionKind.FinishNotLaterThan:
                     networkNode.LatestFinish = ProjectDurationScheduler.CalculateDurationInDays(context.Project, context.ProjectWorkingDayCalculator, context.StartDate, activity.RestrictionDate.Value);
                     networkNode.EarliestStart = ProjectDurationScheduler.CalculateDurationInDays(context.Project, context.ProjectWorkingDayCalculator, context.StartDate, activity.StartDate);
                     break;
@@ -372,10 +372,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     // duration 4 gives 12.
                     networkNode.LatestFinish = networkNode.EarliestStart + networkNode.Duration;
                     break;
-                case ActivityRestrictionKind.StartNoEarlierThan:
+                case ActivityRestrictionKind.StartNotEarlierThan:
                     networkNode.EarliestStart = ProjectDurationScheduler.CalculateDurationInDays(context.Project, context.ProjectWorkingDayCalculator, context.StartDate, activity.RestrictionDate.Value);
                     break;
-                case ActivityRestrictionKind.StartNoLaterThan:
+                case ActivityRestrictionKind.StartNotLaterThan:
                     networkNode.LatestStart = ProjectDurationScheduler.CalculateDurationInDays(context.Project, context.ProjectWorkingDayCalculator, context.StartDate, activity.RestrictionDate.Value);
                     // The latest finish follows from the latest start plus duration. The earliest
                     // start stays at the activity's current start.

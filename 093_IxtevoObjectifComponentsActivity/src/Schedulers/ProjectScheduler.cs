@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // With no start vertices there is nothing to schedule. Only a changed activity of kind
             // Activity still runs, and so does a null one.
             if (NetworkPlan.StartVertices.Count == 0 && changedActivity != null &&
-                changedActivity.SchedulingKind != ActivitySchedulingKind.Activity)
+                changedActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
                 return;
 
             ScheduleForwardFirstPass(changedActivity, originalActivityStartDates);
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     parent.IsCriticalPath = isCritPath;
                     if (isCritPath)
                         activitiesOnCriticalPath.Add(parent.Id);
-                    if (parent.SchedulingKind != ActivitySchedulingKind.Activity)
+                    if (parent.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
                         break;
                     parent = parent.Parent;
                     if (parent != null && parent.IsRootActivity())
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 // Parents of kind Activity get their buffer from their children below. Finished
                 // parents are fixed at zero buffer and not critical right here, and they are not
                 // collected.
-                if (activity.Parent != null && activity.Parent.SchedulingKind == ActivitySchedulingKind.Activity &&
+                if (activity.Parent != null && activity.Parent.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling &&
                     !nonFixedSummaryActivities.Contains(activity.Parent))
                 {
                     if (activity.Parent.IsFinished)

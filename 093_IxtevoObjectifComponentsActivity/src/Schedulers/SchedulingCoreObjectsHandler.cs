@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // An automatically scheduled summary task is replaced in the network by its leaf
             // descendants, so each leaf receives the summary's incoming link. A manual summary
             // task stays as a single node with the link attached directly.
-            if (IsParent(sourceActivity) && sourceActivity.SchedulingKind == ActivitySchedulingKind.Automatic)
+            if (IsParent(sourceActivity) && sourceActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
             {
                 // Substitute the parent activity with their contents
                 foreach (var childActivity in ProjectPlanBranchFetcher.GetChildActivities(sourceActivity))
@@ -459,7 +459,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
         internal bool IsAutomaticScheduling(Activity activity)
         {
-            return activity.SchedulingKind == ActivitySchedulingKind.Automatic;
+            return activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling;
         }
 
         private void ProcessParents(Activity activity)

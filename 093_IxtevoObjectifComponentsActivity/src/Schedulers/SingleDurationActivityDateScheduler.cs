@@ -30,13 +30,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             switch (ActivityDateCalculator.GetActivityCalculationMode())
             {
-                case ActivityCalculationMode.DurationBased:
+                case ActivityCalculationMode.FixedDuration:
                     ProcessFixedDuration();
                     break;
-                case ActivityCalculationMode.ResourceBased:
+                case ActivityCalculationMode.FixedResources:
                     ProcessFixedResources();
                     break;
-                case ActivityCalculationMode.WorkloadBased:
+                case ActivityCalculationMode.FixedWorkload:
                     ProcessFixedWorkload();
                     break;
             }
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             else
             {
-                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                 {
                     ScheduleBaseActivity.Workload = ActivityDateCalculator.CalculateWorkloadInResourceTicksWithFixedDuration();
                 }
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             else
             {
-                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                 {
                     ScheduleBaseActivity.Workload = ActivityDateCalculator.CalculateWorkloadInResourceTicksWithFixedEndDate();
                 }

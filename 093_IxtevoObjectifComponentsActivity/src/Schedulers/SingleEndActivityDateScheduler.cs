@@ -29,13 +29,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             switch (ActivityDateCalculator.GetActivityCalculationMode())
             {
-                case ActivityCalculationMode.DurationBased:
+                case ActivityCalculationMode.FixedDuration:
                     ProcessFixedDuration();
                     break;
-                case ActivityCalculationMode.ResourceBased:
+                case ActivityCalculationMode.FixedResources:
                     ProcessFixedResources();
                     break;
-                case ActivityCalculationMode.WorkloadBased:
+                case ActivityCalculationMode.FixedWorkload:
                     ProcessFixedWorkload();
                     break;
             }
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             else
             {
-                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                 {
                     ScheduleBaseActivity.Workload = ActivityDateCalculator.CalculateWorkloadInResourceTicksWithFixedDuration();
                 }
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         /// </summary>
         private void ProcessFixedWorkload()
         {
-            if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+            if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
             {
                 var startDateTime = ScheduleBaseActivity.StartDate;
                 var endDateTime = ActivityDateCalculator.CalculateEndDate(startDateTime);
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             else
             {
-                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                 {
                     ScheduleBaseActivity.Workload = ActivityDateCalculator.CalculateWorkloadInResourceTicksWithFixedEndDate();
                 }

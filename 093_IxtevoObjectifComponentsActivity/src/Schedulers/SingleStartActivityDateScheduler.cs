@@ -31,13 +31,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             switch (ActivityDateCalculator.GetActivityCalculationMode())
             {
-                case ActivityCalculationMode.DurationBased:
+                case ActivityCalculationMode.FixedDuration:
                     ProcessFixedDuration();
                     break;
-                case ActivityCalculationMode.ResourceBased:
+                case ActivityCalculationMode.FixedResources:
                     ProcessFixedResources();
                     break;
-                case ActivityCalculationMode.WorkloadBased:
+                case ActivityCalculationMode.FixedWorkload:
                     ProcessFixedWorkload();
                     break;
             }
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             else
             {
-                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                 {
                     // A flexible activity keeps a workload it already has; only a zero workload is
                     // derived from the end date.
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             {
                 // A flexible activity gets its workload from the end date; other kinds keep the
                 // workload and only recalculate resource times.
-                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                 {
                     ScheduleBaseActivity.Workload = ActivityDateCalculator.CalculateWorkloadInResourceTicksWithFixedEndDate();
                 }
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 {
                     // With a constant workload a flexible activity only derives its workload when
                     // it is still zero, then the workload is spread over the resources.
-                    if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                    if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                     {
                         if (ScheduleBaseActivity.Workload == 0)
                         {
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 {
                     // Without a constant workload a flexible activity takes its workload from the
                     // new duration; other kinds recalculate resource times.
-                    if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.Flexible)
+                    if (ScheduleBaseActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                     {
                         ScheduleBaseActivity.Workload = ActivityDateCalculator.CalculateWorkloadInResourceTicksWithFixedDuration();
                     }

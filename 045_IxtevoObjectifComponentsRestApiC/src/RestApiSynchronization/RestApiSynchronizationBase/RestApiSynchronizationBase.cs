@@ -1422,7 +1422,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
                 {
                     // Exit actions of the old state run before the state is replaced. A
                     // requirement without a state has no exit actions to run.
-                    ActionHandler.ExecuteActions(session, requirement.Instance, null, InvokeType.Exit);
+                    ActionHandler.ExecuteActions(session, requirement.Instance, null, InvokeType.ExitStateAction);
                 }
 
                 requirement.Instance.CurrentState = newState;
@@ -1438,8 +1438,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             // change adds another handler to the event.
             session.BeforeOperationCompletedEvent += (sender, eventArgs) =>
             {
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.Entry);
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.Do);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.StateAction);
             };
         }
 

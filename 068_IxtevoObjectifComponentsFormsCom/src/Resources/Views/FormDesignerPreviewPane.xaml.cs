@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 				LocalizationKeyInfo localizationKeyInfo = new LocalizationKeyInfo(item.LocalizationKey, item.NavigationProperty, item.NavigationProperty.StartsWith("ArtifactParent") ? item.TargetElementSemanticName : null);
 				List<LocalizationKeyInfo> parentLocalizationKeyInfos = new List<LocalizationKeyInfo> { localizationKeyInfo };
 
-				availableStereotypeProperties.Add(new FormDesignerAvailableProperty(item.NavigationProperty, item.TargetElementName, false, ByteArrayFormat.None,
+				availableStereotypeProperties.Add(new FormDesignerAvailableProperty(item.NavigationProperty, item.TargetElementName, false, ByteArrayFormat.Undefined,
 					LargeTextFormat.PlainText, item.IsSubsetsProperty, item.IsElementProperty, null,
 					item.NavigationProperty.StartsWith("ArtifactParent") ? item.TargetElementSemanticName : null,
 					parentLocalizationKeyInfos, false));
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 				LocalizationKeyInfo localizationKeyInfo = new LocalizationKeyInfo(item.LocalizationKey, item.NavigationProperty, joinViewModel.NavigationProperty.StartsWith("ArtifactParent") ? joinViewModel.TargetElementSemanticName : null);
 				myParentLocalizationKeyInfos.Add(localizationKeyInfo);
 
-				availableStereotypeProperties.Add(new FormDesignerAvailableProperty(item.NavigationProperty, item.TargetElementName, false, ByteArrayFormat.None,
+				availableStereotypeProperties.Add(new FormDesignerAvailableProperty(item.NavigationProperty, item.TargetElementName, false, ByteArrayFormat.Undefined,
 					LargeTextFormat.PlainText, item.IsSubsetsProperty, item.IsElementProperty, null,
 					joinViewModel.NavigationProperty.StartsWith("ArtifactParent") ? joinViewModel.TargetElementSemanticName : null,
 					null, false));

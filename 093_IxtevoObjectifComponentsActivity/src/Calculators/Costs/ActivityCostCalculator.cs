@@ -761,7 +761,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 // A child counts as a leaf when it has no child activities, or when it is not
                 // network-scheduled. A non-network child is taken as a unit and its children are
                 // not visited.
-                if (!childs.Any() || (childActivity.SchedulingKind != ActivitySchedulingKind.Network))
+                if (!childs.Any() || (childActivity.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling))
                 {
                     leafActivites.Add(childActivity);
                 }
@@ -1207,7 +1207,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                                 // A non-network activity, or one without children, costs its own
                                 // resources as well. Its remaining value is turned off when it has
                                 // no children, since there is nothing below to compare against.
-                                if (activity.SchedulingKind != ActivitySchedulingKind.Network || !GetChildActivities(activity).Any())
+                                if (activity.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling || !GetChildActivities(activity).Any())
                                 {
                                     if (relevant)
                                     {
@@ -1362,7 +1362,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                                 }
 
                                 // Same roll-up rule as for personal planned costs.
-                                if (activity.SchedulingKind != ActivitySchedulingKind.Network || !GetChildActivities(activity).Any())
+                                if (activity.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling || !GetChildActivities(activity).Any())
                                 {
                                     if (relevant)
                                     {

@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 			activity.WorkloadFromRequirements = num;
 			if (activity.Workload != num && activity.ChildActivities.Count <= 0)
 			{
-				if (activity.SchedulingKind == ActivitySchedulingKind.FixDates)
+				if (activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
 				{
 					activity.Workload = num;
 					CopyWorkloadFromRequirementsAction.ScheduleActivity(activity, session);

@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 				Activity activity = activityRealizeReqRship.Activity;
 				// Non-FixDates activities are skipped here, and UpdateWorkload would not change
 				// their Workload anyway.
-				if (!visitedActivities.Contains(activity.Id) && activity.SchedulingKind == ActivitySchedulingKind.FixDates)
+				if (!visitedActivities.Contains(activity.Id) && activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
 				{
 					visitedActivities.Add(activity.Id);
 					CopyWorkloadFromRequirementsAction.UpdateWorkload(session, activity);
