@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 				AddAllRequirementStates(requirementStatesByReqId, childOrganization);
 			}
 			// Collaboration projects are left out of the counts.
-			foreach (OrganizationPerformanceChartProjectDataViewData project in organization.Projects.Items.Where(p => p.ProjectKind != ProjectKind.Collaboration))
+			foreach (OrganizationPerformanceChartProjectDataViewData project in organization.Projects.Items.Where(p => p.ProjectKind != ProjectKind.Project))
 			{				
 				AddAllRequirementStates(requirementStatesByReqId, project);
 			}

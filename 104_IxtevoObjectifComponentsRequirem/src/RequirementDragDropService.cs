@@ -845,7 +845,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             RequirementsDiagramService.RemoveRequirementDiagramNodesInsideInvalidLanes(session, movedRisks);
 
             if (!(targetElement is IPackage)
-                || ((IPackage)targetElement).PackageSortKind == PackageSortKind.Manual)
+                || ((IPackage)targetElement).PackageSortKind == PackageSortKind.Position)
             {
                 SortService.EnsureChildrenHavePositionsAndCorrectPositions(session, targetElement);
             }
@@ -853,7 +853,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             foreach (var p in sourcePackages)
             {
                 if (!(p is IPackage)
-                    || ((IPackage)p).PackageSortKind == PackageSortKind.Manual)
+                    || ((IPackage)p).PackageSortKind == PackageSortKind.Position)
                 {
                     SortService.EnsureChildrenHavePositionsAndCorrectPositions(session, p);
                 }
@@ -1309,8 +1309,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
         {
             session.BeforeOperationCompletedEvent += (a, d) =>
             {
-                Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnEntry);
-                Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.Do);
+                Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
+                Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.StateAction);
             };
         }
         #endregion

@@ -703,11 +703,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             // always comes first.
             if (IsInheritedRestrictionAllowed)
             {
-                _availableUploadFileSizeRestrictions.Add(UploadFileSizeLimit.InheritFromParents);
+                _availableUploadFileSizeRestrictions.Add(UploadFileSizeLimit.Inherited);
             }
 
-            _availableUploadFileSizeRestrictions.Add(UploadFileSizeLimit.NoRestriction);
-            _availableUploadFileSizeRestrictions.Add(UploadFileSizeLimit.RestrictToCertainMaxFileSize);
+            _availableUploadFileSizeRestrictions.Add(UploadFileSizeLimit.Disabled);
+            _availableUploadFileSizeRestrictions.Add(UploadFileSizeLimit.Limited);
 
             FirePropertyChanged(nameof(AvailableUploadFileSizeRestrictions));
 
@@ -720,18 +720,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         }
 
         public bool ShowsCurrentMaxSize =>
-            ContextUploadFileSizeLimit == UploadFileSizeLimit.RestrictToCertainMaxFileSize;
+            ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited;
 
         /// <summary>
         /// The inherited maximum is shown only when this element inherits and the parent restricts;
         /// ShowsInheritedRestriction covers the case where the parent has no limit.
         /// </summary>
-        public bool ShowsInheritedMaxSize => ContextUploadFileSizeLimit == UploadFileSizeLimit.InheritFromParents &&
+        public bool ShowsInheritedMaxSize => ContextUploadFileSizeLimit == UploadFileSizeLimit.Inherited &&
                                              InheritedUploadFileSizeLimit ==
-                                             UploadFileSizeLimit.RestrictToCertainMaxFileSize;
+                                             UploadFileSizeLimit.Limited;
 
-        public bool ShowsInheritedRestriction => ContextUploadFileSizeLimit == UploadFileSizeLimit.InheritFromParents &&
-                                                 InheritedUploadFileSizeLimit == UploadFileSizeLimit.NoRestriction;
+        public bool ShowsInheritedRestriction => ContextUploadFileSizeLimit == UploadFileSizeLimit.Inherited &&
+                                                 InheritedUploadFileSizeLimit == UploadFileSizeLimit.Disabled;
 
         public string LocalizedInheritedUploadFileSizeLimit
         {

@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
                 result.SetPosition(result.ParentAsOrganization.GetMaxElementPosition<IPackage>() + 1);
             }
             else if (result.ParentAsPackage != null
-                && result.ParentAsPackage.PackageSortKind == PackageSortKind.Automatic)
+                && result.ParentAsPackage.PackageSortKind == PackageSortKind.Default)
             {
                 result.SetPositionIfParentSortable();
             }
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
         /// </summary>
         private static void UpdateChildPositions(IPackage targetEntity, PackageDialogData sourceViewData)
         {
-            if (sourceViewData.PackageSortKind != PackageSortKind.Automatic)
+            if (sourceViewData.PackageSortKind != PackageSortKind.Default)
             {
                 return;
             }

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             // or as an administrator in this context. Otherwise a non-member sees none, and a user
             // who belongs to groups is filtered by membership below, even if an administrator.
             if ((projectUser == null || projectUser.MemberOfGroup.Count == 0)
-                && (sourceEntity.ProjectKind == ProjectKind.Template || databaseUser.IsAdminInContext(sourceEntity, projectUser)))
+                && (sourceEntity.ProjectKind == ProjectKind.TemplateProject || databaseUser.IsAdminInContext(sourceEntity, projectUser)))
             {
                 viewGroupsToShow.AddRange(sourceEntity.ViewGroups);
             }

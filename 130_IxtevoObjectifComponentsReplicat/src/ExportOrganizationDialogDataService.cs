@@ -18,9 +18,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 	/// </summary>
 	public class ExportOrganizationDialogDataService : EntityViewDataServiceBase<ExportOrganizationDialogData, Organization>
 	{
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_XMI_EXPORT = ExportImportRights.SXMI_EXPORT | ExportImportRights.XMI_EXPORT;
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SXMI_EXPORT;
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_XMI_EXPORT = ExportImportRights.XMI_EXPORT;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_XMI_EXPORT = ExportImportRights.SxmiExport | ExportImportRights.XmiExport;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_XMI_EXPORT = ExportImportRights.XmiExport;
 
 		protected override void CopyFromEntity(RiaSession session, ExportOrganizationDialogData resultViewData, object parentEntity, Organization sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
             if (sourceEntity != null)
             {
                 // Only ProjectKind.BaseTemplate counts as a template here.
-                resultViewData.IsTemplate = sourceEntity.ProjectKind == ProjectKind.BaseTemplate;
+                resultViewData.IsTemplate = sourceEntity.ProjectKind == ProjectKind.TemplateProject;
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
                 // The project's own first revision supplies the default date. It is overwritten
                 // further down when the source template's revision can be resolved.

@@ -808,8 +808,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
         {
             session.BeforeOperationCompletedEvent += delegate
             {
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnEnter);
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnTransition);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.TransitionAction);
             };
         }
 

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
                         resultViewData.Name = viewAttribute.Name;
                     }
                 }
-                else if (sourceEntity.AttributeKind == ViewAttributeKind.PropertyForCalculatedProperty)
+                else if (sourceEntity.AttributeKind == ViewAttributeKind.CALCULATED_PROPERTY)
                 {
                     if (sourceEntity.StereoTypePropertyType != null)
                     {
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
                     currentContextType = ViewTypeUtil.GetKnownEntityType(viewTypePath.TargetElementFullName);
                 }
 
-                if (sourceEntity.AttributeKind == ViewAttributeKind.CalculatedProperty)
+                if (sourceEntity.AttributeKind == ViewAttributeKind.CALCULATED_PROPERTY)
                 {
                     // The calculated property is looked up on the type reached at the end of the
                     // navigation chain, or on the view's root type when there is no path, and is

@@ -749,7 +749,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 QueryInstanceContextElementName = queryTypePropertySelectionData.ContextElementName,
                 Layout = layout,
                 Data = propertiesViewData,
-                FormUsageKind = FormUsageKind.QueryInstance,
+                FormUsageKind = FormUsageKind.EditQueryFilter,
                 ChildFormReferences = session.QueryViewDataCollection<FormReferenceViewData>(contextForm.FormReferences, 1)
             };
 

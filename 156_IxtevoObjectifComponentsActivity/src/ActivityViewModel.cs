@@ -612,10 +612,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             IsEditable = (viewData2.EntityIdKind == EntityIdKind.Entity) && !IsProgramActivity && HasWriteAccessKind;
             // Activities that are neither Automatic nor UserFixed, such as Referenced ones, are
             // forced to no restriction and automatic calculation, whatever the view data said.
-            if (SchedulingKind != ActivitySchedulingKind.Automatic && SchedulingKind != ActivitySchedulingKind.UserFixed)
+            if (SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && SchedulingKind != ActivitySchedulingKind.ManualScheduling)
             {
-                this.Restriction = ActivityRestrictionKind.NoRestriction;
-                this.CalculationMode = ActivityCalculationMode.Automatic;
+                this.Restriction = ActivityRestrictionKind.AsSoonAsPossible;
+                this.CalculationMode = ActivityCalculationMode.UseProjectDefault;
             }
             // Labels are re-announced after all fields are set, because each label depends on
             // several fields and on the children. Per-setter notifications may have fired while
@@ -689,10 +689,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             // restriction and calculation mode as they were. Only this view model is reset, and
             // because IsRefreshing is not checked here, the Restriction setter can set
             // ActivityCalculationKind to Restriction.
-            if (SchedulingKind != ActivitySchedulingKind.Automatic && SchedulingKind != ActivitySchedulingKind.UserFixed)
+            if (SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && SchedulingKind != ActivitySchedulingKind.ManualScheduling)
             {
-                this.Restriction = ActivityRestrictionKind.NoRestriction;
-                this.CalculationMode = ActivityCalculationMode.Automatic;
+                this.Restriction = ActivityRestrictionKind.AsSoonAsPossible;
+                this.CalculationMode = ActivityCalculationMode.UseProjectDefault;
             }
         }
         
@@ -1894,7 +1894,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         {
             get
             {
-                return ChildActivities.Count == 0 || SchedulingKind != ActivitySchedulingKind.Automatic;
+                return ChildActivities.Count == 0 || SchedulingKind != ActivitySchedulingKind.AutomaticScheduling;
             }
         }
 
@@ -2020,7 +2020,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                     // workload, taken from WorkloadInResourceTicks for automatic scheduling and
                     // from FixedPlannedWorkloadInTicks otherwise. Example: requirements 40,
                     // automatic with 32 in resource ticks gives (40, 32).
-                    return new Tuple<long, long>(((WorkloadFromRequirements)), SchedulingKind == ActivitySchedulingKind.Automatic ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks);
+                    return new Tuple<long, long>(((WorkloadFromRequirements)), SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks);
                 case GanttActivityLabelPropertyKind.StartDate:
                 // The baseline label kinds show the activity's own start and end dates, not the
                 // baseline properties.
@@ -2040,13 +2040,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                 case GanttActivityLabelPropertyKind.PlannedWorkload:
                     // Planned workload follows the scheduling kind: resource ticks when automatic,
                     // the fixed value otherwise.
-                    return SchedulingKind == ActivitySchedulingKind.Automatic ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks;
+                    return SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks;
                 case GanttActivityLabelPropertyKind.Duration:
                     return DurationInTicks;
                 case GanttActivityLabelPropertyKind.WorkloadAndDuration:
                     // The tuple is workload first, then duration, with the workload chosen by
                     // scheduling kind as above.
-                    return new Tuple<long, long>(SchedulingKind == ActivitySchedulingKind.Automatic ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks, DurationInTicks);
+                    return new Tuple<long, long>(SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks, DurationInTicks);
                 case GanttActivityLabelPropertyKind.AssignedResources:
                     return GetAssignedResourcesNames();
                 // Unknown label kinds show nothing rather than failing.
@@ -3327,7 +3327,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         {
             get
             {
-                if (SchedulingKind != ActivitySchedulingKind.Automatic)
+                if (SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
                 {
                     if (CalculatedStartDate != default(DateTime))
                     {
@@ -3346,7 +3346,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         {
             get
             {
-                if (SchedulingKind != ActivitySchedulingKind.Automatic)
+                if (SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
                 {
                     if (CalculatedEndDate != default(DateTime))
                     {
@@ -3466,7 +3466,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                 {
                     // A parent is a summary task only when scheduled automatically. Any other
                     // kind, including Referenced, is a fixed summary task.
-                    return SchedulingKind != ActivitySchedulingKind.Automatic ? GanttLabelTaskKind.FixedSummaryTask : GanttLabelTaskKind.SummaryTask;
+                    return SchedulingKind != ActivitySchedulingKind.AutomaticScheduling ? GanttLabelTaskKind.FixedSummaryTask : GanttLabelTaskKind.SummaryTask;
                 }
 
                 if (SchedulingKind == ActivitySchedulingKind.Referenced)
@@ -3474,7 +3474,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                     return GanttLabelTaskKind.ReferencedTask;
                 }
 
-                return SchedulingKind != ActivitySchedulingKind.Automatic ? GanttLabelTaskKind.FixedTask : GanttLabelTaskKind.StandardTask;
+                return SchedulingKind != ActivitySchedulingKind.AutomaticScheduling ? GanttLabelTaskKind.FixedTask : GanttLabelTaskKind.StandardTask;
             }
         }
 
@@ -3486,7 +3486,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         protected override IEnumerable<EntityId> GetAdditionalObservedEntityIds()
         {
             List<EntityId> EntityIds = new List<EntityId>();
-            if (SchedulingKind != ActivitySchedulingKind.Automatic)
+            if (SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 EntityIds.AddRange(ChildActivities.Where(a => a.EntityId != null).Select(a => a.EntityId));
             }

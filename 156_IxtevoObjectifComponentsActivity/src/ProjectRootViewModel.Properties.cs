@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             {
                 var value = this[nameof(SchedulingKind)];
                 if (!(value is ActivitySchedulingKind))
-                    return ActivitySchedulingKind.AutomaticScheduled;
+                    return ActivitySchedulingKind.AutomaticScheduling;
                 return (ActivitySchedulingKind)value;
             }
             set { this[nameof(SchedulingKind)] = value; }
@@ -535,7 +535,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     // resource ticks under automatic scheduling, and the fixed plan otherwise.
                     return new Tuple<long, long>(
                         WorkloadFromRequirements,
-                        SchedulingKind == ActivitySchedulingKind.AutomaticScheduled ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks
+                        SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks
                     );
                 case GanttActivityLabelPropertyKind.StartDateTime:
                 case GanttActivityLabelPropertyKind.StartDate:
@@ -552,13 +552,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 case GanttActivityLabelPropertyKind.EstimatedSize:
                     return WorkloadFromRequirements;
                 case GanttActivityLabelPropertyKind.ActualSize:
-                    return SchedulingKind == ActivitySchedulingKind.AutomaticScheduled ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks;
+                    return SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks;
                 case GanttActivityLabelPropertyKind.NumberOfDays:
                     return DurationInTicks;
                 case GanttActivityLabelPropertyKind.SizeAndEffort:
                     // A pair of (actual workload, duration in ticks).
                     return new Tuple<long, long>(
-                        SchedulingKind == ActivitySchedulingKind.AutomaticScheduled ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks,
+                        SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks,
                         DurationInTicks
                     );
                 case GanttActivityLabelPropertyKind.AllocatedPerson:
@@ -662,7 +662,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// True for an empty root or a non-automatic one. Only then may the root's own values be
         /// treated as editable, rather than derived from children.
         /// </summary>
-        public bool IsLeafOrNotAutomaticScheduled => RootActivities.Count == 0 || SchedulingKind != ActivitySchedulingKind.AutomaticScheduled;
+        public bool IsLeafOrNotAutomaticScheduled => RootActivities.Count == 0 || SchedulingKind != ActivitySchedulingKind.AutomaticScheduling;
 
         private void ValidateIsEditable()
         {

@@ -108,11 +108,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
          {
             targetEntity.CurrentState = targetEntity.GetInitialState(session, targetEntity.GetElementContext(session, session.GetContext()));
             ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.EntityStandardAction);
-            ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.ElementInState);
+            ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.StateAction);
          }
          else
          {
-            ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.ElementInState);
+            ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.StateAction);
          }
       }
 

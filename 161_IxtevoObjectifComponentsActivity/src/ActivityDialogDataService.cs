@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // A new task may only be created under a local parent task. A reference or remote
                 // parent aborts creation with a message key that the client resolves to display
                 // text.
-                if (((Activity) parentEntity).ActivityKind != ActivityKind.LOCAL)
+                if (((Activity) parentEntity).ActivityKind != ActivityKind.LocalActivityReference)
                 {
                     throw new System.Exception("_MESSAGE_|ActivityCommands_Exception_ActivityCommandsCreateActivityCommand");
                 }
@@ -201,15 +201,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // A new task defaults to one 8-hour day of duration, workload and remaining work,
                 // all in ticks, and its end date is its start date plus 8 hours.
                 resultViewData.RemainingWorkTime = System.TimeSpan.FromHours(8).Ticks;
-                resultViewData.CalculationMode = project == null ? ActivityCalculationMode.AUTOMATICALLY : project.DefaultActivityCalculationMode;
-                resultViewData.ProjectDefaultActivityCalculationMode = project == null ? ActivityCalculationMode.AUTOMATICALLY : project.DefaultActivityCalculationMode;
+                resultViewData.CalculationMode = project == null ? ActivityCalculationMode.UseProjectDefault : project.DefaultActivityCalculationMode;
+                resultViewData.ProjectDefaultActivityCalculationMode = project == null ? ActivityCalculationMode.UseProjectDefault : project.DefaultActivityCalculationMode;
                 resultViewData.StartDate = startDate;
                 resultViewData.EndDate = resultViewData.StartDate.AddHours(8);
                 resultViewData.DurationUnit = TimeUnit.Hour;
                 resultViewData.Duration = System.TimeSpan.FromHours(8).Ticks;
                 resultViewData.RestrictionDate = restrictionDate;
                 resultViewData.Workload = System.TimeSpan.FromHours(8).Ticks;
-                resultViewData.ProjectDefaultActivitySchedulingKind = project == null ? ActivitySchedulingKind.EFFORT_DRIVEN : project.DefaultActivitySchedulingKind;
+                resultViewData.ProjectDefaultActivitySchedulingKind = project == null ? ActivitySchedulingKind.AutomaticScheduling : project.DefaultActivitySchedulingKind;
                 // The scheduling kind follows the project default, and falls back to effort driven
                 // when there is no project.
                 resultViewData.SchedulingKind = resultViewData.ProjectDefaultActivitySchedulingKind;
@@ -232,11 +232,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // The owning project's name is shown for reference and remote tasks. A reference
                 // task takes it from the activity it points to, a remote task from its remote
                 // project, and both are skipped when that target is missing.
-                if (sourceEntity.ActivityKind == ActivityKind.REFERENCE && sourceEntity.ReferencedActivity != null)
+                if (sourceEntity.ActivityKind == ActivityKind.LocalActivityReference && sourceEntity.ReferencedActivity != null)
                 {
                     resultViewData.ProjectNameOfReferencedActivity = sourceEntity.ReferencedActivity.Project.Name;
                 }
-                if (sourceEntity.ActivityKind == ActivityKind.REMOTE && sourceEntity.RemoteProject != null)
+                if (sourceEntity.ActivityKind == ActivityKind.RemoteActivityReference && sourceEntity.RemoteProject != null)
                 {
                     resultViewData.ProjectNameOfReferencedActivity = sourceEntity.RemoteProject.Name;
                 }
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             {
                 // An effort-driven composite task shows the planned personal costs cumulated over
                 // its children. Every other task shows only its own planned costs.
-                if (sourceEntity.SchedulingKind == ActivitySchedulingKind.EFFORT_DRIVEN &&
+                if (sourceEntity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling &&
                     resultViewData.IsCompositeActivity)
                 {
                     resultViewData.InternalPersonalPlannedCalculatedCosts =

@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
      {
        targetEntity.CurrentState = targetEntity.GetInitialState(session, targetEntity.GetElementContext(session, session.GetContext()));
 
-       ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.ENTRY_ACTION);
+       ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.EntryStateAction);
        ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.ON_UPDATE_ACTION);
      }
      else

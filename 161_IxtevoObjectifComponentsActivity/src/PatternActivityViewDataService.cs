@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             if(sourceEntity != null && sourceEntity.StereoType != null)
             {
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
-                if(sourceEntity.ActivityKind != ActivityKind.Normal)
+                if(sourceEntity.ActivityKind != ActivityKind.Activity)
                 {
                     // Milestone is replaced before Activity; each Replace changes every occurrence
                     // in the whole hierarchy string.

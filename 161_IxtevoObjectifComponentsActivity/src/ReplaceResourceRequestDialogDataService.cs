@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             
             // Check locked working days
             return projectUser.User.WorkingDays.Any(wd =>
-                wd.WorkingKind == WorkingKind.GeneralHoliday && wd.StartDate <= requestDateTo &&
+                wd.WorkingKind == WorkingKind.NonWorking && wd.StartDate <= requestDateTo &&
                 wd.EndDate >= requestDateFrom);
         }
 

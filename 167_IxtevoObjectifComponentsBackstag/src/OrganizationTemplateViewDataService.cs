@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         {
             ICriteria criteria = session.GetNHibernateSession().CreateCriteria<Project>();
             criteria.Add(Restrictions.Like("HierarchicalOwnerId", sourceEntity.HierarchicalOwnerId + "%"));
-            criteria.Add(Restrictions.Like("ProjectKind", ProjectKind.Template));
+            criteria.Add(Restrictions.Like("ProjectKind", ProjectKind.TemplateProject));
             return criteria.List<Project>();
         }
 

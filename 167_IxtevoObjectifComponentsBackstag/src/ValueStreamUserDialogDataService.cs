@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             var usedUserCalendars = user.ProjectUsers
                 .Where(p => p.IsActive
                     && !p.IsDisabled
-                    && p.Project.ProjectKind == ProjectKind.PROJECT
+                    && p.Project.ProjectKind == ProjectKind.Project
                     && p.Project.ProjectStatus != ProjectStatusKind.Finished
                     && p.Project.ProjectStatus != ProjectStatusKind.Finished)
                 .ToList();

@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             // Goes through the Type setter, so the Time kind could never be chosen here even if it
             // were passed.
-            Type = (formUsageKind == FormUsageKind.AdvancedSearch) ? FormControlDateTimeBoxType.Date : FormControlDateTimeBoxType.DateTime;
+            Type = (formUsageKind == FormUsageKind.EditQueryFilter) ? FormControlDateTimeBoxType.Date : FormControlDateTimeBoxType.DateTime;
         }
     }
     #endregion

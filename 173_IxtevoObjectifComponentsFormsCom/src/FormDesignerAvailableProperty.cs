@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     private readonly IList<LocalizationKeyInfo> _localizations;
 
     public FormDesignerAvailableProperty(string propertyName, string propertyType, bool isCollectionProperty,
-                                         ByteArrayFormat byteArrayFormat = ByteArrayFormat.None,
+                                         ByteArrayFormat byteArrayFormat = ByteArrayFormat.Undefined,
                                          LargeTextFormat largeTextFormat = LargeTextFormat.Undefined,
                                          bool isSubsetsProperty = false, bool isElementProperty = false,
                                          bool? contextIsSource = null, string contextStereoType = null,

@@ -982,7 +982,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			}
 
 			// A search form never allows "save and new".
-			if (FormUsageKind == FormUsageKind.Search)
+			if (FormUsageKind == FormUsageKind.EditQueryFilter)
 			{
 				Layout.AllowSaveAndNew = false;
 			}

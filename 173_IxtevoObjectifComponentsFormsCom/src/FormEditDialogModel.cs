@@ -858,7 +858,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             string validationError = null;
             // A stereotype tab form needs a stereotype. The error is attached to the displayed
             // name as well, since that is the field the user sees.
-            if (_contextStereoTypeId == null && FormUsageKind == FormUsageKind.StereoTypeTabForm)
+            if (_contextStereoTypeId == null && FormUsageKind == FormUsageKind.EditElementProperties)
             {
                 validationError = LocalizeValidationError("FormEditDialog_Validation_ContextStereoTypeIsNecessary");
             }
@@ -1048,7 +1048,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void HandleFormCommandSettings(bool formIsConfiguredAsCreateForm)
         {
-            bool formUsageKindIsStereoTypeTabForm = FormUsageKind == FormUsageKind.StereoTypeTabForm;
+            bool formUsageKindIsStereoTypeTabForm = FormUsageKind == FormUsageKind.EditElementProperties;
             IsEditCommandConfigurable = formUsageKindIsStereoTypeTabForm && FormExecutionKind != FormExecutionKind.Create;
             IsCreateCommandConfigurable = formUsageKindIsStereoTypeTabForm && formIsConfiguredAsCreateForm &&
                                           FormExecutionKind != FormExecutionKind.Edit;
@@ -1060,7 +1060,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void HandleFormExecutionKindSettings(bool formIsConfiguredAsCreateForm)
         {
-            IsFormExecutionKindEnabled = FormUsageKind == FormUsageKind.StereoTypeTabForm;
+            IsFormExecutionKindEnabled = FormUsageKind == FormUsageKind.EditElementProperties;
             if (!IsFormExecutionKindEnabled)
             {
                 return;

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 
             if (sourceEntity != null)
             {
-                resultViewData.IsTemplate = sourceEntity.ProjectKind == ProjectKind.Template;
+                resultViewData.IsTemplate = sourceEntity.ProjectKind == ProjectKind.TemplateProject;
                 resultViewData.IsTutorial = sourceEntity.ProjectKind == ProjectKind.Tutorial;
             }
 
@@ -285,12 +285,12 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
 
             //Project Template kind change logic based on setting of IsTutorial
-            if (targetEntity.ProjectKind != ProjectKind.Template)
+            if (targetEntity.ProjectKind != ProjectKind.TemplateProject)
             {
                 // Template projects keep their kind; only ordinary and tutorial projects switch on
                 // the tutorial flag.
                 ProjectKind oldProjectKind = targetEntity.ProjectKind;
-                targetEntity.ProjectKind = sourceViewData.IsTutorial ? ProjectKind.Tutorial : ProjectKind.Ordinary;
+                targetEntity.ProjectKind = sourceViewData.IsTutorial ? ProjectKind.Tutorial : ProjectKind.Project;
                 //Whether is tutorial is switched false, then remove cockpit tiles
                 if (oldProjectKind == ProjectKind.Tutorial && targetEntity.ProjectKind != ProjectKind.Tutorial)
                 {
@@ -402,8 +402,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             // The whole activity tree is flattened, and summary WBS activities are left out
             // because they are never reference or remote kinds.
             List<Activity> acts = targetEntity.RootActivities.WithChildren(act => act.ChildActivities).Where(act => act.ActivityKind != ActivityKind.WBS).ToList();
-            var refActivities = acts.Where(act => act.ActivityKind == ActivityKind.Reference);
-            var remoteActivities = acts.Where(act => act.ActivityKind == ActivityKind.Remote);
+            var refActivities = acts.Where(act => act.ActivityKind == ActivityKind.LocalActivityReference);
+            var remoteActivities = acts.Where(act => act.ActivityKind == ActivityKind.RemoteActivityReference);
 
             // A reference counts as dropped when no edited item has the same id; ids are compared
             // as strings because the view data holds string ids.

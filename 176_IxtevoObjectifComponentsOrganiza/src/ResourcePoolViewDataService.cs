@@ -42,7 +42,7 @@ public class ResourcePoolViewDataService : EntityViewDataServiceBase<ResourcePoo
         // Requests from template projects are excluded before filtering, so counts and items only
         // cover non-template projects.
         if(depth > 0 || childCounts.GetChildCount("ResourceRequests") == null)
-          entities2 = EntityViewDataServiceBase<ResourcePoolViewData,ResourcePool>.GetItems(session, sourceEntity.ResourceRequests.Where(rq => rq.Project.ProjectKind != ProjectKind.Template), "ResourceRequests", filter);
+          entities2 = EntityViewDataServiceBase<ResourcePoolViewData,ResourcePool>.GetItems(session, sourceEntity.ResourceRequests.Where(rq => rq.Project.ProjectKind != ProjectKind.TemplateProject), "ResourceRequests", filter);
         else
           count2 = childCounts.GetChildCount("ResourceRequests");
       }

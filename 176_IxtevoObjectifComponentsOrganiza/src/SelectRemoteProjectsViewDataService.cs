@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
                 // Only ordinary projects that are public are listed. Any other source type leaves
                 // the query empty, so the collection comes back empty.
                 remoteProjectQuery = session.GetNHibernateSession().CreateCriteria<Project>()
-                    .Add(Restrictions.Eq("ProjectKind", ProjectKind.Ordinary))
+                    .Add(Restrictions.Eq("ProjectKind", ProjectKind.Project))
                     .Add(Restrictions.Eq("IsPublic", true))
                     .List<Project>();
 

@@ -261,13 +261,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
         projectElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
         // A size is only stored for SpecifiedSize; any other limit setting clears MaxFileSize to
         // null.
-        projectElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.SpecifiedSize ? (double?)dialogViewData.ContextMaxFileSize : null;
+        projectElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited ? (double?)dialogViewData.ContextMaxFileSize : null;
         return;
       }
       var organizationElement = targetEntity as Organization;
       if (organizationElement != null) {
         organizationElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
-        organizationElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.SpecifiedSize
+        organizationElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited
           ? (double?)dialogViewData.ContextMaxFileSize
           : null;
         return;
@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
       var packageElement = targetEntity as IPackage;
       if (packageElement != null) {
         packageElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
-        packageElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.SpecifiedSize
+        packageElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited
           ? (double?)dialogViewData.ContextMaxFileSize
           : null;
         return;
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
       if (directoryProductElement == null) { return; }
 
       directoryProductElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
-      directoryProductElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.SpecifiedSize
+      directoryProductElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited
         ? (double?)dialogViewData.ContextMaxFileSize
         : null;
     }

@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         {
             session.BeforeOperationCompletedEvent += (c, e) =>
             {
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnEntry);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
                 ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnStateChangedCompleted);
             };
         }

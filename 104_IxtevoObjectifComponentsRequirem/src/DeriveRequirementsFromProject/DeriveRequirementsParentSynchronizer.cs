@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
 
             // Positions are ensured even for a reused package, so siblings in an ordered parent,
             // or in the project, always have sort positions.
-            if (owner is IPackage ownerPackage && ownerPackage.PackageSortKind == PackageSortKind.Ordered)
+            if (owner is IPackage ownerPackage && ownerPackage.PackageSortKind == PackageSortKind.Position)
             {
                 SortService.EnsureChildrenHavePositions(ownerPackage, typeof(DirectoryProduct).FullName);
             }
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
 
             // Only ordered parent packages need positions here; directories under other owners are
             // left as they are.
-            if (owner is IPackage ownerPackage && ownerPackage.PackageSortKind == PackageSortKind.Ordered)
+            if (owner is IPackage ownerPackage && ownerPackage.PackageSortKind == PackageSortKind.Position)
             {
                 SortService.EnsureChildrenHavePositions(ownerPackage, typeof(DirectoryProduct).FullName);
             }

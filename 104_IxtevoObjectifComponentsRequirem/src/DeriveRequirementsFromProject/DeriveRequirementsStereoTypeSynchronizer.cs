@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
             var isProjectSpecific = sourceStereoType.ParentAsProject != null;
             if (isProjectSpecific)
             {
-                newStereoType.ContextKind = StereoTypeContextKind.ProjectSpecificElement;
+                newStereoType.ContextKind = StereoTypeContextKind.Project;
                 newStereoType.ParentAsProject = _targetProject;
             }
 

@@ -696,7 +696,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.He
 		/// </summary>
 		private static long GetTotalWorkloadInTicks(Activity activity)
 		{
-			if (activity.SchedulingKind != ActivitySchedulingKind.DateBased)
+			if (activity.SchedulingKind != ActivitySchedulingKind.ManualScheduling)
 			{
 				return activity.FixedPlannedWorkload;
 			}

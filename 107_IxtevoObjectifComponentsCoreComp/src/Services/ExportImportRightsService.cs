@@ -28,12 +28,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             {
                 case ExportImportRights.Import:
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.Import) : AddValue(contextRights, ExportImportRights.Import);
-                case ExportImportRights.ImportJira:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportJira) : AddValue(contextRights, ExportImportRights.ImportJira);
+                case ExportImportRights.JiraImport:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.JiraImport) : AddValue(contextRights, ExportImportRights.JiraImport);
                 case ExportImportRights.Export:
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.Export) : AddValue(contextRights, ExportImportRights.Export);
-                case ExportImportRights.ExportJira:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportJira) : AddValue(contextRights, ExportImportRights.ExportJira);
+                case ExportImportRights.JiraExport:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.JiraExport) : AddValue(contextRights, ExportImportRights.JiraExport);
                 case ExportImportRights.ImportDoors:
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportDoors) : AddValue(contextRights, ExportImportRights.ImportDoors);
                 case ExportImportRights.UpdateFromDoors:
@@ -58,10 +58,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.InformationTransferHeaven) : AddValue(contextRights, ExportImportRights.InformationTransferHeaven);
                 // Toggling Everything skips the product comparison, so it returns Everything even
                 // when the product lacks ImportStrada.
-                case ExportImportRights.Everything:
-                    return isExportImportFlagChecked == false ? ExportImportRights.No : ExportImportRights.Everything;
+                case ExportImportRights.All:
+                    return isExportImportFlagChecked == false ? ExportImportRights.None : ExportImportRights.All;
                 default:
-                    return isExportImportFlagChecked == false ? ExportImportRights.ExportToStrada : ExportImportRights.No;
+                    return isExportImportFlagChecked == false ? ExportImportRights.ExportToStrada : ExportImportRights.None;
             }
         }
 
@@ -105,8 +105,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         private static ExportImportRights AddValue(ExportImportRights exportImportRights, ExportImportRights exportImportRightsFlag)
         {
             // A flag of No clears all rights instead of leaving the value unchanged.
-            if (exportImportRightsFlag == ExportImportRights.No)
-                return ExportImportRights.No;
+            if (exportImportRightsFlag == ExportImportRights.None)
+                return ExportImportRights.None;
 
             var productExportImportRights = GetProductExportImportRights();
 
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
             else
             {
-                return ExportImportRights.Everything;
+                return ExportImportRights.All;
             }
         }
 
@@ -140,13 +140,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             // If no right the product offers is left after removal, the result is No. Leftover
             // bits outside the product set don't count. For example, without the activity
             // component, a value holding only ImportStrada becomes No.
-            if ((combinedExportImportRights & productExportImportRights) != ExportImportRights.No)
+            if ((combinedExportImportRights & productExportImportRights) != ExportImportRights.None)
             {
                 return combinedExportImportRights;
             }
             else
             {
-                return ExportImportRights.No;
+                return ExportImportRights.None;
             }
         }
 
@@ -158,10 +158,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         {
             var requiredRights = isImport
                                      ? isJiraExportImport
-                                           ? ExportImportRights.ImportJira
+                                           ? ExportImportRights.JiraImport
                                            : ExportImportRights.Import
                                      : isJiraExportImport
-                                           ? ExportImportRights.ExportJira
+                                           ? ExportImportRights.JiraExport
                                            : ExportImportRights.Export;
 
             return HasNecessaryExportImportRights(requiredRights);
@@ -174,8 +174,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         public static ExportImportRights GetProductExportImportRights()
         {
             return ProfileService.IsComponentAvailableInProduct("Ixtevo.Objectif.Components.ActivityComponent")
-                                        ? ExportImportRights.Everything
-                                        : ExportImportRights.Everything &
+                                        ? ExportImportRights.All
+                                        : ExportImportRights.All &
                                           ~ExportImportRights.ImportStrada;
         }
     }

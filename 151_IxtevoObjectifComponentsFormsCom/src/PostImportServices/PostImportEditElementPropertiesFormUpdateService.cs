@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServ
             // Only edit-usage forms with a context stereotype take part. All other forms are
             // ignored.
             return sourceFormsCollection
-                .Where(f => f.UsageKind == FormUsageKind.Edit && f.ContextStereoType != null)
+                .Where(f => f.UsageKind == FormUsageKind.EditElementProperties && f.ContextStereoType != null)
                 .GroupBy(f => f.ContextStereoType);
         }
 

@@ -78,10 +78,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServ
             IList<Form> modifiedForms = new List<Form>();
             var contextQueryInstancesWithFixedForms = new List<QueryInstance>();
             var insertedFormsGroupedByContextQueryInstance = insertedForms
-                .Where(f => f.UsageKind == FormUsageKind.Query && f.ContextQueryInstance != null)
+                .Where(f => f.UsageKind == FormUsageKind.EditQueryFilter && f.ContextQueryInstance != null)
                 .GroupBy(f => f.ContextQueryInstance).ToList();
             var updatedFormsGroupedByContextQueryInstance = updatedForms
-                .Where(f => f.UsageKind == FormUsageKind.Query && f.ContextQueryInstance != null)
+                .Where(f => f.UsageKind == FormUsageKind.EditQueryFilter && f.ContextQueryInstance != null)
                 .GroupBy(f => f.ContextQueryInstance);
 
             foreach (var insertedFormsGrouping in insertedFormsGroupedByContextQueryInstance)

@@ -434,9 +434,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             _session.BeforeOperationCompletedEvent += (sender, args) =>
             {
                 // Execute Actions
-                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.Leave);
+                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.ExitStateAction);
                 // Execute Referral Actions
-                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.ReferralLeave);
+                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.ExitStateAction);
             };
         }
 

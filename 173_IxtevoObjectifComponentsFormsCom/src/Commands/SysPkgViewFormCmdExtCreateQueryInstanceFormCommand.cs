@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             {
                 // Set after base initialisation so these defaults win over whatever the base
                 // dialog provides.
-                dialogModel.FormUsageKind = FormUsageKind.QueryInstance;
+                dialogModel.FormUsageKind = FormUsageKind.EditQueryFilter;
                 dialogModel.OpenDesignerWithAutoGenerator = true;
             }
             return dialogModel;
