@@ -361,7 +361,7 @@ public class DocumentationService : IModelService
 
         foreach (var contextElement in propertyContextElements)
         {
-            object propertyValue = GetPropertyValue(contextElement, bookmarkMapping.PropertyName, availablePropertyResolvers, checkOnlyUserDefinedProperties: queryPropertyKind == QueryPropertyKind.UserDefinedProperty);
+            object propertyValue = GetPropertyValue(contextElement, bookmarkMapping.PropertyName, availablePropertyResolvers, checkOnlyUserDefinedProperties: queryPropertyKind == QueryPropertyKind.USER_DEFINED_PROPERTY);
 
             if (propertyValue != null)
             {
@@ -1180,7 +1180,7 @@ public class DocumentationService : IModelService
             IsChecked = false,
             PropertyTypeKind = EntityPropertyInfoUtil.GetPropertyTypeKind(entityOrWrapperTypeFullName, property),
             LocalizationKey = GetLocalizationKey(property, property.NavigationPath),
-            PropertyKind = property.IsUserDefinedProperty ? QueryPropertyKind.UserDefinedProperty : QueryPropertyKind.PromotedProperty
+            PropertyKind = property.IsUserDefinedProperty ? QueryPropertyKind.USER_DEFINED_PROPERTY : QueryPropertyKind.PromotedProperty
         };
     }
 

@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       {
         NavigationPath = contextType.Name,
         PropertyName = propertyInfo.Name,
-        PropertyKind = QueryPropertyKind.BuiltIn,
+        PropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY,
         PropertyTypeKind = propertyInfo.GetPropertyTypeKind(),
         PropertyLocalizationString = contextType.FullName + "|" + propertyInfo.Name
       };
@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       {
         NavigationPath = contextType.Name,
         PropertyName = userDefinedProperty.Name,
-        PropertyKind = QueryPropertyKind.UserDefined,
+        PropertyKind = QueryPropertyKind.USER_DEFINED_PROPERTY,
         PropertyTypeKind = userDefinedProperty.GetPropertyTypeKind()
       };
       filterPropertyInfo.NavigationPathLocalizationStrings.Add(contextType.FullName);
@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       {
         NavigationPath = contextType.Name + ".StereoType",
         PropertyName = "Name",
-        PropertyKind = QueryPropertyKind.BuiltIn,
+        PropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY,
         PropertyTypeKind = PropertyTypeKind.String,
         PropertyLocalizationString = typeof (IStereoType).FullName + "|Name",
         NavigationPathLocalizationStrings = {
@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       {
         NavigationPath = contextType.Name + ".CurrentState",
         PropertyName = "Name",
-        PropertyKind = QueryPropertyKind.BuiltIn,
+        PropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY,
         PropertyTypeKind = PropertyTypeKind.String,
         PropertyLocalizationString = typeof (IElement).FullName + "|Name",
         NavigationPathLocalizationStrings = {

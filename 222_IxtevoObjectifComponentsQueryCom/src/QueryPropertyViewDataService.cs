@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             if (sourceEntity is IPropertyType)
             {
                 var property = (IPropertyType)sourceEntity;
-                resultViewData.PropertyKind = QueryPropertyKind.UserDefined;
+                resultViewData.PropertyKind = QueryPropertyKind.USER_DEFINED_PROPERTY;
                 resultViewData.PropertyName = property.Name;
                 resultViewData.PropertyType = property.Type.ToString();
                 resultViewData.PropertyDescription = property.Description;
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 // Properties declared on a wrapper type are marked as wrapper-instance properties.
                 // Properties declared on a plain entity are marked as built-in. This kind travels
                 // with the property in the view data.
-                resultViewData.PropertyKind = typeof(IDomainEntityWrapper).IsAssignableFrom(propertyInfo.DeclaringType) ? QueryPropertyKind.BuildInWrapperInstanceProperty : QueryPropertyKind.BuildIn;
+                resultViewData.PropertyKind = typeof(IDomainEntityWrapper).IsAssignableFrom(propertyInfo.DeclaringType) ? QueryPropertyKind.BuildInWrapperInstanceProperty : QueryPropertyKind.BUILD_IN_PROPERTY;
                 resultViewData.PropertyTypeKind = PropertyTypeKindUtils.GetPropertyTypeKind(propertyInfo);
                 if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enumeration)
                 {
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 // An empty string rather than null is sent when there is no generic target type.
                 resultViewData.GenericPropertyTargetTypeFullName = property.GenericPropertyTargetType != null ? property.GenericPropertyTargetType.FullName : string.Empty;
 
-                resultViewData.PropertyKind = QueryPropertyKind.Calculated;
+                resultViewData.PropertyKind = QueryPropertyKind.CALCULATED_PROPERTY;
                 resultViewData.PropertyTypeKind = property.PropertyTypeKind;
 
                 // Calculated properties also treat flag and counted-flag kinds as enumerations.
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 resultViewData.PropertyType = "Collection";
                 resultViewData.GenericPropertyTargetTypeFullName = property.GenericPropertyTargetType != null ? property.GenericPropertyTargetType.FullName : string.Empty;
 
-                resultViewData.PropertyKind = QueryPropertyKind.Collection;
+                resultViewData.PropertyKind = QueryPropertyKind.COLLECTION_PROPERTY;
                 // A collection has no scalar kind, so its kind is Unknown and it offers no
                 // accepted values.
                 resultViewData.PropertyTypeKind = PropertyTypeKind.Unknown;

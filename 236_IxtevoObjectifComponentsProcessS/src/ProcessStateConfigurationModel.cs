@@ -207,17 +207,17 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         public ObservableCollection<ProcessActionViewModel> EntryActions
         {
-            get { return new ObservableCollection<ProcessActionViewModel>(_actions.Where(a => a.InvokeType == InvokeType.Entry)); }
+            get { return new ObservableCollection<ProcessActionViewModel>(_actions.Where(a => a.InvokeType == InvokeType.EntryStateAction)); }
         }
 
         public ObservableCollection<ProcessActionViewModel> StateActions
         {
-            get { return new ObservableCollection<ProcessActionViewModel>(_actions.Where(a => a.InvokeType == InvokeType.State)); }
+            get { return new ObservableCollection<ProcessActionViewModel>(_actions.Where(a => a.InvokeType == InvokeType.StateAction)); }
         }
 
         public ObservableCollection<ProcessActionViewModel> ExitActions
         {
-            get { return new ObservableCollection<ProcessActionViewModel>(_actions.Where(a => a.InvokeType == InvokeType.Exit)); }
+            get { return new ObservableCollection<ProcessActionViewModel>(_actions.Where(a => a.InvokeType == InvokeType.ExitStateAction)); }
         }
 
         public void RefreshEntryActions()
@@ -258,17 +258,17 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             // A type with a null or empty supported list is allowed in every phase; for example a
             // type supporting only Exit appears in ExitActionTypes but not in EntryActionTypes.
-            get { return new ObservableCollection<ProcessConfigurationTypeModel>(_actionTypes.Where(at => at.SupportedInvokeTypes == null || !at.SupportedInvokeTypes.Any() || at.SupportedInvokeTypes.Contains(InvokeType.Entry))); }
+            get { return new ObservableCollection<ProcessConfigurationTypeModel>(_actionTypes.Where(at => at.SupportedInvokeTypes == null || !at.SupportedInvokeTypes.Any() || at.SupportedInvokeTypes.Contains(InvokeType.EntryStateAction))); }
         }
 
         public ObservableCollection<ProcessConfigurationTypeModel> StateActionTypes
         {
-            get { return new ObservableCollection<ProcessConfigurationTypeModel>(_actionTypes.Where(at => at.SupportedInvokeTypes == null || !at.SupportedInvokeTypes.Any() || at.SupportedInvokeTypes.Contains(InvokeType.State))); }
+            get { return new ObservableCollection<ProcessConfigurationTypeModel>(_actionTypes.Where(at => at.SupportedInvokeTypes == null || !at.SupportedInvokeTypes.Any() || at.SupportedInvokeTypes.Contains(InvokeType.StateAction))); }
         }
 
         public ObservableCollection<ProcessConfigurationTypeModel> ExitActionTypes
         {
-            get { return new ObservableCollection<ProcessConfigurationTypeModel>(_actionTypes.Where(at => at.SupportedInvokeTypes == null || !at.SupportedInvokeTypes.Any() || at.SupportedInvokeTypes.Contains(InvokeType.Exit))); }
+            get { return new ObservableCollection<ProcessConfigurationTypeModel>(_actionTypes.Where(at => at.SupportedInvokeTypes == null || !at.SupportedInvokeTypes.Any() || at.SupportedInvokeTypes.Contains(InvokeType.ExitStateAction))); }
         }
 
         private void ValidateActionTypes()

@@ -223,7 +223,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 var simpleCondition = (QueryCondition)filterCondition;
                 // Only built-in and simple-type conditions are mapped to columns; other kinds are
                 // left as they are.
-                if (simpleCondition.PropertyKind == ViewAttributeKind.BuiltIn.ToString()
+                if (simpleCondition.PropertyKind == ViewAttributeKind.BUILD_IN_PROPERTY.ToString()
                     || simpleCondition.PropertyKind == ViewAttributeKind.SimpleType.ToString())
                 {
                     // The match is by attribute name among the view type's own attributes; a name
@@ -824,7 +824,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 {
                     // Customized attributes add user-defined and calculated columns that the base
                     // view type does not declare; any other kind is ignored here.
-                    if(customizedViewAttribute.AttributeKind == ViewAttributeKind.UserDefined)
+                    if(customizedViewAttribute.AttributeKind == ViewAttributeKind.USER_DEFINED_PROPERTY)
                     {
                         var property = CreateUserdefinedQueryProperty(session, query, customizedViewAttribute);
                         if(property != null)
@@ -835,7 +835,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                             query.TreeQueryProperties.Add(property);
                         }
                     }
-                    else if (customizedViewAttribute.AttributeKind == ViewAttributeKind.Calculated)
+                    else if (customizedViewAttribute.AttributeKind == ViewAttributeKind.CALCULATED_PROPERTY)
                     {
                         var property = CreateCalculatedQueryProperty(session, query, customizedViewAttribute);
                         if (property != null)

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         private TreeQueryProperty CreateCurrentStateIconProperty( TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
             // Icon bytes are tagged as GIF for the client.
-            return new TreeQueryColumnValueProperty( attributeTable, typeof ( byte[] ) , viewAttribute.Name, displayName, "Icon") { ByteArrayFormat = ByteArrayFormat.Gif, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true };
+            return new TreeQueryColumnValueProperty( attributeTable, typeof ( byte[] ) , viewAttribute.Name, displayName, "Icon") { ByteArrayFormat = ByteArrayFormat.Image, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true };
             }
         private TreeQueryProperty CreateCurrentStateIdProperty( TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 // Any kind other than Task counts here, not only milestones. Such rows get
                 // "Reference" names in their stereotype hierarchy.
-                var activityIsMile = viewData.ActivityKind != ActivityKind.Task;
+                var activityIsMile = viewData.ActivityKind != ActivityKind.Activity;
                 if (activityIsMile)
                 {
                     // The hierarchy was filled by SetStereotypeHierarchy just before this loop, so

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             return new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon")
                 {
-                    ByteArrayFormat = ByteArrayFormat.ImageBase64,
+                    ByteArrayFormat = ByteArrayFormat.Image,
                     BuiltInPropertyName = "CurrentStateIcon",
                     IsBuiltInProperty = true
                 };

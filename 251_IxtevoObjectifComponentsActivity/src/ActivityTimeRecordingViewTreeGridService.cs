@@ -660,7 +660,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 					// day includes activities starting at any time of day on the last day.
 					QueryCondition additionalStartDateQueryCondition = new QueryCondition
 					{
-						PropertyKind = ViewAttributeKind.PersistedAttribute.ToString(),
+						PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 						PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString(),
 						SqlOperator = "<",
 						PropertyName = "StartDate",
@@ -671,7 +671,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 					combinedCondition.AddSubCondition(additionalStartDateQueryCondition);
 					QueryCondition additionalEndDateQueryCondition = new QueryCondition
 					{
-						PropertyKind = ViewAttributeKind.PersistedAttribute.ToString(),
+						PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 						PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString(),
 						SqlOperator = ">=",
 						PropertyName = "EndDate",

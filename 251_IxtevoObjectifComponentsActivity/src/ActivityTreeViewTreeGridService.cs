@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // Non-normal kinds are shown as references, so their hierarchy names are rewritten
                 // after SetStereotypeHierarchy has filled them. "Milestone" is replaced first, so
                 // the "Activity" replacement cannot touch it.
-                if (viewData.ActivityKind != ActivityKind.Normal)
+                if (viewData.ActivityKind != ActivityKind.Activity)
                 {
                     viewData.StereoTypeHierarchy = viewData.StereoTypeHierarchy.Replace("Milestone", "MilestoneReference");
                     viewData.StereoTypeHierarchy = viewData.StereoTypeHierarchy.Replace("Activity", "ActivityReference");

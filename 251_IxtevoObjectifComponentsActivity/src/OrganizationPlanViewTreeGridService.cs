@@ -532,7 +532,7 @@ public class OrganizationPlanViewTreeGridService : TreeGridServiceBase
                 var scopedProject = context.ContextElement as Project;
                 // Projects of the Default kind or with Removed status are excluded on every path:
                 // direct context, hierarchical query, direct children and fallback.
-                if (scopedProject != null && scopedProject.ProjectKind != ProjectKind.Default && scopedProject.ProjectStatus != ProjectStatusKind.Removed)
+                if (scopedProject != null && scopedProject.ProjectKind != ProjectKind.Project && scopedProject.ProjectStatus != ProjectStatusKind.Removed)
                 {
                     allProjects.Add(scopedProject);
                 }
@@ -548,7 +548,7 @@ public class OrganizationPlanViewTreeGridService : TreeGridServiceBase
                     if (context.Hierarchical)
                     {
                         var childProjects = session.GetNHibernateSession().QueryOver<Project>()
-                            .Where(proj => proj.ProjectKind != ProjectKind.Default &&
+                            .Where(proj => proj.ProjectKind != ProjectKind.Project &&
                                            proj.ProjectStatus != ProjectStatusKind.Removed)
                             .Where(Restrictions.Like(nameof(Project.HierarchicalOwnerId), scopedOrganization.HierarchicalOwnerId, MatchMode.Start)).List();
                         allProjects.AddRange(childProjects);
@@ -556,7 +556,7 @@ public class OrganizationPlanViewTreeGridService : TreeGridServiceBase
                     else
                     {
                         allProjects.AddRange(scopedOrganization.Projects.Where(proj =>
-                                                                        proj.ProjectKind != ProjectKind.Default &&
+                                                                        proj.ProjectKind != ProjectKind.Project &&
                                                                         proj.ProjectStatus != ProjectStatusKind.Removed));
                     }
                 }
@@ -572,7 +572,7 @@ public class OrganizationPlanViewTreeGridService : TreeGridServiceBase
             if (!allProjects.Any() && !contexts.Any() && currentOrganization != null)
             {
                 var childProjects = session.GetNHibernateSession().QueryOver<Project>()
-                    .Where(proj => proj.ProjectKind != ProjectKind.Default &&
+                    .Where(proj => proj.ProjectKind != ProjectKind.Project &&
                                    proj.ProjectStatus != ProjectStatusKind.Removed)
                     .Where(Restrictions.Like(nameof(Project.HierarchicalOwnerId), currentOrganization.HierarchicalOwnerId, MatchMode.Start)).List();
                 allProjects.AddRange(childProjects);

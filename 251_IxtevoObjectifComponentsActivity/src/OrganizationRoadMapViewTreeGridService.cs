@@ -414,7 +414,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 SqlOperator = "!=",
                 PropertyName = "ProjectKind",
                 NavigationPath = "Activity.Project",
-                Param = ProjectKind.Template.ToString(),
+                Param = ProjectKind.TemplateProject.ToString(),
             };
 
             return condition;

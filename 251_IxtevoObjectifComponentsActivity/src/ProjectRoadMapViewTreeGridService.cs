@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             var conditions = new List<ConditionBase>();
 
             QueryCondition startDateCondition = new QueryCondition();
-            startDateCondition.PropertyKind = ViewAttributeKind.DomainElementProperty.ToString();
+            startDateCondition.PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString();
             startDateCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.PlainDateProperty.ToString();
             startDateCondition.SqlOperator = "<=";
             startDateCondition.PropertyName = "StartDate";
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             conditions.Add(startDateCondition);
 
             QueryCondition endDateCondition = new QueryCondition();
-            endDateCondition.PropertyKind = ViewAttributeKind.DomainElementProperty.ToString();
+            endDateCondition.PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString();
             endDateCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.PlainDateProperty.ToString();
             endDateCondition.SqlOperator = ">=";
             endDateCondition.PropertyName = "EndDate";
@@ -450,7 +450,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             QueryCondition templateProjectCondition = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.DomainElementProperty.ToString(),
+                PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.EnumerationKindProperty.ToString(),
                 SqlOperator = "!=",
                 PropertyName = "ProjectStatus",
@@ -468,7 +468,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             QueryCondition templateProjectCondition = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.DomainElementProperty.ToString(),
+                PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.EnumerationKindProperty.ToString(),
                 SqlOperator = "!=",
                 PropertyName = "ProjectKind",

@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             var combinedCondition = new CombinedCondition();
             var queryCondition1 = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.PersistenceProperty.ToString(),
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.Date.ToString(),
                 SqlOperator = @"<",
                 PropertyName = @"StartDate",
@@ -680,7 +680,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             combinedCondition.AddSubCondition(queryCondition1);
             var queryCondition2 = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.PersistenceProperty.ToString(),
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.Date.ToString(),
                 SqlOperator = @">=",
                 PropertyName = @"EndDate",

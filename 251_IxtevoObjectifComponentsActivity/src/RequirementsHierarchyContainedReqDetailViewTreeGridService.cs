@@ -734,7 +734,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		{
 			TreeQueryColumnValueProperty property = new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon")
 			{
-				ByteArrayFormat = ByteArrayFormat.Icon24Bit32x16,
+				ByteArrayFormat = ByteArrayFormat.Icon,
 				BuiltInPropertyName = "CurrentStateIcon",
 				IsBuiltInProperty = true
 			};

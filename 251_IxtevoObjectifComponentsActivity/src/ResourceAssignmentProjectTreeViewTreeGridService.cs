@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             foreach (ResourceAssignmentProjectTreeViewData vd in rootViewDatas)
             {
                 var queryCondition = new QueryCondition();
-                queryCondition.PropertyKind = ViewAttributeKind.Identifier.ToString();
+                queryCondition.PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString();
                 queryCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.Integer.ToString();
                 queryCondition.SqlOperator = "=";
                 // The property name and navigation path must match the attribute of the activity

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		{
 			var condition = new QueryCondition
 			{
-				PropertyKind = ViewAttributeKind.Key.ToString(),
+				PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyName = "User Id",
 				PropertyTypeKind = TreeQueryPropertyTypeKind.Number.ToString(),
 				NavigationPath = "ActivityResource.ProjectUser.User",
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		{
 			var condition = new QueryCondition
 			{
-				PropertyKind = ViewAttributeKind.Key.ToString(),
+				PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyName = "User Id",
 				PropertyTypeKind = TreeQueryPropertyTypeKind.Number.ToString(),
 				NavigationPath = "ActivityWorkingTime.ProjectUser.User",

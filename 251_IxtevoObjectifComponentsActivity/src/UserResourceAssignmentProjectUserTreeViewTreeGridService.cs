@@ -827,7 +827,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 PropertyName = "ProjectStatus",
                 NavigationPath = "ProjectUser.Project",
-                PropertyKind = ViewAttributeKind.BuiltInAttribute.ToString(),
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.Enum.ToString(),
                 Param = ProjectStatusKind.Archived.ToString(),
                 SqlOperator = "!="

@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 createdOrganization.GeographicalRegion = session.QueryEntity<GeographicalRegion>(organizationCreationConfig.GeographicalRegionId);
             }
 
-            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.TemplateOrganization ? ProjectKind.ProjectTemplate : ProjectKind.RegularProject;
+            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.TemplateOrganization ? ProjectKind.TemplateProject : ProjectKind.Project;
             SynchronizeChildOrganizationKind(createdOrganization, createdOrganization.OrganizationKind, projectKind);
         }
 
@@ -430,7 +430,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             foreach (var childProject in organization.Projects)
             {
                 childProject.ProjectKind = projectKind;
-                if (projectKind == ProjectKind.RegularProject)
+                if (projectKind == ProjectKind.Project)
                 {
                     // reset the "ProjWizardConfiguration":
                     childProject.ProjectWizardConfiguration = null;
@@ -557,7 +557,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 createdOrganization.GeographicalRegion = session.QueryEntity<GeographicalRegion>(createOrganizationViewData.GeographicalRegionId);
             }
 
-            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.TemplateOrganization ? ProjectKind.ProjectTemplate : ProjectKind.RegularProject;
+            var projectKind = createdOrganization.OrganizationKind == OrganizationKind.TemplateOrganization ? ProjectKind.TemplateProject : ProjectKind.Project;
             SynchronizeChildOrganizationKind(createdOrganization, createdOrganization.OrganizationKind, projectKind);
 
             // remove the temporary file

@@ -178,12 +178,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 throw new Exception("Couldn't create project.");
             }
 
-            projectCloned.ProjectKind = viewData.CreateAsTemplate ? ProjectKind.CommonPublishedTemplate
-                                                                : ProjectKind.CommonProject;
+            projectCloned.ProjectKind = viewData.CreateAsTemplate ? ProjectKind.TemplateProject
+                                                                : ProjectKind.Project;
             projectCloned.ShortName = viewData.ShortName;
             projectCloned.SourceTemplateUuid = sourceTemplateUuid;
             projectCloned.DeleteProtectionDisabled = false;
-            if (projectCloned.ProjectKind == ProjectKind.CommonProject)
+            if (projectCloned.ProjectKind == ProjectKind.Project)
             {
                 projectCloned.ProjectWizardConfiguration = null;                                                                
             }
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             // Also this is a workaround for an issue with revision and creation of project;
             User userOfValueStream = user.OrganizationUsers.FirstOrDefault();
-            if (projectCloned.ProjectKind == ProjectKind.CommonProject && 
+            if (projectCloned.ProjectKind == ProjectKind.Project && 
                     userOfValueStream != null)
             {
                 ProjectUser projectUser = userOfValueStream.GetProjectUser(projectCloned);
@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 OrganizationUuid = Guid.Parse(xmiFileProjectInfo.OwnerUuid),
                 TopMostOrganizationId = targetOrganization.GetTopmostOrganization().Id,
                 ProjectToOwnerOrganizationMapping = projectToOwnerOrganizationMapping,
-                CreateProjectSettings = new CreateOrgOrProjectImportSettings(projectCreationConfig.ProjectKind == ProjectKind.CommonPublishedTemplate)
+                CreateProjectSettings = new CreateOrgOrProjectImportSettings(projectCreationConfig.ProjectKind == ProjectKind.TemplateProject)
             };
             Project projectCreated = CreateProjectFromFile(session, projectCreationInfo, projectCreationConfig.XmiFilePath, exportImport);
 
@@ -472,7 +472,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             ICriteria projectListCriteria = (session.PlatformSpecificSession as NHibernateSession)
                 .NHibernateISession.CreateCriteria(typeof(Project))
                 .Add(Restrictions.Eq("IsDeleted", false))
-                .Add(Restrictions.Eq("ProjectKind", ProjectKind.CommonPublishedTemplate));
+                .Add(Restrictions.Eq("ProjectKind", ProjectKind.TemplateProject));
             IEnumerable<Project> projectsToBeShown = FilterService.GetItems(session, projectListCriteria.List<Project>(), "*", filter);
             ViewDataCollection<ProjectTemplateViewData> templates = ViewDataServiceFactory.QueryViewDataCollection<ProjectTemplateViewData>(session, projectsToBeShown, ViewDataTypeEnum.None, filter);
             viewData.ProjectTemplates = templates;            
@@ -627,7 +627,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             projectCreationConfig.XmiFilePath = createProjectViewData.XMIFilePath;
             projectCreationConfig.TargetOrganizationId = createProjectViewData.SelectedOrganizationId;
             projectCreationConfig.ContainerValueStreamId = createProjectViewData.ContainerValueStreamId;
-            projectCreationConfig.ProjectKind = createProjectViewData.CreateAsTemplate ? ProjectKind.CommonPublishedTemplate : ProjectKind.CommonProject;
+            projectCreationConfig.ProjectKind = createProjectViewData.CreateAsTemplate ? ProjectKind.TemplateProject : ProjectKind.Project;
         }
 
         private void InitProjectCreationConfigFromAvailableProjectFromCloudStorageViewData(ProjectCreationConfig projectCreationConfig, AvailableProjectFromCloudStorageViewData createTemplateFromCloudStorageViewData, RiaSession session)

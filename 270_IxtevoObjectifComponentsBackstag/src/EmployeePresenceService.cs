@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             var userWorkingDays = GetUserWorkingDays(session, currentUser, date);
 
-            if (userWorkingDays.Any(wd => wd.WorkingKind == WorkingKind.TimeOff && !wd.WorkingDayTimeIntervals.Any()))
+            if (userWorkingDays.Any(wd => wd.WorkingKind == WorkingKind.NonWorking && !wd.WorkingDayTimeIntervals.Any()))
             {
                 return 0; // working day without specified intervals, no working time
             }
@@ -262,12 +262,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 var workingIntervals = new List<IntraDayTimeInterval>(timeIntervals);
 
                 workingIntervals.AddRange(userWorkingDays
-                    .Where(wd => wd.WorkingKind == WorkingKind.WorkingTime)
+                    .Where(wd => wd.WorkingKind == WorkingKind.Working)
                     .SelectMany(wd => wd.WorkingDayTimeIntervals
                         .Select(i => new IntraDayTimeInterval(i.StartTime.TimeOfDay, i.EndTime.TimeOfDay))));
 
                 var freeIntervals = userWorkingDays
-                    .Where(wd => wd.WorkingKind == WorkingKind.TimeOff)
+                    .Where(wd => wd.WorkingKind == WorkingKind.NonWorking)
                     .SelectMany(wd => wd.WorkingDayTimeIntervals
                         .Select(i => new IntraDayTimeInterval(i.StartTime.TimeOfDay, i.EndTime.TimeOfDay))).ToList();
 

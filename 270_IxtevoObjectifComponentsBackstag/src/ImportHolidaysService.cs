@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         {
             var criteria = session.GetNHibernateSession().CreateCriteria<Project>();
             criteria.Add(Restrictions.Eq("GeographicalRegion", geographicalRegion));
-            criteria.Add(Restrictions.Eq("ProjectKind", ProjectKind.RealProject));
+            criteria.Add(Restrictions.Eq("ProjectKind", ProjectKind.Project));
             // Closed projects are left out; other statuses count as active. Only real projects
             // qualify, which excludes other project kinds.
             criteria.Add(Restrictions.Not(Restrictions.Eq("ProjectStatus", ProjectStatusKind.Finished)));
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 Description = holiday.Description,
                 StartDate = holiday.StartDate,
                 EndDate = holiday.EndDate,
-                WorkingKind = WorkingKind.Holiday,
+                WorkingKind = WorkingKind.NonWorking,
                 WorkingType = workingType,
                 IsHolidayICalImport = true
             };

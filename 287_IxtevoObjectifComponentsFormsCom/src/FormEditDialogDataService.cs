@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
 
             // A query form's context is always the global QueryInstance stereotype, whatever the
             // client sent; without that stereotype the context is cleared.
-            if (sourceViewData.FormUsageKind == FormUsageKind.Query)
+            if (sourceViewData.FormUsageKind == FormUsageKind.EditQueryFilter)
             {
                 IStereoType queryInstanceStereoType = session.GetGlobalStereoTypeByType(typeof(QueryInstance));
                 if (queryInstanceStereoType != null)
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
         /// </summary>
         protected override void AfterCopyToEntity(RiaSession session, Form targetEntity, FormEditDialogData sourceViewData)
         {
-            if (targetEntity.UsageKind == FormUsageKind.Query)
+            if (targetEntity.UsageKind == FormUsageKind.EditQueryFilter)
             {
                 targetEntity.ResetQueryInstanceDefaultForms();
             }

@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Util
                     p.ViewTypePathUuid == viewTypePathUuid
                     && property.EntityId.EqualsIgnoreVersion(p.StereoTypePropertyTypeId));
             }
-            else if (property.PropertyKind == ViewAttributeKind.CalculatedProperty)
+            else if (property.PropertyKind == ViewAttributeKind.CALCULATED_PROPERTY)
             {
                 // Blank type names never match, so calculated properties without a type name are
                 // never treated as existing.
@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Util
             if (contextProperty.AttributeKind != ViewAttributeKind.Property
                 && contextProperty.AttributeKind != ViewAttributeKind.StereotypeAssociationStatus
                 && contextProperty.AttributeKind != ViewAttributeKind.Table
-                && contextProperty.AttributeKind != ViewAttributeKind.CalculatedProperty)
+                && contextProperty.AttributeKind != ViewAttributeKind.CALCULATED_PROPERTY)
                 return null;
 
             foreach (var property in selectionDialog.ViewTypeProperties)
@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Util
                     return customizedProperty.ViewTypePathUuid == viewTypePathUuid &&
                            property.EntityId.EqualsIgnoreVersion(customizedProperty.StereoTypePropertyTypeId);
 
-                case ViewAttributeKind.CalculatedProperty:
+                case ViewAttributeKind.CALCULATED_PROPERTY:
                     return (customizedProperty.ViewTypePathUuid == viewTypePathUuid) &&
                            !string.IsNullOrWhiteSpace(customizedProperty.CalculatedPropertyFullTypeName) &&
                            property.CalculatedPropertyFullTypeName == customizedProperty.CalculatedPropertyFullTypeName;

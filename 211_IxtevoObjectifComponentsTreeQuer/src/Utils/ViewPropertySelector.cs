@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Util
             {
                 return properties.FirstOrDefault(p => p.EntityId != null && p.EntityId.EqualsIgnoreVersion(customizedViewTypePropertyViewModel.StereoTypePropertyTypeId));
             }
-            else if (customizedViewTypePropertyViewModel.AttributeKind == ViewAttributeKind.CalculatedProperty)
+            else if (customizedViewTypePropertyViewModel.AttributeKind == ViewAttributeKind.CALCULATED_PROPERTY)
             {
                 ViewTypePropertyViewModel property = null;
                 property = properties.FirstOrDefault(

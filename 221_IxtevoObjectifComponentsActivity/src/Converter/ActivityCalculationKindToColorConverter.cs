@@ -226,12 +226,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
 
             // Effort-based mode keeps the workload neutral for every calculation kind. This check
             // must come before the dependent rule below.
-            if (parameterValue == nameof(ActivityDialogModel.Workload) && calculationMode == ActivityCalculationMode.EffortBased)
+            if (parameterValue == nameof(ActivityDialogModel.Workload) && calculationMode == ActivityCalculationMode.FixedWorkload)
                 return NeutralColorBrush;
 
             // In resource-based mode the workload stays neutral when dates or working time are
             // computed. A computed duration still falls through and turns dependent.
-            if (parameterValue == nameof(ActivityDialogModel.Workload) && calculationMode == ActivityCalculationMode.ResourceBased)
+            if (parameterValue == nameof(ActivityDialogModel.Workload) && calculationMode == ActivityCalculationMode.FixedResources)
             {
                 if (calculationKind == ActivityCalculationKind.EndDate ||
                     calculationKind == ActivityCalculationKind.StartDate ||
@@ -244,11 +244,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 calculationKind == ActivityCalculationKind.EndDate ||
                 calculationKind == ActivityCalculationKind.StartDate ||
                 calculationKind == ActivityCalculationKind.ResourceWorkingTime) &&
-                calculationMode != ActivityCalculationMode.EffortBased)
+                calculationMode != ActivityCalculationMode.FixedWorkload)
                 return DependentColorBrush;
 
             // Resource-based mode keeps the resource working time neutral in every case.
-            if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.ResourceBased)
+            if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.FixedResources)
                 return NeutralColorBrush;
 
             if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.Manual)
@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                     return DependentColorBrush;
             }
 
-            if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.EffortBased)
+            if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.FixedWorkload)
             {
                 if (calculationKind == ActivityCalculationKind.Duration ||
                     calculationKind == ActivityCalculationKind.EndDate ||
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
 
             // With ALAP the start date is derived from the end, so only the start date can be
             // dependent. The end date is checked only when the restriction is not ALAP.
-            if (parameterValue == nameof(ActivityDialogModel.StartDate) && parentViewmodel.Restriction == ActivityRestrictionKind.ALAP)
+            if (parameterValue == nameof(ActivityDialogModel.StartDate) && parentViewmodel.Restriction == ActivityRestrictionKind.AsLateAsPossible)
             {
                 if (calculationMode == ActivityCalculationMode.Manual)
                 {
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 }
             }
 
-            if (parameterValue == nameof(ActivityDialogModel.EndDate) && parentViewmodel.Restriction != ActivityRestrictionKind.ALAP)
+            if (parameterValue == nameof(ActivityDialogModel.EndDate) && parentViewmodel.Restriction != ActivityRestrictionKind.AsLateAsPossible)
             {
                 if (calculationMode == ActivityCalculationMode.Manual)
                 {

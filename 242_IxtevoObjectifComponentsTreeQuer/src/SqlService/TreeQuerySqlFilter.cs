@@ -105,15 +105,15 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             }
             AddUsedQueryTable(usedQueryTables, conditionTable);
 
-            if (condition.PropertyKind == ViewAttributeKind.BuiltInField.ToString())
+            if (condition.PropertyKind == ViewAttributeKind.BUILD_IN_PROPERTY.ToString())
             {
                 return CreateWhereConditionSqlFragmentForBuiltInField(session, conditionTable, condition);
             }
-            else if (condition.PropertyKind == ViewAttributeKind.IElementUserdefinedProperty.ToString())
+            else if (condition.PropertyKind == ViewAttributeKind.USER_DEFINED_PROPERTY.ToString())
             {
                 return ElementPropertiesSqlService.CreateWhereConditionSqlFragmentForIElementUserdefinedProperty(session, conditionTable, condition);
             }
-            else if (condition.PropertyKind == ViewAttributeKind.DomainElementProperty.ToString())
+            else if (condition.PropertyKind == ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString())
             {
                 return DomainElementPropertiesSqlService.CreateWhereConditionSqlFragmentForDomainElementProperty(session, conditionTable, condition);
             }

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         /// Exporting a single element needs only the Sxmi export right, while the project export
         /// checks the Sxmi and Xmi flags together.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportToSxmi;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         protected override string ModelServiceId
         {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         /// <summary>
         /// Both the SXMI and the XMI export rights are required, combined as flags.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_XMI_EXPORT = ExportImportRights.HaveSxmiExportRights | ExportImportRights.HaveXmiExportRights;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_XMI_EXPORT = ExportImportRights.SxmiExport | ExportImportRights.XmiExport;
 
         /// <summary>
         /// The dialog model is removed from the factory after the modal dialog closes, so the next

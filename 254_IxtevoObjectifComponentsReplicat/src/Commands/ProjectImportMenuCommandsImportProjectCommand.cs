@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     [CommandContext("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectImportMenuViewModel")]
     public class ProjectImportMenuCommandsImportProjectCommand : ViewModelCommand<ViewModel>
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_IMPORT = ExportImportRights.ImportFromSxmi;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_IMPORT = ExportImportRights.SxmiImport;
 
         public override string Name
         {

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         private const string PROJECTCOMPONENT_URL = "https://s3.eu-central-1.amazonaws.com/components.example/";
 
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_PROCESS_COMPONENTS
-          = ExportImportRights.ImportProcessComponents;
+          = ExportImportRights.ImportProcessComponentsFromCatalog;
 
         public override string Name
         {

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Helper
 
             // A template is never accepted as a value stream. Any other kind passes, as does a
             // template when the config is not a value stream creation.
-            if (projectCreationConfig.IsValueStreamProjectCreation && xmiFileProjectInfo.ProjectKind == ProjectKind.Template) {
+            if (projectCreationConfig.IsValueStreamProjectCreation && xmiFileProjectInfo.ProjectKind == ProjectKind.TemplateProject) {
                 _logger.Error("Migration aborted: "
                     + $"Project '{xmiFileProjectInfo.Name}' cannot be created in '{targetOrganization.Name}' organization. "
                     + "Reason: Project template cannot be assigned as value stream.");

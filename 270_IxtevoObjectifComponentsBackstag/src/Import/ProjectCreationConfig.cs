@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Import
         {
             IsMigrationFromOtherDatabase    = false;
             IsValueStreamProjectCreation    = false;
-            ProjectKind                     = ProjectKind.ClassicProject;
+            ProjectKind                     = ProjectKind.Project;
             // The default id means no container value stream.
             ContainerValueStreamId          = default;
         }

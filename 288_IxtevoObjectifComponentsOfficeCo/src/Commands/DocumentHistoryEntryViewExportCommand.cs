@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
   [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentHistoryEntryViewExportCommand : ViewModelCommand<DocumentHistoryEntryViewModel>
   {
-    private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SXMI_EXPORT;
+    private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
     /// <summary>
     /// Same cursor handling as the restore command: reset in finally, even on failure.
@@ -31,6 +31,6 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// <summary>
     /// Depends only on the SXMI export right; the base checks are not consulted here.
     /// </summary>
-    public override bool CanExecute(DocumentHistoryEntryViewModel contextViewModel) => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.SXMI_EXPORT);
+    public override bool CanExecute(DocumentHistoryEntryViewModel contextViewModel) => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.SxmiExport);
   }
 }

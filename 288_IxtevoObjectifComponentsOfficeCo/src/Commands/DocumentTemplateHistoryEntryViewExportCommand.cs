@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
   [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentTemplateHistoryEntryViewExportCommand : ViewModelCommand<DocumentTemplateHistoryEntryViewModel>
   {
-    private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SXMI_EXPORT;
+    private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
     public override void Execute(DocumentTemplateHistoryEntryViewModel contextViewModel, object contextView)
     {
@@ -30,6 +30,6 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// <summary>
     /// Only the SXMI export right decides availability; the base checks are not included.
     /// </summary>
-    public override bool CanExecute(DocumentTemplateHistoryEntryViewModel contextViewModel) => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.SXMI_EXPORT);
+    public override bool CanExecute(DocumentTemplateHistoryEntryViewModel contextViewModel) => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.SxmiExport);
   }
 }

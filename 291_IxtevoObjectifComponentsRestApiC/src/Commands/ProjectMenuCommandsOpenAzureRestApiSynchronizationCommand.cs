@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
         /// <summary>
         /// Required export/import rights right for command to be active.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE = ExportImportRights.AzureDevOpsImport | ExportImportRights.AzureDevOpsExport;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE = ExportImportRights.AzureImport | ExportImportRights.AzureExport;
 
         #endregion
 

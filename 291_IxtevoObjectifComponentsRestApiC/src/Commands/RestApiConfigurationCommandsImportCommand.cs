@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
         /// <summary>
         /// Required export/import rights right for command to be active.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_AZURE_IMPORT = ExportImportRights.JiraImport | ExportImportRights.AzureDevOpsImport;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_AZURE_IMPORT = ExportImportRights.JiraImport | ExportImportRights.AzureImport;
 
         #endregion
 

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
     /// fails before the explicit check.
     /// </summary>
     public TreeQueryCalculatedProperty(TreeQueryTable table, ICalculatedQueryProperty calculatedQueryProperty, string resultPropertyName, string columnCaption)
-      : base(table, calculatedQueryProperty.PropertyName, columnCaption, ViewAttributeKind.CalculatedProperty, calculatedQueryProperty.PropertyType)
+      : base(table, calculatedQueryProperty.PropertyName, columnCaption, ViewAttributeKind.CALCULATED_PROPERTY, calculatedQueryProperty.PropertyType)
     {
       if (calculatedQueryProperty == null) { throw new ArgumentNullException("calculatedQueryProperty"); }
 

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 	/// </summary>
 	public class TreeQueryCustomProperty : TreeQueryProperty
   {
-    public TreeQueryCustomProperty(TreeQueryTable table, Type propertyType, string name, string columnCaption) : base(table, name, columnCaption, ViewAttributeKind.CustomProperty, propertyType) 
+    public TreeQueryCustomProperty(TreeQueryTable table, Type propertyType, string name, string columnCaption) : base(table, name, columnCaption, ViewAttributeKind.CUSTOM_PROPERTY, propertyType) 
 		{
     }
 	}

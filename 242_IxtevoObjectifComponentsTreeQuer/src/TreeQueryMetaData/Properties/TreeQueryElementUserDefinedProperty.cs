@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
     /// fails there and the null check below is never reached.
     /// </summary>
     public TreeQueryElementUserDefinedProperty(TreeQueryTable table, IPropertyType propertyType, string resultPropertyName, string columnCaption)
-      : base(table, propertyType.Name, columnCaption, ViewAttributeKind.UserDefinedProperty, GetTypeForPropertyType(propertyType))
+      : base(table, propertyType.Name, columnCaption, ViewAttributeKind.USER_DEFINED_PROPERTY, GetTypeForPropertyType(propertyType))
     {
       if (propertyType == null) { throw new ArgumentNullException("propertyType"); }
       Init(propertyType);
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
     }
 
     public TreeQueryElementUserDefinedProperty(TreeQueryTable table, IPropertyType propertyType, string resultPropertyName, string columnCaption, RiaSession session, RevisionPoint contextRevisionPoint)
-      : base(table, propertyType.Name, columnCaption, ViewAttributeKind.UserDefinedProperty, GetTypeForPropertyType(propertyType))
+      : base(table, propertyType.Name, columnCaption, ViewAttributeKind.USER_DEFINED_PROPERTY, GetTypeForPropertyType(propertyType))
     {
       if (propertyType == null) { throw new ArgumentNullException("propertyType"); }
 

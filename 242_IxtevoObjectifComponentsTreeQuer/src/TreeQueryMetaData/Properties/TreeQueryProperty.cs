@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 			_propertyType = propertyType;
 			IsSelectable = true;
             LargeTextFormat = LargeTextFormat.Undefined;
-            ByteArrayFormat = ByteArrayFormat.None;
+            ByteArrayFormat = ByteArrayFormat.Undefined;
         }
 
 		public System.Type PropertyType
