@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     ConfigurationType actionConfiguration = ConfigurationType.DeserializeFromXml(actionEntity.XmlConfiguration);
 
                     // Was the BeforeOperationCompleted event alraedy fired in this session or should be fired (EntryActions) or should be fired spontaneously?
-                    if (session.BeforeOperationCompletedInvoked || invokeType == InvokeType.Entry || invokeType == InvokeType.Spontaneous || !action.DispatchToOnBeforeOperationCompletedEventIfEntryOrStateAction)
+                    if (session.BeforeOperationCompletedInvoked || invokeType == InvokeType.EntryStateAction || invokeType == InvokeType.TransitionAction || !action.DispatchToOnBeforeOperationCompletedEventIfEntryOrStateAction)
                     {
                         action.ExecuteAction(session, element, transition, actionEntity, actionConfiguration, invokeType);
                     }

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 element.CurrentState = element.GetInitialState(session, context);
                 SetStateChangedRevisionPointDesciptionFallBack(session, element);
-                ActionHandler.ExecuteActions(session, element, null, InvokeType.EntryAction);
+                ActionHandler.ExecuteActions(session, element, null, InvokeType.EntryStateAction);
                 session.SaveOrUpdate(element);
             }
 
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 if (GuardHandler.Evaluate(session, element, transition))
                 {
-                    ActionHandler.ExecuteActions(session, element, transition, InvokeType.ExitAction);
+                    ActionHandler.ExecuteActions(session, element, transition, InvokeType.ExitStateAction);
                     ActionHandler.ExecuteActions(session, element, transition);
                     ChangeState(session, element, transition);
                     return;
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             element.CurrentState = transition.TargetState.IsAnyState() ? element.CurrentState : transition.TargetState as IState;
             SetStateChangedRevisionPointDesciptionFallBack(session, element);
 
-            ActionHandler.ExecuteActions(session, element, transition, InvokeType.EntryAction);
+            ActionHandler.ExecuteActions(session, element, transition, InvokeType.EntryStateAction);
             ActionHandler.ExecuteActions(session, element, transition, InvokeType.TransitionAction);
             CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, element);
             MailNotificationCreator.NotifyObservingUsers(session, element, ReasonForSendingNotification.ElementChanged);
@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         var elementInInnerSession = EntityService.QueryEntity<IElement>(innerSession, elementId);
                         elementInInnerSession.CurrentState = elementInInnerSession.GetInitialState(innerSession, elementInInnerSession.GetElementContext(innerSession, innerSession.GetContext()));
                         SetStateChangedRevisionPointDesciptionFallBack(innerSession, elementInInnerSession);
-                        ActionHandler.ExecuteActions(innerSession, elementInInnerSession, null, InvokeType.EntryAction);
+                        ActionHandler.ExecuteActions(innerSession, elementInInnerSession, null, InvokeType.EntryStateAction);
                         innerSession.SaveOrUpdate(elementInInnerSession);
                         CreateRevisionService.CreateAutoRevisionOnTransactionCommit(innerSession, elementInInnerSession);
                         MailNotificationCreator.NotifyObservingUsers(innerSession, elementInInnerSession, ReasonForSendingNotification.ElementChanged);
@@ -469,12 +469,12 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // The order is exit actions, then the transition's own actions, then the state
                 // change, then entry and transition actions, so exit actions see the old state and
                 // entry actions see the new one.
-                ActionHandler.ExecuteActions(session, element, transition, InvokeType.ExitAction);
+                ActionHandler.ExecuteActions(session, element, transition, InvokeType.ExitStateAction);
                 ActionHandler.ExecuteActions(session, element, transition);
                 element.CurrentState = transition.TargetState as IState;
                 SetStateChangedRevisionPointDesciptionFallBack(session, element);
 
-                ActionHandler.ExecuteActions(session, element, transition, InvokeType.EntryAction);
+                ActionHandler.ExecuteActions(session, element, transition, InvokeType.EntryStateAction);
                 ActionHandler.ExecuteActions(session, element, transition, InvokeType.TransitionAction);
                 session.SaveOrUpdate(element);
                 CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, element);
@@ -489,13 +489,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 if (GuardHandler.Evaluate(session, element, trans))
                 {
-                    ActionHandler.ExecuteActions(session, element, trans, InvokeType.ExitAction);
+                    ActionHandler.ExecuteActions(session, element, trans, InvokeType.ExitStateAction);
                     ActionHandler.ExecuteActions(session, element, trans);
 
                     element.CurrentState = trans.TargetState as IState;
                     SetStateChangedRevisionPointDesciptionFallBack(session, element);
 
-                    ActionHandler.ExecuteActions(session, element, trans, InvokeType.EntryAction);
+                    ActionHandler.ExecuteActions(session, element, trans, InvokeType.EntryStateAction);
                     ActionHandler.ExecuteActions(session, element, trans, InvokeType.TransitionAction);
                     session.SaveOrUpdate(element);
                     CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, element);

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
 
             // Only standard activities may be edited from a grid; other kinds are rejected with a
             // localisable message key.
-            if (rowEntity is Activity && (rowEntity as Activity).ActivityKind != ActivityKind.Standard)
+            if (rowEntity is Activity && (rowEntity as Activity).ActivityKind != ActivityKind.Activity)
             {
                 throw new Exception("_MESSAGE_|QueryComponent_Exceptions_NoUpdateActivityReference");
             }
@@ -62,16 +62,16 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 // Kinds not listed here are ignored silently.
                 switch (property.PropertyKind)
                 {
-                    case QueryPropertyKind.BuildIn:
+                    case QueryPropertyKind.BUILD_IN_PROPERTY:
                         UpdateBuildInProperty(rowEntity, property, newValue);
                         break;
-                    case QueryPropertyKind.UserDefined:
+                    case QueryPropertyKind.USER_DEFINED_PROPERTY:
                         Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils.RowUpdateServiceHelper.UpdateUserDefinedProperty(session, rowEntity, property.Name, newValue, true);
                         break;
-                    case QueryPropertyKind.DomainAssociation:
+                    case QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY:
                         UpdateDomainElementProperty(rowEntity, property, newValue);
                         break;
-                    case QueryPropertyKind.Calculated:
+                    case QueryPropertyKind.CALCULATED_PROPERTY:
                         UpdateCalculatedProperty(session, rowEntity, property, newValue);
                         break;
                 }

@@ -1029,10 +1029,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             // flag, gives CREATE.
             if (patternDialog.IsCreatePattern && patternDialog.IsExtendPattern)
             {
-                return PatternKind.BOTH;
+                return PatternKind.RefinementAndExtention;
             }
 
-            return (patternDialog.IsExtendPattern) ? PatternKind.EXTEND : PatternKind.CREATE;
+            return (patternDialog.IsExtendPattern) ? PatternKind.Extension : PatternKind.CREATE;
         }
     }
 }

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                                                                      var package = elementToCheck as IPackage;
                                                                      return package == null ||
                                                                             package.PackageSortKind ==
-                                                                            PackageSortKind.Auto;
+                                                                            PackageSortKind.Default;
                                                                  };
 
             // Validation runs before any parent change, so a rejected move leaves every element

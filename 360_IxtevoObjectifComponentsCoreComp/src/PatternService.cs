@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         }
 
                         break;
-                    case PatternKind.Both:
+                    case PatternKind.RefinementAndExtention:
                         if (!queryExtension && !queryRefinement)
                         {
                             continue;

@@ -758,7 +758,7 @@ public class SettingService : IModelService
 	{
 		if (elementContext is Project project)
 		{
-			return project.ProjectKind == ProjectKind.TEMPLATE_PROJECT;
+			return project.ProjectKind == ProjectKind.TemplateProject;
 		}
 		if (elementContext is Organization organization)
 		{

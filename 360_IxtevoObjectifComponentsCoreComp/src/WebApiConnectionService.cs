@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             var nSession = session.GetNHibernateSession();
             var currentUser = session.GetDatabaseUser();
             var projList = nSession.CreateCriteria<Project>()
-                                   .Add(NHibernate.Criterion.Restrictions.Not(NHibernate.Criterion.Restrictions.Eq("ProjectKind", ProjectKind.Template)))
+                                   .Add(NHibernate.Criterion.Restrictions.Not(NHibernate.Criterion.Restrictions.Eq("ProjectKind", ProjectKind.TemplateProject)))
                                    .AddOrder(new NHibernate.Criterion.Order("Name", true))
                                    .List<Project>();
             if (!currentUser.IsAdministrator)

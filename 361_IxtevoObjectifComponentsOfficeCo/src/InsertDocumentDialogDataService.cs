@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 
             // Only in user-sorted packages is the new document placed last, one past the highest
             // position, e.g. 7 when the maximum is 6.
-            if (createdDocument.Package != null && createdDocument.Package.PackageSortKind == PackageSortKind.UserInput)
+            if (createdDocument.Package != null && createdDocument.Package.PackageSortKind == PackageSortKind.Position)
             {
                 createdDocument.SetPosition(createdDocument.Package.GetMaxElementPosition() + 1);
             }

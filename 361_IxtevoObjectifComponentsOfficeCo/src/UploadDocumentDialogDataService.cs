@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             {
                 // In position-sorted packages the new document goes last, one after the highest
                 // position: with a maximum of 4 it gets 5.
-                if (entity.Package.PackageSortKind == PackageSortKind.PositionLocal)
+                if (entity.Package.PackageSortKind == PackageSortKind.Position)
                 {
                     entity.SetPosition(entity.Package.GetMaxElementPosition() + 1);
                 } 

@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                     }
 
                     // With no kind given, the project becomes a learning project.
-                    result.ProjectKind = projectKind.GetValueOrDefault(ProjectKind.LearningProject);
+                    result.ProjectKind = projectKind.GetValueOrDefault(ProjectKind.Tutorial);
                     if (!string.IsNullOrEmpty(projectShortName))
                     {
                         result.ShortName = projectShortName;

@@ -1206,7 +1206,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 					queryEntityProperty.PropertyTypeKind = calculatedQueryProperty.PropertyTypeKind;
 					queryEntityProperty.CanHaveIcon = false;
 					queryEntityProperty.LocalizationKey = calculatedQueryProperty.ContextType.FullName.ToLocalizationKey(calculatedQueryProperty.PropertyName);
-					queryEntityProperty.PropertyKind = QueryPropertyKind.Calculated;
+					queryEntityProperty.PropertyKind = QueryPropertyKind.CALCULATED_PROPERTY;
 
 					Dictionary<long, string> enumValues = calculatedQueryProperty.EnumValues;
 					if (enumValues != null)
@@ -1291,7 +1291,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
 			// For calculated columns, the key from the calculated property replaces any key set
 			// above.
-			if (hierarchicalQueryProperty.PropertyKind == QueryPropertyKind.Calculated
+			if (hierarchicalQueryProperty.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY
 			    && !string.IsNullOrWhiteSpace(hierarchicalQueryProperty.CalculatedPropertyFullTypeName))
 			{
 #pragma warning disable CS0618

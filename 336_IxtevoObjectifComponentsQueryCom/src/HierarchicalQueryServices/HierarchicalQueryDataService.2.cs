@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
             // Only normal activities are editable; reference activities would fail the source id
             // check in UpdateRow.
-            if (rowEntity is Activity activity && activity.ActivityKind != ActivityKind.Normal)
+            if (rowEntity is Activity activity && activity.ActivityKind != ActivityKind.Activity)
             {
                 throw new Exception("_MESSAGE_|QueryComponent_Exceptions_NoUpdateActivityReference");
             }
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
                 ICalculatedQueryProperty calculatedQueryProperty = null;
                 string propertyKey;
-                if (queryProperty.PropertyKind == QueryPropertyKind.CalculatedQueryProperty)
+                if (queryProperty.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY)
                 {
                     calculatedQueryProperty = EntityPropertyInfoUtil.GetCalculatedColumnProperty(EntityPropertyInfoUtil.GetContextEntityOrWrapperFullTypeName(queryProperty), queryProperty.CalculatedPropertyFullTypeName);
                     // A calculated column whose definition cannot be resolved cannot produce a
@@ -306,11 +306,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     sourceEntity = elementRank;
                 }
 
-                if (queryProperty.PropertyKind == QueryPropertyKind.UserDefinedProperty)
+                if (queryProperty.PropertyKind == QueryPropertyKind.USER_DEFINED_PROPERTY)
                 {
                     RowUpdateServiceHelper.UpdateUserDefinedProperty(Session, sourceEntity, queryProperty.PropertyName, newValue, false);
                 }
-                else if (queryProperty.PropertyKind == QueryPropertyKind.CalculatedQueryProperty)
+                else if (queryProperty.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY)
                 {
                     UpdateCalculatedProperty(Session, sourceEntity, calculatedQueryProperty, newValue);
                 }

@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             {
                 // Main processes and archived projects are hidden unless they are the query's own
                 // context element. Beyond that, the user must be allowed to open the project.
-                if ((project.ProjectKind == ProjectKind.MainProcess || project.ProjectStatus == ProjectStatusKind.Archived) && project.Id != this.HierarchicalQueryElementContext.Id
+                if ((project.ProjectKind == ProjectKind.Project || project.ProjectStatus == ProjectStatusKind.Archived) && project.Id != this.HierarchicalQueryElementContext.Id
                     || !Session.GetDatabaseUser().CanOpenProject(project))
                 {
                     return false;

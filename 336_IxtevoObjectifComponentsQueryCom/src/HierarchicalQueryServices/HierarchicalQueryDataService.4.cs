@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
         /// </summary>
         private void SetCalculatedColumnPropertyValues(Entities.HierarchicalQuery hierarchicalQuery, Dictionary<HierarchicalQueryRowViewData, object> resultRowsWithEntities)
         {
-            foreach (HierarchicalQueryProperty property in hierarchicalQuery.QueryProperties.Where(p => p.PropertyKind == QueryPropertyKind.CalculatedColumn))
+            foreach (HierarchicalQueryProperty property in hierarchicalQuery.QueryProperties.Where(p => p.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY))
             {
                 ICalculatedQueryProperty calculatedPropertyDefinition = EntityPropertyInfoUtil.GetCalculatedColumnProperty(EntityPropertyInfoUtil.GetContextEntityOrWrapperFullTypeName(property), property.CalculatedPropertyFullTypeName);
 
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 ReadOnly = false,
             };
 
-            if (property.PropertyKind == QueryPropertyKind.CalculatedColumn)
+            if (property.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY)
             {
                 ICalculatedQueryProperty calculatedPropertyDefinition = EntityPropertyInfoUtil.GetCalculatedColumnProperty(EntityPropertyInfoUtil.GetContextEntityOrWrapperFullTypeName(property), property.CalculatedPropertyFullTypeName);
 

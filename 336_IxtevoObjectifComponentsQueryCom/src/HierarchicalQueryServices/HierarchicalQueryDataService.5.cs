@@ -410,8 +410,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // A property type counts as global only when its stereotype lives in a global kind of
             // context and the type is bound to neither an organization nor a project.
             if (propertyType.Parent.ContextKind == StereoTypeContextKind.Global ||
-                propertyType.Parent.ContextKind == StereoTypeContextKind.GlobalFolder ||
-                propertyType.Parent.ContextKind == StereoTypeContextKind.GlobalImportedProjectType)
+                propertyType.Parent.ContextKind == StereoTypeContextKind.Global ||
+                propertyType.Parent.ContextKind == StereoTypeContextKind.Global)
             {
                 if (propertyType.ContextOrganization == null && propertyType.ContextProject == null)
                 {

@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // calculated query property would be neccessary and would be very heavy to create it for all calculated columns
             // when it is the same for all query entities.
             PropertyTypeKind propertyKindType = propertyTypeKind;
-            QueryPropertyKind queryPropertyKind = QueryPropertyKind.Plain;
+            QueryPropertyKind queryPropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY;
 
             // Context-specific user defined properties always key as String, because the same
             // property can hold different cell content and enum values arrive as strings. None of
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 Convert.ToInt32(propertyTypeKind) == Convert.ToInt32(PropertyTypeKind.CalculatedQueryPropertyReferencedEntityValueType))
             {
                 propertyKindType = PropertyTypeKind.CalculatedQueryPropertyReferencedEntityValueType;
-                queryPropertyKind = QueryPropertyKind.Plain;
+                queryPropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY;
             }
             else if (propertyKindType == PropertyTypeKind.Guid)
             {

@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 return null;
             }
 
-            if (queryPropertyKind == QueryPropertyKind.IsCalculated)
+            if (queryPropertyKind == QueryPropertyKind.CALCULATED_PROPERTY)
             {
                 // Calculated values are looked up by the full type name of the property and then
                 // by the source entity. A missing entry yields null, which is then judged as a

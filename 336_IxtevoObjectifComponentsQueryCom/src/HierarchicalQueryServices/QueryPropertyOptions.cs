@@ -18,7 +18,7 @@ internal class QueryPropertyOptions
     public QueryPropertyOptions(
         QueryPropertyKind queryPropertyKind,
         bool getNameForUserDefinedEnumPropertyValue,
-        bool selectPlainTextForRtfProperties) : this(queryPropertyKind == QueryPropertyKind.UserDefined, getNameForUserDefinedEnumPropertyValue, selectPlainTextForRtfProperties)
+        bool selectPlainTextForRtfProperties) : this(queryPropertyKind == QueryPropertyKind.USER_DEFINED_PROPERTY, getNameForUserDefinedEnumPropertyValue, selectPlainTextForRtfProperties)
     {
     }
 

@@ -44,19 +44,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
         switch (queryProperty.PropertyKind)
         {
-          case QueryPropertyKind.BuildInProperty:
+          case QueryPropertyKind.BUILD_IN_PROPERTY:
             AddBuildInPropertyInfo(tableInfo, queryProperty);
             break;
-          case QueryPropertyKind.DomainEntityProperty:
+          case QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY:
             AddDomainEntityPropertyInfo(tableInfo, queryProperty);
             break;
-          case QueryPropertyKind.UserDefinedProperty:
+          case QueryPropertyKind.USER_DEFINED_PROPERTY:
             AddUserDefinedPropertyInfo(tableInfo, queryProperty);
             break;
-          case QueryPropertyKind.CalculatedProperty:
+          case QueryPropertyKind.CALCULATED_PROPERTY:
             AddCalculatedPropertyInfo(tableInfo, queryProperty);
             break;
-          case QueryPropertyKind.CollectionProperty:
+          case QueryPropertyKind.COLLECTION_PROPERTY:
             AddCollectionPropertyInfo(tableInfo, queryProperty);
             break;
           default:

@@ -349,7 +349,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
         {
             if (queryCondition.PropertyKind == QueryPropertyKind.ExtensionPoint.ToString())
                 return string.Empty;
-            else if (queryCondition.PropertyKind == QueryPropertyKind.Standard.ToString())
+            else if (queryCondition.PropertyKind == QueryPropertyKind.BUILD_IN_PROPERTY.ToString())
             {
                 var someTableNumber = tableInfo.EntityPersister.GetSubclassPropertyTableNumber(queryCondition.PropertyName);
                 var columnName = tableInfo.EntityPersister.TryGetPropertyColumnNames(queryCondition.PropertyName).FirstOrDefault();
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 AssertSqlOperator(queryCondition.SqlOperator);
                 return $"{tableName}.{columnName} {queryCondition.SqlOperator} {sqlCompatibleParam}";
             }
-            else if (queryCondition.PropertyKind == QueryPropertyKind.UserDefined.ToString())
+            else if (queryCondition.PropertyKind == QueryPropertyKind.USER_DEFINED_PROPERTY.ToString())
             {
                 if (IsMultiProjectQuery)
                 {
@@ -431,7 +431,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     return GetWhereFragmentForUserDefinedPropertyCondition(tableInfo, queryCondition, sqlCompatibleParam);
                 }
             }
-            else if (queryCondition.PropertyKind == QueryPropertyKind.DomainEntityProperty.ToString())
+            else if (queryCondition.PropertyKind == QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY.ToString())
             {
                 var prop = tableInfo.ContextType.GetProperty(queryCondition.PropertyName);
                 var domainEntityPropertyInfo = new DomainEntityPropertyInfo(tableInfo, prop, true);

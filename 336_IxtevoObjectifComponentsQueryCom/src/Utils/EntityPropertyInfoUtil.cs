@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
             var contextEntityOrWrapperType = GetContextEntityOrWrapperFullTypeName(property);
             // Calculated columns are not looked up in the collector; their kind comes from the
             // calculated property type alone.
-            if (property.PropertyKind == QueryPropertyKind.CalculatedColumn)
+            if (property.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY)
             {
                 // Determine the property type kind for calculated column properties
                 return GetCalculatedColumnPropertyTypeKind(contextEntityOrWrapperType, property.CalculatedPropertyFullTypeName);

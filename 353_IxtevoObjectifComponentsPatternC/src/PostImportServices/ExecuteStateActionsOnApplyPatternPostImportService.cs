@@ -56,8 +56,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
         // elements or the import.
         try
         {
-          ActionHandler.ExecuteActions(session, element, null, InvokeType.OnApplyState);
-          ActionHandler.ExecuteActions(session, element, null, InvokeType.WhileInState);
+          ActionHandler.ExecuteActions(session, element, null, InvokeType.StateAction);
+          ActionHandler.ExecuteActions(session, element, null, InvokeType.StateAction);
         }
         catch (Exception e)
         {

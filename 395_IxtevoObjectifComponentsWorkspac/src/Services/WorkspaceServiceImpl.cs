@@ -1734,7 +1734,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 
 			if (project != null)
 			{
-				return project.ProjectKind == ProjectKind.Template;
+				return project.ProjectKind == ProjectKind.TemplateProject;
 			}
 
 			WorkspaceOrganizationViewModel organization = GetActiveOrganization() as WorkspaceOrganizationViewModel;

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             // type or format registers nothing and returns null, so callers must handle a null
             // result.
             if (propertyType.Type == PropertyTypeType.ByteArray
-                && (propertyType.ByteArrayFormat == ByteArrayFormat.Png
+                && (propertyType.ByteArrayFormat == ByteArrayFormat.Image
                     || propertyType.ByteArrayFormat == ByteArrayFormat.Vector))
             {
                 // The property type's name serves as the property name and the given type name as

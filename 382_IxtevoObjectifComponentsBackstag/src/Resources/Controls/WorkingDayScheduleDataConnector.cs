@@ -750,7 +750,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                 // by drawing or pasting. The backing working day is created here and then inserted
                 // through ViewModelService, not updated.
                 workingDay = this._createWorkingDay();
-                workingDay.WorkingKind = WorkingKind.OutOfOffice;
+                workingDay.WorkingKind = WorkingKind.NonWorking;
                 workingDay.PropertyChanged += this.WorkingDayViewModelPropertyChanged;
 
                 activity.DataItem = workingDay;

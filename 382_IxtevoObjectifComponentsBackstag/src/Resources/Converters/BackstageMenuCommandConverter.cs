@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 												// The update-project-from-variant command is offered
 												// for every project kind. The update-variant command
 												// is offered only for replication templates.
-												if (projectMenuViewModel.ProjectKind == ProjectKind.ReplicationTemplate)
+												if (projectMenuViewModel.ProjectKind == ProjectKind.TemplateProject)
 												{
 													AddCommand(viewModel, viewModelCommands, result, PROJECT_SETTINGS_MENU_UPDATE_PROJECT_FROM_VARIANT_COMMAND);
 													AddCommand(viewModel, viewModelCommands, result, BuildCommandName(PROJECT_SETTINGS_MENU_UPDATE_VARIANT_COMMAND, projectMenuViewModel.StereoTypeHierarchyToLocalize));
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 												// The configuration command follows the same rule:
 												// shown for replication templates, otherwise dropped
 												// from the source.
-												if (projectMenuViewModel.ProjectKind == ProjectKind.ReplicationTemplate)
+												if (projectMenuViewModel.ProjectKind == ProjectKind.TemplateProject)
 												{
 													AddCommand(viewModel, viewModelCommands, result, PROJECT_MENU_EDIT_CONFIGURATION_COMMAND);
 												}
