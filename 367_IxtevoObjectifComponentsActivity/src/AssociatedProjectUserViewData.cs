@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 
 	/// <summary>
 	/// A user assigned to a project, with working time and free-form extra values.

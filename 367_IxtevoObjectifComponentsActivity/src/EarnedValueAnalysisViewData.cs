@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 	using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
     using Ixtevo.RiaFramework.RiaViewData;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 
 	/// <summary>
 	/// Registered as an extension of the system package view, appearing under its

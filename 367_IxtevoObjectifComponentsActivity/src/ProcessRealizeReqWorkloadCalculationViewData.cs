@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 
 

@@ -2,7 +2,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 {
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 
 	/// <summary>
 	/// Result of a workload query for requirements, reduced to one whole-number total.

@@ -4,7 +4,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using Ixtevo.Objectif.Components.PackageComponent;
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
     using Ixtevo.RiaFramework.RiaViewData;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 
 	/// <summary>
 	/// Wire shape of a requirement row in the replace-requirement dialog; the DataContract

@@ -2,7 +2,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 {
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 
 	/// <summary>
 	/// Carries one realized requirement and its share of workload, keyed by RequirementId.

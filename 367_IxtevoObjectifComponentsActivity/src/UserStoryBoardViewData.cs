@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
     using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 	using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
     using Ixtevo.RiaFramework.RiaViewData;
-    using CommonComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 
 	/// <summary>
 	/// Registered as an extension of both the system package view and the pattern view, appearing

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Common
 						lastDay = firstDay.AddMonths(12).AddDays(-1);
 						break;
 					}
-				case TimeScaleUnit.FullProject:
+				case TimeScaleUnit.Complete:
 					{
 						// Full project has no bounds, so the widest representable range is
 						// returned; adding days to these values would overflow.
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Common
 						newEndDate = currentEndDate.AddYears(sign).Date;
 						break;
 					}
-				case TimeScaleUnit.FullProject:
+				case TimeScaleUnit.Complete:
 					{
 						// Full project is not shifted; the dates are only truncated to midnight.
 						newStartDate = currentStartDate.Date;

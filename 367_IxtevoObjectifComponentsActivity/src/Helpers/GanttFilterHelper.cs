@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
 
             var activityEndDateTo = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.Data.ToString(),
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.Date.ToString(),
                 PropertyName = "EndDate",
                 SqlOperator = "<=",
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
             // The first subcondition's own operator has nothing before it to combine with.
             var activityIsFinished = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.Data.ToString(),
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.Boolean.ToString(),
                 PropertyName = "IsFinished",
                 SqlOperator = "=",
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Helpers
             // Finished activities are kept only if they end today or later.
             var activityEndDateFrom = new QueryCondition
             {
-                PropertyKind = ViewAttributeKind.Data.ToString(),
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
                 PropertyTypeKind = TreeQueryPropertyTypeKind.Date.ToString(),
                 PropertyName = "EndDate",
                 SqlOperator = ">=",
