@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				}
 			}
 		}
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.WorkflowOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 		private ViewModelCollection<ViewModel> _activities = new ViewModelCollection<ViewModel>();
 
 		public ActivityContextViewModel()

@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // A name is required only for the special-context dashboard kind, and the error is
             // reported on the name property although the missing value is the id.
-            if (BackstageContentKind == CoreViewDatas.Enumerations.BackstageContentKind.SpecialContextDashboard && _contentDashBoardId == null)
+            if (BackstageContentKind == CoreViewDatas.Enumerations.BackstageContentKind.ShowDashBoard && _contentDashBoardId == null)
             {
                 message = (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
             }
@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // When the special-context kind is chosen, a context id must be selected; the error is
             // attached to the displayed name.
-            if (OpenContextKind == CoreViewDatas.Enumerations.OpenContextKind.SpecialContext && _openContextIdAfterLogin == null)
+            if (OpenContextKind == CoreViewDatas.Enumerations.OpenContextKind.ShowSelectedContext && _openContextIdAfterLogin == null)
             {
                 message = (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
             }

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private readonly ViewModelCollection<ViewModel> _additionalChildren = new ViewModelCollection<ViewModel>();
         private bool _isReadOnly;
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.LogicalStructure;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PackageChildPositionAndStereotype;
 
         #endregion
 

@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             _subElements = subElements;
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ListIndexAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
         /// <summary>
         /// Gets or sets the ElementKanbanBoardDialogModel's SubElementsSortCriteria.

@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
         private bool _isReadOnly;
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByDateDescendingWithoutAdministrationObjects;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         private ObservableCompositeList _subElements;
         private ElementKanbanBoardElementsSortingKind _stateGroupElementsSortKind = ElementKanbanBoardElementsSortingKind.Name;
         private bool _onlyShowAssociatedElementssFilterActive;
@@ -465,13 +465,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             switch (StateGroupElementsSortKind)
             {
-                case ElementKanbanBoardElementsSortingKind.Element:
+                case ElementKanbanBoardElementsSortingKind.Name:
                     // Ties on stereotype and on state position are broken by name so cards keep a
                     // stable order between refreshes.
                     return filteredElementViewModelsForStateGroup.OrderBy(el => el.StereoTypeName).ThenBy(el => el.Name);
                 case ElementKanbanBoardElementsSortingKind.Name:
                     return filteredElementViewModelsForStateGroup.OrderBy(el => el.Name);
-                case ElementKanbanBoardElementsSortingKind.State_Position:
+                case ElementKanbanBoardElementsSortingKind.State:
                     return filteredElementViewModelsForStateGroup.OrderBy(el => el.CurrentStatePosition).ThenBy(el => el.Name);
                 // An unknown sort kind returns the unfiltered sequence, so the user and group
                 // filter is not applied in that case.

@@ -490,7 +490,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 userPropertyViewModel.ValueAsReferenceId = defaultValue.ValueAsReferenceId;
             }
             // Clob text and enum properties are placed in the view model cache.
-            if (userPropertyViewModel.LargeTextFormat == LargeTextFormat.Clob || userPropertyViewModel.PropertyTypetype == PropertyTypeType.Enum)
+            if (userPropertyViewModel.LargeTextFormat == LargeTextFormat.RTF || userPropertyViewModel.PropertyTypetype == PropertyTypeType.Enum)
             {
                 ViewModelCache.CacheViewModel(userPropertyViewModel);
             }

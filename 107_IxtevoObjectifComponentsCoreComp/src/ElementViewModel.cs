@@ -514,7 +514,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             }
 
             // Only Xhtml large text and Element properties are put into the view model cache.
-            if (viewModel.LargeTextFormat == LargeTextFormat.Xhtml ||
+            if (viewModel.LargeTextFormat == LargeTextFormat.XML ||
                 viewModel.PropertyTypetype == PropertyTypeType.Element)
             {
                 ViewModelCache.CacheViewModel(viewModel);

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		private ObservableCompositeList _subElements;
 		public ReadOnlyObservableCollection<EnumPropertyTypeValueViewModel> Values { get; private set; }
 		private bool _isBuildIn;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.CreationOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 		private EnumPropertyTypeValueViewModel _selectedValue;
 
 		#region Init

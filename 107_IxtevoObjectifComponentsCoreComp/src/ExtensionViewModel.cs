@@ -86,7 +86,7 @@ public class ExtensionViewModel : ValidatingViewModel
         get { return _subElements; }
     }
 
-    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Default;
+    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
     public TreeViewSortCriteria SubElementsSortCriteria
     {

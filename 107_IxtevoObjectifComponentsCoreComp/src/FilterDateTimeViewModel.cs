@@ -177,25 +177,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 {
                     switch (DateShiftKind)
                     {
-                        case DateTimeShiftKind.Days:
+                        case DateTimeShiftKind.Day:
                             // Example: today 10 March, shift -3 Days gives 7 March.
                             result = result.AddDays(DateShift);
                             break;
 
-                        case DateTimeShiftKind.Hours:
+                        case DateTimeShiftKind.Hour:
                             // Hours are added to midnight and the time is then dropped at the end,
                             // so -1 hour lands on the previous day and +5 hours stays on today.
                             result = result.AddHours(DateShift);
                             break;
 
-                        case DateTimeShiftKind.Months:
+                        case DateTimeShiftKind.Month:
                             // Months and years are cast to int, so a shift outside the int range
                             // is truncated. AddMonths keeps the day within the target month, for
                             // example 31 Jan + 1 gives 28 or 29 Feb.
                             result = result.AddMonths((int)DateShift);
                             break;
 
-                        case DateTimeShiftKind.Years:
+                        case DateTimeShiftKind.Year:
                             result = result.AddYears((int)DateShift);
                             break;
                     }

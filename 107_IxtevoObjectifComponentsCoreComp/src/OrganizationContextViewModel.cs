@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		private ObservableCompositeList _subElements;
 
 		private ViewModelCollection<ViewModel> _packages = new ViewModelCollection<ViewModel>();
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.WorkflowOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 		private ViewModelCollection<ViewModel> _resourcePools = new ViewModelCollection<ViewModel>();
 
 		public OrganizationContextViewModel()

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private string _sourceName;
         private string _targetStereoTypeName;
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TreeElementLocation;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
         private string _contextEntityName;
         private EntityId _contextEntityId;

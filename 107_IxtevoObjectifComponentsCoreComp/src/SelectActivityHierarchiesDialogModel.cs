@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <summary>
         /// The default sort combines two flags: weight first, then name.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Weight | TreeViewSortCriteria.Name;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PositionAndName;
 
         /// <summary>
         /// Property: Definiert die Art der Sortierung für Subelements auf diesem Model. 

@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             get { return _subElements; }
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.None;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get

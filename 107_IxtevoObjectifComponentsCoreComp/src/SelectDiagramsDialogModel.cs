@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <para xml:lang="en">ViewModel prop SubElementsSortCriteria</para>
         /// <para xml:lang="hu">Nézetmodell tulajdonság SubElementsSortCriteria </para>
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NAME;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get

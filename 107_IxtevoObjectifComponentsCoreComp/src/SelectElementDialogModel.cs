@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <see cref="SubElements"/>: Elements always at end of list
         /// Possible values <see cref="TreeViewSortCriteria"/>. 
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewDataBeforeElementInPackageSorting;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
         /// <summary>
         /// Sorting criteria for 

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		/// <summary>
 		/// Default tree order is by type, then name, number and position.
 		/// </summary>
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeNameNumberPosition;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeAndPositionAndStereotype;
 		private readonly List<Type> _validViewModelTypes = new List<Type>();
 		private readonly List<string> _validStereotypes = new List<string>();
 		private readonly ViewModelCollection<CoreViewGroupViewModel> _viewGroups = new ViewModelCollection<CoreViewGroupViewModel>();

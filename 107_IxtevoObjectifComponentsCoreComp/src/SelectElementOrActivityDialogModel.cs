@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         {
         private readonly ViewModelCollection<CoreActivityViewModel> _rootActivities = new ViewModelCollection<CoreActivityViewModel>();
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAlphabetic;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         private HashSet<Type> _validViewModelTypes = new HashSet<Type>();
 

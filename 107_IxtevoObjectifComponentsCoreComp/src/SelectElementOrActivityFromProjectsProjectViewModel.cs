@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		private string _stereoTypeName;
 		private EntityId _stereoTypeId;
 		private string _stereoTypeHierarchy;
-		TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+		TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
 		#endregion attributes
 

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private string _invalidSelectionErrorMessage;
 
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAlphabetic;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private readonly List<Type> _validViewModelTypes = new List<Type>();
         private readonly List<string> _validStereotypes = new List<string>();
         private readonly List<Type> _visibleViewModelTypes = new List<Type>();

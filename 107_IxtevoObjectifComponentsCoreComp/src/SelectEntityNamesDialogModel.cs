@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <summary>
         /// Multiple selection is the default until the mode is set.
         /// </summary>
-        private DialogSelectionMode _selectionMode = DialogSelectionMode.MultipleEntites;
+        private DialogSelectionMode _selectionMode = DialogSelectionMode.Multiple;
         private string _dialogTitleLocalizationKey;
 
         public DialogSelectionMode SelectionMode

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		}
 
 		private ViewModelCollection<ViewModel> _packages = new ViewModelCollection<ViewModel>();
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.WorkflowOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 		private HashSet<Type> _validViewModelTypes = new HashSet<Type>();
 		private IList<string> _acceptedStereoTypeHierarchies = new List<string>();
 		private EntityId _preloadedEntityId;

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// Starts at StereoTypeHierarchyAndName; the setter raises a change only when the value
         /// actually differs.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.StereoTypeHierarchyAndName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Stereotype;
 
         private readonly List<Type> _validViewModelTypes = new List<Type>();
         private readonly List<Type> _visibleViewModelTypes = new List<Type>();

@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <summary>
         /// Children are sorted by owner order unless a caller sets another criterion.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.OwnerSorting;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get { return _subElementsSortCriteria; }

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
       private readonly ViewModelCollection<SelectOrganizationOrProjectOrganizationViewModel> _childOrganizations = new ViewModelCollection<SelectOrganizationOrProjectOrganizationViewModel>();
       private readonly ViewModelCollection<SelectOrganizationOrProjectProjectViewModel> _projects = new ViewModelCollection<SelectOrganizationOrProjectProjectViewModel>();
       private ObservableCompositeList _subElements;
-      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByName;
+      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
       private bool _isExpanded;
       #endregion
 

@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
 		private DefaultAllUserViewModel _allUsers;
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
 		private readonly ViewModelCollection<ViewModel> _defaultUserViewModels = new ViewModelCollection<ViewModel>();
 		private readonly ViewModelCollection<ViewModel> _usersViewModels = new ViewModelCollection<ViewModel>();

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <summary>
         /// Stores the criteria to sort sub elements.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.VisibleName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         /// <summary>
         /// Holds valid view model types.

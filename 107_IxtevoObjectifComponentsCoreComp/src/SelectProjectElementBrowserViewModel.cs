@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private ViewModelCollection<ViewModel> _additionalChildren = new ViewModelCollection<ViewModel>();
         private AccessKind _requiredAccessKind = AccessKind.None;
         private bool _requiredAccessKindCheckEqual;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.None;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         private ObservableCompositeList _subElements;
 
         #endregion

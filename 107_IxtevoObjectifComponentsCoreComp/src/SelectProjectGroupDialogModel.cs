@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         public ReadOnlyObservableCollection<ViewModel> ProjectGroups { get; private set; }
         #endregion
 
-        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Ascending;
+        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         #region Construction & Destruction
 

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private readonly ViewModelCollection<ViewModel> _defaultUserViewModels = new ();
         private readonly ViewModelCollection<ViewModel> _projectGroupsViewModels = new ();
         private readonly ViewModelCollection<ViewModel> _projectUsersViewModels = new ();
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
 
         private bool hasSelectedElements;

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
         private readonly List<Type> _visibleViewModelTypes = new List<Type>();
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Description;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         private ObservableCompositeList _subElements;
 

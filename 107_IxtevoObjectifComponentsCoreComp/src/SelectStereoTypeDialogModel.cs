@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// </summary>
     private ObservableCompositeList _subElements; // represents the sub-elements that are loaded into the tree - enables us to bind local view models directly to the tree
 
-    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ControlFirstAlphabetic;
+    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
     /// <summary>
     /// When empty, IsValidStereoType does not restrict the selection to listed entries; once

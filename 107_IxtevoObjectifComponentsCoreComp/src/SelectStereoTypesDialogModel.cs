@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
       /// The stereotype list is sorted by icon by default, unlike the organization tree, which
       /// sorts by name.
       /// </summary>
-      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByIcon;
+      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
       #endregion
 
       public SelectStereoTypesDialogModel()

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private ObservableCompositeList _subElements;
 
         // ------------- SubElementsSortCriteria --------------------------
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ObjectifType;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
         /// <summary>
         /// Only consulted once ValidateViewModelType is true; while empty and unset, any view model

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <summary>
         /// New roots sort their children by name ascending until the user picks another order.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByNameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get => _subElementsSortCriteria;

@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         /// <summary>
         /// Children are ordered by name ascending until the sort criteria are changed.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByNameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get => _subElementsSortCriteria;

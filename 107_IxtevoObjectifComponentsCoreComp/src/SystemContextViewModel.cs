@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             get { return _subElements; }
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Element;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get { return _subElementsSortCriteria; }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// <summary>
     /// New nodes keep their children in manual order until another criterion is chosen.
     /// </summary>
-    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ManuallySorted;
+    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
     private bool _isExpanded;
 
     public SystemStereoTypeSimpleViewModel() : base()

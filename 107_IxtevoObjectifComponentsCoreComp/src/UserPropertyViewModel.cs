@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         {
             string errorMessage = null;
             // An empty string counts as missing just like null, so "" fails for a String property.
-            if (_propertyTypetype == PropertyTypeType.String && String.IsNullOrEmpty(ValueAsString))
+            if (_propertyTypetype == PropertyTypeType.PTT_STRINGPROPERTY && String.IsNullOrEmpty(ValueAsString))
             {
                 errorMessage = "Diese Eigenschaft darf nicht leer sein";
             }
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private void ValidateValueAsBool()
         {
             string errorMessage = null;
-            if (_propertyTypetype == PropertyTypeType.Bool)
+            if (_propertyTypetype == PropertyTypeType.PTT_BOOLEANPROPERTY)
             {
                 if (!ValueAsBool.HasValue)
                 {
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private void ValidateValueAsLong()
         {
             string errorMessage = null;
-            if (_propertyTypetype == PropertyTypeType.Numeric)
+            if (_propertyTypetype == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 if (!ValueAsLong.HasValue)
                 {
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private void ValidateValueAsEnumValueId()
         {
             string errorMessage = null;
-            if (_propertyTypetype == PropertyTypeType.EntityEnumValue)
+            if (_propertyTypetype == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 if (_valueAsEnumValueId == null)
                 {
@@ -607,7 +607,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         private void ValidateValueAsDouble()
         {
             string errorMessage = null;
-            if (_propertyTypetype == PropertyTypeType.Real)
+            if (_propertyTypetype == PropertyTypeType.PTT_DOUBLEPROPERTY)
             {
                 if (!ValueAsDouble.HasValue)
                 {

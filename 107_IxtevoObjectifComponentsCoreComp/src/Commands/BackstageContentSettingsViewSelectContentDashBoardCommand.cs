@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 contextViewModel.ContentDashBoardId = null;
                 contextViewModel.ContentDashBoardName = null;
-                contextViewModel.BackstageContentKind = BackstageContentKind.Empty;
+                contextViewModel.BackstageContentKind = BackstageContentKind.ShowDefault;
             }
             else
             {
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     dialogModel.SelectedElement.EntityId;
                 contextViewModel.ContentDashBoardName = 
                     dialogModel.SelectedElement.TryGetName();
-                contextViewModel.BackstageContentKind = BackstageContentKind.DashBoard;
+                contextViewModel.BackstageContentKind = BackstageContentKind.ShowDashBoard;
             }
 
             // Returns no view models to proceed to, because the selection only updates the

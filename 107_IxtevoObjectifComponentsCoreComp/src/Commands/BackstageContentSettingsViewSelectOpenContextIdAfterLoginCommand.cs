@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 			contextViewModel.OpenContextIdAfterLogin = entityId;
 			contextViewModel.OpenContextIdAfterLoginName = name;
 			// The open kind is always Designs, even when the context is cleared.
-			contextViewModel.OpenContextKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.OpenContextKind.Designs;
+			contextViewModel.OpenContextKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.OpenContextKind.ShowSelectedContext;
 		}
 
 		/// <inheritdoc/>

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             contextViewModel.IsRevisionCommandWorking = true;
             contextViewModel.OperationFailed = false;
             contextViewModel.OperationSucceeded = false;
-            var conversation = ViewModelService.StartConversation(Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationMode.Simple);
+            var conversation = ViewModelService.StartConversation(Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationMode.ReadOnly);
             TaskWrapper.Instance.StartNew(
             () =>
             {

@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                 return null;
             }
 
-            return viewModel.GetDefaultCommand(ClientKind.Win);
+            return viewModel.GetDefaultCommand(ClientKind.Client);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // the same way.
             bool isMouseDoubleClick = false;
             // Any value other than false from the command run counts as handled.
-            if(args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Win,
+            if(args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Client,
                 args.ModifierKeys.AreRedirectionKeysPressed(), false, isMouseDoubleClick) == false)
             {
                 return HandlerResponse.Unhandled;
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             }
 
             bool isMouseDoubleClick = false;
-            if(args.ViewModel.ExecuteDefaultCommand(args.SenderViewModel, ClientKind.Win,
+            if(args.ViewModel.ExecuteDefaultCommand(args.SenderViewModel, ClientKind.Client,
             args.ModifierKeys.AreRedirectionKeysPressed(), false, isMouseDoubleClick) == false)
             {
                 return HandlerResponse.Unhandled;

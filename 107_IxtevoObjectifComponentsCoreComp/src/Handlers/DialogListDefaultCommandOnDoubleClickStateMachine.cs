@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         {
             var args = semanticEventParams as PreviewDoubleClickEventParams;
             bool isMouseDoubleClick = false;
-            if(args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Win,
+            if(args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Client,
                 args.ModifierKeys.AreRedirectionKeysPressed(), true, isMouseDoubleClick) == false)
             {
                 return HandlerResponse.Unhandled;
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             }
 
             bool isMouseDoubleClick = false;
-            if(args.ViewModel.ExecuteDefaultCommand(args.SenderViewModel, ClientKind.Win,
+            if(args.ViewModel.ExecuteDefaultCommand(args.SenderViewModel, ClientKind.Client,
             args.ModifierKeys.AreRedirectionKeysPressed(), true, isMouseDoubleClick) == false)
             {
                 return HandlerResponse.Unhandled;

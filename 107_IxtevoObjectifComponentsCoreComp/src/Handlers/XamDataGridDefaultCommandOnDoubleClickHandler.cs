@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // explicitly passes isMouseDoubleClick false.
             bool success = args.SenderViewModel.ExecuteDefaultCommand(
                 args.ContainerViewModel,
-                ClientKind.Win,
+                ClientKind.Client,
                 areRedirectKeysPressed);
 
             if (success)
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             success =  args.SenderViewModel.ExecuteDefaultCommand(
                 args.ContainerViewModel,
-                ClientKind.Win,
+                ClientKind.Client,
                 areRedirectKeysPressed,
                 isMouseDoubleClick: false);
 
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
 
             // On Enter, the mouse double-click flag is passed as true, unlike the double-click
             // fallback.
-            var success = args.SenderViewModel.ExecuteDefaultCommand(args.ViewModel, ClientKind.Win,
+            var success = args.SenderViewModel.ExecuteDefaultCommand(args.ViewModel, ClientKind.Client,
                 args.ModifierKeys.AreRedirectionKeysPressed(), false, true);
 
             return success ? HandlerResponse.Handled : HandlerResponse.Unhandled;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         {
             var args = semanticEventParams as PreviewDoubleClickEventParams;
             bool isMouseDoubleClick = true;
-            if(args.SenderViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Win,
+            if(args.SenderViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Client,
             args.ModifierKeys.AreRedirectionKeysPressed(), false, isMouseDoubleClick) == false)
             {
                 return HandlerResponse.Unhandled;

@@ -13,13 +13,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Helper
             // A new list on every call, so a caller may change it without affecting others.
             var values = new List<ReviewKind>
             {
-                ReviewKind.Internal,
-                ReviewKind.Consistency,
-                ReviewKind.Development,
-                ReviewKind.Specification,
-                ReviewKind.Formality,
-                ReviewKind.Management,
-                ReviewKind.Inspection
+                ReviewKind.TechnicalReview,
+                ReviewKind.InformalReview,
+                ReviewKind.Walkthrough,
+                ReviewKind.Inspection,
+                ReviewKind.ManagementReview,
+                ReviewKind.Assessment,
+                ReviewKind.Other
             };
 
             return values;
