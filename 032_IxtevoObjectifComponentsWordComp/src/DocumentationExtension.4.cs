@@ -100,32 +100,32 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             {
                 return "";
             }
-            if (property.PropertyType.Type == PropertyTypeType.Bool)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY)
             {
                 return property.ValueAsBool.ToString();
             }
-            if (property.PropertyType.Type == PropertyTypeType.String
-                || property.PropertyType.Type == PropertyTypeType.Text
-                || property.PropertyType.Type == PropertyTypeType.Memo)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY)
             {
                 return property.ValueAsString;
             }
-            if (property.PropertyType.Type == PropertyTypeType.Integer
-                || property.PropertyType.Type == PropertyTypeType.Long)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 // Integer and Long properties are both read through ValueAsLong.
                 return Convert.ToString(property.ValueAsLong);
             }
-            if (property.PropertyType.Type == PropertyTypeType.Real)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY)
             {
                 // Real and date values are formatted with the current thread culture.
                 return Convert.ToString(property.ValueAsDouble);
             }
-            if (property.PropertyType.Type == PropertyTypeType.Enum)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 return property.ValueAsEnumValue.Name;
             }
-            if (property.PropertyType.Type == PropertyTypeType.Date)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_DATEPROPERTY)
             {
                 // A Date without value gives empty text, while a DateTime without value gives the
                 // empty string from the nullable ToString.
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 }
                 return property.ValueAsDateTime.Value.ToShortDateString();
             }
-            if (property.PropertyType.Type == PropertyTypeType.DateTime)
+            if (property.PropertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
             {
                 return property.ValueAsDateTime.ToString();
             }

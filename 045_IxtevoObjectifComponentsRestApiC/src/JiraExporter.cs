@@ -742,7 +742,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 			ipropertyType = new IPropertyType
 			{
 			   Name = propertyName,
-			   Type = PropertyTypeType.String
+			   Type = PropertyTypeType.PTT_STRINGPROPERTY
 			};
 			iproperty = new IProperty
 			{

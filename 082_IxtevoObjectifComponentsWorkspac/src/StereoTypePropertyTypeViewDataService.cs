@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             {
                 resultViewData.IsGlobalPropertyType = !sourceEntity.HasContextOrganizationOrProject();
 
-                if (sourceEntity.Type == PropertyTypeType.Formula && !string.IsNullOrWhiteSpace(sourceEntity.FormulaConfiguration))
+                if (sourceEntity.Type == PropertyTypeType.PTT_FORMULAPROPERTY && !string.IsNullOrWhiteSpace(sourceEntity.FormulaConfiguration))
                 {
                     FormulaPropertyConfigurationService.ReadFormulaConfigurationFromXml(sourceEntity.FormulaConfiguration, out var formulaPropertyTypeFullTypeName);
                     resultViewData.FormulaPropertyTypeFullTypeName = formulaPropertyTypeFullTypeName;    
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
             if (parentEntity is IStereoType parentStereoType)
             {
-                if (sourceViewData.Type == PropertyTypeType.Enum)
+                if (sourceViewData.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     // Only Enum types get the enum subclass; CopyToEntity routes enum data solely
                     // to entities of that subclass.
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
         private static void QueryReferencePropertyConstraints(RiaSession session, StereoTypePropertyTypeViewData resultViewData, IPropertyType sourceEntity)
         {
-            if (sourceEntity == null || sourceEntity.Type != PropertyTypeType.Reference)
+            if (sourceEntity == null || sourceEntity.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 return;
             }
@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         private static void QueryInverseReferencePropertyConstraints(StereoTypePropertyTypeViewData resultViewData,
             IPropertyType sourceEntity)
         {
-            if (sourceEntity == null || sourceEntity.Type != PropertyTypeType.ReferencedBy)
+            if (sourceEntity == null || sourceEntity.Type != PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY)
             {
                 return;
             }
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         private static void UpdateReferencePropertyConstraints(RiaSession session, IPropertyType targetEntity,
             StereoTypePropertyTypeViewData sourceViewData)
         {
-            if (sourceViewData.Type != PropertyTypeType.Reference)
+            if (sourceViewData.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 return;
             }

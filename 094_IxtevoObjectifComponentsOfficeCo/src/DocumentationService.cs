@@ -1675,9 +1675,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             // Property types not in this list are added as plain getters. Text, List,
             // RecordInstance, Checksum, DateTime and NonNegativeInteger go through
             // AddBytePublicGetter instead.
-            if (propertyType.Type != PropertyTypeType.Text && propertyType.Type != PropertyTypeType.List &&
-                propertyType.Type != PropertyTypeType.RecordInstance && propertyType.Type != PropertyTypeType.Checksum &&
-                propertyType.Type != PropertyTypeType.DateTime && propertyType.Type != PropertyTypeType.NonNegativeInteger)
+            if (propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY && propertyType.Type != PropertyTypeType.PTT_ENUMPROPERTY &&
+                propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY && propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY &&
+                propertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY && propertyType.Type != PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 publicGetters.AddPublicGetter(propertyTypeName, propertyTypeKey, string.Empty, null, navigationPropertyInfo);
                 return;

@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
         {
             // Non-binary property types are skipped without an error, so callers can pass every
             // property type through this method.
-            if (propertyType.Type != PropertyTypeType.Binary)
+            if (propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY)
             {
                 return;
             }

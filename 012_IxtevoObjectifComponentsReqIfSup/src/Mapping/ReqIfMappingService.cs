@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         {
                             // Current-state attributes always become enumerations whose values are
                             // the mapped states.
-                            if (attributeDefinitionMapping.IsCurrentState || propertyType.Type == PropertyTypeType.Enumeration)
+                            if (attributeDefinitionMapping.IsCurrentState || propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                             {
                                 var enumAttributeDefinition = CreateEnumAttributeDefinition(propertyType, attributeDefinitionMapping);
                                 if (enumAttributeDefinition != null)
@@ -748,19 +748,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             AttributeDefinition attributeDefinition = null;
             switch (propertyType.Type)
             {
-                case PropertyTypeType.BooleanType:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     var attributeDefinitionBoolean = new AttributeDefinitionBoolean { Type = datatypes.OfType<DatatypeDefinitionBoolean>().First() };
                     attributeDefinitionBoolean.DefaultValue = ReqIfEntityConverter.ToAttributeValue(propertyType.DefaultValue, attributeDefinitionBoolean, mapping) as AttributeValueBoolean;
                     attributeDefinition = attributeDefinitionBoolean;
                     break;
                 // Url is exported as plain text.
-                case PropertyTypeType.TextType:
-                case PropertyTypeType.Url:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LINKPROPERTY:
                     var attributeDefinitionString = new AttributeDefinitionString { Type = datatypes.OfType<DatatypeDefinitionString>().First() };
                     attributeDefinitionString.DefaultValue = ReqIfEntityConverter.ToAttributeValue(propertyType.DefaultValue, attributeDefinitionString, mapping) as AttributeValueString;
                     attributeDefinition = attributeDefinitionString;
                     break;
-                case PropertyTypeType.LargeTextType:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     // Large text is exported as XHTML only when its format is RTF; other formats
                     // become plain strings.
                     if (propertyType.LargeTextFormat == LargeTextFormat.RTF)
@@ -776,23 +776,23 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         attributeDefinition = attributeDefinitionString1;
                     }
                     break;
-                case PropertyTypeType.RealType:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     var attributeDefinitionReal = new AttributeDefinitionReal { Type = datatypes.OfType<DatatypeDefinitionReal>().First() };
                     attributeDefinitionReal.DefaultValue = ReqIfEntityConverter.ToAttributeValue(propertyType.DefaultValue, attributeDefinitionReal, mapping) as AttributeValueReal;
                     attributeDefinition = attributeDefinitionReal;
                     break;
-                case PropertyTypeType.IntegerType:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     var attributeDefinitionInteger = new AttributeDefinitionInteger { Type = datatypes.OfType<DatatypeDefinitionInteger>().First() };
                     attributeDefinitionInteger.DefaultValue = ReqIfEntityConverter.ToAttributeValue(propertyType.DefaultValue, attributeDefinitionInteger, mapping) as AttributeValueInteger;
                     attributeDefinition = attributeDefinitionInteger;
                     break;
-                case PropertyTypeType.RichTextType:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     var attributeDefinitionXhtml1 = new AttributeDefinitionXHTML { Type = datatypes.OfType<DatatypeDefinitionXHTML>().First() };
                     attributeDefinitionXhtml1.DefaultValue = ReqIfEntityConverter.ToAttributeValue(propertyType.DefaultValue, attributeDefinitionXhtml1, mapping) as AttributeValueXHTML;
                     attributeDefinition = attributeDefinitionXhtml1;
                     break;
-                case PropertyTypeType.DateType:
-                case PropertyTypeType.DateTimeType:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     var attributeDefinitionDate = new AttributeDefinitionDate { Type = datatypes.OfType<DatatypeDefinitionDate>().First() };
                     attributeDefinitionDate.DefaultValue = ReqIfEntityConverter.ToAttributeValue(propertyType.DefaultValue, attributeDefinitionDate, mapping) as AttributeValueDate;
                     attributeDefinition = attributeDefinitionDate;
@@ -1497,7 +1497,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         {
             IPropertyType propertyType = null;
             var type = GetPropertyTypeType(attributeDefinition, isReqIfIdentifiableDesc);
-            if (type == PropertyTypeType.Enumeration)
+            if (type == PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 propertyType = new IEnumPropertyType();
             }
@@ -1583,31 +1583,31 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         {
             if (attributeDefinition is AttributeDefinitionBoolean)
             {
-                return PropertyTypeType.BooleanType;
+                return PropertyTypeType.PTT_BOOLEANPROPERTY;
             }
             if (attributeDefinition is AttributeDefinitionDate)
             {
-                return PropertyTypeType.DateTimeType;
+                return PropertyTypeType.PTT_DATETIMEPROPERTY;
             }
             if (attributeDefinition is AttributeDefinitionEnumeration)
             {
-                return PropertyTypeType.Enumeration;
+                return PropertyTypeType.PTT_ENUMPROPERTY;
             }
             if (attributeDefinition is AttributeDefinitionInteger)
             {
-                return PropertyTypeType.IntegerType;
+                return PropertyTypeType.PTT_NUMERICPROPERTY;
             }
             if (attributeDefinition is AttributeDefinitionReal)
             {
-                return PropertyTypeType.RealType;
+                return PropertyTypeType.PTT_DOUBLEPROPERTY;
             }
             if (attributeDefinition is AttributeDefinitionString)
             {
-                return PropertyTypeType.TextType;
+                return PropertyTypeType.PTT_STRINGPROPERTY;
             }
             if (attributeDefinition is AttributeDefinitionXHTML)
             {
-                return PropertyTypeType.RichTextType;
+                return PropertyTypeType.PTT_XHTMLPROPERTY;
             }
 
             // Reached only with a null or unknown definition; only the identifier/description
@@ -1617,7 +1617,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 // id and desc attrDef do not have to be mapped.
                 // exception for un-mapped attributeDefinitions of identifiables is removed.
                 // new attributes will be created as TextType.
-                return PropertyTypeType.TextType;
+                return PropertyTypeType.PTT_STRINGPROPERTY;
             }
             throw new NotSupportedException();
         }

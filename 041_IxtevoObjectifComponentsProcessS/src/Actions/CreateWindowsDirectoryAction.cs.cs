@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 foreach (var stereotype in potentialContextStereoTypes)
                 {
                     foreach (var propertyType in stereotype
-                                 .GetPropertyTypes(contextElement).Where(p => p.Type == PropertyTypeType.String || p.Type == PropertyTypeType.Xml))
+                                 .GetPropertyTypes(contextElement).Where(p => p.Type == PropertyTypeType.PTT_STRINGPROPERTY || p.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY))
                     {
                         if (textInputParameter.StaticParameterListValues.Items.Any(e => e.DisplayName == propertyType.Name))
                         {

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 				foreach (IStereoType stereoType in stateMachine.StereoTypeBehaviours.Select(behaviour => behaviour.StereoType))
 				{
-					foreach (IPropertyType propertyType in stereoType.GetPropertyTypes(contextOfStateMachine).Where(p => p.Type == PropertyTypeType.Reference))
+					foreach (IPropertyType propertyType in stereoType.GetPropertyTypes(contextOfStateMachine).Where(p => p.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY))
 					{
 						// Reference properties are offered only when they accept the project user
 						// stereotype, so a property already listed under another stereotype is not
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 					// String properties are listed after the reference properties, and any string
 					// property is accepted; a name already taken by a reference property is
 					// skipped.
-					foreach (IPropertyType propertyType in stereoType.GetPropertyTypes(contextOfStateMachine).Where(p => p.Type == PropertyTypeType.String))
+					foreach (IPropertyType propertyType in stereoType.GetPropertyTypes(contextOfStateMachine).Where(p => p.Type == PropertyTypeType.PTT_STRINGPROPERTY))
 					{
 						if (!omProperties.StaticParameterListValues.Items.Any(e => e.DisplayName == propertyType.Name))
 						{
@@ -169,11 +169,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			{
 				// Properties of any other type, or references to a different stereotype, are left
 				// untouched.
-				if (propertyType.Type == PropertyTypeType.String)
+				if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
 				{
 					contextElement.SetPropertyValueAsString(session, propertyName, null, contextOfElement);
 				}
-				else if (propertyType.Type == PropertyTypeType.Reference &&
+				else if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
 				         propertyType.AcceptedStereoType == session.GetGlobalStereoTypeByType(typeof(ProjectUser)))
 				{
 					contextElement.SetPropertyValueAsReference(session, propertyName, (IElement)null, contextOfElement);
@@ -181,11 +181,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			}
 			else
 			{
-				if (propertyType.Type == PropertyTypeType.String)
+				if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
 				{
 					contextElement.SetPropertyValueAsString(session, propertyName, databaseUser.FullName, contextOfElement);
 				}
-				else if (propertyType.Type == PropertyTypeType.Reference &&
+				else if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
 				         propertyType.AcceptedStereoType == session.GetGlobalStereoTypeByType(typeof(ProjectUser)))
 				{
 					// projectUser stays null when the context is not a Project or the user has no

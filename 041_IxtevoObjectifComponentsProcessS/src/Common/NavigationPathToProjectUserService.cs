@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         // Only object-valued stereotype properties whose accepted stereotype maps
                         // to ProjectUser end a path here.
                         var opProjectUser = stereoTypeWithSubTypes.PropertyTypes
-                            .Where(pt => pt.Type == PropertyTypeType.Object &&
+                            .Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
                                          pt.AcceptedStereoType.GetObjectifType() == typeof(ProjectUser).FullName);
                         foreach (var pt in opProjectUser)
                         {
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         // Sollten noch einmal andere Entitäten mit der gleichen Semantik
                         // hinzukommen, ist hier zusätzlicher Bedarf.
                         var opProjectGroups = stereoTypeWithSubTypes.PropertyTypes
-                            .Where(pt => pt.Type == PropertyTypeType.Object &&
+                            .Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
                                          pt.AcceptedStereoType.GetObjectifType() == typeof(ProjectGroup).FullName);
                         foreach (var pt in opProjectGroups)
                         {
@@ -743,7 +743,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 foreach (var stereoTypeWithSubTypes in GetStereoTypeWithAllSubStereoTypes(session, elementContext, stereoType))
                 {
                     var opProjectUsers = stereoTypeWithSubTypes.PropertyTypes
-                        .Where(pt => pt.Type == PropertyTypeType.Object &&
+                        .Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
                                      pt.AcceptedStereoType.GetObjectifType() == typeof(ProjectUser).FullName);
                     foreach (var pt in opProjectUsers)
                     {
@@ -759,7 +759,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     // Sollten noch einmal andere Entitäten mit der gleichen Semantik
                     // hinzukommen, ist hier zusätzlicher Bedarf.
                     var opProjectGroups = stereoTypeWithSubTypes.PropertyTypes
-                        .Where(pt => pt.Type == PropertyTypeType.Object &&
+                        .Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
                                      pt.AcceptedStereoType.GetObjectifType() == typeof(ProjectGroup).FullName);
                     foreach (var pt in opProjectGroups)
                     {

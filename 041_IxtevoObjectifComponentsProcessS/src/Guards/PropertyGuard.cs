@@ -294,7 +294,7 @@ public class PropertyGuard : IGuard
             // External references are not simple types, so they get the reference context here
             // explicitly; otherwise IsSimplePropertyType would reject them and the "is" and "is
             // not" operators could never match.
-            if (pType.Type == PropertyTypeType.ExternalReference)
+            if (pType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 propertyContext = ConfigurationParameterValueKind.UserDefinedReference;
             }

@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			}
 
 			IPropertyType workItemIdPropertyType = userStoryStereoType.GetOrCreatePropertyType(session, "AzureId",
-				PropertyTypeType.StringPropType, project);
+				PropertyTypeType.PTT_STRINGPROPERTY, project);
 
 			List<RequirementReference> requirementReferencesInSynchronizationPackage;
 			List<Requirement> requirementsForSynchronization =
@@ -1352,7 +1352,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			}
 
 			return requirementStereoType.GetOrCreatePropertyType(session, "AzureWorkItemId",
-				PropertyTypeType.StringPropType, project);
+				PropertyTypeType.PTT_STRINGPROPERTY, project);
 		}
 
 		private void PerformImportFromAzureDevOpsProject(RiaSession session,
@@ -1376,7 +1376,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			}
 
 			IPropertyType requirementAttachRshipAzureIdPropertyType = requirementAttachRshipStereoType.GetOrCreatePropertyType(session, "AzureId",
-				PropertyTypeType.StringPropType, project);
+				PropertyTypeType.PTT_STRINGPROPERTY, project);
 
 			List<RequirementReference> requirementReferencesInSynchronizationPackage;
 			List<Requirement> requirementsForSynchronization =

@@ -719,7 +719,7 @@ public class JiraSynchronization(
         var context = session.GetContext(requirement.Instance.CastToIElement());
         // Makes sure the "JiraId" property exists in the requirement's context before any
         // attachment link stores the Jira attachment id in it.
-        requirementAttachRship.GetOrCreatePropertyType(session, "JiraId", PropertyTypeType.String, context);
+        requirementAttachRship.GetOrCreatePropertyType(session, "JiraId", PropertyTypeType.PTT_STRINGPROPERTY, context);
 
         // Every local attachment is uploaded again on each run. The new Jira id replaces the
         // stored one, so the older upload no longer matches and is then deleted by
@@ -1258,7 +1258,7 @@ public class JiraSynchronization(
 
         // Makes sure the property type exists before values are written, so the export can later
         // read the parent key back for sub-tasks.
-        _ = reqStereoType.GetOrCreatePropertyType(session, "ParentIssueKey", PropertyTypeType.String, configuration.Project);
+        _ = reqStereoType.GetOrCreatePropertyType(session, "ParentIssueKey", PropertyTypeType.PTT_STRINGPROPERTY, configuration.Project);
 
         foreach (var jiraIssue in restApiItems)
         {
@@ -1286,7 +1286,7 @@ public class JiraSynchronization(
             throw new Exception(GetMessageExceptionString("Synchronization_Error_StereoTypeNotFound", "RequirementAttachRship"));
         }
 
-        requirementAttachRshipStereoType.GetOrCreatePropertyType(session, "JiraId", PropertyTypeType.String, configuration.Project);
+        requirementAttachRshipStereoType.GetOrCreatePropertyType(session, "JiraId", PropertyTypeType.PTT_STRINGPROPERTY, configuration.Project);
 
         foreach (var restApiItem in restApiItems)
         {
@@ -1623,7 +1623,7 @@ public class JiraSynchronization(
     private static void EnsureIssueLinksPropertyTypeExists(RiaSession session, Requirement issueAsRequirement)
     {
 #pragma warning disable 618
-        issueAsRequirement.StereoType.GetOrCreatePropertyType(session, "issuelinks", PropertyTypeType.ExtendedText,
+        issueAsRequirement.StereoType.GetOrCreatePropertyType(session, "issuelinks", PropertyTypeType.PTT_LARGESTRINGPROPERTY,
             session.GetContext(issueAsRequirement.Instance.CastToIElement()));
 #pragma warning restore 618
     }

@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
                 // For a relationship end, the property it points at through PropertyType is
                 // exported as well, together with the stereotypes that property belongs to.
-                if (property.Type == PropertyTypeType.RshipEnd && property.PropertyType != null)
+                if (property.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && property.PropertyType != null)
                 {
                     AddPropertyExportData(session, property.PropertyType, requiredStereoTypes);
                 }
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
             // LargeTextFormat is only written for LargeText properties. For all other types it
             // stays unset.
-            if (propertyType.Type == PropertyTypeType.LargeText)
+            if (propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY)
             {
                 exportModel.LargeTextFormat = propertyType.LargeTextFormat.ToString();
             }
@@ -353,7 +353,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         private static IEnumerable<UserDefinedPropertyEnumValueExportImportData> GetPropertyEnumValues(RiaSession session, IPropertyType propertyType)
         {
             // Non-enum properties export null rather than an empty list.
-            if (propertyType.Type != PropertyTypeType.Enum)
+            if (propertyType.Type != PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 return null;
             }

@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         private static IEnumerable<ExtensionImportConflictViewData> CheckForReferencePropertyConflicts(RiaSession session, IStereoType contextStereoType, UserDefinedPropertyExportImportData importingProperty,
             IPropertyType existingPropertyType)
         {
-            if (existingPropertyType.Type != PropertyTypeType.Reference)
+            if (existingPropertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 // Nothing more to check if this is not a reference property.
                 yield break;
@@ -481,7 +481,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         {
             // The imported type is still a string here, so it is compared case-insensitively with
             // the enum name instead of parsed.
-            if (!importingProperty.Type.Equals(PropertyTypeType.Reference.ToString(), StringComparison.InvariantCultureIgnoreCase))
+            if (!importingProperty.Type.Equals(PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY.ToString(), StringComparison.InvariantCultureIgnoreCase))
             {
                 // Nothing more to check if it is not a reference property.
                 yield break;

@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 throw new InvalidOperationException($"Could not determine '{resolvedPropertyKey}' property type.");
             }
 
-            if (iPropertyType.Type != PropertyTypeType.Reference)
+            if (iPropertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 return new PropertyResolverInfo(propertyResolver, resolvedPropertyKey, targetType, userDefinedPropertyResolver.GetPropertyType(iPropertyType));
             }

@@ -574,7 +574,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             // The id property is created on the base requirement stereotype, so every
             // sub-stereotype inherits it.
             var jiraItemIdPropertyType = requirementStereoType.GetOrCreatePropertyType(session, _restApiItemIdPropertyName,
-                PropertyTypeType.Normal, project);
+                PropertyTypeType.PTT_STRINGPROPERTY, project);
 
             // Sub-stereotypes that declare their own property with the same name would hide the
             // inherited one.
@@ -594,7 +594,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             foreach (var stereoType in allSubStereoTypes)
             {
                 var propertyType = stereoType.GetOrCreatePropertyType(session, _restApiItemIdPropertyName,
-                    PropertyTypeType.Normal, project);
+                    PropertyTypeType.PTT_STRINGPROPERTY, project);
 
                 // Stache actual value under deprecated property type name, that we can change the name of the property type
                 propertyType.Name = _restApiItemIdPropertyName + "_Deprecated"; 
@@ -1502,7 +1502,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
                 var propertyType = stereoType.GetPropertyTypeByName(propertyMapping.MappedPropertyName, session.GetContext());
                 // LargeText values are written straight into the property collection. The resolver
                 // below may then set the same property again if it can resolve it.
-                if (propertyType != null && propertyType.Type == PropertyTypeType.LargeText)
+                if (propertyType != null && propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY)
                 {
                     UpdateLargeTextProperty(requirement, propertyType, fieldValue);
                 }
@@ -1722,7 +1722,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
 
                 // LargeText properties are read as a raw string and always count as resolved, even
                 // when empty.
-                if (propertyType != null && propertyType.Type == PropertyTypeType.LargeText)
+                if (propertyType != null && propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY)
                 {
                     wasPropertyResolved = true;
                     var propertyValue = requirement.Instance.GetPropertyValueAsString(propertyMapping.MappedPropertyName, session.GetContext(requirement.Instance));
