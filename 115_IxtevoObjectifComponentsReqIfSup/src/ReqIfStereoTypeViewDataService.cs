@@ -103,16 +103,16 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
             return propertyTypes.Where(cur =>
             {
                 Boolean filterBuiltInProperty = filteredBuiltInProperties.Contains(cur.Name);
-                Boolean filterUnsupportedTypes = cur.Type == PropertyTypeType.LongText
-                    || cur.Type == PropertyTypeType.Text
-                    || cur.Type == PropertyTypeType.Enumeration
-                    || cur.Type == PropertyTypeType.Version
-                    || cur.Type == PropertyTypeType.Any
-                    || cur.Type == PropertyTypeType.Integer
-                    || cur.Type == PropertyTypeType.Real
-                    || cur.Type == PropertyTypeType.Date
-                    || cur.Type == PropertyTypeType.Boolean
-                    || cur.Type == PropertyTypeType.User;
+                Boolean filterUnsupportedTypes = cur.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_ENUMPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_DATEPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_BOOLEANPROPERTY
+                    || cur.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY;
 
                 // A property is kept when its type is in the list above and its name is not a
                 // filtered built-in one.

@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             // calendar date sources.
             var textPropertyTypes = session.TryGetGlobalStereoTypeByFullTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement").
                 GetContextPropertyTypes(sourceEntity).
-                Where(pt => pt.Type == PropertyTypeType.Type_Date || pt.Type == PropertyTypeType.Type_DateTime_UTC);
+                Where(pt => pt.Type == PropertyTypeType.PTT_DATEPROPERTY || pt.Type == PropertyTypeType.PTT_DATETIMEPROPERTY);
 
             // An empty name is put first so the dialog always has a blank choice, and the list is
             // never empty even when no date properties exist.

@@ -563,7 +563,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
             // For DateTimeOrLoV values, only the text before the first space is kept. For example,
             // "01.02.2024 10:00" becomes "01.02.2024".
-            if (propertyType != null && propertyType.Type == PropertyTypeType.DateTimeOrLoV)
+            if (propertyType != null && propertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
             {
                 propertyValue = propertyValue.ToString().Split(' ')[0];
             }

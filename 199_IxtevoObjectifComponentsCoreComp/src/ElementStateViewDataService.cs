@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             // The second pass uses an empty filter, so inherited types are merged without
             // filtering again.
             stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(stereotypePropertyTypes, contextElement), nameof(IElement.PropertyTypes), new Filter[0]);
-            var referenceProperties = stereotypePropertyTypes.Where(pt => pt.Type == PropertyTypeType.Object && pt.PropertyType != null);
+            var referenceProperties = stereotypePropertyTypes.Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.PropertyType != null);
             foreach (var referenceProperty in referenceProperties)
             {
                 var referencingProperties = sourceEntity.GetReferencingPropertiesForInverseReference(referenceProperty, session);
@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             var stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextRevision), nameof(IElement.PropertyTypes), filter);
             stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(stereotypePropertyTypes, contextRevision), nameof(IElement.PropertyTypes), new Filter[0]);
 
-            var referenceProperties = stereotypePropertyTypes.Where(pt => pt.Type == PropertyTypeType.Object && pt.PropertyType != null);
+            var referenceProperties = stereotypePropertyTypes.Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.PropertyType != null);
             foreach (var referenceProperty in referenceProperties)
             {
                 var referencingProperties = sourceEntity.GetReferencingPropertiesForInverseReference(referenceProperty, session);

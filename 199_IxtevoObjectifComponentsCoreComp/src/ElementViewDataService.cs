@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 "PropertyTypes", new Filter[0]);
 
             foreach (var pt in contextPropertyTypes.Where(pt =>
-                pt.Type == PropertyTypeType.Reference && pt.PropertyType != null))
+                pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.PropertyType != null))
             {
                 var elementProperties = sourceEntity.GetReferencingPropertiesForInverseReference(pt, session);
 
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 "PropertyTypes", new Filter[0]);
 
             foreach (var pt in contextPropertyTypes.Where(pt =>
-                pt.Type == PropertyTypeType.Reference && pt.PropertyType != null))
+                pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.PropertyType != null))
             {
                 var elementProperties = sourceEntity.GetReferencingPropertiesForInverseReference(pt, session);
 

@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
 
                 // Large-text values are skipped when the formats differ, since copying the stored
                 // value into another format would misrepresent the content.
-                if (sourcePropertyType.Type == PropertyTypeType.LargeText && sourcePropertyType.LargeTextFormat != targetPropertyType.LargeTextFormat)
+                if (sourcePropertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY && sourcePropertyType.LargeTextFormat != targetPropertyType.LargeTextFormat)
                 {
                     AddPropertyUpdateDetailMessage(logEntry, PropertyValueMismatchLocalizationKey, sourcePropertyType.Name);
                     continue;

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
             // a reflected property keeps the reflected entry, and the value set is dropped.
             foreach (var propertyType in contextStereoType.GetPropertyTypes(_elementContext))
             {
-                if (propertyType.Type == PropertyTypeType.ValueSetMultiple)
+                if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
                 {
                     if (!joinProperties.ContainsKey(propertyType.Name))
                     {

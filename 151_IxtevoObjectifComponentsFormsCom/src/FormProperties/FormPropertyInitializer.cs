@@ -244,15 +244,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
             resultViewData.PropertyType = propertyType.Type.ToString();
             resultViewData.ByteArrayFormat = propertyType.ByteArrayFormat;
             // A large text format is kept only for String properties; every other type gets None.
-            resultViewData.LargeTextFormat = resultViewData.PropertyType == PropertyTypeType.String.ToString() ? propertyType.LargeTextFormat : LargeTextFormat.Undefined;
+            resultViewData.LargeTextFormat = resultViewData.PropertyType == PropertyTypeType.PTT_STRINGPROPERTY.ToString() ? propertyType.LargeTextFormat : LargeTextFormat.Undefined;
             resultViewData.PropertyDescription = propertyType.Description;
 
             // An enum literal whose type is an Enumeration with a parent is shown as a collection
             // targeting that parent; an Enumeration property instead targets its accepted
             // stereotype without becoming a collection.
-            if (propertyType.Type == PropertyTypeType.EnumLit && propertyType.PropertyType != null)
+            if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType.PropertyType != null)
             {
-                if (propertyType.PropertyType.Type == PropertyTypeType.Enumeration && propertyType.PropertyType.Parent != null)
+                if (propertyType.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType.PropertyType.Parent != null)
                 {
                     resultViewData.IsCollectionProperty = true;
                     resultViewData.TryToAddRelationshipTargetType(
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
                         propertyType.PropertyType.Parent);
                 }
             }
-            else if (propertyType.Type == PropertyTypeType.Enumeration && propertyType.AcceptedStereoType != null)
+            else if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType.AcceptedStereoType != null)
             {
                 resultViewData.TryToAddRelationshipTargetType(
                     propertyType.AcceptedStereoType.GetObjectifType(),

@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 newRelationshipProperty.InitiallyEmptyOrDefault = true;
             }
 
-            if (propertyType.Type == PropertyTypeType.ElementReference)
+            if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 var modelElementPropertyType = propertyType.GetAcceptedStereoType(_service);
                 newRelationshipProperty = InitElementReferenceRelationshipPropertyViewData(contextElement, propertyName, modelElementPropertyType, modelElementPropertyType, true, false);

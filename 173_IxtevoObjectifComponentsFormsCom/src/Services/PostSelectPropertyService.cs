@@ -348,10 +348,10 @@ public static class PostSelectPropertyService
 
                     switch (propertyType)
                     {
-                        case PropertyTypeType.DateTime:
+                        case PropertyTypeType.PTT_DATETIMEPROPERTY:
                             formControlDateTimeBoxTypeItem.Value = FormControlDateTimeBoxType.DateTime;
                             return true;
-                        case PropertyTypeType.TimeSpan:
+                        case PropertyTypeType.PTT_TIMESPANPROPERTY:
                             formControlDateTimeBoxTypeItem.Value = FormControlDateTimeBoxType.Time;
                             return true;
                         // Other property types keep whatever box type is already set.

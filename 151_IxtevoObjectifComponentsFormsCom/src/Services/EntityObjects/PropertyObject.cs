@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
 
       // Only reference properties keep their referenced element; for all other types the field
       // stays null.
-      if (Type != PropertyTypeType.Reference)
+      if (Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
       {
         return;
       }
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
       propertyTypeInstance = propertyType;
       parent = revision.Parent;
 
-      if (Type != PropertyTypeType.Reference)
+      if (Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
       {
         return;
       }
