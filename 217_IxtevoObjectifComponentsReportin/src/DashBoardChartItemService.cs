@@ -380,9 +380,9 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
         /// </summary>
         private static bool IsNumericProperty(IPropertyType contextPropertyType)
         {
-            return contextPropertyType.Type == PropertyTypeType.Integer
-                   || contextPropertyType.Type == PropertyTypeType.Real
-                   || contextPropertyType.Type == PropertyTypeType.String;
+            return contextPropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                   || contextPropertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
+                   || contextPropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY;
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 resultViewData.PropertyDescription = property.Description;
                 // A target type name is set only for generic properties that have an accepted
                 // stereotype. Otherwise the field keeps whatever the view data started with.
-                if (property.Type == PropertyTypeType.GenericProperty && property.AcceptedStereoType != null)
+                if (property.Type == PropertyTypeType.PTT_STRINGPROPERTY && property.AcceptedStereoType != null)
                     resultViewData.GenericPropertyTargetTypeFullName = property.AcceptedStereoType.GetObjectifType();
                 resultViewData.PropertyTypeKind = PropertyTypeKindUtils.GetPropertyTypeKind(property);
                 if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enumeration)

@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
 			if (queryInstance?.QueryType?.ContextElementFullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
 			{
 				var stereotype = session.TryGetGlobalStereoTypeByFullTypeName ("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement");
-				var pts = stereotype.GetContextPropertyTypes (project).Where(pt => pt.Type == PropertyTypeType.DateTime || pt.Type == PropertyTypeType.Date).
+				var pts = stereotype.GetContextPropertyTypes (project).Where(pt => pt.Type == PropertyTypeType.PTT_DATETIMEPROPERTY || pt.Type == PropertyTypeType.PTT_DATEPROPERTY).
 					Select(pt => pt.Name);
 				// The configured start date property must name a Date or DateTime property type in
 				// this project's context. An empty name never qualifies.

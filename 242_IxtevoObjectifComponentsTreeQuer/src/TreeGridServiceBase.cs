@@ -1633,18 +1633,18 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 {
                     // Only these scalar property types become selectable columns; other types are
                     // left out.
-                    if (propertyType.Type == PropertyTypeType.Boolean
-                        || propertyType.Type == PropertyTypeType.Enumeration
-                        || propertyType.Type == PropertyTypeType.ImmutableDecimal
-                        || propertyType.Type == PropertyTypeType.Integer
-                        || propertyType.Type == PropertyTypeType.Text
-                        || propertyType.Type == PropertyTypeType.Decimal
-                        || propertyType.Type == PropertyTypeType.Byte
-                        || propertyType.Type == PropertyTypeType.Date
-                        || propertyType.Type == PropertyTypeType.DateTime
-                        || propertyType.Type == PropertyTypeType.Double
-                        || propertyType.Type == PropertyTypeType.LargeText
-                        || propertyType.Type == PropertyTypeType.Long)
+                    if (propertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY
+                        || propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
                     {
                         yield return new TreeQueryElementUserDefinedProperty(attributeTable, propertyType, propertyType.Uuid.ToString(), propertyType.Name);
                     }

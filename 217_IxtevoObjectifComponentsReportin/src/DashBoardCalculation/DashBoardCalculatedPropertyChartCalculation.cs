@@ -92,14 +92,14 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
                     long value = 0;
                     if (property != null)
                     {
-                        if (property.PropertyType.Type == PropertyTypeType.IntegerProperty
-                            || property.PropertyType.Type == PropertyTypeType.TimeStampProperty)
+                        if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                            || property.PropertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
                         {
                             // Integer and timestamp properties are read as long; a missing value
                             // counts as 0.
                             value = property.ValueAsLong ?? default;
                         }
-                        else if (property.PropertyType.Type == PropertyTypeType.MeasureProperty)
+                        else if (property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
                         {
                             // Measures are truncated toward zero, so 2.9 becomes 2 and 0.7 becomes
                             // 0.

@@ -126,18 +126,18 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices.Extens
                 if (propertyTypes.Any(pt => pt.Name == propertyType.Name))
                     continue;
 
-                if (propertyType.Type != PropertyTypeType.Enumeration &&
-                    propertyType.Type != PropertyTypeType.Relation &&
-                    propertyType.Type != PropertyTypeType.Boolean &&
-                    propertyType.Type != PropertyTypeType.Date &&
-                    propertyType.Type != PropertyTypeType.Datetime &&
-                    propertyType.Type != PropertyTypeType.Number &&
-                    propertyType.Type != PropertyTypeType.BigDecimal &&
-                    propertyType.Type != PropertyTypeType.Object &&
-                    propertyType.Type != PropertyTypeType.Integer &&
-                    propertyType.Type != PropertyTypeType.String &&
-                    propertyType.Type != PropertyTypeType.FloatString &&
-                    propertyType.Type != PropertyTypeType.Hyperlink) 
+                if (propertyType.Type != PropertyTypeType.PTT_ENUMPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_BOOLEANPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_DATEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_NUMERICPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_DOUBLEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_NUMERICPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_DOUBLEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_LINKPROPERTY) 
                     continue;
                 
                 propertyTypes.Add(propertyType);

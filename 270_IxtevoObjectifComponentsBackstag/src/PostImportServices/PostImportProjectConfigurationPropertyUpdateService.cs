@@ -171,25 +171,25 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.PostIm
 			switch (configurationProperty.PropertyType)
 			{
 				case XmiConfigurationPropertyType.BooleanProperty:
-					return propertyType.Type == PropertyTypeType.Boolean;
+					return propertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY;
 				case XmiConfigurationPropertyType.DateProperty:
-					return propertyType.Type == PropertyTypeType.Date;
+					return propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY;
 				case XmiConfigurationPropertyType.DateMonthProperty:
-					return propertyType.Type == PropertyTypeType.DateMonth;
+					return propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY;
 				case XmiConfigurationPropertyType.DoubleProperty:
-					return propertyType.Type == PropertyTypeType.Double;
+					return propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY;
 				case XmiConfigurationPropertyType.EnumProperty:
-					return propertyType.Type == PropertyTypeType.Enum;
+					return propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY;
 				case XmiConfigurationPropertyType.LinkProperty:
-					return propertyType.Type == PropertyTypeType.Link;
+					return propertyType.Type == PropertyTypeType.PTT_LINKPROPERTY;
 				case XmiConfigurationPropertyType.LongProperty:
-					return propertyType.Type == PropertyTypeType.Long;
+					return propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY;
 				case XmiConfigurationPropertyType.PictureProperty:
-					return propertyType.Type == PropertyTypeType.Picture;
+					return propertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY;
 				case XmiConfigurationPropertyType.TextProperty:
 					// Text settings match only standard-format text properties, so a configured
 					// text value is never written into a large or formatted text property.
-					return propertyType.Type == PropertyTypeType.Text && propertyType.LargeTextFormat == LargeTextFormat.Standard;
+					return propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY && propertyType.LargeTextFormat == LargeTextFormat.Standard;
 				default:
 					return false;
 			}
