@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             var filterProperties = new List<KeyValuePair<string, QueryPropertyViewModel>>();
 
             // Compared as a string because PropertyType holds a type name as text.
-            var navigationPropertyKindName = PropertyTypeType.Navigation_to_Entity.ToString();
+            var navigationPropertyKindName = PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY.ToString();
 
             //Filter out boolean properties from list of filterable properties
             foreach (var propertyInfo in _properties)

@@ -29,14 +29,14 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             switch (propertyTypeType)
             {
                 // Numeric and Float share one string; any other type maps to an empty string.
-                case PropertyTypeType.Text:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     return OfficeCoreConstants.OFFICEDOCUMENT.PROPERTY_TYPE_TYPE_STRING;
-                case PropertyTypeType.Numeric:
-                case PropertyTypeType.Float:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return OfficeCoreConstants.OFFICEDOCUMENT.PROPERTY_TYPE_TYPE_NUMERIC;
-                case PropertyTypeType.Enumerated:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     return OfficeCoreConstants.OFFICEDOCUMENT.PROPERTY_TYPE_TYPE_ENUM;
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return OfficeCoreConstants.OFFICEDOCUMENT.PROPERTY_TYPE_TYPE_BOOLEAN;
                 default:
                     return string.Empty;

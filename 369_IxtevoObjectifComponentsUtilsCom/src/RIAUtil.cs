@@ -678,8 +678,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       if (property == null)
         return String.Empty;
 
-      if (property.PropertyType.Type != PropertyTypeType.StructuredText)
-        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.StructuredText));
+      if (property.PropertyType.Type != PropertyTypeType.PTT_XHTMLPROPERTY)
+        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.PTT_XHTMLPROPERTY));
 
       // An extends relationship with no stored references yields "Extension" rather than an empty
       // string. A missing property still yields empty.
@@ -710,8 +710,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       if (property == null)
         return result;
 
-      if (property.PropertyType.Type != PropertyTypeType.StructuredText)
-        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.StructuredText));
+      if (property.PropertyType.Type != PropertyTypeType.PTT_XHTMLPROPERTY)
+        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.PTT_XHTMLPROPERTY));
 
       if (property.ElementPropertyReferences.Count == 0)
         return result;
@@ -728,8 +728,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       if (property == null)
         return String.Empty;
 
-      if (property.PropertyType.Type != PropertyTypeType.StructuredText)
-        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.StructuredText));
+      if (property.PropertyType.Type != PropertyTypeType.PTT_XHTMLPROPERTY)
+        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.PTT_XHTMLPROPERTY));
 
       if (property.ElementPropertyReferences.Count == 0)
       {
@@ -761,8 +761,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       if (property == null)
         return String.Empty;
 
-      if (property.PropertyType.Type != PropertyTypeType.StructuredText)
-        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.StructuredText));
+      if (property.PropertyType.Type != PropertyTypeType.PTT_XHTMLPROPERTY)
+        throw new Exception(String.Format("Property '{0}' must have the property type of type '{1}.", propertyName, PropertyTypeType.PTT_XHTMLPROPERTY));
 
       if (property.ElementPropertyReferences.Count == 0)
         return String.Empty;

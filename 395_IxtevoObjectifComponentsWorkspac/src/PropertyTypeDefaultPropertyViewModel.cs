@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             if (ParentViewModel is StereoTypePropertyTypeViewModel)
             {
                 var stpvm = (StereoTypePropertyTypeViewModel)ParentViewModel;
-                if (stpvm.Type == PropertyTypeType.Enum && stpvm.EnumPropertyTypeView != null && ValueAsEnumValueId != null)
+                if (stpvm.Type == PropertyTypeType.PTT_ENUMPROPERTY && stpvm.EnumPropertyTypeView != null && ValueAsEnumValueId != null)
                 {
                     // Matches ignoring version, so a stored id with an older version still selects
                     // its value; if none matches, the selection becomes null.

@@ -784,7 +784,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 				
 				// Boolean types need a concrete default of false instead of null.
 				// UpdatePropertyTypesForSave clears the flag again for every other type.
-				if (pt.Type == PropertyTypeType.Boolean)
+				if (pt.Type == PropertyTypeType.PTT_BOOLEANPROPERTY)
 				{
 					if (!pt.DefaultValue.ValueAsBool.HasValue)
 					{
@@ -815,13 +815,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			foreach (var pt in stereoTypeDetailViewData.PropertyTypes.Items)
 			{
 				// for non-boolean property reset the boolean default value
-				if (pt.Type != PropertyTypeType.Boolean && pt.DefaultValue != null)
+				if (pt.Type != PropertyTypeType.PTT_BOOLEANPROPERTY && pt.DefaultValue != null)
 				{
 					pt.DefaultValue.ValueAsBool = null;
 				}
 
 				// LargeTextFormat
-				if (pt.Type != PropertyTypeType.LargeText)
+				if (pt.Type != PropertyTypeType.PTT_LARGESTRINGPROPERTY)
 				{
 					pt.LargeTextFormat = LargeTextFormat.RTF;
 				}
@@ -1618,7 +1618,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
 			// Reference rows are ordinary property types created directly as PropertyGroup, so
 			// they pass the reference filter.
-			viewModel.Type = PropertyTypeType.PropertyGroup;
+			viewModel.Type = PropertyTypeType.PTT_STRINGPROPERTY;
 			_propertyTypes.Add(this, viewModel);
 			return viewModel;
 		}

@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
                     // Switching to EntityData changes how FormulaPropertyTypeFullTypeName is
                     // shown, so bindings on it are refreshed even though its value is unchanged.
-                    if (_type == PropertyTypeType.EntityData)
+                    if (_type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
                     {
                         FirePropertyChanged("FormulaPropertyTypeFullTypeName");
                     }
@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         {
             // Enum rules apply only when Type is Enum and an enum view is attached. Otherwise the
             // enum data does not affect validity.
-            if (_enumPropertyTypeView == null || Type != PropertyTypeType.Enum)
+            if (_enumPropertyTypeView == null || Type != PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 return true;
             }

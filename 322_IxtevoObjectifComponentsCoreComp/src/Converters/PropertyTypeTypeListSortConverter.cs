@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
         {
             if (value != null && value is IEnumerable<PropertyTypeType> )
             {
-                List<PropertyTypeType> propertyTypeTypes = ((IEnumerable<PropertyTypeType>)value).Where(val => val != PropertyTypeType.RootViewModel).ToList();
+                List<PropertyTypeType> propertyTypeTypes = ((IEnumerable<PropertyTypeType>)value).Where(val => val != PropertyTypeType.PTT_STRINGPROPERTY).ToList();
                 // The result is a new list, so the source is not reordered. List.Sort is not
                 // stable, so kinds with the same text may swap places.
                 propertyTypeTypes.Sort(ComparePropertyTypeTypes);

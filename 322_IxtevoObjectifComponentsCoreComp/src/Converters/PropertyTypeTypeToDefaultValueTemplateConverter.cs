@@ -25,47 +25,47 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                 {
                     // Reference, code, link and date kinds deliberately keep the read-only
                     // template.
-                    case PropertyTypeType.ComReference:
+                    case PropertyTypeType.PTT_COMPROPERTY:
                         break;
-                    case PropertyTypeType.Boolean:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         templateName = "PropertyTypeDefaultValueBooleanCellTemplate";
                         break;
-                    case PropertyTypeType.Enum:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         templateName = "PropertyTypeDefaultValueEnumCellTemplate";
                         break;
-                    case PropertyTypeType.InverseReference:
+                    case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                         break;
-                    case PropertyTypeType.Numeric:
+                    case PropertyTypeType.PTT_NUMERICPROPERTY:
                         templateName = "PropertyTypeDefaultValueNumericCellTemplate";
                         break;
-                    case PropertyTypeType.FormulaNumeric:
+                    case PropertyTypeType.PTT_FORMULAPROPERTY:
                         templateName = "PropertyTypeDefaultValueFormulaCellTemplate";
                         break;
-                    case PropertyTypeType.Code:
+                    case PropertyTypeType.PTT_CODEPROPERTY:
                         break;
-                    case PropertyTypeType.FloatingPoint:
+                    case PropertyTypeType.PTT_DOUBLEPROPERTY:
                         templateName = "PropertyTypeDefaultValueDoubleCellTemplate";
                         break;
-                    case PropertyTypeType.ElementReference:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                         break;
-                    case PropertyTypeType.String:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
                         templateName = "PropertyTypeDefaultValueStringCellTemplate";
                         break;
-                    case PropertyTypeType.ElementReferences:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                         break;
-                    case PropertyTypeType.Link:
+                    case PropertyTypeType.PTT_LINKPROPERTY:
                         break;
-                    case PropertyTypeType.LargeString:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                         templateName = "PropertyTypeDefaultValueLargeTextCellTemplate";
                         break;
-                    case PropertyTypeType.ByteArray:
+                    case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                         templateName = "PropertyTypeDefaultValueByteArrayCellTemplate";
                         break;
-                    case PropertyTypeType.Date:
+                    case PropertyTypeType.PTT_DATEPROPERTY:
                         break;
-                    case PropertyTypeType.DateTime:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         break;
-                    case PropertyTypeType.XHTML:
+                    case PropertyTypeType.PTT_XHTMLPROPERTY:
                         templateName = "PropertyTypeDefaultValueXHTMLCellTemplate";
                         break;
                     default:

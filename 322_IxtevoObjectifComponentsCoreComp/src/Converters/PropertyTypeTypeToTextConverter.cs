@@ -39,71 +39,71 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
             switch (propertyTypeType)
             {
-                case PropertyTypeType.ComReference:
+                case PropertyTypeType.PTT_COMPROPERTY:
                     key = "PropertyTypeType_ComReference";
                     defaultText = "COM-Referenz";
                     break;
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     key = "PropertyTypeType_Boolean";
                     defaultText = "Boolean";
                     break;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     key = "PropertyTypeType_Enum";
                     defaultText = "Aufzählung";
                     break;
-                case PropertyTypeType.InverseReference:
+                case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                     key = "PropertyTypeType_InverseReference";
                     defaultText = "Inverse Referenz";
                     break;
-                case PropertyTypeType.Numeric:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     key = "PropertyTypeType_Numeric";
                     defaultText = "Numerisch";
                     break;
-                case PropertyTypeType.FormulaNumeric:
+                case PropertyTypeType.PTT_FORMULAPROPERTY:
                     key = "PropertyTypeType_FormulaNumeric";
                     defaultText = "Berechnet (Numerisch)";
                     break;
-                case PropertyTypeType.Code:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                     key = "PropertyTypeType_Code";
                     defaultText = "Code";
                     break;
-                case PropertyTypeType.FloatingPoint:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     key = "PropertyTypeType_FloatingPoint";
                     defaultText = "Fließkomma Zahl";
                     break;
-                case PropertyTypeType.ElementReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     key = "PropertyTypeType_ElementReference";
                     defaultText = "Referenz";
                     break;
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     key = "PropertyTypeType_String";
                     defaultText = "Text";
                     break;
-                case PropertyTypeType.ElementReferences:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                     key = "PropertyTypeType_ElementReferences";
                     defaultText = "ReferenzListe";
                     break;
-                case PropertyTypeType.Link:
+                case PropertyTypeType.PTT_LINKPROPERTY:
                     key = "PropertyTypeType_Link";
                     defaultText = "Hyperlink";
                     break;
-                case PropertyTypeType.LargeString:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     key = "PropertyTypeType_LargeString";
                     defaultText = "LargeText";
                     break;
-                case PropertyTypeType.ByteArray:
+                case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                     key = "PropertyTypeType_ByteArray";
                     defaultText = "Datei";
                     break;
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     key = "PropertyTypeType_Date";
                     defaultText = "Datum";
                     break;
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     key = "PropertyTypeType_DateTime";
                     defaultText = "DatumZeit";
                     break;
-                case PropertyTypeType.XHTML:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     key = "PropertyTypeType_XHTML";
                     defaultText = "XHTML";
                     break;

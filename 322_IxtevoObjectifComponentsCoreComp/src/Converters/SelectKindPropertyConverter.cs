@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
             var result = userPropertiesOfElement.OfType<UserPropertyViewModel>().FirstOrDefault(u => u.PropertyTypeName.ToLowerInvariant() == propertyTypeName);
             // A matching property that is not an enumeration is treated as no kind property.
-            if (result != null && result.PropertyTypetype != PropertyTypeType.Enumeration)
+            if (result != null && result.PropertyTypetype != PropertyTypeType.PTT_ENUMPROPERTY)
                 return null;
             return result;
         }

@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 {
                     propertyTypeKind = EntityPropertyInfoUtil.GetPropertyTypeKind(queryProperty, entityPropertyInfo);
                     isContextSpecificUserDefinedProperty = entityPropertyInfo.UserDefinedPropertyType != null &&
-                                                           entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.CompositeType &&
+                                                           entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY &&
                                                            IsContextSpecificUserDefinedProperty(queryProperty, entityPropertyInfo, isMultiProjectQuery, propertySourceEntity);
                 }
 
@@ -386,7 +386,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // type may differ between the contexts of the root objects.
             if (isContextSpecificUserDefinedProperty)
             {
-                if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.CompositeType ||
+                if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
                     (contextElementsOfRootObjects != null && !HasSamePropertyTypeInAllContexts(entityPropertyInfo.UserDefinedPropertyType, contextElementsOfRootObjects)))
                 {
                     return true;

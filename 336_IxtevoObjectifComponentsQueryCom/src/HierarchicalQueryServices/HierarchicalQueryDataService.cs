@@ -277,8 +277,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 					session.TryGetGlobalStereoTypeByFullTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
 						.GetContextPropertyTypes(project)
 						.Where(pt =>
-							pt.Type == PropertyTypeType.SimpleType ||
-							pt.Type == PropertyTypeType.MethodWithCaching)
+							pt.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+							pt.Type == PropertyTypeType.PTT_STRINGPROPERTY)
 						.Select(pt => pt.Name);
 
 				return !string.IsNullOrEmpty(icsFileSettings.RequirementStartDateProperty) &&

@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
             EnumValues = new Dictionary<long, string>();
             foreach (var pt in _propertyTypes)
             {
-                if (pt.Type == PropertyTypeType.Enum)
+                if (pt.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     foreach (var value in ((IEnumPropertyType)pt).GetSortedValues())
                     {

@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
         // Any() is required because All() is true on an empty sequence; without it a property with
         // no types would be accepted.
-        if (userDefinedPropertyInfo.PropertyTypes.Any() && userDefinedPropertyInfo.PropertyTypes.All(pt => pt.Type == PropertyTypeType.StereoType && pt.AcceptedStereoType == StereoTypeProjectUser))
+        if (userDefinedPropertyInfo.PropertyTypes.Any() && userDefinedPropertyInfo.PropertyTypes.All(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.AcceptedStereoType == StereoTypeProjectUser))
         {
           UserQueryConditionPropertyInfos.Add(userQueryCondition, userDefinedPropertyInfo);
 

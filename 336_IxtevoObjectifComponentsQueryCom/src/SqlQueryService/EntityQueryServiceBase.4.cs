@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 // Only user references count here: person/organization references whose accepted
                 // stereotype is StereoTypeProjectUser. Any other property type contributes no
                 // filter.
-                if (pType.Type == PropertyTypeType.PersonAndOrganizationReference && pType.AcceptedStereoType == StereoTypeProjectUser)
+                if (pType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pType.AcceptedStereoType == StereoTypeProjectUser)
                 {
                     //We only consider reference properties to users
 
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
         {
             // In multi-project mode the match goes through PROJECTUSER to [USER].DatabaseUserID,
             // because each project has its own project-user rows for the same database user.
-            var propertyTypeIds = queryPropertyInfo.PropertyTypes.Where(pType => pType.Type == PropertyTypeType.PersonAndOrganizationReference && pType.AcceptedStereoType == StereoTypeProjectUser).Select(pType => pType.Id).ToList();
+            var propertyTypeIds = queryPropertyInfo.PropertyTypes.Where(pType => pType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pType.AcceptedStereoType == StereoTypeProjectUser).Select(pType => pType.Id).ToList();
 
             var propertyFilters = new List<string>();
             while (propertyTypeIds.Count > 0)

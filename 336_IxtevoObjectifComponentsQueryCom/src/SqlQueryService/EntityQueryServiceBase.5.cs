@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             var detailedQuery = new List<string>();
             foreach (var pType2 in pTypes)
             {
-                if (pType2.Type == PropertyTypeType.DateProperty || pType2.Type == PropertyTypeType.DateTimeProperty)
+                if (pType2.Type == PropertyTypeType.PTT_DATEPROPERTY || pType2.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
                 {
                     // This reassigns the shared parameter and can rewrite
                     // queryCondition.SqlOperator through ref. Every later iteration then uses the
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
                 AssertSqlOperator(queryCondition.SqlOperator);
 
-                if (pType2.Type == PropertyTypeType.EnumProperty)
+                if (pType2.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     // Template for Enums
                     detailedQuery.Add(
@@ -164,13 +164,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 // This is a per-kind copy, so a date conversion for one group does not leak into
                 // the parameter used by non-date groups.
                 string sqlCompatParam = sqlCompatibleParam;
-                if (pType == PropertyTypeType.DateProperty || pType == PropertyTypeType.DateTimeProperty)
+                if (pType == PropertyTypeType.PTT_DATEPROPERTY || pType == PropertyTypeType.PTT_DATETIMEPROPERTY)
                 {
                     sqlCompatParam = GetSqlCompatibleDateTimeParam(ref queryCondition);
                 }
 
                 string selector;
-                if (pType == PropertyTypeType.EnumProperty)
+                if (pType == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     // Only equality operators are resolved to enum value ids. Other operators fall
                     // through to comparing by name.
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 }
                 ///An option enum conditin could contain a param not present in the defined values e.g. '-'
                 ///---> in that case a SqlCompatibleParam must be constructed from the string
-                if (pType == PropertyTypeType.EnumProperty && !conditionalPTypeValues.Any())
+                if (pType == PropertyTypeType.PTT_ENUMPROPERTY && !conditionalPTypeValues.Any())
                 {
                     selector = "IEnumPropertyTypeValue.Name";
                 }
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 // First branch: the element holds its own IProperty for one of the grouped
                 // property types and its value matches.
                 singleFilter.Append("(EXISTS(SELECT * FROM IProperty ");
-                if (pType == PropertyTypeType.EnumProperty && !conditionalPTypeValues.Any())
+                if (pType == PropertyTypeType.PTT_ENUMPROPERTY && !conditionalPTypeValues.Any())
                 {
                     singleFilter.Append(" LEFT JOIN IEnumPropertyTypeValue on IProperty.ValueAsEnumValueID = IEnumPropertyTypeValueID ");
                 }
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 singleFilter.Append("OR EXISTS( SELECT * FROM IProperty ");
                 singleFilter.Append(" INNER JOIN IPropertyType On IProperty.PropertyTypeWhereIAmDefaultID = IPropertyTypeID ");
                 singleFilter.Append(" INNER JOIN IStereoType propertyTypeStereoType On IPropertyType.ParentID = propertyTypeStereoType.IStereoTypeID ");
-                if (pType == PropertyTypeType.EnumProperty && !conditionalPTypeValues.Any())
+                if (pType == PropertyTypeType.PTT_ENUMPROPERTY && !conditionalPTypeValues.Any())
                 {
                     singleFilter.Append(" INNER JOIN IEnumPropertyTypeValue on IProperty.ValueAsEnumValueID = IEnumPropertyTypeValueID ");
                 }

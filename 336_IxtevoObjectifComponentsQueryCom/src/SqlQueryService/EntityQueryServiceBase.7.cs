@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                             // Enum ids that map to a known enum value are returned as that value.
                             // Hard-coded enums and unmapped ids fall through and return the raw
                             // column value.
-                            if (propertyType.Type == PropertyTypeType.Enum &&
+                            if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY &&
                                 userDefinedPropertyInfo.PropertyTypeKind != PropertyTypeKind.HardCodedEnum)
                             {
                                 if (sqlResult is long enumId &&
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                                 }
                             }
 
-                            if (propertyType.Type == PropertyTypeType.LargeText &&
+                            if (propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY &&
                                 userDefinedPropertyInfo.LargeTextFormat != LargeTextFormat.Undefined)
                             {
                                 var largeText = sqlResult as string;
@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
             // For hard-coded enums the default is returned as the enum value's id rather than the
             // default value object. A missing default returns null.
-            if (propertyType.Type == PropertyTypeType.Enum &&
+            if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY &&
                 userDefinedPropertyInfo.PropertyTypeKind == PropertyTypeKind.HardCodedEnum)
             {
                 var enumProperty = propertyType.DefaultValue;
@@ -492,7 +492,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     // User-defined columns are editable only with a query type, only on the
                     // artefact's default stereotype, and only when none of the property types is a
                     // hyperlink or formula.
-                    column.ReadOnly = queryProperty.QueryType == null || !userDefinedPropertyInfo.IsPropertyTypeOnArtefactDefaultStereoType || userDefinedPropertyInfo.PropertyTypes.Any(pt => pt.Type == PropertyTypeType.HyperLink || pt.Type.IsFormulaPropertyTypeType());
+                    column.ReadOnly = queryProperty.QueryType == null || !userDefinedPropertyInfo.IsPropertyTypeOnArtefactDefaultStereoType || userDefinedPropertyInfo.PropertyTypes.Any(pt => pt.Type == PropertyTypeType.PTT_LINKPROPERTY || pt.Type.IsFormulaPropertyTypeType());
                 }
                 else if (propertyInfo is BuildInPropertyInfo buildInPropertyInfo)
                 {

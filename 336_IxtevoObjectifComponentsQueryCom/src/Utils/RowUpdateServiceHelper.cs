@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     if (bool.TryParse(newValueAsString, out bool boolValue))
                     {
                         rowEntityElement.SetPropertyValueAsBool(session, propertyName, boolValue, context);
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                         throw new Exception($"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_BoolExpected|{propertyName}");
                     }
                     break;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     IEnumPropertyType enumPropertyType = propertyType as IEnumPropertyType;
                     // A value matching an enum value's Id is stored by Id; any other text is
                     // handed over as the enum value itself.
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                         rowEntityElement.SetPropertyValueAsEnumValue(session, propertyName, newValueAsString, context);
                     }
                     break;
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     if (string.IsNullOrEmpty(newValueAsString))
                     {
                         // Empty input stores null rather than failing to parse.
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                         throw new Exception($"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|{propertyName}");
                     }
                     break;
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (string.IsNullOrEmpty(newValueAsString))
                     {
                         rowEntityElement.SetPropertyValueAsDouble(session, propertyName, null, context);
@@ -119,14 +119,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                         throw new Exception($"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|{propertyName}");
                     }
                     break;
-                case PropertyTypeType.MultilineText:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.Url:
-                case PropertyTypeType.RichText:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LINKPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     rowEntityElement.SetPropertyValueAsString(session, propertyName, newValueAsString, context);
                     break;
-                case PropertyTypeType.Date:
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     if (string.IsNullOrEmpty(newValueAsString))
                     {
                         // Clearing a date deletes the stored property instead of writing an empty

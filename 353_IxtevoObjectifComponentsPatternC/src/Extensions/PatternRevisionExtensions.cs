@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             foreach (var property in element.AllProperties)
             {
                 var propertyType = property.PropertyType;
-                if (propertyType.Type == PropertyTypeType.Boolean && propertyType.Name == "IsPatternContext")
+                if (propertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY && propertyType.Name == "IsPatternContext")
                 {
                     return property.ValueAsBool.HasValue && property.ValueAsBool.Value;
                 }
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             foreach (var property in element.AllProperties)
             {
                 var propertyType = property.PropertyType;
-                if (propertyType.Type == PropertyTypeType.Boolean && propertyType.Name == "IsPlaceholder")
+                if (propertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY && propertyType.Name == "IsPlaceholder")
                 {
                     return property.ValueAsBool.HasValue && property.ValueAsBool.Value;
                 }

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyS
         public bool SupportsPropertyTypeType(PropertyTypeType propertyTypeType)
         {
             // The count is returned as a number, so only integer properties can use this formula.
-            return propertyTypeType == PropertyTypeType.IntegerPropertyType;
+            return propertyTypeType == PropertyTypeType.PTT_NUMERICPROPERTY;
         }
 
         /// <inheritdoc />

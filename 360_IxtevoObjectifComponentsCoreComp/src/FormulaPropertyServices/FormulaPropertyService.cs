@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyS
 
 			var formulaPropertyTypes = element.StereoType
 				.GetPropertyTypes(element.GetElementContext())
-				.Where(pt => pt.Type == PropertyTypeType.FormulaValue);
+				.Where(pt => pt.Type == PropertyTypeType.PTT_FORMULAPROPERTY);
 
 			foreach (var propertyType in formulaPropertyTypes)
 			{

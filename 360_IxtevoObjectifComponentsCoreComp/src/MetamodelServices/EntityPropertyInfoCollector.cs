@@ -905,19 +905,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
             // File, binary, image and document types are stored as byte getters. Every other kind
             // is handled in this branch.
-            if (propertyType.Type != PropertyTypeType.File && propertyType.Type != PropertyTypeType.Binary &&
-                propertyType.Type != PropertyTypeType.Image && propertyType.Type != PropertyTypeType.Document)
+            if (propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY && propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY &&
+                propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY && propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY)
             {
                 // A collection with no target property type has nothing to navigate to, so it is
                 // dropped.
-                if (propertyType.Type == PropertyTypeType.Collection && propertyType.PropertyType == null)
+                if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY && propertyType.PropertyType == null)
                 {
                     return;
                 }
 
                 var propertyTypeTypeName = FormatPropertyTypeTypeName(propertyType);
 
-                if (propertyType.Type == PropertyTypeType.Collection)
+                if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
                 {
                     // The collection is owned by the type mapped from the stereotype that defines
                     // the property type.
@@ -931,7 +931,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                 else
                 {
                     publicGetter = _publicGetters.AddPublicGetter(session, propertyTypeName, propertyTypeKey, propertyTypeTypeName, null, navigationPropertyInfo);
-                    publicGetter.IsEntityOrWrapperType = (propertyType.Type == PropertyTypeType.Element);
+                    publicGetter.IsEntityOrWrapperType = (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY);
                 }
 
                 // User-defined properties are always treated as settable and readable, whatever
@@ -942,9 +942,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                 publicGetter.IsUserDefinedProperty = true;
                 publicGetter.PropertyDescription = propertyType.Description;
                 publicGetter.UserDefinedPropertyType = propertyType;
-                publicGetter.IsLargeText = propertyType.Type == PropertyTypeType.LongText;
+                publicGetter.IsLargeText = propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY;
 
-                if (propertyType.Type == PropertyTypeType.Enum && propertyType is IEnumPropertyType)
+                if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType is IEnumPropertyType)
                 {
                     publicGetter.EnumValues = (propertyType as IEnumPropertyType).Values.Select(v => v.Name).ToList();
                 }
@@ -1091,7 +1091,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
         private string FormatPropertyTypeTypeName(IPropertyType propertyType)
         {
             IStereoType foundAcceptedStereoType = null;
-            if (propertyType.Type == PropertyTypeType.Element)
+            if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 foundAcceptedStereoType = propertyType.AcceptedStereoType;
                 if (foundAcceptedStereoType == null)
@@ -1099,7 +1099,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                     return typeof(IElement).FullName;
                 }
             }
-            else if (propertyType.Type == PropertyTypeType.Collection)
+            else if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
             {
                 foundAcceptedStereoType = propertyType.PropertyType.Parent;
             }

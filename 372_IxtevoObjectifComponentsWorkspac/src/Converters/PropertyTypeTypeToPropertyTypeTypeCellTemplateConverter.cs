@@ -27,11 +27,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
 
             switch ((PropertyTypeType)value)
             {
-                case PropertyTypeType.Reference:
-                case PropertyTypeType.ManyReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                     dataTemplateType = "ReferencePropertyTypeTypeCellTemplate";
                     break;
-                case PropertyTypeType.InverseReference:
+                case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                     dataTemplateType = "InverseReferencePropertyTypeTypeCellTemplate";
                     break;
                 default:

@@ -25,10 +25,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
 
             switch ((PropertyTypeType)value)
             {
-                case PropertyTypeType.Reference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     dataTemplateType = "ReferencePropertyTypeInversePropertyCellTemplate";
                     break;
-                case PropertyTypeType.InverseReference:
+                case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                     dataTemplateType = "ReferencePropertyTypeInversePropertyInverseCellTemplate";
                     break;
                 default:

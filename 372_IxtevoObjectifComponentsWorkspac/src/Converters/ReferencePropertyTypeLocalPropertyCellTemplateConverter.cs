@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
 
             if (value != null && value is PropertyTypeType)
             {
-                if ((PropertyTypeType) value == PropertyTypeType.Reference)
+                if ((PropertyTypeType) value == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
                 {
                     cellTemplateName = "ReferencePropertyTypeLocalPropertyCellTemplate";
                 }

@@ -23,10 +23,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
             {
                 switch ((PropertyTypeType)value)
                 {
-                    case PropertyTypeType.Reference:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                         dataTemplateType = "ReferencePropertyTypeAcceptedStereotypeCellTemplate";
                         break;
-                    case PropertyTypeType.InverseReference:
+                    case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                         dataTemplateType = "ReferencePropertyTypeAcceptedStereotypeInverseCellTemplate";
                         break;
                     default:

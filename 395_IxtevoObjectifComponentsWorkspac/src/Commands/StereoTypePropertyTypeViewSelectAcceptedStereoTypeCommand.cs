@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         {
             // Only offered for stereotype-typed property types whose entity id is still null.
             return contextViewModel != null
-                && contextViewModel.Type == PropertyTypeType.StereoType
+                && contextViewModel.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY
                 && contextViewModel.EntityId == null;
         }
     }

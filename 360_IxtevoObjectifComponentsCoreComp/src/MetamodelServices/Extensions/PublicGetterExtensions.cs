@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             // Only byte-array property types stored as Png or Vector count as images; any other
             // type or format registers nothing and returns null, so callers must handle a null
             // result.
-            if (propertyType.Type == PropertyTypeType.ByteArray
+            if (propertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY
                 && (propertyType.ByteArrayFormat == ByteArrayFormat.Image
                     || propertyType.ByteArrayFormat == ByteArrayFormat.Vector))
             {

@@ -49,25 +49,25 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
             // Any property type without its own case, including strings, uses the string template.
             switch (configurationPropertyViewModel.PropertyType)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     templateName = BoolPropertyTemplateName;
                     break;
-                case PropertyTypeType.Link:
+                case PropertyTypeType.PTT_LINKPROPERTY:
                     templateName = LinkPropertyTemplateName;
                     break;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     templateName = EnumPropertyTemplateName;
                     break;
-                case PropertyTypeType.Number:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     templateName = NumberPropertyTemplateName;
                     break;
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     templateName = DoublePropertyTemplateName;
                     break;
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     templateName = DatePropertyTemplateName;
                     break;
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     templateName = DateTimePropertyTemplateName;
                     break;
                 default:
