@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             switch (StateGroupElementsSortKind)
             {
-                case ElementKanbanBoardElementsSortingKind.Name:
+                case ElementKanbanBoardElementsSortingKind.Stereotype:
                     // Ties on stereotype and on state position are broken by name so cards keep a
                     // stable order between refreshes.
                     return filteredElementViewModelsForStateGroup.OrderBy(el => el.StereoTypeName).ThenBy(el => el.Name);

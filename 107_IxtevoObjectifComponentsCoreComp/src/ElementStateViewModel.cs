@@ -409,7 +409,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             _allUserPropertiesForSelectedStereoType = new ViewModelCollection<ViewModel>();
             foreach (PropertyTypeViewModel propertyTypeViewModel in GetPropertyTypesOfSelectedStereoType())
             {
-                if (propertyTypeViewModel.Type != PropertyTypeType.Inverse)
+                if (propertyTypeViewModel.Type != PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY)
                 {
                     // Field view models are cached across type changes, keyed by property type.
                     // Values the user entered survive switching to another type and back.
@@ -489,8 +489,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 userPropertyViewModel.ValueAsEnumValueId = defaultValue.ValueAsEnumValueId;
                 userPropertyViewModel.ValueAsReferenceId = defaultValue.ValueAsReferenceId;
             }
-            // Clob text and enum properties are placed in the view model cache.
-            if (userPropertyViewModel.LargeTextFormat == LargeTextFormat.RTF || userPropertyViewModel.PropertyTypetype == PropertyTypeType.Enum)
+            // XML text and element reference properties are placed in the view model cache.
+            if (userPropertyViewModel.LargeTextFormat == LargeTextFormat.XML || userPropertyViewModel.PropertyTypetype == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 ViewModelCache.CacheViewModel(userPropertyViewModel);
             }
@@ -539,23 +539,23 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     {
                         switch (propertyType.Type)
                         {
-                            case PropertyTypeType.String:
-                            case PropertyTypeType.SourceReference:
-                            case PropertyTypeType.Limit:
+                            case PropertyTypeType.PTT_STRINGPROPERTY:
+                            case PropertyTypeType.PTT_CODEPROPERTY:
+                            case PropertyTypeType.PTT_LINKPROPERTY:
                                 isModified = propertyType.DefaultValue.ValueAsString != userProperty.ValueAsString;
                                 break;
-                            case PropertyTypeType.Long:
+                            case PropertyTypeType.PTT_NUMERICPROPERTY:
                                 isModified = propertyType.DefaultValue.ValueAsLong != userProperty.ValueAsLong;
                                 break;
-                            case PropertyTypeType.Double:
+                            case PropertyTypeType.PTT_DOUBLEPROPERTY:
                                 isModified = propertyType.DefaultValue.ValueAsDouble != userProperty.ValueAsDouble;
                                 break;
-                            case PropertyTypeType.Bool:
+                            case PropertyTypeType.PTT_BOOLEANPROPERTY:
                                 // A null bool counts as false on both sides. With no value and a
                                 // default of false, nothing is sent.
                                 isModified = propertyType.DefaultValue.ValueAsBool.GetValueOrDefault() != userProperty.ValueAsBool.GetValueOrDefault();
                                 break;
-                            case PropertyTypeType.Enum:
+                            case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                                 // An empty value never counts as modified here, even if a default
                                 // is set. Choosing no value therefore cannot clear a default on
                                 // save.
@@ -563,25 +563,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                                              (propertyType.DefaultValue.ValueAsReferenceId == null ||
                                               !propertyType.DefaultValue.ValueAsReferenceId.EqualsIgnoreVersion(userProperty.ValueAsReferenceId));
                                 break;
-                            case PropertyTypeType.Property:
+                            case PropertyTypeType.PTT_FORMULAPROPERTY:
                                 isModified = userProperty.EntityId != null;
                                 break;
-                            case PropertyTypeType.Relation:
+                            case PropertyTypeType.PTT_ENUMPROPERTY:
                                 isModified = userProperty.ValueAsEnumValueId != null &&
                                              (propertyType.DefaultValue.ValueAsEnumValueId == null ||
                                               !propertyType.DefaultValue.ValueAsEnumValueId.EqualsIgnoreVersion(userProperty.ValueAsEnumValueId));
                                 break;
-                            case PropertyTypeType.Text:
+                            case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                                 // Text, Date, DateTime and Image ignore the default and count as
                                 // modified whenever a value is present, even if it equals the
                                 // default.
                                 isModified = !String.IsNullOrWhiteSpace(userProperty.ValueAsString);
                                 break;
-                            case PropertyTypeType.Date:
-                            case PropertyTypeType.DateTime:
+                            case PropertyTypeType.PTT_DATEPROPERTY:
+                            case PropertyTypeType.PTT_DATETIMEPROPERTY:
                                 isModified = userProperty.ValueAsDateTime != null;
                                 break;
-                            case PropertyTypeType.Image:
+                            case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                                 isModified = userProperty.ValueAsByteArray != null;
                                 break;
                         }
@@ -590,37 +590,37 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     {
                         switch (propertyType.Type)
                         {
-                            case PropertyTypeType.String:
-                            case PropertyTypeType.SourceReference:
-                            case PropertyTypeType.Limit:
+                            case PropertyTypeType.PTT_STRINGPROPERTY:
+                            case PropertyTypeType.PTT_CODEPROPERTY:
+                            case PropertyTypeType.PTT_LINKPROPERTY:
                                 isModified = !String.IsNullOrEmpty(userProperty.ValueAsString);
                                 break;
-                            case PropertyTypeType.Long:
+                            case PropertyTypeType.PTT_NUMERICPROPERTY:
                                 isModified = userProperty.ValueAsLong != 0;
                                 break;
-                            case PropertyTypeType.Double:
+                            case PropertyTypeType.PTT_DOUBLEPROPERTY:
                                 isModified = userProperty.ValueAsDouble != 0;
                                 break;
-                            case PropertyTypeType.Bool:
+                            case PropertyTypeType.PTT_BOOLEANPROPERTY:
                                 isModified = userProperty.ValueAsBool != false;
                                 break;
-                            case PropertyTypeType.Enum:
+                            case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                                 isModified = userProperty.ValueAsReferenceId != null;
                                 break;
-                            case PropertyTypeType.Property:
+                            case PropertyTypeType.PTT_FORMULAPROPERTY:
                                 isModified = userProperty.EntityId != null;
                                 break;
-                            case PropertyTypeType.Relation:
+                            case PropertyTypeType.PTT_ENUMPROPERTY:
                                 isModified = userProperty.ValueAsEnumValueId != null;
                                 break;
-                            case PropertyTypeType.Text:
+                            case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                                 isModified = !String.IsNullOrWhiteSpace(userProperty.ValueAsString);
                                 break;
-                            case PropertyTypeType.Date:
-                            case PropertyTypeType.DateTime:
+                            case PropertyTypeType.PTT_DATEPROPERTY:
+                            case PropertyTypeType.PTT_DATETIMEPROPERTY:
                                 isModified = userProperty.ValueAsDateTime != null;
                                 break;
-                            case PropertyTypeType.Image:
+                            case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                                 isModified = userProperty.ValueAsByteArray != null;
                                 break;
                         }
@@ -633,9 +633,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 // its default still reaches the save.
                 switch (propertyType.Type)
                 {
-                    case PropertyTypeType.Enum:
-                    case PropertyTypeType.Date:
-                    case PropertyTypeType.DateTime:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
+                    case PropertyTypeType.PTT_DATEPROPERTY:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         if (isModified)
                         {
                             relevantUserProperties.Add(userProperty.GetViewData<UserPropertyViewData>());

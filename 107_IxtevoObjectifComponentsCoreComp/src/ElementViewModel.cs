@@ -305,25 +305,23 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     {
                         switch (propertyTypeViewModel.Type)
                         {
-                            case PropertyTypeType.Text:
-                            case PropertyTypeType.FormulaText:
-                            case PropertyTypeType.FormulaSQLText:
+                            case PropertyTypeType.PTT_STRINGPROPERTY:
                                 isValidValue = propertyTypeViewModel.DefaultValue.ValueAsString != userPropertyViewModel.ValueAsString;
                                 break;
-                            case PropertyTypeType.Number:
+                            case PropertyTypeType.PTT_NUMERICPROPERTY:
                                 isValidValue = propertyTypeViewModel.DefaultValue.ValueAsLong != userPropertyViewModel.ValueAsLong;
                                 break;
-                            case PropertyTypeType.FormulaNumber:
+                            case PropertyTypeType.PTT_DOUBLEPROPERTY:
                                 isValidValue =
                                     propertyTypeViewModel.DefaultValue.ValueAsDouble !=
                                     userPropertyViewModel.ValueAsDouble;
                                 break;
-                            case PropertyTypeType.Boolean:
+                            case PropertyTypeType.PTT_BOOLEANPROPERTY:
                                 // Comparing against true treats a null bool like false, so null
                                 // versus false is no change, while null versus true is.
                                 isValidValue = (propertyTypeViewModel.DefaultValue.ValueAsBool == true) != (userPropertyViewModel.ValueAsBool == true);
                                 break;
-                            case PropertyTypeType.Element:
+                            case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                                 // A cleared reference is never saved even when the default has
                                 // one; a reference is saved when the default has none or points to
                                 // a different entity, ignoring version.
@@ -333,26 +331,26 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                                                     .EqualsIgnoreVersion(userPropertyViewModel
                                                         .ValueAsReferenceId));
                                 break;
-                            case PropertyTypeType.FormulaElement:
+                            case PropertyTypeType.PTT_FORMULAPROPERTY:
                                 // FormulaElement has no value to compare here, so only a property
                                 // that already exists as an entity is kept.
                                 isValidValue = userPropertyViewModel.EntityId != null;
                                 break;
-                            case PropertyTypeType.EnumType:
+                            case PropertyTypeType.PTT_ENUMPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsEnumValueId != null &&
                                                (propertyTypeViewModel.DefaultValue.ValueAsEnumValueId == null ||
                                                 !propertyTypeViewModel.DefaultValue.ValueAsEnumValueId
                                                     .EqualsIgnoreVersion(userPropertyViewModel
                                                         .ValueAsEnumValueId));
                                 break;
-                            case PropertyTypeType.FormulaEnumType:
+                            case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                                 isValidValue = !string.IsNullOrWhiteSpace(userPropertyViewModel.ValueAsString);
                                 break;
-                            case PropertyTypeType.Date:
-                            case PropertyTypeType.DateTime:
+                            case PropertyTypeType.PTT_DATEPROPERTY:
+                            case PropertyTypeType.PTT_DATETIMEPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsDateTime != null;
                                 break;
-                            case PropertyTypeType.File:
+                            case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsByteArray != null;
                                 break;
                         }
@@ -361,39 +359,37 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     {
                         switch (propertyTypeViewModel.Type)
                         {
-                            case PropertyTypeType.Text:
-                            case PropertyTypeType.FormulaText:
-                            case PropertyTypeType.FormulaSQLText:
+                            case PropertyTypeType.PTT_STRINGPROPERTY:
                                 isValidValue = !string.IsNullOrEmpty(userPropertyViewModel.ValueAsString);
                                 break;
-                            case PropertyTypeType.Number:
+                            case PropertyTypeType.PTT_NUMERICPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsLong != 0;
                                 break;
-                            case PropertyTypeType.FormulaNumber:
+                            case PropertyTypeType.PTT_DOUBLEPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsDouble != 0;
                                 break;
-                            case PropertyTypeType.Boolean:
+                            case PropertyTypeType.PTT_BOOLEANPROPERTY:
                                 // A null bool counts as a value here, because only an explicit
                                 // false is treated as empty.
                                 isValidValue = userPropertyViewModel.ValueAsBool != false;
                                 break;
-                            case PropertyTypeType.Element:
+                            case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsReferenceId != null;
                                 break;
-                            case PropertyTypeType.FormulaElement:
+                            case PropertyTypeType.PTT_FORMULAPROPERTY:
                                 isValidValue = userPropertyViewModel.EntityId != null;
                                 break;
-                            case PropertyTypeType.EnumType:
+                            case PropertyTypeType.PTT_ENUMPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsEnumValueId != null;
                                 break;
-                            case PropertyTypeType.FormulaEnumType:
+                            case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                                 isValidValue = !string.IsNullOrWhiteSpace(userPropertyViewModel.ValueAsString);
                                 break;
-                            case PropertyTypeType.Date:
-                            case PropertyTypeType.DateTime:
+                            case PropertyTypeType.PTT_DATEPROPERTY:
+                            case PropertyTypeType.PTT_DATETIMEPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsDateTime != null;
                                 break;
-                            case PropertyTypeType.File:
+                            case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                                 isValidValue = userPropertyViewModel.ValueAsByteArray != null;
                                 break;
                         }
@@ -401,10 +397,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 }
 
                 // special care for placeholders (i.e. before default value removal -> !isValidValue
-                // sanity for PropertyTypeType.Element, PropertyTypeType.Date and PropertyTypeType.DateTime (i.e. remove placeholders) -> !isValidValue
-                if (propertyTypeViewModel.Type == PropertyTypeType.Element ||
-                    propertyTypeViewModel.Type == PropertyTypeType.Date ||
-                    propertyTypeViewModel.Type == PropertyTypeType.DateTime)
+                // sanity for element reference, date and date-time properties (i.e. remove placeholders) -> !isValidValue
+                if (propertyTypeViewModel.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY ||
+                    propertyTypeViewModel.Type == PropertyTypeType.PTT_DATEPROPERTY ||
+                    propertyTypeViewModel.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
                 {
                     if (isValidValue)
                     {
@@ -430,7 +426,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             foreach (var propertyTypeViewModel in GetPropertyTypesOfSelectedStereoType())
             {
-                if (propertyTypeViewModel.Type != PropertyTypeType.InverseProperty)
+                if (propertyTypeViewModel.Type != PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY)
                 {
                     // _allUserProperties caches view models across stereotype switches. Switching
                     // away and back reuses the same instance, so edits made before the switch are
@@ -515,7 +511,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // Only Xhtml large text and Element properties are put into the view model cache.
             if (viewModel.LargeTextFormat == LargeTextFormat.XML ||
-                viewModel.PropertyTypetype == PropertyTypeType.Element)
+                viewModel.PropertyTypetype == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 ViewModelCache.CacheViewModel(viewModel);
             }

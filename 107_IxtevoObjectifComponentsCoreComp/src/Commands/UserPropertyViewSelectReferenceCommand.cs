@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
         public override bool CanExecute(UserPropertyViewModel contextViewModel)
         {
             // Only reference properties have a target to select.
-            return contextViewModel != null && contextViewModel.PropertyTypetype == EntityComponent.EntityEnums.PropertyTypeType.Reference;
+            return contextViewModel != null && contextViewModel.PropertyTypetype == EntityComponent.EntityEnums.PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY;
         }
 
         /// <summary>

@@ -20,48 +20,29 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         /// <summary>
         /// Sets or clears one flag in contextRights depending on isExportImportFlagChecked. Each
         /// single-flag case goes through AddValue or RemoveValue, so the product limits always
-        /// apply. Everything is handled as a whole: on gives Everything and off gives No.
+        /// apply. All is handled as a whole: on gives All and off gives None. A flag without a case
+        /// leaves the rights unchanged.
         /// </summary>
         public static ExportImportRights CalculateExportImportRights(ExportImportRights contextRights, ExportImportRights contextRightsFlag, bool isExportImportFlagChecked)
         {
             switch (contextRightsFlag)
             {
-                case ExportImportRights.Import:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.Import) : AddValue(contextRights, ExportImportRights.Import);
+                case ExportImportRights.SxmiImport:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.SxmiImport) : AddValue(contextRights, ExportImportRights.SxmiImport);
                 case ExportImportRights.JiraImport:
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.JiraImport) : AddValue(contextRights, ExportImportRights.JiraImport);
-                case ExportImportRights.Export:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.Export) : AddValue(contextRights, ExportImportRights.Export);
+                case ExportImportRights.SxmiExport:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.SxmiExport) : AddValue(contextRights, ExportImportRights.SxmiExport);
                 case ExportImportRights.JiraExport:
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.JiraExport) : AddValue(contextRights, ExportImportRights.JiraExport);
-                case ExportImportRights.ImportDoors:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportDoors) : AddValue(contextRights, ExportImportRights.ImportDoors);
-                case ExportImportRights.UpdateFromDoors:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.UpdateFromDoors) : AddValue(contextRights, ExportImportRights.UpdateFromDoors);
-                case ExportImportRights.ImportTestCasesPolarion:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportTestCasesPolarion) : AddValue(contextRights, ExportImportRights.ImportTestCasesPolarion);
-                case ExportImportRights.ExportToFileTestCasesPolarion:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportToFileTestCasesPolarion) : AddValue(contextRights, ExportImportRights.ExportToFileTestCasesPolarion);
-                case ExportImportRights.ImportCsv:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportCsv) : AddValue(contextRights, ExportImportRights.ImportCsv);
-                case ExportImportRights.ExportToCsv:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportToCsv) : AddValue(contextRights, ExportImportRights.ExportToCsv);
-                case ExportImportRights.ImportDoorsNG:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportDoorsNG) : AddValue(contextRights, ExportImportRights.ImportDoorsNG);
-                case ExportImportRights.UpdateFromDoorsNG:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.UpdateFromDoorsNG) : AddValue(contextRights, ExportImportRights.UpdateFromDoorsNG);
-                case ExportImportRights.ImportStrada:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportStrada) : AddValue(contextRights, ExportImportRights.ImportStrada);
-                case ExportImportRights.ExportToStrada:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportToStrada) : AddValue(contextRights, ExportImportRights.ExportToStrada);
-                case ExportImportRights.InformationTransferHeaven:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.InformationTransferHeaven) : AddValue(contextRights, ExportImportRights.InformationTransferHeaven);
-                // Toggling Everything skips the product comparison, so it returns Everything even
-                // when the product lacks ImportStrada.
+                case ExportImportRights.MsProjectImport:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.MsProjectImport) : AddValue(contextRights, ExportImportRights.MsProjectImport);
+                // Toggling All skips the product comparison, so it returns All even when the product
+                // lacks MsProjectImport.
                 case ExportImportRights.All:
                     return isExportImportFlagChecked == false ? ExportImportRights.None : ExportImportRights.All;
                 default:
-                    return isExportImportFlagChecked == false ? ExportImportRights.ExportToStrada : ExportImportRights.None;
+                    return contextRights;
             }
         }
 
@@ -89,7 +70,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
         /// <summary>
         /// True when any bit of expectedRightsFlag is set. A combined flag passes if just one of
-        /// its parts is present, and a value of No never passes.
+        /// its parts is present, and a value of None never passes.
         /// </summary>
         public static bool IncludesValue(ExportImportRights exportImportRights, ExportImportRights expectedRightsFlag)
         {
@@ -104,7 +85,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         /// <returns></returns>
         private static ExportImportRights AddValue(ExportImportRights exportImportRights, ExportImportRights exportImportRightsFlag)
         {
-            // A flag of No clears all rights instead of leaving the value unchanged.
+            // A flag of None clears all rights instead of leaving the value unchanged.
             if (exportImportRightsFlag == ExportImportRights.None)
                 return ExportImportRights.None;
 
@@ -113,7 +94,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             var combinedExportImportRights = exportImportRights | exportImportRightsFlag;
 
             // When the combined value equals the full product set exactly, it is collapsed to
-            // Everything, so a full set is always stored as Everything.
+            // All, so a full set is always stored as All.
             if (combinedExportImportRights != productExportImportRights)
             {
                 return combinedExportImportRights;
@@ -137,9 +118,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
             var combinedExportImportRights = exportImportRights & ~exportImportRightsToRemove;
 
-            // If no right the product offers is left after removal, the result is No. Leftover
+            // If no right the product offers is left after removal, the result is None. Leftover
             // bits outside the product set don't count. For example, without the activity
-            // component, a value holding only ImportStrada becomes No.
+            // component, a value holding only MsProjectImport becomes None.
             if ((combinedExportImportRights & productExportImportRights) != ExportImportRights.None)
             {
                 return combinedExportImportRights;
@@ -151,32 +132,32 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         }
 
         /// <summary>
-        /// Maps the two booleans to one required right: import plus Jira gives ImportJira, import
-        /// alone gives Import, export plus Jira gives ExportJira, and export alone gives Export.
+        /// Maps the two booleans to one required right: import plus Jira gives JiraImport, import
+        /// alone gives SxmiImport, export plus Jira gives JiraExport, and export alone gives SxmiExport.
         /// </summary>
         public static bool HasRestApiExportImportRights(bool isImport, bool isJiraExportImport)
         {
             var requiredRights = isImport
                                      ? isJiraExportImport
                                            ? ExportImportRights.JiraImport
-                                           : ExportImportRights.Import
+                                           : ExportImportRights.SxmiImport
                                      : isJiraExportImport
                                            ? ExportImportRights.JiraExport
-                                           : ExportImportRights.Export;
+                                           : ExportImportRights.SxmiExport;
 
             return HasNecessaryExportImportRights(requiredRights);
         }
 
         /// <summary>
-        /// ImportStrada is offered only when the activity component is part of the product.
-        /// Otherwise the product set is Everything minus ImportStrada.
+        /// MsProjectImport is offered only when the activity component is part of the product.
+        /// Otherwise the product set is All minus MsProjectImport.
         /// </summary>
         public static ExportImportRights GetProductExportImportRights()
         {
             return ProfileService.IsComponentAvailableInProduct("Ixtevo.Objectif.Components.ActivityComponent")
                                         ? ExportImportRights.All
                                         : ExportImportRights.All &
-                                          ~ExportImportRights.ImportStrada;
+                                          ~ExportImportRights.MsProjectImport;
         }
     }
 }
