@@ -567,7 +567,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration
                 contextIdToSubtypeIdentifiers.Add(domainElementSubTypeName, identifiers);
             }
 
-            return identifiers;
+            return contextIdToSubtypeIdentifiers[domainElementSubTypeName];
         }
 
         private static HashSet<string> GetDomainElementIdentifiers(ISession nhSession, string domainElementSubTypeName, string hierarchicalOwnerId, IList<string> orgAndProjectHierarchicalIdExcludes)
@@ -623,7 +623,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration
                 contextIdToSubtypeIdentifiers.Add(contextElementType.Name, identifiers);
             }
 
-            return identifiers;
+            return contextIdToSubtypeIdentifiers[contextElementType.Name];
         }
 
         private static HashSet<string> GetEntityIdentifiers(ISession nhSession, Type contextElementType, string hierarchicalOwnerId, IList<string> orgAndProjectHierarchicalIdExcludes)

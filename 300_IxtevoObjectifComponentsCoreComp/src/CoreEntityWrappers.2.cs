@@ -9,10 +9,7 @@ using NHibernate;
 using NHibernate.Criterion;
 
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.Transfer;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.QueryFilter;
-using Ixtevo.RiaFramework.RiaServices.Filter;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

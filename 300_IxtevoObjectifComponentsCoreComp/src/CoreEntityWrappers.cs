@@ -4,7 +4,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-    using Ixtevo.RiaFramework.RiaServices.RiaEntityServices;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

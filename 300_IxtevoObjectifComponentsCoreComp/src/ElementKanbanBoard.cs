@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 {
                     return null;
                 }
-                return ((IElement)Instance).GetParentAs<IPackage>();
+                return ((IDomainElement)Instance).GetParentAs<IPackage>();
             }
             set
             {
@@ -624,11 +624,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 // replaced only when it differs by Equals.
                 if (value == null)
                 {
-                    ((IElement)Instance).Parent = null;
+                    ((IDomainElement)Instance).Parent = null;
                 }
-                else if (((IElement)Instance).Parent == null || !((IElement)Instance).Parent.Equals(value))
+                else if (((IDomainElement)Instance).Parent == null || !((IDomainElement)Instance).Parent.Equals(value))
                 {
-                    ((IElement)Instance).Parent = (IElement)value;
+                    ((IDomainElement)Instance).Parent = (IElement)value;
                 }
             }
         }
@@ -653,7 +653,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 {
                     // The wrapper is resolved by type name string, so the string here must match
                     // the one in the filter and in the attribute.
-                    result.Add(EntityService.GetWrapperInstance(RiaSession,"Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem",element));
+                    result.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession,"Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem",element));
                 }
                 return result;
             }  
