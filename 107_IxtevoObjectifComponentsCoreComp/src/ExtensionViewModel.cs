@@ -237,6 +237,13 @@ public class ExtensionViewModel : ValidatingViewModel
         }
     }
 
+    private void ValidateStereoTypeId()
+    {
+        const string validationError = null;
+
+        SetValidationError("StereoTypeId", validationError);
+    }
+
     private void ValidateSubElementsSortCriteria()
     {
         const string validationError = null;

@@ -1,3 +1,4 @@
+using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.CoreComponent.CoreCommon;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;

@@ -100,8 +100,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
         contextViewModel.HasImportOperationSucceeded = true;
         contextViewModel.ImportOperationStatusMessage =
-          LocalizationService.Localize(LanguageCommon.Language.LanguageCommonResources
-            .ExtensionImportDialog_ImportStatusMessage_Succeeded);
+          LocalizationService.Localize("ExtensionImportDialog_ImportStatusMessage_Succeeded");
       }
       catch (Exception ex)
       {

@@ -11,8 +11,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
   {
     public override void Execute(ExtensionImportDialogModel contextViewModel, object contextView)
     {
-      var zipFileFormatString = $"{LocalizationService.Localize(LanguageCommon.Language.LanguageCommonResources.FileFormat_ZIP)}";
-      var allFileFormatString = $"{LocalizationService.Localize(LanguageCommon.Language.LanguageCommonResources.FileFormat_AllFiles)}";
+      var zipFileFormatString = $"{LocalizationService.Localize("FileFormat_ZIP")}";
+      var allFileFormatString = $"{LocalizationService.Localize("FileFormat_AllFiles")}";
       var openDialogFilter = $"{zipFileFormatString} (*.zip)|*.zip|{allFileFormatString} (*.*)|*.*";
       string fileToOpen = contextViewModel.ImportFilePath;
 

@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
         /// </summary>
         public IList<string> GetBlacklistedEntityTypes()
         {
-            return Constants.ExtensionBlacklistedEntityTypes.EntitiesOrWrappers;
+            return CoreViewDatas.Constants.ExtensionBlacklistedEntityTypes.EntitiesOrWrappers;
         }
 
         /// <summary>

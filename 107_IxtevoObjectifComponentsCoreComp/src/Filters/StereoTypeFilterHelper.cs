@@ -44,19 +44,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         {
             // Artifacts and artifact relationships check scope with StereoTypeHasContext, not
             // StereoTypeHasGlobalContext, so the scope string is read by a different predicate.
-            return GetStereoTypeFilters(Constants.StereoTypeFilters.NotAvailableHierarchyStereoTypesForArtifact, globalStereoTypeFilter, StereoTypeHasContextPredicate);
+            return GetStereoTypeFilters(CoreViewDatas.Constants.StereoTypeFilters.NotAvailableHierarchyStereoTypesForArtifact, globalStereoTypeFilter, StereoTypeHasContextPredicate);
         }
 
         public static IList<Filter> GetArtifactRelationshipStereoTypeFilters(string globalStereoTypeFilter)
         {
-            return GetStereoTypeFilters(Constants.StereoTypeFilters.NotAvailableHierarchyStereoTypesForArtifactRelationship, globalStereoTypeFilter, StereoTypeHasContextPredicate);
+            return GetStereoTypeFilters(CoreViewDatas.Constants.StereoTypeFilters.NotAvailableHierarchyStereoTypesForArtifactRelationship, globalStereoTypeFilter, StereoTypeHasContextPredicate);
         }
 
         public static IList<Filter> GetExtensionStereoTypeFilters(string globalStereoTypeFilter)
         {
             // Only extensions use the cached hierarchy predicate. The scope check still uses the
             // default global-context predicate.
-            return GetStereoTypeFiltersWithPredicateCache(Constants.StereoTypeFilters.NotAvailableHierarchyStereoTypesForExtension, globalStereoTypeFilter);
+            return GetStereoTypeFiltersWithPredicateCache(CoreViewDatas.Constants.StereoTypeFilters.NotAvailableHierarchyStereoTypesForExtension, globalStereoTypeFilter);
         }
 
         public static IList<Filter> GetStereoTypeFilters(IList<string> notAvailableHierarchyStereoTypes, string globalStereoTypeFilter)
