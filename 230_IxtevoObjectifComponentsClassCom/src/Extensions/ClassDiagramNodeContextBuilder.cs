@@ -4,23 +4,18 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
 
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
-using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
-using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 {
-	[AddNodeDiagramContext(typeof(RequirementsDiagramWindowModel), "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementsDiagramWindowModel", "AdditionalNodes")]
 	public class ClassDiagramNodeContextBuilder : DiagramNodeContextBuilder<RequirementClassDiagramNodeClassDiagramViewModel>
 	{
 		public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
@@ -43,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 	}
 
 
-   [AddNodeDiagramContext(typeof(ClassDiagramWindowModel))]
+   [AddNodeDiagramContext("Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.ClassDiagramWindowModel")]
    public class ClassNodeContextBuilder : DiagramNodeContextBuilder<ClassNodeClassViewModel>
    {
       public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)

@@ -24,7 +24,7 @@ using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 {
-   [AddEdgeDiagramContext(typeof(ClassDiagramWindowModel))]
+   [AddEdgeDiagramContext("Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.ClassDiagramWindowModel")]
    public class ExtendsRelationshipLinkContextBuilder : DiagramEdgeContextBuilder<ClassDiagramClassExtendsRelationshipLinkSemanticViewModel>
    {
       public override GraphEdgeViewModel BuildEdgeForSemanticElementId(DiagramViewModel diagram, GraphNodeViewModel contextNode, GraphNodeViewModel otherNode, string directionName, Ixtevo.RiaFramework.RiaViewData.EntityId semanticElementId)

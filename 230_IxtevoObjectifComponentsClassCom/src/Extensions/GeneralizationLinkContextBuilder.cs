@@ -23,7 +23,7 @@ using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 {
-   [AddEdgeDiagramContext(typeof(ClassDiagramWindowModel))]
+   [AddEdgeDiagramContext("Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.ClassDiagramWindowModel")]
    public class GeneralizationLinkContextBuilder : DiagramEdgeContextBuilder<ClassGeneralisationLinkSemanticViewModel>
    {
       public override GraphEdgeViewModel BuildEdgeForSemanticElementId(DiagramViewModel diagram, GraphNodeViewModel contextNode, GraphNodeViewModel otherNode, string directionName, EntityId semanticElementId)

@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
-using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
-using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
@@ -18,15 +13,15 @@ using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 {
-	[AddNodeDiagramContext(typeof(ClassDiagramWindowModel), "ChildReqClassDiagramNodes")]
-	[AddNodeDiagramContext(typeof(PackageDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(RequirementsDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(BlockDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(UseCaseDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(ActivityDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(InternalBlockDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(SystemContextDiagramWindowModel), "AdditionalNodes")]
-	[AddNodeDiagramContext(typeof(GoalDiagramWindowModel), "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.ClassDiagramWindowModel", "ChildReqClassDiagramNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.PackageDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementsDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.ActivityDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.InternalBlockDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.SystemContextDiagramWindowModel", "AdditionalNodes")]
+	[AddNodeDiagramContext("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalDiagramWindowModel", "AdditionalNodes")]
 	public class RequirementClassDiagramElementNodeBuilder : DiagramElementNodeBuilder<RequirementClassDiagramNodeViewModel>
 	{
 		public override bool CanAddElementToDiagram(DiagramViewModel targetDiagramViewModel, ViewModel elementViewModel)

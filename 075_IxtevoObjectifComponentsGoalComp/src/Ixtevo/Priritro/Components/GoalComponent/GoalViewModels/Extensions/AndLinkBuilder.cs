@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Priritro.Components.GoalComponent.GoalViewModels.Extensions
 {
-	[AddEdgeDiagramContext(typeof(GoalDiagramWindowModel))]
+	[AddEdgeDiagramContext("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalDiagramWindowModel")]
 	public class AndLinkBuilder : DiagramEdgeContextBuilder<GoalAndRelationshipViewModel>
 	{
 		public override GraphEdgeViewModel BuildEdgeForSemanticElementId(
