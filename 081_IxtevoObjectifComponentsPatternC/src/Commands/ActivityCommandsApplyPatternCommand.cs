@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services;

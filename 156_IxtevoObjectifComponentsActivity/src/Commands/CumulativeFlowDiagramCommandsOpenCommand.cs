@@ -1,5 +1,4 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;

@@ -8,16 +8,13 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaFilter;
 
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
-using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 
