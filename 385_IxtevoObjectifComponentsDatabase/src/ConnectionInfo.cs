@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             _fullInstanceName = fullInstanceName;
             // The password is kept as the caller's SecureString and is only turned into plain text
             // when a connection string is built.
-            _authenticationKind = AuthenticationKind.Sql;
+            _authenticationKind = AuthenticationKind.SqlServerAuthentication;
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             _fullInstanceName = fullInstanceName;
             // Login and password stay null here, so GetConnectionString adds no UserID and
             // switches to integrated security.
-            _authenticationKind = AuthenticationKind.Windows;
+            _authenticationKind = AuthenticationKind.WindowsAuthentication;
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
 
 			switch (_authenticationKind)
 			{
-				case AuthenticationKind.Sql:
+				case AuthenticationKind.SqlServerAuthentication:
 					{
 						sqlConnectionStringBuilder.IntegratedSecurity = false;
 						// The password is copied into an unmanaged BSTR only for as long as it
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
 						break;
 					}
 
-				case AuthenticationKind.Windows:
+				case AuthenticationKind.WindowsAuthentication:
 					{
 						sqlConnectionStringBuilder.IntegratedSecurity = true;
 						break;

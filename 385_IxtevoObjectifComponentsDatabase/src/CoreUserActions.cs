@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                 dbUserStereotype.SuperStereotype = null;
                 dbUserStereotype.ParentAsProject = null;
                 dbUserStereotype.ParentAsOrganization = null;
-                dbUserStereotype.ContextKind = StereoTypeContextKind.StereoTypeContextNone;
+                dbUserStereotype.ContextKind = StereoTypeContextKind.Global;
                 dbUserStereotype.Name = "DatabaseUser";
                 // The UUID is fixed so every database gets the same identity for this built-in
                 // stereotype.

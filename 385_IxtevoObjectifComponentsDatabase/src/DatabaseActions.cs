@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                     // database that was already created is not dropped here.
                     var message = string.Format(
                         LocalizationManager.Instance.Localize(
-                            "DatabaseManager_Exception_CreateDatabaseXFailed"), databaseName);
+                            "DatabaseManager_Exception_CreateDatabaseXFailed") as string, databaseName);
                     _logger.Error(message, exception);
                     throw new Exception(message, exception);
                 }
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                 {
                     var message = string.Format(
                         LocalizationManager.Instance.Localize(
-                            "DatabaseManager_Exception_CreateDatabaseXFailed"), databaseName);
+                            "DatabaseManager_Exception_CreateDatabaseXFailed") as string, databaseName);
                     _logger.Error(message, exception);
                     throw new Exception(message, exception);
                 }
@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                 {
                     var creationErrorMessage = string.Format(
                         LocalizationManager.Instance.Localize(
-                            "DatabaseManager_Exception_SchemaCreationInXFailed"), databaseName);
+                            "DatabaseManager_Exception_SchemaCreationInXFailed") as string, databaseName);
 
                     _logger.Error(creationErrorMessage, exception);
 
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                     {
                         var rollbackFatalMessage = string.Format(
                             LocalizationManager.Instance.Localize(
-                                "DatabaseManager_Exception_RollBackInXFailed"), databaseName);
+                                "DatabaseManager_Exception_RollBackInXFailed") as string, databaseName);
 
                         _logger.Fatal(rollbackFatalMessage, rollbackException);
 
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
 
                     rollbackErrorMessage = string.Format(
                         LocalizationManager.Instance.Localize(
-                            "DatabaseManager_Exception_ChangesInXUndone"), databaseName);
+                            "DatabaseManager_Exception_ChangesInXUndone") as string, databaseName);
 
                     _logger.Error(rollbackErrorMessage);
 
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                 {
                     var message = string.Format(
                         LocalizationManager.Instance.Localize(
-                            "DatabaseManager_Exception_DropDatabaseXFailed"), databaseName);
+                            "DatabaseManager_Exception_DropDatabaseXFailed") as string, databaseName);
                     _logger.Error(message, exception);
                     throw new Exception(message, exception);
                 }

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             // The non-revision project query runs first. The per-project entity, property and
             // stereotype results below are matched to these projects by HierarchicalOwnerId when
             // the report is built.
-            _projects = this._queryProcessor.ExecuteProjectQuery(queryRevisions: false);
+            _projects = this._queryProcessor.ExecuteProjectQuery(isRevision: false);
             _stereoTypesPerProject = this._queryProcessor.ExecuteStereoTypePerProjectQuery();
             _propertyTypeCount = this._queryProcessor.ExecutePropertyTypeCountQuery();
             _elementEntityCountPerProject = _queryProcessor.ExecuteElementEntityCountPerProject();
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
 
             // The revision project query feeds GenerateReportProjectRevisionInfos, where its rows
             // are grouped by Uuid instead of being used one per project.
-            _projectRevisions = this._queryProcessor.ExecuteProjectQuery(queryRevisions: true);
+            _projectRevisions = this._queryProcessor.ExecuteProjectQuery(isRevision: true);
 
             _elementRevisionEntityCountPerProject = _queryProcessor.ExecuteElementRevisionEntityCountPerProject();
             _propertyRevisionEntityCountPerProject = _queryProcessor.ExecutePropertyRevisionCountPerProject();

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
     /// Wraps one SQL Server connection and at most one transaction on it. Subscribers to the static
     /// events hear about every session in the process, not just one instance.
     /// </summary>
-    public class SqlSession : SessionBase
+    public partial class SqlSession : SessionBase
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(SqlSession));
 
@@ -117,6 +117,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             RaiseBeforeTransactionCommitEvent();
             
             _sqlTransaction.Commit();
+            _lastTransactionEnd = TransactionEnd.Committed;
             // Clearing the field makes IsTransactionActive false, so Dispose will not treat the
             // committed transaction as still pending.
             _sqlTransaction = null;
@@ -132,6 +133,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             }
 
             _sqlTransaction.Rollback();
+            _lastTransactionEnd = TransactionEnd.RolledBack;
             _sqlTransaction = null;
         }
         

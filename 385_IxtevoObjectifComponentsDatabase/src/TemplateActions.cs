@@ -213,9 +213,9 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
                     // The import runs as the Windows account of the current process, which must
                     // already exist as a DatabaseUser; ConnectToDBAndAddDatabaseUser can create it
                     // first.
-                    if (!EntityService.TryGetEntityId(session.GetNHibernateSession().
+                    if (!EntityService.TryGetEntityId(session, session.GetNHibernateSession().
                         CreateCriteria<DatabaseUser>().
-                        Add(Restrictions.Eq("Login", WindowsIdentity.GetCurrent().Name)).List<DatabaseUser>().FirstOrDefault(), ref dbuId))
+                        Add(Restrictions.Eq("Login", WindowsIdentity.GetCurrent().Name)).List<DatabaseUser>().FirstOrDefault(), out dbuId))
                     {
                         throw new Exception("User not found in database.");
                     }

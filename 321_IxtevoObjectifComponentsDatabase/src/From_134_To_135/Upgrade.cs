@@ -3,6 +3,7 @@ using System.IO;
 using log4net;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUpgrades;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_134_To_135
 {
@@ -95,14 +96,14 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
             if (viewGroupStereoTypeId == null) return;
 
             var isPlaceholderPropertyType = PropertyTypeUpgrade.GetPropertyTypeByName(sqlSession,
-                viewGroupStereoTypeId.Value, "IsPlaceholder", (long)PropertyDataType.BoolDataType);
+                viewGroupStereoTypeId.Value, "IsPlaceholder", (long)PropertyTypeType.PTT_BOOLEANPROPERTY);
             // An existing boolean IsPlaceholder on this stereotype means the work is already done.
             // A same-named property with another data type does not count as existing.
             if (isPlaceholderPropertyType != null) return;
 
             var isPlaceholderPropertyTypeId = PropertyTypeUpgrade.CreatePropertyType(
                 sqlSession, "IsPlaceholder", ViewGroupIsPlaceholderPropertyTypeUuid,
-                (long)PropertyDataType.BoolDataType, viewGroupStereoTypeId.Value);
+                (int)PropertyTypeType.PTT_BOOLEANPROPERTY, viewGroupStereoTypeId.Value);
 
             // The default property value is false, so existing view groups are not treated as
             // placeholders.

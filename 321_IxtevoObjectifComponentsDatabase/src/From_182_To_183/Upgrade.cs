@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
             }
 
             SqlSessionRevisionHandler.CreateRevisionData revisionSessionData = null;
-            _revisionSessionDataSet = sqlSession.TryGetExtendedSessionData(SqlSessionRevisionHandler.CreateRevisionData.SESSION_DATA_KEY_CREATE_REVISION, ref revisionSessionData);
+            _revisionSessionDataSet = sqlSession.TryGetExtendedSessionData(SqlSessionRevisionHandler.CreateRevisionData.SESSION_DATA_KEY_CREATE_REVISION, out revisionSessionData);
 
             UpgradeHourlyRateRevisions(sqlSession);
 

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 
             // Only the presence of the data matters here; revisionData itself is not read
             // afterwards.
-            _revisionSessionDataSet = sqlSession.TryGetExtendedSessionData(SqlSessionRevisionHandler.CreateRevisionData.SESSION_DATA_KEY_CREATE_REVISION, ref revisionData);
+            _revisionSessionDataSet = sqlSession.TryGetExtendedSessionData(SqlSessionRevisionHandler.CreateRevisionData.SESSION_DATA_KEY_CREATE_REVISION, out revisionData);
 
             UpgradeQueryInstanceContextElementRevisions(sqlSession);
 

@@ -8,7 +8,7 @@ using log4net;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
 using System.Data.SqlClient;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.RtfUpgrade;
-using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf;
+using Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_261_To_262
 {
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 			{
 				return null;
 			}
-			return RtfConverter.ConvertToText(rtfToConvert);
+			return RtfConverter.GetRtfAsPlainText(rtfToConvert);
 		}
 
 		/// <summary>

@@ -7,6 +7,7 @@ using System.Text;
 
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUpgrades;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_43_To_44
 {
@@ -451,7 +452,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 			statement.Parameters.AddWithValue("@superid", superStereoTypeId);
 			// A hierarchical ID ends with the stereotype's own ID plus a comma, e.g. "100,205,".
 			statement.Parameters.AddWithValue("@hid", string.Format("{0}{1},", hierarchicalSuperStereoTypeId, stereotypeId));
-			statement.Parameters.AddWithValue("@contextkind", Convert.ToInt32(ContextKind.None));
+			statement.Parameters.AddWithValue("@contextkind", Convert.ToInt32(StereoTypeContextKind.Global));
 			statement.Parameters.AddWithValue("@id", stereotypeId);
 
 			DatabaseActions.ExecuteNonQuery(statement, string.Format("Could not set system attributes for sterotype"));
@@ -479,7 +480,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 				" ) Where [IStereoTypeRevision].[BuildIn] = 0"
 				), session.SqlConnection, session.SqlTransaction);
 
-			statement.Parameters.AddWithValue("@contextkind", Convert.ToInt32(ContextKind.None));
+			statement.Parameters.AddWithValue("@contextkind", Convert.ToInt32(StereoTypeContextKind.Global));
 
 			DatabaseActions.ExecuteNonQuery(statement, string.Format("Could not set system attributes for Stereotype revisions"));
 		}
@@ -600,7 +601,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 					statement1.Parameters.Add(new SqlParameter("@superid", globalSuperStereoTypeId));
 				}
 
-				statement1.Parameters.Add(new SqlParameter("@contextkind", Convert.ToInt32(ContextKind.None)));
+				statement1.Parameters.Add(new SqlParameter("@contextkind", Convert.ToInt32(StereoTypeContextKind.Global)));
 				if (createUuid)
 				{
 					statement1.Parameters.Add(new SqlParameter("@uuid", Guid.NewGuid()));

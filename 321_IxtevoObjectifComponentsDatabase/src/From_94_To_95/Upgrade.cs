@@ -1,6 +1,7 @@
 using System;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUpgrades;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradePackages.Ixtevo_PL.From_94_To_95
 {
@@ -28,7 +29,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
             {
                 // A new boolean property type is created, followed by its default property set to
                 // true.
-                var newDefaultPropertyType = PropertyTypeUpgrade.CreatePropertyType(sqlSession, "IsDocumentationRelevant", "EC3FA88C-91BE-4AB6-A8A2-90C52A5F35ED", (int)PropertyType.BoolProperty, documentationStereoTypeId.Value);
+                var newDefaultPropertyType = PropertyTypeUpgrade.CreatePropertyType(sqlSession, "IsDocumentationRelevant", "EC3FA88C-91BE-4AB6-A8A2-90C52A5F35ED", (int)PropertyTypeType.PTT_BOOLEANPROPERTY, documentationStereoTypeId.Value);
                 PropertyTypeUpgrade.CreateDefaultProperty(sqlSession, newDefaultPropertyType, "89E43607-8653-4386-A457-E30C7DAE8CF0", true);
             }
 			

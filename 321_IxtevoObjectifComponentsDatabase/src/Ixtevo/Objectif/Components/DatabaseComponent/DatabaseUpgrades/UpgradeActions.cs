@@ -136,8 +136,8 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades
                     DatabaseUserAccessOption? userAccessOption = null;
                     using (var db = new SqlSession(sqlConnection))
                     {
-                        var hasRoleSysAdmin = DatabaseActions.HasUserRole(SqlServerRole.SysAdmin, db);
-                        var hasRoleAdmin = DatabaseActions.HasUserRole(SqlServerRole.Admin, db);
+                        var hasRoleSysAdmin = DatabaseActions.HasUserRole(SqlServerRole.sysadmin, db);
+                        var hasRoleAdmin = DatabaseActions.HasUserRole(SqlServerRole.serveradmin, db);
                         var hasViewServerState = false;
                         if (hasRoleAdmin )
                         {
@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades
 
                         // Single-user mode is set in its own session, before any step transaction
                         // begins, so that other connections stay out for the whole run.
-                        DatabaseActions.SetDatabaseUserMode(db, DatabaseUserAccessOption.Single, false,
+                        DatabaseActions.SetDatabaseUserMode(db, DatabaseUserAccessOption.SINGLE_USER, false,
                             canSetExclusiveSingleUserMode);
                     }
 

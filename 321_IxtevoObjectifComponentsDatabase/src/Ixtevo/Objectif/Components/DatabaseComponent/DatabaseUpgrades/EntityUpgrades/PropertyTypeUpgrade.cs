@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUp
         /// Inserts one IProperty row that acts as the default for propertyTypeId. The value column
         /// used depends on the runtime type of value.
         /// </summary>
-        internal static void CreateDefaultProperty(SqlSession session, long propertyTypeId, string uuid, Object value, Object enumValueId)
+        internal static void CreateDefaultProperty(SqlSession session, long propertyTypeId, string uuid, Object value, Object enumValueId = null)
         {
             string insertPropertiesSQLString =
                 @"INSERT INTO [IProperty]
