@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				newViewModel = ViewModelService.InitViewModel<AvailableGeographicalRegionViewModel>(
 					this, 
 					0,
-					default(RiaConversation.ConversationData));
+					default(RiaFramework.RiaViewData.RiaConversation.ConversationData));
 			}
 			else
 			{

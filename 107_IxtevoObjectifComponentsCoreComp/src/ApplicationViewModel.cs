@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
         public ApplicationViewModel()
         {
-            DeviceKind = DeviceKind.NotSet;
+            DeviceKind = DeviceKind.Desktop;
             // IsActiveUserDatabaseOrOrgAdmin has no setter, so this handler raises its
             // notification whenever either of the user properties it depends on changes.
             PropertyChanged += (sender, e) =>

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				newViewModel = ViewModelService.InitViewModel<StateViewModel>(
 					this, 
 					0,
-					default(RiaConversation.ConversationData));
+					default(RiaFramework.RiaViewData.RiaConversation.ConversationData));
 			}
 			else
 			{

@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         }
 
         public ReadOnlyObservableCollection<ElementKanbanBoardDialogStateGroupViewModel> StateGroups { get; private set; }
-        public ElementKanbanBoardDialogStateGroupViewModel CreateItemInStateGroups(bool localInitialization)
+        public ElementKanbanBoardDialogStateGroupViewModel CreateItemInStateGroups(bool localInitialization = true)
         {
             ElementKanbanBoardDialogStateGroupViewModel item;
             if (localInitialization)

@@ -152,28 +152,28 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         }
 
         /// <summary>
-        /// Monthly restrictions have no single date, so they return null.
+        /// Restrictions without a date return null.
         /// </summary>
         public DateTime? GetCalculatedFilterDate()
         {
-            if (FilterDateRestrictionKind == FilterDateRestrictionKind.Monthly)
+            if (FilterDateRestrictionKind == FilterDateRestrictionKind.NoDate)
             {
                 return null;
             }
             else
             {
                 DateTime result = Date;
-                if (FilterDateRestrictionKind == FilterDateRestrictionKind.Current)
+                if (FilterDateRestrictionKind == FilterDateRestrictionKind.CurrentDate)
                 {
-                    // Current ignores Date and starts from midnight today, local time.
+                    // CurrentDate ignores Date and starts from midnight today, local time.
                     result = DateTime.Now.Date;
                 }
                 else
                 {
                     result = Date;
                 }
-                // The shift applies only to Current; a fixed Date is used unchanged.
-                if (FilterDateRestrictionKind == FilterDateRestrictionKind.Current && DateShift != 0)
+                // The shift applies only to CurrentDate; a fixed Date is used unchanged.
+                if (FilterDateRestrictionKind == FilterDateRestrictionKind.CurrentDate && DateShift != 0)
                 {
                     switch (DateShiftKind)
                     {

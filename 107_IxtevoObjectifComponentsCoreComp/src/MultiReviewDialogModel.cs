@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		/// With localInitialization the child is created in place under this dialog's EntityId;
 		/// otherwise the view model service builds it.
 		/// </summary>
-		public MultiReviewAttachmentViewModel CreateItemInChildMultiReviewAttachments(bool localInitialization)
+		public MultiReviewAttachmentViewModel CreateItemInChildMultiReviewAttachments(bool localInitialization = true)
 		{
 			MultiReviewAttachmentViewModel newItem;
 			if (localInitialization)
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		
 		readonly ViewModelCollection<MultiReviewCommentViewModel> _childMultiReviewComments = new ViewModelCollection<MultiReviewCommentViewModel>();
 		public ReadOnlyObservableCollection<MultiReviewCommentViewModel> ChildMultiReviewComments {get; private set;}
-		public MultiReviewCommentViewModel CreateItemInChildMultiReviewComments(bool localInitialization)
+		public MultiReviewCommentViewModel CreateItemInChildMultiReviewComments(bool localInitialization = true)
 		{
 			MultiReviewCommentViewModel newItem;
 			if (localInitialization)
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			ObserveChildren(_childMultiReviewComments);
 		}
 		
-		public MultiReviewElementViewModel CreateItemInMultiReviewElements(bool localInitialization)
+		public MultiReviewElementViewModel CreateItemInMultiReviewElements(bool localInitialization = true)
 		{
 			MultiReviewElementViewModel newItem;
 			if (localInitialization)

@@ -83,7 +83,7 @@ public class ProjectUserElementAccessHistoryViewModel
             {
                 // The pane title comes from a localized resource key and is not taken from the
                 // view data.
-                return "ElementAccessHistoryPane_Title".Localize();
+                return LocalizationService.Localize("ElementAccessHistoryPane_Title");
             }
         }
     }

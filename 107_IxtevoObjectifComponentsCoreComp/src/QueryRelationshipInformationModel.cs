@@ -158,7 +158,7 @@ return children;
         /// The created and added item.
         /// </returns>
                         
-        public QueryRelationshipInformationItemModel CreateItemInQueryRelationshipInformationItems(bool localInitialization)
+        public QueryRelationshipInformationItemModel CreateItemInQueryRelationshipInformationItems(bool localInitialization = true)
         {
             QueryRelationshipInformationItemModel queryRelationshipInformationItem;
 

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
             // ignored.
             foreach (EntityNameViewModel selectedState in dialogModel.GetSelectedChildren(true).OfType<EntityNameViewModel>()) {
                 if (!contextViewModel.States.Any(s => s.Name == selectedState.Name)) {
-                    CountElementsConfigurationStateViewModel state = contextViewModel.CreateItemInStates(initiateInEditMode: true);
+                    CountElementsConfigurationStateViewModel state = contextViewModel.CreateItemInStates(localInitialization: true);
                     state.Name = selectedState.Name;
                 }
             }

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
                 // Duplicates are detected by name, so picking an already listed stereotype adds
                 // nothing and keeps its existing Hierarchical setting.
                 if (!contextViewModel.StereoTypes.Any(s => s.Name == selectedStereoType.Name)) {
-                    CountElementsConfigurationStereoTypeViewModel stereoType = contextViewModel.CreateItemInStereoTypes(initiateInEditMode: true);
+                    CountElementsConfigurationStereoTypeViewModel stereoType = contextViewModel.CreateItemInStereoTypes(localInitialization: true);
                     stereoType.Name = selectedStereoType.Name;
                     // New stereotypes default to hierarchical matching; the user can change it
                     // afterwards.

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
         {
             // A new parameter is added to the list and gets focus, so the user can type a name
             // right away.
-            var newParameter = contextViewModel.CreateItemInExtensionParameters(doSetFocus: true);
+            var newParameter = contextViewModel.CreateItemInExtensionParameters(localInitialization: true);
 
             // reset to giving a custom name
             newParameter.Name = null;
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             // select first available one
             var def = availableParams.FirstOrDefault(p => !currentlyUsedBuiltInParameterNames.Contains(p.Name)) ?? availableParams.First();
 
-            var newParameter = contextViewModel.CreateItemInExtensionParameters(doSetFocus: true);
+            var newParameter = contextViewModel.CreateItemInExtensionParameters(localInitialization: true);
             
             // All values are copied from the definition, so the new parameter starts with the
             // built-in defaults.

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 contextViewModel.HasImportOperationFailed = true;
                 // The exception message is treated as a localization key and shown in the dialog
                 // instead of being rethrown.
-                contextViewModel.ImportOperationStatusMessage = LocalizationManager.Instance.Localize(ex.Message);
+                contextViewModel.ImportOperationStatusMessage = LocalizationManager.Instance.Localize(ex.Message) as string;
                 ViewModelService.RollbackConversation(temporaryConversation);
             }
         }

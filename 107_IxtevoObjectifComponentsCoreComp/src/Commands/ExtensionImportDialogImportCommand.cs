@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         contextViewModel.HasImportOperationFailed = true;
         contextViewModel.ImportOperationStatusMessage =
-          LocalizationManager.Instance.Localize(ex.Message, false, true);
+          LocalizationManager.Instance.Localize(ex.Message, false, true) as string;
         ViewModelService.RollbackConversation(conversation);
       }
     }

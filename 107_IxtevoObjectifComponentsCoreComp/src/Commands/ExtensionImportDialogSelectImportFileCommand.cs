@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       var openDialogFilter = $"{zipFileFormatString} (*.zip)|*.zip|{allFileFormatString} (*.*)|*.*";
       string fileToOpen = contextViewModel.ImportFilePath;
 
-      if (!WpfViewService.ApplicationService.ShowOpenFileDialog(filter: openDialogFilter, fileToOpen: ref fileToOpen))
+      if (!WpfViewService.ApplicationService.ShowOpenFileDialog(openDialogFilter, ref fileToOpen))
         return;
 
       contextViewModel.ImportFilePath = fileToOpen;

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 if (projectMailBox != null)
                 {
                     SetMailDetail(projectMailBox, contextViewModel);
-                    WpfViewService.PaneService.OpenInDocumentContentHost(projectMailBox, activate: true);
+                    WpfViewService.PaneService.OpenInDocumentContentHost(projectMailBox, true);
                     return;
                 }
 
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
         private void OpenMailBoxAndShowMailDetail(ViewModel activeProject, ViewModel contextViewModel)
         {
             var projectMailBox = InitProjectMailBoxAndSetDescription(activeProject, contextViewModel);
-            WpfViewService.PaneService.OpenInDocumentContentHost(projectMailBox, activate: true);
+            WpfViewService.PaneService.OpenInDocumentContentHost(projectMailBox, true);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             if (viewModel == null)
                 return;
 
-            WpfViewService.PaneService.OpenNavigationPane(viewModel, isSelectToReadOnlyModeText: false);
+            WpfViewService.PaneService.OpenNavigationPane(viewModel, false);
         }
 
 

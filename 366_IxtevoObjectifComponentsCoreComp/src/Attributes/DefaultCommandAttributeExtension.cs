@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 			return true;
 		}
 
-		public static IViewModelCommand GetDefaultCommand(this ViewModel viewModel, ClientKind clientKind)
+		public static IViewModelCommand GetDefaultCommand(this ViewModel viewModel, ClientKind clientKind = ClientKind.Client)
 		{
 			return viewModel.GetDefaultCommand(clientKind, false);
 		}

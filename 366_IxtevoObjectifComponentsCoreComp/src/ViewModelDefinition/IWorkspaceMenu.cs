@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDef
     /// True if elements of the entity type, or of the given stereotype or one of its sub
     /// stereotypes, may be created.
     /// </summary>
-    bool HasAccessToCreateElementOfTypeOrSubStereoType(string entityTypeFullName, string stereoTypeId);
+    bool HasAccessToCreateElementOfTypeOrSubStereoType(string entityTypeFullName, string stereoTypeId = null);
 
     /// <summary>
     /// True if elements of the named context stereotype may be created.

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceD
     /// <summary>
     /// Opens browser pane for specific view model in layout region for browser pane.
     /// </summary>
-    void OpenBrowserPane(ViewModel viewModel, bool allowMultiple);
+    void OpenBrowserPane(ViewModel viewModel, bool allowMultiple = false);
 
     /// <summary>
     /// Opens browser pane for specific view model in layout region for browser pane.
@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceD
     /// <param name="saveModel">save the browser pane to workspace layout</param>
     /// <param name="reactivatePaneWithRefresh">should our always reactivate refresh the content</param>
     /// <param name="closeOnRefresh">Close the pane when the check for refresh returns true</param>
-    void OpenBrowserPane(ViewModel viewModel, bool allowMultiple, bool saveModel, bool reactivatePaneWithRefresh, bool closeOnRefresh);
+    void OpenBrowserPane(ViewModel viewModel, bool allowMultiple, bool saveModel, bool reactivatePaneWithRefresh, bool closeOnRefresh = false);
 
     /// <summary>
     /// Closes the pane with the specified oldViewModel and opens a new pane with the specified newViewModel.
