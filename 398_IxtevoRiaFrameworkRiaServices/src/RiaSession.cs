@@ -113,12 +113,25 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         private RiaSession(SessionInfo sessionInfo, IdentityInformation identity, RiaSession outerRiaSession)
+            : this(sessionInfo, identity, outerRiaSession, false)
+        {
+        }
+
+        /// <summary>
+        /// A session whose persistence session writes nothing (a read-only conversation).
+        /// </summary>
+        internal RiaSession(SessionInfo sessionInfo, IdentityInformation identity, bool readOnly)
+            : this(sessionInfo, identity, null, readOnly)
+        {
+        }
+
+        private RiaSession(SessionInfo sessionInfo, IdentityInformation identity, RiaSession outerRiaSession, bool readOnly)
         {
             this.SessionInfo = sessionInfo;
             this.Identity = identity;
             this.OuterRiaSession = outerRiaSession;
             this.Mode = RiaSessionMode.Standard;
-            this.PlatformSpecificSession = (SessionBase)Activator.CreateInstance(_platformSessionType.Value, this, false);
+            this.PlatformSpecificSession = (SessionBase)Activator.CreateInstance(_platformSessionType.Value, this, readOnly);
             _sessionId = this.PlatformSpecificSession.GetSessionId();
             _threadId = Thread.CurrentThread.ManagedThreadId;
             _sessionsById[_sessionId] = this;

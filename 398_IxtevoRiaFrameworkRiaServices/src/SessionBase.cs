@@ -56,6 +56,15 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         protected abstract void ReleaseDbLock();
 
+        /// <summary>
+        /// Takes the database lock for a locking conversation; false when it is refused. The lock
+        /// is released when the session is disposed.
+        /// </summary>
+        internal bool LockDb()
+        {
+            return this.LocksDB || this.RequestDbLock();
+        }
+
         protected abstract void DisposeManagedResources();
 
         protected abstract void DisposeUnmanagedResources();
