@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			/// <summary>
 			/// A ViewModelCollection-höz tartozó, ReadOnlyObservableCollection működésének megfelelően kerül létrehozásra.
 			/// </summary>	        	
-        	selectDiagramsDialogData.Diagrams = _diagrams.GetViewDataCollection();
+        	selectDiagramsDialogData.Diagrams = _diagrams.GetViewDataCollection<ResultDiagramViewData>();
         }
         
 	#endregion

@@ -94,13 +94,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
+        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(this bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsTemplateOrganization", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsTemplateProjectPredicateCondition(bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
+        public static PredicateCondition InitIsTemplateProjectPredicateCondition(this bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsTemplateProject", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;

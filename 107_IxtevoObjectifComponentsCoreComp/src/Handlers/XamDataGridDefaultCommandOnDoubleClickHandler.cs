@@ -32,8 +32,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             success =  args.SenderViewModel.ExecuteDefaultCommand(
                 args.ContainerViewModel,
                 ClientKind.Client,
-                areRedirectKeysPressed,
-                isMouseDoubleClick: false);
+                areRedirectKeysPressed);
 
             return success ? HandlerResponse.Handled : HandlerResponse.Unhandled;
         }
