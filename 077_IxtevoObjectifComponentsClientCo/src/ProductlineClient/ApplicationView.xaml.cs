@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
             ViewModelService.SetConnectedApplicationClientInfo(new ConnectedApplicationClientInfo
             {
                 MachineName = Environment.MachineName,
-                ConnectedApplicationClientType = ConnectedApplicationClientType.Winform
+                ConnectedApplicationClientType = ConnectedApplicationClientType.DesktopClient
             });
 
             Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ApplicationViewModel applicationViewModel =
