@@ -72,35 +72,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             return propertyConditionStereoType;
         }
 
-        /// <summary>
-        /// Template projects; called on true to leave them out.
-        /// </summary>
-        public static PredicateCondition InitIsTemplateProjectPredicateCondition(this bool negate, Operator combinationOperatorToPreviousCondition = Operator.AND)
-        {
-            return new PredicateCondition { PredicateType = "IsTemplateProject", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
-        }
-
-        /// <summary>
-        /// Template organizations; called on true to leave them out.
-        /// </summary>
-        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(this bool negate, Operator combinationOperatorToPreviousCondition = Operator.AND)
-        {
-            return new PredicateCondition { PredicateType = "IsTemplateOrganization", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
-        }
-
         public static PredicateCondition InitIsOfTypePredicateCondition(this string predicateEntityType, bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsOfType", Param = predicateEntityType, Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(this bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
+        public static PredicateCondition InitIsTemplateOrganizationPredicateCondition(this bool negate, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsTemplateOrganization", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
         }
 
-        public static PredicateCondition InitIsTemplateProjectPredicateCondition(this bool negate = false, Operator combinationOperatorToPreviousCondition = Operator.AND)
+        public static PredicateCondition InitIsTemplateProjectPredicateCondition(this bool negate, Operator combinationOperatorToPreviousCondition = Operator.AND)
         {
             var propertyConditionStereoType = new PredicateCondition { PredicateType = "IsTemplateProject", Negate = negate, CombinationOperatorToPreviousCondition = combinationOperatorToPreviousCondition };
             return propertyConditionStereoType;
