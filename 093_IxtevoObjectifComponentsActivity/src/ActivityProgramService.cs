@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Assistants;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedulers;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
@@ -562,7 +561,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 foreach (string stereoTypeHierarchyLevel in stereoTypeHierarchy.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     IStereoType stereoType;
-                    if (StereoTypeAssistant.TryGetContextOrGlobalStereoType(session, stereoTypeHierarchyLevel, project, out stereoType))
+                    if (IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, stereoTypeHierarchyLevel, project, out stereoType))
                     {
                         return stereoType;
                     }

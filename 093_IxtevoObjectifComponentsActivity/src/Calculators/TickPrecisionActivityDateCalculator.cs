@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 foreach (var kvp in effectiveWorkingTimeByResource)
                 {
                     var workingTimeByResource = kvp.Value ?? new WorkingTime();
-                    WorkingTimePerFirstOrLastDay wtpfold = ActivityTotalWorkingTime[kvp.Key];
+                    ActivityResourcePlannedWorkingTime wtpfold = ActivityTotalWorkingTime[kvp.Key];
                     wtpfold.TotalPlannedWorkingTime += workingTimeByResource.PlannedWorkingTime;
                     wtpfold.TotalInternalPersonalPlannedCosts += workingTimeByResource.InternalPersonalPlannedCosts;
                     wtpfold.TotalExternalPersonalPlannedCosts += workingTimeByResource.ExternalPersonalPlannedCosts;
@@ -600,7 +600,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 foreach (var kvp in effectiveWorkingTimeByResource)
                 {
                     var workingTimeByResource = kvp.Value ?? new WorkingTime();
-                    WorkingTimePerFirstOrLastDay wtpfold = ActivityTotalWorkingTime[kvp.Key];
+                    ActivityResourcePlannedWorkingTime wtpfold = ActivityTotalWorkingTime[kvp.Key];
                     wtpfold.TotalPlannedWorkingTime += workingTimeByResource.PlannedWorkingTime;
                     wtpfold.TotalInternalPersonalPlannedCosts += workingTimeByResource.InternalPersonalPlannedCosts;
                     wtpfold.TotalExternalPersonalPlannedCosts += workingTimeByResource.ExternalPersonalPlannedCosts;
@@ -684,7 +684,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 // The working periods have been updated
                 if (offsetsFromFinish.TryGetValue(activityResource.Id, out var currentOffset))
                 {
-                    // We need to check the 'WorkingTimePerFirstOrLastDay' objects because working days are transformed to non working days afterwards, but the periods are still there
+                    // We need to check the 'ActivityResourcePlannedWorkingTime' objects because working days are transformed to non working days afterwards, but the periods are still there
                     if (SchedulingCoreObjectsHandler.ActivityResourcesFetcher.GetFetchedActivityResourceWorkingTimes(activityResource).Any())
                     {
                         var orLastDays = SchedulingCoreObjectsHandler.ActivityResourcesFetcher.GetFetchedActivityResourceWorkingTimes(activityResource).Max(t => t.OffsetFromStart + t.OffsetFromFinish);
@@ -891,7 +891,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 foreach (var kvp in effectiveWorkingTimeByResource)
                 {
                     var workingTimeByResource = kvp.Value ?? new WorkingTime();
-                    WorkingTimePerFirstOrLastDay wtpfold = ActivityTotalWorkingTime[kvp.Key];
+                    ActivityResourcePlannedWorkingTime wtpfold = ActivityTotalWorkingTime[kvp.Key];
                     wtpfold.TotalPlannedWorkingTime += workingTimeByResource.PlannedWorkingTime;
                     wtpfold.TotalInternalPersonalPlannedCosts += workingTimeByResource.InternalPersonalPlannedCosts;
                     wtpfold.TotalExternalPersonalPlannedCosts += workingTimeByResource.ExternalPersonalPlannedCosts;

@@ -1,4 +1,4 @@
-namespace Ixtevo.Priritro.Components.ActivityComponent.ActivityServices {
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
     using System;
     using System.Linq;
 
@@ -9,7 +9,7 @@ namespace Ixtevo.Priritro.Components.ActivityComponent.ActivityServices {
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Priritro.Components.AnalysisCoreComponent;
+    using Ixtevo.Objectif.Components.AnalysisCoreComponent;
     using System.Collections.Generic;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
