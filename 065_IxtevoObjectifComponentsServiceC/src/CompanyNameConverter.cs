@@ -1,4 +1,5 @@
 using System;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 using System.IO;
 using log4net.Util;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;

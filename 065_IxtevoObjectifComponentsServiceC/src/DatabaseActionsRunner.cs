@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
          // A null endpoint keeps whatever endpoint is already current, it does not clear it.
          if (endpointInformation != null) { CurrentEndpoint.CurrentEndpointInformation = endpointInformation; }
          // 1. create database
-         if (dbCreationMode == AdministrationService.DbCreationMode.Create)
+         if (dbCreationMode == AdministrationService.DbCreationMode.CreateNewDatabase)
          {
             DatabaseActions.CreateDatabaseAction(masterDbConnectionString, databaseName);
          }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
             try
             {
                // rollback -> delete database if it is a new database
-               if (dbCreationMode == AdministrationService.DbCreationMode.Create)
+               if (dbCreationMode == AdministrationService.DbCreationMode.CreateNewDatabase)
                {
                   DatabaseActions.DropDatabaseAction(masterDbConnectionString, databaseName);
                }

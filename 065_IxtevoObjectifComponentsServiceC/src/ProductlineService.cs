@@ -1,4 +1,5 @@
 using System;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.SqlClient;
