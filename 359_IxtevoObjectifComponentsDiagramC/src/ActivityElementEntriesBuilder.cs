@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
-using Ixtevo.RiaFramework.RiaServices.DataTypes.InstalledViewDataTypes.Extensions;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 {
@@ -68,22 +67,22 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 					// already added stay in the list.
 					switch (activityElementTarget.Kind)
 					{
-						case ActivityElementKind.ActionNode:
+						case ActivityElementKind.Action:
 							semanticType = ACTION_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.FinalNode:
+						case ActivityElementKind.Control_Activity_Final:
 							semanticType = FINAL_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.InitialNode:
+						case ActivityElementKind.Control_Activity_Initial:
 							semanticType = INITIAL_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.DecisionNode:
+						case ActivityElementKind.Control_Decision:
 							semanticType = DECISION_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.FlowFinalNode:
+						case ActivityElementKind.Control_Flow_Final:
 							semanticType = FLOW_FINAL_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.ForkJoinNode:
+						case ActivityElementKind.Control_ForkJoin:
 							semanticType = FORK_JOIN_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
 						default:
@@ -139,22 +138,22 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 					// incoming flows from it will throw.
 					switch (activityElementSource.Kind)
 					{
-						case ActivityElementKind.ActionNode:
+						case ActivityElementKind.Action:
 							semanticType = ACTION_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.FinalNode:
+						case ActivityElementKind.Control_Activity_Final:
 							semanticType = FINAL_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.InitialNode:
+						case ActivityElementKind.Control_Activity_Initial:
 							semanticType = INITIAL_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.DecisionNode:
+						case ActivityElementKind.Control_Decision:
 							semanticType = DECISION_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.FlowFinalNode:
+						case ActivityElementKind.Control_Flow_Final:
 							semanticType = FLOW_FINAL_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.ForkJoinNode:
+						case ActivityElementKind.Control_ForkJoin:
 							semanticType = FORK_JOIN_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
 						default:
@@ -202,10 +201,10 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 					// kind throws, unlike control flows which reject object nodes.
 					switch (activityElementTarget.Kind)
 					{
-						case ActivityElementKind.ActionNode:
+						case ActivityElementKind.Action:
 							semanticType = ACTION_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.ObjectNode:
+						case ActivityElementKind.Object:
 							semanticType = OBJECT_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
 						default:
@@ -253,10 +252,10 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 					// Kept in step with the outgoing object-flow switch.
 					switch (activityElementSource.Kind)
 					{
-						case ActivityElementKind.ActionNode:
+						case ActivityElementKind.Action:
 							semanticType = ACTION_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
-						case ActivityElementKind.ObjectNode:
+						case ActivityElementKind.Object:
 							semanticType = OBJECT_NODE_SEMANTIC_VIEW_DATA_TYPE;
 							break;
 						default:

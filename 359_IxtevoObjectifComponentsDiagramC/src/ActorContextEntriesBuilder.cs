@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaResources;
-using mtlib.ApplicationCommands.ServiceInterface;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
 {
