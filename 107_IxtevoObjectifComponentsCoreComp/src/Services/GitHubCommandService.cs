@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
         private static string CreateTempFile(GitHubFileResultModel gitHubFileModel)
         {
-            return GitHubTempFileHelper.CreateTempFile(long.Parse(gitHubFileModel.RepositoryId), gitHubFileModel.CommitId, gitHubFileModel.GitHubFilePath);
+            return GitHubTempFileHelper.CreateTempFile(long.Parse(gitHubFileModel.RepositoryId), gitHubFileModel.CommitId, gitHubFileModel.GitHubFilePath, string.Empty);
         }
     }
 }
