@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 		/// </summary>
 		public ViewData CalculateProjectResourceWorkloadChart(RiaSession session, Project project)
 		{
-			const DataPointInterval dataPointInterval = DataPointInterval.Daily;
+			const DataPointInterval dataPointInterval = DataPointInterval.Continuous;
 			const TimeUnit resultTimeUnit = TimeUnit.Hour;
 
 			var resultViewData = CalculateProjectWorkloadChartData(session, project, null, null, resultTimeUnit, null, null, dataPointInterval);
@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 						reportMaxDateCalculated = reportMinDateBase.AddDays(chartInstance.ReportMaxDateRelativeIntervalCount);
 						break;
 					}
-				case RelativeIntervalTimeUnit.WeekSaturdayToFriday:
+				case RelativeIntervalTimeUnit.Week:
 					{
 						// First day of reference week (Saturday) + count weeks - 1 * 7 days per week - Calculated End date = Friday of the last selected week
 						var reportMinDateBaseFirstDayOfWeek = DateTimeUtil.GetFirstDayOfWeek(reportMinDateBase);

@@ -242,11 +242,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 				{
 					switch (reportMinDateRelativeIntervalTimeUnit)
 					{
-						case RelativeIntervalTimeUnit.Days:
+						case RelativeIntervalTimeUnit.Day:
 							calculatedMinDate = reportMaxDate.AddDays(-reportMinDateRelativeIntervalCount);
 							break;
 
-						case RelativeIntervalTimeUnit.Weeks:
+						case RelativeIntervalTimeUnit.Week:
 							calculatedMinDate = reportMaxDate.AddDays(-7 * reportMinDateRelativeIntervalCount);
 							// Relative week, month and year ranges are widened back to the start
 							// of that calendar period. Example: 2 months before the 15th becomes
@@ -254,12 +254,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 							calculatedMinDate = DateTimeUtil.GetFirstDayOfWeek(calculatedMinDate);
 							break;
 
-						case RelativeIntervalTimeUnit.Months:
+						case RelativeIntervalTimeUnit.Month:
 							calculatedMinDate = reportMaxDate.AddMonths((int) -reportMinDateRelativeIntervalCount);
 							calculatedMinDate = DateTimeUtil.GetFirstDayOfMonth(calculatedMinDate);
 							break;
 
-						case RelativeIntervalTimeUnit.Years:
+						case RelativeIntervalTimeUnit.Year:
 							calculatedMinDate = reportMaxDate.AddYears((int) -reportMinDateRelativeIntervalCount);
 							calculatedMinDate = DateTimeUtil.GetFirstDayOfYear(calculatedMinDate);
 							break;

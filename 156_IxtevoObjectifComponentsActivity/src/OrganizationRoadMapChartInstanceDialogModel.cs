@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				SetValidationError(nameof(ReportMaxDateRelativeIntervalCount), string.Empty);
 				long borderNumber = -1;
 
-				if (unit == RelativeIntervalTimeUnit.Years)
+				if (unit == RelativeIntervalTimeUnit.Year)
 				{
 					// Count ranges per unit: years 0 to 100, days 0 to 33600, weeks 0 to 4800,
 					// months 0 to 1200.
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 							errorMessage = ValidateDateTimeOperation(() => ReportMinDate.Value.AddYears((int)_reportMaxDateRelativeIntervalCount));
 					}
 				}
-				else if (unit == RelativeIntervalTimeUnit.Days)
+				else if (unit == RelativeIntervalTimeUnit.Day)
 				{
 					if (_reportMaxDateRelativeIntervalCount < 0 || _reportMaxDateRelativeIntervalCount > 33600)
 					{
@@ -413,7 +413,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 							errorMessage = ValidateDateTimeOperation(() => ReportMinDate.Value.AddDays((int)_reportMaxDateRelativeIntervalCount));
 					}
 				}
-				else if (unit == RelativeIntervalTimeUnit.Weeks)
+				else if (unit == RelativeIntervalTimeUnit.Week)
 				{
 					if (_reportMaxDateRelativeIntervalCount < 0 || _reportMaxDateRelativeIntervalCount > 4800)
 					{

@@ -350,8 +350,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		}
 
 		/// <summary>
-		/// Limits the relative count to 0..max for the chosen unit: Month 100, Day 4800, Hour 33600
-		/// and all other units 1200. For example, 150 with Month fails and reports the range 0 to
+		/// Limits the relative count to 0..max for the chosen unit: Year 100, Week 4800, Day 33600
+		/// and all other units (months) 1200. For example, 150 with Year fails and reports the range 0 to
 		/// 100.
 		/// </summary>
 		private void ValidateReportMinDateRelativeIntervalCount()
@@ -370,21 +370,21 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				// positive.
 				var maxValue = -1L;
 
-				if (intervalTimeUnit == RelativeIntervalTimeUnit.Month)
+				if (intervalTimeUnit == RelativeIntervalTimeUnit.Year)
 				{
 					if (_reportMinDateRelativeIntervalCount < 0 || _reportMinDateRelativeIntervalCount > 100)
 					{
 						maxValue = 100;
 					}
 				}
-				else if (intervalTimeUnit == RelativeIntervalTimeUnit.Hour)
+				else if (intervalTimeUnit == RelativeIntervalTimeUnit.Day)
 				{
 					if (_reportMinDateRelativeIntervalCount < 0 || _reportMinDateRelativeIntervalCount > 33600)
 					{
 						maxValue = 33600;
 					}
 				}
-				else if (intervalTimeUnit == RelativeIntervalTimeUnit.Day)
+				else if (intervalTimeUnit == RelativeIntervalTimeUnit.Week)
 				{
 					if (_reportMinDateRelativeIntervalCount < 0 || _reportMinDateRelativeIntervalCount > 4800)
 					{

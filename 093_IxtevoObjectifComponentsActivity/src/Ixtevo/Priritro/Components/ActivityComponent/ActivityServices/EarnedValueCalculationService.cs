@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
     using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.AnalysisCoreComponent;
+    using AnalysisCoreConstants = Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreConstants;
     using System.Collections.Generic;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
             // the start date, so the first point lies before any work. For example, a start on 14
             // March gives a first point of 28 or 29 February, and an end on 3 November gives a
             // last point of 30 November.
-            if (dataPointInterval == AnalysisCoreConstants.DataPointInterval.Monthly) {
+            if (dataPointInterval == AnalysisCoreConstants.DataPointInterval.MonthInterval) {
                 reportMinDateTime = GetLastDayOfMonth(reportMinDateTime.AddMonths(-1));
                 reportMaxDateTime = GetLastDayOfMonth(reportMaxDateTime);
             }
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
                 if (dataPoint == reportMaxDateTime) {
                     break;
                 }
-                if (dataPointInterval == AnalysisCoreConstants.DataPointInterval.Weekly) {
+                if (dataPointInterval == AnalysisCoreConstants.DataPointInterval.WeekInterval) {
                     dataPoint = dataPoint.AddDays(7);
                 }
                 else {
@@ -294,9 +294,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
             // Ranges shorter than 150 days use weekly points, and longer ones use monthly points.
             // This keeps the number of points on the chart roughly bounded.
             if ((reportMaxDateTime - reportMinDateTime).TotalDays < 150) {
-                return AnalysisCoreConstants.DataPointInterval.Weekly;
+                return AnalysisCoreConstants.DataPointInterval.WeekInterval;
             }
-            return AnalysisCoreConstants.DataPointInterval.Monthly;
+            return AnalysisCoreConstants.DataPointInterval.MonthInterval;
         }
 
         private DateTime GetFirstDayOfMonth(DateTime dateTime) {
