@@ -44,9 +44,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewDatas"></param>
         /// <param name="filter"></param>
         /// <returns></returns>
-        public RiaViewData.ViewData CreateRevision(RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData CreateRevision(RiaSession session, object contextEntity, IEnumerable<RiaFramework.RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            RiaViewData.ViewData result = null;
+            RiaFramework.RiaViewData.ViewData result = null;
 
             // Element groups are handed off completely, including dialog options, to the group
             // path.
@@ -168,9 +168,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewDatas">Input view datas for the operation.</param>
         /// <param name="filter">Filter information of Domain Service that executed the operation.</param>
         /// <returns>Result of the operation execution.</returns>
-        public RiaViewData.ViewData ExecuteCommand(string operationId, RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData ExecuteCommand(string operationId, RiaSession session, object contextEntity, IEnumerable<RiaFramework.RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            RiaViewData.ViewData resultData = null;
+            RiaFramework.RiaViewData.ViewData resultData = null;
 
             // Dispatches by operation id. Unknown ids throw, and the cast inputs assume the first
             // view data has the expected type.
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewData">The input view data.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData ExportRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData ExportRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
             return ExportRevision(session, inputViewData, ExportType.Normal);
         }
@@ -242,12 +242,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewData">The input view data.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData ExportRevisionForRevisionCompare(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData ExportRevisionForRevisionCompare(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
             return ExportRevision(session, inputViewData, ExportType.ForRevisionCompare);
         }
 
-        private RiaViewData.ViewData ExportRevision(RiaSession session, ElementHistoryEntryViewData inputViewData, ExportType exportType)
+        private RiaFramework.RiaViewData.ViewData ExportRevision(RiaSession session, ElementHistoryEntryViewData inputViewData, ExportType exportType)
         {
             
             // Get temporary filename.
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewData">The input view data.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData RestoreRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData RestoreRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
             // Get temporary filename.
             var tempFileName = System.IO.Path.GetTempFileName();
@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewData">The input view data.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData DeleteTmpFile(RiaSession session, object contextEntity, FileInfoViewData inputViewData, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData DeleteTmpFile(RiaSession session, object contextEntity, FileInfoViewData inputViewData, IEnumerable<Filter> filter)
         {
             if (inputViewData != null)
             {
@@ -484,7 +484,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
         /// <exception cref="System.ArgumentException">contextEntity</exception>
-        public RiaViewData.ViewData ExportDiagramRevision(RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData ExportDiagramRevision(RiaSession session, object contextEntity, IEnumerable<RiaFramework.RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             IAbstractDiagramRevision contextDiagramRevision = null;
             IAbstractDiagram contextDiagram;
@@ -554,7 +554,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewDatas">The input view datas.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData RestoreLastDiagramRevision(RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData RestoreLastDiagramRevision(RiaSession session, object contextEntity, IEnumerable<RiaFramework.RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             var revisionInfo = new ElementHistoryEntryViewData();
             
@@ -577,7 +577,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewDatas">The input view datas.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData CreateElementGroupRevision(RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData CreateElementGroupRevision(RiaSession session, object contextEntity, IEnumerable<RiaFramework.RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             // Null or empty input leads to a revision without the dialog: no description and no
             // publish flag.
@@ -740,7 +740,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewData">The input view data.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData ExportElementGroupRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData ExportElementGroupRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
             IList<long> revisionsToExport = new List<long>();
             if (contextEntity is IElementRevision)
@@ -787,7 +787,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewData">The input view data.</param>
         /// <param name="filter">The filter.</param>
         /// <returns></returns>
-        public RiaViewData.ViewData RestoreElementGroupRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData RestoreElementGroupRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
             IList<long> revisionEntities = new List<long>();
             IElementRevision contextRevision = null;
@@ -1157,7 +1157,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             return null;
         }
 
-        private static RiaViewData.ViewData InternalCreateElementGroupRevision(RiaSession session, object contextEntity, RevisionInfoDialogData revisionInfoDialogData)
+        private static RiaFramework.RiaViewData.ViewData InternalCreateElementGroupRevision(RiaSession session, object contextEntity, RevisionInfoDialogData revisionInfoDialogData)
         {
             var isWithDialog = revisionInfoDialogData != null;
             var description = isWithDialog ? revisionInfoDialogData.Description : string.Empty;
@@ -1245,7 +1245,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="inputViewDatas"></param>
         /// <param name="filter"></param>
         /// <returns></returns>
-        public RiaViewData.ViewData QueryRevisionContextId(RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        public RiaFramework.RiaViewData.ViewData QueryRevisionContextId(RiaSession session, object contextEntity, IEnumerable<RiaFramework.RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             // The live element is found by the revision's Uuid. When it no longer exists, null is
             // returned instead of a context.
