@@ -177,12 +177,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             // excludes Organization instead.
             if (contextViewModel.IsInProject)
             {
-                combinedCondition.AddStereoTypeHasNameCondition(ProjectStereoTypeName, Operator.AND, false);
+                combinedCondition.AddStereoTypeHasNameCondition(ProjectStereoTypeName, Operator.AND, true);
             }
 
             else
             {
-                combinedCondition.AddStereoTypeHasNameCondition(OrganizationStereoTypeName, Operator.AND, false);
+                combinedCondition.AddStereoTypeHasNameCondition(OrganizationStereoTypeName, Operator.AND, true);
             }
         }
 

@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema",
-        CombinationOperatorToPreviousCondition = Operator.AND,
+        CombinationOperatorToPreviousCondition = Operator.AND, Negate = true,
       });
 
       // Skipped while the context type is empty, which is when ProcessSelection fills it from the
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionSchema",
-        CombinationOperatorToPreviousCondition = Operator.AND,
+        CombinationOperatorToPreviousCondition = Operator.AND, Negate = true,
       });
 
       if (!string.IsNullOrEmpty(contextViewModel.EntityOrWrapperType))
@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
       {
         PredicateType = "AnyElementInHierarchyHasStereotype",
         Param = "FileProduct",
-        CombinationOperatorToPreviousCondition = Operator.AND,
+        CombinationOperatorToPreviousCondition = Operator.AND, Negate = true,
       });
 
       conditionBuffer.AddSubCondition(new PredicateCondition

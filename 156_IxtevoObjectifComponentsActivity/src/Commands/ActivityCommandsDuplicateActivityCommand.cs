@@ -166,8 +166,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
               CollectionName = "*",
               Condition = new CombinedCondition()
                   .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage")
-                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", Operator.AND)
-                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", Operator.AND)
+                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", Operator.AND, true)
+                  .AddIsOfTypeCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", Operator.AND, true)
           };
 
           Filter elementFilter = new Filter
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
               CollectionName = "*",
               Condition = new CombinedCondition()
                   .AddAnyElementInHierarchyHasStereotypeCondition("Pattern", false)
-                  .AddAnyElementInHierarchyHasStereotypeCondition("Activity", Operator.AND)
+                  .AddAnyElementInHierarchyHasStereotypeCondition("Activity", Operator.AND, true)
                       .AddHasStereoTypeOrSubStereoTypeByNameCondition("Milestone", Operator.AND, true)
                       .AddSubCondition("IsActivityReference", string.Empty, Operator.AND, true)
           };

@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
-                        CombinationOperatorToPreviousCondition = Operator.AND,
+                        CombinationOperatorToPreviousCondition = Operator.AND, Negate = true,
                     })
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "AnyElementInHierarchyHasStereotype",
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                     .AddSubCondition(new PredicateCondition() {
                         PredicateType = "IsOfType",
                         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity",
-                        CombinationOperatorToPreviousCondition = Operator.AND,
+                        CombinationOperatorToPreviousCondition = Operator.AND, Negate = true,
                     });
                 filters = new List<Filter>() { filter1, filter2 };
             }
