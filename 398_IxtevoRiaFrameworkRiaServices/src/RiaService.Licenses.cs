@@ -33,8 +33,8 @@ namespace Ixtevo.RiaFramework.RiaServices
     /// clients), and gives it back when it logs off or times out. The licences the server has
     /// are those the licence runtime (CodeMeter) grants for the product codes of the two kinds
     /// (app settings "ixteVoFloatingClientProductCode" and "ixteVoNamedUserClientProductCode" under
-    /// the firm code "ixteVoFirmCode"); the app settings AllowedNumberOfAllocated...ClientLicenses
-    /// may only lower what may be allocated.
+    /// the firm code "ixteVoFirmCode"); the limits AllowedNumberOfAllocated...ClientLicenses, which
+    /// the service host sets from its endpoint, may only lower what may be allocated.
     /// </summary>
     public partial class RiaService
     {
@@ -80,20 +80,11 @@ namespace Ixtevo.RiaFramework.RiaServices
             }
         }
 
-        public static long? AllowedNumberOfAllocatedTotalClientLicenses
-        {
-            get { return ReadLimit("AllowedNumberOfAllocatedTotalClientLicenses"); }
-        }
+        public static long? AllowedNumberOfAllocatedTotalClientLicenses { get; set; }
 
-        public static long? AllowedNumberOfAllocatedFloatingClientLicenses
-        {
-            get { return ReadLimit("AllowedNumberOfAllocatedFloatingClientLicenses"); }
-        }
+        public static long? AllowedNumberOfAllocatedFloatingClientLicenses { get; set; }
 
-        public static long? AllowedNumberOfAllocatedNamedUserClientLicenses
-        {
-            get { return ReadLimit("AllowedNumberOfAllocatedNamedUserClientLicenses"); }
-        }
+        public static long? AllowedNumberOfAllocatedNamedUserClientLicenses { get; set; }
 
         /// <summary>The connected clients holding a floating licence.</summary>
         public static long AllocatedFloatingClientLicenses
@@ -126,12 +117,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         private static bool IsNamedUser(SessionInfo sessionInfo)
         {
             return sessionInfo.LicenseKind == LicenseKind.NamedUserClient;
-        }
-
-        private static long? ReadLimit(string key)
-        {
-            long limit;
-            return long.TryParse(ConfigurationManager.AppSettings[key], out limit) ? limit : (long?)null;
         }
 
         /// <summary>

@@ -712,7 +712,7 @@ namespace Ixtevo.RiaFramework.RiaServices
                 {
                     var buffer = new byte[LARGE_DATA_CHUNK_SIZE];
                     int read = transfer.Stream.Read(buffer, 0, buffer.Length);
-                    bool last = read < buffer.Length || transfer.Stream.Position >= transfer.Stream.Length;
+                    bool last = read < buffer.Length || (transfer.Stream.CanSeek && transfer.Stream.Position >= transfer.Stream.Length);
                     kind = first ? (last ? ChunkSequenceKind.StartEnd : ChunkSequenceKind.Start) : (last ? ChunkSequenceKind.End : ChunkSequenceKind.Middle);
                     if (last)
                     {

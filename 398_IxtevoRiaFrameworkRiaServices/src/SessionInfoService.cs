@@ -4,7 +4,6 @@ namespace Ixtevo.RiaFramework.RiaServices
     using System.Linq;
 
     using Ixtevo.RiaFramework.RiaAccessScopes;
-    using Ixtevo.RiaFramework.RiaAssemblyService;
     using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaViewData;
 
