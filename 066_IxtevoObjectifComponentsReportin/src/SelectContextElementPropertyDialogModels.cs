@@ -770,7 +770,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
         /// <summary>
         /// The tree starts in display order until the view sets another criterion.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.DisplayOrder;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
         /// <summary>
         /// The tree's root list holds at most one item, the top-most entity. It is empty when there

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 
         private ObservableCompositeList _subElements;
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Standard;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         public BrowserPatternViewModel()
         {
             // Consumers get a read-only view over the private collection. Variations are added or

@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 
 		private string _technicalName;
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unordered;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
 		#endregion
 

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
         private string _stereoTypeHierarchy;
         private string _stereoTypeName;
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AlphaNumeric;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private string _uniqueIdentifier;
 
         #region Construction

@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		private PatternKind _patternKindOriginalValue;
 		private ObservableCompositeList _placeholderEntities;
 
-		private TreeViewSortCriteria _placeholderEntitiesSortCriteria = TreeViewSortCriteria.ObjectTypes;
+		private TreeViewSortCriteria _placeholderEntitiesSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 		private string _rationale;
 		private readonly ViewModelCollection<PatternDialogPlaceholderViewModel> _placeholders = new ViewModelCollection<PatternDialogPlaceholderViewModel>();
 		private PatternDialogPlaceholderViewModel _selectedPlaceholder;
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		private string _selectedApplyCommandContextMenuGroupName;
 
 		private ObservableCompositeList _subElements;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeConstraints;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
 		private string _tabPositionSettings;
 

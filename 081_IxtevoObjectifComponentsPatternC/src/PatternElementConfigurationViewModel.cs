@@ -1147,7 +1147,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 			SetRestrictionStereoTypeDataAndNotify(selectedStereoTypeView);
 			if (selectedStereoTypeView == null)
 			{
-				InternalSetRestrictionStereoTypeConfigurationStatus(ConfigurationStatus.NotConfigurable);
+				InternalSetRestrictionStereoTypeConfigurationStatus(ConfigurationStatus.NotConfigured);
 				return;
 			}
 
@@ -1215,23 +1215,23 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		{
 			if ( ! CanConfigureStorageLocation )
 			{
-				InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.NotConfigurable );
+				InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.NotConfigured );
 				return;
 			}
 
 			if( DefaultTargetElementId == null )
 			{
-				InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.NotConfigurable );
+				InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.NotConfigured );
 				return;
 			}
 
 			if (IsDefaultTargetElementValid(out var errorLocalizationKey))
 			{
-				InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.ConfiguredValid );
+				InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.ConfigurationValid );
 				return;
 			}
 
-			InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.ConfiguredInvalid, errorLocalizationKey );
+			InternalSetDefaultTargetElementConfigurationStatus( ConfigurationStatus.ConfigurationInvalid, errorLocalizationKey );
 		}
 
 		/// <summary>
@@ -1242,23 +1242,23 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		{
 			if ( ! CanConfigureStorageLocation )
 			{
-				InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.NotConfigurable );
+				InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.NotConfigured );
 				return;
 			}
 
 			if( RestrictionStereoTypeId == null )
 			{
-				InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.NotConfigurable );
+				InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.NotConfigured );
 				return;
 			}
 
 			if (IsRestrictionStereoTypeValid(out var errorLocalizationKey))
 			{
-				InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.ConfiguredValid );
+				InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.ConfigurationValid );
 				return;
 			}
 
-			InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.ConfiguredInvalid, errorLocalizationKey );
+			InternalSetRestrictionStereoTypeConfigurationStatus( ConfigurationStatus.ConfigurationInvalid, errorLocalizationKey );
 		}
 
 		/// <summary>

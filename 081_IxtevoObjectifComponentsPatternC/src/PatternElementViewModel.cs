@@ -1418,11 +1418,11 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
       System.Collections.ObjectModel.ReadOnlyObservableCollection<PatternRecentHistoryViewModel> contextHistoryEntries,
       IDictionary<PatternElementViewModel, EntityId> patternElementToDefaultTargetId)
     {
-      if (RestrictionStereoTypeConfigurationStatus == ConfigurationStatus.Invalid)
+      if (RestrictionStereoTypeConfigurationStatus == ConfigurationStatus.ConfigurationInvalid)
       {
         return (false);
       }
-      if (DefaultTargetEntityConfigurationStatus == ConfigurationStatus.Valid)
+      if (DefaultTargetEntityConfigurationStatus == ConfigurationStatus.ConfigurationValid)
       {
         // This overload writes into patternElementToDefaultTargetId and not into NewTargetId, so
         // the caller must apply the map entry itself.

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
         private string _patternName;
 
         private ObservableCompositeList _placeholderSubElements;
-        private TreeViewSortCriteria _placeholderSubElementsSortCriteria = TreeViewSortCriteria.CreationOrder;
+        private TreeViewSortCriteria _placeholderSubElementsSortCriteria = TreeViewSortCriteria.Position;
         private string _rationale;
         private ObservableCompositeList _subElements;
 

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		/// <summary>
 		/// New nodes sort their children by name until the tree view sets another order.
 		/// </summary>
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByName;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		private bool _isExpanded;
 		private string _stereoTypeHierarchy;
 		private ViewModelCollection<ViewModel> _additionalChildren = new ViewModelCollection<ViewModel>();

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
             get { return _subElements; }
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.StereoTypeThenName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Stereotype;
 
         public TreeViewSortCriteria SubElementsSortCriteria
         {

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
         private bool _applyCommandIsTopLevelCommandInContextMenu;
         private string _name;
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AlphaNumeric;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         #region Construction
 

@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 
 		private ObservableCompositeList _subElements;
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unordered;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
 		#endregion
 

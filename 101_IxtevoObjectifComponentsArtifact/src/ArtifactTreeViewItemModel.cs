@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels
         private readonly ViewModelCollection<ArtifactTreeViewItemModel> _artifacts =
             new ViewModelCollection<ArtifactTreeViewItemModel>();
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.DefaultSorting;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         private bool _isExpanded;
         private CurrentElementStateViewModel _currentElementStateView;
         private ViewModelCollection<ViewModel> _additionalChildren = new ViewModelCollection<ViewModel>();

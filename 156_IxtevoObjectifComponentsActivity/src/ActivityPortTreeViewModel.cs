@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// Rows are sorted by display name until a caller picks another criterion.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.SortDisplayName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         
         public TreeViewSortCriteria SubElementsSortCriteria
         {

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             _subElements = new ObservableCompositeList();
             _subElements.AddList(new ReadOnlyObservableCollection<ActivityTreeViewModel>(_activities));
         }
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.UserSelected;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         private ViewModelCollection<ActivityTreeViewModel> _activities =
             new ViewModelCollection<ActivityTreeViewModel>();
         private readonly ViewModelCollection<GridColumnViewModel> _gridColumns =

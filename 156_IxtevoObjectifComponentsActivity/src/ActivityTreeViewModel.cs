@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// User is the starting sort criteria until a view sets another one.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.User;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
         #endregion
 

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
 		private EntityId _stereoTypeId;
 		private string _stereoTypeName;
 		private ObservableCompositeList _subElements;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Lexicographic;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		
 		public CreateActivityViewModel() {
 			// The read-only wrapper tracks the private collection, so items added or removed later

@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             _subElements = list;
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Alphabetical;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get { return _subElementsSortCriteria; }

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         private const string QUERY_OPERATION_ID = "RefreshKanbanBoardPane";
         private bool _onlyShowAssociatedRequirementsFilterActive;
         private KanbanBoardRequirementsSortingKind _stateGroupRequirementsSortKind = KanbanBoardRequirementsSortingKind.Name;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ObjectType;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
         private readonly ViewModelCollection<KanbanBoardPaneStateGroupViewModel> _stateGroups =
             new ViewModelCollection<KanbanBoardPaneStateGroupViewModel>();
         public Dictionary<string, double> StateGroupScrollViewerVerticalOffset { get; set; }

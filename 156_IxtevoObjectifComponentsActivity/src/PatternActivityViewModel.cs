@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// Default ordering of child nodes until the view chooses another criterion.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.WorkPackage;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         public ReadOnlyObservableCollection<PatternActivityViewModel> ChildActivities { get; private set; }
         private readonly ViewModelCollection<PatternActivityViewModel> _childActivities = new ViewModelCollection<PatternActivityViewModel>();
         private EntityId _stereoTypeId;

@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 		public ObservableCompositeList SubElements => _subElements;
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Priority;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 		
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// Criteria to use for sorting the tree
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.MenuOrderThenTextOrder;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PositionAndName;
 
         /// <summary>
         /// A notification is raised only on change, and this property does not run validation.

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         }
 
 
-        private Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria.none;
+        private Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria.Unknown;
         private readonly ViewModelCollection<ReplaceReqContainedRequirementViewModel> _containedRequirements =
             new ViewModelCollection<ReplaceReqContainedRequirementViewModel>();
 

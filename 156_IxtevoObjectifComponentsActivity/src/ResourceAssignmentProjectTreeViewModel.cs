@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// Starts with no sort order until the view sets one.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NoSortCriteria;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
         /// <summary>
         /// A property defining the sort order for the sub elements.

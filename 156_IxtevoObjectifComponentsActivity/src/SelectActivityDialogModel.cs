@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		private readonly ViewModelCollection<PatternActivityViewModel> _activities = new ViewModelCollection<PatternActivityViewModel>();
 
 		/// <summary>Sortierkriterium der untergeordneten Elemente</summary>
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		#endregion
 
 		#region Constructors

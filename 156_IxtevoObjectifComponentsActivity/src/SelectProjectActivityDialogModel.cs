@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// The dialog keeps its roots in manual order by default, while each activity sorts its own
         /// children alphabetically.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Manual;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         private ObservableCompositeList _subElements;
 
         public SelectProjectActivityDialogModel()
@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// Child lists start sorted alphabetically and collapsed.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Alphabetically;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private bool _isExpanded = false;
 
         public SelectProjectActivityActivityViewModel()

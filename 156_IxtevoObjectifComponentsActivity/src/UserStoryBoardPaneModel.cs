@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 		public bool isAnyRowSelected;
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByPosition;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
 		private ObservableCompositeList _subElements;
 

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels {
 		#region Members
 
 		private ObservableCompositeList _subElements;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByType;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 		private readonly ViewModelCollection<FormDesignerPropertiesSubGroupViewModel> _subGroups =
 			new ViewModelCollection<FormDesignerPropertiesSubGroupViewModel>();
 		#endregion

@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// <summary>
         /// Die Eigenschaft, nach der sortiert werden soll
         /// </summary>
-        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ParentSubElementsNameAsc;
+        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         /// <summary>
         /// Die Eigenschaft, nach der die Unterelemente im TreeView sortiert werden.

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		private ObservableCompositeList _subElements;
 		
 		private TreeViewSortCriteria _subElementsSortCriteria
-			= TreeViewSortCriteria.ExplorerNameAscending;
+			= TreeViewSortCriteria.Name;
 	
 		#region Constructor
 		/// <summary>

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		/// New groups start with Manual sorting, unlike the pane, whose criteria keeps the enum
 		/// default.
 		/// </summary>
-		private Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Manual;
+		private Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
 		private bool _isExpanded;
 

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
         private string _stereoTypeName;
         private ClassNodeClassViewModel _class;
         private string _intermediaryId;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByTypeAndVisibilityThenByName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
         public ClassDiagramClassNodeViewModel()
         {

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// Sub elements are sorted alphabetically until the view sets another criterion; the setter
     /// raises a change only when the value really differs.
     /// </summary>
-    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Alphabetic;
+    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
     /// <summary>
     /// Starts collapsed, because the default of a bool field is false.

@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels 
         /// <summary>
         /// Sub-elements are sorted by grid column unless this is set otherwise.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.GridColumn;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
         public TreeViewSortCriteria SubElementsSortCriteria {
             get {

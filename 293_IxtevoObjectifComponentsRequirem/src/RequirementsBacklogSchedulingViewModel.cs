@@ -563,7 +563,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			get { return _activitiesObservableCompositeList; }
 		}
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PackagesAndActivitiesSort;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PackageChildPositionAndStereotype;
 
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{

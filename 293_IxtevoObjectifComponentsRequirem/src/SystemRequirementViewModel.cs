@@ -455,7 +455,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		/// <summary>
 		/// New requirements list their children alphabetically until the view picks another order.
 		/// </summary>
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AlphabeticalOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
 		private bool _isExpanded;
 

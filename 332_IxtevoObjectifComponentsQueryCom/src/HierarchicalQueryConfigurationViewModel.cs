@@ -364,7 +364,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             }
         }
 
-        private TreeViewSortCriteria _propertySubElementsSortCriteria = TreeViewSortCriteria.Alphabetically;
+        private TreeViewSortCriteria _propertySubElementsSortCriteria = TreeViewSortCriteria.Name;
         public TreeViewSortCriteria PropertySubElementsSortCriteria
         {
             get => _propertySubElementsSortCriteria;

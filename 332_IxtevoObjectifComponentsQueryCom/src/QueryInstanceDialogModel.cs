@@ -558,7 +558,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             WhereConditions = string.Empty;
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.CategoryNameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         public TreeViewSortCriteria SubElementsSortCriteria
         {

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
       public override bool IsVisible(ViewModel contextViewModel)
       {
          // Shown only on the Windows client.
-         return RiaServiceConnection.ClientKind == ClientKind.Windows
+         return RiaServiceConnection.ClientKind == ClientKind.Client
             && CanExecute(contextViewModel);
       }
    }

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
             // blank id. So in practice the status comes from the context.
             if (String.IsNullOrEmpty(context.RestrictionStereoTypeHierarchicalId))
             {
-                ConfigurationStatus = ConfigurationStatus.Invalid;
+                ConfigurationStatus = ConfigurationStatus.ConfigurationInvalid;
             }
             else
             {
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
         {
             if (String.IsNullOrEmpty(context.RestrictionStereotypeHierarchicalId))
             {
-                ConfigurationStatus = ConfigurationStatus.Invalid;
+                ConfigurationStatus = ConfigurationStatus.ConfigurationInvalid;
             }
             else
             {
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
         
         public string EntityType { get; private set; }
         
-        public bool HasValidConfigurationForEntity => ConfigurationStatus == ConfigurationStatus.Valid;
+        public bool HasValidConfigurationForEntity => ConfigurationStatus == ConfigurationStatus.ConfigurationValid;
         
         public string StereoTypeName { get; private set; }
         public string StereoTypeHierarchicalId { get; private set; }

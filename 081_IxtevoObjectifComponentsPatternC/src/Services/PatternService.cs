@@ -273,11 +273,11 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
             // Diagram entities skip the default form lookup and always use the default Win32
             // command.
             if (elementToEdit.IsElementToEditDiagramEntity)
-                return DefaultCommandAttributeExtension.GetDefaultCommand(elementToEdit, ClientKind.Win32);
+                return DefaultCommandAttributeExtension.GetDefaultCommand(elementToEdit, ClientKind.Client);
 
             var defaultFormCommand = elementToEdit.GetDefaultFormCommand();
 
-            return defaultFormCommand ?? DefaultCommandAttributeExtension.GetDefaultCommand(elementToEdit, ClientKind.Win32);
+            return defaultFormCommand ?? DefaultCommandAttributeExtension.GetDefaultCommand(elementToEdit, ClientKind.Client);
         }
 
         /// <summary>
