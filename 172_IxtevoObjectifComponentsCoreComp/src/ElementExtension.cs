@@ -99,13 +99,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
             queryBuilder.AppendLine(2, "(");
             // Refinement case: the template's own context stereotype must be one of the element's
             // stereotype or its parent stereotypes.
-            queryBuilder.AppendLine(4, $"p.PatternKind IN ({(int)PatternKind.Refinement}, {(int)PatternKind.Refinement_Extension}) AND");
+            queryBuilder.AppendLine(4, $"p.PatternKind IN ({(int)PatternKind.Refinement}, {(int)PatternKind.RefinementAndExtention}) AND");
             queryBuilder.AppendLine(4, $"p.ContextStereoType.Id IN ({commandContextStereoType})");
             queryBuilder.AppendLine(2, ") OR");
             queryBuilder.AppendLine(2, "(");
             // Extension case: exactly one owned element with a matching stereotype must be marked
             // as the template context.
-            queryBuilder.AppendLine(4, $"p.PatternKind IN ({(int)PatternKind.Extension}, {(int)PatternKind.Refinement_Extension}) AND");
+            queryBuilder.AppendLine(4, $"p.PatternKind IN ({(int)PatternKind.Extension}, {(int)PatternKind.RefinementAndExtention}) AND");
             queryBuilder.AppendLine(4, "(");
             queryBuilder.AppendLine(6, "SELECT COUNT(*)");
             queryBuilder.AppendLine(6, "FROM IElement c");
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
             context.GenerateOrganizationFilters(queryBuilder);
 
             queryBuilder.AppendLine("AND (");
-            queryBuilder.AppendLine(2, $"p.PatternKind IN ({(int)PatternKind.Extension}, {(int)PatternKind.Refinement_Extension}) AND");
+            queryBuilder.AppendLine(2, $"p.PatternKind IN ({(int)PatternKind.Extension}, {(int)PatternKind.RefinementAndExtention}) AND");
             queryBuilder.AppendLine(2, "(");
             queryBuilder.AppendLine(4, "SELECT COUNT(*)");
             queryBuilder.AppendLine(4, "FROM ArtifactRelationship ar");
@@ -247,12 +247,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
                     return wrapper;
 
                 case IDomainElement domainElement:
-                    return EntityService.GetWrapperInstance(session, domainElement.SubtypeName, element);
+                    return (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, domainElement.SubtypeName, element);
 
                 case IDomainDependency dependency:
-                    return EntityService.GetWrapperInstance(session, dependency.SubtypeName, element);
+                    return (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, dependency.SubtypeName, element);
                 case IDiagramElement diagramElement:
-                    return EntityService.GetWrapperInstance(session, diagramElement.SubtypeName, element);
+                    return (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, diagramElement.SubtypeName, element);
                 default:
                     return null;
             }

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
                 var user = session.GetDatabaseUser();
 
                 bool isUserAdmin = false;
-                var context = session.GetContextOrDefault(elementToUnlock, ContextSearchOption.Global);
+                var context = session.GetContextOrDefault(elementToUnlock, ContextSearchOption.SearchWithoutExtendedSessionData);
 
                 // Any other kind of context leaves the user as a non-admin, so only the holder can
                 // unlock.
