@@ -1,4 +1,4 @@
-using Conversion;
+using Ixtevo.Objectif.Components.UtilsComponent.Conversion;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                     }
                 }
 
-                var endpointUrl = ProductinformationQry.CurrentEndpoint.BaseAddress;
+                var endpointUrl = CurrentEndpoint.BaseAddress;
 
                 //only set referenced element if it is not the project itself (products always contain the project itself as reference)
                 EntityId referencedElement = null;
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 
                 productlineLink = new ProductlineLink
                 {
-                    ServerVersion = ProductinformationQry.ProductInfo.ProductVersion,
+                    ServerVersion = ProductInfo.ProductVersion,
                     ServiceEndpointAddress = endpointUrl,
                     WebServiceUrl = webServiceUrl,
                     ContextName = contextLeadElementName,
@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
         /// </summary>
         public static string GetFileExtension()
         {
-            switch (ProductinformationQry.ProductInfo.ProductName)
+            switch (ProductInfo.ProductName)
             {
                 case "in-STEP RED":
                     return ".irl";

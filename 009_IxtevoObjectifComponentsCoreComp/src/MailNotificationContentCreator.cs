@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 // When hyperlinks are switched off for the receiver, the formatter is asked to
                 // replace URLs with short links instead.
                 var nf = new NotificationTemplateFormatter(session, notificationContextElement, NotificationKind.Mail, reasonForSendingNotification, transition, subjectConfiguration, bodyConfiguration,
-                    receiver, sender, currentUserDisplayName, currentUserEmail, urlReplaceWithShortLinks: !generateHyperlinksForSharedElements);
+                    receiver, sender, currentUserDisplayName, currentUserEmail, createWithoutLinks: !generateHyperlinksForSharedElements);
                 var subject = nf.GetSubject();
 
                 string footerIconFileName;
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 // no longer exists.
                 if (generateLinkAttachmentsForSharedElements && reasonForSendingNotification != ReasonForSendingNotification.ElementDeleted)
                 {
-                    attachments = GetAttachmentInfos(session, contextElement, receiver, ((IRiaSessionBasedSession)session).GetDatabaseUser()).ToList()
+                    attachments = GetAttachmentInfos(session, contextElement, receiver, session.GetDatabaseUser()).ToList()
                         .Select(ai => new Attachment(new MemoryStream(ai.AttachmentContent), ai.AttachmentName));
                 }
                 // Attachments is a lazy Select over a materialized list, so each enumeration of it
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 var transition = EntityService.QueryEntity<ITransitionType>(session, systemNotification.TransitionId);
 
                 var nf = new NotificationTemplateFormatter(session, systemNotification.ContextElement, NotificationKind.Mail, systemNotification.ReasonForSending, transition, null, systemNotification.SystemNotificationBodyConfiguration,
-                    receiver, sender, currentUserDisplayName, currentUserEmail, urlReplaceWithShortLinks: !generateHyperlinksForSharedElements);
+                    receiver, sender, currentUserDisplayName, currentUserEmail, createWithoutLinks: !generateHyperlinksForSharedElements);
                 var subject = nf.GetSubject();
 
                 string footerIconFileName;
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 IEnumerable<Attachment> attachments = new List<Attachment>();
                 if (generateLinkAttachmentsForSharedElements && systemNotification.ReasonForSending != ReasonForSendingNotification.ElementDeleted)
                 {
-                    attachments = GetAttachmentInfos(session, contextElement, receiver, ((IRiaSessionBasedSession)session).GetDatabaseUser()).ToList()
+                    attachments = GetAttachmentInfos(session, contextElement, receiver, session.GetDatabaseUser()).ToList()
                         .Select(ai => new Attachment(new MemoryStream(ai.AttachmentContent), ai.AttachmentName));
                 }
                 yield return new MailRequest(systemNotification.ContextElement.EntityId,
@@ -327,7 +327,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             byte[] fileAsByteArray;
             string fileName;
 
-            if (!LinkCreator.TryCreateLinkFileAsByteArray(session, contextElement, webServiceUrl, ((IRiaSessionBasedSession)session).GetDatabaseUser(), out fileAsByteArray, out fileName))
+            if (!LinkCreator.TryCreateLinkFileAsByteArray(session, contextElement, webServiceUrl, session.GetDatabaseUser(), out fileAsByteArray, out fileName))
             {
                 return null;
             }

@@ -1,4 +1,5 @@
 using System;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -70,14 +71,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
         {
             if (passwordKind == "totp")
             {
-                if (desiredLanguage == MailNotificationContentCreator.Language.German)
+                if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
                     return "Zurücksetzen der Zwei-Faktor-Authentifizierung";
                 }
                 return "Reset two factor authentication"; // Default is english!
             } else
             {
-                if (desiredLanguage == MailNotificationContentCreator.Language.German)
+                if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
                     return "Zurücksetzen des Passwortes";
                 }
@@ -120,7 +121,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
         /// <returns></returns>
         private static string GenerateFooter(MailNotificationContentCreator.Language desiredLanguage)
         {
-            if (desiredLanguage == MailNotificationContentCreator.Language.German)
+            if (desiredLanguage == MailNotificationContentCreator.Language.DE)
             {
                 return "Diese Benachrichtigung wurde automatisch generiert.";
             }
@@ -162,7 +163,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             // text, and the mail then holds only the greeting.
             if (passwordKind == "totp")
             {
-                if (desiredLanguage == MailNotificationContentCreator.Language.German)
+                if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
                     body += "Ihr temporärer Pin für die Zwei-Faktor-Authentifizierung ist: " + password + "<br><br>Der Pin ist 30 Minuten gültig." + "<br><br>";
                 }
@@ -172,7 +173,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                     body += "Your temporary pin for two factor authentication is: " + password + "<br><br>The pin is valid for 30 minutes." + "<br><br>";
                 }
             } else if (passwordKind == "password") {
-                if (desiredLanguage == MailNotificationContentCreator.Language.German)
+                if (desiredLanguage == MailNotificationContentCreator.Language.DE)
                 {
                     body += "Ihr temporäres Passwort lautet: " + password + "<br><br>Das Passwort ist 30 Minuten gültig." + "<br><br>";
                 }
@@ -200,7 +201,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 
         public static string GenerateGreeting(string receiverName, MailNotificationContentCreator.Language desiredLanguage)
         {
-            if (desiredLanguage == MailNotificationContentCreator.Language.German)
+            if (desiredLanguage == MailNotificationContentCreator.Language.DE)
             {
                 return string.Format("Sehr geehrte(r) {0},", receiverName);
             }

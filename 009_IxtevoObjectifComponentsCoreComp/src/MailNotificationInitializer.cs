@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                                     systemNotificationSettingsDatabaseUser
                                         .GetGenerateSummaryInterval();
                                 if (summaryInterval ==
-                                    SystemNotificationSettings.GenerateSummaryIntervals.NoSummary)
+                                    SystemNotificationSettings.GenerateSummaryIntervals.Never)
                                 {
                                     continue;
                                 }
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                                 if (!isCurrentWeekDayWorkingDay &&
                                     summaryInterval !=
                                     SystemNotificationSettings.GenerateSummaryIntervals
-                                        .EveryWeeklyWorkingDayAtEnd &&
+                                        .OncePerWeek &&
                                     !_isFirstTimeCheckAndSendEmailNotificationSummary)
                                 {
                                     continue;
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                                     systemNotificationSettingsProjectGroup
                                         .GetGenerateSummaryInterval();
                                 if (summaryInterval ==
-                                    SystemNotificationSettings.GenerateSummaryIntervals.NoSummary)
+                                    SystemNotificationSettings.GenerateSummaryIntervals.Never)
                                 {
                                     continue;
                                 }
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                                 if (!isCurrentWeekDayWorkingDay &&
                                     summaryInterval !=
                                     SystemNotificationSettings.GenerateSummaryIntervals
-                                        .EveryWeeklyWorkingDayAtEnd &&
+                                        .OncePerWeek &&
                                     !_isFirstTimeCheckAndSendEmailNotificationSummary)
                                 {
                                     continue;
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             DateTime workingDayStartTime, DateTime workingDayEndTime,
             SystemNotificationSettings.GenerateSummaryIntervals summaryInterval, Weekday lastWorkingdayOfWeek)
         {
-            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.NoSummary)
+            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.Never)
             {
                 return false;
             }
@@ -367,27 +367,27 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 isValidMiddleOfWorkingDay = isValidEndOfWorkingDay;
             }
 
-            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.EveryWorkingDayAtEnd &&
+            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.OncePerDay &&
                 isValidEndOfWorkingDay)
             {
                 return true;
             }
 
             // The beginning setting also sends at the end of the day.
-            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.EveryWorkingDayAtBeginning &&
+            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.TwicePerDay &&
                 (isValidBeginningOfWorkingDay || isValidEndOfWorkingDay))
             {
                 return true;
             }
 
             if (summaryInterval ==
-                SystemNotificationSettings.GenerateSummaryIntervals.EveryWorkingDayAtBeginningMiddleEnd &&
+                SystemNotificationSettings.GenerateSummaryIntervals.ThricePerDay &&
                 (isValidBeginningOfWorkingDay || isValidMiddleOfWorkingDay || isValidEndOfWorkingDay))
             {
                 return true;
             }
 
-            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.EveryWeeklyWorkingDayAtEnd &&
+            if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.OncePerWeek &&
                 CompareWeekDays(lastWorkingdayOfWeek, DateTime.Today) && isValidEndOfWorkingDay)
             {
                 return true;
@@ -582,7 +582,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 
                     if (systemNotificationSettings.GetGenerateSummaryInterval() ==
                         SystemNotificationSettings.GenerateSummaryIntervals
-                            .EveryWeeklyWorkingDayAtEnd)
+                            .OncePerWeek)
                     {
                         if (!IsConfiguredDayToSendSummary(systemNotificationSettings, date))
                         {
@@ -622,7 +622,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                         if (middleTimeWorkingDay <= DateTime.UtcNow &&
                             systemNotificationSettings.GetGenerateSummaryInterval() ==
                             SystemNotificationSettings.GenerateSummaryIntervals
-                                .EveryWorkingDayAtBeginningMiddleEnd)
+                                .ThricePerDay)
                         {
                             return middleTimeWorkingDay < (lastGeneratedSummary + _halfServerInterval);
                         }
@@ -630,7 +630,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                         if (workingDayStartTime <= DateTime.UtcNow &&
                             systemNotificationSettings.GetGenerateSummaryInterval() !=
                             SystemNotificationSettings.GenerateSummaryIntervals
-                                .EveryWorkingDayAtEnd)
+                                .OncePerDay)
                         {
                             return workingDayStartTime < (lastGeneratedSummary + _halfServerInterval);
                         }
@@ -667,7 +667,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
         {
             if (!lastGeneratedSummary.HasValue)
             {
-                if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.EveryWeeklyWorkingDayAtEnd)
+                if (summaryInterval == SystemNotificationSettings.GenerateSummaryIntervals.OncePerWeek)
                 {
                     return DateTime.UtcNow - new TimeSpan(7, 0, 0, 0, 0);
                 }
@@ -818,7 +818,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             SystemNotificationSettings.GenerateSummaryIntervals summaryInterval)
         {
             if (summaryInterval !=
-                SystemNotificationSettings.GenerateSummaryIntervals.EveryWorkingDayAtBeginningMiddleEnd)
+                SystemNotificationSettings.GenerateSummaryIntervals.ThricePerDay)
             {
                 return false;
             }

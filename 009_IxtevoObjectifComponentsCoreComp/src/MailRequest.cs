@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent;
 using System.Linq;
 using System.Net.Mail;

@@ -1,4 +1,5 @@
 using System;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Linq;

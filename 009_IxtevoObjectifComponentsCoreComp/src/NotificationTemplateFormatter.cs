@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 		{
 			// _defaultPlaceholderForBody is static, so it is shared across all instances; it is
 			// rewritten here just before use.
-			if(_notificationKind == NotificationKind.Notification)
+			if(_notificationKind == NotificationKind.Mail)
 				_defaultPlaceholderForBody =
 					new KeyValuePair<string, string>("<MAIL_PLACEHOLDER_DEFAULT>",
 						GenerateDefaultBody(_reasonForSendingNotification));
@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 		{
 			string body = String.Empty;
 
-			if(_notificationKind == NotificationKind.Notification)
+			if(_notificationKind == NotificationKind.Mail)
 			{
 				body = body + WebUtility.HtmlEncode(GenerateGreeting(_receiverAdress.DisplayName, _desiredLanguage)) + "<br>" + "<br>";
 			}
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 			body = body + WebUtility.HtmlEncode(GenerateWhoPerformedIt(_currentUserDisplayName, _desiredLanguage)) + "<br>";
 
 		    // Links are added only to user notifications, and only when links are enabled.
-		    if (_notificationKind == NotificationKind.Notification && !_createWithoutLinks)
+		    if (_notificationKind == NotificationKind.Mail && !_createWithoutLinks)
 		    {
 		        if (!String.IsNullOrEmpty(_sender.Address))
 		        {

@@ -8,7 +8,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using Ixtevo.RiaFramework.RiaServices.ServiceComponent;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 {

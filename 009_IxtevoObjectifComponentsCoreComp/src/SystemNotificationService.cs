@@ -527,7 +527,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                     var dashBoardItemAsDomainEntityWrapper = EntityService.GetWrapperInstance(session, subtypeName, item);
 
                     var bitmapExportSettings = new BitmapExportSettingsViewData();
-                    bitmapExportSettings.BitmapEncoderKind = BitmapEncoderKind.Jpg;
+                    bitmapExportSettings.BitmapEncoderKind = BitmapEncoderKind.JpegBitmap;
                     bitmapExportSettings.IetfLanguageTag = desiredLanguage == MailNotificationContentCreator.Language.EN ? "en-US" : "de-DE";
 
                     if (subtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoardKPI")
