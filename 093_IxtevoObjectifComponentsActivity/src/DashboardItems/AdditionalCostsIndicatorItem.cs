@@ -27,13 +27,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                yield return DashBoardItemDetailedType.X3_Actual;
-                yield return DashBoardItemDetailedType.X3_ActualCumulated;
-                yield return DashBoardItemDetailedType.X3_Planned;
-                yield return DashBoardItemDetailedType.X3_PlannedCumulated;
-                yield return DashBoardItemDetailedType.X3_PlannedRemaining;
-                yield return DashBoardItemDetailedType.X3_PlannedRemainingCumulated;
-                yield return DashBoardItemDetailedType.X3_AdditionPlannedRemainingCumulated;
+                yield return DashBoardItemDetailedType.AdditionalActualCosts;
+                yield return DashBoardItemDetailedType.AdditionalActualCumulatedCosts;
+                yield return DashBoardItemDetailedType.AdditionalPlannedCosts;
+                yield return DashBoardItemDetailedType.AdditionalPlannedCumulatedCosts;
+                yield return DashBoardItemDetailedType.RemainingAdditionalCosts;
+                yield return DashBoardItemDetailedType.RemainingAdditionalPlannedCosts;
+                yield return DashBoardItemDetailedType.RemainingAdditionalPlannedCumulatedCosts;
             }
         }
 
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             {
                 // Used when no detailed type has been chosen; it must be one of the available
                 // types listed above.
-                return DashBoardItemDetailedType.X3_Actual;
+                return DashBoardItemDetailedType.AdditionalActualCosts;
             }
         }
 
@@ -66,28 +66,28 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             var config = KPIConfiguration.FromXml(resultViewData.KPIConfiguration);
             switch (config.DetailedType)
             {
-                case DashBoardItemDetailedType.X3_Actual:
+                case DashBoardItemDetailedType.AdditionalActualCosts:
                     resultViewData.Value = data.AdditionalActualCosts;
                     break;
-                case DashBoardItemDetailedType.X3_ActualCumulated:
+                case DashBoardItemDetailedType.AdditionalActualCumulatedCosts:
                     resultViewData.Value = data.AdditionalActualCumulatedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_Planned:
+                case DashBoardItemDetailedType.AdditionalPlannedCosts:
                     resultViewData.Value = data.AdditionalPlannedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_PlannedCumulated:
+                case DashBoardItemDetailedType.AdditionalPlannedCumulatedCosts:
                     resultViewData.Value = data.AdditionalPlannedCumulatedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_PlannedRemaining:
+                case DashBoardItemDetailedType.RemainingAdditionalCosts:
                     resultViewData.Value = data.AdditionalPlannedRemainingCosts;
                     break;
-                case DashBoardItemDetailedType.X3_PlannedRemainingCumulated:
+                case DashBoardItemDetailedType.RemainingAdditionalPlannedCosts:
                     // The PlannedRemainingCumulated type maps to RemainingAdditionalPlannedCosts
                     // and not to a cumulated property; the next case supplies the cumulated
                     // figure.
                     resultViewData.Value = data.RemainingAdditionalPlannedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_AdditionPlannedRemainingCumulated:
+                case DashBoardItemDetailedType.RemainingAdditionalPlannedCumulatedCosts:
                     resultViewData.Value = data.RemainingAdditionalPlannedCumulatedCosts;
                     break;
             }
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
 
         protected override DashBoardReportingUnit GetReportingUnit()
         {
-            return DashBoardReportingUnit.Cost;
+            return DashBoardReportingUnit.Currency;
         }
     }
 }

@@ -27,9 +27,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                yield return DashBoardItemDetailedType.X3_CumulativeBudget;
-                yield return DashBoardItemDetailedType.X3_DistributedBudget;
-                yield return DashBoardItemDetailedType.X3_FreeBudget;
+                yield return DashBoardItemDetailedType.CumulatedBudget;
+                yield return DashBoardItemDetailedType.DistributedBudget;
+                yield return DashBoardItemDetailedType.FreeBudget;
             }
         }
 
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                return DashBoardItemDetailedType.X3_CumulativeBudget;
+                return DashBoardItemDetailedType.CumulatedBudget;
             }
         }
 
@@ -57,13 +57,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             var config = KPIConfiguration.FromXml(resultViewData.KPIConfiguration);
             switch (config.DetailedType)
             {
-                case DashBoardItemDetailedType.X3_CumulativeBudget:
+                case DashBoardItemDetailedType.CumulatedBudget:
                     resultViewData.Value = data.CumulatedBudget;
                     break;
-                case DashBoardItemDetailedType.X3_DistributedBudget:
+                case DashBoardItemDetailedType.DistributedBudget:
                     resultViewData.Value = data.DistributedBudget;
                     break;
-                case DashBoardItemDetailedType.X3_FreeBudget:
+                case DashBoardItemDetailedType.FreeBudget:
                     resultViewData.Value = data.FreeBudget;
                     break;
             }
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
 
         protected override DashBoardReportingUnit GetReportingUnit()
         {
-            return DashBoardReportingUnit.Cost;
+            return DashBoardReportingUnit.Currency;
         }
     }
 }

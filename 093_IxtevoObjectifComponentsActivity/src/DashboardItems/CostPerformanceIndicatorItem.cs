@@ -24,12 +24,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                yield return DashBoardItemDetailedType.ActualManDays;
-                yield return DashBoardItemDetailedType.ActualCost;
+                yield return DashBoardItemDetailedType.EarnedValueKind_Workload;
+                yield return DashBoardItemDetailedType.EarnedValueKind_Costs;
             }
         }
 
-        public override DashBoardItemDetailedType DefaultDetailedType => DashBoardItemDetailedType.ActualManDays;
+        public override DashBoardItemDetailedType DefaultDetailedType => DashBoardItemDetailedType.EarnedValueKind_Workload;
 
         #endregion
 
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
 
         public override Type GetDashBoardCalculation()
         {
-            if (DashBoardItemDetailedType == DashBoardItemDetailedType.ActualCost)
+            if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs)
             {
                 return typeof(AgileEarnedValueByCostsCalculation);
             }

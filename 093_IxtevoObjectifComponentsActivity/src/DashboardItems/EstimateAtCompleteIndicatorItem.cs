@@ -23,12 +23,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                yield return DashBoardItemDetailedType.ActualManDays;
-                yield return DashBoardItemDetailedType.ActualCost;
+                yield return DashBoardItemDetailedType.EarnedValueKind_Workload;
+                yield return DashBoardItemDetailedType.EarnedValueKind_Costs;
             }
         }
 
-        public override DashBoardItemDetailedType DefaultDetailedType => DashBoardItemDetailedType.ActualManDays;
+        public override DashBoardItemDetailedType DefaultDetailedType => DashBoardItemDetailedType.EarnedValueKind_Workload;
 
         #endregion
 
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         /// </summary>
         public override Type GetDashBoardCalculation()
         {
-            if (DashBoardItemDetailedType == DashBoardItemDetailedType.ActualCost)
+            if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs)
             {
                 return typeof(AgileEarnedValueByCostsCalculation);
             }
@@ -56,12 +56,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         /// </summary>
         protected override DashBoardReportingUnit GetReportingUnit()
         {
-            if (DashBoardItemDetailedType == DashBoardItemDetailedType.ActualCost)
+            if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs)
             {
-                return DashBoardReportingUnit.CurrencyUnit;
+                return DashBoardReportingUnit.Currency;
             }
 
-            return DashBoardReportingUnit.ManDays;
+            return DashBoardReportingUnit.PersonDays;
         }
 
         /// <summary>

@@ -27,12 +27,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                yield return DashBoardItemDetailedType.X3_ExternalActual;
-                yield return DashBoardItemDetailedType.X3_ExternalActualCumulated;
-                yield return DashBoardItemDetailedType.X3_ExternalPlanned;
-                yield return DashBoardItemDetailedType.X3_ExternalPlannedCumulated;
-                yield return DashBoardItemDetailedType.X3_ExternalPlannedRemaining;
-                yield return DashBoardItemDetailedType.X3_ExternalPlannedRemainingCumulated;
+                yield return DashBoardItemDetailedType.ExternalPersonalActualCosts;
+                yield return DashBoardItemDetailedType.ExternalPersonalActualCumulatedCosts;
+                yield return DashBoardItemDetailedType.ExternalPersonalPlannedCosts;
+                yield return DashBoardItemDetailedType.ExternalPersonalPlannedCumulatedCosts;
+                yield return DashBoardItemDetailedType.RemainingExternalPersonalCosts;
+                yield return DashBoardItemDetailedType.RemainingExternalPersonalPlannedCosts;
             }
         }
 
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             get
             {
                 // The default must be one of the available types above.
-                return DashBoardItemDetailedType.X3_ExternalActual;
+                return DashBoardItemDetailedType.ExternalPersonalActualCosts;
             }
         }
 
@@ -60,25 +60,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             var config = KPIConfiguration.FromXml(resultViewData.KPIConfiguration);
             switch (config.DetailedType)
             {
-                case DashBoardItemDetailedType.X3_ExternalActual:
+                case DashBoardItemDetailedType.ExternalPersonalActualCosts:
                     resultViewData.Value = data.ExternalPersonalActualCosts;
                     break;
-                case DashBoardItemDetailedType.X3_ExternalActualCumulated:
+                case DashBoardItemDetailedType.ExternalPersonalActualCumulatedCosts:
                     resultViewData.Value = data.ExternalPersonalActualCumulatedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_ExternalPlanned:
+                case DashBoardItemDetailedType.ExternalPersonalPlannedCosts:
                     resultViewData.Value = data.ExternalPersonalPlannedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_ExternalPlannedCumulated:
+                case DashBoardItemDetailedType.ExternalPersonalPlannedCumulatedCosts:
                     resultViewData.Value = data.ExternalPersonalPlannedCumulatedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_ExternalPlannedRemaining:
+                case DashBoardItemDetailedType.RemainingExternalPersonalCosts:
                     // The remaining types read the Remaining properties: PlannedRemaining maps to
                     // RemainingExternalPersonalCosts, and its cumulated form maps to
                     // RemainingExternalPersonalPlannedCosts.
                     resultViewData.Value = data.RemainingExternalPersonalCosts;
                     break;
-                case DashBoardItemDetailedType.X3_ExternalPlannedRemainingCumulated:
+                case DashBoardItemDetailedType.RemainingExternalPersonalPlannedCosts:
                     resultViewData.Value = data.RemainingExternalPersonalPlannedCosts;
                     break;
             }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
 
         protected override DashBoardReportingUnit GetReportingUnit()
         {
-            return DashBoardReportingUnit.Cost;
+            return DashBoardReportingUnit.Currency;
         }
     }
 }

@@ -27,12 +27,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
         {
             get
             {
-                yield return DashBoardItemDetailedType.X3_InternalActual;
-                yield return DashBoardItemDetailedType.X3_InternalActualCumulated;
-                yield return DashBoardItemDetailedType.X3_InternalPlanned;
-                yield return DashBoardItemDetailedType.X3_InternalPlannedCumulated;
-                yield return DashBoardItemDetailedType.X3_InternalPlannedRemaining;
-                yield return DashBoardItemDetailedType.X3_InternalPlannedRemainingCumulated;
+                yield return DashBoardItemDetailedType.InternalPersonalActualCosts;
+                yield return DashBoardItemDetailedType.InternalPersonalActualCumulatedCosts;
+                yield return DashBoardItemDetailedType.InternalPersonalPlannedCosts;
+                yield return DashBoardItemDetailedType.InternalPersonalPlannedCumulatedCosts;
+                yield return DashBoardItemDetailedType.RemainingInternalPersonalCosts;
+                yield return DashBoardItemDetailedType.RemainingInternalPersonalPlannedCosts;
             }
         }
 
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             get
             {
                 // The default must be one of the available types above.
-                return DashBoardItemDetailedType.X3_InternalActual;
+                return DashBoardItemDetailedType.InternalPersonalActualCosts;
             }
         }
 
@@ -60,24 +60,24 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
             var config = KPIConfiguration.FromXml(resultViewData.KPIConfiguration);
             switch (config.DetailedType)
             {
-                case DashBoardItemDetailedType.X3_InternalActual:
+                case DashBoardItemDetailedType.InternalPersonalActualCosts:
                     resultViewData.Value = data.InternalPersonalActualCosts;
                     break;
-                case DashBoardItemDetailedType.X3_InternalActualCumulated:
+                case DashBoardItemDetailedType.InternalPersonalActualCumulatedCosts:
                     resultViewData.Value = data.InternalPersonalActualCumulatedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_InternalPlanned:
+                case DashBoardItemDetailedType.InternalPersonalPlannedCosts:
                     resultViewData.Value = data.InternalPersonalPlannedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_InternalPlannedCumulated:
+                case DashBoardItemDetailedType.InternalPersonalPlannedCumulatedCosts:
                     resultViewData.Value = data.InternalPersonalPlannedCumulatedCosts;
                     break;
-                case DashBoardItemDetailedType.X3_InternalPlannedRemaining:
+                case DashBoardItemDetailedType.RemainingInternalPersonalCosts:
                     // PlannedRemaining maps to RemainingInternalPersonalCosts, and its cumulated
                     // form maps to RemainingInternalPersonalPlannedCosts.
                     resultViewData.Value = data.RemainingInternalPersonalCosts;
                     break;
-                case DashBoardItemDetailedType.X3_InternalPlannedRemainingCumulated:
+                case DashBoardItemDetailedType.RemainingInternalPersonalPlannedCosts:
                     resultViewData.Value = data.RemainingInternalPersonalPlannedCosts;
                     break;
             }
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
 
         protected override DashBoardReportingUnit GetReportingUnit()
         {
-            return DashBoardReportingUnit.Cost;
+            return DashBoardReportingUnit.Currency;
         }
     }
 }

@@ -20,13 +20,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
   public class PerformanceChartItem : DashBoardChartItemBase {
     public override IEnumerable<DashBoardItemDetailedType> AvailableDetailedTypes {
       get {
-        yield return DashBoardItemDetailedType.AgileEarnedValue;
-        yield return DashBoardItemDetailedType.AgileEarnedValueByEffort;
+        yield return DashBoardItemDetailedType.EarnedValueKind_Workload;
+        yield return DashBoardItemDetailedType.EarnedValueKind_Costs;
       }
     }
 
     public override DashBoardItemDetailedType DefaultDetailedType {
-      get { return DashBoardItemDetailedType.AgileEarnedValue; }
+      get { return DashBoardItemDetailedType.EarnedValueKind_Workload; }
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     /// the default, falls back to the plain earned value calculation.
     /// </summary>
     public override Type GetDashBoardCalculation() {
-      if (DashBoardItemDetailedType == DashBoardItemDetailedType.AgileEarnedValueByEffort) {
+      if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs) {
         return typeof(AgileEarnedValueByCostsCalculation);
       }
       return typeof(AgileEarnedValueCalculation);

@@ -19,13 +19,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
   public class PlanedValueIndicatorItem : DashBoardKeyPerformanceIndicatorItemBase {
     public override IEnumerable<DashBoardItemDetailedType> AvailableDetailedTypes {
       get {
-        yield return DashBoardItemDetailedType.AgileEarnedValue;
-        yield return DashBoardItemDetailedType.AgileEarnedValueByEffort;
+        yield return DashBoardItemDetailedType.EarnedValueKind_Workload;
+        yield return DashBoardItemDetailedType.EarnedValueKind_Costs;
       }
     }
 
     public override DashBoardItemDetailedType DefaultDetailedType {
-      get { return DashBoardItemDetailedType.AgileEarnedValue; }
+      get { return DashBoardItemDetailedType.EarnedValueKind_Workload; }
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     /// both the data source and the unit.
     /// </summary>
     public override Type GetDashBoardCalculation() {
-      if (DashBoardItemDetailedType == DashBoardItemDetailedType.AgileEarnedValueByEffort) {
+      if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs) {
         return typeof(AgileEarnedValueByCostsCalculation);
       }
       return typeof(AgileEarnedValueCalculation);
@@ -48,10 +48,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     /// localized time unit.
     /// </summary>
     protected override DashBoardReportingUnit GetReportingUnit() {
-      if (DashBoardItemDetailedType == DashBoardItemDetailedType.AgileEarnedValueByEffort) {
-        return DashBoardReportingUnit.EULocalized;
+      if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs) {
+        return DashBoardReportingUnit.Currency;
       }
-      return DashBoardReportingUnit.TimeLocalized;
+      return DashBoardReportingUnit.PersonDays;
     }
 
     public override void CopyCalculationDataToItem(RiaSession session, IElement contextElement, ViewData calculationResult, ref DashBoardItemKPIViewData resultViewData) {

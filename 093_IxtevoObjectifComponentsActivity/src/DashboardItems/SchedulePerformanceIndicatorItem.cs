@@ -20,17 +20,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
   public class SchedulePerformanceIndicatorItem : DashBoardKeyPerformanceIndicatorItemBase {
     public override IEnumerable<DashBoardItemDetailedType> AvailableDetailedTypes {
       get {
-        yield return DashBoardItemDetailedType.AgileEarnedValue;
-        yield return DashBoardItemDetailedType.AgileEarnedValueByEffort;
+        yield return DashBoardItemDetailedType.EarnedValueKind_Workload;
+        yield return DashBoardItemDetailedType.EarnedValueKind_Costs;
       }
     }
 
     public override DashBoardItemDetailedType DefaultDetailedType {
-      get { return DashBoardItemDetailedType.AgileEarnedValue; }
+      get { return DashBoardItemDetailedType.EarnedValueKind_Workload; }
     }
 
     public override Type GetDashBoardCalculation() {
-      if (DashBoardItemDetailedType == DashBoardItemDetailedType.AgileEarnedValueByEffort) {
+      if (DashBoardItemDetailedType == DashBoardItemDetailedType.EarnedValueKind_Costs) {
         return typeof(AgileEarnedValueByCostsCalculation);
       }
       return typeof(AgileEarnedValueCalculation);
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     protected override DashBoardReportingUnit GetReportingUnit() {
       // The index is a ratio, so the unit does not change with the detailed type, unlike the
       // planned value indicator.
-      return DashBoardReportingUnit.Performance;
+      return DashBoardReportingUnit.Count;
     }
 
     public override void CopyCalculationDataToItem(RiaSession session, IElement contextElement, ViewData calculationResult, ref DashBoardItemKPIViewData resultViewData) {
