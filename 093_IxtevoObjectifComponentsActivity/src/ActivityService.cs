@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
       // project default. With the one-day default set just before, this only applies when the tick
       // calculation yields zero.
       if (childActivity.Duration == 0)
-        restriction = ActivityRestrictionKind.MilestoneExactTime;
+        restriction = ActivityRestrictionKind.MustFinishOn;
 
       childActivity.Restriction = restriction;
 
@@ -102,14 +102,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
       // EndDate; any other kind leaves RestrictionDate untouched.
       switch (restriction)
       {
-        case ActivityRestrictionKind.MilestoneEarliestTime:
-        case ActivityRestrictionKind.TaskEarliestStart:
-        case ActivityRestrictionKind.TaskEarliestEnd:
+        case ActivityRestrictionKind.MustStartOn:
+        case ActivityRestrictionKind.StartNotEarlierThan:
+        case ActivityRestrictionKind.FinishNotEarlierThan:
           childActivity.RestrictionDate = childActivity.StartDate;
           return;
-        case ActivityRestrictionKind.MilestoneExactTime:
-        case ActivityRestrictionKind.TaskLatestStart:
-        case ActivityRestrictionKind.TaskLatestEnd:
+        case ActivityRestrictionKind.MustFinishOn:
+        case ActivityRestrictionKind.StartNotLaterThan:
+        case ActivityRestrictionKind.FinishNotLaterThan:
           childActivity.RestrictionDate = childActivity.EndDate;
           return;
       }
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
       childActivity.Project = parentActivity.Project;
       childActivity.InternalPersonalActualCosts = 0;
       childActivity.ActualWorkTime = 0;
-      childActivity.CalculationMode = ActivityCalculationMode.Calculate;
+      childActivity.CalculationMode = ActivityCalculationMode.UseProjectDefault;
       childActivity.StartDate = parentActivity.StartDate;
       // The child starts on the parent's start date and spans one calendar day, independent of the
       // working time per day used for Duration.

@@ -153,13 +153,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             // returns the end date unchanged.
             switch (GetActivityCalculationMode())
             {
-                case ActivityCalculationMode.FixedDurationAndFinishDateCalculation:
+                case ActivityCalculationMode.FixedDuration:
                     calculateStartDate = CalculateStartDateWithFixedDuration(endDate);
                     CalculationBaseActivity.Workload = CalculateWorkloadInResourceTicksWithFixedDuration();
                     break;
                 
-                case ActivityCalculationMode.FixedWorkloadAndFinishDateCalculation:
-                case ActivityCalculationMode.CalendarBasedCalculation:               
+                case ActivityCalculationMode.FixedWorkload:
+                case ActivityCalculationMode.FixedResources:               
                     calculateStartDate = CalculateStartDateWithoutFixedDuration(endDate);
                     // Duration must be computed after the start date, since it depends on it.
                     CalculationBaseActivity.Duration = CalculateDurationInTicks(calculateStartDate, endDate);
@@ -177,13 +177,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             // modes return the start date unchanged.
             switch (GetActivityCalculationMode())
             {
-                case ActivityCalculationMode.FixedDurationAndFinishDateCalculation:
+                case ActivityCalculationMode.FixedDuration:
                     calculatedEndDate = CalculateEndDateWithFixedDuration(startDate);
                     CalculationBaseActivity.Workload = CalculateWorkloadInResourceTicksWithFixedDuration();
                     break;
                 
-                case ActivityCalculationMode.FixedWorkloadAndFinishDateCalculation:
-                case ActivityCalculationMode.CalendarBasedCalculation:
+                case ActivityCalculationMode.FixedWorkload:
+                case ActivityCalculationMode.FixedResources:
                     calculatedEndDate = CalculateEndDateWithoutFixedDuration(startDate);                
                     CalculationBaseActivity.Duration = CalculateDurationInTicks(startDate, calculatedEndDate);
                     break;
