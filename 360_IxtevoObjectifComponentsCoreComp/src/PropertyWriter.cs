@@ -8,6 +8,7 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using System;
+using RtfConversion = Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,6 +8,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using Ixtevo.RiaFramework.RiaServiceInterface;
 using NHibernate.Criterion;
 using NHibernate.Transform;
 using System.Reflection;

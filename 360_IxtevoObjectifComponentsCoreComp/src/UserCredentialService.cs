@@ -7,6 +7,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;
 using System;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
@@ -156,14 +157,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         {
             switch (connectedApplicationClientType)
             {
-                case ConnectedApplicationClientType.NetApi:
-                    return EntityComponent.EntityEnums.LoginClientKind.NetApi;
-                case ConnectedApplicationClientType.NetApiService:
-                    return EntityComponent.EntityEnums.LoginClientKind.NetApiService;
-                case ConnectedApplicationClientType.WebApi:
-                    return EntityComponent.EntityEnums.LoginClientKind.WebApi;
-                case ConnectedApplicationClientType.WebApiService:
-                    return EntityComponent.EntityEnums.LoginClientKind.WebApiService;
+                case ConnectedApplicationClientType.DesktopClient:
+                    return EntityComponent.EntityEnums.LoginClientKind.DesktopClient;
+                case ConnectedApplicationClientType.ApplicationService:
+                    return EntityComponent.EntityEnums.LoginClientKind.ApplicationService;
+                case ConnectedApplicationClientType.WebClient:
+                    return EntityComponent.EntityEnums.LoginClientKind.WebClient;
+                case ConnectedApplicationClientType.MobileClient:
+                    return EntityComponent.EntityEnums.LoginClientKind.MobileClient;
             }
 
             return EntityComponent.EntityEnums.LoginClientKind.Undefined;
