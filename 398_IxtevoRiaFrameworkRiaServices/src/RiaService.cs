@@ -409,7 +409,16 @@ namespace Ixtevo.RiaFramework.RiaServices
         {
             var requests = (queryRequests ?? Enumerable.Empty<QueryRequest>()).ToList();
             var messages = new List<ServerMessageInfo>();
-            var results = this.Run(sessionInfo, conversationData, messages, session => requests.Select(r => Query(session, r)).ToList());
+            var results = this.Run(sessionInfo, conversationData, messages, session =>
+            {
+                if (refreshViews)
+                {
+                    // The views are read again from the database, not from the session's cache.
+                    session.Flush();
+                    session.Clear();
+                }
+                return requests.Select(r => Query(session, r)).ToList();
+            });
             serverMessages = messages;
             return results;
         }
@@ -546,6 +555,11 @@ namespace Ixtevo.RiaFramework.RiaServices
             {
                 depth = treeQueryDataServiceRequest.ResultViewDataDepth;
             }
+            if (request.SubTreeRequest != null)
+            {
+                // The sub tree the client has loaded is read again as a whole.
+                depth = Math.Max(depth, SubTreeDepth(request.SubTreeRequest));
+            }
             var viewData = ViewDataServiceFactory.QueryViewData(session, request.ViewDataId, depth, GetFilter(request.Filter));
             var result = new QueryRequestResult { Messages = new List<string>(), MovedAndRemovedViewDataIdsFromRequestContext = new List<ViewDataInstanceId>() };
             if (viewData == null)
@@ -556,6 +570,12 @@ namespace Ixtevo.RiaFramework.RiaServices
             viewData.InstanceId = request.InstanceId;
             result.ResultViewData = viewData;
             return result;
+        }
+
+        private static int SubTreeDepth(SubTreeRequest subTreeRequest)
+        {
+            var children = subTreeRequest.SubTreeSubRequests ?? new List<SubTreeRequest>();
+            return children.Count == 0 ? 0 : 1 + children.Max(SubTreeDepth);
         }
 
         /// <summary>
