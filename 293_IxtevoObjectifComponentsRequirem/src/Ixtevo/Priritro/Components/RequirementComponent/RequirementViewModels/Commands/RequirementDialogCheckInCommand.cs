@@ -25,7 +25,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
             get
             {
                 // Must match the registered id of the lock service.
-                return "Ixtevo.Priritro.Components.CoreComponent.CoreServices.LockService";
+                return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.LockService";
             }
         }
         /// <summary>

@@ -24,7 +24,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
         {
             get
             {
-                return "Ixtevo.Priritro.Components.CoreComponent.CoreServices.LockService";
+                return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.LockService";
             }
         }
         /// <summary>

@@ -20,7 +20,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
         /// <summary>
         /// LOCK_SERVICE_ID
         /// </summary>
-        private const String LOCK_SERVICE_ID = "Ixtevo.Priritro.Components.CoreComponent.CoreServices.LockService";
+        private const String LOCK_SERVICE_ID = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.LockService";
 
         /// <summary>
         /// UNLOCK_OPERATION_ID

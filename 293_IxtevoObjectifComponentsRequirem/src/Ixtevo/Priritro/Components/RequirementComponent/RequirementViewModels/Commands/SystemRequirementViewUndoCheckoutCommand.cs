@@ -30,7 +30,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
             {
                 // Names the lock service; must match the id the service is registered under, or
                 // the operation call cannot find it.
-                return "Ixtevo.Priritro.Components.CoreComponent.CoreServices.LockService";
+                return "Ixtevo.Objectif.Components.CoreComponent.CoreServices.LockService";
             }
         }
         /// <summary>
