@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
         /// to go up to the parent.
         /// </summary>
         internal static bool CalculateActivityProgressFromChildActivities(Activity activity) {
-            if (activity.Project.ParentActivityProgressCalculation != ParentActivityProgressCalculationKind.Effort) {
+            if (activity.Project.ParentActivityProgressCalculation != ParentActivityProgressCalculationKind.Calculated) {
                 return false;
             }
 
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 return false;
             }
 
-            if (activity.Project.ParentActivityProgressCalculation != ParentActivityProgressCalculationKind.Effort) {
+            if (activity.Project.ParentActivityProgressCalculation != ParentActivityProgressCalculationKind.Calculated) {
                 return false;
             }
 

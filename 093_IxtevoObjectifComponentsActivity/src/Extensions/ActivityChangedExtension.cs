@@ -115,20 +115,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 			{
 				// Parent recalculation only applies to activities with a parent inside a project
 				// that derives parent progress from activities.
-				if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity)
+				if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 				{
 					if (riaSession.BeforeOperationCompletedInvoked)
 					{
 						// Parent activity is calculated from its child activities, if these have been changed OR
 						// Summary activity/milestone has been finished/restarted.
-						if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity && entity.ChildActivities.Any())
+						if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated && entity.ChildActivities.Any())
 						{
 							// Only a summary activity that is not fixed duration recalculates its
 							// own progress from its children.
 							ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 						}
 
-						if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity)
+						if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 						{
 							// When the progress of THIS activity changes, the progress of the parent activity(s) must be recalculated,
 							// in the event that this activity has no child activities.
@@ -143,12 +143,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 						{
 							// Parent activity is calculated from its child activities, if these have been changed OR
 							// Summary activity/milestone has been finished/restarted.
-							if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity && entity.ChildActivities.Any())
+							if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated && entity.ChildActivities.Any())
 							{
 								ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 							}
 
-							if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity)
+							if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 							{
 								// When the progress of THIS activity changes, the progress of the parent activity(s) must be recalculated,
 								// in the event that this activity has no child activities.
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 				{
 					// Unlike the branch above, this also runs for top-level activities, starting
 					// the recalculation at the activity itself.
-					if ((IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity)
+					if ((IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 					{
 						ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 					}
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 				{
 					riaSession.BeforeOperationCompletedEvent += (RiaSession sender, EventArgs args) =>
 					{
-						if ((IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Activity)
+						if ((IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 						{
 							ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 						}
