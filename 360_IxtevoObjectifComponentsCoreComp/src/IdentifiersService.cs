@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 tempSession.Commit();
             }
 
-            session.SetIdentifierGenerationExtendedSessionData();
+            IdentifierGeneration.SetIdentifierGenerationExtendedSessionData(session);
 
             var propertyNameByTypeName = new Dictionary<string, PropertyInfo>();
 

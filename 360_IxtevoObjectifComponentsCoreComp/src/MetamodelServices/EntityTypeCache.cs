@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                 return results;
             }
 
-            IType[] types = persister.PropertyTypes;
+            NHibernate.Type.IType[] types = persister.PropertyTypes;
             string[] names = persister.PropertyNames;
             bool[] nullabilities = persister.PropertyNullability;
 
