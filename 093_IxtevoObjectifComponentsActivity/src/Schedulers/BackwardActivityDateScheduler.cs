@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
             // Non-automatic activities may also need their resource workload refitted. Because ||
             // short-circuits, the workload is recalculated only when no date changed above.
-            if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Automatic)
+            if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 isRescheduled = isRescheduled || RecalculateWorkloadForExistingResources();
             }
@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             var manuallyScheduledChildActivities = outputControlFlows
                 .Where(output => output.Value.Any(cf =>
                     cf.TargetActivity == output.Key && cf.TargetActivity == ScheduleBaseActivity &&
-                    cf.TargetActivity.SchedulingKind != ActivitySchedulingKind.Automatic))
+                    cf.TargetActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling))
                 .Select(act => act.Key).ToList();
 
             // ToList snapshots the entries, because entries are removed from outputControlFlows
@@ -260,12 +260,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 // Removing connections with manually scheduled activities
                 controlFlow.Value.RemoveAll(cf =>
                     cf.SourceActivity != ScheduleBaseActivity &&
-                    cf.SourceActivity.SchedulingKind == ActivitySchedulingKind.Manual);
+                    cf.SourceActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling);
 
                 // Restricted manually scheduled activity will not be affected by other manually scheduled activity no matter child or parent
                 if (manualScheduledParentOrRootActivity != null && manualScheduledParentOrRootActivity !=
                     SchedulingCoreObjectsHandler.RootActivity &&
-                    manualScheduledParentOrRootActivity.SchedulingKind == ActivitySchedulingKind.Manual)
+                    manualScheduledParentOrRootActivity.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
                 {
                     // Under a manual non-root parent, only flows that lead to activities inside
                     // that parent are kept.
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     // Removing connections of parent activity if its scheduling kind is manual
                     controlFlow.Value.RemoveAll(cf =>
                         cf.TargetActivity != controlFlow.Key &&
-                        sourceActivityOwner.SchedulingKind != ActivitySchedulingKind.Automatic);
+                        sourceActivityOwner.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling);
                 }
 
                 // Removing parent children control flows if target activity is manual scheduled
@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     // Only non-automatic successors or successors without children contribute.
                     // Automatic summary successors are skipped, since their leaves carry the real
                     // dates.
-                    if (outputControlFlowsEntry.Key.SchedulingKind != ActivitySchedulingKind.Automatic ||
+                    if (outputControlFlowsEntry.Key.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling ||
                         SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher
                             .GetChildActivities(outputControlFlowsEntry.Key).Count() <= 0)
                     {
@@ -374,7 +374,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                         ScheduleBaseActivity.Restriction != ActivityRestrictionKind.NoRestriction)
                     {
                         if (manualScheduledParentOrRootActivity.SchedulingKind !=
-                            ActivitySchedulingKind.Automatic &&
+                            ActivitySchedulingKind.AutomaticScheduling &&
                             ScheduleBaseActivity.Restriction ==
                             ActivityRestrictionKind.None &&
                             outputControlFlows.Values.All(cfs =>
@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
             // Manually created parent can affect its children end dates only
             if (manualScheduledParentOrRootActivity != null &&
-                ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.Manual)
+                ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.ManualScheduling)
             {
                 latestEndDate =
                     DateTimeComparer.GetEarliestDate(manualScheduledParentOrRootActivity.EndDate, latestEndDate);
@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                  parentActivity != null && parentActivity != SchedulingCoreObjectsHandler.RootActivity;
                  parentActivity = parentActivity.Owner as Activity)
             {
-                if (parentActivity.SchedulingKind != ActivitySchedulingKind.Automatic)
+                if (parentActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
                 {
                     return parentActivity;
                 }
@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // For an automatic summary successor, its earliest leaf start stands in for its start
             // date.
             var startDate = childActivities.Any() &&
-                            outputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.Automatic
+                            outputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
                 ? childActivities.Min(child => GetParentActivityStartDateRecursive(child))
                 : outputControlFlows.Key.StartDate;
 
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // For an automatic summary successor, its latest leaf finish stands in for its end
             // date.
             var finishDate = childActivities.Any() &&
-                             outputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.Automatic
+                             outputControlFlows.Key.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling
                 ? childActivities.Max(child => GetParentActivityFinishDateRecursive(child))
                 : outputControlFlows.Key.EndDate;
 
