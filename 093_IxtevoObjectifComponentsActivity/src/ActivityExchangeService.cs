@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 throw new Exception("_MESSAGE_|Mailbox_ReadingConfigFailed");
             }
 
-            if (mailboxConfigurationSettings.EmailReceiveClientKind != EmailReceiveClientKind.ExchangeWebService)
+            if (mailboxConfigurationSettings.EmailReceiveClientKind != EmailReceiveClientKind.Exchange)
             {
                 return null;
             }

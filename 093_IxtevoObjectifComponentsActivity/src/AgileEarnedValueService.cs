@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 throw new ArgumentException("contextEntity");
             }
 
-            CalculateAgileEarnedValuePane(session, contextEntity, contextActivity, EarnedValueKind.Time, DEFAULT_SPRINT_DURATION);
+            CalculateAgileEarnedValuePane(session, contextEntity, contextActivity, EarnedValueKind.Workload, DEFAULT_SPRINT_DURATION);
             return null;
         }
 
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             Activity contextActivity = contextEntity as Activity;
             string name = string.Empty;
             long sprintDuration = DEFAULT_SPRINT_DURATION;
-            var earnedValueKind = EarnedValueKind.Time;
+            var earnedValueKind = EarnedValueKind.Workload;
             var contextEntityObject = (object)contextActivity;
             if ((contextEntity as ActivityEntityWrappers.EarnedValueAnalysis) is ActivityEntityWrappers.EarnedValueAnalysis evaAnalysis)
             {
@@ -2281,7 +2281,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 return null;
             }
 
-            var viewData = CalculateValueStreamItemContent(session, valueStream.ValueStreamProject, EarnedValueKind.Time);
+            var viewData = CalculateValueStreamItemContent(session, valueStream.ValueStreamProject, EarnedValueKind.Workload);
             viewData.EntityId = EntityService.GetEntityId(session, valueStream);
             return viewData;
         }
@@ -2539,7 +2539,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             
             long myDuration = sprintDuration == null ? DEFAULT_SPRINT_DURATION : sprintDuration.LongResult;
             
-            var earnedValueKind = EarnedValueKind.Time;
+            var earnedValueKind = EarnedValueKind.Workload;
             var paneData = CalculateAgileEarnedValuePane(session, contextActivity, contextActivity, earnedValueKind, myDuration);
 
             paneData.Name = name;

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     /// </summary>
     public class AgileEarnedValueByCostsCalculation : DashBoardCalculationBase
     {
-        public override DashBoardCalculationHeavinessKind HeavinessKind => DashBoardCalculationHeavinessKind.MediumHeavy;
+        public override DashBoardCalculationHeavinessKind HeavinessKind => DashBoardCalculationHeavinessKind.Heavy;
 
         protected override string ServiceId
         {

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     /// </summary>
     public class AgileEarnedValueCalculation : DashBoardCalculationBase
     {
-        public override DashBoardCalculationHeavinessKind HeavinessKind => DashBoardCalculationHeavinessKind.MediumHeavy;
+        public override DashBoardCalculationHeavinessKind HeavinessKind => DashBoardCalculationHeavinessKind.Heavy;
 
         protected override string ServiceId
         {

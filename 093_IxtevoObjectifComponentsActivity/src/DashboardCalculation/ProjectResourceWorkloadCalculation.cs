@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     {
         public override DashBoardCalculationHeavinessKind HeavinessKind
         {
-            get { return DashBoardCalculationHeavinessKind.MediumHeavy; }
+            get { return DashBoardCalculationHeavinessKind.Heavy; }
         }
 
         protected override string ServiceId

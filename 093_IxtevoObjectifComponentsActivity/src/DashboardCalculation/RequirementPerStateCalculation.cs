@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
     {
         public DashBoardCalculationHeavinessKind HeavinessKind
         {
-            get { return DashBoardCalculationHeavinessKind.Medium; }
+            get { return DashBoardCalculationHeavinessKind.Normal; }
         }
 
         protected string ServiceId

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.QueryIns
     public class AssignedResources : CalculatedQueryProperty<Activity>
     {
         public override Type PropertyType => typeof(AssignedResourcesProperty);
-        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssignedResoures;
+        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssignedResource;
         public override bool IsAvailableInTreeQueries => false;
 
         public override void GetPropertyValuesByKey(ISession nhSession, IEnumerable<Hashtable> mainQueryResult, string idResultAlias, string hierarchicalOwnerIdResultAlias,

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.QueryIns
     {
         public override Type PropertyType => typeof(AssignedResourcesInitialsProperty);
         public override bool IsRevisionContext => true;
-        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssignedResourcesInitials;
+        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssignedResourceInitials;
 
         public override void GetPropertyValuesByKey(ISession nhSession, IEnumerable<Hashtable> mainQueryResult, string idResultAlias, string hierarchicalOwnerIdResultAlias,
             List<string> ids, out Hashtable propertyIdsByKey, out Hashtable propertyValuesByKey, out Hashtable additionalObservedEntityIds)

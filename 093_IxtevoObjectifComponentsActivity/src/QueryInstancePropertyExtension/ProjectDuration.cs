@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.QueryIns
     {
         public override Type PropertyType => typeof(long);
 
-        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Duration;
+        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.NumberWithUnit;
 
         public override Type RelatedUnitType => typeof(TimeUnit);
 

@@ -31,7 +31,7 @@ GROUP BY e.[OwnerID];";
 
     /// <inheritdoc />
     public override PropertyTypeKind PropertyTypeKind {
-      get { return PropertyTypeKind.LoadReference; }
+      get { return PropertyTypeKind.Date; }
     }
 
     /// <inheritdoc />

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.QueryIns
 
         public override PropertyTypeKind PropertyTypeKind
         {
-            get { return PropertyTypeKind.WorkLoad; }
+            get { return PropertyTypeKind.NumberWithUnit; }
         }
 
         public override Type RelatedUnitType

@@ -309,37 +309,37 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.RenderSe
                 var source = RenderTargetBitmap(exportVisual, size);
                 switch (renderTarget)
                 {
-                    case BitmapEncoderKind.Bmp:
+                    case BitmapEncoderKind.BmpBitmap:
                         var bmpBitmapEncoder = new BmpBitmapEncoder();
                         var bmpBitmapFrame = BitmapFrame.Create(source);
                         bmpBitmapEncoder.Frames.Add(bmpBitmapFrame);
                         bmpBitmapEncoder.Save(stream);
                         break;
-                    case BitmapEncoderKind.Gif:
+                    case BitmapEncoderKind.GifBitmap:
                         var gifBitmapEncoder = new GifBitmapEncoder();
                         var gifBitmapFrame = BitmapFrame.Create(source);
                         gifBitmapEncoder.Frames.Add(gifBitmapFrame);
                         gifBitmapEncoder.Save(stream);
                         break;
-                    case BitmapEncoderKind.Jpeg:
+                    case BitmapEncoderKind.JpegBitmap:
                         var jpegBitmapEncoder = new JpegBitmapEncoder();
                         var jpegBitmapFrame = BitmapFrame.Create(source);
                         jpegBitmapEncoder.Frames.Add(jpegBitmapFrame);
                         jpegBitmapEncoder.Save(stream);
                         break;
-                    case BitmapEncoderKind.Png:
+                    case BitmapEncoderKind.PngBitmap:
                         var pngBitmapEncoder = new PngBitmapEncoder();
                         var pngBitmapFrame = BitmapFrame.Create(source);
                         pngBitmapEncoder.Frames.Add(pngBitmapFrame);
                         pngBitmapEncoder.Save(stream);
                         break;
-                    case BitmapEncoderKind.Tiff:
+                    case BitmapEncoderKind.TiffBitmap:
                         var tiffBitmapEncoder = new TiffBitmapEncoder();
                         var tiffBitmapFrame = BitmapFrame.Create(source);
                         tiffBitmapEncoder.Frames.Add(tiffBitmapFrame);
                         tiffBitmapEncoder.Save(stream);
                         break;
-                    case BitmapEncoderKind.Wmp:
+                    case BitmapEncoderKind.WmpBitmap:
                         var wmpBitmapEncoder = new WmpBitmapEncoder();
                         var wmpBitmapFrame = BitmapFrame.Create(source);
                         wmpBitmapEncoder.Frames.Add(wmpBitmapFrame);
