@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                         hasChange = ScheduleWithoutRestriction();
                     }
                     break;
-                case ActivityRestrictionKind.AsLateAsPossibleStartNoLater:
+                case ActivityRestrictionKind.StartNotLaterThan:
                     hasChange = ScheduleWithRestrictionStartNotLaterThan();
                     break;
                 case ActivityRestrictionKind.MustStartOn:

@@ -100,12 +100,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
         internal static bool IsBackwardSchedulingFromBegin(Project scheduleBaseProject)
         {
-            return scheduleBaseProject.SchedulingDirection == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.SchedulingDirection.Backward;
+            return scheduleBaseProject.SchedulingDirection == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.SchedulingDirection.BackwardFromBegin;
         }
 
         internal static bool IsBackwardScheduling(Project scheduleBaseProject)
         {
-            // Both Backward and BackwardFromEnd count as backward scheduling.
+            // Both BackwardFromBegin and BackwardFromEnd count as backward scheduling.
             return IsBackwardSchedulingFromBegin(scheduleBaseProject)
                 || IsBackwardSchedulingFromEnd(scheduleBaseProject);
         }
@@ -135,10 +135,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             {
                 switch (changedActivity.Restriction)
                 {
-                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.ASAP:
-                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.ALAP:
-                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MSO:
-                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MFO:
+                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.AsSoonAsPossible:
+                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.AsLateAsPossible:
+                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MustStartOn:
+                    case Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MustFinishOn:
                         if (SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists.ContainsKey(changedActivity))
                         {
                             var inputControlFlows = SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists[changedActivity].Values
@@ -170,10 +170,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     {
                         if (SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists.ContainsKey(output.TargetActivity))
                         {
-                            if (output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.ASAP
-                                || output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.ALAP
-                                || output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MSO
-                                || output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MFO)
+                            if (output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.AsSoonAsPossible
+                                || output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.AsLateAsPossible
+                                || output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MustStartOn
+                                || output.TargetActivity.Restriction == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityRestrictionKind.MustFinishOn)
                             {
                                 var inputControlFlows = SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists[output.TargetActivity].Values
                                     .SelectMany(list => list).ToList();
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 // the flag but never clear it.
                 if (!changedActivity.RestrictionNotPossible)
                 {
-                    var parentActivities = SchedulingCoreObjectsHandler.GetParentActivities(changedActivity).Values.Distinct().Where(p => p.SchedulingKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Normal);
+                    var parentActivities = SchedulingCoreObjectsHandler.GetParentActivities(changedActivity).Values.Distinct().Where(p => p.SchedulingKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.AutomaticScheduling);
                     if (parentActivities.Any())
                     {
                         // Under a parent whose scheduling kind is not Normal, the child must stay
@@ -250,10 +250,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         private void ReCalculateLeafActivityCosts(IEnumerable<Activity> activities)
         {
             // Costs are rebuilt only for unreferenced activities that are leaves, or that are
-            // Stacking, Holiday or Marker parents, whose costs come from their own resources.
-            foreach (var activity in activities.Where(a => a.IsNotReferenced() && (a.IsNotParent() || a.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Stacking
-                || a.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Holiday
-                || a.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Marker)))
+            // manually, control-flow-only or not scheduled parents, whose costs come from their own resources.
+            foreach (var activity in activities.Where(a => a.IsNotReferenced() && (a.IsNotParent() || a.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.ManualScheduling
+                || a.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.ControlFlowOnlyScheduling
+                || a.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.NoScheduling)))
             {
                 activity.InternalPersonalPlannedCosts = activity.ActivityResources.Sum(ar => ar.TotalInternalPersonalPlannedCosts);
                 activity.ExternalPersonalPlannedCosts = activity.ActivityResources.Sum(ar => ar.TotalExternalPersonalPlannedCosts);
@@ -290,10 +290,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             if (isForceCalculationNeeded)
             {
                 var projectStartDate = CalculateProjectStartDateIgnoringASAPActivities();
-                // The project start is moved only for a root with Normal scheduling kind. Start
+                // The project start is moved only for a root with automatic scheduling. Start
                 // ASAP activities are added as start vertices only in that case.
                 if ((SchedulingCoreObjectsHandler.StartDate != projectStartDate) &&
-                    SchedulingCoreObjectsHandler.RootActivity != null && SchedulingCoreObjectsHandler.RootActivity.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Normal)
+                    SchedulingCoreObjectsHandler.RootActivity != null && SchedulingCoreObjectsHandler.RootActivity.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.AutomaticScheduling)
                 {
                     SchedulingCoreObjectsHandler.StartDate = projectStartDate;
                     GetStartASAPActivities().ForEach(a => NetworkPlan.StartVertices.Add(a));
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     // differs, even when a non-Normal root keeps the project end unchanged.
                     GetFinalALAPActivities().ForEach(a => NetworkPlan.FinalVertices.Add(a));
                     if (SchedulingCoreObjectsHandler.RootActivity != null
-                        && SchedulingCoreObjectsHandler.RootActivity.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Normal)
+                        && SchedulingCoreObjectsHandler.RootActivity.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.AutomaticScheduling)
                     {
                         SchedulingCoreObjectsHandler.EndDate = projectFinishDate;
                     }
@@ -358,9 +358,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // expected here.
             var latestChangedLeafActivity = ChangedActivities.Where(a => a.GetChildActivities(SchedulingCoreObjectsHandler.ProjectPlanBranchFetcher).Count() == 0).Max(a => a.EndDate);
 
-            if (SchedulingCoreObjectsHandler.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.Normal)
+            if (SchedulingCoreObjectsHandler.SchedulingKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivitySchedulingKind.AutomaticScheduling)
             {
-                // With Normal scheduling, the project end is only ever extended to the latest
+                // With automatic scheduling, the project end is only ever extended to the latest
                 // changed leaf end, never shortened.
                 SchedulingCoreObjectsHandler.EndDate = DateTimeComparer.GetLatestDate(SchedulingCoreObjectsHandler.EndDate, latestChangedLeafActivity);
             }

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 											// In ASAP mode, successors pinned by a finish
 											// restriction, or fixed to start after this activity
 											// ends, are not moved.
-											if (e.Restriction == ActivityRestrictionKind.FinishNotEarlierThan || e.Restriction == ActivityRestrictionKind.FixedFinishDateTime)
+											if (e.Restriction == ActivityRestrictionKind.FinishNotEarlierThan || e.Restriction == ActivityRestrictionKind.MustFinishOn)
 											{
 												scheduleChild = false;
 											}
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 												scheduleChild = false;
 											}
 
-											if (e.Restriction == ActivityRestrictionKind.StartNoEarlierThanDateTime && e.StartDate > element.EndDate)
+											if (e.Restriction == ActivityRestrictionKind.StartNotEarlierThan && e.StartDate > element.EndDate)
 											{
 												var restrictionDate = e.RestrictionDate;
 												// A start-no-earlier successor that already starts
