@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.RiaFramework.RiaServices.EntityWrapper.RiaServicesNHibernateDecorator;
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
 {
     /// <summary>
@@ -66,7 +65,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 // message, so each one is invoked on its own to keep every message.
                 foreach (Func<RiaSession, FormSettings, String> validationMethod in ValidationMethod.GetInvocationList())
                 {
-                    message += validationMethod(RiaSession, this) + (String.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (String.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
                 }
                 return message;
             }

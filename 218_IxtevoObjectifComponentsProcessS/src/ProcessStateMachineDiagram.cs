@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // message.
                 foreach (var m in ValidationMethod.GetInvocationList().Cast<Delegate>())
                 {
-                    result += ((Func<RiaSession, ProcessStateMachineDiagram, string>) m)(RiaSession, this) + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine) + ((Func<RiaSession, ProcessStateMachineDiagram, string>) m)(RiaSession, this);
                 }
                 return result;
             }

@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // wrapper, and its text is appended to the result; with no validators the result
                 // is an empty string.
                 foreach (var validator in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ProcessStateMachineInitialNode, string>>())
-                    result += validator(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validator(this.RiaSession, this);
                 return result;
             }
             else

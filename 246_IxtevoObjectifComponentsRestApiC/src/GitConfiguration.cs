@@ -7,9 +7,7 @@ using System.Threading;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.ObjectSetProvider;
 using Ixtevo.RiaFramework.RiaServices.Query;
-using Ixtevo.RiaFramework.RiaServices.ValidationContext;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
 {

@@ -75,12 +75,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				// handler's result.
 				foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, TestCaseAssociatedProjectUser, string>>())
 				{
-					// The newline is added after a message only once the text gathered so far is
-					// not empty, so the first handler's text gets no trailing newline. With
-					// handlers returning "A", "B" and "C" the result is "A", then "B" with a
-					// newline after it, then "C" with a newline after it. A handler that returns
-					// null or empty adds nothing.
-					error += method(this.RiaSession, this) + (string.IsNullOrEmpty(error) ? "" : System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					error += (string.IsNullOrEmpty(error) ? "" : System.Environment.NewLine) + method(this.RiaSession, this);
 				};
 				return error;
 			}

@@ -52,10 +52,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				// multicast Func would return only the last subscriber's message.
 				foreach (Func<RiaSession, TestCaseAttachRship, string> subscriber in ValidationMethod.GetInvocationList())	
 				{
-					// A newline is appended after a result only when text has already built up, so
-					// with "A", "B", "C" the string is "A" then "AB" plus newline then "AB" plus
-					// newline, "C" plus newline.
-					validate += subscriber(RiaSession, this) + (string.IsNullOrEmpty(validate) ? "" : Environment.NewLine);	
+					// The messages are joined with a line break between them.
+					validate += (string.IsNullOrEmpty(validate) ? "" : Environment.NewLine) + subscriber(RiaSession, this);	
 				}
 				return validate as string;
 			}

@@ -163,13 +163,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // them one by one keeps the message from every validator.
                 foreach (Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow, System.String> current in ValidationMethod.GetInvocationList().Cast<Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow, System.String>>())
                 {
-                    // The separator is added after the current message only when errorSum was
-                    // non-empty before this line ran. So the first message gets no trailing
-                    // newline and each later one gets one. For example, with validators returning
-                    // "A", "B" and "C", the result is "A" + "B\n" + "C\n", which is "AB\nC\n". A
-                    // validator that returns an empty string still adds a newline once errorSum is
-                    // non-empty.
-                    errorSum += current(RiaSession, this) + ((String.IsNullOrEmpty(errorSum)) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    errorSum += ((String.IsNullOrEmpty(errorSum)) ? "" : System.Environment.NewLine) + current(RiaSession, this);
                 }
                 
                 // Returns String.Empty only when every registered validator returned null or an

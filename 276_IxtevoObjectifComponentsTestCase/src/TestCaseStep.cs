@@ -91,12 +91,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // partial result is returned.
                 foreach (global::System.Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, TestCaseStep, string> del in ValidationMethod.GetInvocationList())
                 {
-                    // Each handler's text is appended first, and a newline is added after it only
-                    // when the running result was already non-empty before this handler. With
-                    // handlers returning "A", "B" and "C", the result is "AB\nC\n": no separator
-                    // follows the first message, and a trailing newline follows each later one.
-                    // Handlers that return empty strings add nothing until one returns text.
-                    result += del(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : global::System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty(result) ? "" : global::System.Environment.NewLine) + del(this.RiaSession, this);
                 }
 
                 return result;

@@ -94,11 +94,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				string resultOfEntityValidation = string.Empty;
 				foreach (Func<RiaSession, TestSetExecutionSettings, string> del in ValidationMethod.GetInvocationList())
 				{
-					// A newline is added after a result only once the text built so far is not
-					// empty. Results "A", "B", "C" give "A", then "AB" plus a newline, then that
-					// text plus "C" plus a newline. An empty first result also leaves no newline
-					// after it.
-					resultOfEntityValidation += del(RiaSession, this) + (string.IsNullOrEmpty(resultOfEntityValidation) ? "" : System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					resultOfEntityValidation += (string.IsNullOrEmpty(resultOfEntityValidation) ? "" : System.Environment.NewLine) + del(RiaSession, this);
 				}
 				return resultOfEntityValidation;
 			}

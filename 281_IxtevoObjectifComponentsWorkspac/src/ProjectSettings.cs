@@ -138,11 +138,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         // execute all registered validation methods
         foreach (Func<RiaSession, ProjectSettings, string> dynamicInvokable in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ProjectSettings, string>>())
         {
-          // Each handler's result is appended before the separator, and the separator is added
-          // only once errors is already non-empty, so a newline trails each message after the
-          // first rather than standing between messages. Handlers that return an empty string
-          // still take part in this, and a null result adds nothing.
-          errors += dynamicInvokable(this.RiaSession, this) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + dynamicInvokable(this.RiaSession, this);
         }
 
         return errors;

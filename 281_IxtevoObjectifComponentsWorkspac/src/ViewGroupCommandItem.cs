@@ -105,10 +105,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 
         /// <summary>
         /// Runs every registered validation handler in invocation order and joins their results
-        /// into one string. A line break is appended after a handler's text only when the text
-        /// collected so far is already non-empty. For handlers returning "A", "B" and "C", the
-        /// result is "A", then "AB" plus a line break, then "AB", a line break, "C" and a line
-        /// break. An empty return value means no handler reported anything, or none is registered.
+        /// into one string, with a line break between them.
+        /// An empty return value means no handler reported anything, or none is registered.
         /// </summary>
         public override String Validate()
         {
@@ -119,7 +117,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
                 // return only the last handler's string.
                 foreach (Func<RiaSession, ViewGroupCommandItem, String> handler in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ViewGroupCommandItem, String>>())
                 {
-                    result += handler(RiaSession, this) + (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (String.IsNullOrEmpty(result) ? "" : Environment.NewLine) + handler(RiaSession, this);
                 }
                 return result;
             }

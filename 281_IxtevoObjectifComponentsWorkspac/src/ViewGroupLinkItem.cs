@@ -110,11 +110,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				// after an earlier one has reported a message.
 				foreach (Func<RiaSession, ViewGroupLinkItem, string> tValidationMethod in ValidationMethod.GetInvocationList())
 				{
-					// The newline is appended after a message only once the text so far is
-					// non-empty, so the first message gets none. With validators returning "A",
-					// "B" and "C" the result is "AB\nC\n". A validator returning an empty string
-					// or null adds nothing but still counts toward later separators.
-					tString += tValidationMethod(RiaSession, this) + (string.IsNullOrEmpty(tString) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					tString += (string.IsNullOrEmpty(tString) ? "" : Environment.NewLine) + tValidationMethod(RiaSession, this);
 				}
 				return tString;
 			}

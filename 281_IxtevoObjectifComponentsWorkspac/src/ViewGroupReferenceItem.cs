@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
                 {
                     // Results are appended in registration order. A validator that returns an
                     // empty string or null adds no error text.
-                    allValidationResults += validationMethod(this.RiaSession, this) + (string.IsNullOrEmpty(allValidationResults) ? string.Empty : Environment.NewLine);
+                    allValidationResults += (string.IsNullOrEmpty(allValidationResults) ? string.Empty : Environment.NewLine) + validationMethod(this.RiaSession, this);
                 }
 
                 return allValidationResults;

@@ -101,11 +101,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
         foreach (Func<RiaSession, RelationGroup, string> del in
                  ValidationMethod.GetInvocationList())
         {
-          // The newline is appended after a result only once an earlier hook produced text, so the
-          // first hook's text gets no separator and later ones do; with hooks returning "A" and
-          // "B" the result is "AB" plus a newline. A hook returning null or empty adds nothing but
-          // also triggers no separator.
-          result += del(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + del(RiaSession, this);
         }
         return result;
       }

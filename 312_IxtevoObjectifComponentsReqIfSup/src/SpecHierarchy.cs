@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                     // Every registered validator runs, even after an earlier one has returned a
                     // message. A validator that returns null or an empty string adds nothing but
                     // its separator, if any.
-                    message += method(this.RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this.RiaSession, this);
                 }
 
                 return message;

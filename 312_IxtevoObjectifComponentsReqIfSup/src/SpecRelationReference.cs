@@ -77,10 +77,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 // the multicast delegate directly would return only the last handler's result.
                 foreach (Func<RiaSession, SpecRelationReference, string> @delegate in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, SpecRelationReference, string>>())
                 {
-                    // The separator is appended after each message once result is non-empty, so it
-                    // trails the text instead of sitting between messages; with three handlers
-                    // "a","b","c" the result is "ab\nc\n".
-                    result += @delegate(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + @delegate(this.RiaSession, this);
                 }
                 return result;
             }

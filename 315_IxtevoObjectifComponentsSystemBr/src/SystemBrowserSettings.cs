@@ -118,10 +118,8 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserEntityW
 				// even after an earlier one has reported an error.
 				foreach ( Func<RiaSession, SystemBrowserSettings, String> validationDelegate in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, SystemBrowserSettings, String>>() )
 				{
-					// The newline is appended only once the text so far is non-empty, so it
-					// follows the second and later results, not the first. For example, results
-					// "A", "B" and "C" give "AB", a newline, then "C".
-					theValidationError = theValidationError + validationDelegate( RiaSession, this ) + ( String.IsNullOrEmpty( theValidationError ) ? "" : Environment.NewLine );
+					// The messages are joined with a line break between them.
+					theValidationError = theValidationError + ( String.IsNullOrEmpty( theValidationError ) ? "" : Environment.NewLine ) + validationDelegate( RiaSession, this );
 				}
 
 				return theValidationError;

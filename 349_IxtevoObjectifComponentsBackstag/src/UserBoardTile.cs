@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                     string str2 = invocation((RiaSession) this.RiaSession, this);
                     // The combined text is empty only if every handler returned an empty or null
                     // message, and Validate treats an empty result as valid.
-                    str1 = str1 + str2 + (string.IsNullOrEmpty(str1) ? "" : Environment.NewLine);
+                    str1 = str1 + (string.IsNullOrEmpty(str1) ? "" : Environment.NewLine) + str2;
                 }
                 return str1;
             }

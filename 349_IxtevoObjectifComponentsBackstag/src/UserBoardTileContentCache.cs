@@ -131,11 +131,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 // one string.
                 foreach (Func<RiaSession, UserBoardTileContentCache, string> del in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UserBoardTileContentCache, string>>())
                 {
-                    // The separator is chosen from the text gathered before this call, so the
-                    // first message gets no newline after it and each later non-empty one gets a
-                    // trailing newline. For example, "A" then "B" gives "A" followed by "B" and a
-                    // newline.
-                    retVal += del(this.RiaSession, this) + (string.IsNullOrEmpty(retVal) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    retVal += (string.IsNullOrEmpty(retVal) ? "" : Environment.NewLine) + del(this.RiaSession, this);
                 }
                 return retVal;
             }
