@@ -406,13 +406,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
             switch (userDefinedProperty.PropertyType.Type)
             {
-                case PropertyTypeType.TextProperty:
-                case PropertyTypeType.UserTextProperty:
-                case PropertyTypeType.SystemInfoIdProperty:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     propertyValue = userDefinedProperty.ValueAsString;
                     break;
-                case PropertyTypeType.IntegerProperty:
-                case PropertyTypeType.LongIntegerProperty:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                     if (stringify)
                     {
                         // An unset integer reads as "0" in text but as null in raw mode, so the
@@ -424,7 +424,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         propertyValue = userDefinedProperty.ValueAsLong;
                     }
                     break;
-                case PropertyTypeType.FloatingPointNumberProperty:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (stringify)
                     {
                         propertyValue = userDefinedProperty.ValueAsDouble.HasValue ? userDefinedProperty.ValueAsDouble.ToString() : 0.ToString();
@@ -434,7 +434,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         propertyValue = userDefinedProperty.ValueAsDouble;
                     }
                     break;
-                case PropertyTypeType.BooleanProperty:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     if (stringify)
                     {
                         propertyValue = userDefinedProperty.ValueAsBool.HasValue ? userDefinedProperty.ValueAsBool.ToString() : false.ToString();
@@ -444,13 +444,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         propertyValue = userDefinedProperty.ValueAsBool;
                     }
                     break;
-                case PropertyTypeType.EnumProperty:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     // Throws if no enum value is set, since Name is read without a null check.
                     // Enum values are returned as their name whatever the stringify flag.
                     propertyValue = userDefinedProperty.ValueAsEnumValue.Name;
                     break;
-                case PropertyTypeType.DateProperty:
-                case PropertyTypeType.DateAndTimeProperty:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     if (stringify)
                     {
                         propertyValue = userDefinedProperty.ValueAsDateTime.HasValue ? userDefinedProperty.ValueAsDateTime.ToString() : string.Empty;
@@ -460,7 +460,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         propertyValue = userDefinedProperty.ValueAsDateTime;
                     }
                     break;
-                case PropertyTypeType.MailboxProperty:
+                case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                     if (stringify)
                     {
                         propertyValue = userDefinedProperty.ValueAsByteArray != null ? userDefinedProperty.ValueAsByteArray.ToString() : string.Empty;
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         propertyValue = userDefinedProperty.ValueAsByteArray;
                     }
                     break;
-                case PropertyTypeType.CloneProperty:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     if (stringify)
                     {
                         // Text form of a reference is the referenced element's name, or empty when

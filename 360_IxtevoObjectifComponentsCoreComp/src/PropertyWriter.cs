@@ -224,8 +224,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // Writing the default value to an unset property is skipped, so no stored entry is
             // created for it. Dates and date-times are left out so that a null value can still
             // delete their stored entry.
-            if (propertyType.Type != PropertyTypeType.Date
-                && propertyType.Type != PropertyTypeType.DateTime)
+            if (propertyType.Type != PropertyTypeType.PTT_DATEPROPERTY
+                && propertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY)
             {
                 var property = element.AllProperties.FirstOrDefault(p => p.PropertyType.Name.Equals(propertyName));
                 if ((value == null && propertyDefaultValue == null && property == null)
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // an error.
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     // A list counts as true when any entry is true; a text must parse as "true" or
                     // "false", otherwise this throws.
                     var parsedBoolValue = GetParsedBoolValue(value);
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_BoolExpected|" + propertyName);
 
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     var enumPropertyType = propertyType.GetEnumPropertyType(session);
                     if (enumPropertyType != null)
                     {
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     return;
 
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     // Null or empty text clears the number instead of failing.
                     if (value == null || string.IsNullOrEmpty(value.ToString()))
                     {
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|" + propertyName);
 
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (value == null || string.IsNullOrEmpty(value.ToString()))
                     {
                         element.SetPropertyValueAsDouble(session, propertyName, null, context);
@@ -309,12 +309,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|" + propertyName);
 
-                case PropertyTypeType.String:
-                case PropertyTypeType.LongString:
-                case PropertyTypeType.Icon:
-                case PropertyTypeType.LongIcon:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     // RTF plain text is saved as normal text
-                    if (propertyType.Type == PropertyTypeType.String || propertyType.Type == PropertyTypeType.LongString
+                    if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
                         || propertyType.LargeTextFormat != LargeTextFormat.RTF)
                     {
                         if (value is string stringValue && RtfConversion.RtfConverter.IsRtf(stringValue))
@@ -379,7 +378,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     element.SetPropertyValueAsString(session, propertyName, value?.ToString(), context);
                     break;
 
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     // For dates a null value deletes the stored entry, so the field falls back to
                     // its default rather than holding an empty value.
                     if (value == null)
@@ -401,7 +400,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     // The second parse allows other date forms; a success with no date also means
                     // delete.
-                    if (value.ToString().TryGetDate(false, out var dateReal))
+                    if (DateTimeExtensions.TryGetDate(value.ToString(), false, out var dateReal))
                     {
                         if (dateReal == null)
                         {
@@ -421,7 +420,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_DateTimeExpected|" + propertyName);
 
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     if (value == null)
                     {
                         var property = element.GetProperty(propertyName, context);
@@ -441,7 +440,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         break;
                     }
 
-                    if (value.ToString().TryGetDateTime(false, out var dateTimeReal))
+                    if (DateTimeExtensions.TryGetDateTime(value.ToString(), false, out var dateTimeReal))
                     {
                         if (dateTimeReal == null)
                         {
@@ -463,7 +462,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_DateTimeExpected|" + propertyName);
 
-                case PropertyTypeType.ElementReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     if (valueAsElement != null)
                     {
                         // References across contexts are not stored; the link is cleared and a
@@ -500,10 +499,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     break;
 
                 // Not write able for formula's
-                case PropertyTypeType.Formula:
-                case PropertyTypeType.ElementIdentifier:
-                case PropertyTypeType.FormulaResult:
-                case PropertyTypeType.MultiLink:
+                case PropertyTypeType.PTT_FORMULAPROPERTY:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                 default:
                     return;
             }
@@ -611,8 +608,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             if (propertyType == null) return;
 
             var propertyDefaultValue = element?.StereoType.GetPropertyTypeDefaultValueAsString(propertyName, context);
-            if (propertyType.Type != PropertyTypeType.Date
-               && propertyType.Type != PropertyTypeType.DateTime)
+            if (propertyType.Type != PropertyTypeType.PTT_DATEPROPERTY
+               && propertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY)
             {
                 var property = element.AllProperties.FirstOrDefault(p => p.PropertyType.Name.Equals(propertyName));
                 // Text equal to the default text is skipped when the property is not yet stored.
@@ -624,7 +621,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     // Only "true" or "false", ignoring case, is accepted.
                     if (bool.TryParse(value.ToString(), out var boolValue))
                     {
@@ -634,7 +631,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_BoolExpected|" + propertyName);
 
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     var valueToSet = value.ToString();
                     var enumPropertyType = propertyType.GetEnumPropertyType(session);
 
@@ -647,7 +644,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     break;
 
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     if (value == null || string.IsNullOrEmpty(value.ToString()))
                     {
                         element.SetPropertyValueAsLong(session, propertyName, null, context);
@@ -662,7 +659,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|" + propertyName);
 
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (value == null || string.IsNullOrEmpty(value.ToString()))
                     {
                         element.SetPropertyValueAsDouble(session, propertyName, null, context);
@@ -677,15 +674,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|" + propertyName);
 
-                case PropertyTypeType.String:
-                case PropertyTypeType.LongString:
-                case PropertyTypeType.Icon:
-                case PropertyTypeType.LongIcon:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     // Text is stored as given; RTF is not flattened on this path.
                     element.SetPropertyValueAsString(session, propertyName, value.ToString(), context);
                     break;
 
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     if (value == null)
                     {
                         var property = element.GetProperty(propertyName, context);
@@ -703,7 +699,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         break;
                     }
 
-                    if (value.ToString().TryGetDate(false, out var dateReal))
+                    if (DateTimeExtensions.TryGetDate(value.ToString(), false, out var dateReal))
                     {
                         if (dateReal == null)
                         {
@@ -723,7 +719,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_DateTimeExpected|" + propertyName);
 
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     if (value == null)
                     {
                         var property = element.GetProperty(propertyName, context);
@@ -743,7 +739,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         break;
                     }
 
-                    if (value.ToString().TryGetDateTime(false, out var dateTimeReal))
+                    if (DateTimeExtensions.TryGetDateTime(value.ToString(), false, out var dateTimeReal))
                     {
                         if (dateTimeReal == null)
                         {
@@ -766,10 +762,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     throw new Exception("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_DateTimeExpected|" + propertyName);
 
                 // Not write able for formula's
-                case PropertyTypeType.Formula:
-                case PropertyTypeType.ElementIdentifier:
-                case PropertyTypeType.FormulaResult:
-                case PropertyTypeType.MultiLink:
+                case PropertyTypeType.PTT_FORMULAPROPERTY:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                 default:
                     return;
             }
