@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
             foreach (var remotePropertyType in updatableRemotePropertyTypes)
             {
                 var valueBasedOnThePropertyType = GetValueBasedOnThePropertyType(remotePropertyType.DefaultValue, remotePropertyType.Type);
-                if (remotePropertyType.Type == PropertyTypeType.Enum)
+                if (remotePropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     valueBasedOnThePropertyType = GetValueBasedOnTheEnumPropertyType(propertyType, updatableRemotePropertyTypes, remotePropertyType.DefaultValue);
                 }
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
                 // Each matching remote property is applied in turn, so with several matches the
                 // last one wins.
                 var valueBasedOnThePropertyType = GetValueBasedOnThePropertyType(remoteProperty, remoteProperty.PropertyTypetype);
-                if (remoteProperty.PropertyTypetype == PropertyTypeType.Enum)
+                if (remoteProperty.PropertyTypetype == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     valueBasedOnThePropertyType = GetValueBasedOnTheEnumPropertyType(propertyType, remotePropertyTypes, remoteProperty);
                 }
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     bool boolValue;
                     // TryParse accepts only "true" or "false" in any case; anything else,
                     // including an empty string, throws.
@@ -254,13 +254,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
                     // The message is a resource key separated by pipes, with the property name as
                     // argument.
                     throw new Exception(string.Format("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_BoolExpected|{0}", propertyType.Name));
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                         // Written by value name, which is why enum values are converted to names
                         // above.
                         entityAsElement.SetPropertyValueAsEnumValue(session, propertyType.Name, newValueAsString, contextProjectOrOrganization);
                         return;
 
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     long longValue;
                     // Empty strings fail the parse, so clearing a numeric field throws.
                     if (long.TryParse(newValueAsString, out longValue))
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
                     }
 
                     throw new Exception(string.Format("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|{0}", propertyType.Name));
-                case PropertyTypeType.Data:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     double doubleValue;
                     // Parsed with the current thread's culture, so decimal separators follow that
                     // culture.
@@ -281,15 +281,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
                     }
 
                     throw new Exception(string.Format("_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|{0}", propertyType.Name));
-                case PropertyTypeType.Url:
-                case PropertyTypeType.String:
-                case PropertyTypeType.FormulaPlain:
-                case PropertyTypeType.FormulaHtml:
+                case PropertyTypeType.PTT_LINKPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     entityAsElement.SetPropertyValueAsString(session, propertyType.Name, newValueAsString, contextProjectOrOrganization);
                     return;
 
-                case PropertyTypeType.Time:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     if (string.IsNullOrEmpty(newValueAsString))
                     {
                         // An empty date or time removes the stored property instead of writing a
@@ -321,28 +321,28 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
 
             switch (type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return viewData.ValueAsBool;
 
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                 // Integer reads the long value too, so both map onto one numeric field.
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                     return viewData.ValueAsLong;
 
-                case PropertyTypeType.Data:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return viewData.ValueAsDouble;
 
-                case PropertyTypeType.Url:
-                case PropertyTypeType.String:
-                case PropertyTypeType.FormulaPlain:
-                case PropertyTypeType.FormulaHtml:
+                case PropertyTypeType.PTT_LINKPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
                     return viewData.ValueAsString;
 
-                case PropertyTypeType.ByteArray:
+                case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                     return viewData.ValueAsByteArray;
 
-                case PropertyTypeType.Time:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return viewData.ValueAsDateTime;
 
                 // Enum and other types give null here; enum values are filled in separately by the
@@ -361,19 +361,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
 
             switch (type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return viewData.ValueAsBool;
 
-                case PropertyTypeType.Long:
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                     return viewData.ValueAsLong;
 
-                case PropertyTypeType.Data:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return viewData.ValueAsDouble;
 
                 // Default values cover fewer types than actual values; Url, formula, byte array
                 // and date defaults give null.
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     return viewData.ValueAsString;
 
                 default:

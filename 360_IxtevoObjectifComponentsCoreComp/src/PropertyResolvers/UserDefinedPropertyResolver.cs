@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
             }
 
             // Try resolve inverse references
-            if (propertyType.Type == PropertyTypeType.Inverse)
+            if (propertyType.Type == PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY)
             {
                 // Returns a lazily evaluated sequence, so the referencing properties are queried
                 // each time it is enumerated.
@@ -168,11 +168,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
             switch (userDefinedProperty.PropertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return userDefinedProperty.ValueAsBool;
                 // Assumes an enumeration property always carries an enum value; a null value
                 // throws here.
-                case PropertyTypeType.Enumeration:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     // Callers choose between the enum value's id and its name through
                     // GetIdForEnumValues. Name is the default set in the constructor.
                     if (GetIdForEnumValues)
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                     }
 
                     return userDefinedProperty.ValueAsEnumValue!.Name;
-                case PropertyTypeType.Rtf:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     // Plain text conversion is applied only when the definition's large text
                     // format is actually RTF. Otherwise the stored string is returned unchanged.
                     if (userDefinedProperty.PropertyType.LargeTextFormat == LargeTextFormat.RTF && getRtfAsPlainText)
@@ -190,22 +190,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                     }
 
                     return userDefinedProperty.ValueAsString;
-                case PropertyTypeType.Name:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.Stereotype:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     return userDefinedProperty.ValueAsString;
-                case PropertyTypeType.Datetime:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return userDefinedProperty.ValueAsDateTime;
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return userDefinedProperty.ValueAsDouble;
 
                 // Return unboxed long to preserve DataType in scripting service.
-                case PropertyTypeType.Number:
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                     return userDefinedProperty.ValueAsLong;
 
-                case PropertyTypeType.Reference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     // A referenced entity is returned as its most derived entity or wrapper type
                     // instead of the base element interface.
                     return userDefinedProperty.ValueAsReference == null
@@ -278,30 +277,29 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
             switch (contextPropertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return ValueAsBoolType;
-                case PropertyTypeType.Enumeration:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     return ValueAsEnumType;
-                case PropertyTypeType.Name:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.Rtf:
-                case PropertyTypeType.Stereotype:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     return ValueAsStringType;
-                case PropertyTypeType.Datetime:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return ValueAsDateTimeType;
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return ValueAsDoubleType;
 
                 // We fake integer here to simplify additional casting of the returned value.
-                case PropertyTypeType.Number:
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
                     return ValueAsLongType;
 
-                case PropertyTypeType.Reference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     return ValueAsReferenceType;
 
-                case PropertyTypeType.Inverse:
+                case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                     return ValueAsInverseReferencesType;
 
                 // Inverse has a type here, but any kind not listed yields null, so callers must
@@ -337,27 +335,26 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
             switch (contextPropertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     // Convert.ToBoolean turns a null value into false, so null is stored as false
                     // rather than clearing the property.
                     ownerElement.SetPropertyValueAsBool(_session, propertyName, Convert.ToBoolean(propertyValue), elementContext);
                     break;
 
-                case PropertyTypeType.Enumeration:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     // A null value becomes a null string, and the enum value is looked up by that
                     // string.
                     ownerElement.SetPropertyValueAsEnumValue(_session, propertyName, Convert.ToString(propertyValue), elementContext);
                     break;
 
-                case PropertyTypeType.Name:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.Rtf:
-                case PropertyTypeType.Stereotype:
+                case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     ownerElement.SetPropertyValueAsString(_session, propertyName, Convert.ToString(propertyValue), elementContext);
                     break;
 
-                case PropertyTypeType.Datetime:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     // A null date deletes the stored property instead of storing an empty value.
                     // The element then falls back to the definition's default on later reads.
                     if (propertyValue != null)
@@ -375,7 +372,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
                     break;
 
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     // A null or empty text clears the value. An unparsable string is silently
                     // ignored, leaving the previous value in place. Parsing uses the current
                     // culture, so "1,5" and "1.5" depend on locale.
@@ -393,7 +390,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
                     break;
 
-                case PropertyTypeType.Number:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     // Only Number is handled here. Integer, although readable, reaches the default
                     // branch and throws on write. Parsing follows the same rules as Double, with
                     // long.TryParse.
@@ -411,7 +408,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
                     break;
 
-                case PropertyTypeType.Reference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     if (propertyValue == null)
                     {
                         IProperty? oldProperty = ownerElement.GetProperty(propertyName, elementContext);
@@ -439,7 +436,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
                 // Inverse values derive from other elements' references and cannot be set, so
                 // writes are ignored without error.
-                case PropertyTypeType.Inverse:
+                case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                     break;
                 // Kinds that are readable but have no write path here, such as Integer or binary
                 // kinds, throw on write.
@@ -506,7 +503,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
             return GetContextStereoTypeWithSubStereoTypes(ownerElement.StereoType, elementContext)
                    .SelectMany(st => st.PropertyTypes)
-                   .FirstOrDefault(pt => pt.Type == PropertyTypeType.Inverse && pt.PropertyType != null
+                   .FirstOrDefault(pt => pt.Type == PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY && pt.PropertyType != null
                                          && IsExpectedPropertyType(pt, propertyName, expectedPropertyTypeKind));
         }
 
