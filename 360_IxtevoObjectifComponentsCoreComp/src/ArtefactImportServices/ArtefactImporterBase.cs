@@ -607,7 +607,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                 var propertyType = artefactAsElement.StereoType.GetPropertyTypeByName(propertyName, ContextProjectOrOrganization);
                 if (propertyType != null)
                 {
-                    if (propertyType.Type == PropertyTypeType.LargeText &&
+                    if (propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY &&
                         propertyType.LargeTextFormat == LargeTextFormat.PlainText)
                     {
                         // Plain-text cells become RTF before comparing, so the comparison is made
@@ -658,14 +658,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
             switch (propertyType.Type)
             {
                 // set simple properties
-                case PropertyTypeType.SmallText:
-                case PropertyTypeType.Enumeration:
-                case PropertyTypeType.LargeText:
-                case PropertyTypeType.FreeStereoTypeRelation:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     artefactAsElement.SetPropertyValueAsString(Session, propertyType.Name, valueAsString, ContextProjectOrOrganization);
                     break;
 
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     if (string.IsNullOrEmpty(valueAsString))
                     {
                         artefactAsElement.SetPropertyValueAsLong(Session, propertyType.Name, null, ContextProjectOrOrganization);
@@ -685,7 +683,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                     }
 
                     break;
-                case PropertyTypeType.RealNumber:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (string.IsNullOrEmpty(valueAsString))
                     {
                         artefactAsElement.SetPropertyValueAsDouble(Session, propertyType.Name, null, ContextProjectOrOrganization);
@@ -705,7 +703,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
 
                     break;
 
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     bool booleanValue;
                     // This accepts "true"/"false" and the listed English and German words,
                     // ignoring case. Empty or other text leaves the value unchanged.
@@ -732,7 +730,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                     artefactAsElement.SetPropertyValueAsBool(Session, propertyType.Name, booleanValue, ContextProjectOrOrganization);
                     break;
 
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
 
                     try
                     {
@@ -763,8 +761,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
 
                     break;
 
-                case PropertyTypeType.Date:
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
 
                     if (string.IsNullOrEmpty(valueAsString))
                     {

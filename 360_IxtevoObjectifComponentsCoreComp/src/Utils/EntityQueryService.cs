@@ -616,7 +616,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             // column of the property row.
             switch (propertyType.Type)
             {
-                case PropertyTypeType.BoolType:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     if (!(value is bool) && !string.IsNullOrEmpty(value.ToString()) &&
                         !bool.TryParse(value.ToString(), out _))
                     {
@@ -624,7 +624,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                     }
 
                     return $"prop.ValueAsBool = '{value}'";
-                case PropertyTypeType.EnumType:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     StringBuilder stringBuilder = new StringBuilder();
                     stringBuilder.AppendLine("EXISTS (");
                     stringBuilder.AppendLine($"FROM {"IEnumPropertyTypeValue"} AS enum");
@@ -636,11 +636,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                         $"AND enum.Name = '{EscapeQueryValue(value)}'");
                     stringBuilder.AppendLine(")");
                     return stringBuilder.ToString();
-                case PropertyTypeType.TextType:
-                case PropertyTypeType.LargeTextType:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     return $"prop.ValueAsString = '{EscapeQueryValue(value)}'";
-                case PropertyTypeType.DateType:
-                case PropertyTypeType.DateTimeType:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     // DateTime parsing fails on the empty string that replaces null, so a null
                     // date filter is rejected.
                     if (!DateTime.TryParse(value.ToString(), out _))
@@ -649,7 +649,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                     }
 
                     return $"prop.ValueAsDateTime = '{value}'";
-                case PropertyTypeType.DoubleType:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (!(value is double) && !string.IsNullOrEmpty(value.ToString()) &&
                         !double.TryParse(value.ToString(), out _))
                     {
@@ -657,8 +657,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                     }
 
                     return $"prop.ValueAsDouble = '{value}'";
-                case PropertyTypeType.RangedIntType:
-                case PropertyTypeType.LongType:
+                case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     if (!(value is long) && !string.IsNullOrEmpty(value.ToString()) &&
                         !long.TryParse(value.ToString(), out _))
                     {
