@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                         typeof(TArtefact).Name,
                         name);
 
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByApplication;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
                     artefactImportLogEntry.Messages.Add("An identifier will be required.");
                     return false;
                 }
@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                         typeof(TArtefact).Name,
                         identifier);
 
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByApplication;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
                     artefactImportLogEntry.Messages.Add("A name will be required.");
                     return false;
                 }
@@ -354,21 +354,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                         identifier,
                         name);
 
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByApplication;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
                     artefactImportLogEntry.Messages.Add(string.Format("A {0} with this identifier was already imported.", typeof(TArtefact).Name));
                     return false;
                 }
 
                 if (!ChangeExistingArtefacts && artefactInContextByIdentifier != null)
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByUser;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToTheImportSettings;
                     return false;
                 }
 
                 if (artefactInContextByIdentifier != null)
                 {
                     artefact = artefactInContextByIdentifier;
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Updated;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Unchanged;
                 }
                 else if (CreateNewArtefacts)
                 {
@@ -377,11 +377,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                     SetArtefactStereoType(artefact, stereoType);
                     SetArtefactIdentifier(artefact, identifier);
                     SetArtefactTargetOwner(artefact, TargetOwnerForNewArtefacts);
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Created;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Inserted;
                 }
                 else
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByUser;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToTheImportSettings;
                     return false;
                 }
 
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                         identifier,
                         name);
 
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByApplication;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
                     artefactImportLogEntry.Messages.Add(string.Format("A {0} with this name was already imported.", typeof(TArtefact).Name));
                     return false;
                 }
@@ -413,20 +413,20 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                 if ((artefactInContextByIdentifier != null && artefactInTargetOwnerByName == null) ||
                     (artefactInContextByIdentifier != null && GetArtefactId(artefactInContextByIdentifier) != GetArtefactId(artefactInTargetOwnerByName)))
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByUser;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToTheImportSettings;
                     return false;
                 }
 
                 if (!ChangeExistingArtefacts && artefactInTargetOwnerByName != null)
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByUser;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToTheImportSettings;
                     return false;
                 }
 
                 if (artefactInTargetOwnerByName != null)
                 {
                     artefact = artefactInTargetOwnerByName;
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Updated;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Unchanged;
                 }
                 else if (CreateNewArtefacts)
                 {
@@ -443,11 +443,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                         artefactImportLogEntry.ArtefactIdentifier = imortedIdentifier;
                     }
                     SetArtefactIdentifier(artefact, imortedIdentifier);
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Created;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Inserted;
                 }
                 else
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByUser;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToTheImportSettings;
                     return false;
                 }
 
@@ -455,13 +455,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
 
 
             // An explicit stereotype column overrides the existing stereotype. On updates, this is
-            // recorded as UpdatedWithDefault.
+            // recorded as Updated.
             if (stereoTypePropertyExist && GetArtefactStereoType(artefact) != stereoType)
             {
                 SetArtefactStereoType(artefact, stereoType);
-                if (artefactImportLogEntry.ArtefactImportResult == ArtefactImportResult.Updated)
+                if (artefactImportLogEntry.ArtefactImportResult == ArtefactImportResult.Unchanged)
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.UpdatedWithDefault;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Updated;
                 }
             }
 
@@ -475,9 +475,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
             if (GetArtefactName(artefact) != name)
             {
                 SetArtefactName(artefact, name);
-                if (artefactImportLogEntry.ArtefactImportResult == ArtefactImportResult.Updated)
+                if (artefactImportLogEntry.ArtefactImportResult == ArtefactImportResult.Unchanged)
                 {
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.UpdatedWithDefault;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Updated;
                 }
             }
 
@@ -533,7 +533,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                       typeof(TArtefact).Name,
                       GetArtefactName(artefact),
                       e.Message));
-                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedByApplication;
+                    artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
                     return false;
             }
 
@@ -632,11 +632,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
 
             PostArtefactSpecificProperty(Session, artefact, valuesFromExcel, ref artefactImportLogEntry);
 
-            // Any property change turns a plain Updated result into UpdatedWithDefault. Created
+            // Any property change turns a plain Unchanged result into Updated. Inserted
             // stays unchanged.
-            if (changeDone && artefactImportLogEntry.ArtefactImportResult == ArtefactImportResult.Updated)
+            if (changeDone && artefactImportLogEntry.ArtefactImportResult == ArtefactImportResult.Unchanged)
             {
-                artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.UpdatedWithDefault;
+                artefactImportLogEntry.ArtefactImportResult = ArtefactImportResult.Updated;
             }
         }
 
