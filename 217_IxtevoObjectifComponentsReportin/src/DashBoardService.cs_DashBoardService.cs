@@ -408,7 +408,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
             var bitmapExportSettings = inputViewDatas.OfType<CoreViewDatas.BitmapExportSettingsViewData>().FirstOrDefault();
             if (bitmapExportSettings == null)
             {
-                bitmapExportSettings = new CoreViewDatas.BitmapExportSettingsViewData { BitmapEncoderKind = CoreViewDatas.BitmapEncoderKind.Png };
+                bitmapExportSettings = new CoreViewDatas.BitmapExportSettingsViewData { BitmapEncoderKind = CoreViewDatas.BitmapEncoderKind.PngBitmap };
             }
 
             string templatePowerPointShowId = null;

@@ -699,7 +699,7 @@ public class DocumentationService : IModelService
         // bookmark's height.
         var exportSettings = new BitmapExportSettingsViewData
         {
-            BitmapEncoderKind = BitmapEncoderKind.PngBitmapEncoder,
+            BitmapEncoderKind = BitmapEncoderKind.PngBitmap,
             BitmapWidth = bookmark.Width,
             BitmapHeight = bookmark.Height,
             TryKeepHeight = true,

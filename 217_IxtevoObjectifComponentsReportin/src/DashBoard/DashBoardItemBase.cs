@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
         /// <value>
         ///     The detailed type of DashBoard item.
         /// </value>
-        public virtual DashBoardItemDetailedType DefaultDetailedType => DashBoardItemDetailedType.Unknown;
+        public virtual DashBoardItemDetailedType DefaultDetailedType => DashBoardItemDetailedType.Undefined;
 
         /// <summary>
         ///     Gets the availability kind of DashboardItem.
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
         /// <value>
         ///     The availability kind.
         /// </value>
-        public virtual DashBoardItemAvailabilityKind AvailabilityKind => DashBoardItemAvailabilityKind.Both;
+        public virtual DashBoardItemAvailabilityKind AvailabilityKind => DashBoardItemAvailabilityKind.All;
 
         /// <summary>
         /// Null means the item has no calculation type; subclasses return a type implementing
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
 
             // Unknown falls back to the subclass default, so an item never keeps Unknown unless
             // DefaultDetailedType itself returns Unknown.
-            if (detailedType == DashBoardItemDetailedType.Unknown)
+            if (detailedType == DashBoardItemDetailedType.Undefined)
                 detailedType = DefaultDetailedType;
 
             DashBoardItemDetailedType = detailedType;

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
             resultViewData.ReportingUnit = (long)reportingUnit;
             // The currency is looked up only for the currency-value unit, so for every other unit
             // ReportingUnitCurrency keeps whatever it held before.
-            if (reportingUnit == DashBoardReportingUnit.CurrencyValue)
+            if (reportingUnit == DashBoardReportingUnit.Currency)
             {
                 resultViewData.ReportingUnitCurrency = GetReportingUnitCurrency(session, contextElement);
             }
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
 
         protected virtual DashBoardReportingUnit GetReportingUnit()
         {
-            return DashBoardReportingUnit.Unknown;
+            return DashBoardReportingUnit.Count;
         }
 
         protected virtual string GetReportingUnitCurrency(RiaSession session, IElement contextElement)

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
         /// <inheritdoc />
         public DashBoardCalculationHeavinessKind HeavinessKind
         {
-            get { return DashBoardCalculationHeavinessKind.CheapOperation; }
+            get { return DashBoardCalculationHeavinessKind.Light; }
         }
 
         /// <inheritdoc />

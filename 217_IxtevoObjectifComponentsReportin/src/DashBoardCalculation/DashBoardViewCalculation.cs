@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
         /// <inheritdoc />
         public DashBoardCalculationHeavinessKind HeavinessKind
         {
-            get { return DashBoardCalculationHeavinessKind.ComplexOperation; }
+            get { return DashBoardCalculationHeavinessKind.Heavy; }
         }
 
         /// <inheritdoc />

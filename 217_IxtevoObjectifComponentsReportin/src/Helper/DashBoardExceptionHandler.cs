@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.Helper
             {
                 view.ErrorMessage = exceptionMessage;
                 // View items have no detailed type, so the default one is used for the lookup.
-                var dashBoardItem = TryGetDashBoardItem(session, view.DashBoardItemTypeName, DashBoardItemDetailedType.Default) as DashBoardViewItem;
+                var dashBoardItem = TryGetDashBoardItem(session, view.DashBoardItemTypeName, DashBoardItemDetailedType.Undefined) as DashBoardViewItem;
                 if (dashBoardItem != null)
                 {
                     dashBoardItem.SetDefaultValues(view);
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.Helper
             for (int i = 0; i < queryBundle.DashBoardItemViews.Items.Count; i++)
             {
                 DashBoardItemViewViewData view = queryBundle.DashBoardItemViews.Items[i];
-                var dashBoardItem = TryGetDashBoardItem(session, view.DashBoardItemTypeName, DashBoardItemDetailedType.Default) as DashBoardViewItem;
+                var dashBoardItem = TryGetDashBoardItem(session, view.DashBoardItemTypeName, DashBoardItemDetailedType.Undefined) as DashBoardViewItem;
                 if (dashBoardItem != null)
                 {
                     dashBoardItem.SetDefaultValues(view);

@@ -304,37 +304,37 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.Render
 
                 switch (renderTarget)
                 {
-                    case BitmapEncoderKind.BMP:
+                    case BitmapEncoderKind.BmpBitmap:
                         BmpBitmapEncoder bmpEncoder = new BmpBitmapEncoder();
                         BitmapFrame bmpFrame = BitmapFrame.Create(renderedBitmap);
                         bmpEncoder.Frames.Add(bmpFrame);
                         bmpEncoder.Save(result);
                         break;
-                    case BitmapEncoderKind.GIF:
+                    case BitmapEncoderKind.GifBitmap:
                         GifBitmapEncoder gifEncoder = new GifBitmapEncoder();
                         BitmapFrame gifFrame = BitmapFrame.Create(renderedBitmap);
                         gifEncoder.Frames.Add(gifFrame);
                         gifEncoder.Save(result);
                         break;
-                    case BitmapEncoderKind.JPEG:
+                    case BitmapEncoderKind.JpegBitmap:
                         JpegBitmapEncoder jpgEncoder = new JpegBitmapEncoder();
                         BitmapFrame jpgFrame = BitmapFrame.Create(renderedBitmap);
                         jpgEncoder.Frames.Add(jpgFrame);
                         jpgEncoder.Save(result);
                         break;
-                    case BitmapEncoderKind.PNG:
+                    case BitmapEncoderKind.PngBitmap:
                         PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
                         BitmapFrame pngFrame = BitmapFrame.Create(renderedBitmap);
                         pngEncoder.Frames.Add(pngFrame);
                         pngEncoder.Save(result);
                         break;
-                    case BitmapEncoderKind.TIFF:
+                    case BitmapEncoderKind.TiffBitmap:
                         TiffBitmapEncoder tiffEncoder = new TiffBitmapEncoder();
                         BitmapFrame tiffFrame = BitmapFrame.Create(renderedBitmap);
                         tiffEncoder.Frames.Add(tiffFrame);
                         tiffEncoder.Save(result);
                         break;
-                    case BitmapEncoderKind.WMP:
+                    case BitmapEncoderKind.WmpBitmap:
                         WmpBitmapEncoder wmpEncoder = new WmpBitmapEncoder();
                         BitmapFrame wmpFrame = BitmapFrame.Create(renderedBitmap);
                         wmpEncoder.Frames.Add(wmpFrame);
