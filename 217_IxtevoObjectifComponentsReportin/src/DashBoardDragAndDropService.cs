@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
 		private DashBoardWindowData _oldDashBoardWindow;
 		private ViewData _targetViewData;
 		private ViewData _draggedViewData;
-		private DashBoard _currentDashboard;
+		private ReportingEntityWrapper.DashBoard _currentDashboard;
 		private object _draggedItem;
 		private object _targetItem;
 		private string _targetGroupId;
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
                 throw new Exception("_MESSAGE_|DashBoardService_Exception_WindowNull");
             }
 
-            this._currentDashboard = EntityService.QueryEntity<DashBoard>(session, this._oldDashBoardWindow.EntityId);
+            this._currentDashboard = EntityService.QueryEntity<ReportingEntityWrapper.DashBoard>(session, this._oldDashBoardWindow.EntityId);
             // Take the configuration from the client window so that it is saved along with the
             // move.
             this._currentDashboard.DashBoardConfiguration = this._oldDashBoardWindow.DashBoardConfiguration;

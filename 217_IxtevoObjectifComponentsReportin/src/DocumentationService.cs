@@ -29,6 +29,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices.PropertyInfos;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
+using EntityPropertyInfoUtil = Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils.EntityPropertyInfoUtil;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ProductComponent.ProductServices;
