@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
@@ -38,14 +39,14 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternPredicates
             // stereotype ids.
             stringBuilder.AppendLine("    ce.[ContextStereoTypeID] IN (:stereotypeIds)");
             stringBuilder.AppendLine("    AND");
-            //Pattern Kind Choice Or Property
-            stringBuilder.AppendLine(string.Format("   ce.[PatternKind] IN ({0}, {1})", (int)PatternKind.Choice, (int)PatternKind.ChoiceOrProperty));
+            //Pattern Kind Refinement Or RefinementAndExtention
+            stringBuilder.AppendLine(string.Format("   ce.[PatternKind] IN ({0}, {1})", (int)PatternKind.Refinement, (int)PatternKind.RefinementAndExtention));
             stringBuilder.AppendLine(" )");
             stringBuilder.AppendLine(" OR");
             stringBuilder.AppendLine(" (");
             // A Property pattern matches only when exactly one direct child has a fitting
             // stereotype and IsPatternContext set to true; two such children do not count.
-            stringBuilder.AppendLine(string.Format("   ce.[PatternKind] IN ({0}, {1})", (int)PatternKind.Property, (int)PatternKind.ChoiceOrProperty));
+            stringBuilder.AppendLine(string.Format("   ce.[PatternKind] IN ({0}, {1})", (int)PatternKind.Extension, (int)PatternKind.RefinementAndExtention));
             stringBuilder.AppendLine("    AND");
             stringBuilder.AppendLine("    (");
             stringBuilder.AppendLine("       SELECT COUNT(*)");
