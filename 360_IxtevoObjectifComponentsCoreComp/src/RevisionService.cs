@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <returns></returns>
         public RiaFramework.RiaViewData.ViewData ExportRevision(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
-            return ExportRevision(session, inputViewData, ExportType.Normal);
+            return ExportRevision(session, inputViewData, ExportType.Default);
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <returns></returns>
         public RiaFramework.RiaViewData.ViewData ExportRevisionForRevisionCompare(RiaSession session, object contextEntity, ElementHistoryEntryViewData inputViewData, IEnumerable<Filter> filter)
         {
-            return ExportRevision(session, inputViewData, ExportType.ForRevisionCompare);
+            return ExportRevision(session, inputViewData, ExportType.RevisionCompare);
         }
 
         private RiaFramework.RiaViewData.ViewData ExportRevision(RiaSession session, ElementHistoryEntryViewData inputViewData, ExportType exportType)
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             IList<long> revisionsToExport = new List<long>();
             // For compare exports the export list stays empty. The input is then dereferenced
             // regardless, so inputViewData must not be null here.
-            if (exportType == ExportType.Normal && inputViewData != null)
+            if (exportType == ExportType.Default && inputViewData != null)
             {
                 var entity = EntityService.QueryEntity(session, inputViewData.EntityId);
 
@@ -402,7 +402,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     revisionEntityId.RevisionPointId, exportType, exportContextKind);
                 // Only normal exports are audit-logged. Restore and compare exports are logged by
                 // their own flow or not at all.
-                if (exportType == ExportType.Normal)
+                if (exportType == ExportType.Default)
                 {
                     LogRevisionExportAction(session, contextProjectOrOrganization, revisionsToExport);
                 }
@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
             // Get temporary filename.
             var tempFileName = System.IO.Path.GetTempFileName();
-            ExportRevision(session, revisionInfo.EntityId as RevisionEntityId, null, tempFileName, ExportType.Normal, revisionsToExport);
+            ExportRevision(session, revisionInfo.EntityId as RevisionEntityId, null, tempFileName, ExportType.Default, revisionsToExport);
             return new FileInfoViewData {
                 FilePath = tempFileName
             };
@@ -772,7 +772,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 additionalEntities.Add(entity);
             }
 
-            ExportRevision(session, inputViewData.EntityId as RevisionEntityId, additionalEntities, tempFileName, ExportType.Normal, revisionsToExport);
+            ExportRevision(session, inputViewData.EntityId as RevisionEntityId, additionalEntities, tempFileName, ExportType.Default, revisionsToExport);
             return new FileInfoViewData
             {
                 FilePath = tempFileName

@@ -25,21 +25,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
 
             switch (unit)
             {
-                case TimeUnit.Ticks:
+                case TimeUnit.Tick:
                     return string.Format("{0} Ticks", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value));
-                case TimeUnit.Seconds:
+                case TimeUnit.Second:
                     return string.Format("{0} Seconds", string.Format(CultureInfo.InvariantCulture, "{0:0}" , value));
-                case TimeUnit.Minutes:
+                case TimeUnit.Minute:
                     return string.Format("{0} Minutes", string.Format(CultureInfo.InvariantCulture, "{0:0}" , value));
-                case TimeUnit.Hours:
+                case TimeUnit.Hour:
                     return string.Format("{0} Hours", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value));
-                case TimeUnit.Days:
+                case TimeUnit.Day:
                     return string.Format("{0} Days", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value));
-                case TimeUnit.Weeks:
+                case TimeUnit.Week:
                     return string.Format("{0} Weeks", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value));
                 case TimeUnit.Month:
                     return string.Format("{0} Month", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value));
-                case TimeUnit.Years:
+                case TimeUnit.Year:
                     return string.Format("{0} Years", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", value));
                 default:
                     return string.Empty;
@@ -76,19 +76,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
             // Fallback day length in ticks; at 10,000,000 ticks per second this is 28,800 seconds,
             // i.e. 8 hours.
             long workTime = 288000000000L;
-            if (unit > TimeUnit.Hours)
+            if (unit > TimeUnit.Hour)
                 if (contextAsProject != null && contextAsProject.DefaultWorkingTimePerDay > 0)
                     workTime = contextAsProject.DefaultWorkingTimePerDay;
 
             double result = value.ConvertTicksInTimeUnit(unit, workTime);
             // Seconds and minutes are rounded to whole numbers and other units to two decimals,
             // matching the formats used in ConvertToString; raw ticks are left unrounded.
-            if (unit != TimeUnit.Ticks)
+            if (unit != TimeUnit.Tick)
             {
                 switch (unit)
                 {
-                    case TimeUnit.Seconds:
-                    case TimeUnit.Minutes:
+                    case TimeUnit.Second:
+                    case TimeUnit.Minute:
                         result = Math.Round(result, 0);
                         break;
 
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
                 long workTime = 288000000000L;
                 // Only units above Hours depend on the day length, so the project is looked up
                 // only for those units.
-                if (valueUnit > TimeUnit.Hours)
+                if (valueUnit > TimeUnit.Hour)
                 {
                     Project contextAsProject = session.GetContextOrDefault() as Project;
                     if (contextAsProject != null && contextAsProject.DefaultWorkingTimePerDay > 0)
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
         public override void Init(RiaSession session)
         {
             // Days is the default unit whenever the caller passes no unit.
-            this.Unit = TimeUnit.Days;
+            this.Unit = TimeUnit.Day;
             base.Init(session);
         }
     }
