@@ -1297,7 +1297,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 return 0;
             }
 
-            if (activity.EarnedValueProgressCalculationKind == EarnedValueCalculationMode.EnteredByHand)
+            if (activity.EarnedValueProgressCalculationKind == EarnedValueCalculationMode.ActivityPercentageDone)
             {
                 return this.GetPlannedPercentageDoneForDateInterval(startDate, finishDate, reportDate, workingDayCalculator);
             }
@@ -1352,7 +1352,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         /// </summary>
         private long GetEarnedValuePercentageDone(Activity activity)
         {
-            if (activity.EarnedValueProgressCalculationKind == EarnedValueCalculationMode.EnteredByHand)
+            if (activity.EarnedValueProgressCalculationKind == EarnedValueCalculationMode.ActivityPercentageDone)
             {
                 return activity.PercentageDone;
             }
@@ -1378,11 +1378,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             switch (calculationMode)
             {
-                case EarnedValueCalculationMode.OfStarted:
+                case EarnedValueCalculationMode.FixedPercentageDone_0_100:
                     return 0;
-                case EarnedValueCalculationMode.FiftyPercentOfStarted:
+                case EarnedValueCalculationMode.FixedPercentageDone_25_75:
                     return 25;
-                case EarnedValueCalculationMode.HundredPercentOfStarted:
+                case EarnedValueCalculationMode.FixedPercentageDone_50_50:
                     return 50;
                 default:
                     return 0;

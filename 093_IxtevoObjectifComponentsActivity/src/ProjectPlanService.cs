@@ -2166,7 +2166,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             EarnedValueActivityCalculationKind earnedValueCalculationKind =
                 isChildActivity ? parentActivity.EarnedValueCalculationKind : EarnedValueActivityCalculationKind.Undefined;
             EarnedValueCalculationMode earnedValueCalculationMode =
-                isChildActivity ? parentActivity.EarnedValueProgressCalculationKind : EarnedValueCalculationMode.Undefined;
+                isChildActivity ? parentActivity.EarnedValueProgressCalculationKind : EarnedValueCalculationMode.ActivityPercentageDone;
 
             var defaultTimeOfDay = DateTime.Now.Date;
             // New activities start today at the project's working-day start time. For example,

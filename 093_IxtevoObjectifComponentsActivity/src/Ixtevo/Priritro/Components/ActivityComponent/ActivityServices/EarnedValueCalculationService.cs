@@ -633,7 +633,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
             if (startDate > reportDate) {
                 return 0;
             }
-            if (calculationMode == EarnedValueCalculationMode.TimeBased) {
+            if (calculationMode == EarnedValueCalculationMode.ActivityPercentageDone) {
                 return this.GetPlannedPercentageDoneForDateInterval(projectCalendar, startDate, finishDate, reportDate);
             }
             return this.GetFixedPercentageDoneForStartedActivity(calculationMode);
@@ -644,7 +644,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
         /// activity as 0, as the fixed started share, or as 100 once finished.
         /// </summary>
         private double GetActualPercentageDone(EarnedValueActivityDataViewData activityData, EarnedValueCalculationMode calculationMode) {
-            if (calculationMode == EarnedValueCalculationMode.TimeBased) {
+            if (calculationMode == EarnedValueCalculationMode.ActivityPercentageDone) {
                 return activityData.PercentageDone;
             }
             if (activityData.IsFinished) {
@@ -657,18 +657,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
         }
 
         /// <summary>
-        /// For a started but unfinished activity, HalfForStartFinish gives 0, QuarterForStart gives
-        /// 25 and HalfForStart gives 50. Any unlisted mode also gives 0.
+        /// For a started but unfinished activity, FixedPercentageDone_0_100 gives 0, _25_75 gives
+        /// 25 and _50_50 gives 50. Any unlisted mode also gives 0.
         /// </summary>
         private double GetFixedPercentageDoneForStartedActivity(EarnedValueCalculationMode calculationMode) {
             switch (calculationMode) {
-                case EarnedValueCalculationMode.HalfForStartFinish: {
+                case EarnedValueCalculationMode.FixedPercentageDone_0_100: {
                     return 0;
                 }
-                case EarnedValueCalculationMode.QuarterForStart: {
+                case EarnedValueCalculationMode.FixedPercentageDone_25_75: {
                     return 25;
                 }
-                case EarnedValueCalculationMode.HalfForStart: {
+                case EarnedValueCalculationMode.FixedPercentageDone_50_50: {
                     return 50;
                 }
                 default: {
