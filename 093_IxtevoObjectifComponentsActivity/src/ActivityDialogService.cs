@@ -853,7 +853,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             if (activity.ActivityResources.Count == 0)
                 service.CreateActivityResource(activity, activity.Project.DefaultWorkingTimePerDay,
-                    TimeUnit.SecondsPerDay);
+                    TimeUnit.Day);
         }
 
 
@@ -1146,7 +1146,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 var selectedActivityResource = new ActivityDialogActivityResourceViewData
                 {
                     PlannedWorkingTime = availableActivityResourceData.AvailableWorkingTimePerDay,
-                    PlannedWorkingTimeUnit = TimeUnit.SecondsPerDay,
+                    PlannedWorkingTimeUnit = TimeUnit.Day,
                     ProjectGroupId = availableActivityResourceData.ProjectGroupId,
                     ProjectUserId = availableActivityResourceData.ProjectUserId,
                     ResourceRequestId =

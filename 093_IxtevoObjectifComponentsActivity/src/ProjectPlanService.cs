@@ -2196,7 +2196,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 IsFinished = false,
                 ActualWorkTime = 0,
                 CalculationMode = (project == null ? ActivityCalculationMode.FixedWorkload : project.DefaultActivityCalculationMode),
-                DurationUnit = TimeUnit.Undefined,
+                DurationUnit = TimeUnit.Tick,
                 SchedulingKind = project == null ? ActivitySchedulingKind.ManualScheduling : project.DefaultActivitySchedulingKind,
                 EarnedValueCalculationKind = earnedValueCalculationKind,
                 EarnedValueProgressCalculationKind = earnedValueCalculationMode,

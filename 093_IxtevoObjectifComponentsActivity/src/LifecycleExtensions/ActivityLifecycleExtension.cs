@@ -132,9 +132,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                 contextEntity.EndDate = contextEntity.StartDate.AddHours(durationInHours);
             }
 
-            // The duration unit is left as it is unless it is None and a TimeUnit converter is
+            // The duration unit is left as it is unless it is unset (Tick) and a TimeUnit converter is
             // registered.
-            if (contextEntity.DurationUnit == TimeUnit.None &&
+            if (contextEntity.DurationUnit == TimeUnit.Tick &&
                 UnitConverterFactory.TryGetConverter(typeof(TimeUnit), out var converter))
             {
                 converter.Init(session);
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
 
             SetExtensionDateTime(contextEntity, hasStartDate, hasEndDate, isMilestone);
 
-            if (contextEntity.DurationUnit != TimeUnit.None ||
+            if (contextEntity.DurationUnit != TimeUnit.Tick ||
                 !UnitConverterFactory.TryGetConverter(typeof(TimeUnit), out var converter)) return;
 
             converter.Init(session);

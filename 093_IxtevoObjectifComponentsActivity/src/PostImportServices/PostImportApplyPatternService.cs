@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.PostImpo
                             activityResource.Name = $"{nameof(ActivityResource)}";
                             activityResource.StereoType = session.GetGlobalStereoTypeByType(typeof(ActivityResource));
                             activityResource.Project = activeProject;
-                            activityResource.PlannedWorkingTimeUnit = EntityEnums.TimeUnit.Days;
+                            activityResource.PlannedWorkingTimeUnit = EntityEnums.TimeUnit.Day;
                             activityResource.PlannedWorkingTime = realWorkingTimeValue;
                             activityResource.Activity = activity;
                             session.SaveOrUpdate(activityResource);
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.PostImpo
                         ar.Name = $"{nameof(ActivityResource)}";
                         ar.StereoType = session.GetGlobalStereoTypeByType(typeof(ActivityResource));
                         ar.Project = activeProject;
-                        ar.PlannedWorkingTimeUnit = EntityEnums.TimeUnit.Defined;
+                        ar.PlannedWorkingTimeUnit = EntityEnums.TimeUnit.Day;
                         ar.Activity = activity;
                     }
                 }

@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 // working time. It is saved and flushed right away so it is persisted before its
                 // times are recalculated.
                 unspecifiedResource = ActivityService.CreateActivityResource(
-                    this.SchedulingCoreObjectsHandler.RiaSession, this.ScheduleBaseActivity, this.ScheduleBaseActivity.Project.DefaultWorkingTimePerDay, TimeUnit.activity);
+                    this.SchedulingCoreObjectsHandler.RiaSession, this.ScheduleBaseActivity, this.ScheduleBaseActivity.Project.DefaultWorkingTimePerDay, TimeUnit.Day);
                 this.SchedulingCoreObjectsHandler.RiaSession.SaveOrUpdate(unspecifiedResource);
                 this.SchedulingCoreObjectsHandler.RiaSession.Flush();
             }
