@@ -4,7 +4,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.XmlSerializer;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
