@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 
-namespace Ixtevo.Priritro.Components.GoalComponent.GoalViewModels.Extensions
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 {
 	[AddEdgeDiagramContext("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalDiagramWindowModel")]
 	public class AndLinkBuilder : DiagramEdgeContextBuilder<GoalAndRelationshipViewModel>
