@@ -592,7 +592,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 		/// Ensures Class.Name and Class.TechnicalName are unique within Owner.OwnedElements and also replaces blanks in Class.TechnicalName
 		/// </summary>
 		/// <param name="newBoundaryEntity"></param>
-		public static void SetClassNewNameAndTechnicalName(IClass newBoundaryEntity, string newName)
+		public static void SetClassNewNameAndTechnicalName(this IClass newBoundaryEntity, string newName)
 		{
 			// Classes use the technical name constraints. Packages do not, although both check
 			// technical name clashes.
@@ -613,7 +613,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 		/// Ensures Package.Name and Package.TechnicalName are unique within Owner.OwnedElements.
 		/// </summary>
 		/// <param name="newBoundaryEntity"></param>
-		public static void SetPackageNewNameAndTechnicalName(IPackage newBoundaryEntity, string newName)
+		public static void SetPackageNewNameAndTechnicalName(this IPackage newBoundaryEntity, string newName)
 		{
 			GetUniqueNameAndTechnicalName(
 				newBoundaryEntity.Owner.OwnedElements.OfType<IPackage>()
@@ -685,7 +685,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 		/// Ensures UniqueName for IElement items in Owner.OwnedElements. Name and TechnicalName interdependency constraints are NOT considered.
 		/// </summary>
 		/// <param name="newBoundaryEntity"></param>
-		public static void SetEntityName(IElement newBoundaryEntity, string newNameCandidate)
+		public static void SetEntityName(this IElement newBoundaryEntity, string newNameCandidate)
 		{
 			string entityTypeName = newBoundaryEntity.GetType().FullName;
 
@@ -702,7 +702,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 		/// Ensures UniqueName for DomainElement items in Owner.DomainElements. Name and TechnicalName interdependency constraints are NOT considered.
 		/// </summary>
 		/// <param name="newBoundaryEntity"></param>
-		public static void SetDomainEntityName(IDomainElement newBoundaryEntity, string newNameCandidate)
+		public static void SetDomainEntityName(this IDomainElement newBoundaryEntity, string newNameCandidate)
 		{
 			string subTypeName = newBoundaryEntity.SubtypeName;
 

@@ -1250,7 +1250,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // The live element is found by the revision's Uuid. When it no longer exists, null is
             // returned instead of a context.
             var revision = ToElementRevision(contextEntity);
-            var element = session.GetEntityByUuid<IElement>(revision.Uuid.ToString());
+            var element = LocateElementsServices.GetEntityByUuid<IElement>(session, revision.Uuid.ToString());
             if(element == null)
             {
                 return null;

@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
         /// Must list the same types handled by GetRelationshipElement, GetClientElement and
         /// GetServerElement, so that a true result means those methods know the type.
         /// </summary>
-        public static bool GetIsRelationship(IElement element)
+        public static bool GetIsRelationship(this IElement element)
         {
             bool isRelationship = element is IDependsRelationship
                                 || element is IAssociation
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
         /// The client end matches the fallback that GetRelationshipElement uses when the flag is
         /// set.
         /// </summary>
-        public static IElement GetClientElement(IElement relationship)
+        public static IElement GetClientElement(this IElement relationship)
         {
             if (relationship is IDependsRelationship depends)
             {
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
             return null;
         }
 
-        public static IElement GetServerElement(IElement relationship)
+        public static IElement GetServerElement(this IElement relationship)
         {
             if (relationship is IDependsRelationship depends)
             {

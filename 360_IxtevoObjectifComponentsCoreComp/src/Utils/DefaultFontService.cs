@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         /// Returns the default fonts inherited by the given element.</summary>
         /// <returns>Default Font Viewdata when element is an organization or project. Instance with null values
         /// when element is an element or is not containe inside a project / organization.</returns>
-        public static FontViewData GetDefaultFontForContext(RiaSession session, object contextEntity)
+        public static FontViewData GetDefaultFontForContext(this RiaSession session, object contextEntity)
         {
             if (contextEntity is null)
             {
