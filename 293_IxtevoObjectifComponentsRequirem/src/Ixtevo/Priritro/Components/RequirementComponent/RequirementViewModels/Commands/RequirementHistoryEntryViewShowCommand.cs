@@ -4,7 +4,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 
 namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands
 {
@@ -21,9 +21,9 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
 		{
 		    // Besides the base checks, the command is offered only when the session's
 		    // CreateRevisions flag is set; the cast assumes the session info is a
-		    // PriritroSessionInfo.
+		    // ObjectifSessionInfo.
 		    return base.CanExecute(contextViewModel) &&
-                   ((PriritroSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
+                   ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
 		}
 
         /// <summary>

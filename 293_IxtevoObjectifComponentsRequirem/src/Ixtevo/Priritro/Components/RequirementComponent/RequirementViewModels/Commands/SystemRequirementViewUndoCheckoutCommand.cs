@@ -1,4 +1,4 @@
-using Ixtevo.Priritro.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
@@ -124,7 +124,7 @@ namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.
             }
 
             // Only the user who holds the lock may undo it; the ids are compared ignoring version.
-            return contextViewModel.LockedByUserId.EqualsIgnoreVersion(((PriritroSessionInfo)ViewModelService.Instance.SessionInfo).DatabaseUserEntityId);
+            return contextViewModel.LockedByUserId.EqualsIgnoreVersion(((ObjectifSessionInfo)ViewModelService.Instance.SessionInfo).DatabaseUserEntityId);
         }
     }
 }
