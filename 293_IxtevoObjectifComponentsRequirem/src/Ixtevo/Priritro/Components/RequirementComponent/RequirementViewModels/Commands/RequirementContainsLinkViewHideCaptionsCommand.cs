@@ -5,7 +5,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System;
 
-namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     /// <summary>
     /// Class representing the logic for the RequirementContainsLinkViewHideCaptionsCommand

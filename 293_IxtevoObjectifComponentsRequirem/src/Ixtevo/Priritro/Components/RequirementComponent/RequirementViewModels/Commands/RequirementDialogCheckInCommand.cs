@@ -7,7 +7,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     /// <summary>
     /// Describes the logic to remove a lock

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     /// <summary>
     /// Command class representing all command logic for RequirementDialogUndoCheckOutCommand

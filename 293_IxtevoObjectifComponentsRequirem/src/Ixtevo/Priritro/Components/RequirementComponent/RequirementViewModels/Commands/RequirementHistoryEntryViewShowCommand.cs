@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 
-namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
 	/// <summary>
 	/// Shows a past revision of a requirement read-only in a floating pane, starting from a history

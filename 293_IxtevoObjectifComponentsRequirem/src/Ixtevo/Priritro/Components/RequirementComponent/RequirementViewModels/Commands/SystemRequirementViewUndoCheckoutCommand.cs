@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using System;
 using System.Collections.Generic;
 
-namespace Ixtevo.Priritro.Components.RequirementComponent.RequirementViewModels.Commands
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands
 {
     /// <summary>
     /// Command class representing all command logic for SystemRequirementViewUndoCheckoutCommand
