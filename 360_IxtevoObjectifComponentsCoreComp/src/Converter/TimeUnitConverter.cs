@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
                 if (contextAsProject != null && contextAsProject.DefaultWorkingTimePerDay > 0)
                     workTime = contextAsProject.DefaultWorkingTimePerDay;
 
-            double result = value.ConvertTicksInTimeUnit(unit, workTime);
+            double result = TickCalculator.ConvertTicksInTimeUnit(value, unit, workTime);
             // Seconds and minutes are rounded to whole numbers and other units to two decimals,
             // matching the formats used in ConvertToString; raw ticks are left unrounded.
             if (unit != TimeUnit.Tick)
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
                     if (contextAsProject != null && contextAsProject.DefaultWorkingTimePerDay > 0)
                         workTime = contextAsProject.DefaultWorkingTimePerDay;
                 }
-                return (double)checkedValue.Calculate(valueUnit, workTime);
+                return (double)TickCalculator.Calculate(checkedValue, valueUnit, workTime);
             }
             catch (Exception)
             { // ok
