@@ -1,4 +1,5 @@
 using System;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -100,10 +101,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (diagram != null )
                 {
                     var diagramEntityId = EntityService.GetEntityId(session, diagram);
-                    // A diagram is kept when access is exactly Get or includes the Update flag,
+                    // A diagram is kept when access is exactly Read or includes the Write flag,
                     // and only once per entity whatever its version, since several nodes of one
                     // element can sit on the same diagram.
-                    if ((diagramEntityId.ElementAccessKind == ElementAccessKind.Get || (diagramEntityId.ElementAccessKind & ElementAccessKind.Update) > 0)
+                    if ((diagramEntityId.ElementAccessKind == AccessKind.Read || (diagramEntityId.ElementAccessKind & AccessKind.Write) > 0)
                      && (!selectDiagramsDialogData.Diagrams.Items.Any(r => r.EntityId.EqualsIgnoreVersion(diagramEntityId))))
                     {
                         var diagramWrapper = EntityService.GetWrapperInstance(session, diagram.SubtypeName);
