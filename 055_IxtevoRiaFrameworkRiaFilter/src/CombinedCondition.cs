@@ -5,7 +5,7 @@ namespace Ixtevo.RiaFramework.RiaFilter
 {
     using System;
 
-    public class CombinedCondition : ConditionBase
+    public class CombinedCondition : ConditionBase, IEnumerable<ConditionBase>
     {
         private readonly IList<ConditionBase> _subConditions = new List<ConditionBase>();
 
@@ -55,9 +55,28 @@ namespace Ixtevo.RiaFramework.RiaFilter
 
         public IEnumerable<ConditionBase> SubConditions => _subConditions;
 
-        public void AddSubCondition(ConditionBase subCondition)
+        public CombinedCondition AddSubCondition(ConditionBase subCondition)
         {
             _subConditions.Add(subCondition);
+            return this;
+        }
+
+        /// <summary>
+        /// Lets a collection initializer fill the sub-conditions.
+        /// </summary>
+        public void Add(ConditionBase subCondition)
+        {
+            AddSubCondition(subCondition);
+        }
+
+        public IEnumerator<ConditionBase> GetEnumerator()
+        {
+            return _subConditions.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public bool RemoveSubCondition(ConditionBase subCondition)

@@ -465,8 +465,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 if (_isPaneContext != value)
                 {
                     _isPaneContext = value;
-                    // notifyInitialized is passed as false, unlike the other properties here.
-                    FirePropertyChanged("IsPaneContext", notifyInitialized: false);
+                    // setDirtyFlag is passed as false, unlike the other properties here.
+                    FirePropertyChanged("IsPaneContext", setDirtyFlag: false);
                 }
             }
         }

@@ -58,5 +58,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     {
         bool IsDocumentPane { get; }
         void ForceModalFormLayout();
+        /// <summary>
+        /// Kind of the form's layout container, the resource key its view is opened with.
+        /// </summary>
+        object ContainerKind { get; }
+        string Tag { get; set; }
+        EntityId ParentIdForCreateReference { get; set; }
+        string CustomSaveServiceId { get; set; }
+        string CustomSaveOperationId { get; set; }
     }
 }

@@ -22,6 +22,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public enum CommandExtensionKind : long
     {
         None = 0,
+        ViewModelCommand = 1,
+        Generic = 2,
+        Dynamic = 4,
+        ObserveElement = 8,
         All = -1
     }
 

@@ -17,7 +17,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// <summary>
         /// Blocking dialog overloads return true only for a positive result.
         /// </summary>
-        bool ShowDialog(ViewModel viewModel, object contextView);
+        bool ShowDialog(ViewModel viewModel, object contextView = null);
         bool ShowDialog(ViewModel viewModel, object contextView, ViewModel contextViewModel);
         bool ShowDialog(ViewModel viewModel, object contextView, ViewModel contextViewModel, object resourceKey);
         bool ShowDialogAtPosition(ViewModel viewModel, object contextView, SemanticPoint contextPosition);
@@ -33,7 +33,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         bool Confirm(string question, string caption, ConfirmImage icon, object contextView);
         void Confirm(string question, string caption, ViewModel contextViewModel, IViewServiceDelegates.DialogCallback result);
         void ShowMessageBox(string text, string caption, object contextView);
-        void ShowErrorMessageBox(string text, string caption, object contextView);
+        void ShowErrorMessageBox(string text, string caption, object contextView = null);
         // WPF
         void CloseView(object view);
         void CloseView(object view, bool dialogResult);

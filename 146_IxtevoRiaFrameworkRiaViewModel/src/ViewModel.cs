@@ -327,6 +327,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// Initializes this viewmodel with new data.
         /// </summary>
         /// <param name="ownerEntityId"></param>
+        public void InitNew()
+        {
+            Init(null, null, null);
+        }
+
         public void InitNew(EntityId ownerEntityId)
         {
             Init(null, ownerEntityId, null);
@@ -352,6 +357,16 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// </summary>
         /// <param name="entityId"></param>
         /// <param name="ownerEntityId"></param>
+        public void Init()
+        {
+            Init(null, null, null);
+        }
+
+        public void Init(EntityId entityId)
+        {
+            Init(entityId, null, null);
+        }
+
         public void Init(EntityId entityId, EntityId ownerEntityId)
         {
             Init(entityId, ownerEntityId, null);
@@ -413,13 +428,31 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             ViewModelState = ViewModelState.OutOfSync;
         }
 
+        /// <summary>
+        /// Creates a new view model of the given type, owned by ownerViewModel (by default this one).
+        /// </summary>
+        public TViewModel InitViewModel<TViewModel>(ViewModel ownerViewModel = null) where TViewModel : ViewModel, new()
+        {
+            return ViewModelService.InitViewModel<TViewModel>(ownerViewModel ?? this);
+        }
+
         public void SetParentViewModel(ViewModel parent)
         {
             _parentViewModel = parent != null ? new WeakReference(parent) : null;
         }
 
+        /// <summary>
+        /// Children added under the property name "AdditionalChildren", beside the typed collections.
+        /// </summary>
+        public List<ViewModel> AdditionalChildren { get; } = new List<ViewModel>();
+
         protected virtual void AddChild(ViewModel childViewModel, string propertyName)
         {
+            if (propertyName == nameof(AdditionalChildren))
+            {
+                AdditionalChildren.Add(childViewModel);
+                return;
+            }
             if(!string.IsNullOrEmpty(propertyName))
                 throw new ArgumentException(string.Format("Unknown property name '{0}'.", propertyName), "propertyName");
 
@@ -896,7 +929,16 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             get { return false; }
         }
 
-        protected void FirePropertyChanged(string changedPropertyName)
+        /// <summary>
+        /// Debug hook of a setter, called with the old value before the property changes.
+        /// </summary>
+        [System.Diagnostics.Conditional("DEBUG")]
+        protected void DeepDebugNotifyPropertyChanging(object oldValue, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            System.Diagnostics.Debug.WriteLine(string.Format("{0}.{1} changing from '{2}'", GetType().Name, propertyName, oldValue));
+        }
+
+        protected void FirePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string changedPropertyName = null)
         {
             if (DisableFirePropertyChanged)
                 return;
@@ -1382,6 +1424,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// Refreshes the viewmodel and all childviewmodels that contains any data. Lazy-Loaded ViewModels are not refreshed.
         /// </summary>
         /// <param name="executeAsync"></param>
+        public void Refresh()
+        {
+            Refresh(ViewModelService.ExecuteAsyncByDefault);
+        }
+
         public virtual void Refresh(bool executeAsync)
         {
             ViewModelService.RefreshViewModelsWithAllLoadedChildren(new[] { this}, executeAsync);

@@ -181,6 +181,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 			}
 		}
 
+		public ViewModelRequest( Type viewModelType, EntityId entityId ) : this( viewModelType, entityId, 0 )
+		{
+		}
+
 		public ViewModelRequest( Type viewModelType, EntityId entityId, int depth ) : this( viewModelType, entityId, depth, new List<Filter>() )
 		{
 		}

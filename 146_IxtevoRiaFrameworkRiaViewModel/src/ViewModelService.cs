@@ -318,7 +318,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// The returned data is what Commit, Rollback and the optional conversationData parameters
     /// expect.
     /// </summary>
-    public static ConversationData StartConversation(ConversationMode conversationMode)
+    public static ConversationData StartConversation(ConversationMode conversationMode = ConversationMode.ReadWrite)
     {
       if (Instance == null)
       {
@@ -362,7 +362,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.CheckConversationState(conversationData, out riaConversationException);
     }
 
-    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, int depth, ConversationData conversationData = null)
+    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -389,7 +389,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel<ViewModelType>(contextViewModel, depth, filter, conversationData);
     }
 
-    public static ViewModel QueryViewModel(Type viewModelType, EntityId viewModelEntityId, int depth, ConversationData conversationData = null)
+    public static ViewModel QueryViewModel(Type viewModelType, EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
     {
       // Delegates to the filtered overload, so the Instance check happens there.
       return QueryViewModel(viewModelType, viewModelEntityId, depth, new Filter[0], conversationData);
@@ -409,7 +409,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel(viewModelType, viewModelEntityId, depth, filter, conversationData);
     }
 
-    public static ViewModelType QueryViewModel<ViewModelType>(EntityId viewModelEntityId, int depth, ConversationData conversationData = null)
+    public static ViewModelType QueryViewModel<ViewModelType>(EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -526,7 +526,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewData<TViewData>(modelServiceId, operationId, context, inputViewModels, filter);
     }
 
-    public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int depth, ConversationData conversationData = null)
+    public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -577,7 +577,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.InitViewModel<ViewModelType>(ownerViewModel, ownerEntityId, depth, filter, conversationData);
     }
 
-    public static ViewModelType InitViewModel<ViewModelType>(EntityId ownerEntityId, int depth, ConversationData conversationData = null)
+    public static ViewModelType InitViewModel<ViewModelType>(EntityId ownerEntityId, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -628,14 +628,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.InitViewModels(viewModelInitRequests, conversationData);
     }
 
-    public static void UpdateViewModel(ViewModel viewModelToUpdate, bool executeAsync, ConversationData conversationData = null)
+    public static void UpdateViewModel(ViewModel viewModelToUpdate, bool? executeAsync = null, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      Instance.UpdateViewModel(viewModelToUpdate, executeAsync, conversationData);
+      Instance.UpdateViewModel(viewModelToUpdate, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel UpdateViewModelAndQueryResult(ViewModel contextViewModel, ViewModel viewModelToUpdate, bool? executeAsync = null, ConversationData conversationData = null)
@@ -687,7 +687,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.InsertViewModel(viewModelToInsert, executeAsync, conversationData);
     }
 
-    public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel viewModelToInsert, int resultDepth, ConversationData conversationData = null)
+    public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel viewModelToInsert, int resultDepth = 0, ConversationData conversationData = null)
         where TNewViewModelType : ViewModel, new()
     {
       // Shortcut with no context and no owner collection name. It always runs synchronously,
@@ -711,14 +711,27 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.InsertViewModelAndQueryResult<TNewViewModelType>(context, viewModelToInsert, ownerCollectionPropertyName, resultDepth, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
-    public static ViewModel InsertViewModelAndQueryResult(ViewModelInsertRequest viewModelInsertRequest, bool executeAsync, ConversationData conversationData = null)
+    /// <summary>
+    /// Inserts into the context's collection named propertyName; the result has the inserted view model's type.
+    /// </summary>
+    public static ViewModel InsertViewModelAndQueryResult(ViewModel context, ViewModel viewModelToInsert, string propertyName, int resultDepth = 0, bool? executeAsync = null, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.InsertViewModelAndQueryResult(viewModelInsertRequest, executeAsync, conversationData);
+      return Instance.InsertViewModelAndQueryResult(context, viewModelToInsert, viewModelToInsert.GetType(), propertyName, resultDepth, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
+    }
+
+    public static ViewModel InsertViewModelAndQueryResult(ViewModelInsertRequest viewModelInsertRequest, bool? executeAsync = null, ConversationData conversationData = null)
+    {
+      if (Instance == null)
+      {
+        throw new NullReferenceException("ViewModelService Instance not set.");
+      }
+
+      return Instance.InsertViewModelAndQueryResult(viewModelInsertRequest, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     /// <summary>
@@ -784,7 +797,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public static ViewModel ExecuteOperation(string modelServiceId, string operationId,
         ViewModel context,
         ViewModel inputViewModel,
-        IEnumerable<ViewModel> resultViewModels,
+        IEnumerable<ViewModel> resultViewModels = null,
         bool? executeAsync = null,
         ConversationData conversationData = null)
     {
@@ -798,7 +811,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                               ViewModel inputViewModel,
                                               IEnumerable<Filter> filter,
                                               IEnumerable<ViewModel> resultViewModels,
-                                              bool executeAsync,
+                                              bool? executeAsync = null,
                                               ConversationData conversationData = null)
     {
       if (Instance == null)
@@ -806,7 +819,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.ExecuteOperation(modelServiceId, operationId, context, inputViewModel, filter, resultViewModels, executeAsync, conversationData);
+      return Instance.ExecuteOperation(modelServiceId, operationId, context, inputViewModel, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
+    }
+
+    public static ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity)
+    {
+      return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, Enumerable.Empty<ViewModel>(), Enumerable.Empty<Filter>(), Enumerable.Empty<ViewModel>());
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -835,7 +853,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              IEnumerable<ViewModel> inputViewModels,
                                              IEnumerable<Filter> filter,
                                              IEnumerable<ViewModel> resultViewModels,
-                                             bool executeAsync,
+                                             bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
       if (Instance == null)
@@ -843,7 +861,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.ExecuteOperation(modelServiceId, operationId, context, inputViewModels, filter, resultViewModels, executeAsync, conversationData);
+      return Instance.ExecuteOperation(modelServiceId, operationId, context, inputViewModels, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -852,10 +870,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              EntityId devianceContextEntity,
                                              ViewModel inputViewModel,
                                              IEnumerable<ViewModel> resultViewModels,
-                                             bool executeAsync,
+                                             bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
-      return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModel, new Filter[] { }, resultViewModels, executeAsync, conversationData);
+      return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModel, new Filter[] { }, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -865,7 +883,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              ViewModel inputViewModel,
                                              IEnumerable<Filter> filter,
                                              IEnumerable<ViewModel> resultViewModels,
-                                             bool executeAsync,
+                                             bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
       if (Instance == null)
@@ -873,7 +891,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModel, filter, resultViewModels, executeAsync, conversationData);
+      return Instance.ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModel, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -882,10 +900,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              EntityId devianceContextEntity,
                                              IEnumerable<ViewModel> inputViewModels,
                                              IEnumerable<ViewModel> resultViewModels,
-                                             bool executeAsync,
+                                             bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
-      return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, new Filter[] { }, resultViewModels, executeAsync, conversationData);
+      return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, new Filter[] { }, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,
@@ -895,7 +913,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              IEnumerable<ViewModel> inputViewModels,
                                              IEnumerable<Filter> filter,
                                              IEnumerable<ViewModel> resultViewModels,
-                                             bool executeAsync,
+                                             bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
       if (Instance == null)
@@ -903,7 +921,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, resultViewModels, executeAsync, conversationData);
+      return Instance.ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
     }
 
     public static TViewData ExecuteOperation<TViewData>(
@@ -1115,6 +1133,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// <summary>
     /// depth is forwarded unchanged; any range check is done by the service.
     /// </summary>
+    public static void RefreshViewModel(ViewModel viewModel, int depth)
+    {
+      RefreshViewModel(viewModel, depth, ExecuteAsyncByDefault);
+    }
+
     public static void RefreshViewModel(ViewModel viewModel, int depth, bool executeAsync)
     {
       if (Instance == null)

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands {
             // its full data.
             foreach (var selectPropeprtyType in _selectPropertyDialog.PropertyTypes) {
                 var item = selectEntityNamesDialog.CreateItemInEntityNames(true);
-                item.Init(selectPropeprtyType.EntityId, parentViewModel: selectEntityNamesDialog);
+                item.Init(selectPropeprtyType.EntityId, ownerEntityId: null, parentViewModel: selectEntityNamesDialog);
                 item.Name = selectPropeprtyType.Name;
             }
 

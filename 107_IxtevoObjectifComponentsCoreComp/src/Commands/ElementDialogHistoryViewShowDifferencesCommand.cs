@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 {
                     // The selected entries are sent in ascending revision-point order, one or two
                     // of them as CanExecute allows, so the older revision always comes first.
-                    var result = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel.TopMostViewModel, contextViewModel.HistoryData.HistoryEntries.Where(vm => vm.IsSelected).Select(c => c.ElementHistoryEntryView).OrderBy(i => i.RevisionPointId), contextOfViewsToRefresh: new System.Collections.Generic.List<ViewModel>(), isAsynchronous: false, conv: conversation);
+                    var result = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel.TopMostViewModel, contextViewModel.HistoryData.HistoryEntries.Where(vm => vm.IsSelected).Select(c => c.ElementHistoryEntryView).OrderBy(i => i.RevisionPointId), resultViewModels: new System.Collections.Generic.List<ViewModel>(), executeAsync: false, conversationData: conversation);
                     // A null result means the compare finished without conflicts to show.
                     if (result == null)
                     {

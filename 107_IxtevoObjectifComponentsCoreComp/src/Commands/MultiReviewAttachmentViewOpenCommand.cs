@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 ViewModelService.ViewService.ShowDialog(
                     dialogModel,
                     contextView: null,
-                    parent: null,
+                    contextViewModel: null,
                     _ =>
                     {
                         // The cached view model is dropped when the dialog closes, so the next

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             // entity id. It is refreshed first so the pane shows current entries instead of stale
             // ones.
             if (ViewModelFactory.TryGetViewModel(
-                contextConversation: null,
+                parentViewModel: null,
                 new ViewDataId(typeof(ProjectUserElementAccessHistoryViewData),
                     projectUser.EntityId
                 ),
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             )
             )
             {
-                ViewModelService.RefreshViewModel(viewModel, LoadState.Partially);
+                ViewModelService.RefreshViewModel(viewModel);
                 return viewModel;
             }
             else

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 ViewModelService.ViewService.ShowDialog(
                     dialogModel,
                     contextView: null,
-                    parent: null,
+                    contextViewModel: null,
                     _ =>
                     {
                         // The instance leaves the factory when the dialog closes, so a reopen gets

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="dragViewModel"></param>
 		/// <returns></returns>
 		/// <exception cref="ArgumentNullException"></exception>
-		public static IEnumerable<IViewModelDroppable> GetViewModelDroppables(ViewModel dragViewModel)
+		public static IEnumerable<IViewModelDroppable> GetViewModelDroppables(this ViewModel dragViewModel)
 		{
 			if (dragViewModel == null)
 				throw new ArgumentNullException(nameof(dragViewModel));
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="targetViewModel"></param>
 		/// <returns></returns>
 		/// <exception cref="ArgumentNullException"></exception>
-		public static IEnumerable<IViewModelDroppable> GetViewModelDroppables(ViewModel dragViewModel, ViewModel targetViewModel)
+		public static IEnumerable<IViewModelDroppable> GetViewModelDroppables(this ViewModel dragViewModel, ViewModel targetViewModel)
 		{
 			if (dragViewModel == null)
 				throw new ArgumentNullException(nameof(dragViewModel));
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="targetViewModel"></param>
 		/// <returns></returns>
 		/// <exception cref="ArgumentNullException"></exception>
-		public static IEnumerable<IFileDroppable> GetFileDroppables(ViewModel targetViewModel)
+		public static IEnumerable<IFileDroppable> GetFileDroppables(this ViewModel targetViewModel)
 		{
 			if (targetViewModel == null)
 				throw new ArgumentNullException(nameof(targetViewModel));
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="targetViewModel"></param>
 		/// <returns></returns>
 		/// <exception cref="ArgumentNullException"></exception>
-		public static IEnumerable<IViewModelDropExtension> GetViewModelDropExtensions(ViewModel targetViewModel)
+		public static IEnumerable<IViewModelDropExtension> GetViewModelDropExtensions(this ViewModel targetViewModel)
 		{
 			if (targetViewModel == null)
 				throw new ArgumentNullException(nameof(targetViewModel));
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="targetViewModel"></param>
 		/// <returns></returns>
 		/// <exception cref="ArgumentNullException"></exception>
-		public static IEnumerable<IFileDropExtension> GetFileDropExtensions(ViewModel targetViewModel)
+		public static IEnumerable<IFileDropExtension> GetFileDropExtensions(this ViewModel targetViewModel)
 		{
 			if (targetViewModel == null)
 				throw new ArgumentNullException(nameof(targetViewModel));
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="dragViewModels">All viewModels that being dragged.</param>
 		/// <param name="dropType"></param>
 		/// <returns></returns>
-		public static bool IsViewModelAllowDropOn(ViewModel targetViewModel, IEnumerable<ViewModel> dragViewModels, DragDropType dropType)
+		public static bool IsViewModelAllowDropOn(this ViewModel targetViewModel, IEnumerable<ViewModel> dragViewModels, DragDropType dropType)
 		{
 			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="dropType"></param>
 		/// <param name="isMultiDrop"></param>
 		/// <returns></returns>
-		public static bool IsViewModelAllowDropOn(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType, bool isMultiDrop)
+		public static bool IsViewModelAllowDropOn(this ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType, bool isMultiDrop)
 		{
 			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="dragViewModels">All viewModels that being dragged.</param>
 		/// <param name="dropType"></param>
 		/// <returns></returns>
-		public static bool IsViewModelAllowDropAboveOrBelow(ViewModel targetViewModel, IEnumerable<ViewModel> dragViewModels, DragDropType dropType)
+		public static bool IsViewModelAllowDropAboveOrBelow(this ViewModel targetViewModel, IEnumerable<ViewModel> dragViewModels, DragDropType dropType)
 		{
 			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 		/// <param name="targetViewModel"></param>
 		/// <param name="dropType"></param>
 		/// <returns></returns>
-		public static bool IsViewModelAllowDropAboveOrBelow(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
+		public static bool IsViewModelAllowDropAboveOrBelow(this ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
 		{
 			if (targetViewModel == null || targetViewModel.ViewModelState == ViewModelState.OutOfSync)
 				return false;

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
                     var requirementVM = ViewModelService.ExecuteOperation(RequirementDragDropServiceFullName,
                                                                               "GetRequirementOfReference",
                                                                               surrogateViewModel,
-                                                                              null,
+                                                                              (ViewModel)null,
                                                                               Enumerable.Empty<ViewModel>(),
                                                                               false,
                                                                               null);
@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
                     var useCaseVM = ViewModelService.ExecuteOperation(UseCaseDragDropServiceFullName,
                                                                               "GetUseCaseOfReference",
                                                                               surrogateViewModel,
-                                                                              null,
+                                                                              (ViewModel)null,
                                                                               Enumerable.Empty<ViewModel>(),
                                                                               false,
                                                                               null);

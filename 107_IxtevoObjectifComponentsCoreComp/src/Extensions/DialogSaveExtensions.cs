@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
             where TResultViewModel : ViewModel, new()
         {
             // The dialog acts both as the data to insert and as the context of the request.
-            var request = new ViewModelInsertRequest(dialogViewModel, dialogViewModel, typeof(TResultViewModel), ownerPropertyName, ViewModelInsertRequestFlags.None);
+            var request = new ViewModelInsertRequest(dialogViewModel, dialogViewModel, typeof(TResultViewModel), ownerPropertyName, 0);
 
             // Null and empty lists both leave AdditionalSubTreeRequests untouched.
             if (refreshRequests == null || refreshRequests.Count == 0)

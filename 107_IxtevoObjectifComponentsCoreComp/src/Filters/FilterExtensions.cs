@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// <summary>
         /// Adds a *HasIds PredicateCondition filter to the filtersCollection.
         /// </summary>
-        public static void AddElementHasIdsFilter(List<Filter> filtersCollection, List<string> ids, string entityFullName, string collection)
+        public static void AddElementHasIdsFilter(this List<Filter> filtersCollection, List<string> ids, string entityFullName, string collection)
         {
             // Throws if ids is null. An empty list adds no filter rather than a HasIds filter with
             // no ids.
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             filtersCollection.Add(filter);
         }
 
-        public static void AddProjectsWithoutTemplatesFilter(List<Filter> filtersCollection, EntityId contextEntityId)
+        public static void AddProjectsWithoutTemplatesFilter(this List<Filter> filtersCollection, EntityId contextEntityId = null)
         {
             var filtersCombineCondition = new CombinedCondition();
             // The filter is added before its condition is filled. This works because the
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
         /// Used to add Operator.Or condition when organization is available in context,
         /// so the organization from context will be always available though it might is template.
         /// </param>
-        public static void AddOrganizationsWithoutTemplatesFilter(List<Filter> filtersCollection, EntityId contextEntityId)
+        public static void AddOrganizationsWithoutTemplatesFilter(this List<Filter> filtersCollection, EntityId contextEntityId = null)
         {
             var filtersCombineCondition = new CombinedCondition();
             var filter = InitFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", "ChildOrganizations", filtersCombineCondition);

@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 			// modal dialogs.
 			if (formDialog.IsDocumentPane)
 			{
-				WpfViewService.PaneService.OpenFloatingPane(dialogModel, containerKind: formDialog.ContainerKind);
+				WpfViewService.PaneService.OpenFloatingPane(dialogModel, resourceKey: formDialog.ContainerKind);
 				return;
 			}
 

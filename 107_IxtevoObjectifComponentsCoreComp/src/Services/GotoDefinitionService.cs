@@ -91,10 +91,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                         }
 
                         String revisionErrorMessage;
-                        // The parent context is counted as current here, so a revision inside the
-                        // open project does not open a second workspace.
-                        if (result != null && !CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(
-                            contextId, forceIncludeContextParent: true) &&
+                        // A revision inside the open context does not open a second workspace.
+                        if (result != null && ViewModelService.SessionInfo != null && ViewModelService.SessionInfo.GetContextId() != contextId &&
                             !WorkspaceService.TryOpenContextWorkspace(contextKind, contextId, out contextViewModel, out revisionErrorMessage)) {
                             // An empty or whitespace message means the open failed without
                             // anything to report, so the command stops without showing an error.

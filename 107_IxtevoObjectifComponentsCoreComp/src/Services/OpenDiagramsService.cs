@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             IEnumerable<ViewModel> inputViewModels = GetInputViewModels(contextViewModel, entityIdToFindDiagramsFor);
 
             // Discard progress events for this service, if progress is available, the calling context should be responsible for showing progress
-            SelectDiagramsDialogModel queryResult = ViewModelService.ExecuteOperation(serviceId, operationId, contextViewModel, inputViewModels, Enumerable.Empty<Filter>()) as SelectDiagramsDialogModel;
+            SelectDiagramsDialogModel queryResult = ViewModelService.ExecuteOperation(serviceId, operationId, contextViewModel, inputViewModels, Enumerable.Empty<Filter>(), Enumerable.Empty<ViewModel>()) as SelectDiagramsDialogModel;
             if (queryResult == null) {
                 return null;
             }

@@ -50,6 +50,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
         /// <summary>
         /// Create a command required access right attribute instance
         /// </summary>
+        public CommandRequiredAccessRightAttribute()
+            : this(AccessKind.None)
+        {
+        }
+
+        /// <summary>
+        /// Create a command required access right attribute instance
+        /// </summary>
         public CommandRequiredAccessRightAttribute(AccessKind requiredAccessKind)
         {
             RequiredAccessKind = requiredAccessKind;
