@@ -250,12 +250,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             var eventDescriptionBuilder = new StringBuilder();
             // The date uses a fixed day.month.year format, for example 05.03.2024, regardless of
             // the user's culture.
-            eventDescriptionBuilder.AppendLine(LocalizationManager.Instance.Localize("_MESSAGE_|CalendarExport_CreationDateHeading|" + elementCreationDate.ToString("dd.MM.yyyy")));
+            eventDescriptionBuilder.AppendLine(LocalizationManager.Instance.Localize("_MESSAGE_|CalendarExport_CreationDateHeading|" + elementCreationDate.ToString("dd.MM.yyyy")) as string);
             eventDescriptionBuilder.AppendLine(string.Empty);
 
             if (attendees != null)
             {
-                eventDescriptionBuilder.AppendLine(LocalizationManager.Instance.Localize("_MESSAGE_|CalendarExport_AssignedEmployeesHeading"));
+                eventDescriptionBuilder.AppendLine(LocalizationManager.Instance.Localize("_MESSAGE_|CalendarExport_AssignedEmployeesHeading") as string);
                 // Attendees without e-mail are still listed by name here, although they were left
                 // out of the invitation's attendee list.
                 foreach (DatabaseUser attendee in attendees)
