@@ -3,6 +3,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.UtilsComponent.CommonUtils;
+    using Assert = Ixtevo.Objectif.Components.UtilsComponent.CommonUtils.Assert;
     using System.Collections.Generic;
 
     /// <summary>

@@ -8,6 +8,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.UtilsComponent.CommonUtils;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Assert = Ixtevo.Objectif.Components.UtilsComponent.CommonUtils.Assert;
 
 namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
 {
@@ -196,7 +197,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       IClass dependedClass = null;
       Assert.RejectWithException.IfNull(cls, "PIM class not found.");
       IList<string> acceptedStereotypes = new List<string>(acceptedPsmStereotypes);
-      foreach (IDependsRelationship dep in cls.GetDependencies(DependencyDirection.None))
+      foreach (IDependsRelationship dep in cls.GetDependencies(DependencyDirection.ELEMENT_AS_BOTH))
       {
         if (dep.StereoType.Name == "Transformed")
         {
@@ -574,7 +575,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
                   // A non-generic argument must name a class in the SemanticTypes package, or an
                   // exception is thrown. A Key argument becomes typeEntityID rather than a mapped
                   // type.
-                  if (semanticTypesPackage.Classes.TryGetItem(typeParameter.Trim(), ref typeParameterPimSemanticClass))
+                  if (semanticTypesPackage.Classes.TryGetItem(typeParameter.Trim(), out typeParameterPimSemanticClass))
                   {
                     string typeParameterTargetTechnicalName;
                     if (typeParameterPimSemanticClass.TechnicalName == "Key")

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
             stereoType.SuperStereotype = superStereoType;
             stereoType.ObjectiFType = "";
             stereoType.InStepType = "";
-            stereoType.ContextKind = StereoTypeContextKind.Any;
+            stereoType.ContextKind = StereoTypeContextKind.Project;
             stereoType.ParentAsProject = project;
 
             session.SaveOrUpdate(stereoType);

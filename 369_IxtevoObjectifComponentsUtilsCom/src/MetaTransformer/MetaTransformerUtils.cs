@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils.Met
             foreach (IClass sourceMetaClass in sourceMetaClasses.Values)
                             {
                                 foreach (IDependsRelationship dependsRelationship in sourceMetaClass.GetDependencies(
-                                        DependencyDirection.ClientDependents))
+                                        DependencyDirection.ELEMENT_AS_CLIENT))
                                 {
                                     if (dependsRelationship.StereoType.Name == "Transform")
                     {
