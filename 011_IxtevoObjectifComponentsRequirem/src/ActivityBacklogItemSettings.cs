@@ -87,9 +87,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 				// subscribed validator is called one by one to collect every message.
 				foreach (var validator in ValidationMethod.GetInvocationList().Cast<Func<Ixtevo.RiaFramework.RiaServices.RiaSession, ActivityBacklogItemSettings, string>>())
 				{
-					// Results are joined in subscription order. A validator that returns an empty
-					// string adds nothing but its separator logic.
-					validation += validator(RiaSession, this) + (string.IsNullOrEmpty(validation) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					validation += (string.IsNullOrEmpty(validation) ? "" : Environment.NewLine) + validator(RiaSession, this);
 				}
 				return validation;
 			}

@@ -104,9 +104,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
               // which is what invoking the combined delegate directly would give.
               foreach (Func<RiaSession, DependsReqRship, string> iCurrentDelegate in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, DependsReqRship, string>>())
               {
-                  // A newline is appended only once earlier validators have produced text, so
-                  // validators that return empty strings add nothing to the result.
-                  validationResults += iCurrentDelegate(RiaSession, this) + (string.IsNullOrEmpty(validationResults) ? "" : Environment.NewLine);
+                  // The messages are joined with a line break between them.
+                  validationResults += (string.IsNullOrEmpty(validationResults) ? "" : Environment.NewLine) + iCurrentDelegate(RiaSession, this);
               }
               return validationResults;
           }

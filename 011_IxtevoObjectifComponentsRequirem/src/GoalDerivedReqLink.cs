@@ -409,10 +409,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 // Every registered validator runs in registration order, each receiving this link.
                 foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, GoalDerivedReqLink, string>>())
                 {
-                    // The separator goes after each result once the combined text is non-empty,
-                    // not between results; an empty result still gets a separator once text
-                    // exists, so an all-empty run returns an empty string.
-                    message += method(RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : global::System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : global::System.Environment.NewLine) + method(RiaSession, this);
                 }
 
                 return message;

@@ -75,11 +75,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 // handler's result.
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, MailDerivedReqRshp, string>>())
                 {
-                    // The newline is appended after a message only once earlier output exists, so
-                    // it trails the second and later messages rather than separating the first;
-                    // with one handler the result carries no newline. A handler returning an empty
-                    // string adds nothing on the first pass.
-                    result += item(this.RiaSession, this) + (String.IsNullOrEmpty(result) ? String.Empty : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty(result) ? String.Empty : Environment.NewLine) + item(this.RiaSession, this);
                 }
                 return result;
             }

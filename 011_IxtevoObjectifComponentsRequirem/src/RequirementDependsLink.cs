@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 // Each hook is called separately so every message is collected, not only the last
                 // return value as a plain multicast call would give.
                 foreach (Func<RiaSession, RequirementDependsLink, string> method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, RequirementDependsLink, string>>())
-                    result += method(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + method(RiaSession, this);
                 return result;
             }
             return string.Empty;

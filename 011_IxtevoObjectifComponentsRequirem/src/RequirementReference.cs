@@ -119,10 +119,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 // as empty.
                 foreach (Func<RiaSession, RequirementReference, string> singleValidationMethod in ValidationMethod.GetInvocationList())
                 {
-                    // The newline is tested before this validator's text is added and is placed
-                    // after that text. So with results "A" and "B" the output is "AB\n", not
-                    // "A\nB". Only the first validator gets no trailing newline.
-                    returnValue += (singleValidationMethod(this.RiaSession, this) ?? string.Empty) + (string.IsNullOrEmpty(returnValue) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    returnValue += (string.IsNullOrEmpty(returnValue) ? "" : Environment.NewLine) + (singleValidationMethod(this.RiaSession, this) ?? string.Empty);
                 }
                 return returnValue;
             }

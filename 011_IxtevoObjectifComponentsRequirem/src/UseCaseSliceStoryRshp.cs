@@ -61,11 +61,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 				// collected; invoking the delegate directly would keep only the last return value.
 				foreach (Func<RiaSession, UseCaseSliceStoryRshp, string> method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UseCaseSliceStoryRshp, string>>())
 				{
-					// The newline is appended after a message only once result is already
-					// non-empty, so with handlers returning "A" then "B" the result is "AB\n", not
-					// "A\nB". An empty message from the first handler means the second gets no
-					// newline either.
-					result += method(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + method(RiaSession, this);
 				}
 
 				return result;

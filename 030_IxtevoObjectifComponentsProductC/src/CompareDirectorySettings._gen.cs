@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                     // Each registered handler runs in registration order with this session and
                     // this wrapper, and every handler's text goes into one combined result, so one
                     // handler reporting a problem does not stop the later ones from running.
-                    result += item(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(RiaSession, this);
                 }
 
                 return result;

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 		    // Handlers are invoked one by one through the invocation list, so each message is
 		    // collected rather than only the last return value.
 		    foreach (var handler in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, PackageDiagramReference, string>>())
-		        strError += handler(RiaSession, this) + ((string.IsNullOrEmpty(strError)) ? "" : Environment.NewLine);
+		        strError += ((string.IsNullOrEmpty(strError)) ? "" : Environment.NewLine) + handler(RiaSession, this);
 		    return strError;
 		}
 

@@ -243,10 +243,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
                 // decides the order of messages.
                 foreach (Func<RiaSession, PackageImportSharedPart, String> entry in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, PackageImportSharedPart, String>>())
 				{
-				    // The newline is appended after an entry only once earlier text exists, so
-				    // with two hooks returning "A" and "B" the result is "AB" followed by a
-				    // newline, not "A", newline, "B".
-				    result += (entry(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine));
+				    // The messages are joined with a line break between them.
+				    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + entry(RiaSession, this);
 				}
                 return result;
             }

@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // iterate through all validations
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ContextActorRelationship, string>>())
                 {
-                    result += item(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(RiaSession, this);
                 }
 
                 return result;

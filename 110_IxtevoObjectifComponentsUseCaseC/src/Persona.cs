@@ -1246,9 +1246,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // stops the loop, so later handlers do not run.
                 foreach (System.Func<RiaSession, Persona, string> d in ValidationMethod.GetInvocationList())
                 {
-                    // The ternary reads result before this handler's text is appended, so no
-                    // separator is added after the first non-empty output.
-                    result += d(RiaSession, this) + (string.IsNullOrEmpty( result ) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty( result ) ? "" : System.Environment.NewLine) + d(RiaSession, this);
                 }
                 return result;
             }

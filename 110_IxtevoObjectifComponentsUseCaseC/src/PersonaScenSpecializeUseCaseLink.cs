@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             {
                 // Results are concatenated in the order the handlers were added; a handler
                 // returning null or an empty string adds nothing to the text.
-                validationResult += customValidationMethod(RiaSession, this) + (string.IsNullOrEmpty(validationResult) ? "" : System.Environment.NewLine);
+                validationResult += (string.IsNullOrEmpty(validationResult) ? "" : System.Environment.NewLine) + customValidationMethod(RiaSession, this);
             }
           return validationResult;
           }

@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-    using Ixtevo.RiaFramework.RiaServices.Extensions;
     using ꓸIDomainDependency = Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency;
     using ꓸIElement = Ixtevo.Objectif.Components.EntityComponent.Entities.IElement;
     using ꓸIRelationship = Ixtevo.Objectif.Components.EntityComponent.Entities.IDependsRelationship;
@@ -19,7 +18,6 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
     using ꓸIAbstractDiagramEdge = Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramEdge;
     using ꓸIDomainElement = Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement;
     using ꓸIUseCase = Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase;
-    using ꓸIRiaEntity = Ixtevo.RiaFramework.RiaServices.IRiaEntity;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
     [DomainEntityWrapper(typeof(ꓸIDomainDependency))]

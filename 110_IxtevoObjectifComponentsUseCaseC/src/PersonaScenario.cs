@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.EntityWrapper.Intrinsic;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -89,7 +88,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             // counts for the newline check on the next pass.
             foreach (Func<RiaSession, PersonaScenario, String> method in
                      PersonaScenario.ValidationMethod.GetInvocationList().Cast<Func<RiaSession, PersonaScenario, String>>())
-                message += method(this.RiaSession, this) + (String.IsNullOrEmpty(message) ? String.Empty : Environment.NewLine);
+                message += (string.IsNullOrEmpty(message) ? String.Empty : Environment.NewLine) + method(this.RiaSession, this);
             
             return message;
         }

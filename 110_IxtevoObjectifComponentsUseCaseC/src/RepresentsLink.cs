@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				string result = string.Empty;
 				foreach (Func<RiaSession, RepresentsLink, string> invocationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, RepresentsLink, string>>())
 				{
-					result += invocationMethod(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + invocationMethod(RiaSession, this);
 				}
 				return result;
 			}

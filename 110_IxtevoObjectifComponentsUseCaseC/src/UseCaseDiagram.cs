@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				// the loop, and the ones after it are not called.
 				foreach (Func<RiaSession, UseCaseDiagram, string> call in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UseCaseDiagram, string>>())
 				{
-					totalMessage += call(RiaSession, this) + (string.IsNullOrEmpty(totalMessage) ? "" : Environment.NewLine);
+					totalMessage += (string.IsNullOrEmpty(totalMessage) ? "" : Environment.NewLine) + call(RiaSession, this);
 				}
 
 				return totalMessage;

@@ -197,11 +197,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
         // validator's string.
         foreach (Func<RiaSession, UseCaseExtensionPoint, String> d in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UseCaseExtensionPoint, String>>())
         {
-          // Each handler's result is appended before the separator is chosen, so a newline follows
-          // a result only once the accumulated text is non-empty. With two handlers returning "a"
-          // and "b" the result is "ab" followed by a newline. Empty results add nothing until some
-          // earlier text exists.
-          validationErrors += d(this.RiaSession, this) + ((string.IsNullOrEmpty(validationErrors)) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          validationErrors += ((string.IsNullOrEmpty(validationErrors)) ? "" : Environment.NewLine) + d(this.RiaSession, this);
         }
          
         return validationErrors;

@@ -2,7 +2,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.UI;
 using System;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using System.Linq;

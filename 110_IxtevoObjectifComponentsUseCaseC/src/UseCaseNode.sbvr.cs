@@ -579,10 +579,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // Func directly would return only the last rule's message.
                 foreach (var vm in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UseCaseNode, string>>())
                 {
-                    // The separator is chosen from retVal before this rule's text is appended. For
-                    // example, rules returning "A" and then "B" produce "AB" followed by a
-                    // newline.
-                    retVal += vm(this.RiaSession, this) + (string.IsNullOrEmpty(retVal) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    retVal += (string.IsNullOrEmpty(retVal) ? "" : System.Environment.NewLine) + vm(this.RiaSession, this);
                 }
 
                 return retVal;

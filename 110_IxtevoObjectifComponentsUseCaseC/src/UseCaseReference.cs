@@ -104,9 +104,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 					// The newline is appended after the message only once the result is non-empty.
 					// With validators returning "A", "B" and "C" the result is "A" + "B\n" +
 					// "C\n", giving "AB\nC\n".
-					result +=
-						item(RiaSession, this)
-						+ (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(RiaSession, this);
 				}
 				return result;
 			}

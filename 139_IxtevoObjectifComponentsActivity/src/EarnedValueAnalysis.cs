@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 foreach (Func<RiaSession, EarnedValueAnalysis, string> validationMethod in (from Func<RiaSession, EarnedValueAnalysis, string> item
                                                                                             in ValidationMethod.GetInvocationList()
                                                                                             select item))
-                    errors += validationMethod(this.RiaSession, this) + ((string.IsNullOrEmpty(errors) == true) ? "" : Environment.NewLine);
+                    errors += ((string.IsNullOrEmpty(errors) == true) ? "" : Environment.NewLine) + validationMethod(this.RiaSession, this);
                 return errors;
             }
             return string.Empty;

@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 // last validator's result.
                 foreach (var tmpValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, GanttViewSettings, string>>())
                 {
-                    errors += tmpValidationMethod(RiaSession, this) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+                    errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + tmpValidationMethod(RiaSession, this);
                 }
 
                 return errors;

@@ -75,11 +75,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 // the multicast delegate directly would return only the last validator's result.
                 foreach (Func<RiaSession, KanbanBoardInstanceSettings, string> invoker in ((MulticastDelegate)ValidationMethod).GetInvocationList().Cast<Func<RiaSession, KanbanBoardInstanceSettings, string>>())
                 {
-                    // The newline is added after a message only once earlier text exists, so it
-                    // lands after the second and later messages rather than between them. With
-                    // messages "A", "B", "C" the result is "AB\nC\n". Empty results add nothing
-                    // and do not trigger a separator.
-                    retVal += invoker(this.RiaSession, this) + (string.IsNullOrEmpty(retVal) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    retVal += (string.IsNullOrEmpty(retVal) ? "" : Environment.NewLine) + invoker(this.RiaSession, this);
                 }
                 // A non-empty result means validation failed; the messages are concatenated as
                 // built above.

@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 				// the empty string, which callers read as "no errors".
 				foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, OrganizationResourceChartInstance, string>>())
 				{
-					errors += method(RiaSession, this) + (String.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + method(RiaSession, this);
 				}
 				return errors;
 			}

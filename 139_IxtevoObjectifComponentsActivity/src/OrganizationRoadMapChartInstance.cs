@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 // Func directly would return only the last validator's message.
                 foreach (Func<RiaSession, OrganizationRoadMapChartInstance, string> vm in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, OrganizationRoadMapChartInstance, string>>())
                 {
-                    result += vm(RiaSession, this) + (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + vm(RiaSession, this);
                 }
                 return result;
             }

@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 // string.
                 foreach (Func<RiaSession, ProjectResourceWorkloadChartInstanceSettings, string> o in ValidationMethod.GetInvocationList())
                 {
-                    returnValue += o(this.RiaSession, this) + (string.IsNullOrEmpty(returnValue) ? "" : Environment.NewLine);
+                    returnValue += (string.IsNullOrEmpty(returnValue) ? "" : Environment.NewLine) + o(this.RiaSession, this);
                 }
                 return returnValue;
             }

@@ -85,10 +85,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 				// the combined delegate directly would return only the last handler's string.
 				foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ProjectRoadMapChartInstance, string>>())
 				{
-					// A line break is appended after a handler's text only when something had
-					// already been collected before that handler ran. The check looks at the text
-					// gathered so far, not at this handler's own message.
-					result += method(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + method(RiaSession, this);
 				}
 
 				return result;

@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 // message.
                 foreach (Func<RiaSession, ProjectRoadMapChartInstanceSettings, String> single in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ProjectRoadMapChartInstanceSettings, String>>())
                 {
-                    validationString += single(RiaSession, this) + (String.IsNullOrEmpty(validationString) ? "" : Environment.NewLine);
+                    validationString += (string.IsNullOrEmpty(validationString) ? "" : Environment.NewLine) + single(RiaSession, this);
                 }
                 return validationString;
             }

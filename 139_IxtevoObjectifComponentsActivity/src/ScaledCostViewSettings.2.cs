@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 // directly would return only the last handler's string.
                 foreach (var item in ScaledCostViewSettings.ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ScaledCostViewSettings, string>>())
                 {
-                    message += item(this.RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + item(this.RiaSession, this);
                 }
                 return message; 
             }

@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 var returnValue = string.Empty;
                 foreach (Func<RiaSession, ScaledCostViewSettings, string> o in ValidationMethod.GetInvocationList())
                 {
-                    returnValue += o(this.RiaSession, this) + (string.IsNullOrEmpty(returnValue) ? "" : Environment.NewLine);
+                    returnValue += (string.IsNullOrEmpty(returnValue) ? "" : Environment.NewLine) + o(this.RiaSession, this);
                 }
                 return returnValue;
             }

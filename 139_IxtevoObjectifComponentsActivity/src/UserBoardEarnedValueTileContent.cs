@@ -139,10 +139,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         // kept instead of only the last return value that a direct multicast call would give.
         foreach (Func<RiaSession, UserBoardEarnedValueTileContent, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UserBoardEarnedValueTileContent, string>>())
         {
-          // Messages are joined in the order the handlers were added, with the separator decided
-          // by whether anything has been collected so far. A handler returning null or an empty
-          // string adds nothing of its own.
-          errors += validationMethod(this.RiaSession, this) + (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+          // The messages are joined with a line break between them.
+          errors += (string.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + validationMethod(this.RiaSession, this);
         }
         return errors;
       }

@@ -102,7 +102,7 @@ public class UserBoardOrganizationResourcePlanningTileContent : AbstractDomainEn
 			// text, so the first handler's result never gets one.
 			foreach (var error in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UserBoardOrganizationResourcePlanningTileContent, string>>())
 			{
-				message += error(this.RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+				message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + error(this.RiaSession, this);
 			}
 			return message;
 		}

@@ -126,13 +126,8 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper
 				// string and drop the others.
 				foreach (System.Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper.GuidelineChapter, string> method in ValidationMethod.GetInvocationList().Cast<System.Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper.GuidelineChapter, string>>())
 				{
-					// Each validator's message is appended before the separator is decided, and
-					// the separator depends on whether the text so far is empty. With two
-					// validators returning "A" and "B", the first pass yields "A" with no newline,
-					// then the second appends "B" and a newline, giving "A" + "B" + NewLine. An
-					// empty result is treated as valid, so the check at the end must not rely on a
-					// trailing newline being absent.
-					result += method(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + method(RiaSession, this);
 				}
 				return result;
 			}

@@ -56,10 +56,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
                 // invoking the combined delegate would return only the last result.
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, PowerPointFileReference, string>>())
                 {
-                    // The newline is added after a result only once earlier results are non-empty,
-                    // so with results "A", "B", "C" this builds "A" + "B\n" + "C\n", i.e.
-                    // "AB\nC\n".
-                    result += item(this.RiaSession, this) + (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(this.RiaSession, this);
                 }
                 return result;
             }

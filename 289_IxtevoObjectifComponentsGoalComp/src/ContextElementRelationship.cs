@@ -108,11 +108,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 // delegate directly would return only the last validator's result.
                 foreach (Func<RiaSession, ContextElementRelationship, string> validationMethodItem in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ContextElementRelationship, string>>())
                 {
-                    // Each registered validator runs in registration order and its text is
-                    // appended to the text collected so far; a validator that returns an empty
-                    // string adds nothing, and no separator is placed before the first non-empty
-                    // message.
-                    messages += validationMethodItem(RiaSession, this) + (string.IsNullOrEmpty(messages) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    messages += (string.IsNullOrEmpty(messages) ? "" : Environment.NewLine) + validationMethodItem(RiaSession, this);
                 }
 
                 return messages;

@@ -370,7 +370,7 @@ var result = string.Empty;
 // whereas invoking the multicast delegate directly would return only the last delegate's result.
 foreach (var invocation in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ContextRuleApplicationLink, String>>())
 {
-result += invocation(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + invocation(RiaSession, this);
 }
 return result;
 }

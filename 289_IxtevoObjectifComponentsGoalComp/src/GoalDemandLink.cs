@@ -289,10 +289,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 string message = string.Empty;
                 foreach (Func<RiaSession, GoalDemandLink, string> theDelegate in method.GetInvocationList().Cast<Func<RiaSession, GoalDemandLink, string>>())
                 {
-                    // Each validator's result is appended in invocation order; a newline is added
-                    // after a result only once the collected message is non-empty, so empty
-                    // results from early validators add no blank lines.
-                    message += theDelegate(RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + theDelegate(RiaSession, this);
                 }
                 return message;
             }

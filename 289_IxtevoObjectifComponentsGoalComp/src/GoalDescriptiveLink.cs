@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 				// Invoking the multicast delegate directly would return only the last one.
 				foreach (Func<RiaSession, GoalDescriptiveLink, string> func in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, GoalDescriptiveLink, string>>())
 				{
-					returnString += func(RiaSession, this) + (String.IsNullOrEmpty(returnString) ? "" : Environment.NewLine);
+					returnString += (string.IsNullOrEmpty(returnString) ? "" : Environment.NewLine) + func(RiaSession, this);
 				}
 				return returnString;
 			}

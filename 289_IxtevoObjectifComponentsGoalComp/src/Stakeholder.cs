@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 {
                     // String concatenation treats a null result as empty, so a validator that
                     // returns null adds no text.
-                    results += method(RiaSession, this) + (string.IsNullOrEmpty(results) ? "" : Environment.NewLine);
+                    results += (string.IsNullOrEmpty(results) ? "" : Environment.NewLine) + method(RiaSession, this);
                 }
                 return results;
             }

@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
           // Each delegate in the invocation list is called separately so that every validator's
           // message is collected. Invoking the multicast delegate directly would return only the
           // last validator's string.
-          result += valMeth(RiaSession, this) + (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+          result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + valMeth(RiaSession, this);
         }
         return result;
       }

@@ -687,10 +687,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // the combined delegate directly would return only the last validator's string.
                 foreach (var validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ActivityControlLink, string>>())
                 {
-                    // The separator test reads the message as it stood before this call's text is
-                    // added. With two callbacks returning "A" and "B", the result is "AB" followed
-                    // by a new line.
-                    message += validationMethod(this.RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(this.RiaSession, this);
                 }
                 return message;
             }

@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // concatenated; one handler's result never stops the others from running.
                 foreach (var handler in ValidationMethod.GetInvocationList().Cast<System.Func<RiaSession, ActivityDecisionNode, string>>())
                 {
-                    result += handler(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + handler(RiaSession, this);
                 }
                 return result;
             }

@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // and drop the rest.
                 foreach (Func<RiaSession, ActivityFinalNode, string> tmpFunction in ValidationMethod.GetInvocationList())
                 {
-                    validationResult += tmpFunction(this.RiaSession, this) + (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine);
+                    validationResult += (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine) + tmpFunction(this.RiaSession, this);
                 }
                 return validationResult;
             }

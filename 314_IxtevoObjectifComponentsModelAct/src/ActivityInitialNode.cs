@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // Every delegate combined into ValidationMethod is called in turn, and their
                 // messages are joined into one string.
                 foreach(var a in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ActivityInitialNode, String>>())
-                    result += a(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + a(RiaSession, this);
                 return result;
             }
             return string.Empty;

@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // multicast delegate directly would return only the last validator's string.
                 foreach (Func<RiaSession, ActivityLane, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ActivityLane, string>>())
                 {
-                    validateError += validationMethod(RiaSession, this) + (string.IsNullOrEmpty(validateError) ? "" : Environment.NewLine);
+                    validateError += (string.IsNullOrEmpty(validateError) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
                 }
 
                 return validateError;

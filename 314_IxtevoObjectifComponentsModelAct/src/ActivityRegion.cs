@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				// handler's string.
 				foreach(Func<RiaSession, ActivityRegion, string> method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ActivityRegion, string>>())
 				{
-					methodResult += method(this.RiaSession, this) + (string.IsNullOrEmpty(methodResult) ? "" : Environment.NewLine);
+					methodResult += (string.IsNullOrEmpty(methodResult) ? "" : Environment.NewLine) + method(this.RiaSession, this);
 				}
 			}
 

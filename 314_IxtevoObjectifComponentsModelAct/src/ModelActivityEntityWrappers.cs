@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				{
 					// Each validator's message is appended to the running text, so a validator
 					// that has nothing to report should return an empty string.
-					message += validation(RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+					message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validation(RiaSession, this);
 				}
 			return message;
 			}

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				String error = String.Empty;
 				foreach (Func<RiaSession, BlockInterfaceOperation, string> validator in ValidationMethod.GetInvocationList())
 				{
-					error += validator(RiaSession, this) + (String.IsNullOrEmpty(error) ? "" : Environment.NewLine);
+					error += (string.IsNullOrEmpty(error) ? "" : Environment.NewLine) + validator(RiaSession, this);
 				}
 				return error;
 			}

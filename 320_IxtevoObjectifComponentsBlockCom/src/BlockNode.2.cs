@@ -723,11 +723,8 @@ public BlockNode(RiaSession session)
 				// result.
 				foreach (Func<RiaSession, BlockNode, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, BlockNode, string>>())
 				{
-					// A newline is appended after a callback's result only when the message built
-					// so far was already non-empty. For example, callbacks returning "A" and then
-					// "B" give "A" after the first call and "AB" followed by a newline after the
-					// second.
-					message += validationMethod(RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
 				}
 				return message;
 			}

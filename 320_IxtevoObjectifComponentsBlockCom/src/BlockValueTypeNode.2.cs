@@ -333,7 +333,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// each registered validator is called on its own here and every message is kept.
 				foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, BlockValueTypeNode, string>>())
 				{
-					result += method(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + method(RiaSession, this);
 				}
 
 				return result;

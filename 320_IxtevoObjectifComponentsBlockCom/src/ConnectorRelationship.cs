@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// handler's value.
 				foreach (Func<RiaSession, ConnectorRelationship, string> isValidDelegate in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ConnectorRelationship, string>>())
 				{
-					result += isValidDelegate(RiaSession, this) + (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + isValidDelegate(RiaSession, this);
 				}
 
 				return result;

@@ -88,9 +88,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// return only the last handler's string.
 				foreach (var validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, GeneralisationSet, string>>())
 				{
-					// A handler that returns null or an empty string adds nothing but its
-					// separator. Handlers run in the order they were registered.
-					res += validationMethod(RiaSession, this) + (string.IsNullOrEmpty(res) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					res += (string.IsNullOrEmpty(res) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
 				}
 				return res;
 			}

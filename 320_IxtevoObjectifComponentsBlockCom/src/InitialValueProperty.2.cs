@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             foreach(var validationMethodDelegate in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, InitialValueProperty, string>>())
             {
                // A validator that returns null or an empty string adds nothing to the text.
-               errorMessage += validationMethodDelegate(RiaSession, this) + (string.IsNullOrEmpty(errorMessage) ? "" : Environment.NewLine);
+               errorMessage += (string.IsNullOrEmpty(errorMessage) ? "" : Environment.NewLine) + validationMethodDelegate(RiaSession, this);
             }
             return errorMessage;
          }

@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
         // Each validator is called separately so that no message is lost. Calling the combined
         // Func directly would return only the last validator's result.
         foreach (Func<RiaSession, InitialValueProperty, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, InitialValueProperty, string>>()) {
-          validationMessages += validationMethod(RiaSession, this) + (string.IsNullOrEmpty(validationMessages) ? "" : Environment.NewLine);
+          validationMessages += (string.IsNullOrEmpty(validationMessages) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
         }
         return validationMessages;
       }

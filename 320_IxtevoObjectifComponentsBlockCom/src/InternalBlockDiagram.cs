@@ -500,7 +500,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// last handler's message.
 				foreach (var handler in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, InternalBlockDiagram, string>>())
 				{
-					result += handler.Invoke(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + handler.Invoke(RiaSession, this);
 				}
 				return result;
 			}

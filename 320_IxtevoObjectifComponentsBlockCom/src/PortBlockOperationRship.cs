@@ -145,11 +145,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// last validator's result.
 				foreach( Func<RiaSession, PortBlockOperationRship, String> current in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, PortBlockOperationRship, String>>() )
 				{
-					// A newline is appended only after the running text is non-empty, so it
-					// follows each result that comes after the first non-empty one. With results
-					// "A", "B", "C" the text is "A", then "AB\n", then "AB\nC\n", so the first two
-					// messages touch and a trailing newline can remain.
-					errors += current( RiaSession, this ) + ( String.IsNullOrEmpty( errors ) ? "" : Environment.NewLine );
+					// The messages are joined with a line break between them.
+					errors += ( String.IsNullOrEmpty( errors ) ? "" : Environment.NewLine ) + current( RiaSession, this );
 				}
 	
 				return errors;

@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// handler's result and drops the others.
 				foreach (var validationMethod in ValidationMethod.GetInvocationList().Cast<global::System.Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, PortPartNode, string>>())
 				{
-					validationMessage += validationMethod(RiaSession, this) + (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine);
+					validationMessage += (string.IsNullOrEmpty(validationMessage) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
 				}
 				return validationMessage;
 			}

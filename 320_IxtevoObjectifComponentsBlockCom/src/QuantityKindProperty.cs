@@ -174,10 +174,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // instead of only the last delegate's return value.
                 foreach (Func<RiaSession, QuantityKindProperty, string> item in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, QuantityKindProperty, string>>())
                 {
-                    // The newline is appended after a result only once earlier text exists. For
-                    // example, "a" then "b" gives "ab", and a third result "c" gives "ab" +
-                    // newline + "c" + newline.
-                    resultMessage += item(RiaSession, this) + (String.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    resultMessage += (string.IsNullOrEmpty(resultMessage) ? "" : Environment.NewLine) + item(RiaSession, this);
                 }
                 // An empty string means no validator reported a problem.
                 return resultMessage;

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         // the result. If no handler is registered, the result is an empty string.
         foreach (Func<RiaSession, SignalProperty, string> method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, SignalProperty, string>>())
         {
-          message += method(RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+          message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(RiaSession, this);
         }
         return message;
       }

@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
           // Every registered hook runs in registration order, and their messages are appended into
           // one string.
-          result += singleMethod(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+          result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + singleMethod(RiaSession, this);
         }
         return result;
       }

@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
         // GetInvocationList is used so that each validator's message is collected; invoking the
         // combined delegate directly would keep only the last validator's result.
         foreach (Func<RiaSession, ValueProperty, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ValueProperty, string>>()) {
-          validationMessages += validationMethod(RiaSession, this) + (string.IsNullOrEmpty(validationMessages) ? "" : Environment.NewLine);
+          validationMessages += (string.IsNullOrEmpty(validationMessages) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
         }
         return validationMessages;
       }

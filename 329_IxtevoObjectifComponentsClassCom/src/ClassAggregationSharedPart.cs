@@ -355,12 +355,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 // registered validator, in registration order.
                 foreach (var methodInvoked in ClassAggregationSharedPart.ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ClassAggregationSharedPart, string>>())
                 {
-                    // Each callback's text is appended, and a line break is added only after the
-                    // first one. With three callbacks returning "a", "b" and "c", the result is
-                    // "a" then "b" plus a newline, then "c" plus a newline: "ab\nc\n". The
-                    // separator therefore trails each result instead of coming before it, and an
-                    // empty first result means the second gets no line break.
-                    result += methodInvoked.Invoke(RiaSession, this) + (string.IsNullOrEmpty(result)?"":System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty(result)?"":System.Environment.NewLine) + methodInvoked.Invoke(RiaSession, this);
                 }
                 
                 return result;

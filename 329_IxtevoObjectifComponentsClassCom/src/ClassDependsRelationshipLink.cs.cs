@@ -234,10 +234,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers {
                 // message is kept, rather than only the last return value of a multicast call.
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<S.RiaSession, ClassDependsRelationshipLink, string>>())
                 {
-                    // Each hook's message is appended, and a newline is added after it only when
-                    // text has already built up, so the first two messages run together with no
-                    // separator between them.
-                    result += item(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + item(this.RiaSession, this);
                 }
                 return result;
             }

@@ -568,7 +568,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 {
                     // A validator that returns an empty string adds no text of its own, so the
                     // overall result stays empty when every validator returns empty.
-                    result += func(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + func(RiaSession, this);
                 }
                 return result;
             }

@@ -244,7 +244,7 @@ public class ClassExtendsRelationshipLink : AbstractDomainEntityWrapper
             string message = string.Empty;
             foreach (Func<RiaSession, ClassExtendsRelationshipLink, string> method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ClassExtendsRelationshipLink, string>>())
             {
-                message += method(RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                message += (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(RiaSession, this);
             }
             return message;
         }

@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 {
                     // Each validator's result is added to the combined message. With no validators
                     // registered the method returns an empty string.
-                    error += method(this.RiaSession, this) + (string.IsNullOrEmpty(error) ? "" : Environment.NewLine);
+                    error += (string.IsNullOrEmpty(error) ? "" : Environment.NewLine) + method(this.RiaSession, this);
                 }
                 return error;
             }

@@ -435,7 +435,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 // strings are joined into one result.
                 foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ClassNode, string>>())
                 {
-                    result += method.Invoke(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + method.Invoke(RiaSession, this);
                 }
                 return result;
             }

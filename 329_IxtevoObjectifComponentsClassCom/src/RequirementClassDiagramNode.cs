@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 				// return only the last validator's string.
 				foreach (Func<RiaSession, RequirementClassDiagramNode, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, RequirementClassDiagramNode, string>>())
 				{
-					result += validationMethod(RiaSession, this) + (String.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
 				}
 				return result;
 			}
