@@ -1402,7 +1402,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             var result = new List<IElement>();
             foreach (var association in associations)
             {
-                var target = association.SecondAttribute ?? association.SecondProperty;
+                var target = (IElement)association.SecondAttribute ?? association.SecondProperty;
                 // Targets whose hierarchical id starts with one of the copied packages or classes
                 // are already inside the copy and are skipped.
                 if (target == null || result.Contains(target) || filteredParentHierarchicalOwnerIds.Any(h => target.HierarchicalOwnerId.StartsWith(h)))
@@ -1426,7 +1426,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             var result = new List<IElement>();
             foreach (var aggregation in aggregations)
             {
-                var target = aggregation.PartAttribute ?? aggregation.PartProperty;
+                var target = (IElement)aggregation.PartAttribute ?? aggregation.PartProperty;
                 if (target == null || result.Contains(target) || filteredParentHierarchicalOwnerIds.Any(h => target.HierarchicalOwnerId.StartsWith(h)))
                 {
                     continue;

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 // Sub-stereotypes are looked up in the project context, or in the organization
                 // when there is no project.
-                var projectOrDefault = session.GetProjectOrDefault() ?? session.GetOrganizationOrDefault();
+                var projectOrDefault = (IElement)session.GetProjectOrDefault() ?? session.GetOrganizationOrDefault();
                 // Replaces the base stereotype, so a name found nowhere among sub-stereotypes
                 // yields null, not the base.
                 stereoType = stereoType.GetAllSubStereoTypesForContext(session, projectOrDefault)

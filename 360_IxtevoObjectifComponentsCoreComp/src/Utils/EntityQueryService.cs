@@ -1444,10 +1444,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             IElement context)
         {
             AccessKind effectiveAccessKinds
-                = AccessScope.StereoTypeAccessScope?.GetAccessKind(
-                    contextId: context.Id,
-                    principalId: session.SessionInfo.UserId,
-                    resourceId: form.ContextStereoType.Id.ToString())
+                = Ixtevo.RiaFramework.RiaServices.AccessScope.AccessScope.StereoTypeAccessScope?.GetAccessKind(
+                    context.Id,
+                    session.SessionInfo.UserId,
+                    form.ContextStereoType.Id.ToString())
                   ?? StereoTypeAccessInfo.DefaultHierarchyAccessInfo;
 
             // AccessKind.None is treated as no restriction, not as denial, so a form is hidden
