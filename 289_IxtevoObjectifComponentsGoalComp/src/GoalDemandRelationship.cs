@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
+{
+	/// <summary>
+	/// Wraps a domain entity of type 'GoalDemandRelationship' (the live counterpart of GoalDemandRelationshipRevision, with the same members).
+	/// </summary>
+	[DomainEntityWrapper(typeof(IDomainDependency))]
+	public class GoalDemandRelationship : AbstractDomainEntityWrapper
+	{
+		protected RiaSession RiaSession { get; private set; }
+
+		public IDomainDependency Instance { get; private set; }
+
+		[DomainElementInstanceProperty]
+		public long Id
+		{
+			get { return Instance == null ? 0 : Instance.Id; }
+		}
+
+		[DomainElementInstanceProperty]
+		public long Version
+		{
+			get { return Instance == null ? 0 : Instance.Version; }
+		}
+
+		public GoalDemandRelationship(RiaSession session, IDomainDependency instance)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			if (instance == null) throw new ArgumentNullException("instance");
+			RiaSession = session;
+			Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
+		}
+
+		/// <summary>
+		/// Use this constructor for a new entity, i.e. if no data has been loaded from the server before.
+		/// </summary>
+		public GoalDemandRelationship(RiaSession session)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			RiaSession = session;
+			Instance = new IDomainDependency();
+			Instance.SubtypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDemandRelationship";
+		}
+
+		public override object GetInstance()
+		{
+			return Instance;
+		}
+
+		public override bool IsEntityTransient
+		{
+			get { return Instance.IsEntityTransient; }
+		}
+
+		public override bool IsEntityPersistent
+		{
+			get { return Instance.IsEntityPersistent; }
+		}
+
+		public override bool IsEntityDeleted
+		{
+			get { return Instance.IsEntityDeleted; }
+		}
+
+		private static Func<RiaSession, GoalDemandRelationship, string> _validationMethod;
+		private static Action<RiaSession, GoalDemandRelationship, string> _updatedMethod;
+		private static Action<RiaSession, GoalDemandRelationship> _savedMethod;
+		private static Action<RiaSession, GoalDemandRelationship> _deletedMethod;
+		private static Action<RiaSession, GoalDemandRelationship> _entityLifecycleUpdatedMethod;
+
+		public static Func<RiaSession, GoalDemandRelationship, string> ValidationMethod
+		{
+			get { return _validationMethod; }
+			private set { Interlocked.Exchange(ref _validationMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDemandRelationship, string> UpdatedMethod
+		{
+			get { return _updatedMethod; }
+			private set { Interlocked.Exchange(ref _updatedMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDemandRelationship> SavedMethod
+		{
+			get { return _savedMethod; }
+			private set { Interlocked.Exchange(ref _savedMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDemandRelationship> DeletedMethod
+		{
+			get { return _deletedMethod; }
+			private set { Interlocked.Exchange(ref _deletedMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDemandRelationship> EntityLifecycleUpdatedMethod
+		{
+			get { return _entityLifecycleUpdatedMethod; }
+			private set { Interlocked.Exchange(ref _entityLifecycleUpdatedMethod, value); }
+		}
+
+		public static void AddValidationMethod(Func<RiaSession, GoalDemandRelationship, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, GoalDemandRelationship, string>)Delegate.Combine(ValidationMethod, validationMethod);
+		}
+
+		public static void RemoveValidationMethod(Func<RiaSession, GoalDemandRelationship, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, GoalDemandRelationship, string>)Delegate.Remove(ValidationMethod, validationMethod);
+		}
+
+		public static void AddUpdatedMethod(Action<RiaSession, GoalDemandRelationship, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, GoalDemandRelationship, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
+		}
+
+		public static void RemoveUpdatedMethod(Action<RiaSession, GoalDemandRelationship, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, GoalDemandRelationship, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
+		}
+
+		public static void AddSavedMethod(Action<RiaSession, GoalDemandRelationship> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, GoalDemandRelationship>)Delegate.Combine(SavedMethod, savedMethod);
+		}
+
+		public static void RemoveSavedMethod(Action<RiaSession, GoalDemandRelationship> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, GoalDemandRelationship>)Delegate.Remove(SavedMethod, savedMethod);
+		}
+
+		public static void AddDeletedMethod(Action<RiaSession, GoalDemandRelationship> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, GoalDemandRelationship>)Delegate.Combine(DeletedMethod, deletedMethod);
+		}
+
+		public static void RemoveDeletedMethod(Action<RiaSession, GoalDemandRelationship> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, GoalDemandRelationship>)Delegate.Remove(DeletedMethod, deletedMethod);
+		}
+
+		public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, GoalDemandRelationship> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, GoalDemandRelationship>)Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, GoalDemandRelationship> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, GoalDemandRelationship>)Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		/// <summary>
+		/// Runs every registered validator; their messages are joined with a line break between them.
+		/// </summary>
+		public override string Validate()
+		{
+			var result = string.Empty;
+			if (ValidationMethod == null) return result;
+			foreach (Func<RiaSession, GoalDemandRelationship, string> validationMethod in ValidationMethod.GetInvocationList())
+			{
+				result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
+			}
+			return result;
+		}
+
+		public override void EntityUpdated(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void InvokeUpdatedMethods(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void EntitySaved()
+		{
+			if (SavedMethod != null) SavedMethod(RiaSession, this);
+		}
+
+		public override void EntityDeleted()
+		{
+			if (DeletedMethod != null) DeletedMethod(RiaSession, this);
+		}
+
+		public override void EntityLifecycleUpdated()
+		{
+			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
+		}
+
+		[DomainElementInstanceProperty]
+		public string Name
+		{
+			get { return Instance.Name; }
+			set { Instance.Name = value; }
+		}
+
+		[Subsets(typeof(IElement),"StereoType")]
+		public IStereoType StereoType
+		{
+			get { return Instance.StereoType; }
+			set { Instance.StereoType = value; }
+		}
+
+		[Subsets(typeof(IElement),"AllProperties")]
+		public ReadOnlyCollection<IProperty> AllProperties
+		{
+			get { return Instance.AllProperties; }
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
+		public virtual Goal Goal
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetParentAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal" ? new Goal(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IDependsRelationship), "ClientElement", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
+		public virtual Goal SourceGoal
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetClientElementAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal" ? new Goal(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.ClientElement = null; return; }
+				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = (IElement)value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IDependsRelationship), "ServerElement", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
+		public virtual Goal TargetGoal
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetServerElementAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal" ? new Goal(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.ServerElement = null; return; }
+				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = (IElement)value.Instance;
+			}
+		}
+	}
+}

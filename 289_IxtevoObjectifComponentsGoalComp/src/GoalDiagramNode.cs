@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
+{
+	/// <summary>
+	/// Wraps a domain entity of type 'GoalDiagramNode' (the live counterpart of GoalDiagramNodeRevision, with the same members).
+	/// </summary>
+	[DomainEntityWrapper(typeof(IAbstractDiagramNode))]
+	public class GoalDiagramNode : AbstractDomainEntityWrapper
+	{
+		protected RiaSession RiaSession { get; private set; }
+
+		public IAbstractDiagramNode Instance { get; private set; }
+
+		[DomainElementInstanceProperty]
+		public long Id
+		{
+			get { return Instance == null ? 0 : Instance.Id; }
+		}
+
+		[DomainElementInstanceProperty]
+		public long Version
+		{
+			get { return Instance == null ? 0 : Instance.Version; }
+		}
+
+		public GoalDiagramNode(RiaSession session, IAbstractDiagramNode instance)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			if (instance == null) throw new ArgumentNullException("instance");
+			RiaSession = session;
+			Instance = EntityService.UnproxyEntity<IAbstractDiagramNode>(session, instance);
+		}
+
+		/// <summary>
+		/// Use this constructor for a new entity, i.e. if no data has been loaded from the server before.
+		/// </summary>
+		public GoalDiagramNode(RiaSession session)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			RiaSession = session;
+			Instance = new IAbstractDiagramNode();
+			Instance.SubtypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagramNode";
+		}
+
+		public override object GetInstance()
+		{
+			return Instance;
+		}
+
+		public override bool IsEntityTransient
+		{
+			get { return Instance.IsEntityTransient; }
+		}
+
+		public override bool IsEntityPersistent
+		{
+			get { return Instance.IsEntityPersistent; }
+		}
+
+		public override bool IsEntityDeleted
+		{
+			get { return Instance.IsEntityDeleted; }
+		}
+
+		private static Func<RiaSession, GoalDiagramNode, string> _validationMethod;
+		private static Action<RiaSession, GoalDiagramNode, string> _updatedMethod;
+		private static Action<RiaSession, GoalDiagramNode> _savedMethod;
+		private static Action<RiaSession, GoalDiagramNode> _deletedMethod;
+		private static Action<RiaSession, GoalDiagramNode> _entityLifecycleUpdatedMethod;
+
+		public static Func<RiaSession, GoalDiagramNode, string> ValidationMethod
+		{
+			get { return _validationMethod; }
+			private set { Interlocked.Exchange(ref _validationMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDiagramNode, string> UpdatedMethod
+		{
+			get { return _updatedMethod; }
+			private set { Interlocked.Exchange(ref _updatedMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDiagramNode> SavedMethod
+		{
+			get { return _savedMethod; }
+			private set { Interlocked.Exchange(ref _savedMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDiagramNode> DeletedMethod
+		{
+			get { return _deletedMethod; }
+			private set { Interlocked.Exchange(ref _deletedMethod, value); }
+		}
+
+		public static Action<RiaSession, GoalDiagramNode> EntityLifecycleUpdatedMethod
+		{
+			get { return _entityLifecycleUpdatedMethod; }
+			private set { Interlocked.Exchange(ref _entityLifecycleUpdatedMethod, value); }
+		}
+
+		public static void AddValidationMethod(Func<RiaSession, GoalDiagramNode, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, GoalDiagramNode, string>)Delegate.Combine(ValidationMethod, validationMethod);
+		}
+
+		public static void RemoveValidationMethod(Func<RiaSession, GoalDiagramNode, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, GoalDiagramNode, string>)Delegate.Remove(ValidationMethod, validationMethod);
+		}
+
+		public static void AddUpdatedMethod(Action<RiaSession, GoalDiagramNode, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, GoalDiagramNode, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
+		}
+
+		public static void RemoveUpdatedMethod(Action<RiaSession, GoalDiagramNode, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, GoalDiagramNode, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
+		}
+
+		public static void AddSavedMethod(Action<RiaSession, GoalDiagramNode> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, GoalDiagramNode>)Delegate.Combine(SavedMethod, savedMethod);
+		}
+
+		public static void RemoveSavedMethod(Action<RiaSession, GoalDiagramNode> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, GoalDiagramNode>)Delegate.Remove(SavedMethod, savedMethod);
+		}
+
+		public static void AddDeletedMethod(Action<RiaSession, GoalDiagramNode> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, GoalDiagramNode>)Delegate.Combine(DeletedMethod, deletedMethod);
+		}
+
+		public static void RemoveDeletedMethod(Action<RiaSession, GoalDiagramNode> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, GoalDiagramNode>)Delegate.Remove(DeletedMethod, deletedMethod);
+		}
+
+		public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, GoalDiagramNode> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, GoalDiagramNode>)Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, GoalDiagramNode> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, GoalDiagramNode>)Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		/// <summary>
+		/// Runs every registered validator; their messages are joined with a line break between them.
+		/// </summary>
+		public override string Validate()
+		{
+			var result = string.Empty;
+			if (ValidationMethod == null) return result;
+			foreach (Func<RiaSession, GoalDiagramNode, string> validationMethod in ValidationMethod.GetInvocationList())
+			{
+				result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
+			}
+			return result;
+		}
+
+		public override void EntityUpdated(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void InvokeUpdatedMethods(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void EntitySaved()
+		{
+			if (SavedMethod != null) SavedMethod(RiaSession, this);
+		}
+
+		public override void EntityDeleted()
+		{
+			if (DeletedMethod != null) DeletedMethod(RiaSession, this);
+		}
+
+		public override void EntityLifecycleUpdated()
+		{
+			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
+		}
+
+		public virtual GoalDiagram GoalDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetSemanticElementAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram" ? new GoalDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.SemanticElement = null; return; }
+				if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value.GetInstance())) Instance.SemanticElement = value.Instance;
+			}
+		}
+
+		public virtual GoalDiagram ParentGoalDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetParentAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram" ? new GoalDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentActivityDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentBlockDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentClassDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentInternalBlockDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentPackageDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentRequirementsDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+
+		public virtual SystemContextDiagram ParentSystemContextDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetParentAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram" ? new SystemContextDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		public virtual IDomainEntityWrapper ParentUseCaseDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
+	}
+}

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+
+namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
+{
+	/// <summary>
+	/// Wraps a domain entity of type 'StakeholderNode' (the live counterpart of StakeholderNodeRevision, with the same members).
+	/// </summary>
+	[DomainEntityWrapper(typeof(IAbstractDiagramNode))]
+	public class StakeholderNode : AbstractDomainEntityWrapper
+	{
+		protected RiaSession RiaSession { get; private set; }
+
+		public IAbstractDiagramNode Instance { get; private set; }
+
+		[DomainElementInstanceProperty]
+		public long Id
+		{
+			get { return Instance == null ? 0 : Instance.Id; }
+		}
+
+		[DomainElementInstanceProperty]
+		public long Version
+		{
+			get { return Instance == null ? 0 : Instance.Version; }
+		}
+
+		public StakeholderNode(RiaSession session, IAbstractDiagramNode instance)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			if (instance == null) throw new ArgumentNullException("instance");
+			RiaSession = session;
+			Instance = EntityService.UnproxyEntity<IAbstractDiagramNode>(session, instance);
+		}
+
+		/// <summary>
+		/// Use this constructor for a new entity, i.e. if no data has been loaded from the server before.
+		/// </summary>
+		public StakeholderNode(RiaSession session)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			RiaSession = session;
+			Instance = new IAbstractDiagramNode();
+			Instance.SubtypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode";
+		}
+
+		public override object GetInstance()
+		{
+			return Instance;
+		}
+
+		public override bool IsEntityTransient
+		{
+			get { return Instance.IsEntityTransient; }
+		}
+
+		public override bool IsEntityPersistent
+		{
+			get { return Instance.IsEntityPersistent; }
+		}
+
+		public override bool IsEntityDeleted
+		{
+			get { return Instance.IsEntityDeleted; }
+		}
+
+		private static Func<RiaSession, StakeholderNode, string> _validationMethod;
+		private static Action<RiaSession, StakeholderNode, string> _updatedMethod;
+		private static Action<RiaSession, StakeholderNode> _savedMethod;
+		private static Action<RiaSession, StakeholderNode> _deletedMethod;
+		private static Action<RiaSession, StakeholderNode> _entityLifecycleUpdatedMethod;
+
+		public static Func<RiaSession, StakeholderNode, string> ValidationMethod
+		{
+			get { return _validationMethod; }
+			private set { Interlocked.Exchange(ref _validationMethod, value); }
+		}
+
+		public static Action<RiaSession, StakeholderNode, string> UpdatedMethod
+		{
+			get { return _updatedMethod; }
+			private set { Interlocked.Exchange(ref _updatedMethod, value); }
+		}
+
+		public static Action<RiaSession, StakeholderNode> SavedMethod
+		{
+			get { return _savedMethod; }
+			private set { Interlocked.Exchange(ref _savedMethod, value); }
+		}
+
+		public static Action<RiaSession, StakeholderNode> DeletedMethod
+		{
+			get { return _deletedMethod; }
+			private set { Interlocked.Exchange(ref _deletedMethod, value); }
+		}
+
+		public static Action<RiaSession, StakeholderNode> EntityLifecycleUpdatedMethod
+		{
+			get { return _entityLifecycleUpdatedMethod; }
+			private set { Interlocked.Exchange(ref _entityLifecycleUpdatedMethod, value); }
+		}
+
+		public static void AddValidationMethod(Func<RiaSession, StakeholderNode, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, StakeholderNode, string>)Delegate.Combine(ValidationMethod, validationMethod);
+		}
+
+		public static void RemoveValidationMethod(Func<RiaSession, StakeholderNode, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, StakeholderNode, string>)Delegate.Remove(ValidationMethod, validationMethod);
+		}
+
+		public static void AddUpdatedMethod(Action<RiaSession, StakeholderNode, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, StakeholderNode, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
+		}
+
+		public static void RemoveUpdatedMethod(Action<RiaSession, StakeholderNode, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, StakeholderNode, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
+		}
+
+		public static void AddSavedMethod(Action<RiaSession, StakeholderNode> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, StakeholderNode>)Delegate.Combine(SavedMethod, savedMethod);
+		}
+
+		public static void RemoveSavedMethod(Action<RiaSession, StakeholderNode> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, StakeholderNode>)Delegate.Remove(SavedMethod, savedMethod);
+		}
+
+		public static void AddDeletedMethod(Action<RiaSession, StakeholderNode> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, StakeholderNode>)Delegate.Combine(DeletedMethod, deletedMethod);
+		}
+
+		public static void RemoveDeletedMethod(Action<RiaSession, StakeholderNode> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, StakeholderNode>)Delegate.Remove(DeletedMethod, deletedMethod);
+		}
+
+		public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, StakeholderNode> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, StakeholderNode>)Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, StakeholderNode> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, StakeholderNode>)Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		/// <summary>
+		/// Runs every registered validator; their messages are joined with a line break between them.
+		/// </summary>
+		public override string Validate()
+		{
+			var result = string.Empty;
+			if (ValidationMethod == null) return result;
+			foreach (Func<RiaSession, StakeholderNode, string> validationMethod in ValidationMethod.GetInvocationList())
+			{
+				result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
+			}
+			return result;
+		}
+
+		public override void EntityUpdated(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void InvokeUpdatedMethods(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void EntitySaved()
+		{
+			if (SavedMethod != null) SavedMethod(RiaSession, this);
+		}
+
+		public override void EntityDeleted()
+		{
+			if (DeletedMethod != null) DeletedMethod(RiaSession, this);
+		}
+
+		public override void EntityLifecycleUpdated()
+		{
+			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
+		}
+
+
+	}
+}
