@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrapperRevisi
 
       // The wrapper's Instance goes to the lookup without a null check here, unlike in
       // GetRevisionsByRevisionTime.
-      IDomainElementRevision revision = IDomainElementRevisionExtension.GetRevisionByRevisionPointId(wrapper.Instance, session, revisionPointId);
+      IDomainElementRevision revision = EntityComponent.EntityRevisions.IDomainElementRevisionExtension.GetRevisionByRevisionPointId(wrapper.Instance, session, revisionPointId);
       // A revision that is found but has another subtype gives null, the same as no revision at
       // all. Callers cannot tell the two cases apart.
       if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers.GitConfiguration")
