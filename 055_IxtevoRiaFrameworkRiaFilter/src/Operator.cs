@@ -7,6 +7,10 @@ namespace Ixtevo.RiaFramework.RiaFilter
         /// </summary>
         UNDEFINED,
         AND,
-        OR
+        OR,
+        /// <summary>
+        /// Exclusive or: true when exactly one of the previous result and this condition holds.
+        /// </summary>
+        XOR
     }
 }

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             // The order of the sub-conditions matters: the second one is joined to the first with
             // Xor, so swapping them changes which operator applies.
             combinedCondition.AddSubCondition(InitIsOfTypePredicateCondition("Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", true));
-            combinedCondition.AddSubCondition(InitIsElementInPatternHierarchyPredicateCondition(contextEntityId, false, Operator.OR));
+            combinedCondition.AddSubCondition(InitIsElementInPatternHierarchyPredicateCondition(contextEntityId, false, Operator.XOR));
             return combinedCondition;
         }
 

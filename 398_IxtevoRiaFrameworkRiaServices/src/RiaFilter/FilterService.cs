@@ -105,7 +105,8 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
                     bool value = Evaluate(session, subCondition, element);
                     result = result == null
                         ? value
-                        : subCondition.CombinationOperatorToPreviousCondition == Operator.OR ? result.Value || value : result.Value && value;
+                        : subCondition.CombinationOperatorToPreviousCondition == Operator.OR ? result.Value || value
+                        : subCondition.CombinationOperatorToPreviousCondition == Operator.XOR ? result.Value != value : result.Value && value;
                 }
                 return result ?? true;
             }
