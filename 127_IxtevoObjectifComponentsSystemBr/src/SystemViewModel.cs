@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewMod
             }
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Default;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
         #endregion
 

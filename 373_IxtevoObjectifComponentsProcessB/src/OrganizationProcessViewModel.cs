@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ProcessBrowserComponent.ProcessBrowserViewM
 		private ViewModelCollection<ViewModel> _packages = new ViewModelCollection<ViewModel>();
 
 		/// <see cref="CoreViewServices.Enumerations.TreeViewSortCriteria"/>
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Explicit_weak;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
 
 		public OrganizationProcessViewModel()
