@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 				while (state == RiaConversationState.EXECUTING)
 				{
 					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(60));
-					state = ViewModelService.GetState(importConversation, ref exception);
+					state = ViewModelService.GetState(importConversation, out exception);
 				}
 
 				_logger.InfoFormat("RiaConversationState was no longer EXECUTING. Current State is {0}", state);
