@@ -6,8 +6,6 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersRevisions;
-using Ixtevo.RiaFramework.RiaServices.NonPersistentEntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.EntityWrapper.Util;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersRevisions
 {

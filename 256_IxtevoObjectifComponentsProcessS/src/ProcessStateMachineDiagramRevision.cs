@@ -5,7 +5,6 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.LinqOperations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers;
 
@@ -172,7 +171,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // by name through EntityService, so the list is typed as the common wrapper
                 // interface.
                 foreach (IAbstractDiagramEdgeRevision item in elements.OfType<IAbstractDiagramEdgeRevision> ().Where ((IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink"))
-                    result.Add (EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", item));
+                    result.Add ((IDomainEntityWrapper)EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", item));
                 return result;
             }
         }
@@ -186,7 +185,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // Note nodes are also built by wrapper type name. If that name cannot be resolved,
                 // the effect depends on GetWrapperInstance rather than on this class.
                 foreach (IAbstractDiagramNodeRevision item in elements.OfType<IAbstractDiagramNodeRevision> ().Where ((IAbstractDiagramNodeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.NoteNode"))
-                    result.Add (EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", item));
+                    result.Add ((IDomainEntityWrapper)EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", item));
                 return result;
             }
         }
