@@ -11,7 +11,6 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.RiaServicesNHibernate;
 using NHibernate;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
@@ -77,7 +76,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Datenbank-Schlüssel.
         /// </summary>
-        [EntityWrapper.DomainElementInstanceProperty]
+        [DomainElementInstanceProperty]
         public Int64 Id
         {
             get
@@ -92,7 +91,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Versionsnummer.
         /// </summary>
-        [EntityWrapper.DomainElementInstanceProperty]
+        [DomainElementInstanceProperty]
         public Int64 Version
         {
             get
@@ -255,7 +254,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Name.
         /// </summary>
-        [EntityWrapper.DomainElementInstanceProperty]
+        [DomainElementInstanceProperty]
         public String Name    
         {
             get
@@ -354,7 +353,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Die Typ-Bezeichnung des Command.
         /// </summary>
-        [EntityWrapper.DomainElementProperty]
+        [DomainElementProperty]
         public String CommandTypeFullName    
         {
             get
@@ -553,7 +552,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Das Icon für den Command.
         /// </summary>
-        [EntityWrapper.DomainElementProperty]
+        [DomainElementProperty]
         [ByteArrayFormat("Icon")]
         [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public Byte[] Icon    
@@ -600,7 +599,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Falls ein DynamicHierarchicalQuery angegeben ist, welcher Stereotyp der gefundenen Objekte soll darin angezeigt werden. Ist diese Option nicht ausgefüllt, wird jeder gefundene Stereotyp angezeigt.
         /// </summary>
-        [EntityWrapper.DomainElementProperty]
+        [DomainElementProperty]
         public String StereotypeOfDynamicHierarchicalQuery    
         {
             get
@@ -639,7 +638,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Falls ein DynamicHierarchicalQuery angegeben ist, wird die Ergebnisliste dieser Query zur Laufzeit dynamisch mit Commands gefüllt, aufgrund der Stereotypen im Repository.
         /// </summary>
-        [EntityWrapper.DomainElementProperty(typeof(IDomainDependencyProperty))]
+        [DomainElementProperty(typeof(IDomainDependencyProperty))]
         public virtual HierarchicalQuery DynamicHierarchicalQuery
         {
             get
@@ -705,7 +704,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Falls ein StereotypeOfDynamicDocumentTemplate angegeben ist, wird dynamisch ein DynamicDocumentTemplate referenziert, welches an diesem Command angehängt ist.
         /// </summary>
-        [EntityWrapper.DomainElementProperty]
+        [DomainElementProperty]
         public String StereotypeOfDynamicDocumentTemplate    
         {
             get
@@ -744,7 +743,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Falls ein StereotypeOfDynamicDocumentTemplate angegeben ist, wird dynamisch ein DynamicDocumentTemplate referenziert, welches an diesem Command angehängt ist.
         /// </summary>
-        [EntityWrapper.DomainElementProperty(typeof(IDomainDependencyProperty))]
+        [DomainElementProperty(typeof(IDomainDependencyProperty))]
         public virtual DocumentTemplate DynamicDocumentTemplate
         {
             get
@@ -806,7 +805,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Die Referenz auf dieses Command bei den Benutzer-Extensions.
         /// </summary>
-        [EntityWrapper.DomainElementProperty(typeof(IDomainDependencyProperty))]
+        [DomainElementProperty(typeof(IDomainDependencyProperty))]
         public virtual Extension Extension
         {
             get
@@ -868,7 +867,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
         /// <summary>
         /// Referenziert den konfigurierbaren KI-Assistenten für diesen Command.
         /// </summary>
-        [EntityWrapper.DomainElementProperty(typeof(IDomainDependencyProperty))]
+        [DomainElementProperty(typeof(IDomainDependencyProperty))]
         public virtual ConfigurableAiAssistant ConfigurableAiAssistant
         {
             get

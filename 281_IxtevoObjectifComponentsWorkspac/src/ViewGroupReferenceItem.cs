@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     using global::Ixtevo.RiaFramework.RiaServices;
     using global::Ixtevo.RiaFramework.RiaServices.AccessScope;
     using global::Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-    using global::Ixtevo.RiaFramework.RiaServices.NHibernate;
     using global::Ixtevo.Objectif.Components.EntityComponent.Entities;
 
     /// <summary>
