@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         public static void GetBackstageContentUserSettings(RiaSession session, DatabaseUser databaseUser, out BackstageContentKind backstageContentKind, out EntityId backstageContentDashBoardId, out string backstageContentDashBoardName, out OpenContextKind openLastContextAfterLogin, out EntityId backstageContentOpenContextId, out string backstageContentOpenContextName)
         {
             backstageContentKind = BackstageContentKind.None;
-            openLastContextAfterLogin = OpenContextKind.NoContext;
+            openLastContextAfterLogin = OpenContextKind.ShowNoContext;
             backstageContentDashBoardId = null;
             backstageContentDashBoardName = null;
             backstageContentOpenContextName = null;
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                 openLastContextAfterLogin = (OpenContextKind)appSettings.OpenContextKind;
                 contentDashBoardUuid = appSettings.BackstageContentDashBoardUuid;
 
-                if (openLastContextAfterLogin == OpenContextKind.Context)
+                if (openLastContextAfterLogin == OpenContextKind.ShowSelectedContext)
                 {
                     // check if the defined context to open is still accessible
                     string openContextUuid = appSettings.OpenContextUuidAfterLogin;
@@ -103,14 +103,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
 
                     if (openContextOpened)
                     {
-                        openLastContextAfterLogin = OpenContextKind.Context;
+                        openLastContextAfterLogin = OpenContextKind.ShowSelectedContext;
                     }
                     else
                     {
                         // the defined context is not accessible. Don't show it as the defined context to be shown on login in the GUI
                         backstageContentOpenContextName = null;
                         backstageContentOpenContextId = null;
-                        openLastContextAfterLogin = OpenContextKind.NoContext;
+                        openLastContextAfterLogin = OpenContextKind.ShowNoContext;
                     }
                 }
             }
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             // Cleared first so that any path that does not reach a valid, accessible context
             // leaves no open context stored.
             appSettings.OpenContextUuidAfterLogin = null;
-            if (backstageContentSettings.OpenContextKind == OpenContextKind.Context
+            if (backstageContentSettings.OpenContextKind == OpenContextKind.ShowSelectedContext
                 && backstageContentSettings.OpenContextIdAfterLogin != null)
             {
                 IElement openContextAfterLogin = session.QueryEntity<IElement>(backstageContentSettings.OpenContextIdAfterLogin);
