@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 		/// <summary>
 		/// The print diagram scaling setting.
 		/// </summary>
-		private PrintDiagramScalingKind _printDiagramScaling = PrintDiagramScalingKind.FitDiagramToPage;
+		private PrintDiagramScalingKind _printDiagramScaling = PrintDiagramScalingKind.Fit;
 
 		/// <summary>
 		/// The number of copies to print.
@@ -1139,11 +1139,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 					// and the page count is worked out again to make room for the borders.
 					switch ((PrintDiagramScalingKind)_printDiagramScaling)
 					{
-						case PrintDiagramScalingKind.NoDiagramScaling:
-						case PrintDiagramScalingKind.SpecifyDiagramSize:
+						case PrintDiagramScalingKind.None:
+						case PrintDiagramScalingKind.UserDefined:
 							this.ResetPageNumbersByGlueBorders(this._diagramWidth, this._diagramHeight, this._diagramLeftOffset, this._diagramTopOffset, this._isPrintGlueBorder);
 							break;
-						case PrintDiagramScalingKind.FitDiagramToPage:
+						case PrintDiagramScalingKind.Fit:
 							this.ApplyFitDiagramScaling();
 							break;
 					}
@@ -1265,15 +1265,15 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 		{
 			switch ((PrintDiagramScalingKind)_printDiagramScaling)
 			{
-				case PrintDiagramScalingKind.NoDiagramScaling:
+				case PrintDiagramScalingKind.None:
 					this.ApplyNoDiagramScaling();
 					break;
 
-				case PrintDiagramScalingKind.FitDiagramToPage:
+				case PrintDiagramScalingKind.Fit:
 					this.ApplyFitDiagramScaling();
 					break;
 
-				case PrintDiagramScalingKind.SpecifyDiagramSize:
+				case PrintDiagramScalingKind.UserDefined:
 					this.ApplyUserDefinedDiagramScaling();
 					break;
 			}

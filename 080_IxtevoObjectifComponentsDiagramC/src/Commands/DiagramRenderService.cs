@@ -113,9 +113,9 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
       renderInformationModel.Factor = -1;
       renderInformationModel.Width = width;
       renderInformationModel.Height = height;
-      // Size priority makes the server fit the diagram to Width by Height instead of scaling it by
+      // Resolution priority makes the server fit the diagram to Width by Height instead of scaling it by
       // a factor.
-      renderInformationModel.ScalingPriority = Objectif.Components.DiagramComponent.DiagramViewDatas.ScalingPriorityKind.Size;
+      renderInformationModel.ScalingPriority = Objectif.Components.DiagramComponent.DiagramViewDatas.ScalingPriorityKind.Resolution;
       renderInformationModel.IetfLanguageTag = languageAsIetfTag;
 
       // Make service call

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
             {
                 return null;
             }
-            return viewModel.GetDefaultCommand(ClientKind.PresentationClient);
+            return viewModel.GetDefaultCommand(ClientKind.Client);
         }
 
         /// <summary>

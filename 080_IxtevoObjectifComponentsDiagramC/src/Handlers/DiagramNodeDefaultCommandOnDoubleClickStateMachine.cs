@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
                     {
                         // Redirection keys held during the click are passed to the default
                         // command's execution.
-                        var hasDefaultCommand = args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.PresentationClient,
+                        var hasDefaultCommand = args.ViewModel.ExecuteDefaultCommand(args.ContainerViewModel, ClientKind.Client,
                             args.ModifierKeys.AreRedirectionKeysPressed(), false);
                         // NotHandled lets other handlers process the click when the node has no
                         // default command.
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers
             {
                 return null;
             }
-            return viewModel.GetDefaultCommand(ClientKind.PresentationClient);
+            return viewModel.GetDefaultCommand(ClientKind.Client);
         }
 
         /// <summary>

@@ -4,4 +4,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Services
 	/// Raised when printing is canceled; details come through the args interface.
 	/// </summary>
 	public delegate void PrintingCanceledEventHandler(object sender, IPrintingCanceledEventHandlerArgs args);
+
+	public interface IPrintingCanceledEventHandlerArgs
+	{
+	}
 }

@@ -4,4 +4,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Services
 	/// Raised once printing finishes; details come through the args interface.
 	/// </summary>
 	public delegate void PrintingCompletedEventHandler(object sender, IPrintingCompletedEventHandlerArgs args);
+
+	public interface IPrintingCompletedEventHandlerArgs
+	{
+	}
 }
