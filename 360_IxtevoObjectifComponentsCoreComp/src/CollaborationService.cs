@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             }
 
             // Search for creator
-            DatabaseUserRevision creatorRevision = contextElement.GetCreatingUserOfFirstRevision(session);
+            DatabaseUserRevision creatorRevision = EntityComponent.EntityRevisionExtensions.IElementRevisionExtension.GetCreatingUserOfFirstRevision(contextElement, session);
 
             if (creatorRevision == null)
             {
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             List<SimpleElementViewData> simpleElementViewDatas = ViewDataServiceFactory.QueryViewDataCollectionAsList<SimpleElementViewData>(session, reviewers, 0, new List<Filter>());
 
             // Query view data for added review creator 
-            DatabaseUserRevision creatorRevision = review.CastToIElement().GetCreatingUserOfFirstRevision(session);
+            DatabaseUserRevision creatorRevision = EntityComponent.EntityRevisionExtensions.IElementRevisionExtension.GetCreatingUserOfFirstRevision(review.CastToIElement(), session);
             DatabaseUser creator = EntityService.QueryEntity<DatabaseUser>(session, creatorRevision.DatabaseUserId);
             if (creator != null)
             {

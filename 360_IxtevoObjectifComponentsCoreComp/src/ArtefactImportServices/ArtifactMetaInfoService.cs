@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System.Collections.Generic;
