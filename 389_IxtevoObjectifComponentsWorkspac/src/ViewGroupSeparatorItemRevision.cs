@@ -8,14 +8,10 @@ using System.Linq.Expressions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.DescriberService;
-using Ixtevo.RiaFramework.RiaServices.InvariantValidation;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.ContextualMenu;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
 using System.Resources;
 using System.Windows;
-using Ixtevo.RiaFramework.RiaServices.EntityWrapperRevision;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions
