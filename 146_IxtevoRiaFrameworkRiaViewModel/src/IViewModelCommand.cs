@@ -52,6 +52,25 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         string DisplayNameFallback { get; }
         IEnumerable<CommandCreatingTypesAttribute> CommandCreatingTypes { get; }
     }
+
+    /// <summary>
+    /// A user defined command that proceeds to a view; ShowView shows the view model it queried.
+    /// </summary>
+    public interface IUserDefinedProceedToNextViewCommand : IUserDefinedViewModelCommand
+    {
+        void ShowView(ViewModel viewModelToShow);
+    }
+
+    /// <summary>
+    /// A command that can also be run by redirecting to a controller action with parameters.
+    /// </summary>
+    public interface IRedirectToActionCommand : IViewModelCommand
+    {
+        string ControllerName { get; }
+        string ActionName { get; }
+        IDictionary<string, object> ActionParameters { get; }
+        void SetContextViewModelInstanceId(ViewModel contextModel);
+    }
 }
 
 namespace Ixtevo.RiaFramework.RiaViewModel.Commands

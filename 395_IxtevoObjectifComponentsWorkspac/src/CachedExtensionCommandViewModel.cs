@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Objectif.Riafx.DataFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;

@@ -2,7 +2,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Objectif.Riafx.DataFilter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

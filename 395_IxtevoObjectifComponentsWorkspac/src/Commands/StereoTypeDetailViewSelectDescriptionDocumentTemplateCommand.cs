@@ -1,3 +1,4 @@
+using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;

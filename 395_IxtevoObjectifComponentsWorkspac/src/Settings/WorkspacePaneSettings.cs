@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
+using Constants = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas.Constants;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Settings
