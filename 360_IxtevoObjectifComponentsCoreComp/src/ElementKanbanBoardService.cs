@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices {
             string fullTypeName = identifiers[0];
             string stereoTypeName = identifiers[1];
             IStereoType superElementStereoType;
-            if (!session.TryGetGlobalStereoTypeByFullTypeName(fullTypeName, out superElementStereoType))
+            if (!IStereoTypeExtension.TryGetGlobalStereoTypeByFullTypeName(session, fullTypeName, out superElementStereoType))
             {
                 return null;
             }

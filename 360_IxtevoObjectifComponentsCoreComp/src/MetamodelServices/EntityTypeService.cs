@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
             // Subtypes are resolved for the session's current context, so the entries differ
             // between contexts.
-            ICollection<IStereoType> subTypes = stereoType.GetAllSubStereoTypesForContext(session, session.GetContext());
+            ICollection<IStereoType> subTypes = stereoType.GetAllSubStereoTypesForContext(session, session.GetContext()).ToList();
             foreach (IStereoType subType in subTypes)
             {
                 // For example, an artifact type "N.Artifact" with a substereotype "Spec" gives the
