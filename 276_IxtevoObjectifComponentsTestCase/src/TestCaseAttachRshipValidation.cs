@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 	{
 		public override EntityExtensionType GetExtensionType()
 		{
-			return EntityExtensionType.CLIENT;
+			return EntityExtensionType.Validation;
 		}
 
 		public override string OnValidate(RiaSession session, TestCaseAttachRship testCaseAttachRship)

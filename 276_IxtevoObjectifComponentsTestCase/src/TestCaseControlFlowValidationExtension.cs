@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.Modify;
+            return EntityExtensionType.Validation;
         }
 
         public override string OnValidate(RiaSession session, TestCaseControlFlow testCaseControlFlow)
