@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.Persistence;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using DomainElement = Ixtevo.Objectif.Components.DocumentComponent.DocumentEntityEntities.DomainElement;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
 {

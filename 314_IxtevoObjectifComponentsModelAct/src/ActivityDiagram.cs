@@ -1,20 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using System;
 using System.Threading;
 using System.Collections.ObjectModel;
-using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers;
-using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
-using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
-using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers
 {

@@ -1,7 +1,6 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.ModelManagement.ModelServices;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Threading;
-    using Ixtevo.RiaFramework.RiaServices.SemanticLog;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
