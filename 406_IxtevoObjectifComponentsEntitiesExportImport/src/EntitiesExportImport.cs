@@ -1,0 +1,513 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Data;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Constants;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Pattern;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
+{
+    /// <summary>
+    /// Export and import of the live entities as XMI. A file holds a root element, an ExportInfo
+    /// header (product, version, schema version, kind of export and one ProjectExportInfo or
+    /// OrganizationExportInfo per context; the one exported carries IsExportContext) and the
+    /// content element with one element per top-level entity. Entities are written and read by the
+    /// per-entity exporters (EntityExportBase) and importers (EntityImportBase) found in the loaded
+    /// assemblies.
+    /// </summary>
+    public class EntitiesExportImport
+    {
+        private const string Element_Root = "XMI";
+        private const string Element_Content = "XMI.content";
+        private const string Attribute_IsStub = "IsStub";
+        private const string Attribute_ProjectKind = "ProjectKind";
+        private const string EntitiesNamespace = "urn:Ixtevo.Objectif.Components.EntityComponent.Entities";
+
+        private const string ExportContext_Project = "Project";
+        private const string ExportContext_PartialProject = "PartialProject";
+        private const string ExportContext_Organization = "Organization";
+        private const string ExportContext_PartialOrganization = "PartialOrganization";
+
+        private readonly bool _generateCuid;
+
+        public EntitiesExportImport() : this(false)
+        {
+        }
+
+        /// <param name="generateCuid">Whether imported entities get new common unique ids.</param>
+        public EntitiesExportImport(bool generateCuid)
+        {
+            _generateCuid = generateCuid;
+            ImportContext = new ImportContext();
+        }
+
+        /// <summary>The context of the last import, with its XMI id to entity mappings.</summary>
+        public ImportContext ImportContext { get; set; }
+
+        #region Scanning
+
+        /// <summary>
+        /// Reads the header of a full project export. Any other export leaves the Uuid empty.
+        /// </summary>
+        public static void ScanXmiForFullProject(Stream stream, ref XmiFileProjectInfo projectInfo)
+        {
+            projectInfo = projectInfo ?? new XmiFileProjectInfo();
+            ScanHeader(stream, projectInfo, ExportContext_Project, true);
+        }
+
+        /// <summary>
+        /// Reads the header of a full or partial project export. Any other export leaves the Uuid empty.
+        /// </summary>
+        public static void ScanXmiForProject(Stream stream, ref XmiFileProjectInfo projectInfo)
+        {
+            projectInfo = projectInfo ?? new XmiFileProjectInfo();
+            ScanHeader(stream, projectInfo, ExportContext_Project, false);
+        }
+
+        /// <summary>
+        /// Reads the header of an organization export. With verifyExportKind only a full
+        /// organization export fills the Uuid.
+        /// </summary>
+        public static void ScanXmiForOrganization(Stream stream, bool verifyExportKind, ref XmiFileOrganizationInfo organizationInfo)
+        {
+            organizationInfo = organizationInfo ?? new XmiFileOrganizationInfo();
+            ScanHeader(stream, organizationInfo, ExportContext_Organization, verifyExportKind);
+        }
+
+        /// <summary>
+        /// Reads only the ExportInfo header. A seekable stream is put back where it was, so it can
+        /// be imported afterwards.
+        /// </summary>
+        private static void ScanHeader(Stream stream, XmiFileInfoBase info, string contextKind, bool fullExportOnly)
+        {
+            long position = stream.CanSeek ? stream.Position : 0;
+            string contextElement = contextKind == ExportContext_Project
+                ? XmiExportConstants.Element_ProjectExportInfo
+                : XmiExportConstants.Element_OrganizationExportInfo;
+
+            using (var reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = false, IgnoreWhitespace = true }))
+            {
+                if (!reader.ReadToFollowing(XmiExportConstants.Element_ExportInfo))
+                {
+                    return;
+                }
+
+                info.ExportProductName = reader.GetExportInfoProductName();
+                info.ExportProductVersion = reader.GetExportInfoProductVersion();
+                info.ExportProductSchemaVersion = reader.GetExportInfoProductSchemaVersion();
+                string exportContext = reader.GetAttribute(XmiExportConstants.Attribute_ExportContext) ?? string.Empty;
+                bool kindMatches = fullExportOnly
+                    ? exportContext == contextKind
+                    : exportContext == contextKind || exportContext == "Partial" + contextKind;
+
+                using (var header = reader.ReadSubtree())
+                {
+                    while (kindMatches && header.Read())
+                    {
+                        if (header.NodeType == XmlNodeType.Element && header.LocalName == contextElement &&
+                            IsTrue(header.GetAttribute(XmiExportConstants.Attribute_IsExportContext)))
+                        {
+                            ReadContextInfo(header, info);
+                            break;
+                        }
+                    }
+                }
+            }
+
+            if (stream.CanSeek)
+            {
+                stream.Position = position;
+            }
+        }
+
+        private static void ReadContextInfo(XmlReader reader, XmiFileInfoBase info)
+        {
+            info.Uuid = reader.GetAttribute(XmiExportConstants.Attribute_Uuid);
+            info.OwnerUuid = reader.GetAttribute(XmiExportConstants.Attribute_Ouid);
+            info.Name = reader.GetAttribute(XmiExportConstants.Attribute_Name);
+            info.ShortName = reader.GetAttribute(XmiExportConstants.Attribute_ShortName);
+            info.IsTemplate = IsTrue(reader.GetAttribute(XmiExportConstants.Attribute_IsTemplate));
+            info.IsMigratedFromOtherSystem = IsTrue(reader.GetAttribute(XmiExportConstants.Attribute_IsMigratedFromOtherSystem));
+            info.MigrationGuid = reader.GetAttribute(XmiExportConstants.Attribute_MigrationGuid);
+
+            var projectInfo = info as XmiFileProjectInfo;
+            if (projectInfo != null)
+            {
+                projectInfo.IsStub = IsTrue(reader.GetAttribute(Attribute_IsStub));
+                string projectKind = reader.GetAttribute(Attribute_ProjectKind);
+                projectInfo.HasProjectKind = !string.IsNullOrEmpty(projectKind);
+                if (projectInfo.HasProjectKind)
+                {
+                    projectInfo.ProjectKind = (ProjectKind)Enum.Parse(typeof(ProjectKind), projectKind);
+                }
+            }
+        }
+
+        private static bool IsTrue(string value)
+        {
+            return !string.IsNullOrEmpty(value) && XmlConvert.ToBoolean(value);
+        }
+
+        #endregion
+
+        #region Export
+
+        /// <summary>
+        /// Writes the given entities of a project, with their children, as XMI.
+        /// </summary>
+        /// <param name="isSelectionExport">Passed by the callers; it changes nothing in what is written.</param>
+        public void ExportPartialProjectAsXmi(RiaSession session, XmiExportInfo exportInfo, Stream stream, bool revisionsEnabled,
+            long replicationPointId, ExportType exportType, bool isSelectionExport = false,
+            EntityDuplicationExportInfo entityDuplicationExportInfo = null)
+        {
+            WriteXmi(session, exportInfo, stream, ExportContext_PartialProject, revisionsEnabled, replicationPointId, exportType,
+                new long[0], entityDuplicationExportInfo);
+        }
+
+        /// <summary>
+        /// Writes the given entities of an organization, with their children, as XMI; the child
+        /// organizations count as exported contexts too.
+        /// </summary>
+        public void ExportPartialOrganizationAsXmi(RiaSession session, XmiExportInfo exportInfo, Stream stream, bool revisionsEnabled,
+            long replicationPointId, IList<long> childOrganizationIds, ExportType exportType,
+            EntityDuplicationExportInfo entityDuplicationExportInfo = null)
+        {
+            WriteXmi(session, exportInfo, stream, ExportContext_PartialOrganization, revisionsEnabled, replicationPointId, exportType,
+                childOrganizationIds ?? new long[0], entityDuplicationExportInfo);
+        }
+
+        private static void WriteXmi(RiaSession session, XmiExportInfo exportInfo, Stream stream, string exportContextKind,
+            bool revisionsEnabled, long replicationPointId, ExportType exportType, IEnumerable<long> childOrganizationIds,
+            EntityDuplicationExportInfo duplicationInfo)
+        {
+            var context = new ExportContextBase
+            {
+                RiaSession = session,
+                NHibernateSession = session.GetNHibernateSession(),
+                ExportContextKind = exportInfo.ExportContextKind,
+                AreRevisionsEnabled = revisionsEnabled,
+                ReplicationPointId = replicationPointId,
+                ExportType = exportType,
+                EntitiesNamespace = EntitiesNamespace,
+                XmlEnumConvert = new XmlEnumConvertBase()
+            };
+            foreach (var pair in FindHandlers(typeof(EntityExportBase<,>), typeof(ExportContextBase)))
+            {
+                context.AddExporterInstance(pair.Key, (IEntityExport)Activator.CreateInstance(pair.Value));
+            }
+
+            context.AddContextProjectOrOrganization(Convert.ToInt64(exportInfo.ContextId));
+            context.AddContextProjectOrOrganizations(childOrganizationIds);
+
+            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = false, Indent = true }))
+            {
+                writer.WriteStartDocument();
+                writer.WriteStartElement(Element_Root);
+                writer.WriteAttributeString("xmlns", "entities", null, EntitiesNamespace);
+
+                writer.WriteStartElement(XmiExportConstants.Element_ExportInfo);
+                var product = Assembly.GetEntryAssembly() ?? typeof(EntitiesExportImport).Assembly;
+                writer.WriteAttributeString(XmiExportConstants.Attribute_Product,
+                    product.GetCustomAttribute<AssemblyProductAttribute>()?.Product ?? product.GetName().Name);
+                writer.WriteAttributeString(XmiExportConstants.Attribute_ProductVersion, product.GetName().Version.ToString());
+                writer.WriteAttributeString(XmiExportConstants.Attribute_SchemaVersion, context.NHibernateSession.GetCurrentDatabaseSchemaVersion());
+                writer.WriteAttributeString(XmiExportConstants.Attribute_ExportContext, exportContextKind);
+                WriteContextInfo(session, exportInfo, exportContextKind, writer);
+                writer.WriteEndElement();
+
+                writer.WriteStartElement(Element_Content);
+                foreach (var entity in exportInfo.EntitiesToExportFully)
+                {
+                    if (duplicationInfo == null || !duplicationInfo.IsExcludedFromExport(Convert.ToInt64(entity.Key)))
+                    {
+                        GetExporter(context, entity.Value).MarkForExportWithChildren(new EntityIdentifier(entity.Value, entity.Key), context);
+                    }
+                }
+
+                // Writing an entity can mark further ones (its references), so read until none is left.
+                List<EntityIdentifier> remaining;
+                while ((remaining = context.EntityExportInformation.RemainingEntitiesToExport.ToList()).Count > 0)
+                {
+                    foreach (var identifier in remaining)
+                    {
+                        if (duplicationInfo != null && duplicationInfo.IsExcludedFromExport(Convert.ToInt64(identifier.Id)))
+                        {
+                            context.EntityExportInformation.MarkAsExported(identifier);
+                            continue;
+                        }
+
+                        GetExporter(context, identifier.Type).Write(identifier, identifier.Type.Name, writer, context);
+                    }
+                }
+
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+                writer.WriteEndDocument();
+            }
+        }
+
+        private static IEntityExport GetExporter(ExportContextBase context, Type entityType)
+        {
+            try
+            {
+                return context.GetExporterInstance(entityType);
+            }
+            catch (KeyNotFoundException)
+            {
+                throw new ExportException("No exporter found for entity type '" + entityType.FullName + "'.");
+            }
+        }
+
+        /// <summary>
+        /// Writes the header entry of the exported project or organization, marked IsExportContext.
+        /// </summary>
+        private static void WriteContextInfo(RiaSession session, XmiExportInfo exportInfo, string exportContextKind, XmlWriter writer)
+        {
+            bool isProject = exportContextKind == ExportContext_Project || exportContextKind == ExportContext_PartialProject;
+            if (isProject)
+            {
+                var project = session.Get<Project>(exportInfo.ContextId);
+                writer.WriteStartElement(XmiExportConstants.Element_ProjectExportInfo);
+                WriteContextAttributes(writer, typeof(Project), exportInfo.ContextId, project.Uuid, project.Owner?.Uuid, project.Name,
+                    project.ShortName, project.IsMigratedFromOtherSystem, project.MigrationGuid);
+                writer.WriteAttributeString(Attribute_ProjectKind, project.ProjectKind.ToString());
+                writer.WriteAttributeString(Attribute_IsStub, XmlConvert.ToString(
+                    exportContextKind == ExportContext_PartialProject && !exportInfo.EntitiesToExportFully.Keys.Any(id => Equals(Convert.ToInt64(id), Convert.ToInt64(exportInfo.ContextId)))));
+            }
+            else
+            {
+                var organization = session.Get<Organization>(exportInfo.ContextId);
+                writer.WriteStartElement(XmiExportConstants.Element_OrganizationExportInfo);
+                WriteContextAttributes(writer, typeof(Organization), exportInfo.ContextId, organization.Uuid, organization.ParentOrganization?.Uuid,
+                    organization.Name, organization.ShortName, organization.IsMigratedFromOtherSystem, organization.MigrationGuid);
+            }
+
+            writer.WriteEndElement();
+        }
+
+        private static void WriteContextAttributes(XmlWriter writer, Type type, object id, Guid uuid, Guid? ownerUuid, string name,
+            string shortName, bool isMigrated, Guid migrationGuid)
+        {
+            writer.WriteAttributeString(XmiExportConstants.Attribute_XmiId, string.Format("{0}_{1}", type.Name, id));
+            writer.WriteAttributeString(XmiExportConstants.Attribute_Uuid, uuid.ToString());
+            writer.WriteAttributeString(XmiExportConstants.Attribute_Ouid, ownerUuid?.ToString() ?? string.Empty);
+            writer.WriteAttributeString(XmiExportConstants.Attribute_Name, name ?? string.Empty);
+            writer.WriteAttributeString(XmiExportConstants.Attribute_ShortName, shortName ?? string.Empty);
+            writer.WriteAttributeString(XmiExportConstants.Attribute_IsMigratedFromOtherSystem, XmlConvert.ToString(isMigrated));
+            writer.WriteAttributeString(XmiExportConstants.Attribute_MigrationGuid, migrationGuid.ToString());
+            writer.WriteAttributeString(XmiExportConstants.Attribute_IsExportContext, XmlConvert.ToString(true));
+        }
+
+        #endregion
+
+        #region Import
+
+        /// <summary>
+        /// Fills an empty database from a template export, keeping the uuids of the file.
+        /// </summary>
+        public void CreateDatabaseFromXmiStream(Stream stream, RiaSession session)
+        {
+            var configuration = new ImportConfiguration(_generateCuid)
+            {
+                ImportType = ImportType.CreateDatabase,
+                ImportMode = ImportMode.Create,
+                ApplyUuid = true
+            };
+            ReadXmi(stream, session, configuration);
+        }
+
+        /// <summary>
+        /// Creates a new project from a project export under the organization named in the
+        /// creation info, renames it as given and runs the after-import action.
+        /// </summary>
+        /// <returns>The id of the new project.</returns>
+        public object CreateProjectFromXmiStream(RiaSession session, Stream stream, ProjectCreationInfo projectCreationInfo,
+            Action<RiaSession, Project, CreateOrgOrProjectImportSettings> afterImportAction)
+        {
+            var configuration = new ImportConfiguration(_generateCuid)
+            {
+                ImportType = ImportType.Import,
+                ImportMode = ImportMode.Create,
+                CreateOrgOrProjectImportSettings = projectCreationInfo.CreateProjectSettings
+            };
+            if (projectCreationInfo.ProjectToOwnerOrganizationMapping != null)
+            {
+                foreach (var mapping in projectCreationInfo.ProjectToOwnerOrganizationMapping)
+                {
+                    ImportContext.ExternalOrganizationReferences[mapping.Key] = mapping.Value;
+                }
+            }
+
+            ReadXmi(stream, session, configuration);
+
+            var contextInfo = ImportContext.XmiFileProjects.Values.FirstOrDefault(p => !p.IsExternal);
+            object projectId;
+            if (contextInfo == null || !ImportContext.XmiIdToEntityIdMapping.TryGetEntityIdByXmiId(contextInfo.XmiId, out projectId))
+            {
+                throw new ImportException("The XMI file holds no project to create.");
+            }
+
+            var project = session.Get<Project>(projectId);
+            if (!string.IsNullOrEmpty(projectCreationInfo.ProjectName))
+            {
+                project.Name = projectCreationInfo.ProjectName;
+            }
+            if (!string.IsNullOrEmpty(projectCreationInfo.ProjectShortName))
+            {
+                project.ShortName = projectCreationInfo.ProjectShortName;
+            }
+
+            afterImportAction?.Invoke(session, project, projectCreationInfo.CreateProjectSettings);
+            return projectId;
+        }
+
+        /// <summary>
+        /// Creates the entities of a pattern (or of a copy) under the mapped owners of the context.
+        /// </summary>
+        public void ApplyCreatingPattern(Stream stream, object topmostOrganizationId, object contextId, RiaSession session,
+            Guid patternUuid, IList<Guid> subPatternUuids, IDictionary<string, object> patternBoundaryToOwnerMap,
+            IDictionary<string, string> patternBoundaryToNameMapping, IDictionary<string, PlaceholderTarget> placeholderTargetMap,
+            Action<object, string> patternEntitySaveAction, bool isCopyOperation,
+            EntityDuplicationExportInfo entityDuplicationExportInfo = null)
+        {
+            var configuration = new ImportConfiguration(_generateCuid)
+            {
+                ImportType = ImportType.CreatePattern,
+                ImportMode = ImportMode.CreateFromPattern,
+                IsCopyOperation = isCopyOperation
+            };
+            ImportContext.PatternUuid = patternUuid;
+            ImportContext.SubPatternUuids = subPatternUuids;
+            ImportContext.PatternBoundaryEntityToOwnerMapping = patternBoundaryToOwnerMap;
+            ImportContext.PatternBoundaryEntityToNameMapping = patternBoundaryToNameMapping;
+            ImportContext.PatternPlaceholderToEntityMap = placeholderTargetMap;
+            ImportContext.PatternEntitySaveAction = patternEntitySaveAction;
+            ImportContext.EntityDuplicationExportInfo = entityDuplicationExportInfo;
+            ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(contextId));
+
+            ReadXmi(stream, session, configuration);
+        }
+
+        /// <summary>
+        /// Restores a project or organization from an earlier export of it: entities still there
+        /// are merged, missing ones are created again.
+        /// </summary>
+        public void RestoreSystemOrOrganizationFromXmiStream(Stream stream, object topmostOrganizationId, object projectOrOrganizationId, RiaSession session)
+        {
+            var configuration = new ImportConfiguration(_generateCuid)
+            {
+                ImportType = ImportType.Restore,
+                ImportMode = ImportMode.Merge,
+                ApplyUuid = true,
+                IsSameContext = true
+            };
+            ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(projectOrOrganizationId));
+            ReadXmi(stream, session, configuration);
+        }
+
+        /// <summary>
+        /// Reads the header into the context, then hands each top-level entity element to the
+        /// importer of its type: created, or merged into the entity it matches when merging.
+        /// </summary>
+        private void ReadXmi(Stream stream, RiaSession session, ImportConfiguration configuration)
+        {
+            var context = ImportContext;
+            context.RiaSession = session;
+            context.NHibernateSession = session.GetNHibernateSession();
+            context.Configuration = configuration;
+            context.Initialize();
+
+            using (var reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = false, IgnoreWhitespace = true }))
+            {
+                reader.MoveToContent();
+                int entityDepth = reader.Depth + 2;
+                while (reader.Read())
+                {
+                    if (reader.NodeType != XmlNodeType.Element)
+                    {
+                        continue;
+                    }
+
+                    if (reader.LocalName == XmiExportConstants.Element_ExportInfo)
+                    {
+                        reader.CollectProjectOrOrganizationExportInfos(context.XmiFileProjects, context.XmiFileOrganizations);
+                        context.XmiFileContextsInitialized = true;
+                    }
+                    else if (reader.Depth == entityDepth)
+                    {
+                        var importer = context.GetImporterInstanceByName(reader.LocalName);
+                        if (importer == null)
+                        {
+                            throw new ImportException("No importer found for entity '" + reader.LocalName + "'.");
+                        }
+
+                        using (var entityReader = reader.ReadSubtree())
+                        {
+                            entityReader.Read();
+                            object entity;
+                            if (configuration.ImportMode == ImportMode.Merge && importer.TryGetEntity(entityReader, context, out entity) && entity != null)
+                            {
+                                importer.MergeEntityFromElement(context.NHibernateSession.GetIdentifier(entity), null, null, entityReader, context);
+                            }
+                            else
+                            {
+                                importer.CreateEntityFromElement(null, null, entityReader, context);
+                            }
+                        }
+                    }
+                }
+            }
+
+            context.EnsureNoLeftoverReferences();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Finds the concrete classes deriving from the given exporter or importer base whose
+        /// context type fits, as entity type to handler type.
+        /// </summary>
+        internal static IEnumerable<KeyValuePair<Type, Type>> FindHandlers(Type genericBase, Type contextType)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    types = ex.Types.Where(t => t != null).ToArray();
+                }
+
+                foreach (var type in types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters))
+                {
+                    for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+                    {
+                        if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == genericBase)
+                        {
+                            var arguments = baseType.GetGenericArguments();
+                            if (arguments[1].IsAssignableFrom(contextType) && type.GetConstructor(Type.EmptyTypes) != null)
+                            {
+                                yield return new KeyValuePair<Type, Type>(arguments[0], type);
+                            }
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}
