@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailboxService
             // enumeration later, ends in NotSupportedException instead of a null client.
             switch (configuration.EmailReceiveClientKind)
             {
-                case EmailReceiveClientKind.MicrosoftExchange:
+                case EmailReceiveClientKind.Exchange:
                     // Exchange takes the server settings without the trailing flag the IMAP and
                     // POP3 readers get, so a change to that flag does not reach it.
                     return new ExchangeMailReceiveClient(configuration.ServerAddress, configuration.UserName, configuration.Password, configuration.UseSsl, configuration.ServerPort);

@@ -8,7 +8,7 @@ using System.Net;
 
 namespace Microsoft.Exchange.WebServices.Data
 {
-    public enum WellKnownFolderName { Calendar }
+    public enum WellKnownFolderName { Calendar, Inbox }
 
     public enum BodyType { HTML, Text }
 

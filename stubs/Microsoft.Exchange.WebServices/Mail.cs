@@ -1,0 +1,118 @@
+// Stand-in for the EWS Managed API (Microsoft.Exchange.WebServices.Data): the mail types and members
+// the mailbox reader calls. An Exchange server can't be had here and is not rebuilt: every call that
+// would go to the server (Bind, FindItems, Load, Delete) fails as it does when the server at
+// ExchangeService.Url can't be reached.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Microsoft.Exchange.WebServices.Data
+{
+    public enum Importance { Low, Normal, High }
+
+    /// <summary>A page of a folder's items: how many, from which offset.</summary>
+    public sealed class ItemView
+    {
+        public ItemView(int pageSize)
+        {
+            PageSize = pageSize;
+        }
+
+        public int PageSize { get; }
+        public int Offset { get; set; }
+    }
+
+    /// <summary>A condition on the items a search returns.</summary>
+    public abstract class SearchFilter
+    {
+        /// <summary>Items received at or after the given time.</summary>
+        public sealed class IsGreaterThanOrEqualTo : SearchFilter
+        {
+            public IsGreaterThanOrEqualTo(DateTime receivedSince)
+            {
+                ReceivedSince = receivedSince;
+            }
+
+            public DateTime ReceivedSince { get; }
+        }
+    }
+
+    /// <summary>One page of found items.</summary>
+    public sealed class FindItemsResults<TItem> : IEnumerable<TItem>
+    {
+        private readonly List<TItem> _items = new List<TItem>();
+
+        public bool MoreAvailable { get; private set; }
+        public int? NextPageOffset { get; private set; }
+
+        public IEnumerator<TItem> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>A mail folder on the server.</summary>
+    public sealed class Folder
+    {
+        private readonly ExchangeService _service;
+
+        private Folder(ExchangeService service)
+        {
+            _service = service;
+        }
+
+        public int TotalCount { get; private set; }
+
+        public static Folder Bind(ExchangeService service, WellKnownFolderName name)
+        {
+            throw service.Unreachable("Folder.Bind");
+        }
+
+        public FindItemsResults<EmailMessage> FindItems(SearchFilter filter, ItemView view)
+        {
+            throw _service.Unreachable("Folder.FindItems");
+        }
+    }
+
+    /// <summary>A sender or recipient.</summary>
+    public sealed class EmailAddress
+    {
+        public string Name { get; set; }
+        public string Address { get; set; }
+    }
+
+    /// <summary>A mail on the server.</summary>
+    public sealed class EmailMessage
+    {
+        private readonly ExchangeService _service;
+
+        public EmailMessage(ExchangeService service)
+        {
+            _service = service;
+        }
+
+        public ItemId Id { get; private set; }
+        public string Subject { get; set; }
+        public MessageBody Body { get; set; }
+        public EmailAddress From { get; set; }
+        public List<EmailAddress> ToRecipients { get; } = new List<EmailAddress>();
+        public List<EmailAddress> CcRecipients { get; } = new List<EmailAddress>();
+        public List<EmailAddress> BccRecipients { get; } = new List<EmailAddress>();
+        public DateTime DateTimeReceived { get; private set; }
+        public Importance Importance { get; set; }
+
+        public static EmailMessage Bind(ExchangeService service, ItemId id)
+        {
+            throw service.Unreachable("EmailMessage.Bind");
+        }
+
+        public void Load()
+        {
+            throw _service.Unreachable("EmailMessage.Load");
+        }
+
+        public void Delete(DeleteMode deleteMode)
+        {
+            throw _service.Unreachable("EmailMessage.Delete");
+        }
+    }
+}
