@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             long id = (long)propInfo.GetValue(contextEntity,null);
 
 
-            session.GetNHibernateSession().DeleteEntity(id, type);
+            EntityConflictExtensions.DeleteEntity(session.GetNHibernateSession(), id, type);
 
             return null;
         }
@@ -315,7 +315,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 entitiesToDelete.Add(contextElement.Id, typeof(HierarchicalQueryContextElement));
             }
 
-            nHibernateSession.DeleteEntities(entitiesToDelete);
+            EntityConflictExtensions.DeleteEntities(nHibernateSession, entitiesToDelete);
 
             foreach (Guid projectUuid in orgGuids)
             {
@@ -1419,7 +1419,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     // This bulk delete runs after every id has been collected. Dictionary.Add
                     // throws ArgumentException on a duplicate id, for example a SettingGroup
                     // listed both under the project and under a project user.
-                    session.GetNHibernateSession().DeleteEntities(entitiesToDelete);
+                    EntityConflictExtensions.DeleteEntities(session.GetNHibernateSession(), entitiesToDelete);
 
                     // IsDeleted is set in the same transaction that removes the content. If this
                     // phase fails, the flag is rolled back together with the deletions.
@@ -1476,7 +1476,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     var nHibernateSession = session.GetNHibernateSession();
 
-                    nHibernateSession.DeleteEntities(entitiesToDelete);
+                    EntityConflictExtensions.DeleteEntities(nHibernateSession, entitiesToDelete);
                     // The ProjectSettings elements are not owned by the project's hierarchy. They
                     // are found by a "ProjectUuid" property whose string value matches the project
                     // Uuid. The Uuid is read before the delete because the entity is gone

@@ -14,6 +14,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
+using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Transform;
 using Ixtevo.RiaFramework.RiaServices;

@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                     }
 
                 // The server side of a relationship expands to its single target stereotype.
-                case nameof(IRshipServer.ArtifactRshipServer):
+                case nameof(ArtifactRelationship.ArtifactRshipServer):
                     {
                         if (!ProcessArtifactProperty(
                             propertyInfo.Name,
@@ -317,8 +317,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
                 // Parent and client navigations both resolve to the relationship's source
                 // stereotype.
-                case nameof(IRshipParent.ArtifactRshipParent):
-                case nameof(IRshipClient.ArtifactRshipClient):
+                case nameof(ArtifactRelationship.ArtifactRshipParent):
+                case nameof(ArtifactRelationship.ArtifactRshipClient):
                     {
                         if (!ProcessArtifactProperty(
                             propertyInfo.Name,
@@ -557,7 +557,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                 // General artifact relationships and server relationships both expand to the
                 // available server stereotypes.
                 case nameof(IElement.ArtifactRelationships):
-                case nameof(IRshipSource.ServerArtifactRelationships):
+                case nameof(IElement.ServerArtifactRelationships):
                     {
                         if (InternalProcessArtifactProperty(session, propertyInfo.Name,
                             contextStereoType,
@@ -573,7 +573,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                     }
 
                 // Client relationships expand to the available client stereotypes.
-                case nameof(IRshipTarget.ClientArtifactRelationships):
+                case nameof(IElement.ClientArtifactRelationships):
                     {
                         if (InternalProcessArtifactProperty(
                         session,

@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                     continue;
                 }
 
-                var attr = EntityWrapper.DomainEntityWrapperAttribute.GetFromType(knownEntityOrWrapperType);
+                var attr = RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute.GetFromType(knownEntityOrWrapperType);
                 // Wrappers with no attribute or no wrapped entity type are skipped.
                 if (attr?.EntityType == null)
                 {
