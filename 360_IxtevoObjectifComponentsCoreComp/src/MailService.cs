@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         {
             switch (mailClientKind)
             {
-                case EmailReceiveClientKind.Microsoft_Exchange:
+                case EmailReceiveClientKind.Exchange:
                     return MailReceiveProtocolKind.Exchange;
                 case EmailReceiveClientKind.POP3:
                     return MailReceiveProtocolKind.Pop3;
@@ -406,7 +406,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     mail.MailPriority = MailPriority.Low;
                     break;
                 case "Normal":
-                    mail.MailPriority = MailPriority.Normal;
+                    mail.MailPriority = MailPriority.Medium;
                     break;
                 case "High":
                     mail.MailPriority = MailPriority.High;

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             MetamodelLocalizationKey = propertyInfo.DeclaringType.FullName + "|" + propertyInfo.Name;
             Name = propertyInfo.Name;
 
-            SubsetsPropertyKind = SubsetsPropertyKind.Unknown;
+            SubsetsPropertyKind = SubsetsPropertyKind.None;
             SubsetsPropertyName = null;
             SubsetsSubTypeName = null;
         }
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             MetamodelLocalizationKey = contextTypeFullName + "|" + methodName;
             Name = methodName;
 
-            SubsetsPropertyKind = SubsetsPropertyKind.Unknown;
+            SubsetsPropertyKind = SubsetsPropertyKind.None;
             SubsetsPropertyName = null;
             SubsetsSubTypeName = null;
         }
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
         public Type ContextType { get; private set; }
 
-        public bool HasSubsetsAttribute => SubsetsPropertyKind != SubsetsPropertyKind.Unknown;
+        public bool HasSubsetsAttribute => SubsetsPropertyKind != SubsetsPropertyKind.None;
 
         public bool IsCollectionProperty { get; set; }
 
@@ -73,13 +73,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
         public string SubsetsSubTypeName { get; private set; }
 
-        public bool SubsetsClientElement => SubsetsPropertyKind == SubsetsPropertyKind.SubsetsClientElement;
+        public bool SubsetsClientElement => SubsetsPropertyKind == SubsetsPropertyKind.ClientElement;
 
-        public bool SubsetsClients => SubsetsPropertyKind == SubsetsPropertyKind.SubsetsClients;
+        public bool SubsetsClients => SubsetsPropertyKind == SubsetsPropertyKind.Clients;
 
-        public bool SubsetsServerElement => SubsetsPropertyKind == SubsetsPropertyKind.SubsetsServerElement;
+        public bool SubsetsServerElement => SubsetsPropertyKind == SubsetsPropertyKind.ServerElement;
 
-        public bool SubsetsServers => SubsetsPropertyKind == SubsetsPropertyKind.SubsetsServers;
+        public bool SubsetsServers => SubsetsPropertyKind == SubsetsPropertyKind.Servers;
 
         public bool SubsetsOwnedElements => SubsetsPropertyKind.SubsetsOwnedElements();
 

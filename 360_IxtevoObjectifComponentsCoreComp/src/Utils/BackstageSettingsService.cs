@@ -32,13 +32,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         private const string Setting_ContentDashBoardUuid = "ContentDashBoardUuid";
 
         /// <summary>
-        /// Global settings only ever yield DashBoard or IxtevoResources. When no group, no uuid,
-        /// or no usable dashboard exists, the result falls back to IxtevoResources with null id
+        /// Global settings only ever yield ShowDashBoard or ShowDefault. When no group, no uuid,
+        /// or no usable dashboard exists, the result falls back to ShowDefault with null id
         /// and name.
         /// </summary>
         public static void GetBackstageContentGeneralSettings(RiaSession session, out BackstageContentKind backstageContentKind, out EntityId backstageContentDashBoardId, out string backstageContentDashBoardName)
         {
-            backstageContentKind = BackstageContentKind.IxtevoResources;
+            backstageContentKind = BackstageContentKind.ShowDefault;
             backstageContentDashBoardId = null;
             backstageContentDashBoardName = null;
             // Starts empty so that a missing group leads into the "not found" branch of
@@ -56,23 +56,23 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             bool contentDashBoardFound = GetBackstageContentDashBoard(session, contentDashBoardUuid, out backstageContentDashBoardId, out backstageContentDashBoardName);
             if (contentDashBoardFound)
             {
-                backstageContentKind = BackstageContentKind.DashBoard;
+                backstageContentKind = BackstageContentKind.ShowDashBoard;
             }
             else
             {
                 // if no dashboard is found, the GUI needs a defined kind of backstage content, else the wizard won't remove the content of the dialog
-                backstageContentKind = BackstageContentKind.IxtevoResources;
+                backstageContentKind = BackstageContentKind.ShowDefault;
             }
         }
 
         /// <summary>
-        /// Per-user variant. With no ApplicationSettings row, everything stays None / NoContext /
+        /// Per-user variant. With no ApplicationSettings row, everything stays ShowDefault / NoContext /
         /// null. A stored Context is kept only if the user can still open it, and a stored
         /// DashBoard kind is dropped if the dashboard no longer resolves.
         /// </summary>
         public static void GetBackstageContentUserSettings(RiaSession session, DatabaseUser databaseUser, out BackstageContentKind backstageContentKind, out EntityId backstageContentDashBoardId, out string backstageContentDashBoardName, out OpenContextKind openLastContextAfterLogin, out EntityId backstageContentOpenContextId, out string backstageContentOpenContextName)
         {
-            backstageContentKind = BackstageContentKind.None;
+            backstageContentKind = BackstageContentKind.ShowDefault;
             openLastContextAfterLogin = OpenContextKind.ShowNoContext;
             backstageContentDashBoardId = null;
             backstageContentDashBoardName = null;
@@ -119,11 +119,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             bool contentDashBoardFound = GetBackstageContentDashBoard(session, contentDashBoardUuid, out backstageContentDashBoardId, out backstageContentDashBoardName);
             // The dashboard id and name are still returned for other kinds when found. Only the
             // kind is reset here.
-            if (backstageContentKind == BackstageContentKind.DashBoard
+            if (backstageContentKind == BackstageContentKind.ShowDashBoard
                 && contentDashBoardFound == false)
             {
                 // if the dashboard is not found, no dashboard should be used as backstage content, else the GUI can not initialize
-                backstageContentKind = BackstageContentKind.None;
+                backstageContentKind = BackstageContentKind.ShowDefault;
             }
         }
 
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             }
 
             string contentDashBoardUuid = null;
-            if (backstageContentSettings.BackstageContentKind == BackstageContentKind.DashBoard
+            if (backstageContentSettings.BackstageContentKind == BackstageContentKind.ShowDashBoard
                 && backstageContentSettings.ContentDashBoardId != null)
             {
                 IElement dashBoard = session.QueryEntity<IElement>(backstageContentSettings.ContentDashBoardId);
