@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             // USER GROUPS can be nested an some instances are more than 20 levels deep. We therefore
             // traverse all ProjectGroups manually and return a 'virtual' DatabaseUserID
             // assigned to ProjectGroups.
-            string sql = BuildProjectGroupToDatabaseUserQuery(project.Id, project.ProjectStatus == ProjectStatusKind.Tutorial);
+            string sql = BuildProjectGroupToDatabaseUserQuery(project.Id, project.ProjectKind == ProjectKind.Tutorial);
 
             // Each row is (RootID, DatabaseUserID), one per user reachable from a top-level group
             // of the project.

@@ -908,7 +908,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                 return (TArtefact)domainEntityWrapper;
             }
 
-            return (TArtefact)element;
+            return (TArtefact)(object)element;
         }
 
         private TArtefact CreateArtefactInstance(RiaSession session, IDomainElement domainElement)
@@ -1069,6 +1069,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
         {
             // This cast throws InvalidCastException if the owner is not a TOwner.
             Init(session, importingDataCultureInfo, artefactIdentifierPropertyName, (TOwner)targetOwnerForNewArtefacts, workloadUnit, createNewArtefacts, changeExistingArtefacts, userDefaultArtefactTypeName);
+        }
+
+        void IArtefactImporter.PostImportArtefacts(RiaSession session, IEnumerable<object> artefacts, IElement targetOwner)
+        {
+            // Like Init, the owner cast throws InvalidCastException if it is not a TOwner.
+            PostImportArtefacts(session, artefacts.Cast<TArtefact>(), (TOwner)targetOwner);
         }
 
         protected virtual long CalculateWorkloadFromString(string workloadAsString)

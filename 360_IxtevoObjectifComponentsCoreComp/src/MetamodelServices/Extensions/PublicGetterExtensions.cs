@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             this Dictionary<string, EntityPropertyInfo> publicGetters,
             RiaSession session,
             PropertyInfo contextPropertyInfo,
-            StereoTypePropertyNavigationInfo navigationPropertyInfo)
+            StereoTypePropertyNavigationInfo navigationPropertyInfo = null)
         {
             // The reflected property's name serves as both display name and dictionary key, so two
             // properties with the same name in one dictionary collide on Add.
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             string propertyKey,
             string propertyValue,
             PropertyInfo contextPropertyInfo,
-            StereoTypePropertyNavigationInfo navigationPropertyInfo)
+            StereoTypePropertyNavigationInfo navigationPropertyInfo = null)
         {
             // Passes no context stereotype, so the descriptor gets no StereoTypeId and the session
             // is not queried for one.
@@ -390,7 +390,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             string propertyValue,
             PropertyInfo contextPropertyInfo,
             IStereoType contextStereoType,
-            StereoTypePropertyNavigationInfo navigationPropertyInfo)
+            StereoTypePropertyNavigationInfo navigationPropertyInfo = null)
         {
             // Localization keys are collected in order: the navigation step first, then the
             // context property, so the most specific key for the path comes first.
