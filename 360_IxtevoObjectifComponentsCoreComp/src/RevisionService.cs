@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // Decryption transform.
             using (var fileStream = new ExportImportEncryptedStream(tempFileName, ExportImportEncryptedStream.TransformType.Encryption))
             {
-                new EntityRevisionsExport.EntityRevisionsExport().ExportEntityAsXmi(nHibernateSession, systemRevisionId, projectIds, fileStream, mappableEntities,
+                new EntityComponent.EntityRevisionsExport.EntityRevisionsExport().ExportEntityAsXmi(nHibernateSession, systemRevisionId, projectIds, fileStream, mappableEntities,
                     revisionEntityId.RevisionPointId, exportType, exportContextKind);
                 // Only normal exports are audit-logged. Restore and compare exports are logged by
                 // their own flow or not at all.

@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
             {
                 // The parent navigation is expanded into one entry per stereotype allowed as a
                 // parent in the current context. If the lookup fails, the property is dropped.
-                case nameof(IElement.ArtifactParent):
+                case nameof(Artifact.ArtifactParent):
                     {
                         // V7-272 #25588 CrossProject
                         if (!ProcessArtifactProperty(propertyInfo.Name, contextStereoType,
