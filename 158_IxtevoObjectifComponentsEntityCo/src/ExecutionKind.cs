@@ -9,6 +9,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         ACTIVITY_RECURSIVE,
         ARTIFACT,
         ARTIFACT_RECURSIVE,
-        ORGANIZATION_RECURSIVE
+        ORGANIZATION_RECURSIVE,
+        ExecutionVariant,
+        PlanningPeriod
     }
 }

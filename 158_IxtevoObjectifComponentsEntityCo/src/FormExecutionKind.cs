@@ -4,6 +4,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         CreateAndEdit,
         Create,
-        Edit
+        Edit,
+        Readonly,
+        NotConfigurable
     }
 }

@@ -4,6 +4,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         Refinement,
         Extension,
-        RefinementAndExtention
+        RefinementAndExtention,
+        RestructuringStereotypeHierarchy,
+        PatternComposition,
+        External
     }
 }

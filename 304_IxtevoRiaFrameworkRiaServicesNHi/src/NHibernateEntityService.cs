@@ -569,7 +569,7 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
                 {
                     long contextId = 0;
                     ContextKind contextKind = default(ContextKind);
-                    RiaContextService.TryGetContextId(element.ElementHierarchyId, ref contextId, ref contextKind);
+                    RiaContextService.TryGetContextId(element.ElementHierarchyId, out contextId, out contextKind);
 
                     entityId.ContextId = contextId;
                     entityId.ContextKind = contextKind;

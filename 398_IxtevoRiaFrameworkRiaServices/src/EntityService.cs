@@ -177,7 +177,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// <summary>
         /// The wrapper of the given subtype over an existing entity; null when the entity is null.
         /// </summary>
-        public static object GetWrapperInstance(RiaSession session, string subTypeName, object instance)
+        public static IDomainEntityWrapper GetWrapperInstance(RiaSession session, string subTypeName, object instance)
         {
             EntityWrapperInformation information;
             if (!EntityWrapperInformation.TryGet(subTypeName, out information))
@@ -190,22 +190,22 @@ namespace Ixtevo.RiaFramework.RiaServices
             }
             if (information.WrapperType.IsInstanceOfType(instance))
             {
-                return instance;
+                return (IDomainEntityWrapper)instance;
             }
-            return information.ConstructorForExistingEntityWrapper.Invoke(new[] { session, instance is IDomainEntityWrapper ? ((IDomainEntityWrapper)instance).GetInstance() : instance });
+            return (IDomainEntityWrapper)information.ConstructorForExistingEntityWrapper.Invoke(new[] { session, instance is IDomainEntityWrapper ? ((IDomainEntityWrapper)instance).GetInstance() : instance });
         }
 
         /// <summary>
         /// A new entity of the given subtype with its wrapper.
         /// </summary>
-        public static object GetWrapperInstance(RiaSession session, string subTypeName)
+        public static IDomainEntityWrapper GetWrapperInstance(RiaSession session, string subTypeName)
         {
             EntityWrapperInformation information;
             if (!EntityWrapperInformation.TryGet(subTypeName, out information) || information.ConstructorForNewEntityWrapper == null)
             {
                 throw new ArgumentException(string.Format("'{0}' is not a known entity wrapper type with a constructor (RiaSession).", subTypeName), "subTypeName");
             }
-            return information.ConstructorForNewEntityWrapper.Invoke(new object[] { session });
+            return (IDomainEntityWrapper)information.ConstructorForNewEntityWrapper.Invoke(new object[] { session });
         }
 
         public static IEnumerable<Type> GetKnownEntityWrapperTypes()
@@ -227,7 +227,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// The extension methods of each wrapper type (by its full name): the public static methods
         /// of the classes marked with <see cref="EntityWrapperExtensionAttribute"/> for it.
         /// </summary>
-        public static IEnumerable<KeyValuePair<string, List<MethodInfo>>> GetKnownEntityWrapperExtensions()
+        public static IDictionary<string, List<MethodInfo>> GetKnownEntityWrapperExtensions()
         {
             return _wrapperExtensions.Value;
         }

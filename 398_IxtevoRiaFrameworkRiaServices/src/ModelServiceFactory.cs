@@ -2,6 +2,7 @@ namespace Ixtevo.RiaFramework.RiaServices
 {
     using System;
     using System.Collections.Generic;
+    using System.Data;
     using System.Linq;
 
     using Ixtevo.RiaFramework.RiaFilter;
@@ -28,6 +29,20 @@ namespace Ixtevo.RiaFramework.RiaServices
             return modelService != null;
         }
 
+        /// <summary>
+        /// The isolation level a request that runs the operation begins its transaction with: the
+        /// one an <see cref="IsolationLevelAttribute"/> of the service names for the operation id,
+        /// else ReadCommitted.
+        /// </summary>
+        public static IsolationLevel GetIsolationLevel(string serviceId, string operationId)
+        {
+            Type serviceType;
+            var attribute = serviceId != null && _serviceTypes.Value.TryGetValue(serviceId, out serviceType)
+                ? serviceType.GetCustomAttributes(typeof(IsolationLevelAttribute), true).Cast<IsolationLevelAttribute>().FirstOrDefault(a => a.OperationId == operationId)
+                : null;
+            return attribute == null ? IsolationLevel.ReadCommitted : attribute.Level;
+        }
+
         public static ViewData ExecuteCommand(RiaSession session, string serviceId, string operationId, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter = null)
         {
             IModelService modelService;
@@ -37,5 +52,23 @@ namespace Ixtevo.RiaFramework.RiaServices
             }
             return modelService.ExecuteCommand(operationId, session, contextEntity, inputViewDatas ?? new List<ViewData>(), filter ?? new List<Filter>());
         }
+    }
+
+    /// <summary>
+    /// The isolation level of the transaction in which an operation of a model service runs
+    /// (looked up by the operation id the service dispatches on).
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class IsolationLevelAttribute : Attribute
+    {
+        public IsolationLevelAttribute(string operationId, IsolationLevel level)
+        {
+            this.OperationId = operationId;
+            this.Level = level;
+        }
+
+        public string OperationId { get; private set; }
+
+        public IsolationLevel Level { get; private set; }
     }
 }

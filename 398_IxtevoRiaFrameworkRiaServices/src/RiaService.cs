@@ -629,7 +629,7 @@ namespace Ixtevo.RiaFramework.RiaServices
                 modified = session.GetModifiedEntityIds();
                 qualityAssessments.AddRange(session.QualityAssessmentInfos);
                 return operationResult;
-            });
+            }, ModelServiceFactory.GetIsolationLevel(modelServiceId, operationId));
             resultViewDataSubTrees = subTrees;
             modifiedEntities = modified;
             movedAndRemovedViewDataIds = removed;
@@ -651,7 +651,7 @@ namespace Ixtevo.RiaFramework.RiaServices
                 var result = Execute(session, modelServiceId, operationId, contextViewDataId, inputs, new List<Filter>());
                 qualityAssessments.AddRange(session.QualityAssessmentInfos);
                 return result;
-            });
+            }, ModelServiceFactory.GetIsolationLevel(modelServiceId, operationId));
             serverMessages = messages;
             qualityAssessmentInfos = qualityAssessments;
         }
@@ -822,7 +822,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// own that is committed when the work is done and rolled back when it fails. The
         /// session's messages are handed to the client.
         /// </summary>
-        private T Run<T>(SessionInfo sessionInfo, ConversationData conversationData, List<ServerMessageInfo> serverMessages, Func<RiaSession, T> work)
+        private T Run<T>(SessionInfo sessionInfo, ConversationData conversationData, List<ServerMessageInfo> serverMessages, Func<RiaSession, T> work, IsolationLevel isolationLevel = IsolationLevel.ReadCommitted)
         {
             var client = this.CheckSession(sessionInfo);
             if (conversationData != null)
@@ -835,7 +835,7 @@ namespace Ixtevo.RiaFramework.RiaServices
                 {
                     try
                     {
-                        session.BeginTransaction(IsolationLevel.ReadCommitted);
+                        session.BeginTransaction(isolationLevel);
                         T result = work(session);
                         session.InvokeBeforeOperationCompleted();
                         session.Commit();

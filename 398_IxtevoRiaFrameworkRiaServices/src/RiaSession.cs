@@ -385,6 +385,14 @@ namespace Ixtevo.RiaFramework.RiaServices
             return EntityService.QueryEntity<T>(this, id);
         }
 
+        /// <summary>
+        /// The entity as it stood at the given revision point of its context.
+        /// </summary>
+        public T QueryEntity<T>(long id, long contextRevisionPointId) where T : class
+        {
+            return EntityService.QueryEntity<T>(this, id, contextRevisionPointId);
+        }
+
         public object QueryEntity(EntityId entityId)
         {
             return EntityService.QueryEntity(this, entityId);
@@ -400,9 +408,14 @@ namespace Ixtevo.RiaFramework.RiaServices
             return EntityService.UnproxyEntity(this, entity);
         }
 
-        public object GetWrapperInstance(string subTypeName, object instance)
+        public IDomainEntityWrapper GetWrapperInstance(string subTypeName, object instance)
         {
             return EntityService.GetWrapperInstance(this, subTypeName, instance);
+        }
+
+        public IDomainEntityWrapper GetWrapperInstance(string subTypeName)
+        {
+            return EntityService.GetWrapperInstance(this, subTypeName);
         }
 
         public void AddModifiedEntities(params EntityId[] entityIds)

@@ -32,6 +32,8 @@ namespace Ixtevo.RiaFramework.RiaServices
         CreateRevisionStubEntities = 0x20000,
         UpdateRevisionStubEntities = 0x40000,
         DeleteRevisionStubEntities = 0x80000,
+        /// <summary>Entity queries of the session do not leave out entities marked as deleted.</summary>
+        Write = 0x100000,
 
         None = Standard,
         AllowRevisionSave = AllowRevisionAdd,

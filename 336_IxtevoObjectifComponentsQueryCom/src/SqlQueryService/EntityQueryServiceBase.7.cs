@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             }
 
             long contextId = 0L;
-            if (Ixtevo.RiaFramework.RiaServices.ContextServices.RiaContextService.TryGetContextId(hierarchicalOwnerId, ref contextId, ref contextKind))
+            if (Ixtevo.RiaFramework.RiaServices.ContextServices.RiaContextService.TryGetContextId(hierarchicalOwnerId, out contextId, out contextKind))
             {
                 return contextId;
             }

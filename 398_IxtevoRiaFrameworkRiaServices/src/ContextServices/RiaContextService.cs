@@ -57,20 +57,14 @@ namespace Ixtevo.RiaFramework.RiaServices.ContextServices
         }
 
         /// <summary>
-        /// Leaves contextId and contextKind as they are when the element has no known context.
+        /// contextId is 0 and contextKind its default when the element has no known context.
         /// </summary>
-        public static bool TryGetContextId(string elementHierarchyId, ref long contextId, ref ContextKind contextKind)
+        public static bool TryGetContextId(string elementHierarchyId, out long contextId, out ContextKind contextKind)
         {
+            contextId = 0;
+            contextKind = default(ContextKind);
             var service = ElementHierarchyContextService;
-            long foundId;
-            ContextKind foundKind;
-            if (service == null || elementHierarchyId == null || !service.TryGetContextId(elementHierarchyId, out foundId, out foundKind))
-            {
-                return false;
-            }
-            contextId = foundId;
-            contextKind = foundKind;
-            return true;
+            return service != null && elementHierarchyId != null && service.TryGetContextId(elementHierarchyId, out contextId, out contextKind);
         }
 
         public static TEntity GetElementContext<TEntity>(RiaSession session, EntityId elementId, ContextSearchOption contextSearchOption = ContextSearchOption.Default) where TEntity : class
