@@ -1120,7 +1120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // Entities that carry no security are not checked. Any other entity must pass the
                 // HasAccessKind test or the whole restore aborts before anything is exported or
                 // written.
-                if(entityId.ElementAccessKind == ElementKind.NoSecurability)
+                if(entityId.ElementAccessKind == AccessKind.NotDefined)
                 {
                     continue;
                 }
