@@ -1,12 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.DomainServiceInterceptor;
-using Ixtevo.RiaFramework.RiaServices.UniversalReferenceConverter;
 using System.ServiceModel;
 using System.Linq;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.Localization;
 
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers;
