@@ -1369,7 +1369,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             // Forms whose stereotype hierarchy ends in one of the supported relationship
             // hierarchies are removed last, for every collected form.
             return availableForms.Where(form =>
-                    !Constants.FormStereoTypeFilters.SupportedRelationshipStereoTypeHierarchies.Any(hierarchy =>
+                    !CoreViewDatas.Constants.FormStereoTypeFilters.SupportedRelationshipStereoTypeHierarchies.Any(hierarchy =>
                         form.ContextStereoType.GetStereoTypeHierarchy(session).EndsWith(hierarchy)));
         }
 
