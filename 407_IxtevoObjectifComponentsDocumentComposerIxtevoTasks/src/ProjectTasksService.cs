@@ -48,6 +48,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoTasks
                 task.Finish = Date(Value(element, "Finish"));
                 task.Duration = Span(Value(element, "Duration"));
                 task.Work = Span(Value(element, "Work"));
+                task.IsMilestone = Value(element, "Milestone") == "1";
                 if (int.TryParse(Value(element, "ConstraintType"), out int constraint) && constraint >= 0 && constraint < Constraints.Length)
                     task.Restriction = Constraints[constraint];
                 task.RestrictionDate = Date(Value(element, "ConstraintDate"));

@@ -14,6 +14,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoTasks
         public DateTime Finish { get; set; }
         public TimeSpan Duration { get; set; }
         public TimeSpan Work { get; set; }
+        public bool IsMilestone { get; set; }
         /// <summary>The constraint by the name of the activity restriction kinds (e.g. MustStartOn).</summary>
         public string Restriction { get; set; }
         /// <summary>The constraint's date; DateTime.MinValue where the file names none.</summary>

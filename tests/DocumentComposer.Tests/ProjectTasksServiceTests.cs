@@ -12,8 +12,8 @@ public class ProjectTasksServiceTests
 <Tasks>
  <Task><UID>0</UID><Name>Plan</Name><OutlineLevel>0</OutlineLevel></Task>
  <Task><UID>1</UID><Name>Phase</Name><OutlineLevel>1</OutlineLevel><Start>2026-01-05T08:00:00</Start></Task>
- <Task><UID>2</UID><Name>Design</Name><OutlineLevel>2</OutlineLevel><Duration>PT16H0M0S</Duration><ConstraintType>2</ConstraintType><ConstraintDate>2026-01-06T08:00:00</ConstraintDate></Task>
- <Task><UID>3</UID><Name>Build</Name><OutlineLevel>1</OutlineLevel><PredecessorLink><PredecessorUID>2</PredecessorUID></PredecessorLink></Task>
+ <Task><UID>2</UID><Name>Design</Name><Milestone>0</Milestone><OutlineLevel>2</OutlineLevel><Duration>PT16H0M0S</Duration><ConstraintType>2</ConstraintType><ConstraintDate>2026-01-06T08:00:00</ConstraintDate></Task>
+ <Task><UID>3</UID><Name>Build</Name><Milestone>1</Milestone><OutlineLevel>1</OutlineLevel><PredecessorLink><PredecessorUID>2</PredecessorUID></PredecessorLink></Task>
 </Tasks>
 <Assignments><Assignment><TaskUID>2</TaskUID><ResourceUID>7</ResourceUID><Work>PT6H0M0S</Work></Assignment></Assignments></Project>";
 
@@ -29,6 +29,7 @@ public class ProjectTasksServiceTests
         Assert.Equal(new DateTime(2026, 1, 6, 8, 0, 0), design.RestrictionDate);
         Assert.Equal(360L, design.AssignedStaff["Ann Lee"]);
         Assert.Equal(new[] { 2 }, root.Children[1].Predecessors);
+        Assert.True(root.Children[1].IsMilestone && !design.IsMilestone);
         Assert.Equal(DateTime.MinValue, root.Children[1].RestrictionDate);
     }
 }
