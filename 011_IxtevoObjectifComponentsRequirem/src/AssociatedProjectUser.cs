@@ -4,9 +4,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Ixtevo.RiaFramework.RiaServices.EntityHelpers;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-	using Ixtevo.RiaFramework.RiaServices.EntityWrapper.Collections;
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;

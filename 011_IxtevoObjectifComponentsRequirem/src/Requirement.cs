@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
-using Ixtevo.RiaFramework.RiaServices.Notification;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;

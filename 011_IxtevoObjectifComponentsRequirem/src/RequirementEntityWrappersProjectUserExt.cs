@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Ixtevo.RiaFramework.RiaServices.EntityHelpers;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 	using RiaEntityAttributes = Ixtevo.RiaFramework.RiaEntityAttributes;
 	    

@@ -23,8 +23,6 @@ using Ixtevo.Objectif.Components.WordComponent.WordConstants;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
-using Ixtevo.RiaFramework.RiaServices.RiaQuery;
-using Ixtevo.RiaFramework.RiaServices.RiaSwitch;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.WordComponent.WordViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;

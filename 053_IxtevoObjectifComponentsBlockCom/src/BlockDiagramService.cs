@@ -13,7 +13,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.DiagramServiceHelper;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices

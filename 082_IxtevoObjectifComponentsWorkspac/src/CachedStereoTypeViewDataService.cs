@@ -13,7 +13,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.AccessScope;
 using Ixtevo.RiaFramework.RiaServices.ContextServices;
-using Ixtevo.RiaFramework.RiaServices.Security;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataServices

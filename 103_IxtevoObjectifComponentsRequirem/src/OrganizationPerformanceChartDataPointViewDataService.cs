@@ -1,7 +1,6 @@
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.NHibernateServices;
 using System;
 using System.Collections.Generic;
 

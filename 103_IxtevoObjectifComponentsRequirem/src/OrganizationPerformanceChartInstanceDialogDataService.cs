@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.NHibernateServices;
 using System;
 using System.Collections.Generic;
 

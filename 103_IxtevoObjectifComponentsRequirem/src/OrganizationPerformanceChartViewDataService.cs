@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.NHibernateServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using NhExtensions = NHibernate.Linq;
 
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.QueryToNHibernate;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers;

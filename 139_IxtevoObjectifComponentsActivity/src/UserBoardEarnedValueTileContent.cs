@@ -7,8 +7,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
   using System.ComponentModel.DataAnnotations;
   using System.Collections.ObjectModel;
   using Ixtevo.RiaFramework.RiaServices;
-  using Ixtevo.RiaFramework.RiaServices.ExceptionManagement;
-  using Ixtevo.RiaFramework.RiaServices.Security;
   using Ixtevo.RiaFramework.RiaServices.Query;
   using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
   using Ixtevo.RiaFramework.RiaEntityAttributes;

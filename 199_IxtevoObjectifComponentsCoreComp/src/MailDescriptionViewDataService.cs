@@ -8,7 +8,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServices.Extensions;
     using Ixtevo.RiaFramework.RiaViewData;
 
     /// <summary>

@@ -12,7 +12,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServices.Extensions;
     using Ixtevo.RiaFramework.RiaViewData;
 
     /// <summary>

@@ -9,7 +9,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServices.Extensions;
 
     /// <summary>
     /// Builds the revision history dialog of a review, either from the live review or from one of

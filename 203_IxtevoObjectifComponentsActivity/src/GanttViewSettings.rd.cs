@@ -9,8 +9,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.QueryBuilder;
-using Ixtevo.RiaFramework.RiaServices.QueryBuilder.ClientQueryBuilder;
 
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
 

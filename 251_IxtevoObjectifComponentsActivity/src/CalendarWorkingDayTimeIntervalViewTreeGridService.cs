@@ -12,8 +12,6 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryM
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.RiaViewDataServices;
-using Ixtevo.RiaFramework.RiaServices.ViewDataServices;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 

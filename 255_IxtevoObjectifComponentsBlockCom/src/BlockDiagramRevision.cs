@@ -5,13 +5,10 @@ using System.Collections.ObjectModel;
 
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.DirectSoapService;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.RiaFramework.RiaServices.EntityRevision;
 
-using Ixtevo.RiaFramework.RiaServices.EntityRevisionExtensions;
 
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions

@@ -13,7 +13,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
-    using Ixtevo.RiaFramework.RiaServices.FilterHelpers;
 
 
     using System.ComponentModel;

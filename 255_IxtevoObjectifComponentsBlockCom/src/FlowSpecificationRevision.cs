@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.Extensions;
-using Ixtevo.RiaFramework.RiaServices.MessageBus;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers;

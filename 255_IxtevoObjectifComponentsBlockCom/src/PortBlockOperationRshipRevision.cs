@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-    using Ixtevo.RiaFramework.RiaServices.FilterHelpers;
 
 
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.EntityRevision;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 
 

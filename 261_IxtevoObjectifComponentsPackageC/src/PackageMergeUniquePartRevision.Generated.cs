@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
 	using System.Collections.ObjectModel;
 	using System.Windows;
 	using Ixtevo.RiaFramework.RiaServices;
-	using Ixtevo.RiaFramework.RiaServices.EntityMetadata;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 	using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.DiagramService;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using System.ComponentModel;
 

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.RiaFramework;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.DomainLogic;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 
 /*  EntityWrapperExtension for the type (EntityWrapperExtensionAttribute) FileProduct

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
     using System.Threading;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServices.EntityServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;

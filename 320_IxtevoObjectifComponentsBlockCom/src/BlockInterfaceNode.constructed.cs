@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.LazyClientMetadata;
 using Entities_DiagramEditor = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 

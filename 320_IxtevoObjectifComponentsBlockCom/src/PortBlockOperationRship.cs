@@ -10,7 +10,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.EntityWrapper.DelegateDefinitions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 /*  Entity Wrapper class PortBlockOperationRship

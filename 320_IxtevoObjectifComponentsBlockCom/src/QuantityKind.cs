@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	using System.Linq;
 	using System.Threading;
 	using System.Xml.Linq;
-	using Ixtevo.RiaFramework.RiaServices.AdditionalTypeCapabilities;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 	using Ixtevo.RiaFramework.RiaEntityAttributes;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;

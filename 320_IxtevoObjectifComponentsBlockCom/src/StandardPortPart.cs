@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Threading;
-    using Ixtevo.RiaFramework.RiaServices.EntityView;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaEntityAttributes;

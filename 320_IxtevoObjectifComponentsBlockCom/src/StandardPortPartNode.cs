@@ -7,12 +7,8 @@ using System.Linq;
 using Ixtevo.RiaFramework;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.Communication;
-using Ixtevo.RiaFramework.RiaServices.Communication.Utils;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.RiaFramework.RiaServices.Metadata;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.RiaFramework.RiaServices.Exceptions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 {

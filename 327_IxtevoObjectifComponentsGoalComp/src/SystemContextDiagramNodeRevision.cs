@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
     using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServices.EntityAccess;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using System;
     using System.Collections.ObjectModel;

@@ -129,4 +129,20 @@ namespace Ixtevo.RiaFramework.RiaServices
     public interface IRiaSession
     {
     }
+
+    /// <summary>
+    /// An element whose text is kept in the similarity search of the quality assessment.
+    /// </summary>
+    public interface ISimilaritySearchElement
+    {
+        /// <summary>
+        /// The properties whose values make up the search string; a change of another property
+        /// leaves the index as it is.
+        /// </summary>
+        IEnumerable<string> ObservedSimilaritySearchPropertyNames { get; }
+
+        string GetSimilaritySearchString();
+
+        string GetContentString();
+    }
 }

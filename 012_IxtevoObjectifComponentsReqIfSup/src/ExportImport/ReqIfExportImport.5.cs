@@ -13,7 +13,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 using System.IO;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Helper;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.RiaFramework.RiaServices.QueryParameters;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using System.Security.Cryptography;
 using NHibernate;

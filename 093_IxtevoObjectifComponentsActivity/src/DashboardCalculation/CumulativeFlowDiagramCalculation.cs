@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoard;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaServices.TransferObjects;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.DashboardCalculation
