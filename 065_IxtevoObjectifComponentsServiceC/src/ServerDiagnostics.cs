@@ -9,7 +9,6 @@ using System.Configuration;
 using System.Resources;
 using Ixtevo.Objectif.Components.ServiceComponent.SystemUtils;
 using log4net.Config;
-using Entities.Exceptions;
 using System.ServiceProcess;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer

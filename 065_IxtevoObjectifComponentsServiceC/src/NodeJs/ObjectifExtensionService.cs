@@ -1,4 +1,3 @@
-using Entities.Exceptions;
 using log4net;
 using System;
 using System.Collections.Concurrent;

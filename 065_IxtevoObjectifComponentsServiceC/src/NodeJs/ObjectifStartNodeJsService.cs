@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.ServiceComponent.SystemUtils;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Net.NetworkInformation;
-using Entities.Exceptions;
 using System.Net;
 using System.Threading;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
