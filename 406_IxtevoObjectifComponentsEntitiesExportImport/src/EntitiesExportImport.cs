@@ -10,6 +10,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Constants;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Pattern;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
@@ -39,8 +40,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         private const string ExportContext_Organization = "Organization";
         private const string ExportContext_PartialOrganization = "PartialOrganization";
 
-        private readonly bool _generateCuid;
-
         public EntitiesExportImport() : this(false)
         {
         }
@@ -49,7 +48,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public EntitiesExportImport(bool generateCuid)
         {
             _generateCuid = generateCuid;
-            ImportContext = new ImportContext();
+            ImportContext = new ImportContext { Configuration = new ImportConfiguration(generateCuid) };
+        }
+
+        private readonly bool _generateCuid;
+
+        /// <summary>The configuration of the import context; a context handed in without one gets a new one.</summary>
+        private ImportConfiguration Configuration
+        {
+            get { return ImportContext.Configuration ?? (ImportContext.Configuration = new ImportConfiguration(_generateCuid)); }
         }
 
         /// <summary>The context of the last import, with its XMI id to entity mappings.</summary>
@@ -187,6 +194,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 childOrganizationIds ?? new long[0], entityDuplicationExportInfo);
         }
 
+        /// <summary>
+        /// Writes a whole organization, with its child organizations as exported contexts.
+        /// </summary>
+        public void ExportOrganizationAsXmi(RiaSession session, object organizationId, object topmostOrganizationId, Stream stream,
+            bool revisionsEnabled, long replicationPointId)
+        {
+            var organization = session.Get<Organization>(organizationId);
+            var exportInfo = new XmiExportInfo(organizationId, topmostOrganizationId, ExportContextKind.Organization,
+                new Dictionary<object, Type> { { organizationId, typeof(Organization) } });
+            WriteXmi(session, exportInfo, stream, ExportContext_Organization, revisionsEnabled, replicationPointId, ExportType.Default,
+                organization.GetChildOrganizationIds(session.GetNHibernateSession()), null);
+        }
+
         private static void WriteXmi(RiaSession session, XmiExportInfo exportInfo, Stream stream, string exportContextKind,
             bool revisionsEnabled, long replicationPointId, ExportType exportType, IEnumerable<long> childOrganizationIds,
             EntityDuplicationExportInfo duplicationInfo)
@@ -318,13 +338,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public void CreateDatabaseFromXmiStream(Stream stream, RiaSession session)
         {
-            var configuration = new ImportConfiguration(_generateCuid)
-            {
-                ImportType = ImportType.CreateDatabase,
-                ImportMode = ImportMode.Create,
-                ApplyUuid = true
-            };
-            ReadXmi(stream, session, configuration);
+            var configuration = Configuration;
+            configuration.ImportType = ImportType.CreateDatabase;
+            configuration.ImportMode = ImportMode.Create;
+            configuration.ApplyUuid = true;
+            ReadXmi(stream, session);
         }
 
         /// <summary>
@@ -335,29 +353,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public object CreateProjectFromXmiStream(RiaSession session, Stream stream, ProjectCreationInfo projectCreationInfo,
             Action<RiaSession, Project, CreateOrgOrProjectImportSettings> afterImportAction)
         {
-            var configuration = new ImportConfiguration(_generateCuid)
-            {
-                ImportType = ImportType.Import,
-                ImportMode = ImportMode.Create,
-                CreateOrgOrProjectImportSettings = projectCreationInfo.CreateProjectSettings
-            };
-            if (projectCreationInfo.ProjectToOwnerOrganizationMapping != null)
-            {
-                foreach (var mapping in projectCreationInfo.ProjectToOwnerOrganizationMapping)
-                {
-                    ImportContext.ExternalOrganizationReferences[mapping.Key] = mapping.Value;
-                }
-            }
-
-            ReadXmi(stream, session, configuration);
-
-            var contextInfo = ImportContext.XmiFileProjects.Values.FirstOrDefault(p => !p.IsExternal);
-            object projectId;
-            if (contextInfo == null || !ImportContext.XmiIdToEntityIdMapping.TryGetEntityIdByXmiId(contextInfo.XmiId, out projectId))
-            {
-                throw new ImportException("The XMI file holds no project to create.");
-            }
-
+            object projectId = CreateContextFromXmiStream(session, stream, projectCreationInfo.CreateProjectSettings,
+                projectCreationInfo.ProjectToOwnerOrganizationMapping, ImportContext.XmiFileProjects.Values);
             var project = session.Get<Project>(projectId);
             if (!string.IsNullOrEmpty(projectCreationInfo.ProjectName))
             {
@@ -381,12 +378,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             Action<object, string> patternEntitySaveAction, bool isCopyOperation,
             EntityDuplicationExportInfo entityDuplicationExportInfo = null)
         {
-            var configuration = new ImportConfiguration(_generateCuid)
-            {
-                ImportType = ImportType.CreatePattern,
-                ImportMode = ImportMode.CreateFromPattern,
-                IsCopyOperation = isCopyOperation
-            };
+            var configuration = Configuration;
+            configuration.ImportType = ImportType.CreatePattern;
+            configuration.ImportMode = ImportMode.CreateFromPattern;
+            configuration.IsCopyOperation = isCopyOperation;
             ImportContext.PatternUuid = patternUuid;
             ImportContext.SubPatternUuids = subPatternUuids;
             ImportContext.PatternBoundaryEntityToOwnerMapping = patternBoundaryToOwnerMap;
@@ -396,7 +391,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             ImportContext.EntityDuplicationExportInfo = entityDuplicationExportInfo;
             ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(contextId));
 
-            ReadXmi(stream, session, configuration);
+            ReadXmi(stream, session);
         }
 
         /// <summary>
@@ -405,27 +400,95 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public void RestoreSystemOrOrganizationFromXmiStream(Stream stream, object topmostOrganizationId, object projectOrOrganizationId, RiaSession session)
         {
-            var configuration = new ImportConfiguration(_generateCuid)
-            {
-                ImportType = ImportType.Restore,
-                ImportMode = ImportMode.Merge,
-                ApplyUuid = true,
-                IsSameContext = true
-            };
+            var configuration = Configuration;
+            configuration.ImportType = ImportType.Restore;
+            configuration.ImportMode = ImportMode.Merge;
+            configuration.ApplyUuid = true;
+            configuration.IsSameContext = true;
             ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(projectOrOrganizationId));
-            ReadXmi(stream, session, configuration);
+            ReadXmi(stream, session);
+        }
+
+        /// <summary>
+        /// Merges an export of a project into that project (import of a project file into its system).
+        /// </summary>
+        public void UpdateSystemFromXmiStream(Stream stream, object topmostOrganizationId, long projectId, RiaSession session, ImportType importType)
+        {
+            var configuration = Configuration;
+            configuration.ImportType = importType;
+            configuration.ImportMode = ImportMode.Merge;
+            configuration.ApplyUuid = true;
+            ImportContext.AddContextProjectOrOrganization(projectId);
+            ReadXmi(stream, session);
+        }
+
+        /// <summary>
+        /// Creates a new organization from an organization export under the parent named in the
+        /// creation info, renames it as given and runs the after-import action.
+        /// </summary>
+        /// <returns>The id of the new organization.</returns>
+        public object CreateOrganizationFromXmiStream(RiaSession session, Stream stream, OrganizationCreationInfo organizationCreationInfo,
+            Action<RiaSession, Organization, CreateOrgOrProjectImportSettings> afterImportAction)
+        {
+            object organizationId = CreateContextFromXmiStream(session, stream, organizationCreationInfo.CreateOrganizationSettings,
+                organizationCreationInfo.OrganizationToOwnerOrganizationMapping, ImportContext.XmiFileOrganizations.Values);
+            var organization = session.Get<Organization>(organizationId);
+            if (!string.IsNullOrEmpty(organizationCreationInfo.OrganizationName))
+            {
+                organization.Name = organizationCreationInfo.OrganizationName;
+            }
+            if (!string.IsNullOrEmpty(organizationCreationInfo.OrganizationShortName))
+            {
+                organization.ShortName = organizationCreationInfo.OrganizationShortName;
+            }
+
+            afterImportAction?.Invoke(session, organization, organizationCreationInfo.CreateOrganizationSettings);
+            return organizationId;
+        }
+
+        /// <summary>
+        /// Creates the entities of a project or organization export as new ones; the exported
+        /// owner contexts stand for the entities they are mapped to.
+        /// </summary>
+        /// <returns>The id of the created context, the first one of the file that is not external.</returns>
+        private object CreateContextFromXmiStream<TInfo>(RiaSession session, Stream stream, CreateOrgOrProjectImportSettings settings,
+            IDictionary<string, object> ownerMapping, IEnumerable<TInfo> contextInfos)
+            where TInfo : ExportImportBaseComponent.XmiExportImport.Abstractions.IContextExportInfo
+        {
+            var configuration = Configuration;
+            configuration.ImportType = ImportType.Import;
+            configuration.ImportMode = ImportMode.Create;
+            configuration.CreateOrgOrProjectImportSettings = settings;
+            if (ownerMapping != null)
+            {
+                foreach (var mapping in ownerMapping)
+                {
+                    ImportContext.ExternalOrganizationReferences[mapping.Key] = mapping.Value;
+                }
+            }
+
+            ReadXmi(stream, session);
+
+            var contextInfo = contextInfos.FirstOrDefault(c => !c.IsExternal);
+            object contextId;
+            if (contextInfo == null || !ImportContext.XmiIdToEntityIdMapping.TryGetEntityIdByXmiId(contextInfo.XmiId, out contextId))
+            {
+                throw new ImportException("The XMI file holds no project or organization to create.");
+            }
+
+            return contextId;
         }
 
         /// <summary>
         /// Reads the header into the context, then hands each top-level entity element to the
         /// importer of its type: created, or merged into the entity it matches when merging.
         /// </summary>
-        private void ReadXmi(Stream stream, RiaSession session, ImportConfiguration configuration)
+        private void ReadXmi(Stream stream, RiaSession session)
         {
             var context = ImportContext;
+            var configuration = Configuration;
             context.RiaSession = session;
             context.NHibernateSession = session.GetNHibernateSession();
-            context.Configuration = configuration;
             context.Initialize();
 
             using (var reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = false, IgnoreWhitespace = true }))
