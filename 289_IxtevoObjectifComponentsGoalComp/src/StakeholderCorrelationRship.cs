@@ -215,5 +215,71 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get { return Instance.AllProperties; }
 		}
+
+		[DomainElementProperty, LargeTextFormat("RTF")]
+		public string Content
+		{
+			get
+			{
+                string value = "";
+                // FirstOrDefault takes the first match, so if more than one property has this
+                // name, the later ones are ignored.
+                IDomainDependencyProperty domainPropertyDomainDependencyProperty = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Content");
+                if (domainPropertyDomainDependencyProperty != null)
+                {
+                    if (domainPropertyDomainDependencyProperty.ValueAsRtf != null)
+                    {
+                        value = domainPropertyDomainDependencyProperty.ValueAsRtf;
+                    }
+                }
+                return value;
+            }
+			set
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Content");
+				if (property == null)
+				{
+					property = new IDomainDependencyProperty();
+					property.PropertyName = "Content";
+					property.DomainDependency = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Content");
+				Instance.Touch();
+			}
+		}
+
+		[DomainElementProperty, LargeTextFormat("RTF")]
+		public string Effect
+		{
+			get
+			{
+                string value = "";
+                IDomainDependencyProperty domainPropertyDomainDependencyProperty = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Effect");
+                if (domainPropertyDomainDependencyProperty != null)
+                {
+                    if (domainPropertyDomainDependencyProperty.ValueAsRtf != null)
+                    {
+                        value = domainPropertyDomainDependencyProperty.ValueAsRtf;
+                    }
+                }
+                return value;
+            }
+			set
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Effect");
+				if (property == null)
+				{
+					property = new IDomainDependencyProperty();
+					property.PropertyName = "Effect";
+					property.DomainDependency = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Effect");
+				Instance.Touch();
+			}
+		}
 	}
 }

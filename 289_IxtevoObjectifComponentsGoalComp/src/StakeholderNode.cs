@@ -196,6 +196,52 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
 		}
 
+		[Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement), "SemanticElement", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
+		public virtual Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder Stakeholder
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetSemanticElementAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder" ? new Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.SemanticElement = null; return; }
+				if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value.GetInstance())) Instance.SemanticElement = value.Instance;
+			}
+		}
 
+		[Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "Owner", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")]
+		public virtual GoalDiagram GoalDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetParentAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram" ? new GoalDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "Owner", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")]
+		public virtual IDomainEntityWrapper RequirementsDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.GetInstance() as IElement;
+			}
+		}
 	}
 }

@@ -196,6 +196,42 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
 		}
 
+		[DomainElementProperty()]
+		public long Weight
+		{
+			get
+			{
+                long result = 0;
+                // The first property named "Weight" wins. A missing property or a null value both
+                // read as 0, so 0 does not tell "unset" apart from an explicit zero.
+                IDomainDependencyProperty? baseproperty = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Weight");
+
+                if (baseproperty != null)
+                {
+                    if (baseproperty.ValueAsLong != null)
+                    {
+                        result = (long)baseproperty.ValueAsLong;
+                    }
+                }
+
+                return result;
+            }
+			set
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Weight");
+				if (property == null)
+				{
+					property = new IDomainDependencyProperty();
+					property.PropertyName = "Weight";
+					property.DomainDependency = Instance;
+				}
+				else if (property.ValueAsLong == value) return;
+				property.ValueAsLong = value;
+				EntityUpdated("Weight");
+				Instance.Touch();
+			}
+		}
+
 		[Subsets(typeof(IElement), "DiagramElements", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink")]
 		public virtual IList<StakeholderReqInterestLink> StakeholderReqInterestLinks
 		{
@@ -268,6 +304,42 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 				if (Instance == null) return;
 				if (value == null) { Instance.ServerElement = null; return; }
 				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = value.GetInstance() as IElement;
+			}
+		}
+
+		[DomainElementProperty]
+        [LargeTextFormat("RTF")]
+		public string Description
+		{
+			get
+			{
+                string result = "";
+                // A missing property or a null RTF value reads as an empty string, never null.
+                IDomainDependencyProperty? baseproperty = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Description");
+
+                if (baseproperty != null)
+                {
+                    if (baseproperty.ValueAsRtf != null)
+                    {
+                        result = (string)baseproperty.ValueAsRtf;
+                    }
+                }
+
+                return result;
+            }
+			set
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				if (property == null)
+				{
+					property = new IDomainDependencyProperty();
+					property.PropertyName = "Description";
+					property.DomainDependency = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Description");
+				Instance.Touch();
 			}
 		}
 	}
