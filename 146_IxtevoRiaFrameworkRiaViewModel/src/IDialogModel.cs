@@ -66,5 +66,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         EntityId ParentIdForCreateReference { get; set; }
         string CustomSaveServiceId { get; set; }
         string CustomSaveOperationId { get; set; }
+        string CustomEditServiceId { get; set; }
+        string CustomEditOperationId { get; set; }
+        /// <summary>
+        /// The view model the dialog was opened from, held weakly.
+        /// </summary>
+        WeakReference OwnerViewModel { get; set; }
+        new EntityId ContextEntityId { get; set; }
+        bool IsReadOnly { get; set; }
+        string Name { get; }
     }
 }

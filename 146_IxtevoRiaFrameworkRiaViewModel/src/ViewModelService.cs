@@ -550,7 +550,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel,
         EntityId ownerEntityId,
-        int depth,
+        int depth = 0,
         ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
@@ -820,6 +820,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       return Instance.ExecuteOperation(modelServiceId, operationId, context, inputViewModel, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
+    }
+
+    public static ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel context)
+    {
+      return ExecuteOperation(modelServiceId, operationId, context, Enumerable.Empty<ViewModel>());
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel contextViewModel, EntityId devianceContextEntity)
