@@ -19,6 +19,21 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
 
         private static readonly Lazy<Dictionary<string, IPredicate>> _predicates = new Lazy<Dictionary<string, IPredicate>>(ReadPredicates);
 
+        private static readonly Lazy<List<ITypeFilter>> _typeFilters = new Lazy<List<ITypeFilter>>(() =>
+            KnownTypes.GetImplementations(typeof(ITypeFilter))
+                      .Where(t => t.GetConstructor(Type.EmptyTypes) != null)
+                      .Select(t => (ITypeFilter)Activator.CreateInstance(t))
+                      .ToList());
+
+        /// <summary>
+        /// True when one of the type filters found among the application's assemblies forbids the
+        /// type to the session (e.g. by the user's profile).
+        /// </summary>
+        public static bool IsTypeForbidden(RiaSession session, Type type)
+        {
+            return type != null && _typeFilters.Value.Any(f => f.IsTypeForbidden(session, type.FullName));
+        }
+
         /// <summary>
         /// The predicates by name that can judge elements of the given type.
         /// </summary>
@@ -137,5 +152,13 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
             }
             return predicates;
         }
+    }
+
+    /// <summary>
+    /// Forbids types (by full name) to a session.
+    /// </summary>
+    public interface ITypeFilter
+    {
+        bool IsTypeForbidden(RiaSession session, string typeFullName);
     }
 }
