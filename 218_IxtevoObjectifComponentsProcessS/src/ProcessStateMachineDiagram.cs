@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     // Explanation links belong to the diagram component, so their wrapper is
                     // resolved by name through the entity service instead of being constructed
                     // here.
-                    result.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink", instance));
+                    result.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink", instance));
                 }
                 return result;
             }
@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 {
                     // Note nodes are also wrapped through the entity service by type name, so the
                     // result is typed only as IDomainEntityWrapper.
-                    result.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.NoteNode", instance));
+                    result.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.NoteNode", instance));
                 }
                 return result;
             }

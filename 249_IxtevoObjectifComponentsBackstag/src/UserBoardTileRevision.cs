@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersR
 
 				foreach (var revision in referenceRevisions)
 				{
-					result.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions.UserBoardOrganizationResourcePlanningTileContentRevision", revision));
+					result.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions.UserBoardOrganizationResourcePlanningTileContentRevision", revision));
 				}
 
 				return result;
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersR
 
 				foreach (var revision in referenceRevisions)
 				{
-					result.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions.UserBoardEarnedValueTileContentRevision", revision));
+					result.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions.UserBoardEarnedValueTileContentRevision", revision));
 				}
 
 				return result;

@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // by name through EntityService, so the list is typed as the common wrapper
                 // interface.
                 foreach (IAbstractDiagramEdgeRevision item in elements.OfType<IAbstractDiagramEdgeRevision> ().Where ((IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink"))
-                    result.Add ((IDomainEntityWrapper)EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", item));
+                    result.Add (EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", item));
                 return result;
             }
         }
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // Note nodes are also built by wrapper type name. If that name cannot be resolved,
                 // the effect depends on GetWrapperInstance rather than on this class.
                 foreach (IAbstractDiagramNodeRevision item in elements.OfType<IAbstractDiagramNodeRevision> ().Where ((IAbstractDiagramNodeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.NoteNode"))
-                    result.Add ((IDomainEntityWrapper)EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", item));
+                    result.Add (EntityService.GetWrapperInstance (RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", item));
                 return result;
             }
         }

@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				// The requirement wrapper is created through the entity service by its type name.
 				IDomainElement server = Instance.GetServerElementAs<IDomainElement>();
 				return (server != null && server.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
-					? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", server)
+					? EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", server)
 					: null;
 			}
 			set

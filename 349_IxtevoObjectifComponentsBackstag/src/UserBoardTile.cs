@@ -727,7 +727,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 // IDomainEntityWrapper, so this class needs no compile-time reference to the
                 // wrapper type in the activity component.
                 foreach (IDomainElement instance in ((IEnumerable<IDomainElement>) readOnlyCollection).Where<IDomainElement>((Func<IDomainElement, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent")))
-                    list.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent", (object) instance));
+                    list.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent", (object) instance));
                 return list;
             }
         }
@@ -748,7 +748,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 // The content is looked up by type name in the same way as the resource planning
                 // contents; the returned list is a fresh copy on each call.
                 foreach (IDomainElement instance in ((IEnumerable<IDomainElement>) readOnlyCollection).Where<IDomainElement>((Func<IDomainElement, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent")))
-                    list.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent", (object) instance));
+                    list.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent", (object) instance));
                 return list;
             }
         }
