@@ -47,6 +47,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
 
         private Stream _content;
 
+        private CryptoStream _crypto;
+
         private long _position;
 
         public ExportImportEncryptedStream(string fileName, TransformType transformType)
@@ -127,10 +129,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
             {
                 throw new NotSupportedException();
             }
-            if (_content != _baseStream)
-            {
-                _content.Dispose();
-            }
+            this.CloseContent();
             _baseStream.Seek(0, SeekOrigin.Begin);
             _content = this.OpenReader();
             _position = 0;
@@ -146,12 +145,40 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         {
             if (disposing && _content != null)
             {
-                // Closing the outermost stream flushes each transform and closes the file.
-                _content.Dispose();
+                this.CloseContent();
                 _baseStream.Dispose();
                 _content = null;
             }
             base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Closes the transforms above the file. The encryption's last block is written (or, when
+        /// reading, read to its end) before its stream is closed, as that stream gives up its
+        /// transform first.
+        /// </summary>
+        private void CloseContent()
+        {
+            if (_content != _baseStream)
+            {
+                if (_crypto != null && !_writing)
+                {
+                    var rest = new byte[4096];
+                    while (_crypto.Read(rest, 0, rest.Length) > 0)
+                    {
+                    }
+                }
+                _content.Dispose();
+            }
+            if (_crypto != null)
+            {
+                if (_writing)
+                {
+                    _crypto.FlushFinalBlock();
+                }
+                _crypto.Dispose();
+                _crypto = null;
+            }
         }
 
         private Stream OpenWriter()
@@ -171,9 +198,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
                     random.GetBytes(salt);
                 }
                 _baseStream.Write(salt, 0, salt.Length);
-                target = new CancellableCryptoStream(_baseStream, CreateAlgorithm(salt).CreateEncryptor(), CryptoStreamMode.Write);
+                target = _crypto = new CancellableCryptoStream(_baseStream, CreateAlgorithm(salt).CreateEncryptor(), CryptoStreamMode.Write);
             }
-            return new GZipStream(target, CompressionMode.Compress);
+            return new GZipStream(target, CompressionMode.Compress, _crypto != null);
         }
 
         private Stream OpenReader()
@@ -207,8 +234,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
                     {
                         throw new InvalidDataException("The export file is cut short.");
                     }
-                    var decrypted = new CancellableCryptoStream(new NonClosingStream(_baseStream), CreateAlgorithm(salt).CreateDecryptor(), CryptoStreamMode.Read);
-                    return new GZipStream(decrypted, CompressionMode.Decompress);
+                    _crypto = new CancellableCryptoStream(new NonClosingStream(_baseStream), CreateAlgorithm(salt).CreateDecryptor(), CryptoStreamMode.Read);
+                    return new GZipStream(_crypto, CompressionMode.Decompress, true);
                 default:
                     throw new InvalidDataException("The export file is stored in an unknown way.");
             }
