@@ -15,6 +15,14 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
     public class QueryAccessRestrictionAttribute : Attribute
     {
         /// <summary>
+        /// A bare marker allows no access: the element is hidden from queries, forms and
+        /// extensions.
+        /// </summary>
+        public QueryAccessRestrictionAttribute() : this(QueryAccessRestrictionKind.NoAccess)
+        {
+        }
+
+        /// <summary>
         /// One kind applies to query, form and extension access alike. The assignment in the body
         /// repeats what the chained call already set.
         /// </summary>

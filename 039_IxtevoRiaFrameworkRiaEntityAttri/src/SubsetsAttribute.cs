@@ -46,6 +46,15 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
             SubTypeName = subTypeName;
         }
 
+        /// <summary>
+        /// The sub type given as a list, as the generated wrappers write it; its first name is the
+        /// SubTypeName.
+        /// </summary>
+        public SubsetsAttribute(Type elementType, string propertyName, string[] subTypeNames)
+            : this(elementType, propertyName, subTypeNames?.FirstOrDefault())
+        {
+        }
+
         public static SubsetsAttribute GetFromType(PropertyInfo propertyInfo)
         {
             if (propertyInfo == null)
