@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
             // Notification and recalculation come before the deleted check, so deleted elements
             // still notify watchers and update dependent formulas.
-            NotifyObservingUsers(session, contextElement, ReasonForSendingNotification.ChangedElment);
+            NotifyObservingUsers(session, contextElement, ReasonForSendingNotification.ElementChanged);
             HandleElementUpdated(session, contextElement);
 
             if (contextElement.IsEntityDeleted)
@@ -100,10 +100,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         {
             try
             {
-                // Dissolved elements are mailed at once; other reasons are deferred to the commit.
+                // Deleted elements are mailed at once; other reasons are deferred to the commit.
                 // Each call adds a new anonymous handler that cannot be removed, so repeated calls
                 // send repeated notifications.
-                if (reasonForSendingNotification == ReasonForSendingNotification.DissolvedElment)
+                if (reasonForSendingNotification == ReasonForSendingNotification.ElementDeleted)
                 {
                     MailNotificationCreator.NotifyObservingUsers(session, contextElement, reasonForSendingNotification,
                         observedOwnersToBeIncluded);
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             RegisterElementsToRecalculateFormulaProperties(session,
                 FormulaPropertyService.GetAffectedElementsOnElementMoved(session, contextElement, previousOwner));
             NotifyObservingUsersOfPreviousOwners(session, contextElement, previousOwner,
-                ReasonForSendingNotification.MovedElement);
+                ReasonForSendingNotification.ElementMoved);
             // The moved element always gets a revision, while the old owner gets one only when its
             // state machine asks for it. Mails are off here because watchers have already been
             // notified of the move above.

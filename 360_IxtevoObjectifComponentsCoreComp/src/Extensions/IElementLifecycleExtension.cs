@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Extensions
 
 			var riaSession = session.GetRiaSession();
 			CreateRevisionService.HandleElementSaved(riaSession, element);
-			NotifyOwners(session, element, ReasonForSendingNotification.ElementCreated);
+			NotifyOwners(session, element, ReasonForSendingNotification.ElementAdded);
 		}
 
 		private void NotifyOwners(ISession session, IElement element, ReasonForSendingNotification reasonForSendingNotification)
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Extensions
 			// reasons.
 			if (owner is Activity &&
 			    !(element is Activity) &&
-			    reasonForSendingNotification is ReasonForSendingNotification.ElementDeleted or ReasonForSendingNotification.ElementMoved or ReasonForSendingNotification.ElementRelationCreated or ReasonForSendingNotification.ElementCreated)
+			    reasonForSendingNotification is ReasonForSendingNotification.ElementDeleted or ReasonForSendingNotification.ElementMoved or ReasonForSendingNotification.ElementAdded)
 			{
 				return;
 			}

@@ -49,10 +49,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Extensions
                     }
 
                     // The receiver is always created with German as the language.
-                    var receiver = new Receiver(projectUser.User.DatabaseUser, MailNotificationContentCreator.Language.De);
+                    var receiver = new Receiver(projectUser.User.DatabaseUser, MailNotificationContentCreator.Language.DE);
                     // Added to siumulated project -> Sending a notification to the project controller about the adding of the to do process
                     var notificationRequest = new SystemNotification(
-                        riaSession, receiver, projectUser.Project, ReasonForSendingNotification.AddToDoProcessToProjectAssociation);
+                        riaSession, receiver, projectUser.Project, ReasonForSendingNotification.AssignedToProject);
                     SessionOutbox.SendSystemNotification(riaSession, notificationRequest);
 
                     // The system notification is always queued; the mail goes out only when a mail
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Extensions
                     // The current database user's full name and e-mail are passed as the sender
                     // details of the mail.
                     var mailRequests = MailNotificationContentCreator.CreateMailRequests(
-                        riaSession, projectUser.Project, ReasonForSendingNotification.AddToDoProcessToProjectAssociation,
+                        riaSession, projectUser.Project, ReasonForSendingNotification.AssignedToProject,
                         null, null, null, new[] { receiver }, databaseUser.FullName, databaseUser.EMail);
 
                     // Sending emails
