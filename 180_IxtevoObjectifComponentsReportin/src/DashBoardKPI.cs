@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
         /// Gets or sets the value for the attribute Ixtevo.Objectif.Components.ReportingComponent.DashBoardKPI:StereoType.
 	    /// </summary>
 	    /// <returns>The value as Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType.</returns>
-	    [Subsets(typeof(IElement), "StereoType", null)]
+	    [Subsets(typeof(IElement), "StereoType")]
 	    public Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType StereoType
 	    {
 	    	get { 
@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
         /// Gets the value for the attribute Ixtevo.Objectif.Components.ReportingComponent.DashBoardKPI:AllProperties.
 	    /// </summary>
 	    /// <returns>The value as System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty>.</returns>
-	    [Subsets(typeof(IElement), "AllProperties", null)]
+	    [Subsets(typeof(IElement), "AllProperties")]
 	    public System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties
 	    {
 	    	get { 
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 		/// <returns>
 		/// The value as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement.
 		/// </returns>
-		[Subsets(typeof(IElement), "ReferencedElement", null)]
+		[Subsets(typeof(IElement), "ReferencedElement")]
 		public virtual Ixtevo.Objectif.Components.EntityComponent.Entities.IElement ContextElement
 		{
 			get

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 		/// The composed collection Ixtevo.Objectif.Components.EntityComponent.Package:DomainElements as System.Collections.Generic.IList<Ixtevo.Objectif.Components.ReportingComponent.DashBoard>.
 		/// </returns>
 		[ExtensionMethodWrapperType(typeof(Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard))]
-		[Subsets(typeof(IElement), "DomainElements", null)]
+		[Subsets(typeof(IElement), "DomainElements")]
 		public static System.Collections.Generic.IList<Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard> GetDashBoards(this Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage iPackage, RiaSession session)
 		{
 			IList<Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard> result = new List<Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard>();
