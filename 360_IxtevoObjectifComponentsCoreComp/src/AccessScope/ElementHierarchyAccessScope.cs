@@ -1084,10 +1084,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                 try
                 {
                     organizationUsers.Add(new OrganizationUserInfo(
-                        hierarchicalOwnerId: (string)queryResult[0],
+                        parentOrganizationHid: (string)queryResult[0],
                         databaseUserId: (long)queryResult[1],
                         isAdmin: (bool)queryResult[2],
-                        accessKind: (AccessKind)queryResult[3]
+                        rightsInOrganization: (AccessKind)queryResult[3]
                             ));
                 }
                 catch
