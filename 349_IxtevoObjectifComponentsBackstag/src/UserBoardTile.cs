@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     /// </summary>
     [DomainEntityWrapper(typeof (IDomainElement))]
     [GuaranteedAcceessKind(AccessKind.Read | AccessKind.Read | AccessKind.Create)]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+    [QueryAccessRestriction]
     [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class UserBoardTile : AbstractDomainEntityWrapper
     {
@@ -821,7 +821,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         /// Gets/sets the attribute <c>CustomColor</c> of entity type <c>BigDomainElement</c>
         /// </summary>
         [DomainElementProperty]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction]
         public long CustomColor
         {
             get
