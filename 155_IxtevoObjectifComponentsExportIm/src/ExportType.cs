@@ -19,6 +19,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         Variant,
 
         // Used for the export of merged template data
-        MergeFromTemplate
+        MergeFromTemplate,
+        UPGRADE
     }
 }

@@ -24,6 +24,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         MergeIntoVariant = 9,
 
         // import mode to export the selected branch to a variant and then load this variant into the base database
-        MergeFromVariant = 10
+        MergeFromVariant = 10,
+        UpdateVariantConfiguration = 11
     }
 }

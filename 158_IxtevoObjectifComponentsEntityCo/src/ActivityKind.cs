@@ -4,6 +4,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         Activity ,
         LocalActivityReference ,
-        RemoteActivityReference 
+        RemoteActivityReference,
+        Actor 
     }
 }

@@ -4,6 +4,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         Undefined,
         Image,
-        Icon
+        Icon,
+        Vector,
+        Document
     }
 }

@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Create,
         Edit,
         Readonly,
-        NotConfigurable
+        NotConfigurable,
+        Inline
     }
 }

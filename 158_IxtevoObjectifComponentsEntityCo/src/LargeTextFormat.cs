@@ -4,6 +4,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         Undefined,
         RTF,
-        XML
+        XML,
+        PlainText
     }
 }

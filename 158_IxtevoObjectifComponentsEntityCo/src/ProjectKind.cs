@@ -4,6 +4,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         TemplateProject,
         Project,
-        Tutorial
+        Tutorial,
+        Simulated
     }
 }

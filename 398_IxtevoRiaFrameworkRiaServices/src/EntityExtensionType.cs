@@ -23,5 +23,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         Delete = DeleteEntity,
         OnSave = SaveEntity,
         OnUpdate = UpdateEntityProperty,
+        AfterInsertOrUpdate = SaveEntity | UpdateEntityProperty,
+        IElementLifeCycleExtension = DeleteEntity | SaveEntity | UpdateEntityProperty,
     }
 }

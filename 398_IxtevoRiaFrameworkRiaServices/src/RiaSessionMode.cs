@@ -34,6 +34,8 @@ namespace Ixtevo.RiaFramework.RiaServices
         DeleteRevisionStubEntities = 0x80000,
         /// <summary>Entity queries of the session do not leave out entities marked as deleted.</summary>
         Write = 0x100000,
+        UpdateXrefId = 0x200000,
+        UpdateInfoArchitect = 0x400000,
 
         None = Standard,
         AllowRevisionSave = AllowRevisionAdd,

@@ -3,6 +3,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
     public enum VariantMergeContext
     {
         Project,
-        Organization
+        Organization,
+        OverwriteAll
     }
 }
