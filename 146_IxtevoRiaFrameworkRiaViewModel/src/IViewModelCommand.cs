@@ -47,7 +47,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         bool IsTopLevelCommandInContextMenu { get; }
         string ContextMenuGroupName { get; }
         string AvailableForStereoType { get; }
-        RiaViewData.EntityId DevianceContextEntityId { get; }
+        RiaViewData.EntityId DevianceContextEntityId { get; set; }
         Dictionary<string, string> Localizations { get; }
         string DisplayNameFallback { get; }
         IEnumerable<CommandCreatingTypesAttribute> CommandCreatingTypes { get; }

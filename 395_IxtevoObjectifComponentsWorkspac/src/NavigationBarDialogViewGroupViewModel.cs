@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         /// <summary>
         /// New groups sort their sub-elements by smart name until the view changes this.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.SmartName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         public TreeViewSortCriteria SubElementsSortCriteria
         {

@@ -386,7 +386,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			get { return _subElements; }
 		}
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NAME_ASC;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{
 			get { return _subElementsSortCriteria; }

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         /// <summary>
         /// Sub-elements start sorted by name ascending until the user picks another criterion.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NAME_ASC;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private ObservableCompositeList _subElements;
 
         /// <summary>

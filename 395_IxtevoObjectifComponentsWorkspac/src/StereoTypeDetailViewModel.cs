@@ -79,16 +79,16 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 		private string _hierarchicalSuperStereotypeId;
 
 		private ViewModelCollection<StereoTypeStaticPropertyViewModel> _staticProperties = new ViewModelCollection<StereoTypeStaticPropertyViewModel>();
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeAscending;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 		private readonly ViewModelCollection<StereoTypePropertyTypeViewModel> _propertyTypes = new ViewModelCollection<StereoTypePropertyTypeViewModel>();
 		private readonly ViewModelCollection<StereoTypeAggregationViewModel> _parentStereoTypeAggregations = new ViewModelCollection<StereoTypeAggregationViewModel>();
 		private readonly ViewModelCollection<StereoTypeTextSnippetViewModel> _textSnippets = new ViewModelCollection<StereoTypeTextSnippetViewModel>();
 		private readonly ViewModelCollection<DocumentTemplateForStereotypeViewModel> _availableDocumentTemplates = new ViewModelCollection<DocumentTemplateForStereotypeViewModel>();
 		private readonly ViewModelCollection<HierarchicalQueryForStereotypeViewModel> _availableHierarchicalQueries = new ViewModelCollection<HierarchicalQueryForStereotypeViewModel>();
 		private ObservableCompositeList _hierarchicalQueriesList = new ObservableCompositeList();
-		private TreeViewSortCriteria _hierarchicalQueriesSortCriteria = TreeViewSortCriteria.NameAscending;
+		private TreeViewSortCriteria _hierarchicalQueriesSortCriteria = TreeViewSortCriteria.Name;
 		private ObservableCompositeList _documentTemplatesList = new ObservableCompositeList();
-		private TreeViewSortCriteria _documentTemplatesSortCriteria = TreeViewSortCriteria.NameAscending;
+		private TreeViewSortCriteria _documentTemplatesSortCriteria = TreeViewSortCriteria.Name;
 
 		public bool? DialogResult { get; set; }
 
@@ -427,6 +427,19 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 					FirePropertyChanged("Visible");
 				}
 			}
+		}
+
+		/// <summary>
+		/// A name is required.
+		/// </summary>
+		private void ValidateName()
+		{
+			string error = null;
+			if (string.IsNullOrEmpty(Name))
+			{
+				error = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+			}
+			SetValidationError(nameof(Name), error);
 		}
 
 		protected override void Validate()
@@ -1942,7 +1955,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 		}
 
 
-		private TreeViewSortCriteria _textSnippetListSortCriteria = TreeViewSortCriteria.PositionAscending;
+		private TreeViewSortCriteria _textSnippetListSortCriteria = TreeViewSortCriteria.Position;
 		private ObservableCompositeList _textSnippetList = new ObservableCompositeList();
 
 		public ObservableCompositeList TextSnippetList

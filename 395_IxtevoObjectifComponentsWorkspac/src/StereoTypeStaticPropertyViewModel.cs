@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
                     {
                         validationError = (string)LocalizationService.Localize(explicitValidity);
                     }
-                    else if(!IdentifierValidation.IsExplicitIdentifierPattern(_valueAsString, ref explicitValidity))
+                    else if(!IdentifierValidation.IsExplicitIdentifierPattern(_valueAsString, out explicitValidity))
                     {
                         validationError = (string)LocalizationService.Localize(explicitValidity);
                     }

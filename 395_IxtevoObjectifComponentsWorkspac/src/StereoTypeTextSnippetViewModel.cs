@@ -53,6 +53,19 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 		}
 		/// <summary>Default constructor for ViewModel Factory</summary>
 		public StereoTypeTextSnippetViewModel() { }
+		/// <summary>
+		/// A name is required.
+		/// </summary>
+		private void ValidateName()
+		{
+			string error = null;
+			if (string.IsNullOrEmpty(Name))
+			{
+				error = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+			}
+			SetValidationError(nameof(Name), error);
+		}
+
 		protected override void Validate()
 		{
 			ValidateName();

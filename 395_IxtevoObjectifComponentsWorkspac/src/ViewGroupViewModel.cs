@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         /// <summary>
         /// Until a caller sets another value, entries are sorted by type and then by name.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AllElementsSortedByTypeAndName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
         public TreeViewSortCriteria SubElementsSortCriteria {
             get => _subElementsSortCriteria;
             set {

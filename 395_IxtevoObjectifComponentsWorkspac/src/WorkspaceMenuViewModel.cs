@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 					// A synthetic element that stands for the foreign context, identified by the
 					// context id as both id and context.
 					elementViewModel.Init(new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", entityOrDevianceEntityId.ContextId.ToString(), 0L, string.Empty, string.Empty, entityOrDevianceEntityId.ContextId));
-					elementViewModel.StereoTypeId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType", entityOrDevianceEntityId.StereoTypeId);
+					elementViewModel.StereoTypeId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType", entityOrDevianceEntityId.StereoTypeId, 0L);
 					return (ViewModelService.ExecuteOperation(WorkspaceServiceId, "GetDefaultFormId", elementViewModel, elementViewModel, new List<ViewModel>()) as ElementViewModel)?.EntityId;
 				}
 				ProjectViewModel activeContextProject = GetActiveContextProject();

@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             SetValidationError("PaneKind", errorString);
         }
 
-        public WorkspacePaneContentViewModel CreatePaneContent(ViewModel content)
+        public WorkspacePaneContentViewModel CreatePaneContent(ViewModel content = null)
         {
             var paneContent = CreateItemInWorkspacePaneContents(true);
             paneContent.Content = content;

@@ -240,11 +240,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         {
             // There can only be one parent pane with kind Content Container
             // So take the first one we find. If it does not exist, create it
-            var workspacePaneViewModel = WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.ContentPaneContainer);
+            var workspacePaneViewModel = WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.ContentContainer);
 
             if (workspacePaneViewModel == null)
             {
-                workspacePaneViewModel = CreateWorkspacePane(WorkspacePaneKind.ContentPaneContainer);
+                workspacePaneViewModel = CreateWorkspacePane(WorkspacePaneKind.ContentContainer);
                 // The new container is put in the view model cache so that later lookups by
                 // instance id can find it. RemovePaneFromCacheAndFactory removes it from that
                 // cache again.
@@ -253,14 +253,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
             // There can only be one pane with kind content for each container so, take the first one we find
             // or create it if it does not exist
-            var contentPaneViewModel = workspacePaneViewModel.WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.ContentPane);
+            var contentPaneViewModel = workspacePaneViewModel.WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.Content);
 
             if (contentPaneViewModel == null)
             {
                 // A new content pane goes to the left of its siblings: every existing sibling
                 // moves right by one and the new pane takes position 0. With siblings at 0 and 1,
                 // for example, they become 1 and 2.
-                contentPaneViewModel = workspacePaneViewModel.CreateWorkspacePane(WorkspacePaneKind.ContentPane);
+                contentPaneViewModel = workspacePaneViewModel.CreateWorkspacePane(WorkspacePaneKind.Content);
                 ViewModelCache.CacheViewModel(contentPaneViewModel);
 
                 // all content panes should be positioned to "left"
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             // Both the container and its content pane are created on demand by the call in this
             // condition, so the exception is thrown only if that call leaves the container without
             // a content pane.
-            if (GetOrCreateContentContainerPane().WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.ContentPane) is not { } workspacePaneViewModel)
+            if (GetOrCreateContentContainerPane().WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.Content) is not { } workspacePaneViewModel)
             {
                 throw new Exception($"content pane not initialized");
             }

@@ -24,7 +24,7 @@ using System.Linq;
 	        StereoTypePropertyTypeViewModel propertyType = contextViewModel.CreateItemInPropertyTypes(true);
             // A new property type starts as Boolean with plain-text large-text format until the
             // user changes it.
-            propertyType.Type = global::Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PropertyTypeType.Boolean;
+            propertyType.Type = global::Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PropertyTypeType.PTT_BOOLEANPROPERTY;
 	        propertyType.LargeTextFormat = global::Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Text;
             propertyType.Position = newPosition;
 	        

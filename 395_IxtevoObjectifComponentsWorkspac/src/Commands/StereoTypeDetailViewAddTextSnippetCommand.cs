@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     {
         public override void Execute(StereoTypeDetailViewModel contextViewModel, object contextView)
         {
-            var newTemplateSnippetName = LocalizationManager.Instance.LocalizeString(nameof(Strings.StereoTypesViewDialog_TextSnippet_Prefix));
+            var newTemplateSnippetName = LocalizationManager.Instance.LocalizeString("StereoTypesViewDialog_TextSnippet_Prefix");
             // Non-breaking spaces (char 160) in the localized prefix become plain spaces so the
             // generated names use the same separator as the numbered suffix.
             newTemplateSnippetName = newTemplateSnippetName.Replace(System.Convert.ToChar(160).ToString(CultureInfo.InvariantCulture), " ");

@@ -48,10 +48,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
 								        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait);
 								        // Inserted into the parent's "SubStereoTypes" query
-								        // result, not as the last entry.
+								        // result.
 								        ViewModelService.InsertViewModelAndQueryResult<SystemStereoTypeViewModel>(
 								            parentViewModel, 
-								            stereoTypeDetailViewModel, queryPropertyId, isLast: false);
+								            stereoTypeDetailViewModel, queryPropertyId);
 								    }
 								}
 								else
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 				contextViewModel.DialogResult = false;
 				// Removes the view model and its children from the factory before closing the
 				// panes that show it.
-				ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, removeChildren: true);
+				ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, withChildren: true);
 				WpfViewService.PaneService.ClosePanesInDocumentContentHost(contextViewModel);
 			}
 			finally

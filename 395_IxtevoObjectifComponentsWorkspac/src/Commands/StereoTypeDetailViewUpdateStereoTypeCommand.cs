@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 // when a context exists.
                 if (contextViewModel.Icon != null && activeContext != null)
                 {
-                    ViewModelService.RefreshViewModel(activeContext, queryDepth: 0);
+                    ViewModelService.RefreshViewModel(activeContext, 0);
 
                     // Runs after the refresh so the hierarchy is told about the new type once the
                     // context holds it.

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             ViewModel selectedElement = null;
             // If the current stereotype is not found in the dialog tree, nothing is preselected
             // and no error is raised.
-            if (dialogModel.TryGetChildViewModel(contextViewModel.AcceptedStereoTypeId, ref selectedElement, true))
+            if (dialogModel.TryGetChildViewModel(contextViewModel.AcceptedStereoTypeId, out selectedElement, true))
             {
                 dialogModel.SelectedElement = selectedElement;
             }

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 {
                     // update if not opened:
                     // The date mask can have changed if the user continues to work with a reference date after closing the dialog
-                    ViewModelService.RefreshViewModel(stereoTypeDetailViewModel, queryDepth: 0);
+                    ViewModelService.RefreshViewModel(stereoTypeDetailViewModel, 0);
                     stereoTypeDetailViewModel.IsNew = false;
                 }
 

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 		{
 			var outputView = Init(contextViewModel, contextView);
 			// Opens the output pane; the command does not depend on a session context.
-			WpfViewService.PaneService.OpenOutputPane(outputView);
+			WpfViewService.PaneService.OpenOutputPane(outputView, false);
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 // instead of nesting another split. Navigation panes are excluded from this and
                 // are nested instead.
                 if (parentParentPaneViewModel.SplitterOrientation == WorkspacePaneSplitterOrientation.Horizontal &&
-                    parentParentPaneViewModel.PaneKind != WorkspacePaneKind.NavigationPane)
+                    parentParentPaneViewModel.PaneKind != WorkspacePaneKind.Navigation)
                 {
                     var newParentParentPaneViewModel = parentParentPaneViewModel.CreateWorkspacePane(parentViewModel.PaneKind);
 

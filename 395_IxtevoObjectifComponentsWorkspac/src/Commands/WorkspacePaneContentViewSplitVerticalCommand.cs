@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         {
             // Output panes cannot be split vertically.
             return contextViewModel.ParentViewModel is WorkspacePaneViewModel paneViewModel &&
-                   paneViewModel.PaneKind != WorkspacePaneKind.OutputPane;
+                   paneViewModel.PaneKind != WorkspacePaneKind.Output;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 			}
 
 			// GUI clients use the Top pane, every other client kind the Structure pane.
-			var paneKind = RiaServiceConnection.ClientKind == ClientKind.Gui
+			var paneKind = RiaServiceConnection.ClientKind == ClientKind.Client
 				? WorkspacePaneKind.Top
 				: WorkspacePaneKind.Structure;
 

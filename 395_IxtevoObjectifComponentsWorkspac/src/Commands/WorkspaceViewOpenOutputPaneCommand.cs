@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
             var outputRootPane = workspaceViewModelForComponentContents.GetOrCreateContentContainerPane();
 
-            var contentPane = outputRootPane.WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.OutputPane);
+            var contentPane = outputRootPane.WorkspacePanes.FirstOrDefault(p => p.PaneKind == WorkspacePaneKind.Output);
 
             if (contentPane != null)
             {
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             {
                 // The output pane is created lazily inside the content container the first time it
                 // is needed.
-                contentPane = outputRootPane.CreateWorkspacePane(WorkspacePaneKind.OutputPane);
+                contentPane = outputRootPane.CreateWorkspacePane(WorkspacePaneKind.Output);
                 ViewModelCache.CacheViewModel(contentPane);
             }
             

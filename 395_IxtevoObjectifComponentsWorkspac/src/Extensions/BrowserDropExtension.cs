@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
 
             switch (dropType)
             {
-                case DragDropType.Drag:
+                case DragDropType.Move:
                     // An empty drag list is refused so no operation runs without items.
                     return remainingDragViewModels.Count > 0 && remainingDragViewModels.All(i => i.HasWriteAccessKind);
                 case DragDropType.Link:
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
             // Other drop kinds call no operation but still clear the list below.
             switch (dropType)
             {
-                case DragDropType.Drag:
+                case DragDropType.Move:
                     ViewModelService.ExecuteOperation(ModelServiceId, MoveEntityOperationName, targetViewModel, remainingDragViewModels, currentViewModels.Distinct());
                     break;
                 case DragDropType.Link:

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
             {
                 // Any kind not listed, including ones added to the enum later, counts as not a
                 // reference.
-                case PropertyTypeType.ElementReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                 case PropertyTypeType.UserGroupReference:
                 case PropertyTypeType.UserFunctionReference:
                     return true;
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
             {
                 // UserFunctionReference is left out here, so it is a reference but not a
                 // non-inverse one.
-                case PropertyTypeType.ElementReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                 case PropertyTypeType.UserGroupReference:
                     return true;
                 default:
@@ -67,8 +67,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
         {
             switch (value)
             {
-                case PropertyTypeType.Code:
-                case PropertyTypeType.Com:
+                case PropertyTypeType.PTT_CODEPROPERTY:
+                case PropertyTypeType.PTT_COMPROPERTY:
                     return true;
                 default:
                     return false;

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
             var queryModel = new QueryBrowserInfoModel { PreLoadedEntityId = preLoadEntityId };
             queryModel.InitNew();
             var dialogModel = (SelectStereoTypeDialogModel)ViewModelService.ExecuteOperation(modelServiceId,
-                operationId, contextViewModel, queryModel, artifactStereoTypeFilter);
+                operationId, contextViewModel, queryModel, artifactStereoTypeFilter, new List<ViewModel>());
             dialogModel.AddBlacklistStereoTypes(notAllowedStereoTypesForContext);
             dialogModel.IsResetDisabled = isResetDisabled;
 

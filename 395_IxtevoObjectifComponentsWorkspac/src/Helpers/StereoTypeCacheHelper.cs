@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
         /// inherited icon, so one without its own icon ends up with null.
         /// </summary>
         internal static void UpdateIconInStereoTypeHierarchies(ReadOnlyObservableCollection<CachedStereoTypeViewModel> stereoTypeCache,
-                                                               IList<EntityId> rootStereoTypeIds, byte[] icon)
+                                                               IList<EntityId> rootStereoTypeIds, byte[] icon = null)
         {
             foreach (EntityId parentEntityId in rootStereoTypeIds)
             {

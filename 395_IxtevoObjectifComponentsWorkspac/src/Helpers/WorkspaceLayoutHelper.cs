@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
                 // On the desktop client the outlook bar pane is dropped from the current layout
                 // before merging. Remove with a null argument is harmless when no such pane
                 // exists.
-                if (RiaServiceConnection.ClientKind == ClientKind.Desktop)
+                if (RiaServiceConnection.ClientKind == ClientKind.Client)
                 {
                     var workspacePaneSettings = currentLayoutSettingsObject.WorkspacePanes.FirstOrDefault(pane => pane.PaneKind == Constants.WorkspacePaneKind.OutlookBar);
                     currentLayoutSettingsObject.WorkspacePanes.Remove(workspacePaneSettings);

@@ -836,7 +836,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 						// After loading a layout the navigation bar is added if no pane opened,
 						// the settings ask for it, or the layout is empty, unless the layout
 						// already holds a navigation bar.
-						if (!WpfViewService.PaneService.GetPaneViewModels().Any() || defaultNavbarBehavior || string.IsNullOrEmpty(projectLayoutFromSettings))
+						if (!WpfViewService.PaneService.GetPaneViewModels<ViewModel>().Any() || defaultNavbarBehavior || string.IsNullOrEmpty(projectLayoutFromSettings))
 						{
 							if (!WpfViewService.PaneService.IsNavigationBarInSettings(projectLayoutFromSettings))
 							{
