@@ -40,6 +40,8 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         private readonly List<QualityAssessmentInfo> _qualityAssessmentInfos = new List<QualityAssessmentInfo>();
 
+        private List<CreateEntityRevisionInfo> _entitiesToVersionOnBeforeCommit;
+
         private readonly Guid _sessionId;
 
         private readonly int _threadId;
@@ -299,13 +301,45 @@ namespace Ixtevo.RiaFramework.RiaServices
                 beforeCommitStatic(this, EventArgs.Empty);
             }
             this.PlatformSpecificSession.Commit();
+            _entitiesToVersionOnBeforeCommit = null;
             Raise(this.AfterTransactionCommitEvent, h => h(this, EventArgs.Empty));
             Raise(AfterTransactionCommitStaticEvent, h => h(this, EventArgs.Empty));
+        }
+
+        /// <summary>
+        /// The entities queued in this transaction for a revision before its commit; null while
+        /// nothing is queued.
+        /// </summary>
+        public IEnumerable<CreateEntityRevisionInfo> EntitiesToVersionOnBeforeCommit
+        {
+            get { return _entitiesToVersionOnBeforeCommit; }
+        }
+
+        /// <summary>
+        /// Queues the entity (held weakly) for a revision before the commit, once per entity id;
+        /// queued unconditionally once, it stays so.
+        /// </summary>
+        public void AppendEntityToCreateRevision(long entityId, object element, bool createRevisionIfElementChangedOnly)
+        {
+            if (_entitiesToVersionOnBeforeCommit == null)
+            {
+                _entitiesToVersionOnBeforeCommit = new List<CreateEntityRevisionInfo>();
+            }
+            var queued = _entitiesToVersionOnBeforeCommit.FirstOrDefault(i => i.EntityId == entityId);
+            if (queued == null)
+            {
+                _entitiesToVersionOnBeforeCommit.Add(new CreateEntityRevisionInfo(entityId, element, createRevisionIfElementChangedOnly));
+            }
+            else
+            {
+                queued.CreateRevisionIfElementChangedOnly &= createRevisionIfElementChangedOnly;
+            }
         }
 
         public void Rollback()
         {
             this.PlatformSpecificSession.Rollback();
+            _entitiesToVersionOnBeforeCommit = null;
             Raise(this.AfterTransactionRollbackEvent, h => h(this, EventArgs.Empty));
         }
 
@@ -779,5 +813,27 @@ namespace Ixtevo.RiaFramework.RiaServices
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// An entity queued for a revision before the commit of its session.
+    /// </summary>
+    public class CreateEntityRevisionInfo
+    {
+        public CreateEntityRevisionInfo(long entityId, object element, bool createRevisionIfElementChangedOnly)
+        {
+            this.EntityId = entityId;
+            this.ElementToCreateRevision = new WeakReference(element);
+            this.CreateRevisionIfElementChangedOnly = createRevisionIfElementChangedOnly;
+        }
+
+        public long EntityId { get; private set; }
+
+        /// <summary>
+        /// When set, the revision is only made if the entity was modified in the transaction.
+        /// </summary>
+        public bool CreateRevisionIfElementChangedOnly { get; set; }
+
+        public WeakReference ElementToCreateRevision { get; private set; }
     }
 }
