@@ -392,7 +392,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
       RiaSession = session;
       // The stored instance is the unproxied entity, so later property reads and writes go
       // straight to it rather than through a proxy.
-      Instance = riaServices::EntityService.UnproxyEntity(session, instance);
+      Instance = riaServices::EntityService.UnproxyEntity<objectifEntityComponentEntities::IDomainElement>(session, instance);
     }
 	  
     /// <summary>
