@@ -13,7 +13,7 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
     /// that meet its condition; predicate conditions are judged by the predicate of that name,
     /// conditions of the query language are left to the queries that translate them.
     /// </summary>
-    public static class FilterService
+    public static partial class FilterService
     {
         public const string ANY_COLLECTION = "*";
 
