@@ -62,13 +62,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             get { return Instance.Name; }
         }
 
-        [SubsetsAttributeAttribute(typeof(IElementRevision), "StereoType")]
+        [SubsetsAttribute(typeof(IElementRevision), "StereoType")]
         public IStereoTypeRevision StereoType
         {
             get { return Instance.StereoType; }
         }
 
-        [SubsetsAttributeAttribute(typeof(IElementRevision), "AllProperties")]
+        [SubsetsAttribute(typeof(IElementRevision), "AllProperties")]
         public ReadOnlyCollection<IPropertyRevision> AllProperties
         {
             get { return Instance.AllProperties; }
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             Instance = instance;
         }
 
-        [SubsetsAttributeAttribute(typeof(IElementRevision), "Owner")]
+        [SubsetsAttribute(typeof(IElementRevision), "Owner")]
         public virtual IPackageRevision ParentPackage
         {
             get
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             }
         }
 
-        [SubsetsAttributeAttribute(typeof(IDependsRelationshipRevision), "ClientElement")]
+        [SubsetsAttribute(typeof(IDependsRelationshipRevision), "ClientElement")]
         public virtual IPackageRevision ClientPackage
         {
             get
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             }
         }
 
-        [SubsetsAttributeAttribute(typeof(IDependsRelationshipRevision), "ServerElement", "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision")]
+        [SubsetsAttribute(typeof(IDependsRelationshipRevision), "ServerElement", "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision")]
         public virtual ClassDiagramRevision ClassDiagram
         {
             get

@@ -64,13 +64,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             get { return Instance.Name; }
         }
 
-        [SubsetsAttributeAttribute(typeof(IElementRevision), "StereoType")]
+        [SubsetsAttribute(typeof(IElementRevision), "StereoType")]
         public IStereoTypeRevision StereoType
         {
             get { return Instance.StereoType; }
         }
 
-        [SubsetsAttributeAttribute(typeof(IElementRevision), "AllProperties")]
+        [SubsetsAttribute(typeof(IElementRevision), "AllProperties")]
         public ReadOnlyCollection<IPropertyRevision> AllProperties
         {
             get { return Instance.AllProperties; }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             Instance = instance;
         }
 
-        [SubsetsAttributeAttribute(typeof(IDiagramElementRevision), "SemanticElement")]
+        [SubsetsAttribute(typeof(IDiagramElementRevision), "SemanticElement")]
         public virtual ClassExtendsRelationshipRevision ClassExtendsRelationship
         {
             get
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
             }
         }
 
-        [SubsetsAttributeAttribute(typeof(IElementRevision), "Owner", "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision")]
+        [SubsetsAttribute(typeof(IElementRevision), "Owner", "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision")]
         public virtual ClassDiagramRevision ClassDiagram
         {
             get
