@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
-using DlhSoft.ProjectData.GanttChart.LightWPF.Controls.Resources.Helpers;
 using DlhSoft.Windows.Controls;
 using DlhSoft.Windows.Data;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels;

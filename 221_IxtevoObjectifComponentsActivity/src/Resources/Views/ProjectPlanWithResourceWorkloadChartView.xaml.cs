@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using DlhSoft.ProjectData.GanttChart.LightWPF.Controls;
 using DlhSoft.Windows.Controls;
 using Infragistics.Controls.Charts;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
