@@ -10,6 +10,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// </summary>
     public class GoalDiagramReference : Entity<IDomainDependency>
     {
+        public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagramReference";
+
         #region Constructor
         /// <summary>
         /// Adds no state of its own. The session and the wrapped dependency go straight to the base

@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         {
           // These links come from another component, so the wrapper is resolved by subtype name
           // through EntityService and exposed only as IDomainEntityWrapper.
-          result.Add(RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorLink", entity));
+          result.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorLink", entity));
         }
 
         return result;
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
       RiaSession = session;
       // The unproxied entity is stored, so Instance refers to what EntityService returns rather
       // than to the argument as passed.
-      Instance = RiaServices.EntityService.UnproxyEntity<IAbstractDiagramNode>(session, instance);
+      Instance = EntityService.UnproxyEntity<IAbstractDiagramNode>(session, instance);
     }
 
     /// <summary>

@@ -19,6 +19,9 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         Validate = Validation,
         OnValidate = Validation,
+        NotifyOnValidation = Validation,
+        OnValidateExtension = Validation,
+        Custom = Validation,
         OnDelete = DeleteEntity,
         Delete = DeleteEntity,
         OnSave = SaveEntity,
