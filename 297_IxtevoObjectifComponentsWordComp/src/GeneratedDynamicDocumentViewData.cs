@@ -14,6 +14,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewDatas
         /// Keep a public parameterless constructor for instantiation when the type is used.
         /// </summary>
         public GeneratedDynamicDocumentViewData() { }
-        
+
+        [DataMember]
+        public string Name { get; set; }
     }
 }

@@ -16,5 +16,11 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewDat
 
 		[DataMember]
 		public SystemBrowserSettingsViewData SystemBrowserSettings { get; set; }
+
+		[DataMember]
+		public EntityId SelectedElementId { get; set; }
+
+		[DataMember]
+		public EntityId EntityIdToPreload { get; set; }
 	}
 }

@@ -23,5 +23,25 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewD
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/FullTextSearchComponent/FullTextSearchViewDatas")]
     public class SearchItemViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public long Rank { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
+        public byte[] CurrentStateIcon { get; set; }
+
+        [DataMember]
+        public EntityId CurrentStateId { get; set; }
+
+        [DataMember]
+        public string CurrentStateName { get; set; }
     }
 }
