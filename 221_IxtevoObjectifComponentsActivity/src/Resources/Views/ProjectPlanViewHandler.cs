@@ -1,5 +1,4 @@
 using DlhSoft.Windows.Controls;
-using DlhSoft.Windows.Controls.GanttChartView;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Extensions;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHandlers;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Controls;
