@@ -375,6 +375,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel<ViewModelType>(contextViewModel, depth, new Filter[0], conversationData);
     }
 
+    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, QueryBehaviour queryBehaviour, ConversationData conversationData)
+        where ViewModelType : ViewModel, new()
+    {
+      // CreateNew: every query goes to the server and yields a new view model.
+      return QueryViewModel<ViewModelType>(contextViewModel, 0, conversationData);
+    }
+
     public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel,
         int depth,
         IEnumerable<Filter> filter,

@@ -20,5 +20,8 @@ namespace Ixtevo.Objectif.Components.ProcessBrowserComponent.ProcessBrowserViewD
         /// </summary>
         [DataMember]
         public LazyViewDataCollection<ViewData> Packages { get; set; }
+
+        [DataMember]
+        public EntityId EntityIdToPreload { get; set; }
     }
 }

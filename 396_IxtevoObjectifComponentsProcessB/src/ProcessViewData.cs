@@ -19,5 +19,8 @@ namespace Ixtevo.Objectif.Components.ProcessBrowserComponent.ProcessBrowserViewD
         /// </summary>
         [DataMember]
         public ViewDataCollection<ViewData> Packages { get; set; }
+
+        [DataMember]
+        public EntityId EntityIdToPreload { get; set; }
     }
 }
