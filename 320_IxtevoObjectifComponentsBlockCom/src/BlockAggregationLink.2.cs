@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
   /// hooks registered for this type.
   /// </summary>
   [DomainEntityWrapper(typeof(IAbstractDiagramEdge))]
-  public class BlockAggregationLink : AbstractDomainEntityWrapper
+  public partial class BlockAggregationLink : AbstractDomainEntityWrapper
   {
     protected RiaSession RiaSession { get; private set; }
     public IAbstractDiagramEdge Instance { get; private set; }

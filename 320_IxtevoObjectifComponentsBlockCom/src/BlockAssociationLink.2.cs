@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     /// constructor writes.
     /// </summary>
     [DomainEntityWrapper(typeof(IAbstractDiagramEdge))]
-    public class BlockAssociationLink : AbstractDomainEntityWrapper
+    public partial class BlockAssociationLink : AbstractDomainEntityWrapper
     {
         #region Record Members and Constructors
         protected RiaSession RiaSession { get; private set; }

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     /// BlockDiagramRegion in every session until it is removed.
     /// </summary>
     [DomainEntityWrapper(typeof(IAbstractDiagramRegion))]
-    public class BlockDiagramRegion : AbstractDomainEntityWrapper
+    public partial class BlockDiagramRegion : AbstractDomainEntityWrapper
     {
         /// <summary>
         /// A null value means no handler is registered. Each Add/Remove call replaces the field

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     /// The client entity wrapper hides the instantiation of the server entity. Furthermore it exposes methods and properties defined as client metadata.
     /// </summary>
     [DomainEntityWrapper(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode))]
-    public class BlockInterfaceNode : global::Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
+    public partial class BlockInterfaceNode : global::Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
     {
         static Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterfaceNode, string> _validationMethod;
         static Action<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterfaceNode, string> _updatedMethod;

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	///     * EntityLifecycleUpdated, method <see cref="EntityLifecycleUpdated" /> is called when a wrapped IAbstractDiagramNode instance has been updated via the life cycle handling (saving, deleting, or rejecting changes).
 	/// </summary>
 	[DomainEntityWrapper(typeof(IAbstractDiagramNode))]
-	public class BlockNode: AbstractDomainEntityWrapper
+	public partial class BlockNode: AbstractDomainEntityWrapper
 	{	
 		/// <summary>
 		/// Callback slots are static, so every BlockNode instance in the process shares the same

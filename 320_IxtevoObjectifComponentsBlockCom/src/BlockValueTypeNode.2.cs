@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
 	/// <summary>Source domain entity: IAbstractDiagramNode</summary>
 	[DomainEntityWrapperAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode))]
-	public class BlockValueTypeNode
+	public partial class BlockValueTypeNode
 		: AbstractDomainEntityWrapper
 	{
 		#region protected

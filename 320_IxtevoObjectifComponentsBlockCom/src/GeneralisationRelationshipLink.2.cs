@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     /// whose SubtypeName matches this class are meant to be viewed through it.
     /// </summary>
     [DomainEntityWrapper(typeof(IAbstractDiagramEdge))]
-    public class GeneralisationRelationshipLink : AbstractDomainEntityWrapper
+    public partial class GeneralisationRelationshipLink : AbstractDomainEntityWrapper
     {
         /// <summary>
         /// The hook fields are static, so a hook registered once applies to every link in every

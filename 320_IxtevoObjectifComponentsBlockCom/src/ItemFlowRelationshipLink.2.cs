@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	/// gives a non-null result.
 	/// </summary>
 	[DomainEntityWrapperAttribute(typeof(IAbstractDiagramEdge))]
-	public class ItemFlowRelationshipLink : AbstractDomainEntityWrapper
+	public partial class ItemFlowRelationshipLink : AbstractDomainEntityWrapper
 	{
 		private static Func<RiaSession, ItemFlowRelationshipLink, string> _validationMethod;
 		private static Action<RiaSession, ItemFlowRelationshipLink, string> _updatedMethod;

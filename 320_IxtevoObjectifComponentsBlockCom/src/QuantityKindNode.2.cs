@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	/// share the same underlying type.
 	/// </summary>
 	[DomainEntityWrapper(typeof(IAbstractDiagramNode))]
-	public class QuantityKindNode : AbstractDomainEntityWrapper
+	public partial class QuantityKindNode : AbstractDomainEntityWrapper
 	{
 		/// <summary>
 		/// These handlers are static, so a registration applies to every QuantityKindNode in every

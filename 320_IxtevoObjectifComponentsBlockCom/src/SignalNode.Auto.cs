@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     /// </summary>
     /// <remarks>Auto-generated</remarks>
     [ DomainEntityWrapper( typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode) ) ]
-    public class SignalNode : AbstractDomainEntityWrapper
+    public partial class SignalNode : AbstractDomainEntityWrapper
     {
         /// <summary>
         /// These handler fields are static, so every handler registered here runs for every

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	/// so they are shared by all instances and all sessions.
 	/// </summary>
 	[DomainEntityWrapper(typeof(IAbstractDiagramEdge))]
-	public class StandardPortRealizesLink : AbstractDomainEntityWrapper
+	public partial class StandardPortRealizesLink : AbstractDomainEntityWrapper
 	{
 
 		static Func<RiaSession, StandardPortRealizesLink, string> _validationMethod;

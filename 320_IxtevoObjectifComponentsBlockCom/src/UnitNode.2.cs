@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     /// just one instance.
     /// </summary>
     [DomainEntityWrapper(typeof(IAbstractDiagramNode))]
-    public class UnitNode : AbstractDomainEntityWrapper
+    public partial class UnitNode : AbstractDomainEntityWrapper
     {
         #region Constructors
 
