@@ -4,7 +4,6 @@
 // certificate store of the enrollment context and exported as PKCS#12 (the friendly name is the
 // PKCS#12 alias).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using Org.BouncyCastle.Asn1;
@@ -114,24 +113,8 @@ namespace CERTENROLLLib
         }
     }
 
-    public class CObjectIds : IEnumerable<CObjectId>
+    public class CObjectIds : List<CObjectId>
     {
-        private readonly List<CObjectId> _items = new List<CObjectId>();
-
-        public void Add(CObjectId pVal)
-        {
-            _items.Add(pVal);
-        }
-
-        public IEnumerator<CObjectId> GetEnumerator()
-        {
-            return _items.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     public class CX509Extension
@@ -155,24 +138,8 @@ namespace CERTENROLLLib
         }
     }
 
-    public class CX509Extensions : IEnumerable<CX509Extension>
+    public class CX509Extensions : List<CX509Extension>
     {
-        private readonly List<CX509Extension> _items = new List<CX509Extension>();
-
-        public void Add(CX509Extension pVal)
-        {
-            _items.Add(pVal);
-        }
-
-        public IEnumerator<CX509Extension> GetEnumerator()
-        {
-            return _items.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
     }
 
     public class CX509CertificateRequestCertificate
