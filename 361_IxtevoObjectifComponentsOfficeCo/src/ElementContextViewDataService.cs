@@ -107,8 +107,8 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             foreach (KeyValuePair<string, IPredicate> adapterEntry in predicateDictionary)
             {
                 PredicateConfigurationAttribute attribute = PredicateConfigurationAttribute.GetFromType(adapterEntry.Value.GetType());
-                // Predicates marked programmable only are left out of the list.
-                if (attribute == null || !attribute.IsProgrammableOnly)
+                // Predicates marked programmable only or server only are left out of the list.
+                if (attribute == null || !attribute.IsProgrammableOnly && !attribute.IsServerOnly)
                 {
                     yield return adapterEntry.Value;
                 }

@@ -33,6 +33,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         private const string Element_Content = "XMI.content";
         private const string Attribute_IsStub = "IsStub";
         private const string Attribute_ProjectKind = "ProjectKind";
+        private const string Attribute_IsSelectionExport = "IsSelectionExport";
         private const string EntitiesNamespace = "urn:Ixtevo.Objectif.Components.EntityComponent.Entities";
 
         private const string ExportContext_Project = "Project";
@@ -173,13 +174,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <summary>
         /// Writes the given entities of a project, with their children, as XMI.
         /// </summary>
-        /// <param name="isSelectionExport">Passed by the callers; it changes nothing in what is written.</param>
+        /// <param name="isSelectionExport">Whether the entities are a selection of the user's; the header records it.</param>
         public void ExportPartialProjectAsXmi(RiaSession session, XmiExportInfo exportInfo, Stream stream, bool revisionsEnabled,
             long replicationPointId, ExportType exportType, bool isSelectionExport = false,
             EntityDuplicationExportInfo entityDuplicationExportInfo = null)
         {
             WriteXmi(session, exportInfo, stream, ExportContext_PartialProject, revisionsEnabled, replicationPointId, exportType,
-                new long[0], entityDuplicationExportInfo);
+                new long[0], entityDuplicationExportInfo, isSelectionExport);
         }
 
         /// <summary>
@@ -209,7 +210,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         private static void WriteXmi(RiaSession session, XmiExportInfo exportInfo, Stream stream, string exportContextKind,
             bool revisionsEnabled, long replicationPointId, ExportType exportType, IEnumerable<long> childOrganizationIds,
-            EntityDuplicationExportInfo duplicationInfo)
+            EntityDuplicationExportInfo duplicationInfo, bool isSelectionExport = false)
         {
             var context = new ExportContextBase
             {
@@ -243,6 +244,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 writer.WriteAttributeString(XmiExportConstants.Attribute_ProductVersion, product.GetName().Version.ToString());
                 writer.WriteAttributeString(XmiExportConstants.Attribute_SchemaVersion, context.NHibernateSession.GetCurrentDatabaseSchemaVersion());
                 writer.WriteAttributeString(XmiExportConstants.Attribute_ExportContext, exportContextKind);
+                if (isSelectionExport)
+                {
+                    writer.WriteAttributeString(Attribute_IsSelectionExport, XmlConvert.ToString(true));
+                }
                 WriteContextInfo(session, exportInfo, exportContextKind, writer);
                 writer.WriteEndElement();
 
@@ -290,34 +295,53 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
         /// <summary>
-        /// Writes the header entry of the exported project or organization, marked IsExportContext.
+        /// Writes the header entries of the organizations above the exported project or organization,
+        /// from the topmost organization given down, marked IsExternal, then the entry of the exported
+        /// one, marked IsExportContext.
         /// </summary>
         private static void WriteContextInfo(RiaSession session, XmiExportInfo exportInfo, string exportContextKind, XmlWriter writer)
         {
             bool isProject = exportContextKind == ExportContext_Project || exportContextKind == ExportContext_PartialProject;
+            var project = isProject ? session.Get<Project>(exportInfo.ContextId) : null;
+            var organization = isProject ? null : session.Get<Organization>(exportInfo.ContextId);
+            var owners = new List<Organization>();
+            for (var owner = isProject ? project.ParentOrganization : organization.ParentOrganization; owner != null && exportInfo.TopmostOrganizationId != null; owner = owner.ParentOrganization)
+            {
+                owners.Insert(0, owner);
+                if (Convert.ToInt64(exportInfo.TopmostOrganizationId) == owner.Id)
+                {
+                    break;
+                }
+            }
+            foreach (var owner in owners)
+            {
+                writer.WriteStartElement(XmiExportConstants.Element_OrganizationExportInfo);
+                WriteContextAttributes(writer, typeof(Organization), owner.Id, owner.Uuid, owner.ParentOrganization?.Uuid, owner.Name,
+                    owner.ShortName, owner.IsMigratedFromOtherSystem, owner.MigrationGuid, XmiExportConstants.Attribute_IsExternal);
+                writer.WriteEndElement();
+            }
+
             if (isProject)
             {
-                var project = session.Get<Project>(exportInfo.ContextId);
                 writer.WriteStartElement(XmiExportConstants.Element_ProjectExportInfo);
                 WriteContextAttributes(writer, typeof(Project), exportInfo.ContextId, project.Uuid, project.Owner?.Uuid, project.Name,
-                    project.ShortName, project.IsMigratedFromOtherSystem, project.MigrationGuid);
+                    project.ShortName, project.IsMigratedFromOtherSystem, project.MigrationGuid, XmiExportConstants.Attribute_IsExportContext);
                 writer.WriteAttributeString(Attribute_ProjectKind, project.ProjectKind.ToString());
                 writer.WriteAttributeString(Attribute_IsStub, XmlConvert.ToString(
                     exportContextKind == ExportContext_PartialProject && !exportInfo.EntitiesToExportFully.Keys.Any(id => Equals(Convert.ToInt64(id), Convert.ToInt64(exportInfo.ContextId)))));
             }
             else
             {
-                var organization = session.Get<Organization>(exportInfo.ContextId);
                 writer.WriteStartElement(XmiExportConstants.Element_OrganizationExportInfo);
                 WriteContextAttributes(writer, typeof(Organization), exportInfo.ContextId, organization.Uuid, organization.ParentOrganization?.Uuid,
-                    organization.Name, organization.ShortName, organization.IsMigratedFromOtherSystem, organization.MigrationGuid);
+                    organization.Name, organization.ShortName, organization.IsMigratedFromOtherSystem, organization.MigrationGuid, XmiExportConstants.Attribute_IsExportContext);
             }
 
             writer.WriteEndElement();
         }
 
         private static void WriteContextAttributes(XmlWriter writer, Type type, object id, Guid uuid, Guid? ownerUuid, string name,
-            string shortName, bool isMigrated, Guid migrationGuid)
+            string shortName, bool isMigrated, Guid migrationGuid, string markAttribute)
         {
             writer.WriteAttributeString(XmiExportConstants.Attribute_XmiId, string.Format("{0}_{1}", type.Name, id));
             writer.WriteAttributeString(XmiExportConstants.Attribute_Uuid, uuid.ToString());
@@ -326,7 +350,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             writer.WriteAttributeString(XmiExportConstants.Attribute_ShortName, shortName ?? string.Empty);
             writer.WriteAttributeString(XmiExportConstants.Attribute_IsMigratedFromOtherSystem, XmlConvert.ToString(isMigrated));
             writer.WriteAttributeString(XmiExportConstants.Attribute_MigrationGuid, migrationGuid.ToString());
-            writer.WriteAttributeString(XmiExportConstants.Attribute_IsExportContext, XmlConvert.ToString(true));
+            writer.WriteAttributeString(markAttribute, XmlConvert.ToString(true));
         }
 
         #endregion

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Mail;
 using Microsoft.Exchange.WebServices.Data;
+using Attachment = System.Net.Mail.Attachment;
 
 namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoEmail
 {
@@ -109,7 +111,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoEmail
 
         private static MailInfo ToMailInfo(EmailMessage message)
         {
-            return new MailInfo
+            var mail = new MailInfo
             {
                 Uid = message.Id.UniqueId,
                 From = message.From != null ? string.Join(" ", message.From.Name, $"({message.From.Address})") : string.Empty,
@@ -117,13 +119,27 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoEmail
                 Cc = message.CcRecipients.Select(m => $"{m.Name} ({m.Address})").ToList(),
                 Bcc = message.BccRecipients.Select(m => $"{m.Name} ({m.Address})").ToList(),
                 Date = message.DateTimeReceived,
-                Topic = string.Empty,
+                Topic = message.ConversationTopic ?? string.Empty,
                 Priority = message.Importance == Importance.High ? nameof(MailPriority.High)
                     : message.Importance == Importance.Low ? nameof(MailPriority.Low) : nameof(MailPriority.Normal),
                 Subject = message.Subject ?? string.Empty,
                 Body = message.Body != null ? message.Body.Text : string.Empty,
                 Attachments = new List<Attachment>()
             };
+
+            // As the IMAP reader does: each file's content is loaded, and one that can't be is left out.
+            foreach (var file in message.Attachments.OfType<FileAttachment>())
+            {
+                try
+                {
+                    file.Load();
+                    mail.Attachments.Add(new Attachment(new MemoryStream(file.Content), file.Name) { ContentId = file.ContentId });
+                }
+                catch
+                {
+                }
+            }
+            return mail;
         }
     }
 }

@@ -121,14 +121,18 @@ namespace Microsoft.Exchange.WebServices.Data
     }
 
     /// <summary>The attachments of an item.</summary>
-    public sealed class AttachmentCollection
+    public sealed class AttachmentCollection : IEnumerable<Attachment>
     {
-        private readonly List<KeyValuePair<string, byte[]>> _files = new List<KeyValuePair<string, byte[]>>();
+        private readonly List<Attachment> _files = new List<Attachment>();
 
         public void AddFileAttachment(string name, byte[] content)
         {
-            _files.Add(new KeyValuePair<string, byte[]>(name, content));
+            _files.Add(new FileAttachment(name, content));
         }
+
+        public IEnumerator<Attachment> GetEnumerator() => _files.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>A calendar entry.</summary>

@@ -80,6 +80,30 @@ namespace Microsoft.Exchange.WebServices.Data
         public string Address { get; set; }
     }
 
+    /// <summary>An attachment of an item.</summary>
+    public abstract class Attachment
+    {
+        public string Name { get; protected set; }
+        public string ContentId { get; set; }
+    }
+
+    /// <summary>A file attached to an item; its content is read from the server by Load.</summary>
+    public sealed class FileAttachment : Attachment
+    {
+        internal FileAttachment(string name, byte[] content)
+        {
+            Name = name;
+            Content = content;
+        }
+
+        public byte[] Content { get; private set; }
+
+        public void Load()
+        {
+            throw new InvalidOperationException("FileAttachment.Load failed: the Exchange server can't be reached.");
+        }
+    }
+
     /// <summary>A mail on the server.</summary>
     public sealed class EmailMessage
     {
@@ -99,6 +123,9 @@ namespace Microsoft.Exchange.WebServices.Data
         public List<EmailAddress> BccRecipients { get; } = new List<EmailAddress>();
         public DateTime DateTimeReceived { get; private set; }
         public Importance Importance { get; set; }
+        /// <summary>The topic of the mail's thread (its Thread-Topic header).</summary>
+        public string ConversationTopic { get; private set; }
+        public AttachmentCollection Attachments { get; } = new AttachmentCollection();
 
         public static EmailMessage Bind(ExchangeService service, ItemId id)
         {

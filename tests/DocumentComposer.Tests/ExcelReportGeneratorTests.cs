@@ -55,4 +55,24 @@ public class ExcelReportGeneratorTests
         string[] lines = Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF').Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(new[] { "Name;Hours", "\"a;b\";1", ";Name", ";d" }, lines);
     }
+
+    [Fact]
+    public void HiddenColumnsAreHiddenAndEnumerationValuesShowTheirNames()
+    {
+        var columns = new Dictionary<string, ReportColumnInfo>
+        {
+            { "id", new ReportColumnInfo { Key = "id", DisplayName = "Id", IsHidden = true } },
+            { "state", new ReportColumnInfo { Key = "state", DisplayName = "State", EnumValues = new Dictionary<long, string> { { 1, "Open" }, { 2, "Closed" } } } }
+        };
+        var stream = new MemoryStream();
+        Generator().ExportHierarchical(columns, new List<HierarchicalReportRowData> { new HierarchicalReportRowData { Data = { ["id"] = 7L, ["state"] = 2 } } }, stream, "Arial", 12);
+
+        stream.Position = 0;
+        using (SpreadsheetDocument document = SpreadsheetDocument.Open(stream, false))
+        {
+            Worksheet sheet = document.WorkbookPart.WorksheetParts.Single().Worksheet;
+            Assert.Equal(new[] { true, false }, sheet.Descendants<Column>().Select(c => c.Hidden != null && c.Hidden.Value));
+            Assert.Equal(new[] { "7", "Closed" }, sheet.Descendants<Row>().Last().Elements<Cell>().Select(c => c.InnerText));
+        }
+    }
 }

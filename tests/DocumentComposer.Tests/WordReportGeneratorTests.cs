@@ -27,4 +27,23 @@ public class WordReportGeneratorTests
             Assert.Equal(new[] { "A|B", "x|Open", "|D", "|y" }, cells);
         }
     }
+
+    [Fact]
+    public void HiddenColumnsAreLeftOutAndEnumerationValuesShowTheirNames()
+    {
+        var columns = new Dictionary<string, ReportColumnInfo>
+        {
+            { "id", new ReportColumnInfo { Key = "id", DisplayName = "Id", IsHidden = true } },
+            { "state", new ReportColumnInfo { Key = "state", DisplayName = "State", EnumValues = new Dictionary<long, string> { { 1, "Open" }, { 2, "Closed" } } } }
+        };
+        var rows = new List<ReportRowData> { new ReportRowData { Data = new Dictionary<string, object> { ["id"] = 7L, ["state"] = 2L } } };
+        var stream = new MemoryStream();
+        new WordReportGenerator(100, false, null, null, null, null).Export(columns, null, rows, stream, "Arial", 12, ".docx");
+
+        stream.Position = 0;
+        using (WordprocessingDocument document = WordprocessingDocument.Open(stream, false))
+        {
+            Assert.Equal(new[] { "State", "Closed" }, document.MainDocumentPart.Document.Descendants<TableRow>().Select(r => string.Join("|", r.Elements<TableCell>().Select(c => c.InnerText))));
+        }
+    }
 }

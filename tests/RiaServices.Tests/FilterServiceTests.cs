@@ -5,6 +5,7 @@ namespace RiaServices.Tests
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.RiaFilter;
+    using Ixtevo.RiaFramework.RiaViewData;
 
     using Xunit;
 
@@ -16,8 +17,33 @@ namespace RiaServices.Tests
         }
     }
 
+    [PredicateConfiguration(useCache: true)]
+    public class NameStartsWithCounted : PredicateBase<Item>
+    {
+        public static int Calls;
+
+        public override bool Invoke(RiaSession session, Item element, string propertyName, string param)
+        {
+            Calls++;
+            return element.Name.StartsWith(param);
+        }
+    }
+
     public class FilterServiceTests
     {
+        [Fact]
+        public void APredicateThatUsesTheCacheIsAskedOnceASessionForEachElement()
+        {
+            var filter = new[] { new Filter("f") { Condition = new PredicateCondition { PredicateType = "NameStartsWithCounted", Param = "a" } } };
+            var items = new[] { "a1", "b1" }.Select(n => new Item { Name = n }).ToList();
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                FilterService.GetItems(session, items, "Children", filter);
+                Assert.Equal(new[] { "a1" }, FilterService.GetItems(session, items, "Children", filter).Select(i => i.Name));
+            }
+            Assert.Equal(2, NameStartsWithCounted.Calls);
+        }
+
         [Fact]
         public void TheItemsOfTheFilteredRoleMustMeetTheCombinedPredicateConditions()
         {

@@ -35,11 +35,14 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
         }
 
         /// <summary>
-        /// The predicates by name that can judge elements of the given type.
+        /// The predicates by name that can judge elements of the given type; without a type, the
+        /// global ones.
         /// </summary>
         public static IEnumerable<KeyValuePair<string, IPredicate>> GetAvailablePredicates(Type contextType)
         {
-            return _predicates.Value.Where(p => contextType != null && p.Value.ElementType.IsAssignableFrom(contextType)).ToList();
+            return _predicates.Value.Where(p => contextType != null
+                ? p.Value.ElementType.IsAssignableFrom(contextType)
+                : PredicateConfigurationAttribute.GetFromType(p.Value.GetType())?.IsGlobal == true).ToList();
         }
 
         public static IEnumerable<object> GetItems(RiaSession session, IEnumerable items, string roleName, IEnumerable<Filter> filter)
@@ -133,11 +136,38 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
                 {
                     throw new InvalidOperationException(string.Format("Unknown predicate '{0}' in filter.", predicateCondition.PredicateType));
                 }
-                bool value = predicate.Evaluate(session, element, predicateCondition.PropertyName, predicateCondition.Param);
+                bool value = Evaluate(session, predicate, predicateCondition, element);
                 return predicateCondition.Negate ? !value : value;
             }
             // Conditions of the query language restrict the queries that read the items.
             return true;
+        }
+
+        private const string PredicateResultsKey = "FilterService.PredicateResults";
+
+        /// <summary>
+        /// A predicate configured to use the cache is asked once a session for each element,
+        /// property name and parameter.
+        /// </summary>
+        private static bool Evaluate(RiaSession session, IPredicate predicate, PredicateCondition condition, object element)
+        {
+            var configuration = PredicateConfigurationAttribute.GetFromType(predicate.GetType());
+            if (session == null || configuration == null || !configuration.UseCache)
+            {
+                return predicate.Evaluate(session, element, condition.PropertyName, condition.Param);
+            }
+            Dictionary<Tuple<string, string, string, object>, bool> results;
+            if (!session.TryGetExtendedSessionData(PredicateResultsKey, out results))
+            {
+                session.SetExtendedSessionData(PredicateResultsKey, results = new Dictionary<Tuple<string, string, string, object>, bool>());
+            }
+            var key = Tuple.Create(condition.PredicateType, condition.PropertyName, condition.Param, element);
+            bool value;
+            if (!results.TryGetValue(key, out value))
+            {
+                results[key] = value = predicate.Evaluate(session, element, condition.PropertyName, condition.Param);
+            }
+            return value;
         }
 
         private static Dictionary<string, IPredicate> ReadPredicates()

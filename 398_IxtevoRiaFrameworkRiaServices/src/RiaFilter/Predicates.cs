@@ -56,7 +56,9 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
 
     /// <summary>
     /// How a predicate is offered: a programmable-only predicate is used by code and filters but
-    /// not listed to the user.
+    /// not listed to the user, a server-only one is not offered to the client; a global one is
+    /// available where no context type is given; the results of one that uses the cache are kept
+    /// for the session.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
     public class PredicateConfigurationAttribute : Attribute
@@ -64,9 +66,21 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
         public PredicateConfigurationAttribute(bool isProgrammableOnly = false, bool inverse = false, bool useCache = false, bool isGlobal = false, bool isServerOnly = false)
         {
             this.IsProgrammableOnly = isProgrammableOnly;
+            this.Inverse = inverse;
+            this.UseCache = useCache;
+            this.IsGlobal = isGlobal;
+            this.IsServerOnly = isServerOnly;
         }
 
         public bool IsProgrammableOnly { get; private set; }
+
+        public bool Inverse { get; private set; }
+
+        public bool UseCache { get; private set; }
+
+        public bool IsGlobal { get; private set; }
+
+        public bool IsServerOnly { get; private set; }
 
         public static PredicateConfigurationAttribute GetFromType(Type type)
         {

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.
 
         public void ExportHierarchical(Dictionary<string, ReportColumnInfo> columns, List<HierarchicalReportRowData> rows, Stream stream, string fontFamily, double fontSize, string extension = ".docx")
         {
-            List<ReportColumnInfo> visible = columns.Values.ToList();
+            List<ReportColumnInfo> visible = columns.Values.Where(c => !c.IsHidden).ToList();
             var lines = new List<Line> { Header(visible, 0) };
             void Add(IEnumerable<HierarchicalReportRowData> level, int depth)
             {
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.
 
         public void Export(Dictionary<string, ReportColumnInfo> masterColumns, Dictionary<string, ReportColumnInfo> detailColumns, List<ReportRowData> rows, Stream stream, string fontFamily, double fontSize, string extension = ".docx")
         {
-            List<ReportColumnInfo> master = masterColumns.Values.ToList(), detail = (detailColumns ?? new Dictionary<string, ReportColumnInfo>()).Values.ToList();
+            List<ReportColumnInfo> master = masterColumns.Values.Where(c => !c.IsHidden).ToList(), detail = (detailColumns ?? new Dictionary<string, ReportColumnInfo>()).Values.Where(c => !c.IsHidden).ToList();
             var lines = new List<Line> { Header(master, 0) };
             foreach (ReportRowData row in rows ?? new List<ReportRowData>())
             {
@@ -92,8 +92,13 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.
             return columns.Select(c => Text(data != null && data.TryGetValue(c.Key, out object value) && value != null ? value : c.DefaultValue, c)).ToList();
         }
 
-        /// <summary>The text of a value as the column's format shows it.</summary>
+        /// <summary>The text of a value as the column's format shows it; an enumeration value as its label.</summary>
         private static string Text(object value, ReportColumnInfo column)
+        {
+            return column.EnumText(value) ?? FormattedText(value, column);
+        }
+
+        private static string FormattedText(object value, ReportColumnInfo column)
         {
             switch (value)
             {

@@ -92,7 +92,8 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.Excel
 
         private static List<object> ValuesOf(List<ReportColumnInfo> columns, IDictionary<string, object> data)
         {
-            return columns.Select(c => data != null && data.TryGetValue(c.Key, out object value) && value != null ? value : c.DefaultValue).ToList();
+            return columns.Select(c => data != null && data.TryGetValue(c.Key, out object value) && value != null ? value : c.DefaultValue)
+                .Select((value, i) => (object)columns[i].EnumText(value) ?? value).ToList();
         }
 
         private static List<Line> HierarchicalLines(Dictionary<string, ReportColumnInfo> columns, List<HierarchicalReportRowData> rows, bool createHeadings)
@@ -167,7 +168,8 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.Excel
             var writer = new StreamWriter(stream, new UTF8Encoding(true));
             foreach (Line line in lines)
             {
-                IEnumerable<string> cells = Enumerable.Repeat(string.Empty, line.Offset).Concat(line.Values.Select((v, i) => line.IsHeader ? (string)v : Text(v, line.Columns[i])));
+                // A CSV file cannot hide a column, so a hidden column is left out.
+                IEnumerable<string> cells = Enumerable.Repeat(string.Empty, line.Offset).Concat(line.Values.Select((v, i) => line.IsHeader ? (string)v : Text(v, line.Columns[i])).Where((c, i) => !line.Columns[i].IsHidden));
                 writer.WriteLine(string.Join(separator, cells.Select(c => c.IndexOfAny((separator + "\"\r\n").ToCharArray()) >= 0 ? "\"" + c.Replace("\"", "\"\"") + "\"" : c)));
             }
             writer.Flush();
@@ -197,6 +199,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.Excel
                 old.Remove();
 
             var widths = new Dictionary<int, double>();
+            var hidden = new Dictionary<int, bool>();
             uint rowIndex = (uint)startRow;
             foreach (Line line in lines)
             {
@@ -219,6 +222,8 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.Excel
                     if (_calculateColumnWidthFromContent)
                         width = Math.Max(width, (line.IsHeader ? (string)line.Values[i] : Text(line.Values[i], column)).Length * PixelsPerCharacter + 10);
                     widths[columnIndex] = widths.TryGetValue(columnIndex, out double known) ? Math.Max(known, width) : width;
+                    // A sheet column is hidden when every report column written into it is.
+                    hidden[columnIndex] = (!hidden.TryGetValue(columnIndex, out bool isHidden) || isHidden) && column.IsHidden;
                 }
                 sheetData.Append(row);
             }
@@ -226,7 +231,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.Excel
             if (widths.Count > 0)
             {
                 worksheetPart.Worksheet.RemoveAllChildren<Columns>();
-                var columns = new Columns(widths.OrderBy(w => w.Key).Select(w => new Column { Min = (uint)w.Key + 1, Max = (uint)w.Key + 1, Width = Math.Round(w.Value / PixelsPerCharacter, 2), CustomWidth = true }));
+                var columns = new Columns(widths.OrderBy(w => w.Key).Select(w => new Column { Min = (uint)w.Key + 1, Max = (uint)w.Key + 1, Width = Math.Round(w.Value / PixelsPerCharacter, 2), CustomWidth = true, Hidden = hidden[w.Key] ? true : (BooleanValue)null }));
                 worksheetPart.Worksheet.InsertBefore(columns, sheetData);
             }
             worksheetPart.Worksheet.Save();
