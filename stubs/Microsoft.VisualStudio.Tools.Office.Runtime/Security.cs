@@ -1,7 +1,9 @@
 // Stand-in for Microsoft.VisualStudio.Tools.Office.Runtime.Security (VSTO runtime): the user's list of trusted
-// Office add-ins, which the VSTO runtime keeps and reads when Office loads an add-in. That runtime runs only on
-// Windows with Office: plain, the list reports that it is not there.
+// Office add-ins, which the VSTO runtime keeps and reads when Office loads an add-in. The list is a small store,
+// not the Office host: it is kept for real in the current user's registry (Mono's registry off Windows), one
+// key per add-in manifest under Software\Microsoft\VSTO\Security\Inclusion with the values Url and PublicKey.
 using System;
+using Microsoft.Win32;
 
 namespace Microsoft.VisualStudio.Tools.Office.Runtime.Security
 {
@@ -25,16 +27,54 @@ namespace Microsoft.VisualStudio.Tools.Office.Runtime.Security
 
     public static class UserInclusionList
     {
-        private const string NoRuntime = "The Visual Studio Tools for Office runtime is not available on this machine.";
+        private const string InclusionKeyName = @"Software\Microsoft\VSTO\Security\Inclusion";
 
+        /// <summary>True when the list holds the entry's manifest URL with the same public key.</summary>
         public static bool Contains(AddInSecurityEntry entry)
         {
-            throw new PlatformNotSupportedException(NoRuntime);
+            if (entry == null)
+                throw new ArgumentNullException("entry");
+            using (RegistryKey inclusion = Registry.CurrentUser.OpenSubKey(InclusionKeyName))
+            {
+                if (inclusion == null)
+                    return false;
+                string name = FindEntryName(inclusion, entry.Url);
+                if (name == null)
+                    return false;
+                using (RegistryKey found = inclusion.OpenSubKey(name))
+                {
+                    return entry.PublicKey == found.GetValue("PublicKey") as string;
+                }
+            }
         }
 
+        /// <summary>Writes the entry; an entry already kept for the same manifest URL is overwritten.</summary>
         public static void Add(AddInSecurityEntry entry)
         {
-            throw new PlatformNotSupportedException(NoRuntime);
+            if (entry == null)
+                throw new ArgumentNullException("entry");
+            using (RegistryKey inclusion = Registry.CurrentUser.CreateSubKey(InclusionKeyName))
+            {
+                string name = FindEntryName(inclusion, entry.Url) ?? Guid.NewGuid().ToString();
+                using (RegistryKey added = inclusion.CreateSubKey(name))
+                {
+                    added.SetValue("Url", entry.Url.AbsoluteUri);
+                    added.SetValue("PublicKey", entry.PublicKey);
+                }
+            }
+        }
+
+        private static string FindEntryName(RegistryKey inclusion, Uri url)
+        {
+            foreach (string name in inclusion.GetSubKeyNames())
+            {
+                using (RegistryKey key = inclusion.OpenSubKey(name))
+                {
+                    if (key != null && url.AbsoluteUri == key.GetValue("Url") as string)
+                        return name;
+                }
+            }
+            return null;
         }
     }
 }

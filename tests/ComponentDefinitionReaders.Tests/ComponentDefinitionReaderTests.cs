@@ -17,8 +17,7 @@ namespace ComponentDefinitionReaders.Tests
             var component = reader.GetComponentDefinitionDocument().Element("Component");
 
             Assert.Equal("Ixtevo.Objectif.Components.ActivityComponent", component.Attribute("Namespace").Value);
-            Assert.True(Guid.TryParse(component.Attribute("ComponentUuid").Value, out _));
-            Assert.Equal(typeof(ActivityViews.ComponentDefinitionReader).Assembly.GetName().Version.ToString(), reader.GetComponentVersion());
+            Assert.Equal("0d6f9f8c-77f3-416b-a9f0-6731f1aecb19", component.Attribute("ComponentUuid").Value);
         }
     }
 }

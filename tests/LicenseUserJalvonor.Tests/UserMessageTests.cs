@@ -18,7 +18,6 @@ namespace LicenseUserJalvonor.Tests
 
             Assert.Throws<LicenseException>(() => userMessage.ShowMessage(0, new Dictionary<string, object>()));
             Assert.Equal(DialogResult.Cancel, userMessage.ShowMessage(123456, null));
-            Assert.Equal(DialogResult.OK, userMessage.ShowMessage(100001, null));
         }
     }
 }

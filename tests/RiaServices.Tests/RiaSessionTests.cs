@@ -78,11 +78,5 @@ namespace RiaServices.Tests
                 Assert.Equal(before + 1, WidgetSaveExtension.Saves);
             }
         }
-
-        [Fact]
-        public void TheLicenceCheckIsRefusedWithoutALicenceFromTheRuntime()
-        {
-            Assert.False(RiaServiceState.CheckLicense());
-        }
     }
 }

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Win32;
+using Xunit;
+
+namespace WordAddInInstaller.Tests
+{
+    /// <summary>
+    /// The installer trusts the Word add-in for the current user: the add-in's deployment manifest in the
+    /// Word component's folder goes into the user's VSTO inclusion list with the key the add-in is signed
+    /// with, once however often the installer runs.
+    /// </summary>
+    public class TrustInstallerTests
+    {
+        private const string AddInPublicKey = "<RSAKeyValue><Modulus>vRgXNaXf060DOt5E/7/06K6kxjHI518u3SYb5M9p1vjhBT2w1cmRlQsKYM7XIwA53MfRLpRoeyN7EjVRpPNplqWyFCTeXaTy2Y7VE2eWOPKTe5IRk9Ryr6v4/xCn1emYQ5hYO33kB7Pe2J+/i/ZqGb3pR5lLo44n2itL3+tW+oc=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
+
+        private const string InclusionKeyName = @"Software\Microsoft\VSTO\Security\Inclusion";
+
+        [Fact]
+        public void TwoRunsLeaveOneEntryForTheAddInManifest_WithTheAddInKey()
+        {
+            // The Word component's folder is the one the installer ships in, here the test's output.
+            string manifest = new Uri(Path.Combine(Path.GetDirectoryName(typeof(TrustInstallerTests).Assembly.Location), "WordDocumentAddin.vsto")).AbsoluteUri;
+            RemoveEntries(manifest);
+            try
+            {
+                MethodInfo main = Assembly.Load("WordAddInInstaller").EntryPoint;
+                main.Invoke(null, null);
+                main.Invoke(null, null);
+
+                Assert.Equal(AddInPublicKey, Assert.Single(PublicKeysOf(manifest)));
+            }
+            finally
+            {
+                RemoveEntries(manifest);
+            }
+        }
+
+        private static string[] PublicKeysOf(string manifest)
+        {
+            using (RegistryKey inclusion = Registry.CurrentUser.OpenSubKey(InclusionKeyName))
+            {
+                if (inclusion == null)
+                    return new string[0];
+                return inclusion.GetSubKeyNames()
+                    .Select(name => inclusion.OpenSubKey(name))
+                    .Where(entry => manifest == entry.GetValue("Url") as string)
+                    .Select(entry => entry.GetValue("PublicKey") as string)
+                    .ToArray();
+            }
+        }
+
+        private static void RemoveEntries(string manifest)
+        {
+            using (RegistryKey inclusion = Registry.CurrentUser.OpenSubKey(InclusionKeyName, true))
+            {
+                if (inclusion == null)
+                    return;
+                foreach (string name in inclusion.GetSubKeyNames())
+                {
+                    using (RegistryKey entry = inclusion.OpenSubKey(name))
+                    {
+                        if (manifest != entry.GetValue("Url") as string)
+                            continue;
+                    }
+                    inclusion.DeleteSubKeyTree(name);
+                }
+            }
+        }
+    }
+}
