@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions {
 
             // STRING, TABLE and FILE all keep their value in the string slot; any other type falls
             // through to its own typed slot below.
-            if ( ( property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY || property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+            if ( ( property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY || property.PropertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY ||
                     property.PropertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY ) && property.ValueAsString != null ) {
                 return property.ValueAsString;
             }

@@ -42,6 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     case PropertyTypeType.PTT_COMPROPERTY:
                         throw new NotImplementedException("DefaultValue for PropertyTypeType.PTT_COMPROPERTY is not implemented.");
                     case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
+                    case PropertyTypeType.PTT_PROCESSREFERENCEPROPERTY:
                         defaultValue.ValueAsReference = null;
                         break;
                     case PropertyTypeType.PTT_ENUMPROPERTY:

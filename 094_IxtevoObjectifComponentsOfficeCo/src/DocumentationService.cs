@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
 
         /// <summary>
         /// Predicates whose type has no configuration attribute are offered. Only those explicitly
-        /// marked programmable-only are hidden from the editor.
+        /// marked programmable-only or server-only are hidden from the editor.
         /// </summary>
         private static IEnumerable<IPredicate> GetCommonPredicates()
         {
@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             {
                 var predConfigAttr = PredicateConfigurationAttribute.GetFromType(commonPredicate.GetType());
 
-                if (predConfigAttr == null || predConfigAttr.IsProgrammableOnly == false)
+                if (predConfigAttr == null || predConfigAttr.IsProgrammableOnly == false && predConfigAttr.IsServerOnly == false)
                 {
                     yield return commonPredicate;
                 }
@@ -1676,7 +1676,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             // RecordInstance, Checksum, DateTime and NonNegativeInteger go through
             // AddBytePublicGetter instead.
             if (propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY && propertyType.Type != PropertyTypeType.PTT_ENUMPROPERTY &&
-                propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY && propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY &&
+                propertyType.Type != PropertyTypeType.PTT_RECORDINSTANCEPROPERTY && propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY &&
                 propertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY && propertyType.Type != PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 publicGetters.AddPublicGetter(propertyTypeName, propertyTypeKey, string.Empty, null, navigationPropertyInfo);

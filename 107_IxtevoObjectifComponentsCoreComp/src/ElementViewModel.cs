@@ -306,6 +306,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         switch (propertyTypeViewModel.Type)
                         {
                             case PropertyTypeType.PTT_STRINGPROPERTY:
+                            case PropertyTypeType.PTT_CODEPROPERTY:
+                            case PropertyTypeType.PTT_LINKPROPERTY:
                                 isValidValue = propertyTypeViewModel.DefaultValue.ValueAsString != userPropertyViewModel.ValueAsString;
                                 break;
                             case PropertyTypeType.PTT_NUMERICPROPERTY:
@@ -360,6 +362,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         switch (propertyTypeViewModel.Type)
                         {
                             case PropertyTypeType.PTT_STRINGPROPERTY:
+                            case PropertyTypeType.PTT_CODEPROPERTY:
+                            case PropertyTypeType.PTT_LINKPROPERTY:
                                 isValidValue = !string.IsNullOrEmpty(userPropertyViewModel.ValueAsString);
                                 break;
                             case PropertyTypeType.PTT_NUMERICPROPERTY:

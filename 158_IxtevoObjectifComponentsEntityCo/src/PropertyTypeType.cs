@@ -51,6 +51,46 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A duration, kept in the long value.
         /// </summary>
-        PTT_TIMESPANPROPERTY
+        PTT_TIMESPANPROPERTY,
+
+        /// <summary>
+        /// A severity type; its properties are not offered as query filters.
+        /// </summary>
+        PTT_SEVERITYTYPEPROPERTY,
+
+        /// <summary>
+        /// The result of a formula; not writable.
+        /// </summary>
+        PTT_FORMULARESULTPROPERTY,
+
+        /// <summary>
+        /// Binary content; like a byte array, never a plain getter.
+        /// </summary>
+        PTT_BINARYPROPERTY,
+
+        /// <summary>
+        /// An image; like a byte array, never a plain getter.
+        /// </summary>
+        PTT_IMAGEPROPERTY,
+
+        /// <summary>
+        /// A document; like a byte array, never a plain getter.
+        /// </summary>
+        PTT_DOCUMENTPROPERTY,
+
+        /// <summary>
+        /// A record instance; not a plain getter in documentation.
+        /// </summary>
+        PTT_RECORDINSTANCEPROPERTY,
+
+        /// <summary>
+        /// A reference to a process element, offered only with the modeling component.
+        /// </summary>
+        PTT_PROCESSREFERENCEPROPERTY,
+
+        /// <summary>
+        /// A property group; the stereotype dialog creates its reference rows with this kind.
+        /// </summary>
+        PTT_PROPERTYGROUPPROPERTY
     }
 }

@@ -6,6 +6,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         USER_DEFINED_PROPERTY,
         DOMAIN_ELEMENT_PROPERTY,
         CALCULATED_PROPERTY,
-        COLLECTION_PROPERTY
+        COLLECTION_PROPERTY,
+
+        /// <summary>
+        /// A property of a derived type; never offered for filtering.
+        /// </summary>
+        DERIVED_TYPE_PROPERTY
     }
 }

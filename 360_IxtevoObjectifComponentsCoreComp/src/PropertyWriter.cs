@@ -312,8 +312,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 case PropertyTypeType.PTT_STRINGPROPERTY:
                 case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                 case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                     // RTF plain text is saved as normal text
-                    if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                    if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY || propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY
                         || propertyType.LargeTextFormat != LargeTextFormat.RTF)
                     {
                         if (value is string stringValue && RtfConversion.RtfConverter.IsRtf(stringValue))
@@ -501,6 +502,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // Not write able for formula's
                 case PropertyTypeType.PTT_FORMULAPROPERTY:
                 case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
+                case PropertyTypeType.PTT_FORMULARESULTPROPERTY:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                 default:
                     return;
             }
@@ -677,6 +680,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 case PropertyTypeType.PTT_STRINGPROPERTY:
                 case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                 case PropertyTypeType.PTT_XHTMLPROPERTY:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                     // Text is stored as given; RTF is not flattened on this path.
                     element.SetPropertyValueAsString(session, propertyName, value.ToString(), context);
                     break;
@@ -764,6 +768,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // Not write able for formula's
                 case PropertyTypeType.PTT_FORMULAPROPERTY:
                 case PropertyTypeType.PTT_AUTOINCREMENTPROPERTY:
+                case PropertyTypeType.PTT_FORMULARESULTPROPERTY:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                 default:
                     return;
             }

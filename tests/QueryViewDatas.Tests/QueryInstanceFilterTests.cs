@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
+using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Enums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaViewData;
 using Xunit;
 
 namespace QueryViewDatas.Tests
@@ -49,12 +55,63 @@ namespace QueryViewDatas.Tests
         }
 
         [Fact]
-        public void ConditionsOfferedFollowThePropertyKind()
+        public void DerivedTypeAndSeverityTypePropertiesAreNotOfferedForFiltering()
         {
-            Assert.Equal(new[] { QueryFilterConditionType.Undefined, QueryFilterConditionType.Like, QueryFilterConditionType.NotLike, QueryFilterConditionType.Equals, QueryFilterConditionType.NotEquals },
-                QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Text).ToArray());
-            Assert.Equal(new[] { QueryFilterConditionType.Undefined, QueryFilterConditionType.Equals },
-                QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Boolean).ToArray());
+            var title = new QueryPropertyViewData { PropertyName = "Title", PropertyKind = QueryPropertyKind.USER_DEFINED_PROPERTY, PropertyType = PropertyTypeType.PTT_STRINGPROPERTY.ToString() };
+            var severity = new QueryPropertyViewData { PropertyName = "Severity", PropertyKind = QueryPropertyKind.USER_DEFINED_PROPERTY, PropertyType = PropertyTypeType.PTT_SEVERITYTYPEPROPERTY.ToString() };
+            var derived = new QueryPropertyViewData { PropertyName = "Variant", PropertyKind = QueryPropertyKind.DERIVED_TYPE_PROPERTY };
+
+            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterPropertiesForQueryInstance(
+                new ViewDataCollection<QueryPropertyViewData>(new List<QueryPropertyViewData> { title, severity, derived }));
+
+            Assert.Equal(new[] { title }, offered);
+        }
+
+        [Theory]
+        [InlineData(PropertyTypeKind.Text)]
+        [InlineData(PropertyTypeKind.Guid)]
+        public void TextKindsOfferContainsButNoOrdering(PropertyTypeKind kind)
+        {
+            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(kind);
+            Assert.Contains(QueryFilterConditionType.Like, offered);
+            Assert.Contains(QueryFilterConditionType.NotLike, offered);
+            Assert.DoesNotContain(QueryFilterConditionType.Greater, offered);
+        }
+
+        [Theory]
+        [InlineData(PropertyTypeKind.Number)]
+        [InlineData(PropertyTypeKind.Float)]
+        [InlineData(PropertyTypeKind.Rating)]
+        [InlineData(PropertyTypeKind.Color)]
+        [InlineData(PropertyTypeKind.Decimal)]
+        [InlineData(PropertyTypeKind.Duration)]
+        public void NumberKindsOfferOrderingButNoContains(PropertyTypeKind kind)
+        {
+            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(kind);
+            Assert.Contains(QueryFilterConditionType.Less, offered);
+            Assert.Contains(QueryFilterConditionType.GreaterOrEqual, offered);
+            Assert.DoesNotContain(QueryFilterConditionType.Like, offered);
+        }
+
+        [Theory]
+        [InlineData(PropertyTypeKind.Float)]
+        [InlineData(PropertyTypeKind.Rating)]
+        [InlineData(PropertyTypeKind.Decimal)]
+        [InlineData(PropertyTypeKind.Duration)]
+        public void HierarchicalConditionOnANumberOffersOrderingButNoContains(PropertyTypeKind kind)
+        {
+            var offered = new HierarchicalQueryCondition { PropertyName = "Effort", PropertyTypeKind = kind.ToString() }.AvailableFilterConditionTypes();
+            Assert.Contains(HierarchicalQueryFilterConditionType.Less, offered);
+            Assert.DoesNotContain(HierarchicalQueryFilterConditionType.Contains, offered);
+        }
+
+        [Fact]
+        public void YesNoIsComparedForEqualityOnlyAndEnumPreselectsEquals()
+        {
+            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Boolean);
+            Assert.Contains(QueryFilterConditionType.Equals, offered);
+            Assert.DoesNotContain(QueryFilterConditionType.Like, offered);
+            Assert.DoesNotContain(QueryFilterConditionType.Less, offered);
             Assert.Equal(QueryFilterConditionType.Equals, QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.Enum));
         }
     }

@@ -32,6 +32,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         AssignedResourceInitials, 
         AssignedResource, 
         Initials, 
-        ProductlineWeblink
+        ProductlineWeblink,
+        Guid,
+        Float,
+        Rating,
+        Color,
+        Decimal,
+        Duration,
+        Binary,
+        Blob
     }
 }

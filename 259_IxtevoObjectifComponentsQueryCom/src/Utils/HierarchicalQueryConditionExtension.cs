@@ -54,6 +54,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                         
                         // These kinds fall through to the default branch, so they get the full set
                         // including Contains and the ordering comparisons.
+                        case PropertyTypeKind.Binary:
+                        case PropertyTypeKind.Blob:
+                        case PropertyTypeKind.Color:
+                        case PropertyTypeKind.Guid:
                         case PropertyTypeKind.Picture:
                         case PropertyTypeKind.XHtml:
                         default:
@@ -73,8 +77,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                         case PropertyTypeKind.DateTime:
                         case PropertyTypeKind.Double:
                         case PropertyTypeKind.Number:
+                        case PropertyTypeKind.Float:
+                        case PropertyTypeKind.Rating:
+                        case PropertyTypeKind.Decimal:
                         case PropertyTypeKind.PercentageAsNumber:
                         case PropertyTypeKind.PercentageAsDouble:
+                        case PropertyTypeKind.Duration:
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Equals);
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.NotEquals);
                             filterConditionTypes.Add(HierarchicalQueryFilterConditionType.Less);

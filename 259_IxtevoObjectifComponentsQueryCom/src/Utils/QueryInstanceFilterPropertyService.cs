@@ -29,12 +29,30 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
                 return result;
             }
 
+            // Computed once so the loop compares against the same string name of the severity
+            // type.
+            string eSeverityType = PropertyTypeType.PTT_SEVERITYTYPEPROPERTY.ToString();
+
             foreach (QueryPropertyViewData queryProperty in queryProperties.Items)
             {
+                // Derived type properties are never offered for filtering.
+                if (queryProperty.PropertyKind == QueryPropertyKind.DERIVED_TYPE_PROPERTY)
+                {
+                    continue;
+                }
+
                 // Calculated properties are kept only for the six creation and modification
                 // columns that get their own filter conditions.
                 if (queryProperty.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY &&
                     !IsFilterableCalculatedColumn(queryProperty))
+                {
+                    continue;
+                }
+
+                // Object properties of the severity type are excluded; other object properties
+                // stay.
+                if (queryProperty.PropertyKind == QueryPropertyKind.USER_DEFINED_PROPERTY &&
+                    queryProperty.PropertyType == eSeverityType)
                 {
                     continue;
                 }
@@ -148,6 +166,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
             switch (propertyTypeKind)
             {
                 case PropertyTypeKind.Text:
+                // Guid is treated like text here, while the hierarchical condition list gives Guid
+                // ordering comparisons too.
+                case PropertyTypeKind.Guid:
                     supportedConditions.Add(QueryFilterConditionType.Like);
                     supportedConditions.Add(QueryFilterConditionType.NotLike);
                     supportedConditions.Add(QueryFilterConditionType.Equals);
@@ -172,8 +193,15 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils
 
                 case PropertyTypeKind.Double:
                 case PropertyTypeKind.Number:
+                case PropertyTypeKind.Float:
+                case PropertyTypeKind.Rating:
+                // Color is treated like a number here but like text in the hierarchical condition
+                // list.
+                case PropertyTypeKind.Color:
+                case PropertyTypeKind.Decimal:
                 case PropertyTypeKind.PercentageAsNumber:
                 case PropertyTypeKind.PercentageAsDouble:
+                case PropertyTypeKind.Duration:
                     supportedConditions.Add(QueryFilterConditionType.Equals);
                     supportedConditions.Add(QueryFilterConditionType.NotEquals);
                     supportedConditions.Add(QueryFilterConditionType.Greater);

@@ -660,7 +660,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
             {
                 // set simple properties
                 case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                 case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_LINKPROPERTY:
                     artefactAsElement.SetPropertyValueAsString(Session, propertyType.Name, valueAsString, ContextProjectOrOrganization);
                     break;
 

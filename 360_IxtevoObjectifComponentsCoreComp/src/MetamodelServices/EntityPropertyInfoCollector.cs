@@ -905,19 +905,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
             // File, binary, image and document types are stored as byte getters. Every other kind
             // is handled in this branch.
-            if (propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY && propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY &&
-                propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY && propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY)
+            if (propertyType.Type != PropertyTypeType.PTT_BYTEARRAYPROPERTY && propertyType.Type != PropertyTypeType.PTT_BINARYPROPERTY &&
+                propertyType.Type != PropertyTypeType.PTT_IMAGEPROPERTY && propertyType.Type != PropertyTypeType.PTT_DOCUMENTPROPERTY)
             {
                 // A collection with no target property type has nothing to navigate to, so it is
                 // dropped.
-                if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY && propertyType.PropertyType == null)
+                if (propertyType.Type == PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY && propertyType.PropertyType == null)
                 {
                     return;
                 }
 
                 var propertyTypeTypeName = FormatPropertyTypeTypeName(propertyType);
 
-                if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
+                if (propertyType.Type == PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY)
                 {
                     // The collection is owned by the type mapped from the stereotype that defines
                     // the property type.
@@ -1099,7 +1099,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
                     return typeof(IElement).FullName;
                 }
             }
-            else if (propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
+            else if (propertyType.Type == PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY)
             {
                 foundAcceptedStereoType = propertyType.PropertyType.Parent;
             }

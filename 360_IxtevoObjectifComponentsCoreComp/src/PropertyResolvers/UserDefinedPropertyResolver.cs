@@ -192,6 +192,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                     return userDefinedProperty.ValueAsString;
                 case PropertyTypeType.PTT_XHTMLPROPERTY:
                 case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                     return userDefinedProperty.ValueAsString;
                 case PropertyTypeType.PTT_DATETIMEPROPERTY:
                 case PropertyTypeType.PTT_DATEPROPERTY:
@@ -284,6 +285,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                 case PropertyTypeType.PTT_XHTMLPROPERTY:
                 case PropertyTypeType.PTT_STRINGPROPERTY:
                 case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                     return ValueAsStringType;
                 case PropertyTypeType.PTT_DATETIMEPROPERTY:
                 case PropertyTypeType.PTT_DATEPROPERTY:
@@ -350,6 +352,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                 case PropertyTypeType.PTT_XHTMLPROPERTY:
                 case PropertyTypeType.PTT_STRINGPROPERTY:
                 case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                case PropertyTypeType.PTT_CODEPROPERTY:
                     ownerElement.SetPropertyValueAsString(_session, propertyName, Convert.ToString(propertyValue), elementContext);
                     break;
 

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
             // available.
             IList<PropertyTypeType> availablePropertyTypes = new List<PropertyTypeType>
             {
-                PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY, PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY
+                PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY, PropertyTypeType.PTT_PROCESSREFERENCEPROPERTY
             };
 
             if (values != null && values.Length == 2)
@@ -58,9 +58,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
                         string SourceName = (string)values[0];
                         currentPropertyTypeType = (PropertyTypeType)values[1];
 
-                        if (SourceName == null && currentPropertyTypeType != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
+                        if (SourceName == null && currentPropertyTypeType != PropertyTypeType.PTT_PROCESSREFERENCEPROPERTY)
                         {
-                            availablePropertyTypes.Remove(PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY);
+                            availablePropertyTypes.Remove(PropertyTypeType.PTT_PROCESSREFERENCEPROPERTY);
                         }
                     }
                 }
