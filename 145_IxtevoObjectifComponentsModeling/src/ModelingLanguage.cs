@@ -201,9 +201,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 		public ModifierCombination GetVisibilities(Const.LanguageElementType languageElementType)
 		{
 			// Visibilities are bit flags: private 1, protected 2, public 4, internal 8. With the
-			// whitelist check only one flag may be set, unless its value is on the whitelist.
+			// All check only one flag may be set, unless its value is on the whitelist.
 			ModifierCombination modifierCombination = 
-				new ModifierCombination(null, ModifierCombinationCheck.UseWhitelist);
+				new ModifierCombination(null, ModifierCombinationCheck.All);
 		
 			modifierCombination.AddModifier("protected", 2L);
 			modifierCombination.AddModifier("internal", 8L);
@@ -229,9 +229,15 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 			switch (languageElementType)
 			{
 				case Const.LanguageElementType.FIELD:
+				case Const.LanguageElementType.CLASS_ATTRIBUTE:
 				case Const.LanguageElementType.METHOD:
+				case Const.LanguageElementType.CLASS_METHOD:
+				case Const.LanguageElementType.CLASS_MEMBER:
 				case Const.LanguageElementType.FIELD_DECLARATION:
+				case Const.LanguageElementType.CLASS_ATTRIBUTE_DECLARATION:
 				case Const.LanguageElementType.METHOD_DECLARATION:
+				case Const.LanguageElementType.CLASS_METHOD_DECLARATION:
+				case Const.LanguageElementType.CLASS_MEMBER_DECLARATION:
 				{
 					modifierCombination.AddModifier("static", 1L);
 					break;
@@ -239,6 +245,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 				case Const.LanguageElementType.CLASS:
 				case Const.LanguageElementType.INTERFACE:
 				case Const.LanguageElementType.ENUMERATION:
+				case Const.LanguageElementType.INTERFACE_MEMBER:
 				case Const.LanguageElementType.CONSTRUCTOR:
 				case Const.LanguageElementType.DESTRUCTOR:
 				case Const.LanguageElementType.ENUMERATION_VALUE:
@@ -246,6 +253,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 				case Const.LanguageElementType.CLASS_DECLARATION:
 				case Const.LanguageElementType.INTERFACE_DECLARATION:
 				case Const.LanguageElementType.ENUMERATION_DECLARATION:
+				case Const.LanguageElementType.INTERFACE_MEMBER_DECLARATION:
 				case Const.LanguageElementType.CONSTRUCTOR_DECLARATION:
 				case Const.LanguageElementType.DESTRUCTOR_DECLARATION:
 				case Const.LanguageElementType.ENUMERATION_VALUE_DECLARATION:

@@ -853,11 +853,22 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 			return false;
 		}
 
-		public static bool IsEntityInCurrentSessionContext(long contextId, bool allowDifferentContextIfEntityIsProjectOrOrganization = true)
+		/// <summary>
+		/// Gives the id of the context that holds the current session context (a project's
+		/// organization), or 0. Set by the client's workspace service.
+		/// </summary>
+		public static Func<long> ContextParentIdProvider { get; set; }
+
+		public static bool IsEntityInCurrentSessionContext(long contextId, bool allowDifferentContextIfEntityIsProjectOrOrganization = true, bool forceIncludeContextParent = false)
 		{
 			// This overload ignores allowDifferentContextIfEntityIsProjectOrOrganization. It
-			// checks only for zero, a missing session and an exact match.
+			// checks for zero, a missing session and an exact match, and with
+			// forceIncludeContextParent also for the context that holds the session context.
 			if (contextId == 0 || ViewModelService.SessionInfo == null || contextId == ViewModelService.SessionInfo.GetContextId())
+			{
+				return true;
+			}
+			if (forceIncludeContextParent && ViewModelService.SessionInfo.GetContextId() != 0 && ContextParentIdProvider != null && contextId == ContextParentIdProvider())
 			{
 				return true;
 			}

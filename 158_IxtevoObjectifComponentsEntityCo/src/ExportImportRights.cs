@@ -27,15 +27,29 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         ExportExtensions                = 1 << 12,
         ImportExtensions                = 1 << 13,
         /// <summary>
-        /// The highest bit is 1 &lt;&lt; 14 = 16384, so the enum fits easily in an int.
+        /// The highest bit before All is 1 &lt;&lt; 14 = 16384; the rights after All go on to
+        /// 1 &lt;&lt; 25, so the enum still fits easily in an int.
         /// </summary>
         ImportProcessComponentsFromCatalog = 1 << 14,
         /// <summary>
-        /// All ORs the fifteen bits 0 through 14, giving 32767; a new right must be added here too
+        /// All ORs the twenty-six bits 0 through 25, giving 67108863; a new right must be added here too
         /// or All will not include it.
         /// </summary>
         All                          = SxmiExport | SxmiImport | XmiExport | 
                                         ReqIfExport | ReqIfImport | AzureExport | AzureImport | JiraExport | JiraImport | ArtefactImport | MsProjectImport | 
-                                        QueryExport | ExportExtensions | ImportExtensions | ImportProcessComponentsFromCatalog
+                                        QueryExport | ExportExtensions | ImportExtensions | ImportProcessComponentsFromCatalog |
+                                        ImportDoors | UpdateFromDoors | ImportTestCasesPolarion | ExportToFileTestCasesPolarion | ImportCsv | ExportToCsv |
+                                        ImportDoorsNG | UpdateFromDoorsNG | ImportStrada | ExportToStrada | InformationTransferHeaven,
+        ImportDoors                     = 1 << 15,
+        UpdateFromDoors                 = 1 << 16,
+        ImportTestCasesPolarion         = 1 << 17,
+        ExportToFileTestCasesPolarion   = 1 << 18,
+        ImportCsv                       = 1 << 19,
+        ExportToCsv                     = 1 << 20,
+        ImportDoorsNG                   = 1 << 21,
+        UpdateFromDoorsNG               = 1 << 22,
+        ImportStrada                    = 1 << 23,
+        ExportToStrada                  = 1 << 24,
+        InformationTransferHeaven       = 1 << 25
     }
 }

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
             whitelist = new List<long>();
             // In whitelist mode each single modifier passed in becomes an allowed combination on
             // its own.
-            if (modifierCombinationCheck == ModifierCombinationCheck.UseWhitelist) {
+            if (modifierCombinationCheck == ModifierCombinationCheck.UseWhitelist || modifierCombinationCheck == ModifierCombinationCheck.All) {
                 foreach (var m in modifiers) {
                     whitelist.Add(m.Bitmask);
                 }
@@ -90,6 +90,8 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
             this.modifierCombinationCheck = modifierCombinationCheck;
         }
 
+        private bool UsesWhitelist => modifierCombinationCheck == ModifierCombinationCheck.UseWhitelist || modifierCombinationCheck == ModifierCombinationCheck.All;
+
         public void AddModifier(ModifierBitmaskItem modifierAndBitmask) {
             // Items passed in keep their own callbacks, unlike the string overload that wires them
             // to this combination.
@@ -97,7 +99,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
                 modifiers.Add(modifierAndBitmask);
             }
 
-            if (modifierCombinationCheck == ModifierCombinationCheck.UseWhitelist) {
+            if (UsesWhitelist) {
                 if (!whitelist.Contains(modifierAndBitmask.Bitmask)) {
                     whitelist.Add(modifierAndBitmask.Bitmask);
                 }
@@ -115,7 +117,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
         public void AddModifier(string modifier, long bitmask, bool addToCombinations) {
             modifiers.Add(new ModifierBitmaskItem(modifier, bitmask, GetCanBeSelected, GetIsSelected, SetIsSelected));
 
-            if (modifierCombinationCheck == ModifierCombinationCheck.UseWhitelist && addToCombinations) {
+            if (UsesWhitelist && addToCombinations) {
                 whitelist.Add(bitmask);
             } else if (modifierCombinationCheck == ModifierCombinationCheck.UseBlacklist && !addToCombinations) {
                 blacklist.Add(bitmask);
@@ -123,7 +125,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
         }
 
         public void AddCombinationToWhitelist(long bitmask) {
-            if (modifierCombinationCheck != ModifierCombinationCheck.UseWhitelist) {
+            if (!UsesWhitelist) {
                 throw new Exception("Modifier combinations are not checked by whitelist.");
             }
 
@@ -154,7 +156,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
         /// </summary>
         public ModifierBitmaskList AllModifierCombinations {
             get {
-                if (modifierCombinationCheck != ModifierCombinationCheck.UseWhitelist) {
+                if (!UsesWhitelist) {
                     throw new Exception("Cannot get all modifier combinations if whitelist is not used.");
                 }
 
@@ -205,6 +207,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
 
         private bool GetCanBeSelected(long bitmask) {
             switch (this.modifierCombinationCheck) {
+                case ModifierCombinationCheck.All:
                 case ModifierCombinationCheck.UseWhitelist:
                     if (this.allModifierCombinations != null) {
                         return true;
@@ -239,7 +242,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
             }
 
             // Reached only when nothing matched: the whitelist rejects, the blacklist accepts.
-            return modifierCombinationCheck != ModifierCombinationCheck.UseWhitelist;
+            return !UsesWhitelist;
         }
 
         private bool GetIsSelected(long bitmask) {
@@ -330,6 +333,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
 
         private bool IsPossibleCombination(long bitmask) {
             switch (modifierCombinationCheck) {
+                case ModifierCombinationCheck.All:
                 case ModifierCombinationCheck.UseWhitelist:
                     // In blacklist mode only exact blacklisted masks are rejected here, while
                     // GetCanBeSelected rejects any superset.

@@ -6,6 +6,10 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
     public enum ModifierCombinationCheck
     {
         UseWhitelist,
-        UseBlacklist
+        UseBlacklist,
+        /// <summary>
+        /// Every modifier alone and each listed combination are allowed; checked like the whitelist.
+        /// </summary>
+        All
     }
 }

@@ -38,6 +38,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             // The exchange swaps the reference atomically, so a thread calling in at the same time
             // sees either the old or the new implementation, never a partial one.
             Interlocked.Exchange(ref _instance, instance);
+
+            // The organization of an open project is the context that holds the session context.
+            CommandsAndHandlersAndExtensionsService.ContextParentIdProvider = () =>
+                _instance.GetActiveProject() != null && long.TryParse(_instance.GetActiveOrganization()?.EntityId?.Id, out long organizationId) ? organizationId : 0;
         }
 
         public static void InitWorkspaceMenu()

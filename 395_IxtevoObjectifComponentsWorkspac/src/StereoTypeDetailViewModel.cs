@@ -1631,7 +1631,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
 			// Reference rows are ordinary property types created directly as PropertyGroup, so
 			// they pass the reference filter.
-			viewModel.Type = PropertyTypeType.PTT_STRINGPROPERTY;
+			viewModel.Type = PropertyTypeType.PTT_PROPERTYGROUPPROPERTY;
 			_propertyTypes.Add(this, viewModel);
 			return viewModel;
 		}

@@ -5,16 +5,29 @@ using Xunit;
 namespace Modeling.Tests
 {
     /// <summary>
-    /// The modelling language tells the class editor which elements and declarations it handles.
+    /// The modelling language tells the class editor which modifiers an element may carry.
     /// </summary>
     public class ModelingLanguageTests
     {
         [Fact]
-        public void TheLanguageKnowsClassMembersButNoDelegates()
+        public void StaticIsOfferedForClassScopeMembersButNotForInterfaceMembers()
         {
             var language = new ModelingLanguage();
-            Assert.True(language.KnowsElementsOfType(LanguageElementType.METHOD_DECLARATION));
-            Assert.False(language.KnowsElementsOfType(LanguageElementType.DELEGATE));
+            Assert.True(language.GetSpecifiers(LanguageElementType.CLASS_METHOD_DECLARATION).ContainsModifier("static"));
+            Assert.True(language.GetSpecifiers(LanguageElementType.CLASS_ATTRIBUTE).ContainsModifier("static"));
+            Assert.False(language.GetSpecifiers(LanguageElementType.INTERFACE_MEMBER_DECLARATION).ContainsModifier("static"));
+        }
+
+        [Fact]
+        public void ProtectedInternalIsAVisibilityButPublicPrivateIsNot()
+        {
+            var visibilities = new ModelingLanguage().GetVisibilities(LanguageElementType.METHOD_DECLARATION);
+            long protectedInternal = visibilities.ToBitmask(new[] { "protected", "internal" });
+            visibilities.SelectedBitmask = protectedInternal;
+            Assert.Equal(protectedInternal, visibilities.SelectedBitmask);
+
+            visibilities.SelectedBitmask = visibilities.ToBitmask(new[] { "public", "private" });
+            Assert.Equal(0L, visibilities.SelectedBitmask);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 			// createNewBrowser is true, so the definition opens in a new browser. The refresh list
 			// and the async flag are taken from the overrides above.
 			Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services.GotoDefinitionService.GotoDefinition(contextViewModel, contextViewModel.FileProductId,
-				this.ModelServiceId, this.OperationId, this.GetViewModelsToRefresh(contextViewModel), this.GetExecuteAsync(contextViewModel));
+				this.ModelServiceId, this.OperationId, this.GetViewModelsToRefresh(contextViewModel), this.GetExecuteAsync(contextViewModel), createNewBrowser: true);
 		}
 
 		/// <inheritdoc cref="ExecuteCmd{T}.GetInputViewModels(T)" />

@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
       if (HasCreator(contextViewModel))
       {
         Func<ViewModel, ViewModel> service = viewModel => CollaborationService.CreatChatWithCreator(contextViewModel, parentEntityIdViewModel.EntityId);
-        yield return new DynamicProceedToNextViewCmd("100", LocalizationService.Localize("CreateChatDynamicCommandExtension_ChatWithCreator").ToString(), "", service, showView, parentEntityIdViewModel.EntityId);
+        yield return new DynamicProceedToNextViewCmd("100", LocalizationService.Localize("CreateChatDynamicCommandExtension_ChatWithCreator").ToString(), "", service, showView, parentEntityIdViewModel.EntityId, extension: this);
       }
 
 
@@ -297,11 +297,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
         // branches.
         if (IsReview(contextViewModel))
         {
-          yield return new DynamicProceedToNextViewCmd("200", LocalizationService.Localize("CreateChatDynamicCommandExtension_ChatWithUser_For_Review").ToString(), "", service, showView, devianceEntityId);
+          yield return new DynamicProceedToNextViewCmd("200", LocalizationService.Localize("CreateChatDynamicCommandExtension_ChatWithUser_For_Review").ToString(), "", service, showView, devianceEntityId, extension: this);
         }
         else
         {
-          yield return new DynamicProceedToNextViewCmd("300", LocalizationService.Localize("CreateChatDynamicCommandExtension_ChatWithUser").ToString(), "", service, showView, devianceEntityId);
+          yield return new DynamicProceedToNextViewCmd("300", LocalizationService.Localize("CreateChatDynamicCommandExtension_ChatWithUser").ToString(), "", service, showView, devianceEntityId, extension: this);
         }
       }
     }

@@ -31,16 +31,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 		/// <param name="areRedirectionKeysPressed">The flag indicates, if Ctrl or Alt is pressed</param>
 		/// <param name="ignoreShowGenericCommandsAttribute">The flag indicates, if the setting of ShowGenericCommandsAttribute should be ignored.</param>
 		/// <param name="withEqualityCheck">The flag indicates, if equality check should be performed.</param>
+		/// <param name="isMouseDoubleClick">The flag indicates a mouse double-click; like withEqualityCheck it asks for the equality check.</param>
 		/// <returns><value>true</value>, if the command was successfully executed, otherwise <value>false</value>.</returns>
 		public static bool ExecuteDefaultCommand(this ViewModel contextViewModel,
 												 ViewModel containerOrSenderViewModel,
                                                  ClientKind clientKind,
                                                  bool areRedirectionKeysPressed,
 												 bool ignoreShowGenericCommandsAttribute = false,
-												 bool withEqualityCheck = false)
+												 bool withEqualityCheck = false,
+												 bool isMouseDoubleClick = false)
 		{
 			// Returns false only for a null context or when no command is found; an exception goes
 			// to the error provider and still returns true.
+			withEqualityCheck |= isMouseDoubleClick;
 			try
 			{
 				if (contextViewModel == null)

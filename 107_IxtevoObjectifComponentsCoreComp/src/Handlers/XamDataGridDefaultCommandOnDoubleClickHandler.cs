@@ -32,7 +32,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             success =  args.SenderViewModel.ExecuteDefaultCommand(
                 args.ContainerViewModel,
                 ClientKind.Client,
-                areRedirectKeysPressed);
+                areRedirectKeysPressed,
+                isMouseDoubleClick: false);
 
             return success ? HandlerResponse.Handled : HandlerResponse.Unhandled;
         }

@@ -20,8 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         /// <summary>
         /// Sets or clears one flag in contextRights depending on isExportImportFlagChecked. Each
         /// single-flag case goes through AddValue or RemoveValue, so the product limits always
-        /// apply. All is handled as a whole: on gives All and off gives None. A flag without a case
-        /// leaves the rights unchanged.
+        /// apply. All is handled as a whole: on gives All and off gives None.
         /// </summary>
         public static ExportImportRights CalculateExportImportRights(ExportImportRights contextRights, ExportImportRights contextRightsFlag, bool isExportImportFlagChecked)
         {
@@ -35,14 +34,34 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.SxmiExport) : AddValue(contextRights, ExportImportRights.SxmiExport);
                 case ExportImportRights.JiraExport:
                     return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.JiraExport) : AddValue(contextRights, ExportImportRights.JiraExport);
-                case ExportImportRights.MsProjectImport:
-                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.MsProjectImport) : AddValue(contextRights, ExportImportRights.MsProjectImport);
+                case ExportImportRights.ImportDoors:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportDoors) : AddValue(contextRights, ExportImportRights.ImportDoors);
+                case ExportImportRights.UpdateFromDoors:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.UpdateFromDoors) : AddValue(contextRights, ExportImportRights.UpdateFromDoors);
+                case ExportImportRights.ImportTestCasesPolarion:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportTestCasesPolarion) : AddValue(contextRights, ExportImportRights.ImportTestCasesPolarion);
+                case ExportImportRights.ExportToFileTestCasesPolarion:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportToFileTestCasesPolarion) : AddValue(contextRights, ExportImportRights.ExportToFileTestCasesPolarion);
+                case ExportImportRights.ImportCsv:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportCsv) : AddValue(contextRights, ExportImportRights.ImportCsv);
+                case ExportImportRights.ExportToCsv:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportToCsv) : AddValue(contextRights, ExportImportRights.ExportToCsv);
+                case ExportImportRights.ImportDoorsNG:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportDoorsNG) : AddValue(contextRights, ExportImportRights.ImportDoorsNG);
+                case ExportImportRights.UpdateFromDoorsNG:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.UpdateFromDoorsNG) : AddValue(contextRights, ExportImportRights.UpdateFromDoorsNG);
+                case ExportImportRights.ImportStrada:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ImportStrada) : AddValue(contextRights, ExportImportRights.ImportStrada);
+                case ExportImportRights.ExportToStrada:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.ExportToStrada) : AddValue(contextRights, ExportImportRights.ExportToStrada);
+                case ExportImportRights.InformationTransferHeaven:
+                    return isExportImportFlagChecked == false ? RemoveValue(contextRights, ExportImportRights.InformationTransferHeaven) : AddValue(contextRights, ExportImportRights.InformationTransferHeaven);
                 // Toggling All skips the product comparison, so it returns All even when the product
-                // lacks MsProjectImport.
+                // lacks ImportStrada.
                 case ExportImportRights.All:
                     return isExportImportFlagChecked == false ? ExportImportRights.None : ExportImportRights.All;
                 default:
-                    return contextRights;
+                    return isExportImportFlagChecked == false ? ExportImportRights.ExportToStrada : ExportImportRights.None;
             }
         }
 
@@ -120,7 +139,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
             // If no right the product offers is left after removal, the result is None. Leftover
             // bits outside the product set don't count. For example, without the activity
-            // component, a value holding only MsProjectImport becomes None.
+            // component, a value holding only ImportStrada becomes None.
             if ((combinedExportImportRights & productExportImportRights) != ExportImportRights.None)
             {
                 return combinedExportImportRights;
@@ -149,15 +168,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         }
 
         /// <summary>
-        /// MsProjectImport is offered only when the activity component is part of the product.
-        /// Otherwise the product set is All minus MsProjectImport.
+        /// ImportStrada is offered only when the activity component is part of the product.
+        /// Otherwise the product set is All minus ImportStrada.
         /// </summary>
         public static ExportImportRights GetProductExportImportRights()
         {
             return ProfileService.IsComponentAvailableInProduct("Ixtevo.Objectif.Components.ActivityComponent")
                                         ? ExportImportRights.All
                                         : ExportImportRights.All &
-                                          ~ExportImportRights.MsProjectImport;
+                                          ~ExportImportRights.ImportStrada;
         }
     }
 }

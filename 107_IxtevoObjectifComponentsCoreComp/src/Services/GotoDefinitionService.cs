@@ -69,7 +69,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             bool executeAsync, 
             bool? contextIsSource = null,
             bool allowDifferentContextIfEntityIsProjectOrOrganization = true,
-            bool allowNoCurrentContext = false
+            bool allowNoCurrentContext = false,
+            bool createNewBrowser = false
             ) {
             // The wait cursor is forced for the whole lookup, and the finally block resets it on
             // every path, including the early returns when a workspace cannot be opened.
@@ -78,7 +79,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                 // A version id carries no usable context of its own, so the revision service is
                 // asked for the owning context id and kind before deciding whether a workspace
                 // must be opened.
-                if (entityIdToExpand.EntityIdKind == EntityIdKind.Entity) {
+                if (entityIdToExpand.EntityIdKind == EntityIdKind.EntityRevision) {
                     var result = ViewModelService.ExecuteOperation(RevisionServiceId, QueryRevisionContextIdOperationId,
                         contextViewModel, entityIdToExpand, new List<ViewModel>(), new List<ViewModel>(), false) as ResultViewModel;
                     if (result != null) {
@@ -91,8 +92,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                         }
 
                         String revisionErrorMessage;
-                        // A revision inside the open context does not open a second workspace.
-                        if (result != null && ViewModelService.SessionInfo != null && ViewModelService.SessionInfo.GetContextId() != contextId &&
+                        // The parent context is counted as current here, so a revision inside the
+                        // open project does not open a second workspace.
+                        if (result != null && !CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(
+                            contextId, forceIncludeContextParent: true) &&
                             !WorkspaceService.TryOpenContextWorkspace(contextKind, contextId, out contextViewModel, out revisionErrorMessage)) {
                             // An empty or whitespace message means the open failed without
                             // anything to report, so the command stops without showing an error.
@@ -117,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                 // opened.
                 ViewModel contextBrowser = QueryContextBrowser(contextViewModel, entityIdToExpand, modelServiceId, operationId, viewModelsToRefresh, executeAsync, contextIsSource);
                 if (contextBrowser != null) {
-                    WpfViewService.PaneService.OpenBrowserPane(contextBrowser, false, false, true);
+                    WpfViewService.PaneService.OpenBrowserPane(contextBrowser, createNewBrowser, false, true);
                 }
             }
             finally {

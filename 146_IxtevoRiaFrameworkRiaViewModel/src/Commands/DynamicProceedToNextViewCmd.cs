@@ -29,12 +29,18 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
             : this(id, name, iconName, queryViewModelToProceed, showView, null, null, helpContext)
         {
         }
-        public DynamicProceedToNextViewCmd(String id, String name, String iconName, Func<ViewModel, ViewModel> queryViewModelToProceed, Action<ViewModel> showView, EntityId devianceEntityId, String stereoTypeHierarchy = null, Object helpContext = null) : base(id, name, null, iconName, devianceEntityId, stereoTypeHierarchy, helpContext)
+        public DynamicProceedToNextViewCmd(String id, String name, String iconName, Func<ViewModel, ViewModel> queryViewModelToProceed, Action<ViewModel> showView, EntityId devianceEntityId, String stereoTypeHierarchy = null, Object helpContext = null, IDynamicViewModelCommandExtensionBase extension = null) : base(id, name, null, iconName, devianceEntityId, stereoTypeHierarchy, helpContext)
         {
             this._queryViewModelToProceedAction = queryViewModelToProceed;
             this._showView = showView;
+            this.Extension = extension;
         }
         #endregion
+
+        /// <summary>
+        /// The dynamic command extension that created this command, or null.
+        /// </summary>
+        public IDynamicViewModelCommandExtensionBase Extension { get; }
 
         #region Methods
 

@@ -30,7 +30,8 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
             // A new element kind must be added to this mask, or it will be stripped here.
             return entityTypes & (LanguageElementType.CLASS | LanguageElementType.INTERFACE | LanguageElementType.ENUMERATION | LanguageElementType.DELEGATE | LanguageElementType.STRUCT
                                 | LanguageElementType.CONSTRUCTOR | LanguageElementType.DESTRUCTOR | LanguageElementType.FIELD | LanguageElementType.PROPERTY | LanguageElementType.METHOD
-                                | LanguageElementType.OPERATOR | LanguageElementType.EVENT | LanguageElementType.INDEXER | LanguageElementType.CONSTANT | LanguageElementType.ENUMERATION_VALUE);
+                                | LanguageElementType.OPERATOR | LanguageElementType.EVENT | LanguageElementType.INDEXER | LanguageElementType.CONSTANT | LanguageElementType.ENUMERATION_VALUE
+                                | LanguageElementType.CLASS_ATTRIBUTE | LanguageElementType.CLASS_METHOD | LanguageElementType.CLASS_MEMBER | LanguageElementType.INTERFACE_MEMBER);
         }
     }
 }

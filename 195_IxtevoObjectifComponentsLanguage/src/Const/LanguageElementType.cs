@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
 {
     /// <summary>
     /// Bits 0-4 are type kinds, 8-17 member kinds, 18-19 parameters, 20-22 roles and 28 the
-    /// compilation unit. Bits 5-7 are free.
+    /// compilation unit. The kinds added at the end take bits 5-7, 23 and 24.
     /// </summary>
     [Flags]
     public enum LanguageElementType : int
@@ -112,5 +112,21 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
         
         // Property accessors, getters and setters
         PROPERTY_ACCESSOR        = PROPERTY  | ACCESSOR,
+
+        // Class-scope members and interface members, and their declarations
+        CLASS_ATTRIBUTE          = 1 << 05,
+        CLASS_METHOD             = 1 << 06,
+        CLASS_MEMBER             = 1 << 07,
+        INTERFACE_MEMBER         = 1 << 23,
+        CLASS_ATTRIBUTE_DECLARATION  = CLASS_ATTRIBUTE  | DECLARATION,
+        CLASS_METHOD_DECLARATION     = CLASS_METHOD     | DECLARATION,
+        CLASS_MEMBER_DECLARATION     = CLASS_MEMBER     | DECLARATION,
+        INTERFACE_MEMBER_DECLARATION = INTERFACE_MEMBER | DECLARATION,
+
+        /// <summary>
+        /// The language's internal rule for a constant declaration, kept apart from the public
+        /// CONSTANT_DECLARATION by bit 24.
+        /// </summary>
+        INTERN_CONSTANT_DECLARATION  = CONSTANT_DECLARATION | 1 << 24,
     }
 }

@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                     return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType, VisibleText?.Trim());
                 }
 
-                return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.CONSTANT_DECLARATION, VisibleText?.Trim());
+                return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.INTERN_CONSTANT_DECLARATION, VisibleText?.Trim());
             }
         }
 
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 tree = null;
                 // This gate checks PropertyConstantDecl, while the parse itself uses the internal
                 // rule InternPropertyConstantDecl.
-                parsed = Language.KnowsElementsOfType(LanguageElementType.CONSTANT_DECLARATION) && ((ILanguageInternal)Language).Parse(LanguageElementType.CONSTANT_DECLARATION, declaration?.Trim(), out tree) && tree != null;
+                parsed = Language.KnowsElementsOfType(LanguageElementType.CONSTANT_DECLARATION) && ((ILanguageInternal)Language).Parse(LanguageElementType.INTERN_CONSTANT_DECLARATION, declaration?.Trim(), out tree) && tree != null;
                 if (parsed)
                 {
                     IsConstant = true;
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 walker.Modifiers = modifiers.Split(' ');
                 walker.Init = Init;
                 string result = null;
-                try { ((ILanguageInternal)Language).Generate(LanguageElementType.CONSTANT_DECLARATION, walker.Tree, out result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(LanguageElementType.INTERN_CONSTANT_DECLARATION, walker.Tree, out result); } catch { }
                 return result ?? string.Empty;
             }
         }

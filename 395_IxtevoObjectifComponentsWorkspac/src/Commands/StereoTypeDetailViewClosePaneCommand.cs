@@ -48,10 +48,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
 								        ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait);
 								        // Inserted into the parent's "SubStereoTypes" query
-								        // result.
+								        // result, not as the last entry.
 								        ViewModelService.InsertViewModelAndQueryResult<SystemStereoTypeViewModel>(
 								            parentViewModel, 
-								            stereoTypeDetailViewModel, queryPropertyId);
+								            stereoTypeDetailViewModel, queryPropertyId, isLast: false);
 								    }
 								}
 								else
