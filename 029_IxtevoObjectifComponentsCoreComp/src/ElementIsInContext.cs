@@ -56,22 +56,22 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates
             {
                 case "Package":
                 {
-                    return element.ExecutionKind == ExecutionKind.Package ||
+                    return element.ExecutionKind == ExecutionKind.PACKAGE ||
                        element.ExecutionKind == ExecutionKind.PackageWithResult;
                 }
                 case "Activity":
                 {
-                    return element.ExecutionKind == ExecutionKind.Activity ||
+                    return element.ExecutionKind == ExecutionKind.ACTIVITY ||
                         element.ExecutionKind == ExecutionKind.ActivityAsterisk;
                 }
                 case "Artifact":
                 {
-                    return element.ExecutionKind == ExecutionKind.Artifact
+                    return element.ExecutionKind == ExecutionKind.ARTIFACT
                         || element.ExecutionKind == ExecutionKind.ArtifactGlobal;
                 }
                 case "Project":
                 {
-                    return element.ExecutionKind == ExecutionKind.Project;
+                    return element.ExecutionKind == ExecutionKind.PROJECT;
                 }
                 case "Organization":
                 {

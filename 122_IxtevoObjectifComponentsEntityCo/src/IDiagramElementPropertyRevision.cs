@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnSave(ISession s)
         {
             // cancel save if we are in a read-only RIA session
-            if ( !s.TryGetRiaSession(out var riaSession) || ( riaSession.Mode & RiaSessionMode.AllowRevisionAdd ) == RiaSessionMode.AllowRevisionAdd )
+            if ( !s.TryGetRiaSession(out var riaSession) || ( riaSession.Mode & RiaSessionMode.AllowRevisionAdd ) == RiaSessionMode.None )
             {
                 // Saving is allowed only in a RIA session whose mode includes SaveOnSave; with no
                 // RIA session the save is always vetoed.
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnUpdate(ISession s)
         {
             // cancel save if we are in a read-only RIA session
-            if ( !s.TryGetRiaSession(out var riaSession) || ( riaSession.Mode & RiaSessionMode.AllowRevisionUpdate ) == RiaSessionMode.AllowRevisionUpdate )
+            if ( !s.TryGetRiaSession(out var riaSession) || ( riaSession.Mode & RiaSessionMode.AllowRevisionUpdate ) == RiaSessionMode.None )
             {
                 // Same rule for updates: the RIA mode must include SaveOnUpdate, otherwise the
                 // change is not written.
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         LifecycleVeto ILifecycle.OnDelete(ISession s)
         {
             // cancel save if we are in a read-only RIA session
-            if ( !s.TryGetRiaSession(out var riaSession) || ( riaSession.Mode & RiaSessionMode.AllowRevisionDelete ) == RiaSessionMode.AllowRevisionDelete )
+            if ( !s.TryGetRiaSession(out var riaSession) || ( riaSession.Mode & RiaSessionMode.AllowRevisionDelete ) == RiaSessionMode.None )
             {
                 // Deletes need SaveOnDelete in the RIA mode; without a RIA session the delete is
                 // vetoed.

@@ -450,6 +450,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services
                 .FirstOrDefault();
         }
 
+        /// <summary>
+        /// Like the overload above for a reference that may be unset (no key gives no revision),
+        /// with the result, a miss included, kept in the cache under the revision table's name.
+        /// </summary>
+        public static TRevisionType GetRevisionByRevisionPointId<TRevisionType>(ISession session, IEntityRevisionCache revisionExportCache, string revisionTable, string primaryKeyColumn, string revisionPointColumn, long? entityId, long revisionPointId)
+            where TRevisionType : class, IRevision
+        {
+            if (revisionExportCache == null)
+                throw new ArgumentNullException("revisionExportCache");
+            if (!entityId.HasValue)
+                return default(TRevisionType);
+
+            if (revisionExportCache.TryGetRevisionFromCache(revisionTable, entityId.Value, revisionPointId, out TRevisionType revision))
+                return revision;
+
+            var result = GetRevisionByRevisionPointId<TRevisionType>(session, revisionTable, primaryKeyColumn, revisionPointColumn, entityId.Value, revisionPointId);
+            revisionExportCache.AddRevisionToCache(revisionTable, entityId.Value, revisionPointId, result);
+
+            return result;
+        }
+
         private static string InitRevisionsByRevisionTimePerUuidQuery()
         {
             var sb = new StringBuilder();

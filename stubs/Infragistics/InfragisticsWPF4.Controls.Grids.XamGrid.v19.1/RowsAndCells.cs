@@ -278,13 +278,36 @@ namespace Infragistics.Controls.Grids
         internal DragSelectType HandleMouseDown(MouseEventArgs e) => OnCellMouseDown(e);
     }
 
-    /// <summary>A cell of the filter row.</summary>
+    /// <summary>A cell of the filter row; a change of its operand or value filters the grid's rows again.</summary>
     public class FilterRowCell : Cell
     {
+        private FilterOperand filteringOperand;
+        private object filterValue;
+
         protected internal FilterRowCell(RowBase row, Column column) : base(row, column) { }
 
-        public FilterOperand FilteringOperandResolved { get; set; }
-        public object FilterValue { get; set; }
+        /// <summary>The operand chosen for the cell, else the first of the column's row filter operands.</summary>
+        public FilterOperand FilteringOperandResolved
+        {
+            get => filteringOperand ?? Column?.FilterColumnSettings.RowFilterOperands.FirstOrDefault();
+            set
+            {
+                filteringOperand = value;
+                OnPropertyChanged();
+                Row?.Grid?.OnFilterRowCellChanged(this);
+            }
+        }
+
+        public object FilterValue
+        {
+            get => filterValue;
+            set
+            {
+                filterValue = value;
+                OnPropertyChanged();
+                Row?.Grid?.OnFilterRowCellChanged(this);
+            }
+        }
     }
 
     /// <summary>A filter on the rows of a band: the column, its operand and the value filtered by.</summary>

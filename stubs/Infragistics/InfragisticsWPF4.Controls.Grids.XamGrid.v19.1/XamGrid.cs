@@ -1,7 +1,7 @@
 // Stand-in for Infragistics' XamGrid (InfragisticsWPF4.Controls.Grids.XamGrid.v19.1), written from the
 // project's callers: a plain WPF ItemsControl that shows its items, keeps one Row per item with one
-// Cell per data column, and raises the editing, sorting, grouping and column events the views handle.
-// No grid rendering engine is rebuilt.
+// Cell per data column, filters the items it shows by the filters set, and raises the editing, sorting,
+// filtering, grouping and column events the views handle. No grid rendering engine is rebuilt.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -41,6 +42,8 @@ namespace Infragistics.Controls.Grids
         private readonly Dictionary<object, Row> rowsByItem = new Dictionary<object, Row>(ReferenceEqualityComparer.Instance);
         private CellBase activeCell;
         private SortingSettings sortingSettings;
+        private FilteringSettings filteringSettings;
+        private bool isFiltered;
         private GroupBySettings groupBySettings;
         private List<Column> groupedColumns = new List<Column>();
         private SelectionSettings selectionSettings;
@@ -60,7 +63,19 @@ namespace Infragistics.Controls.Grids
 
         public ColumnBaseCollection Columns => rootLayout.Columns;
         public RowCollection Rows { get; }
-        public FilteringSettings FilteringSettings { get; set; }
+
+        /// <summary>The filters; a change of its RowFiltersCollection filters the shown items again.</summary>
+        public FilteringSettings FilteringSettings
+        {
+            get => filteringSettings;
+            set
+            {
+                if (filteringSettings != null) filteringSettings.RowFiltersCollection.CollectionChanged -= OnRowFiltersChanged;
+                filteringSettings = value ?? new FilteringSettings();
+                filteringSettings.RowFiltersCollection.CollectionChanged += OnRowFiltersChanged;
+                ApplyFilter();
+            }
+        }
 
         /// <summary>The selection; a change of its SelectedRows raises SelectedRowsCollectionChanged.</summary>
         public SelectionSettings SelectionSettings
@@ -192,6 +207,7 @@ namespace Infragistics.Controls.Grids
             if (oldValue is INotifyCollectionChanged oldObservable) oldObservable.CollectionChanged -= OnSourceChanged;
             if (newValue is INotifyCollectionChanged newObservable) newObservable.CollectionChanged += OnSourceChanged;
             InvalidateData();
+            ApplyFilter();
         }
 
         private void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e) => InvalidateData();
@@ -411,6 +427,42 @@ namespace Infragistics.Controls.Grids
             foreach (var column in sortingSettings.SortedColumns.Where(c => c.IsSorted != SortDirection.None && !string.IsNullOrEmpty(c.Key)))
                 Items.SortDescriptions.Add(new SortDescription(column.Key,
                     column.IsSorted == SortDirection.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
+        }
+
+        /// <summary>A filter row cell of the grid's own rows changed: Filtering may cancel; else the column's filter
+        /// becomes the cell's operand and value (none when the operand wants a value and has none).</summary>
+        internal void OnFilterRowCellChanged(FilterRowCell cell)
+        {
+            if (!ReferenceEquals(cell.Row?.Manager, Rows.Manager)) return;
+            var filters = filteringSettings.RowFiltersCollection;
+            var current = filters.FirstOrDefault(f => ReferenceEquals(f.Column, cell.Column));
+            var operand = cell.FilteringOperandResolved;
+            var value = cell.FilterValue;
+            var active = operand != null && (!operand.RequiresFilteringInput || !string.IsNullOrEmpty(value?.ToString()));
+            if (current == null ? !active : active && ReferenceEquals(current.Operand, operand) && Equals(current.Value, value)) return;
+            var filtering = new CancellableFilteringEventArgs();
+            Filtering?.Invoke(this, filtering);
+            if (filtering.Cancel) return;
+            if (current != null) filters.Remove(current);
+            if (active) filters.Add(new RowsFilter { Column = cell.Column, Operand = operand, Value = value });
+        }
+
+        private void OnRowFiltersChanged(object sender, NotifyCollectionChangedEventArgs e) => ApplyFilter();
+
+        /// <summary>Shows only the items that pass the expression of every filter's operand for its value (a
+        /// view's filter the grid did not set is left alone while the grid has none).</summary>
+        private void ApplyFilter()
+        {
+            if (!Items.CanFilter) return;
+            var tests = filteringSettings.RowFiltersCollection
+                .Select(f => f.Operand?.FilteringExpression(f.Value) as LambdaExpression)
+                .Where(l => l != null && l.Parameters.Count == 1 && l.ReturnType == typeof(bool))
+                .Select(l => new { l.Parameters[0].Type, Test = l.Compile() })
+                .ToList();
+            if (tests.Count == 0 && !isFiltered) return;
+            Items.Filter = tests.Count == 0 ? null : (Predicate<object>)(item =>
+                tests.All(t => !t.Type.IsInstanceOfType(item) || (bool)t.Test.DynamicInvoke(item)));
+            isFiltered = tests.Count > 0;
         }
 
         private void OnGroupByColumnsChanged(object sender, NotifyCollectionChangedEventArgs e)
