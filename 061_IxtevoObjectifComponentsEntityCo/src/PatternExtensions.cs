@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             extensionPatternQuery.AppendLine("WHERE [patternElement].[HierarchicalOwnerId] LIKE '{0}%' AND");
             extensionPatternQuery.AppendLine("{1}");
             extensionPatternQuery.AppendLine("{2}");
-            extensionPatternQuery.AppendLine($"[pattern].[PatternKind] IN ({(long)PatternKind.Extension}, {(long)PatternKind.Extension}) AND");
+            extensionPatternQuery.AppendLine($"[pattern].[PatternKind] IN ({(long)PatternKind.Extension}, {(long)PatternKind.RefinementAndExtention}) AND");
             // A context element counts only when it carries the IsPatternContext property set to
             // true.
             extensionPatternQuery.AppendLine($"[contextElementPropertyType].[Name] = '{IsPatternContextProperty}' AND");

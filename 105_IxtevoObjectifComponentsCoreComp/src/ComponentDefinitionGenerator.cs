@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
                 _componentsOnDisc = AssemblyReader.AvailableComponentInfos.ToList();
                 // Readers are processed in order of their relative path, so module generation
                 // order is stable from run to run.
-                var topLevelParserTypeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ComponentDefinitionReaderBase) }, AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationDirectory).OrderBy(ti => ti.ComponentRelativePath);
+                var topLevelParserTypeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ComponentDefinitionReaderBase) }, AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories).OrderBy(ti => ti.ComponentRelativePath);
                 foreach (var topLevelParserTypeInfo in topLevelParserTypeInfos)
                 {
                     // Only readers with a public parameterless constructor are used. Others are

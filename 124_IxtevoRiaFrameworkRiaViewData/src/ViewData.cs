@@ -46,7 +46,8 @@ namespace Ixtevo.RiaFramework.RiaViewData
             {
                 var typeInfos = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(ViewData) },
                                                                              AssemblySearchOption.ApplicationDirectory,
-                                                                             AssemblySearchOption.ComponentsDirectories
+                                                                             AssemblySearchOption.ComponentsDirectories,
+                                                                             AssemblySearchOption.ApplicationSubDirectories
                     ).Where(ti => ti.Type != null);
 
                 foreach (var typeInfo in typeInfos)

@@ -38,7 +38,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Client,
         Workspace,
         Entity,
-        Revision
+        Revision,
+        EntityOrRevision
     }
 
     /// <summary>

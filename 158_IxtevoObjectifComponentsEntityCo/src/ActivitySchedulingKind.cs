@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         AutomaticScheduling,
         ControlFlowOnlyScheduling,
         ManualScheduling,
-        NoScheduling
+        NoScheduling,
+        FinishFixed
     }
 }

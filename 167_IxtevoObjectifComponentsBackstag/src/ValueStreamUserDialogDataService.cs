@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             Project portfolio = sourceEntity.Container;
             Project vsProject = sourceEntity.ValueStreamProject;
-            if (vsProject.ProjectStatus == ProjectStatusKind.Finished || vsProject.ProjectStatus == ProjectStatusKind.Finished)
+            if (vsProject.ProjectStatus == ProjectStatusKind.Archived || vsProject.ProjectStatus == ProjectStatusKind.Finished)
                 throw new Exception("_MESSAGE_|ValueStreamUserDialog_Error_Finished_Project");
 
             // set min and max start and end times for project analysis
@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 .Where(p => p.IsActive
                     && !p.IsDisabled
                     && p.Project.ProjectKind == ProjectKind.Project
-                    && p.Project.ProjectStatus != ProjectStatusKind.Finished
+                    && p.Project.ProjectStatus != ProjectStatusKind.Archived
                     && p.Project.ProjectStatus != ProjectStatusKind.Finished)
                 .ToList();
 

@@ -49,16 +49,16 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
         // Source-end and target-end rules are both checked for join-time labels; which end applies
         // depends on the join kind, and the two conditions never hold together for one label.
         if (labelType == LabelType.Source ||
-            (labelType == LabelType.Target && edgeJoinKind == EdgeJoinKind.Curved) ||
-            (labelType == LabelType.Source && edgeJoinKind == EdgeJoinKind.Direct))
+            (labelType == LabelType.Common && edgeJoinKind == EdgeJoinKind.Curved) ||
+            (labelType == LabelType.Unique && edgeJoinKind == EdgeJoinKind.Direct))
         {
           // segment connected to source is used for determining label anchor if source label is specified
           // if available segments are used for displaying end label when jump it placed at target
           edgeSegmentIndex = 0;
         }
         if (labelType == LabelType.Target ||
-            (labelType == LabelType.Target && edgeJoinKind == EdgeJoinKind.Direct) ||
-            (labelType == LabelType.Source && edgeJoinKind == EdgeJoinKind.Curved))
+            (labelType == LabelType.Common && edgeJoinKind == EdgeJoinKind.Direct) ||
+            (labelType == LabelType.Unique && edgeJoinKind == EdgeJoinKind.Curved))
         {
           // segment connected to target is used for determining label anchor if target label is specified
           // if available segments are used for displaying end label when jump it placed at source
@@ -198,9 +198,9 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
       var edge = edgePart.Edge;
 
       var considerSource = labelType == LabelType.Source ||
-                         (labelType == LabelType.Target &&
+                         (labelType == LabelType.Common &&
                           edge.CurrentEdgeJoinKind == EdgeJoinKind.Curved) ||
-                         (labelType == LabelType.Source &&
+                         (labelType == LabelType.Unique &&
                           edge.CurrentEdgeJoinKind == EdgeJoinKind.Direct);
 
       int edgeSegmentIndex;

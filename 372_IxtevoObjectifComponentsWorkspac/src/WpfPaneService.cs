@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                         // Revision and Hierarchy view models are queried with their parent and
                         // revision-parent ids. All other kinds are queried as a singular reference
                         // to the entity.
-                        if (dataServiceKind == DataServiceKind.ViewDataService || dataServiceKind == DataServiceKind.ViewDataService)
+                        if (dataServiceKind == DataServiceKind.QueryDataService || dataServiceKind == DataServiceKind.TreeQueryService)
                         {
                             viewModelRequest = new ViewModelRequest(viewModelType, entityId, 0, parentId, revisionParentId, dataServiceKind);
                         }

@@ -51,5 +51,21 @@ namespace FormsViewDatas.Tests
             Assert.Equal(FormLayoutButtonType.Close, close.Type);
             Assert.Equal("Cancel", close.CancelCaption);
         }
+
+        [Fact]
+        public void ControlWithoutSizingIsFixedSizedWhileAutoSizingReadsBackAsAuto()
+        {
+            var layout = Layout(null);
+            layout.Controls.Add(new FormControlButtonViewData { Caption = "OK", HorizontalSizing = CellSizingKind.Auto, VerticalSizing = CellSizingKind.Auto });
+            var xml = FormToXmlSerializer.Serialize(layout, false);
+            Assert.Contains(" HorizontalSizing=\"Auto\"", xml);
+
+            var read = FormToXmlSerializer.Deserialize(xml.Replace(" HorizontalSizing=\"Auto\"", ""), false);
+
+            var button = Assert.IsType<FormControlButtonViewData>(Assert.Single(read.Controls.Items));
+
+            Assert.Equal(CellSizingKind.Fixed, button.HorizontalSizing);
+            Assert.Equal(CellSizingKind.Auto, button.VerticalSizing);
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceE
                 // non-abstract classes implementing IServiceExtension.
                 var availableServiceExtensions = AssemblyReader.GetExportedNonAbstractClasses(
                     new[] { typeof(IServiceExtension) },
-                    new[] { AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories });
+                    new[] { AssemblySearchOption.ApplicationDirectory, AssemblySearchOption.ApplicationSubDirectories, AssemblySearchOption.ComponentsDirectories });
 
                 _logger.InfoFormat("{0} service extensions found: {1}",
                     availableServiceExtensions.Count(),

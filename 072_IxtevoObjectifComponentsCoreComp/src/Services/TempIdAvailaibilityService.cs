@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         {
             if (entityPropertyInfo.IsUserDefinedProperty)
             {
-                if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY)
+                if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
                 {
                     return new TempIdAvailabilityInfo(isTempIdTargetProperty: true, isTempIdResolveableTargetProperty: true);
                 }

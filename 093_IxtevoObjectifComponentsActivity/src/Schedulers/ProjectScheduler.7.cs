@@ -42,12 +42,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		{
 			// Derived edges from a start- or finish-fixed summary need the extra delay computed by
 			// CalculateAdditionalEdgeDelayDuration.
-			return (schedulingKind == ActivitySchedulingKind.ManualScheduling || schedulingKind == ActivitySchedulingKind.ManualScheduling) && isDerived;
+			return (schedulingKind == ActivitySchedulingKind.ManualScheduling || schedulingKind == ActivitySchedulingKind.FinishFixed) && isDerived;
 		}
 
 		private bool ActivityIsFixed(Activity activity)
 		{
-			return activity is null ? false : activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling || activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling;
+			return activity is null ? false : activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling || activity.SchedulingKind == ActivitySchedulingKind.FinishFixed;
 		}
 
 		private bool ActivityHasFixedParent(Activity activity)

@@ -12,6 +12,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         /// <summary>
         /// Use relative portion of available space
         /// </summary>
-        Star
+        Star,
+        /// <summary>
+        /// Use the control's own width or height
+        /// </summary>
+        Fixed
     }
 }

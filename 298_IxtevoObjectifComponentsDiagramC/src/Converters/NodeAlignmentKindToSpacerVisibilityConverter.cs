@@ -42,10 +42,10 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
                     // shows the Distribute spacer.
                     if ((NodeAlignmentKind.Horizontal & kind) > 0 ||
                         (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0 ||
-                        (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0 ||
+                        (NodeAlignmentKind.DistributeHorizontal & kind) > 0 ||
                         (NodeAlignmentKind.Vertical & kind) > 0 ||
                         (NodeAlignmentKind.AlignVerticalCenter & kind) > 0 ||
-                        (NodeAlignmentKind.AlignVerticalCenter & kind) > 0)
+                        (NodeAlignmentKind.DistributeVertical & kind) > 0)
 
                         return Visibility.Visible;
                     else
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
                 case "Align":
                     if ((NodeAlignmentKind.Horizontal & kind) > 0 ||
                        (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0 ||
-                       (NodeAlignmentKind.AlignHorizontalCenter & kind) > 0)
+                       (NodeAlignmentKind.DistributeHorizontal & kind) > 0)
 
                         return Visibility.Visible;
                     else

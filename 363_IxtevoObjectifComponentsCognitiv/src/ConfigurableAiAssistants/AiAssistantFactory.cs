@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             {
                 // ToDictionary throws on two discovered types sharing a full name, which makes the
                 // type initializer fail; keys compare case-sensitively.
-                _knownConfigurableAssistantsByFullName = new ConcurrentDictionary<string, TypeInfo>(AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(IAiAssistant) }, AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ComponentsDirectories).ToDictionary(ti => ti.Type.FullName, ti => ti));
+                _knownConfigurableAssistantsByFullName = new ConcurrentDictionary<string, TypeInfo>(AssemblyReader.GetExportedNonAbstractClasses(new Type[] { typeof(IAiAssistant) }, AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.CoreComponentDirectories, AssemblySearchOption.ApplicationDirectory).ToDictionary(ti => ti.Type.FullName, ti => ti));
                 _logger.Info("Initializing ConfigurableAssistantFactory done.");
             }
             catch (Exception ex)

@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ContextMenuC
                 // EntityOrRevision context and either target every type ("*") or one of the
                 // selected entity types; Revision-only ones are always dropped here.
                 genericDynamicViewModelCommandExtensions = GetGenericDynamicCommandExtensions(viewModel, showDynamicCommands, showDynamicRevisionCommands)
-                    .Where(ext => (ext.ExecutionContext == DynamicViewModelCommandExecutionContext.Entity || ext.ExecutionContext == DynamicViewModelCommandExecutionContext.Entity)
+                    .Where(ext => (ext.ExecutionContext == DynamicViewModelCommandExecutionContext.Entity || ext.ExecutionContext == DynamicViewModelCommandExecutionContext.EntityOrRevision)
                                   && (ext.EntityType == "*" || entityTypes.Contains(ext.EntityType))).ToList();
             }
         }

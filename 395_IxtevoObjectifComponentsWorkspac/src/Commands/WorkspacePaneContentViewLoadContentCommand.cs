@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 				    ViewModelRequest viewModelRequest;
 				    // Only Global and Local data services carry owner and namespace ids into the
 				    // request; every other kind is queried by type and entity id alone.
-				    if (viewModelDataServiceKind == DataServiceKind.ViewDataService || viewModelDataServiceKind == DataServiceKind.ViewDataService)
+				    if (viewModelDataServiceKind == DataServiceKind.TreeQueryService || viewModelDataServiceKind == DataServiceKind.QueryDataService)
 					{
 						viewModelRequest = new ViewModelRequest(viewModelType, viewModelEntityId, 0,
 							viewModelOwnerEntityId, viewModelNamespaceId, viewModelDataServiceKind);

@@ -727,8 +727,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
             // Missing sizing and alignment attributes default to Fixed, Left and Top. Missing
             // IsEnabled and IsVisible default to true.
-            formControl.HorizontalSizing = this.DeserializeProperty("HorizontalSizing", CellSizingKind.Auto, null, reader, strict);
-            formControl.VerticalSizing = this.DeserializeProperty("VerticalSizing", CellSizingKind.Auto, null, reader, strict);
+            formControl.HorizontalSizing = this.DeserializeProperty("HorizontalSizing", CellSizingKind.Fixed, null, reader, strict);
+            formControl.VerticalSizing = this.DeserializeProperty("VerticalSizing", CellSizingKind.Fixed, null, reader, strict);
             formControl.HorizontalAlignment = this.DeserializeProperty("HorizontalAlignment", HorizontalAlignmentKind.Left, null, reader, strict);
             formControl.VerticalAlignment = this.DeserializeProperty("VerticalAlignment", VerticalAlignmentKind.Top, null, reader, strict);
             formControl.IsEnabled = this.DeserializeProperty("IsEnabled", true, null, reader, strict);
