@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 	/// Domain Entity Wrapper Class for Entity "Requirement".
 	/// </summary>
     [global::Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.Copy, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.Link, false)]
     public class Requirement : AbstractDomainEntityWrapper, ISimilaritySearchElement
     {
         #region Fields

@@ -15,7 +15,25 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
         CopySameOwner = 1 << 1,
         Move = 1 << 2,
         CopyAndMove = Copy | Move,
-        CopySameOwnerAndMove = CopySameOwner | Move
+        CopySameOwnerAndMove = CopySameOwner | Move,
+        /// <summary>
+        /// The element may be pasted as a link to it rather than as a copy. The clipboard has no
+        /// link paste, so no check tests this flag yet.
+        /// </summary>
+        Link = 1 << 3,
+        /// <summary>
+        /// The copy or move may go into another model. The clipboard refuses elements from another
+        /// context for every type, so no check tests this flag yet.
+        /// </summary>
+        CrossModel = 1 << 4,
+        /// <summary>
+        /// The element may be cloned into another package. No check tests this flag yet.
+        /// </summary>
+        Clone = 1 << 5,
+        /// <summary>
+        /// Only what differs from an earlier copy is copied over it. No check tests this flag yet.
+        /// </summary>
+        DifferenceCopy = 1 << 6
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -35,6 +53,15 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
             CanBeTarget = canBeTarget;
         }
 
+        /// <summary>
+        /// With inHierarchy the marker also holds for the unmarked subclasses of the type.
+        /// </summary>
+        public AllowedCopyMoveActionAttribute(CopyMoveAction allowedCopyMoveAction, bool canBeTarget = true, bool inHierarchy = false)
+            : this(allowedCopyMoveAction, canBeTarget)
+        {
+            InHierarchy = inHierarchy;
+        }
+
         public static AllowedCopyMoveActionAttribute GetFromType(Type type)
         {
             if (type == null)
@@ -42,8 +69,16 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
                 throw new ArgumentNullException(nameof(type));
             }
 
-            return (AllowedCopyMoveActionAttribute)type.GetCustomAttributes(typeof(AllowedCopyMoveActionAttribute), inherit: false)
-                                                               .FirstOrDefault();
+            for (var markedType = type; markedType != null; markedType = markedType.BaseType)
+            {
+                var attribute = (AllowedCopyMoveActionAttribute)markedType.GetCustomAttributes(typeof(AllowedCopyMoveActionAttribute), inherit: false)
+                                                                   .FirstOrDefault();
+                if (attribute != null)
+                {
+                    return markedType == type || attribute.InHierarchy ? attribute : null;
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -72,5 +107,7 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
         public CopyMoveAction CopyMoveAction { get; private set; }
 
         public bool CanBeTarget { get; private set; }
+
+        public bool InHierarchy { get; private set; }
     }
 }

@@ -47,12 +47,13 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
         }
 
         /// <summary>
-        /// The sub type given as a list, as the generated wrappers write it; its first name is the
-        /// SubTypeName.
+        /// The sub types given as a list, as the generated wrappers write it; all are kept in
+        /// SubTypeNames, and the first name is the SubTypeName.
         /// </summary>
         public SubsetsAttribute(Type elementType, string propertyName, string[] subTypeNames)
             : this(elementType, propertyName, subTypeNames?.FirstOrDefault())
         {
+            _subTypeNames = subTypeNames;
         }
 
         public static SubsetsAttribute GetFromType(PropertyInfo propertyInfo)
@@ -86,5 +87,16 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
         public string PropertyName { get; private set; }
 
         public string SubTypeName { get; private set; }
+
+        private readonly string[] _subTypeNames;
+
+        /// <summary>
+        /// Every sub type the attribute names: the list of the string[] form, else SubTypeName
+        /// alone; empty when there is none.
+        /// </summary>
+        public string[] SubTypeNames
+        {
+            get { return _subTypeNames ?? (SubTypeName == null ? new string[0] : new[] { SubTypeName }); }
+        }
     }
 }

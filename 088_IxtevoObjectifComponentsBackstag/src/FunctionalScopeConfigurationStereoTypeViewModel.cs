@@ -312,10 +312,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // becomes Search, and Search stays Search. Applying the rule twice gives the same
             // result as applying it once, which the recursive propagation depends on.
             var revisedValue = value;
-            if (revisedValue == AccessKind.None) revisedValue = AccessKind.List;
-            if (value != AccessKind.None && revisedValue != AccessKind.List)
+            if (revisedValue == AccessKind.None) revisedValue = AccessKind.Search;
+            if (value != AccessKind.None && revisedValue != AccessKind.Search)
             {
-                revisedValue = revisedValue & ~AccessKind.List;
+                revisedValue = revisedValue & ~AccessKind.Search;
             }
 
             return revisedValue;
@@ -397,18 +397,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // Read and ReadValue. Because ReadValue is removed first, a set such as
             // ReadValue|WritesToCs without Read loses both flags, not just ReadValue.
             var revisedAccessKind = accessKind;
-            if (revisedAccessKind.HasFlag(AccessKind.Read) && !revisedAccessKind.HasFlag(AccessKind.Read))
+            if (revisedAccessKind.HasFlag(AccessKind.List) && !revisedAccessKind.HasFlag(AccessKind.Read))
             {
-                revisedAccessKind = revisedAccessKind & ~AccessKind.Read;
+                revisedAccessKind = revisedAccessKind & ~AccessKind.List;
             }
             
-            if (revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState)
-                || revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState))
+            if (revisedAccessKind.HasFlag(AccessKind.Write) || revisedAccessKind.HasFlag(AccessKind.Create)
+                || revisedAccessKind.HasFlag(AccessKind.Delete) || revisedAccessKind.HasFlag(AccessKind.ChangeState))
             {
-                if (!revisedAccessKind.HasFlag(AccessKind.Read) || !revisedAccessKind.HasFlag(AccessKind.Read))
+                if (!revisedAccessKind.HasFlag(AccessKind.Read) || !revisedAccessKind.HasFlag(AccessKind.List))
                 {
-                    revisedAccessKind = revisedAccessKind & ~AccessKind.ChangeState & ~AccessKind.ChangeState
-                        & ~AccessKind.ChangeState & ~AccessKind.ChangeState;
+                    revisedAccessKind = revisedAccessKind & ~AccessKind.Write & ~AccessKind.Create
+                        & ~AccessKind.Delete & ~AccessKind.ChangeState;
                 }
             }
 
@@ -425,18 +425,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // dependent flags being dropped. For example, WritesToCs becomes
             // WritesToCs|Read|ReadValue. Search is cleared because other flags are now present.
             var revisedAccessKind = accessKind;
-            if (revisedAccessKind.HasFlag(AccessKind.Read))
+            if (revisedAccessKind.HasFlag(AccessKind.List))
             {
-                revisedAccessKind = revisedAccessKind & ~AccessKind.List;
+                revisedAccessKind = revisedAccessKind & ~AccessKind.Search;
                 revisedAccessKind = revisedAccessKind | AccessKind.Read;
             }
             
-            if (revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState)
-                || revisedAccessKind.HasFlag(AccessKind.ChangeState) || revisedAccessKind.HasFlag(AccessKind.ChangeState))
+            if (revisedAccessKind.HasFlag(AccessKind.Write) || revisedAccessKind.HasFlag(AccessKind.Create)
+                || revisedAccessKind.HasFlag(AccessKind.Delete) || revisedAccessKind.HasFlag(AccessKind.ChangeState))
             {
-                revisedAccessKind = revisedAccessKind & ~AccessKind.List;
+                revisedAccessKind = revisedAccessKind & ~AccessKind.Search;
                 revisedAccessKind = revisedAccessKind | AccessKind.Read;
-                revisedAccessKind = revisedAccessKind | AccessKind.Read;
+                revisedAccessKind = revisedAccessKind | AccessKind.List;
             }
 
             return revisedAccessKind;
@@ -822,7 +822,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             set
             {
                 // Clearing "all" does not restore the previous flags; it drops to Search alone.
-                var newAccessKind = value ? AccessKind.All : AccessKind.List;
+                var newAccessKind = value ? AccessKind.All : AccessKind.Search;
                 SetFunctionScopeAccessKind(newAccessKind, FunctionScopeAccessKind, true);
                 var parentStereoViewModel = GetParentViewModel<FunctionalScopeConfigurationStereoTypeViewModel>();
                 // The node is marked as overridden only when the result differs from the parent's
@@ -976,9 +976,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // Search is required. For example, Search with a requirement of ReadValue becomes
             // ReadValue|Read.
             var updatedAccessKind = _functionScopeAccessKind;
-            if (leastRequiredAccessKind != AccessKind.None && leastRequiredAccessKind != AccessKind.List)
+            if (leastRequiredAccessKind != AccessKind.None && leastRequiredAccessKind != AccessKind.Search)
             {
-                updatedAccessKind = updatedAccessKind & ~AccessKind.List;
+                updatedAccessKind = updatedAccessKind & ~AccessKind.Search;
             }
 
             _functionScopeAccessKind = EnsureAccessKindIsValidByAdding(updatedAccessKind | leastRequiredAccessKind);

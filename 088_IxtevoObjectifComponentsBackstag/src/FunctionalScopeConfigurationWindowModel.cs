@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       private readonly Dictionary<AccessKind, AccessKind> _accessKindDependencies = new Dictionary<AccessKind, AccessKind>()
       {
          { AccessKind.Create, AccessKind.Write },
-         { AccessKind.Write, AccessKind.Write | AccessKind.Create },
+         { AccessKind.ChangeState, AccessKind.Write | AccessKind.Create },
          { AccessKind.Delete, AccessKind.Write | AccessKind.Create },
          { AccessKind.GrantReadAccess, AccessKind.Write | AccessKind.Create },
          { AccessKind.GrantWriteAccess, AccessKind.Write | AccessKind.Create }

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 	/// </summary>
 	[DomainEntityWrapper(typeof(IDomainDependency))]
 	[IsReferenceOfElement(typeof(IUseCase))]
-	[AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Copy, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.CrossModel, false)]
 
 	public class UseCaseReference : AbstractDomainEntityWrapper
 	{

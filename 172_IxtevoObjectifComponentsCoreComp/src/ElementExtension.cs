@@ -346,13 +346,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
                     continue;
                 }
 
-                // When the attribute names a subtype, only that wrapper type is used, and nothing
-                // is added if the name is not known.
+                // When the attribute names subtypes, only those wrapper types are used, and nothing
+                // is added for a name that is not known.
                 if (!string.IsNullOrEmpty(subsetsAttribute.SubTypeName))
                 {
-                    if (EntityService.TryGetKnownEntityWrapperTypeByFullName(subsetsAttribute.SubTypeName, out System.Type knownType))
+                    foreach (var subTypeName in subsetsAttribute.SubTypeNames)
                     {
-                        possibleTypeList.Add(knownType);
+                        if (EntityService.TryGetKnownEntityWrapperTypeByFullName(subTypeName, out System.Type knownType))
+                        {
+                            possibleTypeList.Add(knownType);
+                        }
                     }
 
                     continue;

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
     #endregion
     
     [SemanticEntityName("DatabaseUser")]
-    [GuaranteedAcceessKind(AccessKind.Create|AccessKind.Delete|AccessKind.Write|AccessKind.Write|AccessKind.Read) ]
+    [GuaranteedAcceessKind(AccessKind.Create|AccessKind.Delete|AccessKind.Write|AccessKind.ChangeState|AccessKind.Read) ]
     public class DatabaseUser : IElement {
         #region Populating fields and properties
 

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// Directory describes a logical directory structure that can be used to structure an implementation of the development method. A Directory may hold other	Directories and FileProducts in a hierarchical structure.
 	///</summary>
 	[SemanticEntityNameAttribute("DirectoryProduct")]
-	[AllowedCopyMoveActionAttribute(CopyMoveAction.Copy | CopyMoveAction.Copy)]
+	[AllowedCopyMoveActionAttribute(CopyMoveAction.Copy | CopyMoveAction.Move)]
 	public class DirectoryProduct: IElement
 	{
 		#region Entity management

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 	 
 	[SemanticEntityName("Method")]
-	[AllowedCopyMoveAction(CopyMoveAction.Copy|CopyMoveAction.Copy|CopyMoveAction.Copy, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Copy|CopyMoveAction.Clone|CopyMoveAction.DifferenceCopy, false)]
 	public class IMethod : IElement
 	{		protected override void OnLoad()
 		{

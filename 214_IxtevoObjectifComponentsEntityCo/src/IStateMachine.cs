@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	/// </remarks>
 	[SemanticEntityName("StateMachine")]
 	[GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write))]
-	[AllowedCopyMoveAction(CopyMoveAction.Move | CopyMoveAction.Move, false)]
+	[AllowedCopyMoveAction(CopyMoveAction.Move | CopyMoveAction.CrossModel, false)]
 	public class IStateMachine : IElement
 	{
 		/// <summary>

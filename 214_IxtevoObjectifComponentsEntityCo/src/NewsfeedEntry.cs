@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 /// </summary>
 [SemanticEntityName("NewsfeedEntry")]
 [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
-[GuaranteedAcceessKind(AccessKind.Read | AccessKind.Create | AccessKind.Write | AccessKind.Delete | AccessKind.ChangeState | AccessKind.Create)]
+[GuaranteedAcceessKind(AccessKind.Read | AccessKind.Create | AccessKind.Write | AccessKind.Delete | AccessKind.ChangeState | AccessKind.List)]
 public class NewsfeedEntry : ILifecycle, IValidatable
 {
     /// <summary>

@@ -52,6 +52,11 @@ namespace Ixtevo.RiaFramework.RiaAccessScopes
         /// <summary>
         /// User can grant write access on the resource to others.
         /// </summary>
-        GrantWriteAccess = 0x100
+        GrantWriteAccess = 0x100,
+        /// <summary>
+        /// The resource can only be found in a search: what the functional scope of an element
+        /// type falls back to when it grants nothing else. Not part of All.
+        /// </summary>
+        Search = 0x200
     }
 }

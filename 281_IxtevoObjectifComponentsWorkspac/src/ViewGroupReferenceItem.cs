@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
     /// in the application domain.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainDependency))]
-    [GuaranteedAcceessKind(AccessKind.Write | AccessKind.Write)]
+    [GuaranteedAcceessKind(AccessKind.Read | AccessKind.Write)]
     [IsReferenceOfElement(typeof(IElement))]
     [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
     public class ViewGroupReferenceItem : AbstractDomainEntityWrapper

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
     /// IElement.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.Move|CopyMoveAction.Move, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Move|CopyMoveAction.Copy, false)]
     public class ElementKanbanBoard : AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

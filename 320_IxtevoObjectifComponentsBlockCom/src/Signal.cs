@@ -12,7 +12,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 {
-    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.Move | CopyMoveAction.Move)]
+    [AllowedCopyMoveAction(CopyMoveAction.Copy | CopyMoveAction.CrossModel | CopyMoveAction.Move | CopyMoveAction.Link)]
     [DomainEntityWrapper(typeof(IDomainElement))]
     public class Signal : AbstractDomainEntityWrapper
     {

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
     /// Wrapper-class for entity of kind <see cref="T:UserBoardTile" />.
     /// </summary>
     [DomainEntityWrapper(typeof (IDomainElement))]
-    [GuaranteedAcceessKind(AccessKind.Read | AccessKind.Read | AccessKind.Create)]
+    [GuaranteedAcceessKind(AccessKind.List | AccessKind.Read | AccessKind.Create)]
     [QueryAccessRestriction]
     [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class UserBoardTile : AbstractDomainEntityWrapper

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
 
 	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[GuaranteedAcceessKind(AccessKind.List | AccessKind.Read | AccessKind.Create | AccessKind.Read | AccessKind.Write)]
+	[GuaranteedAcceessKind(AccessKind.List | AccessKind.Read | AccessKind.Create | AccessKind.Delete | AccessKind.Write)]
 	public class UserBoardTileGroup : AbstractDomainEntityWrapper
 	{
 		private static Func<RiaSession, UserBoardTileGroup, string> _validationMethod;

@@ -1125,7 +1125,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     continue;
                 }
 
-                var requiredAccess = isContextEntity ? AccessKind.Write : AccessKind.Write;
+                var requiredAccess = isContextEntity ? AccessKind.Write : AccessKind.Create;
                 if(!entityId.HasAccessKind(requiredAccess, true))
                 {
                     var user = session.GetDatabaseUserOrDefault();

@@ -7,6 +7,7 @@ namespace Entities.Tests
     using NHibernate.Cfg;
     using NHibernate.Classic;
     using NHibernate.Dialect;
+    using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Xunit;
 
     public class EntityRulesTests
@@ -74,6 +75,29 @@ namespace Entities.Tests
                 Assert.Equal(LifecycleVeto.Veto, revision.OnUpdate(session));
                 Assert.Equal(LifecycleVeto.Veto, revision.OnDelete(session));
             }
+        }
+
+        [Fact]
+        public void ADirectoryProductMayBeMovedAsWellAsCopied()
+        {
+            var allowed = AllowedCopyMoveActionAttribute.GetAllowedCopyMoveActionFromType(typeof(DirectoryProduct));
+
+            Assert.True((allowed & CopyMoveAction.Copy) != 0);
+            Assert.True((allowed & CopyMoveAction.Move) != 0);
+        }
+
+        private class OwnedByEitherDiagram
+        {
+            [Subsets(typeof(IElement), "Owner", new[] { "First.Diagram", "Second.Diagram" })]
+            public IElement Owner { get; set; }
+        }
+
+        [Fact]
+        public void SubsetsNamingSeveralSubTypesKeepsThemAll()
+        {
+            var subsets = SubsetsAttribute.GetFromType(typeof(OwnedByEitherDiagram).GetProperty("Owner"));
+
+            Assert.Equal(new[] { "First.Diagram", "Second.Diagram" }, subsets.SubTypeNames);
         }
     }
 }

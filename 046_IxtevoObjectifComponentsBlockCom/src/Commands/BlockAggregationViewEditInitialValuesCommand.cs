@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Same initial value dialog as for part nodes, but the read-only rule is applied in
     /// SetupDialog instead of a custom Execute.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     [CommandPosition(600)]
     public class BlockAggregationViewEditInitialValuesCommand
         : UpdateViewWithDialogCmd<BlockAggregationViewModel, PartPropertyInitialValuesDialogModel>

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// <summary>
     /// Opens the initial value dialog that matches the kind of the property's parent view model.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     [CommandPosition(800)]
     public class InitialValuePropertyViewEditCommand
         : ViewModelCommand<InitialValuePropertyViewModel>

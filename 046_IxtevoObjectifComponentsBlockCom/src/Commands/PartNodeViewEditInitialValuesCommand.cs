@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// Read plus Properties access is enough to open the dialog; write access only decides whether
     /// it can be edited.
     /// </summary>
-    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Read | AccessKind.Write)]
     [CommandPosition(1400)]
     public class PartNodeViewEditInitialValuesCommand
         : UpdateViewWithDialogCmd<PartNodeViewModel, PartPropertyInitialValuesDialogModel>

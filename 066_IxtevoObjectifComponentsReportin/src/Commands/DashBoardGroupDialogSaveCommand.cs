@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Saves the group and closes its window; needs both Write and Relate access.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write | RiaFramework.RiaAccessScopes.AccessKind.Write)]
+    [CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Write | RiaFramework.RiaAccessScopes.AccessKind.Create)]
     public class DashBoardGroupDialogSaveCommand : ViewModelCommand<DashBoardGroupDialogModel>
     {
         public override void Execute(DashBoardGroupDialogModel contextViewModel, object contextView)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalRevision")]
     [CommandPosition(100)]
     [CoreComponent.CoreViewServices.Attributes.DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Write)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
     public class GoalCommandsEditCommand : GenericUpdateViewWithDialogCmd<GoalDialogModel>
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// Edits the correlation link in a dialog; it needs both Write and Update access.
     /// </summary>
     [CommandPosition(2600)]
-    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Write)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
     public class StakeholderCorrelationLinkViewEditCommand : UpdateViewWithDialogCmd<StakeholderCorrelationLinkViewModel, StakeholderCorrelationLinkDialogModel>
     {
         public override bool IsViewModelCommandRedirected(StakeholderCorrelationLinkViewModel contextViewModel, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     [CommandPosition(100)]
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")]
     [DefaultCommand]
-    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Write)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Read)]
     public class ActivityDiagramCommandsEditCommand : GenericUpdateViewWithDialogCmd<ActivityDiagramDialogModel>
     {      
         /// <summary>

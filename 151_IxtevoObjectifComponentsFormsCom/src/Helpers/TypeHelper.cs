@@ -287,7 +287,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                 // it is an IElement.
                 if (!string.IsNullOrWhiteSpace(subsetsAttribute.SubTypeName))
                 {
-                    AddParentType(session, subsetsAttribute.SubTypeName, availableParentTypesDictionary);
+                    foreach (var subTypeName in subsetsAttribute.SubTypeNames)
+                    {
+                        AddParentType(session, subTypeName, availableParentTypesDictionary);
+                    }
                 }
                 else if (propertyInfo.PropertyType.FullName != null && typeof(IElement).IsAssignableFrom(propertyInfo.PropertyType))
                 {

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// navigable end in step with the dialog's choices.
     /// </summary>
     [CommandPosition(1900)]
-    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Write | AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create | AccessKind.Read)]
     public class ClassAggregationLinkViewEditCommand : UpdateViewWithDialogCmd<ClassAggregationLinkViewModel,ClassDiagramAggregationDialogModel>
     {
         #region IViewModelCommand implementation

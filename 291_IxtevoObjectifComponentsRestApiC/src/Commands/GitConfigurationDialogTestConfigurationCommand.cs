@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
     /// Test access to a Git configuration
     /// </summary>
     [CommandPosition( 700 )]
-    [CommandRequiredAccessRight( AccessKind.All | AccessKind.All )]
+    [CommandRequiredAccessRight( AccessKind.Create | AccessKind.Write )]
     public class GitConfigurationDialogTestConfigurationCommand :
         ViewModelCommand<GitConfigurationDialogModel>, IAsyncViewModelCommand
     {

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       // Reset is disabled, and only packages where the user holds exactly change plus write access
       // are offered.
       dialogModel.IsResetDisabled = true;
-      dialogModel.RequiredAccessKind = AccessKind.Write | AccessKind.Write;
+      dialogModel.RequiredAccessKind = AccessKind.Create | AccessKind.Write;
       dialogModel.RequiredAccessKindCheckEqual = true;
     }
 

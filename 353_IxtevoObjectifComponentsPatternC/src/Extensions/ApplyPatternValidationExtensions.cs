@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
 
 			// A project group needs group structure read rights; any other target needs project
 			// structure read rights.
-			AccessKind requiredAccessKind = targetEntity is ProjectGroup ? AccessKind.Read : AccessKind.Read;
+			AccessKind requiredAccessKind = targetEntity is ProjectGroup ? AccessKind.List : AccessKind.Read;
 			var accessKind = AccessKind.None;
 			if (targetEntity.HasContextElementRequiredAccessKind(session, requiredAccessKind, out accessKind) == false)
 			{
