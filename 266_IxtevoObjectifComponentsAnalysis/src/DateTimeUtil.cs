@@ -60,9 +60,9 @@ namespace Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreCommon {
             if (DateTimeFormatInfo.CurrentInfo == null) {
                 return dateTime;
             }
-            var firstDayOfWeek = DateTimeFormatInfo.CurrentInfo.FirstDayOfWeek;
+            var lastDayOfWeek = (DayOfWeek)(((int)DateTimeFormatInfo.CurrentInfo.FirstDayOfWeek + 6) % 7);
             var dayOfWeekTime = dateTime;
-            while (dayOfWeekTime.DayOfWeek != firstDayOfWeek) {
+            while (dayOfWeekTime.DayOfWeek != lastDayOfWeek) {
                 dayOfWeekTime = dayOfWeekTime.AddDays(1);
             }
             return dayOfWeekTime;
