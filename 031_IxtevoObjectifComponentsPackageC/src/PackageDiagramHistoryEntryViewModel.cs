@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// its view data type.
     /// </summary>
     [ViewModel(typeof(PackageDiagramHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class PackageDiagramHistoryEntryViewModel : ViewModel
     {
         public ElementHistoryEntryViewModel ElementHistoryEntryView

@@ -11,7 +11,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 {
 	[ViewModel(typeof(PackageDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic) ]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic) ]
 	public class PackageDiagramViewModel : ViewModel
 	{
 		public override CommandExtensionKind ValidCommandExtensionKinds

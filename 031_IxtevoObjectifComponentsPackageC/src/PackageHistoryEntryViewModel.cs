@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// A single history entry of a package, wrapping a shared element history entry view model.
     /// </summary>
     [ViewModel(typeof(PackageHistoryEntryViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class PackageHistoryEntryViewModel : ViewModel
     {
         public ElementHistoryEntryViewModel ElementHistoryEntryView

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 	/// ids.
 	/// </summary>
 	[ViewModelAttribute(typeof(PackageMergeLinkViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class PackageMergeLinkViewModel : GraphEdgeViewModel
 	{
         #region Fields

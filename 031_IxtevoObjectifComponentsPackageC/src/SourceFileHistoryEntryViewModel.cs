@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// ViewModel class for source file history entry.
     /// </summary>
 	[ViewModel(typeof(SourceFileHistoryEntryViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic, SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class SourceFileHistoryEntryViewModel : ViewModel
     {
 		private ElementHistoryEntryViewModel _elementHistoryEntryView;

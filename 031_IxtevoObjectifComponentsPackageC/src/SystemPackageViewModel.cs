@@ -15,7 +15,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 {
 	[ViewModel(typeof(SystemPackageViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic
 		 | SupportedExtendedViewModelCommandKind.Generic)]
 	public class SystemPackageViewModel : ValidatingViewModel
 	{

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     /// ViewModel class for view group item being a referenced package diagram.
     /// </summary>
 	[ViewModel(typeof(ViewGroupItemReferencedPackageDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ViewGroupItemReferencedPackageDiagramViewModel : ViewModel
     {
 		private string _name;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		/// to. The second attribute allows only Edit and Delete commands.
 		/// </summary>
 		[global::Ixtevo.RiaFramework.RiaViewModel.ViewModelAttribute(typeof(global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.BlockAssociationLinkViewData))]
-	[global::Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute((global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic))]
+	[global::Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute((global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.GenericDynamic | global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic))]
 	public class BlockAssociationLinkViewModel : global::Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel
 	{
 		private bool _isEdgeLabelVisible;

@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   ///   ViewModel for BlockDiagram
   /// </summary>
   [ViewModel(typeof (BlockDiagramViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic
-    | SupportedExtendedViewModelCommandKind.Generic)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic
+    | SupportedExtendedViewModelCommandKind.Dynamic)]
   public class BlockDiagramViewModel : ViewModel
   {
     //  attributbackers

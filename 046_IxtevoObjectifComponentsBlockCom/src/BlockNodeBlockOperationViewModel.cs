@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// View model for block operations shown on a block node diagram.
     /// </summary>
     [ViewModel( typeof( BlockNodeBlockOperationViewData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic )]
     public class BlockNodeBlockOperationViewModel : ViewModel
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
 	/// ViewModel for <see cref="BlockNodeCustomElementViewData"/>
 	/// </summary>
 	[ViewModel(typeof(BlockNodeCustomElementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class BlockNodeCustomElementViewModel : ViewModel {
 		/// <summary>
 		/// Deviance commands for this node act only on its own entity, even when EntityId is null.

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// Represents a port within the block diagram.
   /// </summary>
   [ViewModel(typeof(BlockNodePortViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
   public partial class BlockNodePortViewModel : ViewModel
   {
     /// <summary>

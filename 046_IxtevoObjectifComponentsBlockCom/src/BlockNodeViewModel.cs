@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     [ViewModel(typeof (BlockNodeViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Generic |
+        SupportedExtendedViewModelCommandKind.Dynamic |
         SupportedExtendedViewModelCommandKind.Generic
     )]
     public partial class BlockNodeViewModel : GraphNodeViewModel

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// View model for block operations shown on a block diagram.
     /// </summary>
     [ViewModel( typeof( BlockOperationViewData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic )]
     public class BlockOperationViewModel : ViewModel
     {
         public string Name

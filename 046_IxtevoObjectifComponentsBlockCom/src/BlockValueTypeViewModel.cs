@@ -17,9 +17,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
 	/// </summary>
 	[ViewModel(typeof(BlockValueTypeViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
-     |SupportedExtendedViewModelCommandKind.Generic
-     |SupportedExtendedViewModelCommandKind.Generic
-     | SupportedExtendedViewModelCommandKind.Generic)]
+     |SupportedExtendedViewModelCommandKind.GenericDynamic
+     |SupportedExtendedViewModelCommandKind.Dynamic
+     | SupportedExtendedViewModelCommandKind.Extended)]
     public class BlockValueTypeViewModel : ViewModel {
 
 		private string _name;

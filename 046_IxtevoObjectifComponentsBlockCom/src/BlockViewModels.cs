@@ -14,7 +14,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
 
 [ViewModelAttribute( typeof( SignalViewData ) )]
-[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
+[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic )]
 public class SignalViewModel : ViewModel
 {
     private string _name;
@@ -688,7 +688,7 @@ public class SignalNodeSignalPropertyViewModel : ViewModel
 }
 
 [ViewModelAttribute( typeof( SignalNodeViewData ) )]
-[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
+[ViewModelCommandSettingsAttribute( SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic )]
 public class SignalNodeViewModel : GraphNodeViewModel
 {
     public SignalNodeViewModel()

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
 	/// ViewModel for <see cref="CustomElementHistoryEntryViewData"/>
 	/// </summary>
 	[ViewModel(typeof(CustomElementHistoryEntryViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class CustomElementHistoryEntryViewModel : ViewModel {
 		/// <summary>
 		/// View of an Element inside a CustomElementHistory

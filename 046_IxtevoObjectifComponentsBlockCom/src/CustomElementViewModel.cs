@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// only copied in, never written back.
 	/// </summary>
 	[ViewModel(typeof(CustomElementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class CustomElementViewModel : ViewModel
 	{
 		private string _sourceCodeName;

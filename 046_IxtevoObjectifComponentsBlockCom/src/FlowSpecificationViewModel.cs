@@ -13,9 +13,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// View model for a flow specification containing flow properties.
     /// </summary>
     [ViewModel(typeof(FlowSpecificationViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic
                               | SupportedExtendedViewModelCommandKind.Generic
-                              | SupportedExtendedViewModelCommandKind.Generic)]
+                              | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class FlowSpecificationViewModel : ViewModel
     {
         private readonly ViewModelCollection<FlowPropertyViewModel> _flowProperties = new ViewModelCollection<FlowPropertyViewModel>();

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// AdditionalChildren for display.
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.InternalBlockDiagramViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings(Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class InternalBlockDiagramViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
     {
         #region Fields

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	 /// ViewModel representing a ItemFlowLink.
 	 /// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.ItemFlowLinkViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings( Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings( Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.GenericDynamic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class ItemFlowLinkViewModel : Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel
 	{
 		#region Fields

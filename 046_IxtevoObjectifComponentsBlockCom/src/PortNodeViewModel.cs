@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// The <code>PortNodeViewModel</code> defines a view model that represents the <code>PortNodeViewData</code> view data type.
 	/// </summary>
 	[ViewModel(typeof(global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.PortNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class PortNodeViewModel : GraphNodeViewModel
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// Represents a port within the object structure component.
   /// </summary>
   [ViewModel(typeof(PortViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
   public partial class PortViewModel : ViewModel
   {
     /// <summary>

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// </summary>
 
 	[ViewModel(typeof(QuantityKindViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class QuantityKindViewModel : ViewModel
 	{
 		/// <summary>

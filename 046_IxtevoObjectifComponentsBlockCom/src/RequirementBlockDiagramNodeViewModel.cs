@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// RequirementBlockDiagramNodeViewData through the ViewModel attribute.
 	/// </summary>
 	[ViewModel(typeof(RequirementBlockDiagramNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class RequirementBlockDiagramNodeViewModel : GraphNodeViewModel
 	{
 		private long _zIndex;

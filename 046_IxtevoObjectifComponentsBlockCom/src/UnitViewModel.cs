@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// </summary>
 
 	[ViewModel(typeof(UnitViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class UnitViewModel : ViewModel
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// member.
 	/// </summary>
 	[ViewModelAttribute(typeof(ViewGroupItemReferencedBlockDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class ViewGroupItemReferencedBlockDiagramViewModel : ViewModel
 	{
 		#region Properties

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	/// display.
 	/// </summary>
 	[ViewModelAttribute(typeof(ViewGroupItemReferencedInternalBlockDiagramViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class ViewGroupItemReferencedInternalBlockDiagramViewModel : ViewModel
 	{
 		#region Properties

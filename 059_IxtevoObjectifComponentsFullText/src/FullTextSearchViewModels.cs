@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewM
 	/// The two command kinds are combined as integer flags, so the item supports both in-place edit
 	/// and in-place new.
 	/// </summary>
-	[ViewModelCommandSettings((SupportedExtendedViewModelCommandKind)((int)SupportedExtendedViewModelCommandKind.Generic | (int)SupportedExtendedViewModelCommandKind.Generic))]
+	[ViewModelCommandSettings((SupportedExtendedViewModelCommandKind)((int)SupportedExtendedViewModelCommandKind.GenericDynamic | (int)SupportedExtendedViewModelCommandKind.Dynamic))]
 	[ViewModel(typeof(SearchItemViewData))]
 	public class SearchItemViewModel : ValidatingViewModel
 	{

@@ -797,13 +797,13 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
             InstanceForThread.RefreshViewModel(viewModel, depth, executeAsync);
         }
 
-        public override void RefreshViewModelsWithAllLoadedChildren(System.Collections.Generic.IEnumerable<ViewModel> viewModels, bool executeAsync)
+        public override void RefreshViewModelsWithAllLoadedChildren(System.Collections.Generic.IEnumerable<ViewModel> viewModels, bool executeAsync, bool useCache = true)
         {
             if (InstanceForThread == null)
             {
                 throw new System.NullReferenceException("InstanceForThread not set.");
             }
-            InstanceForThread.RefreshViewModelsWithAllLoadedChildren(viewModels, executeAsync);
+            InstanceForThread.RefreshViewModelsWithAllLoadedChildren(viewModels, executeAsync, useCache);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// The base class is provided by the Ria diagram infrastructure layer.
     /// </summary>
     [ViewModel(typeof(ContextElementLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic| SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic| SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ContextElementLinkViewModel : GraphEdgeViewModel
     {
         #region Constructors

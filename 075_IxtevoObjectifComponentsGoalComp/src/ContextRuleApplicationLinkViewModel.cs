@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// </summary>
     [ViewModel(typeof(ContextRuleApplicationLinkViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
-        |SupportedExtendedViewModelCommandKind.Generic)]
+        |SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ContextRuleApplicationLinkViewModel : global::Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel
     {     
         /// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// itself held as a child view model.
     /// </summary>
     [ViewModel(typeof(GoalDemandLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalDemandLinkViewModel : GraphEdgeViewModel
     {
         private bool _isEdgeLabelVisible;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
   /// </summary>
   [ViewModelAttribute(typeof(GoalDiagramNodeViewData))]
   [ViewModelCommandSettingsAttribute(
-    SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
   public class GoalDiagramNodeViewModel : GraphNodeViewModel
   {
 

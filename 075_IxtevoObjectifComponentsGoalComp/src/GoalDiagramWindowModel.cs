@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// commands declared here.
     /// </summary>
     [ViewModel(typeof(GoalDiagramWindowData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalDiagramWindowModel : Ixtevo.RiaFramework.RiaDiagram.DiagramViewModel
     {
         /// <summary>

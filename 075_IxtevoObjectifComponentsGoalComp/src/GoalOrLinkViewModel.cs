@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// Graph edge visualizing a <see cref="GoalOrRelationshipViewModel">relationship</see> or a <see cref="GoalOrSharedPartViewModel">shared line part</see> semantic model element.
     /// </summary>
     [ViewModel(typeof(GoalOrLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalOrLinkViewModel : GraphEdgeViewModel
     {
         private bool _isEdgeLabelVisible;

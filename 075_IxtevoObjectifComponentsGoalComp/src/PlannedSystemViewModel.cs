@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// </summary>
     [ViewModel(typeof(PlannedSystemViewData))]
     [ViewModelCommandSettings(settings: SupportedExtendedViewModelCommandKind.Generic |
-                                                SupportedExtendedViewModelCommandKind.Generic)]
+                                                SupportedExtendedViewModelCommandKind.Dynamic)]
     public class PlannedSystemViewModel : ValidatingViewModel
     {
         /// <summary>

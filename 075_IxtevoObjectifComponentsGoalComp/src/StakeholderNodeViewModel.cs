@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	/// copied to and from a StakeholderNodeViewData.
 	/// </summary>
 	[ViewModelAttribute(typeof(StakeholderNodeViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class StakeholderNodeViewModel : GraphNodeViewModel
 	{
 		#region Private Data

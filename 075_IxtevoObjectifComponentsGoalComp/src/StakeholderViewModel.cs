@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	/// read-only copies.
 	/// </summary>
 	[ViewModelAttribute(typeof(StakeholderViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class StakeholderViewModel : ValidatingViewModel
 	{
 		#region Private Data

@@ -14,7 +14,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     /// besides that child.
     /// </summary>
     [ViewModel( typeof( SystemContextDiagramHistoryEntryData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic )]
     public class SystemContextDiagramHistoryEntryModel
                     : ViewModel
     {

@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
     [ViewModel(typeof(SystemContextDiagramNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemContextDiagramNodeViewModel : GraphNodeViewModel
     {
         private long _zIndex;

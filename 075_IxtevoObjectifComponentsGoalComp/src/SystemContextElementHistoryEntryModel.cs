@@ -13,7 +13,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     /// One element history row holding a single ElementHistoryEntryViewModel child.
     /// </summary>
     [ViewModel( typeof( SystemContextElementHistoryEntryData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic )]
     public class SystemContextElementHistoryEntryModel
                     : ViewModel
     {

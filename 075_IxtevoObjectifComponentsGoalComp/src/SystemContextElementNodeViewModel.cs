@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels {
 	/// it, and it owns one semantic child that carries the element's own data.
 	/// </summary>
 	[ViewModel(typeof(SystemContextElementNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic |
 		SupportedExtendedViewModelCommandKind.Generic)]
 	public class SystemContextElementNodeViewModel : GraphNodeViewModel {
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// ViewModel for system context rule.
     /// </summary>
     [ViewModel(typeof(SystemContextRuleViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemContextRuleViewModel : ValidatingViewModel
     {
         private string _name;

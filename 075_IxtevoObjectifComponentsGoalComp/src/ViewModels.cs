@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for an interesting requirement.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.InterestingRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class InterestingRequirementViewModel : ValidatingViewModel
     {
         private long _weight;
@@ -535,7 +535,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for an owned goal.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.OwnedGoalViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class OwnedGoalViewModel : ValidatingViewModel
     {
         private long _weight;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels {
     /// nothing shown here is written back.
     /// </summary>
     [ViewModel( typeof( AttachedByTestCaseViewData ) )]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic )]
     public class AttachedByTestCaseViewModel : ViewModel {
 
         private string _testCaseName;

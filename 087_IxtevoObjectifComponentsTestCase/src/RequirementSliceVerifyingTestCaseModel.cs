@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// Delete goes from the database to CSLA and from CSLA to the view data.
     /// </summary>
     [ViewModel(typeof(RequirementSliceVerifyingTestCaseData))]
-    [ViewModelCommandSettings(DeleteCommandSupport = SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(DeleteCommandSupport = SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class RequirementSliceVerifyingTestCaseModel : ValidatingViewModel
     {        
         private string _sourceTestCaseName;

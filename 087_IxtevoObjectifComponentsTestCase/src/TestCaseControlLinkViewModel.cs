@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 /// Custom ViewModel for TestCaseControlLink.
 /// </summary>
 [ViewModel(typeof(TestCaseControlLinkViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic| SupportedExtendedViewModelCommandKind.Generic)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic| SupportedExtendedViewModelCommandKind.GenericDynamic)]
 public class TestCaseControlLinkViewModel : GraphEdgeViewModel
 {    
     #region Member fields

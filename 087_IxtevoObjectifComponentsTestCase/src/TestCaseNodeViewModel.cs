@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// stereotype and colour, and copies them to and from TestCaseNodeViewData.
     /// </summary>
     [ViewModel(typeof(TestCaseNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class TestCaseNodeViewModel : GraphNodeViewModel
     {
         #region Constructor

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     [ViewModelCommandSettings(
         CopyCommandSupport = SupportedExtendedViewModelCommandKind.Generic,
         DeleteCommandSupport = SupportedExtendedViewModelCommandKind.Generic,
-        DevianceCommandSupport = SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic
+        DevianceCommandSupport = SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic
         )]
     public class TestCaseVerifyReqRshpViewModel : ValidatingViewModel
     {        

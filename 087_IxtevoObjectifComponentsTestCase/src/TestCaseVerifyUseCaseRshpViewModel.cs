@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// hierarchy are display-only.
     /// </summary>
     [ViewModel(typeof(TestCaseVerifyUseCaseRshpViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class TestCaseVerifyUseCaseRshpViewModel : ValidatingViewModel
     {
     #region fields

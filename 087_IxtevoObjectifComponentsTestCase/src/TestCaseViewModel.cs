@@ -12,8 +12,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 {
     [ViewModel(typeof(TestCaseViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Generic
-        | SupportedExtendedViewModelCommandKind.Generic
+        SupportedExtendedViewModelCommandKind.GenericDynamic
+        | SupportedExtendedViewModelCommandKind.Dynamic
         | SupportedExtendedViewModelCommandKind.Generic)]
     public class TestCaseViewModel : ViewModel
     {

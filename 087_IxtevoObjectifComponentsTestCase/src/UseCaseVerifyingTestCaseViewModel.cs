@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
     /// transfer data.
     /// </summary>
     [ViewModel(typeof(UseCaseVerifyingTestCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class UseCaseVerifyingTestCaseViewModel : ViewModel
     {
     #region fields

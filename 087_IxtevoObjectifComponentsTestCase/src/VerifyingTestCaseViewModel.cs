@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
   /// model only reads view data and has no CopyToViewData.
   /// </summary>
   [ViewModel( typeof( VerifyingTestCaseViewData ) )]
-  [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic )]
+  [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Dynamic )]
   public class VerifyingTestCaseViewModel : ViewModel
   {
     public VerifyingTestCaseViewModel()

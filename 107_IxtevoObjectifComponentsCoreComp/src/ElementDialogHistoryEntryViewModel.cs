@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// A dialogview for instances of persistent class <see cref="Ixtevo.Objectif.CoreComponentModel.ElementDialogHistoryEntry"/>.
     /// </summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementDialogHistoryEntryViewData))]
-    [ViewModelCommandSettings(default(SupportedExtendedViewModelCommandKind), SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(default(SupportedExtendedViewModelCommandKind), SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     
     public partial class ElementDialogHistoryEntryViewModel : ViewModel 
     {

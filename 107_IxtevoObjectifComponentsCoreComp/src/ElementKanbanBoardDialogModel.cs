@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<ElementKanbanBoardDialogStereoTypePropertyViewModel>(this);
+                item = ViewModelService.InitViewModel<ElementKanbanBoardDialogStereoTypePropertyViewModel>(this, placeholdersCount: 0);
             }
 
             // The Add overload taking this sets the parent, unlike the single-argument Add used in
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<ElementKanbanBoardDialogStateGroupViewModel>(this);
+                item = ViewModelService.InitViewModel<ElementKanbanBoardDialogStateGroupViewModel>(this, placeholdersCount: 0);
             }
             _stateGroups.Add(this, item);
             return item;

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 /// Stereotype name and hierarchy are shown but never written back.
 /// </summary>
 [ViewModel(typeof(ExtensionSchemaViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 public class ExtensionSchemaViewModel : ValidatingViewModel
 {
     private string _name;

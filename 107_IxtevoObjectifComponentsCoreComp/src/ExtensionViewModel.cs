@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 /// AdditionalChildren through a composite list, sorted by SubElementsSortCriteria.
 /// </summary>
 [ViewModel(typeof(ExtensionViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 public class ExtensionViewModel : ValidatingViewModel
 {
     private string _name;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// MailDescriptionAttachmentViewDataに関連する検証情報を保持するクラスです。
     /// </summary>
     [ViewModel(typeof(ViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class MailDescriptionAttachmentViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 	/// filled from the view data and never written back.
 	/// </summary>
 	[ViewModel(typeof(MultiReviewAttachmentViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.GenericDynamic, SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class MultiReviewAttachmentViewModel : ValidatingViewModel
 	{
 		private string _fileProductFileExtension;

@@ -7,8 +7,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 	[ViewModel(typeof(MultiReviewElementViewData))]
 	[ViewModelCommandSettings(
-		  SupportedExtendedViewModelCommandKind.Generic
-		| SupportedExtendedViewModelCommandKind.Generic
+		  SupportedExtendedViewModelCommandKind.Dynamic
+		| SupportedExtendedViewModelCommandKind.GenericDynamic
 		| SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class MultiReviewElementViewModel : ValidatingViewModel
 	{

@@ -8,8 +8,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 {
 	[ViewModel(typeof(MutliReviewPaneReviewViewData))]
 	[ViewModelCommandSettings(
-		  SupportedExtendedViewModelCommandKind.Generic
-		| SupportedExtendedViewModelCommandKind.Generic
+		  SupportedExtendedViewModelCommandKind.Dynamic
+		| SupportedExtendedViewModelCommandKind.GenericDynamic
 		| SupportedExtendedViewModelCommandKind.Generic)]
 	public partial class MutliReviewPaneReviewViewModel : ValidatingViewModel
 	{

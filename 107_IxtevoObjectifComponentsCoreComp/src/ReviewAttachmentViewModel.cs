@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// FileProductId is written back.
     /// </summary>
     [ViewModel(typeof(ReviewAttachmentViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ReviewAttachmentViewModel : ValidatingViewModel
     {
         private String _fileProductName;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     // ActivityElement child.
     [ViewModel(typeof(ActivityActionNodeViewData))]
     #region ViewModelCommands
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     #endregion
     public class ActivityActionNodeViewModel : GraphNodeViewModel
     {

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     /// decides which entity ids are observed for refresh.
     /// </summary>
     [ViewModel(typeof(ActivityDiagramViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ActivityDiagramViewModel : ViewModel
     {
         public override CommandExtensionKind ValidCommandExtensionKinds

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	/// commands.
 	/// </summary>
 	[ViewModelAttribute(typeof(ViewGroupItemReferencedActivityDiagramViewData))]
-	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
 	public class ViewGroupItemReferencedActivityDiagramViewModel : ViewModel
 	{
 		public override CommandExtensionKind ValidCommandExtensionKinds

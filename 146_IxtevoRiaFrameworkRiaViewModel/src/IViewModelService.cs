@@ -140,7 +140,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         void ExecuteLogOffClientOperation(string modelServiceId, string operationId);
 
         void RefreshViewModel(ViewModel viewModel, int depth, bool executeAsync);
-        void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync);
+        void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync, bool useCache = true);
         void RemoveViewModel(ViewModel viewModel);
         void LoadChildViewModels(ViewModel viewModel, int childrenDepth, bool executeAsync);
         void LoadChildViewModelsAndRefresh(ViewModel viewModel, int childrenDepth, bool executeAsync);

@@ -49,7 +49,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// </summary>
     public interface ICursorService
     {
-        void StronglyOverrideCursor(CursorState state, Type viewModelType = null);
+        /// <summary>
+        /// fallbackViewModelType names the cursors used where viewModelType has none; null uses the
+        /// shared default.
+        /// </summary>
+        void StronglyOverrideCursor(CursorState state, Type viewModelType = null, Type fallbackViewModelType = null);
         void WeaklyOverrideCursor(CursorState state, Type viewModelType = null);
         void ResetOverrideCursor();
         void DeleteOverrideCursor();

@@ -508,9 +508,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             RefreshViewModels(new[] { viewModel }, depth, false, executeAsync, null);
         }
 
-        public virtual void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync)
+        public virtual void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync, bool useCache = true)
         {
-            RefreshViewModels(viewModels, 0, true, executeAsync, null);
+            RefreshViewModels(viewModels, 0, true, executeAsync, null, !useCache);
         }
 
         public virtual void RemoveViewModel(ViewModel viewModel)
@@ -712,12 +712,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             });
         }
 
-        private IList<QueryRequestResult> QueryViewDatas(IEnumerable<QueryRequest> requests, ConversationData conversationData)
+        private IList<QueryRequestResult> QueryViewDatas(IEnumerable<QueryRequest> requests, ConversationData conversationData, bool refreshViews = false)
         {
             var requestList = requests.ToList();
             return Run(() =>
             {
-                var results = RiaService.QueryViewDatas(SessionInfo, conversationData, requestList, false, out IList<ServerMessageInfo> messages);
+                var results = RiaService.QueryViewDatas(SessionInfo, conversationData, requestList, refreshViews, out IList<ServerMessageInfo> messages);
                 ShowServerMessages(messages);
                 return results;
             });
@@ -849,17 +849,17 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return pairs;
         }
 
-        private void RefreshViewModels(IEnumerable<ViewModel> viewModels, int depth, bool withLoadedChildren, bool executeAsync, ConversationData conversationData)
+        private void RefreshViewModels(IEnumerable<ViewModel> viewModels, int depth, bool withLoadedChildren, bool executeAsync, ConversationData conversationData, bool refreshViews = false)
         {
             var pairs = RefreshRequests(viewModels, depth, withLoadedChildren);
             if (pairs.Count == 0)
                 return;
-            Execute(executeAsync, () => QueryAndCopy(pairs, conversationData));
+            Execute(executeAsync, () => QueryAndCopy(pairs, conversationData, refreshViews));
         }
 
-        private void QueryAndCopy(List<KeyValuePair<ViewModel, QueryRequest>> pairs, ConversationData conversationData)
+        private void QueryAndCopy(List<KeyValuePair<ViewModel, QueryRequest>> pairs, ConversationData conversationData, bool refreshViews = false)
         {
-            var results = QueryViewDatas(pairs.Select(p => p.Value), conversationData);
+            var results = QueryViewDatas(pairs.Select(p => p.Value), conversationData, refreshViews);
             for (int i = 0; i < results.Count && i < pairs.Count; i++)
             {
                 var viewData = results[i]?.ResultViewData;

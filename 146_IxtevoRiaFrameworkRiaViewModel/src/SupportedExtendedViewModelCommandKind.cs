@@ -17,8 +17,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         GenericDynamic = 8,
 
         /// <summary>
-        /// All is 14, the union of 2, 4 and 8; add new kinds to it.
+        /// All is 30, the union of 2, 4, 8 and 16; add new kinds to it.
         /// </summary>
-        All = 14,
+        All = 30,
+
+        /// <summary>
+        /// Commands beyond the generic entity, dynamic and generic dynamic ones.
+        /// </summary>
+        Extended = 16,
     }
 }

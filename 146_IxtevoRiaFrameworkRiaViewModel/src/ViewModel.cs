@@ -323,15 +323,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return result;
         }
 
-        /// <summary>
-        /// Initializes this viewmodel with new data.
-        /// </summary>
-        /// <param name="ownerEntityId"></param>
         public void InitNew()
         {
             Init(null, null, null);
         }
 
+        /// <summary>
+        /// Initializes this viewmodel with new data.
+        /// </summary>
+        /// <param name="ownerEntityId"></param>
         public void InitNew(EntityId ownerEntityId)
         {
             Init(null, ownerEntityId, null);
@@ -352,11 +352,6 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             Init(null, ownerEntityId, parentViewModel, forceInit);
         }
 
-        /// <summary>
-        /// Initializes the ViewModel with data from other entity.
-        /// </summary>
-        /// <param name="entityId"></param>
-        /// <param name="ownerEntityId"></param>
         public void Init()
         {
             Init(null, null, null);
@@ -367,6 +362,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             Init(entityId, null, null);
         }
 
+        /// <summary>
+        /// Initializes the ViewModel with data from other entity.
+        /// </summary>
+        /// <param name="entityId"></param>
+        /// <param name="ownerEntityId"></param>
         public void Init(EntityId entityId, EntityId ownerEntityId)
         {
             Init(entityId, ownerEntityId, null);
@@ -693,6 +693,21 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             {
                 IsChanging = false;
                 ExitWriteLock();
+            }
+        }
+
+        /// <summary>
+        /// Moves a child from its place in the collection that holds it to the front.
+        /// </summary>
+        internal void InternalMoveChildToFront(ViewModel childViewModel)
+        {
+            foreach (var fieldInfo in GetViewModelCollectionFields(typeof(ViewModelCollection<>).MakeGenericType(childViewModel.GetType())))
+            {
+                if (fieldInfo.GetValue(this) is System.Collections.IList collection && collection.IndexOf(childViewModel) > 0)
+                {
+                    collection.GetType().GetMethod("Move").Invoke(collection, new object[] { collection.IndexOf(childViewModel), 0 });
+                    return;
+                }
             }
         }
 
@@ -1420,15 +1435,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return (EntityId.ElementAccessKind & accessKindToCheck) > 0;
         }
 
-        /// <summary>
-        /// Refreshes the viewmodel and all childviewmodels that contains any data. Lazy-Loaded ViewModels are not refreshed.
-        /// </summary>
-        /// <param name="executeAsync"></param>
         public void Refresh()
         {
             Refresh(ViewModelService.ExecuteAsyncByDefault);
         }
 
+        /// <summary>
+        /// Refreshes the viewmodel and all childviewmodels that contains any data. Lazy-Loaded ViewModels are not refreshed.
+        /// </summary>
+        /// <param name="executeAsync"></param>
         public virtual void Refresh(bool executeAsync)
         {
             ViewModelService.RefreshViewModelsWithAllLoadedChildren(new[] { this}, executeAsync);

@@ -378,8 +378,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, QueryBehaviour queryBehaviour, ConversationData conversationData)
         where ViewModelType : ViewModel, new()
     {
-      // CreateNew: every query goes to the server and yields a new view model.
-      return QueryViewModel<ViewModelType>(contextViewModel, 0, conversationData);
+      switch (queryBehaviour)
+      {
+        case QueryBehaviour.CreateNew:
+          // CreateNew: every query goes to the server and yields a new view model.
+          return QueryViewModel<ViewModelType>(contextViewModel, 0, conversationData);
+        default:
+          throw new ArgumentOutOfRangeException(nameof(queryBehaviour));
+      }
     }
 
     public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel,
@@ -542,6 +548,16 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       return Instance.InitViewModel<ViewModelType>(ownerViewModel, depth, new Filter[0], conversationData);
+    }
+
+    /// <summary>
+    /// placeholdersCount is the number of levels of new (placeholder) child view models the server
+    /// initializes below the new one, that is the init depth.
+    /// </summary>
+    public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int placeholdersCount)
+        where ViewModelType : ViewModel, new()
+    {
+      return InitViewModel<ViewModelType>(ownerViewModel, placeholdersCount, (ConversationData)null);
     }
 
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int depth, IEnumerable<Filter> filter, ConversationData conversationData = null)
@@ -707,7 +723,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         string ownerCollectionPropertyName,
         int resultDepth = 0,
         bool? executeAsync = null,
-        ConversationData conversationData = null)
+        ConversationData conversationData = null,
+        bool isLast = true)
         where TNewViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -715,7 +732,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      return Instance.InsertViewModelAndQueryResult<TNewViewModelType>(context, viewModelToInsert, ownerCollectionPropertyName, resultDepth, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
+      var result = Instance.InsertViewModelAndQueryResult<TNewViewModelType>(context, viewModelToInsert, ownerCollectionPropertyName, resultDepth, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
+      // An entry that is not to come last goes to the front of the context's collection.
+      if (!isLast && context != null && result != null)
+      {
+        context.InternalMoveChildToFront(result);
+      }
+      return result;
     }
 
     /// <summary>
@@ -1142,14 +1165,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.ExecuteLogOffClientOperation(modelServiceId, operationId);
     }
 
-    /// <summary>
-    /// depth is forwarded unchanged; any range check is done by the service.
-    /// </summary>
     public static void RefreshViewModel(ViewModel viewModel, int depth)
     {
       RefreshViewModel(viewModel, depth, ExecuteAsyncByDefault);
     }
 
+    /// <summary>
+    /// depth is forwarded unchanged; any range check is done by the service.
+    /// </summary>
     public static void RefreshViewModel(ViewModel viewModel, int depth, bool executeAsync)
     {
       if (Instance == null)
@@ -1161,11 +1184,34 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     /// <summary>
-    /// Refreshes the view model with the children it has loaded.
+    /// Refreshes the view model with the children it has loaded. Without query it is refreshed from
+    /// its own data instead of the server; without cache the server reads the views again.
     /// </summary>
-    public static void RefreshViewModel(ViewModel viewModel)
+    public static void RefreshViewModel(ViewModel viewModel, bool query = true, bool useCache = true, bool? executeAsync = null)
     {
-      RefreshViewModelsWithAllLoadedChildren(new[] { viewModel }, ExecuteAsyncByDefault);
+      if (!query)
+      {
+        viewModel.InternalCopyFromViewData(viewModel.InternalGetViewData());
+        return;
+      }
+      if (Instance == null)
+      {
+        throw new NullReferenceException("ViewModelService Instance not set.");
+      }
+
+      Instance.RefreshViewModelsWithAllLoadedChildren(new[] { viewModel }, executeAsync ?? ExecuteAsyncByDefault, useCache);
+    }
+
+    /// <summary>
+    /// A partially loaded view model is refreshed alone, as it was queried, without the children
+    /// it has loaded since.
+    /// </summary>
+    public static void RefreshViewModel(ViewModel viewModel, LoadState loadState)
+    {
+      if (loadState == LoadState.Partially)
+        RefreshViewModel(viewModel, 0);
+      else
+        RefreshViewModel(viewModel);
     }
 
     public static void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels)

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// The attribute ties this view model to its view data type, and the command settings limit the
     /// extended commands offered on these rows.
     /// </summary>
-    [ViewModel(typeof (ActivityProjectUserTreeViewData)), ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModel(typeof (ActivityProjectUserTreeViewData)), ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class ActivityProjectUserTreeViewModel : ViewModel
     {
         #region private fields and methods

@@ -20,10 +20,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	/// </summary>
 	[ViewModel(typeof(ActivityRealizeActivityViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Generic
+        SupportedExtendedViewModelCommandKind.Extended
         | SupportedExtendedViewModelCommandKind.Generic
-        | SupportedExtendedViewModelCommandKind.Generic
-        | SupportedExtendedViewModelCommandKind.Generic
+        | SupportedExtendedViewModelCommandKind.Dynamic
+        | SupportedExtendedViewModelCommandKind.GenericDynamic
         )]
 	public class ActivityRealizeActivityViewModel : ValidatingViewModel
 	{

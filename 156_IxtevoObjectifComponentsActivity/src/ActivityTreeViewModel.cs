@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// bindings.
     /// </summary>
     [ViewModel(typeof(ActivityTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ActivityTreeViewModel : ViewModel
     {
         #region SubElements

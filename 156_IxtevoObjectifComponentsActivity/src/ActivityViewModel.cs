@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     
     [ViewModelAttribute(typeof(ActivityViewData))]
     [IsRefreshContextDataAttribute()]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ActivityViewModel : ValidatingViewModel, IActivityView {
         
         private bool _isExpanded;

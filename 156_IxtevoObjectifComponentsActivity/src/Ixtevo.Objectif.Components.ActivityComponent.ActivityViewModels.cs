@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     /// Represents data binding members of ProjectTimeRecordingReportingActivityTree
     /// </summary>
     [Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.ProjectTimeRecordingReportingActivityTreeViewData))]
-    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings((Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic))]
+    [Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettings((Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic | Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic))]
     public class ProjectTimeRecordingReportingActivityTreeViewModel
         : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel, Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.IRowViewModel
     {

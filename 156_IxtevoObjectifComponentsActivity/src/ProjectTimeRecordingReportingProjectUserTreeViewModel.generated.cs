@@ -24,10 +24,10 @@ using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel( typeof( ProjectTimeRecordingReportingProjectUserTreeViewData ) )]
-      [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic |
+      [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.GenericDynamic |
+        SupportedExtendedViewModelCommandKind.Extended |
         SupportedExtendedViewModelCommandKind.Generic |
-        SupportedExtendedViewModelCommandKind.Generic |
-        SupportedExtendedViewModelCommandKind.Generic )]
+        SupportedExtendedViewModelCommandKind.Dynamic )]
     public class ProjectTimeRecordingReportingProjectUserTreeViewModel : ValidatingViewModel, IRowViewModel
     {
 

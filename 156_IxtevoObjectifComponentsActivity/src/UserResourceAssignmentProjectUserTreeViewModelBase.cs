@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 	/// from the interval start.
 	/// </summary>
 	[ViewModel(typeof(UserResourceAssignmentProjectUserTreeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]	public class UserResourceAssignmentProjectUserTreeViewModel : ValidatingViewModel
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Extended | SupportedExtendedViewModelCommandKind.GenericDynamic)]	public class UserResourceAssignmentProjectUserTreeViewModel : ValidatingViewModel
 	{
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
 		{

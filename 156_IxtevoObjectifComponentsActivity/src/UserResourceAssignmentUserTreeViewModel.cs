@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     /// <summary />
     [ViewModelAttribute(typeof(UserResourceAssignmentUserTreeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-                              SupportedExtendedViewModelCommandKind.Generic |
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic |
+                              SupportedExtendedViewModelCommandKind.GenericDynamic |
                               SupportedExtendedViewModelCommandKind.Generic)]
     public class UserResourceAssignmentUserTreeViewModel
         : ValidatingViewModel

@@ -12,9 +12,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	/// edit, delete and copy commands.
 	/// </summary>
 	[ViewModelAttribute(typeof(FormViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic |
 				SupportedExtendedViewModelCommandKind.Generic |
-				SupportedExtendedViewModelCommandKind.Generic)]
+				SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class FormViewModel : ViewModel
 	{
 		#region Properties

@@ -16,7 +16,7 @@ using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels;
 namespace  Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 {
 	[ViewModelAttribute(typeof(QueryRelationshipTargetViewData))]
-    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public partial class QueryRelationshipTargetViewModel : ValidatingViewModel, IQueryPropertyValue
     {
         #region Deviance

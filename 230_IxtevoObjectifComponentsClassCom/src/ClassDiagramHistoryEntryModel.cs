@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     [ViewModel(typeof(ClassDiagramHistoryEntryData))]
     [ViewModelCommandSettings(
     SupportedExtendedViewModelCommandKind.Generic,
-    SupportedExtendedViewModelCommandKind.Generic)]
+    SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ClassDiagramHistoryEntryModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// It is used as DataModel for the data table ClassDiagram
     /// </summary>
     [ViewModel(typeof(ClassDiagramViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic|SupportedExtendedViewModelCommandKind.Generic)]
     public class ClassDiagramViewModel : ViewModel
     {
         /// <summary>

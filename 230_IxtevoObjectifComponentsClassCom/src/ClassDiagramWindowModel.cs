@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// </summary>
     [ViewModel(typeof(ClassDiagramWindowData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-                              SupportedExtendedViewModelCommandKind.Generic)]
+                              SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ClassDiagramWindowModel : DiagramViewModel
     {
         #region Fields

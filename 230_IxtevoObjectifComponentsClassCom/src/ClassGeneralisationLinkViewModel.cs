@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     /// A generated  class. Do not change this source file, all changes will be overwritten
     /// </summary>
     [ViewModel(typeof(ClassGeneralisationLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic|SupportedExtendedViewModelCommandKind.Dynamic|SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public partial class ClassGeneralisationLinkViewModel : GraphEdgeViewModel  {
 
 

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
     [ViewModel(typeof(ClassHistoryEntryData))]
     [ViewModelCommandSettings(
     SupportedExtendedViewModelCommandKind.Generic,
-    SupportedExtendedViewModelCommandKind.Generic)]
+    SupportedExtendedViewModelCommandKind.Dynamic)]
     public class ClassHistoryEntryModel : ViewModel
     {
         private ElementHistoryEntryViewModel _elementHistoryEntryView;

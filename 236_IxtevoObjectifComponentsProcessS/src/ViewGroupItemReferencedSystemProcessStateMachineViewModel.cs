@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// dialog commands.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedSystemProcessStateMachineViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedSystemProcessStateMachineViewModel : ViewModel
     {
         #region Private Fields

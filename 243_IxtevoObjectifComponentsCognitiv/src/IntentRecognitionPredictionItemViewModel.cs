@@ -10,9 +10,9 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     /// Implements the .IntentRecognitionPredictionItemViewModel, can be used by the ViewModelFactory to Create a IntentRecognitionPredictionItemViewModel by the class name 'IntentRecognitionPredictionItemViewModel'.
     /// </summary>
     [ViewModel(typeof(IntentRecognitionPredictionItemViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | 
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | 
                               SupportedExtendedViewModelCommandKind.Generic | 
-                              SupportedExtendedViewModelCommandKind.Generic)]
+                              SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class IntentRecognitionPredictionItemViewModel : ValidatingViewModel
     {
         #region Properties

@@ -10,7 +10,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels
 { 
 	[ViewModel(typeof(QualityAssessmentSimilarityItemViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class QualityAssessmentSimilarityItemViewModel : ValidatingViewModel
 	{
 		#region Properties

@@ -9,8 +9,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {
 	[ViewModel(typeof(ElementGroupItemViewData))]
-	[ViewModelCommandSettings(dontAllowTargeting: SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic,
-									  dontAllowDeviance: SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(dontAllowTargeting: SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic,
+									  dontAllowDeviance: SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public partial class ElementGroupItemViewModel : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel
     {
 		private string _name;

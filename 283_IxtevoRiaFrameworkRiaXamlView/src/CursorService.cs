@@ -32,7 +32,8 @@ namespace Ixtevo.RiaFramework.RiaXamlView
     /// </summary>
     /// <param name="state">State of the cursor</param>
     /// <param name="viewModelType">Type of the ViewModel</param>
-    public void StronglyOverrideCursor(CursorState state, Type viewModelType)
+    /// <param name="fallbackViewModelType">Type whose cursor is used where viewModelType has none</param>
+    public void StronglyOverrideCursor(CursorState state, Type viewModelType, Type fallbackViewModelType = null)
     {
       lock (_lockObject)
       {
@@ -46,7 +47,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView
         // The saved cursor must be captured before the flag is set, because SetOverrideCursor
         // still writes the visible cursor while the flag is false.
         _overrideCursorResetValue = Mouse.OverrideCursor;
-        SetOverrideCursor(state, viewModelType);
+        SetOverrideCursor(state, viewModelType, fallbackViewModelType);
         _strongOverrideLock = true;
       }
     }
@@ -64,15 +65,15 @@ namespace Ixtevo.RiaFramework.RiaXamlView
       }
     }
 
-    private void SetOverrideCursor(CursorState state, Type viewModelType)
+    private void SetOverrideCursor(CursorState state, Type viewModelType, Type fallbackViewModelType = null)
     {
-      // Lookup first uses a key for this view model type, then a key with no type as the shared
-      // default.
+      // Lookup first uses a key for this view model type, then a key for the fallback type, by
+      // default no type, the shared default.
       var key = new CursorKey(state, viewModelType);
       var designElement = Application.Current.TryFindResource(key) as FrameworkElement;
       if (designElement == null)
       {
-        key = new CursorKey(state, null);
+        key = new CursorKey(state, fallbackViewModelType);
         designElement = Application.Current.TryFindResource(key) as FrameworkElement;
       }
 

@@ -13,10 +13,10 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
 {
     [ViewModel(typeof (DocumentViewData))]
     [ViewModelCommandSettings(
-        SupportedExtendedViewModelCommandKind.Generic | 
+        SupportedExtendedViewModelCommandKind.Dynamic | 
         SupportedExtendedViewModelCommandKind.Generic |
-        SupportedExtendedViewModelCommandKind.Generic |
-        SupportedExtendedViewModelCommandKind.Generic)]
+        SupportedExtendedViewModelCommandKind.GenericDynamic |
+        SupportedExtendedViewModelCommandKind.Extended)]
     public class DocumentViewModel : ViewModel, IDocumentLockedByUserView
     {
         private readonly ViewModelCollection<DocumentCompositionViewModel> _childDocumentCompositions =

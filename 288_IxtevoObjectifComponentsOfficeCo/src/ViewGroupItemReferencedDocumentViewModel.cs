@@ -12,9 +12,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
     /// Represents a Document that is referenced by a ViewGroupItem.
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedDocumentViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic |
                               SupportedExtendedViewModelCommandKind.Generic |
-                              SupportedExtendedViewModelCommandKind.Generic)]
+                              SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ViewGroupItemReferencedDocumentViewModel : ViewModel, IDocumentLockedByUserView
     {
         private string _name;

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// A view model for <see cref="AttachedByRequirement">AttachedByRequirement</see> elements.
     /// </summary>
     [ViewModel(typeof(AttachedByRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic, SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class AttachedByRequirementViewModel : ViewModel
     {
         #region Fields

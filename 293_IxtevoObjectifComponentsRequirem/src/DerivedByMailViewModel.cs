@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// Screen model for a requirement created from a received mail; its export and summary commands
     /// are declared by the attribute above.
     /// </summary>
-    [ViewModelAttribute(typeof(DerivedByMailViewData)), ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelAttribute(typeof(DerivedByMailViewData)), ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.GenericDynamic, SupportedExtendedViewModelCommandKind.Generic)]
 
     public class DerivedByMailViewModel : ValidatingViewModel
     {

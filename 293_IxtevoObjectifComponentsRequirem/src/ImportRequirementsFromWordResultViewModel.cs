@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// identifier and stereotype.
     /// </summary>
     [ViewModel(typeof(ImportRequirementsFromWordResultViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ImportRequirementsFromWordResultViewModel : ViewModel
     {
 

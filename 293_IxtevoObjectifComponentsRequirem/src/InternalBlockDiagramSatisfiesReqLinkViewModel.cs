@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     [ViewModel(typeof(InternalBlockDiagramSatisfiesReqLinkViewData)
         )]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-        SupportedExtendedViewModelCommandKind.Generic)]
+        SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class InternalBlockDiagramSatisfiesReqLinkViewModel : GraphEdgeViewModel
     {
         // ViewModel propertyfields

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(RequirementAttachRshipViewData))]
     [ViewModelCommandSettings(
-    SupportedExtendedViewModelCommandKind.Generic,
+    SupportedExtendedViewModelCommandKind.Dynamic,
     SupportedExtendedViewModelCommandKind.Generic)]
     public class RequirementAttachRshipViewModel : ValidatingViewModel
     {

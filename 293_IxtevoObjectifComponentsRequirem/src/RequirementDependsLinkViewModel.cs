@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     [ViewModel(typeof(RequirementDependsLinkViewData))]
 	 [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | 
-      									SupportedExtendedViewModelCommandKind.Generic
+      									SupportedExtendedViewModelCommandKind.GenericDynamic
       				     )]
     public class RequirementDependsLinkViewModel : Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel
     {

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
 	[ViewModel(typeof(Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.RequirementDiagramNodeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class RequirementDiagramNodeViewModel: GraphNodeViewModel
 	{
 		private long _zIndex;

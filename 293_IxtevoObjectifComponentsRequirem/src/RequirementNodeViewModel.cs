@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 	/// </summary>
 	[ViewModel(typeof(RequirementNodeViewData))]
 	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-                                SupportedExtendedViewModelCommandKind.Generic)]
+                                SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class RequirementNodeViewModel : GraphNodeViewModel
 	{
 		public RequirementNodeViewModel()

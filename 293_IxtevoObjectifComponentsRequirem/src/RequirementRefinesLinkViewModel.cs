@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
   /// create and delete are offered as extended commands for this connector.
   /// </summary>
   [ViewModelAttribute(typeof(RequirementRefinesLinkViewData))]
-  [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+  [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
   public class RequirementRefinesLinkViewModel : GraphEdgeViewModel
   {
     /// <summary>

@@ -14,7 +14,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
 	[ViewModel(typeof(RequirementsBacklogRequirementViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class RequirementsBacklogRequirementViewModel : ValidatingViewModel, IComparable
 	{
 		private string _identifier;

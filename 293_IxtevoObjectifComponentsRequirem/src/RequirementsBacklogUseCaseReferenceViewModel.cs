@@ -15,10 +15,10 @@ using Ixtevo.RiaFramework.RiaViewModel;
 /// ViewModel for the RequirementsBacklogUseCaseReference item.
 /// </summary>
 [ViewModel(typeof(RequirementsBacklogUseCaseReferenceViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic
 	| SupportedExtendedViewModelCommandKind.Generic
-	| SupportedExtendedViewModelCommandKind.Generic
-	| SupportedExtendedViewModelCommandKind.Generic)]
+	| SupportedExtendedViewModelCommandKind.GenericDynamic
+	| SupportedExtendedViewModelCommandKind.Extended)]
 public class RequirementsBacklogUseCaseReferenceViewModel : ValidatingViewModel, IComparable
 {
 	#region PropertyDeclarations

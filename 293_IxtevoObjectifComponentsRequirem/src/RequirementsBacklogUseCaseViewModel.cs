@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     using Ixtevo.RiaFramework.RiaViewModel;
 
     [ViewModel(typeof(RequirementsBacklogUseCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     /// <summary>
     /// Requirements backlog use case view model.
     /// </summary>

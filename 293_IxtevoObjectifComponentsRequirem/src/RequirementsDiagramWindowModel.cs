@@ -14,7 +14,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using ViewData = Ixtevo.RiaFramework.RiaViewData.ViewData;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 [ViewModel(typeof(RequirementsDiagramWindowData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.GenericDynamic, SupportedExtendedViewModelCommandKind.Dynamic, SupportedExtendedViewModelCommandKind.Extended, SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.All)]
 public class RequirementsDiagramWindowModel : DiagramViewModel
 {
 	private readonly ViewModelCollection<RequirementDerivedLinkViewModel> _requirementDerivedLinks = new ViewModelCollection<RequirementDerivedLinkViewModel>();

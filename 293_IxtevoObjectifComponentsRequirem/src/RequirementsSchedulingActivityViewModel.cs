@@ -12,7 +12,7 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Hand
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {
     [ViewModel(typeof(RequirementsSchedulingActivityViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class RequirementsSchedulingActivityViewModel : ValidatingViewModel
     {
         //~ Methods ..............................................................................................................

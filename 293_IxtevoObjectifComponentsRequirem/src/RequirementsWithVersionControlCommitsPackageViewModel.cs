@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// child rows and key-based extra values, kept in step with the package view data.
     /// </summary>
     [ViewModel(typeof(RequirementsWithVersionControlCommitsPackageViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Extended)]
     public class RequirementsWithVersionControlCommitsPackageViewModel : ValidatingViewModel
     {
         public bool IsExpanded { get; set; }

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// Viewmodel für Anforderung mit Versionsverwaltungs-Commits
     /// </summary>
     [ViewModel(typeof(RequirementsWithVersionControlCommitsRequirementViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class RequirementsWithVersionControlCommitsRequirementViewModel : ValidatingViewModel
     {
         #region SubElements(filled with version control commit revisions)

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// but has no validation.
     /// </summary>
     [ViewModel(typeof(UseCaseDerivedSliceViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class UseCaseDerivedSliceViewModel : ViewModel
     {
         #region Fields

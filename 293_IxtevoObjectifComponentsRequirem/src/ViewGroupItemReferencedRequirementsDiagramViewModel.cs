@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// Coherent view values and operations for entity type ViewGroupItemReferencedRequirementsDiagramViewData. 
     /// </summary>
     [ViewModel(typeof(ViewGroupItemReferencedRequirementsDiagramViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.None)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.None)]
     public class ViewGroupItemReferencedRequirementsDiagramViewModel : ViewModel 
     {
         private string _name;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// </summary>
     [ViewModel(typeof(ContextActorLinkViewData))]
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-        SupportedExtendedViewModelCommandKind.Generic)]
+        SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class ContextActorLinkViewModel : GraphEdgeViewModel
     {
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// both create and update commands.
 	/// </summary>
 	[ViewModel(typeof(DerivingGoalViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic, SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic, SupportedExtendedViewModelCommandKind.Generic)]
 	public class DerivingGoalViewModel : ValidatingViewModel
 	{
 		#region GoalName

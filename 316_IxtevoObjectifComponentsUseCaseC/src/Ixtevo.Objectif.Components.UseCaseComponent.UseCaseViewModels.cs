@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// ElementHistoryEntryView child, which is built from the matching data on the server.
     /// </summary>
     [ViewModel(typeof(PersonaHistoryEntryData))]
-    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.Generic,  SupportedExtendedViewModelCommandKind.Generic )]
+    [ViewModelCommandSettings( SupportedExtendedViewModelCommandKind.GenericDynamic,  SupportedExtendedViewModelCommandKind.Generic )]
     public class PersonaHistoryEntryModel : ViewModel
     {
       private Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel _elementHistoryEntryView;

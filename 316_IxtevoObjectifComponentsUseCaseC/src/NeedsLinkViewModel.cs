@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 {
 [ViewModel(typeof(NeedsLinkViewData))]
-[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
 
 	public class NeedsLinkViewModel : GraphEdgeViewModel
 	{

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
   /// like the actual PersonaNeedsRshipViewData.
   /// </summary>
   [ViewModel(typeof(PersonaNeedsRshipViewData))]
-  [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+  [ViewModelCommandSettings(supportedExtendedCommands: SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
   public class PersonaNeedsRshipViewModel : ValidatingViewModel
   {
     #region RequirementName

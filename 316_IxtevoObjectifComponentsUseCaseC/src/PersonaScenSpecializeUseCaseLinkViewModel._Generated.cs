@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	// GENERATED source file for <<ViewModel>> PersonaScenSpecializeUseCaseLinkViewModel - don't change this file
 
 	[ViewModel(typeof(PersonaScenSpecializeUseCaseLinkViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class PersonaScenSpecializeUseCaseLinkViewModel : GraphEdgeViewModel
 	{
 		private bool _isEdgeLabelVisible;

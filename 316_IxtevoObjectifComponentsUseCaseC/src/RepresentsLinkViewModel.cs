@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 	/// Diagram edge between a use case and a persona. It supports break points and an edge label.
 	/// </summary>
 	[ViewModel(typeof(RepresentsLinkViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class RepresentsLinkViewModel : GraphEdgeViewModel
 	{
 		public RepresentsLinkViewModel()

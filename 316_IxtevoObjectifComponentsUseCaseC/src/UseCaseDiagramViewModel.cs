@@ -21,7 +21,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 {
     [ViewModel(typeof(UseCaseDiagramViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class UseCaseDiagramViewModel : ViewModel
     {
         #region region region routing constants: ReadOnly properties

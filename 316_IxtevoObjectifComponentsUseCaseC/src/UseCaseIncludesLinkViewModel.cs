@@ -13,8 +13,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// IncludesLink
     /// </summary>
     [ViewModel(typeof(UseCaseIncludesLinkViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic
-                              | SupportedExtendedViewModelCommandKind.Generic
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic
+                              | SupportedExtendedViewModelCommandKind.GenericDynamic
                               | SupportedExtendedViewModelCommandKind.Generic)]
     public class UseCaseIncludesLinkViewModel : GraphEdgeViewModel
 

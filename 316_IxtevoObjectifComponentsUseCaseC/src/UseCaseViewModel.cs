@@ -21,7 +21,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 {
     [ViewModel(typeof(UseCaseViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class UseCaseViewModel : ViewModel
     {
 

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// writes the layout back through CopyToViewData.
     /// </summary>
     [ViewModel(typeof(RequirementUseCaseDiagramNodeViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
     public class RequirementUseCaseDiagramNodeViewModel : GraphNodeViewModel
     {
         #region Datamembers

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     /// and paste, as both the attribute and ValidCommandExtensionKinds declare.
     /// </summary>
     [global::Ixtevo.RiaFramework.RiaViewModel.ViewModelAttribute(typeof (global::Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas.ViewGroupItemReferencedUseCaseDiagramViewData)/* module: useCaseComponent */)]
-    [global::Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute(global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic | global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
+    [global::Ixtevo.RiaFramework.RiaViewModel.ViewModelCommandSettingsAttribute(global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Dynamic | global::Ixtevo.RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class ViewGroupItemReferencedUseCaseDiagramViewModel : global::Ixtevo.RiaFramework.RiaViewModel.ViewModel
     {
 

@@ -14,7 +14,7 @@ using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 {
   [ViewModel(typeof(HierarchicalQueryRowViewData))]
-  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Dynamic)]
+  [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
   public class HierarchicalQueryRowViewModel : ValidatingViewModel, IHierarchicalQueryRowViewModel, IRowViewModel
   {
     private Dictionary<string, object> _values;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     ///     View model to display and edit the data of a specification.
     /// </summary>
     [ViewModel(typeof(SpecHierarchyViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class SpecHierarchyViewModel : ViewModel
     {
         /// <summary>

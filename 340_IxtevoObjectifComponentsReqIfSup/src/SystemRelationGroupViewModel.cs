@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     [ViewModel(typeof(SystemRelationGroupViewData))]
     [ViewModelCommandSettings(
         SupportedExtendedViewModelCommandKind.Generic
-        | SupportedExtendedViewModelCommandKind.Generic)]
+        | SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class SystemRelationGroupViewModel : ValidatingViewModel
     {
         private string _name;

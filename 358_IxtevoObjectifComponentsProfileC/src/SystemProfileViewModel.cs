@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
     /// are internal, so outside the assembly it is filled only from its view data.
     /// </summary>
     [ViewModel(typeof(SystemProfileViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class SystemProfileViewModel : ViewModel
     {
         private bool _isBuildIn;

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// children, and shows them all in one list through SubElements.
     /// </summary>
     [ViewModel(typeof(DirectoryProductViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.GenericDynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class DirectoryProductViewModel
         : ValidatingViewModel
     {

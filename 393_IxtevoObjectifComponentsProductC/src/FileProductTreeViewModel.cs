@@ -19,9 +19,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// tree (version history). 
     /// </summary>
     [ViewModel(typeof (FileProductTreeViewData))]
-	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
+	[ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.GenericDynamic |
 					SupportedExtendedViewModelCommandKind.Generic |
-					SupportedExtendedViewModelCommandKind.Generic)]
+					SupportedExtendedViewModelCommandKind.Dynamic)]
 	public class FileProductTreeViewModel : ValidatingViewModel, ICheckOutFileProductView
 	{
 		#region Private Fields

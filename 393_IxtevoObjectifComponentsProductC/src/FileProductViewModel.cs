@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     /// from CheckOutUserId.
     /// </summary>
     [ViewModel(typeof(FileProductViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Generic |
-                              SupportedExtendedViewModelCommandKind.Generic |
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic |
+                              SupportedExtendedViewModelCommandKind.GenericDynamic |
                               SupportedExtendedViewModelCommandKind.Generic)]
     public class FileProductViewModel
         : ValidatingViewModel, ICheckOutFileProductView

@@ -38,6 +38,7 @@ namespace RiaFramework.Client.Tests
     public class FakeRiaService : IRiaService
     {
         public List<QueryRequest> Queries = new List<QueryRequest>();
+        public List<bool> RefreshViews = new List<bool>();
         public List<string> Operations = new List<string>();
         public List<ViewData> OperationInputs = new List<ViewData>();
         public Func<QueryRequest, ViewData> QueryAnswer = r => null;
@@ -53,6 +54,7 @@ namespace RiaFramework.Client.Tests
             serverMessages = new List<ServerMessageInfo>();
             var requests = queryRequests.ToList();
             Queries.AddRange(requests);
+            RefreshViews.Add(refreshViews);
             return requests.Select(r => new QueryRequestResult { ResultViewData = QueryAnswer(r) }).ToList();
         }
 

@@ -116,6 +116,33 @@ namespace RiaFramework.Client.Tests
         }
 
         [Fact]
+        public void Refresh_WithoutQueryRenewsTheViewModelFromItsOwnDataOffTheServer()
+        {
+            Client.Start();
+            var viewModel = Loaded("shown");
+            viewModel.IsDirty = true;
+
+            ViewModelService.RefreshViewModel(viewModel, query: false);
+
+            Assert.Empty(Client.Server.Queries);
+            Assert.Equal("shown", viewModel.Name);
+            Assert.False(viewModel.IsDirty);
+        }
+
+        [Fact]
+        public void Refresh_WithoutCacheHasTheServerReadTheViewsAgain()
+        {
+            Client.Start();
+            Client.Server.QueryAnswer = request => new NamedViewData { EntityId = Id, Name = "stored" };
+            var viewModel = Loaded("stale");
+
+            ViewModelService.RefreshViewModel(viewModel, useCache: false, executeAsync: false);
+
+            Assert.Equal(new[] { true }, Client.Server.RefreshViews);
+            Assert.Equal("stored", viewModel.Name);
+        }
+
+        [Fact]
         public void DialogCommand_ExecutesTheOperationOnlyWhenTheDialogIsConfirmed()
         {
             Client.Start();

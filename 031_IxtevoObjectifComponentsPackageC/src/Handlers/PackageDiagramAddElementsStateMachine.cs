@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers
                 IsActive = false;
                 // UnhandledSafe is returned only if the view model is still a valid add-elements
                 // context. Otherwise the event stays Unhandled.
-                return IsValidAddElementsContextViewModel(eventParams.ViewModel) ? HandlerResponse.Unhandled : HandlerResponse.Unhandled;
+                return IsValidAddElementsContextViewModel(eventParams.ViewModel) ? HandlerResponse.UnhandledSafe : HandlerResponse.Unhandled;
             }
 
             InsertPosition = eventParams.SemanticPoint;

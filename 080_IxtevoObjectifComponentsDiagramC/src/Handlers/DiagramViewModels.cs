@@ -118,7 +118,7 @@ public  class AddNoteNodeStateMachine : AddNodeStateMachine<NoteNodeViewModel>
       get
       {
         // Marks the save as handled at this level and clears the graph node selection afterwards.
-        return HandlerResponse.Handled | HandlerResponse.Handled | HandlerResponse.Handled;
+        return HandlerResponse.Handled | HandlerResponse.HandledReleaseCapture | HandlerResponse.Cancel;
       }
     }
 

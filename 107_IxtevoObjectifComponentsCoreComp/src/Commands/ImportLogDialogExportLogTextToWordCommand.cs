@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             // the UI is not left showing the busy cursor.
             try
             {
-                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
+                ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel), null);
 
                 ImportLogDialogModel importLogDialogModel = contextViewModel;
 

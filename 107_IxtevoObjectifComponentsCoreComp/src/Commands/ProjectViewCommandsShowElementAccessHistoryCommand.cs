@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             )
             )
             {
-                ViewModelService.RefreshViewModel(viewModel);
+                ViewModelService.RefreshViewModel(viewModel, LoadState.Partially);
                 return viewModel;
             }
             else

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     // without the cache to show the stored state.
                     ViewModelService.UpdateViewModel(contextViewModel, false, null);
 
-                    ViewModelService.RefreshViewModel(contextViewModel);
+                    ViewModelService.RefreshViewModel(contextViewModel, useCache: false);
 
                     OutputProvider.Instance.AddMessage(MessageType.Info, (string)LocalizationService.Localize("ReviewCommentDialogSaveCommand_Info"), contextViewModel.ReviewName);
                 }

@@ -80,7 +80,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 				{
 					//Impacts on View Binding (e.g. TabPage, ElementOutlines)
 					//Impacts on other flag ViewModels sharing the same EntityId (e.g. DependencyHistory)
-					if (RefreshExisting) { ViewModelService.RefreshViewModel(result, ViewModelQueryDepth, AsyncRefresh); }
+					if (RefreshExisting) { ViewModelService.RefreshViewModel(result, executeAsync: AsyncRefresh); }
 				}
 			}
 			else

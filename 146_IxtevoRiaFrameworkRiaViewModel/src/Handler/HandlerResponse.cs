@@ -14,5 +14,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Handler
         HandledReleaseCapture,
         HandledReleaseCaptureAndProcessEvents,
         Cancel,
+        /// <summary>
+        /// Not handled while the machine still sees a context it may add to; the other machines run
+        /// as after Unhandled.
+        /// </summary>
+        UnhandledSafe,
 	}
 }

@@ -980,7 +980,9 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 throw new ArgumentException("no Adapter found for State Machine");
 
             var parms = adapter.CreateEventParams(semanticEvent, sender, e);
-            return invoker(sm, parms);
+            var response = invoker(sm, parms);
+            // UnhandledSafe leaves the event to the other machines, as Unhandled does.
+            return response == HandlerResponse.UnhandledSafe ? HandlerResponse.Unhandled : response;
         }
 
         /// <summary>

@@ -424,7 +424,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenderService
 			throw new NotSupportedException();
 		}
 
-		public void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync)
+		public void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels, bool executeAsync, bool useCache = true)
 		{
 			throw new NotSupportedException();
 		}

@@ -195,7 +195,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (IsActive)
             {
                 Cancel();
-                return HandlerResponse.Handled | HandlerResponse.Handled;
+                return HandlerResponse.Handled | HandlerResponse.HandledReleaseCapture;
             }
 
             if (!IsActive)
@@ -234,7 +234,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.CreateRegionForbidden, typeof(TRegionViewModel));
                 }
 
-                return HandlerResponse.Handled;
+                return HandlerResponse.HandledReleaseCapture;
             }
 
             return HandlerResponse.Handled;
@@ -388,7 +388,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             {
                 // Exceptions are swallowed; the finally block still resets the state and the
                 // cursor.
-                return HandlerResponse.Handled | HandlerResponse.Handled;
+                return HandlerResponse.Handled | HandlerResponse.HandledReleaseCapture;
             }
             finally
             {
@@ -396,7 +396,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 ViewModelService.CursorService.ResetOverrideCursor();
             }
 
-            return HandlerResponse.Handled | HandlerResponse.Handled;
+            return HandlerResponse.Handled | HandlerResponse.HandledReleaseCapture;
         }
 
         /// <inheritdoc/>
@@ -441,7 +441,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
             Cancel();
             // A right-click always aborts and also stops other handlers from seeing the event.
-            return HandlerResponse.Handled | HandlerResponse.Handled | HandlerResponse.Handled;
+            return HandlerResponse.Handled | HandlerResponse.Cancel | HandlerResponse.HandledReleaseCapture;
         }
 
         #region Methods fuer Diagram ContextMenu, Diagram Toolbox, direktes BoundaryCalloutHandling und proxy Test

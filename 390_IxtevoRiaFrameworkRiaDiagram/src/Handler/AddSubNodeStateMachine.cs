@@ -397,7 +397,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 				// cursor override.
 				Cancel();
 			}
-			return HandlerResponse.Unhandled;
+			return HandlerResponse.HandledAndProcessEvents;
 		}
 
 		#endregion
@@ -419,7 +419,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// if we are already processing something, we do not want to redirect events
 			if (_isProcessing)
 			{
-				return HandlerResponse.Unhandled;
+				return HandlerResponse.HandledAndProcessEvents;
 			}
 
 			SemanticPoint absoluteDiagramPosition = GetAbsoluteDiagramPosition(eventParams);
@@ -451,7 +451,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			}
 
 			ResetTmpSubNode();
-			return HandlerResponse.Unhandled;
+			return HandlerResponse.HandledAndProcessEvents;
 		}
 
 		private bool IsMouseInsideNodeBoundaries(GraphNodeViewModel nodeViewModel, SemanticPoint absolutePosition)
@@ -515,7 +515,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			catch
 			{
 				Cancel();
-				return HandlerResponse.Unhandled;
+				return HandlerResponse.HandledAndProcessEvents;
 			}
 		}
 

@@ -117,13 +117,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         {
           Cancel();
           ErrorProvider.Instance.AddError(new Exception("_MESSAGE_|CoreComponent_Exceptions_DiagramModifiedByAnotherUser"));
-          ViewModelService.RefreshViewModel(diagram);
+          ViewModelService.RefreshViewModel(diagram, query: false);
         }
         catch (Exception)
         {
           Cancel();
           ErrorProvider.Instance.AddError(new Exception("_MESSAGE_|CoreComponent_Exceptions_UnknownDiagramError"));
-          ViewModelService.RefreshViewModel(diagram);
+          ViewModelService.RefreshViewModel(diagram, query: false);
         }
         finally
         {

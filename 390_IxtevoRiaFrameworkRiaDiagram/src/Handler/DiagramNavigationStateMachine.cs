@@ -59,7 +59,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 	    _lastPosition = ((LeftButtonDownEventParams) semanticEventParams).SemanticPoint;
       // Only records the start; the event is left for other handlers so selection and bend-point
       // handling still see it.
-      return HandlerResponse.Unhandled;
+      return HandlerResponse.HandledAndProcessEvents;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseMove)]

@@ -68,7 +68,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		  _diagram.SelectedElements.Clear();
 		  _diagram.SelectRectangle = new Rectangle();
       }
-      return HandlerResponse.Unhandled;
+      return HandlerResponse.HandledAndProcessEvents;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseRightButtonDown)]

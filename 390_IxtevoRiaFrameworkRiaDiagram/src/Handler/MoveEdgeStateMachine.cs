@@ -232,7 +232,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			{
 				_routingStrategy.InsertWaypoint(_edgePartToMove, leftButtonDownEventParams.Index - 1, leftButtonDownEventParams.Position);
 				_hasWaypointBeenInserted = true;
-				return HandlerResponse.Handled;
+				return HandlerResponse.HandledAndProcessEvents;
 			}
 			return HandlerResponse.HandledSetCapture;
 		}
@@ -254,7 +254,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			// does not count as a drag.
 			if (num2 == 0.0 && num == 0.0)
 			{
-				return HandlerResponse.Handled;
+				return HandlerResponse.HandledAndProcessEvents;
 			}
 			base.IsActive = true;
 			// The raw deltas are truncated, and the residue carries into later moves. A zero

@@ -149,10 +149,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     _originalEdgeValues.Add(edgeViewModel, originalValues);
                 }
                 ResetTruncationResidues();
-                return HandlerResponse.Unhandled;
+                return HandlerResponse.HandledAndProcessEvents;
             }
 
-            return HandlerResponse.Handled;
+            return HandlerResponse.HandledReleaseCapture;
         }
 
         /*
@@ -178,7 +178,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var deltaY = currentPosition.Y - _lastPosition.Y;
             if (deltaX == 0 && deltaY == 0)
             {
-                return HandlerResponse.Handled;
+                return HandlerResponse.HandledReleaseCapture;
             }
 
             IsActive = true;
@@ -225,7 +225,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // The last position advances even when the truncated deltas are zero, so the next move
             // measures from here.
             _lastPosition = currentPosition;
-            return HandlerResponse.Handled;
+            return HandlerResponse.HandledReleaseCapture;
         }
 
         /*

@@ -232,7 +232,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 return HandlerResponse.HandledAndProcessEvents;
             }
 
-            return HandlerResponse.Unhandled;
+            return HandlerResponse.HandledReleaseCaptureAndProcessEvents;
         }
 
         #endregion LEFTBUTTONDOWN
@@ -373,7 +373,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                         {
                             // A routing failure restores every snapshot and ends the drag at once.
                             Cancel();
-                            return HandlerResponse.Unhandled;
+                            return HandlerResponse.HandledReleaseCaptureAndProcessEvents;
                         }
                     }
                 }
@@ -383,7 +383,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _lastPosition = currentPosition;
             }
 
-            return HandlerResponse.Unhandled;
+            return HandlerResponse.HandledReleaseCaptureAndProcessEvents;
         }
         #endregion MOVE
 

@@ -79,7 +79,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       if ((_isReady || IsActive) && isNotCtrlLeft && isNotCtrlRight)
       {
         Cancel();
-        return HandlerResponse.Handled;
+        return HandlerResponse.HandledReleaseCapture;
       }
       if (IsActive)
       {
@@ -94,7 +94,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       {
         return HandlerResponse.Unhandled;
       }
-      return HandlerResponse.Unhandled;
+      return HandlerResponse.HandledAndProcessEvents;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseMove)]
@@ -122,7 +122,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         return HandlerResponse.Unhandled;
       }
       PersistDiagramElements(mouseMoveEventParams.ViewModel);
-      return HandlerResponse.Handled;
+      return HandlerResponse.HandledReleaseCapture;
     }
     #endregion
     #endregion

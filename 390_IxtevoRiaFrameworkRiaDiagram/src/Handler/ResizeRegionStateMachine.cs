@@ -69,7 +69,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             if (_isReady || IsActive)
             {
                 Cancel();
-                return HandlerResponse.Handled;
+                return HandlerResponse.HandledReleaseCapture;
             }
             if (!IsActive)
             {
@@ -142,7 +142,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _virtualDeltaY = 0;
                 return HandlerResponse.Handled;
             }
-            return HandlerResponse.Handled;
+            return HandlerResponse.HandledSetCapture;
         }
 
         public class MouseMoveEventParams : BaseSemanticEventParams
@@ -169,7 +169,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             var deltaY = currentPosition.Y - _lastPosition.Y;
 
             if (deltaX == 0 && deltaY == 0)
-                return HandlerResponse.Handled;
+                return HandlerResponse.HandledSetCapture;
             // The drag becomes active only after real movement, so a click without motion saves or
             // cancels nothing.
             IsActive = true;
@@ -260,7 +260,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // Updated even when the whole delta was clamped away, so the next move is measured
             // from the real pointer position.
             _lastPosition = currentPosition;
-            return HandlerResponse.Handled;
+            return HandlerResponse.HandledSetCapture;
 
         }
 
@@ -279,7 +279,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             // state.
             Save();
             Reset();
-            return HandlerResponse.Handled;
+            return HandlerResponse.HandledReleaseCapture;
         }
 
         public void Save()

@@ -105,7 +105,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 // machine active, so a press with no real move does not save on release.
                 if (delta == 0)
                 {
-                    return HandlerResponse.Unhandled;
+                    return HandlerResponse.HandledAndProcessEvents;
                 }
 
                 IsActive = true;
@@ -117,7 +117,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _oldPosition = evt.PositionY;
             }
 
-            return HandlerResponse.Unhandled;
+            return HandlerResponse.HandledAndProcessEvents;
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             }
 
             _isReady = false;
-            return HandlerResponse.Handled | HandlerResponse.Cancel | HandlerResponse.Unhandled;
+            return HandlerResponse.Handled | HandlerResponse.Cancel | HandlerResponse.HandledAndProcessEvents;
         }
 
         public void PersistDiagramElements(ViewModel contextViewModel)
