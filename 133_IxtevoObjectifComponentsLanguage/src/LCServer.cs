@@ -41,27 +41,27 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             {
                 if ((entity as IAttribute).GetLanguagePropertyAsString("const") == "yes")
                 {
-                    return LanguageElementType.Constant;
+                    return LanguageElementType.CONSTANT;
                 }
 
-                return LanguageElementType.Attribute;
+                return LanguageElementType.FIELD;
             }
 
             if (entity is IMethod)
             {
                 switch ((entity as IMethod).Kind)
                 {
-                    case MethodKind.Procedure:
-                        return LanguageElementType.Procedure;
+                    case MethodKind.METHODKIND_PROCEDURE:
+                        return LanguageElementType.METHOD;
 
-                    case MethodKind.Function:
-                        return LanguageElementType.Function;
+                    case MethodKind.METHODKIND_METHOD:
+                        return LanguageElementType.METHOD;
 
-                    case MethodKind.Constructor:
-                        return LanguageElementType.Constructor;
+                    case MethodKind.METHODKIND_CONSTRUCTOR:
+                        return LanguageElementType.CONSTRUCTOR;
 
-                    case MethodKind.Destructor:
-                        return LanguageElementType.Destructor;
+                    case MethodKind.METHODKIND_DESTRUCTOR:
+                        return LanguageElementType.DESTRUCTOR;
 
                     // Any method kind outside these four is rejected rather than mapped to a
                     // default.
@@ -77,30 +77,30 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                 // ".this".
                 if ((classProperty.TechnicalName == "this" || classProperty.TechnicalName.EndsWith(".this")))
                 {
-                    return LanguageElementType.Indexer;
+                    return LanguageElementType.INDEXER;
                 }
 
-                return LanguageElementType.Property;
+                return LanguageElementType.PROPERTY;
             }
 
             if (entity is IClassEvent)
             {
-                return LanguageElementType.Event;
+                return LanguageElementType.EVENT;
             }
 
             if (entity is IEnumeration)
             {
-                return LanguageElementType.Enumeration;
+                return LanguageElementType.ENUMERATION;
             }
 
             if (entity is IDelegate)
             {
-                return LanguageElementType.Delegate;
+                return LanguageElementType.DELEGATE;
             }
 
             if (entity is IParameter)
             {
-                return LanguageElementType.Parameter;
+                return LanguageElementType.PARAMETER_DECLARATION;
             }
 
             // The checks run in a fixed order, so an entity that implements several of these
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                 SyntaxTreeToDatabaseObject = syntaxTreeToDatabaseObject
             };
 
-            TreeWalker treeWalker = TreeWalker.CreateTreeWalkerByLanguageElementType(languageElementType, null, language);
+            TreeWalker treeWalker = TreeWalker.CreateTreeWalkerByLanguageElementType(languageElementType, (ITree)null, language);
             // The Construct overload is chosen at run time from the concrete walker type, so every
             // walker type needs an extension method Construct(walker, entity, context) in this
             // assembly. The returned walker replaces the original one.
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             // returnNullIfWalkerRepresentsTransientElement is true, and it is passed on as it is.
             LC.ScanTreeFromRepositoryForBodies(tree, language);
             // Generation always uses the CompilationUnit type, whatever languageElementType was.
-            if (!language.Generate(LanguageElementType.CompilationUnit, tree, out resultStr))
+            if (!language.Generate(LanguageElementType.COMPILATION_UNIT, tree, out resultStr))
             {
                 throw new Exception("Code could not be generated!");
             }
@@ -407,7 +407,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
             SyntaxTreeFurtherOptions furtherOptions = SyntaxTreeFurtherOptions.None;
 
-            if ((languageElementType.Includes(LanguageElementType.IgnoreErrors)))
+            if ((languageElementType.Includes(LanguageElementType.IGNORE_ERRORS)))
             {
                 furtherOptions |= SyntaxTreeFurtherOptions.IgnoreErrorNodes;
             }
@@ -415,12 +415,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             // For the merge, the client's order and its MDD parts win, the repository wins for
             // non-MDD parts, and nodes that exist only in the repository are dropped. Anything the
             // client omitted is therefore removed from the entity.
-            ITree mergedTree = SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.Client, SyntaxTreeMddWinner.Client, SyntaxTreeNonMddWinner.Repository, SyntaxTreeDropOptions.DropRepositoryOnlyNodes, furtherOptions, syntaxTreeToDatabaseObjectMap);
+            ITree mergedTree = SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.FirstTreeOrder, SyntaxTreeMddWinner.FirstTree, SyntaxTreeNonMddWinner.SecondTree, SyntaxTreeDropOptions.FromSecond, furtherOptions, syntaxTreeToDatabaseObjectMap);
 
             ParserExtensions.TreeWalkerReverseOptions options = ParserExtensions.TreeWalkerReverseOptions.None;
             // SetSemanticName is applied only when errors are not ignored. Each IgnoreErrors
             // caller, which includes every UpdateTechnicalPart overload, skips it.
-            if (!languageElementType.Includes(LanguageElementType.IgnoreErrors))
+            if (!languageElementType.Includes(LanguageElementType.IGNORE_ERRORS))
             {
                 options |= ParserExtensions.TreeWalkerReverseOptions.SetSemanticName;
             }
@@ -480,7 +480,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
             // Only a Class paired with an IClass, or a CompilationUnit paired with a SourceFile,
             // can be synchronized; any other combination throws.
-            if (languageElementType == LanguageElementType.Class && entity is IClass)
+            if (languageElementType == LanguageElementType.CLASS && entity is IClass)
             {
                 DateTime lastTimeStamp;
                 ITree syntaxTreeFromRepository = ConstructTree(languageElementType, entity, language, ParserExtensions.TreeWalkerConstructOptions.SkipTransientElements, true, syntaxTreeToDatabaseObjectMap, out lastTimeStamp);
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                 // Unlike ReverseEngineering, the repository wins here for order and for both MDD
                 // and non-MDD content, nothing is dropped, and error nodes are removed. The client
                 // tree mainly supplies the code bodies.
-                resultTree = SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.Repository, SyntaxTreeMddWinner.Repository, SyntaxTreeNonMddWinner.Repository, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.DropErrorNodes, syntaxTreeToDatabaseObjectMap);
+                resultTree = SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.SecondTreeOrder, SyntaxTreeMddWinner.SecondTree, SyntaxTreeNonMddWinner.SecondTree, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.DropErrorNodes, syntaxTreeToDatabaseObjectMap);
 
                 //reverse type nodes
                 ParserExtensions.TreeWalkerReverseExtensions.Reverse(new ClassTreeWalker(resultTree, language), (IClass)entity, new ParserExtensions.TreeWalkerReverseContext
@@ -499,12 +499,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                 }
                     );
             }
-            else if (languageElementType == LanguageElementType.CompilationUnit && entity is SourceFile)
+            else if (languageElementType == LanguageElementType.COMPILATION_UNIT && entity is SourceFile)
             {
                 DateTime lastTimeStamp;
                 ITree syntaxTreeFromRepository = ConstructTree(languageElementType, entity, language, ParserExtensions.TreeWalkerConstructOptions.SkipTransientElements, true, syntaxTreeToDatabaseObjectMap, out lastTimeStamp);
 
-                resultTree = SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.Repository, SyntaxTreeMddWinner.Repository, SyntaxTreeNonMddWinner.Repository, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.DropErrorNodes, syntaxTreeToDatabaseObjectMap);
+                resultTree = SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.SecondTreeOrder, SyntaxTreeMddWinner.SecondTree, SyntaxTreeNonMddWinner.SecondTree, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.DropErrorNodes, syntaxTreeToDatabaseObjectMap);
 
                 //reverse type nodes
                 ParserExtensions.TreeWalkerReverseExtensions.Reverse(new CompilationUnitTreeWalker(resultTree, language), (SourceFile)entity, new ParserExtensions.TreeWalkerReverseContext
@@ -554,7 +554,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             // the merge always receives a repository tree. No node map is collected.
             ITree syntaxTreeFromRepository = ConstructTree(languageElementType, entity, language, ParserExtensions.TreeWalkerConstructOptions.None, false, out lastTimeStamp);
 
-            return SyntaxTreeConverter.SyntaxTreeToList(SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.Repository, SyntaxTreeMddWinner.Repository, SyntaxTreeNonMddWinner.Repository, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.DropErrorNodes, null));
+            return SyntaxTreeConverter.SyntaxTreeToList(SyntaxTreeMerger.MergeSyntaxTrees(languageElementType, language, syntaxTreeFromClient, syntaxTreeFromRepository, SyntaxTreeSortOrder.SecondTreeOrder, SyntaxTreeMddWinner.SecondTree, SyntaxTreeNonMddWinner.SecondTree, SyntaxTreeDropOptions.None, SyntaxTreeFurtherOptions.DropErrorNodes, null));
         }
 
         /// <summary>
@@ -646,7 +646,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
         /// </param>
         public static void UpdateTechnicalPart(this IClassEvent classEvent, RiaSession session, string classEventName, string declaration, string assignedLanguage, bool saveOrUpdateEntity)
         {
-            LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Event | LanguageElementType.IgnoreErrors, classEvent, classEventName, declaration, assignedLanguage, saveOrUpdateEntity);
+            LCServer.UpdateTechnicalPartOf(session, LanguageElementType.EVENT | LanguageElementType.IGNORE_ERRORS, classEvent, classEventName, declaration, assignedLanguage, saveOrUpdateEntity);
         }
 
         /// <summary>
@@ -700,13 +700,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             // This first parse is only a probe. A declaration that does not parse as an attribute
             // falls back to Constant, so a genuinely malformed declaration then fails inside
             // UpdateTechnicalPartOf with the constant parse error.
-            if (LC.GetLanguage(assignedLanguage).Parse(LanguageElementType.Attribute | LanguageElementType.IgnoreErrors, declaration))
+            if (LC.GetLanguage(assignedLanguage).Parse(LanguageElementType.FIELD | LanguageElementType.IGNORE_ERRORS, declaration))
             {
-                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Attribute | LanguageElementType.IgnoreErrors, attribute, attributeName, declaration, assignedLanguage, saveOrUpdateEntity);
+                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.FIELD | LanguageElementType.IGNORE_ERRORS, attribute, attributeName, declaration, assignedLanguage, saveOrUpdateEntity);
             }
             else
             {
-                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Constant | LanguageElementType.IgnoreErrors, attribute, attributeName, declaration, assignedLanguage, saveOrUpdateEntity);
+                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.CONSTANT | LanguageElementType.IGNORE_ERRORS, attribute, attributeName, declaration, assignedLanguage, saveOrUpdateEntity);
             }
         }
 
@@ -761,17 +761,17 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             // rejected.
             switch (method.Kind)
             {
-                case MethodKind.Procedure:
-                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Procedure | LanguageElementType.IgnoreErrors, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
+                case MethodKind.METHODKIND_PROCEDURE:
+                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.METHOD | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
                     break;
-                case MethodKind.Function:
-                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Function | LanguageElementType.IgnoreErrors, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
+                case MethodKind.METHODKIND_METHOD:
+                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.METHOD | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
                     break;
-                case MethodKind.Constructor:
-                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Constructor | LanguageElementType.IgnoreErrors, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
+                case MethodKind.METHODKIND_CONSTRUCTOR:
+                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.CONSTRUCTOR | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
                     break;
-                case MethodKind.Destructor:
-                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Destructor | LanguageElementType.IgnoreErrors, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
+                case MethodKind.METHODKIND_DESTRUCTOR:
+                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.DESTRUCTOR | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
                     break;
             }
         }
@@ -825,13 +825,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
         {
             // Indexer is tried first and Property is the fallback, which mirrors
             // GetBasicLanguageElementType, where only names like "this" map to Indexer.
-            if (LC.GetLanguage(assignedLanguage).Parse(LanguageElementType.Indexer | LanguageElementType.IgnoreErrors, declaration))
+            if (LC.GetLanguage(assignedLanguage).Parse(LanguageElementType.INDEXER | LanguageElementType.IGNORE_ERRORS, declaration))
             {
-                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Indexer | LanguageElementType.IgnoreErrors, property, propertyName, declaration, assignedLanguage, saveOrUpdateEntity);
+                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.INDEXER | LanguageElementType.IGNORE_ERRORS, property, propertyName, declaration, assignedLanguage, saveOrUpdateEntity);
             }
             else
             {
-                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Property | LanguageElementType.IgnoreErrors, property, propertyName, declaration, assignedLanguage, saveOrUpdateEntity);
+                LCServer.UpdateTechnicalPartOf(session, LanguageElementType.PROPERTY | LanguageElementType.IGNORE_ERRORS, property, propertyName, declaration, assignedLanguage, saveOrUpdateEntity);
             }
         }
 
@@ -882,7 +882,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
         /// </param>
         public static void UpdateTechnicalPart(this IDelegate _delegate, RiaSession session, string delegateName, string declaration, string assignedLanguage, bool saveOrUpdateEntity)
         {
-            LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Delegate | LanguageElementType.IgnoreErrors, _delegate, delegateName, declaration, assignedLanguage, saveOrUpdateEntity);
+            LCServer.UpdateTechnicalPartOf(session, LanguageElementType.DELEGATE | LanguageElementType.IGNORE_ERRORS, _delegate, delegateName, declaration, assignedLanguage, saveOrUpdateEntity);
         }
 
         /// <summary>
@@ -932,7 +932,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
         /// </param>
         public static void UpdateTechnicalPart(this IEnumeration enumeration, RiaSession session, string enumerationName, string declaration, string assignedLanguage, bool saveOrUpdateEntity)
         {
-            LCServer.UpdateTechnicalPartOf(session, LanguageElementType.Enumeration | LanguageElementType.IgnoreErrors, enumeration, enumerationName, declaration, assignedLanguage, saveOrUpdateEntity);
+            LCServer.UpdateTechnicalPartOf(session, LanguageElementType.ENUMERATION | LanguageElementType.IGNORE_ERRORS, enumeration, enumerationName, declaration, assignedLanguage, saveOrUpdateEntity);
         }
 
         /// <summary>
@@ -982,14 +982,14 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                     ITree typeOrReturnType = null;
                     if (namedCode.Name == "Type")
                     {
-                        if (!((ILanguageInternal)language).ParseType(namedCode.String, ref typeOrReturnType))
+                        if (!((ILanguageInternal)language).ParseType(namedCode.String, out typeOrReturnType))
                         {
                             throw new Exception(string.Format("Cannot parse type in string '{0}'.", namedCode.String));
                         }
                     }
                     else if (namedCode.Name == "ReturnType")
                     {
-                        if (!((ILanguageInternal)language).ParseReturnType(namedCode.String, ref typeOrReturnType))
+                        if (!((ILanguageInternal)language).ParseReturnType(namedCode.String, out typeOrReturnType))
                         {
                             throw new Exception(string.Format("Cannot parse return type in string '{0}'.", namedCode.String));
                         }
@@ -1092,14 +1092,14 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                         // parse type or return type
                         if (namedCode.Name == "Type")
                         {
-                            if (!((ILanguageInternal)language).ParseType(namedCode.String, ref typeOrReturnType))
+                            if (!((ILanguageInternal)language).ParseType(namedCode.String, out typeOrReturnType))
                             {
                                 throw new Exception(string.Format("Cannot parse type in string '{0}'.", result));
                             }
                         }
                         else if (namedCode.Name == "ReturnType")
                         {
-                            if (!((ILanguageInternal)language).ParseReturnType(namedCode.String, ref typeOrReturnType))
+                            if (!((ILanguageInternal)language).ParseReturnType(namedCode.String, out typeOrReturnType))
                             {
                                 throw new Exception(string.Format("Cannot parse return type in string '{0}'.", result));
                             }
@@ -1135,11 +1135,11 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                             ITree resultTree = null;
 
                             // parse type or return type
-                            if (namedCode.Name == "Type" && !((ILanguageInternal)language).ParseType(result, ref resultTree))
+                            if (namedCode.Name == "Type" && !((ILanguageInternal)language).ParseType(result, out resultTree))
                             {
                                 throw new Exception("Type cannot be parsed after code reference update.");
                             }
-                            if (namedCode.Name == "ReturnType" && !((ILanguageInternal)language).ParseReturnType(result, ref resultTree))
+                            if (namedCode.Name == "ReturnType" && !((ILanguageInternal)language).ParseReturnType(result, out resultTree))
                             {
                                 throw new Exception("Return type cannot be parsed after code reference update.");
                             }
@@ -1329,11 +1329,11 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
                 // A null tree here means a transient element, which is handled by falling back to
                 // the hidden "Type" named code below.
-                ITree entityTree = ConstructTree(languageElementType | LanguageElementType.IgnoreErrors, entity, language, ParserExtensions.TreeWalkerConstructOptions.SkipTransientElements, true, null, out lastTimestamp);
+                ITree entityTree = ConstructTree(languageElementType | LanguageElementType.IGNORE_ERRORS, entity, language, ParserExtensions.TreeWalkerConstructOptions.SkipTransientElements, true, null, out lastTimestamp);
 
                 if (entityTree != null)
                 {
-                    TreeWalker treeWalker = TreeWalker.CreateTreeWalkerByLanguageElementType(languageElementType | LanguageElementType.IgnoreErrors, entityTree, language);
+                    TreeWalker treeWalker = TreeWalker.CreateTreeWalkerByLanguageElementType(languageElementType | LanguageElementType.IGNORE_ERRORS, entityTree, language);
 
                     // Only walkers that expose a Type property can yield a type string; any other
                     // element kind throws.
@@ -1341,7 +1341,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                     {
                         throw new Exception(string.Format("Unable to get type for element '{0}'.", element.Name));
                     }
-                    if (!((ILanguageInternal)language).GenerateType(((ITreeWalkerTypeProperty)treeWalker).Type.Tree, ref result))
+                    if (!((ILanguageInternal)language).GenerateType(((ITreeWalkerTypeProperty)treeWalker).Type.Tree, out result))
                     {
                         throw new Exception(string.Format("Unable to generate type string for entity '{0}'.", element.Name));
                     }
@@ -1394,7 +1394,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             ITree typeTree = null;
             // The generated string is parsed back so that the name is taken from the type tree
             // rather than from the raw text.
-            if (!((ILanguageInternal)language).ParseType(typeString, ref typeTree))
+            if (!((ILanguageInternal)language).ParseType(typeString, out typeTree))
             {
                 throw new Exception(string.Format("Type could not be parsed for element '{0}'.", element.Name));
             }

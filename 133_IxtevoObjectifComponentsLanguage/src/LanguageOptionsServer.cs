@@ -5,6 +5,8 @@ using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser;
 using log4net;
 
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
+
 namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 {
 	/// <summary>
@@ -46,21 +48,21 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
 			if (LanguageOptions.CanHaveAttribute == false)
 			{
-				return CanAddResult.Optionsdetermined;
+				return CanAddResult.ItemTypeNotAllowed;
 			}
 
 			global::Antlr.Runtime.Tree.ITree tree = null;
 			// A signature that is not an attribute may still be an association, so both grammars
 			// are tried; only when both fail is the signature rejected.
 			if (((ILanguageInternal)Language).Parse(
-				Const.LanguageElementType.Attribute | Const.LanguageElementType.TreeModel, 
+				Const.LanguageElementType.FIELD | Const.LanguageElementType.DECLARATION, 
 				attributeSignature, 
 				out tree) == false && ((ILanguageInternal)Language).Parse( 
-				Const.LanguageElementType.Association | Const.LanguageElementType.TreeModel,
+				Const.LanguageElementType.PROPERTY | Const.LanguageElementType.DECLARATION,
 				attributeSignature,
 				out tree) == false)
 			{
-				return CanAddResult.ParsingFailed;
+				return CanAddResult.ItemSignatureNotParsable;
 			}
 
 			var treeWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(tree, Language);
@@ -70,40 +72,40 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			existingAttribute = cls.Attributes.FirstOrDefault(item => item.TechnicalName == attributeName);
 			if (existingAttribute != null)
 			{
-				return CanAddResult.Attributenameexists;
+				return CanAddResult.ItemAlreadyExists;
 			}
 
 			if ((IElement) cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
             if ((IElement)cls.Methods.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 		    {
-		        return CanAddResult.Invalid;
+		        return CanAddResult.ItemWithSameNameAlreadyExists;
 		    }
 
             if ((IElement)cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
 			if ((IElement)cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if ((IElement)cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
             if ((IElement)cls.Delegates.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 
@@ -124,13 +126,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			// Delegates are gated by the event option, not by an option of their own.
 			if (LanguageOptions.CanHaveEvent == false)
 			{
-				return CanAddResult.Optionsdetermined;
+				return CanAddResult.ItemTypeNotAllowed;
 			}
 
 			global::Antlr.Runtime.Tree.ITree tree = null;
-			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.Delegate | Const.LanguageElementType.TreeModel, delegateSignature, out tree) == false)
+			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.DELEGATE | Const.LanguageElementType.DECLARATION, delegateSignature, out tree) == false)
 			{
-				return CanAddResult.ParsingFailed;
+				return CanAddResult.ItemSignatureNotParsable;
 			}
 
 			var treeWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(tree, Language);
@@ -143,37 +145,37 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingDelegate = parent.Delegates.FirstOrDefault(item => item.TechnicalName == delegateName);
 				if (existingDelegate != null)
 				{
-					return CanAddResult.Typenameexists;
+					return CanAddResult.ItemAlreadyExists;
 				}
 
                 if ((IElement)parent.Attributes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
                 if ((IElement)parent.Methods.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
 				if ((IElement)parent.ClassProperties.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
 				{
-					return CanAddResult.Invalid;
+					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
 				if ((IElement)parent.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
 				{
-					return CanAddResult.Invalid;
+					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 				
 				if ((IElement)parent.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
 				{
-					return CanAddResult.Invalid;
+					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
                 if ((IElement)parent.ClassEvents.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 			}
 			else if (parentObject is IPackage)
@@ -182,29 +184,29 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingDelegate = parent.Delegates.FirstOrDefault(item => item.TechnicalName == delegateName);
 				if (existingDelegate != null)
 				{
-					return CanAddResult.Typenameexists;
+					return CanAddResult.ItemAlreadyExists;
 				}
 
                 if ((IElement)parent.Classes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
                 if ((IElement)parent.Enumerations.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 			}
 
 			// Delegate parameters are checked for duplicate names only after the name checks have
 			// passed.
 			var checkResult = CheckParameters(treeWalker);
-			if (checkResult != CanAddResult.Ok)
+			if (checkResult != CanAddResult.ItemCanBeAdded)
 			{
 				return checkResult;
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 		public CanAddResult CanAddEnumeration(object parentObject, string enumerationSignature, out object existingEnumeration)
@@ -223,13 +225,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			// Enumerations are also gated by the event option.
 			if (LanguageOptions.CanHaveEvent == false)
 			{
-				return CanAddResult.Optionsdetermined;
+				return CanAddResult.ItemTypeNotAllowed;
 			}
 
 			global::Antlr.Runtime.Tree.ITree tree = null;
-			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.Enumeration | Const.LanguageElementType.TreeModel, enumerationSignature, out tree) == false)
+			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.ENUMERATION | Const.LanguageElementType.DECLARATION, enumerationSignature, out tree) == false)
 			{
-				return CanAddResult.ParsingFailed;
+				return CanAddResult.ItemSignatureNotParsable;
 			}
 
 			var treeWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(tree, Language);
@@ -240,37 +242,37 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingEnumeration = parent.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == enumerationName);
 				if (existingEnumeration != null)
 				{
-					return CanAddResult.Typenameexists;
+					return CanAddResult.ItemAlreadyExists;
 				}
 
                 if ((IElement)parent.Attributes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
                 if ((IElement)parent.Methods.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
 				if ((IElement)parent.ClassProperties.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
 				{
-					return CanAddResult.Invalid;
+					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
 				if ((IElement)parent.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
 				{
-					return CanAddResult.Invalid;
+					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
                 if ((IElement)parent.ClassEvents.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
                 if ((IElement)parent.Delegates.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 			}
 			else if (parentObject is IPackage)
@@ -279,29 +281,29 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingEnumeration = parent.Enumerations.FirstOrDefault(item => item.TechnicalName == enumerationName);
 				if (existingEnumeration != null)
 				{
-					return CanAddResult.Typenameexists;
+					return CanAddResult.ItemAlreadyExists;
 				}
 
                 if ((IElement)parent.Classes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
                 if ((IElement)parent.Delegates.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
-                    return CanAddResult.Invalid;
+                    return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 			}
 
 			// For enumerations the walker normally has no parameters, so this check passes unless
 			// the walker exposes them.
 			var checkResult = CheckParameters(treeWalker);
-			if (checkResult != CanAddResult.Ok)
+			if (checkResult != CanAddResult.ItemCanBeAdded)
 			{
 				return checkResult;
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 		public CanAddResult CanAddEvent(object classObject, string eventSignature, out object existingEvent)
@@ -315,13 +317,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
 			if (LanguageOptions.CanHaveEvent == false)
 			{
-				return CanAddResult.Optionsdetermined;
+				return CanAddResult.ItemTypeNotAllowed;
 			}
 
 			global::Antlr.Runtime.Tree.ITree tree = null;
-			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.Event | Const.LanguageElementType.TreeModel, eventSignature, out tree) == false)
+			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.EVENT | Const.LanguageElementType.DECLARATION, eventSignature, out tree) == false)
 			{
-				return CanAddResult.ParsingFailed;
+				return CanAddResult.ItemSignatureNotParsable;
 			}
 
 			var treeWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(tree, Language);
@@ -331,46 +333,46 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			existingEvent = cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == eventName);
 			if (existingEvent != null)
 			{
-				return CanAddResult.Eventnameexists;
+				return CanAddResult.ItemAlreadyExists;
 			}
 
 			if ((IElement)cls.Attributes.FirstOrDefault(item => item.TechnicalName == eventName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
             if ((IElement)cls.Methods.FirstOrDefault(item => item.TechnicalName == eventName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
             if ((IElement)cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == eventName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
 			if ((IElement)cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == eventName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if ((IElement)cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == eventName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
             if ((IElement)cls.Delegates.FirstOrDefault(item => item.TechnicalName == eventName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
 			var checkResult = CheckParameters(treeWalker);
-			if (checkResult != CanAddResult.Ok)
+			if (checkResult != CanAddResult.ItemCanBeAdded)
 			{
 				return checkResult;
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 		public CanAddResult CanAddClassMethod(object classObject, string methodSignature, out object existingMethod)
@@ -384,7 +386,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
 			if (LanguageOptions.CanHaveMethod == false)
 			{
-				return CanAddResult.Optionsdetermined;
+				return CanAddResult.ItemTypeNotAllowed;
 			}
 
 			global::Antlr.Runtime.Tree.ITree tree = null;
@@ -392,20 +394,20 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			// ordinary method; the first grammar that parses wins and its tree is used.
 			if (
 				((ILanguageInternal)Language).Parse(
-					Const.LanguageElementType.Constructor | Const.LanguageElementType.TreeModel,
+					Const.LanguageElementType.CONSTRUCTOR | Const.LanguageElementType.DECLARATION,
 					methodSignature,
 					out tree) == false &&
 				((ILanguageInternal)Language).Parse(
-					Const.LanguageElementType.Destructor | Const.LanguageElementType.TreeModel,
+					Const.LanguageElementType.DESTRUCTOR | Const.LanguageElementType.DECLARATION,
 					methodSignature,
 					out tree) == false &&
 				((ILanguageInternal)Language).Parse(
-					Const.LanguageElementType.ClassConstructor | Const.LanguageElementType.TreeModel, 
+					Const.LanguageElementType.CLASS_CONSTRUCTOR | Const.LanguageElementType.DECLARATION, 
 					methodSignature, 
 					out tree) == false && 
-				((ILanguageInternal)Language).Parse(Const.LanguageElementType.ClassMethod | Const.LanguageElementType.TreeModel, methodSignature, out tree) == false)
+				((ILanguageInternal)Language).Parse(Const.LanguageElementType.METHOD | Const.LanguageElementType.DECLARATION, methodSignature, out tree) == false)
 			{
-				return CanAddResult.ParsingFailed;
+				return CanAddResult.ItemSignatureNotParsable;
 			}
 
 			var treeWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(tree, Language);
@@ -414,41 +416,41 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			// here; overload checking is left to CheckMethodParameters.
 			if (cls.Attributes.FirstOrDefault(item => item.TechnicalName == methodName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == methodName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == methodName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == methodName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == methodName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
             if (cls.Delegates.FirstOrDefault(item => item.TechnicalName == methodName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
 			var checkResult = CheckMethodParameters(cls, treeWalker, out existingMethod);
-			if (checkResult != CanAddResult.Ok)
+			if (checkResult != CanAddResult.ItemCanBeAdded)
 			{
 				return checkResult;
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 		public CanAddResult CanAddClassProperty(object classObject, string propertySignature, out object existingProperty)
@@ -462,16 +464,16 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 
 			if (LanguageOptions.CanHaveProperty == false)
 			{
-				return CanAddResult.Optionsdetermined;
+				return CanAddResult.ItemTypeNotAllowed;
 			}
 
 			global::Antlr.Runtime.Tree.ITree tree = null;
 			// A property may be written either as a plain class property or as an inheritance
 			// property; both grammars are tried in that order.
-			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.ClassProperty | Const.LanguageElementType.TreeModel, propertySignature, out tree) == false 
-                && ((ILanguageInternal)Language).Parse(Const.LanguageElementType.ClassInheritanceProperty | Const.LanguageElementType.TreeModel, propertySignature, out tree) == false)
+			if (((ILanguageInternal)Language).Parse(Const.LanguageElementType.PROPERTY | Const.LanguageElementType.DECLARATION, propertySignature, out tree) == false 
+                && ((ILanguageInternal)Language).Parse(Const.LanguageElementType.CLASS_INHERITANCE_PROPERTY | Const.LanguageElementType.DECLARATION, propertySignature, out tree) == false)
 			{
-				return CanAddResult.ParsingFailed;
+				return CanAddResult.ItemSignatureNotParsable;
 			}
 
 			var treeWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(tree, Language);
@@ -482,46 +484,46 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			existingProperty = cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == propertyName);
 			if (existingProperty != null)
 			{
-				return CanAddResult.Propertynameexists;
+				return CanAddResult.ItemAlreadyExists;
 			}
 
 			if (cls.Attributes.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.Methods.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
 			if (cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
 			{
-				return CanAddResult.Invalid;
+				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
             if (cls.Delegates.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
             {
-                return CanAddResult.Invalid;
+                return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
 			var checkResult = CheckParameters(treeWalker);
-			if (checkResult != CanAddResult.Ok)
+			if (checkResult != CanAddResult.ItemCanBeAdded)
 			{
 				return checkResult;
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 		private CanAddResult CheckParameters(TreeWalker walker)
@@ -530,7 +532,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			// to check and always pass.
 			if ((walker is ITreeWalkerParametersProperty) == false)
 			{
-				return CanAddResult.Ok;
+				return CanAddResult.ItemCanBeAdded;
 			}
 
 			var parameterList = ((ITreeWalkerParametersProperty) walker).Parameters;
@@ -541,12 +543,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				// result; an empty parameter list passes.
 				if (names.Contains(parameter.Name))
 				{
-					return CanAddResult.ParsingFailed;
+					return CanAddResult.ItemSignatureNotParsable;
 				}
 				names.Add(parameter.Name);
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 
 		private CanAddResult CheckMethodParameters(IClass cls, TreeWalker walker, out object existingMethod)
@@ -554,13 +556,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			existingMethod = null;
 			if ((walker is ITreeWalkerParametersProperty) == false)
 			{
-				return CanAddResult.Ok;
+				return CanAddResult.ItemCanBeAdded;
 			}
 
 			// Duplicate parameter names are refused before the overload comparison, so a signature
 			// like f(int a, int a) reports ParsingFailed rather than Methodnameexists.
 			var result = CheckParameters(walker);
-			if (result != CanAddResult.Ok)
+			if (result != CanAddResult.ItemCanBeAdded)
 			{
 				return result;
 			}
@@ -577,7 +579,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				// time is not needed here.
 				var methodWalker = TreeWalker.CreateTreeWalkerByRootTreeNode(
 					LCServer.ConstructTree(
-						LCServer.GetBasicLanguageElementType(method) | Const.LanguageElementType.TreeModel, 
+						LCServer.GetBasicLanguageElementType(method) | Const.LanguageElementType.DECLARATION, 
 						method, 
 						walker.Language, 
 						Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExtensions.TreeWalkerConstructOptions.None,
@@ -607,12 +609,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 					if (differenceFound)
 					{
 						existingMethod = method;
-						return CanAddResult.Methodnameexists;
+						return CanAddResult.ItemAlreadyExists;
 					}
 				}
 			}
 
-			return CanAddResult.Ok;
+			return CanAddResult.ItemCanBeAdded;
 		}
 	}
 }

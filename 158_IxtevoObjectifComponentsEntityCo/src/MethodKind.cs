@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         METHODKIND_CONSTRUCTOR = 0,
         METHODKIND_DESTRUCTOR = 1,
         METHODKIND_METHOD = 2,
-        METHODKIND_OPERATOR = 3
+        METHODKIND_OPERATOR = 3,
+        METHODKIND_PROCEDURE = 4
     }
 }

@@ -15,6 +15,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
     using LanguageCommon.Parser;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using System.Reflection;
+    using Antlr.Runtime.Tree;
 
     public static class TreeWalkerConstructExtensions
     {
@@ -106,7 +107,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 }
                 else if (element is IAttribute)
                 {
-                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.Constant)
+                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.CONSTANT)
                     {
                         var constantTreeWalker = new ConstantTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(constantTreeWalker, element as IAttribute, context));
@@ -119,7 +120,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 }
                 else if (element is IClassProperty)
                 {
-                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.Indexer)
+                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.INDEXER)
                     {
                         var indexerTreeWalker = new IndexerTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(indexerTreeWalker, element as IClassProperty, context));
@@ -134,25 +135,25 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 {
                     switch ((element as IMethod).Kind)
                     {
-                    case MethodKind.Constructor:
+                    case MethodKind.METHODKIND_CONSTRUCTOR:
                     {
                         var constructorTreeWalker = new ConstructorTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(constructorTreeWalker, element as IMethod, context));
                         break;
                     }
-                    case MethodKind.Destructor:
+                    case MethodKind.METHODKIND_DESTRUCTOR:
                     {
                         var destructorTreeWalker = new DestructorTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(destructorTreeWalker, element as IMethod, context));
                         break;
                     }
-                    case MethodKind.Method:
+                    case MethodKind.METHODKIND_METHOD:
                     {
                         var methodTreeWalker = new MethodTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(methodTreeWalker, element as IMethod, context));
                         break;
                     }
-                    case MethodKind.Operator:
+                    case MethodKind.METHODKIND_OPERATOR:
                     {
                         var operatorTreeWalker = new OperatorTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(operatorTreeWalker, element as IMethod, context));
@@ -298,7 +299,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
             {
                 foreach (Import import in codeGeneratorPackage.PackageImports)
                 {
-                    if (import.Kind == ImportKind.LibraryImport)
+                    if (import.Kind == ImportKind.PACKAGE_IMPORT)
                     {
                         string namespaceImportedPackage = import.ExportedPackage.GetNamespaceName();
                         // Library imports are added unless they equal the file's own namespace or
@@ -798,7 +799,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 }
                 else if (element is IClassProperty)
                 {
-                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.Indexer)
+                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.INDEXER)
                     {
                         var interfaceIndexerTreeWalker = new InterfaceIndexerTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(interfaceIndexerTreeWalker, element as IClassProperty, context));
@@ -813,7 +814,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 {
                     // Interfaces only emit ordinary methods; constructors, destructors and
                     // operators are dropped.
-                    if ((element as IMethod).Kind == MethodKind.Method)
+                    if ((element as IMethod).Kind == MethodKind.METHODKIND_METHOD)
                     {
                         var interfaceMethodTreeWalker = new InterfaceMethodTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(interfaceMethodTreeWalker, element as IMethod, context));
@@ -1288,7 +1289,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 }
                 else if (element is IAttribute)
                 {
-                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.Constant)
+                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.CONSTANT)
                     {
                         var constantTreeWalker = new ConstantTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(constantTreeWalker, element as IAttribute, context));
@@ -1301,7 +1302,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 }
                 else if (element is IClassProperty)
                 {
-                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.Indexer)
+                    if (LCServer.GetBasicLanguageElementType(element) == LanguageElementType.INDEXER)
                     {
                         var indexerTreeWalker = new IndexerTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(indexerTreeWalker, element as IClassProperty, context));
@@ -1316,25 +1317,25 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                 {
                     switch ((element as IMethod).Kind)
                     {
-                    case MethodKind.Constructor:
+                    case MethodKind.METHODKIND_CONSTRUCTOR:
                     {
                         var constructorTreeWalker = new ConstructorTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(constructorTreeWalker, element as IMethod, context));
                         break;
                     }
-                    case MethodKind.Destructor:
+                    case MethodKind.METHODKIND_DESTRUCTOR:
                     {
                         var destructorTreeWalker = new DestructorTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(destructorTreeWalker, element as IMethod, context));
                         break;
                     }
-                    case MethodKind.Method:
+                    case MethodKind.METHODKIND_METHOD:
                     {
                         var methodTreeWalker = new MethodTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(methodTreeWalker, element as IMethod, context));
                         break;
                     }
-                    case MethodKind.Operator:
+                    case MethodKind.METHODKIND_OPERATOR:
                     {
                         var operatorTreeWalker = new OperatorTreeWalker(null, walker.Language);
                         memberTreeWalkers.Add(Construct(operatorTreeWalker, element as IMethod, context));
@@ -1775,7 +1776,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                         (differentPackages ? (generalisation.SuperClass as IType).GetNamespaceName() : (generalisation.SuperClass as IType).TechnicalName) +
                         (typeArguments != null ? ("<" + typeArguments.Aggregate(string.Empty, (acc, ta) => { if (acc != string.Empty) { return acc += ", " + ta; } return ta; }) + ">") : string.Empty);
                     ITree typeParseTree = null;
-                    if (!(language as ILanguageInternal).ParseType(typeString, ref typeParseTree))
+                    if (!(language as ILanguageInternal).ParseType(typeString, out typeParseTree))
                     {
                         throw new Exception(string.Format("Cannot parse type string '{0}'.", typeString));
                     }
@@ -1809,7 +1810,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                     if (!usedSupertypes.Contains(typeString))
                     {
                         ITree typeParseTree = null;
-                        if (!(language as ILanguageInternal).ParseType(typeString, ref typeParseTree))
+                        if (!(language as ILanguageInternal).ParseType(typeString, out typeParseTree))
                         {
                             throw new Exception(string.Format("Cannot parse type string '{0}'.", typeString));
                         }
@@ -1855,7 +1856,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             if (namedCodeName == "Type")
             {
-                if (!(walker.Language as ILanguageInternal).ParseType(namedCode.String, ref returnTypeParseTree))
+                if (!(walker.Language as ILanguageInternal).ParseType(namedCode.String, out returnTypeParseTree))
                 {
                     throw new Exception(string.Format("Cannot parse type for entity '{0}'.", entity.Name));
                 }
@@ -1863,7 +1864,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
             }
             else if (namedCodeName == "ReturnType")
             {
-                if (!(walker.Language as ILanguageInternal).ParseReturnType(namedCode.String, ref returnTypeParseTree))
+                if (!(walker.Language as ILanguageInternal).ParseReturnType(namedCode.String, out returnTypeParseTree))
                 {
                     throw new Exception(string.Format("Cannot parse return type for entity '{0}'.", entity.Name));
                 }

@@ -3,6 +3,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 	using global::System.Collections.Generic;
 	using System.Linq;
 	using Antlr.Runtime.Tree;
+	using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 	using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser;
 	using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExtensions;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -45,7 +46,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
 				// Any result other than NotEqual counts as a match, so a partial or similar
 				// comparison result is accepted as well as full equality.
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			// Null means no persistent child of the right kind matched; an empty child list also
@@ -77,7 +78,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -104,7 +105,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -130,7 +131,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, prefix, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -147,13 +148,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				return (IAttribute)existingEntity;
 			foreach (IAttribute childEntity in entity.Attributes.Where(e => e.IsEntityPersistent))
 			{
-				if (LCServer.GetBasicLanguageElementType(childEntity) == BasicLanguageElementType.Constant)
+				if (LCServer.GetBasicLanguageElementType(childEntity) == LanguageElementType.CONSTANT)
 				{
 					ConstantTreeWalker childWalker = new ConstantTreeWalker(null, walker.Language);
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -175,7 +176,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -195,7 +196,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -220,7 +221,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -246,7 +247,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -267,7 +268,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -288,7 +289,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -313,7 +314,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -338,7 +339,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -364,7 +365,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -385,7 +386,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -402,13 +403,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				return (IAttribute)existingEntity;
 			foreach (IAttribute childEntity in entity.Attributes.Where(e => e.IsEntityPersistent))
 			{
-				if (LCServer.GetBasicLanguageElementType(childEntity) == BasicLanguageElementType.Field)
+				if (LCServer.GetBasicLanguageElementType(childEntity) == LanguageElementType.FIELD)
 				{
 					FieldTreeWalker childWalker = new FieldTreeWalker(null, walker.Language);
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -426,13 +427,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				return (IClassProperty)existingEntity;
 			foreach (IClassProperty childEntity in entity.ClassProperties.Where(e => e.IsEntityPersistent))
 			{
-				if (LCServer.GetBasicLanguageElementType(childEntity) == BasicLanguageElementType.Indexer)
+				if (LCServer.GetBasicLanguageElementType(childEntity) == LanguageElementType.INDEXER)
 				{
 					IndexerTreeWalker childWalker = new IndexerTreeWalker(null, walker.Language);
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -455,7 +456,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -480,7 +481,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -505,7 +506,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -527,7 +528,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -543,13 +544,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				return (IClassProperty)existingEntity;
 			foreach (IClassProperty childEntity in entity.ClassProperties.Where(e => e.IsEntityPersistent))
 			{
-				if (LCServer.GetBasicLanguageElementType(childEntity) == BasicLanguageElementType.Indexer)
+				if (LCServer.GetBasicLanguageElementType(childEntity) == LanguageElementType.INDEXER)
 				{
 					InterfaceIndexerTreeWalker childWalker = new InterfaceIndexerTreeWalker(null, walker.Language);
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -570,7 +571,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -586,13 +587,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				return (IClassProperty)existingEntity;
 			foreach (IClassProperty childEntity in entity.ClassProperties.Where(e => e.IsEntityPersistent))
 			{
-				if (LCServer.GetBasicLanguageElementType(childEntity) == BasicLanguageElementType.Property)
+				if (LCServer.GetBasicLanguageElementType(childEntity) == LanguageElementType.PROPERTY)
 				{
 					InterfacePropertyTreeWalker childWalker = new InterfacePropertyTreeWalker(null, walker.Language);
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -614,7 +615,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -634,7 +635,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -654,7 +655,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -674,7 +675,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -694,7 +695,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -710,13 +711,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				return (IClassProperty)existingEntity;
 			foreach (IClassProperty childEntity in entity.ClassProperties.Where(e => e.IsEntityPersistent))
 			{
-				if (LCServer.GetBasicLanguageElementType(childEntity) == BasicLanguageElementType.Property)
+				if (LCServer.GetBasicLanguageElementType(childEntity) == LanguageElementType.PROPERTY)
 				{
 					PropertyTreeWalker childWalker = new PropertyTreeWalker(null, walker.Language);
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -737,7 +738,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -761,7 +762,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -786,7 +787,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 					IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 					childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+					if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 						return childEntity;
 				}
 			}
@@ -807,7 +808,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -827,7 +828,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -847,7 +848,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;
@@ -867,7 +868,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 				IDictionary<ITree, object> childSyntaxTreeToDatabaseObject = new Dictionary<ITree, object>();
 				childWalker.Construct(childEntity, new TreeWalkerConstructContext() { Options = TreeWalkerConstructOptions.None, SyntaxTreeToDatabaseObject = childSyntaxTreeToDatabaseObject });
 
-				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.NotEqual)
+				if (walker.CompareTo(childWalker, childSyntaxTreeToDatabaseObject) != TreeWalkerCompareValue.Different)
 					return childEntity;
 			}
 			return null;

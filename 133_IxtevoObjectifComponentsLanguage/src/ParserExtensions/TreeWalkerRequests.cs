@@ -17,6 +17,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
         /// Skip transient elements
         /// </summary>
         SkipTransientElements = 1,
+
+        /// <summary>
+        /// Construct for a later Synchronize: transient elements are skipped, as in the
+        /// repository tree that Synchronize merges with.
+        /// </summary>
+        PrepareSynchronize = SkipTransientElements,
     }
 
     /// <summary>

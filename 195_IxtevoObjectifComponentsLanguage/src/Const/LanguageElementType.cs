@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
 {
     /// <summary>
     /// Bits 0-4 are type kinds, 8-17 member kinds, 18-19 parameters, 20-22 roles and 28 the
-    /// compilation unit. The kinds added at the end take bits 5-7, 23 and 24.
+    /// compilation unit. The values added at the end take bits 5-7 and 23-27.
     /// </summary>
     [Flags]
     public enum LanguageElementType : int
@@ -128,5 +128,21 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
         /// CONSTANT_DECLARATION by bit 24.
         /// </summary>
         INTERN_CONSTANT_DECLARATION  = CONSTANT_DECLARATION | 1 << 24,
+
+        /// <summary>
+        /// Asks parser and merger to go on past syntax errors. Added to a kind, like DECLARATION;
+        /// the walker looked up for the kind is the same.
+        /// </summary>
+        IGNORE_ERRORS                = 1 << 25,
+
+        /// <summary>
+        /// The class (static) constructor, kept apart from CONSTRUCTOR by bit 26.
+        /// </summary>
+        CLASS_CONSTRUCTOR            = CONSTRUCTOR | 1 << 26,
+
+        /// <summary>
+        /// A property taken over from the base class, kept apart from PROPERTY by bit 27.
+        /// </summary>
+        CLASS_INHERITANCE_PROPERTY   = PROPERTY | 1 << 27,
     }
 }

@@ -19,6 +19,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
 	public class ParameterTreeWalker
 		: TreeWalker
 		, IParameterTreeWalker
+		, ITreeWalkerAttributesProperty
+		, ITreeWalkerCommentsProperty
+		, ITreeWalkerDocCommentsProperty
+		, ITreeWalkerNameProperty
+		, ITreeWalkerTypeProperty
+		, ITreeWalkerModifiersProperty
+		, ITreeWalkerInitProperty
 	{
 		public ParameterTreeWalker(ITree tree, ILanguage language)
 			: base(tree, language)

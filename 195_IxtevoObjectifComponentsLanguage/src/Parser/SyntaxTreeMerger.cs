@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
+using Antlr.Runtime;
 using Antlr.Runtime.Tree;
 using System;
 using System.Collections;
@@ -142,9 +143,32 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
 			{
 				return firstTree ?? secondTree;
 			}
+
+			// Error nodes are taken out in place, so the nodes keyed in syntaxTreeToDatabaseObject
+			// stay the same.
+			if (furtherOptions.Includes(SyntaxTreeFurtherOptions.IgnoreErrorNodes) || furtherOptions.Includes(SyntaxTreeFurtherOptions.DropErrorNodes))
+			{
+				RemoveErrorNodes(firstTree);
+				RemoveErrorNodes(secondTree);
+			}
 			
 			var merger = new SyntaxTreeMerger(languageElementType, new SyntaxTreeMergerContext(firstTree, secondTree, language, sortOrder, mddWinner, nonMddWinner, dropOptions, furtherOptions, syntaxTreeToDatabaseObject));
 			return merger.Merge();
+		}
+
+		private static void RemoveErrorNodes(ITree tree)
+		{
+			for (int i = tree.ChildCount - 1; i >= 0; i--)
+			{
+				if (tree.GetChild(i).Type == TokenTypes.Invalid)
+				{
+					tree.DeleteChild(i);
+				}
+				else
+				{
+					RemoveErrorNodes(tree.GetChild(i));
+				}
+			}
 		}
 
 		private LanguageElementType LanguageElementType 

@@ -491,7 +491,9 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
         {
             Type type = null;
 
-            if (!TreeWalkerTypes.TryGetValue(languageElementType, out type))
+            // IGNORE_ERRORS only tells parser and merger how to treat errors; the walker is the
+            // one of the kind without it.
+            if (!TreeWalkerTypes.TryGetValue(languageElementType & ~LanguageElementType.IGNORE_ERRORS, out type))
             {
                 throw new ArgumentException(string.Format("No TreeWalker found for LanguageElementType '{0}'.", languageElementType.ToString()));
             }
