@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions
 {
-	using Common.Log;
 	using Ixtevo.RiaFramework.RiaServices;
 	using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

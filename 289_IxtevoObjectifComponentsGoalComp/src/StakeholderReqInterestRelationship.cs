@@ -232,6 +232,21 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			}
 		}
 
+		[Subsets(typeof(IElement), "DiagramElements", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink")]
+		public virtual IList<StakeholderReqInterestLink> StakeholderReqInterestLinks
+		{
+			get
+			{
+				IList<StakeholderReqInterestLink> result = new List<StakeholderReqInterestLink>();
+				if (Instance == null) return result;
+				foreach (IAbstractDiagramEdge item in Instance.DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink"))
+				{
+					result.Add(new StakeholderReqInterestLink(RiaSession, item));
+				}
+				return result;
+			}
+		}
+
 		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
 		public virtual Stakeholder ParentStakeholder
 		{

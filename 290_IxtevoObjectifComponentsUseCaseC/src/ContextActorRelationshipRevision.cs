@@ -105,7 +105,7 @@ public String Caption
 }
 
 [DomainElementProperty]
-[LargeTextFormat(renderingsStr: "RTF")]
+[LargeTextFormat(format: "RTF")]
 public String Description
 {
     get

@@ -18,7 +18,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		/// <summary>
 	/// Extension method wrapper for reference/multi-reference/containment: 'Actor'.'Dependencies'. 
 	/// </summary>
-	[ExtensionMethodWrapperType(typeof(RepresentsRshipRevision), generateNullChecks:true)]
+	[ExtensionMethodWrapperType(typeof(RepresentsRshipRevision), isSemanticRship:true)]
 	[Subsets(typeof(IElementRevision), "Dependencies")]
 	public static IList<RepresentsRshipRevision> GetChildRepresentsRships(this IActorRevision iActorRevision, RiaSession session)
 	{
@@ -46,7 +46,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		/// <summary>
 	/// Extension method wrapper for reference/multi-reference/containment: 'Actor'.'Servers'. 
 	/// </summary>
-	[ExtensionMethodWrapperType(typeof(RepresentsRshipRevision), generateNullChecks:true)]
+	[ExtensionMethodWrapperType(typeof(RepresentsRshipRevision), isSemanticRship:true)]
 	[Subsets(typeof(IElementRevision), "Servers")]
 	public static IList<RepresentsRshipRevision> GetRepresentsRships(this IActorRevision iActorRevision, RiaSession session)
 	{
@@ -60,7 +60,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		/// <summary>
 	/// Extension method wrapper for reference/multi-reference/containment: 'Actor'.'Servers'. 
 	/// </summary>
-	[ExtensionMethodWrapperType(typeof(ContextActorRelationshipRevision), generateNullChecks:true)]
+	[ExtensionMethodWrapperType(typeof(ContextActorRelationshipRevision), isSemanticRship:true)]
 	[Subsets(typeof(IElementRevision), "Servers")]
 	public static IList<ContextActorRelationshipRevision> GetContextActorRelationships(this IActorRevision iActorRevision, RiaSession session)
 	{

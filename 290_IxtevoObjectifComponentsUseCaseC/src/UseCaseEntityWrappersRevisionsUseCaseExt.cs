@@ -35,7 +35,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		/// <summary>
 	/// Extension method wrapper for reference/multi-reference/containment: 'UseCase'.'Dependencies'. 
 	/// </summary>
-	[ExtensionMethodWrapperType(typeof(GoalDerivedUseCaseRshpRevision), generateNullChecks:true)]
+	[ExtensionMethodWrapperType(typeof(GoalDerivedUseCaseRshpRevision), isSemanticRship:true)]
 	[Subsets(typeof(IElementRevision), "Dependencies")]
 	public static IList<GoalDerivedUseCaseRshpRevision> GetChildGoalDerivedUseCaseRshps(this IUseCaseRevision iUseCaseRevision, RiaSession session)
 	{
@@ -65,7 +65,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		/// <summary>
 	/// Extension method wrapper for reference/multi-reference/containment: 'UseCase'.'Servers'. 
 	/// </summary>
-	[ExtensionMethodWrapperType(typeof(GoalDerivedUseCaseRshpRevision), generateNullChecks:true)]
+	[ExtensionMethodWrapperType(typeof(GoalDerivedUseCaseRshpRevision), isSemanticRship:true)]
 	[Subsets(typeof(IElementRevision), "Servers")]
 	public static IList<GoalDerivedUseCaseRshpRevision> GetGoalDerivedUseCaseRshps(this IUseCaseRevision iUseCaseRevision, RiaSession session)
 	{
@@ -79,7 +79,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		/// <summary>
 	/// Extension method wrapper for reference/multi-reference/containment: 'UseCase'.'Clients'. 
 	/// </summary>
-	[ExtensionMethodWrapperType(typeof(PersonaScenSpecializeUseCaseRshpRevision), generateNullChecks:true)]
+	[ExtensionMethodWrapperType(typeof(PersonaScenSpecializeUseCaseRshpRevision), isSemanticRship:true)]
 	[Subsets(typeof(IElementRevision), "Clients")]
 	public static IList<PersonaScenSpecializeUseCaseRshpRevision> GetPersonaScenSpecializeUseCaseRshps(this IUseCaseRevision iUseCaseRevision, RiaSession session)
 	{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaServices;
-using ReadableNameAttribute = Ixtevo.RiaFramework.RiaServices.ReadableNameAttribute;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions
 {

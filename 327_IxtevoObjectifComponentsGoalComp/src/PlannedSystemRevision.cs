@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
     using System.Linq;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
-    using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
