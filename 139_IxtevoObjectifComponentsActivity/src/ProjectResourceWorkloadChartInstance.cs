@@ -8,13 +8,12 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
 using System.Collections;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
 	[DomainEntityWrapper(typeof(IDomainElement))]
-	[AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.None, false)]
+	[Ms.AllowedCopyMoveAction(Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction.None, false)]
 	public class ProjectResourceWorkloadChartInstance : AbstractDomainEntityWrapper
 	{
 		/// <summary>

@@ -13,8 +13,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
     /// Hooks below are static, so one registration applies to every instance in every session until
     /// it is removed.
     /// </summary>
-    [QueryAccessRestrictionAttribute(addDeleteFilter: QueryAccessRestrictionKind.NoAccess)]
+    [QueryAccessRestrictionAttribute(queryAccessRestrictionKind: QueryAccessRestrictionKind.NoAccess)]
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
+    [RemovableEntity(RemovableEntityKind.RemovableEntity, SemanticElementReferenceKind.ForeignKey)]
     public class ScaledCostViewSettings : AbstractDomainEntityWrapper
     {
         #region  -----------------------  Instance management methods   ---------------------

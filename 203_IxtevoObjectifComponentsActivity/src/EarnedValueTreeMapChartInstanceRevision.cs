@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions
 {
 /// <summary>

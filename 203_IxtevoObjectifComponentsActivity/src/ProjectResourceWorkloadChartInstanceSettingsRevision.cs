@@ -46,16 +46,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 get => this.Instance.Name;
             }
             [Subsets(
-            assetBodyInterfaceType: typeof(IElementRevision),
-            optimizedSubsetName: "StereoType"
+            elementType: typeof(IElementRevision),
+            propertyName: "StereoType"
             )]
             public IStereoTypeRevision StereoType
             {
                 get => this.Instance.StereoType;
             }
                 [Subsets(
-                assetBodyInterfaceType: typeof(IElementRevision),
-                optimizedSubsetName: "AllProperties"
+                elementType: typeof(IElementRevision),
+                propertyName: "AllProperties"
                 )]
                 public global::System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties
                 {
@@ -122,8 +122,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
         }
 
         [Subsets(
-			    assetBodyInterfaceType: typeof(IElementRevision),
-			    optimizedSubsetName: "Owner"
+			    elementType: typeof(IElementRevision),
+			    propertyName: "Owner"
 			    )]
 		    public virtual ProjectUserRevision ProjectUser
 		    {

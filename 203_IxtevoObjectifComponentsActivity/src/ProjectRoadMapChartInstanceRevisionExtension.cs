@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.RiaFramework.RiaServices;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions
 {
     /// <summary>

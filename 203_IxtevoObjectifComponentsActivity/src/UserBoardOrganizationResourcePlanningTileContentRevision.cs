@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
     using System.ComponentModel.DataAnnotations;
-    using static Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStructureRevision;
 
     [Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperRevision(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision))]
 	[Ixtevo.RiaFramework.RiaServices.EntityWrapper.RevisionOfDomainEntityWrapper(typeof(Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent))]
