@@ -26,7 +26,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Generic = 2,
         Dynamic = 4,
         ObserveElement = 8,
-        All = -1
+        All = -1,
+        Application = 16
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
 
 				// create the ProductlineLink
 				XElement xElement = null;
-				if (productlineLink.TryCreateXElement(ref xElement))
+				if (productlineLink.TryCreateXElement(out xElement))
 				{
 					xElement.Save(filePathName);
 					filePathNames.Add(filePathName);

@@ -1,6 +1,5 @@
 using log4net;
 using Microsoft.Win32;
-using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
@@ -118,12 +117,12 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
                 case "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram":
                     // Diagram types skip the form lookup and use the desktop default command
                     // directly.
-                    return linkAsDialogModel.GetDefaultCommand(ClientKind.Desktop, true, true);
+                    return linkAsDialogModel.GetDefaultCommand(ClientKind.Client, true, true);
 
                 default: // in the general case, we use the default form command
                     // Prefer the default form command and fall back to the general desktop default
                     // command only when no form command exists.
-                    return linkAsDialogModel.GetDefaultFormCommandForEntityId(linkAsDialogModel.EntityId) ?? linkAsDialogModel.GetDefaultCommand(ClientKind.Desktop, true, true);
+                    return linkAsDialogModel.GetDefaultFormCommandForEntityId(linkAsDialogModel.EntityId) ?? linkAsDialogModel.GetDefaultCommand(ClientKind.Client, true, true);
             }
         }
 
@@ -140,7 +139,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
                 {
                     return false;
                 }
-                cmd.Execute(linkAsDialogModel);
+                cmd.Execute(linkAsDialogModel, null);
             }
             catch (Exception ex)
             {
@@ -158,7 +157,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
             errorMessage = null;
             try
             {
-                defaultCommand.Execute(linkAsDialogModel);
+                defaultCommand.Execute(linkAsDialogModel, null);
             }
             catch (Exception ex)
             {

@@ -10,10 +10,12 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewDat
 {
 	/// <summary>
 	/// The contract namespace is part of the serialized name; changing it breaks exchange with
-	/// peers expecting this one. No members, only base data.
+	/// peers expecting this one.
 	/// </summary>
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/LinkConnectorComponent/LinkConnectorViewDatas")]
 	public class CopyToClipboardDialogData : ViewData
 	{
+		[DataMember]
+		public string Hyperlink { get; set; }
 	}
 }

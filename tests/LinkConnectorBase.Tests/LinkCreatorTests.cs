@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
+using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorBase;
+using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewModels.Services;
+using Ixtevo.RiaFramework.RiaServiceInterface;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Xunit;
+
+namespace LinkConnectorBase.Tests
+{
+    [ViewModel(typeof(ViewData))]
+    public class ProjectViewModel : ViewModel
+    {
+        public string Name { get; set; }
+    }
+
+    /// <summary>
+    /// "Create link file" on an element: the client writes the link for the element in the open
+    /// project, and LinkConnector reads it from the file.
+    /// </summary>
+    public class LinkCreatorTests
+    {
+        private const string ElementSuperType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement";
+        private const string Server = "http://server:8080/Objectif/Org";
+        private static readonly EntityId Project = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Project", "7", 1);
+        private static readonly EntityId Relationship = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.SatisfiesReqRship", ElementSuperType, "40", 1);
+        private static readonly EntityId Requirement = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Requirement", ElementSuperType, "41", 1);
+
+        [Fact]
+        public void TheLinkFileOfARelationshipNamesItsTargetInTheOpenProject()
+        {
+            var operations = new List<string>();
+            var viewModelService = new RiaViewModelService();
+            viewModelService.Init();
+            // The server resolves the relationship to the element it points to.
+            viewModelService.SetRiaService(Stand<IRiaService>.With(("ExecuteOperation", a =>
+            {
+                operations.Add(a[2] + "/" + a[3]);
+                a[8] = new List<ViewData>(); a[9] = new List<EntityId>(); a[10] = new List<ViewDataInstanceId>();
+                a[11] = new List<ServerMessageInfo>(); a[12] = new List<QualityAssessmentInfo>();
+                return new ElementLinkViewData { Name = "Braking distance", ContextEntityId = Requirement };
+            })), false);
+            ViewModelService.SetViewModelServiceInstance(viewModelService);
+            ViewModelFactory.SetViewModelFactoyInstance(new RiaViewModelFactory());
+
+            var project = new ProjectViewModel { Name = "Apollo" };
+            project.Init(Project, null);
+            WorkspaceService.SetWorkspaceServiceInstance(Stand<IWorkspaceService>.With(("GetActiveProject", a => project)));
+            var application = Stand<IApplication>.With(
+                ("get_ConnectedEndpointBaseAddress", a => Server),
+                ("get_ApplicationSettings", a => Stand<IApplicationSettings>.With(("get_WebServiceUrl", b => "http://server/web"))),
+                ("get_ActiveDatabaseUser", a => Stand<IActiveDatabaseUser>.With(("get_FullName", b => "Anna Berg"))));
+            ApplicationService.SetApplicationServiceInstance(Stand<IApplicationService>.With(("get_Application", a => application)));
+            LocalizationService.SetLocalizationServiceInstance(Stand<ILocalizationService>.With(("BuildMessage", a => a[0])));
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            WpfViewService.ApplicationService = Stand<IWpfApplicationService>.With(("ShowSaveFileDialog", a => { a[1] = path; return true; }));
+
+            // As the share menu builds it: the element's view model, initialised with its id.
+            var element = new ElementViewModel();
+            element.Init(Relationship, null);
+            var file = new FileInfo(path + LinkFileInfo.GetFileExtension());
+            try
+            {
+                Assert.True(LinkCreatorService.TrySaveArtefactAsLinkFile(element, Relationship, null));
+
+                Assert.Equal(new[] { "Ixtevo.Objectif.Components.CoreComponent.CoreServices.LinkHelperService/GetTargetElementOfRelationship" }, operations);
+                Assert.True(LinkFileReader.TryReadProductlineLinkFile(file, out var link));
+                Assert.Equal(Server, link.ServiceEndpointAddress);
+                Assert.Equal("http://server/web", link.WebServiceUrl);
+                Assert.Equal("Anna Berg", link.CreatedByUser);
+                Assert.Equal("7", link.Context.Id);
+                Assert.Equal("41", link.ReferencedElement.Id);
+            }
+            finally
+            {
+                file.Delete();
+            }
+        }
+    }
+}
