@@ -8,7 +8,6 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers;
 using BlockEntityWrappers = Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using System.Collections.Generic;
 

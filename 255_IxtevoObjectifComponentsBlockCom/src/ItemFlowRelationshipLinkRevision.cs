@@ -39,10 +39,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		[DomainElementInstanceProperty]
 		public string Name => Instance.Name;
 
-		[Subsets(typeof(IElementRevision), new string[] { "StereoType" })]
+		[Subsets(typeof(IElementRevision), "StereoType")]
 		public IStereoTypeRevision StereoType => Instance.StereoType;
 
-		[Subsets(typeof(IElementRevision), new string[] { "AllProperties" })]
+		[Subsets(typeof(IElementRevision), "AllProperties")]
 		public ReadOnlyCollection<IPropertyRevision> AllProperties => Instance.AllProperties;
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			Instance = instance;
 		}
 
-		[Subsets(typeof(IDiagramElementRevision), new string[] { "SemanticElement", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.ItemFlowRelationshipRevision" })]
+		[Subsets(typeof(IDiagramElementRevision), "SemanticElement", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.ItemFlowRelationshipRevision")]
 		public virtual ItemFlowRelationshipRevision ItemFlowRelationship
 		{
 			get
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			}
 		}
 
-		[Subsets(typeof(IElementRevision), new string[] { "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision" })]
+		[Subsets(typeof(IElementRevision), "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision")]
 		public virtual BlockDiagramRevision BlockDiagram
 		{
 			get
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			}
 		}
 
-		[Subsets(typeof(IElementRevision), new string[] { "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision" })]
+		[Subsets(typeof(IElementRevision), "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision")]
 		public virtual InternalBlockDiagramRevision InternalBlockDiagram
 		{
 			get

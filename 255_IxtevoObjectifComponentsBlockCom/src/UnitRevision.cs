@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 				// own revision point; the result is used only when its subtype name is
 				// QuantityKind, so a reference to any other kind of element gives null rather than
 				// a mismatched wrapper.
-				if (!((elementRevision as IDomainElementRevision) ?? EntityService.QueryEntity<IDomainElementRevision>(RiaSession, elementRevision.Id, elementRevision.ContextRevisionPointId) is IDomainElementRevision domainElementRevision) || !(domainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind"))
+				if (!(((elementRevision as IDomainElementRevision) ?? EntityService.QueryEntity<IDomainElementRevision>(RiaSession, elementRevision.Id, elementRevision.ContextRevisionPointId)) is IDomainElementRevision domainElementRevision) || !(domainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind"))
 				{
 					return null;
 				}

@@ -77,11 +77,11 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             // string.
             foreach (System.Func<Ixtevo.RiaFramework.RiaServices.RiaSession, BlockAssociation, System.String> internalMethod in ValidationMethod.GetInvocationList().Cast<System.Func<Ixtevo.RiaFramework.RiaServices.RiaSession, BlockAssociation, System.String>>())
             {
-                // Each handler's text is appended, then a newline is added only if the accumulated
-                // result was non-empty before this step. With handlers returning "A", "B" and "C"
-                // the result is "A", then "AB\n", then "AB\nC\n". If there are no handlers, or all
-                // return empty strings, the result is empty.
-                result =  result + internalMethod(RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                // A newline goes before each handler's text once the accumulated result is
+                // non-empty. With handlers returning "A", "B" and "C" the result is "A" + NewLine +
+                // "B" + NewLine + "C". If there are no handlers, or all return empty strings, the
+                // result is empty.
+                result = result + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + internalMethod(RiaSession, this);
             }
         }
         return result;

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 var methods = ValidationMethod.GetInvocationList().Cast<Func<RiaSession, BlockDiagramLaneNodeReference, String>>();
                 foreach (var method in methods)
                 {
-                    vs = vs + (method(RiaSession, this) + (String.IsNullOrEmpty(vs) ? "" : System.Environment.NewLine));
+                    vs = vs + ((String.IsNullOrEmpty(vs) ? "" : System.Environment.NewLine) + method(RiaSession, this));
                 }
 
                 return vs;

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             // Outside structured copy, a property with no value type skips the self-reference
             // check. During a copy the check below still runs, and its own null test covers that
             // case.
-            if ((session.Mode & MiscUtilities.ModificationModes.StructuredCopy) != MiscUtilities.ModificationModes.StructuredCopy && blockValueTypeProperty.BlockValueType == null)
+            if ((session.Mode & RiaSessionMode.StructuredCopy) != RiaSessionMode.StructuredCopy && blockValueTypeProperty.BlockValueType == null)
             {
                 return string.Empty;
             }

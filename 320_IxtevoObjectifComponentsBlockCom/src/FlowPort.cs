@@ -382,6 +382,18 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			}
 		}
 
+		[Subsets(typeof(IElement), "ReferencedElement")]
+		public virtual IElement Type
+		{
+			get { return Instance == null ? null : Instance.GetReferencedElementAs<IElement>(); }
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.ReferencedElement = null; return; }
+				if (Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value)) Instance.ReferencedElement = value;
+			}
+		}
+
 		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
 		public virtual Block Block
 		{
@@ -395,6 +407,36 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				if (Instance == null) return;
 				if (value == null) { Instance.Parent = null; return; }
 				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Servers", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship")]
+		public virtual IList<ConnectorRelationship> OutgoingConnectorRelationships
+		{
+			get
+			{
+				IList<ConnectorRelationship> result = new List<ConnectorRelationship>();
+				if (Instance == null) return result;
+				foreach (var d in Instance.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship"))
+				{
+					result.Add(new ConnectorRelationship(RiaSession, d));
+				}
+				return result;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Clients", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship")]
+		public virtual IList<ConnectorRelationship> IncomingConnectorRelationships
+		{
+			get
+			{
+				IList<ConnectorRelationship> result = new List<ConnectorRelationship>();
+				if (Instance == null) return result;
+				foreach (var d in Instance.Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship"))
+				{
+					result.Add(new ConnectorRelationship(RiaSession, d));
+				}
+				return result;
 			}
 		}
 	}

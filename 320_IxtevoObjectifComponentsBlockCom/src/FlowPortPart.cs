@@ -120,12 +120,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, FlowPortPart, string>>())
                 {
                     // The newline argument is empty until the builder holds text, so it lands
-                    // after each result from the second one on, not between them. With results
-                    // "A", "B" and "C" the output is "A" then "B" and a newline, then "C" and a
-                    // newline. A validator that returns an empty string adds nothing, so the first
-                    // non-empty result gets no trailing newline.
-                    strValidations.AppendFormat("{0}{1}", method(RiaSession, this),
-                        string.IsNullOrEmpty(strValidations.ToString()) ? "" : Environment.NewLine);
+                    // between the results. With results "A", "B" and "C" the output is "A" + NewLine
+                    // + "B" + NewLine + "C".
+                    strValidations.AppendFormat("{0}{1}",
+                        string.IsNullOrEmpty(strValidations.ToString()) ? "" : Environment.NewLine, method(RiaSession, this));
                 }
                 return strValidations.ToString();
             }

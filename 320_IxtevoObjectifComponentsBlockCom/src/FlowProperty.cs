@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             // The parent is shared with Block; which of the two getters returns an object depends
             // only on the parent's SubtypeName. Each read builds a new wrapper, so two reads do
             // not return the same reference.
-            IDomainElement parent = ((IElement)Instance).GetParentAs<IDomainElement>(); 
+            IDomainElement parent = Instance.GetParentAs<IDomainElement>(); 
             if(parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification") 
             {            
               return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification(RiaSession, parent);            }            
@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             {            
               return null;
             }
-            IDomainElement parent = ((IElement)Instance).GetParentAs<IDomainElement>(); 
+            IDomainElement parent = Instance.GetParentAs<IDomainElement>(); 
             // Returns a Block only when the shared parent carries the Block subtype name; a
             // FlowSpecification parent gives null here.
             if(parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block") 

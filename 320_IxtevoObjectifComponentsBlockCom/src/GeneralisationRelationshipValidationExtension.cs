@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.ValidationRule;
+            return EntityExtensionType.Validation;
         }
 
         /// <summary>

@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			RiaSession = session;
             // Instance holds the unproxied entity, so members here work on the real element rather
             // than on a proxy.
-            Instance = EntityService.UnproxyEntity(session, instance);
+            Instance = EntityService.UnproxyEntity<IDomainElement>(session, instance);
         }
 
         public Signal(RiaSession session)

@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                    // Every registered rule runs in the order it was added, even after an earlier
                    // rule has already returned a message, and the texts are concatenated into one
                    // string.
-                   retValue = retValue + validationRule(this.RiaSession, this) + (string.IsNullOrEmpty(retValue) ? "" : Environment.NewLine);
+                   retValue = retValue + (string.IsNullOrEmpty(retValue) ? "" : Environment.NewLine) + validationRule(this.RiaSession, this);
                 }
                 return retValue;
             }

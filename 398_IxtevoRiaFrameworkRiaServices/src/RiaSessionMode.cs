@@ -36,6 +36,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         Write = 0x100000,
         UpdateXrefId = 0x200000,
         UpdateInfoArchitect = 0x400000,
+        StructuredCopy = 0x800000,
 
         None = Standard,
         AllowRevisionSave = AllowRevisionAdd,

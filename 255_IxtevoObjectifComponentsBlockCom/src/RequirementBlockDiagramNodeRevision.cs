@@ -1,0 +1,60 @@
+using System;
+using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
+{
+  /// <summary>
+  /// Wraps one revision of a node that shows a BlockDiagram in another diagram (the revision twin of RequirementBlockDiagramNode, shaped as RequirementPackageDiagramNodeRevision).
+  /// </summary>
+  [RevisionOfDomainEntityWrapper(typeof(RequirementBlockDiagramNode))]
+  [DomainEntityWrapperRevision(typeof(IAbstractDiagramNodeRevision))]
+  public class RequirementBlockDiagramNodeRevision : AbstractDomainEntityWrapperRevision
+  {
+    protected RiaSession RiaSession { get; private set; }
+
+    public IAbstractDiagramNodeRevision Instance { get; private set; }
+
+    [DomainElementInstanceProperty]
+    public long Id { get { return Instance == null ? 0 : Instance.Id; } }
+
+    [DomainElementInstanceProperty]
+    public long Version { get { return Instance == null ? 0 : Instance.Version; } }
+
+    public override object GetInstance()
+    {
+      return Instance;
+    }
+
+    public RequirementBlockDiagramNodeRevision(RiaSession session, IAbstractDiagramNodeRevision instance)
+    {
+      if (session == null) throw new ArgumentNullException("session");
+      if (instance == null) throw new ArgumentNullException("instance");
+
+      RiaSession = session;
+      Instance = instance;
+    }
+
+    [Subsets(typeof(IDiagramElementRevision), "SemanticElement", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision")]
+    public virtual BlockDiagramRevision BlockDiagram
+    {
+      get
+      {
+        var objValue = Instance?.SemanticElement;
+        if (objValue == null)
+        {
+          return null;
+        }
+        var entity = objValue as IAbstractDiagramRevision ?? EntityService.QueryEntity<IAbstractDiagramRevision>(RiaSession, objValue.Id, objValue.ContextRevisionPointId);
+        if (entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
+        {
+          return new BlockDiagramRevision(RiaSession, entity);
+        }
+        return null;
+      }
+    }
+  }
+}

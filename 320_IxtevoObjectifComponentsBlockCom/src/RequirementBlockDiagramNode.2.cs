@@ -1,0 +1,330 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
+{
+	/// <summary>
+	/// Wraps a diagram node of type 'RequirementBlockDiagramNode': a BlockDiagram shown in another diagram (as RequirementPackageDiagramNode shows a package diagram). The Parent* owners all read and write the one Parent; each returns its diagram only when the parent is of its kind.
+	/// </summary>
+	[DomainEntityWrapper(typeof(IAbstractDiagramNode))]
+	public partial class RequirementBlockDiagramNode : AbstractDomainEntityWrapper
+	{
+		protected RiaSession RiaSession { get; private set; }
+
+		public IAbstractDiagramNode Instance { get; private set; }
+
+		[DomainElementInstanceProperty]
+		public long Id
+		{
+			get { return Instance == null ? 0 : Instance.Id; }
+		}
+
+		[DomainElementInstanceProperty]
+		public long Version
+		{
+			get { return Instance == null ? 0 : Instance.Version; }
+		}
+
+		public RequirementBlockDiagramNode(RiaSession session, IAbstractDiagramNode instance)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			if (instance == null) throw new ArgumentNullException("instance");
+			RiaSession = session;
+			Instance = EntityService.UnproxyEntity<IAbstractDiagramNode>(session, instance);
+		}
+
+		/// <summary>
+		/// Use this constructor for a new entity, i.e. if no data has been loaded from the server before.
+		/// </summary>
+		public RequirementBlockDiagramNode(RiaSession session)
+		{
+			if (session == null) throw new ArgumentNullException("session");
+			RiaSession = session;
+			Instance = new IAbstractDiagramNode();
+			Instance.SubtypeName = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.RequirementBlockDiagramNode";
+		}
+
+		public override object GetInstance()
+		{
+			return Instance;
+		}
+
+		public override bool IsEntityTransient
+		{
+			get { return Instance.IsEntityTransient; }
+		}
+
+		public override bool IsEntityPersistent
+		{
+			get { return Instance.IsEntityPersistent; }
+		}
+
+		public override bool IsEntityDeleted
+		{
+			get { return Instance.IsEntityDeleted; }
+		}
+
+		private static Func<RiaSession, RequirementBlockDiagramNode, string> _validationMethod;
+		private static Action<RiaSession, RequirementBlockDiagramNode, string> _updatedMethod;
+		private static Action<RiaSession, RequirementBlockDiagramNode> _savedMethod;
+		private static Action<RiaSession, RequirementBlockDiagramNode> _deletedMethod;
+		private static Action<RiaSession, RequirementBlockDiagramNode> _entityLifecycleUpdatedMethod;
+
+		public static Func<RiaSession, RequirementBlockDiagramNode, string> ValidationMethod
+		{
+			get { return _validationMethod; }
+			private set { Interlocked.Exchange(ref _validationMethod, value); }
+		}
+
+		public static Action<RiaSession, RequirementBlockDiagramNode, string> UpdatedMethod
+		{
+			get { return _updatedMethod; }
+			private set { Interlocked.Exchange(ref _updatedMethod, value); }
+		}
+
+		public static Action<RiaSession, RequirementBlockDiagramNode> SavedMethod
+		{
+			get { return _savedMethod; }
+			private set { Interlocked.Exchange(ref _savedMethod, value); }
+		}
+
+		public static Action<RiaSession, RequirementBlockDiagramNode> DeletedMethod
+		{
+			get { return _deletedMethod; }
+			private set { Interlocked.Exchange(ref _deletedMethod, value); }
+		}
+
+		public static Action<RiaSession, RequirementBlockDiagramNode> EntityLifecycleUpdatedMethod
+		{
+			get { return _entityLifecycleUpdatedMethod; }
+			private set { Interlocked.Exchange(ref _entityLifecycleUpdatedMethod, value); }
+		}
+
+		public static void AddValidationMethod(Func<RiaSession, RequirementBlockDiagramNode, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, RequirementBlockDiagramNode, string>)Delegate.Combine(ValidationMethod, validationMethod);
+		}
+
+		public static void RemoveValidationMethod(Func<RiaSession, RequirementBlockDiagramNode, string> validationMethod)
+		{
+			ValidationMethod = (Func<RiaSession, RequirementBlockDiagramNode, string>)Delegate.Remove(ValidationMethod, validationMethod);
+		}
+
+		public static void AddUpdatedMethod(Action<RiaSession, RequirementBlockDiagramNode, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, RequirementBlockDiagramNode, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
+		}
+
+		public static void RemoveUpdatedMethod(Action<RiaSession, RequirementBlockDiagramNode, string> updatedMethod)
+		{
+			UpdatedMethod = (Action<RiaSession, RequirementBlockDiagramNode, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
+		}
+
+		public static void AddSavedMethod(Action<RiaSession, RequirementBlockDiagramNode> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, RequirementBlockDiagramNode>)Delegate.Combine(SavedMethod, savedMethod);
+		}
+
+		public static void RemoveSavedMethod(Action<RiaSession, RequirementBlockDiagramNode> savedMethod)
+		{
+			SavedMethod = (Action<RiaSession, RequirementBlockDiagramNode>)Delegate.Remove(SavedMethod, savedMethod);
+		}
+
+		public static void AddDeletedMethod(Action<RiaSession, RequirementBlockDiagramNode> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, RequirementBlockDiagramNode>)Delegate.Combine(DeletedMethod, deletedMethod);
+		}
+
+		public static void RemoveDeletedMethod(Action<RiaSession, RequirementBlockDiagramNode> deletedMethod)
+		{
+			DeletedMethod = (Action<RiaSession, RequirementBlockDiagramNode>)Delegate.Remove(DeletedMethod, deletedMethod);
+		}
+
+		public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, RequirementBlockDiagramNode> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, RequirementBlockDiagramNode>)Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, RequirementBlockDiagramNode> entityLifecycleUpdatedMethod)
+		{
+			EntityLifecycleUpdatedMethod = (Action<RiaSession, RequirementBlockDiagramNode>)Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
+		}
+
+		/// <summary>
+		/// Runs every registered validator; their messages are joined with a line break between them.
+		/// </summary>
+		public override string Validate()
+		{
+			var result = string.Empty;
+			if (ValidationMethod == null) return result;
+			foreach (Func<RiaSession, RequirementBlockDiagramNode, string> validationMethod in ValidationMethod.GetInvocationList())
+			{
+				result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
+			}
+			return result;
+		}
+
+		public override void EntityUpdated(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void InvokeUpdatedMethods(string propertyName)
+		{
+			if (UpdatedMethod != null) UpdatedMethod(RiaSession, this, propertyName);
+		}
+
+		public override void EntitySaved()
+		{
+			if (SavedMethod != null) SavedMethod(RiaSession, this);
+		}
+
+		public override void EntityDeleted()
+		{
+			if (DeletedMethod != null) DeletedMethod(RiaSession, this);
+		}
+
+		public override void EntityLifecycleUpdated()
+		{
+			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
+		}
+
+		[DomainElementInstanceProperty]
+		public string Name
+		{
+			get { return Instance.Name; }
+			set { Instance.Name = value; }
+		}
+
+		[Subsets(typeof(IElement), "StereoType")]
+		public IStereoType StereoType
+		{
+			get { return Instance.StereoType; }
+			set { Instance.StereoType = value; }
+		}
+
+		[Subsets(typeof(IDiagramElement), "SemanticElement", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")]
+		public virtual BlockDiagram BlockDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetSemanticElementAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram" ? new BlockDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.SemanticElement = null; return; }
+				if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value.GetInstance())) Instance.SemanticElement = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")]
+		public virtual BlockDiagram ParentBlockDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetParentAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram" ? new BlockDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")]
+		public virtual InternalBlockDiagram ParentInternalBlockDiagram
+		{
+			get
+			{
+				IAbstractDiagram e = Instance == null ? null : Instance.GetParentAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram" ? new InternalBlockDiagram(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance())) Instance.Parent = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")]
+		public virtual IDomainEntityWrapper RequirementsDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", e) : null;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")]
+		public virtual IDomainEntityWrapper ParentActivityDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram", e) : null;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")]
+		public virtual IDomainEntityWrapper ParentClassDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram", e) : null;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")]
+		public virtual IDomainEntityWrapper ParentGoalDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram", e) : null;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")]
+		public virtual IDomainEntityWrapper ParentPackageDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram", e) : null;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")]
+		public virtual IDomainEntityWrapper ParentSystemContextDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram", e) : null;
+			}
+		}
+
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")]
+		public virtual IDomainEntityWrapper ParentUseCaseDiagram
+		{
+			get
+			{
+				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram", e) : null;
+			}
+		}
+	}
+}
