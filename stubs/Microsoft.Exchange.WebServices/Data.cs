@@ -125,9 +125,11 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         private readonly List<Attachment> _files = new List<Attachment>();
 
-        public void AddFileAttachment(string name, byte[] content)
+        public FileAttachment AddFileAttachment(string name, byte[] content)
         {
-            _files.Add(new FileAttachment(name, content));
+            var file = new FileAttachment(name, content);
+            _files.Add(file);
+            return file;
         }
 
         public IEnumerator<Attachment> GetEnumerator() => _files.GetEnumerator();

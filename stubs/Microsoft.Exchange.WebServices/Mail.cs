@@ -1,6 +1,6 @@
 // Stand-in for the EWS Managed API (Microsoft.Exchange.WebServices.Data): the mail types and members
-// the mailbox reader calls. An Exchange server can't be had here and is not rebuilt: every call that
-// would go to the server (Bind, FindItems, Load, Delete) fails as it does when the server at
+// the mailbox reader and the Exchange mail sender call. An Exchange server can't be had here and is not
+// rebuilt: every call that would go to the server (Bind, FindItems, Load, Delete, SendAndSaveCopy) fails as it does when the server at
 // ExchangeService.Url can't be reached.
 using System;
 using System.Collections;
@@ -85,6 +85,7 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public string Name { get; protected set; }
         public string ContentId { get; set; }
+        public bool IsInline { get; set; }
     }
 
     /// <summary>A file attached to an item; its content is read from the server by Load.</summary>
@@ -140,6 +141,11 @@ namespace Microsoft.Exchange.WebServices.Data
         public void Delete(DeleteMode deleteMode)
         {
             throw _service.Unreachable("EmailMessage.Delete");
+        }
+
+        public void SendAndSaveCopy()
+        {
+            throw _service.Unreachable("EmailMessage.SendAndSaveCopy");
         }
     }
 }
