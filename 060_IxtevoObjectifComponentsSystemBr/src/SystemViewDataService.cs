@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewDat
 
 		protected override GrandChildCounts CountGrandChildEntities(RiaSession session, EntityId entityId, ViewDataChildEntityInformation viewDataGrandChildEntityInformation)
 		{
-			return session.CountGrandChildElements(entityId, viewDataGrandChildEntityInformation);
+			return ChildCountService.CountGrandChildElements(session, entityId, viewDataGrandChildEntityInformation);
 		}
 
 		protected override void CopyToEntity(RiaSession session, Project targetEntity, SystemViewData sourceViewData)

@@ -19,5 +19,18 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<GuidelineReferenceItemViewData> ChildReferenceItems { get; set; }
+
+        [DataMember]
+        public long Position { get; set; }
+        [DataMember]
+        public string Headline { get; set; }
+        [DataMember]
+        public string Subheadline { get; set; }
+        [DataMember]
+        public string Content { get; set; }
+        [DataMember]
+        public string ElementLinkLabel { get; set; }
+        [DataMember]
+        public string LinkLabel { get; set; }
     }
 }

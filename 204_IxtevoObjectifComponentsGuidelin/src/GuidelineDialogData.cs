@@ -18,5 +18,8 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<GuidelineChapterViewData> Chapters { get;set; }
+
+        [DataMember]
+        public string Name { get; set; }
     }
 }

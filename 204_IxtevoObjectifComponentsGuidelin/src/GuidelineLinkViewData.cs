@@ -4,12 +4,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDatas
 {
-    /// <summary>
-    /// Adds no members, so only ViewData's members go over the wire. The type still has its own
-    /// contract name.
-    /// </summary>
     [DataContract(Namespace = "http://viewdata.example/Objectif/Components/GuidelineComponent/GuidelineViewDatas")]
     public class GuidelineLinkViewData : ViewData
     {
+        [DataMember]
+        public string Url { get; set; }
+        [DataMember]
+        public string Name { get; set; }
     }
 }

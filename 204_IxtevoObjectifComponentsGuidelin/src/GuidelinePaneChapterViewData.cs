@@ -18,5 +18,18 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<GuidelinePaneReferenceItemViewData> References { get; set; }
+
+        [DataMember]
+        public long Position { get; set; }
+        [DataMember]
+        public string Headline { get; set; }
+        [DataMember]
+        public string Subheadline { get; set; }
+        [DataMember]
+        public string Content { get; set; }
+        [DataMember]
+        public string ElementLinkLabel { get; set; }
+        [DataMember]
+        public string LinkLabel { get; set; }
     }
 }

@@ -4,11 +4,14 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDatas
 {
-    /// <summary>
-    /// Adds no members, so its serialized content is whatever ViewData carries.
-    /// </summary>
     [DataContract(Namespace = "http://viewdata.example/Objectif/Components/GuidelineComponent/GuidelineViewDatas")]
     public class GuidelineReferenceItemViewData : ViewData
     {
+        [DataMember]
+        public EntityId ElementId { get; set; }
+        [DataMember]
+        public string ElementName { get; set; }
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
     }
 }
