@@ -7,6 +7,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Edit,
         Readonly,
         NotConfigurable,
-        Inline
+        Inline,
+        MicroClient,
+        UseFormExecutionKindFlagOfClient,
+        Navigate
     }
 }

@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         TemplateProject,
         Project,
         Tutorial,
-        Simulated
+        Simulated,
+        None
     }
 }

@@ -89,8 +89,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         PTT_PROCESSREFERENCEPROPERTY,
 
         /// <summary>
-        /// A property group; the stereotype dialog creates its reference rows with this kind.
+        /// A hidden kind; never offered in the stereotype dialog's type choice.
         /// </summary>
-        PTT_PROPERTYGROUPPROPERTY
+        PTT_HIDDENPROPERTY
     }
 }

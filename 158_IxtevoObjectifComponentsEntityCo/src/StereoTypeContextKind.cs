@@ -6,6 +6,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Organization,
         GlobalForOrganization,
         Project,
-        GlobalForProject
+        GlobalForProject,
+        Aspect,
+        Domain,
+        OrganizationModel,
+        ProjectModel,
+        Meta,
+        Metamodel,
+        ModelDescription,
+        ProductLine,
+        Product
     }
 }

@@ -537,6 +537,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas.Const
 		ContentContainer = 2,
 		Browser = 3,
 		Output = 4,
+		CenterPane = 5,
+		EditPane = 6,
+		XmlPane = 7,
+		SalesmenCenterDetailPane = 8,
+		StatisticsPane = 9,
+		OutlookBar = 10,
+		WorkspacePaneDesigner = 11,
+		Splitter = 12,
 	}
 
 	/// <summary>

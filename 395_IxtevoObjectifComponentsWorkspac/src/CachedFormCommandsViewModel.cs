@@ -478,8 +478,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         {
             get
             {
-                // True for CREATE and BOTH. BOTH counts for both create and edit.
-                return this.FormExecutionKind == FormExecutionKind.Create || this.FormExecutionKind == FormExecutionKind.CreateAndEdit;
+                // True for CREATE and BOTH. BOTH counts for both create and edit. A MicroClient
+                // form creates too: the default create lookup prefers it.
+                return this.FormExecutionKind == FormExecutionKind.Create || this.FormExecutionKind == FormExecutionKind.CreateAndEdit
+                    || this.FormExecutionKind == FormExecutionKind.MicroClient;
             }
         }
 

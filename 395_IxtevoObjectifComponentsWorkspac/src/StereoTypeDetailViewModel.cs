@@ -1629,9 +1629,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			{
 				viewModel = ViewModelService.InitViewModel<StereoTypePropertyTypeViewModel>(this);
 			}
-			// Reference rows are ordinary property types created directly as PropertyGroup, so
+			// Reference rows are ordinary property types created directly as element references, so
 			// they pass the reference filter.
-			viewModel.Type = PropertyTypeType.PTT_PROPERTYGROUPPROPERTY;
+			viewModel.Type = PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY;
 			_propertyTypes.Add(this, viewModel);
 			return viewModel;
 		}

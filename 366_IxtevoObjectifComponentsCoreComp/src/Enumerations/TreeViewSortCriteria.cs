@@ -20,5 +20,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations
 		PackageChildPositionAndStereotype,
 		TypeAndPositionAndStereotype,
 		ViewModelTypeAndName,
+		Combined,
+		DateAndTime,
+		ActivitiesByDisplayNumber,
 	}
 }

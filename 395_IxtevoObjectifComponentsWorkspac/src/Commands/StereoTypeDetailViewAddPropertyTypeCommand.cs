@@ -25,7 +25,7 @@ using System.Linq;
             // A new property type starts as Boolean with plain-text large-text format until the
             // user changes it.
             propertyType.Type = global::Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PropertyTypeType.PTT_BOOLEANPROPERTY;
-	        propertyType.LargeTextFormat = global::Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Text;
+	        propertyType.LargeTextFormat = global::Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.PlainText;
             propertyType.Position = newPosition;
 	        
 	        // The enum and default-value sub-view-models are created now, so switching the type

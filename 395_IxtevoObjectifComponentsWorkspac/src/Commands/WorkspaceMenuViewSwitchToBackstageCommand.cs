@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             {
                 // Default and Board both load the user board, and only when it is not already
                 // visible.
-                case Enumerations.BackstageContentKind.Default:
-                case Enumerations.BackstageContentKind.Board:
+                case Enumerations.BackstageContentKind.ShowDefault:
+                case Enumerations.BackstageContentKind.ShowUserBoard:
                     {
                         if (!ApplicationService.Backstage.IsUserBoardVisible)
                         {
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                         break;
                     }
 
-                case Enumerations.BackstageContentKind.DashBoard:
+                case Enumerations.BackstageContentKind.ShowDashBoard:
                     {
                         // For a dashboard the board is reloaded when nothing is shown, the shown
                         // content has no id, or it is a different dashboard; versions are ignored

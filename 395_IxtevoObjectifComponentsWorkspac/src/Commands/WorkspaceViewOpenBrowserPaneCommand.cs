@@ -26,8 +26,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
 			// GUI clients use the Top pane, every other client kind the Structure pane.
 			var paneKind = RiaServiceConnection.ClientKind == ClientKind.Client
-				? WorkspacePaneKind.Top
-				: WorkspacePaneKind.Structure;
+				? WorkspacePaneKind.Browser
+				: WorkspacePaneKind.Navigation;
 
 			WorkspacePaneViewModel paneViewModel;
 

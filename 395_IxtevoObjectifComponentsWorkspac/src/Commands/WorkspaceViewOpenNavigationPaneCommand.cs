@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 				return paneContent;
 			}
 
-			var paneViewModel = contextViewModel.GetOrCreateWorkspacePane(WorkspacePaneKind.Structure);
+			var paneViewModel = contextViewModel.GetOrCreateWorkspacePane(WorkspacePaneKind.Navigation);
 			paneContent = paneViewModel.CreatePaneContent(contentViewModel);
 
 			// The pane and new content are cached; existing content returned above is not cached

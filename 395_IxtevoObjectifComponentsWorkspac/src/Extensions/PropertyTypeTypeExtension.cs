@@ -19,8 +19,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
                 // Any kind not listed, including ones added to the enum later, counts as not a
                 // reference.
                 case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
-                case PropertyTypeType.UserGroupReference:
-                case PropertyTypeType.UserFunctionReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
+                case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                     return true;
                 default:
                     return false;
@@ -36,10 +36,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
         {
             switch (value)
             {
-                // UserFunctionReference is left out here, so it is a reference but not a
+                // The inverse reference is left out here, so it is a reference but not a
                 // non-inverse one.
                 case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
-                case PropertyTypeType.UserGroupReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                     return true;
                 default:
                     return false;
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Exte
         {
             switch (value)
             {
-                case PropertyTypeType.Hidden:
+                case PropertyTypeType.PTT_HIDDENPROPERTY:
                     return true;
                 default:
                     return false;
