@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.Validator;
+            return EntityExtensionType.Validation;
         }
 
         public override string OnValidate(RiaSession session, DerivedReqRship derivedReqRship)

@@ -71,12 +71,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		public override String Validate()
 		{
 			// Each registered validator runs in registration order and their messages are joined
-			// into one string; an empty result means every validator passed. The newline is
-			// appended after a message only once an earlier result is non-empty, so with results
-			// "A", "B", "C" the output is "AB\r\nC\r\n" on Windows. A validator returning null
-			// contributes nothing.
+			// into one string with a line break between them; an empty result means every
+			// validator passed. A validator returning null contributes nothing.
 			return ValidationMethod != null 
-				? ValidationMethod.GetInvocationList().Cast<Func<RiaSession, OrganizationPerformanceChartInstance, String>>().Aggregate(String.Empty, (current, method) => current + (method(RiaSession, this) + (String.IsNullOrEmpty(current) ? "" : Environment.NewLine))) 
+				? ValidationMethod.GetInvocationList().Cast<Func<RiaSession, OrganizationPerformanceChartInstance, String>>().Aggregate(String.Empty, (current, method) => current + ((String.IsNullOrEmpty(current) ? "" : Environment.NewLine) + method(RiaSession, this))) 
 				: String.Empty;
 		}
 		#endregion

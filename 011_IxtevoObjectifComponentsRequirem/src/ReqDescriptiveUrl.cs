@@ -90,10 +90,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             if ((ValidationMethod != null)) {
                 var message = string.Empty;
                 foreach (var validation in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ReqDescriptiveUrl, string>>()) {
-                    // The newline is appended after a result only when earlier text exists, so
-                    // with validators returning "A" then "B" the result is "AB" followed by a
-                    // newline, not "A", newline, "B".
-                    message = (message + (validation(this.RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine)));
+                    // The messages are joined with a line break between them.
+                    message = (message + ((string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + validation(this.RiaSession, this)));
                 }
                 return message;
             }

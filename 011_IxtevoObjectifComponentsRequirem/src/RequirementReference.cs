@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             this.RiaSession = session;
             // The instance is unproxied so that later Equals checks and casts compare the real
             // entity, not a proxy.
-            this.Instance = EntityService.UnproxyEntity(session, instance);
+            this.Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
         }
 
         /// <summary>

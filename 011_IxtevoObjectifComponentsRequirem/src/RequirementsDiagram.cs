@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {
-    using CoreExtensions;
-    using EntityExtensions;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreExtensions;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using System;
     using System.Collections.Generic;
     using System.Linq;

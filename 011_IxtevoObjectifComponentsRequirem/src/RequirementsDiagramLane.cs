@@ -76,12 +76,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 				// thread during the loop don't affect this run.
 				foreach (Func<RiaSession, RequirementsDiagramLane, string> myInvocation in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, RequirementsDiagramLane, string>>())
 				{
-					// Each handler's text is appended before the separator, and the separator is
-					// added only once result is non-empty. So with three handlers returning "A",
-					// "B" and "C", the result is "A", then "AB\n", then "AB\nC\n". The first two
-					// messages are not separated, and a handler that returns null or "" adds no
-					// text.
-					result = result + myInvocation(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them; a handler that
+					// returns null or "" before any text adds nothing.
+					result = result + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + myInvocation(this.RiaSession, this);
 				}
 				return result;
 			}

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
    using global::System.Collections.ObjectModel;
    using global::System.Linq;
    using global::System.Threading;
-   using global::CoreRiaServices.Extensions.Types;
    using global::Ixtevo.RiaFramework.RiaServices;
    using global::Ixtevo.RiaFramework.RiaEntityAttributes;
    using global::Ixtevo.RiaFramework.RiaServices.EntityWrapper;

@@ -389,7 +389,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			RiaSession = session;
 			// The given instance is unproxied before it is kept; the SubtypeName is not set or
 			// checked here.
-			Instance = EntityService.UnproxyEntity(session, instance);
+			Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
 		}
 
 		#endregion
