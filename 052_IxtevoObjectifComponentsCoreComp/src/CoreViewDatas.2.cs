@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas
         /// The parameter order is key, property, stereotype, which differs from the order of the
         /// property declarations. Positional callers must pass localizationKey first.
         /// </summary>
-        public LocalizationKeyInfo(string localizationKey, string propertyName, string stereoType)
+        public LocalizationKeyInfo(string localizationKey, string propertyName, string stereoType = null)
         {
             PropertyName = propertyName;
             LocalizationKey = localizationKey;

@@ -27,7 +27,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Dynamic = 4,
         ObserveElement = 8,
         All = -1,
-        Application = 16
+        Application = 16,
+        CommentValidator = 32,
+        RightClickExtensions = 64
     }
 
     /// <summary>

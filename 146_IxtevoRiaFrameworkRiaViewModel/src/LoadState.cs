@@ -8,6 +8,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// <summary>
     /// The view model alone, without the children loaded into it since.
     /// </summary>
-    Partially
+    Partially,
+
+    /// <summary>
+    /// The view model with the children loaded into it.
+    /// </summary>
+    Full
   }
 }

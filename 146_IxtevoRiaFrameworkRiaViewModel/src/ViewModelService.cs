@@ -685,14 +685,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.UpdateAndQueryViewModels(viewModelsToUpdate, viewModelsToRefresh, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
-    public static void InsertViewModel(ViewModel viewModelToInsert, bool executeAsync, ConversationData conversationData = null)
+    public static void InsertViewModel(ViewModel viewModelToInsert, bool? executeAsync = null, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      Instance.InsertViewModel(viewModelToInsert, executeAsync, conversationData);
+      Instance.InsertViewModel(viewModelToInsert, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     /// <summary>
@@ -700,14 +700,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// without a context.
     /// </summary>
     [Obsolete("Context is not used")]
-    public static void InsertViewModel(ViewModel context, ViewModel viewModelToInsert, bool executeAsync, ConversationData conversationData = null)
+    public static void InsertViewModel(ViewModel context, ViewModel viewModelToInsert, bool? executeAsync = null, ConversationData conversationData = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      Instance.InsertViewModel(viewModelToInsert, executeAsync, conversationData);
+      Instance.InsertViewModel(viewModelToInsert, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
     public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel viewModelToInsert, int resultDepth = 0, ConversationData conversationData = null)
@@ -1206,12 +1206,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// A partially loaded view model is refreshed alone, as it was queried, without the children
     /// it has loaded since.
     /// </summary>
-    public static void RefreshViewModel(ViewModel viewModel, LoadState loadState)
+    public static void RefreshViewModel(ViewModel viewModel, LoadState loadState, bool? executeAsync = null)
     {
       if (loadState == LoadState.Partially)
-        RefreshViewModel(viewModel, 0);
+        RefreshViewModel(viewModel, 0, executeAsync ?? ExecuteAsyncByDefault);
       else
-        RefreshViewModel(viewModel);
+        RefreshViewModel(viewModel, executeAsync: executeAsync);
     }
 
     public static void RefreshViewModelsWithAllLoadedChildren(IEnumerable<ViewModel> viewModels)
@@ -1247,14 +1247,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// childrenDepth is forwarded unchanged; this overload does not refresh. Use
     /// LoadChildViewModelsAndRefresh for that.
     /// </summary>
-    public static void LoadChildViewModels(ViewModel viewModel, int childrenDepth, bool executeAsync)
+    public static void LoadChildViewModels(ViewModel viewModel, int childrenDepth = 0, bool? executeAsync = null)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
-      Instance.LoadChildViewModels(viewModel, childrenDepth, executeAsync);
+      Instance.LoadChildViewModels(viewModel, childrenDepth, executeAsync ?? Instance.ExecuteAsyncByDefault);
     }
 
     public static void LoadChildViewModelsAndRefresh(ViewModel viewModel, int childrenDepth, bool executeAsync)

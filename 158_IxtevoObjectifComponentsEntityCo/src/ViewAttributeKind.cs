@@ -8,5 +8,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         DOMAIN_ELEMENT_PROPERTY,
         CUSTOM_PROPERTY,
         CALCULATED_PROPERTY,
+        Property,
+        Table,
+        Layout,
+        StereotypeAssociationStatus,
+        Ancestors,
+        Descendants,
     }
 }

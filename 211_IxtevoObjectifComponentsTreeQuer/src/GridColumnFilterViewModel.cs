@@ -38,10 +38,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
         /// </summary>
         public GridColumnFilterViewModel()
         {
-            // Until a column is assigned, only IsEqual is offered. Assigning a column replaces
+            // Until a column is assigned, only Equal is offered. Assigning a column replaces
             // this list, and assigning null empties it.
             _availableFilterConditionKinds = new List<GridColumnFilterConditionKind>();
-            _availableFilterConditionKinds.Add(GridColumnFilterConditionKind.IsEqual);
+            _availableFilterConditionKinds.Add(GridColumnFilterConditionKind.Equal);
 
             _availableValues = new Dictionary<string, string>();
         }
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 
             // Named enum values come first. Only when EnumValues is null is the enum type resolved
             // by name.
-            if (GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Enumeration)
+            if (GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Enum)
             {
                 //For UserDefined if GridColumn.EnumValues is not filled, resort to EnumTypeName
                 if (GridColumn.EnumValues != null)

@@ -343,12 +343,12 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
         }
 
         /// <summary>
-        /// A date column is one whose kind is DateTimeOffset. Plain DateTime is handled by
+        /// A date column is one whose kind is Date. Plain DateTime is handled by
         /// IsDateTimeColumn.
         /// </summary>
         public bool IsDateColumn()
         {
-            return TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.DateTimeOffset;
+            return TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Date;
         }
 
         public bool IsDateTimeColumn()
@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
         }
 
         /// <summary>
-        /// True for every DateTimeOffset column. For a DateTime column it is true only when
+        /// True for every Date column. For a DateTime column it is true only when
         /// DateTimeFormat is Date, so a DateTime column with any other format returns false.
         /// Non-date kinds always return false.
         /// </summary>

@@ -18,6 +18,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas {
 		Initials,
 		CoInitials,
 		AssignedResources,
-		Hyperlink
+		Hyperlink,
+		Long,
+		Double,
+		Special,
+		SuccorsOrFollowers
 	}
 }

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     public override void Execute( ViewModel contextViewModel, object contextView)
     {
       var filters = new List<Filter> { GetTypeFilter() };
-      var selectElementDialogModel = (SelectElementDialogModel)ViewModelService.ExecuteOperation(BrowserServiceId, QueryBrowserOperationId, contextViewModel, contextViewModel, filters);
+      var selectElementDialogModel = (SelectElementDialogModel)ViewModelService.ExecuteOperation(BrowserServiceId, QueryBrowserOperationId, contextViewModel, contextViewModel, filters, null);
 
       // Continues only when the dialog is confirmed and a package was actually picked; cancelling
       // or picking nothing leaves the activity untouched.

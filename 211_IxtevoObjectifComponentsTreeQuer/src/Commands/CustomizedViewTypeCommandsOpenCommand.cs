@@ -51,8 +51,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
                 ViewModel diffViewModel = Execute(contextViewModel, false);
                 if (diffViewModel != null)
                 {
-                    // The result is pinned in the document area, not grouped with other documents.
-                    WpfViewService.PaneService.OpenInDocumentContentHost(diffViewModel, pin: true, enableScrolling: true, group: false);
+                    // The result is activated in the document area and saved in the workspace layout.
+                    WpfViewService.PaneService.OpenInDocumentContentHost(diffViewModel, activateDiagramAfterOpening: true, saveInLayout: true, refreshTabHeaderOnReactivate: false);
                 }
             }
             finally
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             // The existing view is fully refreshed before it is returned so it shows current data.
             if (existingTopMostView != null)
             {
-                ViewModelService.RefreshViewModel(existingTopMostView, RefreshType.Full, true);
+                ViewModelService.RefreshViewModel(existingTopMostView, LoadState.Full, true);
                 return existingTopMostView;
             }
             else

@@ -7,8 +7,8 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands
 {
     /// <summary>
-    /// Switches a date property between local and UTC display and applies the same setting to its
-    /// same-named siblings.
+    /// Switches a date property between date-only and date-and-time display and applies the same
+    /// setting to its same-named siblings.
     /// </summary>
     [CommandPosition(2600)]
     [CommandRequiredAccessRight(AccessKind.Read)]
@@ -24,8 +24,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
             }
 
             contextViewModel.IsDateTimeFormatDefault = !contextViewModel.IsDateTimeFormatDefault;
-            // The default format is Local, and the other format is UTC.
-            contextViewModel.DateTimeFormat = contextViewModel.IsDateTimeFormatDefault ? DateTimeFormat.Local : DateTimeFormat.UTC;
+            // The default format is Date, and the other format is DateTime.
+            contextViewModel.DateTimeFormat = contextViewModel.IsDateTimeFormatDefault ? DateTimeFormat.Date : DateTimeFormat.DateTime;
             // Auch für alle Geschwisterknoten den Wert neu setzen
             var viewProps = dialog.GetAllProperties().Where(prop => prop.CanSetDateTimeFormat && prop.Name == contextViewModel.Name && prop.CustomizedAttributeUuid != contextViewModel.CustomizedAttributeUuid);
             foreach (var property in viewProps)

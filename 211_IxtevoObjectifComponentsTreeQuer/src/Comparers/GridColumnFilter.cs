@@ -22,9 +22,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comp
         {
             switch (propertyTypeKind)
             {
-                case TreeQueryPropertyTypeKind.String:
-                case TreeQueryPropertyTypeKind.Int:
-                case TreeQueryPropertyTypeKind.Bool:
+                case TreeQueryPropertyTypeKind.Text:
+                case TreeQueryPropertyTypeKind.Integer:
+                case TreeQueryPropertyTypeKind.Boolean:
                 case TreeQueryPropertyTypeKind.DateTime:
                 case TreeQueryPropertyTypeKind.Date:
                 case TreeQueryPropertyTypeKind.Enum:
@@ -52,12 +52,12 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comp
             {
                 // A yes/no value only makes sense as equality; NotEqual would just be the opposite
                 // checkbox.
-                case TreeQueryPropertyTypeKind.Bool:
+                case TreeQueryPropertyTypeKind.Boolean:
                     list.Add(GridColumnFilterConditionKind.Equal);
                     defaultConditionKind = GridColumnFilterConditionKind.Equal;
                     break;
 
-                case TreeQueryPropertyTypeKind.Int:
+                case TreeQueryPropertyTypeKind.Integer:
                 case TreeQueryPropertyTypeKind.Long:
                 case TreeQueryPropertyTypeKind.DateTime:
                 case TreeQueryPropertyTypeKind.Date:
@@ -124,10 +124,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comp
 
             switch (gridColumn.TreeQueryPropertyTypeKind)
             {
-                case TreeQueryPropertyTypeKind.Bool:
+                case TreeQueryPropertyTypeKind.Boolean:
                     return CompareBoolProperty(propertyValue, filterConditionKind, filterValue);
 
-                case TreeQueryPropertyTypeKind.Int:
+                case TreeQueryPropertyTypeKind.Integer:
                 case TreeQueryPropertyTypeKind.Long:
                 case TreeQueryPropertyTypeKind.Double:
                     return CompareNumericProperty(propertyValue, filterConditionKind, filterValue);

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Exte
 
         public CommandExtensionKind CommandExtensionKind
         {
-            get { return CommandExtensionKind.DynamicViewModelCommandExtension; }
+            get { return CommandExtensionKind.Dynamic; }
         }
 
         public virtual bool CreateSubMenu

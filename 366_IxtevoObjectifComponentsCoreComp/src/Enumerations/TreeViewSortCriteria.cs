@@ -23,5 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations
 		Combined,
 		DateAndTime,
 		ActivitiesByDisplayNumber,
+		Custom,
+		ElementsFirstThenTypesViaYellowPages,
 	}
 }

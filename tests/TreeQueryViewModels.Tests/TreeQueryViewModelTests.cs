@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.Enums;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
+using WorkspaceViewModels.Tests;
+using Xunit;
+
+namespace TreeQueryViewModels.Tests
+{
+    /// <summary>A row of a tree query grid, as the grid's view models carry their column values.</summary>
+    [ViewModel(typeof(ViewData))]
+    public class RowViewModel : ViewModel
+    {
+        public string Name { get; set; }
+    }
+
+    /// <summary>A tree query grid: its rows sit in SubElements.</summary>
+    [ViewModel(typeof(ViewData))]
+    public class GridViewModel : ViewModel
+    {
+        public ObservableCompositeList SubElements { get; } = new ObservableCompositeList();
+        protected override void CopyFromViewData(ViewData viewData) { }
+    }
+
+    public class TreeQueryViewModelTests
+    {
+        public TreeQueryViewModelTests()
+        {
+            Client.Start();
+            ViewModelCache.SetViewModelCacheInstance(new ViewModelCacheDummy());
+            LocalizationService.SetLocalizationServiceInstance(new KeyLocalization());
+        }
+
+        private static GridColumnViewModel Column(string key, TreeQueryPropertyTypeKind kind, int? sortIndex = null,
+            SortOrderKind sortOrder = SortOrderKind.ASCENDING, DateTimeFormat format = DateTimeFormat.DateTime) =>
+            ViewModelFactory.GetOrCreate<GridColumnViewModel>(null, new GridColumnViewData
+            {
+                Key = key, TreeQueryPropertyTypeKind = kind, SortIndex = sortIndex, SortOrder = sortOrder, DateTimeFormat = format
+            });
+
+        private static GridColumnFilterViewModel FilterFor(GridColumnViewModel column)
+        {
+            var filterBar = ViewModelFactory.GetOrCreate<GridFilterViewModel>(null, new GridFilterViewData());
+            Assert.True(filterBar.TryCreateFilterForColumn(column, out var filter));
+            return filter;
+        }
+
+        [Fact]
+        public void NumberColumnFilter_KeepsOnlyRowsAboveTheValue()
+        {
+            var filter = FilterFor(Column("Effort", TreeQueryPropertyTypeKind.Integer));
+            Assert.Equal(GridColumnFilterConditionKind.Equal, filter.FilterConditionKind);
+            Assert.Contains(GridColumnFilterConditionKind.Greater, filter.AvailableFilterConditionKinds);
+
+            filter.FilterConditionKind = GridColumnFilterConditionKind.Greater;
+            filter.FilterValue = "5";
+
+            Assert.True(filter.CheckFilter(7L));
+            Assert.False(filter.CheckFilter(5L));
+            Assert.False(filter.CheckFilter(3L));
+        }
+
+        [Fact]
+        public void YesNoColumnFilter_OffersYesAndNoAndKeepsTheChosenOne()
+        {
+            var filter = FilterFor(Column("IsDone", TreeQueryPropertyTypeKind.Boolean));
+
+            Assert.Equal(GridColumnFilterConditionKind.Equal, Assert.Single(filter.AvailableFilterConditionKinds));
+            Assert.Equal(new List<string> { "false", "true" }, filter.AvailableValues.Keys.OrderBy(k => k).ToList());
+
+            filter.FilterValue = "true";
+            Assert.True(filter.CheckFilter(true));
+            Assert.False(filter.CheckFilter(false));
+            Assert.False(filter.CheckFilter(null));
+        }
+
+        [Fact]
+        public void TextColumnFilter_FindsThePhraseInAnyCase()
+        {
+            var filter = FilterFor(Column("Name", TreeQueryPropertyTypeKind.Text));
+            Assert.Equal(GridColumnFilterConditionKind.Contains, filter.FilterConditionKind);
+
+            filter.FilterValue = "SIG";
+
+            Assert.True(filter.CheckFilter("Design review"));
+            Assert.False(filter.CheckFilter("Test plan"));
+        }
+
+        [Fact]
+        public void FilterBar_OffersNoFilterForALinkColumn()
+        {
+            var filterBar = ViewModelFactory.GetOrCreate<GridFilterViewModel>(null, new GridFilterViewData());
+
+            Assert.False(filterBar.TryCreateFilterForColumn(Column("Url", TreeQueryPropertyTypeKind.Hyperlink), out _));
+            Assert.Empty(filterBar.ColumnFilters);
+        }
+
+        [Fact]
+        public void DateColumns_ShowAsDate_DateTimeColumnsOnlyWhenSetToDate()
+        {
+            Assert.True(Column("Due", TreeQueryPropertyTypeKind.Date).ShowAsDate());
+            Assert.False(Column("Changed", TreeQueryPropertyTypeKind.DateTime).ShowAsDate());
+            Assert.True(Column("Changed", TreeQueryPropertyTypeKind.DateTime, format: DateTimeFormat.Date).ShowAsDate());
+            Assert.False(Column("Effort", TreeQueryPropertyTypeKind.Integer).ShowAsDate());
+        }
+
+        [Fact]
+        public void SortingByAColumn_OrdersTheRows()
+        {
+            var grid = new GridViewModel();
+            grid.SubElements.AddList(new List<RowViewModel>
+            {
+                new RowViewModel { Name = "Beta" }, new RowViewModel { Name = "Alpha" }, new RowViewModel { Name = "Gamma" }
+            });
+
+            grid.SortSubElements(new[] { Column("Name", TreeQueryPropertyTypeKind.Text, 0, SortOrderKind.DESCENDING) });
+
+            Assert.Equal(new[] { "Gamma", "Beta", "Alpha" }, grid.SubElements.Cast<RowViewModel>().Select(r => r.Name));
+        }
+
+        [Fact]
+        public void TogglingTheSortOrderOfASortedColumn_ReversesIt()
+        {
+            var property = ViewModelFactory.GetOrCreate<CustomizedViewTypePropertyViewModel>(null,
+                new CustomizedViewTypePropertyViewData { Name = "Name", SortIndex = 0, SortOrder = SortOrderKind.ASCENDING });
+            var toggle = new CustomizedViewTypePropertyViewToggleSortOrderCommand();
+
+            toggle.Execute(property, null);
+            Assert.Equal(SortOrderKind.DESCENDING, property.SortOrder);
+
+            toggle.Execute(property, null);
+            Assert.Equal(SortOrderKind.ASCENDING, property.SortOrder);
+        }
+
+        private static readonly EntityId ViewTypeId = new EntityId("CustomizedViewType", "9", 1);
+
+        [Fact]
+        public void OpeningACustomizedView_AsksTheTreeQueryServiceForIt()
+        {
+            var viewType = ViewModelFactory.GetOrCreate<CustomizedViewTypeViewModel>(null, new CustomizedViewTypeViewData { EntityId = ViewTypeId });
+
+            new CustomizedViewTypeCommandsOpenCommand { DevianceContextEntityId = ViewTypeId }.Execute(viewType, false);
+
+            Assert.Equal(new List<string> { "Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryRiaServices.TreeQueryService/QueryCustomizedViewType" },
+                Client.Server.Operations);
+        }
+
+        [Fact]
+        public void OpeningAViewThatIsOpenAlready_ReturnsThatViewWithoutAskingAgain()
+        {
+            var viewType = ViewModelFactory.GetOrCreate<CustomizedViewTypeViewModel>(null, new CustomizedViewTypeViewData { EntityId = ViewTypeId });
+            var openView = ViewModelFactory.GetOrCreate<GridViewModel>(null, new ViewData { EntityId = new EntityId("Project", "3", 1), QueryId = ViewTypeId });
+
+            var shown = new CustomizedViewTypeCommandsOpenCommand { DevianceContextEntityId = ViewTypeId }.Execute(viewType, false);
+
+            Assert.Same(openView, shown);
+            Assert.Empty(Client.Server.Operations);
+        }
+    }
+}
