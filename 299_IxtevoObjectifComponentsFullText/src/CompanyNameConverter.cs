@@ -1,6 +1,6 @@
 using System.IO;
 using log4net.Util;
-using Ixtevo.Objectif.Components.UtilsComponent.Constants;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 
 namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager
 {

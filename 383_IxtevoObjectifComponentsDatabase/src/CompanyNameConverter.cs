@@ -1,4 +1,4 @@
-using Ixtevo.Objectif.Components.UtilsComponent.Constants;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 using System;
 using System.IO;
 

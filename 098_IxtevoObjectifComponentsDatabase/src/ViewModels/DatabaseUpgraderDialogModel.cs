@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrader.ViewMode
         /// </summary>
         public DatabaseUpgraderDialogModel() {
             LOGGED_ON_USER = WindowsIdentity.GetCurrent();
-            CurrentAuthentication = AuthenticationKind.Windows;
+            CurrentAuthentication = AuthenticationKind.WindowsAuthentication;
             Validate();
         }
 
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrader.ViewMode
 
                     // Windows mode shows the current Windows account name; manual mode starts with
                     // an empty login. The password is cleared in both cases.
-                    if (_currentAuthentication == AuthenticationKind.Windows) {
+                    if (_currentAuthentication == AuthenticationKind.WindowsAuthentication) {
                         Login = LOGGED_ON_USER.Name;
                         Password.Clear();
                     } else {
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrader.ViewMode
 
         public bool IsManualAuthentificationEnabled {
             // Manual credentials can be edited only before a connection is made.
-            get { return _currentAuthentication == AuthenticationKind.Manual && (_isConnected == false); }
+            get { return _currentAuthentication == AuthenticationKind.SqlServerAuthentication && (_isConnected == false); }
         }
 
         public bool IsBtnConnectEnabled {
@@ -276,11 +276,11 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrader.ViewMode
 
         internal ConnectionInfo GetConnectionInfo() {
             switch (_currentAuthentication) {
-                case AuthenticationKind.Manual:
+                case AuthenticationKind.SqlServerAuthentication:
                     // Manual mode passes the login and the same SecureString instance held by the
                     // model.
                     return new ConnectionInfo(this._login, this._password, _fullInstanceName);
-                case AuthenticationKind.Windows:
+                case AuthenticationKind.WindowsAuthentication:
                     return new ConnectionInfo(_fullInstanceName);
                 default:
                     // Reached only for an AuthenticationKind value outside Manual and Windows.

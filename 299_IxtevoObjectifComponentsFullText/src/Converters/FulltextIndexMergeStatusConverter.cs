@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
     using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.Enums;
     using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+    using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.Resources;
 
     /// <summary>
     /// Converter, that returns the localized text for a merge status.

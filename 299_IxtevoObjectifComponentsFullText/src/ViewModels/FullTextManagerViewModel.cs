@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             LoggedOnUser = WindowsIdentity.GetCurrent();
             // Set after LoggedOnUser, because this setter fills Login from it.
-            CurrentAuthentication = AuthenticationKind.Windows;
+            CurrentAuthentication = AuthenticationKind.WindowsAuthentication;
 
             // Must run before Validate; otherwise the index check would always see null.
             ReadIndexDefinitions();
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
                 FirePropertyChanged(nameof(IsManualAuthentificationEnabled));
                 // Windows sign-in shows the current account; switching kind also clears any
                 // password typed for manual sign-in.
-                Login = (_currentAuthentication == AuthenticationKind.Windows) ? LoggedOnUser.Name : string.Empty;
+                Login = (_currentAuthentication == AuthenticationKind.WindowsAuthentication) ? LoggedOnUser.Name : string.Empty;
                 Password.Clear();
             }
         }
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
         public bool IsManualAuthentificationEnabled
         {
             // Manual credentials can only be edited before the server connection is made.
-            get { return _currentAuthentication == AuthenticationKind.Manual && !_isServerConnected; }
+            get { return _currentAuthentication == AuthenticationKind.SqlServerAuthentication && !_isServerConnected; }
         }
 
         public bool IsBtnConnectEnabled
@@ -264,9 +264,9 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
         {
             switch (_currentAuthentication)
             {
-                case AuthenticationKind.Manual:
+                case AuthenticationKind.SqlServerAuthentication:
                     return new ConnectionInfo(_login, _password, _fullInstanceName);
-                case AuthenticationKind.Windows:
+                case AuthenticationKind.WindowsAuthentication:
                     return new ConnectionInfo(_fullInstanceName);
                 default:
                     throw new NotSupportedException(

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCleanUp.ViewModel
             // Must be set before CurrentAuthentication, because switching to Windows copies this
             // identity's name into Login.
             LOGGED_ON_USER = WindowsIdentity.GetCurrent();
-            CurrentAuthentication = AuthenticationKind.Windows;
+            CurrentAuthentication = AuthenticationKind.WindowsAuthentication;
             // Keeps the select-all checkbox and selection count in step whenever items are added
             // or removed, or an item's IsSelected changes.
             Observe(this, UpdateAllElementsAreChecked, "IsSelected");
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCleanUp.ViewModel
                 FirePropertyChanged("IsManualAuthenticationEnabled");
                 // Windows login shows the current user's name; manual login starts blank. The
                 // password is cleared in both cases.
-                if(_currentAuthentication == AuthenticationKind.Windows)
+                if(_currentAuthentication == AuthenticationKind.WindowsAuthentication)
                 {
                     Login = LOGGED_ON_USER.Name;
                     Password.Clear();
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCleanUp.ViewModel
         public bool IsManualAuthenticationEnabled
         {
             // Manual credentials are editable only before connecting.
-            get { return _currentAuthentication == AuthenticationKind.Manual && !_isConnected; }
+            get { return _currentAuthentication == AuthenticationKind.SqlServerAuthentication && !_isConnected; }
         }
 
         public bool IsBtnConnectEnabled
@@ -398,9 +398,9 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCleanUp.ViewModel
             // stored Login is not used.
             switch(_currentAuthentication)
             {
-                case AuthenticationKind.Manual:
+                case AuthenticationKind.SqlServerAuthentication:
                     return new ConnectionInfo(_login, _password, _fullInstanceName);
-                case AuthenticationKind.Windows:
+                case AuthenticationKind.WindowsAuthentication:
                     return new ConnectionInfo(_fullInstanceName);
                 default:
                     throw new NotSupportedException(String.Format("AuthenticationKind {0} is not supported.", _currentAuthentication));

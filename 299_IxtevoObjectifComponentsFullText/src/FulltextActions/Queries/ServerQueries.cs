@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
                            ProductVersion = sqlDataReader.GetString(5),
                            ProductLevel = sqlDataReader.GetString(6),
                            IsClustered = sqlDataReader.GetString(7),
-                           IsFullTextInstalled = sqlDataReader.IsDBNull(8) ? FullTextState.Unknown : (sqlDataReader.GetInt32(8) == 1)? FullTextState.Enabled: FullTextState.Disabled,
+                           IsFullTextInstalled = sqlDataReader.IsDBNull(8) ? FullTextState.NotApplicable : (sqlDataReader.GetInt32(8) == 1)? FullTextState.Installed: FullTextState.NotInstalled,
                            FilestreamConfiguredLevel = sqlDataReader.GetInt32(9) == 0 ? "disabled" : sqlDataReader.GetInt32(9) == 1 ? "enabled" : "enabled with access",
                            FilestreamEffectiveLevel = sqlDataReader.GetInt32(10) == 0 ? "disabled" : sqlDataReader.GetInt32(10) == 1 ? "enabled" : "enabled with access"
                        };
