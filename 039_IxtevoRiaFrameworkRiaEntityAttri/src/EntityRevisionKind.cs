@@ -8,6 +8,7 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
         /// </summary>
         Delete = -1,
         Update = 0,
-        Create = 1
+        Create = 1,
+        Invalid
     }
 }

@@ -1889,7 +1889,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 ? null : session.GetEntityId(domainEntityWrapper.GetInstance());
         }
 
-        public static TElement QueryElement<TElement>(RiaSession session, Guid uuid) where TElement : IElement, new()
+        public static TElement QueryElement<TElement>(this RiaSession session, Guid uuid) where TElement : IElement, new()
         {
             NHibernate.IQuery query = session.GetNHibernateSession().CreateQuery("from IElement where Uuid=:uuid");
             query.SetString("uuid", uuid.ToString());

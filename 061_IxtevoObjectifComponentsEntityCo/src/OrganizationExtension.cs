@@ -39,6 +39,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 		}
 
 		/// <summary>
+		/// The topmost <see cref="Organization"/> of a project or organization context; NULL for
+		/// any other element or NULL.
+		/// </summary>
+		public static Organization GetTopmostOrganizationOrDefault(this IElement context)
+		{
+			if (context is Project project) { return project.GetTopmostOrganization(); }
+
+			return (context as Organization).GetTopmostOrganization();
+		}
+
+		/// <summary>
 		/// List the current <see cref="Organization"/> and its owning organizations in a string. 
 		/// </summary>
 		/// <param name="entity"> Contects of the given <see cref="Organization"/> will be listed in string. </param>

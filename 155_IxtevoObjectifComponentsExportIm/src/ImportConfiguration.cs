@@ -11,6 +11,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         public ImportConfiguration(bool generateCuid)
         {
             GenerateCuid = generateCuid;
+            MergeContext = VariantMergeContext.Undefined;
         }
 
         public string EntitiesNamespace { get; set; }

@@ -25,6 +25,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         // import mode to export the selected branch to a variant and then load this variant into the base database
         MergeFromVariant = 10,
-        UpdateVariantConfiguration = 11
+        UpdateVariantConfiguration = 11,
+        CreateNewWorkspace = 12
     }
 }

@@ -30,6 +30,18 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         CreateMigration,
 
         // Created to force merging projects during migration (even if they are already existing)
-        MigrateMerge
+        MigrateMerge,
+
+        DeliverFile,
+
+        VariantInProjectMerge,
+
+        VariantImport,
+
+        Merge,
+
+        Paste,
+
+        VariantPaste
     }
 }

@@ -91,6 +91,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A hidden kind; never offered in the stereotype dialog's type choice.
         /// </summary>
-        PTT_HIDDENPROPERTY
+        PTT_HIDDENPROPERTY,
+
+        /// <summary>
+        /// A Guid value.
+        /// </summary>
+        PTT_GUIDPROPERTY
     }
 }

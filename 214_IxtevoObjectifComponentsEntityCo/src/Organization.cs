@@ -949,6 +949,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				InvokeUpdatedMethods("AllocationDateTime");
 			}
 		}
+		private readonly GenerationOptions _generationOptions = new GenerationOptions();
+
+		/// <summary>
+		/// The organization's generation options. They are not stored with the organization (the
+		/// entity model has no column for them), so each loaded organization starts with them unset.
+		/// </summary>
+		public virtual GenerationOptions GenerationOptions
+		{
+			get { return _generationOptions; }
+		}
 		private string _orgWizardConfiguration;
 
 		[LargeTextFormat("XML"), QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]

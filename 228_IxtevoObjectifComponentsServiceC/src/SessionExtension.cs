@@ -188,6 +188,14 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
         }
 
         /// <summary>
+        /// The current context for a particular element, as <typeparamref name="T"/>; null when it is not one.
+        /// </summary>
+        public static T GetContextOrDefault<T>(this RiaSession session, IElement element) where T : class
+        {
+            return session.GetContextOrDefault(element) as T;
+        }
+
+        /// <summary>
         /// Gets the Active Project/Organisation from the session with out considering element context or extended session data.
         /// </summary>
         public static IElement GetActiveProjectOrOrganisationFromSession(this RiaSession session)

@@ -715,7 +715,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 			newBoundaryEntity.Name = GetUniqueName(allNames, newNameCandidate);
 		}
 
-		public static string GetUniqueName(IList<string> existingNames, string newNameCandidate)
+		public static string GetUniqueName(this IList<string> existingNames, string newNameCandidate)
 		{
 			string tempName = newNameCandidate;
 

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 {
                     EntityId = EntityService.GetEntityId(session, sf),
                     SyntaxTreeView = new SyntaxTreeViewData(),
-                    Content = LCServer.ConstructCode(session, LanguageElementType.SourceFile, sf, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
+                    Content = LCServer.ConstructCode(session, LanguageElementType.COMPILATION_UNIT, sf, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
                     CodePage = sf.CodePage,
                     RepositoryTimeStamp = repositoryTimeStamp,
                     AbsolutePath = ((IElement)sf).GetEnclosingPackage().GetPath(),
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     {
                         EntityId = EntityService.GetEntityId(session, sf),
                         SyntaxTreeView = new SyntaxTreeViewData(),
-                        Content = LCServer.ConstructCode(session, LanguageElementType.SourceFile, contextEntity, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
+                        Content = LCServer.ConstructCode(session, LanguageElementType.COMPILATION_UNIT, contextEntity, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
                         CodePage = sf.CodePage,
                         RepositoryTimeStamp = repositoryTimeStamp,
                         AbsolutePath = ((IElement)sf).GetEnclosingPackage().GetPath(),
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 DateTime repositoryTimeStamp;
                 return new CodeFileInfoData()
                 {
-                    Content = LCServer.ConstructCode(session, LanguageElementType.SourceFile, contextEntity, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
+                    Content = LCServer.ConstructCode(session, LanguageElementType.COMPILATION_UNIT, contextEntity, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
                     CodePage = sf.CodePage,
                     RepositoryTimeStamp = repositoryTimeStamp,
                     AbsolutePath = sf.GetEnclosingPackage().GetPath(),
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (sf == null) 
                 { throw new Exception(string.Format("'{0}' is not contained in any source file.",((IClass)contextEntity).Name)); }
 
-                LCServer.ReverseEngineering(session, LanguageElementType.SourceFile, sf, language, (List<object>)(inputViewData as CodeFileInfoData).SyntaxTreeView.SyntaxTree);
+                LCServer.ReverseEngineering(session, LanguageElementType.COMPILATION_UNIT, sf, language, (List<object>)(inputViewData as CodeFileInfoData).SyntaxTreeView.SyntaxTree);
 
                 Int64 codePage = (inputViewData as CodeFileInfoData).CodePage;
                 // The code page is only written when it has changed, so that the entity is not
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 outputCodeFileInfoData.SyntaxTreeView.SyntaxTree = 
                     (List<object>)LCServer.Synchronize(
                         session,
-                        LanguageElementType.SourceFile,
+                        LanguageElementType.COMPILATION_UNIT,
                         sf,
                         language,
                         (List<object>)((CodeFileInfoData)inputViewData).SyntaxTreeView.SyntaxTree);
@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                 outputCodeFileInfoData.SyntaxTreeView.SyntaxTree = 
                     (List<object>)LCServer.GetMddInfo(
-                        LanguageElementType.SourceFile,
+                        LanguageElementType.COMPILATION_UNIT,
                         sf,
                         language,
                         (List<object>)outputCodeFileInfoData.SyntaxTreeView.SyntaxTree);
@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 outputCodeFileInfoData.SyntaxTreeView.SyntaxTree = 
                     (List<object>)LCServer.Synchronize(
                         session, 
-                        LanguageElementType.SourceFile, 
+                        LanguageElementType.COMPILATION_UNIT, 
                         contextEntity, 
                         language, 
                         (List<object>)((CodeFileInfoData)inputViewData).SyntaxTreeView.SyntaxTree);
@@ -364,7 +364,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                 outputCodeFileInfoData.SyntaxTreeView.SyntaxTree = 
                     (List<object>)LCServer.GetMddInfo(
-                        LanguageElementType.SourceFile,
+                        LanguageElementType.COMPILATION_UNIT,
                         contextEntity,
                         language,
                         (List<object>)outputCodeFileInfoData.SyntaxTreeView.SyntaxTree);
@@ -396,7 +396,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                 outputSyntaxTreeViewData.SyntaxTree = 
                     (List<object>)LCServer.GetMddInfo(
-                        LanguageElementType.SourceFile,
+                        LanguageElementType.COMPILATION_UNIT,
                         sf,
                         language,
                         (List<object>)((SyntaxTreeViewData)inputViewDatas.FirstOrDefault()).SyntaxTree);
@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 outputSyntaxTreeViewData.SyntaxTree = 
                     (List<object>)LCServer.GetMddInfo(
-                        LanguageElementType.SourceFile,
+                        LanguageElementType.COMPILATION_UNIT,
                         contextEntity,
                         language,
                         (List<object>)((SyntaxTreeViewData)inputViewDatas.FirstOrDefault()).SyntaxTree);
@@ -598,7 +598,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     destinationPackage = package;
                     foreach (string packageName in pathParts)
                     {
-                        destinationPackage = destinationPackage.GetOrCreatePackage(session, packageName, packageName, TypeScope.Model);
+                        destinationPackage = destinationPackage.GetOrCreatePackage(session, packageName, packageName, TypeScope.TYPE_GLOBAL);
                         // Packages created or reused for file folders lose any assigned language
                         // and are marked as relative paths, so they act as plain folders under the
                         // component.
@@ -632,7 +632,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         { throw new Exception("Codefile found but no language is specified!"); }
                         SourceFile sf = GetOrCreateSourceFile(session, destinationPackage, stereotype, filenameWithoutExtension, project);
                         IList<object> syntaxTree = (List<object>)syntaxTreeView.SyntaxTree;
-                        LCServer.ReverseEngineering(session, LanguageElementType.SourceFile, sf, language, syntaxTree);
+                        LCServer.ReverseEngineering(session, LanguageElementType.COMPILATION_UNIT, sf, language, syntaxTree);
                         if (sf.CodePage != codePage)
                         { sf.CodePage = codePage; }
                         ((IElement)sf).SetTimeStamp();
@@ -868,7 +868,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 foreach(SourceFile sf in package.SourceFiles)
                 {
                     List<object> syntaxTree = (List<object>)LCServer.ConstructTreeAsList(
-                        LanguageElementType.SourceFile,
+                        LanguageElementType.COMPILATION_UNIT,
                         sf,
                         syntaxTreeLanguage,
                         TreeWalkerConstructOptions.PrepareSynchronize,

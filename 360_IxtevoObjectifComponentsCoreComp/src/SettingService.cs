@@ -461,7 +461,7 @@ public class SettingService : IModelService
 		object obj = EntityService.QueryEntity(session, firstViewData.EntityId);
 		if (obj == null)
 		{
-			throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
+			throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 		}
 		ElementAccess elementAccess = obj as ElementAccess;
 		if (elementAccess != null)

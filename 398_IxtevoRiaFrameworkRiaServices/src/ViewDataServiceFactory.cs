@@ -215,6 +215,11 @@ namespace Ixtevo.RiaFramework.RiaServices
             return entity == null ? null : service.Query(session, viewDataType, entity, null, null, depth, filter, null);
         }
 
+        public static ViewData QueryViewData(RiaSession session, string viewDataTypeFullName, object sourceEntity)
+        {
+            return QueryViewData(session, viewDataTypeFullName, sourceEntity, 1, null, null);
+        }
+
         public static ViewData QueryViewData(RiaSession session, string viewDataTypeFullName, object sourceEntity, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts)
         {
             var viewDataType = FindViewDataType(viewDataTypeFullName);

@@ -40,6 +40,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         Decimal,
         Duration,
         Binary,
-        Blob
+        Blob,
+        Unknown
     }
 }

@@ -4,6 +4,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
     {
         Project,
         Organization,
-        OverwriteAll
+        OverwriteAll,
+        Systemlevel,
+        Undefined
     }
 }

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProper
         public override Type PropertyType => typeof(long);
 
 
-        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Enumeration;
+        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Enum;
 
         public override bool IsReadonly => false;
 

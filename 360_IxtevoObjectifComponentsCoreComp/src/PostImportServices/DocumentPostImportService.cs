@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
         {
             switch (importContextBase.Configuration.ImportType)
             {
-                case ImportType.ImportXmiImport:
+                case ImportType.Import:
                 case ImportType.VariantInProjectMerge:
                 {
                     return true;
@@ -49,8 +49,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
 
             switch (importContextBase.Configuration.ImportType)
             {
-                case ImportType.RestoreFile:
-                case ImportType.MigrateVariantMerge:
+                case ImportType.Restore:
+                case ImportType.MigrateMerge:
                 {
                     return false;
                 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
         {
             switch (importContextBase.Configuration.ImportType)
             {
-                case ImportType.ImportXmiImport:
+                case ImportType.Import:
                 case ImportType.DeliverFile:
                     {
                         // XMI imports and deliveries never create revision points.
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
         {
             // Migration merges force a revision point; for other import types the service may
             // decide not to create one.
-            bool alwaysCreateAutoRevision = importContextBase.Configuration.ImportType == ImportType.MigrateVariantMerge;
+            bool alwaysCreateAutoRevision = importContextBase.Configuration.ImportType == ImportType.MigrateMerge;
             string revisionDescription = GetRevisionDescription(session, importContextBase);
             this.InternalExecuteCreateOfRevision(session, importContextBase, updatedEntities, revisionDescription, alwaysCreateAutoRevision);
         }
@@ -126,14 +126,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
         {
             switch (importContext.Configuration.ImportType)
             {
-                case ImportType.RestoreFile:
+                case ImportType.Restore:
                     {
                         return GetRevisionDescription(
                             RestoreRevisionDescriptionLocalizationKey,
                             RestoreRevisionDefaultDescription);
                     }
 
-                case ImportType.MigrateVariantMerge:
+                case ImportType.MigrateMerge:
                     {
                         return GetMigrateMergeRevisionPointDescription(session);
                     }

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
                 ImportType.Merge => true,
                 ImportType.Paste => true,
                 ImportType.VariantImport => importContextBase.Configuration.IsVariantInProject,
-                ImportType.VariantMerge => true,
+                ImportType.MergeVariant => true,
                 ImportType.VariantPaste => true,
                 _ => false
             };
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
                 case ImportType.VariantImport:
                     kanbanBoardsContextInfo = new(GetKanbanBoards(session, insertedEntities.ToList()));
                     break;
-                case ImportType.VariantMerge:
+                case ImportType.MergeVariant:
                 case ImportType.VariantPaste:
                     // For a variant merge or paste, boards updated by the operation are processed
                     // as well as inserted ones, since existing boards can carry source references
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
                 ImportType.Paste => importContextBase.PatternBoundaryEntityToOwnerMapping.ContainsKey(projectGroupSettingInfo.Uuid),
                 ImportType.Import => true,
                 ImportType.VariantImport => true,
-                ImportType.VariantMerge => true,
+                ImportType.MergeVariant => true,
                 ImportType.VariantPaste => true,
                 _ => false
             };
@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
                 case ImportType.VariantImport:
                     projectGroup = postImportInfo.ContextProject.ProjectGroups.FirstOrDefault(g => g.Uuid.ToString() == projectGroupSettingInfo.Uuid);
                     break;
-                case ImportType.VariantMerge:
+                case ImportType.MergeVariant:
                     projectGroup = GetMergeProjectGroup(importContextBase, postImportInfo, projectGroupSettingInfo);
                     break;
                 case ImportType.VariantPaste:
@@ -497,7 +497,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
             {
                 ImportType.Merge => true,
                 ImportType.Paste => true,
-                ImportType.VariantMerge => true,
+                ImportType.MergeVariant => true,
                 ImportType.VariantPaste => true,
                 ImportType.VariantImport => importContextBase.Configuration.IsVariantInProject,
                 _ => false

@@ -5,6 +5,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using Enumerations = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 

@@ -32,6 +32,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         private const string Setting_ContentDashBoardUuid = "ContentDashBoardUuid";
 
         /// <summary>
+        /// Message keys of the refusals sent to the client as "_MESSAGE_|key|user|context".
+        /// </summary>
+        private static class Message
+        {
+            public const string UserNotAllowedToOpenProject = "BackstageSettings_Exceptions_UserNotAllowedToOpenProject";
+
+            public const string UserNotAllowedToOpenOrganization = "BackstageSettings_Exceptions_UserNotAllowedToOpenOrganization";
+        }
+
+        /// <summary>
         /// Global settings only ever yield ShowDashBoard or ShowDefault. When no group, no uuid,
         /// or no usable dashboard exists, the result falls back to ShowDefault with null id
         /// and name.

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             string entityOrWrapperFullTypeName,
             EntityPropertyInfo entityPropertyInfo)
         {
-            var propertyTypeKind = PropertyTypeKind.Undefined;
+            var propertyTypeKind = PropertyTypeKind.Unknown;
             // User-defined properties take precedence; a context property is only consulted when
             // no user-defined type is present.
             if (entityPropertyInfo.IsUserDefinedProperty
@@ -67,11 +67,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                 {
                     // special handling for state name column, because the name column
                     // exists both on state and on wrapper with different display names.
-                    propertyTypeKind = PropertyTypeKind.String;
+                    propertyTypeKind = PropertyTypeKind.Text;
                 }
                 else if (entityPropertyInfo.RelatedUnitType != null)
                 {
-                    propertyTypeKind = PropertyTypeKind.RelatedUnit;
+                    propertyTypeKind = PropertyTypeKind.NumberWithUnit;
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                 return calculatedProperty.PropertyTypeKind;
             }
 
-            return PropertyTypeKind.Undefined;
+            return PropertyTypeKind.Unknown;
         }
 
         /// <summary>

@@ -735,6 +735,27 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                 queryStereoTypesForCreateOfEntity);
         }
 
+        /// <summary>
+        /// With alwaysProjectSpecific, the rights are those of the user's project user in the given
+        /// project context rather than the session's project user (e.g. for a target chosen in
+        /// another project); the stereotypes are checked for creating elements unless told otherwise.
+        /// </summary>
+        public static IEnumerable<IStereoType> GetAvailableStereoTypes(
+            RiaSession session,
+            IStereoType rootStereoType,
+            bool alwaysProjectSpecific,
+            IElement contextProjectOrOrganization,
+            bool queryStereoTypesForCreateOfEntity = true)
+        {
+            ProjectUser projectUser = alwaysProjectSpecific && contextProjectOrOrganization is Project project
+                ? session.GetDatabaseUser().GetProjectUser(project)
+                : session.GetProjectUserOrDefault();
+
+            return GetAvailableStereoTypes(session, contextProjectOrOrganization, projectUser,
+                rootStereoType,
+                queryStereoTypesForCreateOfEntity);
+        }
+
         public static AvailableStereoTypesWithRightsInfo GetAvailableStereoTypesWithRights(
             RiaSession session,
             DatabaseUser dbUser,
@@ -1445,9 +1466,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         {
             AccessKind effectiveAccessKinds
                 = Ixtevo.RiaFramework.RiaServices.AccessScope.AccessScope.StereoTypeAccessScope?.GetAccessKind(
-                    context.Id,
-                    session.SessionInfo.UserId,
-                    form.ContextStereoType.Id.ToString())
+                    contextId: context.Id,
+                    principalId: session.SessionInfo.UserId,
+                    resourceId: form.ContextStereoType.Id.ToString())
                   ?? StereoTypeAccessInfo.DefaultHierarchyAccessInfo;
 
             // AccessKind.None is treated as no restriction, not as denial, so a form is hidden

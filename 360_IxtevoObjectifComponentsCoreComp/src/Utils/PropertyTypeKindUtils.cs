@@ -31,42 +31,42 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         {
             switch (propertyType)
             {
-                case PropertyTypeType.Bool:
-                    return PropertyTypeKind.Bool;
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
+                    return PropertyTypeKind.Boolean;
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return PropertyTypeKind.Date;
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return PropertyTypeKind.Double;
-                case PropertyTypeType.Duration:
+                case PropertyTypeType.PTT_TIMESPANPROPERTY:
                     return PropertyTypeKind.Duration;
-                case PropertyTypeType.Long:
-                    return PropertyTypeKind.Long;
-                case PropertyTypeType.ByteArray:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                    return PropertyTypeKind.Number;
+                case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                     // Only Document and Image byte arrays are accepted; any other format throws,
                     // naming the property in the message.
                     if (byteArrayFormat == ByteArrayFormat.Document)
                     {
-                        return PropertyTypeKind.ByteArray;
+                        return PropertyTypeKind.Binary;
                     }
                     else if (byteArrayFormat == ByteArrayFormat.Image)
                     {
-                        return PropertyTypeKind.Image;
+                        return PropertyTypeKind.Picture;
                     }
                     else
                     {
                         throw new Exception(string.Format("ByteArray that are not images are not supported. (property {0})", propertyTypeName));
                     }                    
 
-                case PropertyTypeType.Link:
+                case PropertyTypeType.PTT_LINKPROPERTY:
                     return PropertyTypeKind.Link;
-                case PropertyTypeType.EMail:
+                case PropertyTypeType.PTT_EMAILPROPERTY:
                     return PropertyTypeKind.EMail;
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     return PropertyTypeKind.DateTime;
-                case PropertyTypeType.Guid:
+                case PropertyTypeType.PTT_GUIDPROPERTY:
                     return PropertyTypeKind.Guid;
-                case PropertyTypeType.LOV:
-                    return PropertyTypeKind.LOV;
+                case PropertyTypeType.PTT_ENUMPROPERTY:
+                    return PropertyTypeKind.Enum;
                 default:
                     return PropertyTypeKind.Unknown;
             }
@@ -83,13 +83,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             // Any enum property is treated as a list of values.
             if (propertyType.IsEnum)
             {
-                return PropertyTypeKind.LOV;
+                return PropertyTypeKind.Enum;
             }
             // The nullable check is needed because bool is not assignable from bool?, so a bool?
             // property would otherwise fall through.
             if (typeof(bool).IsAssignableFrom(propertyType) || typeof(bool?).IsAssignableFrom(propertyType))
             {
-                return PropertyTypeKind.Bool;
+                return PropertyTypeKind.Boolean;
             }
             else if (typeof(double).IsAssignableFrom(propertyType) || typeof(double?).IsAssignableFrom(propertyType))
             {
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             }
             else if (typeof(long).IsAssignableFrom(propertyType) || typeof(long?).IsAssignableFrom(propertyType))
             {
-                return PropertyTypeKind.Long;
+                return PropertyTypeKind.Number;
             }
             else if (typeof(DateTime).IsAssignableFrom(propertyType) || typeof(DateTime?).IsAssignableFrom(propertyType))
             {
@@ -131,11 +131,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                     {
                         if (byteArrayFormatValue == ByteArrayFormat.Document)
                         {
-                            return PropertyTypeKind.ByteArray;
+                            return PropertyTypeKind.Binary;
                         }
                         else if (byteArrayFormatValue == ByteArrayFormat.Image)
                         {
-                            return PropertyTypeKind.Image;
+                            return PropertyTypeKind.Picture;
                         }
                     }
                 }

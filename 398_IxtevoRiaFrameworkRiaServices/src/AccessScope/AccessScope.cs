@@ -30,7 +30,7 @@ namespace Ixtevo.RiaFramework.RiaServices.AccessScope
     {
         bool HasItems { get; }
 
-        AccessKind GetAccessKind(long contextId, long userId, string stereoTypeId);
+        AccessKind GetAccessKind(long contextId, long principalId, string resourceId);
 
         void InitCache();
 

@@ -5,6 +5,7 @@ using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesInt
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesInterface.DataTransfer;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesInterface.Resources;
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesInterface.Similarity.SimilarityResources
 {

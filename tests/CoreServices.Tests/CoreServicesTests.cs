@@ -1,0 +1,91 @@
+namespace CoreServices.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+
+    using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    using Xunit;
+
+    public class CoreServicesTests
+    {
+        [Fact]
+        public void PropertyWriterParsesEachValueForTheTypeOfItsProperty()
+        {
+            var task = new Task { Id = 7, Version = 1 };
+            InMemoryEntityService.Store.Add(task);
+            var session = new RiaSession(new SessionInfo());
+            var due = new DateTime(2024, 5, 1, 14, 30, 0);
+
+            PropertyWriter.SetPropertyValue(session, task, "Count", "42");
+            PropertyWriter.SetPropertyValue(session, task, "Done", "true");
+            PropertyWriter.SetPropertyValue(session, task, "Amount", "");
+            PropertyWriter.SetPropertyValue(session, task, "Due", due);
+            PropertyWriter.SetPropertyValue(session, task, "Title", new[] { "b", "a", "b" });
+
+            Assert.Equal(42L, task.Count);
+            Assert.True(task.Done);
+            Assert.Null(task.Amount);
+            Assert.Equal(due, task.Due);
+            Assert.Equal("a, b", task.Title);
+        }
+
+        [Fact]
+        public void UserDefinedPropertyIsResolvedByNameAndKind()
+        {
+            var element = new IElement();
+            var estimate = new IPropertyType { Name = "Estimate", Type = PropertyTypeType.PTT_NUMERICPROPERTY };
+            new IProperty { PropertyType = estimate, ValueAsLong = 8, Parent = element };
+            var resolver = new UserDefinedPropertyResolver(new RiaSession(new SessionInfo()));
+
+            Assert.Equal(8L, resolver.GetPropertyValue(element, "Estimate", PropertyTypeKind.Number));
+            Assert.Null(resolver.GetPropertyValue(element, "Estimate", PropertyTypeKind.Boolean));
+            Assert.Null(resolver.GetPropertyValue(element, "Effort", PropertyTypeKind.Number));
+        }
+
+        [Fact]
+        public void HtmlAnswerBecomesPlainText()
+        {
+            string rtf = RtfConverter.ConvertFromHtml("<p>Tom &amp; Jerry</p><p>again</p>", string.Empty, 1.0d);
+
+            Assert.Equal("Tom & Jerry" + Environment.NewLine + "again", RtfConverter.ConvertToPlainText(rtf));
+        }
+
+        [Fact]
+        public void ZipWrittenIsReadBack()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+            try
+            {
+                using (var content = new MemoryStream(Encoding.UTF8.GetBytes("Grüße")))
+                using (var writer = new ZipWriter(path))
+                {
+                    writer.AddDirectory("empty");
+                    writer.AddFile("docs/note.txt", content);
+                }
+
+                using (var reader = new ZipReader(path))
+                {
+                    var note = (MemoryStream)reader.GetZippedFile("docs/note.txt");
+                    Assert.Equal("Grüße", Encoding.UTF8.GetString(note.ToArray()));
+                    Assert.Equal(new[] { "note.txt" }, reader.GetZippedFiles().Select(f => f.Name));
+                    Assert.True(reader.ExistsDirectory("docs"));
+                    Assert.Null(reader.GetZippedFile("docs/other.txt"));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
