@@ -17,5 +17,36 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         /// </summary>
         [DataMember]
         public ViewDataCollection<BlueProjectViewData> BlueProjects { get; set; }
+
+        [DataMember]
+        public string OracleUser { get; set; }
+        [DataMember]
+        public string OracleHost { get; set; }
+        [DataMember]
+        public string OraclePort { get; set; }
+        [DataMember]
+        public string OracleService { get; set; }
+        [DataMember]
+        public string OracleUserPassword { get; set; }
+        [DataMember]
+        public string OracleSchema { get; set; }
+        [DataMember]
+        public long SelectedProjectId { get; set; }
+        [DataMember]
+        public bool IsConnected { get; set; }
+        [DataMember]
+        public bool IsConnecting { get; set; }
+        [DataMember]
+        public bool IsImportInProgress { get; set; }
+        [DataMember]
+        public string ContentPath { get; set; }
+        [DataMember]
+        public bool ImportSucceeded { get; set; }
+        [DataMember]
+        public bool ImportFailed { get; set; }
+        [DataMember]
+        public string ImportStatus { get; set; }
+        [DataMember]
+        public bool ImportHasWarnings { get; set; }
     }
 }

@@ -4,12 +4,14 @@ using Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportVie
 
 namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportViewDatas
 {
-    /// <summary>
-    /// This type declares no members, so an instance serializes with only the data it inherits from
-    /// ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/BlueProductImportComponent/BlueProductImportViewDatas")]
     public class BlueProjectViewData : ViewData
     {
+        [DataMember]
+        public long ProjectId { get; set; }
+        [DataMember]
+        public string ProjectName { get; set; }
+        [DataMember]
+        public long ProjectState { get; set; }
     }
 }

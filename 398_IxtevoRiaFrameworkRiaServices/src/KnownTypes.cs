@@ -30,7 +30,27 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// </summary>
         public static IEnumerable<Type> GetImplementations(Type baseType)
         {
-            return ExportedTypes.Where(t => t.IsClass && !t.IsAbstract && baseType.IsAssignableFrom(t));
+            return ExportedTypes.Where(t => IsImplementation(t, baseType));
+        }
+
+        /// <summary>
+        /// A type whose base types can't be loaded (e.g. WPF types where the runtime has no WPF)
+        /// is no implementation of anything the host can use.
+        /// </summary>
+        private static bool IsImplementation(Type type, Type baseType)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && baseType.IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                return false;
+            }
         }
 
         private static List<Type> ReadExportedTypes()

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         {
             // Source types 0, 1, 14 and 15 map to text; any type not listed returns false with
             // Text still in the out value.
-            propertyTypeType = PropertyTypeType.Text;
+            propertyTypeType = PropertyTypeType.PTT_STRINGPROPERTY;
 
             switch( bluePropertyType)
             {
@@ -76,15 +76,15 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                     break;
 
                 case 2:
-                    propertyTypeType = PropertyTypeType.Boolean;
+                    propertyTypeType = PropertyTypeType.PTT_BOOLEANPROPERTY;
                     return true;
 
                 case 3:
-                    propertyTypeType = PropertyTypeType.Enumeration;
+                    propertyTypeType = PropertyTypeType.PTT_ENUMPROPERTY;
                     return true;
 
                 case 8:
-                    propertyTypeType = PropertyTypeType.DateTime;
+                    propertyTypeType = PropertyTypeType.PTT_DATETIMEPROPERTY;
                     return true;
 
                 case 14:
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             PropertyTypeInfo sourcePropertyType,
             IList<string> knownPropertyTypeNames)
         {
-            return stereoType.CreatePropertyType( session, sourcePropertyType, PropertyTypeType.Enumeration, knownPropertyTypeNames)
+            return stereoType.CreatePropertyType( session, sourcePropertyType, PropertyTypeType.PTT_ENUMPROPERTY, knownPropertyTypeNames)
                 as IEnumPropertyType;
         }
 
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 // sharing the same list pick a different suffix.
                 if (!knownPropertyTypeNames.Any( i => i.Equals( uniqueName)))
                 {
-                    if (type == PropertyTypeType.Enumeration)
+                    if (type == PropertyTypeType.PTT_ENUMPROPERTY)
                         result = stereoType.CreateEnumPropertyType( session, sourcePropertyType, uniqueName, knownPropertyTypeNames);
                     else
                         result = stereoType.CreateSimplePropertyType( session, sourcePropertyType, uniqueName, type, knownPropertyTypeNames);
@@ -170,17 +170,17 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 IProperty defaultProperty = result.CreateDefaultValue();
                 switch (type)
                 {
-                    case PropertyTypeType.Text:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
                         defaultProperty.ValueAsString = sourcePropertyType.Default;
                         break;
 
-                    case PropertyTypeType.Boolean:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         // Any default other than "0" is read as true, so "false" or "no" also
                         // become true.
                         defaultProperty.ValueAsBool = sourcePropertyType.Default != "0";
                         break;
 
-                    case PropertyTypeType.DateTime:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         // The default is parsed with the current culture; if parsing fails, the
                         // default value entity is still created and saved without a date.
                         if (DateTime.TryParse(sourcePropertyType.Default, out DateTime dateTime))
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                                                                string           uniqueName,
                                                                IList<string>    knownPropertyTypeNames)
         {
-            var result = stereoType.InitPropertyTypeInstance(PropertyTypeType.Enumeration, uniqueName) as IEnumPropertyType;
+            var result = stereoType.InitPropertyTypeInstance(PropertyTypeType.PTT_ENUMPROPERTY, uniqueName) as IEnumPropertyType;
             session.Save( result);
 
             int pos = 0;
@@ -234,7 +234,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                                                               string           name)
         {
             IPropertyType result =
-                type == PropertyTypeType.Enumeration
+                type == PropertyTypeType.PTT_ENUMPROPERTY
                     ? new IEnumPropertyType()
                     : new IPropertyType();
 
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                                                       string             sourcePropertyTypeName)
         {
             return propertyType.IsTargetPropertyType<IEnumPropertyType>(
-                sourcePropertyTypeName, PropertyTypeType.Enumeration);
+                sourcePropertyTypeName, PropertyTypeType.PTT_ENUMPROPERTY);
         }
 
         internal static bool IsTargetPropertyType<TEntityType>(this IPropertyType  propertyType,
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 bool storageHasDefaultValue = target.DefaultValue != null;
                 switch (propertyTypeType)
                 {
-                    case PropertyTypeType.Text:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
 
                         // Whitespace-only source defaults compare equal to an empty or missing
                         // stored default.
@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                         }
                         break;
                         
-                    case PropertyTypeType.Boolean:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         // As in CreateSimplePropertyType, everything except "0" counts as true,
                         // including a null or empty source default. A stored default with no value
                         // compares as false.
@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                         }
                         break;
                         
-                    case PropertyTypeType.DateTime:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         DateTime?  defaultDateTimeValue = storageHasDefaultValue
                                                     ? target.DefaultValue.ValueAsDateTime
                                                     : null;
@@ -403,7 +403,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 MetaPropertyTypeId = source.Identifier,
                 PropertyTypeId     = target.Id,
                 IsNew              = isNew,
-                PropertyType       = PropertyTypeType.Enumeration,
+                PropertyType       = PropertyTypeType.PTT_ENUMPROPERTY,
                 IsSameDefaultValue = true
             };
 
@@ -446,7 +446,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         /// Returns defaultValue only when the input is null or empty; any other input is treated as
         /// a day count and converted to ticks.
         /// </summary>
-        internal static long GetAsManDays(string value, long defaultValue)
+        internal static long GetAsManDays(this string value, long defaultValue)
         {
             if (string.IsNullOrEmpty(value))
                 return defaultValue;

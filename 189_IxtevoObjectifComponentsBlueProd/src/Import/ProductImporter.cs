@@ -8,6 +8,7 @@ using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 
 namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices.Import
@@ -113,7 +114,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         {
             using (var session = new RiaSession(this.sessionInstance.SessionInfo, this.sessionInstance.Identity))
             {
-                var sessionId = session.GetSessionId();
+                var sessionId = MappingUtils.GetSessionId(session);
                 Logger.InfoFormat("  importing relationships [s: {0}]", sessionId);
 
                 session.BeginTransaction(ImportSettings.DefaultIsolationLevel);

@@ -19,6 +19,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using log4net;
+using PropertyTypeType = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PropertyTypeType;
+using FileInfo = System.IO.FileInfo;
 
 namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices.Import
 {
@@ -606,7 +608,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 }
 
                 IProperty property;
-                if (propType.Type == PropertyTypeType.EnumValue)
+                if (propType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     property = CreateEnumValueProperty(requirement, prop.EnumValue, targetPropertyType, propType as IEnumPropertyType);
                 }
@@ -632,15 +634,15 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             IProperty prop = new IProperty { Parent = requirement.Instance, PropertyType = propertyType };
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Text:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     prop.ValueAsString = GetLongString(requirement.Name, reqOid, bluePropertyValue, bluePropertyLongValueId);
                     break;
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     // Any value other than the string "0" becomes true, including an empty value
                     // or null.
                     prop.ValueAsBool = bluePropertyValue != "0";
                     break;
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     DateTime parsedDateTime;
                     // A date that cannot be parsed leaves the property with no value, but the
                     // property is still returned and saved.
@@ -659,16 +661,16 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             IProperty prop = new IProperty { Parent = requirement.Instance, PropertyType = propertyType };
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Text:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     prop.ValueAsString = defaultValue as string;
                     break;
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     // The casts expect SourceDefaultValue to hold a bool, a DateTime or null that
                     // matches the property type. Any other boxed type throws here and fails the
                     // whole transaction attempt.
                     prop.ValueAsBool = (bool?)defaultValue;
                     break;
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     prop.ValueAsDateTime = (DateTime?)defaultValue;
                     break;
             }
@@ -721,7 +723,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 }
 
                 IProperty propertyWithDefaultValue;
-                if (propType.Type == PropertyTypeType.EnumValue)
+                if (propType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     propertyWithDefaultValue = CreateEnumValueProperty(requirement, (long?)importedPropertyTypeInfo.SourceDefaultValue, importedPropertyTypeInfo, propType as IEnumPropertyType);
                 }

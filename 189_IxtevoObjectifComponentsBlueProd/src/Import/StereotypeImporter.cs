@@ -16,6 +16,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;
 using System.Data;
 using RiaServices = Ixtevo.RiaFramework.RiaServices;
+using PropertyTypeType = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PropertyTypeType;
 
 namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices.Import
 {
@@ -466,7 +467,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 				MetaPropertyTypeId = sourcePriority.Identifier,
 				PropertyTypeId = targetPriority.Id,
 				IsNew = false,
-				PropertyType = PropertyTypeType.ENUM,
+				PropertyType = PropertyTypeType.PTT_ENUMPROPERTY,
 				IsSameDefaultValue = true
 			};
 
@@ -525,7 +526,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 				{
 					bool isNewPropertyType = false;
 					IPropertyType propertyType = stereoType.GetContextPropertyTypes(context)
-						.FirstOrDefault(i => MappingUtils.IsTargetPropertyType(i, sourcePropertyType.Name, mappedPropertyType));
+						.FirstOrDefault(i => MappingUtils.IsTargetPropertyType<IPropertyType>(i, sourcePropertyType.Name, mappedPropertyType));
 					if (propertyType is null)
 					{
 						isNewPropertyType = true;
