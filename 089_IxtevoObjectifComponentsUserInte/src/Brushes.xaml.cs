@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
   using System.Windows;
   using System.Windows.Markup;
 
-  using global::UiCore.HelperClasses;
 
   /// <summary>
   /// Definitions of the brushes which are used to create the environment color tones in MOIN-SysML 1.0.

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <typeparam name="T"></typeparam>
 		/// <param name="child"></param>
 		/// <returns></returns>
-		public static T TryFindParent<T>(DependencyObject child) where T : DependencyObject
+		public static T TryFindParent<T>(this DependencyObject child) where T : DependencyObject
 		{
 			//get parent item
 			var parentObject = GetParentObject(child);
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <typeparam name="T"></typeparam>
 		/// <param name="child"></param>
 		/// <returns></returns>
-		public static T TryFindParent<T>(DependencyObject child, Type abortAtType) where T : DependencyObject
+		public static T TryFindParent<T>(this DependencyObject child, Type abortAtType) where T : DependencyObject
 		{
 			//get parent item
 			var parentObject = GetParentObject(child);
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <param name="child"></param>
 		/// <param name="parentName">present parent name</param>
 		/// <returns></returns>
-		public static T TryFindParent<T>(DependencyObject child, string parentName) where T : DependencyObject
+		public static T TryFindParent<T>(this DependencyObject child, string parentName) where T : DependencyObject
 		{
 			//get parent item
 			var parentObject = GetParentObject(child);
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// that type gives null. An ancestor that is both TAncestor and TAbortAtAncestor is still
 		/// returned. Any exception becomes null.
 		/// </summary>
-		public static TAncestor FindAncestor<TAncestor, TAbortAtAncestor>(DependencyObject startElement) where TAncestor : class where TAbortAtAncestor : class
+		public static TAncestor FindAncestor<TAncestor, TAbortAtAncestor>(this DependencyObject startElement) where TAncestor : class where TAbortAtAncestor : class
 		{
 			if (null == startElement) return null;
 			try
@@ -203,12 +203,12 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <summary>
 		/// The search stops at the first Window, matching the other visual overloads.
 		/// </summary>
-		public static TAncestor FindVisualAncestor<TAncestor>(DependencyObject startElement, Predicate<TAncestor> predicate) where TAncestor : class
+		public static TAncestor FindVisualAncestor<TAncestor>(this DependencyObject startElement, Predicate<TAncestor> predicate) where TAncestor : class
 		{
 			return FindVisualAncestor<TAncestor, Window>(startElement, predicate);
 		}
 
-		public static TAncestor FindVisualAncestor<TAncestor>(DependencyObject startElement) where TAncestor : class
+		public static TAncestor FindVisualAncestor<TAncestor>(this DependencyObject startElement) where TAncestor : class
 		{
 			return FindVisualAncestor<TAncestor>(startElement, null);
 		}
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <summary>
 		/// Logical-tree search that stops at the first Window.
 		/// </summary>
-		public static TAncestor FindAncestor<TAncestor>(DependencyObject startElement) where TAncestor : class
+		public static TAncestor FindAncestor<TAncestor>(this DependencyObject startElement) where TAncestor : class
 		{
 			return FindAncestor<TAncestor, Window>(startElement);
 		}
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// Depth-first preorder search that returns the first match found. The parent itself is
 		/// never tested.
 		/// </summary>
-		public static TDescendant FindChild<TDescendant>(DependencyObject parent) where TDescendant : DependencyObject
+		public static TDescendant FindChild<TDescendant>(this DependencyObject parent) where TDescendant : DependencyObject
 		{
 			if (null == parent) return null;
 			TDescendant descendant = null;
@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// </summary>
 		/// <param name="child">The item to be processed.</param>
 		/// <returns>The submitted item's parent, if available. Otherwise null.</returns>
-		public static DependencyObject GetParentObject(DependencyObject child)
+		public static DependencyObject GetParentObject(this DependencyObject child)
 		{
 			// Lookup order is content parent, then logical parent, then visual parent. Changing it
 			// changes which path every TryFindParent overload climbs.
@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <typeparam name="T">The type of the child.</typeparam>
 		/// <param name="depObj">The <see cref="DependencyObject"/> to search through.</param>
 		/// <returns>All <see cref="DependencyObject"/> matching the type <typeparamref name="T"/>.</returns>
-		public static IEnumerable<T> FindVisualChildren<T>(DependencyObject depObj) where T : DependencyObject
+		public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject depObj) where T : DependencyObject
 		{
 			// Lazy preorder enumeration. Descendants of a matching child are still yielded, so
 			// nested matches all appear.
@@ -413,7 +413,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <param name="parent">The <see cref="DependencyObject"/> to search through.</param>
 		/// <param name="name">The name of the child.</param>
 		/// <returns>Returns the child, if one could be determined; otherwise null.</returns>
-		public static T FindVisualChildByName<T>(DependencyObject parent, string name) where T : DependencyObject
+		public static T FindVisualChildByName<T>(this DependencyObject parent, string name) where T : DependencyObject
 		{
 			// A name hit whose type is not T returns null from this level and skips its later
 			// siblings. Outer levels then keep searching.
@@ -500,7 +500,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <typeparam name="TChild">The type of the child to search in.</typeparam>
 		/// <param name="element">The <see cref="DependencyObject"/> to search through.</param>
 		/// <returns>Returns all childs of type <typeparamref name="TChild"/>; otherwise null.</returns>
-		public static List<TChild> FindAllChildren<TChild>(DependencyObject element) where TChild : DependencyObject
+		public static List<TChild> FindAllChildren<TChild>(this DependencyObject element) where TChild : DependencyObject
 		{
 			// The result includes element itself when it is a TChild, followed by logical
 			// descendants in preorder.
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <param name="start">The start <see cref="DependencyObject"/>.</param>
 		/// <param name="end">The end <see cref="DependencyObject"/>.</param>
 		/// <returns>Returns a child range between of to given elements; otherwise null.</returns>
-		public static List<TChild> FindChildRange<TChild>(DependencyObject element, TChild start, TChild end) where TChild : DependencyObject
+		public static List<TChild> FindChildRange<TChild>(this DependencyObject element, TChild start, TChild end) where TChild : DependencyObject
 		{
 			var children = FindAllChildren<TChild>(element);
 			if (ReferenceEquals(children, null))
@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		 * for focusability until it finds the last child that can accept focus.
 		 * Will always select the first focusable child where there are multiple in the same branch.
 		 */
-		public static IInputElement GetLeafFocusableChild(IInputElement fe)
+		public static IInputElement GetLeafFocusableChild(this IInputElement fe)
 		{
 			// Repeatedly descends into the first focusable child until none is left. Returns null
 			// when fe has no focusable child at all.

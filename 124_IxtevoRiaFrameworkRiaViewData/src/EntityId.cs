@@ -16,6 +16,11 @@ namespace Ixtevo.RiaFramework.RiaViewData
     {
         #region ctor
 
+        public EntityId(string entityTypeId, string id) :
+            this(entityTypeId, id, 0)
+        {
+        }
+
         public EntityId(string entityTypeId, string id, long version) :
             this(entityTypeId, entityTypeId, id, version, null)
         {

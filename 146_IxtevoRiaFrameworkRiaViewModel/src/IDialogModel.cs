@@ -75,5 +75,6 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         new EntityId ContextEntityId { get; set; }
         bool IsReadOnly { get; set; }
         string Name { get; }
+        Func<EntityId, IGraphNodeElementViewModel> CreateNewNodeFunction { get; set; }
     }
 }

@@ -51,6 +51,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Dictionary<string, string> Localizations { get; }
         string DisplayNameFallback { get; }
         IEnumerable<CommandCreatingTypesAttribute> CommandCreatingTypes { get; }
+        long Weight { get; }
+        byte[] Icon { get; }
     }
 
     /// <summary>

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions
     /// </summary>
     /// <param name="dateAsString">The formatted date as string</param>
     /// <returns>The splitted date</returns>
-    public static string[] GetSplittedDate(string dateAsString)
+    public static string[] GetSplittedDate(this string dateAsString)
     {
       // Blank input gives a single empty segment, so callers always see at least one element and
       // take the "now" path.

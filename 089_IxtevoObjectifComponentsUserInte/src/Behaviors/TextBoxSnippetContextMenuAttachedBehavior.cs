@@ -16,6 +16,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Services
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using LocalizationManager = Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors;
 

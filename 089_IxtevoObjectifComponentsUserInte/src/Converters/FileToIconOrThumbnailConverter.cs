@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
   using System.Windows.Data;
   using System.Windows.Media.Imaging;
 
-  using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCoreCommon;
+  using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControlsCommon;
 
   /// <summary>Converter for conversion given filepath <see cref="string"/> to a <see cref="System.Windows.Media.ImageSource"/> icon.</summary>
   public class FileToIconOrThumbnailConverter : IMultiValueConverter

@@ -6,6 +6,7 @@ using System.Windows.Data;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
 {
+    using Colors = System.Windows.Media.Colors;
     /// <summary>
     /// Multi-value converter that picks a background brush by comparing a value with the value it
     /// replaces. It derives from FrameworkElement so the three brushes can be dependency properties

@@ -8,6 +8,7 @@ using System.Windows.Media;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
 {
+    using Colors = System.Windows.Media.Colors;
     public class StereoTypeNameToBrushConverter : IValueConverter
     {
         public static StereoTypeNameToBrushConverter Instance = new StereoTypeNameToBrushConverter();

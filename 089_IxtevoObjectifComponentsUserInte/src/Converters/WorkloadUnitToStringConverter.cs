@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
                 // code 0, the man-days label, instead of being blanked.
                 if (!long.TryParse(value.ToString(), out valueLong))
                 {
-                    ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_|WorkloadUnitToStringConverter_Exceptions_CannotConvertInputValue"));
+                    ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_|WorkloadUnitToStringConverter_Exceptions_CannotConvertInputValue", null));
                     valueLong = 0;
                 }
                 value = valueLong;

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.DelayBindings
 				if (controller.TargetProperty == targetProperty)
 				{
 					controller.ClearBinding();
-					controllers.Remove(controller);
+					pDelayBindingControllers.Remove(controller);
 					break;
 				}
 			}

@@ -346,7 +346,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             XmlNode genericDynamicExtensionGroupNode = GetGroupNode(targetDocument, targetGroupName) ?? GetGroupNode(sourceXmlConfiguration, targetGroupName);
             if (genericDynamicExtensionGroupNode == null)
             {
-                XmlConfigurationHelpers.CreateNodeFromPrototype(targetDocument, targetNode, "Group", "Name", targetGroupName, ref genericDynamicExtensionGroupNode);
+                XmlConfigurationHelpers.CreateNodeFromPrototype(targetDocument, targetNode, "Group", "Name", targetGroupName, out genericDynamicExtensionGroupNode);
                 if (setupDefaultGroupNode != null)
                 {
                     setupDefaultGroupNode(genericDynamicExtensionGroupNode);
@@ -357,13 +357,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                 string genericDynamicExtensionGroup = genericDynamicExtensionGroupNode.Attributes["Group"].Value;
                 XmlNode genericDynamicExtensionGroupNodeToAppendTo = GetGroupNode(targetDocument, genericDynamicExtensionGroup) ?? GetGroupNode(sourceXmlConfiguration, genericDynamicExtensionGroup);
 
-                XmlConfigurationHelpers.EnsureNodeExists(targetDocument, targetNode, genericDynamicExtensionGroupNodeToAppendTo, "Group", "Name", ref targetNode);
+                XmlConfigurationHelpers.EnsureNodeExists(targetDocument, targetNode, genericDynamicExtensionGroupNodeToAppendTo, "Group", "Name", out targetNode);
             }
             else
             {
                 targetNode = rootNode;
             }
-            XmlConfigurationHelpers.EnsureNodeExists(targetDocument, targetNode, genericDynamicExtensionGroupNode, "Group", "Name", ref targetGroup);
+            XmlConfigurationHelpers.EnsureNodeExists(targetDocument, targetNode, genericDynamicExtensionGroupNode, "Group", "Name", out targetGroup);
 
             return targetGroup;
         }
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                         {
                             XmlConfigurationHelpers.CreateNodeFromPrototype(targetDocument, rootNode,
                                                                             "Group", "Name",
-                                                                            commandNodeGroup, ref commandGroupNode);
+                                                                            commandNodeGroup, out commandGroupNode);
                         }
 
                         // A group with its own Group attribute is nested under that parent group,
@@ -474,7 +474,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                             XmlNode parentGroup = GetGroupNode(targetDocument, commandGroupNodeGroup) ??
                                                   GetGroupNode(sourceXmlConfiguration, commandGroupNodeGroup);
                             XmlConfigurationHelpers.EnsureNodeExists(targetDocument, rootNode, parentGroup,
-                                                    "Group", "Name", ref lastTargetNode);
+                                                    "Group", "Name", out lastTargetNode);
                         }
                         else
                         {
@@ -482,7 +482,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                         }
 
                         XmlNode targetGroup = null;
-                        XmlConfigurationHelpers.EnsureNodeExists(targetDocument, lastTargetNode, commandGroupNode, "Group", "Name", ref targetGroup);
+                        XmlConfigurationHelpers.EnsureNodeExists(targetDocument, lastTargetNode, commandGroupNode, "Group", "Name", out targetGroup);
                         XmlConfigurationHelpers.ImportAndAppendNodeToParentNode(targetDocument, targetGroup, commandNode);
 
                         // Reset so the next command starts again from the root rather than from

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions {
         /// <param name="itemsControl">The ItemsControl.</param>
         /// <param name="item">The item that shall be scrolled to.</param>
         /// <param name="topOffset">The offset</param>
-        public static bool ScrollToTopOfView(ItemsControl itemsControl, FrameworkElement item, double topOffset) {
+        public static bool ScrollToTopOfView(this ItemsControl itemsControl, FrameworkElement item, double topOffset) {
             var contentPresenter = item as ContentPresenter ??
                                    UiHelper.TryFindParent<ContentPresenter>(item, typeof(ItemsControl));
             // Returns false without scrolling when no ScrollViewer is found, so the caller can

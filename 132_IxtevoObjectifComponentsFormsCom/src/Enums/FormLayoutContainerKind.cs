@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
     public enum FormLayoutContainerKind
     {
         ModalDialog,
-        DocumentPane
+        DocumentPane,
+        TaskArea
     }
 }

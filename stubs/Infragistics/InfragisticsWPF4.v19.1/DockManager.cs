@@ -54,6 +54,8 @@ namespace Infragistics.Windows.DockManager
             "FloatingSize", typeof(Size), typeof(XamDockManager), new FrameworkPropertyMetadata(Size.Empty));
 
         public static readonly ResourceKey MenuItemSeparatorStyleKey = new ComponentResourceKey(typeof(XamDockManager), nameof(MenuItemSeparatorStyleKey));
+        /// <summary>The padding of the real dock manager (a ContentControl); this panel reads it but lays out without it.</summary>
+        public static readonly DependencyProperty PaddingProperty = Control.PaddingProperty.AddOwner(typeof(XamDockManager));
 
         private readonly Dictionary<SplitPane, ToolWindow> toolWindows = new Dictionary<SplitPane, ToolWindow>();
         private FrameworkElement content;
@@ -67,6 +69,12 @@ namespace Infragistics.Windows.DockManager
         }
 
         public ObservableCollection<SplitPane> Panes { get; }
+
+        public Thickness Padding
+        {
+            get { return (Thickness)GetValue(PaddingProperty); }
+            set { SetValue(PaddingProperty, value); }
+        }
 
         /// <summary>The content pane activated last.</summary>
         public ContentPane ActivePane { get; internal set; }

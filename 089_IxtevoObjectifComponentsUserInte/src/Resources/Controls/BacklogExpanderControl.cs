@@ -14,6 +14,7 @@ using Ixtevo.RiaFramework.RiaXamlView;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls {
+    using Colors = System.Windows.Media.Colors;
     /// <summary>
     /// Expander for one backlog section. It sizes itself from its row count and its sibling count
     /// in the parent ItemsControl, tracks a workload state, and expands on header double click or

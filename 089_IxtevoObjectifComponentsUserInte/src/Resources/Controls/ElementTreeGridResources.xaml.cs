@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Editors;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Extensions;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         }
 
         /// <summary>
-        /// Gets or sets the OverlayIcon, the NoIcon value is the default one
+        /// Gets or sets the OverlayIcon, the None value is the default one
         /// </summary>
         public IconOverlay OverlayIcon
         {
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 }
             }
 
-            if (OverlayIcon != IconOverlay.NoIcon)
+            if (OverlayIcon != IconOverlay.None)
             {
                 // The overlay key uses the enum member name, so each IconOverlay value needs a
                 // matching '<value>IconBase' brush resource.

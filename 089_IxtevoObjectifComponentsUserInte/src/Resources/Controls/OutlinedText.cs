@@ -7,6 +7,7 @@ using System.Globalization;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls
 {
+    using Colors = System.Windows.Media.Colors;
     /// <summary>
     /// A text with a stroke around it, similar to a Label element.
     /// You can animate stroke thickness and color.

@@ -8,6 +8,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         NorthEast,
         NorthWest,
         SouthEast,
-        SouthWest
+        SouthWest,
+        Default
     }
 }
