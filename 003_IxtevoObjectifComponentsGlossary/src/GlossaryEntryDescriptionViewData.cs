@@ -10,5 +10,10 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/GlossaryComponent/GlossaryViewDatas")]
     public class GlossaryEntryDescriptionViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string GlossaryEntryDescription { get; set; }
     }
 }

@@ -4,11 +4,15 @@ using System.Runtime.Serialization;
 namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas
 {
     /// <summary>
-    /// An empty contract still serializes whatever the ViewData base declares, using this
-    /// namespace.
+    /// A row of the glossary list: the entry's name and its description as plain text.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/GlossaryComponent/GlossaryViewDatas")]
     public class GlossaryEntryViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string GlossaryEntryDescriptionAsPlainText { get; set; }
     }
 }

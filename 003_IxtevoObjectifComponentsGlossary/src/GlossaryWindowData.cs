@@ -10,6 +10,9 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/GlossaryComponent/GlossaryViewDatas")]
     public class GlossaryWindowData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+
         /// <summary>
         /// Only members marked DataMember are serialized; unmarked properties are dropped.
         /// </summary>

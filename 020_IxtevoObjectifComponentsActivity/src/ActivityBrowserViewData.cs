@@ -17,6 +17,9 @@ namespace Ixtevo.Objectif.Components.ActivityBrowserComponent.ActivityBrowserVie
     {
         #region Persisted Attributes
 
+        [DataMember]
+        public EntityId EntityIdToPreload { get; set; }
+
         #endregion
 
         #region Computed Attributes

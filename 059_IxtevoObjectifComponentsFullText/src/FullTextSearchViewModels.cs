@@ -580,10 +580,11 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewM
 namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewModels.Commands
 {
 	/// <summary>
-	/// The command is offered only on project view models and requires the CreateElement access
-	/// right.
+	/// The command is offered on project view models and on their search view, where it runs, and
+	/// requires the CreateElement access right.
 	/// </summary>
 	[CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ProjectViewModel")]
+	[CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.ProjectSearchViewModel")]
 	[CommandPosition(100)]
 	[CommandRequiredAccessRight(AccessKind.Create)]
 	public class ProjectSearchExtensionsSearchCommand : ExecuteCmd<ViewModel>

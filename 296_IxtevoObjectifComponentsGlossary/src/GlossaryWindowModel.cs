@@ -237,6 +237,6 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels
 		/// <summary>
 		/// Checks the Import right, even though this property gates export.
 		/// </summary>
-		public bool HasExportImportRights => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.Import);
+		public bool HasExportImportRights => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.SxmiImport);
 	}
 }

@@ -15,5 +15,17 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewDatas {
             get;
             set;
         }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
     }
 }

@@ -14,5 +14,29 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewDatas {
             get;
             set;
         }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeHierarchy {
+            get;
+            set;
+        }
     }
 }

@@ -43,5 +43,17 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewD
 
         [DataMember]
         public string CurrentStateName { get; set; }
+
+        [DataMember]
+        public string ContextName { get; set; }
+
+        [DataMember]
+        public bool IsExternalSearchResult { get; set; }
+
+        [DataMember]
+        public string Identifier { get; set; }
+
+        [DataMember]
+        public string QualifiedTechnicalName { get; set; }
     }
 }

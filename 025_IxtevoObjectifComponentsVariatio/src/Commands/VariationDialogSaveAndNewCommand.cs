@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Comm
             PaneService.FocusFirstElement(result);
 
             // remove ViewModel form Factory
-            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, removeAssignedViewModels: true);
+            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, withChildren: true);
 
         }
         public void BeginExecute(ViewModel contextViewModel, object contextView)

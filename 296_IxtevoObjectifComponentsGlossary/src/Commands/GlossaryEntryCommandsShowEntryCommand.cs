@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
                         if (glossaryWindowModel.SelectedGlossaryEntryDescription != null)
                         {
                             (new GlossaryEntryDescriptionViewInsertOrUpdateDescriptionCommand()).
-                                Execute(glossaryWindowModel.SelectedGlossaryEntryDescription);
+                                Execute(glossaryWindowModel.SelectedGlossaryEntryDescription, null);
                         }
 
                         break;
