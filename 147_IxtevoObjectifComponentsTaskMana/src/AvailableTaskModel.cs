@@ -7,6 +7,8 @@ using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Commands;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Handlers;
 using Ixtevo.Objectif.Components.CoreComponent;
+using CoreViewDatas = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using CoreViewServices = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 

@@ -135,7 +135,7 @@ public class GuidelineChapterViewModel : ValidatingViewModel
     /// Add items to this collection using AddItemRequests.AddItemTo_ModelName_
     /// <param name="localInitialization">Create a child viewmodel instance only locally.</param>
     /// </summary>
-    public GuidelineLinkViewModel CreateItemInFurtherLinks(bool localInitialization)
+    public GuidelineLinkViewModel CreateItemInFurtherLinks(bool localInitialization = true)
     {
         GuidelineLinkViewModel child;
         if (localInitialization)
@@ -169,7 +169,7 @@ public class GuidelineChapterViewModel : ValidatingViewModel
     /// Add items to this collection using AddItemRequests.AddItemTo_ModelName_
     /// <param name="localInitialization">Create a child viewmodel instance only locally.</param>
     /// </summary>
-    public GuidelineReferenceItemViewModel CreateItemInChildReferenceItems(bool localInitialization)
+    public GuidelineReferenceItemViewModel CreateItemInChildReferenceItems(bool localInitialization = true)
     {
         GuidelineReferenceItemViewModel child;
         if (localInitialization)

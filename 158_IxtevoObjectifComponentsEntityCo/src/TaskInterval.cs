@@ -10,6 +10,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         EveryMonth,
         EveryQuarter,
         EveryYear,
-        Once
+        Once,
+        OneMinutePlusOneSecond,
+        FifteenMinutes
     }
 }

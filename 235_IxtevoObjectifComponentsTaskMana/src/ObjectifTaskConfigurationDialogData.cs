@@ -1,6 +1,8 @@
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas
 {
+    using System;
     using System.Runtime.Serialization;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.RiaFramework.RiaViewData;
 
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/TaskManagerComponent/TaskManagerViewDatas")]
@@ -20,5 +22,32 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas
         /// </summary>
         [DataMember]
         public TaskAvailableGeneratedDocumentTemplatesListViewData TaskAvailableGeneratedDocumentTemplatesList { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public DateTime Start { get; set; }
+        [DataMember]
+        public DateTime? End { get; set; }
+        [DataMember]
+        public TaskInterval Interval { get; set; }
+        [DataMember]
+        public string TaskTypeFullName { get; set; }
+        [DataMember]
+        public string ExtendedTaskConfigurationAsXml { get; set; }
+        [DataMember]
+        public string ErrorLog { get; set; }
+        [DataMember]
+        public bool Disabled { get; set; }
+        [DataMember]
+        public DateTime? LastExecution { get; set; }
+        [DataMember]
+        public string ContextElementName { get; set; }
+        [DataMember]
+        public EntityId ContextElementId { get; set; }
+        [DataMember]
+        public bool IsOneMinuteIntervalAllowed { get; set; }
+        [DataMember]
+        public EntityId GeneratedDocumentTemplateId { get; set; }
     }
 }

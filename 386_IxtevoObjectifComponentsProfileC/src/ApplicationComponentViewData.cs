@@ -1,5 +1,6 @@
 #region
 
+using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -18,5 +19,12 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
         /// </summary>
         [DataMember]
         public ViewDataCollection<ApplicationViewTypeViewData> ViewTypes { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public bool IsCoreComponent { get; set; }
+        [DataMember]
+        public Guid ComponentUuid { get; set; }
     }
 }

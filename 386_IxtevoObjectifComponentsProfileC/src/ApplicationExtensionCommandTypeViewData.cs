@@ -1,5 +1,6 @@
 #region
 
+using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -7,13 +8,16 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfigurationViewDatas
 {
-    /// <summary>
-    /// Adds no data members, so only the ViewData base fields reach the client.
-    /// </summary>
     [DataContract(
         Namespace = "http://Ixtevo.de/Objectif/Components/ProfileConfigurationComponent/ProfileConfigurationViewDatas")
     ]
     public class ApplicationExtensionCommandTypeViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public EntityId ComponentId { get; set; }
+        [DataMember]
+        public Guid CommandUuid { get; set; }
     }
 }

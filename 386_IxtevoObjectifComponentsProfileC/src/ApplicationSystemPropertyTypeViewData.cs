@@ -7,13 +7,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfigurationViewDatas
 {
-    /// <summary>
-    /// Adds no data members, so only the ViewData base fields are serialized for a property type.
-    /// </summary>
     [DataContract(
         Namespace = "http://Ixtevo.de/Objectif/Components/ProfileConfigurationComponent/ProfileConfigurationViewDatas")
     ]
     public class ApplicationSystemPropertyTypeViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
     }
 }

@@ -18,5 +18,10 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
         /// </summary>
         [DataMember]
         public ViewDataCollection<ApplicationSystemStereoTypeViewData> SubStereotypes { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
     }
 }

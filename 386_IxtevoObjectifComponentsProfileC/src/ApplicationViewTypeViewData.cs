@@ -1,5 +1,6 @@
 #region
 
+using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -43,5 +44,14 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
         /// </summary>
         [DataMember]
         public ViewDataCollection<ApplicationViewTypeCompositionViewData> ChildViewTypeCompositions { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string Type { get; set; }
+        [DataMember]
+        public bool IsProfileRelevant { get; set; }
+        [DataMember]
+        public Guid ViewUuid { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 #region
 
+using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -34,5 +35,10 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 
         [DataMember]
         public ViewDataCollection<ProfileConfigurationViewTypeCompositionViewData> ProfileViewTypeCompositions { get; set; }
+
+        [DataMember]
+        public bool IsActive { get; set; }
+        [DataMember]
+        public Guid ComponentUuid { get; set; }
     }
 }

@@ -7,13 +7,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfigurationViewDatas
 {
-    /// <summary>
-    /// Adds no data members, so only the ViewData base fields reach the client.
-    /// </summary>
     [DataContract(
         Namespace = "http://Ixtevo.de/Objectif/Components/ProfileConfigurationComponent/ProfileConfigurationViewDatas")
     ]
     public class ProfileConfigurationPropertyTypeViewData : ViewData
     {
+        [DataMember]
+        public EntityId PropertyTypeId { get; set; }
     }
 }

@@ -34,5 +34,14 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
         /// </summary>
         [DataMember]
         public ApplicationStereotypesViewData ApplicationStereotypesView { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public bool IsBuildIn { get; set; }
+        [DataMember]
+        public bool IsPrivate { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
     }
 }

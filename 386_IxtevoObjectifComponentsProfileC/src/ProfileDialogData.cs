@@ -19,5 +19,14 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
         /// </summary>
         [DataMember]
         public ElementViewData Element { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public bool IsPrivate { get; set; }
+        [DataMember]
+        public bool IsGlobal { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
     }
 }

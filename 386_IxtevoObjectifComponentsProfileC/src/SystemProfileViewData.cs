@@ -7,14 +7,20 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfigurationViewDatas
 {
-    /// <summary>
-    /// Carries no members of its own, so everything that crosses the wire comes from the ViewData
-    /// base class.
-    /// </summary>
     [DataContract(
         Namespace = "http://Ixtevo.de/Objectif/Components/ProfileConfigurationComponent/ProfileConfigurationViewDatas")
     ]
     public class SystemProfileViewData : ViewData
     {
+        [DataMember]
+        public bool IsBuildIn { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
     }
 }

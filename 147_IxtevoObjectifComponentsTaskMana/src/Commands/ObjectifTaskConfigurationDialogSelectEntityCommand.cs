@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
             {
                 dialogModel.DialogTitleLocalizationKey = "TaskDialog_SelectEntityDialog_Headline";
             }
-            dialogModel.SelectionMode = DialogSelectionMode.SingleSelection;
+            dialogModel.SelectionMode = DialogSelectionMode.Single;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
             else
             {
                 ObjectifTaskConfigurationExtensionViewModel selectedExtension =
-                    dialogModel.SelectedElement.QueryViewModel<ObjectifTaskConfigurationExtensionViewModel>();
+                    ViewModelService.QueryViewModel<ObjectifTaskConfigurationExtensionViewModel>(dialogModel.SelectedElement);
                 contextViewModel.ExecutedExtension = selectedExtension;
 
                 // A name the user has typed is kept; only an empty name is filled from the
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
 
             if (contextViewModel.ContextElementId != null)
             {
-                var entityContext = contextViewModel.ContextElementId.QueryViewModel<EntityContextWithNameViewModel>();
+                var entityContext = ViewModelService.QueryViewModel<EntityContextWithNameViewModel>(contextViewModel.ContextElementId);
                 // Extensions are matched against the stereotype's hierarchical id, so the
                 // element's stereotype id is converted through the menu cache first.
                 string stereoTypeHierarchicalId =

@@ -4,6 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels;
 using Ixtevo.Objectif.Components.CoreComponent;
+using CoreViewServices = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.Commands
 {

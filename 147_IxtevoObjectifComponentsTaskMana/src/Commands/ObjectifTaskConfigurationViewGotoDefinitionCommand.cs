@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
 
             // find entity in current context
             if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(entityId, false) &&
-                !WorkspaceService.TryOpenContextWorkspace(entityId.ContextKind, entityId.ContextId, ref contextMenu, out string errorMessage))
+                !WorkspaceService.TryOpenContextWorkspace(entityId.ContextKind, entityId.ContextId, out contextMenu, out string errorMessage))
             {
                 if (!string.IsNullOrWhiteSpace(errorMessage))
                 {
@@ -49,11 +49,11 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
             // The same precedence as above decides between the project and organization task list.
             if (contextViewModel.ProjectId != null)
             {
-                new ProjectSettingsMenuCommandsShowTasksCommand() { PreSelectedItemId = contextViewModel.EntityId }.Execute(contextMenu);
+                new ProjectSettingsMenuCommandsShowTasksCommand() { PreSelectedItemId = contextViewModel.EntityId }.Execute(contextMenu, contextView);
             }
             else
             {
-                new OrganizationSettingsMenuCommandsShowTasksCommand() { PreSelectedItemId = contextViewModel.EntityId }.Execute(contextMenu);
+                new OrganizationSettingsMenuCommandsShowTasksCommand() { PreSelectedItemId = contextViewModel.EntityId }.Execute(contextMenu, contextView);
             }
         }
     }

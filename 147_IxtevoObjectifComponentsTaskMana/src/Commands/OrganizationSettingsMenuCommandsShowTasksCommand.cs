@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
                 // throws.
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, contextViewModel.GetType());
                 OrganizationTaskConfigurationsPaneModel organizationTaskConfigurationsPaneModel =
-                    contextViewModel.QueryViewModel<OrganizationTaskConfigurationsPaneModel>(ViewModelQueryDepth);
+                    ViewModelService.QueryViewModel<OrganizationTaskConfigurationsPaneModel>(contextViewModel, ViewModelQueryDepth);
                 // The pane is cached first so preselection acts on the cached instance.
                 ViewModelCache.CacheViewModel(organizationTaskConfigurationsPaneModel);
 

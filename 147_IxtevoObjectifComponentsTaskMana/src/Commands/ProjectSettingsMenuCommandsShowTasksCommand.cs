@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
                 // The wait cursor is reset in finally so a failing query never leaves it stuck.
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, contextViewModel.GetType());
                 ProjectTaskConfigurationsPaneModel projectTaskConfigurationsPaneModel =
-                    contextViewModel.QueryViewModel<ProjectTaskConfigurationsPaneModel>(ViewModelQueryDepth);
+                    ViewModelService.QueryViewModel<ProjectTaskConfigurationsPaneModel>(contextViewModel, ViewModelQueryDepth);
                 // Caches the pane before preselection so the cached instance is the one that gets
                 // the selection.
                 ViewModelCache.CacheViewModel(projectTaskConfigurationsPaneModel);

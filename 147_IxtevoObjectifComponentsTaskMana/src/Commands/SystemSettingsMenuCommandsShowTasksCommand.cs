@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
                     return null;
                 }
                 SystemTaskConfigurationsPaneModel systemTaskConfigurationsPaneModel =
-                    dbUserVm.QueryViewModel<SystemTaskConfigurationsPaneModel>(ViewModelQueryDepth);
+                    ViewModelService.QueryViewModel<SystemTaskConfigurationsPaneModel>(dbUserVm, ViewModelQueryDepth);
                 ViewModelCache.CacheViewModel(systemTaskConfigurationsPaneModel);
 
                 return systemTaskConfigurationsPaneModel;

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
         {
             // The dialog model is dropped from the factory when the dialog closes, so the next
             // opening builds a new one.
-            ViewModelService.ViewService.ShowDialog(viewModelToShow, onDialogClosed: (res) => ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow));
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, (res) => ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow));
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

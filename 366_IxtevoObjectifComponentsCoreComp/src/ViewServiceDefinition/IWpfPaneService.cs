@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceD
     /// </summary>
     /// <param name="viewModel"></param>
     /// <param name="allowMultiple"></param>
-    void OpenNavigationPane(ViewModel viewModel, bool allowMultiple);
+    void OpenNavigationPane(ViewModel viewModel, bool allowMultiple = false);
 
     /// <summary>
     ///  Opens browser pane for specific view model in navigation region
