@@ -405,6 +405,56 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             get;
             set;
         }
+
+        /// <summary>
+        /// Gets or sets the z-order of the node on the diagram.
+        /// </summary>
+        [DataMember]
+        public long ZIndex
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the height of the node.
+        /// </summary>
+        [DataMember]
+        public double Height
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the width of the node.
+        /// </summary>
+        [DataMember]
+        public double Width
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the x position of the node.
+        /// </summary>
+        [DataMember]
+        public double X
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the y position of the node.
+        /// </summary>
+        [DataMember]
+        public double Y
+        {
+            get;
+            set;
+        }
         #endregion
     }
 
@@ -422,6 +472,56 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         /// <value>The semantic data of IN node.</value>
         [DataMember]
         public ActivityInitialNodeSemanticViewData ActivityElement
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the z-order of the node on the diagram.
+        /// </summary>
+        [DataMember]
+        public long ZIndex
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the height of the node.
+        /// </summary>
+        [DataMember]
+        public double Height
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the width of the node.
+        /// </summary>
+        [DataMember]
+        public double Width
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the x position of the node.
+        /// </summary>
+        [DataMember]
+        public double X
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the y position of the node.
+        /// </summary>
+        [DataMember]
+        public double Y
         {
             get;
             set;
@@ -447,6 +547,56 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             get;
             set;
         }
+
+        /// <summary>
+        /// Gets or sets the z-order of the node on the diagram.
+        /// </summary>
+        [DataMember]
+        public long ZIndex
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the height of the node.
+        /// </summary>
+        [DataMember]
+        public double Height
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the width of the node.
+        /// </summary>
+        [DataMember]
+        public double Width
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the x position of the node.
+        /// </summary>
+        [DataMember]
+        public double X
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the y position of the node.
+        /// </summary>
+        [DataMember]
+        public double Y
+        {
+            get;
+            set;
+        }
         #endregion
     }
 
@@ -464,6 +614,56 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         /// <value>The semantic data of FF node.</value>
         [DataMember]
         public ActivityFlowFinalNodeSemanticViewData ActivityElement
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the z-order of the node on the diagram.
+        /// </summary>
+        [DataMember]
+        public long ZIndex
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the height of the node.
+        /// </summary>
+        [DataMember]
+        public double Height
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the width of the node.
+        /// </summary>
+        [DataMember]
+        public double Width
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the x position of the node.
+        /// </summary>
+        [DataMember]
+        public double X
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the y position of the node.
+        /// </summary>
+        [DataMember]
+        public double Y
         {
             get;
             set;
@@ -605,6 +805,16 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         #region Properties
         /// <summary>
+        /// Gets or sets the name of the activity diagram.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
         /// Gets or sets the use cases refined by the activity diagram
         /// </summary>
         /// <value>The refining use case relationships</value>
@@ -701,7 +911,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityDecisionNodeSemanticViewData : ViewData
     {
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
 
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
+        {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -710,7 +938,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityInitialNodeSemanticViewData : ViewData
     {
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
 
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
+        {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -719,7 +965,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityFinalNodeSemanticViewData : ViewData
     {
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
 
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
+        {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -728,7 +992,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityFlowFinalNodeSemanticViewData : ViewData
     {
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
 
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
+        {
+            get;
+            set;
+        }
     }
 
     #endregion
@@ -862,6 +1144,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
 
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
+        {
+            get;
+            set;
+        }
         #endregion
     }
 
@@ -1220,6 +1521,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             get;
             set;
         }
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
+        {
+            get;
+            set;
+        }
         #endregion
     }
     /// <summary>
@@ -1246,6 +1566,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         /// <value>The dialog settings.</value>
         [DataMember]
         public DialogSettingsViewData DialogSettings
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// Gets or sets the name of the element.
+        /// </summary>
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Gets or sets the note of the element.
+        /// </summary>
+        [DataMember]
+        public string Note
         {
             get;
             set;

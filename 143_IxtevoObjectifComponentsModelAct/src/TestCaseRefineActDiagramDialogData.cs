@@ -6,11 +6,23 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
     /// <summary>
-    /// Declares no members of its own, so only the members inherited from ViewData are serialized
-    /// for this dialog.
+    /// The dialog that creates an activity diagram refining a test case.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class TestCaseRefineActDiagramDialogData : ViewData
     {
+        [DataMember]
+        public EntityId ParentPackageId
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string ActivityDiagramName
+        {
+            get;
+            set;
+        }
     }
 }

@@ -6,11 +6,23 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
     /// <summary>
-    /// Declares no members of its own. Any new property without [DataMember] is never sent to the
-    /// other side.
+    /// Any new property without [DataMember] is never sent to the other side.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class UseCaseRefineActDiagramDialogData : ViewData
     {
+        [DataMember]
+        public EntityId ParentPackageId
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string ActivityDiagramName
+        {
+            get;
+            set;
+        }
     }
 }

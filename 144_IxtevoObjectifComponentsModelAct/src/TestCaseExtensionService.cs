@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityServices.Filters;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
@@ -101,7 +103,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 var entityId = session.GetEntityId(activityDiagram);
                 if (!entityId.HasWriteAccessKind())
                     throw new InsufficientAccessRightsException(RiaAccessScopes
-                        .AccessKind.WriteAccessKind, entityId.ElementAccessKind);
+                        .AccessKind.Write, entityId.ElementAccessKind);
 
                 CreateRefinesRelationship(session, activityDiagram, testCase);
             }
@@ -155,7 +157,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
             // runs before the activity or diagram is built.
             if (!entityId.HasCreateAccessKind())
                 throw new InsufficientAccessRightsException(RiaAccessScopes
-                    .AccessKind.CreateAccessKind, entityId.ElementAccessKind);
+                    .AccessKind.Create, entityId.ElementAccessKind);
             var testCase = GetIElementFromContext(contextEntity);
 
 
@@ -195,6 +197,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
         }
         
         #region browser of activity diagrams
+
+        /// <summary>
+        /// The browser in which the client picks the activity diagrams to assign to the test case:
+        /// it offers the activity diagrams of packages (within the test case's pattern, if it has
+        /// one) and leaves out the diagrams already assigned and the activities all of whose
+        /// diagrams are.
+        /// </summary>
+        public ViewData QueryBrowserForActivityDialogAssignment(RiaSession session, object contextEntity,
+            IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        {
+            var testCase = GetIElementFromContext(contextEntity);
+            var sourceTestCase = (IDomainEntityWrapper)contextEntity;
+            var alreadyAssignedActivityDiagramIds = GetAlreadyAssignedActivityDiagramIds(session, sourceTestCase).ToList();
+            var alreadyAssignedModelActivityIds = GetAlreadyAssignedModelActivityIds(session, sourceTestCase, alreadyAssignedActivityDiagramIds).ToList();
+            var browserFilter = filter.Concat(ModelActivityFilters.GetModelActivityFilters(session, testCase,
+                alreadyAssignedActivityDiagramIds, alreadyAssignedModelActivityIds)).ToList();
+            return new BrowserService().QueryBrowserForSelectElements(session, contextEntity, inputViewDatas, browserFilter);
+        }
 
         private IEnumerable<long> GetAlreadyAssignedActivityDiagramIds(RiaSession session,
             IDomainEntityWrapper sourceTestCase)

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityServices.Filters;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
@@ -190,6 +192,21 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
                 throw new Exception(string.Format("Unknown operation id: {0}", operationId));
             }
             return result;
+        }
+
+        /// <summary>
+        /// The browser in which the client picks the activity diagrams to assign to the use case:
+        /// it offers the activity diagrams of packages (within the use case's pattern, if it has
+        /// one) and leaves out the diagrams already assigned and the activities all of whose
+        /// diagrams are.
+        /// </summary>
+        public ViewData QueryBrowserForActivityDialogAssignment(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        {
+            IUseCase useCase = GetUseCaseFromContext(contextEntity);
+            var alreadyAssignedActivityDiagramIds = GetAlreadyAssignedActivityDiagramIds(session, useCase).ToList();
+            var alreadyAssignedModelActivityIds = GetAlreadyAssignedModelActivityIds(session, useCase, alreadyAssignedActivityDiagramIds).ToList();
+            var browserFilter = filter.Concat(ModelActivityFilters.GetModelActivityFilters(session, useCase, alreadyAssignedActivityDiagramIds, alreadyAssignedModelActivityIds)).ToList();
+            return new BrowserService().QueryBrowserForSelectElements(session, contextEntity, inputViewDatas, browserFilter);
         }
 
         /// <summary>

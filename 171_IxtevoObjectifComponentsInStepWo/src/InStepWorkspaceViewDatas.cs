@@ -5,6 +5,8 @@ using System.Linq.Expressions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 using System.Runtime.Serialization;
+using System;
+using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewDatas
 {
@@ -39,6 +41,13 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             get;
             set;
         }
+
+        [DataMember]
+        public EntityId CurrentProjectUserId
+        {
+            get;
+            set;
+        }
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]
@@ -53,6 +62,13 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
         [DataMember]
         public ViewDataCollection<ViewData> PrivateViewGroups
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId CurrentUserId
         {
             get;
             set;
@@ -84,6 +100,48 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             set;
         }
 
+        [DataMember]
+        public DateTime QueryTimeStamp
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsAdmin
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool ArePrivateViewGroupsEnabled
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId ProjectUserId
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public List<EntityId> QueriedPrivateViewGroupsIds
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public List<EntityId> QueriedPublicViewGroupsIds
+        {
+            get;
+            set;
+        }
+
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]
@@ -109,16 +167,48 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             get;
             set;
         }
+
+        [DataMember]
+        public DateTime QueryTimeStamp
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool ArePrivateViewGroupsEnabled
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId CurrentUserId
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsAdmin
+        {
+            get;
+            set;
+        }
     }
 
     /// <summary>
-    /// This has no members of its own, so it carries only what ViewData carries. Any property added
-    /// here also needs [DataMember], or it will not be transmitted.
+    /// Any property added here also needs [DataMember], or it will not be transmitted.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]
     public class NavigationBarSettingsViewData : ViewData
     {
-
+        [DataMember]
+        public string ExpandedViewGroupUuids
+        {
+            get;
+            set;
+        }
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]
@@ -146,6 +236,48 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             set;
         }
 
+        [DataMember]
+        public string StereoTypeHierarchy
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId ElementPositionId
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public long Position
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName
+        {
+            get;
+            set;
+        }
+
     }
 
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]
@@ -164,15 +296,41 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 			get;
 			set;
 		}
+
+		[DataMember]
+		public string Name
+		{
+			get;
+			set;
+		}
 	}
 
 	/// <summary>
-	/// This has no members of its own. It exists as a distinct contract type so that ProjectGroups
-	/// is typed.
+	/// A project group offered in the pattern view group dialog; ticked when the view group is
+	/// assigned to it.
 	/// </summary>
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]
 	public class PatternViewGroupDialogProjectGroupViewData : ViewData
 	{
+		[DataMember]
+		public bool IsInPattern
+		{
+			get;
+			set;
+		}
 
+		[DataMember]
+		public string Name
+		{
+			get;
+			set;
+		}
+
+		[DataMember]
+		public bool IsChecked
+		{
+			get;
+			set;
+		}
 	}
 }

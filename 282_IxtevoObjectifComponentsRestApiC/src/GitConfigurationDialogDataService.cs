@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
             sb.AppendLine("INNER JOIN IElement e ON dom.IDomainElementID = e.IElementID");
             sb.AppendLine("WHERE e.Name = :name");            
             sb.AppendLine(String.Format("AND e.OwnerId = {0}", targetEntity.Instance?.Owner?.Id));
-            sb.AppendLine("AND e.IElementID != " + targetEntity.ElementId);
+            sb.AppendLine("AND e.IElementID != " + targetEntity.Id);
 
             var result = session.GetNHibernateSession().CreateSQLQuery(sb.ToString()).SetString("name", name ?? String.Empty).List<object>();
 
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
             }
             catch
             {
-                return GitAuthorizationKind.NoAuthorization;
+                return GitAuthorizationKind.OAuth;
             }
         }
     }

@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices {
             // The version check comes before any field is written, so a node changed by another
             // user since the dialog loaded is left untouched and the call fails with a write
             // conflict.
-            int currentVersion = EntityService.GetEntityVersion(targetEntity);
+            long currentVersion = EntityService.GetEntityVersion(targetEntity);
             if (currentVersion != sourceViewData.Version) {
                 throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }

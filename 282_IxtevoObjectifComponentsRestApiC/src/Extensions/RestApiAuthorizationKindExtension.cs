@@ -1,7 +1,7 @@
 using System;
 
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface.Enums;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface.Enums;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices.Extensions
 {
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices.Ex
             }
             catch
             {
-                return RestApiAuthorizationKind.NoAuthorization;
+                return RestApiAuthorizationKind.Bearer;
             }
         }
 
@@ -36,10 +36,10 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices.Ex
         {
             switch (authorizationKind)
             {
-                case RestApiAuthorizationKind.NoAuthorization:
-                    return JiraAuthorizationKind.NoAuthorization;
-                case RestApiAuthorizationKind.PasswordAuthentication:
-                    return JiraAuthorizationKind.PasswordAuthentication;
+                case RestApiAuthorizationKind.Bearer:
+                    return JiraAuthorizationKind.Bearer;
+                case RestApiAuthorizationKind.Basic:
+                    return JiraAuthorizationKind.Basic;
                 default:
                     throw new ArgumentException("Authorization kind is not valid.");
             }
