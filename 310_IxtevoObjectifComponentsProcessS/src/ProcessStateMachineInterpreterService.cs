@@ -51,9 +51,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             if (input == null || input.EntityId == null)
                 return null;
 
-            // Only activities whose kind is ActivityKind.Null may have their state changed
+            // Only activities whose kind is ActivityKind.Activity may have their state changed
             // directly.
-            if (element is Activity && ((Activity)element).ActivityKind != ActivityKind.Null)
+            if (element is Activity && ((Activity)element).ActivityKind != ActivityKind.Activity)
                 throw new Exception("_MESSAGE_|ProcessStateMachineComponent_Exceptions_NoTriggerChangeStateAtActivityReference");
 
             var targetState = EntityService.QueryEntity<IState>(session, input.EntityId);
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             return null;
         }
 
-        public static ResultViewData ChangeState(RiaSession outerSession, IElement element, IState targetState, bool useInnerSessionsForMultipleTransitions)
+        public static ResultViewData ChangeState(RiaSession outerSession, IElement element, IState targetState, bool useInnerSessionsForMultipleTransitions = true)
         {
             if (element.IsEntityDeleted) throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
 
