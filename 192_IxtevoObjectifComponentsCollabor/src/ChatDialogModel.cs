@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 			}
 		}
 
-        public ChatProjectGroupViewModel CreateItemInChatProjectGroups(bool localInitialization)
+        public ChatProjectGroupViewModel CreateItemInChatProjectGroups(bool localInitialization = true)
         {
             ChatProjectGroupViewModel item;
 
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 			SetValidationError("SelectedSubElement", errorMessage);
 		}
 
-        public ChatUserViewModel CreateItemInChatUsers(bool localInitialization)
+        public ChatUserViewModel CreateItemInChatUsers(bool localInitialization = true)
         {
             ChatUserViewModel item;
 

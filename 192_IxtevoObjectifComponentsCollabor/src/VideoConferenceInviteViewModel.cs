@@ -109,13 +109,26 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 
     /// <summary>
     /// Sets the backing fields directly, so neither Validate nor a property change runs during
-    /// construction.
+    /// construction. Camera and microphone start on unless told otherwise, as in the dialog that
+    /// starts a conference.
     /// </summary>
-    public VideoConferenceInviteViewModel(bool isCameraEnabled, bool isMicrophoneEnabled)
+    public VideoConferenceInviteViewModel(bool isCameraEnabled = true, bool isMicrophoneEnabled = true, bool isInvitee = false, bool fromServer = false)
     {
       _isCameraEnabled = isCameraEnabled;
       _isMicrophoneEnabled = isMicrophoneEnabled;
+      IsInvitee = isInvitee;
+      FromServer = fromServer;
     }
+
+    /// <summary>
+    /// True when the invite is shown to the invited user, not to its creator.
+    /// </summary>
+    public bool IsInvitee { get; }
+
+    /// <summary>
+    /// True when the invite was pushed by the server.
+    /// </summary>
+    public bool FromServer { get; }
 
     #endregion
 

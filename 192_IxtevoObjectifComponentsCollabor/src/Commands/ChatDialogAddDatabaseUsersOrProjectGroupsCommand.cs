@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
         public static ChatDialogModel Init(ViewModel parentViewModel)
         {
             ChatDialogModel chatDialogModel = new ChatDialogModel();
-            chatDialogModel.InitNew(parentViewModel: parentViewModel);
+            chatDialogModel.InitNew(ownerEntityId: null, parentViewModel: parentViewModel);
             return chatDialogModel;
         }
     }
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
                 // cancel path, once the operations no longer need it.
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(
                     dialogModel,
-                    removeInterceptors : true);
+                    withChildren : true);
 
                 #endregion
 
@@ -273,10 +273,10 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 
                 // The messenger is opened in the browser pane while earlier panes are kept. The
                 // conference is then shown in the document host.
-                WpfViewService.PaneService.OpenBrowserPane(ApplicationService.Messenger.ToViewModel(), deleteContextViewModelsLeftOf: false);
+                WpfViewService.PaneService.OpenBrowserPane(ApplicationService.Messenger.ToViewModel(), allowMultiple: false);
                 WpfViewService.PaneService.OpenInDocumentContentHost(
                     conferenceViewModel,
-                    fromSidebar : true);
+                    activateDiagramAfterOpening : true);
 
                 #endregion
             }
@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
             {
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(
                     dialogModel,
-                    removeInterceptors : true);
+                    withChildren : true);
             }
         }
 
@@ -320,10 +320,10 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
                 ViewModelService.ExecuteOperation(
                     ModelServiceId,
                     OperationId,
-                    contextViewModel: contextViewModel,
-                    parentViewModel: contextViewModel,
-                    filters: filters,
-                    serviceContextViewModels: new List<ViewModel>());
+                    context: contextViewModel,
+                    inputViewModel: contextViewModel,
+                    filter: filters,
+                    resultViewModels: new List<ViewModel>());
 
             // Without an active context, the selection browser is not expanded.
             if (activeContext != null)

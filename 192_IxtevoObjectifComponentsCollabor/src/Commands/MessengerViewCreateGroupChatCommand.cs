@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
         public static ChatDialogModel Init(ViewModel parentViewModel)
         {
             ChatDialogModel dialogModel = new ChatDialogModel();
-            dialogModel.InitNew(parentViewModel: parentViewModel);
+            dialogModel.InitNew(ownerEntityId: null, parentViewModel: parentViewModel);
 
             return dialogModel;
         }
