@@ -96,6 +96,61 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A Guid value.
         /// </summary>
-        PTT_GUIDPROPERTY
+        PTT_GUIDPROPERTY,
+
+        /// <summary>
+        /// A byte value; tree query columns show it as an integer.
+        /// </summary>
+        PTT_BYTEPROPERTY,
+
+        /// <summary>
+        /// An integer value; tree query filters compare it as a number.
+        /// </summary>
+        PTT_INTPROPERTY,
+
+        /// <summary>
+        /// A content specification list, kept in the long value.
+        /// </summary>
+        PTT_CONTENTSPECIFICATIONLISTPROPERTY,
+
+        /// <summary>
+        /// A Pda value, kept in the string value.
+        /// </summary>
+        PTT_PDAPROPERTY,
+
+        /// <summary>
+        /// A date of which only the month counts.
+        /// </summary>
+        PTT_DATEMONTHPROPERTY,
+
+        /// <summary>
+        /// A list of dates.
+        /// </summary>
+        PTT_MULTIDATEPROPERTY,
+
+        /// <summary>
+        /// A list of texts.
+        /// </summary>
+        PTT_MULTITEXTPROPERTY,
+
+        /// <summary>
+        /// A list of enumeration values.
+        /// </summary>
+        PTT_MULTIENUMPROPERTY,
+
+        /// <summary>
+        /// The creation of the element, kept by the application; it gets no default value.
+        /// </summary>
+        Creation,
+
+        /// <summary>
+        /// The date of the last modification, kept by the application.
+        /// </summary>
+        ModificationDate,
+
+        /// <summary>
+        /// The user of the last modification, kept by the application.
+        /// </summary>
+        ModificationUser
     }
 }

@@ -14,5 +14,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         StereotypeAssociationStatus,
         Ancestors,
         Descendants,
+        SimpleType,
     }
 }

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
         {
             // The customized view type, when given, identifies the query; otherwise the base view
             // type does.
-            IElement queryEntity = customizedViewType ?? (IElement)viewType;
+            object queryEntity = (object)customizedViewType ?? viewType;
             TreeQuery query = new TreeQuery(session, queryKey, queryEntity);
             query.ContextRevisionPoint = contextRevisionPoint;
             query.SourceEntityFullTypeName = SourceEntityFullName;
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                             var treeQueryProperty = (TreeQueryColumnValueProperty)property;
                             simpleCondition.SqlTableName = treeQueryProperty.Table.TableName;
                             simpleCondition.SqlColumnName = treeQueryProperty.FieldName;
-                            if(simpleCondition.PropertyTypeKind == TreeQueryPropertyTypeKind.Enumeration.ToString())
+                            if(simpleCondition.PropertyTypeKind == TreeQueryPropertyTypeKind.Enum.ToString())
                             {
                                 // Enumeration parameters arrive as enum member names and are
                                 // replaced by their integer value, because the column stores the

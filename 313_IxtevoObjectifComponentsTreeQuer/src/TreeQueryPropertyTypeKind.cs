@@ -22,6 +22,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas {
 		Long,
 		Double,
 		Special,
-		SuccorsOrFollowers
+		SuccorsOrFollowers,
+		FormattedText,
+		Image,
+		Icon,
+		DurationFloored
 	}
 }

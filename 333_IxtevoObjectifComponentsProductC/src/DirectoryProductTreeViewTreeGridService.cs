@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 
 				// Each row starts with an empty extension collection; LoadSubTree later walks its
 				// items.
-				viewData.AdditionalChildRows = new LazyViewDataCollection<ViewData>();
+				viewData.AdditionalChildRows = new LazyViewDataCollection<ViewData>(0);
 
 				viewDatas.Add(viewData);
 			}
@@ -187,9 +187,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 							// does, so an empty directory gets an empty collection and shows no
 							// expander.
 							if (childResultLazy.HasLazyLoadChildren(GetOriginalId(viewData.EntityId)))
-								viewData.SubDirectoryProducts = new LazyViewDataCollection<DirectoryProductTreeViewData>(true);
+								viewData.SubDirectoryProducts = new LazyViewDataCollection<DirectoryProductTreeViewData>(1);
 							else
-								viewData.SubDirectoryProducts = new LazyViewDataCollection<DirectoryProductTreeViewData>();
+								viewData.SubDirectoryProducts = new LazyViewDataCollection<DirectoryProductTreeViewData>(0);
 						}
 					}
 				}
@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 
 			// Set after the compositions so the flag below is only raised once every lazy
 			// collection has been replaced.
-			viewData.AdditionalChildRows = new LazyViewDataCollection<ViewData>();
+			viewData.AdditionalChildRows = new LazyViewDataCollection<ViewData>(0);
 
 			viewData.AreLazyChildrenLoaded = true;
 

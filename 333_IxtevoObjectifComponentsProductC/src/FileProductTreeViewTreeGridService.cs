@@ -15,6 +15,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaServiceInterface;
+using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 {
@@ -829,7 +830,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
         {
             var property = new TreeQueryColumnValueProperty(attributeTable, typeof(System.Byte[]), viewAttribute.Name, displayName, "Icon");
             // The icon bytes are marked as a PNG image for display.
-            property.ByteArrayFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ByteArrayFormat.PngImage;
+            property.ByteArrayFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ByteArrayFormat.Image;
             property.BuiltInPropertyName = "CurrentStateIcon";
             property.IsBuiltInProperty = true;
             return property;

@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
 			{
 				// QueryId uses the customized view type when one is given, else the plain view
 				// type, so rows from a customized view are keyed to that customization.
-				var viewData = new TreeElementStateViewData(){ QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IEntity)viewType), DataServiceKind = DataServiceKind.TreeQueryService,
+				var viewData = new TreeElementStateViewData(){ QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType), DataServiceKind = DataServiceKind.TreeQueryService,
 																 EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint), 
 																 AdditionalValues = queryResult.GetAdditionalColumnValues(row) }; 
 

@@ -300,6 +300,12 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
             }
         }
 
+        public override void SetQueryContextForViewTypeExtension(TreeQuery parentQuery, TreeQuery thisQuery, ViewTypeExtension viewTypeExtension)
+        {
+            // View type extensions are not supported for this view.
+            throw new NotSupportedException();
+        }
+
         /// <summary>
         /// No composition under this view is lazily or manually loaded, so every child comes
         /// through the regular sub-queries.

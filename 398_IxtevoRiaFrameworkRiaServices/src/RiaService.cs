@@ -534,7 +534,8 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
-        /// The view data of the request's view data id at the request's depth, with the request's
+        /// The view data of the request's view data id at the request's depth (a tree query
+        /// request's read by its query, context view data and revision point), with the request's
         /// instance id; null when its entity no longer exists.
         /// </summary>
         private static QueryRequestResult Query(RiaSession session, QueryRequest request)
@@ -560,7 +561,9 @@ namespace Ixtevo.RiaFramework.RiaServices
                 // The sub tree the client has loaded is read again as a whole.
                 depth = Math.Max(depth, SubTreeDepth(request.SubTreeRequest));
             }
-            var viewData = ViewDataServiceFactory.QueryViewData(session, request.ViewDataId, depth, GetFilter(request.Filter));
+            var viewData = treeQueryDataServiceRequest != null
+                ? TreeQueryServiceFactory.QueryViewData(session, request.ViewDataId, treeQueryDataServiceRequest.QueryId, depth, GetFilter(request.Filter), treeQueryDataServiceRequest.ContextViewData, treeQueryDataServiceRequest.RevisionPointId)
+                : ViewDataServiceFactory.QueryViewData(session, request.ViewDataId, depth, GetFilter(request.Filter));
             var result = new QueryRequestResult { Messages = new List<string>(), MovedAndRemovedViewDataIdsFromRequestContext = new List<ViewDataInstanceId>() };
             if (viewData == null)
             {

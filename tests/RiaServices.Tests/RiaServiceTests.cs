@@ -102,6 +102,19 @@ namespace RiaServices.Tests
         }
 
         [Fact]
+        public void ATreeQueryRequestIsReadByItsQueryAtItsRevisionPoint()
+        {
+            var query = Stored("query");
+            var service = new RiaService(Identity);
+            IList<ServerMessageInfo> messages;
+            var request = new TreeQueryDataServiceRequest(typeof(TreeItemViewData).FullName, new EntityId(typeof(Item), query.Id.ToString(), 1)) { RevisionPointId = 7 };
+
+            var result = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[] { request }, false, out messages).Single();
+
+            Assert.Equal("tree of query at revision 7", Assert.IsType<TreeItemViewData>(result.ResultViewData).Read);
+        }
+
+        [Fact]
         public void AConversationKeepsItsSessionAcrossRequestsUntilItIsCommittedOrRolledBack()
         {
             var item = Stored("before");

@@ -2,7 +2,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants
 {
-  public abstract class TreeQueryViewType
+  public static class TreeQueryViewType
   {
     public const string TreeGridView = "TreeGridView";
     public const string TreeGridRowView = "TreeGridRowView";
@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Consta
     /// <summary>
     /// True only for the four tree grid view names; comparison is exact and case sensitive.
     /// </summary>
-    public static bool IsTreeQueryViewType(ViewType viewType)
+    public static bool IsTreeQueryViewType(this ViewType viewType)
     {
       return (viewType.Type == TreeGridView || viewType.Type == TreeGridRowView || viewType.Type == TreeGridRowDetailView || viewType.Type == OrganizationTreeGridRowDetailView);
     }

@@ -54,9 +54,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                     if (contextRevisionPoint == null) {
                         // Without a revision point the values come from current data. With one,
                         // its Id is passed so values come from that revision.
-                        calculatedProperty.CalculatedQueryProperty.GetPropertyValuesByKey(NHibernateSession, baseQuerySqlResult.ResultRows(), propertyKeyIdentifierColumn, propertyKeyHierarchyPathColumn, entityIds.ToList(), ref propertyValues, ref propertyValueByKeyColumn, ref propertyValueByEntityIdColumn);
+                        calculatedProperty.CalculatedQueryProperty.GetPropertyValuesByKey(NHibernateSession, baseQuerySqlResult.ResultRows(), propertyKeyIdentifierColumn, propertyKeyHierarchyPathColumn, entityIds.ToList(), out propertyValues, out propertyValueByKeyColumn, out propertyValueByEntityIdColumn);
                     } else {
-                        calculatedProperty.CalculatedQueryProperty.GetPropertyValuesByKey(NHibernateSession, contextRevisionPoint.Id, baseQuerySqlResult.ResultRows(), propertyKeyIdentifierColumn, propertyKeyHierarchyPathColumn, entityIds.ToList(), ref propertyValues, ref propertyValueByKeyColumn, ref propertyValueByEntityIdColumn);
+                        calculatedProperty.CalculatedQueryProperty.GetPropertyValuesByKey(NHibernateSession, contextRevisionPoint.Id, baseQuerySqlResult.ResultRows(), propertyKeyIdentifierColumn, propertyKeyHierarchyPathColumn, entityIds.ToList(), out propertyValues, out propertyValueByKeyColumn, out propertyValueByEntityIdColumn);
                     }
 
                     // Keys are converted with Convert.ToInt64, so each key must be numeric. A

@@ -205,20 +205,20 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             {
                 switch (kind)
                 {
-                    case TreeQueryPropertyTypeKind.Singlevalue_Boolean:
+                    case TreeQueryPropertyTypeKind.Boolean:
                         return Constants.TreeQueryDomainElementPropertyTypeKind.Boolean;
 
-                    case TreeQueryPropertyTypeKind.Singlevalue_Int:
+                    case TreeQueryPropertyTypeKind.Integer:
                         return Constants.TreeQueryDomainElementPropertyTypeKind.Long;
 
-                    case TreeQueryPropertyTypeKind.Singlevalue_Float:
+                    case TreeQueryPropertyTypeKind.Double:
                         return Constants.TreeQueryDomainElementPropertyTypeKind.Double;
 
-                    case TreeQueryPropertyTypeKind.Singlevalue_DateTime:
+                    case TreeQueryPropertyTypeKind.DateTime:
                         return Constants.TreeQueryDomainElementPropertyTypeKind.DateTime;
 
-                    case TreeQueryPropertyTypeKind.Singlevalue_Enum:
-                    case TreeQueryPropertyTypeKind.Singlevalue_Document:
+                    case TreeQueryPropertyTypeKind.Enum:
+                    case TreeQueryPropertyTypeKind.BinaryObject:
                         return Constants.TreeQueryDomainElementPropertyTypeKind.Binary;
                 }
             }

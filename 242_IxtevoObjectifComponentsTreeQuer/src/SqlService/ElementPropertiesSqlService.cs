@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
 
             var elementFieldName = SqlDialect.QuoteField(conditionTable.TableAlias, conditionTable.EntityIdentifierField);
 
-            if (propertyType.Type == PropertyTypeType.EnumSingleValued)
+            if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 var sqlEnumConditionParam = SqlDialect.QuoteValue(condition.Param);
                 return $"(Exists (SELECT * FROM IProperty INNER JOIN IEnumPropertyTypeValue on ValueAsEnumValueID = IEnumPropertyTypeValueID WHERE IProperty.ParentID = {elementFieldName} AND PropertyTypeID = {propertyType.Id} AND IEnumPropertyTypeValue.Name {condition.SqlOperator} {sqlEnumConditionParam})  OR (not Exists (SELECT * FROM IProperty WHERE ParentID = {elementFieldName} AND PropertyTypeID = {propertyType.Id})  AND Exists (SELECT * FROM IProperty INNER JOIN IEnumPropertyTypeValue on ValueAsEnumValueID = IEnumPropertyTypeValueID WHERE PropertyTypeWhereIAmDefaultID = {propertyType.Id} AND IEnumPropertyTypeValue.Name {condition.SqlOperator} {sqlEnumConditionParam})))";
@@ -186,17 +186,17 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             object value;
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     value = (bool.Parse(conditionParameter)) ? "1" : "0";
                     break;
 
-                case PropertyTypeType.Int:
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_INTPROPERTY:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     value = long.Parse(conditionParameter, CultureInfo.InvariantCulture);
                     break;
 
-                case PropertyTypeType.DateTime:
-                case PropertyTypeType.DocumentRevision:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     value = DateTimeFilterExtensions.GetFilterDateTime(conditionParameter);
                     if (value == null)
                     {

@@ -68,7 +68,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                 }
 
                 var conditionSqlFragment = CreateWhereConditionSqlFragment(session, table, joins, filterQueries, cond, usedQueryTables);
-                if (!string.IsNullOrWhiteSpace(conditionSqlFragment))
+                if (!string.IsNullOrWhiteSpace(conditionSqlFragment) && cachedSubConditions.Count > 0 && cond.CombinationOperatorToPreviousCondition == Operator.XOR)
+                {
+                    // SQL has no XOR: exactly one of the conditions so far and this one holds.
+                    var previousSqlFragment = string.Format("({0})", string.Join(" ", cachedSubConditions));
+                    cachedSubConditions.Clear();
+                    cachedSubConditions.Add($"(({previousSqlFragment} AND NOT ({conditionSqlFragment})) OR (NOT {previousSqlFragment} AND ({conditionSqlFragment})))");
+                }
+                else if (!string.IsNullOrWhiteSpace(conditionSqlFragment))
                 {
                     string condSqlFragment = $"{combinationOperatorToPreviousCondition} {conditionSqlFragment}";
                     cachedSubConditions.Add(condSqlFragment);
@@ -159,18 +166,18 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             switch (propertyKind)
             {
                 //Bool
-                case TreeQueryPropertyTypeKind.Bool:
+                case TreeQueryPropertyTypeKind.Boolean:
                     typedFilterParam = bool.Parse(conditionParameter) ? "1" : "0";
                     break;
 
                 //IntegerKind                
-                case TreeQueryPropertyTypeKind.Int:
-                case TreeQueryPropertyTypeKind.IntId:
+                case TreeQueryPropertyTypeKind.Integer:
+                case TreeQueryPropertyTypeKind.Long:
                     typedFilterParam = long.Parse(conditionParameter, CultureInfo.InvariantCulture);
                     break;
 
                 //DoubleKind
-                case TreeQueryPropertyTypeKind.Float:
+                case TreeQueryPropertyTypeKind.Double:
                     typedFilterParam = double.Parse(conditionParameter, CultureInfo.InvariantCulture);
                     break;
 
@@ -194,7 +201,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                     break;
 
                 //DateTypeKind
-                case TreeQueryPropertyTypeKind.DateType:
+                case TreeQueryPropertyTypeKind.Enum:
                     typedFilterParam = int.Parse(conditionParameter);
                     break;
 

@@ -11,7 +11,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SD=Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.TreeQueryDescriptionGeneration.SqlDialect;
+using SD=Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlDialect;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService
 {

@@ -9,14 +9,14 @@ internal static class DateTimeFilterExtensions
     /// <summary>
     /// Returns null when the filter has no date restriction; an unparsable string throws.
     /// </summary>
-    public static DateTime? GetFilterDateTime(string formattedDateTime)
+    public static DateTime? GetFilterDateTime(this string formattedDateTime)
     {
         if (!DateTimeExtensions.TryGetDateTimeObject(formattedDateTime, true, true, out var dateTimeObject))
         {
             throw new Exception("Filter date is not valid");
         }
 
-        if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.None)
+        if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.NoDate)
         {
             return null;
         }
@@ -26,18 +26,18 @@ internal static class DateTimeFilterExtensions
         {
             switch (dateTimeObject.ShiftKind)
             {
-                case DateTimeShiftKind.Hours:
+                case DateTimeShiftKind.Hour:
                     dateTime = dateTimeObject.DateTime.AddHours(dateTimeObject.Shift);
                     break;
-                case DateTimeShiftKind.Days:
+                case DateTimeShiftKind.Day:
                     dateTime = dateTimeObject.DateTime.AddDays(dateTimeObject.Shift);
                     break;
-                case DateTimeShiftKind.Months:
+                case DateTimeShiftKind.Month:
                     // Months and years shift by whole units only; a fractional Shift is truncated
                     // by the int cast.
                     dateTime = dateTimeObject.DateTime.AddMonths((int)dateTimeObject.Shift);
                     break;
-                case DateTimeShiftKind.Years:
+                case DateTimeShiftKind.Year:
                     dateTime = dateTimeObject.DateTime.AddYears((int)dateTimeObject.Shift);
                     break;
             }

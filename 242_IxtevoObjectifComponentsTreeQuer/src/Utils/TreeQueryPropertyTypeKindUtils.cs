@@ -15,61 +15,61 @@ public static class TreeQueryPropertyTypeKindUtils
     {
         switch (propertyTypeType)
         {
-            case PropertyTypeType.Enum:
+            case PropertyTypeType.PTT_ENUMPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Enum;
+                return TreeQueryPropertyTypeKind.Enum;
             }
-            case PropertyTypeType.Bool:
+            case PropertyTypeType.PTT_BOOLEANPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Bool;
+                return TreeQueryPropertyTypeKind.Boolean;
             }
-            case PropertyTypeType.Long:
+            case PropertyTypeType.PTT_NUMERICPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Long;
+                return TreeQueryPropertyTypeKind.Long;
             }
-            case PropertyTypeType.Double:
+            case PropertyTypeType.PTT_DOUBLEPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Double;
+                return TreeQueryPropertyTypeKind.Double;
             }
-            case PropertyTypeType.DateTime:
+            case PropertyTypeType.PTT_DATETIMEPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_DateTime;
+                return TreeQueryPropertyTypeKind.DateTime;
             }
-            case PropertyTypeType.String:
+            case PropertyTypeType.PTT_STRINGPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_String;
+                return TreeQueryPropertyTypeKind.Text;
             }
-            case PropertyTypeType.Byte:
+            case PropertyTypeType.PTT_BYTEPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Byte;
+                return TreeQueryPropertyTypeKind.Integer;
             }
-            case PropertyTypeType.FormattedText:
+            case PropertyTypeType.PTT_XHTMLPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_FormattedText;
+                return TreeQueryPropertyTypeKind.FormattedText;
             }
-            case PropertyTypeType.ByteArray:
+            case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
             {
                 if (byteArrayFormat == ByteArrayFormat.Image)
                 {
-                    return TreeQueryPropertyTypeKind.PropertyType_Image;
+                    return TreeQueryPropertyTypeKind.Image;
                 }
 
                 if (byteArrayFormat == ByteArrayFormat.Icon)
                 {
-                    return TreeQueryPropertyTypeKind.PropertyType_Icon;
+                    return TreeQueryPropertyTypeKind.Icon;
                 }
 
                 // Any other byte-array format throws here, whereas the Type-based overload returns
                 // None instead.
                 throw new Exception("ByteArrayFormats that are no images or icons are not supported.");
             }
-            case PropertyTypeType.DurationFloored:
+            case PropertyTypeType.PTT_TIMESPANPROPERTY:
             {
-                return TreeQueryPropertyTypeKind.PropertyType_DurationFloored;
+                return TreeQueryPropertyTypeKind.DurationFloored;
             }
             default:
             {
-                return TreeQueryPropertyTypeKind.None;
+                return TreeQueryPropertyTypeKind.Unknown;
             }
         }
     }
@@ -82,27 +82,27 @@ public static class TreeQueryPropertyTypeKindUtils
     {
         if (type.IsEnum)
         {
-            return TreeQueryPropertyTypeKind.PropertyType_Enum;
+            return TreeQueryPropertyTypeKind.Enum;
         }
 
         if (typeof(bool).IsAssignableFrom(type) || typeof(bool?).IsAssignableFrom(type))
         {
-            return TreeQueryPropertyTypeKind.PropertyType_Bool;
+            return TreeQueryPropertyTypeKind.Boolean;
         }
 
         if (typeof(long).IsAssignableFrom(type) || typeof(long?).IsAssignableFrom(type))
         {
-            return TreeQueryPropertyTypeKind.PropertyType_Long;
+            return TreeQueryPropertyTypeKind.Long;
         }
 
         if (typeof(double).IsAssignableFrom(type) || typeof(double?).IsAssignableFrom(type))
         {
-            return TreeQueryPropertyTypeKind.PropertyType_Double;
+            return TreeQueryPropertyTypeKind.Double;
         }
 
         if (typeof(DateTime).IsAssignableFrom(type) || typeof(DateTime?).IsAssignableFrom(type))
         {
-            return TreeQueryPropertyTypeKind.PropertyType_DateTime;
+            return TreeQueryPropertyTypeKind.DateTime;
         }
 
         // Unlike the other overload, strings, formatted text and durations are not recognised here
@@ -111,25 +111,25 @@ public static class TreeQueryPropertyTypeKindUtils
         {
             if (byteArrayFormat == ByteArrayFormat.Image)
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Image;
+                return TreeQueryPropertyTypeKind.Image;
             }
 
             if (byteArrayFormat == ByteArrayFormat.Icon)
             {
-                return TreeQueryPropertyTypeKind.PropertyType_Icon;
+                return TreeQueryPropertyTypeKind.Icon;
             }
         }
 
         if (typeof(AssignedResourcesInitialsProperty).IsAssignableFrom(type))
         {
-            return TreeQueryPropertyTypeKind.PropertyType_AssignedResourcesInitials;
+            return TreeQueryPropertyTypeKind.Initials;
         }
 
         if (typeof(AssignedResourcesProperty).IsAssignableFrom(type))
         {
-            return TreeQueryPropertyTypeKind.PropertyType_AssignedResources;
+            return TreeQueryPropertyTypeKind.AssignedResources;
         }
 
-        return TreeQueryPropertyTypeKind.None;
+        return TreeQueryPropertyTypeKind.Unknown;
     }
 }

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             // A stored enum value is parsed as a long key and replaced by its display value and
             // position. A value that is not in EnumValues is returned unchanged with position -1,
             // and a non-numeric value makes long.Parse throw.
-            if (property.PropertyTypeType == EntityComponent.EntityEnums.PropertyTypeType.Enum)
+            if (property.PropertyTypeType == EntityComponent.EntityEnums.PropertyTypeType.PTT_ENUMPROPERTY)
             {
                 if (result != null)
                 {

@@ -6,7 +6,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 	public class TreeQueryColumnValueProperty : TreeQueryProperty
 	{
 		public TreeQueryColumnValueProperty(TreeQueryTable table, System.Type propertyType, string name, string columnCaption, string fieldName)
-			: base(table, name, columnCaption, EntityComponent.EntityEnums.ViewAttributeKind.COLUMN_VALUE, propertyType)
+			: base(table, name, columnCaption, EntityComponent.EntityEnums.ViewAttributeKind.BUILD_IN_PROPERTY, propertyType)
 		{
 			FieldName = fieldName;
 			FieldAlias = table.TableAlias + "_" + fieldName;

@@ -120,21 +120,21 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
     {
       switch (propertyType.Type)
       {
-        case PropertyTypeType.Boolean: return typeof(bool);
-        case PropertyTypeType.EnumValue: return typeof(long);
-        case PropertyTypeType.ContentSpecification:
-        case PropertyTypeType.ContentSpecificationList:
+        case PropertyTypeType.PTT_BOOLEANPROPERTY: return typeof(bool);
+        case PropertyTypeType.PTT_ENUMPROPERTY: return typeof(long);
+        case PropertyTypeType.PTT_NUMERICPROPERTY:
+        case PropertyTypeType.PTT_CONTENTSPECIFICATIONLISTPROPERTY:
           return typeof(long);
-        case PropertyTypeType.Floating: return typeof(double);
-        case PropertyTypeType.LargeText:
-        case PropertyTypeType.Pda:
-        case PropertyTypeType.Text:
-        case PropertyTypeType.Url:
+        case PropertyTypeType.PTT_DOUBLEPROPERTY: return typeof(double);
+        case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+        case PropertyTypeType.PTT_PDAPROPERTY:
+        case PropertyTypeType.PTT_STRINGPROPERTY:
+        case PropertyTypeType.PTT_LINKPROPERTY:
           return typeof(string);
-        case PropertyTypeType.DateTime:
-        case PropertyTypeType.Date:
+        case PropertyTypeType.PTT_DATETIMEPROPERTY:
+        case PropertyTypeType.PTT_DATEPROPERTY:
           return typeof(DateTime);
-        case PropertyTypeType.Image: return typeof(byte[]);
+        case PropertyTypeType.PTT_BYTEARRAYPROPERTY: return typeof(byte[]);
         // Unknown field types fail column creation instead of producing a column without a type.
         default: throw new Exception(String.Format("PropertyType {0} is not supported.", propertyType.Type));
       }
@@ -150,35 +150,35 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 
       switch (propertyType.Type)
       {
-        case PropertyTypeType.Boolean:
+        case PropertyTypeType.PTT_BOOLEANPROPERTY:
           if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsBool; }
           ValueColumnName = "ValueAsBool"; break;
-        case PropertyTypeType.EnumValue:
+        case PropertyTypeType.PTT_ENUMPROPERTY:
           if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsEnumValue == null ? null : propertyType.DefaultValue.ValueAsEnumValue.Id.ToString(); }
           ValueColumnName = "ValueAsEnumValueID"; break;
-        case PropertyTypeType.ContentSpecification:
-        case PropertyTypeType.ContentSpecificationList:
+        case PropertyTypeType.PTT_NUMERICPROPERTY:
+        case PropertyTypeType.PTT_CONTENTSPECIFICATIONLISTPROPERTY:
           if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsLong; }
           ValueColumnName = "ValueAsLong"; break;
-        case PropertyTypeType.Floating:
+        case PropertyTypeType.PTT_DOUBLEPROPERTY:
           if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsDouble; }
           ValueColumnName = "ValueAsDouble"; break;
-        case PropertyTypeType.LargeText:
-        case PropertyTypeType.Pda:
-        case PropertyTypeType.Text:
-        case PropertyTypeType.Url:
+        case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+        case PropertyTypeType.PTT_PDAPROPERTY:
+        case PropertyTypeType.PTT_STRINGPROPERTY:
+        case PropertyTypeType.PTT_LINKPROPERTY:
           if (propertyType.DefaultValue != null) { DefaultValue = propertyType.DefaultValue.ValueAsString; }
           ValueColumnName = "ValueAsString"; break;
         // Date fields never take a default, so DefaultValue stays null for them.
-        case PropertyTypeType.DateTime:
-        case PropertyTypeType.Date:
+        case PropertyTypeType.PTT_DATETIMEPROPERTY:
+        case PropertyTypeType.PTT_DATEPROPERTY:
           ValueColumnName = "ValueAsDateTime"; break;
-        case PropertyTypeType.Image:
+        case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
           ValueColumnName = "ValueAsByteArray"; break;
         default: throw new Exception(String.Format("PropertyType {0} is not supported.", propertyType.Type));
       }
 
-      if (propertyType.Type == PropertyTypeType.EnumValue)
+      if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
       {
         EnumValues = new Dictionary<long, EnumValue>();
         // Uses the sorted values, so insertion order follows GetSortedValues; a duplicate id would
@@ -200,35 +200,35 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 
       switch (propertyTypeRevision.Type)
       {
-        case PropertyTypeType.Boolean:
+        case PropertyTypeType.PTT_BOOLEANPROPERTY:
           if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsBool; }
           ValueColumnName = "ValueAsBool"; break;
-        case PropertyTypeType.EnumValue:
+        case PropertyTypeType.PTT_ENUMPROPERTY:
           // Uses the id of the live choice the revision refers to, so defaults match EnumValues
           // keys built from live ids.
           if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsEnumValue == null ? null : propertyTypeRevision.DefaultValue.ValueAsEnumValue.IEnumPropertyTypeValueId.ToString(); }
           ValueColumnName = "ValueAsEnumValueID"; break;
-        case PropertyTypeType.ContentSpecification:
-        case PropertyTypeType.ContentSpecificationList:
+        case PropertyTypeType.PTT_NUMERICPROPERTY:
+        case PropertyTypeType.PTT_CONTENTSPECIFICATIONLISTPROPERTY:
           if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsLong; }
           ValueColumnName = "ValueAsLong"; break;
-        case PropertyTypeType.Floating:
+        case PropertyTypeType.PTT_DOUBLEPROPERTY:
           if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsDouble; }
           ValueColumnName = "ValueAsDouble"; break;
-        case PropertyTypeType.LargeText:
-        case PropertyTypeType.Text:
-        case PropertyTypeType.Url:
+        case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+        case PropertyTypeType.PTT_STRINGPROPERTY:
+        case PropertyTypeType.PTT_LINKPROPERTY:
           if (propertyTypeRevision.DefaultValue != null) { DefaultValue = propertyTypeRevision.DefaultValue.ValueAsString; }
           ValueColumnName = "ValueAsString"; break;
-        case PropertyTypeType.DateTime:
-        case PropertyTypeType.Date:
+        case PropertyTypeType.PTT_DATETIMEPROPERTY:
+        case PropertyTypeType.PTT_DATEPROPERTY:
           ValueColumnName = "ValueAsDateTime"; break;
-        case PropertyTypeType.Image:
+        case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
           ValueColumnName = "ValueAsByteArray"; break;
         default: throw new Exception(String.Format("PropertyType {0} is not supported.", propertyTypeRevision.Type));
       }
 
-      if (propertyTypeRevision.Type == PropertyTypeType.EnumValue)
+      if (propertyTypeRevision.Type == PropertyTypeType.PTT_ENUMPROPERTY)
       {
         var enumPropertyTypeRevision = (IEnumPropertyTypeRevision)propertyTypeRevision;
         EnumValues = new Dictionary<long, EnumValue>();

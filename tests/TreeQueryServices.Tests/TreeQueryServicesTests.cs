@@ -1,0 +1,72 @@
+namespace TreeQueryServices.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data;
+
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+    using Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices;
+    using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
+    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService;
+    using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
+    using Ixtevo.RiaFramework.RiaFilter;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    using Xunit;
+
+    public class TreeQueryServicesTests
+    {
+        private static QueryCondition IsSet(string column, Operator toPrevious)
+        {
+            return new QueryCondition
+            {
+                PropertyName = column,
+                PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
+                PropertyTypeKind = "Boolean",
+                SqlOperator = "=",
+                Param = "true",
+                CombinationOperatorToPreviousCondition = toPrevious
+            };
+        }
+
+        [Theory]
+        [InlineData(false, false, false)]
+        [InlineData(true, false, true)]
+        [InlineData(false, true, true)]
+        [InlineData(true, true, false)]
+        public void XorWhereHoldsWhenExactlyOneConditionHolds(bool done, bool archived, bool expected)
+        {
+            var condition = new CombinedCondition()
+                .AddSubCondition(IsSet("IsDone", Operator.UNDEFINED))
+                .AddSubCondition(IsSet("IsArchived", Operator.XOR));
+
+            string sql = TreeQuerySqlFilter.CreateWhereConditionSqlFragment(null, new TreeQueryTable("IElement", "IElement", "t0", false),
+                new List<TreeQueryJoin>(), new List<TreeQuery>(), condition);
+
+            Assert.DoesNotContain("XOR", sql);
+            string evaluated = sql.Replace("[t0].[IsDone] = '1'", done ? "1 = 1" : "1 = 0")
+                                  .Replace("[t0].[IsArchived] = '1'", archived ? "1 = 1" : "1 = 0");
+            Assert.Equal(expected, (bool)new DataTable().Compute(evaluated, string.Empty));
+        }
+
+        [Fact]
+        public void AProductTreeIsServedByTheTreeGridServiceOfItsViewDataType()
+        {
+            var service = TreeQueryServiceFactory.GetTreeQueryService(null, typeof(ProductHierarchyViewData).FullName);
+
+            Assert.IsType<ProductHierarchyViewTreeGridService>(service);
+        }
+
+        [Fact]
+        public void TheCustomizedViewOperationTheClientNamesIsRunAndAsksForACustomizedViewType()
+        {
+            var error = Assert.Throws<ArgumentException>(() => ModelServiceFactory.ExecuteCommand(null,
+                "Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryRiaServices.TreeQueryService", "QueryCustomizedViewType",
+                new ViewType(), new List<ViewData>()));
+
+            Assert.Equal("contextEntity", error.Message);
+        }
+    }
+}
