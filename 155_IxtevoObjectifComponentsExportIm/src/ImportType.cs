@@ -42,6 +42,40 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         Paste,
 
-        VariantPaste
+        VariantPaste,
+
+        Entities,
+
+        ExternalEntities,
+
+        ProjectVariant,
+
+        SystemVariant,
+
+        ExternalProject,
+
+        Unknown,
+
+        Variant,
+
+        Project,
+
+        OpenProject,
+
+        Copy,
+
+        ComponentImport,
+
+        New,
+
+        Delta,
+
+        Compare,
+
+        BaselineUpdate,
+
+        BaselineMerge,
+
+        SystemCopy
     }
 }

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices
 
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.RiaServices | EntityExtensionType.Server;
+            return EntityExtensionType.RiaServices | EntityExtensionType.Server | EntityExtensionType.SaveEntity;
         }
 
         /// <summary>

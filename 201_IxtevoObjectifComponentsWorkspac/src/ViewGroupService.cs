@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices
                                             result.SelectViewGroupCommandItemContextElementOrgView,
                                             preloadedEntityId,
                                             filter: filter,
-                                            isEditMode: isEditMode);
+                                            loadChildren: isEditMode);
             }
             
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using NHibernate;
 using NHibernate.Criterion;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
@@ -458,6 +459,33 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices
 
             var result = new ElementViewData();
             result.EntityId = EntityService.GetEntityId(session, formToUse);
+
+            return result;
+        }
+
+        /// <summary>
+        /// Retrieves the context the session's user last worked in: the project whose project user
+        /// holds the latest element access, among the projects the user can open.
+        /// </summary>
+        /// <param name="session">The Ria session.</param>
+        /// <param name="contextEntity">Context entity, not used.</param>
+        /// <param name="inputViewDatas">Input view datas, not used.</param>
+        /// <param name="filter">Filter, not used.</param>
+        /// <returns>ElementViewData containing the id of the project; null if no access is recorded.</returns>
+        public ViewData GetLastOpenedContextId(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        {
+            DatabaseUser currentUser = session.GetDatabaseUser();
+
+            ProjectUser lastProjectUser = currentUser.GetProjectUsers()
+                .Where(pu => pu.ElementAccessHistory != null && pu.ElementAccessHistory.ElementAccesses.Any())
+                .Where(pu => currentUser.IsAdministrator || currentUser.CanOpenProject(pu.Project))
+                .OrderByDescending(pu => pu.ElementAccessHistory.ElementAccesses.Max(ea => ea.AccessDateTime))
+                .FirstOrDefault();
+            if (lastProjectUser == null)
+                return null;
+
+            var result = new ElementViewData();
+            result.EntityId = EntityService.GetEntityId(session, lastProjectUser.Project);
 
             return result;
         }

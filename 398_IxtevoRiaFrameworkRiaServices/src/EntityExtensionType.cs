@@ -28,5 +28,10 @@ namespace Ixtevo.RiaFramework.RiaServices
         OnUpdate = UpdateEntityProperty,
         AfterInsertOrUpdate = SaveEntity | UpdateEntityProperty,
         IElementLifeCycleExtension = DeleteEntity | SaveEntity | UpdateEntityProperty,
+        UpdateTrace = SaveEntity | DeleteEntity,
+        ValidationCreateCheck = SaveEntity,
+        ValidationUpdateCheck = DeleteEntity,
+        RiaServices = 0x20,
+        Server = 0x40,
     }
 }

@@ -3,6 +3,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
     public enum ExportContextKind
     {
         Project,
-        Organization
+        Organization,
+        ContextIndependent
     }
 }

@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         Organization,
         OverwriteAll,
         Systemlevel,
-        Undefined
+        Undefined,
+        VariantTemplate
     }
 }

@@ -10,6 +10,11 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         Link,
         Long,
         String,
-        LargeString
+        LargeString,
+        DateMonthProperty,
+        PictureProperty,
+        DateList,
+        StringList,
+        EnumList
     }
 }

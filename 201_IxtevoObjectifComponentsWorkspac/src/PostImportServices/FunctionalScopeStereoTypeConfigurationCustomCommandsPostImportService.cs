@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.PostIm
                 case ImportType.Compare:
                     return true;
 
-                case ImportType.VariantMerge:
+                case ImportType.MergeVariant:
                     // As with variant creation, only variant merges outside a project are
                     // processed.
                     return !importContextBase.Configuration.IsVariantInProject;

@@ -20,6 +20,8 @@ namespace Ixtevo.RiaFramework.RiaServices.ContextServices
         None = Default,
         IncludeCurrentElement = IncludeThis,
         Parent = Parents,
+        UseOwnerLookup = 0x10,
+        AcceptParentDefault = 0x20,
     }
 
     /// <summary>
