@@ -76,6 +76,18 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         BaselineMerge,
 
-        SystemCopy
+        SystemCopy,
+
+        None,
+
+        Model,
+
+        Package,
+
+        FromFile,
+
+        FromExtension,
+
+        Transformation
     }
 }

@@ -6,6 +6,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Image,
         Icon,
         Vector,
-        Document
+        Document,
+        BASE64,
+        BINARY
     }
 }

@@ -6,7 +6,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     /// Each right is its own bit so several can be held in one value and tested with bitwise AND.
     /// </summary>
     [Flags]
-    public enum ExportImportRights
+    public enum ExportImportRights : long
     {
         /// <summary>
         /// Zero grants nothing; a zero value is never reported as holding any right.
@@ -28,18 +28,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         ImportExtensions                = 1 << 13,
         /// <summary>
         /// The highest bit before All is 1 &lt;&lt; 14 = 16384; the rights after All go on to
-        /// 1 &lt;&lt; 25, so the enum still fits easily in an int.
+        /// 1 &lt;&lt; 39, so the enum is a long.
         /// </summary>
         ImportProcessComponentsFromCatalog = 1 << 14,
         /// <summary>
-        /// All ORs the twenty-six bits 0 through 25, giving 67108863; a new right must be added here too
+        /// All ORs the forty bits 0 through 39, giving 1099511627775; a new right must be added here too
         /// or All will not include it.
         /// </summary>
         All                          = SxmiExport | SxmiImport | XmiExport | 
                                         ReqIfExport | ReqIfImport | AzureExport | AzureImport | JiraExport | JiraImport | ArtefactImport | MsProjectImport | 
                                         QueryExport | ExportExtensions | ImportExtensions | ImportProcessComponentsFromCatalog |
                                         ImportDoors | UpdateFromDoors | ImportTestCasesPolarion | ExportToFileTestCasesPolarion | ImportCsv | ExportToCsv |
-                                        ImportDoorsNG | UpdateFromDoorsNG | ImportStrada | ExportToStrada | InformationTransferHeaven,
+                                        ImportDoorsNG | UpdateFromDoorsNG | ImportStrada | ExportToStrada | InformationTransferHeaven |
+                                        EpfImport | XmiImport | CostIn | ResourceIn | MappingIn | ExchangeIn | CostOut | ResourceOut |
+                                        MappingOutIn | ExchangeOutIn | CostRecourse | ResourceRecourse | MappingRecourse | ExchangeRecourse,
         ImportDoors                     = 1 << 15,
         UpdateFromDoors                 = 1 << 16,
         ImportTestCasesPolarion         = 1 << 17,
@@ -50,6 +52,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         UpdateFromDoorsNG               = 1 << 22,
         ImportStrada                    = 1 << 23,
         ExportToStrada                  = 1 << 24,
-        InformationTransferHeaven       = 1 << 25
+        InformationTransferHeaven       = 1 << 25,
+        EpfImport                       = 1L << 26,
+        XmiImport                       = 1L << 27,
+        CostIn                          = 1L << 28,
+        ResourceIn                      = 1L << 29,
+        MappingIn                       = 1L << 30,
+        ExchangeIn                      = 1L << 31,
+        CostOut                         = 1L << 32,
+        ResourceOut                     = 1L << 33,
+        MappingOutIn                    = 1L << 34,
+        ExchangeOutIn                   = 1L << 35,
+        CostRecourse                    = 1L << 36,
+        ResourceRecourse                = 1L << 37,
+        MappingRecourse                 = 1L << 38,
+        ExchangeRecourse                = 1L << 39
     }
 }

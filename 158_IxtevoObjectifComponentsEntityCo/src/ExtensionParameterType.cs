@@ -5,6 +5,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         String,
         Bool,
         Number,
-        Secret
+        Secret,
+        Element,
+        File
     }
 }

@@ -5,6 +5,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         TransitionAction,
         ExitStateAction,
         EntryStateAction,
-        StateAction
+        StateAction,
+        EventAndState,
+        OnEntryAndExit
     }
 }

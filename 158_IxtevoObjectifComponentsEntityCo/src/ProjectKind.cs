@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Project,
         Tutorial,
         Simulated,
-        None
+        None,
+        CommonLibrary
     }
 }

@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Open,
         Finished,
         Archived,
-        Preplanning
+        Preplanning,
+        Stopped
     }
 }

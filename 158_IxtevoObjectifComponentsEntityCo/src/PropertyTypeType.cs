@@ -151,6 +151,30 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// The user of the last modification, kept by the application.
         /// </summary>
-        ModificationUser
+        ModificationUser,
+
+        PTT_OBJECTPROPERTY,
+
+        PTT_FUNCTIONPOINTACCOUNTINGPROPERTY,
+
+        /// <summary>
+        /// A text whose input offers completions.
+        /// </summary>
+        StringWithAutocompletion,
+
+        /// <summary>
+        /// A text whose input offers the distinct values already entered.
+        /// </summary>
+        StringWithDistinctValues,
+
+        /// <summary>
+        /// The path of a file, kept in the string value.
+        /// </summary>
+        FilePath,
+
+        /// <summary>
+        /// A query, kept in the string value.
+        /// </summary>
+        Query
     }
 }

@@ -11,6 +11,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A property of a derived type; never offered for filtering.
         /// </summary>
-        DERIVED_TYPE_PROPERTY
+        DERIVED_TYPE_PROPERTY,
+
+        /// <summary>
+        /// A property of an extension point; its conditions add no SQL where fragment.
+        /// </summary>
+        ExtensionPoint
     }
 }

@@ -15,5 +15,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Ancestors,
         Descendants,
         SimpleType,
+        ViewProperty,
+        FilterProperty,
+        OptionalFilterProperty,
+        PropertyForCalculatedProperty,
     }
 }

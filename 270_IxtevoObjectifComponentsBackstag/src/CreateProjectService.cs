@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             using (var fileStream = new ExportImportEncryptedStream(tempFileName, ExportImportEncryptedStream.TransformType.Encrypt))
             {
                 EntityRevisionsExport entityRevisionsExport = new EntityRevisionsExport();
-                entityRevisionsExport.ExportEntityAsXmi(nHibernateSession, topmostOrganizationRevisionId, projectIds, fileStream, elementServices, projectRevisionToExport.ProjectRevisionPointId, ExportType.XMI, exportContextKind);
+                entityRevisionsExport.ExportEntityAsXmi(nHibernateSession, topmostOrganizationRevisionId, projectIds, fileStream, elementServices, projectRevisionToExport.ProjectRevisionPointId, ExportType.Default, exportContextKind);
             }
         }
 
@@ -440,7 +440,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             var fileStream = new ExportImportEncryptedStream(fileName, ExportImportEncryptedStream.TransformType.Encrypt);
             try
             {
-                exportImport.ExportProjectAsXmi(session, systemId, topmostOrganizationId, fileStream, isProject: false, subitemAssignmentId: -1, onlyCategorizedSubitems: false);
+                exportImport.ExportProjectAsXmi(session, systemId, topmostOrganizationId, fileStream, revisionsEnabled: false, replicationPointId: -1, isSelectionExport: false);
             }
             finally
             {
@@ -699,34 +699,34 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             propertyPlaceholderType = default(XmiConfigurationPropertyType);
             switch (sourceViewData.PropertyType)
             {
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.Date;
                     return true;
-                case PropertyTypeType.Number:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.Double;
                     return true;
-                case PropertyTypeType.MultiDate:
+                case PropertyTypeType.PTT_MULTIDATEPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.DateList;
                     return true;
-                case PropertyTypeType.MultiText:
+                case PropertyTypeType.PTT_MULTITEXTPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.StringList;
                     return true;
-                case PropertyTypeType.MultiEnum:
+                case PropertyTypeType.PTT_MULTIENUMPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.EnumList;
                     return true;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.Enum;
                     return true;
-                case PropertyTypeType.Boolean:
-                    propertyPlaceholderType = XmiConfigurationPropertyType.Bool;
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
+                    propertyPlaceholderType = XmiConfigurationPropertyType.Boolean;
                     return true;
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     propertyPlaceholderType = XmiConfigurationPropertyType.String;
                     return true;
-                case PropertyTypeType.LargeText:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     if (sourceViewData.LargeTextFormat == LargeTextFormat.PlainText)
                     {
-                        propertyPlaceholderType = XmiConfigurationPropertyType.PlainText;
+                        propertyPlaceholderType = XmiConfigurationPropertyType.LargeString;
                         return true;
                     }
                     return false;

@@ -33,6 +33,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 {
     public class DatabaseUserService : IModelService
     {
+        /// <summary>
+        /// The id clients reach this service by: the full name of the class.
+        /// </summary>
+        public const string ModelServiceId = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService";
+
         // Disabled in active directory
         private const int ACCOUNTDISABLED = 0x0002;
 

@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         public static long GetAvailableWorkingTimeFromUserCalendar(RiaSession session, User currentUser, DateTime date)
         {
             Calendar calendar = null;
-            foreach (var c in currentUser.Calendars.Where(c => c.CalendarType == CalendarType.Working))
+            foreach (var c in currentUser.Calendars.Where(c => c.CalendarType == CalendarType.UserCalendar))
             {
                 DateTime validFrom = c.ValidFromDate ?? DateTime.MinValue;
                 DateTime validTo = c.ValidToDate ?? DateTime.MaxValue;

@@ -15,6 +15,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.DataObjects;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Services;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UtilsComponent.CommonUtils;
 using NHibernate.Classic;
 
@@ -118,7 +119,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             // set secret as new TFA-secret
             SetAuthenticationSecretAsNewSecret(session, databaseUser, twoFactorCode.Secret, true);
 
-            retVal.Status = TwoFactorAuthenticationAuthenticationStatus.None;
+            retVal.Status = TwoFactorAuthenticationAuthenticationStatus.Activated;
             return retVal;
         }
 
@@ -195,14 +196,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             if (string.IsNullOrWhiteSpace(ServerExtensions.CurrentEndpoint.MailServer))
             {
-                retVal.Status = TwoFactorAuthenticationResetRequestStatus.ErrorNoMailServer;
+                retVal.Status = TwoFactorAuthenticationResetRequestStatus.Error_MailServerNotConfigured;
                 return retVal;
             }
 
             const double minimumTimeBetweenResetCode = -25;
             if (!databaseUser.TemporaryTwoFactorAuthenticationSecretExpirationDateTime.CanRequestReset(minimumTimeBetweenResetCode))
             {
-                retVal.Status = TwoFactorAuthenticationResetRequestStatus.ErrorTooFast;
+                retVal.Status = TwoFactorAuthenticationResetRequestStatus.Error_RequestMinimalTimeNotReached;
                 return retVal;
             }
 
@@ -211,13 +212,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             if (databaseUser.EMail == "")
             {
-                retVal.Status = TwoFactorAuthenticationResetRequestStatus.ErrorEMailIsMissing;
+                retVal.Status = TwoFactorAuthenticationResetRequestStatus.Error_NoEmailAddress;
                 return retVal;
             }
 
             MailNotificationCreator.NotifyDatabaseUser(session, databaseUser, generatedTotpForEMail, "totp");
 
-            retVal.Status = TwoFactorAuthenticationResetRequestStatus.EMailSent;
+            retVal.Status = TwoFactorAuthenticationResetRequestStatus.EmailSent;
             return retVal;
         }
 
@@ -236,7 +237,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                     session.SaveOrUpdate(databaseUser);
                 }
 
-                retVal.Status = TwoFactorAuthenticationAuthenticationStatus.AuthenticationSucceeded;
+                retVal.Status = TwoFactorAuthenticationAuthenticationStatus.AuthenticatedWithSecret;
                 return retVal;
             }
 
@@ -257,7 +258,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             var newSecret = TwoFactorAuthenticationSecretUtils.GenerateSecret();
             SetAuthenticationSecretAsNewSecret(session, databaseUser, newSecret, false);
 
-            retVal.Status = TwoFactorAuthenticationAuthenticationStatus.ExternalMustBeResetAndAuthenticationSucceeded;
+            retVal.Status = TwoFactorAuthenticationAuthenticationStatus.AuthenticatedWithTemporarySecret;
             return retVal;
         }
 
@@ -309,6 +310,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                                             "contextEntity");
             }
             return databaseUser;
+        }
+
+        private static TViewData CheckAndGetRequiredInputViewData<TViewData>(IEnumerable<ViewData> inputViewDatas)
+            where TViewData : ViewData
+        {
+            var inputViewData = inputViewDatas == null ? null : inputViewDatas.OfType<TViewData>().FirstOrDefault();
+            if (inputViewData == null)
+            {
+                throw new ArgumentException(string.Format("Input view datas hold no view data of type {0}", typeof(TViewData)),
+                                            "inputViewDatas");
+            }
+            return inputViewData;
         }
 
         private static bool IsTwoFactorAuthenticationRequested(RiaSession session, DatabaseUser databaseUser)

@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
 			var calendar = new Calendar()
 			{
-				CalendarType = CalendarType.Office,
+				CalendarType = CalendarType.ProjectUserCalendar,
 				ProjectUser = projectUser,
 				ValidFromDate = null,
 				ValidToDate = null,

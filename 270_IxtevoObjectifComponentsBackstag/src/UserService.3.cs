@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
         if (project.ProjectUsers.All(projUser => projUser.User != user))
         {
-          this.CreateProjectUser(session, project, user, user.IsAdministrator);
+          CreateProjectUser(session, project, user, user.IsAdministrator);
         }
       }
 

@@ -122,6 +122,53 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             return this.QueryProjectGroupMemberAvailabilitiesDialog(session, new List<ProjectGroup>() { contextProjectGroup }, inputProjectUsers, inputProjectGroups, null, null);
         }
 
+        /// <summary>
+        /// The dialog for giving each target group the users and groups: one row per user and per
+        /// group in every target group, proposing the share the member still has free. Without a
+        /// calculation every existing membership counts against the member. A member already in
+        /// the target group gets the row of that membership, so that its share is updated.
+        /// </summary>
+        private ViewData QueryProjectGroupMemberAvailabilitiesDialog(RiaSession session, IEnumerable<ProjectGroup> targetProjectGroups, IEnumerable<ProjectUser> projectUsers, IEnumerable<ProjectGroup> projectGroups, Func<ProjectUser, double> singleProjectUserCalculation, Func<ProjectGroup, double> singleProjectGroupCalculation)
+        {
+            Func<ProjectUser, double> calculateUser = singleProjectUserCalculation
+                ?? (projectUser => Math.Max(0d, 1d - projectUser.MemberOfGroup.Sum(m => m.RelativeAvailability)));
+            Func<ProjectGroup, double> calculateGroup = singleProjectGroupCalculation
+                ?? (projectGroup => Math.Max(0d, 1d - projectGroup.MemberOfGroup.Sum(m => m.RelativeAvailability)));
+
+            var result = new ProjectGroupMemberAvailabilitiesDialogData { ProjectGroups = new ViewDataCollection<ProjectGroupContextViewData>() };
+            foreach (ProjectGroup targetProjectGroup in targetProjectGroups)
+            {
+                var members = new List<ProjectGroupMemberAvailabilityViewData>();
+                foreach (ProjectUser projectUser in projectUsers)
+                {
+                    ProjectGroupMember membership = targetProjectGroup.ChildProjectGroupMembers.FirstOrDefault(m => m.MemberProjectUser == projectUser);
+                    ProjectGroupMemberAvailabilityViewData member = membership != null
+                        ? ViewDataServiceFactory.QueryViewData<ProjectGroupMemberAvailabilityViewData>(session, membership, 0)
+                        : new ProjectGroupMemberAvailabilityViewData { MemberProjectUser = ViewDataServiceFactory.QueryViewData<ProjectGroupMemberAvailabilityUserViewData>(session, projectUser, 0) };
+                    member.MaxAvailableRelativeAvailability = calculateUser(projectUser);
+                    member.RelativeAvailability = member.MaxAvailableRelativeAvailability;
+                    members.Add(member);
+                }
+
+                foreach (ProjectGroup projectGroup in projectGroups)
+                {
+                    ProjectGroupMember membership = targetProjectGroup.ChildProjectGroupMembers.FirstOrDefault(m => m.MemberProjectGroup == projectGroup);
+                    ProjectGroupMemberAvailabilityViewData member = membership != null
+                        ? ViewDataServiceFactory.QueryViewData<ProjectGroupMemberAvailabilityViewData>(session, membership, 0)
+                        : new ProjectGroupMemberAvailabilityViewData { MemberProjectGroup = ViewDataServiceFactory.QueryViewData<ProjectGroupMemberAvailabilityGroupViewData>(session, projectGroup, 0) };
+                    member.MaxAvailableRelativeAvailability = calculateGroup(projectGroup);
+                    member.RelativeAvailability = member.MaxAvailableRelativeAvailability;
+                    members.Add(member);
+                }
+
+                ProjectGroupContextViewData targetViewData = ViewDataServiceFactory.QueryViewData<ProjectGroupContextViewData>(session, targetProjectGroup, 0);
+                targetViewData.ProjectGroupMembers = new ViewDataCollection<ProjectGroupMemberAvailabilityViewData>(members);
+                result.ProjectGroups.Add(targetViewData);
+            }
+
+            return result;
+        }
+
         private IEnumerable<ProjectGroupMember> GetAssociatedGroupMembers(RiaSession session, ProjectUser memberProjectUser, IEnumerable<ProjectGroupMemberAvailabilityViewData> groupMemberCandidates)
         {
             EntityId memberProjectUserId = EntityService.GetEntityId(session, memberProjectUser);

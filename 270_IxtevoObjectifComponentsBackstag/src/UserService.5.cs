@@ -10,7 +10,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 	using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 	using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
-	using Workspace.Entities;
 
 	using CWB = Ixtevo.Objectif.Components.BackstageComponent;
 	using CWBE = Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;

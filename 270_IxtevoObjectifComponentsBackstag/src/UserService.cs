@@ -17,6 +17,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 {
     public partial class UserService : IModelService
     {
+        /// <summary>
+        /// The id clients reach this service by: the full name of the class.
+        /// </summary>
+        public const string ModelServiceId = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService";
+
         private static bool HasMemberUser(ProjectGroup group, ProjectUser userToAdd)
         {
             return group.ChildProjectGroupMembers.Any(

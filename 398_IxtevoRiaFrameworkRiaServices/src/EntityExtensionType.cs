@@ -33,5 +33,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         ValidationUpdateCheck = DeleteEntity,
         RiaServices = 0x20,
         Server = 0x40,
+        OnSystemCreation = SaveEntity,
+        OnSystemModification = SaveEntity | DeleteEntity,
     }
 }

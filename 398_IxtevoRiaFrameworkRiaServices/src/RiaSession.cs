@@ -545,7 +545,7 @@ namespace Ixtevo.RiaFramework.RiaServices
             return ViewDataServiceFactory.QueryViewDataCollection<T>(this, sourceEntities);
         }
 
-        public ViewDataCollection<T> QueryViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts = null) where T : ViewData
+        public ViewDataCollection<T> QueryViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter = null, GrandChildCounts grandChildCounts = null) where T : ViewData
         {
             return ViewDataServiceFactory.QueryViewDataCollection<T>(this, sourceEntities, depth, filter, grandChildCounts);
         }
@@ -570,7 +570,7 @@ namespace Ixtevo.RiaFramework.RiaServices
             return ViewDataServiceFactory.InitViewData<T>(this, parentEntity);
         }
 
-        public T InitViewData<T>(object parentEntity, int depth, IEnumerable<Filter> filter) where T : ViewData
+        public T InitViewData<T>(object parentEntity, int depth, IEnumerable<Filter> filter = null) where T : ViewData
         {
             return ViewDataServiceFactory.InitViewData<T>(this, parentEntity, depth, filter);
         }
@@ -578,6 +578,11 @@ namespace Ixtevo.RiaFramework.RiaServices
         public T InitViewData<T>(object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter) where T : ViewData
         {
             return ViewDataServiceFactory.InitViewData<T>(this, parentEntity, entityType, depth, filter);
+        }
+
+        public ViewData InitViewData(string viewDataTypeFullName, object parentEntity, int depth, IEnumerable<Filter> filter)
+        {
+            return ViewDataServiceFactory.InitViewData(this, viewDataTypeFullName, parentEntity, depth, filter);
         }
 
         public IEnumerable<KeyValuePair<object, Type>> LoadExtendingEntities<TParentViewData>(string extensionPointName, object parentEntity, IEnumerable<Filter> filter) where TParentViewData : ViewData

@@ -191,6 +191,40 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
+        /// The view data of the entity, its child counts taken from grandChildCounts (counted by
+        /// its parent's query).
+        /// </summary>
+        public static T QueryViewData<T>(RiaSession session, object sourceEntity, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts) where T : ViewData
+        {
+            if (sourceEntity == null)
+            {
+                return QueryViewData<T>(session, null, null, depth, filter);
+            }
+            return (T)QueryItem(session, typeof(T), sourceEntity, null, null, depth, filter, grandChildCounts);
+        }
+
+        public static T QueryViewData<T>(RiaSession session, object sourceEntity, ViewDataResolveFlag resolveFlags) where T : ViewData
+        {
+            return QueryViewData<T>(session, sourceEntity, resolveFlags, null);
+        }
+
+        /// <summary>
+        /// The view data read as far as the flags ask; with none, only the entity's identity.
+        /// </summary>
+        public static T QueryViewData<T>(RiaSession session, object sourceEntity, ViewDataResolveFlag resolveFlags, IEnumerable<Filter> filter) where T : ViewData
+        {
+            if (resolveFlags == ViewDataResolveFlag.ResolveNothing && sourceEntity != null)
+            {
+                var identity = Activator.CreateInstance<T>();
+                identity.EntityId = EntityService.GetEntityId(session, sourceEntity);
+                return identity;
+            }
+            int depth = (resolveFlags & ViewDataResolveFlag.ResolveRecursive) != 0 ? EntityLoadLevel.FullyLoaded
+                : (resolveFlags & ViewDataResolveFlag.ResolveLocalCollections) != 0 ? 1 : 0;
+            return QueryViewData<T>(session, sourceEntity, null, depth, filter);
+        }
+
+        /// <summary>
         /// The view data of the given type and entity, read again (e.g. for a refresh).
         /// </summary>
         public static ViewData QueryViewData(RiaSession session, ViewDataId viewDataId)
@@ -271,6 +305,15 @@ namespace Ixtevo.RiaFramework.RiaServices
         public static ViewDataCollection<T> QueryViewDataCollection<T>(RiaSession session, IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts) where T : ViewData
         {
             return new ViewDataCollection<T>(QueryItems<T>(session, sourceEntities, depth, filter, grandChildCounts));
+        }
+
+        /// <summary>
+        /// The view data of each entity, each read as far as the flags ask.
+        /// </summary>
+        public static ViewDataCollection<T> QueryViewDataCollection<T>(RiaSession session, IEnumerable sourceEntities, ViewDataResolveFlag resolveFlags, IEnumerable<Filter> filter) where T : ViewData
+        {
+            return new ViewDataCollection<T>((sourceEntities ?? new object[0]).Cast<object>().Where(e => e != null)
+                .Select(e => QueryViewData<T>(session, e, resolveFlags, filter)).Where(v => v != null).ToList());
         }
 
         public static List<T> QueryViewDataCollectionAsList<T>(RiaSession session, IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter) where T : ViewData

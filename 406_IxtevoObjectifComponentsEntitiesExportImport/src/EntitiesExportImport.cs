@@ -196,6 +196,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
         /// <summary>
+        /// Writes a whole project, owned by its organizations up to the topmost one.
+        /// </summary>
+        /// <param name="isSelectionExport">Whether the user asked for the export; the header records it.</param>
+        public void ExportProjectAsXmi(RiaSession session, object projectId, object topmostOrganizationId, Stream stream,
+            bool revisionsEnabled, long replicationPointId, bool isSelectionExport)
+        {
+            var exportInfo = new XmiExportInfo(projectId, topmostOrganizationId, ExportContextKind.Project,
+                new Dictionary<object, Type> { { projectId, typeof(Project) } });
+            WriteXmi(session, exportInfo, stream, ExportContext_Project, revisionsEnabled, replicationPointId, ExportType.Default,
+                new long[0], null, isSelectionExport);
+        }
+
+        /// <summary>
         /// Writes a whole organization, with its child organizations as exported contexts.
         /// </summary>
         public void ExportOrganizationAsXmi(RiaSession session, object organizationId, object topmostOrganizationId, Stream stream,

@@ -7,6 +7,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         OverwriteAll,
         Systemlevel,
         Undefined,
-        VariantTemplate
+        VariantTemplate,
+        BeforeSystemMerge,
+        StandaloneMerge
     }
 }

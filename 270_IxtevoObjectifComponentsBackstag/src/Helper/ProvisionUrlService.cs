@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Helper
 {

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.PostIm
 			}
 			// Only merges into an organization qualify, and not when the variant is in a project;
 			// every other import type is rejected in the else branch.
-			if (importContextBase.Configuration.ImportType == ImportType.MergeInOrganization)
+			if (importContextBase.Configuration.ImportType == ImportType.Import)
 			{
 				if (importContextBase.Configuration.IsVariantInProject)
 				{
@@ -90,30 +90,30 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.PostIm
 			}
 			switch (configurationProperty.PropertyType)
 			{
-				case XmiConfigurationPropertyType.BooleanProperty:
+				case XmiConfigurationPropertyType.Boolean:
 					// A missing boolean value is written as false rather than skipped.
 					project.SetPropertyValueAsBool(session, configurationProperty.PropertyName, configurationProperty.ValueAsBool.GetValueOrDefault(), project);
 					break;
-				case XmiConfigurationPropertyType.DateProperty:
+				case XmiConfigurationPropertyType.Date:
 				// Date and month-only dates use the same setter; IsPropertyTypeCompatible has
 				// already ensured the target kind matches.
 				case XmiConfigurationPropertyType.DateMonthProperty:
 					project.SetPropertyValueAsDateTime(session, configurationProperty.PropertyName, configurationProperty.ValueAsDateTime, project);
 					break;
-				case XmiConfigurationPropertyType.DoubleProperty:
+				case XmiConfigurationPropertyType.Double:
 					project.SetPropertyValueAsDouble(session, configurationProperty.PropertyName, configurationProperty.ValueAsDouble, project);
 					break;
-				case XmiConfigurationPropertyType.EnumProperty:
+				case XmiConfigurationPropertyType.Enum:
 					// If the project's property type is not an enum type, the cast gives null, and
 					// SetEnumPropertyValue logs a warning instead of failing.
 					SetEnumPropertyValue(session, project, configurationProperty, propertyType as IEnumPropertyType);
 					break;
-				case XmiConfigurationPropertyType.LinkProperty:
+				case XmiConfigurationPropertyType.Link:
 				case XmiConfigurationPropertyType.PictureProperty:
-				case XmiConfigurationPropertyType.TextProperty:
+				case XmiConfigurationPropertyType.String:
 					project.SetPropertyValueAsString(session, configurationProperty.PropertyName, configurationProperty.ValueAsText, project);
 					break;
-				case XmiConfigurationPropertyType.LongProperty:
+				case XmiConfigurationPropertyType.Long:
 					project.SetPropertyValueAsLong(session, configurationProperty.PropertyName, configurationProperty.ValueAsLong, project);
 					break;
 				default:
@@ -170,26 +170,26 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.PostIm
 		{
 			switch (configurationProperty.PropertyType)
 			{
-				case XmiConfigurationPropertyType.BooleanProperty:
+				case XmiConfigurationPropertyType.Boolean:
 					return propertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY;
-				case XmiConfigurationPropertyType.DateProperty:
+				case XmiConfigurationPropertyType.Date:
 					return propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY;
 				case XmiConfigurationPropertyType.DateMonthProperty:
-					return propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY;
-				case XmiConfigurationPropertyType.DoubleProperty:
+					return propertyType.Type == PropertyTypeType.PTT_DATEMONTHPROPERTY;
+				case XmiConfigurationPropertyType.Double:
 					return propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY;
-				case XmiConfigurationPropertyType.EnumProperty:
+				case XmiConfigurationPropertyType.Enum:
 					return propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY;
-				case XmiConfigurationPropertyType.LinkProperty:
+				case XmiConfigurationPropertyType.Link:
 					return propertyType.Type == PropertyTypeType.PTT_LINKPROPERTY;
-				case XmiConfigurationPropertyType.LongProperty:
+				case XmiConfigurationPropertyType.Long:
 					return propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY;
 				case XmiConfigurationPropertyType.PictureProperty:
 					return propertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY;
-				case XmiConfigurationPropertyType.TextProperty:
+				case XmiConfigurationPropertyType.String:
 					// Text settings match only standard-format text properties, so a configured
 					// text value is never written into a large or formatted text property.
-					return propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY && propertyType.LargeTextFormat == LargeTextFormat.Standard;
+					return propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY && propertyType.LargeTextFormat == LargeTextFormat.Undefined;
 				default:
 					return false;
 			}

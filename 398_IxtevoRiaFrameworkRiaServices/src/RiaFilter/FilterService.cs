@@ -35,6 +35,14 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
         }
 
         /// <summary>
+        /// True when one of the type filters forbids the type of this full name to the session.
+        /// </summary>
+        public static bool IsTypeForbidden(RiaSession session, string typeFullName)
+        {
+            return typeFullName != null && _typeFilters.Value.Any(f => f.IsTypeForbidden(session, typeFullName));
+        }
+
+        /// <summary>
         /// The predicates by name that can judge elements of the given type; without a type, the
         /// global ones.
         /// </summary>

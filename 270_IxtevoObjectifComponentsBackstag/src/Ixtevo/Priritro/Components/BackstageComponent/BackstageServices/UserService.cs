@@ -7,6 +7,7 @@ using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.ActiveDirectoryImport;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
@@ -18,7 +19,7 @@ using Criterion = NHibernate.Criterion;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 
 
-namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageServices
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 {
   /// <summary>
   /// Provides operations working with users.
@@ -269,7 +270,7 @@ namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageServices
     private List<Project> GetOrgProjectsOrCurrentProject(RiaSession session, object contextEntity, ProjectUsersViewData projectViewData, out Organization currentOrganization)
     {
       var assignedProjects = new List<Project>();
-      var projectGroups = contextEntity as PriritroTaskConfiguration;
+      var projectGroups = contextEntity as ObjectifTaskConfiguration;
       currentOrganization = null;
 
       if (projectGroups != null)
