@@ -8,6 +8,7 @@ using System.Threading;
 
 using Ixtevo.RiaFramework.RiaResources;
 using Ixtevo.RiaFramework.RiaViewModel;
+using log4net;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
 {
@@ -17,6 +18,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
     /// </summary>
     public class LocalizationManager : INotifyPropertyChanged, ILocalizationManager
     {
+        private static readonly ILog _logger = LogManager.GetLogger(typeof(LocalizationManager));
         /// <summary>
         /// Collapses runs of two or more spaces to one.
         /// </summary>
@@ -229,9 +231,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
 
         /// <summary>
         /// A null key returns null. A null provider, or a non-string resource, falls through to the
-        /// placeholder rules at the end.
+        /// placeholder rules at the end; with logNotFound such a key is logged as not found.
         /// </summary>
-        public virtual object Localize(string localizationKey, bool returnPlaceholder = true, bool returnUntranslatedValue = false, bool removeUnderscoreFromResource = false)
+        public virtual object Localize(string localizationKey, bool returnPlaceholder = true, bool returnUntranslatedValue = false, bool removeUnderscoreFromResource = false, bool logNotFound = false)
         {
             if (localizationKey == null)
                 return null;
@@ -321,6 +323,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
                     return result;
                 }
             }
+
+            if (logNotFound)
+                _logger.Warn($"Localization key not found: {localizationKey}");
 
             // A placeholder wins over the untranslated key. Both use the key after prefix
             // stripping, for example "@Key@".

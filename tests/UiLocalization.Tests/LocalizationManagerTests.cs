@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+using log4net;
+using log4net.Appender;
+using log4net.Config;
 using Xunit;
 
 namespace UiLocalization.Tests
@@ -48,6 +52,20 @@ namespace UiLocalization.Tests
             Assert.Equal("@Nope@", Manager().Localize("Nope"));
             Assert.Equal("Nope", Manager().Localize("_LOCALIZE_|Nope", false, true));
             Assert.Null(Manager().Localize("Nope", false, false));
+        }
+
+        [Fact]
+        public void MissingKeyIsLoggedOnlyWhenAsked()
+        {
+            var appender = new MemoryAppender();
+            BasicConfigurator.Configure(LogManager.GetRepository(typeof(LocalizationManager).Assembly), appender);
+
+            Manager().Localize("Nope");
+            Manager().Localize("Required", logNotFound: true);
+            Assert.Empty(appender.GetEvents());
+
+            Assert.Equal("@Nope@", Manager().Localize("Nope", logNotFound: true));
+            Assert.Contains("Nope", appender.GetEvents().Single().RenderedMessage);
         }
     }
 }

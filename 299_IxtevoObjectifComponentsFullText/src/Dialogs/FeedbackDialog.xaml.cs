@@ -371,7 +371,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             if (NameField == null || string.IsNullOrEmpty(NameField.Trim()))
             {
-                error = LocalizationManager.Instance.Localize(LocalizedString.FeedbackDialog_Validation_NameMustNotBeNull);
+                error = LocalizationManager.Instance.LocalizeString(LocalizedString.FeedbackDialog_Validation_NameMustNotBeNull);
             }
 
             SetValidationError(tbName, error);
@@ -383,11 +383,11 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             if (EmailField == null || string.IsNullOrEmpty(EmailField.Trim()))
             {
-                error = LocalizationManager.Instance.Localize(LocalizedString.FeedbackDialog_Validation_EmailMustNotBeNull);
+                error = LocalizationManager.Instance.LocalizeString(LocalizedString.FeedbackDialog_Validation_EmailMustNotBeNull);
             }
             else if(!IsValidEmail(EmailField))
             {
-                error = LocalizationManager.Instance.Localize(LocalizedString.FeedbackDialog_Validation_EmailMustBeValid);
+                error = LocalizationManager.Instance.LocalizeString(LocalizedString.FeedbackDialog_Validation_EmailMustBeValid);
             }
 
             SetValidationError(tbEmail, error);
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             if (SubjectField == null || string.IsNullOrEmpty(SubjectField.Trim()))
             {
-                error = LocalizationManager.Instance.Localize(LocalizedString.FeedbackDialog_Validation_SubjectMustNotBeNull);
+                error = LocalizationManager.Instance.LocalizeString(LocalizedString.FeedbackDialog_Validation_SubjectMustNotBeNull);
             }
 
             SetValidationError(tbSubject, error);
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             if (BodyField == null || string.IsNullOrEmpty(BodyField.Trim()))
             {
-                error = LocalizationManager.Instance.Localize(LocalizedString.FeedbackDialog_Validation_BodyMustNotBeNull);
+                error = LocalizationManager.Instance.LocalizeString(LocalizedString.FeedbackDialog_Validation_BodyMustNotBeNull);
             }
 
             SetValidationError(tbBody, error);

@@ -31,17 +31,17 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
     /// <summary>
     /// Min and Max can only be read inside the control; defaults are Min 0 and Max 255.
     /// </summary>
-    public int Max
+    public double Max
     {
-      private get { return (int)GetValue(MaxProperty); }
+      private get { return (double)GetValue(MaxProperty); }
       set { SetValue(MaxProperty, value); }
     }
 
     private static readonly DependencyProperty MaxProperty =
       DependencyProperty.Register("Max",
-                                  typeof(int),
+                                  typeof(double),
                                   typeof(NumericUpDown),
-                                  new FrameworkPropertyMetadata(255,
+                                  new FrameworkPropertyMetadata(255d,
                                                                 new PropertyChangedCallback(OnMaxChanged)));
 
     /// <summary>
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
       try
       {
         NumericUpDown numericUpDown = (NumericUpDown)d;
-        int maxValue = Convert.ToInt32(e.NewValue);
+        double maxValue = Convert.ToDouble(e.NewValue);
 
         if (numericUpDown.Value > maxValue)
           numericUpDown.Value = maxValue;
@@ -63,17 +63,17 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
       }
     }
 
-    public int Min
+    public double Min
     {
-      private get { return (int)GetValue(MinProperty); }
+      private get { return (double)GetValue(MinProperty); }
       set { SetValue(MinProperty, value); }
     }
 
     private static readonly DependencyProperty MinProperty =
       DependencyProperty.Register("Min",
-                                  typeof(int),
+                                  typeof(double),
                                   typeof(NumericUpDown),
-                                  new FrameworkPropertyMetadata(0,
+                                  new FrameworkPropertyMetadata(0d,
                                                                 new PropertyChangedCallback(OnMinChanged)));
 
     /// <summary>
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
       try
       {
         NumericUpDown numericUpDown = (NumericUpDown)d;
-        int minValue = Convert.ToInt32(e.NewValue);
+        double minValue = Convert.ToDouble(e.NewValue);
 
         if (numericUpDown.Value < minValue)
           numericUpDown.Value = minValue;
@@ -94,17 +94,17 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
       }
     }
 
-    public int Value
+    public double Value
     {
-      get { return (int)GetValue(ValueProperty); }
+      get { return (double)GetValue(ValueProperty); }
       set { SetValue(ValueProperty, value); }
     }
 
     private static readonly DependencyProperty ValueProperty =
       DependencyProperty.Register("Value",
-                                  typeof(int),
+                                  typeof(double),
                                   typeof(NumericUpDown),
-                                  new FrameworkPropertyMetadata(0,
+                                  new FrameworkPropertyMetadata(0d,
                                                                 new PropertyChangedCallback(OnValueChanged),
                                                                 null));
 
@@ -126,7 +126,58 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
         Value = Max;
       else if (Value < Min)
         Value = Min;
+      else if (Value != Math.Round(Value, Numbers))
+        Value = Math.Round(Value, Numbers);
     }
+
+    /// <summary>
+    /// The number of decimals Value keeps (0, the default, keeps whole numbers).
+    /// </summary>
+    public int Numbers
+    {
+      get { return (int)GetValue(NumbersProperty); }
+      set { SetValue(NumbersProperty, value); }
+    }
+
+    public static readonly DependencyProperty NumbersProperty =
+      DependencyProperty.Register("Numbers", typeof(int), typeof(NumericUpDown), new FrameworkPropertyMetadata(0, OnValueChanged));
+
+    /// <summary>
+    /// The step of the buttons and arrow keys.
+    /// </summary>
+    public double Increment
+    {
+      get { return (double)GetValue(IncrementProperty); }
+      set { SetValue(IncrementProperty, value); }
+    }
+
+    public static readonly DependencyProperty IncrementProperty =
+      DependencyProperty.Register("Increment", typeof(double), typeof(NumericUpDown), new FrameworkPropertyMetadata(1d));
+
+    /// <summary>
+    /// A read-only control shows its value but neither takes typing nor steps.
+    /// </summary>
+    public bool IsReadOnly
+    {
+      get { return (bool)GetValue(IsReadOnlyProperty); }
+      set { SetValue(IsReadOnlyProperty, value); }
+    }
+
+    public static readonly DependencyProperty IsReadOnlyProperty =
+      DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(NumericUpDown), new FrameworkPropertyMetadata(false));
+
+    /// <summary>
+    /// True shows the value as kept (clamped, rounded to Numbers) again in the box when it loses
+    /// the focus; false (the default) leaves the typed text.
+    /// </summary>
+    public bool ForceUpdate
+    {
+      get { return (bool)GetValue(ForceUpdateProperty); }
+      set { SetValue(ForceUpdateProperty, value); }
+    }
+
+    public static readonly DependencyProperty ForceUpdateProperty =
+      DependencyProperty.Register("ForceUpdate", typeof(bool), typeof(NumericUpDown), new FrameworkPropertyMetadata(false));
 
     public NumericUpDown()
     {
@@ -134,17 +185,25 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
     }
 
     /// <summary>
-    /// Up and Down step by one and rely on ValidateValue to clamp, so stepping at Max simply
+    /// Up and Down step by Increment and rely on ValidateValue to clamp, so stepping at Max simply
     /// returns to Max.
     /// </summary>
     private void Up()
     {
-      Value++;
+      if (!IsReadOnly)
+        Value += Increment;
     }
 
     private void Down()
     {
-      Value--;
+      if (!IsReadOnly)
+        Value -= Increment;
+    }
+
+    private void TextBox_LostFocus(object sender, RoutedEventArgs e)
+    {
+      if (ForceUpdate)
+        ((TextBox)sender).GetBindingExpression(TextBox.TextProperty)?.UpdateTarget();
     }
 
     private void ToggleButtonUp_Click(object sender, RoutedEventArgs e)

@@ -844,7 +844,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
 			}
 			_oldHyperlink = hyperlink;
 
-			UIElement caption = PopupHyperlink.GetHyperlinkPopupContent(hyperlink);
+			var caption = PopupHyperlink.GetHyperlinkPopupContent(hyperlink);
 			if (caption == null)
 			{
 				return;

@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
             return previousBlock as Paragraph;
         }
 
-		public static void ReInsertRuns(IEnumerable<Run> runs, FlowDocument document, TextRange selection, bool applyFormattingsManually, bool restoreSelection)
+		public static void ReInsertRuns(this IEnumerable<Run> runs, FlowDocument document, TextRange selection, bool applyFormattingsManually, bool restoreSelection)
 		{
 			// Each run is replaced by a fresh clone at the same position; insert before remove
 			// keeps the run available as the anchor.

@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
 
         public static void ResetSelectedParagraphFormattings(FlowDocument document, TextRange selection)
         {
-            selection.FormatWithoutRunCountChangeAndRestoreSelection(
+            FlowDocumentExtensions.FormatWithoutRunCountChangeAndRestoreSelection(
                 () =>
                 {
                     ApplyParagraphFormatToCurrentSelection(document, selection);

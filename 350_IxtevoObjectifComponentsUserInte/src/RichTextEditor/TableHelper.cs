@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
+using Brushes = System.Windows.Media.Brushes;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextEditor
 {

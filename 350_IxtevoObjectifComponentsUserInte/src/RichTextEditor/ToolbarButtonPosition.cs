@@ -8,5 +8,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
         /// </summary>
         Top,
         Right,
+        Left,
+        Bottom,
     }
 }

@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextV
         {
             if (_rtfViewerContent.Document == null)
             {
-                _rtfViewerContent.Document = FlowDocumentHelper.GetDefaultFlowDocumentForRtfText(DefaultFontService.GetDefaultFontFamily(), DefaultFontService.GetDefaultFontSize());
+                _rtfViewerContent.Document = FlowDocumentHelper.GetDefaultFlowDocumentForRtfText(DefaultFontService.GetDefaultFontFamily(null), DefaultFontService.GetDefaultFontSize(null));
             }
 
             TextRange tr = new TextRange(_rtfViewerContent.Document.ContentStart, _rtfViewerContent.Document.ContentEnd);
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextV
                 throw new Exception("Can't load RTF.");
 
             // Only the rebuilt stream is disposed here. The caller still owns sourceStream.
-            using (Stream rebuiltRtf = RtfConverter.RebuildRtf(sourceStream, DefaultFontService.GetDefaultFontFamily(), DefaultFontService.GetDefaultFontSize(), _rebuildRtfOnlyIfContainsListsToRepair))
+            using (Stream rebuiltRtf = RtfConverter.RebuildRtf(sourceStream, DefaultFontService.GetDefaultFontFamily(null), DefaultFontService.GetDefaultFontSize(null), _rebuildRtfOnlyIfContainsListsToRepair))
             {
                 tr.Load(rebuiltRtf, DataFormats.Rtf);
             }
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextV
         {
             if (_rtfViewerContent.Document == null)
             {
-                _rtfViewerContent.Document = FlowDocumentHelper.GetDefaultFlowDocumentForRtfText(DefaultFontService.GetDefaultFontFamily(), DefaultFontService.GetDefaultFontSize());
+                _rtfViewerContent.Document = FlowDocumentHelper.GetDefaultFlowDocumentForRtfText(DefaultFontService.GetDefaultFontFamily(null), DefaultFontService.GetDefaultFontSize(null));
             }
 
             TextRange tr = new TextRange(_rtfViewerContent.Document.ContentStart, _rtfViewerContent.Document.ContentEnd);

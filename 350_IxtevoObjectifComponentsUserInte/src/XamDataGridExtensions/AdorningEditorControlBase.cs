@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.XamDataGr
 			{
 				// TriggerRecordUpdate is looked up by reflection on whatever AssociatedGridView
 				// holds. If that object lacks the method, nothing happens.
-				var method = AssociatedGridView.GetType().GetMethod(nameof(XamMultiColoredGridView.TriggerRecordUpdate));
+				var method = AssociatedGridView.GetType().GetMethod("TriggerRecordUpdate");
 				// The update is skipped while the view model is reading data, so loading values
 				// does not trigger row updates.
 				if (method != null && gridCell.Record.DataItem is ViewModel viewModel && viewModel.ViewModelState != ViewModelState.ContractDataLoading)

@@ -19,6 +19,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         public static readonly DependencyProperty CloseOnWindowMovedProperty = DependencyProperty.Register("CloseOnWindowMoved", typeof(bool), typeof(ExtendedPopup), new UIPropertyMetadata(false));
         public static readonly DependencyProperty StaysOpenOnWindowMovedProperty = DependencyProperty.Register("StaysOpenOnWindowMoved", typeof(bool), typeof(ExtendedPopup), new UIPropertyMetadata(false));
         public static readonly DependencyProperty FollowsMouseProperty = DependencyProperty.Register("FollowsMouse", typeof(bool), typeof(ExtendedPopup), new PropertyMetadata(false, OnFollowsMousePropertyChanged));
+        public static readonly DependencyProperty ScaleHeightAndWidthProperty = DependencyProperty.Register("ScaleHeightAndWidth", typeof(bool), typeof(ExtendedPopup), new UIPropertyMetadata(false));
+        public static readonly DependencyProperty AnchoredOnTargetProperty = DependencyProperty.Register("AnchoredOnTarget", typeof(bool), typeof(ExtendedPopup), new UIPropertyMetadata(false));
+        public static readonly DependencyProperty ChildOffsetProperty = DependencyProperty.Register("ChildOffset", typeof(bool), typeof(ExtendedPopup), new UIPropertyMetadata(true));
 
         private Storyboard _fadeInStoryboard;
         private Storyboard _fadeOutStoryboard;
@@ -51,6 +54,49 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             get => (bool)GetValue(FollowsMouseProperty);
             set => SetValue(FollowsMouseProperty, value);
         }
+
+        /// <summary>
+        ///     Get or set whether the child takes the scale of the placement target (or of the popup's parent), which a
+        ///     popup's own window does not inherit.
+        /// </summary>
+        public bool ScaleHeightAndWidth
+        {
+            get => (bool)GetValue(ScaleHeightAndWidthProperty);
+            set => SetValue(ScaleHeightAndWidthProperty, value);
+        }
+
+        /// <summary>
+        ///     Get or set whether this <see cref="Popup" /> keeps its place on the target when the host window is moved.
+        /// </summary>
+        public bool AnchoredOnTarget
+        {
+            get => (bool)GetValue(AnchoredOnTargetProperty);
+            set => SetValue(AnchoredOnTargetProperty, value);
+        }
+
+        /// <summary>
+        ///     Get or set whether the position that follows the mouse is offset by the child's size (centred above the
+        ///     pointer); false puts the child's top left corner at the pointer.
+        /// </summary>
+        public bool ChildOffset
+        {
+            get => (bool)GetValue(ChildOffsetProperty);
+            set => SetValue(ChildOffsetProperty, value);
+        }
+
+        protected override void OnOpened(EventArgs e)
+        {
+            base.OnOpened(e);
+
+            var target = PlacementTarget ?? Parent as UIElement;
+            var window = target == null ? null : Window.GetWindow(target);
+            if (ScaleHeightAndWidth && Child is FrameworkElement child && window != null && window.IsAncestorOf(target)
+                && target.TransformToAncestor(window) is System.Windows.Media.Transform transform)
+            {
+                child.LayoutTransform = new System.Windows.Media.ScaleTransform(transform.Value.M11, transform.Value.M22);
+            }
+        }
+
         /// <summary>
         ///     Initializes the fade-in storyboard for appearance animations.
         /// </summary>
@@ -134,7 +180,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 IsOpen = false;
             }
 
-            if (StaysOpenOnWindowMoved)
+            if (StaysOpenOnWindowMoved || AnchoredOnTarget)
             {
                 // Changing the offset by one and back makes the popup recompute its screen
                 // position, so it moves along with the window.
@@ -271,17 +317,18 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             extendedPopup.Placement = PlacementMode.Relative;
             // Example: a target 100 high with a child 30 high gives a vertical offset of 50 - 30 =
             // 20.
-            extendedPopup.VerticalOffset = (sender as FrameworkElement).ActualHeight / 2.0 - extendedPopup.Child.DesiredSize.Height;
+            var childSize = ChildOffset ? extendedPopup.Child.DesiredSize : new Size();
+            extendedPopup.VerticalOffset = (sender as FrameworkElement).ActualHeight / 2.0 - childSize.Height;
 
             // Centers the child horizontally on the pointer, with the sign following the system
             // menu drop alignment. Example: pointer X 200 and child width 80 give 240 or 160.
             if (SystemParameters.MenuDropAlignment)
             {
-                extendedPopup.HorizontalOffset = position.X + extendedPopup.Child.DesiredSize.Width / 2.0;
+                extendedPopup.HorizontalOffset = position.X + childSize.Width / 2.0;
             }
             else
             {
-                extendedPopup.HorizontalOffset = position.X - extendedPopup.Child.DesiredSize.Width / 2.0;
+                extendedPopup.HorizontalOffset = position.X - childSize.Width / 2.0;
             }
         }
 

@@ -425,15 +425,15 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls.
 
         public int RowCount { get; private set; }
 
-        public int ColumnWidth { get; private set; }
+        public double ColumnWidth { get; private set; }
 
         private void Button_ClickOk(object sender, RoutedEventArgs e)
         {
             // All values are read only when OK is pressed. After Cancel, TableWidth, ColumnCount
             // and RowCount keep their defaults of 0.
             ColumnWidth = nupFixedColumnWidth.Value;
-            ColumnCount = _numericColumns.Value;
-            RowCount = _numericRows.Value;
+            ColumnCount = (int)_numericColumns.Value;
+            RowCount = (int)_numericRows.Value;
             TableWidth = GetTableWidth();
             DialogResult = true;
         }
@@ -525,7 +525,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls.
             OptimalTableWidthInCM = 16.84;
         }
 
-        public int ColumnWidth { get; private set; }
+        public double ColumnWidth { get; private set; }
 
         private void Button_ClickOk(object sender, RoutedEventArgs e)
         {

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Xml;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.DataExplorer;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.DataExplorer.DataExplorerDataSource;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using DragDropEffects = System.Windows.DragDropEffects;
 using UserControl = System.Windows.Controls.UserControl;

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.FulltextActions;
+using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.FulltextActions.Definitions;
+using Xunit;
+
+namespace FullTextSearchManager.Tests
+{
+    public class FulltextManagerTests
+    {
+        [Fact]
+        public void CreateIndexStatementNamesColumnsKeyStoplistAndTracking()
+        {
+            var index = new FulltextIndexDefinition
+            {
+                TableName = "Doc]s",
+                IndexName = "PK_Docs",
+                StoplistName = "SYSTEM",
+                ChangeTracking = "AUTO",
+                Columns = new List<FulltextIndexColumnDefinition>
+                {
+                    new FulltextIndexColumnDefinition { ColumnName = "Title", Language = 1031 },
+                    new FulltextIndexColumnDefinition { ColumnName = "Content", IsFileIndex = true, TypeColumnName = "Extension" },
+                },
+            };
+
+            var expected = string.Join(Environment.NewLine,
+                "CREATE FULLTEXT INDEX ON [Doc]]s]",
+                "(",
+                "    [Title] LANGUAGE 1031,",
+                "    [Content] TYPE COLUMN [Extension]",
+                ")",
+                "KEY INDEX [PK_Docs]",
+                "WITH",
+                " STOPLIST SYSTEM, CHANGE_TRACKING AUTO;",
+                "");
+            Assert.Equal(expected, FulltextManager.CreateFullTextIndexQuery("Objectif", index));
+        }
+    }
+}
