@@ -21,12 +21,10 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         public ViewDataCollection<ViewData> HourlyRates { get; set; }
     }
 
-    /// <summary>
-    /// Adds no members beyond ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class ResourcePoolDialogResourcePoolUserViewData : ViewData
     {
-
+        [DataMember]
+        public EntityId DatabaseUserId { get; set; }
     }
 }

@@ -16,6 +16,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class UserViewData : ViewData
     {
-
+        [DataMember]
+        public EntityId DatabaseUserId { get; set; }
     }
 }

@@ -150,12 +150,12 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
                 .Where(vgd => vgd.EntityId == null || ownedViewGroups.Any(vg => vgd.EntityId.KeyEquals(vg.Id)))
                 .ToList());
 
-            var saveViewGroupsResult = ViewDataServiceFactory.SaveOwnedEntityList(session, organization, organization.ViewGroups, orgNavigationBarDialog.PublicViewGroups);
+            ViewDataServiceFactory.SaveOwnedEntityList(session, organization, organization.ViewGroups, orgNavigationBarDialog.PublicViewGroups);
 
             if (loggedInUser != null)
             {
                 var privateViewGroupsToSave = loggedInUser.ViewGroups.Where(cur => cur.UserOrganization == organization);
-                var userSaveViewGroupsResult = ViewDataServiceFactory.SaveOwnedEntityList(session, loggedInUser, privateViewGroupsToSave, orgNavigationBarDialog.PrivateViewGroups);
+                ViewDataServiceFactory.SaveOwnedEntityList(session, loggedInUser, privateViewGroupsToSave, orgNavigationBarDialog.PrivateViewGroups);
 
                 // Hidden flags are kept only for public groups and their nested child groups;
                 // private groups belong to the user and are never hidden.
@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
             var existingGroupIds = navigationBarDialog.QueriedPublicViewGroupsIds.Union(navigationBarDialog.QueriedPrivateViewGroupsIds).Select(g => g.Id).ToList();
             var validProjectGroups = project.ViewGroups.Where(grp => existingGroupIds.Any(grpID => grpID == grp.Id.ToString()));
 
-            var saveViewGroupsResult = ViewDataServiceFactory.SaveOwnedEntityList(
+            ViewDataServiceFactory.SaveOwnedEntityList(
                 session, project, validProjectGroups, navigationBarDialog.PublicViewGroups);
 
             if (projectUser != null)
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
                 // The private save uses the same id list (public and private ids together), so a
                 // group that was moved between public and private in the dialog is still matched.
                 var validProjectUserGroups = projectUser.ViewGroups.Where(grp => existingGroupIds.Any(grpID => grpID == grp.Id.ToString()));
-                var userSaveViewGroupsResult = ViewDataServiceFactory.SaveOwnedEntityList(
+                ViewDataServiceFactory.SaveOwnedEntityList(
                     session, projectUser, validProjectUserGroups, navigationBarDialog.PrivateViewGroups);
 
                 var viewGroupsForHiddenRelation = navigationBarDialog.PublicViewGroups.Items.OfType<NavigationBarDialogViewGroupViewData>()
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
                 // All child kinds share one position sequence, so a separator and a link are
                 // ordered against each other and not separately.
                 var allChildItems = viewGroup.ChildViewGroupReferenceItems.Items
-                    .Concat(viewGroup.ChildViewGroupCommandItems.Items)
+                    .Concat<ViewData>(viewGroup.ChildViewGroupCommandItems.Items)
                     .Concat(viewGroup.ChildViewGroupPatternItems.Items)
                     .Concat(viewGroup.ChildViewGroupLinkItems.Items)
                     .Concat(viewGroup.ChildViewGroupSeparatorItems.Items)

@@ -142,6 +142,20 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             set;
         }
 
+        [DataMember]
+        public bool ShowNavigationBarWhenOpeningProject
+        {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool DontLoadLayoutSettingsWhenOpeningProject
+        {
+            get;
+            set;
+        }
+
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/InStepWorkspaceComponent/InStepWorkspaceViewDatas")]

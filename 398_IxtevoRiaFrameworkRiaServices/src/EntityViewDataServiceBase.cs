@@ -52,6 +52,16 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
+        /// The same; with applyStaticFilter the items whose type a type filter forbids to the
+        /// session (e.g. by the user's profile) are left out as well.
+        /// </summary>
+        public static IEnumerable<T> GetItems<T>(RiaSession session, IEnumerable<T> items, string roleName, IEnumerable<Filter> filter, bool applyStaticFilter)
+        {
+            var result = FilterService.GetItems(session, items, roleName, filter);
+            return applyStaticFilter ? result.Where(item => item == null || !FilterService.IsTypeForbidden(session, item.GetType())).ToList() : result;
+        }
+
+        /// <summary>
         /// The entities (with their view data type) that this service's view data adds to an
         /// extension point of a parent. A service whose view data extends a parent declares its
         /// own static method of this name and signature; this one adds none.

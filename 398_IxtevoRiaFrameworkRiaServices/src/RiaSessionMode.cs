@@ -50,5 +50,9 @@ namespace Ixtevo.RiaFramework.RiaServices
         UpdatingInRevisions = AllowRevisionUpdate,
         ModifyingInRevisions = AllowRevisionUpdate,
         DeletingInRevisions = AllowRevisionDelete,
+        DATABASE_PROCESS = 0x1000000,
+        DATABASE_PROCESS_WITH_PERMISSION_CHECK_AND_REPLICATION = 0x2000000,
+        DATABASE_PROCESS_WITH_WRITE_PERMISSIONS_CHECK = 0x4000000,
+        DATABASE_PROCESS_WITH_READ_PERMISSIONS_CHECK = 0x8000000,
     }
 }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices.Extensions
 
             if (entity.PackageImportingPackage != null)
             {
-                riaSession.CreateAutoRevisionOnTransactionCommit(entity.PackageImportingPackage);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(riaSession, entity.PackageImportingPackage);
             }
         }
 
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices.Extensions
             // A package that is itself being deleted gets no revision for losing its import.
             if (entity.PackageImportingPackage != null && !entity.PackageImportingPackage.IsEntityDeleted)
             {
-                riaSession.CreateAutoRevisionOnTransactionCommit(entity.PackageImportingPackage);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(riaSession, entity.PackageImportingPackage);
             }
         }
 

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices.Extensions
         {
             if (entity.MergedPackage != null)
             {
-                session.CreateAutoRevisionOnTransactionCommit(entity.MergedPackage);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.MergedPackage);
             }
         }
 
@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices.Extensions
             // Skips packages being deleted, as a revision of a removed package is not wanted.
             if (entity.MergedPackage != null && !entity.MergedPackage.IsEntityDeleted)
             {
-                session.CreateAutoRevisionOnTransactionCommit(entity.MergedPackage);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.MergedPackage);
             }
         }
     }

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageServices.PostImport
                 }
 
                 var parentPackage = parentElement as IPackage;
-                if (parentPackage != null && parentPackage.PackageSortKind == PackageSortKind.Custom)
+                if (parentPackage != null && parentPackage.PackageSortKind == PackageSortKind.Position)
                 {
                     VerifySortedPackages(session, parentElement);
                 }

@@ -33,11 +33,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassServices.ExcelImport
             {
                 // A subpackage import adds only the exported package's direct classes, not those
                 // of its nested packages. Other import kinds are ignored.
-                if (import.Kind == EntityEnums.ImportKind.Subpackages)
+                if (import.Kind == EntityEnums.ImportKind.PACKAGE_IMPORT)
                 {
                     AddTypes(import.ExportedPackage, types);
                 }
-                else if (import.Kind == EntityEnums.ImportKind.Type)
+                else if (import.Kind == EntityEnums.ImportKind.TYPE_IMPORT)
                 {
                     types.Add(import.ExportedType);
                 }

@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassServices.ExcelImport
 			// first matching entry.
 			var logEntry = ArtefactImportLog.LogEntries.FirstOrDefault(cur => cur.ArtefactName == importedArtefact.Name);
 			var logExist = logEntry != null
-				&& logEntry.ArtefactImportResult != ArtefactImportResult.Added;
+				&& logEntry.ArtefactImportResult != ArtefactImportResult.Inserted;
 			var typeWasNull = importedArtefact.Type == null;
 			if (((importedArtefact.Type != null && typeAsTechnicalName != importedArtefact.Type.TechnicalName) || typeWasNull)
 				&& logExist)

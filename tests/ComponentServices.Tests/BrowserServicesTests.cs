@@ -1,0 +1,61 @@
+namespace ComponentServices.Tests
+{
+    using System;
+    using System.Collections.Generic;
+
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserServices;
+    using Ixtevo.RiaFramework.RiaFilter;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    using Xunit;
+
+    /// <summary>
+    /// 379 SystemBrowserServices and 252 OrganizationBrowserServices, reached by the service and
+    /// operation ids their clients (127, 208, 360) send.
+    /// </summary>
+    public class BrowserServicesTests
+    {
+        private const string OrganizationBrowserServices = "Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserServices.";
+
+        private static ViewData Execute(string serviceId, string operationId, object context, params ViewData[] inputs)
+        {
+            return ModelServiceFactory.ExecuteCommand(null, serviceId, operationId, context, inputs, new List<Filter>());
+        }
+
+        [Fact]
+        public void TheSystemBrowserServiceTheClientNamesIsFound()
+        {
+            IModelService service;
+
+            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserServices.SystemBrowserService", out service));
+            Assert.IsType<SystemBrowserService>(service);
+        }
+
+        [Fact]
+        public void TheOrganizationBrowserServicesTheClientNamesAreFound()
+        {
+            IModelService service;
+            foreach (var name in new[] { "OrganizationBrowerService", "ProjectDialogService", "ResourcePoolDialogService", "ProjectRevisionService" })
+            {
+                Assert.True(ModelServiceFactory.TryGetModelService(null, OrganizationBrowserServices + name, out service), name);
+            }
+            // a project is moved under an organization only
+            Assert.Throws<ArgumentException>(() => Execute(OrganizationBrowserServices + "OrganizationBrowerService", "MoveProjectToOrganization", new Project(), new ViewData()));
+        }
+
+        [Fact]
+        public void CostCategoryAssignmentInfoCountsTheActivityCostsUsingTheCategory()
+        {
+            var category = new CostCategory();
+            category.AddItemToActivityCosts(new ActivityCost());
+            category.AddItemToActivityCosts(new ActivityCost());
+
+            var info = (ElementsToDeleteCountInfoData)Execute(OrganizationBrowserServices + "ProjectDialogService", "GetCostCategoryAssignmentInfo", category);
+
+            Assert.Equal(2, info.Count);
+        }
+    }
+}
