@@ -54,9 +54,9 @@ public class DirectoryProductDialogViewDataService
             {
                 // The user's root path for the parent's element context is joined with the
                 // directory path worked out for this parent and user.
-                resultViewData.CurrentUserWorkingFolderPath = System.IO.Path.Combine(parentEntity
+                resultViewData.CurrentUserWorkingFolderPath = System.IO.Path.Combine(DirectoryProductExtension.GetUserRootPath(parentEntity
                         .CastToIElement()
-                        .GetElementContext().GetUserRootPath(databaseUser),
+                        .GetElementContext(), databaseUser),
                     sourceEntity.CalculateDirectoryPath(parentEntity, databaseUser));
             }
 

@@ -834,7 +834,23 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         OrganizationalUnit = 20,
         Project = 21,
         ProjectUser = 22,
-        Mixed = 23
+        Mixed = 23,
+        ptDecimal = 24,
+        ptBoolean = 25,
+        ptString = 26,
+        ptEnumNative = 27,
+        ptInteger = 28,
+        ptDate = 29,
+        ptByteArray = 30,
+        ptByte = 31,
+        ptChar = 32,
+        ptDateTime = 33,
+        ptGuid = 34,
+        ptShort = 35,
+        ptSmallDateTime = 36,
+        ptStringAnsi = 37,
+        ptTicks = 38,
+        ptTime = 39
     }
 
     public enum isPropertyVisibleState

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
               // The PropertySelectionView is supported only for TreeGridRowView types
               restrictedViewType = null;
             }
-            resultViewData.SourceEntityTypeFullName = cvt.GetTreeQueryViewSourceEntityTypeFullName(session);
+            resultViewData.SourceEntityTypeFullName = ViewTypeUtil.GetTreeQueryViewSourceEntityTypeFullName(cvt, session);
           }
         }
 

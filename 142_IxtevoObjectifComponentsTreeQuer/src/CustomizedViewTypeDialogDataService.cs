@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 				}
 				else if (literalContext is Organization)
 				{
-					resultViewData.IsTemplateContext = ((Organization)literalContext).OrganizationKind == OrganizationKind.OrganizationTemplateOrBackstopPool;
+					resultViewData.IsTemplateContext = ((Organization)literalContext).OrganizationKind == OrganizationKind.TemplateOrganization;
 				}
 			}
 

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
                         resultViewData.Name = viewAttribute.Name;
                     }
                 }
-                else if (sourceEntity.AttributeKind == ViewAttributeKind.CALCULATED_PROPERTY)
+                else if (sourceEntity.AttributeKind == ViewAttributeKind.PropertyForCalculatedProperty)
                 {
                     if (sourceEntity.StereoTypePropertyType != null)
                     {

@@ -12,6 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Thursday,
         Friday,
         Saturday,
-        Sunday
+        Sunday,
+        Undefined
     }
 }

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 			if (contextProperty is TreeQueryDomainElementProperty && contextElementFullName != null)
 			{
 				TreeQueryDomainElementProperty pr = contextProperty as TreeQueryDomainElementProperty;
-				localizationkey = contextElementFullName.ToLocalizationKey(pr.PropertyName);
+				localizationkey = MetamodelLocalizationExtension.ToLocalizationKey(contextElementFullName, pr.PropertyName);
 			}
 			else if (contextProperty is TreeQueryColumnValueProperty)
 			{
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 					fieldName = "Id";
 					entityTypeID = ((TreeQueryProperty)pr).Table.GetBaseTableEntityTypeId();
 				}
-				localizationkey = entityTypeID.ToLocalizationKey(fieldName);
+				localizationkey = MetamodelLocalizationExtension.ToLocalizationKey(entityTypeID, fieldName);
 			}
 			return localizationkey;
 		}
