@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             else
             {
                 IElement element = session.GetContext() as IElement;
-                IStateMachine stateMachine = IStateMachineExtension.GetAssignedStateMachineForContext(session, stereoType, element);
+                IStateMachine stateMachine = IStateMachineExtension.GetAssignedStateMachineForContext(session, stereoType, element, false);
                 // The result is true only when a state machine is assigned to the stereotype in
                 // the current context element, which may be null if the context is not an
                 // IElement.

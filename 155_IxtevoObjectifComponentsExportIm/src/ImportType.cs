@@ -88,6 +88,16 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         FromExtension,
 
-        Transformation
+        Transformation,
+
+        MergeParticipation,
+
+        MergeIntoVariant,
+
+        EntityWithPositionsMergeIntoProject,
+
+        CreateNewVersion,
+
+        CreateTransactionScope
     }
 }

@@ -11,6 +11,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         DeletedInTarget,
 
-        FileStream
+        FileStream,
+
+        Unchanged
     }
 }

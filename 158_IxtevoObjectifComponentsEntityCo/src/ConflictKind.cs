@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Attribute,
         DeletedInSource,
         DeletedInTarget,
-        ChildChanged
+        ChildChanged,
+        General
     }
 }

@@ -7,6 +7,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         RefinementAndExtention,
         RestructuringStereotypeHierarchy,
         PatternComposition,
-        External
+        External,
+        Finalization,
+        Amendment,
+        Pattern
     }
 }

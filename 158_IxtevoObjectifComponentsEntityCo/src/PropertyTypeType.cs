@@ -175,6 +175,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A query, kept in the string value.
         /// </summary>
-        Query
+        Query,
+
+        PTT_CHARPROPERTY,
+
+        PTT_TEXTPROPERTY,
+
+        PTT_CONTEXTRELATEDREPLACEABLEPLACEHOLDERPROPERTY
     }
 }

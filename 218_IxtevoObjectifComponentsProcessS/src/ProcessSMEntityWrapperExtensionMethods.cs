@@ -329,6 +329,26 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
         }
 
+        /// <summary>
+        /// The owning element of a reference that is not placed in a package.
+        /// </summary>
+        public virtual IElement Parent
+        {
+            get
+            {
+                return Instance == null ? null : ((IDependsRelationship)Instance).Parent;
+            }
+            set
+            {
+                if (Instance == null)
+                {
+                    return;
+                }
+
+                ((IDependsRelationship)Instance).Parent = value;
+            }
+        }
+
         [Subsets(typeof(IDependsRelationship), "ClientElement")]
         public virtual IPackage ClientPackage
         {

@@ -137,7 +137,12 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// All is -1, so every bit is set, including any flag added later; a mask test against All
         /// is always true.
         /// </summary>
-        All = -1
+        All = -1,
+        RawEnum = 512,
+        /// <summary>
+        /// The date kinds a context element's delay is measured from.
+        /// </summary>
+        ContextElement = Date | DateTime
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ProcessStateMachineComponent/ProcessStateMachineViewDatas")]
@@ -307,7 +312,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     {
         Text,
         CDataText,
-        Number
+        Number,
+        StaticList
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ProcessStateMachineComponent/ProcessStateMachineViewDatas")]

@@ -635,7 +635,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
                 // without one.
                 if (topMostOrganization == null)
                 {
-                    string contextKindName = (applyPatternInfo.ExportContextKind == ExportContextKind.PROJECT) ? "Project" : "Organization";
+                    string contextKindName = (applyPatternInfo.ExportContextKind == ExportContextKind.Project) ? "Project" : "Organization";
                     throw new Exception("Export couldn't be performed, because top most Organization of " + contextKindName + " '" + applyPatternInfo.ContextName + "' doesn't exist.");
                 }
 
@@ -646,14 +646,14 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
 
                 switch (applyPatternInfo.ExportContextKind)
                 {
-                    case ExportContextKind.PROJECT:
+                    case ExportContextKind.Project:
                         // -1L is passed unchanged from here; its meaning lies inside the export.
-                        entityExport.ExportPartialProjectAsXmi(session, xmiExportInfo, objectifXmiStream, createRevision, -1L, ExportType.PATTERN);
+                        entityExport.ExportPartialProjectAsXmi(session, xmiExportInfo, objectifXmiStream, createRevision, -1L, ExportType.Pattern);
                         break;
-                    case ExportContextKind.ORGANIZATION:
+                    case ExportContextKind.Organization:
                         // An organization export also covers the child organizations of the
                         // context organization.
-                        entityExport.ExportPartialOrganizationAsXmi(session, xmiExportInfo, objectifXmiStream, createRevision, -1L, applyPatternInfo.Organization?.GetChildOrganizationIds(session.GetNHibernateSession()), ExportType.PATTERN);
+                        entityExport.ExportPartialOrganizationAsXmi(session, xmiExportInfo, objectifXmiStream, createRevision, -1L, applyPatternInfo.Organization?.GetChildOrganizationIds(session.GetNHibernateSession()), ExportType.Pattern);
                         break;
                 }
             }
@@ -1032,7 +1032,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
                 return PatternKind.RefinementAndExtention;
             }
 
-            return (patternDialog.IsExtendPattern) ? PatternKind.Extension : PatternKind.CREATE;
+            return (patternDialog.IsExtendPattern) ? PatternKind.Extension : PatternKind.Refinement;
         }
     }
 }

@@ -67,9 +67,9 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
         {
             var returnValue = new QueryAvailablePatternsResultViewData();
 
-            // An activity whose kind is not NA gets a null result instead of an empty list.
+            // An activity whose kind is not Activity gets a null result instead of an empty list.
             // QuerySelectPatternDialog throws for the same case instead.
-            if (contextEntity is Activity activity && activity.ActivityKind != ActivityKind.NA)
+            if (contextEntity is Activity activity && activity.ActivityKind != ActivityKind.Activity)
             {
                 return null;
             }
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
 
             // This check comes after the dialog data has been queried, so that query has already
             // run before the exception is thrown.
-            if (contextEntity is Activity command && command.ActivityKind != ActivityKind.NA)
+            if (contextEntity is Activity command && command.ActivityKind != ActivityKind.Activity)
             {
                 throw new Exception("_MESSAGE_|PatternComponent_Exceptions_NoPatternAtActivityReference");
             }

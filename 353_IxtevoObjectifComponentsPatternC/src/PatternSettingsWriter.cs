@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
       {
         // The top-most pattern groups its settings under itself, and nested patterns group theirs
         // under the parent composition.
-        var recentlySettingGroupElement = patternToExport.IsTopMostPattern ? patternToExport.PatternEntity : patternToExport.ParentComposition;
+        IElement recentlySettingGroupElement = patternToExport.IsTopMostPattern ? patternToExport.PatternEntity : patternToExport.ParentComposition;
         UpdateSettingsOfPatternElements(recentlySettingGroupElement, patternToExport, settingTime);
       }
     }

@@ -432,6 +432,33 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
         /// <summary>
+        /// Extends an element by a pattern: the pattern's context elements are merged into the
+        /// element to extend, the other entities are created under the mapped owners.
+        /// </summary>
+        public void ApplyDockingPattern(Stream stream, object topmostOrganizationId, object contextId, RiaSession session,
+            Guid patternUuid, IList<Guid> patternContextUuids, IList<Guid> subPatternUuids, IElement entityToExtend,
+            IDictionary<string, object> patternBoundaryToOwnerMap, IDictionary<string, string> patternBoundaryToNameMapping,
+            IDictionary<string, PlaceholderTarget> placeholderTargetMap, Action<object, string> patternEntitySaveAction)
+        {
+            var configuration = Configuration;
+            configuration.ImportType = ImportType.ExtendByPattern;
+            configuration.ImportMode = ImportMode.ExtendByPattern;
+            ImportContext.NHibernateSession = session.GetNHibernateSession();
+            ImportContext.PatternUuid = patternUuid;
+            ImportContext.PatternContextUuids = patternContextUuids;
+            ImportContext.SubPatternUuids = subPatternUuids;
+            ImportContext.EntityToExtendIdentifier = EntityIdentifier.CreateFromEntity(entityToExtend, ImportContext);
+            ImportContext.EntityToExtendOwnerIdentifier = entityToExtend.Owner == null ? null : EntityIdentifier.CreateFromEntity(entityToExtend.Owner, ImportContext);
+            ImportContext.PatternBoundaryEntityToOwnerMapping = patternBoundaryToOwnerMap;
+            ImportContext.PatternBoundaryEntityToNameMapping = patternBoundaryToNameMapping;
+            ImportContext.PatternPlaceholderToEntityMap = placeholderTargetMap;
+            ImportContext.PatternEntitySaveAction = patternEntitySaveAction;
+            ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(contextId));
+
+            ReadXmi(stream, session);
+        }
+
+        /// <summary>
         /// Restores a project or organization from an earlier export of it: entities still there
         /// are merged, missing ones are created again.
         /// </summary>

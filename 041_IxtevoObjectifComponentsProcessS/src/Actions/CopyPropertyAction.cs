@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			try
 			{
 				StaticParameterListData contextEntitiesParameterList = PropertyHelper.GetContextEntitiesWithSourceAndTargetProperties(session, stateMachine,
-					ConfigurationParameterValueKind.Undefined, true, CanRead, CanWrite, PARAMETER_CONTEXT_ENTITY, PARAMETER_SOURCE_PROPERTY, PARAMETER_TARGET_PROPERTY);
+					ConfigurationParameterValueKind.All, true, CanRead, CanWrite, PARAMETER_CONTEXT_ENTITY, PARAMETER_SOURCE_PROPERTY, PARAMETER_TARGET_PROPERTY);
 				config.StaticParameterList.Add(contextEntitiesParameterList);
 			}
 			catch (Exception)

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     typeof(Project), 
                     dataTarget, 
                     session.GetGlobalStereoTypeByType(typeof(Project)),
-                     canWrite: CopyPropertyAction.CanWrite);
+                     null, ConfigurationParameterValueKind.All, false, true, CopyPropertyAction.CanWrite);
 
                 processConfigurationTypeData.StaticParameterList.Add(dataTarget);
 
@@ -94,9 +94,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 StaticParameterListData dataSource = PropertyHelper.GetContextEntitiesWithProperties(
                     session,
                     stateMachine,
-                    canRead: CopyPropertyAction.CanRead,
-                    parameterIdContextEntity: PARAMETER_CONTEXT_ENTITY,
-                    parameterIdProperty: PARAMETER_SOURCE_PROPERTY);
+                    ConfigurationParameterValueKind.All,
+                    predicate: CopyPropertyAction.CanRead,
+                    contextEntityParameterName: PARAMETER_CONTEXT_ENTITY,
+                    propertyParameterName: PARAMETER_SOURCE_PROPERTY);
 
                 processConfigurationTypeData.StaticParameterList.Add(dataSource);
             }
@@ -252,9 +253,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 StaticParameterListData dataSource = PropertyHelper.GetContextEntitiesWithProperties(
                     session, 
                     stateMachine, 
-                    canWrite: CopyPropertyAction.CanWrite,
-                    parameterIdContextEntity: PARAMETER_CONTEXT_ENTITY,
-                    parameterIdProperty: PARAMETER_TARGET_PROPERTY );
+                    ConfigurationParameterValueKind.All,
+                    predicate: CopyPropertyAction.CanWrite,
+                    contextEntityParameterName: PARAMETER_CONTEXT_ENTITY,
+                    propertyParameterName: PARAMETER_TARGET_PROPERTY );
 
                 processConfigurationTypeData.StaticParameterList.Add(dataSource);
 
@@ -268,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                 // Project properties are the source here, so only readable ones are listed, under
                 // the SourceProperty Id.
-                PropertyHelper.GetProperties(session, element, typeof(Project), dataTarget, session.GetGlobalStereoTypeByType(typeof(Project)), canRead: CopyPropertyAction.CanRead);
+                PropertyHelper.GetProperties(session, element, typeof(Project), dataTarget, session.GetGlobalStereoTypeByType(typeof(Project)), null, ConfigurationParameterValueKind.All, false, true, CopyPropertyAction.CanRead);
 
                 processConfigurationTypeData.StaticParameterList.Add(dataTarget);
             }

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             var inputForm = new InputParameterData
             {
-                Type = InputParameterType.String,
+                Type = InputParameterType.Text,
                 Id = PARAMETER_RELATIVE_PATH,
                 Value = string.Empty
             };

@@ -1,4 +1,5 @@
 using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
 using System.Collections.Generic;
@@ -94,21 +95,21 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             InputParameterData emailSubjectInputParameter = new InputParameterData()
             {
-                Type = InputParameterType.String,
+                Type = InputParameterType.Text,
                 Id = PARAMETER_EMAIL_SUBJECT,
                 Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext,
             };
 
             InputParameterData emailAmIlContentInputParameter = new InputParameterData()
             {
-                Type = InputParameterType.String,
+                Type = InputParameterType.Text,
                 Id = PARAMETER_EMAIL_CONTENT,
                 Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext,
             };
 
             InputParameterData emailSystemNotificationContentInputParameter = new InputParameterData()
             {
-                Type = InputParameterType.String,
+                Type = InputParameterType.Text,
                 Id = PARAMETER_EMAIL_SYSTEMNOTIFICATIONCONTENT,
                 Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext
             };

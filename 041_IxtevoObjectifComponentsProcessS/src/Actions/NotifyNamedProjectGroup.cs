@@ -97,9 +97,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             // Subject, body and system text start as the default-text placeholder, so an unedited
             // action uses the default content.
-            var emailSubjectInputParameter = new InputParameterData { Type = InputParameterType.StaticParameterList, Id = PARAMETER_EMAIL_SUBJECT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
-            var emailContentInputParameter = new InputParameterData { Type = InputParameterType.StaticParameterList, Id = PARAMETER_EMAIL_CONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
-            var systemNotificationInputParameter = new InputParameterData { Type = InputParameterType.StaticParameterList, Id = PARAMETER_EMAIL_SYSTEMNOTIFICATIONCONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
+            var emailSubjectInputParameter = new InputParameterData { Type = InputParameterType.CDataText, Id = PARAMETER_EMAIL_SUBJECT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
+            var emailContentInputParameter = new InputParameterData { Type = InputParameterType.CDataText, Id = PARAMETER_EMAIL_CONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
+            var systemNotificationInputParameter = new InputParameterData { Type = InputParameterType.CDataText, Id = PARAMETER_EMAIL_SYSTEMNOTIFICATIONCONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
 
             var emailPlaceholderParameterList = new StaticParameterListData { Id = PARAMETER_EMAIL_PLACEHOLDER, StaticParameterListValues = new ViewDataCollection<ParameterListValueData>() };
             foreach (var placeholder in MailNotificationContentCreator.KnownPlaceholders)
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         systemNotificationMessage = actionConfiguration.Parameter[3].RemoveCData();
                     }
 
-                    var systemNotification = new SystemNotification(session, receiver, contextElement, transition, systemNotificationMessage, ReasonForSendingNotification.Event);
+                    var systemNotification = new SystemNotification(session, receiver, contextElement, transition, systemNotificationMessage, ReasonForSendingNotification.StateAction);
                     SessionOutbox.SendSystemNotification(session, systemNotification);
 
                     // Mail goes out only when a mail server is configured and this receiver wants
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     {
                         // Each call gets a one-element receiver array, so every receiver gets its
                         // own mail request.
-                        var mailRequests = MailNotificationContentCreator.CreateMailRequests(session, contextElement, ReasonForSendingNotification.Event, transition, subject, messageBody, new[] { receiver }, senderDatabaseUser.FullName, senderDatabaseUser.EMail);
+                        var mailRequests = MailNotificationContentCreator.CreateMailRequests(session, contextElement, ReasonForSendingNotification.StateAction, transition, subject, messageBody, new[] { receiver }, senderDatabaseUser.FullName, senderDatabaseUser.EMail);
 
                         SessionOutbox.SendMails(session, mailRequests);
                     }

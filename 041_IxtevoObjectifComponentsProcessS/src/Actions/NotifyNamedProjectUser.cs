@@ -72,21 +72,21 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // keeps the generated default wording.
             var emailSubjectParameter = new InputParameterData()
             {
-                Type = InputParameterType.MultiLineText,
+                Type = InputParameterType.CDataText,
                 Id = PARAMETER_EMAIL_SUBJECT,
                 Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext
             };
 
             var emailContentParameter = new InputParameterData()
             {
-                Type = InputParameterType.MultiLineText,
+                Type = InputParameterType.CDataText,
                 Id = PARAMETER_EMAIL_CONTENT,
                 Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext
             };
 
             var systemNotificationParameter = new InputParameterData()
             {
-                Type = InputParameterType.MultiLineText,
+                Type = InputParameterType.CDataText,
                 Id = PARAMETER_EMAIL_SYSTEMNOTIFICATIONCONTENT,
                 Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext
             };
@@ -254,15 +254,15 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 var messageReceiver = new Receiver(recipientDatabaseUser, recipientLanguage);
 
                 var systemNotification = new SystemNotification(session, messageReceiver, contextElement, transition, systemNotificationContent,
-                    ReasonForSendingNotification.StateMachineTransition);
+                    ReasonForSendingNotification.StateAction);
 
                 SessionOutbox.SendSystemNotification(session, systemNotification);
 
                 // Send mails directly if configured
-                if (!String.IsNullOrEmpty(EndpointConfigurationExtension.CurrentEndpoint.MailServer)
+                if (!String.IsNullOrEmpty(CurrentEndpoint.MailServer)
                     && SystemNotificationService.GetSendNotificationsImmediatelyByMail(session, messageReceiver))
                 {
-                    var mailRequests = MailNotificationContentCreator.CreateMailRequests(session, contextElement, ReasonForSendingNotification.StateMachineTransition,
+                    var mailRequests = MailNotificationContentCreator.CreateMailRequests(session, contextElement, ReasonForSendingNotification.StateAction,
                         transition, emailSubject, emailContent, new Receiver[] { messageReceiver }, senderDatabaseUser.FullName, senderDatabaseUser.EMail);
 
                     SessionOutbox.SendMails(session, mailRequests);

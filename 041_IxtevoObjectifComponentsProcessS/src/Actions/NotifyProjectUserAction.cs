@@ -60,11 +60,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
       // Subject, content and system text all start as the default-text placeholder until
       // configured.
-      var emailSubject = new InputParameterData { Type = InputParameterType.Expression, Id = PARAMETER_EMAIL_SUBJECT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
+      var emailSubject = new InputParameterData { Type = InputParameterType.CDataText, Id = PARAMETER_EMAIL_SUBJECT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
 
-      var emailContent = new InputParameterData { Type = InputParameterType.Expression, Id = PARAMETER_EMAIL_CONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
+      var emailContent = new InputParameterData { Type = InputParameterType.CDataText, Id = PARAMETER_EMAIL_CONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
 
-      var systemNotificationContent = new InputParameterData { Type = InputParameterType.Expression, Id = PARAMETER_EMAIL_SYSTEMNOTIFICATIONCONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
+      var systemNotificationContent = new InputParameterData { Type = InputParameterType.CDataText, Id = PARAMETER_EMAIL_SYSTEMNOTIFICATIONCONTENT, Value = MailNotificationContentCreator.KnownPlaceholderForDefaultext };
 
       var placeholderData = new StaticParameterListData
       {
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           // Replaces the English default set in GetReceivers, so every receiver gets the project
           // language.
           receiver.DefaultLanguage = defaultLanguage;
-          var systemNotification = new SystemNotification(session, receiver, contextElement, transition, systemNotificationContent, ReasonForSendingNotification.TransitionChange);
+          var systemNotification = new SystemNotification(session, receiver, contextElement, transition, systemNotificationContent, ReasonForSendingNotification.StateAction);
 
           SessionOutbox.SendSystemNotification(session, systemNotification);
 
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           // notifications mailed immediately. The in-app notification above is sent either way.
           if (!string.IsNullOrEmpty(CurrentEndpoint.MailServer) && SystemNotificationService.GetSendNotificationsImmediatelyByMail(session, receiver))
           {
-            var mailRequest = MailNotificationContentCreator.CreateMailRequests(session, contextElement, ReasonForSendingNotification.TransitionChange, transition, subject, content, new[] { receiver }, sender.FullName, sender.EMail);
+            var mailRequest = MailNotificationContentCreator.CreateMailRequests(session, contextElement, ReasonForSendingNotification.StateAction, transition, subject, content, new[] { receiver }, sender.FullName, sender.EMail);
             SessionOutbox.SendMails(session, mailRequest);
           }
         }
@@ -259,10 +259,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
       // The user firing the transition is left out, so nobody is notified of their own change.
       // English is a placeholder that ExecuteAction overwrites.
-      var receivers = projectUsers.Select(pu => pu.User.DatabaseUser).Where(dbu => ((IElement)dbu).Id != ((IElement)currentUser).Id).Select(dbu => new Receiver(dbu, MailNotificationContentCreator.Language.English)).ToList();
+      var receivers = projectUsers.Select(pu => pu.User.DatabaseUser).Where(dbu => ((IElement)dbu).Id != ((IElement)currentUser).Id).Select(dbu => new Receiver(dbu, MailNotificationContentCreator.Language.EN)).ToList();
       // Groups are added with their own e-mail; those without one are expanded to members by the
       // caller.
-      receivers.AddRange(projectGroups.Select(pg => new Receiver(pg, MailNotificationContentCreator.Language.English)));
+      receivers.AddRange(projectGroups.Select(pg => new Receiver(pg, MailNotificationContentCreator.Language.EN)));
 
       return receivers;
     }

@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			var extensionUuid = parameter.Value.ToString();
 			// An unknown UUID presumably clears the reference, because the lookup result is
 			// assigned without a check.
-			var extension = session.GetEntityByUuid<Extension>(extensionUuid);
+			var extension = LocateElementsServices.GetEntityByUuid<Extension>(session, extensionUuid);
 
 			stateMachineAction.Extension = extension;
 		}

@@ -102,8 +102,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                                 LocalizationKeyInfos = new List<LocalizationKeyInfo> {localizationKeyInfo},
                                 ValueKind =
                                     propertyType == typeof(DateTime)
-                                        ? ConfigurationParameterValueKind.DateTimeValue
-                                        : ConfigurationParameterValueKind.StringValue
+                                        ? ConfigurationParameterValueKind.DateTime
+                                        : ConfigurationParameterValueKind.Text
                             };
 
                         parameterList.StaticParameterListValues.Add(valueData);
@@ -115,13 +115,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     // DoubleProperty and MultiEnumProperty are not offered, although ExecuteAction
                     // can set them.
                     foreach (var propertyType in stereoType.GetPropertyTypes(context)
-                                             .Where(p => p.Type == PropertyTypeType.StringProperty ||
-                                                         p.Type == PropertyTypeType.BoolProperty ||
-                                                         p.Type == PropertyTypeType.EnumProperty ||
-                                                         p.Type == PropertyTypeType.IntProperty ||
-                                                         p.Type == PropertyTypeType.DateProperty ||
-                                                         p.Type == PropertyTypeType.DateTimeProperty ||
-                                                         p.Type == PropertyTypeType.TextProperty))
+                                             .Where(p => p.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                                                         p.Type == PropertyTypeType.PTT_BOOLEANPROPERTY ||
+                                                         p.Type == PropertyTypeType.PTT_ENUMPROPERTY ||
+                                                         p.Type == PropertyTypeType.PTT_NUMERICPROPERTY ||
+                                                         p.Type == PropertyTypeType.PTT_DATEPROPERTY ||
+                                                         p.Type == PropertyTypeType.PTT_DATETIMEPROPERTY ||
+                                                         p.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY))
                     {
                         if (parameterList.StaticParameterListValues.Items.Any(
                             e => e.DisplayName == propertyType.Name)) continue;
@@ -133,17 +133,17 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                             DisplayName = propertyType.Name
                         };
 
-                        if (propertyType.Type == PropertyTypeType.DateProperty)
+                        if (propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY)
                         {
-                            valueData.ValueKind = ConfigurationParameterValueKind.DateValue;
+                            valueData.ValueKind = ConfigurationParameterValueKind.Date;
                         }
-                        else if (propertyType.Type == PropertyTypeType.DateTimeProperty)
+                        else if (propertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
                         {
-                            valueData.ValueKind = ConfigurationParameterValueKind.DateTimeValue;
+                            valueData.ValueKind = ConfigurationParameterValueKind.DateTime;
                         }
                         else
                         {
-                            valueData.ValueKind = ConfigurationParameterValueKind.StringValue;
+                            valueData.ValueKind = ConfigurationParameterValueKind.Text;
                         }
                         parameterList.StaticParameterListValues.Add(valueData);
                     }
@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // the target property's type.
                 var inutData = new InputParameterData
                     {
-                        Type = InputParameterType.String,
+                        Type = InputParameterType.Text,
                         Id = PARAMETER_VALUE,
                         Value = string.Empty
                     };
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // For non-date properties, writing the default value to an element that has no
                 // stored property would only create a redundant record, so the step is skipped.
                 // Dates are excluded, so a date equal to its default is still stored.
-                if (property.Type != PropertyTypeType.DateProperty && property.Type != PropertyTypeType.DateTimeProperty)
+                if (property.Type != PropertyTypeType.PTT_DATEPROPERTY && property.Type != PropertyTypeType.PTT_DATETIMEPROPERTY)
                 {
                     var existingProperty = contextElement.AllProperties
                                                          .FirstOrDefault(p => p.PropertyType.Name.Equals(propertyName));
@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                 switch (property.Type)
                 {
-                    case PropertyTypeType.BoolProperty:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         bool boolValue;
                         if (bool.TryParse(propertyValue.ToString(), out boolValue))
                         {
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         }
 
                         break;
-                    case PropertyTypeType.EnumProperty:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         string valueToSet = propertyValue.ToString();
                         var enumProperty = property.GetEnumPropertyType(session);
                         // An unknown enum value name, or an enum type that cannot be resolved, is
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         }
 
                         break;
-                    case PropertyTypeType.IntProperty:
+                    case PropertyTypeType.PTT_NUMERICPROPERTY:
                         // An empty string clears the number (null) instead of failing the parse.
                         if (propertyValue == null || String.IsNullOrEmpty(propertyValue.ToString()))
                         {
@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         }
 
                         break;
-                    case PropertyTypeType.DoubleProperty:
+                    case PropertyTypeType.PTT_DOUBLEPROPERTY:
                         if (propertyValue == null || String.IsNullOrEmpty(propertyValue.ToString()))
                         {
                             contextElement.SetPropertyValueAsDouble(session, propertyName, null, context);
@@ -320,16 +320,16 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         }
 
                         break;
-                    case PropertyTypeType.StringProperty:
-                    case PropertyTypeType.TextProperty:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     // Multi-enum values are passed through as raw text with no check against the
                     // enum's value names.
-                    case PropertyTypeType.MultiEnumProperty:
+                    case PropertyTypeType.PTT_MULTIENUMPROPERTY:
                         contextElement.SetPropertyValueAsString(session, propertyName, propertyValue.ToString(),
                                                                 context);
 
                         break;
-                    case PropertyTypeType.DateProperty:
+                    case PropertyTypeType.PTT_DATEPROPERTY:
 
                         // A missing value deletes the stored property row instead of setting it to
                         // null, which returns the element to its default.
@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         }
 
                         break;
-                    case PropertyTypeType.DateTimeProperty:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
 
                         if (propertyValue == null)
                         {

@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     // steps that carry a stereotype name.
                     contextStereoTypeTmp = null;
                     if (!String.IsNullOrWhiteSpace(info.StereoTypeName))
-                        IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, info.StereoTypeName, elementContext, ref contextStereoTypeTmp);
+                        IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, info.StereoTypeName, elementContext, out contextStereoTypeTmp);
                 } 
             }
             // The stack holds the steps in reverse order, with the last resolved step on top.
@@ -1155,6 +1155,75 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             var returnList = GetNavigationTargets(session, entityOrWrapper, contextStereoType, navigationPath).ToList();
             projectUsers = returnList.OfType<ProjectUser>();
             projectGroups = returnList.OfType<ProjectGroup>();
+        }
+
+        /// <summary>
+        /// Follows the navigation path from the start object: each step reads its value (one
+        /// element or a collection) from every object the steps before it reached. A step that
+        /// names a stereotype keeps only the elements of that stereotype or one below it.
+        /// </summary>
+        private IEnumerable<object> GetNavigationTargets(RiaSession session, object entityOrWrapper,
+            IStereoType? contextStereoType, Queue<INavigationInfo> navigationPath)
+        {
+            if (entityOrWrapper == null || !CheckContextStereoType(entityOrWrapper, contextStereoType))
+            {
+                return Enumerable.Empty<object>();
+            }
+
+            var startElement = entityOrWrapper as IElement ?? (entityOrWrapper as IDomainEntityWrapper)?.GetInstance() as IElement;
+            IElement? elementContext = null;
+            startElement?.TryGetElementContext(session, out elementContext);
+
+            IEnumerable<object> current = new[] { entityOrWrapper };
+            foreach (var info in navigationPath)
+            {
+                IStereoType? stepStereoType = null;
+                if (!string.IsNullOrWhiteSpace(info.StereoTypeName))
+                {
+                    session.TryGetContextOrGlobalStereoType(info.StereoTypeName, elementContext, out stepStereoType);
+                }
+
+                var next = new List<object>();
+                foreach (var item in current)
+                {
+                    foreach (var target in GetElements(info.GetValue(session, GetStepSource(session, info, item))))
+                    {
+                        if (CheckContextStereoType(target, stepStereoType) && !next.Contains(target))
+                        {
+                            next.Add(target);
+                        }
+                    }
+                }
+
+                current = next;
+            }
+
+            return current;
+        }
+
+        /// <summary>
+        /// The object a step is read from: the item itself, the entity a wrapper wraps when the
+        /// step belongs to the wrapped type, or the wrapper of a domain entity when the step
+        /// belongs to the wrapper type.
+        /// </summary>
+        private static object GetStepSource(RiaSession session, INavigationInfo info, object item)
+        {
+            if (info.DeclaringType == null || info.DeclaringType.IsInstanceOfType(item))
+            {
+                return item;
+            }
+
+            if (item is IDomainEntityWrapper wrapper && info.DeclaringType.IsInstanceOfType(wrapper.GetInstance()))
+            {
+                return wrapper.GetInstance();
+            }
+
+            if (typeof(IDomainEntityWrapper).IsAssignableFrom(info.DeclaringType) && TryGetWrapperInstance(session, info.DeclaringType, item, out var wrapperInstance))
+            {
+                return wrapperInstance;
+            }
+
+            return item;
         }
 
         /// <summary>

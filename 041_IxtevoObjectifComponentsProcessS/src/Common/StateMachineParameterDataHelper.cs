@@ -590,7 +590,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 else
                 {
                     /// Get all the statemachines whichs' stereotypes matches any of the wrapper types, retrieved above.
-                    var allStateMachines = context.Session.GetAllStateMachinesInContext(context.ElementContext);
+                    var allStateMachines = IStateMachineExtension.GetAllStateMachinesInContext(context.Session, context.ElementContext);
                     // The type names are compared with GetObjectifType of each behaviour's
                     // stereotype. A state machine qualifies when any one of its stereotypes
                     // matches.

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	{
 		public override EntityExtensionType GetExtensionType()
 		{
-			return EntityExtensionType.SaveOrUpdateCommitted;
+			return EntityExtensionType.AfterInsertOrUpdate;
 		}
 
 		public override void OnUpdate(ISession session, IElement entity, string propertyName)
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 					{
 						// do not execute initial state transition on newly created but later removed elements
 						if (!element.IsEntityDeleted && element.CurrentState == null &&
-								element.TryGetElementContext(sender, context, ref elementContext))
+								element.TryGetElementContext(sender, context, out elementContext))
 						{
 							// The element's state is set before its actions run, so the entry and
 							// activity actions see the initial state.

@@ -39,11 +39,11 @@ public class PropertyGuard : IGuard
     /// Each context is the set of value kinds an operator is offered for. Boolean allows only
     /// equality, so "!=" and the ordering operators are never listed for bool properties.
     /// </summary>
-    private const ConfigurationParameterValueKind EqualOperatorContext = ConfigurationParameterValueKind.Integer | ConfigurationParameterValueKind.Double | ConfigurationParameterValueKind.Boolean | ConfigurationParameterValueKind.DateTime | ConfigurationParameterValueKind.Date;
+    private const ConfigurationParameterValueKind EqualOperatorContext = ConfigurationParameterValueKind.Number | ConfigurationParameterValueKind.Double | ConfigurationParameterValueKind.Boolean | ConfigurationParameterValueKind.DateTime | ConfigurationParameterValueKind.Date;
 
-    private const ConfigurationParameterValueKind NotEqualOperatorContext = ConfigurationParameterValueKind.Integer | ConfigurationParameterValueKind.Double | ConfigurationParameterValueKind.DateTime | ConfigurationParameterValueKind.Date;
+    private const ConfigurationParameterValueKind NotEqualOperatorContext = ConfigurationParameterValueKind.Number | ConfigurationParameterValueKind.Double | ConfigurationParameterValueKind.DateTime | ConfigurationParameterValueKind.Date;
 
-    private const ConfigurationParameterValueKind LessGreaterOperatorContext = ConfigurationParameterValueKind.Integer | ConfigurationParameterValueKind.Double | ConfigurationParameterValueKind.DateTime | ConfigurationParameterValueKind.Date;
+    private const ConfigurationParameterValueKind LessGreaterOperatorContext = ConfigurationParameterValueKind.Number | ConfigurationParameterValueKind.Double | ConfigurationParameterValueKind.DateTime | ConfigurationParameterValueKind.Date;
 
     /// <summary>
     /// "in" and "not in" apply only to enum kinds; they test membership of the enum name in the
@@ -78,10 +78,10 @@ public class PropertyGuard : IGuard
             InputParameter = new ViewDataCollection<InputParameterData>()
         };
 
-        // The entity and property lists are built for ConfigurationParameterValueKind.Any.
+        // The entity and property lists are built for ConfigurationParameterValueKind.All.
         // Matching an operator to a property is left to the ValueKind filter on each operator
         // entry.
-        StaticParameterListData contextEntries = PropertyHelper.GetContextEntitiesWithProperties(session, stateMachine, ConfigurationParameterValueKind.Any, false, null, "ContextEntity", "Property");
+        StaticParameterListData contextEntries = PropertyHelper.GetContextEntitiesWithProperties(session, stateMachine, ConfigurationParameterValueKind.All, false, null, "ContextEntity", "Property");
 
         StaticParameterListData operators = new()
         {
@@ -147,52 +147,52 @@ public class PropertyGuard : IGuard
         {
             DisplayName = "PropertyGuard_Operation_StringEquals",
             Value = "equals",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringNotEquals",
             Value = "!equals",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
 
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringContains",
             Value = "contains",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringContainsNot",
             Value = "!contains",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
 
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringStartsWith",
             Value = "starts",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringNotStartedWith",
             Value = "!starts",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
 
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringEndsWith",
             Value = "ends",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
         operators.StaticParameterListValues.Add(new ParameterListValueData()
         {
             DisplayName = "PropertyGuard_Operation_StringNotEndsWith",
             Value = "!ends",
-            ValueKind = ConfigurationParameterValueKind.String
+            ValueKind = ConfigurationParameterValueKind.Text
         });
 
         operators.StaticParameterListValues.Add(new ParameterListValueData()
@@ -322,9 +322,9 @@ public class PropertyGuard : IGuard
         {
             switch (propertyContext)
             {
-                case ConfigurationParameterValueKind.String:
+                case ConfigurationParameterValueKind.Text:
                     {
-                        // Only CommonMark large text counts as a big string, and the flag is
+                        // Only RTF large text counts as a big string, and the flag is
                         // handed to the string comparison. Calculated properties never set it.
                         var isBigString = false;
 
@@ -332,16 +332,16 @@ public class PropertyGuard : IGuard
                         {
                             LargeTextFormatAttribute attribute = LargeTextFormatAttribute.GetFromType(p) as LargeTextFormatAttribute;
 
-                            isBigString = attribute != null && attribute.Format == nameof(LargeTextFormat.CommonMark);
+                            isBigString = attribute != null && attribute.Format == nameof(LargeTextFormat.RTF);
                         }
                         else if (propertyInfo is IPropertyType pType)
                         {
-                            isBigString = pType.LargeTextFormat == LargeTextFormat.CommonMark;
+                            isBigString = pType.LargeTextFormat == LargeTextFormat.RTF;
                         }
 
                         return PropertyHelper.EvaluateStringValue((string)value, expectedValue, evaluationInfo.Operator, isBigString);
                     }
-                case ConfigurationParameterValueKind.Integer:
+                case ConfigurationParameterValueKind.Number:
                     return PropertyHelper.EvaluateLongValue((long?)value, expectedValue, evaluationInfo.Operator);
                 case ConfigurationParameterValueKind.Double:
                     return PropertyHelper.EvaluateDoubleValue((double?)value, expectedValue, evaluationInfo.Operator);

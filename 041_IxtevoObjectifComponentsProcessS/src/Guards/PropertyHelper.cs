@@ -181,10 +181,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       var realValue = propertyInfo.GetValue(contextObject, null);
       try {
         switch (valueKind) {
-          case ConfigurationParameterValueKind.String:
+          case ConfigurationParameterValueKind.Text:
             var largeTextFormatAttribute = Ixtevo.RiaFramework.RiaEntityAttributes.LargeTextFormatAttribute.GetFromType(propertyInfo);
             return EvaluateStringValue((string)realValue, expectedValue, parameter, largeTextFormatAttribute != null && largeTextFormatAttribute.Format == LargeTextFormat.RTF.ToString());
-          case ConfigurationParameterValueKind.Long:
+          case ConfigurationParameterValueKind.Number:
             return EvaluateLongValue((long?)realValue, expectedValue, parameter);
           case ConfigurationParameterValueKind.Double:
             return EvaluateDoubleValue((double?)realValue, expectedValue, parameter);
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             return EvaluateDateTimeValue((DateTime?)realValue, expectedValue, parameter, false);
           case ConfigurationParameterValueKind.DateTime:
             return EvaluateDateTimeValue((DateTime?)realValue, expectedValue, parameter, true);
-          case ConfigurationParameterValueKind.Bool:
+          case ConfigurationParameterValueKind.Boolean:
             return EvaluateBoolValue((bool?)realValue, expectedValue, parameter);
           case ConfigurationParameterValueKind.Enum:
             // A null enum value throws here and is swallowed by the catch, so the guard passes
@@ -219,9 +219,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       }
       try {
         switch (valueKind) {
-          case ConfigurationParameterValueKind.String:
+          case ConfigurationParameterValueKind.Text:
             return EvaluateStringValue(property.ValueAsString, expectedValue, parameter, property.PropertyType.LargeTextFormat == LargeTextFormat.RTF);
-          case ConfigurationParameterValueKind.Long:
+          case ConfigurationParameterValueKind.Number:
             return EvaluateLongValue(property.ValueAsLong, expectedValue, parameter);
           case ConfigurationParameterValueKind.Double:
             return EvaluateDoubleValue(property.ValueAsDouble, expectedValue, parameter);
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             return EvaluateDateTimeValue(property.ValueAsDateTime, expectedValue, parameter, false);
           case ConfigurationParameterValueKind.DateTime:
             return EvaluateDateTimeValue(property.ValueAsDateTime, expectedValue, parameter, true);
-          case ConfigurationParameterValueKind.Bool:
+          case ConfigurationParameterValueKind.Boolean:
             return EvaluateBoolValue(property.ValueAsBool, expectedValue, parameter);
           case ConfigurationParameterValueKind.UserDefinedEnum:
             return EvaluateEnumValue(property.ValueAsEnumValue == null ? null : property.ValueAsEnumValue.Name, expectedValue, parameter);
@@ -349,7 +349,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         return true;
       }
       DateTime? expectedValueDateTime;
-      if (!expectedValueString.TryGetDateTime(false, out expectedValueDateTime)) {
+      if (!DateTimeExtensions.TryGetDateTime(expectedValueString, false, out expectedValueDateTime)) {
         return true;
       }
       // With no value on the entity only "=" and "!=" can be true: "=" holds when the expected
@@ -541,7 +541,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// attribute to read, so DateTime is always reported as DateTime, never Date.
     /// </summary>
     public static bool IsSimplePropertyType(Type propertyType, out ConfigurationParameterValueKind valueKind) {
-      valueKind = ConfigurationParameterValueKind.String;
+      valueKind = ConfigurationParameterValueKind.Text;
       if (propertyType.IsGenericType && propertyType.GetGenericTypeDefinition() == typeof(Nullable<>)) {
         propertyType = propertyType.GetGenericArguments()[0];
       }
@@ -551,7 +551,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       // Both int and long map to Long; the evaluator casts the boxed value to long?, which throws
       // for a boxed int and is swallowed, so int properties pass every guard.
       if (propertyType == typeof(int) || propertyType == typeof(long)) {
-        valueKind = ConfigurationParameterValueKind.Long;
+        valueKind = ConfigurationParameterValueKind.Number;
         return true;
       }
       if (propertyType == typeof(double)) {
@@ -559,7 +559,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         return true;
       }
       if (propertyType == typeof(bool)) {
-        valueKind = ConfigurationParameterValueKind.Bool;
+        valueKind = ConfigurationParameterValueKind.Boolean;
         return true;
       }
       if (propertyType == typeof(DateTime)) {
@@ -574,7 +574,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     }
 
     public static bool IsSimplePropertyType(PropertyInfo propertyInfo, out ConfigurationParameterValueKind valueKind) {
-      valueKind = ConfigurationParameterValueKind.String;
+      valueKind = ConfigurationParameterValueKind.Text;
       Type propertyType = propertyInfo.PropertyType;
       if (propertyType.IsGenericType && propertyType.GetGenericTypeDefinition() == typeof(Nullable<>)) {
         propertyType = propertyType.GetGenericArguments()[0];
@@ -583,7 +583,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         return true;
       }
       if (propertyType == typeof(int) || propertyType == typeof(long)) {
-        valueKind = ConfigurationParameterValueKind.Long;
+        valueKind = ConfigurationParameterValueKind.Number;
         return true;
       }
       if (propertyType == typeof(double)) {
@@ -591,7 +591,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         return true;
       }
       if (propertyType == typeof(bool)) {
-        valueKind = ConfigurationParameterValueKind.Bool;
+        valueKind = ConfigurationParameterValueKind.Boolean;
         return true;
       }
       if (propertyType == typeof(DateTime)) {
@@ -617,28 +617,28 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// Date kind.
     /// </summary>
     public static bool IsSimplePropertyType(PropertyTypeType propertyType, out ConfigurationParameterValueKind valueKind) {
-      valueKind = ConfigurationParameterValueKind.String;
+      valueKind = ConfigurationParameterValueKind.Text;
       switch (propertyType) {
-        case PropertyTypeType.String:
-        case PropertyTypeType.Object:
-        case PropertyTypeType.FunctionPointAccounting:
+        case PropertyTypeType.PTT_STRINGPROPERTY:
+        case PropertyTypeType.PTT_OBJECTPROPERTY:
+        case PropertyTypeType.PTT_FUNCTIONPOINTACCOUNTINGPROPERTY:
           return true;
-        case PropertyTypeType.Integer:
-          valueKind = ConfigurationParameterValueKind.Long;
+        case PropertyTypeType.PTT_NUMERICPROPERTY:
+          valueKind = ConfigurationParameterValueKind.Number;
           return true;
-        case PropertyTypeType.Real:
+        case PropertyTypeType.PTT_DOUBLEPROPERTY:
           valueKind = ConfigurationParameterValueKind.Double;
           return true;
-        case PropertyTypeType.Bool:
-          valueKind = ConfigurationParameterValueKind.Bool;
+        case PropertyTypeType.PTT_BOOLEANPROPERTY:
+          valueKind = ConfigurationParameterValueKind.Boolean;
           return true;
-        case PropertyTypeType.Time:
+        case PropertyTypeType.PTT_DATEPROPERTY:
           valueKind = ConfigurationParameterValueKind.Date;
           return true;
-        case PropertyTypeType.DateTime:
+        case PropertyTypeType.PTT_DATETIMEPROPERTY:
           valueKind = ConfigurationParameterValueKind.DateTime;
           return true;
-        case PropertyTypeType.Enum:
+        case PropertyTypeType.PTT_ENUMPROPERTY:
           valueKind = ConfigurationParameterValueKind.UserDefinedEnum;
           return true;
       }
@@ -646,8 +646,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     }
 
     public static bool IsReferencePropertyType(PropertyTypeType propertyType, out ConfigurationParameterValueKind valueKind) {
-      valueKind = ConfigurationParameterValueKind.String;
-      if (propertyType == PropertyTypeType.Reference) {
+      valueKind = ConfigurationParameterValueKind.Text;
+      if (propertyType == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY) {
         valueKind = ConfigurationParameterValueKind.UserDefinedReference;
         return true;
       }
@@ -1023,7 +1023,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       }
       IStereoType usedStereotype = entityPropertyInfo.StereoType;
       if (usedStereotype == null) {
-        IStereoTypeExtension.TryGetGlobalStereoTypeByType(session.GetNHibernateSession(), propertyType, ref usedStereotype);
+        IStereoTypeExtension.TryGetGlobalStereoTypeByType(session.GetNHibernateSession(), propertyType, out usedStereotype);
       }
       // A property typed as the bare wrapper interface gets its concrete type from the Subsets or
       // DomainElementProperty attribute; without a sub type name it is skipped.
@@ -1097,7 +1097,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       }
       IStereoType usedStereotype = entityPropertyInfo.StereoType;
       if (usedStereotype == null) {
-        IStereoTypeExtension.TryGetGlobalStereoTypeByType(session.GetNHibernateSession(), propertyType, ref usedStereotype);
+        IStereoTypeExtension.TryGetGlobalStereoTypeByType(session.GetNHibernateSession(), propertyType, out usedStereotype);
       }
       if (typeof(IDomainEntityWrapper) == propertyType) {
         var subsetsAttribute = Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute.GetFromType(propertyInfo);
@@ -1257,7 +1257,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
     private static void ProcessUserDefinedReferenceProperty(RiaSession session, IElement elementContext, IPropertyType propertyType, StaticParameterListData propertyListData, NavigationPropertyInfo precedingNavigationProperty,
         ConfigurationParameterValueKind validValueKinds, bool includeCollections, Func<PropertyInfo, bool> predicate) {
-      if (propertyType == null || propertyType.Type != PropertyTypeType.Reference || propertyType.AcceptedStereoType == null) {
+      if (propertyType == null || propertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY || propertyType.AcceptedStereoType == null) {
         return;
       }
       string name = propertyType.Name;

@@ -8,5 +8,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         Client,
         WebClient,
         TabletClient,
+        SingleUser,
     }
 }

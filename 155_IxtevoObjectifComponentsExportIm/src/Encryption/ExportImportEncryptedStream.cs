@@ -121,6 +121,20 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         }
 
         /// <summary>
+        /// Completes a written file: the transforms write their last blocks to it, so the file is
+        /// whole before the stream is closed. What is written after this is not stored.
+        /// </summary>
+        public void FlushFinalBlock()
+        {
+            if (!_writing)
+            {
+                throw new NotSupportedException();
+            }
+            this.CloseContent();
+            _content = Stream.Null;
+        }
+
+        /// <summary>
         /// Only a reading stream can go back, and only to its start (the content is read anew).
         /// </summary>
         public override long Seek(long offset, SeekOrigin origin)

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas.Extension
         /// "OrderService" give "Order - OrderService". Null and empty count alike; with none set
         /// the result is empty, never null.
         /// </summary>
-        public static String GetPatternContextElementDisplayName(String name, String clientElementName, String serverElementName) {
+        public static String GetPatternContextElementDisplayName(this String name, String clientElementName, String serverElementName) {
             if (!String.IsNullOrEmpty(name)) {
                 return name;
             }

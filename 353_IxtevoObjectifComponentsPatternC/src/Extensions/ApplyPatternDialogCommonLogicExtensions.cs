@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             if (restrictionStereoType == null)
             {
                 // Having no restriction is reported separately from a restriction that validated.
-                viewData.RestrictionStereoTypeConfigurationStatus = ConfigurationStatus.AllowedWithoutRestriction;
+                viewData.RestrictionStereoTypeConfigurationStatus = ConfigurationStatus.NotConfigured;
                 return;
             }
 
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             }
             else
             {
-                return ConfigurationStatus.Allowed;
+                return ConfigurationStatus.ConfigurationValid;
             }
         }
 
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             var defaultTargetElement = configuration?.DefaultTargetElement;
             if (defaultTargetElement == null)
             {
-                viewData.DefaultTargetEntityConfigurationStatus = ConfigurationStatus.AllowedWithoutRestriction;
+                viewData.DefaultTargetEntityConfigurationStatus = ConfigurationStatus.NotConfigured;
                 return;
             }
 
@@ -158,14 +158,14 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             // restriction existed.
             switch (viewData.RestrictionStereoTypeConfigurationStatus)
             {
-                case ConfigurationStatus.AllowedWithoutRestriction:
+                case ConfigurationStatus.NotConfigured:
                     result = viewData.ValidateStorageLocationWithoutRestriction(parentPattern, defaultTargetElement, configuration);
                     break;
-                case ConfigurationStatus.NotAllowed:
+                case ConfigurationStatus.ConfigurationInvalid:
                     _logger.Warn(viewData.GetDefaultTargetElementNotValidatedLogMessage(parentPattern, defaultTargetElement));
                     result = viewData.ValidateStorageLocationWithoutRestriction(parentPattern, defaultTargetElement, configuration);
                     break;
-                case ConfigurationStatus.Allowed:
+                case ConfigurationStatus.ConfigurationValid:
                     result = parentPattern.ValidateStorageLocationWithRestriction(viewData, defaultTargetElement, configuration);
                     break;
                 default:
@@ -179,9 +179,9 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             PatternElementViewData viewData, IElement defaultTargetElement, PatternElementConfiguration configuration)
         {
             var result = viewData.ValidateStorageLocationWithoutRestriction(parentPattern, defaultTargetElement, configuration);
-            if (result == ConfigurationStatus.NotAllowed)
+            if (result == ConfigurationStatus.ConfigurationInvalid)
             {
-                return ConfigurationStatus.NotAllowed;
+                return ConfigurationStatus.ConfigurationInvalid;
             }
 
             // The target's stereotype must lie inside the restricted stereotype's hierarchy, i.e.
@@ -189,10 +189,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             if (!viewData.DefaultTargetEntityStereoTypeHierarchicalId.StartsWith(viewData.RestrictionStereoTypeHierarchicalId))
             {
                 _logger.Warn(viewData.GetDefaultTargetElementDoesNotMatchRestrictionValidLogMessage(parentPattern, defaultTargetElement));
-                return ConfigurationStatus.NotAllowed;
+                return ConfigurationStatus.ConfigurationInvalid;
             }
 
-            return ConfigurationStatus.Allowed;
+            return ConfigurationStatus.ConfigurationValid;
         }
 
         private static ConfigurationStatus ValidateStereoTypeOfStorageLocationForArtifact(this PatternElementViewData viewData,
@@ -200,11 +200,11 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
         {
             if (IsArtifactParentRestrictionValid(viewData, restrictionStereoType.HierarchicalSuperStereotypeId))
             {
-                return ConfigurationStatus.Allowed;
+                return ConfigurationStatus.ConfigurationValid;
             }
 
             _logger.Warn(viewData.GetInvalidRestrictionStereoTypeLogMessage(parentPattern, restrictionStereoType));
-            return ConfigurationStatus.NotAllowed;
+            return ConfigurationStatus.ConfigurationInvalid;
         }
 
         private static ConfigurationStatus ValidateStorageLocationWithoutRestriction(this PatternElementViewData viewData,
@@ -212,18 +212,18 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
         {
             if (viewData?.EntityId?.EntityTypeId != typeof(Artifact).FullName)
             {
-                return ConfigurationStatus.Allowed;
+                return ConfigurationStatus.ConfigurationValid;
             }
 
             // Non-artifact elements always pass this check; artifacts need the target's stereotype
             // inside one of the allowed parent roots.
             if (IsArtifactParentRestrictionValid(viewData, defaultTargetElement.StereoType.HierarchicalSuperStereotypeId))
             {
-                return ConfigurationStatus.Allowed;
+                return ConfigurationStatus.ConfigurationValid;
             }
 
             _logger.Warn(viewData.GetDefaultTargetElementParentNotValidLogMessage(parentPattern, defaultTargetElement));
-            return ConfigurationStatus.NotAllowed;
+            return ConfigurationStatus.ConfigurationInvalid;
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
       return elementToCheck is CustomizedViewType && !(elementToCheck.Owner is IPackage);
     }
 
-    public static void ReplaceEntityName(ApplyPatternInfo patternInfo, object entity, string newName, bool isImportExecute, string identifier)
+    public static void ReplaceEntityName(this ApplyPatternInfo patternInfo, object entity, string newName, bool isImportExecute, string identifier)
     {
       var newBoundaryEntity = entity as IElement;
       if (newBoundaryEntity == null)

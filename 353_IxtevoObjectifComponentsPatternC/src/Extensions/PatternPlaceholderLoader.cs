@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
       // only descendants match, not the pattern itself; single quotes are doubled because the
       // value is spliced into the SQL text.
       var hierarchicalOwnerIdQuery = "'" + (contextPattern.HierarchicalOwnerId + "_%").Replace("'", "''") + "'";
-      var normalAttributeTypes = string.Format("{0}, {1}, {2}", (int) EntityEnums.PropertyTypeType.Char, (int) EntityEnums.PropertyTypeType.String, (int) EntityEnums.PropertyTypeType.Text);
+      var normalAttributeTypes = string.Format("{0}, {1}, {2}", (int) EntityEnums.PropertyTypeType.PTT_CHARPROPERTY, (int) EntityEnums.PropertyTypeType.PTT_STRINGPROPERTY, (int) EntityEnums.PropertyTypeType.PTT_TEXTPROPERTY);
       var sb = new StringBuilder();
       // Get all the elements in the chosen pattern
       sb.AppendLine(";WITH elements (ID) AS (SELECT e.[IElementID] FROM [IElement] e WHERE e.[HierarchicalOwnerId] LIKE " + hierarchicalOwnerIdQuery + "),");
@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
       if (!patternEntityPlaceholders.StereoTypeToPlaceholderProperties.TryGetValue(patternElement.StereoType, out entityPropertyPlaceholders))
       {
         var entityPropertyInfoCollector = new EntityPropertyInfoCollector(patternElement.GetElementContext(session));
-        entityPropertyInfoCollector.FindProperties(session, patternElement.StereoType.GetObjectifTypeType(), patternElement.StereoType, publiclyAvailable: false);
+        entityPropertyInfoCollector.FindProperties(session, patternElement.StereoType.GetObjectifTypeType(), patternElement.StereoType, includeSubStereoTypes: false);
         // Retrieve only the Default properties, not the properties from included sub-stereotypes
         entityPropertyInfoCollector.FindDefaultPropertiesExcludingSubStereoTypes(session, patternElement.StereoType);
 
@@ -284,9 +284,9 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
 
         switch (patternElementProperty.UserDefinedPropertyType.Type)
         {
-          case EntityEnums.PropertyTypeType.Date:
+          case EntityEnums.PropertyTypeType.PTT_DATEPROPERTY:
             break;
-          case EntityEnums.PropertyTypeType.DateTime:
+          case EntityEnums.PropertyTypeType.PTT_DATETIMEPROPERTY:
             isDateTime = true;
             break;
 

@@ -183,14 +183,14 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
         /// </returns>
         internal static bool DoesBoundarySettingMatchingStereoTypeRestriction(this RecentlySetting sourceSetting, PatternElementViewData patternElementViewData)
         {
-            // The stereotype restriction applies only at Expert configuration status. At any other
+            // The stereotype restriction applies only at ConfigurationValid status. At any other
             // status every setting passes.
-            if (patternElementViewData.RestrictionStereoTypeConfigurationStatus != ConfigurationStatus.Expert)
+            if (patternElementViewData.RestrictionStereoTypeConfigurationStatus != ConfigurationStatus.ConfigurationValid)
             {
                 return true;
             }
 
-            // An Expert status with no restriction id set places no limit on the setting.
+            // A ConfigurationValid status with no restriction id set places no limit on the setting.
             if (string.IsNullOrWhiteSpace(patternElementViewData.RestrictionStereoTypeHierarchicalId))
             {
                 return true;

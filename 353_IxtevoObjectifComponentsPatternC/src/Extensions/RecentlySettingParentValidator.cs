@@ -73,12 +73,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
         }
 
         /// <summary>
-        /// A restriction applies only at SetOrCheck status with a non-blank hierarchical id; in
+        /// A restriction applies only at ConfigurationValid status with a non-blank hierarchical id; in
         /// every other case any parent passes.
         /// </summary>
         private static bool MeetsRestrictionConstrainsts(this IElement parent, PatternElementViewData patternElementView)
         {
-            if (patternElementView.RestrictionStereoTypeConfigurationStatus != ConfigurationStatus.SetOrCheck)
+            if (patternElementView.RestrictionStereoTypeConfigurationStatus != ConfigurationStatus.ConfigurationValid)
             {
                 return true;
             }

@@ -29,8 +29,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
     public override bool CanExecutePostSystemMergeOperation(RiaSession session, ImportContextBase importContextBase)
     {
       var importType = importContextBase.Configuration.ImportType;
-      return (importType == ImportType.MergeIntoProject ||
-        importType == ImportType.SignificantObjectMergeIntoProject) &&
+      return (importType == ImportType.CreatePattern ||
+        importType == ImportType.ExtendByPattern) &&
         !importContextBase.Configuration.IsCopyOperation;
     }
 
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
         // elements or the import.
         try
         {
-          ActionHandler.ExecuteActions(session, element, null, InvokeType.StateAction);
+          ActionHandler.ExecuteActions(session, element, null, InvokeType.EntryStateAction);
           ActionHandler.ExecuteActions(session, element, null, InvokeType.StateAction);
         }
         catch (Exception e)

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
         case ImportType.MergeIntoVariant:
           return importContextBase.Configuration.IsVariantInProject;
 
-        case ImportType.MergeIntoProject:
+        case ImportType.CreatePattern:
           return !importContextBase.Configuration.IsCopyOperation;
 
         default:

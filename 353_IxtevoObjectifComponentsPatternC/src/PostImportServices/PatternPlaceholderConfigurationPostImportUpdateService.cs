@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
       {
         // Copies and participation or variant merges only remap newly inserted patterns, while
         // system merges and position merges also include updated ones.
-        case ImportType.MergeIntoProject when importContextBase.Configuration.IsCopyOperation:
+        case ImportType.CreatePattern when importContextBase.Configuration.IsCopyOperation:
           UpdatePatternConfigurations(session, importContextBase, insertedEntities.ToList());
           return;
 
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
           UpdatePatternConfigurations(session, importContextBase, insertedEntities.ToList());
           return;
 
-        case ImportType.MergeIntoSystem:
+        case ImportType.Import:
         case ImportType.EntityWithPositionsMergeIntoProject:
           UpdatePatternConfigurations(session, importContextBase, insertedEntities.Union(updatedEntities).ToList());
           return;
@@ -84,12 +84,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImport
     {
       switch (importContextBase.Configuration.ImportType)
       {
-        case ImportType.MergeIntoProject:
+        case ImportType.CreatePattern:
           return importContextBase.Configuration.IsCopyOperation;
 
         case ImportType.MergeParticipation:
         case ImportType.MergeIntoVariant:
-        case ImportType.MergeIntoSystem:
+        case ImportType.Import:
         case ImportType.EntityWithPositionsMergeIntoProject:
           return true;
 

@@ -42,8 +42,8 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
             // ApplyPatternInfo in the session, trigger placeholder replacement.
             switch (importContextBase.Configuration.ImportType)
             {
-                case ImportType.PartialImport:
-                case ImportType.IncrementalImport:
+                case ImportType.CreatePattern:
+                case ImportType.ExtendByPattern:
                     return !importContextBase.Configuration.IsCopyOperation &&
                            TryGetApplyPatternInfo(session, out _);
                 default:
@@ -265,17 +265,17 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
             {
                 switch (property.PropertyType.Type)
                 {
-                    case PropertyTypeType.ContextRelatedReplaceablePlaceholder:
+                    case PropertyTypeType.PTT_CONTEXTRELATEDREPLACEABLEPLACEHOLDERPROPERTY:
                         // Context-related replaceable placeholders are the only kind that also
                         // replace characters that are not valid. Plain text is substituted as is.
                         UpdatePropertyPlaceholders(applyPatternInfo, entity, property, name, identifier, false, true);
                         break;
 
-                    case PropertyTypeType.Text:
+                    case PropertyTypeType.PTT_TEXTPROPERTY:
                         UpdatePropertyPlaceholders(applyPatternInfo, entity, property, name, identifier, false, false);
                         break;
 
-                    case PropertyTypeType.LargeText:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                         // Only RTF large text is processed. Large text in any other format keeps
                         // its placeholders.
                         if (property.PropertyType.LargeTextFormat == LargeTextFormat.RTF)
@@ -469,8 +469,8 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
         {
             switch (property.PropertyTypeKind)
             {
-                case PropertyTypeKind.DateType:
-                case PropertyTypeKind.DateAndTimeType:
+                case PropertyTypeKind.Date:
+                case PropertyTypeKind.DateTime:
                     TrySetUserDefinedDateTimeProperty(session, userDefinedPropertyType, entity, property, elementContext);
                     break;
             }
@@ -480,7 +480,7 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
         {
             // Only DateTimeUTC and Date user-defined types can take a value. For Date, the time
             // part is dropped, so for example 2020-05-04 13:30 is stored as 2020-05-04 00:00.
-            if (userDefinedPropertyType.Type != PropertyTypeType.DateTimeUTC && userDefinedPropertyType.Type != PropertyTypeType.Date)
+            if (userDefinedPropertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY && userDefinedPropertyType.Type != PropertyTypeType.PTT_DATEPROPERTY)
             {
                 // cannot set date time because user defined property is not date time
                 return;
@@ -497,7 +497,7 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
                     return;
             }
 
-            DateTime dateValueToSet = userDefinedPropertyType.Type == PropertyTypeType.Date ? dateTimeValue.Date : dateTimeValue;
+            DateTime dateValueToSet = userDefinedPropertyType.Type == PropertyTypeType.PTT_DATEPROPERTY ? dateTimeValue.Date : dateTimeValue;
 
             // A failure while setting one property is swallowed, so one bad value does not abort
             // the import. That property simply keeps its imported value.
@@ -516,8 +516,8 @@ public class PatternReplacePlaceholderPostImportService : PostImportServiceBase
         {
             switch (property.PropertyTypeKind)
             {
-                case PropertyTypeKind.DateType:
-                case PropertyTypeKind.DateAndTimeType:
+                case PropertyTypeKind.Date:
+                case PropertyTypeKind.DateTime:
                     // Both DateTime and DateTime? targets are accepted. Reflection SetValue may
                     // still throw if ValueToSet is not a DateTime, and that case is swallowed
                     // below.

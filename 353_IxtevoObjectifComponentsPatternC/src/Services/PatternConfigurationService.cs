@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Services
                     // A leftover configuration whose element is no longer in the pattern is
                     // removed; a leftover whose element still exists is kept and only renumbered
                     // after the dialog's rows.
-                    remainingConfiguration.Remove<PatternElementConfiguration>();
+                    remainingConfiguration.Remove();
                 }
 
                 // update  position of remaining configurations

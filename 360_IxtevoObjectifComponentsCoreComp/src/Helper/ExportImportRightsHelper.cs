@@ -113,10 +113,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
         /// <param name="checkIfUserCanAccessProject">This parameter can be used to disable a project access check. 
         /// Therefore, this function will return <c>true</c> if the origin user is not assigned to the project even if the origin user has the required rights.
         /// The latter check may cause issue within admin sessions and should therefore be disabled for such operations.</param>
+        /// <param name="checkClientRightsDerivedFromContext">The rights derived from the project's context (project user, then organization user, then database user) allow.</param>
+        /// <param name="sessionRepositoryIsContext">The session's repository is a context too: the database user's own rights allow.</param>
         /// <returns>
         /// <c>true</c> if the users databaseuser has the specified export/import rights for the specified project, otherwise <c>false</c>.
         /// </returns>
-        public static bool HasNecessaryExportImportRights(RiaSession session, Project contextProject, ExportImportRights necessaryRights, bool checkIfProjectIsArchived, bool checkIfUserCanAccessProject)
+        public static bool HasNecessaryExportImportRights(RiaSession session, Project contextProject, ExportImportRights necessaryRights, bool checkIfProjectIsArchived = false, bool checkIfUserCanAccessProject = false,
+            bool checkClientRightsDerivedFromContext = true, bool sessionRepositoryIsContext = false)
         {
             if (contextProject == null)
             {
@@ -142,7 +145,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
             }
 
             // As in VerifyExportImportRights, any single matching flag is enough.
-            return HasNecessaryExportImportRights(session, contextProject, necessaryRights);
+            return (checkClientRightsDerivedFromContext && HasNecessaryExportImportRights(session, contextProject, necessaryRights))
+                || (sessionRepositoryIsContext && IncludesValue(dbUser.ExportImportRights, necessaryRights));
         }
 
         private static bool IsProjectArchived(Project project)

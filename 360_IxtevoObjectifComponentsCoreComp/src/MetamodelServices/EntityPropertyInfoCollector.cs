@@ -869,7 +869,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
         /// Only the stereotype's own property types are used here, with no subtypes and no type
         /// widening on conflicts.
         /// </summary>
-        public void FindDefaultPropertiesExcludingSubStereoTypes(RiaSession session, IStereoType contextStereoType, StereoTypePropertyNavigationInfo navigationPropertyInfo)
+        public void FindDefaultPropertiesExcludingSubStereoTypes(RiaSession session, IStereoType contextStereoType, StereoTypePropertyNavigationInfo navigationPropertyInfo = null)
         {
             if (contextStereoType == null) return;
 
