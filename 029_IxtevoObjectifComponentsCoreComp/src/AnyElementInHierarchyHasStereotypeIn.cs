@@ -1,6 +1,7 @@
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using System;

@@ -1,5 +1,6 @@
 using System;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates
 		{
 			// Looked up by reflection, so any type with a SubtypeName property works; others never
 			// pass.
-			var propertyInfo = element.GetType().GetProperty(nameof(Artifact.SubtypeName));
+			var propertyInfo = element.GetType().GetProperty(nameof(IDomainElement.SubtypeName));
 			if (propertyInfo == null)
 			{
 				return false;

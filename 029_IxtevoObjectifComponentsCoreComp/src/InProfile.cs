@@ -1,5 +1,6 @@
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 

@@ -1,4 +1,5 @@
 using System;
+using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 

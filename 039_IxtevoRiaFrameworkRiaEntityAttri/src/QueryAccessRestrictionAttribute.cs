@@ -8,7 +8,8 @@ namespace Ixtevo.RiaFramework.RiaEntityAttributes
     {
         NoAccess,
         ReadOnly,
-        ReadWrite
+        ReadWrite,
+        ManipulationMethod
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, AllowMultiple = false, Inherited = false)]

@@ -750,7 +750,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             return name;
         }
 
-        public static string GetQualifiedTechnicalName(this IElement element, string separator)
+        public static string GetQualifiedTechnicalName(this IElement element, string separator = ".")
         {
             return element.GetQualifiedTechnicalName<Project>(separator);            
         }

@@ -605,7 +605,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         /// <param name="session">Current session.</param>
         /// <param name="fullTypeName">Type of the stereotype.</param>
         /// <returns>Global <see cref="IStereoType"/></returns>
-        public static IStereoType GetGlobalStereoTypeByFullTypeName(RiaSession session, string fullTypeName)
+        public static IStereoType GetGlobalStereoTypeByFullTypeName(this RiaSession session, string fullTypeName)
         {
             return GetGlobalStereoTypeByFullTypeName(session.GetNHibernateSession(), fullTypeName);
         }

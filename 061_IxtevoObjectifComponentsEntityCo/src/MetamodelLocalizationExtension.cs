@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     /// string representation e.g. 'Ixtevo.Objectif.Components.EntityComponent.Entities.IActivity|ChangesColumnName'
     /// of inputs 'Ixtevo.Objectif.Components.EntityComponent.Entities.IActivity' and 'ChangesColumnName'
     /// </returns>
-    public static string ToLocalizationKey(string typeName, string propertyOrMethodName)
+    public static string ToLocalizationKey(this string typeName, string propertyOrMethodName)
     {
       // Example: "NS.IActivity" and "Name" give "NS.IActivity|Name".
       return string.Format("{0}{1}{2}", typeName, MetamodelLocalizationKey_JoinString, propertyOrMethodName);

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
         /// This right is checked before any context handling, so even an invalid context fails
         /// first on missing rights.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_QUERY_EXPORT = ExportImportRights.ExportQuery;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_QUERY_EXPORT = ExportImportRights.QueryExport;
 
         
         public ViewData Query(RiaSession session,
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 if (
                     !ExportQueryCommon.GetConfiguration(taskConfiguration.ExtendedTaskConfigurationAsXml, out taskRtf, out fileName, out overwriteIfExists, 
                                                         out defaultRowHeight, out showHeader, out separatorString, 
-                                                        out captionTextColor, out captionBackgroundColor, out cellTextColor, out cellBackgroundColor, expected: true))
+                                                        out captionTextColor, out captionBackgroundColor, out cellTextColor, out cellBackgroundColor, isHierarchicalConfig: true))
                 {
                     throw new Exception("Error in ExportHierarchicalQuery: can't read configuration");
                 }
@@ -557,10 +557,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
 
             // Two constructors are used instead of passing null for the dynamic context.
             HierarchicalQueryDataService service = (dynamicQueryContextEntity == null)
-                                                    ? new HierarchicalQueryDataService(session, query, ensureViewDataProperties: false)
-                                                    : new HierarchicalQueryDataService(session, query, dynamicQueryContextEntity, ensureViewDataProperties: false);
+                                                    ? new HierarchicalQueryDataService(session, query, showRtfAsPlainText: false)
+                                                    : new HierarchicalQueryDataService(session, query, dynamicQueryContextEntity, showRtfAsPlainText: false);
 
-            return service.QueryGrid(maxDepth: int.MaxValue);
+            return service.QueryGrid(depth: int.MaxValue);
         }
 
         public ViewData QueryEntireGrid(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
@@ -712,13 +712,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             // A property kind that is not listed here is ignored, and nothing is saved.
             switch (property.PropertyKind)
             {
-                case QueryPropertyKind.UserDefined:
+                case QueryPropertyKind.USER_DEFINED_PROPERTY:
                     this.SetUserDefinedPropertyValue(session, contextElement, property, rtfValue);
                     break;
-                case QueryPropertyKind.BuiltIn:
+                case QueryPropertyKind.BUILD_IN_PROPERTY:
                     this.SetPropertyValue<ClassPropertyResolver>(session, contextElement, property, rtfValue);
                     break;
-                case QueryPropertyKind.WrapperInstance:
+                case QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY:
                     this.SetPropertyValue<WrapperInstanceClassPropertyResolver>(session, contextElement, property, rtfValue);
                     break;
             }
@@ -730,11 +730,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             // Any other property kind gives null, and the client receives an empty RTF value.
             switch (property.PropertyKind)
             {
-                case QueryPropertyKind.UserDefined:
+                case QueryPropertyKind.USER_DEFINED_PROPERTY:
                     return this.GetRtfUserDefinedPropertyValue(session, contextElement, property);
-                case QueryPropertyKind.BuiltIn:
+                case QueryPropertyKind.BUILD_IN_PROPERTY:
                     return this.GetPropertyValue<ClassPropertyResolver>(session, contextElement, property.PropertyName);
-                case QueryPropertyKind.WrapperInstance:
+                case QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY:
                     return this.GetPropertyValue<WrapperInstanceClassPropertyResolver>(session, contextElement, property.PropertyName);
                 default:
                     return null;
@@ -748,7 +748,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             UserDefinedPropertyResolver resolver = new UserDefinedPropertyResolver(session) { ResolveAllStereoTypeProperties = false };
 
             // The out value is discarded. The text comes from the IProperty's ValueAsString.
-            bool success = resolver.TryResolveProperty(contextElement, queryProperty.PropertyName, PropertyTypeKind.RtfProperty, out _, out IProperty property);
+            bool success = resolver.TryResolveProperty(contextElement, queryProperty.PropertyName, PropertyTypeKind.XHtml, out _, out IProperty property);
 
             if (!success)
             {

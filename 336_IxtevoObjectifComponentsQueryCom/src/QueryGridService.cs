@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
         /// <summary>
         /// Export needs the Query export/import right.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_QUERY_EXPORT = ExportImportRights.Query;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_QUERY_EXPORT = ExportImportRights.QueryExport;
 
         /// <summary>
         /// Executes the specified command.
@@ -403,7 +403,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 // Validate QueryInstance.
                 QueryPropertyValidationResult validateQueryResult =
                                 QueryInstanceResultToJsonConverter.ValidateQueryInstanceProperties(queryInstance);
-                if (validateQueryResult.StatusCode != QueryPropertyValidationStatusCode.NoError)
+                if (validateQueryResult.StatusCode != QueryPropertyValidationStatusCode.Ok)
                 {
                     throw new Exception(validateQueryResult.GetLocalizedErrorMessage());
                 }
@@ -900,7 +900,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                         }
 
                         // Important! Date is a structure not a strong type.
-                        if ((column.PropertyTypeKind != PropertyTypeKind.Date && column.PropertyTypeKind != PropertyTypeKind.BuiltInList) || rowValue != null)
+                        if ((column.PropertyTypeKind != PropertyTypeKind.Date && column.PropertyTypeKind != PropertyTypeKind.DateTime) || rowValue != null)
                         {
                             var propertyName = metaProperty.PropertyName;
                             // The first resolver that accepts the property wins, so the array

@@ -571,7 +571,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 // that stereotype maps to.
                 if (contextualStereoType != null) EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(contextualStereoType.GetObjectifType(), out returnType);
 
-                EntityTypeService.TryGetEntityTypeInfo(returnType.FullName, out var entityTypeInfo);
+                EntityTypeCache.TryGetEntityTypeInfo(returnType.FullName, out var entityTypeInfo);
                 if(!HasNoAccessRestriction(entityTypeInfo))
                     wrappers.Add(new PropertyInfoWrapper { PropertyInfo = prop, ContextStereoType = contextualStereoType, PropertyType = returnType});
             }

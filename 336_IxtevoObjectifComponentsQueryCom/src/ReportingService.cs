@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             if (colName == null)
                 throw new Exception("Column with caption 'Name' not found");
 
-            var colImage = queryResult.Columns.Items.FirstOrDefault(c => c.PropertyTypeKind == PropertyTypeKind.Image);
+            var colImage = queryResult.Columns.Items.FirstOrDefault(c => c.PropertyTypeKind == PropertyTypeKind.Picture);
             if (colImage == null)
                 throw new Exception("Column with type Icon not found");
 

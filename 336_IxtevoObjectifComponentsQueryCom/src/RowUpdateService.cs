@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             {
                 // A missing entity is reported as a multi-user conflict, since the row refers to
                 // an entity that is no longer found.
-                throw new MultiUserException();
+                throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
             }
 
             var rowEntityId = session.GetEntityId(rowEntity);
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 {
                     // A wrapper whose instance is gone or not an IElement is treated as a
                     // concurrent change.
-                    throw new MultiUserException();
+                    throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
                 }
                 propertyInfo = entity.GetType().GetProperty(property.Name);
                 var attribute = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);

@@ -225,6 +225,19 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
+        /// The view data of the entity with its own collections (depth 1). For CreatedAndCommited
+        /// the session is flushed first, so what the running operation created is read as well.
+        /// </summary>
+        public static T QueryViewData<T>(RiaSession session, object sourceEntity, ViewDataProvideKind provideKind, IEnumerable<Filter> filter) where T : ViewData
+        {
+            if (provideKind == ViewDataProvideKind.CreatedAndCommited)
+            {
+                session.Flush();
+            }
+            return QueryViewData<T>(session, sourceEntity, null, 1, filter);
+        }
+
+        /// <summary>
         /// The view data of the given type and entity, read again (e.g. for a refresh).
         /// </summary>
         public static ViewData QueryViewData(RiaSession session, ViewDataId viewDataId)

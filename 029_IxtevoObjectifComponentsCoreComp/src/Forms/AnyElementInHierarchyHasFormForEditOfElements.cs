@@ -15,12 +15,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates.Forms
     public class AnyElementInHierarchyHasFormForEditOfElements : AnyElementInHierarchyHasEditElementPropertiesForm
     {
         /// <summary>
-        /// Restricts the count to forms whose FormExecutionKind is None or Edit.
+        /// Restricts the count to forms whose FormExecutionKind is CreateAndEdit or Edit.
         /// </summary>
         protected override void AppendFormConditions(StringBuilder queryBuilder)
         {
             AppendNotEqualFormExecutionKindCondition(queryBuilder,
-                FormExecutionKind.None,
+                FormExecutionKind.CreateAndEdit,
                 FormExecutionKind.Edit);
         }
     }

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         {
             // Only reference properties can have an inverse, and the type name is compared
             // case-insensitively here.
-            if (userDefinedPropertyData.Type.Equals(PropertyTypeType.Reference.ToString(), StringComparison.InvariantCultureIgnoreCase) == false)
+            if (userDefinedPropertyData.Type.Equals(PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY.ToString(), StringComparison.InvariantCultureIgnoreCase) == false)
             {
                 return false;
             }
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
             // Returning here leaves the out list empty, so the caller adds nothing for this
             // property.
-            if (specifiedType == PropertyTypeType.Attachment) // We won't create this property type since we don't know how the customer would want it configured. However, this means that properties based on it will not be included for the module
+            if (specifiedType == PropertyTypeType.PTT_BYTEARRAYPROPERTY) // We won't create this property type since we don't know how the customer would want it configured. However, this means that properties based on it will not be included for the module
             {
                 return;
             }
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 newPropertyType.LargeTextFormat = specifiedLargeTextFormat;
             }
 
-            if (newPropertyType.Type == PropertyTypeType.Reference)
+            if (newPropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
             {
                 // This type is valid even though it doesn't have all necessary properties set
                 if (!userDefinedPropertyData.IsGlobal)
@@ -190,14 +190,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 var defaultPropertyValue = propertyType.CreateDefaultValue();
                 switch (specifiedType)
                 {
-                    case PropertyTypeType.Boolean:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         // The "as" casts only succeed when the stored object is boxed as exactly
                         // that type. For example, a default of 1L stored for a Double property
                         // yields null here instead of 1.0.
                         defaultPropertyValue.ValueAsBool = userDefinedPropertyData.DefaultValue as bool?;
                         break;
 
-                    case PropertyTypeType.Enum:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         if (enumPropertyType == null)
                         {
                             throw new Exception($"PropertyType.Type is '{specifiedType}' but property is not of type '{typeof(IEnumPropertyType).FullName}'");
@@ -207,23 +207,23 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                         defaultPropertyValue.ValueAsEnumValue = enumPropertyType.Values.First(v => (v.Name == userDefinedPropertyData.DefaultValue as string));
                         break;
 
-                    case PropertyTypeType.Int:
+                    case PropertyTypeType.PTT_NUMERICPROPERTY:
                         defaultPropertyValue.ValueAsLong = userDefinedPropertyData.DefaultValue as long?;
                         break;
 
-                    case PropertyTypeType.Double:
+                    case PropertyTypeType.PTT_DOUBLEPROPERTY:
                         defaultPropertyValue.ValueAsDouble = userDefinedPropertyData.DefaultValue as double?;
                         break;
 
-                    case PropertyTypeType.String:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
                     case PropertyTypeType.Creation:
-                    case PropertyTypeType.LargeText:
-                    case PropertyTypeType.Link:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                    case PropertyTypeType.PTT_LINKPROPERTY:
                         defaultPropertyValue.ValueAsString = userDefinedPropertyData.DefaultValue as string;
                         break;
 
-                    case PropertyTypeType.Date:
-                    case PropertyTypeType.Datetime:
+                    case PropertyTypeType.PTT_DATEPROPERTY:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         // An empty or missing default leaves the date unset. A non-empty string
                         // that cannot be parsed aborts the import. DateTime.TryParse uses the
                         // current culture.
@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             // The hierarchy string lists the child first and the root last, so reversing it puts
             // the root first. For example, "Bug|Task|Work Item" becomes ["Work Item", "Task",
             // "Bug"].
-            var stereoTypesArray = stereoTypeHierarchy.Split('|').Reverse().ToArray(); // The highest element must be first
+            var stereoTypesArray = stereoTypeHierarchy.Split('|').AsEnumerable().Reverse().ToArray(); // The highest element must be first
 
             var context = session.GetContextOrDefault();
 
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             }
 
             var context = session.GetContextOrDefault();
-            var stereoTypesArray = stereoTypeHierarchy.Split('|').Reverse().ToArray(); // The highest element must be first
+            var stereoTypesArray = stereoTypeHierarchy.Split('|').AsEnumerable().Reverse().ToArray(); // The highest element must be first
 
             IStereoType currentStereoType;
 

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             // The stored hierarchy lists names from the most derived type up to the root, joined
             // by '|'; reversing puts the root first. For "Task|WorkItem" the tokens become
             // ["WorkItem", "Task"], so "WorkItem" is looked up globally.
-            var stereoTypeHierarchyTokens = stereoTypeHierarchy.Split('|').Reverse().ToArray();
+            var stereoTypeHierarchyTokens = stereoTypeHierarchy.Split('|').AsEnumerable().Reverse().ToArray();
 
             IStereoType stereoType;
             // Any failure of the global lookup is treated as "root not found" so that the caller
@@ -532,7 +532,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         /// </summary>
         private static string FormatStereoTypeHierarchy(string stereoTypeHierarchy)
         {
-            return string.Join("\\", stereoTypeHierarchy.Split('|').Reverse());
+            return string.Join("\\", stereoTypeHierarchy.Split('|').AsEnumerable().Reverse());
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         /// Gets or sets a value indicating which user defined properties apply to elements
         /// styled with this stereo type.
         /// </summary>
-        public IEnumerable<UserDefinedPropertyExportImportData> Properties { get; set; }
+        public IList<UserDefinedPropertyExportImportData> Properties { get; set; }
 
         /// <summary>
         /// Newtonsoft.Json calls this by naming convention, so a null or empty source hierarchy is

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         private static void Init()
         {
             // Detect all relevant virtual properties
-            foreach (var virtualExtensionSchemaPropertyInfo in AssemblyReader.GetExportedNonAbstractClasses(typeof(IVirtualExtensionSchemaProperty), AssemblySearchOption.ComponentsDirectories))
+            foreach (var virtualExtensionSchemaPropertyInfo in AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IVirtualExtensionSchemaProperty) }, AssemblySearchOption.ComponentsDirectories))
             {
                 lock (KnownVirtualSchemaPropertiesLockObject)
                 {

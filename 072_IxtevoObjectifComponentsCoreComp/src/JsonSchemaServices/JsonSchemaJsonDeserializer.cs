@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 return new PropertyResolverInfo(propertyResolver, resolvedPropertyKey, targetType, propertyResolver.GetPropertyType(target, resolvedPropertyKey));
             }
 
-            var iPropertyType = userDefinedPropertyResolver.GetIPropertyType(target, resolvedPropertyKey);
+            var iPropertyType = userDefinedPropertyResolver.GetIPropertyType(target, resolvedPropertyKey, null);
             if (iPropertyType == null)
             {
                 throw new InvalidOperationException($"Could not determine '{resolvedPropertyKey}' property type.");

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
             switch (schemaType)
             {
-                case JsonSchemaSimpleTypes.array:
+                case JsonSchemaSimpleTypes.Array:
                     // An array schema without an item definition is a schema error, reported
                     // before the JSON value is looked at.
                     if (treatedSchemaProperty.ItemDefinition == null)
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                     ValidateEnumerableProperty(jsonValue as JArray, treatedSchemaProperty);
                     break;
 
-                case JsonSchemaSimpleTypes.@object:
+                case JsonSchemaSimpleTypes.Object:
                     if (!(jsonValue is JObject))
                     {
                         throw new JsonSchemaValidationException(GetInvalidPropertyTypeErrorMessage(schemaPropertyIdentifier, "object", jsonValue));
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                     ValidateObjectProperty(jsonValue as JObject, treatedSchemaProperty);
                     break;
 
-                case JsonSchemaSimpleTypes.integer:
+                case JsonSchemaSimpleTypes.Integer:
                     // The long range check is always true; any int or long passes, while double
                     // values such as 1.0 fail.
                     if (!(jsonValue is int || (jsonValue is long && (long) jsonValue >= long.MinValue && (long) jsonValue <= long.MaxValue)))
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
                     break;
 
-                case JsonSchemaSimpleTypes.number:
+                case JsonSchemaSimpleTypes.Number:
                     // Integers are accepted wherever a number is expected.
                     if (!(jsonValue is long || jsonValue is int || jsonValue is double))
                     {
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
                     break;
 
-                case JsonSchemaSimpleTypes.boolean:
+                case JsonSchemaSimpleTypes.Boolean:
                     if (!(jsonValue is bool))
                     {
                         throw new JsonSchemaValidationException(GetInvalidPropertyTypeErrorMessage(schemaPropertyIdentifier, "boolean", jsonValue));
@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
                     break;
 
-                case JsonSchemaSimpleTypes.@string:
+                case JsonSchemaSimpleTypes.String:
                 // Strings are not checked, so any value passes a string property.
                 default:
                     break;
@@ -172,14 +172,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 // The type check is per element, so an empty array passes even for unsupported
                 // nested lists.
                 if (enumerableSchemaProperty.Type.Equals(
-                    JsonSchemaSimpleTypes.array.ToString(),
+                    JsonSchemaSimpleTypes.Array.ToString(),
                     StringComparison.OrdinalIgnoreCase))
                 {
                     throw new NotImplementedException("Validating lists of lists is currently not supported.");
                 }
 
                 if (enumerableSchemaProperty.Type.Equals(
-                    JsonSchemaSimpleTypes.@object.ToString(),
+                    JsonSchemaSimpleTypes.Object.ToString(),
                     StringComparison.OrdinalIgnoreCase))
                 {
                     // Object elements are converted to dictionaries and validated recursively,

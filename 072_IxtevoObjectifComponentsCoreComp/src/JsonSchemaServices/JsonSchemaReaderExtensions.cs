@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             // Names are consumed from the end toward the start, so the segment nearest the fixed
             // hierarchy is resolved first and each later name must be a substereotype of the one
             // just found.
-            foreach (var stereoTypeName in additionalStereoTypes.Reverse())
+            foreach (var stereoTypeName in additionalStereoTypes.AsEnumerable().Reverse())
             {
                 var nextHierarchyStereoType = targetStereoType.GetSubStereoTypesForContext(session, session.GetContextOrDefault()).FirstOrDefault(s => s.Name == stereoTypeName);
                 if (nextHierarchyStereoType == null)

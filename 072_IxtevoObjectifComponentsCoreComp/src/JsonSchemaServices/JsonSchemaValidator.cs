@@ -13,6 +13,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.JsonSchemaServices
 {
@@ -264,17 +265,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             // these can satisfy a schema property.
             var entityPropertyInfoCollector = new EntityPropertyInfoCollector(session.GetContextOrDefault());
             entityPropertyInfoCollector.FindProperties(session, contextEntityType, contextStereoType, true);
-            entityPropertyInfoCollector.FindUserDefinedProperties(session, contextStereoType: contextStereoType);
+            entityPropertyInfoCollector.FindUserDefinedProperties(session, contextElement: null, contextStereoType: contextStereoType);
             entityPropertyInfoCollector.FindWrapperExtensionsOfTypeAndBaseTypes(session, contextEntityType);
 
             // Members whose extension access is restricted to a manipulation method are dropped. A
             // schema naming them falls through to the virtual lookup or fails as non-existent.
             var publicGetter = entityPropertyInfoCollector.PublicGetters
-                .Where( p=> p.Value.ExtensionAccessRestriction != PropertyAccessKind.ManipulationMethod)
+                .Where( p=> p.Value.ExtensionAccessRestriction != QueryAccessRestrictionKind.ManipulationMethod)
                 .ToDictionary(x => x.Key, x => x.Value);
 
             var publicCollections = entityPropertyInfoCollector.PublicCollections
-                .Where(p => p.Value.ExtensionAccessRestriction != PropertyAccessKind.ManipulationMethod)
+                .Where(p => p.Value.ExtensionAccessRestriction != QueryAccessRestrictionKind.ManipulationMethod)
                 .ToDictionary(x => x.Key, x => x.Value);
 
             var virtualExtensionSchemaProperties = VirtualExtensionSchemaPropertyService.GetVirtualProperties(contextEntityType).ToList();

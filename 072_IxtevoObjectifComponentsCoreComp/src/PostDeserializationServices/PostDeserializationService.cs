@@ -60,6 +60,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         }
 
         /// <summary>
+        /// The elements and all their owners, each once, every owner before the elements below it,
+        /// so that an owner's HierarchicalOwnerId is renewed before its children build on it.
+        /// </summary>
+        private static IEnumerable<IElement> SortOwnerHierarchyTopDown(IElement[] elements)
+        {
+            return elements
+                .SelectMany(element => GetAllOwnersOfElement(element).Reverse().Concat(new[] { element }))
+                .Distinct()
+                .OrderBy(element => GetAllOwnersOfElement(element).Count())
+                .ToList();
+        }
+
+        /// <summary>
         /// Returns the chain of owners from the nearest one up to the root. For example, for A
         /// owned by B owned by C it returns B, C. The chain is built by recursion, so a cyclic
         /// owner chain would never end.

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
     {
       // Every exported non-abstract IPostDeserializationValidation in this and referenced
       // assemblies is picked up, so a new validation class needs no registration.
-      TypeInfo[] knownValidations = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IPostDeserializationValidation) }, new[] { AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationDirectory });
+      TypeInfo[] knownValidations = AssemblyReader.GetExportedNonAbstractClasses(new[] { typeof(IPostDeserializationValidation) }, new[] { AssemblySearchOption.ComponentsDirectories, AssemblySearchOption.ApplicationDirectory }).ToArray();
 
       foreach (TypeInfo validation in knownValidations)
       {

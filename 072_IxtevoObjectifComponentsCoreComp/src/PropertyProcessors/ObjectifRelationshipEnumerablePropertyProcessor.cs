@@ -136,6 +136,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
       }
     }
 
+    /// <summary>
+    /// Adds each item, as the relationship type, to the owner through the given Add method.
+    /// </summary>
+    private void AddItemToCollection<TOwner, TItem>(TOwner owner, IEnumerable<Object> items, Action<TOwner, TItem> addItem)
+    {
+      foreach (var item in items)
+        addItem(owner, (TItem)item);
+    }
+
     public void RemoveItemsFromEnumerableProperty(Object propertyOwner, String propertyName, IEnumerable<Object> propertyValue, IEnumerable<Object> itemsToRemove)
     {
       // Materialized once so Any and Select below do not enumerate the source twice.

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             {
                 if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY)
                 {
-                    return new TempIdAvailabilityInfo(isTempIdTargetProperty: true, isTempIdResolveableTargetProperty: true);
+                    return new TempIdAvailabilityInfo(isTempIdAvailable: true, isTempRefIdAvailable: true);
                 }
                 else
                 {
@@ -57,11 +57,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 if (!attribute.IsValidSubsetsAttributeForTempRefIdProperty())
                     return new TempIdAvailabilityInfo();
                 else
-                    return new TempIdAvailabilityInfo(isTempIdTargetProperty: true, isTempIdResolveableTargetProperty: true, resolvedPropertyName: attribute.PropertyName);
+                    return new TempIdAvailabilityInfo(isTempIdAvailable: true, isTempRefIdAvailable: true, subsetCollectionName: attribute.PropertyName);
             }
             else
             {
-                return new TempIdAvailabilityInfo(isTempIdTargetProperty: true, isTempIdResolveableTargetProperty: true);
+                return new TempIdAvailabilityInfo(isTempIdAvailable: true, isTempRefIdAvailable: true);
             }
         }
 

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
         public override Type GenericPropertyTargetType => typeof(DatabaseUser);
         public override PropertyTypeKind PropertyTypeKind
         {
-            get { return PropertyTypeKind.Property; }
+            get { return PropertyTypeKind.Text; }
         }
 
         /// <summary>

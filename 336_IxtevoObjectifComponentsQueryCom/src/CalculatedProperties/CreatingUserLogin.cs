@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
         }
 
         public override PropertyTypeKind PropertyTypeKind {
-            get { return PropertyTypeKind.String; }
+            get { return PropertyTypeKind.Text; }
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 
         public override CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind PropertyTypeKind
         {
-            get { return CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind.Property; }
+            get { return CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind.Text; }
         }
 
         public override void GetPropertyValuesByKey(ISession nhSession, IEnumerable<Hashtable> mainQueryResult, string idResultAlias, string hierarchicalOwnerIdResultAlias,

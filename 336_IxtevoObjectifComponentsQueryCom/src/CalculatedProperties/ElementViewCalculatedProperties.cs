@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 		#region Public Methods
 		public override Type PropertyType { get { return typeof(System.DateTime); } }
 
-		public override PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.Calculated; } }
+		public override PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.DateTime; } }
 
 		public override void GetPropertyValuesByKey(
 			ISession nhSession,
@@ -248,8 +248,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 		/// <summary>
 		/// Gets the type of the property.
 		/// </summary>
-		/// <value>The type of the property, which is <see cref="PropertyTypeKind.ReadOnly"/>.</value>
-		public override Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.ReadOnly; } }
+		/// <value>The type of the property, which is <see cref="PropertyTypeKind.Text"/>.</value>
+		public override Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.Text; } }
 
 		/// <summary>
 		/// Gets the values for the property for each given element by its key.
@@ -382,8 +382,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 		/// <summary>
 		/// Gets the type of the property.
 		/// </summary>
-		/// <value>The type of the property, which is <see cref="PropertyTypeKind.ReadOnly"/>.</value>
-		public override Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.ReadOnly; } }
+		/// <value>The type of the property, which is <see cref="PropertyTypeKind.Text"/>.</value>
+		public override Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.Text; } }
 
 		/// <summary>
 		/// Gets the type of the generic property target, which is <see cref="DatabaseUser"/>.
@@ -580,7 +580,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 
 		public override PropertyTypeKind PropertyTypeKind
 		{
-			get { return PropertyTypeKind.ReadOnly; }
+			get { return PropertyTypeKind.Text; }
 		}
 
 		public override void GetPropertyValuesByKey(ISession nhSession, IEnumerable<Hashtable> mainQueryResult, string idResultAlias, string hierarchicalOwnerIdResultAlias, List<string> ids,

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 		{
 			get
 			{
-				return PropertyTypeKind.Primitive;
+				return PropertyTypeKind.Boolean;
 			}
 		}
 		#endregion

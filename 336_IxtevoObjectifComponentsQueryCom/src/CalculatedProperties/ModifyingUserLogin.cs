@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 
 		public override PropertyTypeKind PropertyTypeKind
 		{
-			get { return PropertyTypeKind.Property; }
+			get { return PropertyTypeKind.Text; }
 		}
 
 		private static string PrepareQuery(bool isQueryForRevision)

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
         {
             get
             {
-                return PropertyTypeKind.String;
+                return PropertyTypeKind.Text;
             }
         }
 

@@ -2,6 +2,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProperties
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -32,7 +33,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
         {
             get
             {
-                return PropertyTypeKind.WebLink;
+                return PropertyTypeKind.ProductlineWeblink;
             }
         }
 

@@ -14,6 +14,7 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaViewData;
 using System;
@@ -38,20 +39,20 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			nameof(IElement.CurrentState),
 			nameof(IElement.DescribingDocument),
 			nameof(IElement.Code),
-			nameof(IElement.DefaultAppliedStage),
+			"DefaultAppliedStage",
 			nameof(IElement.ElementPosition),
 			nameof(IElement.ElementRank),
-			nameof(IElement.Stages),
+			"Stages",
 			nameof(IElement.StereoType),
 			"ModelActivityPartitionElement",
 			"DashBoardViews",
 			"ElementKanbanBoards",
 			"AssociatedCustomizedViewTypes",
-			nameof(HierarchicalQuery.ClientQueryCommandItems),
-			nameof(HierarchicalQuery.ClientQueryPatternItems),
-			nameof(HierarchicalViewGroup.ClientViewGroupCommandItems),
-			nameof(HierarchicalViewGroup.ClientViewGroupPatternItems),
-			nameof(IDescribable.GuidelineReferenceItems),
+			"ClientQueryCommandItems",
+			"ClientQueryPatternItems",
+			"ClientViewGroupCommandItems",
+			"ClientViewGroupPatternItems",
+			"GuidelineReferenceItems",
 			"ChildSatisfiesReqRships",
 			"ChildRefinesReqRships"
 		};
@@ -174,10 +175,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			var queryPropertyInfoCollector = EntityPropertyInfoUtil.GetQueryPropertyInfoCollector(_riaSession, elementContext, entityTypeFullName, stereoType, queryStereoTypeCache, _forbiddenEntityTypes);
 			var publicGetters = queryPropertyInfoCollector.PublicGetters;
 			var publicCollections = queryPropertyInfoCollector.PublicCollections;
-			// Entries restricted with QueryAccessRestriction.None are dropped from every lookup
+			// Entries restricted with QueryAccessRestrictionKind.NoAccess are dropped from every lookup
 			// that follows.
-			IEnumerable<EntityPropertyInfo> accessableProperties = publicGetters.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
-			IEnumerable<EntityPropertyInfo> accessableRelations = publicCollections.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
+			IEnumerable<EntityPropertyInfo> accessableProperties = publicGetters.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
+			IEnumerable<EntityPropertyInfo> accessableRelations = publicCollections.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
 			var localizationKeyInfosByJoinIdentifier = new Dictionary<string, List<LocalizationKeyInfo>>();
 			var localizationKeyInfos = new List<LocalizationKeyInfo>();
 			localizationKeyInfos.Add(new LocalizationKeyInfo(entityTypeFullName, null, stereoTypeName));
@@ -322,7 +323,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			// Outside AllProperties, a node with any selected columns gets the indeterminate state
 			// (null) so the tree shows it is partly selected. Any selected column counts, not only
 			// those on this node.
-			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 			{
 				if (queryPropertiesForJoins != null
 				    && queryPropertiesForJoins.Any())
@@ -348,7 +349,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				}
 			}
 
-			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties
+			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog
 			    && queryPropertiesForJoins != null)
 			{
 				string queryJoinIdentifier = parentQueryJoin?.QueryJoinIdentifier;
@@ -653,7 +654,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			entityViewData.NavigationPath = baseEntityViewData.NavigationPath;
 			// A capacity of 1 rather than 0 appears to mark the lazy collection as not yet loaded;
 			// AllProperties nodes start with no property placeholder.
-			entityViewData.Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties ? 1 : 0);
+			entityViewData.Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog ? 1 : 0);
 			entityViewData.SubEntities = new LazyViewDataCollection<SelectQueryHierarchyEntityViewData>(1);
 			entityViewData.IsChecked = false;
 			entityViewData.SourceArtifactPropertyName = baseEntityViewData.SourceArtifactPropertyName;
@@ -682,7 +683,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				entityViewData.DerivedStereoTypeCustomColor = GetEntityCustomColor(elementContext, derivedEntityOrWrapperTypeFullName, null);
 			}
 
-			if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+			if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 			{
 				InitDefaultPropertiesForSelectHierarchyDialog(elementContext, entityViewData, null);
 			}
@@ -719,7 +720,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			// The default column is the plain, accessible property whose path is exactly "Name".
 			// If there is none, Properties stays unchanged.
 			EntityPropertyInfo namePropertyInfo = entityPropertyInfoCollector.PublicGetters.Values.FirstOrDefault(
-				p => p.NavigationPath == "Name" && !p.IsEntityOrWrapperType && p.QueryAccessRestriction != QueryAccessRestriction.None);
+				p => p.NavigationPath == "Name" && !p.IsEntityOrWrapperType && p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess);
 			if (namePropertyInfo != null)
 			{
 				propertyViewDatas.Add(CreateResultSelectProperty(entityPropertyInfoCollector, GetEntityOrDerivedTypeFullName(entityViewData), namePropertyInfo));
@@ -801,12 +802,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 		private void SetQueryPropertiesAndRelations(IElement elementContext, SelectQueryHierarchyEntityViewData entityViewData, SelectQueryHierarchyPropertiesDialogKind dialogKind, EntityPropertyInfoCollector entityPropertyInfoCollector, ICollection<EntityPropertyInfo> properties, IEnumerable<EntityPropertyInfo> relations)
 		{
 			string entityOrWrapperTypeFullName = GetEntityOrDerivedTypeFullName(entityViewData);
-			IEnumerable<EntityPropertyInfo> accessableProperties = properties.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
-			IEnumerable<EntityPropertyInfo> accessableRelations = relations.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
+			IEnumerable<EntityPropertyInfo> accessableProperties = properties.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
+			IEnumerable<EntityPropertyInfo> accessableRelations = relations.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
 			List<SelectQueryHierarchyPropertyViewData> queryEntityProperties = null;
 			// In the AllProperties dialog, plain columns are not listed; only relations are shown,
 			// plus a default Name column.
-			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 			{
 				queryEntityProperties = new List<SelectQueryHierarchyPropertyViewData>();
 				foreach (EntityPropertyInfo property in accessableProperties.Where(p => !p.IsEntityOrWrapperType))
@@ -825,7 +826,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 					EntityIdentifier = Guid.NewGuid().ToString(),
 					IsMultiple = false,
 					NavigationPath = relation.NavigationPath,
-					Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties ? 1 : 0),
+					Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog ? 1 : 0),
 					SubEntities = new LazyViewDataCollection<SelectQueryHierarchyEntityViewData>(1),
 					IsChecked = false,
 					SourceArtifactPropertyName = relation.SourceArtifactPropertyName,
@@ -833,7 +834,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 					EntityOrWrapperTypeFullName = EntityPropertyInfoUtil.GetTypeFullName(relation.TypeAsString),
 					EntityDescription = relation.PropertyDescription
 				};
-				if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+				if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 				{
 					InitDefaultPropertiesForSelectHierarchyDialog(elementContext, childEntityRelation, null);
 				}
@@ -856,7 +857,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			List<SelectQueryHierarchyEntityViewData> queryEntityCollections = new List<SelectQueryHierarchyEntityViewData>();
 			// Collection relations appear only in the AllProperties and filter dialogs, so
 			// query-property and other dialogs show single references only.
-			if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.AllProperties || dialogKind == SelectQueryHierarchyPropertiesDialogKind.FilterPropertySelectionDialog)
+			if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog || dialogKind == SelectQueryHierarchyPropertiesDialogKind.FilterPropertySelectionDialog)
 			{
 				foreach (var relation in accessableRelations.Where(p => !IsHiddenReferenceProperty(entityOrWrapperTypeFullName, p, dialogKind)))
 				{
@@ -865,7 +866,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 						EntityIdentifier = Guid.NewGuid().ToString(),
 						IsMultiple = true,
 						NavigationPath = relation.NavigationPath,
-						Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties ? 1 : 0),
+						Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog ? 1 : 0),
 						SubEntities = new LazyViewDataCollection<SelectQueryHierarchyEntityViewData>(1),
 						IsChecked = false,
 						SourceArtifactPropertyName = relation.SourceArtifactPropertyName,
@@ -873,7 +874,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 						EntityOrWrapperTypeFullName = EntityPropertyInfoUtil.GetTypeFullName(relation.TypeAsString),
 						EntityDescription = relation.PropertyDescription
 					};
-					if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+					if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 					{
 						InitDefaultPropertiesForSelectHierarchyDialog(elementContext, queryEntityCollection, null);
 					}
@@ -897,7 +898,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			if (queryEntityProperties == null)
 			{
 				entityViewData.Properties = new LazyViewDataCollection<SelectQueryHierarchyPropertyViewData>(0);
-				if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+				if (dialogKind == SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 				{
 					InitDefaultPropertiesForSelectHierarchyDialog(elementContext, entityViewData, entityPropertyInfoCollector);
 				}
@@ -997,7 +998,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			else
 			{
 				IEnumerable<EntityPropertyInfo> accessableProperties = EntityPropertyInfoUtil.GetQueryPropertyInfoCollector(_riaSession, elementContext, entityOrWrapperTypeFullName, stereoType,
-				 _stereoTypeCache, _forbiddenEntityTypes).PublicGetters.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
+				 _stereoTypeCache, _forbiddenEntityTypes).PublicGetters.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
 				foreach (var queryJoin in hierarchicalQueryJoin.QueryJoins)
 				{
 					var joinViewDataChild = GetQueryJoin(elementContext, queryJoin, accessableProperties, allJoins, localizationKeyInfos, localizationKeyInfosByJoinIdentifier);
@@ -1167,13 +1168,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			{
 				queryEntityProperty.CanHaveIcon = true;
 			}
-			if (queryEntityProperty.PropertyTypeKind == PropertyTypeKind.File
-			    || queryEntityProperty.PropertyTypeKind == PropertyTypeKind.Image)
+			if (queryEntityProperty.PropertyTypeKind == PropertyTypeKind.Binary
+			    || queryEntityProperty.PropertyTypeKind == PropertyTypeKind.Picture)
 			{
 				queryEntityProperty.CanHaveIcon = true;
 			}
 			queryEntityProperty.LocalizationKey = GetLocalizationKey(property, property.NavigationPath);
-			queryEntityProperty.PropertyKind = property.IsUserDefinedProperty ? QueryPropertyKind.DynamicAttribute : QueryPropertyKind.Normal;
+			queryEntityProperty.PropertyKind = property.IsUserDefinedProperty ? QueryPropertyKind.USER_DEFINED_PROPERTY : QueryPropertyKind.BUILD_IN_PROPERTY;
 			queryEntityProperty.EnumValues = HierarchicalQueryDataService.GetEnumValues(property, out string enumTypeName);
 			queryEntityProperty.EnumTypeName = enumTypeName;
 			queryEntityProperty.PropertyDescription = property.PropertyDescription;
@@ -1246,8 +1247,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
 			queryPropertyViewData.PropertyTypeKind = EntityPropertyInfoUtil.GetPropertyTypeKindForQueryProperty(_riaSession, elementContext, hierarchicalQueryProperty,
 				 queryPropertyInfoCollector, propertyInfoCollectorsByJoinId, _stereoTypeCache, _forbiddenEntityTypes);
-			queryPropertyViewData.CanHaveIcon = queryPropertyViewData.PropertyTypeKind == PropertyTypeKind.File
-				 || queryPropertyViewData.PropertyTypeKind == PropertyTypeKind.Image
+			queryPropertyViewData.CanHaveIcon = queryPropertyViewData.PropertyTypeKind == PropertyTypeKind.Binary
+				 || queryPropertyViewData.PropertyTypeKind == PropertyTypeKind.Picture
 				 || EntityPropertyInfoUtil.CanPropertyHaveStereoTypeIcon(_riaSession, elementContext, hierarchicalQueryProperty, queryPropertyInfoCollector, propertyInfoCollectorsByJoinId, _stereoTypeCache, _forbiddenEntityTypes);
 			
 			List<LocalizationKeyInfo> localizationKeyInfos = null;
@@ -1279,7 +1280,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				string entityOrWrapperTypeFullName = hierarchicalQueryProperty.QueryJoin.GetEntityOrDerivedTypeFullName();
 				IStereoType stereoType = hierarchicalQueryProperty.QueryJoin.GetEntityOrDerivedStereoType();
 				IEnumerable<EntityPropertyInfo> childProperties = EntityPropertyInfoUtil.GetQueryPropertyInfoCollector(_riaSession, elementContext, entityOrWrapperTypeFullName, stereoType,
-				 _stereoTypeCache, _forbiddenEntityTypes).PublicGetters.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
+				 _stereoTypeCache, _forbiddenEntityTypes).PublicGetters.Values.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
 
 				EntityPropertyInfo accessableProperty = childProperties.FirstOrDefault(p => !p.IsEntityOrWrapperType && p.NavigationPath == hierarchicalQueryProperty.PropertyName);
 				if (accessableProperty != null)
@@ -1314,7 +1315,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				//Derived entities cannot be derived
 				entityViewData.CanBeDerived = false;
 			}
-			else if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties
+			else if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog
 				 && dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryPropertySelectionDialog
 				 && dialogKind != SelectQueryHierarchyPropertiesDialogKind.FilterPropertySelectionDialog)
 			{
@@ -1401,7 +1402,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
 		private static bool IsHiddenReferenceProperty(string sourceEntityOrWrapperTypeFullName, EntityPropertyInfo property, SelectQueryHierarchyPropertiesDialogKind dialogKind)
 		{
-			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.AllProperties)
+			if (dialogKind != SelectQueryHierarchyPropertiesDialogKind.QueryEntityHierarchySelectionDialog)
 			{
 				return false;
 			}

@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     continue;
                 }
 
-                var propertyTypeKind = PropertyTypeKind.Undefined;
+                var propertyTypeKind = PropertyTypeKind.Unknown;
 
                 var entityPropertyInfo = GetEntityPropertyInfoForQueryProperty(queryProperty);
                 if (entityPropertyInfo != null)
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 // turned into Icon.
                 switch (propertyTypeKind)
                 {
-                    case PropertyTypeKind.String:
+                    case PropertyTypeKind.Text:
                     case PropertyTypeKind.StringWithIcon:
                         continue;
                 }
@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 var layoutSettings = EntityPropertyInfoUtil.GetLayoutSettingsForProperty(queryProperty);
                 var withIcon = layoutSettings != null && layoutSettings.WithIcon;
 
-                if (entityPropertyInfo != null && propertyTypeKind == PropertyTypeKind.String)
+                if (entityPropertyInfo != null && propertyTypeKind == PropertyTypeKind.Text)
                 {
                     if (withIcon)
                     {
@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 }
                 else
                 {
-                    if (propertyTypeKind == PropertyTypeKind.EnumValue)
+                    if (propertyTypeKind == PropertyTypeKind.Enum)
                     {
                         // The grid sends enum cells as numbers, but the property is set from the
                         // enum name, e.g. 2 becomes the name mapped to 2; an unknown number skips

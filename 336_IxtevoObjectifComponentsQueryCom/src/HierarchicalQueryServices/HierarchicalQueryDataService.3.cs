@@ -196,9 +196,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 // stereotype is resolved once against the query context. Otherwise it is resolved
                 // by name in each queried project or organization.
                 if (!queriedContextProjectsOrOrganizations.Any() || 
-                    contextStereoType.ContextKind == StereoTypeContextKind.None || 
-                    contextStereoType.ContextKind == StereoTypeContextKind.Raci || 
-                    contextStereoType.ContextKind == StereoTypeContextKind.Structure)
+                    contextStereoType.ContextKind == StereoTypeContextKind.Global || 
+                    contextStereoType.ContextKind == StereoTypeContextKind.GlobalForOrganization || 
+                    contextStereoType.ContextKind == StereoTypeContextKind.GlobalForProject)
                 {
                     queryCriteria.Add(Restrictions.In("StereoType",
                         contextStereoType.GetStereoTypeWithAllSubStereoTypes(Session, HierarchicalQueryElementContext).ToArray()));
@@ -456,7 +456,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
                     LoadSubQueryData(HierarchicalQuery, resultObject, childQueryRowViewData, isMultiProjectQuery,
                         new Stack<Tuple<EntityId, EntityId>>(), 
-                        subTreeRequest: childSubTreeRequest,
+                        parentSubTreeRequest: childSubTreeRequest,
                         depth: depth - 1);
                 }
                 else

@@ -21,7 +21,6 @@ using System.Reflection;
 using System.Xml.XPath;
 using DateTime = System.DateTime;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProperties;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQueryServices
 {
     #region Using Directives
@@ -53,9 +52,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
                     foreach (var row in resultRowsWithEntities)
                     {
-                        Entity filterEntity;
-                        IList<string> filterContexts;
-                        IElement sourceEntity = GetQueryPropertySourceEntity(property, row.Value, null, out filterEntity, out filterContexts);
+                        object filterEntity;
+                        object filterContexts;
+                        object sourceEntity = GetQueryPropertySourceEntity(property, row.Value, null, out filterEntity, out filterContexts);
 
                         if (sourceEntity != null)
                         {
@@ -75,15 +74,15 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                         Hashtable entityValuesAsHashtable = null;
                         Hashtable additionalObservedEntities = null;
 
-                        calculatedPropertyDefinition.GetPropertyValuesByKey(Session.GetNHibernateSession(), computedProducts: new List<Hashtable>(), tableAlias: null, propertyNameInTable: null, entityIds: entityIdsAsString,
-                            propertyValuesByEntityId: out entityValuesAsHashtable, nullComparisonsByEntityId: out nullComparisons, additionalObservedEntitiesEntityId: out additionalObservedEntities);
+                        calculatedPropertyDefinition.GetPropertyValuesByKey(Session.GetNHibernateSession(), mainQueryResult: new List<Hashtable>(), idResultAlias: null, hierarchicalOwnerIdResultAlias: null, ids: entityIdsAsString,
+                            propertyValuesByKey: out entityValuesAsHashtable, propertyIdsByKey: out nullComparisons, additionalObservedEntityIds: out additionalObservedEntities);
 
                         foreach (var row in rowKeysWithEntityIds)
                         {
                             // An id missing from the result, or a null result table, gives a null
                             // cell value rather than an error.
                             object propertyValue = entityValuesAsHashtable != null && entityValuesAsHashtable.ContainsKey(row.Value.Id) ? entityValuesAsHashtable[row.Value.Id] : null;
-                            if (calculatedPropertyDefinition.PropertyTypeKind == PropertyTypeKind.Unit)
+                            if (calculatedPropertyDefinition.PropertyTypeKind == PropertyTypeKind.NumberWithUnit)
                             {
                                 propertyValue = GetPropertyValueWithUnit(HierarchicalQueryElementContext, propertyValue, calculatedPropertyDefinition.RelatedUnitType, true);
                             }
@@ -204,7 +203,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 //un calculated est readonly seulement si le calculateur n'a pas de setter.
                 columnViewData.ReadOnly = calculatedPropertyDefinition.IsReadonly;
 
-                if (calculatedPropertyDefinition.PropertyTypeKind == PropertyTypeKind.Unit && calculatedPropertyDefinition.RelatedUnitType != null)
+                if (calculatedPropertyDefinition.PropertyTypeKind == PropertyTypeKind.NumberWithUnit && calculatedPropertyDefinition.RelatedUnitType != null)
                 {
                     columnViewData.EnumTypeName = calculatedPropertyDefinition.RelatedUnitType.Name;
                 }
@@ -221,7 +220,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 HierarchicalQueryPropertyLayoutSettingsViewData layoutSettings = EntityPropertyInfoUtil.GetLayoutSettingsForProperty(property);
                 var propertyTypeKind = EntityPropertyInfoUtil.GetPropertyTypeKind(property, propertyInfo);
 
-                if (propertyTypeKind == PropertyTypeKind.String && layoutSettings != null && layoutSettings.WithIcon)
+                if (propertyTypeKind == PropertyTypeKind.Text && layoutSettings != null && layoutSettings.WithIcon)
                 {
                     propertyTypeKind = PropertyTypeKind.StringWithIcon;
                 }
@@ -234,7 +233,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 // string whatever its real type, and the key below is built from this String type.
                 if (GetUserDefinedPropertyValuesAsText(property, propertyInfo, isMultiProjectQuery, contextElementsOfRootObjects, isContextSpecific))
                 {
-                    propertyTypeKind = PropertyTypeKind.String;
+                    propertyTypeKind = PropertyTypeKind.Text;
                     columnViewData.ReadOnly = true;
                 }
 
@@ -272,7 +271,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 }
                 // A large-text attribute on the context property is applied after the user-defined
                 // format, so it wins when both apply.
-                if (propertyTypeKind == PropertyTypeKind.String)
+                if (propertyTypeKind == PropertyTypeKind.Text)
                 {
                     if (propertyInfo.IsUserDefinedProperty && propertyInfo.UserDefinedPropertyType != null)
                     {
@@ -284,7 +283,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     }
                 }
 
-                if (propertyTypeKind == PropertyTypeKind.Unit && propertyInfo.RelatedUnitType != null)
+                if (propertyTypeKind == PropertyTypeKind.NumberWithUnit && propertyInfo.RelatedUnitType != null)
                 {
                     columnViewData.EnumTypeName = propertyInfo.RelatedUnitType.Name;
                     columnViewData.ReadOnly = true;
@@ -347,7 +346,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             else
             {
                 // les remontés de liste de colonnes par les requetes enfants nous donnent les 2 mêtéos, il va faloir trouver le plus guid :-/
-                if (columnViewData.PropertyTypeKind == PropertyTypeKind.StringWithIcon && existingColumn.PropertyTypeKind == PropertyTypeKind.String)
+                if (columnViewData.PropertyTypeKind == PropertyTypeKind.StringWithIcon && existingColumn.PropertyTypeKind == PropertyTypeKind.Text)
                 {
                     existingColumn.PropertyTypeKind = PropertyTypeKind.StringWithIcon;
                 }
@@ -426,7 +425,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
             foreach (Entities.HierarchicalQueryNavigationInfo navigationInfo in parentQuery.QueryNavigationInfos)
             {
-                IEnumerable<object> subEntities = GetSubElements(parentEntity, parentQuery, navigationInfo, queryEntityKeysForFilter: new HashSet<string>());
+                IEnumerable<object> subEntities = GetSubElements(parentEntity, parentQuery, navigationInfo, parentQueryEntityKeysForFilter: new HashSet<string>());
                 if (subEntities != null && subEntities.Any())
                 {
                     //permet de relier l'entité au résultat

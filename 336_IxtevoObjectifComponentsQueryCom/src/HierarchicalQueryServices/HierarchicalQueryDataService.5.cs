@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
             foreach (var queryProperty in query.QueryProperties)
             {
-                if (queryProperty.PropertyKind == QueryPropertyKind.RuntimeQuery)
+                if (queryProperty.PropertyKind == QueryPropertyKind.CALCULATED_PROPERTY)
                 {
                     continue;
                 }
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 var propertySourceEntity = GetQueryPropertySourceEntity(queryProperty, rowEntity, additionalObservedEntityIds, out stateContextEntity, out elementRankContextEntity);
 
                 object propertyValue = null;
-                PropertyTypeKind propertyTypeKind = PropertyTypeKind.None;
+                PropertyTypeKind propertyTypeKind = PropertyTypeKind.Unknown;
                 var entityPropertyInfo = GetEntityPropertyInfoForQueryProperty(queryProperty);
                 bool isContextSpecificUserDefinedProperty = false;
 
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 {
                     propertyTypeKind = EntityPropertyInfoUtil.GetPropertyTypeKind(queryProperty, entityPropertyInfo);
                     isContextSpecificUserDefinedProperty = entityPropertyInfo.UserDefinedPropertyType != null &&
-                                                           entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY &&
+                                                           entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY &&
                                                            IsContextSpecificUserDefinedProperty(queryProperty, entityPropertyInfo, isMultiProjectQuery, propertySourceEntity);
                 }
 
@@ -327,7 +327,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     {
                         if (displayAsIconOrPosition)
                         {
-                            propertyTypeKind = PropertyTypeKind.StateWithPositionIcon;
+                            propertyTypeKind = PropertyTypeKind.StateWithPositionAndIcon;
                         }
                         propertyValue = GetStateWithPositionValue(stateContextEntity, propertySourceEntity, propertyValue, displayAsIconOrPosition);
                     }
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
         /// </summary>
         private bool IsContextSpecificUserDefinedProperty(HierarchicalQueryProperty property, EntityPropertyInfo entityPropertyInfo, bool isMultiProjectQuery, object sourceEntity = null)
         {
-            if (property.PropertyKind == QueryPropertyKind.Data && entityPropertyInfo != null && entityPropertyInfo.UserDefinedPropertyType != null)
+            if (property.PropertyKind == QueryPropertyKind.USER_DEFINED_PROPERTY && entityPropertyInfo != null && entityPropertyInfo.UserDefinedPropertyType != null)
             {
                 bool queryExecutedOutsideContext = isMultiProjectQuery;
                 if (!queryExecutedOutsideContext && sourceEntity != null && sourceEntity.TryCastToIElement(out var sourceEntityAsElement))
@@ -386,7 +386,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // type may differ between the contexts of the root objects.
             if (isContextSpecificUserDefinedProperty)
             {
-                if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                if (entityPropertyInfo.UserDefinedPropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY ||
                     (contextElementsOfRootObjects != null && !HasSamePropertyTypeInAllContexts(entityPropertyInfo.UserDefinedPropertyType, contextElementsOfRootObjects)))
                 {
                     return true;
@@ -410,8 +410,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // A property type counts as global only when its stereotype lives in a global kind of
             // context and the type is bound to neither an organization nor a project.
             if (propertyType.Parent.ContextKind == StereoTypeContextKind.Global ||
-                propertyType.Parent.ContextKind == StereoTypeContextKind.Global ||
-                propertyType.Parent.ContextKind == StereoTypeContextKind.Global)
+                propertyType.Parent.ContextKind == StereoTypeContextKind.GlobalForOrganization ||
+                propertyType.Parent.ContextKind == StereoTypeContextKind.GlobalForProject)
             {
                 if (propertyType.ContextOrganization == null && propertyType.ContextProject == null)
                 {

@@ -30,10 +30,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
         private IStereoType GetElementStereoType(object sourceEntity)
         {
-            // The result cache stays enabled and all resolvers are allowed, so StereoType can come
-            // from any resolver. Any value that is not an IStereoType, including the empty string
+            // All resolvers are allowed, so StereoType can come from any resolver. Any value that is not an IStereoType, including the empty string
             // returned when the property is unresolved, yields null.
-            var queryPropertyOptions = new QueryPropertyOptions(checkOnlyUserDefinedProperties: false, getNameForUserDefinedEnumPropertyValue: false, doNotUseResultCache: false);
+            var queryPropertyOptions = new QueryPropertyOptions(checkOnlyUserDefinedProperties: false, getNameForUserDefinedEnumPropertyValue: false, selectPlainTextForRtfProperties: false);
             object stereoTypeObject = GetPropertyValue(sourceEntity, "StereoType", queryPropertyOptions);
 
             if (stereoTypeObject != null)
@@ -113,7 +112,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             {
                 // All strings should be handled as strings because of different cell content, but same user defined
                 // properties and also for enums because are values are converted to strings. 
-                propertyKindType = PropertyTypeKind.String;
+                propertyKindType = PropertyTypeKind.Text;
             }
             else if (propertyTypeKind == PropertyTypeKind.CalculatedQueryPropertyValueType ||
                 Convert.ToInt32(propertyTypeKind) == Convert.ToInt32(PropertyTypeKind.CalculatedQueryPropertyReferencedEntityValueType))
@@ -123,7 +122,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             }
             else if (propertyKindType == PropertyTypeKind.Guid)
             {
-                propertyKindType = PropertyTypeKind.String;
+                propertyKindType = PropertyTypeKind.Text;
             }
             else if (propertyKindType == PropertyTypeKind.EnumString)
             {
@@ -159,11 +158,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                             keyString += ("_" + entityPropertyInfo.ContextPropertyInfo.PropertyType.Name);
                         }
                     }
-                    else if (propertyTypeKind == PropertyTypeKind.String && entityPropertyInfo.IsLargeText && entityPropertyInfo.ContextPropertyInfo != null)
+                    else if (propertyTypeKind == PropertyTypeKind.Text && entityPropertyInfo.IsLargeText && entityPropertyInfo.ContextPropertyInfo != null)
                     {
                         keyString += ("_" + this.GetLargeTextFormat(entityPropertyInfo.ContextPropertyInfo));
                     }
-                    else if (propertyTypeKind == PropertyTypeKind.String && entityPropertyInfo.IsUserDefinedProperty)
+                    else if (propertyTypeKind == PropertyTypeKind.Text && entityPropertyInfo.IsUserDefinedProperty)
                     {
                         // Plain text user defined strings get no suffix. Other formats append the
                         // format name, which keeps RTF and plain columns apart.
@@ -172,7 +171,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                             keyString += ("_" + entityPropertyInfo.UserDefinedPropertyType.LargeTextFormat);
                         }
                     }
-                    else if (propertyTypeKind == PropertyTypeKind.Unit)
+                    else if (propertyTypeKind == PropertyTypeKind.NumberWithUnit)
                     {
                         if (entityPropertyInfo.RelatedUnitType != null)
                         {
@@ -200,7 +199,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 return LargeTextFormat.PlainText;
             }
 
-            if (propertyTypeKind == PropertyTypeKind.String && entityPropertyInfo.IsLargeText)
+            if (propertyTypeKind == PropertyTypeKind.Text && entityPropertyInfo.IsLargeText)
             {
                 if (entityPropertyInfo.ContextPropertyInfo != null)
                 {
@@ -208,7 +207,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 }
             }
 
-            if (propertyTypeKind == PropertyTypeKind.String && entityPropertyInfo.IsUserDefinedProperty)
+            if (propertyTypeKind == PropertyTypeKind.Text && entityPropertyInfo.IsUserDefinedProperty)
             {
                 if (entityPropertyInfo.UserDefinedPropertyType != null)
                 {
@@ -374,7 +373,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
             if (expectedPropertyTypeKind.HasValue && expectedLargeTextFormat.HasValue)
             {
-                if (expectedPropertyTypeKind == PropertyTypeKind.String && expectedLargeTextFormat != LargeTextFormat.RTF)
+                if (expectedPropertyTypeKind == PropertyTypeKind.Text && expectedLargeTextFormat != LargeTextFormat.RTF)
                 {
                     if (propertyValue is string value
                         && !string.IsNullOrWhiteSpace(value)
@@ -587,7 +586,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     .ToList();
 
                 // Only get the required properties
-                calculatedProperty.GetPropertyValuesByKey(Session.GetNHibernateSession(), new List<System.Collections.Hashtable>(), null, null, databaseUserIdsToQuery, ref hashtableByWolwiDatabaseUserId, ref hashtableByEntityId, ref additionalHashtable);
+                calculatedProperty.GetPropertyValuesByKey(Session.GetNHibernateSession(), new List<System.Collections.Hashtable>(), null, null, databaseUserIdsToQuery, out hashtableByWolwiDatabaseUserId, out hashtableByEntityId, out additionalHashtable);
 
                 // Build the current dictionary with the wanted object key and values (can be multiple per object)
                 Dictionary<object, List<FilterPropertyValue>> currentDictionary = new Dictionary<object, List<FilterPropertyValue>>();

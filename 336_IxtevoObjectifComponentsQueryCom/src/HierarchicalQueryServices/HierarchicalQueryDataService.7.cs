@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // For IsNot every value reached through the navigation path must differ from the
             // filter value; for every other condition one matching value is enough. For example,
             // with related values "A" and "B" and filter "A", IsNot fails while Is succeeds.
-            bool haveToMatchAll = conditionType == HierarchicalQueryFilterConditionType.IsNot;
+            bool haveToMatchAll = conditionType == HierarchicalQueryFilterConditionType.NotEquals;
 
             bool valueSatisfiesQueryCondition = false;
 
@@ -149,10 +149,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     //Filter for current user property
                     filterPropertyValueSatisfiesQueryCondition = CompareCurrentDatabaseUserCalculatedProperty(propertyValue, queryCondition, conditionType);
                 }
-                else if (conditionType == HierarchicalQueryFilterConditionType.StereotypeIs ||
-                    conditionType == HierarchicalQueryFilterConditionType.StereotypeIsNot ||
-                    conditionType == HierarchicalQueryFilterConditionType.Includes ||
-                    conditionType == HierarchicalQueryFilterConditionType.IncludesNot)
+                else if (conditionType == HierarchicalQueryFilterConditionType.IsStereoType ||
+                    conditionType == HierarchicalQueryFilterConditionType.IsNotStereoType ||
+                    conditionType == HierarchicalQueryFilterConditionType.IsInStereoTypeHierarchy ||
+                    conditionType == HierarchicalQueryFilterConditionType.IsNotInStereoTypeHierarchy)
                 {
                     filterPropertyValueSatisfiesQueryCondition = CompareStereoType(sourceEntity, propertyValue, queryCondition, conditionType);
                 }
@@ -160,37 +160,37 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 {
                     switch (propertyTypeKind)
                     {
-                        case PropertyTypeKind.BoolType:
+                        case PropertyTypeKind.Boolean:
                             {
                                 filterPropertyValueSatisfiesQueryCondition = CompareBoolProperty(propertyValue, queryCondition, conditionType);
                                 break;
                             }
-                        case PropertyTypeKind.NumberType:
-                        case PropertyTypeKind.IntegerType:
-                        case PropertyTypeKind.NumberWithUnitType:
-                        case PropertyTypeKind.NumberResultType:
+                        case PropertyTypeKind.Double:
+                        case PropertyTypeKind.Number:
+                        case PropertyTypeKind.NumberWithUnit:
+                        case PropertyTypeKind.FormulaNumeric:
                         case PropertyTypeKind.IntegerResultType:
-                        case PropertyTypeKind.PercentageType:
-                        case PropertyTypeKind.MoneyType:
+                        case PropertyTypeKind.PercentageAsNumber:
+                        case PropertyTypeKind.Currency:
                             {
                                 filterPropertyValueSatisfiesQueryCondition = CompareNumericProperty(propertyValue, queryCondition, conditionType);
                                 break;
                             }
-                        case PropertyTypeKind.DateTimeType:
-                        case PropertyTypeKind.TimeSpanType:
+                        case PropertyTypeKind.DateTime:
+                        case PropertyTypeKind.Duration:
                             {
                                 filterPropertyValueSatisfiesQueryCondition = CompareDateTimeProperty(propertyValue, queryCondition, conditionType);
                                 break;
                             }
-                        case PropertyTypeKind.EnumType:
+                        case PropertyTypeKind.Enum:
                             {
                                 filterPropertyValueSatisfiesQueryCondition = CompareEnumProperty(propertyValue, queryCondition, conditionType);
                                 break;
                             }
-                        case PropertyTypeKind.LargeTextProperty:
-                        case PropertyTypeKind.StringType:
+                        case PropertyTypeKind.XHtml:
+                        case PropertyTypeKind.Text:
                         case PropertyTypeKind.TextType:
-                        case PropertyTypeKind.HyperLinkType:
+                        case PropertyTypeKind.Link:
                         case PropertyTypeKind.FileLinkType:
                         default:
                             {
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 
             // Every condition kind other than Is is treated as a negation, so LessThan or Contains
             // behave like IsNot here.
-            if (conditionType != HierarchicalQueryFilterConditionType.Is) 
+            if (conditionType != HierarchicalQueryFilterConditionType.Equals) 
             {
                 return !containsCurrentUser;
             }
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // stops at the first one that matches, so any single match is enough.
             var stereotypeShortcuts = (queryCondition.Param ?? string.Empty).Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
-            bool isContainerType = conditionType == HierarchicalQueryFilterConditionType.Includes || conditionType == HierarchicalQueryFilterConditionType.IncludesNot;
+            bool isContainerType = conditionType == HierarchicalQueryFilterConditionType.IsInStereoTypeHierarchy || conditionType == HierarchicalQueryFilterConditionType.IsNotInStereoTypeHierarchy;
             bool isTypeOfContainer = false;
             string propertyValueString = propertyValue == null ? string.Empty : propertyValue.ToString();
             foreach (var stereotypeShortcut in stereotypeShortcuts)
@@ -288,13 +288,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 }
             }
 
-            if (conditionType == HierarchicalQueryFilterConditionType.StereotypeIs || conditionType == HierarchicalQueryFilterConditionType.Includes)
+            if (conditionType == HierarchicalQueryFilterConditionType.IsStereoType || conditionType == HierarchicalQueryFilterConditionType.IsInStereoTypeHierarchy)
             {
                 return isTypeOfContainer;
             }
 
             // bool is result of Is-Condition inverted
-            return ((conditionType == HierarchicalQueryFilterConditionType.StereotypeIsNot || conditionType == HierarchicalQueryFilterConditionType.IncludesNot) && !isTypeOfContainer);
+            return ((conditionType == HierarchicalQueryFilterConditionType.IsNotStereoType || conditionType == HierarchicalQueryFilterConditionType.IsNotInStereoTypeHierarchy) && !isTypeOfContainer);
         }
 
         private bool CompareBoolProperty(object propertyValue, HierarchicalQueryCondition queryCondition, HierarchicalQueryFilterConditionType conditionType)
@@ -358,19 +358,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             {
                 // Contains and NotContains reach this point only from the numeric, date and bool
                 // paths, where they mean equal and not equal.
-                case HierarchicalQueryFilterConditionType.Is:
+                case HierarchicalQueryFilterConditionType.Equals:
                 case HierarchicalQueryFilterConditionType.Contains:
                     return compareResult == 0;
-                case HierarchicalQueryFilterConditionType.IsNot:
+                case HierarchicalQueryFilterConditionType.NotEquals:
                 case HierarchicalQueryFilterConditionType.NotContains:
                     return compareResult != 0;
-                case HierarchicalQueryFilterConditionType.LessThan:
+                case HierarchicalQueryFilterConditionType.Less:
                     return compareResult < 0;
-                case HierarchicalQueryFilterConditionType.LessThanOrEqualTo:
+                case HierarchicalQueryFilterConditionType.LessOrEqual:
                     return compareResult <= 0;
-                case HierarchicalQueryFilterConditionType.GreaterThan:
+                case HierarchicalQueryFilterConditionType.Greater:
                     return compareResult > 0;
-                case HierarchicalQueryFilterConditionType.GreaterThanOrEqualTo:
+                case HierarchicalQueryFilterConditionType.GreaterOrEqual:
                     return compareResult >= 0;
                 // Unknown condition kinds fall back to equality.
                 default:
@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             // When the filter resolves to no date ("Never"), Is matches missing dates and every
             // other kind matches present dates. Otherwise a missing property date compares as less
             // than the filter date.
-            return filterDate != null ? CompareResultSatisfiesCondition(propertyDate != null ? propertyDate.Value.CompareTo(filterDate) : -1, conditionType) : conditionType == HierarchicalQueryFilterConditionType.Is ? propertyDate == null : propertyDate != null;
+            return filterDate != null ? CompareResultSatisfiesCondition(propertyDate != null ? propertyDate.Value.CompareTo(filterDate) : -1, conditionType) : conditionType == HierarchicalQueryFilterConditionType.Equals ? propertyDate == null : propertyDate != null;
         }
 
         private bool CompareNumericProperty(object propertyValue, HierarchicalQueryCondition queryCondition, HierarchicalQueryFilterConditionType conditionType)
@@ -484,7 +484,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                     {
                         // Number-with-unit values are converted through the related unit of the
                         // property, in the element context of the entity that holds them.
-                        if (filterPropertyTypeKind == PropertyTypeKind.NumberWithUnitType)
+                        if (filterPropertyTypeKind == PropertyTypeKind.NumberWithUnit)
                         {
                             filterPropertyValue = GetConvertedNumberWithUnitPropertyValue(hierarchicalQuery, filterPropertyValue, filterSourceEntity, queryCondition);
                         }
@@ -606,7 +606,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 // the property, instead of failing the condition.
                 throw new Exception($"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_DateTimeExpected|{condition.PropertyName}");
             }
-            if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.Never)
+            if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.NoDate)
             {
                 return null;
             }
@@ -618,16 +618,16 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             {
                 switch (dateTimeObject.ShiftKind)
                 {
-                    case DateTimeShiftKind.Days:
+                    case DateTimeShiftKind.Day:
                         result = dateTimeObject.DateTime.AddDays(dateTimeObject.Shift);
                         break;
-                    case DateTimeShiftKind.Hours:
+                    case DateTimeShiftKind.Hour:
                         result = dateTimeObject.DateTime.AddHours(dateTimeObject.Shift);
                         break;
-                    case DateTimeShiftKind.Months:
+                    case DateTimeShiftKind.Month:
                         result = dateTimeObject.DateTime.AddMonths((int)dateTimeObject.Shift);
                         break;
-                    case DateTimeShiftKind.Years:
+                    case DateTimeShiftKind.Year:
                         result = dateTimeObject.DateTime.AddYears((int)dateTimeObject.Shift);
                         break;
                 }
@@ -667,7 +667,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
                 // Only enum and stereotype conditions receive allowed values. Conditions with
                 // other types, or with an unknown type kind, are left untouched.
                 if (!Enum.TryParse(hierarchicalQueryCondition.PropertyTypeKind, out PropertyTypeKind propertyTypeKind) ||
-                     (propertyTypeKind != PropertyTypeKind.EnumType &&
+                     (propertyTypeKind != PropertyTypeKind.Enum &&
                       propertyTypeKind != PropertyTypeKind.StereoTypeType &&
                       propertyTypeKind != PropertyTypeKind.StereoTypeResultType))
                 {
@@ -724,7 +724,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             }
             else
             {
-                return this.GetEnumValues(entityPropertyInfo, out enumTypeName);
+                return GetEnumValues(entityPropertyInfo, out enumTypeName);
             }
         }
     }

@@ -269,16 +269,16 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			}
 
 			// Requirements can be exported only when the configured start-date property names a
-			// simple or method-with-caching property of the requirement stereotype in this
-			// project; an empty name disables export.
+			// date or date-time property of the requirement stereotype in this project; an empty
+			// name disables export.
 			if (elementTypesInHierarchy.Contains("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"))
 			{
 				var validRequirementStartDateProperties =
 					session.TryGetGlobalStereoTypeByFullTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
 						.GetContextPropertyTypes(project)
 						.Where(pt =>
-							pt.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
-							pt.Type == PropertyTypeType.PTT_STRINGPROPERTY)
+							pt.Type == PropertyTypeType.PTT_DATEPROPERTY ||
+							pt.Type == PropertyTypeType.PTT_DATETIMEPROPERTY)
 						.Select(pt => pt.Name);
 
 				return !string.IsNullOrEmpty(icsFileSettings.RequirementStartDateProperty) &&

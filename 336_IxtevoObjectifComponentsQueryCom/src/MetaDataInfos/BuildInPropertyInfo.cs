@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
                 // A related unit type takes precedence over the reflected property type.
                 if (RelatedUnitType != null)
                 {
-                    return PropertyTypeKind.UnitRelationship;
+                    return PropertyTypeKind.NumberWithUnit;
                 }
 
                 return PropertyTypeKindUtils.GetPropertyTypeKind(PropertyInfo);

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
 
         internal bool IsReadOnly { get { return true; } }
 
-        internal override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Unanimous;
+        internal override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Unknown;
         #endregion
     }
 }

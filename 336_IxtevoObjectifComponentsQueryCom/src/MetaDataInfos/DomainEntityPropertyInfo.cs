@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
             {
                 if (RelatedUnitType != null)
                 {
-                    return PropertyTypeKind.UnitRelationship;
+                    return PropertyTypeKind.NumberWithUnit;
                 }
 
                 return PropertyTypeKindUtils.GetPropertyTypeKind(PropertyInfo);

@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos 
         internal string PositionColumnAlias { get; private set; }
         internal RevisionTableInfo ContextElementTableInfo { get; private set; }
 
-        internal override PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.StatePosition; } }
+        internal override PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.StateWithPosition; } }
     }
 
     /// <summary>
@@ -465,6 +465,6 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos 
         internal string PositionColumnAlias { get; private set; }
         internal TableInfo ContextElementTableInfo { get; private set; }
 
-        internal override PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.StatePosition; } }
+        internal override PropertyTypeKind PropertyTypeKind { get { return PropertyTypeKind.StateWithPosition; } }
     }
 }

@@ -26,6 +26,6 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
         internal bool IsReadOnly { get { return true; } }
         #endregion
 
-        internal override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Unanimous;
+        internal override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.Unknown;
     }
 }

@@ -9,6 +9,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IStereoTypeRevisionExtension = Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions.IStereoTypeRevisionExtension;
 
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
@@ -53,7 +54,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
             EnumValues = new Dictionary<long, string>();
             foreach (var pt in _propertyTypes)
             {
-                if (pt.Type == PropertyTypeType.Enum)
+                if (pt.Type == PropertyTypeType.PTT_ENUMPROPERTY)
                 {
                     foreach (var valueType in ((IEnumPropertyTypeRevision)pt).Values)
                     {
@@ -102,12 +103,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
                 // elsewhere it falls back to Unanimous.
                 if (!IsPropertyTypeOnArtefactDefaultStereoType && result == PropertyTypeKind.EntityReference)
                 {
-                    return PropertyTypeKind.Unanimous;
+                    return PropertyTypeKind.Unknown;
                 }
                 return result;
             }
             // No matches or mixed kinds both give Unanimous.
-            return PropertyTypeKind.Unanimous;
+            return PropertyTypeKind.Unknown;
         }
 
         #endregion
@@ -156,23 +157,23 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
         {
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return "ValueAsBool";
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     return "ValueAsEnumValueID";
-                case PropertyTypeType.Integer:
-                case PropertyTypeType.EntityReference:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     return "ValueAsLong";
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                 case PropertyTypeType.FilePath:
                 case PropertyTypeType.Query:
                     return "ValueAsString";
-                case PropertyTypeType.Date:
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     return "ValueAsDateTime";
-                case PropertyTypeType.Binary:
+                case PropertyTypeType.PTT_BINARYPROPERTY:
                     return "ValueAsByteArray";
-                case PropertyTypeType.Real:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return "ValueAsDouble";
                 default:
                     // The message uses the "_MESSAGE_|key|args" form, with the unsupported type

@@ -274,22 +274,22 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.MetaDataInfos
             // Example: one Enum type plus one StringTextSmall type gives two kinds, so the result
             // is StringTextSmall.
             var propertyTypesKinds = _propertyTypes.Select(PropertyTypeKindUtils.GetPropertyTypeKind).Distinct().ToList();
-            //if there are multiple usages with different property type kind PropertyTypeKind.StringTextLarge is not supported
+            //if there are multiple usages with different property type kind PropertyTypeKind.XHtml is not supported
             if (propertyTypesKinds.Count() == 1)
             {
                 var propertyTypeKind = propertyTypesKinds.First();
                 // Large text is kept only for a single property type on a default artifact
                 // stereotype; otherwise it is reduced to small text.
                 if (!IsPropertyTypeOnArtefactDefaultStereoType &&
-                    propertyTypeKind == PropertyTypeKind.StringTextLarge)
+                    propertyTypeKind == PropertyTypeKind.XHtml)
                 {
-                    return PropertyTypeKind.StringTextSmall;
+                    return PropertyTypeKind.Text;
                 }
 
                 return propertyTypeKind;
             }
 
-            return PropertyTypeKind.StringTextSmall;
+            return PropertyTypeKind.Text;
         }
 
         internal override LargeTextFormat LargeTextFormat

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
       {
         // Columns reached through a join to IDescription are skipped before the table lookup, so
         // they never raise the missing-metadata error below.
-        if (queryProperty.QueryJoin != null && queryProperty.QueryJoin.TargetElementFullName == typeof(IDescription).FullName) continue;
+        if (queryProperty.QueryJoin != null && queryProperty.QueryJoin.TargetElementFullName == "Ixtevo.Objectif.Components.EntityComponent.Entities.IDescription") continue;
 
         TableInfo tableInfo;
         // A table without a ContextType cannot be reflected over by any of the handlers, so it is

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             foreach (var queryJoin in queryJoins)
             {
                 // Joins to IDescription are skipped, together with any joins nested under them.
-                if(queryJoin.TargetElementFullName == typeof(IDescription).FullName) //not yet supported
+                if(queryJoin.TargetElementFullName == "Ixtevo.Objectif.Components.EntityComponent.Entities.IDescription") //not yet supported
                     continue;
 
                 AbstractEntityPersister previousEntityPersister = parentTableEntityPersister;
@@ -248,9 +248,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
         private List<long> GetContextStereoTypeIds(IStereoType contextStereoType)
         {
             // Return if we don't need to check the parents or there is no filter for parent context
-            if (contextStereoType .ContextKind == StereoTypeContextKind.Undefined ||
-                contextStereoType.ContextKind == StereoTypeContextKind.MultiProduct ||
-                contextStereoType.ContextKind == StereoTypeContextKind.AllDatabaseUsers ||
+            if (contextStereoType .ContextKind == StereoTypeContextKind.Global ||
+                contextStereoType.ContextKind == StereoTypeContextKind.GlobalForOrganization ||
+                contextStereoType.ContextKind == StereoTypeContextKind.GlobalForProject ||
                 !this.IsMultiProjectQuery ||
                 !this.AllContextIds.Any())
             {
@@ -379,7 +379,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
                     // Sub-conditions that produce no SQL are dropped, together with their
                     // operator.
-                    if (!string.IsNullOrEmpty(sqlSubCondition))
+                    if (!string.IsNullOrEmpty(sqlSubCondition) && sqlSubConditions.Count > 0 && subCondition.CombinationOperatorToPreviousCondition == Operator.XOR)
+                    {
+                        // SQL has no XOR: exactly one of the conditions so far and this one holds.
+                        var previousSqlSubConditions = $"({string.Join(" ", sqlSubConditions)})";
+                        sqlSubConditions.Clear();
+                        sqlSubConditions.Add($"(({previousSqlSubConditions} AND NOT ({sqlSubCondition})) OR (NOT {previousSqlSubConditions} AND ({sqlSubCondition})))");
+                    }
+                    else if (!string.IsNullOrEmpty(sqlSubCondition))
                     {
                         sqlSubConditions.Add(string.Format("{0} {1}", preOperatorString, sqlSubCondition));
                     }

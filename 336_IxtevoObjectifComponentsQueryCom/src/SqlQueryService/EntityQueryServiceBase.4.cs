@@ -328,9 +328,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
         {
             var param = queryCondition.Param;
             // For enumeration or numeric data types the param is written in invariant culture
-            if (queryCondition.PropertyTypeKind == PropertyTypeKind.Typed.ToString()
-                || queryCondition.PropertyTypeKind == PropertyTypeKind.EnumerationTyped.ToString()
-                || queryCondition.PropertyTypeKind == PropertyTypeKind.Integer.ToString())
+            if (queryCondition.PropertyTypeKind == PropertyTypeKind.Double.ToString()
+                || queryCondition.PropertyTypeKind == PropertyTypeKind.Enum.ToString()
+                || queryCondition.PropertyTypeKind == PropertyTypeKind.Number.ToString())
             {
                 // Numeric text is parsed in the current culture and then written out in invariant
                 // culture. For example, under a comma-decimal culture "1,5" becomes "1.5". Text

@@ -22,7 +22,6 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
     using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
     using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
-    using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
@@ -37,7 +36,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             {
                 throw new Exception(string.Format("_MESSAGE_|QueryServices_Exceptions_ConditionParamMustBeOfTypeDateTime|{0}|{1}", navigationPath, propertyName));
             }
-            if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.IsNull)
+            if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.NoDate)
             {
                 // An IsNull restriction ignores the date and compares against the NULL literal.
                 // "=" and LIKE (case-insensitive) become "is"; every other operator becomes "is
@@ -162,7 +161,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     var currentStateId = GetCurrentStateIdResult(rowContextTableinfo.CurrentStateIdAlias, row);
                     // The version column must come back boxed as a long; the cast fails for any
                     // other type.
-                    rowViewData.EntityId = Session.CreateEntityId(contextTypeFullName, rowContextTableinfo.ContextEntityType.GetTopMostSuperType().FullName, rowIdentifier, (long)row[rowContextTableinfo.VersionAlias], stereoTypeId, currentStateId, hierarchicalOwnerId, queryContextId, queryContextKind);
+                    rowViewData.EntityId = Session.CreateEntityId(contextTypeFullName, EntityService.GetTopMostSuperType(rowContextTableinfo.ContextEntityType).FullName, rowIdentifier, (long)row[rowContextTableinfo.VersionAlias], stereoTypeId, currentStateId, hierarchicalOwnerId, queryContextId, queryContextKind);
 
                     var stereoTypeIdResult = row[rowContextTableinfo.StereoTypeIdAlias];
                     if (stereoTypeIdResult != null)

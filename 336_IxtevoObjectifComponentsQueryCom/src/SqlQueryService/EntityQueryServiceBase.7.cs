@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                             // Hard-coded enums and unmapped ids fall through and return the raw
                             // column value.
                             if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY &&
-                                userDefinedPropertyInfo.PropertyTypeKind != PropertyTypeKind.HardCodedEnum)
+                                userDefinedPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum)
                             {
                                 if (sqlResult is long enumId &&
                                     userDefinedPropertyInfo.EnumValues.TryGetValue(enumId, out var enumValue))
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             // For hard-coded enums the default is returned as the enum value's id rather than the
             // default value object. A missing default returns null.
             if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY &&
-                userDefinedPropertyInfo.PropertyTypeKind == PropertyTypeKind.HardCodedEnum)
+                userDefinedPropertyInfo.PropertyTypeKind == PropertyTypeKind.Enum)
             {
                 var enumProperty = propertyType.DefaultValue;
                 if (enumProperty == null)
@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 // and file properties, which keep null.
                 if (valueResult != null ||
                     calculatedPropertyInfo.PropertyTypeKind == PropertyTypeKind.Picture ||
-                    calculatedPropertyInfo.PropertyTypeKind == PropertyTypeKind.File)
+                    calculatedPropertyInfo.PropertyTypeKind == PropertyTypeKind.Binary)
                 {
                     return valueResult;
                 }
@@ -498,14 +498,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 {
                     column.ReadOnly = queryProperty.QueryType == null || buildInPropertyInfo.IsReadOnly;
 
-                    if (propertyInfo.PropertyTypeKind == PropertyTypeKind.HardCodedEnum)
+                    if (propertyInfo.PropertyTypeKind == PropertyTypeKind.Enum)
                     {
                         // Activator.CreateInstance on an enum type yields its zero value, so the
                         // default is the enum member whose numeric value is 0.
                         column.DefaultValue = Convert.ToInt64(Activator.CreateInstance(buildInPropertyInfo.PropertyInfo.PropertyType));
                         column.EnumTypeName = buildInPropertyInfo.PropertyInfo.PropertyType.Name;
                     }
-                    else if (propertyInfo.PropertyTypeKind == PropertyTypeKind.RelationAsStereoType)
+                    else if (propertyInfo.PropertyTypeKind == PropertyTypeKind.NumberWithUnit)
                     {
                         column.EnumTypeName = buildInPropertyInfo.RelatedUnitType.Name;
                     }
@@ -533,12 +533,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 {
                     column.ReadOnly = queryProperty.QueryType == null || domainEntityPropertyInfo.IsReadOnly;
 
-                    if (propertyInfo.PropertyTypeKind == PropertyTypeKind.HardCodedEnum)
+                    if (propertyInfo.PropertyTypeKind == PropertyTypeKind.Enum)
                     {
                         column.DefaultValue = Convert.ToInt64(Activator.CreateInstance(domainEntityPropertyInfo.PropertyInfo.PropertyType));
                         column.EnumTypeName = domainEntityPropertyInfo.PropertyInfo.PropertyType.Name;
                     }
-                    else if (propertyInfo.PropertyTypeKind == PropertyTypeKind.RelationAsStereoType)
+                    else if (propertyInfo.PropertyTypeKind == PropertyTypeKind.NumberWithUnit)
                     {
                         column.EnumTypeName = domainEntityPropertyInfo.RelatedUnitType.Name;
                     }
@@ -555,14 +555,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     column.IsRevisionContext = calculatedPropertyInfo.IsRevisionContext;
                     column.IsUtc = calculatedPropertyInfo.IsUtcTime;
 
-                    if (propertyInfo.PropertyTypeKind == PropertyTypeKind.HardCodedEnum ||
+                    if (propertyInfo.PropertyTypeKind == PropertyTypeKind.Enum ||
                         propertyInfo.PropertyTypeKind == PropertyTypeKind.Icon ||
                         propertyInfo.PropertyTypeKind == PropertyTypeKind.Color)
                     {
                         column.DefaultValue = Activator.CreateInstance(calculatedPropertyInfo.CalculatedQueryProperty.PropertyType);
                         column.EnumTypeName = calculatedPropertyInfo.CalculatedQueryProperty.PropertyType.Name;
                     }
-                    else if (propertyInfo.PropertyTypeKind == PropertyTypeKind.RelationAsStereoType)
+                    else if (propertyInfo.PropertyTypeKind == PropertyTypeKind.NumberWithUnit)
                     {
                         column.EnumTypeName = calculatedPropertyInfo.RelatedUnitType.Name;
                     }
@@ -576,8 +576,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
                 // This runs after the type-specific branches, so hyperlink and formula columns are
                 // always read-only, whatever those branches set.
-                if (propertyTypeKind == PropertyTypeKind.HyperLink ||
-                    propertyTypeKind == PropertyTypeKind.Formula)
+                if (propertyTypeKind == PropertyTypeKind.Link ||
+                    propertyTypeKind == PropertyTypeKind.FormulaNumeric)
                 {
                     column.ReadOnly = true;
                 }
@@ -586,7 +586,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 column.IsUserDefinedProperty = propertyInfo is UserDefinedPropertyInfo;
                 column.LargeTextFormat = propertyInfo.LargeTextFormat;
 
-                if (propertyTypeKind == PropertyTypeKind.HardCodedEnum ||
+                if (propertyTypeKind == PropertyTypeKind.Enum ||
                     propertyInfo.PropertyTypeKind == PropertyTypeKind.Icon ||
                     propertyInfo.PropertyTypeKind == PropertyTypeKind.Color)
                 {

@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                         continue;
                     }
 
-                    long contextId = EntityStore.EntityStore.EntityStore.DefaultContextId;
+                    long contextId = 0;
                     ContextKind contextKind = ContextKind.Undefined;
                     if (RiaContextService.TryGetContextId(hierarchicalOwnerIdString, out contextId, out contextKind))
                     {

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
     internal EntityQueryServiceBase(
       RiaSession session,
       QueryInstance queryInstance,
-      IEnumerable<Filter> additionalFilters)
+      IEnumerable<Filter> additionalFilters = null)
       : base(session)
     {
       QueryInstance = queryInstance;
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
     internal EntityQueryServiceBase(
       RiaSession session,
       QueryInstanceReference queryInstanceReference,
-      IEnumerable<Filter> additionalFilters)
+      IEnumerable<Filter> additionalFilters = null)
       : this(
         session,
         queryInstanceReference.QueryInstance,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -42,6 +43,27 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             CreatePropertyInfosForQueryProperties();
 
             return PropertyInfos.Values.ToList();
+        }
+
+        // A revision query is read for its property infos only (GetPropertyInfos); its SQL is not
+        // built or run, so the members that build and run the statement refuse.
+        internal override void GenerateSqlStatement() => throw NotRunnable();
+
+        protected override void GenerateWhereFragment() => throw NotRunnable();
+
+        protected override IEnumerable<Hashtable> FilterPatternElements(IEnumerable<Hashtable> sqlResult, RevisionTableInfo rowContextTableinfo) => throw NotRunnable();
+
+        protected override void ExecuteUserDefinedPropertiesQuery() => throw NotRunnable();
+
+        protected override void ExecuteCalculatedPropertiesQueries(IEnumerable<Hashtable> result) => throw NotRunnable();
+
+        protected override void ExecuteCollectionPropertiesQueries(IEnumerable<Hashtable> result) => throw NotRunnable();
+
+        protected override void ExecuteDomainEntityPropertiesQuery() => throw NotRunnable();
+
+        private static NotSupportedException NotRunnable()
+        {
+            return new NotSupportedException("A revision query gives its property infos only; it is not run.");
         }
 
         protected void GenerateRowFilterFragment()

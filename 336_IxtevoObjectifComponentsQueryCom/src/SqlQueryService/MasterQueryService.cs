@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 		#region Ctor
 
 		internal MasterQueryService(
-			RiaSession session, QueryInstance queryInstance, IEnumerable<Filter> additionalFilters)
+			RiaSession session, QueryInstance queryInstance, IEnumerable<Filter> additionalFilters = null)
 			: this(session, queryInstance, null, additionalFilters)
 		{
 		}
@@ -517,7 +517,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 								: subCondition.CombinationOperatorToPreviousCondition.ToString();
 					}
 					string subFragment = this.GetContextWhereFragment(subCondition, hierarchicalOwnerIdField, contextHierarchicalOwnerId);
-					if (!string.IsNullOrEmpty(subFragment))
+					if (!string.IsNullOrEmpty(subFragment) && subFragments.Count > 0 && subCondition.CombinationOperatorToPreviousCondition == Operator.XOR)
+					{
+						// SQL has no XOR: exactly one of the sub-fragments so far and this one holds.
+						var previousSubFragments = "(" + string.Join(" ", subFragments) + ")";
+						subFragments.Clear();
+						subFragments.Add("((" + previousSubFragments + " AND NOT (" + subFragment + ")) OR (NOT " + previousSubFragments + " AND (" + subFragment + ")))");
+					}
+					else if (!string.IsNullOrEmpty(subFragment))
 					{
 						subFragments.Add(combinationFragment + " " + subFragment);
 					}
@@ -1068,7 +1075,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 				Key = "Details",
 				DataServiceKind = DataServiceKind.ViewDataService,
 				QueryId = EntityService.GetEntityId(Session, this._detailQueryService.QueryInstance),
-				PropertyTypeKind = PropertyTypeKind.DetailExpanderColumn,
+				PropertyTypeKind = PropertyTypeKind.DetailGrid,
 				DetailGridColumns = new ViewDataCollection<ColumnViewData>(), 
 				SortIndex = null
 			};
@@ -1076,7 +1083,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 			queryGridViewData.Columns.Add(detailGridColumn);
 			foreach (var c in this._detailQueryService.GetGridColumns())
 			{
-				if (c.PropertyTypeKind == PropertyTypeKind.SimpleLink
+				if (c.PropertyTypeKind == PropertyTypeKind.Link
 					|| c.PropertyTypeKind == PropertyTypeKind.SimpleLinkList)
 				{
 					// set detail grid link columns read-only=false

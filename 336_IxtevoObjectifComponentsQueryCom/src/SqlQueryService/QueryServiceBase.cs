@@ -14,6 +14,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using NHibernate.Transform;
+using NHibernate.Persister.Entity;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
@@ -174,6 +175,15 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
     protected abstract Type GetEntityWrapperInstanceType(Type contextType);
 
+    /// <summary>
+    /// The entity's table under the alias, inner joined with the tables of its super classes;
+    /// each table gets the alias GenerateTableAlias gives for its table number.
+    /// </summary>
+    protected string GetFromFragmentForEntity(RiaSession session, TTableInfoType tableInfo, AbstractEntityPersister entityPersister, string alias)
+    {
+      return entityPersister.FromTableFragment(alias) + entityPersister.FromJoinFragment(alias, true, false);
+    }
+
     protected virtual void AddAdditionalColumnsToQuery(List<string> selectFragments, List<string> groupByFragments)
     {
     }
@@ -219,26 +229,26 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
     {
       switch (propertyType.Type)
       {
-        case PropertyTypeType.Boolean:
+        case PropertyTypeType.PTT_BOOLEANPROPERTY:
           return "ValueAsBool";
-        case PropertyTypeType.Enum:
+        case PropertyTypeType.PTT_ENUMPROPERTY:
           return "ValueAsEnumValueID";
-        case PropertyTypeType.Int:
-        case PropertyTypeType.Long:
+        case PropertyTypeType.PTT_INTPROPERTY:
+        case PropertyTypeType.PTT_NUMERICPROPERTY:
           return "ValueAsLong";
-        case PropertyTypeType.String:
-        case PropertyTypeType.MultilineString:
+        case PropertyTypeType.PTT_STRINGPROPERTY:
+        case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
         case PropertyTypeType.StringWithAutocompletion:
         case PropertyTypeType.StringWithDistinctValues:
           return "ValueAsString";
-        case PropertyTypeType.DateTime:
-        case PropertyTypeType.ShortDate:
+        case PropertyTypeType.PTT_DATETIMEPROPERTY:
+        case PropertyTypeType.PTT_DATEPROPERTY:
           return "ValueAsDateTime";
-        case PropertyTypeType.ByteArray:
+        case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
           return "ValueAsByteArray";
-        case PropertyTypeType.Double:
+        case PropertyTypeType.PTT_DOUBLEPROPERTY:
           return "ValueAsDouble";
-        case PropertyTypeType.Entity:
+        case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
           // This is a reference comparison against the stereotype fetched once in the constructor.
           if (propertyType.AcceptedStereoType == StereoTypeProjectUser)
           {

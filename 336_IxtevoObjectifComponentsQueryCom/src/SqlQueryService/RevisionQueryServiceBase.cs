@@ -204,19 +204,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 
                 switch (queryProperty.PropertyKind)
                 {
-                    case EntityEnums.QueryPropertyKind.BuildIn:
+                    case EntityEnums.QueryPropertyKind.BUILD_IN_PROPERTY:
                         AddBuildInPropertyInfo(tableInfo, queryProperty);
                         break;
-                    case EntityEnums.QueryPropertyKind.DomainEntity:
+                    case EntityEnums.QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY:
                         AddDomainEntityPropertyInfo(tableInfo, queryProperty);
                         break;
-                    case EntityEnums.QueryPropertyKind.UserDefined:
+                    case EntityEnums.QueryPropertyKind.USER_DEFINED_PROPERTY:
                         AddUserDefinedPropertyInfo(tableInfo, queryProperty);
                         break;
-                    case EntityEnums.QueryPropertyKind.Calculated:
+                    case EntityEnums.QueryPropertyKind.CALCULATED_PROPERTY:
                         AddCalculatedPropertyInfo(tableInfo, queryProperty);
                         break;
-                    case EntityEnums.QueryPropertyKind.Collection:
+                    case EntityEnums.QueryPropertyKind.COLLECTION_PROPERTY:
                         AddCollectionPropertyInfo(tableInfo, queryProperty);
                         break;
                     default:
@@ -611,7 +611,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             // entity types and turned into revision types when they are not revisions already.
             if (RiaServices.EntityServiceBase.TryGetEntityWrapperTypeInformation(entityorWrapperTypeFullName, out var entityWrapperInformation))
             {
-                contextType = RiaServices.EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(entityWrapperInformation);
+                contextType = RiaServices.EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(entityWrapperInformation.WrapperType);
             }
             else
             {
@@ -619,7 +619,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 if (contextType != null && !typeof(RiaServices.IRevision).IsAssignableFrom(contextType))
                 {
                     // parent type doesnt seem to be revision type, so try to get wrapperrevision type for entity
-                    RiaServices.EntityService.TryGetRelatedRevisionTypeByEntityFullName(contextType.FullName, ref contextType);
+                    if (RiaServices.EntityService.TryGetRelatedRevisionTypeByEntityFullName(contextType.FullName, out var revisionType)) contextType = revisionType;
                 }
             }
 

@@ -15,6 +15,7 @@ using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Extensions;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.Utils;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
+using HierarchicalQueryExtension = Ixtevo.Objectif.Components.QueryComponent.QueryServices.Extensions.HierarchicalQueryExtension;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
 {
@@ -211,11 +212,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                 // other type is classified normally.
                 if (entityOrWrapperFullTypeName == typeof(IState).FullName && entityPropertyInfo.NavigationPath == "Name")
                 {
-                    propertyTypeKind = PropertyTypeKind.State;
+                    propertyTypeKind = PropertyTypeKind.StateWithPosition;
                 }
                 else if (entityPropertyInfo.RelatedUnitType != null)
                 {
-                    propertyTypeKind = PropertyTypeKind.Unit;
+                    propertyTypeKind = PropertyTypeKind.NumberWithUnit;
                 }
                 else
                 {

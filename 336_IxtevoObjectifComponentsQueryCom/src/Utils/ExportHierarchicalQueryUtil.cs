@@ -101,11 +101,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
             string valueAsString = fieldData.ToString();
             switch (propertyTypeKind)
             {
-                case PropertyTypeKind.Integer:
+                case PropertyTypeKind.Number:
                 case PropertyTypeKind.Double:
-                case PropertyTypeKind.Percent:
+                case PropertyTypeKind.PercentageAsNumber:
                 case PropertyTypeKind.Currency:
-                case PropertyTypeKind.LifeCycle:
+                case PropertyTypeKind.NumberWithUnit:
                 case PropertyTypeKind.Duration:
                     // The normalized value may carry a unit after a space, so only the part before the space
                     // is parsed as a number, with the decimal comma replaced by a point.
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                     if (cleaned.Contains(".") && double.TryParse(cleaned, out double doubleValue)) return doubleValue;
                     if (long.TryParse(cleaned, out long longValue)) return longValue;
                     break;
-                case PropertyTypeKind.Bool:
+                case PropertyTypeKind.Boolean:
                     // Matches only the exact lower-case "ja" or "yes"; any other text counts as
                     // false.
                     return valueAsString == "ja" || valueAsString == "yes";

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.Report;
+using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.ExcelReport;
 using Ixtevo.Objectif.Components.CoreComponent.CoreCommon;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
@@ -73,13 +74,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                             continue;
                         }
 
-                        case PropertyTypeKind.Bool:
+                        case PropertyTypeKind.Boolean:
                         {
                             rci.Datatype = ReportCellDataType.Boolean;
                             break;
                         }
 
-                        case PropertyTypeKind.PointInTime:
+                        case PropertyTypeKind.DateTime:
                         {
                             rci.Datatype = ReportCellDataType.DateTime;
                             rci.CellStyleFormat = ReportCellStyleFormat.DateTime;
@@ -102,9 +103,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                             break;
                         }
 
-                        case PropertyTypeKind.UnsignedNumber:
+                        case PropertyTypeKind.Double:
                         case PropertyTypeKind.Number:
-                        case PropertyTypeKind.StrongTyped:
+                        case PropertyTypeKind.Float:
                         case PropertyTypeKind.Decimal:
                         {
                             rci.Datatype = ReportCellDataType.NumeralWithDecimal;
@@ -125,28 +126,28 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                             break;
                         }
 
-                        case PropertyTypeKind.IntegerValueWithUnitOfMeasurement:
+                        case PropertyTypeKind.NumberWithUnit:
                         {
                             rci.Datatype = ReportCellDataType.MoneyAmount;
                             break;
                         }
 
-                        case PropertyTypeKind.Note:
+                        case PropertyTypeKind.XHtml:
                         {
                             rci.Datatype = ReportCellDataType.RichText;
                             break;
                         }
-                        case PropertyTypeKind.Graphic:
+                        case PropertyTypeKind.Picture:
                         {
                             rci.Datatype = ReportCellDataType.Image;
                             break;
                         }
-                        case PropertyTypeKind.State:
+                        case PropertyTypeKind.StateWithPosition:
                         {
                             rci.Datatype = ReportCellDataType.State;
                             break;
                         }
-                        case PropertyTypeKind.ColoredCategory:
+                        case PropertyTypeKind.Color:
                         {
                             rci.Datatype = ReportCellDataType.ColoredCategory;
                             break;
@@ -156,7 +157,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                             rci.Datatype = ReportCellDataType.Text;
                             break;
                         }
-                        case PropertyTypeKind.ULongIdentifierRelation:
+                        case PropertyTypeKind.Link:
                         {
                             rci.Datatype = ReportCellDataType.Hyperlink;
                             break;
@@ -165,9 +166,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                         case PropertyTypeKind.SingleAssignment:
                         case PropertyTypeKind.MultiAssignment:
                         case PropertyTypeKind.TimeSlice:
-                        case PropertyTypeKind.RelationInitialsGrid:
-                        case PropertyTypeKind.AssignmentGrid:
-                        case PropertyTypeKind.LayerGrid:
+                        case PropertyTypeKind.Initials:
+                        case PropertyTypeKind.AssignedResourceInitials:
+                        case PropertyTypeKind.AssignedResource:
                         {
                             rci.Datatype = ReportCellDataType.Text;
                             break;
@@ -240,7 +241,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                 {
                     if (columnsByKey.TryGetValue(key, out ColumnViewData cvd))
                     {
-                        if (cvd.PropertyTypeKind == PropertyTypeKind.IntegerValueWithUnitOfMeasurement)
+                        if (cvd.PropertyTypeKind == PropertyTypeKind.NumberWithUnit)
                         {
                             var enumTypeName = cvd.EnumTypeName;
                             // Expects text such as "12.5 Hour": a number, one space, then the unit
@@ -256,13 +257,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                                     var enumPattern = $"{enumTypeName}_{splittedValue[1]}_Abbreviation";
                                     var fallbackEnumPattern = $"{enumTypeName}_{splittedValue[1]}";
                                     var localizedValue =
-                                        LocalizationManager.Instance.Localize(enumPattern, logLocalizationNotFound: false,
-                                            localizeSingleQuotedStrings: false, shortenSecondPartOfPercentagesTo1: false) as
+                                        LocalizationManager.Instance.Localize(enumPattern, returnPlaceholder: false,
+                                            returnUntranslatedValue: false, removeUnderscoreFromResource: false) as
                                             string;
                                     if (string.IsNullOrEmpty(localizedValue))
                                     {
-                                        localizedValue = LocalizationManager.Instance.Localize(fallbackEnumPattern, logLocalizationNotFound: false,
-                                            localizeSingleQuotedStrings: false, shortenSecondPartOfPercentagesTo1: false) as string;
+                                        localizedValue = LocalizationManager.Instance.Localize(fallbackEnumPattern, returnPlaceholder: false,
+                                            returnUntranslatedValue: false, removeUnderscoreFromResource: false) as string;
                                     }
 
                                     if (!string.IsNullOrEmpty(localizedValue))
@@ -287,19 +288,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                                 }
                             }
                         }
-                        else if (cvd.PropertyTypeKind == PropertyTypeKind.Bool && resultItem is bool boolValue)
+                        else if (cvd.PropertyTypeKind == PropertyTypeKind.Boolean && resultItem is bool boolValue)
                         {
                             normalizedData.Add(key, GetBoolValue(boolValue, exportSettings));
                             continue;
                         }
                         else if ((cvd.PropertyTypeKind == PropertyTypeKind.Date ||
-                                  cvd.PropertyTypeKind == PropertyTypeKind.PointInTime) && cvd.IsUtc &&
+                                  cvd.PropertyTypeKind == PropertyTypeKind.DateTime) && cvd.IsUtc &&
                                  resultItem is DateTime dateTimeValue)
                         {
                             normalizedData.Add(key, GetDateTimeValue(dateTimeValue, exportSettings));
                             continue;
                         }
-                        else if (cvd.PropertyTypeKind == PropertyTypeKind.AssignmentGrid)
+                        else if (cvd.PropertyTypeKind == PropertyTypeKind.AssignedResourceInitials)
                         {
                             var serializeData = resultItem?.ToString();
                             if (!string.IsNullOrWhiteSpace(serializeData))
@@ -319,7 +320,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                             }   
                             continue;
                         }
-                        else if (cvd.PropertyTypeKind == PropertyTypeKind.LayerGrid)
+                        else if (cvd.PropertyTypeKind == PropertyTypeKind.AssignedResource)
                         {
                             var serializeData = resultItem?.ToString();
                             if (!string.IsNullOrWhiteSpace(serializeData))
@@ -388,8 +389,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                     // The localized label is preferred; when none is found, the raw enum name from
                     // enumValues is returned.
                     var enumKey = $"{enumTypeName}_{localizedValue}";
-                    var localized = LocalizationManager.Instance.LocalizeString(key: enumKey, defaultIfLocalizationNotFound: false,
-                        localizeSingleQuotedStrings: false, shortenSecondPartOfPercentagesTo1: false);
+                    var localized = LocalizationManager.Instance.LocalizeString(localizationKey: enumKey, returnPlaceholder: false,
+                        returnUntranslatedValue: false, removeUnderscoreFromResource: false);
 
                     if (!string.IsNullOrEmpty(localized))
                     {
