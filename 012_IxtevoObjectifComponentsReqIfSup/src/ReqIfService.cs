@@ -30,13 +30,16 @@ using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Transform;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using Specification = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification;
+using RelationGroup = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.RelationGroup;
+using RpClassAttributeType = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas.ReqIfAttributeType;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices
 {
     public class ReqIfService : IModelService
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_EXPORT = ExportImportRights.ReqIf;
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_IMPORT = ExportImportRights.Project;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_EXPORT = ExportImportRights.ReqIfExport;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_IMPORT = ExportImportRights.ReqIfImport;
 
         public ViewData QueryImportMappingView(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
@@ -251,7 +254,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices
                     Name = "CurrentState",
                     //  special entry, must not be a real attribute of the stereotype, but it 
                     // will be fetched afterwards from the context state machine
-                    PropertyType = (long)RpClassAttributeType.ENUMERATION,
+                    PropertyType = (long)RpClassAttributeType.Enumeration,
                     IsCurrentState = true
                 };
 
@@ -657,7 +660,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices
 
         public ViewData QueryReqIfImportView(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            ReqIfImportDialogImportViewData viewData = session.QueryViewData<ReqIfImportDialogImportViewData>();
+            ReqIfImportDialogImportViewData viewData = session.QueryViewData<ReqIfImportDialogImportViewData>(null);
 
             Project curProject = session.GetProjectOrDefault();
             if (curProject == null) return null;
@@ -1206,7 +1209,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices
                     result.Add(curStereotypeId);
                     if (elementsMarkedToExport.All(cur => cur.Id != elementId))
                     {
-                        elementsMarkedToExport.Add(new EntityId(subTypeName, elementFullName, elementId));
+                        elementsMarkedToExport.Add(new EntityId(subTypeName, elementFullName, elementId, 0));
                     }
                 }
 

@@ -14,6 +14,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas
 		Icon,
 		ByteArray,
 		RichText,
-		WordDocument
+		WordDocument,
+		Enum,
+		LocalizedString
 	}
 }

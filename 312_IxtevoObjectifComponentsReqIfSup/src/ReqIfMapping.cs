@@ -6,6 +6,7 @@ using System.Threading;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers
 {
@@ -412,6 +413,29 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
 				{
 					Instance.Parent = value;
 				}
+			}
+		}
+
+		#endregion
+
+		#region Relation ReqIfExchanges
+
+		/// <summary>
+		/// The exchanges whose ReqIfMapping is this mapping (the elements that reference it with
+		/// the ReqIfExchange subtype). A new list with new wrappers is built on each read.
+		/// </summary>
+		public virtual IList<ReqIfExchange> ReqIfExchanges
+		{
+			get
+			{
+				IList<ReqIfExchange> result = new List<ReqIfExchange>();
+				if (Instance == null) return result;
+
+				foreach (var item in Instance.GetReferencingDomainElements("Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.ReqIfExchange", RiaSession))
+				{
+					result.Add(new ReqIfExchange(RiaSession, item));
+				}
+				return result;
 			}
 		}
 

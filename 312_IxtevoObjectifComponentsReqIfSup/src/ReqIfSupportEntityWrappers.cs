@@ -577,4 +577,68 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
 	}
 
 	#endregion
+
+	#region Extended Project
+
+	[EntityWrapperExtension(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.Project))]
+	public static class ReqIfSupportEntityWrappersProjectExt
+	{
+		/// <summary>
+		/// The mappings the project owns (ReqIfMapping.Project is their parent).
+		/// </summary>
+		[ExtensionMethodWrapperType(typeof(ReqIfMapping))]
+		[Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "DomainElements")]
+		public static IList<ReqIfMapping> GetReqIfMappings(this Ixtevo.Objectif.Components.EntityComponent.Entities.Project project, RiaSession session)
+		{
+			IList<ReqIfMapping> returnValue = new List<ReqIfMapping>();
+			foreach (var item in project.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.ReqIfMapping"))
+			{
+				returnValue.Add(new ReqIfMapping(session, item));
+			}
+
+			return returnValue;
+		}
+	}
+
+	#endregion
+
+	#region Extended DatabaseUser
+
+	[EntityWrapperExtension(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser))]
+	public static class ReqIfSupportEntityWrappersDatabaseUserExt
+	{
+		/// <summary>
+		/// The export settings the user owns (ReqIfExportSettings.DatabaseUser is their parent).
+		/// </summary>
+		[ExtensionMethodWrapperType(typeof(ReqIfExportSettings))]
+		[Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "DomainElements")]
+		public static IList<ReqIfExportSettings> GetReqIfExportSettings(this Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser databaseUser, RiaSession session)
+		{
+			IList<ReqIfExportSettings> returnValue = new List<ReqIfExportSettings>();
+			foreach (var item in databaseUser.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.ReqIfExportSettings"))
+			{
+				returnValue.Add(new ReqIfExportSettings(session, item));
+			}
+
+			return returnValue;
+		}
+
+		/// <summary>
+		/// The import settings the user owns (ReqIfImportSettings.DatabaseUser is their parent).
+		/// </summary>
+		[ExtensionMethodWrapperType(typeof(ReqIfImportSettings))]
+		[Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "DomainElements")]
+		public static IList<ReqIfImportSettings> GetReqIfImportSettings(this Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser databaseUser, RiaSession session)
+		{
+			IList<ReqIfImportSettings> returnValue = new List<ReqIfImportSettings>();
+			foreach (var item in databaseUser.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.ReqIfImportSettings"))
+			{
+				returnValue.Add(new ReqIfImportSettings(session, item));
+			}
+
+			return returnValue;
+		}
+	}
+
+	#endregion
 }

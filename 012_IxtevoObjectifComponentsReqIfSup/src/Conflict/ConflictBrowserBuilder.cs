@@ -286,15 +286,15 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         switch (format)
                         {
                             case ByteArrayFormat.Image:
-                                result.PropertyTypeKind = PropertyTypeKind.Image;
+                                result.PropertyTypeKind = PropertyTypeKind.Picture;
                                 result.ValueAsByteArray = value as byte[];
                                 break;
-                            case ByteArrayFormat.OleObject:
-                                result.PropertyTypeKind = PropertyTypeKind.File;
+                            case ByteArrayFormat.Document:
+                                result.PropertyTypeKind = PropertyTypeKind.ByteArray;
                                 result.ValueAsByteArray = value as byte[];
                                 break;
                             default:
-                                result.PropertyTypeKind = PropertyTypeKind.String;
+                                result.PropertyTypeKind = PropertyTypeKind.Text;
                                 result.ValueAsString = @"BinaryFile";
                                 break;
                         }
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 else
                 {
                     // It is not a RiaService Entity. E.g. Exported Organization
-                    result.PropertyTypeKind = PropertyTypeKind.String;
+                    result.PropertyTypeKind = PropertyTypeKind.Text;
                     result.ValueAsString = @"BinaryFile";
                 }
             }
@@ -371,9 +371,9 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             out ConflictBrowserViewData conflictBrowser)
         {
             var contextIdentity = EntityService.GetEntityId(session, project);
-            // Unknown conflicts are dropped before the tree is built, so any of their children
+            // Conflicts of kind None are dropped before the tree is built, so any of their children
             // become unreachable, since their parent is never emitted.
-            var allConflicts = conflictInfos.Where(cur => cur.ConflictKind != ConflictKind.Unknown).ToList();
+            var allConflicts = conflictInfos.Where(cur => cur.ConflictKind != ConflictKind.None).ToList();
             var availableStereotypeHierarchies = GetDefaultStereotypeHierarchies(session);
 
             // add all root conflicts at first
@@ -704,8 +704,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 case ConflictKind.ChildChanged:
                     return EntityConflictKind.ChildChanged;
                 default:
-                    // Attribute and any unlisted kind show as AttributeChanged.
-                    return EntityConflictKind.AttributeChanged;
+                    // Attribute and any unlisted kind show as Attribute.
+                    return EntityConflictKind.Attribute;
             }
         }
 

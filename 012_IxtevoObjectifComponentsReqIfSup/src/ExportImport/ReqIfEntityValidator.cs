@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 entityTypeFullName = wrapperTypeInfo.EntityTypeFullName;
             }
             Type kind = null;
-            if (!NHibernateEntityService.TryFindKnownEntityTypeByFullName(entityTypeFullName, ref kind)) {
+            if (!NHibernateEntityService.TryFindKnownEntityTypeByFullName(entityTypeFullName, out kind)) {
                 throw new ArgumentException(string.Format("Unknown entity type id: {0}", entityId.EntityTypeId));
             }
 

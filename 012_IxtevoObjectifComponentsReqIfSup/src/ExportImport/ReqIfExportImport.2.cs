@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         {
             var logEntry = new ArtefactImportLogEntry();
             logEntry.ArtifactType = "Specification";
-            logEntry.ArtefactImportResult = ArtefactImportResult.Error;
+            logEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
             logEntry.ArtefactName = specification.LongName;
             logEntry.ArtefactIdentifier = specification.Identifier;
             // The entry is added before any check and starts as Error, so an early return or
@@ -48,17 +48,17 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             {
                 var spec = CreateSpecification(session, conflictInfo, ImportContext.QuerySpecificationsPackage(), specification, specTypeMapping);
                 conflictInfo.EntityId = EntityService.GetEntityId(session, spec);
-                logEntry.ArtefactImportResult = ArtefactImportResult.Success;
+                logEntry.ArtefactImportResult = ArtefactImportResult.Inserted;
             }
             else if (conflictInfo.ConflictKind == ConflictKind.DeletedInSource && IsSetToImport(conflictInfo))
             {
                 DeleteElement(session, conflictInfo.EntityId);
-                logEntry.ArtefactImportResult = ArtefactImportResult.Delete;
+                logEntry.ArtefactImportResult = ArtefactImportResult.Deleted;
             }
             else if (conflictInfo.ConflictKind == ConflictKind.Attribute || conflictInfo.ConflictKind == ConflictKind.ChildChanged)
             {
                 MergeSpecification(session, ImportContext.QuerySpecificationsPackage(), conflictInfo, specification, specTypeMapping);
-                logEntry.ArtefactImportResult = ArtefactImportResult.SuccessWithWarning;
+                logEntry.ArtefactImportResult = ArtefactImportResult.Updated;
             }
         }
 
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         {
             var logEntry = new ArtefactImportLogEntry();
             logEntry.ArtifactType = "RelationGroup";
-            logEntry.ArtefactImportResult = ArtefactImportResult.Error;
+            logEntry.ArtefactImportResult = ArtefactImportResult.SkippedDueToAnError;
             logEntry.ArtefactName = relationGroup.LongName;
             logEntry.ArtefactIdentifier = relationGroup.Identifier;
             ImportLog.LogEntries.Add(logEntry);
@@ -88,17 +88,17 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 // Storing the new id lets later merges and deletes of this relation group find the
                 // entity.
                 conflictInfo.EntityId = EntityService.GetEntityId(session, relationGroupEntity);
-                logEntry.ArtefactImportResult = ArtefactImportResult.Success;
+                logEntry.ArtefactImportResult = ArtefactImportResult.Inserted;
             }
             else if (conflictInfo.ConflictKind == ConflictKind.DeletedInSource && IsSetToImport(conflictInfo))
             {
                 DeleteElement(session, conflictInfo.EntityId);
-                logEntry.ArtefactImportResult = ArtefactImportResult.Delete;
+                logEntry.ArtefactImportResult = ArtefactImportResult.Deleted;
             }
             else if (conflictInfo.ConflictKind == ConflictKind.Attribute || conflictInfo.ConflictKind == ConflictKind.ChildChanged)
             {
                 MergeRelationGroup(session, conflictInfo, relationGroup, specTypeMapping);
-                logEntry.ArtefactImportResult = ArtefactImportResult.SuccessWithWarning;
+                logEntry.ArtefactImportResult = ArtefactImportResult.Updated;
             }
         }
 

@@ -410,7 +410,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 // The conflict records the new entity, so later lookups find it, such as
                 // hierarchies linking to this requirement.
                 conflict.EntityId = EntityService.GetEntityId(session, newReq);
-                entry.ArtefactImportResult = ArtefactImportResult.Created;
+                entry.ArtefactImportResult = ArtefactImportResult.Inserted;
                 return;
             }
 
@@ -425,7 +425,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             if (conflict.ConflictKind == ConflictKind.Attribute || conflict.ConflictKind == ConflictKind.ChildChanged)
             {
                 MergeRequirement(session, conflict, specObject, specTypeMapping);
-                entry.ArtefactImportResult = ArtefactImportResult.Merged;
+                entry.ArtefactImportResult = ArtefactImportResult.Updated;
             }
         }
 
@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 var newRelationship = CreateRelationship(session, conflict, specRelation, specTypeMapping);
 
                 conflict.EntityId = EntityService.GetEntityId(session, newRelationship);
-                entry.ArtefactImportResult = ArtefactImportResult.Created;
+                entry.ArtefactImportResult = ArtefactImportResult.Inserted;
             }
             else if (conflict.ConflictKind == ConflictKind.DeletedInSource && IsSetToImport(conflict))
             {
@@ -476,7 +476,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             else if (conflict.ConflictKind == ConflictKind.Attribute || conflict.ConflictKind == ConflictKind.ChildChanged)
             {
                 MergeRelationship(session, conflict, specRelation, specTypeMapping);
-                entry.ArtefactImportResult = ArtefactImportResult.Merged;
+                entry.ArtefactImportResult = ArtefactImportResult.Updated;
             }
         }
 

@@ -18,31 +18,15 @@ using System.Security.Cryptography;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers;
-using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.InitializeDefaultMappings;
-using Ixtevo.Objectif.Components.CommonUtilsComponent.CommonUtils;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf;
 using Ionic.Zip;
-using Ixtevo.Objectif.Components.IxtevoContextComponent.IxtevoContextViewDatas.Constants;
-using Ixtevo.Objectif.Components.IxtevoContextComponent.IxtevoContextEntityWrappers;
 using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Conflict;
-using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Helper.Compare;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
-using Ixtevo.Objectif.Components.ExpressionComponent.ExpressionEntityWrappers;
-using Ixtevo.Objectif.Components.ExpressionComponent.ExpressionEntityWrappers.VisualModel.Constants;
-using Ixtevo.Objectif.Components.RequirementComponent.ViewDatas.Constants;
-using Ixtevo.Objectif.Components.DomainElementComponent.DomainElementEntityWrappers.StereoTypeDefinitions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
-using Ixtevo.Objectif.Components.ProjectManagerComponent.ProjectManagerEntityWrappers;
-using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Conflict.ViewDatas;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerViewDatas;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerViewDatas.Constants;
-using Ixtevo.Objectif.Components.GeneralComponent.ProgressMonitors;
 using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.Objectif.Components.GeneralComponent.Wrappers;
-using Ixtevo.Objectif.Components.CoreComponent.CoreNative;
-using Ixtevo.Objectif.Components.DomainElementComponent.DomainElementEntityWrappers.Constants;
+using ConflictKind = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Conflict.ConflictKind;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ExportImport
 {

@@ -16,6 +16,8 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Xml;
+using Specification = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification;
+using RelationGroup = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.RelationGroup;
 #endregion
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ExportImport

@@ -9,7 +9,7 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using ProcessStateMachineEntityWrappers;
+using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -18,6 +18,8 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate.Criterion;
+using Specification = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification;
+using RelationGroup = Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.RelationGroup;
 
 namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.Mapping
 {

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 			{
 				return false;
 			}
-			return importContextBase.Configuration.MergeContext != VariantMergeContext.ProjectMerge;
+			return importContextBase.Configuration.MergeContext != VariantMergeContext.Project;
 		}
 
 		public override void ExecutePostSystemMergeOperation(RiaSession session, ImportContextBase importContextBase, IEnumerable<EntityId> insertedEntities, IEnumerable<EntityId> updatedEntities, IEnumerable<EntityId> deletedEntities)
