@@ -67,6 +67,23 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
         public ReadOnlyObservableCollection<NewsfeedEntryViewModel> NewsfeedEntries { get; private set; }
 
+        private NewsfeedEntryViewModel _selectedNewsfeedEntry;
+        /// <summary>
+        /// The entry the newsfeed view shows; not part of the view data.
+        /// </summary>
+        public NewsfeedEntryViewModel SelectedNewsfeedEntry
+        {
+            get { return _selectedNewsfeedEntry; }
+            set
+            {
+                if (!Equals(_selectedNewsfeedEntry, value))
+                {
+                    _selectedNewsfeedEntry = value;
+                    FirePropertyChanged(nameof(SelectedNewsfeedEntry));
+                }
+            }
+        }
+
         private bool _showLatestUnseenEntryOnStartUp;
         public bool ShowLatestUnseenEntryOnStartUp
         {

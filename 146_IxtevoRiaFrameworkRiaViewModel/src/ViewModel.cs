@@ -953,6 +953,27 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             System.Diagnostics.Debug.WriteLine(string.Format("{0}.{1} changing from '{2}'", GetType().Name, propertyName, oldValue));
         }
 
+        /// <summary>
+        /// Setter hook of a data property, called after the new value is stored: a changed value
+        /// outside a refresh marks the view model dirty, whether or not anyone listens.
+        /// </summary>
+        protected void AssignDataProperty<T>(T value, T oldValue, string propertyName)
+        {
+            DeepDebugNotifyPropertyChanging(oldValue, propertyName);
+            if (!IsChanging && !IsRevisionViewModel && !Equals(value, oldValue))
+                IsDirty = true;
+        }
+
+        /// <summary>
+        /// Setter hook of a transient property: its value is no data, so only the debug trace
+        /// notes the assignment and the dirty flag is left as it is.
+        /// </summary>
+        [System.Diagnostics.Conditional("DEBUG")]
+        protected void AssignTransientProperty([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            System.Diagnostics.Debug.WriteLine(string.Format("{0}.{1} assigned", GetType().Name, propertyName));
+        }
+
         protected void FirePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string changedPropertyName = null)
         {
             if (DisableFirePropertyChanged)

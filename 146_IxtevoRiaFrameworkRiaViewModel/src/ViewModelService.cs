@@ -765,6 +765,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     /// <summary>
+    /// Batch insert in the service's default execution mode.
+    /// </summary>
+    public static IEnumerable<ViewModel> InsertViewModelsAndQueryResult(IEnumerable<ViewModelInsertRequest> viewModelInsertRequests)
+    {
+      return InsertViewModelsAndQueryResult(viewModelInsertRequests, ExecuteAsyncByDefault);
+    }
+
+    /// <summary>
     /// Batch insert; the returned sequence comes straight from the service.
     /// </summary>
     public static IEnumerable<ViewModel> InsertViewModelsAndQueryResult(IEnumerable<ViewModelInsertRequest> viewModelInsertRequests,
@@ -786,6 +794,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       Instance.DeleteViewModel(viewModelToDelete, executeAsync, conversationData);
+    }
+
+    /// <summary>
+    /// Deletes the collection in the service's default execution mode.
+    /// </summary>
+    public static void DeleteViewModels(IEnumerable<ViewModel> viewModelsToDelete)
+    {
+      DeleteViewModels(viewModelsToDelete, ExecuteAsyncByDefault);
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using Microsoft.Win32;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
-using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Infragistics.Export;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Export;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml

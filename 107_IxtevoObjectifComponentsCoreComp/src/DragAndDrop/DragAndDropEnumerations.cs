@@ -38,6 +38,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
         /// <summary>
         /// None has the same meaning here as for DragDropLocation.
         /// </summary>
-        None
+        None,
+        OnItem
     }
 }

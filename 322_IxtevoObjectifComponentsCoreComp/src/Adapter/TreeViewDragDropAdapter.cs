@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
         var sortCriteria = sortCriteriaProperty.GetValue(targetViewModel, null);
         return (TreeViewSortCriteria)sortCriteria;
       }
-      return TreeViewSortCriteria.None;
+      return TreeViewSortCriteria.Unknown;
     }
 
     private BaseSemanticEventParams CreateQueryContinueDragParams(object sender, RoutedEventArgs e)

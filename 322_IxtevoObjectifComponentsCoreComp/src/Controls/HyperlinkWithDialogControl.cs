@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Controls
         public static readonly DependencyProperty HyperlinkDialogContentProperty =
             DependencyProperty.RegisterAttached
             (
-               nameof(HyperlinkDialogContent),
+               "HyperlinkDialogContent",
                typeof(object),
                typeof(HyperlinkWithDialogControl),
                new FrameworkPropertyMetadata(default(ControlTemplate))

@@ -13,11 +13,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             switch (accessRight) {
                 // none is shown as "default".
                 case AccessRight.ACCESS_DEFAULT: return "default";
-                case AccessRight.@internal: return "internal";
-                case AccessRight.@private: return "private";
-                case AccessRight.@protected: return "protected";
+                case AccessRight.ACCESS_INTERNAL: return "internal";
+                case AccessRight.ACCESS_PRIVATE: return "private";
+                case AccessRight.ACCESS_PROTECTED: return "protected";
                 case AccessRight.ACCESS_PROTECTED_INTERNAL: return "protected internal";
-                case AccessRight.@public: return "public";
+                case AccessRight.ACCESS_PUBLIC: return "public";
                 case AccessRight.ACCESS_UNDEFINED: return "undefined";
             }
             return value;

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                         case TreeViewSortCriteria.Position:
                             sortMethod = new ViewModelPositionComparer();
                             break;
-                        case TreeViewSortCriteria.None:
+                        case TreeViewSortCriteria.Unknown:
                             sortMethod = null;
                             break;
                         default:
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                     // or there is no comparer, since setting CustomSort refreshes the view.
                     if (listView.CustomSort == null || sortMethod == null || listView.CustomSort.GetType() != sortMethod.GetType())
                     {
-                        if (currentSortCriteria != TreeViewSortCriteria.None)
+                        if (currentSortCriteria != TreeViewSortCriteria.Unknown)
                         {
                             switch (currentSortCriteria)
                             {
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
         {
             if (sortDescriptions.Count == 0)
             {
-                resultSortCriteria = TreeViewSortCriteria.None;
+                resultSortCriteria = TreeViewSortCriteria.Unknown;
                 return false;
             }
 

@@ -24,13 +24,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       {
         switch ((DialogSelectionMode)value)
         {
-          case DialogSelectionMode.OnlyOne:
+          case DialogSelectionMode.Single:
             return SelectionMode.Single;
-          case DialogSelectionMode.OnlyContiguous:
+          case DialogSelectionMode.Extended:
             // Extended allows contiguous selection with Shift, which matches the OnlyContiguous
             // mode.
             return SelectionMode.Extended;
-          case DialogSelectionMode.Free:
+          case DialogSelectionMode.Multiple:
           default:
             return SelectionMode.Multiple;
         }

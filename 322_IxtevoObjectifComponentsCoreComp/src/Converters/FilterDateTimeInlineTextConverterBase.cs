@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 			// bindings must accept both result types.
 			FilterDateTimeViewModel resultIfNoDateExisting = new FilterDateTimeViewModel
 			{
-				FilterDateRestrictionKind = FilterDateRestrictionKind.Custom,
+				FilterDateRestrictionKind = FilterDateRestrictionKind.CurrentDate,
 				Date = DateTime.Now
 			};
 
@@ -47,8 +47,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 			DateTimeObject dateTimeObject;
 			// The success flag is ignored; the fields read below come from whatever the out value
 			// holds after a failed parse.
-			formattedDate.TryGetDateTimeObject(false, false, out dateTimeObject);
-			if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.Custom)
+			DateTimeExtensions.TryGetDateTimeObject(formattedDate, false, false, out dateTimeObject);
+			if (dateTimeObject.FilterDateRestrictionKind == FilterDateRestrictionKind.CurrentDate)
 			{
 				// For example, a shift of 3 is passed with the localized shift kind into the
 				// format text.

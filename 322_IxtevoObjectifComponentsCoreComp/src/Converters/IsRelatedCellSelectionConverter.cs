@@ -118,17 +118,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       RelatedSelectionKind kind =
           value is RelatedSelectionKind ?
               (RelatedSelectionKind)value :
-              RelatedSelectionKind.None;
+              RelatedSelectionKind.Default;
 
       // The brushes come from the dependency properties, so a XAML setter overrides the static
       // defaults read from the application resources.
       switch (kind)
       {
-        case RelatedSelectionKind.Relation:
+        case RelatedSelectionKind.Relationship:
           // The "as SolidColorBrush" cast returns null when a non-solid brush is assigned, which
           // leaves the target without a brush.
           return RelationColorBrush as SolidColorBrush;
-        case RelatedSelectionKind.Scheduled:
+        case RelatedSelectionKind.Scheduling:
           return SchedulingColorBrush as SolidColorBrush;
         case RelatedSelectionKind.Reference:
           return ReferenceColorBrush as SolidColorBrush;

@@ -8,6 +8,8 @@ using System.Windows.Media;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 {
+    using Colors = System.Windows.Media.Colors;
+
     public class IsWiPLimitOverstepedBrushConverter : IMultiValueConverter
     {
         public static IsWiPLimitOverstepedBrushConverter Instance = new IsWiPLimitOverstepedBrushConverter();

@@ -69,39 +69,39 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
                 switch (sortCriteria)
                 {
-                    case TreeViewSortCriteria.ByStereotypeName:
+                    case TreeViewSortCriteria.Stereotype:
                         comparer = new ViewModelStereotypeNameComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByName:
+                    case TreeViewSortCriteria.Name:
                         comparer = new ViewModelNameComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByPosition:
+                    case TreeViewSortCriteria.Position:
                         comparer = new ViewModelPositionComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByPositionAndName:
+                    case TreeViewSortCriteria.PositionAndName:
                         comparer = new ViewModelPositionAndNameComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByPositionAndStereotypeName:
+                    case TreeViewSortCriteria.PositionAndStereotype:
                         comparer = new ViewModelPositionAndStereotypeNameComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByPackageViewModelPositionAndStereotypeName:
+                    case TreeViewSortCriteria.PackageChildPositionAndStereotype:
                         comparer = new PackageViewModelPositionAndStereotypeNameComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByTypeAndPosition:
+                    case TreeViewSortCriteria.TypeAndPositionAndStereotype:
                         comparer = new ViewModelTypeAndPositionComparer();
                         break;
 
-                    case TreeViewSortCriteria.ByTypeAndName:
+                    case TreeViewSortCriteria.ViewModelTypeAndName:
                         comparer = new ViewModelTypeAndNameComparer();
                         break;
 
-                    case TreeViewSortCriteria.Unsorted:
+                    case TreeViewSortCriteria.Unknown:
                         comparer = null;
                         break;
 
@@ -119,12 +119,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                 {
                     switch (sortCriteria)
                     {
-                        case TreeViewSortCriteria.ByStereotypeName:
-                        case TreeViewSortCriteria.ByName:
-                        case TreeViewSortCriteria.ByPosition:
-                        case TreeViewSortCriteria.ByPositionAndName:
-                        case TreeViewSortCriteria.ByPackageViewModelPositionAndStereotypeName:
-                        case TreeViewSortCriteria.ByTypeAndPosition:
+                        case TreeViewSortCriteria.Stereotype:
+                        case TreeViewSortCriteria.Name:
+                        case TreeViewSortCriteria.Position:
+                        case TreeViewSortCriteria.PositionAndName:
+                        case TreeViewSortCriteria.PackageChildPositionAndStereotype:
+                        case TreeViewSortCriteria.TypeAndPositionAndStereotype:
                             // Cf comment below
                             collection.CollectionChanged -= OnCollectionChanged;
                             collection.CollectionChanged += OnCollectionChanged;
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
                             break;
                         // Unsorted detaches every handler so items no longer trigger re-sorting.
-                        case TreeViewSortCriteria.Unsorted:
+                        case TreeViewSortCriteria.Unknown:
                             // Cf comment below
                             collection.CollectionChanged -= OnCollectionChanged;
                             foreach (object o in collection)

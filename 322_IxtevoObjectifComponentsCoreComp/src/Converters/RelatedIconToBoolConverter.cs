@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
         return false;
       }
 
-      RelatedSelectionKind kind = RelatedSelectionKind.None;
+      RelatedSelectionKind kind = RelatedSelectionKind.Default;
       string param = string.Empty;
 
       try
@@ -41,10 +41,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       // kind, including None.
       if (param == "Relationship")
       {
-        return kind == RelatedSelectionKind.Relation;
+        return kind == RelatedSelectionKind.Relationship;
       }
 
-      return kind != RelatedSelectionKind.Relation;
+      return kind != RelatedSelectionKind.Relationship;
 
 
     }

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
         return Visibility.Collapsed;
       }
 
-      RelatedSelectionKind kind = RelatedSelectionKind.None;
+      RelatedSelectionKind kind = RelatedSelectionKind.Default;
       string param = string.Empty;
 
       // A value that is not a RelatedSelectionKind, or a parameter that is not a string, makes the
@@ -43,10 +43,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       // every kind except Relation, including None.
       if (param == "Relationship")
       {
-        return kind == RelatedSelectionKind.Relation ? Visibility.Visible : Visibility.Collapsed;
+        return kind == RelatedSelectionKind.Relationship ? Visibility.Visible : Visibility.Collapsed;
       }
 
-      return kind != RelatedSelectionKind.Relation ? Visibility.Visible : Visibility.Collapsed;
+      return kind != RelatedSelectionKind.Relationship ? Visibility.Visible : Visibility.Collapsed;
 
 
     }

@@ -60,11 +60,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             // showing an unsorted column.
             switch (board.StateGroupElementsSortKind)
             {
-                case ElementKanbanBoardElementsSortingKind.SortByStereotypeThenForName:
+                case ElementKanbanBoardElementsSortingKind.Stereotype:
                     return filteredAllElements.OrderBy(el => el.StereoTypeName).ThenBy(el => el.Name);
-                case ElementKanbanBoardElementsSortingKind.SortForName:
+                case ElementKanbanBoardElementsSortingKind.Name:
                     return filteredAllElements.OrderBy(el => el.Name);
-                case ElementKanbanBoardElementsSortingKind.SortByStatusPositionThenForName:
+                case ElementKanbanBoardElementsSortingKind.State:
                     return filteredAllElements.OrderBy(el => el.CurrentStatePosition).ThenBy(el => el.Name);
                 default:
                     return Binding.DoNothing;

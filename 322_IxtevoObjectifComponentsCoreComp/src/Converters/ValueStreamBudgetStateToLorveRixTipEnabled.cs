@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             }
 
             // Enum never be null, but we need to cast - if we say IsEnabled, it has to bring bool type or nothing
-            return (ValueStreamProjectBudgetStatus)value == ValueStreamProjectBudgetStatus.Vacant ? false : true;
+            return (ValueStreamProjectBudgetStatus)value == ValueStreamProjectBudgetStatus.NotAssigned ? false : true;
         }
 
         public object ConvertBack(object value, Type targetTypes, object parameter, CultureInfo culture)

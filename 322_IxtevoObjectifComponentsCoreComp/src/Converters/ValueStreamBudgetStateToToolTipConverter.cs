@@ -27,18 +27,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             {
                 // The enum member name and the localization key differ here, so the key is not
                 // derived from the value.
-                case ValueStreamProjectBudgetStatus.NewAssignment:
+                case ValueStreamProjectBudgetStatus.New:
                     return LocalizationManager.Instance.LocalizeEnumValue(nameof(ValueStreamProjectBudgetStatus), "New");
                 case ValueStreamProjectBudgetStatus.ToDelete:
                     return LocalizationManager.Instance.LocalizeEnumValue(nameof(ValueStreamProjectBudgetStatus), "ToDelete");
                 case ValueStreamProjectBudgetStatus.ToReplace:
                     return LocalizationManager.Instance.LocalizeEnumValue(nameof(ValueStreamProjectBudgetStatus), "ToReplace");
                 // Both articulate states share the same already-assigned text.
-                case ValueStreamProjectBudgetStatus.ToArticulateReplace:
+                case ValueStreamProjectBudgetStatus.AlreadyAssigned:
                     return LocalizationManager.Instance.LocalizeEnumValue(nameof(ValueStreamProjectBudgetStatus), "AlreadyAssigned");
-                case ValueStreamProjectBudgetStatus.ToArticulateDelete:
+                case ValueStreamProjectBudgetStatus.AlreadyAssignedProject:
                     return LocalizationManager.Instance.LocalizeEnumValue(nameof(ValueStreamProjectBudgetStatus), "AlreadyAssigned");
-                case ValueStreamProjectBudgetStatus.Vacant:
+                case ValueStreamProjectBudgetStatus.NotAssigned:
                     // Vacant yields no text; the tooltip is disabled separately for this state to
                     // avoid an empty tooltip.
                     return null;

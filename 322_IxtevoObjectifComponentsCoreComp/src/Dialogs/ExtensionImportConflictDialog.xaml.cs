@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
         private void SaveButton_OnClick(object sender, RoutedEventArgs e)
         {
             ViewDialogResult dialogResult = ViewModelService.ViewService.ConfirmOrCancel(LocalizationService.Localize("ExtensionImportConflictDialog_ConfirmQuestion"), LocalizationService.Localize("ExtensionImportConflictDialog_ConfirmCaption"));
-            if (dialogResult == ViewDialogResult.Yes || dialogResult == ViewDialogResult.Ok)
+            if (dialogResult == ViewDialogResult.Yes || dialogResult == ViewDialogResult.OK)
             {
                 this.DialogResult = true;
             }

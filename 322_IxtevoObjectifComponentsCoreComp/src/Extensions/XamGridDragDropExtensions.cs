@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions
     /// <summary>
     /// Erweiterungen, welche das Drag & Drop in einem XamGrid ermöglichen
     /// </summary>
-    public sealed class XamGridDragDropExtensions
+    public static class XamGridDragDropExtensions
     {
         /// <summary>
         /// Die Rows welche bereits zuvor, vor dem mouseUP event selected waren
@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions
         /// Registered with XamGrid as owner. The single default List instance is shared by every
         /// object until a value is set explicitly.
         /// </summary>
-        public static IEnumerable<Row> GetPreviouslySelectedRows(DependencyObject obj)
+        public static IEnumerable<Row> GetPreviouslySelectedRows(this DependencyObject obj)
         {
             return (IEnumerable<Row>)obj.GetValue(PreviouslySelectedRowsProperty);
         }

@@ -16,41 +16,41 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Selectors
                 string propertyType;
                 switch (userProperty.PropertyTypetype)
                 {
-                    case PropertyTypeType.bool_type:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         propertyType = "BooleanPropertyTemplate";
                         break;
-                    case PropertyTypeType.enum_type:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         propertyType = "EnumPropertyTemplate";
                         break;
-                    case PropertyTypeType.assoc_type:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                         propertyType = "ReferencePropertyTemplate";
                         break;
-                    case PropertyTypeType.inverse_reference_property_type:
+                    case PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY:
                         propertyType = "DialogInverseReferencePropertyTemplate";
                         break;
-                    case PropertyTypeType.int_type:
-                    case PropertyTypeType.integer64_type:
+                    case PropertyTypeType.PTT_INTPROPERTY:
+                    case PropertyTypeType.PTT_NUMERICPROPERTY:
                         propertyType = "NumericPropertyTemplate";
                         break;
-                    case PropertyTypeType.link_type:
+                    case PropertyTypeType.PTT_LINKPROPERTY:
                         propertyType = "LinkPropertyTemplate";
                         break;
-                    case PropertyTypeType.raw_type:
+                    case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                         propertyType = "ByteArrayPropertyTemplate";
                         break;
-                    case PropertyTypeType.date_type:
+                    case PropertyTypeType.PTT_DATEPROPERTY:
                         propertyType = "DatePropertyTemplate";
                         break;
-                    case PropertyTypeType.dateTime_type:
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
                         propertyType = "DateTimePropertyTemplate";
                         break;
-                    case PropertyTypeType.string_type:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
                         propertyType = "StringPropertyTemplate";
                         break;
-                    case PropertyTypeType.double_type:
+                    case PropertyTypeType.PTT_DOUBLEPROPERTY:
                         propertyType = "DoublePropertyTemplate";
                         break;
-                    case PropertyTypeType.large_string_type:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                         if (userProperty.LargeTextFormat == LargeTextFormat.RTF)
                         {
                             propertyType = "RTFStringPropertyTemplate";

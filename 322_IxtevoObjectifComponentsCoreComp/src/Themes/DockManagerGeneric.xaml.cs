@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Themes
 
             if (viewModel is IQualityAssessmentOutput)
             {
-                viewModel.Commands["Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Commands.QualityAssessmentOutputViewEditSettingsCommand"].Execute(viewModel);
+                viewModel.Commands["Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Commands.QualityAssessmentOutputViewEditSettingsCommand"].Execute(viewModel, element);
             }
         }
 

@@ -6,12 +6,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
     using CoreComponent.CoreViewModels;
     using RiaFramework.RiaViewData.RiaConversation;
     using RiaFramework.RiaViewModel.Commands;
-    using CoreComponent.CoreViewModels.Commands.AssemblyCommands.VideoConference;
-    using CoreComponent.CoreViewModels.Commands.ApplicationCommands;
-    using UserInterfaceComponent.UiCore.ViewModelExtension.ViewModelEvent;
-    using UserInterfaceComponent.UiCore.ViewModelExtension.ViewModelEvent.Core;
-    using UserInterfaceComponent.UiCore.ViewModelExtension.DirtyLoading.Core;
-    using UserInterfaceComponent.UiCore.ViewModelExtension.DirtyLoading;
     using UserInterfaceComponent.UiCore.Resources.Controls;
 
     /// <summary>

@@ -130,11 +130,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Helpers
                     // unmatched values remove nothing.
                     switch ((TreeViewDropLocation)dragInsertionParams.PotentialDropLocation)
                     {
-                        case TreeViewDropLocation.Before:
-                        case TreeViewDropLocation.After:
+                        case TreeViewDropLocation.Over:
+                        case TreeViewDropLocation.Under:
                             Instance.RemoveInsertionAdorner();
                             break;
-                        case TreeViewDropLocation.Into:
+                        case TreeViewDropLocation.On:
                             Instance.RemoveDropIntoAdorner();
                             break;
                         case TreeViewDropLocation.OnItem: // Use before or after adorner for now                             
@@ -211,15 +211,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Helpers
                 // Orientation is always vertical; Before marks the first half, and After and
                 // OnItem mark the second half.
                 Instance._hasVerticalOrientation = true;
-                Instance._isInFirstHalf = (TreeViewDropLocation)dragInsertionParams.PotentialDropLocation == TreeViewDropLocation.Before;
+                Instance._isInFirstHalf = (TreeViewDropLocation)dragInsertionParams.PotentialDropLocation == TreeViewDropLocation.Over;
 
                 switch ((TreeViewDropLocation)dragInsertionParams.PotentialDropLocation)
                 {
-                    case TreeViewDropLocation.Before:
-                    case TreeViewDropLocation.After:
+                    case TreeViewDropLocation.Over:
+                    case TreeViewDropLocation.Under:
                         Instance.CreateInsertionAdorner();
                         break;
-                    case TreeViewDropLocation.Into:
+                    case TreeViewDropLocation.On:
                         Instance.CreateDropIntoAdorner();
                         break;
                     case TreeViewDropLocation.OnItem:  // Use before or after adorner for now                       

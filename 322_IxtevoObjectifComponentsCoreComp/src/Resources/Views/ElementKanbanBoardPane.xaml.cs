@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
           // Settings are saved only if the sorting kind actually changed.
           this.UpdateSortingKind(
             kanbanBoardPane,
-            ElementKanbanBoardElementsSortingKind.ByUserDefinedAttribute);
+            ElementKanbanBoardElementsSortingKind.State);
         }).ContinueWith(
           (task) =>
           {
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 
           this.UpdateSortingKind(
             kanbanBoardPane,
-            ElementKanbanBoardElementsSortingKind.ByStereotypes);
+            ElementKanbanBoardElementsSortingKind.Stereotype);
         }).ContinueWith(
           (task) =>
           {
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 
           this.UpdateSortingKind(
             kanbanBoardPane,
-            ElementKanbanBoardElementsSortingKind.AlphaNumeric);
+            ElementKanbanBoardElementsSortingKind.Name);
         }).ContinueWith(
           (task) =>
           {

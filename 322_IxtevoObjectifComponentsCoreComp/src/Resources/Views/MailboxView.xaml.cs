@@ -137,9 +137,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
         /// </summary>
         private void Mail_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(CachedMailViewModel.ReceiveDateTime)
-                && e.PropertyName != nameof(CachedMailViewModel.Subject)
-                && e.PropertyName != nameof(CachedMailViewModel.From)
+            if (e.PropertyName != nameof(MailViewModel.ReceiveDateTime)
+                && e.PropertyName != nameof(MailViewModel.Subject)
+                && e.PropertyName != nameof(MailViewModel.From)
                )
             {
                 return;

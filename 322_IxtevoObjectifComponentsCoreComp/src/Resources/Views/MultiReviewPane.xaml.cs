@@ -2,7 +2,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 {
 	using CoreComponent.CoreViewModels;
 	using CoreComponent.CoreViewModels.Commands;
-	using CoreComponent.CoreViewModels.ViewModelEvents.CommandEvents;
 	using CoreComponent.CoreViewServices;
 	using RiaFramework.RiaViewModel;
 	using RiaFramework.RiaViewModel.Commands;
@@ -274,7 +273,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 					{
 						paneModel.SelectedReview.IsPaneContext = true;
 						paneModel.SelectedReview.SetParentViewModel(paneModel);
-						ViewModelFactory.AddViewModelInstanceToFactory(paneModel.SelectedReview);
+						ViewModelFactory.AddViewModelInstanceToFactory(paneModel.SelectedReview, true);
 					}
 
 					// True only when the command returned an editor for the selected review.
