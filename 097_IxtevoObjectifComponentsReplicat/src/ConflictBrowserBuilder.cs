@@ -15,6 +15,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Helpers;
+using ImportType = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportType;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 {
@@ -115,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                         {
                             var ownerConflictData = ownerConflictDatas.FirstOrDefault(cd => cd.HierarchicalEntityId == ownerHierarchicalId);
                             if (ownerConflictData != null
-                                && ownerConflictData.ConflictKind == ConflictKind.None
+                                && ownerConflictData.ConflictKind == ConflictKind.ChildChanged
                                 && setWrapperProperty)
                             {
                                 SetWrapperPropertyConflict(setWrapperProperty, ownerType, ownerConflictData);
@@ -140,7 +141,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                             {
                                 var ownerConflictData = ownerConflictDatas.FirstOrDefault(cd => cd.XmiId == xmiNumber && cd.HierarchicalEntityId == ownerHierarchicalId);
                                 if (ownerConflictData != null
-                                    && ownerConflictData.ConflictKind == ConflictKind.None
+                                    && ownerConflictData.ConflictKind == ConflictKind.ChildChanged
                                     && setWrapperProperty)
                                 {
                                     SetWrapperPropertyConflict(setWrapperProperty, ownerType, ownerConflictData);
@@ -424,13 +425,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             AccessKind requiredAccessKind;
             switch (contextConflictEntity.ConflictKind)
             {
-                case ConflictKind.Delete:
-                    requiredAccessKind = GetSpecialRequiredAccessKindForDeleteOrCreate(ConflictKind.Delete, instanceType, isElement, isTopLevelEntity, isParentCreated);
+                case ConflictKind.DeletedInSource:
+                    requiredAccessKind = GetSpecialRequiredAccessKindForDeleteOrCreate(ConflictKind.DeletedInSource, instanceType, isElement, isTopLevelEntity, isParentCreated);
                     break;
-                case ConflictKind.Create:
-                    requiredAccessKind = GetSpecialRequiredAccessKindForDeleteOrCreate(ConflictKind.Create, instanceType, isElement, isTopLevelEntity, isParentCreated);
+                case ConflictKind.DeletedInTarget:
+                    requiredAccessKind = GetSpecialRequiredAccessKindForDeleteOrCreate(ConflictKind.DeletedInTarget, instanceType, isElement, isTopLevelEntity, isParentCreated);
                     break;
-                case ConflictKind.Update:
+                case ConflictKind.Attribute:
                     requiredAccessKind = AccessKind.Write;
                     break;
                 default:
@@ -447,7 +448,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         {
             // Only Delete and Create reach this method from UpdateContextEntityRights. Any other
             // kind throws.
-            if (conflictKind != ConflictKind.Delete && conflictKind != ConflictKind.Create)
+            if (conflictKind != ConflictKind.DeletedInSource && conflictKind != ConflictKind.DeletedInTarget)
             {
                 throw new ArgumentException("Only delete or create conflicts are accepted.");
             }
@@ -470,7 +471,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 }
             }
 
-            return conflictKind == ConflictKind.Delete ? AccessKind.Delete : AccessKind.Create;
+            return conflictKind == ConflictKind.DeletedInSource ? AccessKind.Delete : AccessKind.Create;
         }
 
         private static void UpdateContextIsDisabledWithInsufficientRightsFlag(ConflictEntityViewData contextConflictEntity, bool requiresAccessCheck)
@@ -504,8 +505,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             // References are linked only between live, non-delete conflicts. Entries that are part
             // of several variants at once are excluded, because an XMI id alone cannot select
             // among them.
-            bool ConflictEntityFilterPredicate(ConflictEntityViewData ci) => ci.ConflictKind != ConflictKind.Delete && !ci.IsInvalid;
-            bool ConflictInformationFilterPredicate(ConflictInformation dc) => dc.ConflictKind != XmiImportConflictKind.Delete;
+            bool ConflictEntityFilterPredicate(ConflictEntityViewData ci) => ci.ConflictKind != ConflictKind.DeletedInSource && !ci.IsInvalid;
+            bool ConflictInformationFilterPredicate(ConflictInformation dc) => dc.ConflictKind != XmiImportConflictKind.DeletedInSource;
 
             var conflicts = GetConflictInformation(conflictInfos, ConflictInformationFilterPredicate);
             var conflictEntities = GetConflicts(allConflictEntities, ConflictEntityFilterPredicate);
@@ -567,7 +568,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 return null;
             }
 
-            if (processOnlyDeletedInTarget && conflictInfo.ConflictKind != XmiImportConflictKind.Create)
+            if (processOnlyDeletedInTarget && conflictInfo.ConflictKind != XmiImportConflictKind.DeletedInTarget)
             {
                 return null;
             }
@@ -579,7 +580,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             IEnumerable<ConflictInformation> conflictInfos,
             Dictionary<string, IList<ConflictEntityViewData>> conflictEntities)
         {
-            bool ConflictEntityFilterPredicate(ConflictEntityViewData cd) => cd.ConflictKind == ConflictKind.Delete && !cd.IsInvalid;
+            bool ConflictEntityFilterPredicate(ConflictEntityViewData cd) => cd.ConflictKind == ConflictKind.DeletedInSource && !cd.IsInvalid;
 
             bool ConflictInformationFilterPredicate(ConflictInformation ci) => !ci.IsAutomaticallyResolved && ci.HasResolvableInternalDeleteConflicts;
 
@@ -622,7 +623,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     // leaves this null, and the next line then throws.
                     var childConflictEntityViewData = conflictEntities
                         .SelectMany(kvp => kvp.Value)
-                        .FirstOrDefault(vd => vd.ConflictKind == ConflictKind.Delete && vd.Identifier.Id == conflictKey);
+                        .FirstOrDefault(vd => vd.ConflictKind == ConflictKind.DeletedInSource && vd.Identifier.Id == conflictKey);
 
                     // A child from another branch is always attached. A child in the same branch
                     // is attached only when its parent XMI id begins with the parent's, which
@@ -764,7 +765,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     || ownerType == typeof(IDomainDependency)
                     || ConflictEntityHelper.IsTypeOrSubTypeOf(ownerType, typeof(IDiagramElement)))
                 {
-                    ownerConflictData.ConflictKind = ConflictKind.Update;
+                    ownerConflictData.ConflictKind = ConflictKind.Attribute;
                 }
             }
         }
@@ -779,7 +780,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             ConflictEntityViewData conflictData;
             // Only non-creates with a numeric id are loaded from the database. Creates, and
             // entries whose id is not a long, are built from import data.
-            if (conflictInformation.ConflictKind != XmiImportConflictKind.Create && conflictInformation.EntityId is long entityId)
+            if (conflictInformation.ConflictKind != XmiImportConflictKind.DeletedInTarget && conflictInformation.EntityId is long entityId)
             {
                 // Get object from database
                 object entity = ConflictEntityHelper.LoadEntity(session, conflictInformation.EntityType, entityId);
@@ -875,7 +876,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             // Deferred query: it is evaluated again on each Contains and on LongCount against the
             // list given.
             manyToOneIds = subConflictEntities
-                    .Where(item => item.ConflictKind != ConflictKind.Create)
+                    .Where(item => item.ConflictKind != ConflictKind.DeletedInTarget)
                     .GroupBy(item => item.Identifier)
                     .Where(gr => gr.Count() > 1)
                     .Select(gr => gr.Key);
@@ -1117,7 +1118,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             if (conflictInfo == null)
             {
-                conflictData.ConflictKind = ConflictKind.None;
+                conflictData.ConflictKind = ConflictKind.ChildChanged;
             }
             else
             {
@@ -1151,7 +1152,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         {
             // A full import overwrites every live create and update. Deletes and unchanged entries
             // are never applied.
-            foreach (ConflictInformation conflict in context.EntitiesToMerge.Where(e => !e.IsAutomaticallyResolved && !e.IsInvalid && e.ConflictKind != XmiImportConflictKind.Delete && !(e.ConflictKind == XmiImportConflictKind.Unchanged)))
+            foreach (ConflictInformation conflict in context.EntitiesToMerge.Where(e => !e.IsAutomaticallyResolved && !e.IsInvalid && e.ConflictKind != XmiImportConflictKind.DeletedInSource && !(e.ConflictKind == XmiImportConflictKind.Unchanged)))
             {
                 conflict.OverrideTarget = true;
             }
@@ -1166,7 +1167,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         {
             foreach (ConflictEntityViewData data in conflictEntities)
             {
-                if (data.ConflictKind != ConflictKind.None)
+                if (data.ConflictKind != ConflictKind.ChildChanged)
                 {
                     bool isParentCreateConflict = false;
 
@@ -1175,7 +1176,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     {
                         // A create is imported unless explicitly unmarked, so null counts as yes.
                         // Other kinds need an explicit true.
-                        isParentCreateConflict = conflictInfo.ConflictKind == XmiImportConflictKind.Create;
+                        isParentCreateConflict = conflictInfo.ConflictKind == XmiImportConflictKind.DeletedInTarget;
                         if (isParentCreateConflict)
                         {
                             conflictInfo.OverrideTarget = data.IsMarkedForImport != false;
@@ -1194,7 +1195,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                             childConflictInfo.OverrideTarget = data.IsMarkedForImport == true;
 
                             // Make sure that force commit will change creates to updates
-                            if (isParentCreateConflict && !childConflictInfo.OverrideTarget && childConflictInfo.ConflictKind == XmiImportConflictKind.Create && IsDomainPropertyConflict(childConflictInfo.EntityType))
+                            if (isParentCreateConflict && !childConflictInfo.OverrideTarget && childConflictInfo.ConflictKind == XmiImportConflictKind.DeletedInTarget && IsDomainPropertyConflict(childConflictInfo.EntityType))
                             {
                                 childConflictInfo.ForceOverrideTargetOnParentImport = !childConflictInfo.IsInvalid;
                             }
@@ -1273,12 +1274,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         {
             switch (conflictKind)
             {
-                case XmiImportConflictKind.Delete:
-                    return ConflictKind.Delete;
-                case XmiImportConflictKind.Create:
-                    return ConflictKind.Create;
+                case XmiImportConflictKind.DeletedInSource:
+                    return ConflictKind.DeletedInSource;
+                case XmiImportConflictKind.DeletedInTarget:
+                    return ConflictKind.DeletedInTarget;
                 default:
-                    return ConflictKind.Update;
+                    return ConflictKind.Attribute;
             }
         }
 

@@ -159,8 +159,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             var ignoreAttributes = importer.GetAttributesToIgnoreByUpdate(entity, import.ImportContext);
 
-            // This is declared outside the loop and passed by ref. If TryGetValue does not assign
-            // it, the previous attribute's value carries over into the next comparison.
+            // This is declared outside the loop and passed as out, so TryGetValue sets it anew for
+            // each attribute.
             object importValue = null;
             foreach (var attribute in importer.GetAttributes(conflictInfo.Attributes, import.ImportContext))
             {
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     continue;
                 }
                 
-                importer.TryGetValue(attribute.Key, attribute.Value, import.ImportContext, ref importValue);
+                importer.TryGetValue(attribute.Key, attribute.Value, import.ImportContext, out importValue);
 
                 var propertyInfo = GetPropertyInfo(entity, attribute.Key);
                 // Imported attributes with no matching property on the entity type cannot be
@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             string targetPropertyName;
             // A deleted property has no imported PropertyName attribute, so its name is looked up
             // from the stored property whose Id equals the conflict's EntityId.
-            if (conflictInfo.ConflictKind == XmiImportConflictKind.Deletion)
+            if (conflictInfo.ConflictKind == XmiImportConflictKind.DeletedInSource)
             {
                 if (entity == null || !TryGetPropertyName(element, conflictInfo.EntityId, out targetPropertyName))
                 {
@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             var sourceValue = targetPropertyInfo.GetValue(conflictEntity, null);
             IElement sourceElement = null;
             if (sourceValue != null)
-                sourceValue.TryCastToIElement(ref sourceElement);
+                sourceValue.TryCastToIElement(out sourceElement);
             // The stored side is compared by element name. A value that is not an IElement counts
             // as null.
             var sourceWrapperValue = sourceElement != null ? sourceElement.Name : null;
@@ -422,7 +422,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             foreach (var valueAttribute in valueAttributes)
             {
                 var cda = new ConflictEntityAttributeViewData { Name = targetPropertyInfo.Name };
-                importer.TryGetValue(valueAttribute.Key, valueAttribute.Value, import.ImportContext, ref importValue);
+                importer.TryGetValue(valueAttribute.Key, valueAttribute.Value, import.ImportContext, out importValue);
 
                 var persistedValue = targetPropertyInfo.GetValue(conflictEntity, null);
 
@@ -450,7 +450,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             if (value is bool)
             {
                 var boolValue = (bool) value;
-                returnValue.PropertyTypeKind = PropertyTypeKind.Bool;
+                returnValue.PropertyTypeKind = PropertyTypeKind.Boolean;
                 returnValue.ValueAsBool = boolValue;
             }
             else if (value is DateTime)
@@ -480,10 +480,10 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                             switch (byteArrayFormat)
                             {
                                 case ByteArrayFormat.Image:
-                                    returnValue.PropertyTypeKind = PropertyTypeKind.Image;
+                                    returnValue.PropertyTypeKind = PropertyTypeKind.Picture;
                                     returnValue.ValueAsByteArray = byteArrayValue;
                                     break;
-                                case ByteArrayFormat.StreamBased:
+                                case ByteArrayFormat.Document:
                                     returnValue.PropertyTypeKind = PropertyTypeKind.ByteArray;
                                     returnValue.ValueAsByteArray = byteArrayValue;
                                     break;
@@ -508,7 +508,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     // RTF content always begins with the "{\rtf" control word, so a string value
                     // with that prefix is reported as Rtf and shown as rich text; any other value,
                     // including numbers and enums, is reported as String through ToString().
-                    returnValue.PropertyTypeKind = stringValue.StartsWith(@"{\rtf") ? PropertyTypeKind.Rtf : PropertyTypeKind.String;
+                    returnValue.PropertyTypeKind = stringValue.StartsWith(@"{\rtf") ? PropertyTypeKind.RichText : PropertyTypeKind.Text;
                     returnValue.ValueAsString = stringValue;
                 }
             }

@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
@@ -13,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using RevisionPointExtension = Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.RevisionPointExtension;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 {
@@ -209,7 +211,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             // Only an export/import of type XmiCompare is answered here. Other import types return
             // null even when a conflict matched.
-            if (context.ImportContext.Configuration.ImportType != Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportType.XmiCompare)
+            if (context.ImportContext.Configuration.ImportType != Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportType.Compare)
             {
                 return null;
             }
@@ -223,7 +225,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             var targetEntity = EntityService.QueryEntity<TEntityType>(
                 session,
-                conflictInfo.EntityId);
+                (long)conflictInfo.EntityId);
 
             if (sourceEntity == null || targetEntity == null)
             {

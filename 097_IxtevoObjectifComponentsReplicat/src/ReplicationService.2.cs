@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                     }
 
                     _logger.Info("Revision compare : exporting entity to compare...");
-                    var secondResult = ExportElement(session, contextEntity, null, filter, ExportType.Xmi) as ExportPackagesDialogData;
+                    var secondResult = ExportElement(session, contextEntity, null, filter, ExportType.RevisionCompare) as ExportPackagesDialogData;
                     _logger.Info("Revision compare : exporting entity to compare finished");
 
                     if (secondResult == null)
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
         public ViewData ShowDifferencesFromXmiToProject(RiaSession session, object contextEntity, ImportProjectDialogData inputViewData, IEnumerable<Filter> filter)
         {
-            ExportImportRightsHelper.VerifyExportImportRights(session, contextEntity, ExportImportRights.Import);
+            ExportImportRightsHelper.VerifyExportImportRights(session, contextEntity, ExportImportRights.SxmiImport);
             ConflictBrowserViewData conflictBrowserViewData = null;
 
             bool deleteFileAfterDelayedProcessing = false;
@@ -253,11 +253,11 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
                     // OwnerUuid must parse as a Guid, or Guid.Parse throws a FormatException.
                     var ownerUuidForConflictBrowser = new List<Guid> { Guid.Parse(xmiFileProjectInfo.OwnerUuid) };
-                    var containingUuidToContainerVariantMap = this.InitOriginalToVariantMap(xmiFileProjectInfo.Uuid, contextProject);
+                    var containingUuidToContainerVariantMap = InitOriginalToVariantMap(xmiFileProjectInfo.Uuid, contextProject);
 
                     var conflictList = exportImport.FindDifferenceFromXmiToProject(encryptedInputStream, rootOrganizationId, contextProject, importType, importInSameProject, session, ownerUuidForConflictBrowser, containingUuidToContainerVariantMap, false, false);
 
-                    conflictBrowserViewData = this.InitConflictBrowserViewData(session, exportImport, conflictList, inputViewData.FilePath, ref deleteFileAfterDelayedProcessing);
+                    conflictBrowserViewData = InitConflictBrowserViewData(session, exportImport, conflictList, inputViewData.FilePath, ref deleteFileAfterDelayedProcessing);
                 }
                 finally
                 {
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         /// </summary>
         private void AssertXmiFileConsistencyForShowDifferencesFromXmiToProject(RiaSession riaSession, XmiFileProjectInfo xmiFileProjectInfo, ImportType importType)
         {
-            if (importType != ImportType.SwitchToDatabase)
+            if (importType != ImportType.MigrateMerge)
             {
                 return;
             }
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         /// </summary>
         private void AssertXmiFileSchemaVersionForFindDifferenceFromXmiToMigratedProject(RiaSession riaSession, XmiFileProjectInfo xmiFileProjectInfo, ImportType importType)
         {
-            if (importType != ImportType.SwitchToDatabase)
+            if (importType != ImportType.MigrateMerge)
             {
                 return;
             }
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             }
 
             // Project is migrated and MigrationGuids are equal
-            if (xmiFileProjectInfo.MigrationGuid == contextProject.MigrationGuid)
+            if (xmiFileProjectInfo.MigrationGuid == contextProject.MigrationGuid.ToString())
             {
                 importInSameProject = true;
                 return importType;
@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             // Otherwise it is an merge of migrated data from different migrations
             importInSameProject = false;
-            importType = ImportType.SwitchToDatabase;
+            importType = ImportType.MigrateMerge;
             return importType;
         }
 

@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             _logger.Info("CreateVariant: exporting.");
             // Export must finish writing the temp file before import reads it back. Created this
             // way, the variant is an export and re-import of the original subtree.
-            ExportVariantOriginalEntities(session, project, contextList, tempFilePath, ExportType.XMI);
+            ExportVariantOriginalEntities(session, project, contextList, tempFilePath, ExportType.Variant);
             _logger.Info("CreateVariant: exporting... finished.");
 
             _logger.Info("CreateVariant: importing.");
@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             _logger.Info("ShowDifferencesFromOriginalToVariant: exporting.");
             // The original is exported, and the differences are then computed from that export
             // against the live variant.
-            ExportVariantOriginalEntities(session, project, new List<IElement>() { originalEntity }, tempFilePath, ExportType.XMI);
+            ExportVariantOriginalEntities(session, project, new List<IElement>() { originalEntity }, tempFilePath, ExportType.Variant);
             _logger.Info("ShowDifferencesFromOriginalToVariant: exporting... finished.");
 
             _logger.Info("ShowDifferencesFromOriginalToVariant: calculating differences.");
@@ -395,7 +395,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             // is returned.
             if (entity != null)
             {
-                ExportVariantOriginalEntities(session, project, new List<IElement>() { project }, tempFilePath, ExportType.PMS);
+                ExportVariantOriginalEntities(session, project, new List<IElement>() { project }, tempFilePath, ExportType.MergeFromTemplate);
             }
             else if (revision != null)
             {
@@ -462,7 +462,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             _logger.Info("ShowDifferencesFromVariantToOriginal: exporting.");
             // The variant is exported here, the reverse of the other comparisons. The differences
             // are computed against the original.
-            ExportVariantOriginalEntities(session, project, new List<IElement>() { variantEntity }, tempFilePath, ExportType.XMI);
+            ExportVariantOriginalEntities(session, project, new List<IElement>() { variantEntity }, tempFilePath, ExportType.Variant);
             _logger.Info("ShowDifferencesFromVariantToOriginal: exporting... finished.");
 
             _logger.Info("ShowDifferencesFromVariantToOriginal: calculating differences.");
@@ -511,7 +511,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             _logger.Info("ShowDifferencesFromOriginalToContextVariant: exporting.");
             // The original is exported and compared with the context variant, using the same flags
             // as ShowDifferencesFromOriginalToVariant.
-            ExportVariantOriginalEntities(session, project, new List<IElement>() { originalEntity }, tempFilePath, ExportType.XMI);
+            ExportVariantOriginalEntities(session, project, new List<IElement>() { originalEntity }, tempFilePath, ExportType.Variant);
             _logger.Info("ShowDifferencesFromOriginalToContextVariant: exporting... finished.");
 
             _logger.Info("ShowDifferencesFromOriginalToContextVariant: calculating differences.");
@@ -561,7 +561,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             {
                 // When a template project is selected, that project itself is exported, not the
                 // context project.
-                ExportVariantOriginalEntities(session, entity, new List<IElement>() { entity }, tempFilePath, ExportType.PMS);
+                ExportVariantOriginalEntities(session, entity, new List<IElement>() { entity }, tempFilePath, ExportType.MergeFromTemplate);
             }
             else if (revision != null)
             {

@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 }
 
                 var exportInfo = new EntitiesExportImport.XmiExportInfo(project.Id, topmostOrganizationId,
-                    ExportImportBaseComponent.XmiExportImport.Enumerations.ExportContextKind.InternalContext,
+                    ExportImportBaseComponent.XmiExportImport.Enumerations.ExportContextKind.Project,
                     entitiesToExportFully);
 
                 import.ExportPartialProjectAsXmi(session, exportInfo, fileStream, revisionsEnabled,
@@ -333,8 +333,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
         private bool CheckForFullOrganization(Stream inputStream, bool verifyExportKind)
         {
-            EntitiesExportImport.Data.XmiFileOrganizationInfo fileBasedOrganizationInfo;
-            EntitiesExportImport.EntitiesExportImport.ScanXmiForOrganization(inputStream, verifyExportKind, out fileBasedOrganizationInfo);
+            EntitiesExportImport.Data.XmiFileOrganizationInfo fileBasedOrganizationInfo = null;
+            EntitiesExportImport.EntitiesExportImport.ScanXmiForOrganization(inputStream, verifyExportKind, ref fileBasedOrganizationInfo);
             return (!string.IsNullOrEmpty(fileBasedOrganizationInfo.Uuid) && !string.IsNullOrEmpty(fileBasedOrganizationInfo.OwnerUuid));
         }
 

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         /// Wrapped entities are unwrapped to their instance. A result of the wrong type comes back
         /// as null instead of throwing.
         /// </summary>
-        private static T GetEntity<T>(RiaSession session, EntityId contextEntityId) where T : class, IElement
+        private static T GetEntity<T>(RiaSession session, EntityId contextEntityId) where T : IElement
         {
             if (session == null)
             {
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 {
                     throw new Exception(string.Format("Export couldn't be performed, because top most Organization of Project '{0}' doesn't exist.", projectEntity.Name));
                 }
-                if (exportType == ExportType.Replicate)
+                if (exportType == ExportType.Variant)
                 {
                     // The hierarchy access check runs only for replication exports. Other export
                     // types skip it.

@@ -51,8 +51,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         return (ViewData) null;
       // Variant-original exports skip the export right check here, as they are part of variant
       // handling rather than a user export.
-      if (exportType != ExportType.VariantOriginal)
-        ExportImportRightsHelper.VerifyExportImportRights(session, contextEntity, ExportImportRights.Export);
+      if (exportType != ExportType.Variant)
+        ExportImportRightsHelper.VerifyExportImportRights(session, contextEntity, ExportImportRights.SxmiExport);
       var contextKind = ExportContextKind.Project;
       Organization organization = (Organization) null;
       // Without a project in the session, the export runs in the context of the session
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         // element's hierarchy.
         entityIdToTypeMap.Add(exportElement.Id, exportElement.GetType());
         // Only standard exports are written to the audit log.
-        if (exportType == ExportType.Standard)
+        if (exportType == ExportType.Default)
           this.LogExportAction(session, (IElement) project ?? (IElement) organization, exportElement, (IList<IElement>) null);
         if (project != null)
           ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfProjectEntitiesToExport(session, project, (IList<IElement>) new List<IElement>()
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         XmiExportInfo exportInfo = new XmiExportInfo(project != null ? ((IElement) project).Id : ((IElement) organization).Id, (object) ((IElement) GetTopMostOrganization(session)).Id, contextKind, entityIdToTypeMap);
         // Project-specific export content is requested only for standard exports from within a
         // project.
-        entitiesExportImport.ExportPartialProjectAsXmi(session, exportInfo, (Stream) importEncryptedStream, false, -1L, exportType, project != (IElement) null && exportType == ExportType.Standard, (EntityDuplicationExportInfo) null);
+        entitiesExportImport.ExportPartialProjectAsXmi(session, exportInfo, (Stream) importEncryptedStream, false, -1L, exportType, project != (IElement) null && exportType == ExportType.Default, (EntityDuplicationExportInfo) null);
       }
       finally
       {
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
     private static bool CheckRequiredElementRight(
       RiaSession session,
       IElement elementToCheck,
-      AccessKind requiredAccessKind)
+      AccessKind requiredAccessKind = AccessKind.Create)
     {
       AccessKind existingAccessKind;
       return ReplicationService.CheckRequiredElementRight(session, elementToCheck, requiredAccessKind, out existingAccessKind);
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       ReplicationService.ExportOrganizationVariantOriginalEntities(session, organizationTemplate, (IList<IElement>) new List<IElement>()
       {
         (IElement) organizationTemplate
-      }, tempFileName, ExportType.VariantDifferenceToOriginal);
+      }, tempFileName, ExportType.MergeFromTemplate);
       this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: exporting... finished.");
       this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: calculating differences.");
       ViewData viewData = ShowDifferencesFromXmiToVariant(session, contextOrganization, (IElement) organizationTemplate, (IElement) contextOrganization, tempFileName, false, false);
@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       Organization organizationEntity,
       IList<IElement> originalEntities,
       string xmiFilePath,
-      ExportType exportType = ExportType.Standard)
+      ExportType exportType = ExportType.Default)
     {
       IList<long> childOrganizationIds = organizationEntity.GetChildOrganizationIds(session.GetNHibernateSession());
       bool hasCreateRevisionData = session.TryGetExtendedSessionData<CreateRevisionExtendedSessionData>(CreateRevisionExtendedSessionData.SESSION_DATA_KEY_CREATE_REVISION, out CreateRevisionExtendedSessionData _);

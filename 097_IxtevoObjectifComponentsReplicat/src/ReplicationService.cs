@@ -22,12 +22,10 @@ using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Dialogs;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using log4net;
 using System.IO;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessStrategies.Abstractions.Entities.Executors.Request;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 {
@@ -42,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_IMPORT = ExportImportRights.SxmiImport;
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_XMI_EXPORT = ExportImportRights.XmiExport;
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_PROCESS_COMPONENTS = ExportImportRights.ProcessComponentsTemplate;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_PROCESS_COMPONENTS = ExportImportRights.ImportProcessComponentsFromCatalog;
 
         #region IModelService Members
 
@@ -255,7 +253,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
         public ViewData QueryBrowserForElementGroupCriterion(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            return ViewDataServiceFactory.QueryViewData<SelectStereoTypesDialogData>(session, session.GetProject(), (long)SelectReference.Both, filter);
+            return ViewDataServiceFactory.QueryViewData<SelectStereoTypesDialogData>(session, session.GetProject(), (int)SelectReference.Both, filter);
         }
 
         #region private
@@ -280,7 +278,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
         public ViewData ExportElement(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            return ExportElement(session, contextEntity, inputViewDatas, filter, ExportType.Normal);
+            return ExportElement(session, contextEntity, inputViewDatas, filter, ExportType.Default);
         }
 
         public ViewData ExportElementGroup(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
@@ -311,15 +309,66 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfProjectEntitiesToExport(session, project, allElementsToExport);
 
                 XmiExportInfo exportInfo = new XmiExportInfo(project.Id, GetTopMostOrganization(session).Id,
-                    ExportContextKind.SelectedElements, entitiesToExportFullyDictionary);
+                    ExportContextKind.Project, entitiesToExportFullyDictionary);
 
-                entitiesExportImport.ExportPartialProjectAsXmi(session, exportInfo, stream, false, -1, ExportType.Normal, true, null);
+                entitiesExportImport.ExportPartialProjectAsXmi(session, exportInfo, stream, false, -1, ExportType.Default, true, null);
             }
 
             return new ExportPackagesDialogData
             {
                 FilePath = tempXmiFile
             };
+        }
+
+        /// <summary>
+        /// Adds the given elements to the element group as its items. Each must meet one of the
+        /// group's criteria (its stereotype is the criterion's or derives from it); if any does
+        /// not, none is added and the message names those that do not. An element the group
+        /// holds already is not added again.
+        /// </summary>
+        public ViewData CheckNewReferencesForElementGroup(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        {
+            var elementGroup = contextEntity as ElementGroup;
+            if (elementGroup == null)
+            {
+                throw new ArgumentException("Context entity is not an element group.", "contextEntity");
+            }
+
+            var elements = inputViewDatas
+                .Select(viewData => EntityService.QueryEntity(session, viewData.EntityId))
+                .Select(entity => entity is AbstractDomainEntityWrapper wrapper ? wrapper.GetInstance() : entity)
+                .OfType<IElement>()
+                .ToList();
+
+            var criteria = elementGroup.ElementGroupCriteria;
+            var invalidElements = criteria.Any()
+                ? elements.Where(element => !criteria.Any(criterion => IsOfStereoTypeOrSubStereoType(element.StereoType, criterion.StereoType))).ToList()
+                : new List<IElement>();
+            if (invalidElements.Any())
+            {
+                throw new Exception("_MESSAGE_|ElementGroup_Exception_SelectedElementsDoNotSatisfyCriteria|" + string.Join(",", invalidElements.Select(element => element.Name)));
+            }
+
+            foreach (var element in elements.Where(element => elementGroup.GroupItems.All(item => !Equals(item.GroupItemTarget, element))))
+            {
+                var groupItem = new ElementGroupItem { GroupItemTarget = element };
+                elementGroup.AddItemToGroupItems(groupItem);
+                session.SaveOrUpdate(groupItem);
+            }
+
+            return null;
+        }
+
+        private static bool IsOfStereoTypeOrSubStereoType(IStereoType stereoType, IStereoType criterionStereoType)
+        {
+            for (var current = stereoType; current != null; current = current.SuperStereotype)
+            {
+                if (Equals(current, criterionStereoType))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public ViewData ExportOrganization(RiaSession session, object contextEntity, ExportOrganizationDialogData inputViewData, IEnumerable<Filter> filter)

@@ -98,6 +98,24 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         CreateNewVersion,
 
-        CreateTransactionScope
+        CreateTransactionScope,
+
+        SystemMerge,
+
+        GenerationAutobaseline,
+
+        GenerationPartaccess,
+
+        GenerationVaultaccess,
+
+        ProductOrUseCaseLibrary,
+
+        NetxObjectivProjectDump,
+
+        ProductVariant,
+
+        System,
+
+        VariantInProject
     }
 }

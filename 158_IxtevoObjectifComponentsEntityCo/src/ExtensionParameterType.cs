@@ -7,6 +7,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Number,
         Secret,
         Element,
-        File
+        File,
+        Smart
     }
 }

@@ -10,6 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Inline,
         MicroClient,
         UseFormExecutionKindFlagOfClient,
-        Navigate
+        Navigate,
+        Script
     }
 }

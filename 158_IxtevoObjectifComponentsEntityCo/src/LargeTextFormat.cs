@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Undefined,
         RTF,
         XML,
-        PlainText
+        PlainText,
+        Xhtml
     }
 }

@@ -10,6 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         External,
         Finalization,
         Amendment,
-        Pattern
+        Pattern,
+        RecursiveRefinement
     }
 }

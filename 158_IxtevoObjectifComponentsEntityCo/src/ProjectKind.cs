@@ -7,6 +7,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Tutorial,
         Simulated,
         None,
-        CommonLibrary
+        CommonLibrary,
+        ADMIN_PROJECT
     }
 }

@@ -181,6 +181,36 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 
         PTT_TEXTPROPERTY,
 
-        PTT_CONTEXTRELATEDREPLACEABLEPLACEHOLDERPROPERTY
+        PTT_CONTEXTRELATEDREPLACEABLEPLACEHOLDERPROPERTY,
+
+        FloatString,
+
+        Attribute,
+
+        Attribute2,
+
+        Attribute3,
+
+        Structured,
+
+        StructuredValue,
+
+        StructuredList,
+
+        Password,
+
+        RuntimeInformation,
+
+        Unit,
+
+        UnitList,
+
+        Int64,
+
+        Time,
+
+        EntityId,
+
+        ComplexEnumXml
     }
 }

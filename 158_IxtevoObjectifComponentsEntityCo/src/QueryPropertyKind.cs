@@ -16,6 +16,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A property of an extension point; its conditions add no SQL where fragment.
         /// </summary>
-        ExtensionPoint
+        ExtensionPoint,
+
+        Assigned
     }
 }

@@ -35,5 +35,8 @@ namespace Ixtevo.RiaFramework.RiaServices
         Server = 0x40,
         OnSystemCreation = SaveEntity,
         OnSystemModification = SaveEntity | DeleteEntity,
+        OnCommit = SaveEntity | DeleteEntity,
+        AutoRevision = SaveEntity | DeleteEntity,
+        UseCaseReference = DeleteEntity | SaveEntity | UpdateEntityProperty,
     }
 }

@@ -535,8 +535,10 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         /// <summary>
         /// The view data of the request's view data id at the request's depth (a tree query
-        /// request's read by its query, context view data and revision point), with the request's
-        /// instance id; null when its entity no longer exists.
+        /// request's read by its query, context view data and revision point; a query data
+        /// request's, where its query loads sub trees, by the query service from its query and
+        /// dynamic query context), with the request's instance id; null when its entity no longer
+        /// exists.
         /// </summary>
         private static QueryRequestResult Query(RiaSession session, QueryRequest request)
         {
@@ -561,8 +563,14 @@ namespace Ixtevo.RiaFramework.RiaServices
                 // The sub tree the client has loaded is read again as a whole.
                 depth = Math.Max(depth, SubTreeDepth(request.SubTreeRequest));
             }
+            var queryService = queryDataServiceRequest == null ? null : KnownTypes.GetImplementations(typeof(IQueryService)).Where(t => t.GetConstructor(Type.EmptyTypes) != null).Select(t => (IQueryService)Activator.CreateInstance(t)).FirstOrDefault();
+            var queryContext = queryService == null ? null : queryService.GetQueryContext(session, queryDataServiceRequest.QueryId);
             var viewData = treeQueryDataServiceRequest != null
                 ? TreeQueryServiceFactory.QueryViewData(session, request.ViewDataId, treeQueryDataServiceRequest.QueryId, depth, GetFilter(request.Filter), treeQueryDataServiceRequest.ContextViewData, treeQueryDataServiceRequest.RevisionPointId)
+                : queryContext != null && queryService.SupportsSubTreeRefresh(session, queryContext)
+                ? (request.SubTreeRequest != null
+                    ? queryService.LoadSubTree(session, queryContext, queryDataServiceRequest.DynamicQueryContextEntityId, request.SubTreeRequest)
+                    : queryService.LoadSubTree(session, queryContext, queryDataServiceRequest.DynamicQueryContextEntityId, request.ViewDataId, depth))
                 : ViewDataServiceFactory.QueryViewData(session, request.ViewDataId, depth, GetFilter(request.Filter));
             var result = new QueryRequestResult { Messages = new List<string>(), MovedAndRemovedViewDataIdsFromRequestContext = new List<ViewDataInstanceId>() };
             if (viewData == null)

@@ -31,5 +31,28 @@ namespace Ixtevo.RiaFramework.RiaServices
                 throw new InsufficientAccessRightsException(AccessKind.Create, ownerId.ElementAccessKind);
             }
         }
+
+        /// <summary>
+        /// A view data is updated onto its entity: the session must hold Write access on the entity
+        /// (as its entity id, read in this session, carries it). A new view data, or one whose
+        /// entity no longer exists (the update then fails on its own), has nothing to check.
+        /// </summary>
+        public static void AssertHasWriteAccessKind(this ViewData viewData, RiaSession session)
+        {
+            if (viewData == null || viewData.EntityId == null)
+            {
+                return;
+            }
+            var entity = EntityService.QueryEntity(session, viewData.EntityId);
+            if (entity == null)
+            {
+                return;
+            }
+            var entityId = EntityService.GetEntityId(session, entity);
+            if (!entityId.HasWriteAccessKind())
+            {
+                throw new InsufficientAccessRightsException(AccessKind.Write, entityId.ElementAccessKind);
+            }
+        }
     }
 }

@@ -487,6 +487,164 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
         /// <summary>
+        /// Compares a project export with the given project without changing it: the file's
+        /// project (mapped in originalToVariantMap to the project it is merged into) is merged in
+        /// check mode, and the conflicts found are returned and kept in the import context.
+        /// </summary>
+        public IList<ConflictInformation> FindDifferenceFromXmiToProject(Stream stream, object topmostOrganizationId, Project contextProject,
+            ImportType importType, bool importInSameProject, RiaSession session, IList<Guid> ownerUuids,
+            IDictionary<string, KeyValuePair<object, object>> originalToVariantMap, bool isVariantInProject, bool generateCuid)
+        {
+            var configuration = StartComparison(ownerUuids, originalToVariantMap, isVariantInProject, generateCuid);
+            configuration.ImportType = importType;
+            configuration.ImportMode = ImportMode.CheckOnlyMergeIntoVariant;
+            configuration.MergeContext = VariantMergeContext.Project;
+            configuration.IsSameContext = importInSameProject;
+            return FindDifference(stream, contextProject.Id, session);
+        }
+
+        /// <summary>
+        /// Compares an export of originals with their variants in the given project or
+        /// organization (the variant each original is merged into is mapped in originalToVariantMap)
+        /// without changing them; returns the conflicts found.
+        /// </summary>
+        public IList<ConflictInformation> FindDifferenceFromXmiToVariant(Stream stream, object topmostOrganizationId, IElement contextProjectOrOrganization,
+            RiaSession session, IList<Guid> ownerUuids, IDictionary<string, KeyValuePair<object, object>> originalToVariantMap,
+            bool isVariantInProject, bool generateCuid)
+        {
+            var configuration = StartComparison(ownerUuids, originalToVariantMap, isVariantInProject, generateCuid);
+            configuration.ImportType = ImportType.MergeVariant;
+            configuration.ImportMode = ImportMode.CheckOnlyMergeIntoVariant;
+            configuration.MergeContext = contextProjectOrOrganization is Organization ? VariantMergeContext.Organization : VariantMergeContext.Project;
+            return FindDifference(stream, contextProjectOrOrganization.Id, session);
+        }
+
+        /// <summary>
+        /// Compares an export of variants with their originals in the given project (the original
+        /// each variant is merged into is mapped in variantToOriginalMap) without changing them;
+        /// returns the conflicts found.
+        /// </summary>
+        public IList<ConflictInformation> FindDifferenceFromXmiToOriginal(Stream stream, object topmostOrganizationId, Project contextProject,
+            bool isSameContext, RiaSession session, IList<Guid> ownerUuids, IDictionary<string, KeyValuePair<object, object>> variantToOriginalMap,
+            bool isVariantInProject, bool generateCuid)
+        {
+            var configuration = StartComparison(ownerUuids, variantToOriginalMap, isVariantInProject, generateCuid);
+            configuration.ImportType = ImportType.MergeVariant;
+            configuration.ImportMode = ImportMode.CheckOnlyMergeFromVariant;
+            configuration.MergeContext = VariantMergeContext.Project;
+            configuration.IsSameContext = isSameContext;
+            return FindDifference(stream, contextProject.Id, session);
+        }
+
+        /// <summary>
+        /// Merges the export compared before (by FindDifferenceFromXmiToProject or
+        /// FindDifferenceFromXmiToVariant) into the variants: the conflicts marked OverrideTarget
+        /// are applied.
+        /// </summary>
+        public void UpdateVariantFromXmiStream(Stream stream, object topmostOrganizationId, object systemId, RiaSession session)
+        {
+            UpdateFromComparison(stream, ImportMode.MergeIntoVariant, systemId, session);
+        }
+
+        /// <summary>
+        /// Merges the export compared before by FindDifferenceFromXmiToOriginal into the originals:
+        /// the conflicts marked OverrideTarget are applied.
+        /// </summary>
+        public void UpdateOriginalFromXmiStream(Stream stream, object topmostOrganizationId, object systemId, RiaSession session)
+        {
+            UpdateFromComparison(stream, ImportMode.MergeFromVariant, systemId, session);
+        }
+
+        /// <summary>
+        /// Creates variants of the exported originals: each original whose owner is one of
+        /// originalOwnerUuids is created again under the owner mapped to its uuid, named as mapped
+        /// (the save action gets the new entity and its name before it is saved).
+        /// </summary>
+        public void ApplyCreateVariant(Stream stream, object topmostOrganizationId, object contextId, RiaSession session,
+            IList<Guid> originalOwnerUuids, IDictionary<string, object> originalToOwnerMap, IDictionary<string, string> variantToNameMap,
+            Action<object, string> variantEntitySaveAction)
+        {
+            var configuration = Configuration;
+            configuration.ImportType = ImportType.CreateVariant;
+            configuration.ImportMode = ImportMode.CreateVariant;
+            ImportContext.VariantOriginalParentEntities = originalOwnerUuids;
+            ImportContext.OriginalVariantEntityToOwnerMapping = originalToOwnerMap;
+            ImportContext.VariantOriginalEntityToNameMapping = variantToNameMap;
+            ImportContext.VariantEntitySaveAction = variantEntitySaveAction;
+            ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(contextId));
+            ReadXmi(stream, session);
+        }
+
+        /// <summary>
+        /// A new import context for a comparison: conflicts are resolved by the user. The entities
+        /// of the map (the one merged into, and its owner) are handed to the importers as variant
+        /// entity information.
+        /// </summary>
+        private ImportConfiguration StartComparison(IList<Guid> ownerUuids, IDictionary<string, KeyValuePair<object, object>> sourceToTargetMap,
+            bool isVariantInProject, bool generateCuid)
+        {
+            ImportContext = new ImportContext { Configuration = new ImportConfiguration(generateCuid) };
+            var configuration = ImportContext.Configuration;
+            configuration.ConflictResolutionMode = ConflictResolutionMode.Manual;
+            configuration.IsVariantInProject = isVariantInProject;
+            ImportContext.VariantOriginalParentEntities = ownerUuids;
+            foreach (var pair in sourceToTargetMap)
+            {
+                ImportContext.VariantSourceToTargetOwnerPair[pair.Key] = new KeyValuePair<object, object>(
+                    ToVariantEntityInformation(pair.Value.Key), ToVariantEntityInformation(pair.Value.Value));
+            }
+            return configuration;
+        }
+
+        private static VariantEntityInformation ToVariantEntityInformation(object entity)
+        {
+            if (entity == null)
+            {
+                return null;
+            }
+            var element = entity as IElement;
+            return new VariantEntityInformation
+            {
+                Entity = entity,
+                HierarchicalEntityId = element == null ? null : string.Format("{0},", element.Id),
+                HierarchicalEntityTypeId = string.Format("{0},", entity.GetType().FullName),
+                HierarchicalOwnerId = string.Empty
+            };
+        }
+
+        private IList<ConflictInformation> FindDifference(Stream stream, long contextId, RiaSession session)
+        {
+            ImportContext.AddContextProjectOrOrganization(contextId);
+            ReadXmi(stream, session);
+            return ImportContext.EntitiesToMerge;
+        }
+
+        /// <summary>
+        /// The comparison's context is kept (its conflicts carry the user's choices); its variant
+        /// entities are read again in this session.
+        /// </summary>
+        private void UpdateFromComparison(Stream stream, ImportMode importMode, object systemId, RiaSession session)
+        {
+            Configuration.ImportMode = importMode;
+            foreach (var pair in ImportContext.VariantSourceToTargetOwnerPair.Values)
+            {
+                Reload(session, pair.Key as VariantEntityInformation);
+                Reload(session, pair.Value as VariantEntityInformation);
+            }
+            ImportContext.AddContextProjectOrOrganization(Convert.ToInt64(systemId));
+            ReadXmi(stream, session);
+        }
+
+        private static void Reload(RiaSession session, VariantEntityInformation info)
+        {
+            var element = info == null ? null : info.Entity as IElement;
+            if (element != null)
+            {
+                info.Entity = session.QueryEntity<IElement>(element.Id);
+            }
+        }
+
+        /// <summary>
         /// Creates a new organization from an organization export under the parent named in the
         /// creation info, renames it as given and runs the after-import action.
         /// </summary>
@@ -545,7 +703,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         /// <summary>
         /// Reads the header into the context, then hands each top-level entity element to the
-        /// importer of its type: created, or merged into the entity it matches when merging.
+        /// importer of its type: created, or merged into the entity it matches when merging,
+        /// comparing or creating variants.
         /// </summary>
         private void ReadXmi(Stream stream, RiaSession session)
         {
@@ -583,7 +742,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                         {
                             entityReader.Read();
                             object entity;
-                            if (configuration.ImportMode == ImportMode.Merge && importer.TryGetEntity(entityReader, context, out entity) && entity != null)
+                            if ((configuration.ImportMode == ImportMode.Merge || configuration.ImportMode.IsImportInVariantMode() || configuration.ImportMode.IsImportInCheckMode())
+                                && importer.TryGetEntity(entityReader, context, out entity) && entity != null)
                             {
                                 importer.MergeEntityFromElement(context.NHibernateSession.GetIdentifier(entity), null, null, entityReader, context);
                             }

@@ -445,6 +445,67 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.He
         #region DiffServer
 
         /// <summary>
+        /// Names an entity that exists in the database through the overload below that fits its
+        /// type; a domain dependency of a view group reference item is named as that item. False
+        /// when no overload fits or the one that fits finds no name.
+        /// </summary>
+        internal static bool GetSpecialEntityName(Ixtevo.RiaFramework.RiaServices.RiaSession session, object entity, out string name, out string nameLocalizationKey, out EntityComponent.Entities.IStereoType redirectedStereoType)
+        {
+            name = string.Empty;
+            nameLocalizationKey = string.Empty;
+            redirectedStereoType = null;
+            switch (entity)
+            {
+                case EntityComponent.Entities.WorkingWeekday workingWeekday:
+                    return GetSpecialEntityName(workingWeekday, ref name);
+                case EntityComponent.Entities.ControlFlow controlFlow:
+                    return GetSpecialEntityName(controlFlow, ref name);
+                case EntityComponent.Entities.PatternElementConfiguration patternElementConfiguration:
+                    return GetSpecialEntityName(patternElementConfiguration, ref name);
+                case EntityComponent.Entities.IDiagramElement diagramElement:
+                    return GetSpecialEntityName(diagramElement, ref name);
+                case EntityComponent.Entities.QueryInstanceContextElement queryInstanceContextElement:
+                    return GetSpecialEntityName(queryInstanceContextElement, ref name);
+                case ViewGroupReferenceItem viewGroupReferenceItem:
+                    return GetSpecialEntityName(viewGroupReferenceItem, ref name);
+                case EntityComponent.Entities.IDomainDependency domainDependency when domainDependency.SubtypeName == typeof(ViewGroupReferenceItem).FullName:
+                    return GetSpecialEntityName(Ixtevo.RiaFramework.RiaServices.EntityService.GetWrapperInstance(session, domainDependency.SubtypeName, domainDependency) as ViewGroupReferenceItem, ref name);
+                case EntityComponent.Entities.ProjectGroupProfileRshp projectGroupProfileRshp:
+                    return GetSpecialEntityName(projectGroupProfileRshp, ref name);
+                case EntityComponent.Entities.ActivityPort activityPort:
+                    return GetSpecialEntityName(activityPort, ref name);
+                case EntityComponent.Entities.DocumentComposition documentComposition:
+                    return GetSpecialEntityName(documentComposition, ref name);
+                case EntityComponent.Entities.User user:
+                    return GetSpecialEntityName(user, ref name);
+                case EntityComponent.Entities.ProjectUser projectUser:
+                    return GetSpecialEntityName(projectUser, ref name);
+                case EntityComponent.Entities.DatabaseUser databaseUser:
+                    return GetSpecialEntityName(databaseUser, ref name);
+                case EntityComponent.Entities.ProjectGroupMember projectGroupMember:
+                    return GetSpecialEntityName(projectGroupMember, ref name);
+                case EntityComponent.Entities.IProperty property:
+                    return GetSpecialEntityName(property, ref name);
+                case EntityComponent.Entities.ElementGroupItem elementGroupItem:
+                    return GetSpecialEntityName(elementGroupItem, ref name);
+                case EntityComponent.Entities.StereoTypeAggregation stereoTypeAggregation:
+                    return GetSpecialEntityName(stereoTypeAggregation, ref name);
+                case EntityComponent.Entities.UniqueId uniqueId:
+                    return GetSpecialEntityName(uniqueId, ref name);
+                case EntityComponent.Entities.UniqueIdSettings uniqueIdSettings:
+                    return GetSpecialEntityName(uniqueIdSettings, ref name);
+                case EntityComponent.Entities.ActivityResource activityResource:
+                    return GetSpecialEntityName(activityResource, ref name, ref nameLocalizationKey, out redirectedStereoType);
+                case EntityComponent.Entities.ContextElementConfiguration contextElementConfiguration:
+                    return GetSpecialEntityName(contextElementConfiguration, ref nameLocalizationKey);
+                case EntityComponent.Entities.AvailableHierarchicalQueryForStereotype availableHierarchicalQueryForStereotype:
+                    return GetSpecialEntityName(availableHierarchicalQueryForStereotype, ref name, out redirectedStereoType);
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
         /// The overloads below name entities that already exist in the database. Each returns false
         /// when the entity, or the part its name comes from, is null, and then leaves name as it
         /// was because it is passed by ref.

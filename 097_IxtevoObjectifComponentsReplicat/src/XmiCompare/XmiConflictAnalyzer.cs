@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                 Attributes = revisionOrOriginalInfo.Attributes,
                 HierarchicalEntityId = revisionOrOriginalInfo.HierarchicalEntityId,
                 ParentElementHierarchicalEntityId = revisionOrOriginalInfo.ParentEntity != null ? revisionOrOriginalInfo.ParentEntity.HierarchicalEntityId : string.Empty,
-                ConflictKind = XmiImportConflictKind.ConflictNewElement,
+                ConflictKind = XmiImportConflictKind.DeletedInTarget,
                 RevisionXmiId = string.Empty,
                 EntityType = revisionOrOriginalInfo.EntityType
             };
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                 Attributes = revisionInfo.Attributes,
                 HierarchicalEntityId = revisionInfo.HierarchicalEntityId,
                 ParentElementHierarchicalEntityId = entityOrRevisionParentInfo != null ? entityOrRevisionParentInfo.HierarchicalEntityId : string.Empty,
-                ConflictKind = XmiImportConflictKind.ConflictRemovedElement,
+                ConflictKind = XmiImportConflictKind.DeletedInSource,
                 RevisionXmiId = revisionInfo.XmiId,
                 EntityType = revisionInfo.EntityType
             };
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
         {
             if (revisionOrEntityInfo.EntityType == typeof(QueryInstance) && collectionName == "ContextElements")
             {
-                return MergeByReferenceEntityIdentifier(compareContext, nameof(ContextElement.Element), child, revisionChildren);
+                return MergeByReferenceEntityIdentifier(compareContext, nameof(QueryInstanceContextElement.Element), child, revisionChildren);
             }
 
             if (revisionOrEntityInfo.EntityType == typeof(Pattern) && collectionName == "PatternElementConfigurations")
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                 Attributes = revisionOrOriginalInfo.Attributes,
                 HierarchicalEntityId = revisionOrOriginalInfo.HierarchicalEntityId,
                 ParentElementHierarchicalEntityId = revisionOrOriginalInfo.ParentEntity != null ? revisionOrOriginalInfo.ParentEntity.HierarchicalEntityId : string.Empty,
-                ConflictKind = XmiImportConflictKind.ConflictPropertyModification,
+                ConflictKind = XmiImportConflictKind.Attribute,
                 RevisionXmiId = revisionInfo.XmiId,
                 EntityType = revisionOrOriginalInfo.EntityType
             };

@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                     else
                     {
                         ConflictEntityViewData existingConflict = existingConflicts.FirstOrDefault();
-                        if (existingConflict != null && existingConflict.ConflictKind == ConflictKind.PlaceholderForConflict)
+                        if (existingConflict != null && existingConflict.ConflictKind == ConflictKind.ChildChanged)
                         {
                             SetWrapperPropertyConflict(embeddedPropertyKind, parentEntityInfo.EntityType, existingConflict);
                         }
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                     // dependencies and diagram element types. Other owners keep their kind.
                     if (ownerType == typeof(IDomainElement) || ownerType == typeof(IDomainDependency) || ConflictEntityHelper.IsTypeOrSubTypeOf(ownerType, typeof(IDiagramElement)))
                     {
-                        ownerConflictData.ConflictKind = ConflictKind.ModificationConflict;
+                        ownerConflictData.ConflictKind = ConflictKind.Attribute;
                     }
 
                     break;
@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                     // An element position promotes any owner that implements IElement.
                     if (typeof(IElement).IsAssignableFrom(ownerType))
                     {
-                        ownerConflictData.ConflictKind = ConflictKind.ModificationConflict;
+                        ownerConflictData.ConflictKind = ConflictKind.Attribute;
                     }
 
                     break;
@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
 
         private static void QueryConflictViewData(ActiveXmiConflictInformation context, XmiConflictInformation conflictInformation, RiaSession session, Dictionary<string, IList<ConflictEntityViewData>> conflictEntities)
         {
-            bool isRevision = conflictInformation.ConflictKind == XmiImportConflictKind.ConflictInRevision;
+            bool isRevision = conflictInformation.ConflictKind == XmiImportConflictKind.DeletedInSource;
             // Revision-side conflicts are resolved against the revision's map and revision xmi id.
             // All others use the original-or-revision map.
             var entityMap = isRevision ? context.XmiDictionaryOfRevision : context.XmiDictionaryOfOriginalOrRevision;
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
             // QueryConflictViewData recognises a placeholder.
             if (conflictInformation == null)
             {
-                conflictData.ConflictKind = ConflictKind.PlaceholderForConflict;
+                conflictData.ConflictKind = ConflictKind.ChildChanged;
                 return;
             }
 
@@ -436,7 +436,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
         private static ConflictKind GetEntityConflictKind(XmiImportConflictKind conflictKind)
         {
             // Any kind other than current-entity or revision maps to ModificationConflict.
-            return conflictKind == XmiImportConflictKind.ConflictInCurrentEntity ? ConflictKind.CurrentWorkspaceChange : (conflictKind == XmiImportConflictKind.ConflictInRevision ? ConflictKind.Revision : ConflictKind.ModificationConflict);
+            return conflictKind == XmiImportConflictKind.DeletedInTarget ? ConflictKind.DeletedInTarget : (conflictKind == XmiImportConflictKind.DeletedInSource ? ConflictKind.DeletedInSource : ConflictKind.Attribute);
         }
 
         private static string GetHierarchicalOwnerId(string hierarchicalEntityId)

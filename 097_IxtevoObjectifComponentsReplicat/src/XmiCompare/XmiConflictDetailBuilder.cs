@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
         private static void QueryConflictDomainProperties(ActiveXmiConflictInformation compareContext, ConflictEntityInformationData inputViewData,
             ConflictEntityDetailViewData conflictDetail)
         {
-            if (inputViewData.ConflictKind != ConflictKind.NoConflict)
+            if (inputViewData.ConflictKind != ConflictKind.ChildChanged)
             {
                 return;
             }
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
             string originalEmbeddedPropertyValue = null;
             // A create conflict has its own ids on both sides, so both values come from it;
             // otherwise each side takes the first conflict that has an id for it.
-            var createConflict = childConflicts.FirstOrDefault(c => c.ConflictKind == XmiImportConflictKind.Create);
+            var createConflict = childConflicts.FirstOrDefault(c => c.ConflictKind == XmiImportConflictKind.DeletedInTarget);
             if (createConflict != null)
             {
                 // There is a create conflict, that means query both values of the create conflict

@@ -9,6 +9,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         Undefined,
         VariantTemplate,
         BeforeSystemMerge,
-        StandaloneMerge
+        StandaloneMerge,
+        UseCase,
+        toMergeSave,
+        CreateVariant
     }
 }
