@@ -30,5 +30,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ElementDialogHistoryViewData ElementDialogHistoryView { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public bool Abstract { get; set; }
+        [DataMember]
+        public string Description { get; set; }
+        [DataMember]
+        public string Identifier { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
     }
 }

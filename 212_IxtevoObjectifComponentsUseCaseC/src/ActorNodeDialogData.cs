@@ -14,5 +14,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ActorDialogData SemanticElement { get; set; }
+        [DataMember]
+        public long ZIndex { get; set; }
+        [DataMember]
+        public double X { get; set; }
+        [DataMember]
+        public double Y { get; set; }
+        [DataMember]
+        public double Width { get; set; }
+        [DataMember]
+        public double Height { get; set; }
     }
 }

@@ -3,11 +3,18 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Has no members of its own, so only what ViewData carries is sent.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class CommunicatingActorViewData : ViewData
   {
+    [DataMember]
+    public string StereoTypeHierarchy { get; set; }
+    [DataMember]
+    public EntityId ActorId { get; set; }
+    [DataMember]
+    public string ActorName { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
   }
 }

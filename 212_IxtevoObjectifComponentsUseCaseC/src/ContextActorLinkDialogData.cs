@@ -16,5 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ContextActorRelationshipDialogData SemanticElement {
       get; set;
     }
+    [DataMember()]
+    public string Name { get; set; }
   }
 }

@@ -17,5 +17,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ElementViewData Element {
       get; set;
     }
+    [DataMember()]
+    public string TabPositionSettings { get; set; }
+    [DataMember()]
+    public string Caption { get; set; }
+    [DataMember()]
+    public string Description { get; set; }
+    [DataMember()]
+    public string Name { get; set; }
   }
 }

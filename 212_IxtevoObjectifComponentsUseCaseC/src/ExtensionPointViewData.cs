@@ -3,11 +3,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Adds no members of its own, so only ViewData members are serialized.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class ExtensionPointViewData : ViewData
   {
+    [DataMember]
+    public EntityId ExtensionPointId { get; set; }
+    [DataMember]
+    public string ExtensionPointName { get; set; }
   }
 }

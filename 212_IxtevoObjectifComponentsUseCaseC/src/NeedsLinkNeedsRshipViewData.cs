@@ -3,11 +3,20 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Has no members of its own; serialization covers only ViewData's members.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class NeedsLinkNeedsRshipViewData : ViewData
   {
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string NeedsRshipName { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
+    [DataMember]
+    public EntityId RequirementId { get; set; }
+    [DataMember]
+    public EntityId PersonaId { get; set; }
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
   }
 }

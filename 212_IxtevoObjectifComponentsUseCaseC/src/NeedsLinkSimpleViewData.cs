@@ -1,11 +1,17 @@
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
+    using Ixtevo.RiaFramework.RiaDiagramEnums;
 
-    /// <summary>
-    /// Adds no members; serialized identity is this namespace plus the class name.
-    /// </summary>
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
     public class NeedsLinkSimpleViewData : ViewData {
+        [DataMember]
+        public string WaypointsAsString { get; set; }
+        [DataMember]
+        public EdgeJoinKind CurrentEdgeJoinKind { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

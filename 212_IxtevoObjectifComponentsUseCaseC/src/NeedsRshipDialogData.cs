@@ -17,5 +17,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ElementViewData Element {
       get; set;
     }
+    [DataMember()]
+    public string TabPositionSettings { get; set; }
+    [DataMember()]
+    public string Name { get; set; }
+    [DataMember()]
+    public string Note { get; set; }
   }
 }

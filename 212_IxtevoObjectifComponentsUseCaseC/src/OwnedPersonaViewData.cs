@@ -2,10 +2,21 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
     using System.Runtime.Serialization;
     using Ixtevo.RiaFramework.RiaViewData;
 
-    /// <summary>
-    /// Adds no members; only inherited ViewData members travel under this contract name.
-    /// </summary>
     [System.Runtime.Serialization.DataContractAttribute(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
     public class OwnedPersonaViewData : ViewData {
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+        [DataMember]
+        public EntityId PersonaId { get; set; }
+        [DataMember]
+        public string PersonaIdentifier { get; set; }
+        [DataMember]
+        public string PersonaName { get; set; }
+        [DataMember]
+        public EntityId PersonaStereoTypeId { get; set; }
+        [DataMember]
+        public string PersonaStereoTypeName { get; set; }
+        [DataMember]
+        public EntityId PersonaScenarioId { get; set; }
     }
 }

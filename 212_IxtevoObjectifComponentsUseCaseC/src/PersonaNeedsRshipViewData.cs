@@ -3,11 +3,20 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Declares no members of its own, so only ViewData members are serialized.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class PersonaNeedsRshipViewData : ViewData
   {
+    [DataMember]
+    public string RequirementStereoTypeHierarchy { get; set; }
+    [DataMember]
+    public EntityId PersonaId { get; set; }
+    [DataMember]
+    public EntityId RequirementId { get; set; }
+    [DataMember]
+    public string RequirementName { get; set; }
+    [DataMember]
+    public EntityId RequirementStereoTypeId { get; set; }
+    [DataMember]
+    public string RequirementStereoTypeName { get; set; }
   }
 }

@@ -16,5 +16,21 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public PersonaNodePersonaViewData Persona {
       get; set;
     }
+    [DataMember()]
+    public long? StereoTypeCustomColor { get; set; }
+    [DataMember()]
+    public long ZIndex { get; set; }
+    [DataMember()]
+    public string RelativeCompartmentHeightsAsString { get; set; }
+    [DataMember()]
+    public double Width { get; set; }
+    [DataMember()]
+    public double X { get; set; }
+    [DataMember()]
+    public double Y { get; set; }
+    [DataMember()]
+    public double Height { get; set; }
+    [DataMember()]
+    public string IntermediaryId { get; set; }
   }
 }

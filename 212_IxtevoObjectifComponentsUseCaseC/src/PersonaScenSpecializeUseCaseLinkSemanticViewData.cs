@@ -3,11 +3,20 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Declares no members of its own, so only what ViewData carries is serialized for it.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class PersonaScenSpecializeUseCaseLinkSemanticViewData : ViewData
   {
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public EntityId TargetUseCaseId { get; set; }
+    [DataMember]
+    public EntityId SourcePersonaScenarioId { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
   }
 }

@@ -33,5 +33,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ElementDialogHistoryViewData ElementDialogHistoryView {
       get; set;
     }
+    [DataMember()]
+    public string Description { get; set; }
+    [DataMember()]
+    public string Name { get; set; }
+    [DataMember()]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember()]
+    public string StereoTypeName { get; set; }
+    [DataMember()]
+    public string TabPositionSettings { get; set; }
   }
 }

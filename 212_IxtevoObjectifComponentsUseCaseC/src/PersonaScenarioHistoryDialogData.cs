@@ -16,5 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ViewDataCollection<PersonaScenarioHistoryEntryData> HistoryEntries {
       get; set;
     }
+    [DataMember()]
+    public string Name { get; set; }
   }
 }

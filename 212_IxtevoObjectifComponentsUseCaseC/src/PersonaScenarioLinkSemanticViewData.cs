@@ -3,11 +3,20 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Has no members of its own; only base ViewData data crosses the wire.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class PersonaScenarioLinkSemanticViewData : ViewData
   {
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public EntityId SourcePersonaId { get; set; }
+    [DataMember]
+    public EntityId TargetPersonaScenarioId { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
   }
 }

@@ -16,5 +16,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public PersonaScenarioDialogData SemanticElement {
       get; set;
     }
+    [DataMember()]
+    public long ZIndex { get; set; }
+    [DataMember()]
+    public double Width { get; set; }
+    [DataMember()]
+    public double X { get; set; }
+    [DataMember()]
+    public double Y { get; set; }
+    [DataMember()]
+    public double Height { get; set; }
   }
 }

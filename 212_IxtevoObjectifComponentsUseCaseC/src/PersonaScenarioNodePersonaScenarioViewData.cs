@@ -3,11 +3,18 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Declares no members of its own; serialization covers only what ViewData holds.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class PersonaScenarioNodePersonaScenarioViewData : ViewData
   {
+    [DataMember]
+    public string Description { get; set; }
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
   }
 }

@@ -3,11 +3,16 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Adds no members of its own, so only ViewData state is serialized.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class PersonaScenarioViewData : ViewData
   {
+    [DataMember]
+    public string StereoTypeHierarchy { get; set; }
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
   }
 }

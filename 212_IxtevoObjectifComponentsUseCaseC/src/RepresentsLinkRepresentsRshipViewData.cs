@@ -3,11 +3,20 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Declares no members of its own, so only what ViewData carries is serialized.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class RepresentsLinkRepresentsRshipViewData : ViewData
   {
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string RepresentsRshipName { get; set; }
+    [DataMember]
+    public EntityId ActorId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
+    [DataMember]
+    public EntityId PersonaId { get; set; }
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
   }
 }

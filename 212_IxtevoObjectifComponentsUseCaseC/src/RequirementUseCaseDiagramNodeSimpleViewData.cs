@@ -9,5 +9,23 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
     public class RequirementUseCaseDiagramNodeSimpleViewData : ViewData
     {
+        [DataMember]
+        public long ZIndex { get; set; }
+        [DataMember]
+        public bool IsExpanded { get; set; }
+        [DataMember]
+        public double Width { get; set; }
+        [DataMember]
+        public double X { get; set; }
+        [DataMember]
+        public double Y { get; set; }
+        [DataMember]
+        public double Height { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId UseCaseDiagramId { get; set; }
     }
 }

@@ -3,11 +3,14 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Declares no members of its own; only ViewData's members travel in this contract.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class RequirementUseCaseDiagramNodeUseCaseDiagramViewData : ViewData
   {
+    [DataMember]
+    public string UseCaseDiagramName { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
   }
 }

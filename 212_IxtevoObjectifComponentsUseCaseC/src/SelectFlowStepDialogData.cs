@@ -17,5 +17,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ViewDataCollection<UseCaseFlowStepViewData> FlowSteps {
       get; set;
     }
+    [DataMember()]
+    public string Name { get; set; }
   }
 }

@@ -19,5 +19,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
             get;
             set;
         }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Name {
+            get;
+            set;
+        }
     }
 }

@@ -15,5 +15,19 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ElementViewData Element { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
+        [DataMember]
+        public string ActorCardinality { get; set; }
+        [DataMember]
+        public string ActorConstraints { get; set; }
+        [DataMember]
+        public string UseCaseCardinality { get; set; }
+        [DataMember]
+        public string UseCaseConstraints { get; set; }
+        [DataMember]
+        public string Note { get; set; }
+        [DataMember]
+        public string Name { get; set; }
     }
 }

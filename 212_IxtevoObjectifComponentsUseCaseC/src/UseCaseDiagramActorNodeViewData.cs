@@ -14,5 +14,21 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ActorNodeActorViewData Actor { get; set; }
+        [DataMember]
+        public long? StereoTypeCustomColor { get; set; }
+        [DataMember]
+        public long ZIndex { get; set; }
+        [DataMember]
+        public string CompartmentHeightsAsString { get; set; }
+        [DataMember]
+        public double Width { get; set; }
+        [DataMember]
+        public double X { get; set; }
+        [DataMember]
+        public double Y { get; set; }
+        [DataMember]
+        public double Height { get; set; }
+        [DataMember]
+        public string IntermediaryId { get; set; }
     }
 }

@@ -20,5 +20,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ElementStateViewData Element { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string DiagramDescription { get; set; }
+        [DataMember]
+        public EntityId DiagramContextId { get; set; }
+        [DataMember]
+        public string DiagramContextName { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
     }
 }

@@ -44,5 +44,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<ActorGeneralizationLinkSimpleViewData> ActorGeneralizationLinks { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

@@ -20,5 +20,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public CurrentElementStateViewData CurrentElementStateView { get; set; }
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

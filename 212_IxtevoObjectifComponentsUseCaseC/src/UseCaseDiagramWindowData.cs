@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
+using System;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
@@ -84,5 +85,23 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<RequirementUseCaseDiagramNodeViewData> ChildReqUseCaseDiagramNodes { get; set; }
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string DiagramDescription { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId DiagramContextId { get; set; }
+        [DataMember]
+        public string DiagramContextName { get; set; }
+        [DataMember]
+        public DateTime RevisionDateTime { get; set; }
+        [DataMember]
+        public double DiagramContextLabelPosition { get; set; }
     }
 }

@@ -11,6 +11,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public class UseCaseDialogData : ViewData
     {
         /// <summary>
+        /// Gets or sets the Name of this UseCase
+        /// </summary>
+        [DataMember]
+        public string Name { get; set; }
+        /// <summary>
         /// Gets or sets the UseCaseExtensionPointViewData contained in this UseCase
         /// </summary>
         [DataMember]
@@ -60,5 +65,29 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ElementDialogHistoryViewData ElementDialogHistoryView { get; set; }
+        [DataMember]
+        public bool IsFixed { get; set; }
+        [DataMember]
+        public string ShortDescription { get; set; }
+        [DataMember]
+        public bool Abstract { get; set; }
+        [DataMember]
+        public string PreCondition { get; set; }
+        [DataMember]
+        public string SuccessGuarantee { get; set; }
+        [DataMember]
+        public string MinimalGuarantee { get; set; }
+        [DataMember]
+        public string Identifier { get; set; }
+        [DataMember]
+        public long PlannedWorkload { get; set; }
+        [DataMember]
+        public EntityId ArchitectureComponentId { get; set; }
+        [DataMember]
+        public string ArchitectureComponentName { get; set; }
+        [DataMember]
+        public long AccumulatedPlannedWorkload { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
     }
 }

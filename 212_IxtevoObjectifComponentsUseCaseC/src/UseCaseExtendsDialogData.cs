@@ -25,5 +25,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<UseCaseExtendsDialogExtensionPointRelationshipViewData> ExtensionPointRelationships { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
+        [DataMember]
+        public string Note { get; set; }
+        [DataMember]
+        public string Name { get; set; }
     }
 }

@@ -3,11 +3,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Adds no members of its own; serialization covers just what ViewData defines.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class UseCaseExtendsDialogExtensionPointRelationshipViewData : ViewData
   {
+    [DataMember]
+    public EntityId ExtensionPointId { get; set; }
+    [DataMember]
+    public EntityId ClientElementId { get; set; }
   }
 }

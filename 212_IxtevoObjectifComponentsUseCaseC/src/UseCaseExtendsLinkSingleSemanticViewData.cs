@@ -14,5 +14,21 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<ExtensionPointViewData> AssociatedExtensionPoints { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId ExtendedUseCaseId { get; set; }
+        [DataMember]
+        public string ExtendedUseCaseName { get; set; }
+        [DataMember]
+        public EntityId ExtendingUseCaseId { get; set; }
+        [DataMember]
+        public string ExtendingUseCaseName { get; set; }
+        [DataMember]
+        public bool IsQueryOnly { get; set; }
     }
 }

@@ -3,11 +3,12 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Declares no members of its own, so only what ViewData carries crosses the wire.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class UseCaseExtensionPointViewData : ViewData
   {
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public string Condition { get; set; }
   }
 }

@@ -1,13 +1,15 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
+using System;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Adds no members of its own; only ViewData state is serialized.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class UseCaseFlowRshpViewData : ViewData
   {
+    [DataMember]
+    public Guid UseCaseFlowIntermediaryId { get; set; }
+    [DataMember]
+    public EntityId UseCaseFlowId { get; set; }
   }
 }

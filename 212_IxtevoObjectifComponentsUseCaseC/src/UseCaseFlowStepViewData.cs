@@ -1,13 +1,21 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
+using System;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Adds no members of its own; only ViewData data is serialized for it.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class UseCaseFlowStepViewData : ViewData
   {
+    [DataMember]
+    public Guid IntermediaryId { get; set; }
+    [DataMember]
+    public string Description { get; set; }
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public long StepNumber { get; set; }
+    [DataMember]
+    public long Position { get; set; }
   }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
+using System;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
@@ -22,5 +23,21 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ViewDataCollection<UseCaseFlowViewData> AlternativeUseCaseFlows {
       get; set;
     }
+    [DataMember()]
+    public Guid IntermediaryId { get; set; }
+    [DataMember()]
+    public Guid StartStepIntermediaryId { get; set; }
+    [DataMember()]
+    public Guid ResumeStepIntermediaryId { get; set; }
+    [DataMember()]
+    public string Name { get; set; }
+    [DataMember()]
+    public string StartCondition { get; set; }
+    [DataMember()]
+    public long Position { get; set; }
+    [DataMember()]
+    public EntityId StartStepId { get; set; }
+    [DataMember()]
+    public EntityId ResumeStepId { get; set; }
   }
 }

@@ -15,5 +15,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ElementViewData Element { get; set; }
+        [DataMember]
+        public string TabPositionSettings { get; set; }
+        [DataMember]
+        public string Note { get; set; }
+        [DataMember]
+        public string Name { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
@@ -14,5 +15,41 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public UseCaseGeneralizationLinkSingleSemanticViewData UseCaseGeneralization { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public bool IsEdgeLabelVisible { get; set; }
+        [DataMember]
+        public bool IsSourceLabelVisible { get; set; }
+        [DataMember]
+        public bool IsTargetLabelVisible { get; set; }
+        [DataMember]
+        public string WaypointsAsString { get; set; }
+        [DataMember]
+        public double EdgeLabelX { get; set; }
+        [DataMember]
+        public double EdgeLabelY { get; set; }
+        [DataMember]
+        public double SourceLabelX { get; set; }
+        [DataMember]
+        public double SourceLabelY { get; set; }
+        [DataMember]
+        public double TargetLabelX { get; set; }
+        [DataMember]
+        public double TargetLabelY { get; set; }
+        [DataMember]
+        public LabelAnchorKind SourceLabelAnchor { get; set; }
+        [DataMember]
+        public LabelAnchorKind TargetLabelAnchor { get; set; }
+        [DataMember]
+        public LabelAnchorKind EdgeLabelAnchor { get; set; }
+        [DataMember]
+        public EdgeJoinKind CurrentEdgeJoinKind { get; set; }
+        [DataMember]
+        public EntityId SourceNodeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId TargetNodeId { get; set; }
     }
 }

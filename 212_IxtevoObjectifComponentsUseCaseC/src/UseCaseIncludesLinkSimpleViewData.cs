@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
@@ -9,5 +10,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
     public class UseCaseIncludesLinkSimpleViewData : ViewData
     {
+        [DataMember]
+        public string WaypointsAsString { get; set; }
+        [DataMember]
+        public EdgeJoinKind CurrentEdgeJoinKind { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId IncludesRelationshipId { get; set; }
     }
 }

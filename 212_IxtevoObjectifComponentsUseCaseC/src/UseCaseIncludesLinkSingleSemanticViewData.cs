@@ -9,5 +9,17 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
     public class UseCaseIncludesLinkSingleSemanticViewData : ViewData
     {
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public EntityId IncludedUseCaseId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId IncludingUseCaseId { get; set; }
+        [DataMember]
+        public bool IsQueryOnly { get; set; }
     }
 }

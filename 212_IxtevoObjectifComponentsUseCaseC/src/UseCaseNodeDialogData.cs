@@ -14,5 +14,19 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public UseCaseDialogData SemanticElement { get; set; }
+        [DataMember]
+        public long ZIndex { get; set; }
+        [DataMember]
+        public double X { get; set; }
+        [DataMember]
+        public double Y { get; set; }
+        [DataMember]
+        public double Width { get; set; }
+        [DataMember]
+        public double Height { get; set; }
+        [DataMember]
+        public bool ExtensionPointsVisible { get; set; }
+        [DataMember]
+        public bool IsExpanded { get; set; }
     }
 }

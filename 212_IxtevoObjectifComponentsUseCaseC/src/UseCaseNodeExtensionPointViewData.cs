@@ -3,11 +3,16 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
 {
-  /// <summary>
-  /// Has no members of its own, so only base ViewData data is serialized.
-  /// </summary>
   [DataContract(Namespace="http://Ixtevo.de/Objectif/Components/UseCaseComponent/UseCaseViewDatas")]
   public class UseCaseNodeExtensionPointViewData : ViewData
   {
+    [DataMember]
+    public string StereoTypeHierarchy { get; set; }
+    [DataMember]
+    public string Name { get; set; }
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember]
+    public string StereoTypeName { get; set; }
   }
 }

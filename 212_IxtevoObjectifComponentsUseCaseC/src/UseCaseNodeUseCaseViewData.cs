@@ -18,5 +18,19 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ViewDataCollection<UseCaseNodeExtensionPointViewData> ExtensionPoints {
       get; set;
     }
+    [DataMember()]
+    public string UseCaseName { get; set; }
+    [DataMember()]
+    public EntityId StereoTypeId { get; set; }
+    [DataMember()]
+    public string StereoTypeName { get; set; }
+    [DataMember()]
+    public byte[] CurrentStateIcon { get; set; }
+    [DataMember()]
+    public EntityId CurrentStateId { get; set; }
+    [DataMember()]
+    public string CurrentStateName { get; set; }
+    [DataMember()]
+    public bool IsQueryOnly { get; set; }
   }
 }

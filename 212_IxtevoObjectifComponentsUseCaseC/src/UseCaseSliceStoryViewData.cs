@@ -21,5 +21,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ViewDataCollection<ViewData> UseCaseSlices {
       get; set;
     }
+    [DataMember()]
+    public string Name { get; set; }
   }
 }

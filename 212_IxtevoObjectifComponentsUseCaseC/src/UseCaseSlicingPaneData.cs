@@ -26,5 +26,23 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
             get;
             set;
         }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Name {
+            get;
+            set;
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
 }

@@ -17,5 +17,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
     public ElementStateViewData Element {
       get; set;
     }
+    [DataMember()]
+    public string Name { get; set; }
+    [DataMember()]
+    public string Note { get; set; }
   }
 }

@@ -20,5 +20,17 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
             get;
             set;
         }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Name {
+            get;
+            set;
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Note {
+            get;
+            set;
+        }
     }
 }

@@ -20,5 +20,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         /// </summary>
         [DataMember]
         public ViewDataCollection<ViewData> AdditionalChildren { get; set; }
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId ArchitectureComponentId { get; set; }
     }
 }

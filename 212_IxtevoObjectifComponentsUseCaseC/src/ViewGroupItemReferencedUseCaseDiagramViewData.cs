@@ -20,5 +20,29 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
             get;
             set;
         }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string StereoTypeHierarchy {
+            get;
+            set;
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Name {
+            get;
+            set;
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
 }

@@ -1176,7 +1176,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Content.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string ContentAsPlainText 
 	{ 
       get
@@ -1190,7 +1190,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Restrictions.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string RestrictionsAsPlainText 
 	{ 
       get
@@ -1202,7 +1202,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Source.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string SourceAsPlainText 
 	{ 
       get
@@ -1214,7 +1214,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Reason.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string ReasonAsPlainText 
 	{ 
       get
@@ -1226,7 +1226,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the Risks.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string RisksAsPlainText 
 	{ 
       get
@@ -1238,7 +1238,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// <summary>
     /// Return the plain Text of the BenefitForStakeholder.
     /// </summary>
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public string BenefitForStakeholderAsPlainText 
 	{ 
       get

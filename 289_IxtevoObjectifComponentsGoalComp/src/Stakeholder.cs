@@ -1521,7 +1521,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'Content'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string ContentAsPlainText
         {
             get
@@ -1534,7 +1534,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'Reasons'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string ReasonsAsPlainText
         {
             get
@@ -1546,7 +1546,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'FieldOfKnowledge'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string FieldOfKnowledgeAsPlainText
         {
             get
@@ -1559,7 +1559,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         /// <summary>
         /// Convenience query accessor property for accessing the plain value of the DomainElementProperty 'Involvement'.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public string InvolvementAsPlainText
         {
             get

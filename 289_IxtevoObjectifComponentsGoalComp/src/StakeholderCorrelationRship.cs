@@ -210,6 +210,16 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			set { Instance.StereoType = value; }
 		}
 
+		[Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
+		public virtual Stakeholder ParentCorrelationFromStakeholder
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetParentAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder" ? new Stakeholder(RiaSession, e) : null;
+			}
+		}
+
 		[Subsets(typeof(IElement), "AllProperties")]
 		public System.Collections.ObjectModel.ReadOnlyCollection<IProperty> AllProperties
 		{

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
@@ -435,6 +436,20 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				foreach (var d in Instance.Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship"))
 				{
 					result.Add(new ConnectorRelationship(RiaSession, d));
+				}
+				return result;
+			}
+		}
+
+		public virtual IList<FlowPortPart> FlowPortParts
+		{
+			get
+			{
+				IList<FlowPortPart> result = new List<FlowPortPart>();
+				if (Instance == null) return result;
+				foreach (var domainElement in Instance.GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortPart", RiaSession))
+				{
+					result.Add(new FlowPortPart(RiaSession, domainElement));
 				}
 				return result;
 			}

@@ -38,5 +38,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         OnCommit = SaveEntity | DeleteEntity,
         AutoRevision = SaveEntity | DeleteEntity,
         UseCaseReference = DeleteEntity | SaveEntity | UpdateEntityProperty,
+        ElementQualityAssessment = SaveEntity | UpdateEntityProperty | DeleteEntity,
+        PreUpdate = UpdateEntityProperty,
     }
 }

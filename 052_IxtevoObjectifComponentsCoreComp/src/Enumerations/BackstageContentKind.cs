@@ -8,5 +8,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         ShowDefault,
         ShowUserBoard,
         ShowDashBoard,
+        /// <summary>
+        /// No kind chosen: the user has no backstage content setting of their own, so the general
+        /// setting applies.
+        /// </summary>
+        NotDefined,
     }
 }

@@ -64,6 +64,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         FileLinkType,
         EntityReference,
         ExistingEntity,
-        FallbackExistingEntity
+        FallbackExistingEntity,
+        Enumflag,
+        CountedEnumflag,
+        Integer,
+        IssueLinks,
+        Rtf,
+        Password,
+        RuntimeInformation
     }
 }

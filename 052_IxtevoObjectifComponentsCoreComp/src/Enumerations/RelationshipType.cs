@@ -12,6 +12,22 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
 
         UserDefinedReference = 2,
 
-        UserDefinedInverseReference = 4
+        UserDefinedInverseReference = 4,
+
+        IncomingRole,
+
+        Contextual,
+
+        Owner,
+
+        OneToOne,
+
+        SelfRelationship,
+
+        ManyToMany,
+
+        OneToMany,
+
+        None
     }
 }
