@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             public string Id { get; private set; }
             public ActiveContextIdentifier ParentContextIdentifier { get; private set; }
 
-            public ActiveContextIdentifier(EntityId entityId, ActiveContextIdentifier parentContextIdentifier)
+            public ActiveContextIdentifier(EntityId entityId, ActiveContextIdentifier parentContextIdentifier = null)
             {
                 if (entityId == null)
                 {
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             return contextViewModel?.EntityId;
         }
 
-        public static EntityId GetActiveContextEntityId(bool profileAllowed)
+        public static EntityId GetActiveContextEntityId(bool profileAllowed = false)
         {
             return GetActiveContextEntityId(profileAllowed, false);
         }

@@ -439,8 +439,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                 long instanceId = -1;
                 XElement serializedViewModelData = null;
 
-                if (SerializationId.TryParseEntityBackedViewModelSerializationId(serializationId, out viewModelTypeFullName,
-                    out entityId, out instanceId, out dataServiceKind, out parentId, out revisionParentId, out serializedViewModelData))
+                if (SerializationId.TryParseEntityBackedViewModelSerializationId(serializationId, ref viewModelTypeFullName,
+                    ref entityId, ref instanceId, ref dataServiceKind, ref parentId, ref revisionParentId, ref serializedViewModelData))
                 {
                     if (!TryGetPaneViewModelFromLocalDictionary(instanceId, out viewModel))
                     {
@@ -481,7 +481,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                 {
                     // The plain form carries no entity id, so the view model is created empty with
                     // InitNew.
-                    if (SerializationId.TryParseViewModelSerializationId(serializationId, out viewModelTypeFullName, out instanceId))
+                    if (SerializationId.TryParseViewModelSerializationId(serializationId, ref viewModelTypeFullName, ref instanceId))
                     {
                         // 8.x Layout::: Only context independent ViewModels can be loaded
                         if (!TryGetPaneViewModelFromLocalDictionary(instanceId, out viewModel))
@@ -1000,7 +1000,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             {
                 return false;
             }
-            WpfViewService.PaneService.OpenFloatingPane(viewModel, false, FormLayoutContainerKind.FormPane);
+            WpfViewService.PaneService.OpenFloatingPane(viewModel, false, FormLayoutContainerKind.DocumentPane);
             return true;
         }
 

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Extensions;
     using Ixtevo.RiaFramework.RiaViewModel;
 
-    public class TreeViewExtension : DependencyObject
+    public static class TreeViewExtension
     {
         public enum AutoExpandType
         {
@@ -1584,7 +1584,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         /// Selection is read from the view models of visible items only, so a selected item inside
         /// a collapsed branch is not returned.
         /// </summary>
-        public static List<TreeViewItem> GetSelectedTreeViewItems(ItemsControl itemsControl)
+        public static List<TreeViewItem> GetSelectedTreeViewItems(this ItemsControl itemsControl)
         {
             return GetExpandedTreeViewItems(itemsControl).Where(GetIsSelected).ToList();
         }
@@ -1805,7 +1805,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         /// is repeated once at Loaded priority so a freshly expanded tree has its template applied
         /// first.
         /// </summary>
-        public static void ScrollToCenterOfView(TreeView treeView, TreeViewItem item)
+        public static void ScrollToCenterOfView(this TreeView treeView, TreeViewItem item)
         {
             // View is not ready immediately after expanding, makes scrolling to center impossible
             if (!TryScrollToCenterOfView(treeView, item))

@@ -29,13 +29,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
                 ProjectKind contextKind = (ProjectKind)value;
                 switch (contextKind)
                 {
-                    case ProjectKind.Template:
+                    case ProjectKind.TemplateProject:
                         color = Application.Current.TryFindResource(CoreXaml.Brushes.ProjectTemplateColorBrush) as SolidColorBrush;
                         break;
                     case ProjectKind.Tutorial:
                         color = Application.Current.TryFindResource(CoreXaml.Brushes.TutorialProjectColorBrush) as SolidColorBrush;
                         break;
-                    case ProjectKind.None:
+                    case ProjectKind.Project:
                         color = Application.Current.TryFindResource(CoreXaml.Brushes.ProjectColorBrush) as SolidColorBrush;
                         break;
                     // Any kind not listed gets the organisation brush.
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
 
             // We are expecting multiple parameters in an array to be able to have a return a default color from the converter (by using the
             // ProjectKind parameter.
-            ProjectKind projectKind = ProjectKind.None;
+            ProjectKind projectKind = ProjectKind.Project;
             if (values[0] is ProjectKind)
             {
                 projectKind = (ProjectKind)values[0];
@@ -135,13 +135,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Converters
 
             switch (contentKind)
             {
-                case ProjectKind.Template:
+                case ProjectKind.TemplateProject:
                     brush = Application.Current.TryFindResource(CoreXaml.Brushes.ProjectTemplateColorBrush) as SolidColorBrush;
                     break;
                 case ProjectKind.Tutorial:
                     brush = Application.Current.TryFindResource(CoreXaml.Brushes.TutorialProjectColorBrush) as SolidColorBrush;
                     break;
-                case ProjectKind.None:
+                case ProjectKind.Project:
                     brush = Application.Current.TryFindResource(CoreXaml.Brushes.ProjectColorBrush) as SolidColorBrush;
                     break;
                 default:

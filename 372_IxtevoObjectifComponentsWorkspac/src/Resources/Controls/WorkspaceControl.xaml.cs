@@ -10,6 +10,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
+using CoreViewServices = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Resources.Controls
 {

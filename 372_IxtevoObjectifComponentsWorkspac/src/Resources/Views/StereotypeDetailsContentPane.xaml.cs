@@ -8,6 +8,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Services = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Services;
 
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Resources.Views
 {
