@@ -14,7 +14,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 	using RiaFramework.RiaViewData.RiaConversation;
 	using RiaFramework.RiaViewModel;
 
-	using CommonResources = UiConfiguration.CommonResources;
 
 	/// <summary>
 	/// View model for the dialog in which a planner picks groups to assign, with a select-all
@@ -110,7 +109,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			}
 		}
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Alphabetical;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		private readonly ViewModelCollection<AssignableGroupViewModel> _assignableGroups = [];
 		private bool? _allElementsAreChecked = false;
 

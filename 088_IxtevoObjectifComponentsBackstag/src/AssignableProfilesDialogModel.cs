@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		/// <summary>
 		/// Only stored and announced here; nothing in this class sorts by it.
 		/// </summary>
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.CreationDate;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
 
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{

@@ -14,7 +14,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 	using RiaFramework.RiaViewData.RiaConversation;
 	using RiaFramework.RiaViewModel;
 
-	using CommonResources = UiConfiguration.CommonResources;
 
 	/// <summary>
 	/// View model for the dialog in which a planner picks people to assign; the select-all checkbox
@@ -112,7 +111,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			}
 		}
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Alphabetical;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		private readonly ViewModelCollection<AssignableUserViewModel> _assignableUsers = [];
 		private bool? _allElementsAreChecked = false;
 

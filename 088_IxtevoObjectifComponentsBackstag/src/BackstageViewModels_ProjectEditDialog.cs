@@ -747,7 +747,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
 		#region private fields
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Default;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 		#endregion
 
 		#endregion

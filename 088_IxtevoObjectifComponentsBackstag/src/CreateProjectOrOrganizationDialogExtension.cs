@@ -101,6 +101,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             return false;
         }
 
+        /// <summary>
+        /// Validate if chosen operation was successful; with the associated operations shown, a
+        /// refusal also resets the cursor and removes the view model from the factory.
+        /// </summary>
+        public static bool AssertCanCreateProject(this CreateProjectViewModel createProjectViewModel, bool associatedOperationsShown)
+        {
+            return AssertCanCreateProject(createProjectViewModel, associatedOperationsShown, associatedOperationsShown);
+        }
+
         private static void HandleAssertCanCreateProjectOrOrganizationError(ViewModel contextViewModel, bool resetOverrideCursor, bool removeViewModelFromFactory, bool isCreateProject, ProjectStereoType targetStereoType)
         {
             // The cursor and factory cleanup run before the message or the exception, so both
@@ -135,7 +144,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             var localizationErrorMessage = (string)LocalizationService.Localize(errorMessage);
             var localizationErrorCaption = (string)LocalizationService.Localize(errorCaption);
 
-            ViewModelService.ViewService.ShowMessageBox(localizationErrorMessage, localizationErrorCaption);
+            ViewModelService.ViewService.ShowMessageBox(localizationErrorMessage, localizationErrorCaption, null);
         }
 
         private static string GetProjectErrorMessageLocalization(ProjectStereoType targetStereoType)

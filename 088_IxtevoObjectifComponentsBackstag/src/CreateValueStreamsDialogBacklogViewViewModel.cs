@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         /// <summary>
         /// Sorting defaults to name.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         #region CustomSubElementsPublicProperties
 

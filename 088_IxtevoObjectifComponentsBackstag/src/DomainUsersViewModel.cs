@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       }
       else
         domainUserViewModel = ViewModelService.InitViewModel<DomainUserViewModel>((ViewModel) this, 0, (ConversationData) null);
-      _domainUsers.Add((ViewModel) this, (ViewModel) domainUserViewModel);
+      _domainUsers.Add((ViewModel) this, domainUserViewModel);
       return domainUserViewModel;
     }
 

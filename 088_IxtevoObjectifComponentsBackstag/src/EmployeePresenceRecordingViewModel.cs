@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             var dayOfMonth = new DateTime(currentYear, currentMonth, 1);
             var existingDates = _employeePresences.Select(d => d.Date);
             // Only active calendars count toward available time.
-            var calendars = _calendars.Where(c => c.CalendarType == CalendarType.ActiveCalendar);
+            var calendars = _calendars.Where(c => c.CalendarType == CalendarType.UserCalendar);
 
             for (int day = 1; day <= DateTime.DaysInMonth(currentYear, currentMonth); day++)
             {

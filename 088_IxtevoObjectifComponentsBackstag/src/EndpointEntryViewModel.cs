@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			model.Address = address;
 			// For any client kind but Professional the Name derived by the Address setter is
 			// dropped, so the entry is shown by its address.
-			if (RiaServiceConnection.ClientKind != ClientKind.Professional) model.Name = null; //ignore names for interactive portal, use addresses
+			if (RiaServiceConnection.ClientKind != ClientKind.Client) model.Name = null; //ignore names for interactive portal, use addresses
 			model.IsPinned = pinned;
 			if (!string.IsNullOrEmpty(userName))
 			{

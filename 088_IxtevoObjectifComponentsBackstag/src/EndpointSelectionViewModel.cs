@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
             data.EndpointEntries = _endpointEntries.GetViewDataCollection<EndpointEntryViewData>();
             data.DatabaseUserPasswordResetView = DatabaseUserPasswordResetView != null
-                ? DatabaseUserPasswordResetView.GetViewData<DatabaseUserPasswordResetViewData>()
+                ? DatabaseUserPasswordResetView.GetViewData<CoreComponent.CoreViewDatas.DatabaseUserPasswordResetViewData>()
                 : null;
         }
 

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       }
       else
         organizationUserViewModel = ViewModelService.InitViewModel<ExistingOrganizationUserViewModel>((ViewModel) this, 0, (ConversationData) null);
-      _existingOrganizationUsers.Add((ViewModel) this, (ViewModel) organizationUserViewModel);
+      _existingOrganizationUsers.Add((ViewModel) this, organizationUserViewModel);
       return organizationUserViewModel;
     }
 

@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
             if ((oldValue == null && _originalOwnerStereoTypeId != null) || (oldValue != null && !oldValue.EqualsIgnoreVersion(_originalOwnerStereoTypeId)))
             {
-               FirePropertyChanged(propertyName: nameof(OriginalOwnerStereoTypeId));
+               FirePropertyChanged(changedPropertyName: nameof(OriginalOwnerStereoTypeId));
             }
          }
       }
@@ -671,7 +671,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       private long _contextMenuWeight;
       private bool _isHidden;
       private readonly ObservableCompositeList _subElements = new ObservableCompositeList();
-      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByName;
+      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
       #endregion
    }

@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // becomes Search, and Search stays Search. Applying the rule twice gives the same
             // result as applying it once, which the recursive propagation depends on.
             var revisedValue = value;
-            if (revisedValue == AccessKind.None) revisedValue = AccessKind.Search;
+            if (revisedValue == AccessKind.None || revisedValue == AccessKind.NotDefined) revisedValue = AccessKind.Search;
             if (value != AccessKind.None && revisedValue != AccessKind.Search)
             {
                 revisedValue = revisedValue & ~AccessKind.Search;
@@ -906,7 +906,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         /// <summary>
         /// Критерий сортировки: по стереотипам или по командам (для отображения в представлении)
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByAssembly;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
         /// <summary>
         /// Для отображения в представлении.

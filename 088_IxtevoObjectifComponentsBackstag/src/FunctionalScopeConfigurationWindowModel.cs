@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       private FunctionalScopeCompositionViewModel _selectedIncludedFunctionalScope;
       private bool _areNewStereoTypesConfirmed;
       private ObservableCompositeList _subElements;
-      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Activity;
+      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Stereotype;
       private bool _isUpdatingWithCancel;
 
 

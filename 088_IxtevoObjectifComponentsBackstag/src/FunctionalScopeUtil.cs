@@ -194,6 +194,29 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             commandsToAdd.ForEach(commandItems.Add);
         }
 
+        /// <summary>
+        /// Gives the stereo type one command view for each command it offers, each owned by the
+        /// stereo type the command belongs to: kept as the export list when exporting, otherwise
+        /// set as the view's generic command views.
+        /// </summary>
+        private static void SetGenericCommandViewsOfStereoType(FunctionalScopeConfigurationStereoTypeViewModel stereoTypeView,
+            IDictionary<FunctionalScopeConfigurationStereoTypeViewModel, IList<IContextMenuCommandItem>> commandsByStereoType,
+            bool isExport)
+        {
+            var commandViews = GetCommandsForStereoType(stereoTypeView, commandsByStereoType)
+                .Select(command => GetOrCreateCommandView(stereoTypeView, command.Value, command.Key))
+                .ToList();
+
+            if (isExport)
+            {
+                stereoTypeView.GenericCommandViewsForExport = commandViews;
+            }
+            else
+            {
+                stereoTypeView.SetGenericCommandViews(commandViews);
+            }
+        }
+
         private static FunctionalScopeConfigurationCommandViewModel GetOrCreateCommandView(
             FunctionalScopeConfigurationStereoTypeViewModel stereoTypeView,
             FunctionalScopeConfigurationStereoTypeViewModel originalOwnerStereoType, 

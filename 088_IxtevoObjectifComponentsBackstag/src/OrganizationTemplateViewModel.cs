@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     /// New instances start with the default product structure sort order until the view sets
     /// another.
     /// </summary>
-    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ObjectifDefaultProductStructureSortCriteria;
+    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PackageChildPositionAndStereotype;
 
     #endregion properties
 

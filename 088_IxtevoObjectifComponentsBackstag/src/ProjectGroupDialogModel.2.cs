@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         #endregion
 
         #region SubElementsSortCriteria
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ObjectTypeThenByName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
         public TreeViewSortCriteria SubElementsSortCriteria
         {

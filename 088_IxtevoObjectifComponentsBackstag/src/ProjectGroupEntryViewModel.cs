@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         private readonly ViewModelCollection<ProjectGroupMemberGroupViewModel> _projectGroupMemberGroups = new ViewModelCollection<ProjectGroupMemberGroupViewModel>();
         private ObservableCompositeList _subElements;
         private string _name;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Alphabetical;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private bool _isExpanded;
         private readonly ViewModelCollection<ProjectGroupFunctionalScopeAssignmentViewModel> _functionalScopeAssignments = new ViewModelCollection<ProjectGroupFunctionalScopeAssignmentViewModel>();
         private readonly ViewModelCollection<ProjectUsersViewIncludedFunctionalScopeViewModel> _includedFunctionalScopeAssignments = new ViewModelCollection<ProjectUsersViewIncludedFunctionalScopeViewModel>();

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         {
             // Sub-elements start sorted by machine name; the setter for this criteria raises a
             // change but does not revalidate.
-            _subElementsSortCriteria = TreeViewSortCriteria.MachineName;
+            _subElementsSortCriteria = TreeViewSortCriteria.Name;
             //start collections
             Placeholders = new ReadOnlyObservableCollection<ConfigurationPlaceholderViewModel>(_placeholders);
             // The read-only wrappers expose the private collections; every add or remove still

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         private readonly DateTime _minimumDateTime = new DateTime(1990, 1, 1);
         private readonly DateTime _maximumDateTime = new DateTime(2050, 1, 1);
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.CreatedUp;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         private bool _hasConfiguration;
         private bool _hasPlaceholders;
         private bool _isExpanded;

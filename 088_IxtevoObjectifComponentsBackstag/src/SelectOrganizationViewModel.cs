@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         private string _stereoTypeName;
         private EntityId _stereoTypeId;
         private string _stereoTypeHierarchy;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AlphabeticallyAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         /// <summary>
         /// Owned by this node and filled only through CopyFromViewData and AddChild; outside code
         /// sees it through the read-only ChildOrganizations wrapper.

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			}
 		}
 		private ObservableCompositeList _subElements;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.StereotypeAndModelOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PositionAndStereotype;
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{
 			get

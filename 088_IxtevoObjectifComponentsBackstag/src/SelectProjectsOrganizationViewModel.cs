@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 	public class SelectProjectsOrganizationViewModel : ViewModel
 	{
 		private ObservableCompositeList _subElements;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.StereotypeAndModelOrder;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.PositionAndStereotype;
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{
 			get

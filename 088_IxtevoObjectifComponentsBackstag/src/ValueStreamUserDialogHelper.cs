@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         {
             var projectUserCalendar = projectUserAvailabilities.CreateItemInCalendars(true);
             AvailabilityHelper.InitNewAvailability(projectUserCalendar, userCalendar);
-            projectUserCalendar.CalendarType = CalendarType.Specific;
+            projectUserCalendar.CalendarType = CalendarType.ProjectUserCalendar;
             projectUserCalendar.ValidFromDate = validFromDate;
             projectUserCalendar.ValidToDate = validToDate;
             projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Hour;
@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         {
             var projectUserCalendar = projectUserAvailabilities.CreateItemInCalendars(true);
             AvailabilityHelper.InitNewAvailability(projectUserCalendar, null);
-            projectUserCalendar.CalendarType = CalendarType.Specific;
+            projectUserCalendar.CalendarType = CalendarType.ProjectUserCalendar;
             projectUserCalendar.ValidFromDate = null;
             projectUserCalendar.ValidToDate = null;
             projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Hour;

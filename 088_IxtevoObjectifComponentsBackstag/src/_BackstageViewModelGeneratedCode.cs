@@ -690,7 +690,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 				FirePropertyChanged("SelectedElement");
 			}
 		}
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByName;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 		public TreeViewSortCriteria SubElementsSortCriteria
 		{
 			get { return _subElementsSortCriteria; }

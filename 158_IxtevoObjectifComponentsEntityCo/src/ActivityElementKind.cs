@@ -9,5 +9,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Control_Decision,
         Action,
         Object,
+        Diagram,
     }
 }

@@ -6,6 +6,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         RTF,
         XML,
         PlainText,
-        Xhtml
+        Xhtml,
+        SingleLine,
+        MultiLine,
+        MarkdownOrPlainText
     }
 }

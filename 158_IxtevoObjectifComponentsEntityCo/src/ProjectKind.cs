@@ -8,6 +8,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Simulated,
         None,
         CommonLibrary,
-        ADMIN_PROJECT
+        ADMIN_PROJECT,
+        StandardProject,
+        StrategicPortfolio,
+        Permanent,
+        Planner
     }
 }

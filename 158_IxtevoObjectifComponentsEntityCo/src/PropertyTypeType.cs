@@ -211,6 +211,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 
         EntityId,
 
-        ComplexEnumXml
+        ComplexEnumXml,
+
+        /// <summary>
+        /// An enumeration read by the number kept in the long value, not by its value's name.
+        /// </summary>
+        EnumerationNumber,
+
+        /// <summary>
+        /// A list of integers, kept in the string value.
+        /// </summary>
+        IntList,
+
+        /// <summary>
+        /// A list of database versions, kept in the string value.
+        /// </summary>
+        DBVersionList
     }
 }

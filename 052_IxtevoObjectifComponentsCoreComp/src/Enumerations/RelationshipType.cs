@@ -28,6 +28,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
 
         OneToMany,
 
-        None
+        None,
+
+        Outgoing
     }
 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				return null;
 			}
 			// The target type is forced to general project, whatever the service returned.
-			createProjectViewModel.TargetStereoType = ProjectStereoType.GeneralProject;
+			createProjectViewModel.TargetStereoType = ProjectStereoType.Project;
 			CreateProjectOrOrganizationDialogExtension.PreselectAndExpandOrganization(createProjectViewModel.Organizations, createProjectViewModel.SelectedOrganizationId);
 			generalCreateProjectDialogModel.CreateProjectView = createProjectViewModel;
 			// Both the inner model and the wrapper are cached so that the dialog can resolve them.

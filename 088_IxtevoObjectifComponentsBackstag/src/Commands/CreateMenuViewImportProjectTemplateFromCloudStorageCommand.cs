@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Xml;
 using System.Xml.Serialization;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
@@ -69,7 +71,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             // The dialog's project kind is set to match the kind queried just below, so the dialog
             // and its list agree on templates.
             viewModelToProceed.ProjectKindToImport = ProjectKind.TemplateProject;
-            var availableProjects = this.QueryAvailableProjects(
+            var availableProjects = QueryAvailableProjects(
                 ProjectKind.TemplateProject,
                 ""
             );
@@ -105,6 +107,57 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             foreach( var availableTemplate in availableTemplates )
                 dialogModel.AddItemToAvailableProjectsFromCloudStorage(availableTemplate);
         }        
+
+        /// <summary>
+        /// Lists the projects of the given kind kept in cloud storage for the running product's
+        /// major.minor version: tutorials from the tutorial bucket, templates from the template
+        /// bucket. A stereo type name narrows the listing to that stereo type's folder; an empty one
+        /// lists every folder under the version. When the request fails, the error is reported and
+        /// the entries read so far are returned.
+        /// </summary>
+        public static IEnumerable<AvailableProjectFromCloudStorageViewModel> QueryAvailableProjects( ProjectKind projectKind, string stereoTypeName )
+        {
+            string productName;
+            Version productVersion;
+            GetProductInfo( out productName, out productVersion );
+
+            string baseUrl = projectKind == ProjectKind.Tutorial ? TUTORIAL_URL : TEMPLATE_URL;
+            string productPrefix = string.Format( "{0}/{1}.{2}/{3}", productName, productVersion.Major, productVersion.Minor,
+                string.IsNullOrEmpty( stereoTypeName ) ? "" : stereoTypeName + "/" );
+
+            var availableProjects = new List<AvailableProjectFromCloudStorageViewModel>();
+
+            try
+            {
+                string request = Uri.EscapeUriString( string.Format( "{0}?prefix={1}&max-keys=3000", baseUrl, productPrefix ) );
+                var doc = new XmlDocument { XmlResolver = null };
+                doc.LoadXml( DownloadString( request ) );
+
+                // Each direct child folder under the prefix is one project; deeper keys such as
+                // "Demo/Template.sxmi" are skipped, so each project is listed once.
+                foreach ( string key in doc.GetElementsByTagName( "Key" )
+                                           .Cast<XmlNode>()
+                                           .Select( node => node.InnerText )
+                                           .Where( key => key.StartsWith( productPrefix ) )
+                                           .Select( key => key.Substring( productPrefix.Length ).TrimEnd( '/' ) )
+                                           .Where( key => key.Length != 0 && !key.Contains( "/" ) )
+                                           .Distinct() )
+                {
+                    var availableProject = new AvailableProjectFromCloudStorageViewModel();
+                    availableProject.InitNew( null );
+                    availableProject.Name = key;
+                    availableProject.BaseUrl = baseUrl + productPrefix + key;
+                    availableProject.ProjectKindToImport = projectKind;
+                    availableProjects.Add( availableProject );
+                }
+            }
+            catch ( Exception ex )
+            {
+                ErrorProvider.Instance.AddError( ex );
+            }
+
+            return availableProjects;
+        }
 
         private static bool GetProductInfo(out string productName, out Version productVersion)
         {

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 var additionalParams = Enumerable.Empty<ViewModel>();
                 _newOrganizationView = (OrganizationViewModel)ViewModelService.ExecuteOperation(ModelServiceId, OperationId, dialogModel,
                     dialogModel, additionalParams,
-                    executeAsync: false, conversation: conversation
+                    executeAsync: false, conversationData: conversation
                 );
             }
             catch (Exception e)

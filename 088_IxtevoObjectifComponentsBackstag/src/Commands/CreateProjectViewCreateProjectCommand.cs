@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       dialogModel.OperationFailed = true;
       // The status text names the kind of entity: portfolio for a value stream project, program,
       // or plain project.
-      var entityTypeName = dialogModel.TargetStereoType == ProjectStereoType.ValueStreamProject
+      var entityTypeName = dialogModel.TargetStereoType == ProjectStereoType.Portfolio
         ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Portfolio").ToString()
         : dialogModel.TargetStereoType == ProjectStereoType.Program
           ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Program").ToString()
@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       // The exception message is treated as a localization key. With missing keys ignored, an
       // unknown message adds nothing.
       dialogModel.OperationStatus +=
-        LocalizationManager.Instance.Localize(ex.Message, ignoreMissingKeys: true)?.ToString();
+        LocalizationManager.Instance.Localize(ex.Message, returnPlaceholder: false)?.ToString();
       dialogModel.IsCreationInProgress = false;
       dialogModel.IsEditPlaceholder = false;
     }
@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     private static void HandleSucceeded(CreateProjectViewModel dialogModel)
     {
       dialogModel.OperationSucceeded = true;
-      var entityTypeName = dialogModel.TargetStereoType == ProjectStereoType.ValueStreamProject
+      var entityTypeName = dialogModel.TargetStereoType == ProjectStereoType.Portfolio
         ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Portfolio").ToString()
         : dialogModel.TargetStereoType == ProjectStereoType.Program
           ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Program").ToString()

@@ -1,3 +1,4 @@
+using Constants = Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
@@ -199,7 +200,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         private void HandleException(CreateProjectViewModel dialogModel, Exception ex)
         {
             dialogModel.OperationFailed = true;
-            string systemStereotype = dialogModel.TargetStereoType == Constants.ProjectStereoType.ValueStream
+            string systemStereotype = dialogModel.TargetStereoType == Constants.ProjectStereoType.Portfolio
                                           ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Portfolio")
                                           : dialogModel.TargetStereoType == Constants.ProjectStereoType.Program
                                                 ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Program")
@@ -216,7 +217,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         private static void HandleSucceeded(CreateProjectViewModel dialogModel)
         {
             dialogModel.OperationSucceeded = true;
-            string systemStereotype = dialogModel.TargetStereoType == Constants.ProjectStereoType.ValueStream
+            string systemStereotype = dialogModel.TargetStereoType == Constants.ProjectStereoType.Portfolio
                                           ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Portfolio")
                                           : dialogModel.TargetStereoType == Constants.ProjectStereoType.Program
                                                 ? LocalizationService.Localize("ValueStreamDialog_TabHeader_ValueStreamProject_Program")

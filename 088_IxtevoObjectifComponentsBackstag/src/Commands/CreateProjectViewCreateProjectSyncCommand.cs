@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // The current user is refreshed first so that the administrator check uses current
             // rights.
-            ViewModelService.RefreshViewModel(contextViewModel.CurrentDatabaseUser, forceRefresh: false);
+            ViewModelService.RefreshViewModel(contextViewModel.CurrentDatabaseUser, useCache: true);
             if (contextViewModel.CurrentDatabaseUser == null || !contextViewModel.CurrentDatabaseUser.IsAdministrator)
             {
                 OutputProvider.Instance.AddMessage(

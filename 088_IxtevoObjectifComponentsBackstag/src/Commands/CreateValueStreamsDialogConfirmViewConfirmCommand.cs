@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
 
             var finalCreationStatus = creationSuccess
-                ? ValueStreamProjectCreationStatus.CreationSuccess
+                ? ValueStreamProjectCreationStatus.CreationSucceeded
                 : ValueStreamProjectCreationStatus.CreationFailed;
 
             ViewModelService.ViewService.Dispatch(new Action(() =>
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 containedInValueStream.ValueStreamProject = new CreateValueStreamsDialogProjectViewModel();
                 containedInValueStream.ValueStreamProject.Init(createdProject.EntityId, createdProject.OwnerEntityId);
 
-                ViewModelService.UpdateViewModel(containedInValueStream, ignoreRights: false, conversation: conversation);
+                ViewModelService.UpdateViewModel(containedInValueStream, executeAsync: false, conversationData: conversation);
                 
                 ViewModelService.CommitConversation(conversation);
             }
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
         private static ViewModel CreateProjectFromTemplate(CreateProjectViewModel projectToCreate,ConversationData conversation)
         { 
-            return ViewModelService.ExecuteOperation(CreateProjectServiceId, CreateProjectFromTemplateOperationId, projectToCreate, projectToCreate, Enumerable.Empty<ViewModel>(), ignoreRights: false, conversation: conversation);
+            return ViewModelService.ExecuteOperation(CreateProjectServiceId, CreateProjectFromTemplateOperationId, projectToCreate, projectToCreate, Enumerable.Empty<ViewModel>(), executeAsync: false, conversationData: conversation);
         }
         
         private static ViewModel CreateProjectFromFile(CreateProjectViewModel projectToCreate,ConversationData conversation)
@@ -232,8 +232,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                     projectToCreate,
                     projectToCreate,
                     Enumerable.Empty<ViewModel>(),
-                    ignoreRights: false,
-                    conversation: conversation);
+                    executeAsync: false,
+                    conversationData: conversation);
             }
             finally
             {

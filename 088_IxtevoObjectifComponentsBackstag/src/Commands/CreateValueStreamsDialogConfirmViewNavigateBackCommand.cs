@@ -1,6 +1,7 @@
 using System.Linq;
 
 using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
@@ -21,7 +22,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             //Let's make it so that we restore the Portfolio view with all the information that it used to have before confirming and going to the final step...
             ViewModelService.RefreshViewModelsWithAllLoadedChildren(contextViewModel.ProjectsToCreate.Where(project => project.CreationStatus == Enums.ValueStreamProjectCreationStatus.CreationSucceeded)
-                .Select(project => parentDialog.ProjectsView.ContainedValueStreams.First(s => s.CreateProjectDialog == project.CreateProjectDialog)), skipUntilChange: false);
+                .Select(project => parentDialog.ProjectsView.ContainedValueStreams.First(s => s.CreateProjectDialog == project.CreateProjectDialog)), executeAsync: false);
             // Only streams whose projects were created successfully are refreshed first, each
             // found through its shared dialog instance; First throws if a row has no matching
             // stream.

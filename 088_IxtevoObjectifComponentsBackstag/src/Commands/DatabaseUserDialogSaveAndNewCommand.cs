@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BackstageViewModels.Commands;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
@@ -91,7 +90,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       // The defaults match those for domain users: Windows sign-in, no password and all export and
       // import rights.
       newUserDialog.CurrentAuthentication = CoreComponent.CoreViewServices.Enumerations.AuthenticationKind.WindowsAuthentication;
-      newUserDialog.ExportImportRights = EntityComponent.EntityEnums.ExportImportRights.AllRights;
+      newUserDialog.ExportImportRights = EntityComponent.EntityEnums.ExportImportRights.All;
       // The product-wide export and import setting and the users list are carried over from the
       // previous dialog.
       newUserDialog.ProductExportImportAllRights = contextViewModel.ProductExportImportAllRights;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using BackstageViewModels.Commands;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;

@@ -1,3 +1,4 @@
+using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.RiaFramework;

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService",
 				"UpdateActiveDirectoryImportSettings",
-				dialogModel, dialogModel, Enumerable.Empty<RiaFramework.RiaFilter.Filter>());
+				dialogModel, dialogModel, Enumerable.Empty<RiaFramework.RiaFilter.Filter>(), Enumerable.Empty<ViewModel>());
 		}
 	}
 }

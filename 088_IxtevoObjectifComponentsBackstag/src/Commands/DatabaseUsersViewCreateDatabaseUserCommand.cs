@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             dialogModel.Password = string.Empty;
             dialogModel.SecurePassword = null;
             dialogModel.SecureVerificationPassword = null;
-            dialogModel.CurrentAuthentication = AuthenticationKind.IxtevoAuthentication;
+            dialogModel.CurrentAuthentication = AuthenticationKind.SqlServerAuthentication;
             // The license count is copied from the list view so the dialog can check it without
             // another server call.
             dialogModel.CountOfLocalNamedUserLicensesOnServer = contextViewModel.CountOfLocalNamedUserLicensesOnServer;

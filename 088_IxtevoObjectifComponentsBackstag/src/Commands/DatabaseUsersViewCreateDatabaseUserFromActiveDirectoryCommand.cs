@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BackstageViewModels.Commands;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageServices;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Enums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
@@ -155,7 +154,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <returns>the created view model.</returns>
     public override SelectDomainUsersDialogModel QueryDialog(DatabaseUsersViewModel contextViewModel)
     {
-      SelectDomainUsersDialogModel? dialogModel = ViewModelService.ExecuteOperation(DatabaseUserService.ModelServiceId, "QuerySelectDomainUsersDialog", contextViewModel, createViewModelIfNull: false) as SelectDomainUsersDialogModel;
+      SelectDomainUsersDialogModel? dialogModel = ViewModelService.ExecuteOperation(DatabaseUserService.ModelServiceId, "QuerySelectDomainUsersDialog", contextViewModel, executeAsync: false) as SelectDomainUsersDialogModel;
       if (dialogModel is null)
       {
         return null;

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         private void InsertViewModel(FunctionalScopeDialogModel contextViewModel)
         {
             // Additional insert mode is used for the new scope.
-            ViewModelService.InsertViewModelAndQueryResult<FunctionalScopeViewModel>(contextViewModel, InsertModes.Additional);
+            ViewModelService.InsertViewModelAndQueryResult<FunctionalScopeViewModel>(contextViewModel, 0);
         }
 
         private void UpdateViewModel(ViewModel contextViewModel)

@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // Support projects are opened right away as a tutorial; every imported project is
             // pinned to the board.
-            if (contextViewModel.ProjectKindToImport == ProjectKind.Support)
+            if (contextViewModel.ProjectKindToImport == ProjectKind.Tutorial)
             {
                 OpenTutorial(contextView, importedProject);
             }

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				string messageBoxCaption = (string)LocalizationService.Localize("DeleteOrganization_DeleteCaption");
 				string message = (string)LocalizationService.Localize("DeleteOrganization_DeleteSuccessful");
 
-				ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption);
+				ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption, null);
 			}
 		}
 

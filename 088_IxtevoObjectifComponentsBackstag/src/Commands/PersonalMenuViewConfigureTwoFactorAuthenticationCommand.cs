@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// </summary>
         protected override void ShowView(TwoFactorAuthenticationConfigurationViewModel viewModelToShow)
         {
-            ViewModelService.ViewService.ShowDialog(viewModelToShow, callback: result =>
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, result: result =>
             {
                 // Drops the instance from the factory when the dialog closes, so the next time it
                 // opens a new one is queried.

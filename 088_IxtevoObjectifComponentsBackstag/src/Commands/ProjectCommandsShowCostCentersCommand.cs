@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         protected override void ShowViewToProceed(CostCentersViewModel viewModelToProceed)
         {
             ApplicationService.WorkspaceIsVisible = true;
-            WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToProceed, detachableIfSdi: true);
+            WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToProceed, activateDiagramAfterOpening: true);
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         protected override void ShowViewToProceed(EmployeePresenceRecordingViewModel viewModelToProceed)
         {
             ApplicationService.WorkspaceIsVisible = true;
-            WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToProceed, detachableIfSdi: true);
+            WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToProceed, activateDiagramAfterOpening: true);
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using DirectoryEntry = System.DirectoryServices.DirectoryEntry;
-using Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;

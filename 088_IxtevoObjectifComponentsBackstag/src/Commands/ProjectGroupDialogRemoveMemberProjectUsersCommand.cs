@@ -1,3 +1,4 @@
+using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 using JetBrains.Annotations;
 using Ixtevo.RiaFramework;
 using Ixtevo.RiaFramework.RiaViewModel;

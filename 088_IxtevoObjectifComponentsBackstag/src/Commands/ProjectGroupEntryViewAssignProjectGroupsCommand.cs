@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       if (selection.Count > 0)
       {
         ViewModelService.ExecuteOperation(ModelServiceId, AssignGroupsToGroupOperationId,
-          contextViewModel, selection, new Filter[0]);
+          contextViewModel, selection, new Filter[0], Enumerable.Empty<ViewModel>());
       }
 
       // Returns an empty sequence, so the base command receives no view models from this step.

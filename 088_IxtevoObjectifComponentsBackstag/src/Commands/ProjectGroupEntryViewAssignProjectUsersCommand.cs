@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       if (selection.Count > 0)
       {
         ViewModelService.ExecuteOperation(ModelServiceId, AssignUsersToGroupOperationId,
-          contextViewModel, selection, new Ixtevo.RiaFramework.RiaFilter.Filter[0]);
+          contextViewModel, selection, new Ixtevo.RiaFramework.RiaFilter.Filter[0], Enumerable.Empty<ViewModel>());
       }
 
       var sessionInfo = ViewModelService.SessionInfo as ObjectifSessionInfo;

@@ -1,3 +1,4 @@
+using ContextMenuConfiguration = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ContextMenuConfiguration;
 using System.Linq;
 
 using Ixtevo.RiaFramework.RiaAccessScopes;

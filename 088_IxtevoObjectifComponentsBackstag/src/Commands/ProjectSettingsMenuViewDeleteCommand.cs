@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             string messageBoxCaption = (string)LocalizationService.Localize("DeleteProject_DeleteCaption");
             string message = (string)LocalizationService.Localize("DeleteProject_DeleteSuccessful");
 
-            ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption);
+            ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption, null);
         }
 
         /// <summary>

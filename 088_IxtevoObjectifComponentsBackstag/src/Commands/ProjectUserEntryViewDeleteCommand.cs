@@ -1,6 +1,6 @@
 using System;
 
-using Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 return null;
 
             // Returns null when the service result is not the expected dialog model type.
-            return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, selectedProjectUserModel, selectedProjectUserModel, GetFilters(contextViewModel)) as AssignableFunctionalScopesDialogModel;
+            return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, selectedProjectUserModel, selectedProjectUserModel, GetFilters(contextViewModel), Enumerable.Empty<ViewModel>()) as AssignableFunctionalScopesDialogModel;
         }
 
         public override bool CanExecute(ProjectUsersViewModel contextViewModel)

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             // The user is treated as a new database user signing in with an account of the
             // application's own authentication kind.
             dialogModel.User.DatabaseUser.IsNew = true;
-            dialogModel.User.DatabaseUser.CurrentAuthentication = Components.CoreComponent.CoreViewServices.Enumerations.AuthenticationKind.ObjectifAccount;
+            dialogModel.User.DatabaseUser.CurrentAuthentication = Components.CoreComponent.CoreViewServices.Enumerations.AuthenticationKind.SqlServerAuthentication;
             return dialogModel;
         }
 

@@ -1,3 +1,5 @@
+using RiaServiceInterface = Ixtevo.RiaFramework.RiaServiceInterface;
+using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
@@ -19,7 +21,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
       {
          // Only the rich client asks for confirmation. Other client kinds start the import
          // straight away.
-         if (RiaServiceConnection.ClientKind == ClientKind.RichClient)
+         if (RiaServiceConnection.ClientKind == ClientKind.Client)
          {
             string caption = LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Confirm_Caption").ToString();
             string question = LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Confirm_Question").ToString();

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
 
             WorkingDayTimeIntervalViewModel timeIntervals = vm.CreateItemInWorkingDayTimeIntervals(true);
-            vm.WorkingKind = WorkingKind.flexible_working_day;
+            vm.WorkingKind = WorkingKind.Working;
 
             // A selection whose start and end both fall on the DateTime.MinValue day counts as no
             // selection, so the entry defaults to today with no times set.

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                             newWorkingDay.EndDate = iCalImportWorkingDay.EndDate;
                             // Project imports always use the flexible working-day kind; the kind
                             // from the dialog entry is not copied.
-                            newWorkingDay.WorkingKind = Objectif.Components.EntityComponent.EntityEnums.WorkingKind.flexible_working_day;
+                            newWorkingDay.WorkingKind = Objectif.Components.EntityComponent.EntityEnums.WorkingKind.Working;
                             newWorkingDay.WorkingType = iCalImportWorkingDay.WorkingType;
                             newWorkingDay.IsHolidayICalImport = iCalImportWorkingDay.IsHolidayICalImport;
                             // Each request inserts one WorkingDayViewModel, and each new day is

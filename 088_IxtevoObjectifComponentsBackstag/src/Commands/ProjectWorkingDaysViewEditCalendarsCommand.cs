@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 // The dialog instance is removed from the factory on both paths so the next query
                 // gets a fresh model.
-                ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, replaceComposite: true);
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, withChildren: true);
                 var executeAsync = GetExecuteAsync(contextViewModel, dialogModel);
                 foreach (var calendar in dialogModel.Calendars)
                 {
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
             else
             {
-                ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, replaceComposite: true);
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, withChildren: true);
             }
         }
     }

@@ -1,3 +1,4 @@
+using RiaAccessScopes = Ixtevo.RiaFramework.RiaAccessScopes;
 using System.Linq;
 using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants;

@@ -3,6 +3,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
+using Ixtevo.RiaFramework.RiaServiceInterface;
 using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -95,7 +96,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			userDialogModel.Password = string.Empty;
 			userDialogModel.SecurePassword = null;
 			userDialogModel.SecureVerificationPassword = null;
-			userDialogModel.CurrentAuthentication = AuthenticationKind.Platform;
+			userDialogModel.CurrentAuthentication = AuthenticationKind.SqlServerAuthentication;
 			userDialogModel.ExportImportRights = ExportImportRights.All;
 			return userDialogModel;
 		}

@@ -54,8 +54,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             dialogModel.Password = string.Empty;
             dialogModel.SecurePassword = null;
             dialogModel.SecureVerificationPassword = null;
-            dialogModel.CurrentAuthentication = AuthenticationKind.SourceSystem;
-            dialogModel.ExportImportRights = ExportImportRights.FullRights;
+            dialogModel.CurrentAuthentication = AuthenticationKind.SqlServerAuthentication;
+            dialogModel.ExportImportRights = ExportImportRights.All;
             // The administrator flag is preselected only in demo installations.
             dialogModel.IsAdministrator = ApplicationService.ApplicationSettings.IsDemo;
             return dialogModel;

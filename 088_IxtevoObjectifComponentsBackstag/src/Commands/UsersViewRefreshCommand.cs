@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 // The busy cursor is reset in the finally block, so a failed refresh does not
                 // leave it stuck.
-                ViewModelService.RefreshViewModel(contextViewModel, LoadingSpan.Inhibit, true);
+                ViewModelService.RefreshViewModel(contextViewModel, LoadState.Full, true);
             }
             finally
             {

@@ -132,8 +132,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                     contextViewModel,
                     projectToAssignUpdateList,
                     workspaceToUpdateList,
-                    ignoreRights: false,
-                    conversation: conversation);
+                    executeAsync: false,
+                    conversationData: conversation);
 
                 ViewModelService.CommitConversation(conversation);
             }

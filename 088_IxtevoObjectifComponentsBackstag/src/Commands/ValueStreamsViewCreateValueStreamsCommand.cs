@@ -25,9 +25,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
             // Once the dialog closes, whatever its result, the dialog model is taken out of the
             // factory and views that use it are closed.
-            ViewModelService.ViewService.ShowDialog(viewModelToShow, callback: result =>
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, result: result =>
             {
-                ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, closeAffectedViews: true);
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, withChildren: true);
             });
         }
 
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         {
             var newVs = new CreateValueStreamsDialogModel();
             // Has no owner or target entity, only the view it was opened from as parent.
-            newVs.Init(ownerEntityId: null, toContextEntityId: null, parentViewModel: contextViewModel);
+            newVs.Init(ownerEntityId: null, entityId: null, parentViewModel: contextViewModel);
 
             // The portfolio view model is keyed by the value streams view's entity id; the
             // dialog's project assignment filters read it as the parent.

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // Runs synchronously, so the assignment is done before ProcessSelection returns.
             ViewModelService.ExecuteOperation(this.AssignValueStreamProjectModelServiceId, this.AssignValueStreamProjectOperationId,
-                              contextViewModel, project, Enumerable.Empty<ViewModel>(), functionIsAsynchronous: false);
+                              contextViewModel, project, Enumerable.Empty<ViewModel>(), executeAsync: false);
 
             return null;
         }

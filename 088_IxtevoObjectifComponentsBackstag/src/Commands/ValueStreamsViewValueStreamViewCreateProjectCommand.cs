@@ -1,3 +1,4 @@
+using ContextMenuConfiguration = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ContextMenuConfiguration;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
             catch (MultiUserException)
             {
-                ViewModelService.RefreshViewModel(contextViewModel, IxtevoCells.DataCellId.EntireCellLine, false);
+                ViewModelService.RefreshViewModel(contextViewModel, LoadState.Full, false);
                 OutputProvider.Instance.AddMessage(MessageType.Error, LocalizationService.BuildMessage("MultiUserException_EntityVersionConflict"));
             }
         }

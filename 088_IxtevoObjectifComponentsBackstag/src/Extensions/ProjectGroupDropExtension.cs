@@ -143,6 +143,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Exte
             RemoveHandledItemsFromRemainingDragViewModels(remainingDragViewModels);
         }
 
+        protected override void RemoveHandledItemsFromRemainingDragViewModels(List<ViewModel> remainingDragViewModels)
+        {
+            // The users, groups and group members this extension handles leave the list, so no
+            // other extension processes them again.
+            var handledViewModels = GetUserViewModels(remainingDragViewModels)
+                .Concat<ViewModel>(GetGroupViewModels(remainingDragViewModels))
+                .Concat(GetMemberUserViewModels(remainingDragViewModels))
+                .Concat(GetMemberGroupViewModels(remainingDragViewModels))
+                .ToList();
+            remainingDragViewModels.RemoveAll(handledViewModels.Contains);
+        }
+
         private void HandleUserViewModels(ProjectGroupMemberAvailabilitiesDialogModel availabilitiesDialog,
             ProjectGroupEntryViewModel targetViewModel, ref List<ViewModel> remainingDragViewModels)
         {

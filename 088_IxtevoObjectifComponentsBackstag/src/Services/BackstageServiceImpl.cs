@@ -124,6 +124,25 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Serv
         }
 
         /// <summary>
+        /// The system menu for the given id is built with its settings menu attached, then
+        /// activated; the context menus stay as they are.
+        /// </summary>
+        public void InitSystemMenu(EntityId entityId, EntityId ownerEntityId)
+        {
+            BackstageMenuViewModel backstageMenuViewModel = ApplicationService.BackstageMenu.ToBackstageMenuViewModel();
+
+            SystemMenuViewModel systemMenuViewModel = new SystemMenuViewModel();
+            systemMenuViewModel.Init(entityId, ownerEntityId, backstageMenuViewModel);
+            backstageMenuViewModel.SystemMenu = systemMenuViewModel;
+
+            SystemSettingsMenuViewModel systemSettingsMenuViewModel = new SystemSettingsMenuViewModel();
+            systemSettingsMenuViewModel.Init(entityId, ownerEntityId, backstageMenuViewModel);
+            backstageMenuViewModel.SystemMenu.SystemSettingsMenu = systemSettingsMenuViewModel;
+
+            backstageMenuViewModel.ActiveMenu = backstageMenuViewModel.SystemMenu;
+        }
+
+        /// <summary>
         /// Shows the wait cursor while loading; errors go to the error provider instead of
         /// propagating, and the cursor is reset in every case.
         /// </summary>
@@ -136,7 +155,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Serv
                 switch (ApplicationService.ApplicationSettings.BackstageContentSettings.BackstageContentKind)
                 {
                     // Any other content kind leaves the board unchanged.
-                    case BackstageContentKind.DashBoard:
+                    case BackstageContentKind.ShowDashBoard:
 
                         LoadDashBoardContent();
 
@@ -144,8 +163,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Serv
 
                     // None is treated like the user board, so a missing setting still shows
                     // content.
-                    case BackstageContentKind.None:
-                    case BackstageContentKind.UserBoard:
+                    case BackstageContentKind.ShowDefault:
+                    case BackstageContentKind.ShowUserBoard:
 
                         LoadUserBoardContent();
 
@@ -232,13 +251,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Serv
 
             switch (ApplicationService.ApplicationSettings.BackstageContentSettings.OpenContextKind)
             {
-                case OpenContextKind.LastWorkedContext:
+                case OpenContextKind.ShowLastOpened:
 
                     contextId = GetLastOpenedContextId();
 
                     break;
 
-                case OpenContextKind.SelectContextId:
+                case OpenContextKind.ShowSelectedContext:
 
                     contextId = ApplicationService.ApplicationSettings.BackstageContentSettings.OpenContextIdAfterLogin;
 

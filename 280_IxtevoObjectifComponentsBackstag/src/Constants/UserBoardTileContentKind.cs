@@ -15,6 +15,21 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Const
         TutorialProgram,
         TutorialPortfolio,
         ProgramTemplate,
-        PortfolioTemplate
+        PortfolioTemplate,
+        Task,
+        TaskList,
+        LargeTopOrganizationTile,
+        LargeSubOrganizationTile,
+        LargeProgramTile,
+        StrategicPortfolioTile,
+        LargeProjectTile,
+        Client,
+        PortfolioPermanent,
+        PortfolioPlanner,
+        ProgramPermanent,
+        ProgramPlanner,
+        ProjectPermanent,
+        ProjectPlanner,
+        Element
     }
 }

@@ -2,7 +2,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using System.Collections.Generic;
 
-namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {
   /// <summary>
   /// Maps this view model to ProjectAssignmentData. CopyFromViewData casts to that type, so other

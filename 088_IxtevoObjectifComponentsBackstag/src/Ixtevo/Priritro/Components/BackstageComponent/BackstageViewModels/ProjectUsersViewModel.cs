@@ -6,7 +6,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using System;
 
-namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels
+namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 {
   [RiaFramework.RiaViewModel.ViewModel( typeof( ProjectUsersViewData ) )]
   public class ProjectUsersViewModel
@@ -453,7 +453,7 @@ namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels
     {
       get
       {
-        string localizedName = ( string )Ixtevo.Priritro.Components.CoreComponent.CoreViewServices.LocalizationService.Localize( this.GetType().FullName );
+        string localizedName = ( string )Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize( this.GetType().FullName );
         if ( !localizedName.StartsWith( "@" ) )
         {
           return localizedName;
@@ -469,7 +469,7 @@ namespace Ixtevo.Priritro.Components.BackstageComponent.BackstageViewModels
       {
         // The setter ignores its value and only raises a change event, so assigning any value
         // makes bindings read the localized text again.
-        return ( ( string )( Ixtevo.Priritro.Components.UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.Localize( "ProjectUsersView_GroupBoxHeader_FunctionalScopes_Header_Stringformat", true, false, false ) as string ) );
+        return ( ( string )( Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.Localize( "ProjectUsersView_GroupBoxHeader_FunctionalScopes_Header_Stringformat", true, false, false ) as string ) );
       }
       set
       {

@@ -2,7 +2,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
-using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// <summary>Command to save the data of a project group dialog and init the dialog with empty data to create new data.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(300)]
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
-	public class PatternProjectGroupDialogSaveAndNewCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
+	public class PatternProjectGroupDialogSaveAndNewCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.PatternProjectGroupDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		/// <summary>
 		/// These constants repeat the literals used in SaveDialogAndInitNew.
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 			base.IsWorking = true;
 			Task beginExecute = Task.Factory.StartNew(delegate
 			{
-				Execute((global::Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel)contextViewModel, contextView);
+				Execute((global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.PatternProjectGroupDialogModel)contextViewModel, contextView);
 			});
 			beginExecute.ContinueWith(delegate (Task t)
 			{

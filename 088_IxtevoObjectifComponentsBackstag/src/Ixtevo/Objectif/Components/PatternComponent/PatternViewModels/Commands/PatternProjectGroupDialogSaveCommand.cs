@@ -1,5 +1,5 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -11,12 +11,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 	/// <summary>Command to store the data of a project group dialog.</summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(200)]
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write | Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Create)]
-	public class PatternProjectGroupDialogSaveCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
+	public class PatternProjectGroupDialogSaveCommand : global::Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.PatternProjectGroupDialogModel>, global::Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand
 	{
 		/// <summary>
 		/// The dialog model is removed from the factory before it is saved.
 		/// </summary>
-		public override void Execute(global::Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel contextViewModel, object contextView)
+		public override void Execute(global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.PatternProjectGroupDialogModel contextViewModel, object contextView)
 		{
 			global::Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, true);
 
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 			base.IsWorking = true;
 			Task beginExecute = Task.Factory.StartNew(delegate
 			{
-				Execute((global::Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternProjectGroupDialogModel)contextViewModel, contextView);
+				Execute((global::Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.PatternProjectGroupDialogModel)contextViewModel, contextView);
 			});
 			beginExecute.ContinueWith(delegate (Task t)
 			{

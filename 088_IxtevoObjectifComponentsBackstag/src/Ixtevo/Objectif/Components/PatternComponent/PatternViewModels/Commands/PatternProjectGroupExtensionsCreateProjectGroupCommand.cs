@@ -1,7 +1,7 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
