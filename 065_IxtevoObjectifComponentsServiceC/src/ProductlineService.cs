@@ -113,9 +113,11 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
                     state = codeMeterServiceController.Status;
                     _logger.InfoFormat("CodeMeter service state: {0}", state);
                 }
-                catch (InvalidOperationException invalidOperationException)
+                // Where no service control manager exists (Mono), ServiceController throws
+                // NotImplementedException: there is no CodeMeter service either.
+                catch (Exception exception) when (exception is InvalidOperationException || exception is NotImplementedException)
                 {
-                    _logger.Warn("CodeMeter service not found. " + invalidOperationException.Message);
+                    _logger.Warn("CodeMeter service not found. " + exception.Message);
                 }
                 // Only when CodeMeter exists and is not yet running is the check retried: six
                 // attempts 30 seconds apart, about 2.5 minutes. A missing service or a running one
@@ -196,7 +198,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
             {
                 codeMeterServiceStatus = codeMeterServiceController.Status;
             }
-            catch (InvalidOperationException)
+            catch (Exception exception) when (exception is InvalidOperationException || exception is NotImplementedException)
             {
             }
 

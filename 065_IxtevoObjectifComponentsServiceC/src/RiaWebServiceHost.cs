@@ -22,6 +22,7 @@ using Ixtevo.RiaFramework.RiaServices.ContextServices;
 using Ixtevo.RiaFramework.RiaResources;
 using Ixtevo.RiaFramework.RiaWebService;
 using static System.IO.Path;
+using RenderService = Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenderService;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
 {

@@ -167,7 +167,7 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
             int length = BaseDirectoryFullName.Length;
             foreach (var directoryInfo in GetComponentDirectoryInfos())
             {
-                var path = directoryInfo.FullName.Substring(length).TrimStart('\\');
+                var path = directoryInfo.FullName.Substring(length).TrimStart('\\', Path.DirectorySeparatorChar);
                 _availableComponentInfos.Add(new ComponentInfo(directoryInfo.Name, null, path));
             }
         }
