@@ -236,6 +236,19 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 			}
 		}
 
+		/// <summary>
+		/// The owning element of a link that is not placed on a package diagram.
+		/// </summary>
+		public virtual IElement Parent
+		{
+			get { return Instance == null ? null : Instance.Parent; }
+			set
+			{
+				if (Instance == null) return;
+				Instance.Parent = value;
+			}
+		}
+
 		public virtual PackageNode SourceNode
 		{
 			get

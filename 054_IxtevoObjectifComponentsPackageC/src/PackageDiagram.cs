@@ -725,6 +725,27 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
         }
 
         /// <summary>
+        /// The owning element of a diagram that is placed under neither a package nor a pattern.
+        /// </summary>
+        public virtual IElement Parent
+        {
+            get
+            {
+                return Instance == null ? null : ((IDiagramElement)Instance).Parent;
+            }
+
+            set
+            {
+                if (Instance == null)
+                {
+                    return;
+                }
+
+                ((IDiagramElement)Instance).Parent = value;
+            }
+        }
+
+        /// <summary>
         /// Property for the Element navigation of the Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram entity 
         /// </summary>
         /// <value>

@@ -40,12 +40,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 			{
 				// Web and tablet clients also get the other one's layout as DefaultPreviousLayout;
 				// desktop clients get only DefaultLayout and no previous layout.
-				if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Web)
+				if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.WebClient)
 				{
 					resultViewData.DefaultLayout = sourceEntity.DefaultWebLayout;
 					resultViewData.DefaultPreviousLayout = sourceEntity.DefaultTabletLayout;
 				}
-				else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Tablet)
+				else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.TabletClient)
 				{
 					resultViewData.DefaultLayout = sourceEntity.DefaultTabletLayout;
 					resultViewData.DefaultPreviousLayout = sourceEntity.DefaultWebLayout;
@@ -117,11 +117,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 			}
 			// Only the layout field for the current client kind is written, so saving from one
 			// client never overwrites another client's layout.
-			if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Web)
+			if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.WebClient)
 			{
 				targetEntity.DefaultWebLayout = sourceViewData.DefaultLayout;
 			}
-			else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Tablet)
+			else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.TabletClient)
 			{
 				targetEntity.DefaultTabletLayout = sourceViewData.DefaultLayout;
 			}

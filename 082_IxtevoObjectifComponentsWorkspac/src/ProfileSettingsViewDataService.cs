@@ -51,12 +51,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 }
 
                 // set layout from DB
-                if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.Web) {
+                if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.WebClient) {
                     // The other touch-or-web layout goes out as PreviousLayout, so a web client
                     // also receives the tablet layout and vice versa.
                     resultViewData.Layout = sourceEntity.WebLayout;
                     resultViewData.PreviousLayout = sourceEntity.TabletLayout;
-                } else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.Tablet) {
+                } else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.TabletClient) {
                     resultViewData.Layout = sourceEntity.TabletLayout;
                     resultViewData.PreviousLayout = sourceEntity.WebLayout;
                 } else {
@@ -124,9 +124,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 targetEntity.ProfileUuid = profile.Uuid.ToString();
             }
             // set layout to DB
-            if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.Web) {
+            if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.WebClient) {
                 targetEntity.WebLayout = sourceViewData.Layout;
-            } else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.Tablet) {
+            } else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.TabletClient) {
                 targetEntity.TabletLayout = sourceViewData.Layout;
             } else {
                 targetEntity.Layout = sourceViewData.Layout;

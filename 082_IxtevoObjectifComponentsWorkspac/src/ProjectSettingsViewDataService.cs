@@ -61,12 +61,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 				}
 				// Web and tablet clients also get the other one's layout as DefaultPreviousLayout;
 				// desktop clients get only DefaultLayout.
-				if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Web)
+				if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.WebClient)
 				{
 					resultViewData.DefaultLayout = sourceEntity.DefaultWebLayout;
 					resultViewData.DefaultPreviousLayout = sourceEntity.DefaultTabletLayout;
 				}
-				else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Tablet)
+				else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.TabletClient)
 				{
 					resultViewData.DefaultLayout = sourceEntity.DefaultTabletLayout;
 					resultViewData.DefaultPreviousLayout = sourceEntity.DefaultWebLayout;
@@ -148,11 +148,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 			}
 			// Only the layout field for the current client kind is written, so one client's save
 			// never overwrites another client's layout.
-			if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Web)
+			if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.WebClient)
 			{
 				targetEntity.DefaultWebLayout = sourceViewData.DefaultLayout;
 			}
-			else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.Tablet)
+			else if (((ObjectifSessionInfo)session.SessionInfo).ClientKind == ClientKind.TabletClient)
 			{
 				targetEntity.DefaultTabletLayout = sourceViewData.DefaultLayout;
 			}

@@ -123,9 +123,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         {
             switch (defaultProperty.PropertyTypeWhereIAmDefault.Type)
             {
-                case PropertyTypeType.String:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.Picture:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_TEXTPROPERTY:
+                case PropertyTypeType.PTT_IMAGEPROPERTY:
                     {
                         // Null, empty and whitespace-only strings count as the same value, so
                         // switching between them is not treated as a change.
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                         break;
                     }
 
-                case PropertyTypeType.EnumerationPropertyType:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     {
                         var newEnumValue = EntityService.QueryEntity<IEnumPropertyTypeValue>(session, sourceViewData.ValueAsEnumValueId);
                         if (defaultProperty.ValueAsEnumValue == newEnumValue)
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                         break;
                     }
 
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_INTPROPERTY:
                     {
                         if (defaultProperty.ValueAsLong == sourceViewData.ValueAsLong)
                         {
@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                         break;
                     }
 
-                case PropertyTypeType.Real:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     {
                         if (defaultProperty.ValueAsDouble == sourceViewData.ValueAsDouble)
                         {
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                         break;
                     }
 
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     {
                         if (defaultProperty.ValueAsBool == sourceViewData.ValueAsBool)
                         {
@@ -261,14 +261,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         {
             switch (targetEntity.PropertyTypeWhereIAmDefault.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     // A new Boolean default with no value is stored as false rather than null.
                     if (targetEntity.IsEntityTransient && !sourceViewData.ValueAsBool.HasValue)
                     {
                         sourceViewData.ValueAsBool = false;
                     }
                     break;
-                case PropertyTypeType.EnumerationPropertyType:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     // When only a value name is sent, it is resolved to an id; an unknown name
                     // leaves the id null, which clears the enum value.
                     if (sourceViewData.ValueAsEnumValueId == null && targetEntity.PropertyTypeWhereIAmDefault is IEnumPropertyType)

@@ -118,11 +118,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 resultViewData.Ordered = sourceEntity.Ordered;
                 resultViewData.CalculatedPropertiesForAllInstancesActivated = sourceEntity.CalculatedPropertiesForAllInstancesActivated;
                 var staticPropertyViewDatas = GetItems(session, sourceEntity.StaticProperties, nameof(IStereoType.StaticProperties), filter).ToList();
-                resultViewData.StaticProperties = staticPropertyViewDatas.QueryViewDataCollection<StereoTypeStaticPropertyViewData>(session, depth, filter, counts);
+                resultViewData.StaticProperties = ViewDataServiceFactory.QueryViewDataCollection<StereoTypeStaticPropertyViewData>(session, staticPropertyViewDatas, depth, filter, counts);
 
                 if (sourceEntity.DescriptionTemplate != null)
                 {
-                    resultViewData.DescriptionTemplate = sourceEntity.DescriptionTemplate.QueryViewData<DescriptionTemplateViewData>(session, childDepth, filter, counts);
+                    resultViewData.DescriptionTemplate = ViewDataServiceFactory.QueryViewData<DescriptionTemplateViewData>(session, sourceEntity.DescriptionTemplate, childDepth, filter, counts);
                 }
 
                 // The owner is the organization when one is set, and otherwise the project. A
@@ -153,15 +153,15 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
             // These collections are filled in both the new and the existing case. For a new
             // stereotype they are empty because the lists above were never replaced.
-            resultViewData.PropertyTypes = itemsPropTypes.QueryViewDataCollection<StereoTypePropertyTypeViewData>(session, depth, filter);
-            resultViewData.ParentStereoTypeAggregations = itemsParentStereoTypeAggregation.QueryViewDataCollection<StereoTypeAggregationViewData>(session, depth, filter);
+            resultViewData.PropertyTypes = ViewDataServiceFactory.QueryViewDataCollection<StereoTypePropertyTypeViewData>(session, itemsPropTypes, depth, filter);
+            resultViewData.ParentStereoTypeAggregations = ViewDataServiceFactory.QueryViewDataCollection<StereoTypeAggregationViewData>(session, itemsParentStereoTypeAggregation, depth, filter);
             if (stereotypeSettings != null)
             {
-                resultViewData.StereotypeSettings = stereotypeSettings.QueryViewData<StereotypeSettingsViewData>(session, childDepth, filter);
+                resultViewData.StereotypeSettings = ViewDataServiceFactory.QueryViewData<StereotypeSettingsViewData>(session, stereotypeSettings, childDepth, filter);
             }
-            resultViewData.TextSnippets = itemsTextSnippets.QueryViewDataCollection<StereoTypeTextSnippetViewData>(session, depth, filter);
-            resultViewData.AvailableDocumentTemplates = itemsDocumentTemplate.QueryViewDataCollection<DocumentTemplateForStereotypeViewData>(session, depth, filter);
-            resultViewData.AvailableHierarchicalQueries = itemsHierarchicalQuery.QueryViewDataCollection<HierarchicalQueryForStereotypeViewData>(session, depth, filter);
+            resultViewData.TextSnippets = ViewDataServiceFactory.QueryViewDataCollection<StereoTypeTextSnippetViewData>(session, itemsTextSnippets, depth, filter);
+            resultViewData.AvailableDocumentTemplates = ViewDataServiceFactory.QueryViewDataCollection<DocumentTemplateForStereotypeViewData>(session, itemsDocumentTemplate, depth, filter);
+            resultViewData.AvailableHierarchicalQueries = ViewDataServiceFactory.QueryViewDataCollection<HierarchicalQueryForStereotypeViewData>(session, itemsHierarchicalQuery, depth, filter);
         }
 
         /// <summary>

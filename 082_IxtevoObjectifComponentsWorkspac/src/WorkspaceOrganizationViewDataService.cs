@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 }
 
                 resultViewData.HierarchicalOwnerId = sourceEntity.HierarchicalOwnerId;
-                availableStateMachines = sourceEntity.GetAllStateMachinesInContext(session);
+                availableStateMachines = IStateMachineExtension.GetAllStateMachinesInContext(session, sourceEntity);
 
                 // Pattern commands and the stereotype collections are primed before
                 // GetContextStereoTypes reads the organization's stereotypes.

@@ -203,6 +203,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			set { Instance.Name = value; }
 		}
 
+		[DomainElementInstanceProperty]
+		public string Note
+		{
+			get { return Instance.Note; }
+			set { Instance.Note = value; }
+		}
+
 		[Subsets(typeof (IElement), "StereoType")]
 		public IStereoType StereoType
 		{

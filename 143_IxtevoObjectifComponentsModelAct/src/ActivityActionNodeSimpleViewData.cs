@@ -5,12 +5,24 @@ using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
-    /// <summary>
-    /// Declares no members of its own, so a serialized node carries only the members inherited from
-    /// ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityActionNodeSimpleViewData : ViewData
     {
+        [DataMember]
+        public long ZIndex { get; set; }
+        [DataMember]
+        public bool IsExpanded { get; set; }
+        [DataMember]
+        public double Width { get; set; }
+        [DataMember]
+        public double X { get; set; }
+        [DataMember]
+        public double Y { get; set; }
+        [DataMember]
+        public double Height { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

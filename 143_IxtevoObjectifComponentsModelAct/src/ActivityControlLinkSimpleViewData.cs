@@ -3,14 +3,19 @@ using Ixtevo.RiaFramework.RiaViewData;
 using System.Runtime.Serialization;
 using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
-    /// <summary>
-    /// Declares no members of its own, so a serialized link carries only the members inherited from
-    /// ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityControlLinkSimpleViewData : ViewData
     {
+        [DataMember]
+        public string WaypointsAsString { get; set; }
+        [DataMember]
+        public EdgeJoinKind CurrentEdgeJoinKind { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

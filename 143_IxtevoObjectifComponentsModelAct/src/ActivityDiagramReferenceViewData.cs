@@ -5,12 +5,18 @@ using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
-    /// <summary>
-    /// Declares no members of its own, so a serialized instance carries only the members inherited
-    /// from ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityDiagramReferenceViewData : ViewData
     {
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
+        [DataMember]
+        public EntityId ActivityDiagramId { get; set; }
+        [DataMember]
+        public string Name { get; set; }
     }
 }

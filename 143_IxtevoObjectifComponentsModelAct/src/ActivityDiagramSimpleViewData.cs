@@ -94,5 +94,23 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
     
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using System.Runtime.Serialization;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using DiagramViewDatas = Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
@@ -179,6 +181,66 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
         #endregion
 
+
+        [DataMember]
+        public string StereoTypeHierarchy {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string DiagramDescription {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId RefinedModelActivityElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId DiagramContextId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string DiagramContextName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public DateTime RevisionDateTime {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double DiagramContextLabelPosition {
+            get;
+            set;
+        }
     }
 
     #region Nodes
@@ -205,6 +267,54 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public long ZIndex {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Height {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Width {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double X {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Y {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
 
@@ -268,6 +378,48 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public double X {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Y {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double DX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double DY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
     /// <summary>
     ///  Diese ViewData wird bei Anlagen der Lane-Node an die Anzeigeschicht übergeben
@@ -321,6 +473,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         #endregion
 
+
+        [DataMember]
+        public OrientationKind Orientation {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Start {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Width {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -341,6 +523,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public EntityId NodeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string NodeReferenceIntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -358,12 +552,58 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         [DataMember]
         public ActivityObjectNodeSemanticViewData ActivityElement
         {
-            // The semantic object-node type declares no members itself. Everything it carries
-            // comes from ViewData, as with the other node semantic types in this file.
             get;
             set;
         }
         #endregion
+
+        [DataMember]
+        public long ZIndex {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Height {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Width {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double X {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Y {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -385,6 +625,60 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public long ZIndex {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Width {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Height {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double X {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Y {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public long Orientation {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -456,6 +750,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -527,6 +839,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -598,6 +928,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -669,6 +1017,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string IntermediaryId {
+            get;
+            set;
+        }
     }
 
     #endregion
@@ -714,6 +1080,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         #endregion
 
+
+        [DataMember]
+        public string StereoTypeHierarchy {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -752,6 +1148,30 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
         #endregion
 
+
+        [DataMember]
+        public string StereoTypeHierarchy {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
     /// <summary>
     /// Diese ViewData wird bei der Dialoge des activity Diagrams an die Anzeigeschicht übergeben
@@ -790,6 +1210,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         #endregion
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
     }
 
     #endregion
@@ -864,6 +1302,30 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         #endregion
 
+
+        [DataMember]
+        public string DiagramDescription {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId DiagramContextId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string DiagramContextName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
     }
     #endregion
 
@@ -885,6 +1347,53 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityActionNodeSemanticViewData : ViewData
     {
 
+        [DataMember]
+        public EntityId RefiningActivityDiagramId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool HasDerivedBlocks {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId CalledModelActivityId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -894,6 +1403,53 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityObjectNodeSemanticViewData : ViewData
     {
 
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool? ObjectIsMultiple {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string ObjectState {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId ObjectClassId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -903,6 +1459,41 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityForkJoinNodeSemanticViewData : ViewData
     {
 
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public ActivityForkJoinKind ForkJoinKind {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -927,6 +1518,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         [DataMember]
         public string Note
         {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
             get;
             set;
         }
@@ -957,6 +1566,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             get;
             set;
         }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -984,6 +1611,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             get;
             set;
         }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1008,6 +1653,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         [DataMember]
         public string Note
         {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
             get;
             set;
         }
@@ -1044,6 +1707,42 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         #endregion
 
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsDimension {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsExternal {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
     #endregion
 
@@ -1063,12 +1762,130 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         [DataMember]
         public ActivityControlLinkSingleSemanticViewData ActivityFlow
         {
-            // The control-flow semantic type declares no members of its own. What it carries on
-            // the wire comes from ViewData.
             get;
             set;
         }
         #endregion
+
+        [DataMember]
+        public bool IsEdgeLabelVisible {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsSourceLabelVisible {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsTargetLabelVisible {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string WaypointsAsString {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double EdgeLabelX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double EdgeLabelY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double SourceLabelX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double SourceLabelY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double TargetLabelX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double TargetLabelY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public LabelAnchorKind SourceLabelAnchor {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public LabelAnchorKind TargetLabelAnchor {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public LabelAnchorKind EdgeLabelAnchor {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EdgeJoinKind CurrentEdgeJoinKind {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId TargetNodeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId SourceNodeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string SourceNodeIntermediaryId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TargetNodeIntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1077,6 +1894,65 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityControlLinkSingleSemanticViewData : ViewData
     {
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Guard {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId TargetActivityElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TargetActivityElementName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId SourceActivityElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string SourceActivityElementName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1093,12 +1969,130 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         [DataMember]
         public ActivityObjectLinkSingleSemanticViewData ActivityFlow
         {
-            // Like the control flow, the object-flow semantic type adds no members beyond those of
-            // ViewData.
             get;
             set;
         }
         #endregion
+
+        [DataMember]
+        public bool IsEdgeLabelVisible {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsSourceLabelVisible {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsTargetLabelVisible {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string WaypointsAsString {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double EdgeLabelX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double EdgeLabelY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double SourceLabelX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double SourceLabelY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double TargetLabelX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double TargetLabelY {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public LabelAnchorKind SourceLabelAnchor {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public LabelAnchorKind TargetLabelAnchor {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public LabelAnchorKind EdgeLabelAnchor {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EdgeJoinKind CurrentEdgeJoinKind {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId TargetNodeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId SourceNodeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string SourceNodeIntermediaryId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TargetNodeIntermediaryId {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1107,6 +2101,59 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityObjectLinkSingleSemanticViewData : ViewData
     {
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId TargetActivityElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TargetActivityElementName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId SourceActivityElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string SourceActivityElementName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
 
     #endregion
@@ -1164,6 +2211,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
     }
 
 
@@ -1383,6 +2436,30 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
         #endregion
 
+
+        [DataMember]
+        public double X {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Y {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double DX {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double DY {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1422,6 +2499,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
         #endregion
 
+
+        [DataMember]
+        public OrientationKind Orientation {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Start {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public double Width {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1456,6 +2551,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         #endregion
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsDimension {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsExternal {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1464,6 +2589,17 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityPartitionElementViewData : ViewData
     {
+        [DataMember]
+        public EntityId ElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string ElementName {
+            get;
+            set;
+        }
     }
 
 
@@ -1473,6 +2609,41 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityElementViewData : ViewData
     {
+        [DataMember]
+        public string StereoTypeHierarchy {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId RefiningActivityDiagramId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool HasDerivedBlocks {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId StereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string StereoTypeName {
+            get;
+            set;
+        }
     }
 
 
@@ -1541,6 +2712,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
     }
     /// <summary>
     ///  Diese ViewData wird bei create und update-Operationen FJ element an die Anzeigeschicht übergeben
@@ -1590,6 +2767,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public ActivityForkJoinKind ForkJoinKind {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string TabPositionSettings {
+            get;
+            set;
+        }
     }
 
 
@@ -1616,6 +2805,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         #endregion
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1637,6 +2838,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
         #endregion
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1660,6 +2873,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         #endregion
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
     }
 
     /// <summary>
@@ -1682,6 +2907,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         #endregion
+
+        [DataMember]
+        public string Note {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
     }
     /// <summary>
     /// Diese ViewData wird bei der Anlage einer Knotenreferenz der Lane an die Anzeigeschicht übergeben
@@ -1689,6 +2926,23 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityLaneNodeReferenceSemanticViewData : ViewData
     {
+        [DataMember]
+        public EntityId ModelActivityGroupId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId ModelActivityElementId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public bool IsQueryOnly {
+            get;
+            set;
+        }
     }
     #endregion
 }

@@ -8,5 +8,21 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class ActivityInitialNodeSimpleViewData : ViewData
     {
+        [DataMember]
+        public long ZIndex { get; set; }
+        [DataMember]
+        public bool IsExpanded { get; set; }
+        [DataMember]
+        public double Width { get; set; }
+        [DataMember]
+        public double X { get; set; }
+        [DataMember]
+        public double Y { get; set; }
+        [DataMember]
+        public double Height { get; set; }
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

@@ -23,5 +23,35 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
     
+
+        [DataMember]
+        public string DiagramStereoTypeHierarchy {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId SourceActivityDiagramId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string SourceActivityDiagramName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId DiagramStereoTypeId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string DiagramStereoTypeName {
+            get;
+            set;
+        }
     }
 }

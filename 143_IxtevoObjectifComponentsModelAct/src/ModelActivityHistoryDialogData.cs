@@ -23,5 +23,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             set;
         }
     
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
     }
 }

@@ -6,11 +6,19 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
     /// <summary>
-    /// Declares no members of its own. Any field added later needs [DataMember], or it is silently
+    /// Any field added later needs [DataMember], or it is silently
     /// dropped in transit.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class RefiningTestCaseViewData : ViewData
     {
+        [DataMember]
+        public string ServerElementStereoTypeHierarchy { get; set; }
+        [DataMember]
+        public EntityId ClientElementId { get; set; }
+        [DataMember]
+        public EntityId ServerElementId { get; set; }
+        [DataMember]
+        public string ServerElementName { get; set; }
     }
 }

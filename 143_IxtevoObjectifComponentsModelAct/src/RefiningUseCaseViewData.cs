@@ -5,12 +5,16 @@ using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas
 {
-    /// <summary>
-    /// Declares no members of its own, so only the data that ViewData itself marks for
-    /// serialization crosses the wire.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.example/Objectif/Components/ModelActivityComponent/ModelActivityViewDatas")]
     public class RefiningUseCaseViewData : ViewData
     {
+        [DataMember]
+        public string TargetUseCaseStereoTypeHierarchy { get; set; }
+        [DataMember]
+        public EntityId TargetUseCaseId { get; set; }
+        [DataMember]
+        public string TargetUseCaseName { get; set; }
+        [DataMember]
+        public EntityId ClientElementId { get; set; }
     }
 }

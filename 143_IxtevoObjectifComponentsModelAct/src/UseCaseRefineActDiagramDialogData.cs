@@ -24,5 +24,29 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             get;
             set;
         }
+
+        [DataMember]
+        public string ParentPackageName {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public EntityId OwningPatternId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string OwningPatternHierarchicalId {
+            get;
+            set;
+        }
+
+        [DataMember]
+        public string Name {
+            get;
+            set;
+        }
     }
 }

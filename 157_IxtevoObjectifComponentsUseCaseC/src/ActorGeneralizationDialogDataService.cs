@@ -87,14 +87,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			{
 				var actor = (IActor)parentEntity;
 				
-				actorGeneralization = new ActorGeneralization();
+				actorGeneralization = new IActorGeneralization();
 				actorGeneralization.SpecializedActor = actor;
 			}
 			else if(parentEntity is IElement)
 			{
 				var element = (IElement)parentEntity;
 				
-				actorGeneralization = new ActorGeneralization();
+				actorGeneralization = new IActorGeneralization();
 				element.AddItemToOwnedElements(actorGeneralization);
 			}
 			else if(typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))

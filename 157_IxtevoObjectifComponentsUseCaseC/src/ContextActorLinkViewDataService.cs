@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 // The diagram's child wrappers are filtered through GetItems, so the filter
                 // applies to the links as well. Each link is reported with
                 // ContextActorLinkViewData as its view data type.
-                IQueryable<ContextActorLink> contextActorLinkEntities = EntityViewDataServiceBase<ContextActorLinkViewData, ContextActorLink>.GetItems<ContextActorLink>(session, ((AbstractDomainEntityWrapper)parentEntity).GetDiagramChildWrappers<ContextActorLink>(session), "DiagramChildWrappers", filter);
+                IEnumerable<ContextActorLink> contextActorLinkEntities = EntityViewDataServiceBase<ContextActorLinkViewData, ContextActorLink>.GetItems<ContextActorLink>(session, ((AbstractDomainEntityWrapper)parentEntity).GetDiagramChildWrappers<ContextActorLink>(session), "DiagramChildWrappers", filter);
                 foreach (ContextActorLink oE in contextActorLinkEntities) {
                     yield return new KeyValuePair<object, Type>(oE, typeof(ContextActorLinkViewData));
                 }
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.SystemContextDiagramRevision") {
                 // This is the revision branch, which returns link revisions that are mapped to the
                 // same view data type.
-                IQueryable<ContextActorLinkRevision> contextActorLinkEntityRevisions = EntityViewDataServiceBase<ContextActorLinkViewData, ContextActorLink>.GetItems<ContextActorLinkRevision>(session, ((AbstractDomainEntityWrapperRevision)parentEntity).GetDiagramChildWrappers<ContextActorLinkRevision>(session), "DiagramChildWrappers", filter);
+                IEnumerable<ContextActorLinkRevision> contextActorLinkEntityRevisions = EntityViewDataServiceBase<ContextActorLinkViewData, ContextActorLink>.GetItems<ContextActorLinkRevision>(session, ((AbstractDomainEntityWrapperRevision)parentEntity).GetDiagramChildWrappers<ContextActorLinkRevision>(session), "DiagramChildWrappers", filter);
                 foreach (ContextActorLinkRevision oER in contextActorLinkEntityRevisions) {
                     yield return new KeyValuePair<object, Type>(oER, typeof(ContextActorLinkViewData));
                 }

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // Query-only views are never written back, so no version check or save happens.
             if (sourceViewData.IsQueryOnly)
                 return;
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
                 throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             // Compared before the name is overwritten; a revision is scheduled only for an actual
             // rename and is written when the transaction commits.

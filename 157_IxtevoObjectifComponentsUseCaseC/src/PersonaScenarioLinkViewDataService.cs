@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
                 if (sourceEntity.PersonaScenarioRshp != null)
                 {
-                    resultViewData.PersonaScenarioRshp = session.QueryViewData<PersonaScenarioLinkSemanticViewData>(sourceEntity.PersonaScenarioRshp, grandChildDepth, filter, grandChildCounts);
+                    resultViewData.PersonaScenarioRshp = ViewDataServiceFactory.QueryViewData<PersonaScenarioLinkSemanticViewData>(session, sourceEntity.PersonaScenarioRshp, grandChildDepth, filter, grandChildCounts);
                 }
                 // The edge label view is built from the same instance at the full depth, not the
                 // reduced grandchild depth.
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
                 if (sourceEntity.PersonaScenarioRshp != null)
                 {
-                    resultViewData.PersonaScenarioRshp = session.QueryViewData<PersonaScenarioLinkSemanticViewData>(sourceEntity.PersonaScenarioRshp, grandChildDepth, filter, grandChildCounts);
+                    resultViewData.PersonaScenarioRshp = ViewDataServiceFactory.QueryViewData<PersonaScenarioLinkSemanticViewData>(session, sourceEntity.PersonaScenarioRshp, grandChildDepth, filter, grandChildCounts);
                 }
                 // Unlike the entity path, no entity type is passed for the edge label view here.
                 resultViewData.LinkEdgeLabelView = session.QueryViewData<LinkEdgeLabelViewData>(sourceEntity.Instance, depth, filter);

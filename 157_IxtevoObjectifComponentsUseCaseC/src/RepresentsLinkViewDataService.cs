@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
@@ -105,7 +106,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 		{
 			// Optimistic concurrency: an edit made against an older version is rejected before
 			// anything is changed.
-			if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 
 			// A view without a stereotype falls back to the global "RepresentsLink" stereotype, so

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.EntityComponent;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;

@@ -86,7 +86,7 @@ resultViewData.AssociatedExtensionPoints = session.QueryViewDataCollection<Exten
             // Optimistic concurrency: if another user saved the link after this view data was
             // read, its version no longer matches and the save fails with EntityVersionConflict
             // instead of overwriting that edit.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version) {
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version) {
                 throw new MultiUserException(Ixtevo.RiaFramework.RiaServiceInterface.MultiUserExceptionKind.EntityVersionConflict);
             }
              // Runs after the version check, so a conflicting edit is rejected before this default

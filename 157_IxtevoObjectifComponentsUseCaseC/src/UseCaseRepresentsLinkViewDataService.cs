@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
@@ -39,7 +40,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
         {
             // Optimistic concurrency: an edit based on an older version than the stored one is
             // rejected rather than overwriting a newer change.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
                 throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             session.SaveOrUpdate(targetEntity);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaServices;
-using Cpm.Workplace.Shared.Resources.Localizations.DB;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;

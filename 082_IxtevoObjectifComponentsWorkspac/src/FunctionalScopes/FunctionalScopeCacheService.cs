@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
             // After reversing, the first element is the most derived name. The lookup starts there
             // and then checks each ancestor name in turn.
-            var chainOfHierarchy = stereoTypeHierarchy.Split('|').Reverse().ToArray();
+            var chainOfHierarchy = stereoTypeHierarchy.Split('|').AsEnumerable().Reverse().ToArray();
             if (chainOfHierarchy.Length == 0)
             {
                 return null;

@@ -6,6 +6,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
 using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 
@@ -37,9 +38,9 @@ namespace Ixtevo.Priritro.Components.PackageComponent.PackageViewDataServices
 				resultViewData.WaypointsAsString = sourceEntity.Instance.WaypointsAsString;
 
                 var newFollowingMergeSharedParts = 
-					base.GetItems(session, sourceEntity.FollowingMergeSharedParts, "FollowingMergeSharedParts", filter);
+					GetItems(session, sourceEntity.FollowingMergeSharedParts, "FollowingMergeSharedParts", filter);
 				var newUniqueMergeParts = 
-					base.GetItems(session, sourceEntity.UniqueMergeParts, "UniqueMergeParts", filter);
+					GetItems(session, sourceEntity.UniqueMergeParts, "UniqueMergeParts", filter);
 
                 // Following shared parts and unique parts are built from the filtered items, so a
                 // client sees only entries that pass the filter.
@@ -159,9 +160,9 @@ namespace Ixtevo.Priritro.Components.PackageComponent.PackageViewDataServices
 				resultViewData.WaypointsAsString = sourceEntity.Instance.WaypointsAsString;
 
                 var newFollowingMergeSharedParts = 
-					base.GetItems(session, sourceEntity.FollowingMergeSharedParts, "FollowingMergeSharedParts", filter);
+					GetItems(session, sourceEntity.FollowingMergeSharedParts, "FollowingMergeSharedParts", filter);
 				var newUniqueMergeParts = 
-					base.GetItems(session, sourceEntity.UniqueMergeParts, "UniqueMergeParts", filter);
+					GetItems(session, sourceEntity.UniqueMergeParts, "UniqueMergeParts", filter);
 
                 resultViewData.FollowingMergeSharedParts = 
 					ViewDataServiceFactory.QueryViewDataCollection<PackageMergeLinkSharedPartViewData>(session, newFollowingMergeSharedParts, depth, filter, grandChildCounts);
