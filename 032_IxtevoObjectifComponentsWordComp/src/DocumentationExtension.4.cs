@@ -103,12 +103,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 return property.ValueAsBool.ToString();
             }
             if (property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
-                || property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.PTT_TEXTPROPERTY
                 || property.PropertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY)
             {
                 return property.ValueAsString;
             }
-            if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+            if (property.PropertyType.Type == PropertyTypeType.PTT_INTPROPERTY
                 || property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
             {
                 // Integer and Long properties are both read through ValueAsLong.

@@ -621,6 +621,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     }
                     break;
                 case CanAddResult.ItemAlreadyExists:
+                case CanAddResult.TypeNameExists:
                     {
                         newOrUpdatedDelegate = (IDelegate)tmpResult;
                         newOrUpdatedDelegate.SetSignature(session, declaration);
@@ -726,6 +727,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     }
                     break;
                 case CanAddResult.ItemAlreadyExists:
+                case CanAddResult.PropertyNameExists:
                     {
                         newOrUpdatedProperty = (IClassProperty)tmpResult;
                         newOrUpdatedProperty.SetSignature(session, declaration);
@@ -771,6 +773,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     }
                     break;
                 case CanAddResult.ItemAlreadyExists:
+                case CanAddResult.MethodNameExists:
                     {
                         newOrUpdatedMethod = (IMethod)tmpResult;
                         newOrUpdatedMethod.SetSignature(session, declaration);

@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Text-like types whose value is null fall through every later branch and end as an
             // empty string.
             if ((property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
-                || property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                || property.PropertyType.Type == PropertyTypeType.Password
                 || property.PropertyType.Type == PropertyTypeType.PTT_XHTMLPROPERTY
                 || property.PropertyType.Type == PropertyTypeType.PTT_BYTEARRAYPROPERTY)
                 && property.ValueAsString != null)
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 return property.ValueAsBool.ToString();
             }
 
-            if (property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && property.ValueAsLong.HasValue)
+            if (property.PropertyType.Type == PropertyTypeType.EnumerationNumber && property.ValueAsLong.HasValue)
             {
                 return property.ValueAsLong.ToString();
             }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     
     /// <summary> View model for an interested stakeholder.</summary>
     [ViewModel(typeof(Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.InterestedStakeholderViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.GenericDynamic)]
     public class InterestedStakeholderViewModel : Ixtevo.RiaFramework.RiaViewModel.ViewModel
     {
         private long _weight;

@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 previousEnd = activity.EndDate;
             }
             //Calculation mode for non-schedulable activity and derived values is removed
-            if (inputViewData.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling &&
+            if (inputViewData.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling &&
                 inputViewData.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 inputViewData.Restriction = ActivityRestrictionKind.AsSoonAsPossible;
@@ -1127,7 +1127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             }
 
             dialogData.PreSelectedResourceIds = preSelectedResourceIds;
-            dialogData.IsReadOnly = (activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling &&
+            dialogData.IsReadOnly = (activity.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling &&
                                      activity.ChildActivities.Any()) || !dialogData.EntityId.HasWriteAccessKind();
           
             return dialogData;

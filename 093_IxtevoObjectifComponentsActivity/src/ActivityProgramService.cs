@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             // Same workload rule as in UpdateActivityFromViewData. Keep both places in step, or a
             // fresh reference and a refreshed one will disagree.
-            if (sourceActivity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
+            if (sourceActivity.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
             {
                 resultActivity.FixedPlannedWorkload = sourceActivity.Workload;
                 resultActivity.Workload = sourceActivity.Workload;
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // For effort-planned sources the current workload becomes the fixed plan. For other
             // kinds the source's fixed planned workload is used for both fields, so Workload
             // always equals FixedPlannedWorkload after an update.
-            if (viewData.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
+            if (viewData.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
             {
                 activityToUpdate.FixedPlannedWorkload = viewData.Workload;
                 activityToUpdate.Workload = viewData.Workload;

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
                 switch ((entity as IMethod).Kind)
                 {
                     case MethodKind.METHODKIND_PROCEDURE:
-                        return LanguageElementType.METHOD;
+                        return LanguageElementType.PROCEDURE;
 
                     case MethodKind.METHODKIND_METHOD:
                         return LanguageElementType.METHOD;
@@ -762,7 +762,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
             switch (method.Kind)
             {
                 case MethodKind.METHODKIND_PROCEDURE:
-                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.METHOD | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
+                    LCServer.UpdateTechnicalPartOf(session, LanguageElementType.PROCEDURE | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);
                     break;
                 case MethodKind.METHODKIND_METHOD:
                     LCServer.UpdateTechnicalPartOf(session, LanguageElementType.METHOD | LanguageElementType.IGNORE_ERRORS, method, methodName, declaration, assignedLanguage, saveOrUpdateEntity);

@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingDelegate = parent.Delegates.FirstOrDefault(item => item.TechnicalName == delegateName);
 				if (existingDelegate != null)
 				{
-					return CanAddResult.ItemAlreadyExists;
+					return CanAddResult.TypeNameExists;
 				}
 
                 if ((IElement)parent.Attributes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingDelegate = parent.Delegates.FirstOrDefault(item => item.TechnicalName == delegateName);
 				if (existingDelegate != null)
 				{
-					return CanAddResult.ItemAlreadyExists;
+					return CanAddResult.TypeNameExists;
 				}
 
                 if ((IElement)parent.Classes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingEnumeration = parent.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == enumerationName);
 				if (existingEnumeration != null)
 				{
-					return CanAddResult.ItemAlreadyExists;
+					return CanAddResult.TypeNameExists;
 				}
 
                 if ((IElement)parent.Attributes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				existingEnumeration = parent.Enumerations.FirstOrDefault(item => item.TechnicalName == enumerationName);
 				if (existingEnumeration != null)
 				{
-					return CanAddResult.ItemAlreadyExists;
+					return CanAddResult.TypeNameExists;
 				}
 
                 if ((IElement)parent.Classes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
@@ -333,7 +333,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			existingEvent = cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == eventName);
 			if (existingEvent != null)
 			{
-				return CanAddResult.ItemAlreadyExists;
+				return CanAddResult.EventNameExists;
 			}
 
 			if ((IElement)cls.Attributes.FirstOrDefault(item => item.TechnicalName == eventName) != null)
@@ -484,7 +484,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 			existingProperty = cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == propertyName);
 			if (existingProperty != null)
 			{
-				return CanAddResult.ItemAlreadyExists;
+				return CanAddResult.PropertyNameExists;
 			}
 
 			if (cls.Attributes.FirstOrDefault(item => item.TechnicalName == propertyName) != null)
@@ -609,7 +609,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 					if (differenceFound)
 					{
 						existingMethod = method;
-						return CanAddResult.ItemAlreadyExists;
+						return CanAddResult.MethodNameExists;
 					}
 				}
 			}

@@ -231,11 +231,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 				case Const.LanguageElementType.FIELD:
 				case Const.LanguageElementType.CLASS_ATTRIBUTE:
 				case Const.LanguageElementType.METHOD:
+				case Const.LanguageElementType.PROCEDURE:
 				case Const.LanguageElementType.CLASS_METHOD:
 				case Const.LanguageElementType.CLASS_MEMBER:
 				case Const.LanguageElementType.FIELD_DECLARATION:
 				case Const.LanguageElementType.CLASS_ATTRIBUTE_DECLARATION:
 				case Const.LanguageElementType.METHOD_DECLARATION:
+				case Const.LanguageElementType.PROCEDURE | Const.LanguageElementType.DECLARATION:
+				case Const.LanguageElementType.INTERN_METHOD_DECLARATION:
 				case Const.LanguageElementType.CLASS_METHOD_DECLARATION:
 				case Const.LanguageElementType.CLASS_MEMBER_DECLARATION:
 				{
@@ -367,6 +370,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 					break;
 				}
 				case Const.LanguageElementType.METHOD_DECLARATION:
+				case Const.LanguageElementType.INTERN_METHOD_DECLARATION:
+				case Const.LanguageElementType.PROCEDURE | Const.LanguageElementType.DECLARATION:
 				{
 					result = modelerParser.method_declaration_standalone();
 					break;
@@ -588,6 +593,8 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 					break;
 				}
 				case Const.LanguageElementType.METHOD_DECLARATION:
+				case Const.LanguageElementType.INTERN_METHOD_DECLARATION:
+				case Const.LanguageElementType.PROCEDURE | Const.LanguageElementType.DECLARATION:
 				{
 					result = generator.lg_method_declaration_standalone();
 					break;

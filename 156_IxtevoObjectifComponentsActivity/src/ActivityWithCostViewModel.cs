@@ -1238,7 +1238,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         }
         else if (message.StartsWith("D|"))
         {
-          messageType = MessageType.Info;
+          messageType = MessageType.Debug;
           localizedMessage = LocalizationService.Localize(message.TrimStart('D').TrimStart('|'));
         }
         else

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // A new task may only be created under a local parent task. A reference or remote
                 // parent aborts creation with a message key that the client resolves to display
                 // text.
-                if (((Activity) parentEntity).ActivityKind != ActivityKind.LocalActivityReference)
+                if (((Activity) parentEntity).ActivityKind != ActivityKind.Activity)
                 {
                     throw new System.Exception("_MESSAGE_|ActivityCommands_Exception_ActivityCommandsCreateActivityCommand");
                 }

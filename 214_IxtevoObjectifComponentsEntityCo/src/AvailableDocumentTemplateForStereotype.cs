@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid
         {
             get { return _uuid; }
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Ouid
         {
             get { return _ouid; }
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }

@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// This is read-only to callers. It always mirrors Description as converted by
 		/// RtfConverter.
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 		public virtual  String DescriptionAsPlainText 
 		{ 
 			get
@@ -1034,7 +1034,7 @@ protected internal virtual void InternalRemoveItemFromCallingConfigurableAiAssis
 	} 
 }
 	    
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 		public virtual  String ContextElementDescriptionPropertyName 
 		{ 
 			get
@@ -1050,7 +1050,7 @@ protected internal virtual void InternalRemoveItemFromCallingConfigurableAiAssis
 			} 
 		}
 		
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
 		public virtual  String TargetElementDescriptionPropertyName 
 		{ 
 			get

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_name = value;
 			}
 		}
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return this._stub; }
             set { this._stub = value; }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid
         {
           get { return _uuid; }

@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Uuid of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Cuid of this CustomizedViewAttribute instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

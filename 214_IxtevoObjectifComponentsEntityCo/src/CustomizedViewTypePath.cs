@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Uuid of this CustomizedViewTypePath instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
         {
             get { return _uuid; }
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Gets or sets the value of the Cuid of this CustomizedViewTypePath instance, if any.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
         {
             get { return _cuid; }

@@ -425,7 +425,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Returns the DirectoryDescription as noted in plain text format.
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string DirectoryDescriptionAsPlainText
 		{
 			get { return _directoryDescriptionAsPlainText; }
@@ -760,7 +760,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Maximum number of bytes that can be uploaded
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual UploadFileSizeLimit UploadFileSizeLimit
 		{
 			get { return _uploadFileSizeLimit; }
@@ -774,7 +774,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///<summary>
 		/// Maximum number of bytes that can be uploaded
 		///</summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual double? MaxFileSize
 		{
 			get { return _maxFileSize; }

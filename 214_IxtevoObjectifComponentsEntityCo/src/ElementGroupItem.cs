@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     }
 
     private long _version;
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual long Version
     {
       get { return _version; }
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       this._semanticVersion++;
     }
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     protected internal virtual int SemanticVersion
     {
       get { return this._semanticVersion; }
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
     private bool _stub;
 
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public virtual bool Stub
     {
       get { return _stub; }

@@ -84,13 +84,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _stub; }
             set { _stub = value; }
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Uuid
        {
            get { return _uuid; }
            set { _uuid = value; }
        }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual Guid Cuid
        {
            get { return _cuid; }

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     /// Both links are two-sided and kept in step through the users' internal collection methods.
     /// </summary>
     [SemanticEntityName("EmployeeDataAuthorization")]
-    [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+    [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
     public class EmployeeDataAuthorization :  
         ILifecycle, IValidatable // generate-entity-statement-auto-implementation-specification
         // end-generate-entity-statement-auto-implementation-specification
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
         {
             get { return _stub; }

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return _id; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             _semanticVersion++;
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
         {
             get { return _stub; }

@@ -702,7 +702,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		///What kind of usage pattern is this form intended for
 		/// </summary>
-		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
+		[QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual FormUsageKind UsageKind
 		{
 			get

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             get { return _semanticVersion; }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid
         {
             get { return _cuid; }
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             get { return this._stub; }
             set { this._stub = value; }
         }
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid
         {
           get { return _uuid; }

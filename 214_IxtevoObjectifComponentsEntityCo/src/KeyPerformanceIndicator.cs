@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Uuid property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Uuid
 		{
 			get { return _uuid; }
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// The Cuid property.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual Guid Cuid
 		{
 			get { return _cuid; }

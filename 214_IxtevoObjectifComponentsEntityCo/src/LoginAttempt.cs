@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	///
 	/// </summary> 
 	[SemanticEntityName("LoginAttempt")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	public class LoginAttempt : ILifecycle, IValidatable
 	{
 		#region Attributes
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Int64.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Semantic version of the current instance for Updated method invocation.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Boolean.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: DateTime.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.DateTime LoginAttemptDateTime
 		{
 			get
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Boolean.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool WasLoginAttemptSuccessful
 		{
 			get
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: String.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string ClientIpAddress
 		{
 			get
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: String.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual string ClientMachineName
 		{
 			get
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Int32.
 		///Allows null: False.
 		///</summary>	
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual LoginClientKind ClientKind
 		{
 			get

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	///
 	/// </summary> 
 	[SemanticEntityName("LoginAttemptHistory")]
-	[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+	[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 	public class LoginAttemptHistory : ILifecycle, IValidatable
 	{
 		#region Attributes
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Int64.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual long Version
 		{
 			get
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Semantic version of the current instance for Updated method invocation.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		///CLR type: Boolean.
 		///Allows null: False.
 		///</summary>		
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual bool Stub
 		{
 			get

@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <summary>
 		/// Returns a string for the body with all RTF formatting stripped out.
 		/// </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual string BodyAsPlainText
 		{
 			get { return _bodyAsPlainText; }
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		/// <summary>The protocol the mail was received with.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual MailReceiveProtocolKind MailReceiveProtocol
 		{
 			get { return _mailReceiveProtocol; }

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private long _version;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             _semanticVersion++;
         }
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private string _entityTypeName;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual string EntityTypeName
         {
             get 
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         //Backing field.
         private bool _stub;
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get 

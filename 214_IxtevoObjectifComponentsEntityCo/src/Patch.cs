@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_productionSnapshot = null;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get

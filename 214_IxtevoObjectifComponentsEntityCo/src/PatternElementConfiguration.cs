@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   This property is used to the identification of the entity independent by representation.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Cuid
 		{
 			get 
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		/// <remarks>
 		///   Another UUID.
 		/// </remarks>				
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Uuid
 		{
 			get 

@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Globally unique identifier of this object.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.NoAccess )]
         public virtual Guid Uuid
         {
             get
@@ -388,7 +388,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Original object id for a copied object.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.NoAccess )]
         public virtual Guid Ouid
         {
             get
@@ -437,7 +437,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// Copy of original Uuid. Used in copying objects to keep reference
         /// to original object.
         /// </summary>
-        [QueryAccessRestriction( QueryAccessRestrictionKind.ReadOnly )]
+        [QueryAccessRestriction( QueryAccessRestrictionKind.NoAccess )]
         public virtual Guid Cuid
         {
             get

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private long _version = 0;
 		/// <summary>Gets the version of the object.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		private bool _stub = false;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		private Guid _ouid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }

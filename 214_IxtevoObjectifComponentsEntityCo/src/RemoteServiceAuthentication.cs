@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
 		private long _version = 0;
 		/// <summary>Gets the version of the object.</summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual long Version
 		{
 			get { return _version; }
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			_semanticVersion++;
 		}
 
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		private String _entityTypeName = null;
 		/// <summary> The name of the entity type. It is stored in the database, so you can query on this column. </summary>
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 	    public virtual String EntityTypeName
 	    {
 			get { return _entityTypeName; }
 	    }
 		private bool _stub = false;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual bool Stub
 		{
 			get { return _stub; }
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		private Guid _ouid = Guid.Empty;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
 		public virtual Guid Ouid
 		{
 			get { return _ouid; }

@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         private System.Guid _cuid;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Cuid
         {
             get
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         }
 
         private System.Guid _uuid;
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public virtual System.Guid Uuid
         {
             get

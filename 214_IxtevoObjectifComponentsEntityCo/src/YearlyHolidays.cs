@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual long Version
         {
             get
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             this._semanticVersion++;
         }
         
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         protected internal virtual int SemanticVersion
         {
             get
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public virtual bool Stub
         {
             get

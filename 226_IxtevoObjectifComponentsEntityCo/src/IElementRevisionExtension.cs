@@ -606,9 +606,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                 return string.Empty;
             }
             else if (property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
-                    property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY ||
+                    property.PropertyType.Type == PropertyTypeType.IntList ||
                     property.PropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY ||
-                    property.PropertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY) 
+                    property.PropertyType.Type == PropertyTypeType.DBVersionList) 
             {
                 if (property.ValueAsString != null)
                 {
@@ -630,7 +630,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
                     return property.ValueAsEnumValue.Name;
                 }
             }
-            else if (property.PropertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY)
+            else if (property.PropertyType.Type == PropertyTypeType.PTT_INTPROPERTY)
             {
                 if (property.ValueAsLong != null)
                 {

@@ -57,6 +57,10 @@ namespace Ixtevo.RiaFramework.RiaAccessScopes
         /// The resource can only be found in a search: what the functional scope of an element
         /// type falls back to when it grants nothing else. Not part of All.
         /// </summary>
-        Search = 0x200
+        Search = 0x200,
+        /// <summary>
+        /// User can export the resource; read access alone does not allow it. Not part of All.
+        /// </summary>
+        Export = 0x400
     }
 }

@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// Property Identifier
         /// </summary>
         [DomainElementProperty()]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public string Identifier
         {
             get 
@@ -1069,7 +1069,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// Property Position
         /// </summary>
         [DomainElementProperty()]
-        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
         public long Position
         {               
             

@@ -363,13 +363,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 {
                     LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Source, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Source))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Common))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Source, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Common, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Target))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Unique))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Target, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Unique, nodeDelta, resizeMode);
                 }
             }
             else
@@ -385,13 +385,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 {
                     LabelUtilties.SetLabelToDefaultPosition(isEdgeMove ? null : edgeWaypoints, connectionInfo, LabelType.Target, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Source))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Common))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Source, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Common, nodeDelta, resizeMode);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Target))
+                if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Unique))
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Target, nodeDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(waypointsInOriginalOrder, connectionInfo, LabelType.Unique, nodeDelta, resizeMode);
                 }
             }
             return edgeWaypoints;

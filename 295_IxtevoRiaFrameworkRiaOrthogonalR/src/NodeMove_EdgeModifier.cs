@@ -206,14 +206,14 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                         }
                     }
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate,
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Common, modifyCoordinate,
                         connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate,
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Unique, modifyCoordinate,
                         connectionInfo.IsHorizontal);
                 }
             }
@@ -466,13 +466,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 // The name aside, this is true for every end that is not a pseudo node, and for a
                 // pseudo node only when the edge is straight. End labels move only in those cases.
                 var isMultiEdgeLabel = !(connectionInfo.Node is MultiEdgePseudoNode) || connectionInfo.IsTrivial;
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isMultiEdgeLabel)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common) && isMultiEdgeLabel)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Common, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && isMultiEdgeLabel)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique) && isMultiEdgeLabel)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Unique, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
                 // The segment index passed here is 1 from the start, or Length - 3 from the end.
                 // That is the segment after the one at the node, which is where the moved bend
@@ -623,13 +623,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, diffFromDefault, !connectionInfo.IsHorizontal);
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Common, labelDelta, resizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Unique, labelDelta, resizeMode);
             }
             return outputWaypoints;
         }
@@ -735,13 +735,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
             // End labels are not moved when the moving end is a pseudo node.
             var isMultiEdgeLabel = !(connectionInfo.Node is MultiEdgePseudoNode);
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isMultiEdgeLabel)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common) && isMultiEdgeLabel)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Common, deltaStretch, connectionInfo.IsHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && isMultiEdgeLabel)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique) && isMultiEdgeLabel)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Unique, deltaStretch, connectionInfo.IsHorizontal);
             }
             LabelUtilties.MoveEdgeLabelIfNecessary(waypointsClone, connectionInfo, deltaStretch, isNodeStartingPoint ? 0 : waypointsClone.Length - 2, true);
             return waypointsClone;
@@ -849,13 +849,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Source, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Common, labelDelta, resizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Target, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Unique, labelDelta, resizeMode);
             }
             return outputWaypoints;
         }
@@ -1047,13 +1047,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
 
             var noMarksOnPseudoNodes = !(connectionInfo.Node is MultiEdgePseudoNode);
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && noMarksOnPseudoNodes)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common) && noMarksOnPseudoNodes)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Common, moveCoord, isHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && noMarksOnPseudoNodes)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique) && noMarksOnPseudoNodes)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Unique, moveCoord, isHorizontal);
             }
 
             LabelUtilties.MoveEdgeLabelIfNecessary(waypoints, connectionInfo, moveCoord, isNodeStartingPoint ? 0 : waypoints.Length - 2, true);
@@ -1302,13 +1302,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, nodeParams.ResizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Common, labelDelta, nodeParams.ResizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, nodeParams.ResizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Unique, labelDelta, nodeParams.ResizeMode);
             }
             return waypoints.ToArray();
         }

@@ -17,7 +17,7 @@ using System.Reflection;
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 {
     /// <summary> Writes a property of an element.
-    public class PropertyWriter
+    public static class PropertyWriter
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(PropertyWriter));
 
@@ -779,7 +779,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// Converts a value for a reflected property. Empty text gives null for nullable numbers
         /// and dates; a non-numeric text throws a format error from Parse.
         /// </summary>
-        public static object GetParsedValue(PropertyInfo propertyInfo, object value)
+        public static object GetParsedValue(this PropertyInfo propertyInfo, object value)
         {
             var propertyType = propertyInfo.PropertyType;
             var stringValue = value?.ToString() ?? string.Empty;
@@ -858,7 +858,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             return value;
         }
 
-        public static bool? GetParsedBoolValue(object value)
+        public static bool? GetParsedBoolValue(this object value)
         {
             if (!(value is string) && value is IEnumerable enumerable)
             {

@@ -87,5 +87,15 @@ namespace CoreServices.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void AUserWithoutBackstageSettingsOfHisOwnHasNoBackstageKindChosen()
+        {
+            BackstageSettingsService.GetBackstageContentUserSettings(new RiaSession(new SessionInfo()), new DatabaseUser(),
+                out var kind, out _, out _, out _, out _, out _);
+
+            // The general setting applies to such a user.
+            Assert.Equal(BackstageContentKind.NotDefined, kind);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
@@ -79,6 +80,19 @@ namespace LanguageServer.Tests
 
             Assert.Equal(LanguageElementType.CONSTANT, Server.GetBasicLanguageElementType(constant));
             Assert.Equal(LanguageElementType.FIELD, Server.GetBasicLanguageElementType(field));
+        }
+
+        [Fact]
+        public void AProcedureIsToldApartFromAFunctionAndBuiltIntoAMethodDeclarationTree()
+        {
+            var procedure = new IMethod { Name = "Run", TechnicalName = "Run", Kind = MethodKind.METHODKIND_PROCEDURE };
+            var function = new IMethod { Name = "Count", TechnicalName = "Count", Kind = MethodKind.METHODKIND_METHOD };
+            var kind = Server.GetBasicLanguageElementType(procedure);
+
+            var tree = Server.ConstructSignatureTreeAsList(kind | LanguageElementType.DECLARATION, procedure, Modeling);
+
+            Assert.NotEqual(Server.GetBasicLanguageElementType(function), kind);
+            Assert.IsType<MethodDeclTreeWalker>(TreeWalker.CreateTreeWalkerByRootTreeNode(SyntaxTreeConverter.ListToSyntaxTree(tree), Modeling));
         }
 
         [Fact]

@@ -29,5 +29,12 @@ namespace Modeling.Tests
             visibilities.SelectedBitmask = visibilities.ToBitmask(new[] { "public", "private" });
             Assert.Equal(0L, visibilities.SelectedBitmask);
         }
+
+        [Fact]
+        public void TheMethodDeclarationOfTheClassEditorOffersStatic()
+        {
+            // The declaration editor asks for the modifiers of the language's internal method rule.
+            Assert.True(new ModelingLanguage().GetSpecifiers(LanguageElementType.INTERN_METHOD_DECLARATION).ContainsModifier("static"));
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ValueProperty")]
   [DefaultCommand()]
-  [CommandRequiredAccessRight(AccessKind.Write)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class ValuePropertyCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockViewModels.ValuePropertyDialogModel>
   {
     protected override bool GetExecuteAsync(ViewModel contextViewModel, BlockViewModels.ValuePropertyDialogModel inputViewModel)
@@ -560,7 +560,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
   [CommandPosition(100)]
   [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty")]
   [DefaultCommand()]
-  [CommandRequiredAccessRight(AccessKind.Write)]
+  [CommandRequiredAccessRight(AccessKind.Read)]
   public class ReferencePropertyCommandsEditCommand : GenericUpdateViewWithDialogCmd<BlockViewModels.ReferencePropertyDialogModel>
   {
     protected override bool GetExecuteAsync(ViewModel contextViewModel, BlockViewModels.ReferencePropertyDialogModel inputViewModel)

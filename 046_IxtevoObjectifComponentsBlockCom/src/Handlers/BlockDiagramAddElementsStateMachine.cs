@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
                 // A lane or region, or any context the base accepts, is passed on to the next
                 // handler; anything else continues normally.
                 return IsValidAddElementsContextViewModel(eventParams.ViewModel)
-                    ? HandlerResponse.Unhandled
+                    ? HandlerResponse.UnhandledSafe
                     : HandlerResponse.Unhandled;
             }
 

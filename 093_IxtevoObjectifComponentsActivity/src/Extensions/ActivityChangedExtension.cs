@@ -53,14 +53,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 			{
 				// Workload and FixedPlannedWorkload mirror each other, but only in one direction
 				// per scheduling kind, so setting one here never triggers the other branch back.
-				if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
+				if (entity.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
 				{
 					entity.Workload = entity.FixedPlannedWorkload;
 				}
 			}
 			else if (propertyName == "Workload")
 			{
-				if (entity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
+				if (entity.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
 				{
 					entity.FixedPlannedWorkload = entity.Workload;
 				}
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 					{
 						// Parent activity is calculated from its child activities, if these have been changed OR
 						// Summary activity/milestone has been finished/restarted.
-						if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated && entity.ChildActivities.Any())
+						if (entity.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated && entity.ChildActivities.Any())
 						{
 							// Only a summary activity that is not fixed duration recalculates its
 							// own progress from its children.
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 						{
 							// Parent activity is calculated from its child activities, if these have been changed OR
 							// Summary activity/milestone has been finished/restarted.
-							if (entity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated && entity.ChildActivities.Any())
+							if (entity.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated && entity.ChildActivities.Any())
 							{
 								ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 							}

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		{
 			// Summary activities below the root are passed through only when they are ASAP.
 			// Otherwise their dates are left alone and their successors are not visited.
-			if (IsParent(element) && !IsRoot(element) && element.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
+			if (IsParent(element) && !IsRoot(element) && element.SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
 			{
 				return;
 			}
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
 			// Fixed activities keep their dates. Only the workload is recalculated, and their
 			// successors are not visited from here.
-			if (element.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
+			if (element.SchedulingKind == ActivitySchedulingKind.ManualScheduling)
 			{
 				if (CanSchedule(element))
 				{
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				{
 					// Descending is only worthwhile if at least one successor is neither Fixed nor
 					// ALAP.
-					if (nextActivities.Any(a => a.Key.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling && a.Key.SchedulingKind != ActivitySchedulingKind.ALAP))
+					if (nextActivities.Any(a => a.Key.SchedulingKind != ActivitySchedulingKind.ManualScheduling && a.Key.SchedulingKind != ActivitySchedulingKind.ALAP))
 					{
 						// Keep recursing to the last element (by sequence time) in the network plan
 						var scheduledActivites = new List<Activity>();
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		{
 			if (this.IsNotRoot(activity))
 			{
-				if (this.IsNotParent(activity) || activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
+				if (this.IsNotParent(activity) || activity.SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
 				{
 					this.AddStartActivity(activity);
 					this.ChangedActivities.Add(activity);

@@ -719,7 +719,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
     {
       get
       {
-        return AccessKind.Write;
+        return AccessKind.Create;
       }
     }
 
@@ -728,7 +728,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
       get
       {
         // Copy and move both require Move on the target.
-        return AccessKind.Write;
+        return AccessKind.Create;
       }
     }
 
@@ -736,7 +736,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
     {
       get
       {
-        return AccessKind.Write;
+        return AccessKind.Create;
       }
     }
 

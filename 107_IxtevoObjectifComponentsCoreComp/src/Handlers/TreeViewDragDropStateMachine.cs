@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             if (eventParams.TargetViewModel == null) {
                 ViewModelService.DragDropService.UpdateDragHelper(
                     eventParams.ContainerElement, eventParams.TargetElement, TreeViewDropLocation.None);
-                return HandlerResponse.Cancel;
+                return HandlerResponse.HandledReleaseCapture;
             }
 
             // Both checks use AllAtLeastOne over the dragged items. The drop is offered only as
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
                 ViewModelService.DragDropService.UpdateDragHelper(
                     eventParams.ContainerElement, eventParams.TargetElement, droppingAreaPosition);
             }
-            return HandlerResponse.Cancel;
+            return HandlerResponse.HandledReleaseCapture;
         }
 
         /// <summary>
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
 				// helper is then not reset here, because the finally block below is not reached.
 				this.ConfirmMove(eventParams, out bool confirmation);
 				if (!confirmation) {
-					return HandlerResponse.Cancel;
+					return HandlerResponse.HandledReleaseCapture;
 				}
 			}
 
@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
                     eventParams.ContainerElement, null, TreeViewDropLocation.None);
             }
 
-            return HandlerResponse.Cancel;
+            return HandlerResponse.HandledReleaseCapture;
         }
 
         [SemanticEventHandler(SemanticEvents.QueryContinueDrag)]
@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             } else {
                 CopyDragViewModels(eventParams);
             }
-            return HandlerResponse.Cancel;
+            return HandlerResponse.HandledReleaseCapture;
         }
 
         private void ConfirmMove(DropEventParams dropEventParams, out bool confirmation) {

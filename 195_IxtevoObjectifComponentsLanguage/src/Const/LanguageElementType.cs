@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
 {
     /// <summary>
     /// Bits 0-4 are type kinds, 8-17 member kinds, 18-19 parameters, 20-22 roles and 28 the
-    /// compilation unit. The values added at the end take bits 5-7 and 23-27.
+    /// compilation unit. The values added at the end take bits 5-7, 23-27 and 29.
     /// </summary>
     [Flags]
     public enum LanguageElementType : int
@@ -144,5 +144,20 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const
         /// A property taken over from the base class, kept apart from PROPERTY by bit 27.
         /// </summary>
         CLASS_INHERITANCE_PROPERTY   = PROPERTY | 1 << 27,
+
+        /// <summary>
+        /// The language's internal rules for method, operator, property and indexer declarations,
+        /// kept apart from the public ones by bit 24 as INTERN_CONSTANT_DECLARATION is.
+        /// </summary>
+        INTERN_METHOD_DECLARATION    = METHOD_DECLARATION | 1 << 24,
+        INTERN_OPERATOR_DECLARATION  = OPERATOR_DECLARATION | 1 << 24,
+        INTERN_PROPERTY_DECLARATION  = PROPERTY_DECLARATION | 1 << 24,
+        INTERN_INDEXER_DECLARATION   = INDEXER_DECLARATION | 1 << 24,
+
+        /// <summary>
+        /// The element of a procedure (MethodKind.METHODKIND_PROCEDURE), kept apart from METHOD by bit
+        /// 29; it is walked, parsed and generated as a method.
+        /// </summary>
+        PROCEDURE                    = METHOD | 1 << 29,
     }
 }

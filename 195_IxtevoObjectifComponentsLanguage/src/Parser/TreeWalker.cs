@@ -492,8 +492,8 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
             Type type = null;
 
             // IGNORE_ERRORS only tells parser and merger how to treat errors; the walker is the
-            // one of the kind without it.
-            if (!TreeWalkerTypes.TryGetValue(languageElementType & ~LanguageElementType.IGNORE_ERRORS, out type))
+            // one of the kind without it. A procedure is walked as a method.
+            if (!TreeWalkerTypes.TryGetValue(languageElementType & ~(LanguageElementType.IGNORE_ERRORS | (LanguageElementType.PROCEDURE & ~LanguageElementType.METHOD)), out type))
             {
                 throw new ArgumentException(string.Format("No TreeWalker found for LanguageElementType '{0}'.", languageElementType.ToString()));
             }

@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion {
         /// <param name="rtfText">An RTF text which should be plain by conversion, if it is actually RTF.</param>
         /// <param name="ignoreCheck">Ignore check for whether affected text value is RTF or not.</param>
         /// <returns>The input text, or the converted string if it was RTF text.</returns>
-        public static string GetRtfAsPlainText(string rtfText, bool ignoreCheck = false)
+        public static string GetRtfAsPlainText(this string rtfText, bool ignoreCheck = false)
         {
             // Non-RTF input, including null or whitespace, is returned unchanged unless the check
             // is skipped.
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion {
         /// </summary>
         /// <param name="potentialRtfText">Some string we don't know for sure if it is formatted or not.</param>
         /// <returns>True if it was an RTF string, otherwise false.</returns>
-        public static bool IsRtf(string potentialRtfText) {
+        public static bool IsRtf(this string potentialRtfText) {
             if (String.IsNullOrWhiteSpace(potentialRtfText)) {
                 return false;
             }

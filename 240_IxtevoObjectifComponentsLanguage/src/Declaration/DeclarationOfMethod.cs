@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
         #region Konstruktoren
 
-        public DeclarationOfMethod(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.METHOD_DECLARATION, language, systemTypes) { }
+        public DeclarationOfMethod(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.INTERN_METHOD_DECLARATION, language, systemTypes) { }
 
         #endregion
 
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                     if (IsMethod)
                         return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType, VisibleText?.Trim());
                     else
-                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.OPERATOR_DECLARATION, VisibleText?.Trim());
+                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.INTERN_OPERATOR_DECLARATION, VisibleText?.Trim());
                 }
                 catch
                 {
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
             else if (Language.KnowsElementsOfType(LanguageElementType.OPERATOR_DECLARATION))
             {
                 tree = null;
-                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.OPERATOR_DECLARATION, declaration?.Trim(), out tree) && tree != null;
+                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.INTERN_OPERATOR_DECLARATION, declaration?.Trim(), out tree) && tree != null;
                 if (parsed)
                 {
                     Walker = new OperatorDeclTreeWalker(tree, Language);
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 }
 
                 ((ITreeWalkerModifiersProperty)Walker).Modifiers = modifiers.Split(' ');
-                try { ((ILanguageInternal)Language).Generate(IsMethod ? LanguageElementType : LanguageElementType.OPERATOR_DECLARATION, Walker.Tree, out result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(IsMethod ? LanguageElementType : LanguageElementType.INTERN_OPERATOR_DECLARATION, Walker.Tree, out result); } catch { }
             }
 
             // Unlike the attribute and property output, this result is trimmed.

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 
         #region Konstruktoren
 
-        public DeclarationOfProperty(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.PROPERTY_DECLARATION, language, systemTypes) { }
+        public DeclarationOfProperty(ILanguage language, IList<string> systemTypes) : base(LanguageElementType.INTERN_PROPERTY_DECLARATION, language, systemTypes) { }
 
         #endregion
 
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                     if (!IsIndexer)
                         return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType, VisibleText?.Trim());
                     else
-                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.INDEXER_DECLARATION, VisibleText?.Trim());
+                        return !string.IsNullOrEmpty(SemanticName) && Language.Parse(LanguageElementType.INTERN_INDEXER_DECLARATION, VisibleText?.Trim());
                 }
                 catch
                 {
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
             {
                 // Clears any partial tree from the failed property attempt.
                 tree = null;
-                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.INDEXER_DECLARATION, declaration?.Trim(), out tree) && tree != null;
+                parsed = ((ILanguageInternal)Language).Parse(LanguageElementType.INTERN_INDEXER_DECLARATION, declaration?.Trim(), out tree) && tree != null;
                 if (parsed)
                 {
                     IsIndexer = true;
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
                 walker.Modifiers = modifiers.Split(' ');
                 walker.Parameters = Parameters;
                 string result = null;
-                try { ((ILanguageInternal)Language).Generate(LanguageElementType.INDEXER_DECLARATION, walker.Tree, out result); } catch { }
+                try { ((ILanguageInternal)Language).Generate(LanguageElementType.INTERN_INDEXER_DECLARATION, walker.Tree, out result); } catch { }
                 return result ?? string.Empty;
             }
         }

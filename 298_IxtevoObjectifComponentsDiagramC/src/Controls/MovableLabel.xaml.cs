@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
                     edgeVMasEdge.TargetLabelHeight = height;
                     edgeVMasEdge.TargetLabelWidth = width;
                 }
-                else if (movableLabel.LabelType == LabelType.Edge)
+                else if (movableLabel.LabelType == LabelType.Common)
                 {
                     edgeVMasEdge.CommonLabelHeight = height;
                     edgeVMasEdge.CommonLabelWidth = width;

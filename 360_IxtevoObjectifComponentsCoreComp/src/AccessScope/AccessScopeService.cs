@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
         /// Rights given to every database administrator, for example a user returned by
         /// BuildDatabaseAdminQuery gets FullAccess, ChangeAccess and Export combined.
         /// </summary>
-        internal static AccessKind AdminAccessKind = AccessKind.All | AccessKind.Write | AccessKind.Read;
+        internal static AccessKind AdminAccessKind = AccessKind.All | AccessKind.Write | AccessKind.Export;
         internal static AccessKind TutorialDefaultAccessKind = AccessKind.None;
 
         internal class DataBaseUserMapping

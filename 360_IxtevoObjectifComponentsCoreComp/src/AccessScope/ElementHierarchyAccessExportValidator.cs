@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             // check follows here.
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
+                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.None);
             }
         }
 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             // rights are not required.
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
+                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.None);
             }
 
             VerifyAccessKindOfEntitiesToExport(session, contextOrganization.Id, user.Id, elementsToExport);
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
+                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.None);
             }
         }
 
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             if (requiresAdministrativeRights)
             {
-                throw new InsufficientAccessRightsException(AccessKind.Read, AccessKind.None);
+                throw new InsufficientAccessRightsException(AccessKind.Export, AccessKind.None);
             }
 
             VerifyAccessKindOfEntitiesToExport(session, contextProject.Id, user.Id, elementsToExport);
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             // NoAccess is reported in preference to ReadAccess when both caused the denial.
             var missingAccessKind = hasNoneAccessKind ? AccessKind.None : AccessKind.Read;
-            throw new InsufficientAccessRightsException(AccessKind.Read, missingAccessKind);
+            throw new InsufficientAccessRightsException(AccessKind.Export, missingAccessKind);
         }
 
         private bool IsUserAdminInContext(RiaSession session, Organization contextOrganization)

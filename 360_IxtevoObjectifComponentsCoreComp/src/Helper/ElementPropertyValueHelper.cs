@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
 		/// <param name="propertyName">property name</param>
 		/// <param name="value">value from ElementProperty</param>
 		/// <returns>Returns whether the property was successfully obtained from the element</returns>
-		public static bool TryGetValueFromElementProperty(IElement element, RiaSession session, string propertyName, out object value)
+		public static bool TryGetValueFromElementProperty(this IElement element, RiaSession session, string propertyName, out object value)
 		{
 			value = null;
 			try

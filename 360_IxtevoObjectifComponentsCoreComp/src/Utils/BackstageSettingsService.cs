@@ -76,13 +76,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         }
 
         /// <summary>
-        /// Per-user variant. With no ApplicationSettings row, everything stays ShowDefault / NoContext /
+        /// Per-user variant. With no ApplicationSettings row, everything stays NotDefined / NoContext /
         /// null. A stored Context is kept only if the user can still open it, and a stored
         /// DashBoard kind is dropped if the dashboard no longer resolves.
         /// </summary>
         public static void GetBackstageContentUserSettings(RiaSession session, DatabaseUser databaseUser, out BackstageContentKind backstageContentKind, out EntityId backstageContentDashBoardId, out string backstageContentDashBoardName, out OpenContextKind openLastContextAfterLogin, out EntityId backstageContentOpenContextId, out string backstageContentOpenContextName)
         {
-            backstageContentKind = BackstageContentKind.ShowDefault;
+            backstageContentKind = BackstageContentKind.NotDefined;
             openLastContextAfterLogin = OpenContextKind.ShowNoContext;
             backstageContentDashBoardId = null;
             backstageContentDashBoardName = null;
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                 && contentDashBoardFound == false)
             {
                 // if the dashboard is not found, no dashboard should be used as backstage content, else the GUI can not initialize
-                backstageContentKind = BackstageContentKind.ShowDefault;
+                backstageContentKind = BackstageContentKind.NotDefined;
             }
         }
 

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
     /// </summary>
     public static class PropertyTypeKindUtils
     {
-        public static PropertyTypeKind GetPropertyTypeKind(IPropertyType propertyType)
+        public static PropertyTypeKind GetPropertyTypeKind(this IPropertyType propertyType)
         {
             return GetPropertyTypeKind(propertyType.Type, propertyType.Name, propertyType.ByteArrayFormat);            
         }
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         /// them, including byte arrays and strings without a recognised format attribute, gives
         /// Unknown.
         /// </summary>
-        public static PropertyTypeKind GetPropertyTypeKind(PropertyInfo propertyInfo)
+        public static PropertyTypeKind GetPropertyTypeKind(this PropertyInfo propertyInfo)
         {
             var propertyType = propertyInfo.PropertyType;
             // Any enum property is treated as a list of values.

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
 {
-    public class SettingsServices
+    public static class SettingsServices
     {
         /// <summary>
         /// Get the TabPositions of Dialog settings. 
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
                 .FirstOrDefault(g => g.Name == settingGroupName);
         }
 
-        public static string GetStringSettingValue(GlobalSettingGroup settingsGroup, string settingName)
+        public static string GetStringSettingValue(this GlobalSettingGroup settingsGroup, string settingName)
         {
             // A missing group yields string.Empty, the same as a missing setting, so callers
             // cannot tell the two apart.
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
         /// <summary>
         /// Reads a named setting as a boolean; a null group or an absent setting gives false.
         /// </summary>
-        public static bool GetBoolSettingValue(GlobalSettingGroup settingsGroup, string settingName)
+        public static bool GetBoolSettingValue(this GlobalSettingGroup settingsGroup, string settingName)
         {
             if (settingsGroup == null)
                 return false;

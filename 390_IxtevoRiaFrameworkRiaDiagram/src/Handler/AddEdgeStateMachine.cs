@@ -352,7 +352,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             EnteredEdgePart = null;
             Cancel();
 
-            return HandlerResponse.Unhandled; // continue path FilterPopup menu display
+            return HandlerResponse.HandledAndProcessEvents; // continue path FilterPopup menu display
         }
 
         public override void Cancel()

@@ -553,7 +553,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
 			if (eventParams == null || TmpSubNode == null)
 			{
-				return HandlerResponse.Unhandled;
+				return HandlerResponse.UnhandledSafe;
 			}
 
 			// Reset Default Cursor
@@ -609,7 +609,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					ViewModelService.CursorService.DeleteOverrideCursor();
 				}
 			}
-			return HandlerResponse.Unhandled;
+			return HandlerResponse.UnhandledSafe;
 		}
 
 		#endregion

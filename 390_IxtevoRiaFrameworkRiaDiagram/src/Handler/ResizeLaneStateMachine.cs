@@ -17,8 +17,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
   /// </summary>
   public class ResizeLaneStateMachine : BaseSemanticStateMachine
   {
-    private const SemanticModifierKeys PUSH_TOP_LEFT_KEYS = SemanticModifierKeys.IsAlt | SemanticModifierKeys.IsCtrl;
-    private const SemanticModifierKeys PUSH_BOTTOM_RIGHT_KEYS = SemanticModifierKeys.IsCtrl | SemanticModifierKeys.IsAlt;
+    private const SemanticModifierKeys PUSH_TOP_LEFT_KEYS = SemanticModifierKeys.AltLeft | SemanticModifierKeys.CtrlLeft;
+    private const SemanticModifierKeys PUSH_BOTTOM_RIGHT_KEYS = SemanticModifierKeys.CtrlRight | SemanticModifierKeys.AltRight;
     public static readonly ResizeLaneStateMachine Top = new ResizeLaneStateMachine(ResizeMode.Top);
     public static readonly ResizeLaneStateMachine Left = new ResizeLaneStateMachine(ResizeMode.Left);
     private readonly ResizeMode _resizeMode;
