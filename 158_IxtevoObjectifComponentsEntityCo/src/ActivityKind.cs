@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Activity ,
         LocalActivityReference ,
         RemoteActivityReference,
-        Actor 
+        Actor,
+        WBS
     }
 }

@@ -4,6 +4,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     {
         Organization,
         TemplateOrganization,
-        Environment
+        Environment,
+        Resource
     }
 }

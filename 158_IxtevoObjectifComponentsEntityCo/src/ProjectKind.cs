@@ -12,6 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         StandardProject,
         StrategicPortfolio,
         Permanent,
-        Planner
+        Planner,
+        Variant
     }
 }

@@ -6,6 +6,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// Explicit numbers keep stored values fixed.
         /// </summary>
         WorkingWeekdayTimeInterval = 0,
-        WorkingDayTimeInterval = 1
+        WorkingDayTimeInterval = 1,
+        RegularTimeInterval = 2
     }
 }

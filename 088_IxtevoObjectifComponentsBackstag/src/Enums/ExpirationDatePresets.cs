@@ -11,6 +11,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Enum
         OneHundredEighty,
         Year,
         TwoYears,
-        Custom
+        Custom,
+        NoExpirationDate
     }
 }

@@ -30,6 +30,21 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Const
         ProgramPlanner,
         ProjectPermanent,
         ProjectPlanner,
-        Element
+        Element,
+        ProjectGraph,
+        ProjectSituation,
+        ProjectEvent,
+        OrganizationGraph,
+        OrganizationSituation,
+        ProgramGraph,
+        ProgramSituation,
+        ProgramEvent,
+        PortfolioGraph,
+        PortfolioSituation,
+        PortfolioEvent,
+        Tutorial,
+        TutorialProjectTemplate,
+        Template,
+        ProjectTemplateTutorial
     }
 }

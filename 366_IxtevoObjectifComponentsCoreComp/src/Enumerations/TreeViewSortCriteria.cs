@@ -25,5 +25,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations
 		ActivitiesByDisplayNumber,
 		Custom,
 		ElementsFirstThenTypesViaYellowPages,
+		Display,
 	}
 }

@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceD
     /// Opens a specified view in the output region of the application.
     /// </summary>
     /// <param name="viewModel"></param>
-    void OpenOutputPane(ViewModel viewModel, bool silent);
+    void OpenOutputPane(ViewModel viewModel, bool silent = false);
 
     /// <summary>
     /// Open the specified view as a preview pane.

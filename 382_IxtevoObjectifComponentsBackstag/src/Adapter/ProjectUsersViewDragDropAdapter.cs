@@ -6,6 +6,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter;
 using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableDragDropStateMachine;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
+using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Adapter
 {

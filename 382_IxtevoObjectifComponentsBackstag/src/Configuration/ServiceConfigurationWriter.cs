@@ -76,6 +76,21 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Configurat
 			{ }
 		}
 		
+		/// <summary>
+		/// Writes a config file in the layout the reader expects, with an empty list of endpoints.
+		/// </summary>
+		public void WriteExampleWebConfigWithNoEndpoints(FileInfo configFileInfo)
+		{
+			var settings = new XmlWriterSettings { Indent = true, NewLineOnAttributes = true, Encoding = Encoding.UTF8, IndentChars = "\t" };
+			using (var xmlWriter = XmlWriter.Create(configFileInfo.FullName, settings))
+			{
+				xmlWriter.WriteStartDocument();
+				xmlWriter.WriteStartElement("configuration");
+				xmlWriter.WriteStartElement("Endpoints");
+				xmlWriter.WriteEndDocument();
+			}
+		}
+
 		private static void WriteEndpointEntry(XmlWriter configXmlWriter, EndpointEntryViewModel endpointEntry, int position)
 		{
 			configXmlWriter.WriteStartElement("Endpoint");

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         /// </summary>
         private static EndpointEntryViewModel ExecuteEndpointEntryViewConnectHandler(EndpointEntryViewModel viewModel)
         {
-            new EndpointEntryViewConnectCommand().Execute(viewModel);
+            new EndpointEntryViewConnectCommand().Execute(viewModel, null);
 
             // Reset on the background thread before returning, so the view leaves the connecting
             // state whether or not the connect succeeded.

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         private static UserBoardAvailableItemViewModel ExecuteTilePinToUserBoardCommandHandler(
             UserBoardAvailableItemViewModel viewModel)
         {
-            new UserBoardAvailableItemViewPinToUserBoardCommand().Execute(viewModel);
+            new UserBoardAvailableItemViewPinToUserBoardCommand().Execute(viewModel, null);
 
             return viewModel;
         }
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         {
             // Unpinning is delegated wholly to the view model command; this wrapper only runs it
             // in the background.
-            new UserBoardAvailableItemViewUnpinFromUserBoardCommand().Execute(viewModel);
+            new UserBoardAvailableItemViewUnpinFromUserBoardCommand().Execute(viewModel, null);
 
             return viewModel;
         }

@@ -221,8 +221,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 			// CalendarGroups[0] relies on that group being present.
 			_monthViewDataManager.CalendarGroups[0].Calendars.Add(workingDayScheduleDataConnector.CurrentUserResource.Calendars.FirstOrDefault());
 			_monthViewDataManager.CalendarGroups[0].SelectedCalendar = _monthViewDataManager.CalendarGroups[0].Calendars.FirstOrDefault();
-			if(this.DataContext is UserWorkingDaysViewModel)ViewModelService.RefreshViewModel(this.DataContext as ViewModel,ViewModel.RefreshScope.ThisViewModelOnly, false);
-            if (this.DataContext is ProjectWorkingDaysViewModel) ViewModelService.RefreshViewModel(this.DataContext as ViewModel, ViewModel.RefreshScope.ThisViewModelOnly, false);
+			if(this.DataContext is UserWorkingDaysViewModel)ViewModelService.RefreshViewModel(this.DataContext as ViewModel,LoadState.Partially, false);
+            if (this.DataContext is ProjectWorkingDaysViewModel) ViewModelService.RefreshViewModel(this.DataContext as ViewModel, LoadState.Partially, false);
         }
 
 		private void RemoveWorkingDay(WorkingDayViewModel workingDayViewModel)

@@ -4,6 +4,7 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using System.Windows;
 using System.Windows.Controls;
 using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using LocalizationManager = Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Controls
 {

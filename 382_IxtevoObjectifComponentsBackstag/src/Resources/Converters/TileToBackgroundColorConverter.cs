@@ -157,11 +157,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                     returnValue = Application.Current.TryFindResource(
                     Brushes.ProjectTemplateColorBrush) as SolidColorBrush;
                     break;
-                case UserBoardTileContentKind.Organisation:
+                case UserBoardTileContentKind.Organization:
                     returnValue = Application.Current.TryFindResource(
                     Brushes.OrganisationColorBrush) as SolidColorBrush;
                     break;
-                case UserBoardTileContentKind.OrganisationTemplate:
+                case UserBoardTileContentKind.OrganizationTemplate:
                     returnValue = Application.Current.TryFindResource(
                         Brushes.OrganisationTemplateColorBrush)
                         as SolidColorBrush;

@@ -16,6 +16,7 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
+using LocalizationManager = Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.Views
 {
@@ -407,7 +408,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                 }
 
                 // The button's DataContext becomes whatever MoveToPreviousMonth returns.
-                backwardNavigationButton.DataContext = employeePresenceRecordingViewModel.MoveToPreviousMonth();
+                backwardNavigationButton.DataContext = EmployeePresenceHelper.MoveToPreviousMonth(employeePresenceRecordingViewModel);
                 SetXamGridBreakStyle();
 
             }
@@ -437,7 +438,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                     return;
                 }
 
-                forwardNavigationButton.DataContext = employeePresenceRecordingViewModel.MoveToNextMonth();
+                forwardNavigationButton.DataContext = EmployeePresenceHelper.MoveToNextMonth(employeePresenceRecordingViewModel);
                 SetXamGridBreakStyle();
             }
             catch (Exception)
