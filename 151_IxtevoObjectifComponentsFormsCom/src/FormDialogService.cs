@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 {
                     PropertyName = propertyName,
                     ContextIsSource = null,
-                    RelationshipPropertyType = RelationshipPropertyKind.Normal,
+                    RelationshipPropertyType = RelationshipPropertyKind.None,
                     RecursiveSearch = true,
                     GetAllReachableStates = true,
                     QueryInstanceId = null
@@ -747,7 +747,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 CurrentStereoTypeId = requestedProperties.ContextStereoTypeId,
                 InitialStereoTypeHierarchy = contextStereoType.HierarchicalSuperStereotypeId,
                 QueryInstanceContextElementName = queryTypePropertySelectionData.ContextElementName,
-                Layout = layout,
+                Layout = (FormLayoutViewData)layout,
                 Data = propertiesViewData,
                 FormUsageKind = FormUsageKind.EditQueryFilter,
                 ChildFormReferences = session.QueryViewDataCollection<FormReferenceViewData>(contextForm.FormReferences, 1)
@@ -910,7 +910,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
         private void AddFormPropertyForQueryProperty(QueryPropertiesViewData propertiesViewData, RequestedPropertyViewData requestedProperty,
             QueryPropertyViewData queryInstanceProperty, List<ConditionBase> allConditions, string baseQueryNavigationPath)
         {
-            if (queryInstanceProperty.PropertyTypeKind == PropertyTypeKind.EnumerationValue)
+            if (queryInstanceProperty.PropertyTypeKind == PropertyTypeKind.Enum)
             {
                 var enumPropertyViewData = new QueryEnumPropertyViewData
                 {
@@ -1051,7 +1051,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 AvailableValues = new ViewDataCollection<QueryEnumPropertyValueViewData>(),
                 InitiallyEmptyOrDefault = null,
                 IsReadOnly = false,
-                FilterConditionType = QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.EnumerationValue),
+                FilterConditionType = QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.Enum),
                 PropertySource = QueryPropertySourceKind.Property,
                 FilterPropertyNavigationPath = requestedProperty.PropertyName + ".Name"
             };
@@ -1083,7 +1083,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 AvailableValues = new ViewDataCollection<QueryEnumPropertyValueViewData>(),
                 InitiallyEmptyOrDefault = null,
                 IsReadOnly = false,
-                FilterConditionType = QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.EnumerationValue),
+                FilterConditionType = QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.Enum),
                 PropertySource = QueryPropertySourceKind.Property,
                 FilterPropertyNavigationPath = requestedProperty.PropertyName + ".Name"
             };

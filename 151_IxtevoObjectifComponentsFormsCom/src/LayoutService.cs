@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
         /// <param name="inputViewDatas">No inout viewDatas in this operation.</param>
         /// <param name="filter">No filters used in this method.</param>
         /// <returns>FormLayoutViewData</returns>
-        public ViewData LoadLayout(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<RiaFilter.Filter> filter)
+        public ViewData LoadLayout(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas = null, IEnumerable<RiaFilter.Filter> filter = null)
         {
             // Fail fast.
             var form = contextEntity as Form;

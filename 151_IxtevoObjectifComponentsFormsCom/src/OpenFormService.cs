@@ -51,6 +51,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices {
                 result = QueryDefaultFormForCreateElement(session, contextEntity, inputViewDatas, filter);
             } else if (operationId == "OpenFormDialogForCreateElementWithNode") {
                 result = OpenFormDialogForCreateElementWithNode(session, contextEntity, inputViewDatas, filter);
+            } else if (operationId == "QueryDefaultFormForRevision") {
+                result = QueryDefaultFormForRevision(session, contextEntity, inputViewDatas, filter);
             } else {
                 throw new Exception(string.Format("Unknown operation id: {0}", operationId));
             }
@@ -156,6 +158,22 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices {
             return queryResult;
         }
 
+
+        /// <summary>
+        /// The default form to show the element revision of the first input view data with: of the
+        /// form revisions of its stereotype and the super stereotypes (the own stereotype's first),
+        /// the first default one that is not for creating only; null when there is none.
+        /// </summary>
+        public ViewData QueryDefaultFormForRevision(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter) {
+            EntityRevisions.IElementRevision contextElementRevision = EntityService.QueryEntity<EntityRevisions.IElementRevision>(session, inputViewDatas.First().EntityId);
+            EntityRevisions.IElementRevision elementContext = contextElementRevision?.GetElementContext();
+            if (elementContext == null) {
+                return null;
+            }
+            EntityRevisions.FormRevision form = GetContextFormRevisions(session, contextElementRevision.StereoType, elementContext)
+                .FirstOrDefault(f => f.IsDefault && f.FormExecutionKind != EntityComponent.EntityEnums.FormExecutionKind.Create);
+            return form == null ? null : ViewDataServiceFactory.QueryViewData<AvailableFormViewData>(session, form);
+        }
 
         public ViewData CreateElement(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter) {
             if (inputViewDatas == null) {

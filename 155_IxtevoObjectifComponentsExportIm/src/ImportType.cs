@@ -116,6 +116,22 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         System,
 
-        VariantInProject
+        VariantInProject,
+
+        UpdateOverwrite,
+
+        UpdateNoOverwrite,
+
+        AddNewElements,
+
+        Diff,
+
+        ImportProject,
+
+        OpenVariant,
+
+        CopyRequirement,
+
+        CopyProject
     }
 }

@@ -63,16 +63,16 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
           // looking up its owner.
           Pattern owningPattern = parentEntity is Pattern pattern ? pattern : element.GetOwningPattern();
           resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object) owningPattern) : (EntityId) null;
-          resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (EntityId) null;
+          resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
           contextFilterProperties = (IEnumerable<object>) QueryInstanceDialogDataService.GetAvailableContextFilterProperties(session, element);
         }
       }
       else
       {
-        resultViewData.StereoTypeHierarchy = (IList<IStereoType>) sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+        resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
         Pattern owningPattern = (Pattern) sourceEntity.GetOwningPattern();
         resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object) owningPattern) : (EntityId) null;
-        resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (EntityId) null;
+        resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
         contextFilterProperties = (IEnumerable<object>) QueryInstanceDialogDataService.GetAvailableContextFilterProperties(session, (IElement) sourceEntity);
         queryType = sourceEntity.QueryType;
         if (sourceEntity.DetailQueryInstance != null)
@@ -364,13 +364,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         NavigationPath = contextType.Name,
         PropertyName = propertyInfo.Name,
         PropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY,
-        PropertyTypeKind = propertyInfo.GetPropertyTypeKind(),
+        PropertyTypeKind = PropertyTypeKindUtils.GetPropertyTypeKind(propertyInfo),
         PropertyLocalizationString = contextType.FullName + "|" + propertyInfo.Name
       };
       filterPropertyInfo.NavigationPathLocalizationStrings.Add(contextType.FullName);
       // Only enum properties list accepted values, taken from the enum's dictionary values; other
       // kinds get an empty list.
-      filterPropertyInfo.AcceptedValues = filterPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum ? (IList<string>) new List<string>() : (IList<string>) propertyInfo.PropertyType.EnumToDictionary().Values.ToList<string>();
+      filterPropertyInfo.AcceptedValues = filterPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum ? new List<string>() : EnumUtils.EnumToDictionary(propertyInfo.PropertyType).Values.ToList<string>();
       return filterPropertyInfo;
     }
 
@@ -383,12 +383,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         NavigationPath = contextType.Name,
         PropertyName = userDefinedProperty.Name,
         PropertyKind = QueryPropertyKind.USER_DEFINED_PROPERTY,
-        PropertyTypeKind = userDefinedProperty.GetPropertyTypeKind()
+        PropertyTypeKind = PropertyTypeKindUtils.GetPropertyTypeKind(userDefinedProperty)
       };
       filterPropertyInfo.NavigationPathLocalizationStrings.Add(contextType.FullName);
       // Enum values are ordered by their Position, so the list follows the configured order rather
       // than by name.
-      filterPropertyInfo.AcceptedValues = filterPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum ? (IList<string>) new List<string>() : (IList<string>) ((IEnumPropertyType) userDefinedProperty).Values.OrderBy<IEnumPropertyTypeValue, long>((Func<IEnumPropertyTypeValue, long>) (v => v.Position)).Select<IEnumPropertyTypeValue, string>((Func<IEnumPropertyTypeValue, string>) (v => v.Name)).ToList<string>();
+      filterPropertyInfo.AcceptedValues = filterPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum ? new List<string>() : ((IEnumPropertyType) userDefinedProperty).Values.OrderBy<IEnumPropertyTypeValue, long>((Func<IEnumPropertyTypeValue, long>) (v => v.Position)).Select<IEnumPropertyTypeValue, string>((Func<IEnumPropertyTypeValue, string>) (v => v.Name)).ToList<string>();
       return filterPropertyInfo;
     }
 
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         NavigationPath = contextType.Name + ".StereoType",
         PropertyName = "Name",
         PropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY,
-        PropertyTypeKind = PropertyTypeKind.String,
+        PropertyTypeKind = PropertyTypeKind.Text,
         PropertyLocalizationString = typeof (IStereoType).FullName + "|Name",
         NavigationPathLocalizationStrings = {
           contextType.FullName,
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         NavigationPath = contextType.Name + ".CurrentState",
         PropertyName = "Name",
         PropertyKind = QueryPropertyKind.BUILD_IN_PROPERTY,
-        PropertyTypeKind = PropertyTypeKind.String,
+        PropertyTypeKind = PropertyTypeKind.Text,
         PropertyLocalizationString = typeof (IElement).FullName + "|Name",
         NavigationPathLocalizationStrings = {
           contextType.FullName,

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 if (property.Type == PropertyTypeType.PTT_STRINGPROPERTY && property.AcceptedStereoType != null)
                     resultViewData.GenericPropertyTargetTypeFullName = property.AcceptedStereoType.GetObjectifType();
                 resultViewData.PropertyTypeKind = PropertyTypeKindUtils.GetPropertyTypeKind(property);
-                if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enumeration)
+                if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enum)
                 {
                     // Enumeration values are listed by their Position, not by name or storage
                     // order. This keeps the designer's choices in the order the user defined them.
@@ -75,9 +75,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 // Properties declared on a wrapper type are marked as wrapper-instance properties.
                 // Properties declared on a plain entity are marked as built-in. This kind travels
                 // with the property in the view data.
-                resultViewData.PropertyKind = typeof(IDomainEntityWrapper).IsAssignableFrom(propertyInfo.DeclaringType) ? QueryPropertyKind.BuildInWrapperInstanceProperty : QueryPropertyKind.BUILD_IN_PROPERTY;
+                resultViewData.PropertyKind = typeof(IDomainEntityWrapper).IsAssignableFrom(propertyInfo.DeclaringType) ? QueryPropertyKind.DOMAIN_ELEMENT_PROPERTY : QueryPropertyKind.BUILD_IN_PROPERTY;
                 resultViewData.PropertyTypeKind = PropertyTypeKindUtils.GetPropertyTypeKind(propertyInfo);
-                if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enumeration)
+                if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enum)
                 {
                     // Only the dictionary values are sent as accepted values; its keys are
                     // dropped.
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
 
                 // Calculated properties also treat flag and counted-flag kinds as enumerations.
                 // Built-in and user-defined properties only check Enumeration.
-                if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enumeration || resultViewData.PropertyTypeKind == PropertyTypeKind.Enumflag || resultViewData.PropertyTypeKind == PropertyTypeKind.CountedEnumflag)
+                if (resultViewData.PropertyTypeKind == PropertyTypeKind.Enum || resultViewData.PropertyTypeKind == PropertyTypeKind.Enumflag || resultViewData.PropertyTypeKind == PropertyTypeKind.CountedEnumflag)
                 {
                     resultViewData.AcceptedValues = property.EnumValues.Values.ToList();
                 }
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             }
 
             //4) Try to find object calculated query properties
-            properties.AddRange(contextType.GetCalculatedQueryProperties().FilterResultProperties(filterPropertyNames));
+            properties.AddRange(CalculatedQueryPropertyFactory.GetCalculatedQueryProperties(contextType).FilterResultProperties(filterPropertyNames));
             if (properties.AllFilterPropertiesFound(filterPropertyNames))
             {
                 return properties;

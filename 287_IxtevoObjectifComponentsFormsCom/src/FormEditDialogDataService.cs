@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
 {
@@ -37,7 +38,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
 
             // Document is the usage kind a new form starts with; a loaded form overwrites it
             // below.
-            resultViewData.FormUsageKind = FormUsageKind.Document;
+            resultViewData.FormUsageKind = FormUsageKind.EditElementProperties;
 
             if (sourceEntity != null)
             {

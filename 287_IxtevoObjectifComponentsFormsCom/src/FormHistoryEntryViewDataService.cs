@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
 
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
             {
                 IElement context = sourceEntity.GetElementContext(session);
 
-                if (sourceEntity.UsageKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.FormUsageKind.QueryInstance)
+                if (sourceEntity.UsageKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.FormUsageKind.EditQueryFilter)
                 {
                     // collect all available properties
                     if (sourceEntity.ContextQueryInstance != null)

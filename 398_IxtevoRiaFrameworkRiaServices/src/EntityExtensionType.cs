@@ -40,5 +40,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         UseCaseReference = DeleteEntity | SaveEntity | UpdateEntityProperty,
         ElementQualityAssessment = SaveEntity | UpdateEntityProperty | DeleteEntity,
         PreUpdate = UpdateEntityProperty,
+        ObjectExtension = SaveEntity | DeleteEntity,
+        ObjectSave = SaveEntity,
     }
 }

@@ -466,9 +466,14 @@ namespace Ixtevo.RiaFramework.RiaServices
         {
         }
 
+        protected virtual void CopyFromEntityRevision(RiaSession session, TViewData resultViewData, object parentEntity, TRevision sourceEntity, int depth, IEnumerable<Filter> filter, ChildCounts childCounts)
+        {
+            this.CopyFromEntityRevision(session, resultViewData, parentEntity, sourceEntity, depth, filter);
+        }
+
         internal override void CopyFrom(RiaSession session, TViewData resultViewData, object parentEntity, object entity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts)
         {
-            this.CopyFromEntityRevision(session, resultViewData, parentEntity, (TRevision)entity, depth, (filter ?? Enumerable.Empty<Filter>()).ToList());
+            this.CopyFromEntityRevision(session, resultViewData, parentEntity, (TRevision)entity, depth, (filter ?? Enumerable.Empty<Filter>()).ToList(), childCounts);
         }
     }
 }

@@ -94,3 +94,17 @@ namespace Ixtevo.RiaFramework.RiaServices
     {
     }
 }
+
+namespace Ixtevo.RiaFramework.RiaServices
+{
+    using System;
+
+    /// <summary>
+    /// Marks a view-data service that reads the session's logged-in user: it serves only the
+    /// sessions of a connected client (the RiaService's), never a session without a user.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public class LoggedInServiceRequirementAttribute : Attribute
+    {
+    }
+}

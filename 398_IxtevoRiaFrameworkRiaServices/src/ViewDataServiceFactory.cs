@@ -285,6 +285,11 @@ namespace Ixtevo.RiaFramework.RiaServices
             return QueryBaseViewData(session, resultViewData, sourceEntity, null, depth, filter, null);
         }
 
+        public static TBase QueryBaseViewData<TBase>(RiaSession session, TBase resultViewData, object sourceEntity, int depth, IEnumerable<Filter> filter, ChildCounts childCounts) where TBase : ViewData
+        {
+            return QueryBaseViewData(session, resultViewData, sourceEntity, null, depth, filter, childCounts);
+        }
+
         public static TBase QueryBaseViewData<TBase>(RiaSession session, TBase resultViewData, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter) where TBase : ViewData
         {
             return QueryBaseViewData(session, resultViewData, sourceEntity, entityType, depth, filter, null);

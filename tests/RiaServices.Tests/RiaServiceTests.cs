@@ -45,6 +45,19 @@ namespace RiaServices.Tests
         protected override bool CheckSessionInfo(RiaSession session, SessionInfo sessionInfo) => true;
     }
 
+    /// <summary>Stands for the query service: a query named "grid" loads its sub trees itself.</summary>
+    public class ItemQueryService : IQueryService
+    {
+        public string GetServiceId(RiaSession session, object queryContext) => typeof(ItemModelService).FullName;
+        public string GetQueryOperationId(RiaSession session, object queryContext) => "Query";
+        public string GetUpdateOperationId(RiaSession session, object queryContext) => "Update";
+        public object GetQueryContext(RiaSession session, EntityId queryId) => EntityService.QueryEntity(session, queryId);
+        public bool SupportsSubTreeRefresh(RiaSession session, object queryContext) => ((Item)queryContext).Name == "grid";
+        public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, SubTreeRequest subTreeRequest) => null;
+        public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, ViewDataId contextViewDataId, int depth)
+            => new TreeItemViewData { Read = contextViewDataId.EntityId.Id + " of " + ((Item)queryContext).Name + " in " + dynamicQueryContextEntityId.Id + " at depth " + depth };
+    }
+
     /// <summary>
     /// The requests of a client that has logged on: the tests begin behind the log-on's licence
     /// check, which the licence runtime's stand-in refuses.
@@ -112,6 +125,28 @@ namespace RiaServices.Tests
             var result = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[] { request }, false, out messages).Single();
 
             Assert.Equal("tree of query at revision 7", Assert.IsType<TreeItemViewData>(result.ResultViewData).Read);
+        }
+
+        [Fact]
+        public void AQueryDataRequestIsReadByItsQueryInItsDynamicContext_WhereTheQueryLoadsItsSubTrees()
+        {
+            var grid = Stored("grid");
+            var flat = Stored("flat");
+            var item = Stored("row");
+            var service = new RiaService(Identity);
+            IList<ServerMessageInfo> messages;
+            var dynamicContext = new EntityId(typeof(Item), "9", 1);
+
+            var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
+            {
+                new QueryDataServiceRequest(new ViewDataId(typeof(TreeItemViewData), new EntityId(typeof(Item), "42", 1)), 5, new EntityId(typeof(Item), grid.Id.ToString(), 1), dynamicContext, null, 2),
+                new QueryDataServiceRequest(new ViewDataId(typeof(ItemViewData), new EntityId(typeof(Item), item.Id.ToString(), 1)), 6, new EntityId(typeof(Item), flat.Id.ToString(), 1), dynamicContext, null, 0),
+            }, false, out messages);
+
+            var row = Assert.IsType<TreeItemViewData>(results[0].ResultViewData);
+            Assert.Equal("42 of grid in 9 at depth 2", row.Read);
+            Assert.Equal(5, row.InstanceId);
+            Assert.Equal("row", Assert.IsType<ItemViewData>(results[1].ResultViewData).Name);
         }
 
         [Fact]

@@ -71,6 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         IssueLinks,
         Rtf,
         Password,
-        RuntimeInformation
+        RuntimeInformation,
+        LargeText
     }
 }

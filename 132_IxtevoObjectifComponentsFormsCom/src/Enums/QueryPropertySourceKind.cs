@@ -28,6 +28,30 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         /// <summary>
         /// User defined properties.
         /// </summary>
-        UserDefined = 8
+        UserDefined = 8,
+
+        Attribute,
+
+        AttributeFilter,
+
+        ContextEntity,
+
+        DomainData,
+
+        FormsFlowConfiguration,
+
+        InstanceData,
+
+        InstanceExtension,
+
+        LocalProperty,
+
+        ObjectBuilderExtension,
+
+        Property,
+
+        RelatedDomain,
+
+        StereoType
     }
 }

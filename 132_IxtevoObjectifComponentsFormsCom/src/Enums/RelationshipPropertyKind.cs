@@ -9,6 +9,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
 
         Single,
 
-        Multiple
+        Multiple,
+
+        Target,
+
+        Value,
+
+        RelationshipTargets,
+
+        Source
     }
 }

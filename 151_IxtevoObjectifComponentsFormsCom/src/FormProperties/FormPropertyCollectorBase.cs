@@ -13,6 +13,7 @@ using NHibernate;
 using NHibernate.Classic;
 using NHibernate.Persister.Entity;
 using NHibernate.Type;
+using TypeHelper = Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers.TypeHelper;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
@@ -786,20 +787,20 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
 		{
 			switch (propertyTypeType)
 			{
-				case PropertyTypeType.Boolean:
-				case PropertyTypeType.DateTime:
-				case PropertyTypeType.Enumeration:
-				case PropertyTypeType.Integer:
-				case PropertyTypeType.Float:
-				case PropertyTypeType.String:
-				case PropertyTypeType.StringList:
+				case PropertyTypeType.PTT_BOOLEANPROPERTY:
+				case PropertyTypeType.PTT_DATETIMEPROPERTY:
+				case PropertyTypeType.PTT_ENUMPROPERTY:
+				case PropertyTypeType.PTT_NUMERICPROPERTY:
+				case PropertyTypeType.PTT_DOUBLEPROPERTY:
+				case PropertyTypeType.PTT_STRINGPROPERTY:
+				case PropertyTypeType.PTT_MULTITEXTPROPERTY:
 				case PropertyTypeType.Unit:
 				case PropertyTypeType.UnitList:
-				case PropertyTypeType.FormattedText:
-				case PropertyTypeType.Hyperlink:
+				case PropertyTypeType.PTT_XHTMLPROPERTY:
+				case PropertyTypeType.PTT_LINKPROPERTY:
 					return true;
-				case PropertyTypeType.ElementReference:
-				case PropertyTypeType.ElementReferenceCollection:
+				case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
+				case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
 					// Element references are offered only when reference properties are not
 					// ignored; types not listed here are never offered.
 					return !ignoreReferenceProperties;

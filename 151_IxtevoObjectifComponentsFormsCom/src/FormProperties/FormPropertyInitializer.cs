@@ -11,6 +11,7 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
+using QueryPropertyViewData = Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas.QueryPropertyViewData;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
@@ -250,9 +251,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
             // An enum literal whose type is an Enumeration with a parent is shown as a collection
             // targeting that parent; an Enumeration property instead targets its accepted
             // stereotype without becoming a collection.
-            if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType.PropertyType != null)
+            if (propertyType.Type == PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY && propertyType.PropertyType != null)
             {
-                if (propertyType.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType.PropertyType.Parent != null)
+                if (propertyType.PropertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && propertyType.PropertyType.Parent != null)
                 {
                     resultViewData.IsCollectionProperty = true;
                     resultViewData.TryToAddRelationshipTargetType(
@@ -260,7 +261,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
                         propertyType.PropertyType.Parent);
                 }
             }
-            else if (propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY && propertyType.AcceptedStereoType != null)
+            else if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && propertyType.AcceptedStereoType != null)
             {
                 resultViewData.TryToAddRelationshipTargetType(
                     propertyType.AcceptedStereoType.GetObjectifType(),
@@ -321,8 +322,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormProperties
             var queryPropertyViewData = new RequestedPropertiesViewData
             {
                 ContextStereoTypeId = EntityService.GetEntityId(session, contextStereoType),
-                RequestedProperties = new RiaViewData.ViewDataCollection<RequestedPropertyViewData>(),
-                RequestedDataExtensions = new RiaViewData.ViewDataCollection<RequestedDataExtensionData>()
+                RequestedProperties = new RiaFramework.RiaViewData.ViewDataCollection<RequestedPropertyViewData>(),
+                RequestedDataExtensions = new RiaFramework.RiaViewData.ViewDataCollection<RequestedDataExtensionData>()
             };
 
             queryPropertyViewData.RequestedProperties.Add(new RequestedPropertyViewData { PropertyName = propertyName });

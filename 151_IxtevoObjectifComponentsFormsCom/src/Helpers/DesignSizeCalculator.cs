@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                     }
                     var fillCount =
                         parentPanel.Controls.Items.Count(
-                            c => c.HorizontalSizing == FormsCommon.Enums.CellSizingKind.Fill);
+                            c => c.HorizontalSizing == FormsCommon.Enums.CellSizingKind.Star);
 
                     // Every child, fixed or fill, gets the fill share. With no fill children the
                     // divisor is 1, so each child gets the whole remaining width. The result may
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
 
                     var fillCount =
                             parentPanel.Controls.Items.Count(
-                                c => c.VerticalSizing == FormsCommon.Enums.CellSizingKind.Fill);
+                                c => c.VerticalSizing == FormsCommon.Enums.CellSizingKind.Star);
 
                     // Convert.ToInt64 rounds to even. Example: 125 split over 2 fill children
                     // gives 62.5, which becomes 62.

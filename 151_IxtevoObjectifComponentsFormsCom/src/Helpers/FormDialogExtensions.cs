@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
             // Only query references carry a query instance. Other kinds and a missing session
             // leave the reference unchanged.
             if (reference == null ||
-                reference.ReferenceKind != FormReferenceKind.Query ||
+                reference.ReferenceKind != FormReferenceKind.Selection ||
                 session == null)
                 return;
 

@@ -98,10 +98,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.OneToOne:
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.SelfRelationship:
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.ManyToMany:
-                                propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.NonCollection;
+                                propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Single;
                                 break;
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.OneToMany:
-                                propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Collection;
+                                propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Multiple;
                                 break;
                             // A null relationship type means the property is a plain value rather
                             // than a relationship.

@@ -19,18 +19,18 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
             // the enum later, falls through and is treated as not simple.
             switch (propertyTypeType)
             {
-                case PropertyTypeType.Boolean:
-                case PropertyTypeType.Integer:
-                case PropertyTypeType.Long:
-                case PropertyTypeType.String:
-                case PropertyTypeType.Double:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
+                case PropertyTypeType.PTT_INTPROPERTY:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                 case PropertyTypeType.Time:
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                 case PropertyTypeType.Int64:
-                case PropertyTypeType.Guid:
+                case PropertyTypeType.PTT_GUIDPROPERTY:
                 // Blob and Guid are grouped with the primitive types here, so callers treat them
                 // as simple values rather than as references.
-                case PropertyTypeType.Blob:
+                case PropertyTypeType.PTT_BYTEARRAYPROPERTY:
                     return true;
             }
 
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         /// </returns>
         public static bool IsEnumProperty(this PropertyTypeType propertyTypeType)
         {
-            return propertyTypeType == PropertyTypeType.Enum;
+            return propertyTypeType == PropertyTypeType.PTT_ENUMPROPERTY;
         }
 
         /// <summary>
@@ -64,8 +64,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
             // this method.
             switch (propertyTypeType)
             {
-                case PropertyTypeType.Relationship:
-                case PropertyTypeType.Reference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     return true;
             }
 

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         /// <param name="annotations">All found annotations.</param>
         /// <returns></returns>
         public static string GetNavigationAnnotationWithConvertedArtifactParent(
-            QueryPropertiesService service,
+            this QueryPropertiesService service,
             string navigationPath,
             out IDictionary<string, string> annotations)
         {
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         /// <param name="navigationPath">A path which might contain annotations.</param>
         /// <param name="annotations">All found annotations.</param>
         /// <returns>The same <paramref name="navigationPath"/> without annotations.</returns>
-        public static string GetNavigationAnnotation(string navigationPath, out IDictionary<string, string> annotations)
+        public static string GetNavigationAnnotation(this string navigationPath, out IDictionary<string, string> annotations)
         {
             annotations = null;
 
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         ///  ArtifactParent (...) --> ArtifactParent without Context Here!
         /// </summary>
         /// <parameter name="navigationPath">Full NavigationPath of PropertyQuery</parameter>
-        public static string ConvertArtifactParentWithoutAnnotation(string navigationPath)
+        public static string ConvertArtifactParentWithoutAnnotation(this string navigationPath)
         {
             // Only the exact prefix "ArtifactParent (" is recognised. Anything after it is
             // discarded. A null path throws.
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         /// </summary>
         /// <parameter name="service">This service is necessary to fetch relevant informations</parameter>
         /// <parameter name="navigationPath">Full NavigationPath of PropertyQuery containing the wrong value</parameter>
-        public static string ConvertArtifactParentAnnotation(QueryPropertiesService service, string navigationPath)
+        public static string ConvertArtifactParentAnnotation(this QueryPropertiesService service, string navigationPath)
         {
             // A null path throws here as well, because StartsWith is called on it directly.
             if (service == null || service.Session == null || !navigationPath.StartsWith("ArtifactParent ("))

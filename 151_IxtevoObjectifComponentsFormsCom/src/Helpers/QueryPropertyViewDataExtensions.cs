@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
             if (valueAsObject is string valueAsString)
             {
                 queryProperty.Value = valueAsString;
-                queryProperty.PropertyTypeKind = PropertyTypeKind.String;
+                queryProperty.PropertyTypeKind = PropertyTypeKind.Text;
                 return;
             }
 
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                 // Bytes are stored as Base64 text, so readers must decode the value by its
                 // ByteArray kind.
                 queryProperty.Value = Convert.ToBase64String(valueAsByteArray);
-                queryProperty.PropertyTypeKind = PropertyTypeKind.ByteArray;
+                queryProperty.PropertyTypeKind = PropertyTypeKind.Binary;
                 return;
             }
 

@@ -16,6 +16,7 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using NHibernate.Classic;
+using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
 {
@@ -404,7 +405,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                        .Where(pi => pi.GetCustomAttributes(typeof(SubsetsAttribute), false).Count() == 1);
         }
 
-        internal static bool IsDerivedFromIElement(Type type)
+        internal static bool IsDerivedFromIElement(this Type type)
         {
             while (type != null)
             {

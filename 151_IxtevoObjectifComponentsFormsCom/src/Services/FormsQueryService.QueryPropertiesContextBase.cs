@@ -22,7 +22,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using static Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers.MemberInfoHelper;
-using static Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.FormServiceExtension;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 {
@@ -161,13 +160,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                   requestedPropsContextStereoType, isReadOnly, disableAvailableInStereotypeSearch.Value, ref queryEnumProperties);
             }
 
-            else if (contextEntityPropertyInfo is PropertyInfo && relationshipProperty == RelationshipPropertyKind.Reference)
+            else if (contextEntityPropertyInfo is PropertyInfo && relationshipProperty == RelationshipPropertyKind.Single)
             {
                 return GetSimpleReferenceProperty(propertyName, contextEntity, contextEntityPropertyInfo, contextEntityValue, contextIsSource,
                     ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties);
             }
 
-            else if (relationshipProperty == RelationshipPropertyKind.Relationship)
+            else if (relationshipProperty == RelationshipPropertyKind.Multiple)
             {
                 return GetCollectionReferenceProperty(propertyName, contextInstance, contextElementType, contextEntity, contextEntityPropertyInfo, 
                   contextEntityValue, contextIsSource, ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties);
@@ -195,7 +194,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 };
                 if (calcProp != null)
                 {
-                    queryProperty.PropertySource = QueryPropertySourceKind.CalculatedProperty;
+                    queryProperty.PropertySource = QueryPropertySourceKind.Calculated;
                     // Calculated DateTime values, including nullable ones, are flagged as UTC so
                     // the client can convert them for display.
                     if (calcProp.PropertyType == typeof(DateTime) || calcProp.PropertyType == typeof(DateTime?))

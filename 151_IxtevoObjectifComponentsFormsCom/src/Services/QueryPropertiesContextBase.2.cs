@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       else
       {
         // With no state a bare "CurrentState" property is built, without a state machine.
-        property = GetStateProperty("CurrentState", (StateObject) null, (StateMachineObject) null, (StateMachineObject) null, isReadOnly);
+        property = GetStateProperty("CurrentState", (EntityObjectBase) null, (IEnumerable<StereoTypeObject>) null, (IState) null, isReadOnly);
         flag = !GetPropertyIsReadOnly(contextEntity, AccessKind.Read);
       }
       // Properties without an AvailableInStereoTypeId are never returned to the caller.
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       List<QueryEnumPropertyViewData> enumPropertyViewDataList = new List<QueryEnumPropertyViewData>();
       List<string> stringList = new List<string>();
       List<long> longList = new List<long>();
-      foreach (IStateMachine stereoTypeBehaviorStateMachine in GetContextStateMachines(requestedPropsContextStereoType, (TypeOfCreation) null))
+      foreach (IStateMachine stereoTypeBehaviorStateMachine in GetContextStateMachines(requestedPropsContextStereoType, (IStateMachine) null))
       {
         string allowedStereoTypes = string.Join(";", (IEnumerable<string>) QueryPropertiesServiceExtension.GetDefaultStereoTypeBehaviorStereoTypeIds(stereoTypeBehaviorStateMachine, requestedPropsContextStereoType.HierarchicalSuperStereotypeId));
         // State machines are de-duplicated by their joined set of allowed stereotype ids; only the

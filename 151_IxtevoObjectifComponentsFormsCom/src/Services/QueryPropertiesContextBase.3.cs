@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using FormStereoTypeFilters=Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants.FormStereoTypeFilters;
-using RiaConstants=Ixtevo.RiaFramework.RiaServices.Constants;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Providers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
@@ -96,7 +95,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             // The Instance property may be absent, in which case this is null. The dependency
             // check below receives it as it is.
             PropertyInfo collectionEntriesTypeInstancePropertyInfo = partnerType.GetProperty("Instance");
-            QueryPropertySourceKind sourceKind = QueryPropertySourceKind.None;
+            QueryPropertySourceKind sourceKind = QueryPropertySourceKind.Unknown;
             
             // Domain wrappers read from the context entity only when the member carries
             // DomainElementInstancePropertyAttribute. Otherwise the values come from the related
@@ -413,7 +412,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 {
                     PropertyName = propertyName,
                     ContextIsSource = null,
-                    RelationshipPropertyType = RelationshipPropertyKind.NotSpecified,
+                    RelationshipPropertyType = RelationshipPropertyKind.None,
                     RecursiveSearch = true,
                     GetAllReachableStates = true,
                     QueryInstanceId = null,                    

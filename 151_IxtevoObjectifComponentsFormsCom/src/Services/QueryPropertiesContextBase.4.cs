@@ -410,7 +410,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             EntityObjectBase contextEntity,
             IEnumerable<StereoTypeObject> contextStereoTypes,
             IState state,
-            bool isReadOnly = false)
+            bool isReadOnly = false,
+            bool hasAlternativeStates = true)
         {
             var element = contextEntity?.ToElement();
             var contextStereoType = element?.GetStereoType(_service);
@@ -418,8 +419,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             var stateMachine = state != null ? ((IStateElement)state).StateMachine : null;
             EntityId entityId = stateMachine != null ? EntityService.GetEntityId(_service.Session, stateMachine) : null;
 
+            // A state without alternative states can't be changed.
             return InitStateMachinePropertyData(propertyNavigationPath, entityId, contextEntity,
-                contextStereoType, contextStereoTypes, isReadOnly);
+                contextStereoType, contextStereoTypes, isReadOnly || !hasAlternativeStates);
         }
 
         /// <summary>
@@ -475,17 +477,19 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
         /// <param name="statePropertyViewData">State property view data</param>
         /// <param name="initDefaultEvent">True to set the selected state to default</param>
         /// <param name="getAllReachableStates">True to add all reachable states in the <paramref name="statePropertyViewData"/></param>
+        /// <param name="isInitialState">True for the initial state of an element not yet created: its default event is preselected</param>
+        /// <param name="hasAlternativeStates">True to add all reachable states as alternatives</param>
         protected void AddStateAvailableValues(IStateMachine stateMachine, IState state,
                 QueryEnumPropertyViewData statePropertyViewData, bool initDefaultEvent = false,
-                bool getAllReachableStates = false)
+                bool getAllReachableStates = false, bool isInitialState = false, bool hasAlternativeStates = false)
         {
             // Converts the domain objects to their object wrappers. Null inputs stay null, and a
             // null state ends the overload early.
             AddStateAvailableValues(stateMachine != null ? ElementObjectProvider.GetStateMachine(_service, stateMachine) : null,
                                     state != null ? ElementObjectProvider.GetState(_service, state) : null,
                                     statePropertyViewData,
-                                    initDefaultEvent,
-                                    getAllReachableStates);
+                                    initDefaultEvent || isInitialState,
+                                    getAllReachableStates || hasAlternativeStates);
         }
 
         /// <summary>
@@ -594,6 +598,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 // null.
                 statePropertyViewData.SelectedValue = statePropertyViewData.AvailableValues.Items.FirstOrDefault(s => s.Value == defaultEventType.Name);
             }
+        }
+
+        /// <summary>
+        /// The generic state (the AnyState that stands for every state) is no state a transition
+        /// can be chosen to.
+        /// </summary>
+        private static bool IsGenericState(IStateElementObject state)
+        {
+            return state.IsAnyState;
         }
 
         /// <summary>

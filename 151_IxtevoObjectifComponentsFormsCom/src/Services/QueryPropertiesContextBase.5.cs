@@ -99,16 +99,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 			// Types not listed here leave PropertyTypeKind at its default and Value unset.
 			switch (contextPropertyType.Type)
 			{
-				case PropertyTypeType.Boolean:
+				case PropertyTypeType.PTT_BOOLEANPROPERTY:
 					propertyViewData.PropertyTypeKind = PropertyTypeKind.Boolean;
 					propertyViewData.Value = contextProperty?.ValueAsBool;
 					break;
-				case PropertyTypeType.Text:
-				case PropertyTypeType.Uri:
-				case PropertyTypeType.Enumeration:
+				case PropertyTypeType.PTT_STRINGPROPERTY:
+				case PropertyTypeType.PTT_LINKPROPERTY:
+				case PropertyTypeType.PTT_ENUMPROPERTY:
 					// Text and Uri both map to String; only Enumeration keeps its own kind. All
 					// three carry the raw string value.
-					propertyViewData.PropertyTypeKind = contextPropertyType.Type == PropertyTypeType.Enumeration ? PropertyTypeKind.Enumeration : PropertyTypeKind.String;
+					propertyViewData.PropertyTypeKind = contextPropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY ? PropertyTypeKind.Enum : PropertyTypeKind.Text;
 					propertyViewData.Value = contextProperty?.ValueAsString;
 					break;
 				case PropertyTypeType.Password:
@@ -117,22 +117,22 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 					break;
 				// Large text is exposed as a plain string plus its format, so the kind alone does
 				// not distinguish it from Text.
-				case PropertyTypeType.LargeText:
-					propertyViewData.PropertyTypeKind = PropertyTypeKind.String;
+				case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+					propertyViewData.PropertyTypeKind = PropertyTypeKind.Text;
 					propertyViewData.LargeTextFormat = contextPropertyType.LargeTextFormat;
 					propertyViewData.Value = contextProperty?.ValueAsString;
 					break;
-				case PropertyTypeType.Integer:
+				case PropertyTypeType.PTT_NUMERICPROPERTY:
 					propertyViewData.PropertyTypeKind = PropertyTypeKind.Integer;
 					propertyViewData.Value = contextProperty?.ValueAsLong;
 					break;
-				case PropertyTypeType.Real:
+				case PropertyTypeType.PTT_DOUBLEPROPERTY:
 					propertyViewData.PropertyTypeKind = PropertyTypeKind.Double;
 					propertyViewData.Value = contextProperty?.ValueAsDouble;
 					break;
-				case PropertyTypeType.Date:
-				case PropertyTypeType.DateTime:
-					propertyViewData.PropertyTypeKind = contextPropertyType.Type == PropertyTypeType.Date ? PropertyTypeKind.Date : PropertyTypeKind.DateTime;
+				case PropertyTypeType.PTT_DATEPROPERTY:
+				case PropertyTypeType.PTT_DATETIMEPROPERTY:
+					propertyViewData.PropertyTypeKind = contextPropertyType.Type == PropertyTypeType.PTT_DATEPROPERTY ? PropertyTypeKind.Date : PropertyTypeKind.DateTime;
 					propertyViewData.Value = contextProperty?.ValueAsDateTime;
 					break;
 				// Runtime information is always read-only, overriding the access check made above,
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 			// For mandatory source roles and user-defined inverse references the entity id is
 			// always the element itself, even when a relationship id is supplied;
 			// RelationshipEntityId still carries that supplied id.
-			if (relationshipType == RelationshipType.MandatorySourceRole || relationshipType == RelationshipType.UserDefinedInverseReferences)
+			if (relationshipType == RelationshipType.UserDefinedReference || relationshipType == RelationshipType.UserDefinedInverseReference)
 			{
 				relationshipEntityId = contextElementId;
 			}
@@ -217,14 +217,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 		                                                                                     StereoTypeObject acceptedStereoType, bool isSource, bool isReadOnly)
 		{
 			// Artifact relationships accept exactly one stereotype.
-			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.OptionalArtifact, key, stereoType, new List<StereoTypeObject> { acceptedStereoType }, isSource,
+			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.ArtifactRelationship, key, stereoType, new List<StereoTypeObject> { acceptedStereoType }, isSource,
 			                                        isReadOnly, QueryPropertySourceKind.FormsFlowConfiguration);
 		}
 
 		protected QueryRelationshipPropertyViewData InitElementReferenceRelationshipPropertyViewData(EntityObjectBase contextEntity, string key, StereoTypeObject stereoType,
 		                                                                                             StereoTypeObject acceptedStereoType, bool isSource, bool isReadOnly)
 		{
-			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.MandatorySourceRole, key, stereoType, new List<StereoTypeObject> { acceptedStereoType }, isSource,
+			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.UserDefinedReference, key, stereoType, new List<StereoTypeObject> { acceptedStereoType }, isSource,
 			                                        isReadOnly, QueryPropertySourceKind.FormsFlowConfiguration);
 		}
 
@@ -232,15 +232,17 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 		{
 			// Inverse references have no aggregating stereotype, accept no target types, the
 			// context is never the source, and readonliness comes only from the access check.
-			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.UserDefinedInverseReferences, propertyName, null, new List<StereoTypeObject>(), false, false,
+			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.UserDefinedInverseReference, propertyName, null, new List<StereoTypeObject>(), false, false,
 			                                        QueryPropertySourceKind.FormsFlowConfiguration);
 		}
 
 		protected QueryRelationshipPropertyViewData InitReferencesRelationshipPropertyViewData(EntityObjectBase contextEntity, string key, IList<StereoTypeObject> acceptedStereoTypes,
-		                                                                                       bool isSource, bool isReadOnly,
-		                                                                                       QueryPropertySourceKind propertySource = QueryPropertySourceKind.None)
+		                                                                                       bool isSource, bool isReadOnly = false,
+		                                                                                       QueryPropertySourceKind propertySource = QueryPropertySourceKind.Unknown, bool isOwner = false)
 		{
-			return InitRelationshipPropertyViewData(contextEntity, RelationshipType.None, key, null, acceptedStereoTypes, isSource, isReadOnly, propertySource);
+			var relationshipViewData = InitRelationshipPropertyViewData(contextEntity, RelationshipType.References, key, null, acceptedStereoTypes, isSource, isReadOnly, propertySource);
+			relationshipViewData.IsOwnerProperty = isOwner;
+			return relationshipViewData;
 		}
 
 		/// <summary>
@@ -257,7 +259,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 		/// <returns>QueryRelationshipPropertyViewData</returns>
 		private QueryRelationshipPropertyViewData InitRelationshipPropertyViewData(EntityObjectBase contextEntity, RelationshipType relationType, string key, StereoTypeObject stereoType,
 		                                                                           IList<StereoTypeObject> acceptedStereoTypes, bool isSource, bool isReadOnly,
-		                                                                           QueryPropertySourceKind propertySource = QueryPropertySourceKind.None)
+		                                                                           QueryPropertySourceKind propertySource = QueryPropertySourceKind.Unknown)
 		{
 			// An explicit read-only flag cannot be overridden; otherwise write access to the
 			// context entity decides.
@@ -363,7 +365,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 			{
 				// Typed relationships (anything but None) are handled directly without key
 				// matching.
-				if (item.RelationshipType != RelationshipType.None)
+				if (item.RelationshipType != RelationshipType.References)
 				{
 					SetIsOwnerPropertyReadOnly(item, owners, isReadOnly, setReadOnlyConditionally);
 					continue;

@@ -160,11 +160,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 			return result;
 		}
 
-		protected Boolean TryGetBuiltInProperty(String propertyName, out Object foundContextElement, RelationshipPropertyKind relationshipProperty = RelationshipPropertyKind.Unknown, Boolean? contextIsSource = null, EntityId queryInstanceId = null, IEnumerable<String> requestedAdditionalProperties = null, StereoTypeObject originalContextStereoType = null) {
+		protected Boolean TryGetBuiltInProperty(String propertyName, out Object foundContextElement, RelationshipPropertyKind relationshipProperty = RelationshipPropertyKind.None, Boolean? contextIsSource = null, EntityId queryInstanceId = null, IEnumerable<String> requestedAdditionalProperties = null, StereoTypeObject originalContextStereoType = null) {
 			return this.TryGetBuiltInProperty(propertyName, out foundContextElement, ref this._queryProperties, ref this._queryEnumProperties, ref this._queryRelationshipProperties, relationshipProperty, contextIsSource, queryInstanceId, requestedAdditionalProperties, originalContextStereoType);
 		}
 
-		private Boolean TryGetBuiltInProperty(String propertyName, out Object foundContextElement, ref ICollection<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryPropertyViewData> queryProperties, ref ICollection<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryEnumPropertyViewData> queryEnumProperties, ref ICollection<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryRelationshipPropertyViewData> queryRelationshipProperties, RelationshipPropertyKind relationshipProperty = RelationshipPropertyKind.Unknown, Boolean? contextIsSource = null, EntityId queryInstanceId = null, IEnumerable<String> requestedAdditionalProperties = null, StereoTypeObject originalContextStereoType = null) {
+		private Boolean TryGetBuiltInProperty(String propertyName, out Object foundContextElement, ref ICollection<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryPropertyViewData> queryProperties, ref ICollection<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryEnumPropertyViewData> queryEnumProperties, ref ICollection<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryRelationshipPropertyViewData> queryRelationshipProperties, RelationshipPropertyKind relationshipProperty = RelationshipPropertyKind.None, Boolean? contextIsSource = null, EntityId queryInstanceId = null, IEnumerable<String> requestedAdditionalProperties = null, StereoTypeObject originalContextStereoType = null) {
 			if (originalContextStereoType == null) {
 				originalContextStereoType = this._contextStereoType;
 			}
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 					if (initialState != null) {
 						// Initial-state results go into tmpProperties so they can be weighed
 						// against the existing entries before anything is added.
-						this.TryGetPropertyValue(propertyName, initialState, out foundContextElement, ref tmpProperties, ref queryEnumProperties, ref queryRelationshipProperties, null, RelationshipPropertyKind.Unknown, null, null, null, currentStereoType, new Boolean?(false));
+						this.TryGetPropertyValue(propertyName, initialState, out foundContextElement, ref tmpProperties, ref queryEnumProperties, ref queryRelationshipProperties, null, RelationshipPropertyKind.None, null, null, null, currentStereoType, new Boolean?(false));
 					}
 				}
 			}
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 			// is cleared so it is not limited to a stereotype.
 			if (contextAsState != null && contextAsState.StateMachine != null && ((visitedIds.All((long visitedStateMachineId) => { return visitedStateMachineId != contextAsState.StateMachine.Id; })) || !this.IsCurrentStateDefaultStateMachine(originalContextStereoType, contextAsState, tmpProperties))) {
 				tmpProperties.Clear();
-				this.TryGetPropertyValue(propertyName, this._service.GetState(contextAsState), out foundContextElement, ref tmpProperties, ref queryEnumProperties, ref queryRelationshipProperties, null, RelationshipPropertyKind.Unknown, null, null, null, currentStereoType, new Boolean?(false));
+				this.TryGetPropertyValue(propertyName, this._service.GetState(contextAsState), out foundContextElement, ref tmpProperties, ref queryEnumProperties, ref queryRelationshipProperties, null, RelationshipPropertyKind.None, null, null, null, currentStereoType, new Boolean?(false));
 				QueryPropertyViewData currentState = tmpProperties.FirstOrDefault<Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.QueryPropertyViewData>();
 				if (currentState != null) {
 					currentState.AvailableInStereoTypeId = null;

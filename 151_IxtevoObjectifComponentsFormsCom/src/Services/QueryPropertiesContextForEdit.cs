@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             if (!(contextEntity is DomainWrapperObject || contextEntity is EntityObjectBase) &&
                 contextEntity is IElement)
             {
-                contextEntity = EntityService.QueryEntity(_service.Session, ((IElement)contextEntity).GetEntityId()); // Get rid of "hot" domain object without changes
+                contextEntity = EntityService.QueryEntity(_service.Session, ((IElement)contextEntity).GetEntityId(_service.Session)); // Get rid of "hot" domain object without changes
             }
 
             foreach (RequestedDataExtensionData requestedDataExtension in _requestedProperties.RequestedDataExtensions.Items)
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                         currentNavigationPropertyWithoutAnnotations,
                         out navigatedContext,
                         RelationshipPropertyKind.Target,
-                        contextStereoType: currentStereotype);
+                        originalContextStereoType: currentStereotype);
                 }
 
                 if (!isBuiltIn)
@@ -346,7 +346,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     if (_queryRelationshipProperties.Count == 1)
                     {
                         var relationshipProperty = _queryRelationshipProperties.First();
-                        if (relationshipProperty.RelationshipType == RelationshipType.Required &&
+                        if (relationshipProperty.RelationshipType == RelationshipType.UserDefinedReference &&
                             relationshipProperty.Targets != null &&
                             relationshipProperty.Targets.Items.Count == 1)
                         {

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
         /// and type. It can also reject a context stereotype that is not available for creation,
         /// then hands over to ExecuteQueryInit.
         /// </summary>
-        public QueryPropertiesViewData QueryInit( Object contextEntity
+        public QueryPropertiesViewData QueryInit( Object contextEntity = null
                                                 , Object templateEntity       = null
                                                 , Boolean checkAccessRights   = true
                                                 , Boolean checkContextStereoType = false )

@@ -12,6 +12,8 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaViewData;
+using IElementRevisionExtension = Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions.IElementRevisionExtension;
+using IStereoTypeRevisionExtension = Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions.IStereoTypeRevisionExtension;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 {

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             {
                 // Optimistic concurrency: the version the client loaded must equal the stored
                 // version. Any intervening save aborts this one before anything is written.
-                if (_inputViewData.EntityId.Version != contextElement.GetEntityVersion())
+                if (_inputViewData.EntityId.Version != EntityService.GetEntityVersion(contextElement))
                 {
                     throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
@@ -434,9 +434,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             _session.BeforeOperationCompletedEvent += (sender, args) =>
             {
                 // Execute Actions
-                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.ExitStateAction);
+                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.EntryStateAction);
                 // Execute Referral Actions
-                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.ExitStateAction);
+                ActionHandler.ExecuteActions(_session, contextElement, null, InvokeType.StateAction);
             };
         }
 
@@ -546,13 +546,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     return;
                 }
             }
-            else if (relationshipProperty.RelationshipType == RelationshipType.Relationship)
+            else if (relationshipProperty.RelationshipType == RelationshipType.References)
             {
                 // relationship handling
                 // Handle non artifact relationships
                 TryUpdateRelationshipProperty(relationshipProperty, currentContextEntity, safeContextElement, safeContextAsDomainElement);
             }
-            else if (relationshipProperty.RelationshipType == RelationshipType.UserDefinedAssociation)
+            else if (relationshipProperty.RelationshipType == RelationshipType.UserDefinedReference)
             {
                 // SingleOrDefault throws when more than one target is sent, so a user-defined
                 // association holds at most one target.
@@ -651,7 +651,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             // case handles direct calls, and None is ignored.
             switch (relationshipProperty.RelationshipType)
             {
-                case RelationshipType.UserDefinedAssociation:
+                case RelationshipType.UserDefinedReference:
                     ProcessSingleRelationship(relationshipProperty, contextElement, contextAsDomainElement);
                     return;
                 case RelationshipType.None:
@@ -813,7 +813,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             }
 
             ViewDataCollection<QueryRelationshipTargetViewData> relationValue;
-            if (relationshipProperty.RelationshipType == RelationshipType.UserDefinedAssociation)
+            if (relationshipProperty.RelationshipType == RelationshipType.UserDefinedReference)
             {
                 relationValue = relationshipProperty.Targets;
             }
@@ -994,7 +994,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     return;
                 }
 
-                if ((enumProperty.ContextEntityId != null) && enumProperty.ContextEntityId.Version != currentContextEntity.GetEntityVersion())
+                if ((enumProperty.ContextEntityId != null) && enumProperty.ContextEntityId.Version != EntityService.GetEntityVersion(currentContextEntity))
                 {
                     throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
@@ -1073,7 +1073,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     return;
                 }
 
-                if ((property.ContextEntityId != null) && property.ContextEntityId.Version != currentContextEntity.GetEntityVersion())
+                if ((property.ContextEntityId != null) && property.ContextEntityId.Version != EntityService.GetEntityVersion(currentContextEntity))
                 {
                     throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 }
@@ -1443,7 +1443,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                 {
                     if (bool.TryParse(newValue, out var boolVal))
                     {
@@ -1457,7 +1457,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     break;
                 }
 
-                case PropertyTypeType.Reference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                 {
                     // A reference value must be an EntityId. Anything else, or an id that no
                     // longer resolves, deletes the existing property.
@@ -1479,10 +1479,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     break;
                 }
 
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     contextElement.SetPropertyValueAsEnumValueId(_session, propertyName, newValue, elementContext);
                     break;
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     // An empty string clears the number. Any other unparsable text throws a
                     // localised format message naming the property.
                     if (long.TryParse(newValue, out var longVal))
@@ -1499,7 +1499,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     }
 
                     break;
-                case PropertyTypeType.Number:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (double.TryParse(newValue, out var doubleVal))
                     {
                         contextElement.SetPropertyValueAsDouble(_session, propertyName, doubleVal, elementContext);
@@ -1515,15 +1515,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
                     break;
 
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                 case PropertyTypeType.EntityId:
                 case PropertyTypeType.ComplexEnumXml:
-                case PropertyTypeType.String4000:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     contextElement.SetPropertyValueAsString(_session, propertyName, newValue, elementContext);
 
                     break;
-                case PropertyTypeType.Date:
-                case PropertyTypeType.Time:
+                case PropertyTypeType.PTT_DATEPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     // Empty clears the date by deleting the property. DateTime.TryParse uses the
                     // thread's current culture.
                     if (string.IsNullOrEmpty(newValue))
@@ -1745,7 +1745,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             // types with the same name are ignored.
             foreach (var currentPropertyType in stereoType.GetPropertyTypes(elementContext))
             {
-                if (currentPropertyType.Type != PropertyTypeType.Reference || currentPropertyType.Name != propertyName)
+                if (currentPropertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY || currentPropertyType.Name != propertyName)
                 {
                     continue;
                 }

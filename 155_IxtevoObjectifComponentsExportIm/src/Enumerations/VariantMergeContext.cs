@@ -12,6 +12,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         StandaloneMerge,
         UseCase,
         toMergeSave,
-        CreateVariant
+        CreateVariant,
+        AddToBaseline,
+        VariantHandlingMerge
     }
 }

@@ -133,10 +133,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices.Extens
                     propertyType.Type != PropertyTypeType.PTT_DATETIMEPROPERTY &&
                     propertyType.Type != PropertyTypeType.PTT_NUMERICPROPERTY &&
                     propertyType.Type != PropertyTypeType.PTT_DOUBLEPROPERTY &&
-                    propertyType.Type != PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
-                    propertyType.Type != PropertyTypeType.PTT_NUMERICPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_OBJECTPROPERTY &&
+                    propertyType.Type != PropertyTypeType.PTT_INTPROPERTY &&
                     propertyType.Type != PropertyTypeType.PTT_STRINGPROPERTY &&
-                    propertyType.Type != PropertyTypeType.PTT_DOUBLEPROPERTY &&
+                    propertyType.Type != PropertyTypeType.FloatString &&
                     propertyType.Type != PropertyTypeType.PTT_LINKPROPERTY) 
                     continue;
                 

@@ -46,12 +46,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             if (service.IsRevisionQuery)
             {
                 var entityRevision = this.Instance as IElementRevision;
-                artifactRelationships = entityRevision == null ? new List<object>() : entityRevision.ServerArtifactRelationships.ToList();
+                artifactRelationships = entityRevision == null ? new List<object>() : entityRevision.ServerArtifactRelationships.ToList<object>();
             }
             else
             {
                 var entity = this.Instance as IElement;
-                artifactRelationships = entity == null ? new List<object>() : entity.ServerArtifactRelationships.ToList();
+                artifactRelationships = entity == null ? new List<object>() : entity.ServerArtifactRelationships.ToList<object>();
             }
 
             // Relationship objects that the provider cannot wrap are dropped, so the list may be
@@ -70,12 +70,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             if (service.IsRevisionQuery)
             {
                 var entityRevision = this.Instance as IElementRevision;
-                artifactRelationships = entityRevision == null ? new List<object>() : entityRevision.ClientArtifactRelationships.ToList();
+                artifactRelationships = entityRevision == null ? new List<object>() : entityRevision.ClientArtifactRelationships.ToList<object>();
             }
             else
             {
                 var entity = this.Instance as IElement;
-                artifactRelationships = entity == null ? new List<object>() : entity.ClientArtifactRelationships.ToList();
+                artifactRelationships = entity == null ? new List<object>() : entity.ClientArtifactRelationships.ToList<object>();
             }
 
             return artifactRelationships.Select(o => ElementObjectProvider.GetArtifactRelationship(service, o))

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             // The default value is set by the base constructor. When it is not an enumeration
             // property, the default key stays 0 and the value stays null.
             IEnumPropertyTypeValue defaultValue = (this.DefaultValue as IProperty)?.ValueAsEnumValue;
-            this.values = entity.Values.ToList();
+            this.values = entity.Values.ToList<object>();
 
             if (defaultValue != null)
             {
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
         public EnumPropertyTypeObject(RiaSession session, IEnumPropertyTypeRevision revision) : base(session, revision)
         {
             IEnumPropertyTypeValueRevision defaultValue = (DefaultValue as IPropertyRevision)?.ValueAsEnumValue;
-            values = revision.Values.ToList();
+            values = revision.Values.ToList<object>();
 
             if (defaultValue != null)
             {

@@ -5,6 +5,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Providers;
 using Ixtevo.RiaFramework.RiaServices;
+using IPropertyTypeRevisionExtension = Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions.IPropertyTypeRevisionExtension;
 
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.EntityObjects

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
         contextStereoType = queryType.ContextStereoType;
         ContextElementFullName = queryType.ContextElementFullName;
       }
-      queryProperties = entity.QueryProperties.ToList();
+      queryProperties = entity.QueryProperties.ToList<object>();
     }
 
     public QueryInstanceObject(RiaSession session, QueryInstanceRevision entityRevision)
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
         // matching revision type name.
         ContextElementFullName = GetRevisionTypeOfContextElementType(queryType.ContextElementFullName);
       }
-      queryProperties = entityRevision.QueryProperties.ToList();
+      queryProperties = entityRevision.QueryProperties.ToList<object>();
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
       if (EntityServiceBase.TryGetEntityWrapperTypeInformation(contextElementTypeFullName,
         out EntityWrapperInformation wrapperInfo))
       {
-        revisionType = EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(wrapperInfo);
+        revisionType = EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(wrapperInfo.WrapperType);
       }
 
       // Only when no wrapper revision type was found is the name resolved as a known entity type
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
         && EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(contextElementTypeFullName,
         out System.Type entityType))
       {
-        EntityService.TryGetRelatedRevisionTypeByEntityFullName(entityType.FullName, ref revisionType);
+        EntityService.TryGetRelatedRevisionTypeByEntityFullName(entityType.FullName, out revisionType);
       }
       return revisionType?.FullName;
     }

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Provi
                 : null;
         }
 
-        public static StateObject GetState(QueryPropertiesService service, object entityOrRevision)
+        public static StateObject GetState(this QueryPropertiesService service, object entityOrRevision)
         {
             return TryGetState(service, entityOrRevision, out var entityObject)
                 ? entityObject as StateObject
@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Provi
             // name is kept.
             if (entityOrRevisionIsRevision && EntityServiceBase.TryGetEntityWrapperTypeInformation(typename, out var entityWrapperInformation))
             {
-                typename = EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(entityWrapperInformation).FullName;
+                typename = EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(entityWrapperInformation.WrapperType).FullName;
             }
 
             // A null typename means the input was not a domain type, so no wrapper is built.
