@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.Extensions;

@@ -359,7 +359,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             if (sourceRequirement == null)
                 throw new ArgumentException("contextEntity");
 
-            var testCaseOwner = TestCaseDialogService.GetTestCaseOwnerFromInputViewDatas(session, inputViewDatas.OfType<SelectTargetDialogSettingElementViewData>());
+            IElement testCaseOwner = TestCaseDialogService.GetTestCaseOwnerFromInputViewDatas(session, inputViewDatas.OfType<SelectTargetDialogSettingElementViewData>());
 
             // If no target was chosen in the dialog, the requirement's own owner is used, and it
             // must be a package.

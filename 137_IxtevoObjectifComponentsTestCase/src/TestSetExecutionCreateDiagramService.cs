@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
         private ViewData CreateRequirementsDiagramWindowData(RiaSession session, RequirementsDiagram requirementsDiagram)
         {
             RequirementComponent.RequirementViewDatas.RequirementsDiagramWindowData requirementsDiagramViewData = new RequirementComponent.RequirementViewDatas.RequirementsDiagramWindowData();
-            requirementsDiagramViewData = ViewDataServiceFactory.InitViewData(session, requirementsDiagramViewData.ViewDataId.ViewDataTypeId, requirementsDiagram.Package, ViewDataConstants.ALL_POSSIBLE_TYPES.ALL, Enumerable.Empty<Filter>()) as RequirementComponent.RequirementViewDatas.RequirementsDiagramWindowData;
+            requirementsDiagramViewData = ViewDataServiceFactory.InitViewData(session, requirementsDiagramViewData.ViewDataId.ViewDataTypeId, requirementsDiagram.Package, EntityLoadLevel.FullyLoaded, Enumerable.Empty<Filter>()) as RequirementComponent.RequirementViewDatas.RequirementsDiagramWindowData;
             requirementsDiagramViewData.EntityId = EntityService.GetEntityId(session, requirementsDiagram);
             return requirementsDiagramViewData;
         }

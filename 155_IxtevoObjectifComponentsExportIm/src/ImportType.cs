@@ -132,6 +132,12 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         CopyRequirement,
 
-        CopyProject
+        CopyProject,
+
+        Core,
+
+        Feature,
+
+        Derivative
     }
 }

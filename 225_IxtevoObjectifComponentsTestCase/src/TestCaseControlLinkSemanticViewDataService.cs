@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices 
                 // Both the parent reference and the owned-element list are set, so the parent side
                 // and the child side agree.
                 entity.Instance.Parent = parentElement;
-                parentElement.AddOwnedElement(entity.Instance);
+                parentElement.AddItemToOwnedElements(entity.Instance);
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
                 // A wrapper is unwrapped and creation recurses on the inner instance, so a wrapper

@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
     /// </summary>
     public enum FulltextFunction
     {
-        Freetext,
+        FreeText,
         Contains,
         Freetexttable,
         Containstable

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
 
             // Name search matches the name text of the direct child step elements, not the test
             // case's own element row.
-            AddSearchFunction(query, nameof(IElement), ChildBaseAlias, nameof(IElement.IElementID));
+            AddSearchFunction(query, nameof(IElement), ChildBaseAlias, "IElementID");
             // Filters apply to the test case (entityElement/entityStereo), not to its steps. A
             // null clause adds only an empty line.
             QueryBuilder.AppendLine(Queries.GetFilterWhereClause(query, EntityBaseAlias, EntityStereoAlias));
@@ -65,8 +65,8 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
             // Joins the child steps' IProperty rows by ParentID and searches them, so a match in a
             // step's property returns the test case.
             AddChildTableTableSearchFunction(query,
-                nameof(IProperty), ChildPropertyAlias, nameof(IProperty.IPropertyID), nameof(IProperty.ParentID),
-                ChildBaseAlias, nameof(IElement.IElementID));
+                nameof(IProperty), ChildPropertyAlias, "IPropertyID", "ParentID",
+                ChildBaseAlias, "IElementID");
 
             QueryBuilder.AppendLine(Queries.GetFilterWhereClause(query, EntityBaseAlias, EntityStereoAlias));
 
@@ -91,8 +91,8 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
             // Same as the property query but over IDomainElementProperty, linked to the step
             // through DomainElementID.
             AddChildTableTableSearchFunction(query,
-                nameof(IDomainElementProperty), ChildPropertyAlias, nameof(IDomainElementProperty.IDomainElementPropertyID), nameof(IDomainElementProperty.DomainElementID),
-                ChildBaseAlias, nameof(IElement.IElementID));
+                nameof(IDomainElementProperty), ChildPropertyAlias, "IDomainElementPropertyID", "DomainElementID",
+                ChildBaseAlias, "IElementID");
 
             QueryBuilder.AppendLine(Queries.GetFilterWhereClause(query, EntityBaseAlias, EntityStereoAlias));
 
@@ -101,20 +101,20 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
 
         private void AppendHierarchySelect()
         {
-            QueryBuilder.AppendLine($"SELECT DISTINCT [{EntityAlias}].[{nameof(IDomainElement.IDomainElementID)}]");
+            QueryBuilder.AppendLine($"SELECT DISTINCT [{EntityAlias}].[IDomainElementID]");
             QueryBuilder.AppendLine($"FROM [{nameof(IDomainElement)}] [{EntityAlias}]");
             QueryBuilder.AppendLine($"JOIN [{nameof(IElement)}] [{EntityBaseAlias}] " +
-                                    $"ON [{EntityBaseAlias}].[{nameof(IElement.IElementID)}] = [{EntityAlias}].[{nameof(IDomainElement.IDomainElementID)}]");
+                                    $"ON [{EntityBaseAlias}].[IElementID] = [{EntityAlias}].[IDomainElementID]");
             QueryBuilder.AppendLine($"JOIN [{nameof(IStereoType)}] [{EntityStereoAlias}] " +
-                                    $"ON [{EntityStereoAlias}].[{nameof(IStereoType.IStereoTypeID)}] = [{EntityBaseAlias}].[{nameof(IElement.StereoTypeID)}]");
+                                    $"ON [{EntityStereoAlias}].[IStereoTypeID] = [{EntityBaseAlias}].[StereoTypeID]");
             // Only direct children, linked by OwnerID. This differs from the prefix match on
             // hierarchy id used for use cases.
             QueryBuilder.AppendLine($"JOIN [{nameof(IElement)}] [{ChildBaseAlias}] " +
-                                    $"ON [{ChildBaseAlias}].[{nameof(IElement.OwnerID)}] = [{EntityBaseAlias}].[{nameof(IElement.IElementID)}]");
+                                    $"ON [{ChildBaseAlias}].[OwnerID] = [{EntityBaseAlias}].[IElementID]");
             // Only children whose subtype is the test step wrapper type count; other child
             // elements are ignored.
             QueryBuilder.AppendLine($"JOIN [{nameof(IDomainElement)}] [{ChildAlias}] " +
-                                    $"ON [{ChildAlias}].[{nameof(IDomainElement.IDomainElementID)}] = [{ChildBaseAlias}].[{nameof(IElement.IElementID)}]" +
+                                    $"ON [{ChildAlias}].[IDomainElementID] = [{ChildBaseAlias}].[IElementID]" +
                                     $" AND [{ChildAlias}].[{nameof(IDomainElement.SubtypeName)}] = 'Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseStep'");
         }
 

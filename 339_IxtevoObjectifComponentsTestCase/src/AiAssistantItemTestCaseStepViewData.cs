@@ -11,4 +11,15 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class AiAssistantItemTestCaseStepViewData : ViewData
 {
+    [DataMember]
+    public string StepDescription { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public long Position { get; set; }
+
+    [DataMember]
+    public EntityId ElementPositionId { get; set; }
 }

@@ -16,4 +16,31 @@ public class AiAssistantItemTestCaseViewData : ViewData
     /// </summary>
     [DataMember]
     public ViewDataCollection<AiAssistantItemTestCaseStepViewData> TestCaseSteps { get; set; }
+
+    [DataMember]
+    public string Description { get; set; }
+
+    [DataMember]
+    public string Identifier { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string GeneratedAiAssistantId { get; set; }
+
+    [DataMember]
+    public string PreConditions { get; set; }
+
+    [DataMember]
+    public string PostConditions { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public string SuperStereoTypeName { get; set; }
 }

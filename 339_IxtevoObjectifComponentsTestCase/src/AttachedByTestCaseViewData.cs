@@ -11,4 +11,24 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class AttachedByTestCaseViewData : ViewData
 {
+    [DataMember]
+    public string TestCaseName { get; set; }
+
+    [DataMember]
+    public string TestCaseStereoTypeName { get; set; }
+
+    [DataMember]
+    public byte[] TestCaseCurrentStateIcon { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseStereoTypeId { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseCurrentStateId { get; set; }
+
+    [DataMember]
+    public string TestCaseCurrentStateName { get; set; }
 }

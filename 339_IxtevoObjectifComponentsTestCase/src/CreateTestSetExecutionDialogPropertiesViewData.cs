@@ -30,4 +30,7 @@ public class CreateTestSetExecutionDialogPropertiesViewData : ViewData
     /// </summary>
     [DataMember]
     public ElementVariationConfigurationViewData ElementVariationConfigurationView { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 using Ixtevo.RiaFramework.RiaViewData;
@@ -16,4 +17,16 @@ public class CreateTestSetExecutionDialogSourcesViewData : ViewData
     /// </summary>
     [DataMember]
     public ViewDataCollection<TestSetExecutionSourceViewData> TestSetExecutionSources { get; set; }
+
+    [DataMember]
+    public bool UpdateTestSteps { get; set; }
+
+    [DataMember]
+    public List<string> SourceStateNames { get; set; }
+
+    [DataMember]
+    public bool ObservePredecessorTestCases { get; set; }
+
+    [DataMember]
+    public bool ObserveSuccessorTestCases { get; set; }
 }

@@ -11,4 +11,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class RequirementSliceVerifyingTestCaseData : ViewData
 {
+    [DataMember]
+    public string SourceTestCaseName { get; set; }
+
+    [DataMember]
+    public EntityId SourceTestCaseId { get; set; }
+
+    [DataMember]
+    public string StereoTypeHierarchy { get; set; }
 }

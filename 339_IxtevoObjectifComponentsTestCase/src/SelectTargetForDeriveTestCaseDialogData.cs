@@ -22,4 +22,16 @@ public class SelectTargetForDeriveTestCaseDialogData : ViewData
         get;
         set;
     }
+
+    [DataMember]
+    public EntityId SelectedTargetId { get; set; }
+
+    [DataMember]
+    public string SettingName { get; set; }
+
+    [DataMember]
+    public bool OnlyForRequirementsWithoutTestCase { get; set; }
+
+    [DataMember]
+    public bool DeriveTestCaseFromRefinedRequirements { get; set; }
 }

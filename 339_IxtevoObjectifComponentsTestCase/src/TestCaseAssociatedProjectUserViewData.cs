@@ -11,4 +11,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseAssociatedProjectUserViewData : ViewData
 {
+    [DataMember]
+    public EntityId ProjectUserId { get; set; }
+
+    [DataMember]
+    public string DatabaseUserFullName { get; set; }
 }

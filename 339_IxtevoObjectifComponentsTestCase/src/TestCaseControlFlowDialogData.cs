@@ -17,4 +17,10 @@ public class TestCaseControlFlowDialogData : ViewData
     /// </summary>
     [DataMember]
     public ElementViewData Element { get; set; }
+
+    [DataMember]
+    public string Note { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
 }

@@ -11,4 +11,30 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseControlLinkSemanticViewData : ViewData
 {
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId ParentSuccessorTestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId SuccessorTestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId ClientElementId { get; set; }
+
+    [DataMember]
+    public EntityId ServerElementId { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
+
+    [DataMember]
+    public EntityId PredecessorTestCaseId { get; set; }
 }

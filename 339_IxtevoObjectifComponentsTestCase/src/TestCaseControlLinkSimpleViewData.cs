@@ -1,5 +1,6 @@
 using System.Runtime.Serialization;
 
+using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
@@ -11,4 +12,15 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseControlLinkSimpleViewData : ViewData
 {
+    [DataMember]
+    public string WaypointsAsString { get; set; }
+
+    [DataMember]
+    public EdgeJoinKind CurrentEdgeJoinKind { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
 }

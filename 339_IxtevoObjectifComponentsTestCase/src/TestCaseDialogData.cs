@@ -73,4 +73,46 @@ public class TestCaseDialogData : ViewData
 
     [DataMember]
     public ElementDialogHistoryViewData ElementDialogHistoryView { get; set; }
+
+    [DataMember]
+    public string Description { get; set; }
+
+    [DataMember]
+    public string PreConditions { get; set; }
+
+    [DataMember]
+    public string TestInputs { get; set; }
+
+    [DataMember]
+    public string PostConditions { get; set; }
+
+    [DataMember]
+    public string ExpectedOutputs { get; set; }
+
+    [DataMember]
+    public string Identifier { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public EntityId SliceId { get; set; }
+
+    [DataMember]
+    public bool IsCreateVerifyTestCaseRequirementDialog { get; set; }
+
+    [DataMember]
+    public long Position { get; set; }
+
+    [DataMember]
+    public bool HasAddSuccessorTestCase { get; set; }
+
+    [DataMember]
+    public bool HasAddPredecessorTestCase { get; set; }
+
+    [DataMember]
+    public bool HasRemoveSuccessorTestCase { get; set; }
+
+    [DataMember]
+    public bool HasRemovePredecessorTestCase { get; set; }
 }

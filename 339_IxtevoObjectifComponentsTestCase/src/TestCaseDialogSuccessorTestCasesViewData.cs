@@ -11,4 +11,24 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseDialogSuccessorTestCasesViewData : ViewData
 {
+    [DataMember]
+    public string ClientElementName { get; set; }
+
+    [DataMember]
+    public string ServerElementName { get; set; }
+
+    [DataMember]
+    public EntityId ParentSuccessorTestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId SuccessorTestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId ClientElementId { get; set; }
+
+    [DataMember]
+    public EntityId ServerElementId { get; set; }
+
+    [DataMember]
+    public string SuccessorTestCaseName { get; set; }
 }

@@ -11,4 +11,18 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseDialogTestCaseStepViewData : ViewData
 {
+    [DataMember]
+    public bool IsDeleted { get; set; }
+
+    [DataMember]
+    public string StepDescription { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public long Position { get; set; }
+
+    [DataMember]
+    public EntityId ElementPositionId { get; set; }
 }

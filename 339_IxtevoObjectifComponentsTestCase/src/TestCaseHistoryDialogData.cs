@@ -17,4 +17,7 @@ public class TestCaseHistoryDialogData : ViewData
     /// </summary>
     [DataMember]
     public ViewDataCollection<TestCaseHistoryEntryViewData> HistoryEntries { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
 }

@@ -17,4 +17,19 @@ public class TestCaseNodeDialogData : ViewData
     /// </summary>
     [DataMember]
     public TestCaseDialogData SemanticElement { get; set; }
+
+    [DataMember]
+    public long ZIndex { get; set; }
+
+    [DataMember]
+    public double Width { get; set; }
+
+    [DataMember]
+    public double X { get; set; }
+
+    [DataMember]
+    public double Y { get; set; }
+
+    [DataMember]
+    public double Height { get; set; }
 }

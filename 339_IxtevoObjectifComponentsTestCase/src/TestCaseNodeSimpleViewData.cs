@@ -11,4 +11,30 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseNodeSimpleViewData : ViewData
 {
+    [DataMember]
+    public long ZIndex { get; set; }
+
+    [DataMember]
+    public bool IsExpanded { get; set; }
+
+    [DataMember]
+    public double Width { get; set; }
+
+    [DataMember]
+    public double X { get; set; }
+
+    [DataMember]
+    public double Y { get; set; }
+
+    [DataMember]
+    public double Height { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public long? StereoTypeCustomColor { get; set; }
 }

@@ -11,4 +11,30 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseNodeTestCaseViewData : ViewData
 {
+    [DataMember]
+    public string Description { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
+
+    [DataMember]
+    public string Identifier { get; set; }
+
+    [DataMember]
+    public byte[] CurrentStateIcon { get; set; }
+
+    [DataMember]
+    public string CurrentStateName { get; set; }
+
+    [DataMember]
+    public EntityId CurrentStateId { get; set; }
 }

@@ -17,4 +17,34 @@ public class TestCaseNodeViewData : ViewData
     /// </summary>
     [DataMember]
     public TestCaseNodeTestCaseViewData TestCase { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public long? StereoTypeCustomColor { get; set; }
+
+    [DataMember]
+    public double Height { get; set; }
+
+    [DataMember]
+    public bool IsExpanded { get; set; }
+
+    [DataMember]
+    public string RelativeCompartmentHeightsAsString { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public double Width { get; set; }
+
+    [DataMember]
+    public double X { get; set; }
+
+    [DataMember]
+    public double Y { get; set; }
+
+    [DataMember]
+    public long ZIndex { get; set; }
 }

@@ -11,4 +11,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseScenarioStepViewData : ViewData
 {
+    [DataMember]
+    public string StepDescription { get; set; }
+
+    [DataMember]
+    public long Position { get; set; }
+
+    [DataMember]
+    public EntityId ElementPositionId { get; set; }
 }

@@ -17,4 +17,13 @@ public class TestCaseScenarioViewData : ViewData
     /// </summary>
     [DataMember]
     public ViewDataCollection<TestCaseScenarioStepViewData> TestCaseScenarioSteps { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public long Position { get; set; }
+
+    [DataMember]
+    public EntityId ElementPositionId { get; set; }
 }

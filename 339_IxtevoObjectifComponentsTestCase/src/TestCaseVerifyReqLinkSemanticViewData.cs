@@ -11,4 +11,21 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseVerifyReqLinkSemanticViewData : ViewData
 {
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId SourceTestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId ServerElementId { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public bool IsQueryOnly { get; set; }
 }

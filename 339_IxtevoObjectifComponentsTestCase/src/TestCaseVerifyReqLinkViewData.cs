@@ -1,6 +1,7 @@
 using System.Runtime.Serialization;
 
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
+using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
@@ -25,4 +26,58 @@ public class TestCaseVerifyReqLinkViewData : ViewData
     /// </summary>
     [DataMember]
     public LinkEdgeLabelViewData LinkEdgeLabelView { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public EdgeJoinKind CurrentEdgeJoinKind { get; set; }
+
+    [DataMember]
+    public LabelAnchorKind EdgeLabelAnchor { get; set; }
+
+    [DataMember]
+    public double EdgeLabelX { get; set; }
+
+    [DataMember]
+    public double EdgeLabelY { get; set; }
+
+    [DataMember]
+    public bool IsEdgeLabelVisible { get; set; }
+
+    [DataMember]
+    public bool IsSourceLabelVisible { get; set; }
+
+    [DataMember]
+    public bool IsTargetLabelVisible { get; set; }
+
+    [DataMember]
+    public LabelAnchorKind SourceLabelAnchor { get; set; }
+
+    [DataMember]
+    public double SourceLabelX { get; set; }
+
+    [DataMember]
+    public double SourceLabelY { get; set; }
+
+    [DataMember]
+    public EntityId SourceNodeId { get; set; }
+
+    [DataMember]
+    public LabelAnchorKind TargetLabelAnchor { get; set; }
+
+    [DataMember]
+    public double TargetLabelX { get; set; }
+
+    [DataMember]
+    public double TargetLabelY { get; set; }
+
+    [DataMember]
+    public EntityId TargetNodeId { get; set; }
+
+    [DataMember]
+    public string WaypointsAsString { get; set; }
 }

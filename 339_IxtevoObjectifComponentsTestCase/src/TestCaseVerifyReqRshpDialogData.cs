@@ -17,4 +17,13 @@ public class TestCaseVerifyReqRshpDialogData : ViewData
     /// </summary>
     [DataMember]
     public ElementViewData Element { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string Note { get; set; }
+
+    [DataMember]
+    public string TabPositionSettings { get; set; }
 }

@@ -11,4 +11,21 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseVerifyReqRshpViewData : ViewData
 {
+    [DataMember]
+    public string RequirementName { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId RequirementId { get; set; }
+
+    [DataMember]
+    public string RequirementStereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId RequirementStereoTypeId { get; set; }
+
+    [DataMember]
+    public string RequirementStereoTypeHierarchy { get; set; }
 }

@@ -18,4 +18,13 @@ public class TestCaseVerifyUseCaseRshpDialogData : ViewData
     /// </summary>
     [DataMember]
     public ElementViewData Element { get; set; }
+
+    [DataMember]
+    public string Note { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string TabPositionSettings { get; set; }
 }

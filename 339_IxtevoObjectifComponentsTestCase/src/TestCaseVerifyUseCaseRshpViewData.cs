@@ -11,4 +11,21 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCaseVerifyUseCaseRshpViewData : ViewData
 {
+    [DataMember]
+    public string UseCaseName { get; set; }
+
+    [DataMember]
+    public string UseCaseStereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId UseCaseId { get; set; }
+
+    [DataMember]
+    public EntityId UseCaseStereoTypeId { get; set; }
+
+    [DataMember]
+    public string UseCaseStereoTypeHierarchy { get; set; }
 }

@@ -25,4 +25,19 @@ public class TestCaseViewData : ViewData
     /// </summary>
     [DataMember]
     public LazyViewDataCollection<ViewData> AdditionalChildren { get; set; }
+
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public string StereoTypeHierarchy { get; set; }
+
+    [DataMember]
+    public long Position { get; set; }
 }

@@ -11,4 +11,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestCasesFromDeletedControlFlowsData : ViewData
 {
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseId { get; set; }
+
+    [DataMember]
+    public bool IsPredecessorTestCase { get; set; }
 }

@@ -11,4 +11,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestSetExecutionDropResultData : ViewData
 {
+    [DataMember]
+    public long TestsAddedCount { get; set; }
+
+    [DataMember]
+    public long TestsExistingCount { get; set; }
+
+    [DataMember]
+    public long TestsFailedVariationConfigurationCount { get; set; }
 }

@@ -11,4 +11,15 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class TestSetExecutionSourceViewData : ViewData
 {
+    [DataMember]
+    public string Name { get; set; }
+
+    [DataMember]
+    public string StereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId StereoTypeId { get; set; }
+
+    [DataMember]
+    public string StereoTypeHierarchy { get; set; }
 }

@@ -11,4 +11,24 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/TestCaseComponent/TestCaseViewDatas")]
 public class VerifyingTestCaseViewData : ViewData
 {
+    [DataMember]
+    public string SourceTestCaseIdentifier { get; set; }
+
+    [DataMember]
+    public string SourceTestCaseName { get; set; }
+
+    [DataMember]
+    public EntityId SourceTestCaseId { get; set; }
+
+    [DataMember]
+    public EntityId TargetRequirementId { get; set; }
+
+    [DataMember]
+    public string TestCaseStereoTypeName { get; set; }
+
+    [DataMember]
+    public EntityId TestCaseStereoTypeId { get; set; }
+
+    [DataMember]
+    public string TestCaseStereoTypeHierarchy { get; set; }
 }

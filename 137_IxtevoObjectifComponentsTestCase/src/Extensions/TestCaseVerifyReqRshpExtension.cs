@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.Extensio
                 CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.SourceTestCase);
             }
 
-            if (entity.TargetRequirement != null && !entity.TargetRequirement.IsEntityDeleted)
+            if (entity.TargetRequirement != null && !((AbstractDomainEntityWrapper)entity.TargetRequirement).IsEntityDeleted)
             {
                 CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.TargetRequirement);
             }

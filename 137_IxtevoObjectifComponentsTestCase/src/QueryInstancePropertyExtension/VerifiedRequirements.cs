@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.QueryIns
 
 		public override PropertyTypeKind PropertyTypeKind
 		{
-			get { return PropertyTypeKind.ContentProperty; }
+			get { return PropertyTypeKind.Text; }
 		}
 
 		/// <summary>

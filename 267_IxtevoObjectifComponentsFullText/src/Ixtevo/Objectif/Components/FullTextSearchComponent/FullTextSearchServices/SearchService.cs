@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.Query;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;
@@ -234,7 +235,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
 
 				// identifier is shared across iterations; it is only assigned to the item when the
 				// lookup reports success.
-				if(ElementPropertyValueHelper.TryGetValueFromElementProperty(element, session, IdentifierPropertyName, ref identifier))
+				if(ElementPropertyValueHelper.TryGetValueFromElementProperty(element, session, IdentifierPropertyName, out identifier))
 				{
 					item.Identifier = identifier?.ToString();
 				}
