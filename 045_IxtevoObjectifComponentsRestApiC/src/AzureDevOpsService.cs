@@ -33,8 +33,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     public class AzureDevOpsService : IModelService
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(AzureDevOpsService));
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE_EXPORT = ExportImportRights.WriteAzureDevOps;
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE_IMPORT = ExportImportRights.ReadAzureDevOps;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE_EXPORT = ExportImportRights.AzureExport;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE_IMPORT = ExportImportRights.AzureImport;
 
         /// <summary>
         /// Dispatches on the operation id by exact, case-sensitive comparison; an unknown id
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             RestApiArtifactPropertyMappingViewData propertyMapping = new RestApiArtifactPropertyMappingViewData();
             propertyMapping.SourceKey = field.ReferenceName;
             propertyMapping.SourceName = field.Name;
-            propertyMapping.PropertyTypeKind = PropertyTypeKind.States;
+            propertyMapping.PropertyTypeKind = PropertyTypeKind.Enum;
             propertyMapping.IsState = true;
             propertyMapping.PropertyValueMappings = new ViewDataCollection<RestApiArtifactPropertyValueMappingViewData>();
 
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             // so each allowed value can be mapped one by one.
             if (projectField != null && projectField.AllowedValues != null && projectField.AllowedValues.Any())
             {
-                propertyMapping.PropertyTypeKind = PropertyTypeKind.States;
+                propertyMapping.PropertyTypeKind = PropertyTypeKind.Enum;
                 propertyMapping.PropertyValueMappings = new ViewDataCollection<RestApiArtifactPropertyValueMappingViewData>();
 
                 foreach (object value in projectField.AllowedValues)
@@ -290,12 +290,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                     return PropertyTypeKind.DateTime;
                 case FieldType.Double:
                     return PropertyTypeKind.Decimal;
-                case FieldType.GUID:
+                case FieldType.Guid:
                     return PropertyTypeKind.Text;
                 case FieldType.History:
                     return PropertyTypeKind.Text;
-                case FieldType.HTML:
-                    return PropertyTypeKind.RichText;
+                case FieldType.Html:
+                    return PropertyTypeKind.XHtml;
                 case FieldType.Identity:
                     return PropertyTypeKind.Text;
                 case FieldType.Integer:
@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                 case FieldType.Boolean:
                 case FieldType.DateTime:
                 case FieldType.Double:
-                case FieldType.HTML:
+                case FieldType.Html:
                 case FieldType.Integer:
                 case FieldType.PicklistDouble:
                 case FieldType.PicklistInteger:

@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       long timeout)
     {
       ExtensionService._logger.Info((object) "Detecting files to be transferred to remote extension service.");
-      ExtensionSchemaAttachmentPropertyDetector attachmentPropertyDetector = new ExtensionSchemaAttachmentPropertyDetector((IEnumerable<IPropertyResolver>) JsonSchemaServiceFactory.CreateKnownPropertyResolvers(session));
+      ExtensionSchemaAttachmentPropertyDetector attachmentPropertyDetector = new ExtensionSchemaAttachmentPropertyDetector((IEnumerable<IPropertyResolver>) JsonSchemaServiceFactory.CreateKnownPropertyResolvers(session, null, null));
       IEnumerable<FileProduct> source = attachmentPropertyDetector.FindFilesRequiringUpload(session, contextEntity, (IEnumerable<JsonSchemaProperty>) parsedJsonSchema);
       ExtensionService._logger.Info((object) string.Format("Detecting files to be transferred to remote extension service completed. {0} files found.", (object) source.Count<FileProduct>()));
       ExtensionService._logger.Info((object) "Detecting directories to be transferred to remote extension service.");
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       {
         Key = fp.Id.ToString((IFormatProvider) CultureInfo.InvariantCulture),
         Name = fp.Name,
-        Content = fp.GetFileStream((object) fp.ContentIdentifier, false, FileAccess.Read)
+        Content = fp.GetFileStream(fp.ContentIdentifier, false, FileAccess.Read)
       })).Concat<ExtensionUploadingFile>(requiredDirectoryProducts.Select<DirectoryProduct, ExtensionUploadingFile>((Func<DirectoryProduct, ExtensionUploadingFile>) (dp => new ExtensionUploadingFile()
       {
         Key = dp.Id.ToString((IFormatProvider) CultureInfo.InvariantCulture),
@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
         zipPackager.AddDirectory(relativeDirectory);
       foreach (FileProduct fileProduct in directoryProduct.FileProducts)
       {
-        using (Stream fileStream = fileProduct.GetFileStream((object) fileProduct.ContentIdentifier, false, FileAccess.Read))
+        using (Stream fileStream = fileProduct.GetFileStream(fileProduct.ContentIdentifier, false, FileAccess.Read))
           zipPackager.AddFileAndSave(Path.Combine(relativeDirectory, fileProduct.Name), fileStream);
       }
       foreach (DirectoryProduct subDirectoryProduct in directoryProduct.SubDirectoryProducts)

@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.GitHub;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices;
-using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.Exceptions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;

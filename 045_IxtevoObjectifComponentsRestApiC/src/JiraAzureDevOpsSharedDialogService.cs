@@ -1,6 +1,7 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
@@ -68,7 +69,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 
             // Four cases: import or export, crossed with Jira or Azure DevOps. Any application not
             // recognized as Jira is treated as Azure DevOps.
-            ExportImportRights exportImportRights = isImportDialog ? isJiraConfiguration ? ExportImportRights.Jira_Import : ExportImportRights.AzureDevOps_Import : isJiraConfiguration ? ExportImportRights.Jira_Export : ExportImportRights.AzureDevOps_Export;
+            ExportImportRights exportImportRights = isImportDialog ? isJiraConfiguration ? ExportImportRights.JiraImport : ExportImportRights.AzureImport : isJiraConfiguration ? ExportImportRights.JiraExport : ExportImportRights.AzureExport;
 
             // The rights check runs before any dialog data is built, so a refused user never
             // receives configuration data.

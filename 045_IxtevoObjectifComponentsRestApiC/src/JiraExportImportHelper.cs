@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using static Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices.Extensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
@@ -675,7 +675,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             propertyType = new IPropertyType
             {
                 Name = propertyTypeName,
-                Type = EntityEnums.PropertyTypeType.PlainText
+                Type = EntityComponent.EntityEnums.PropertyTypeType.PTT_STRINGPROPERTY
             };
 
             // The type is attached to the stereotype before saving so that the persisted type

@@ -17,8 +17,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
-    using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
-    using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface.Resources;
+    using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface;
+    using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface.Resources;
     using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
     using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices;
     using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
@@ -458,7 +458,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                 };
 
                 requirement.Identifier = IdentifierGeneration.GenerateIdentifier(session, requirement.StereoType,
-                    requirement.Instance, autoGenerate: true);
+                    requirement.Instance, tryUseInnerSessionForIdentifierGeneration: true);
 
                 AddAdditionalInformationAsProperties(session, requirement, issue, requirementStereotype);
 

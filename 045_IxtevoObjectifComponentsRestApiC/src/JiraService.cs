@@ -7,8 +7,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface.Enums;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface.Enums;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Helper;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSynchronization;
@@ -26,8 +26,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     {
         #region Constants
 
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_EXPORT = ExportImportRights.ExportJiraWrite;
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_IMPORT = ExportImportRights.ImportJiraWrite;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_EXPORT = ExportImportRights.JiraExport;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_IMPORT = ExportImportRights.JiraImport;
 
         #endregion
 
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
         {
             var jiraRestApi = JiraExportImportHelper.InitializeJiraConnectionWithLogging(dialog.Url, dialog.Login, dialog.Password, dialog.AuthorizationKind);
 
-            CheckLogin(jiraRestApi, "_MESSAGE_|" + (dialog.AuthorizationKind == RestApiAuthorizationKind.BasicAuth ? "RestApiConfigurationDialog_LoadProjects_InvalidLogin" : "RestApiConfigurationDialog_LoadProjects_InvalidLoginWithoutUserName"));
+            CheckLogin(jiraRestApi, "_MESSAGE_|" + (dialog.AuthorizationKind == RestApiAuthorizationKind.Basic ? "RestApiConfigurationDialog_LoadProjects_InvalidLogin" : "RestApiConfigurationDialog_LoadProjects_InvalidLoginWithoutUserName"));
             _logger.Info("Querying projects from Jira-connection...");
             var jiraProjects = jiraRestApi.Project.GetAllProjects().ToList();
             _logger.Info("Projects successfully loaded.");
@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 
                 JiraCreateMeta result;
 
-                if (restApiConfigurationDialogData.AuthorizationKind == RestApiAuthorizationKind.BasicAuth)
+                if (restApiConfigurationDialogData.AuthorizationKind == RestApiAuthorizationKind.Basic)
                     result = jiraRestApi.Issue.GetCreateMeta(new[] { jiraConfiguration.ProjectId }, null, null, null, true);
                 else
                     result = jiraRestApi.Issue.GetCreateMetaForOnPremise(jiraConfiguration.ProjectId);
@@ -398,9 +398,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                             PropertyTypeKind = propertyTypeKind.Value
                         };
 
-                        if (propertyTypeKind.Value == PropertyTypeKind.Enumeration)
+                        if (propertyTypeKind.Value == PropertyTypeKind.Enum)
                             propertyMapping.PropertyValueMappings = GetPropertyValueMappings(jiraRestApi, field);
-                        if (propertyTypeKind.Value == PropertyTypeKind.HyperLink)
+                        if (propertyTypeKind.Value == PropertyTypeKind.Link)
                             propertyMapping.IsSyncOnlyInOneDirection = true;
 
                         if (field.Operations != null)
@@ -445,7 +445,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             {
                 SourceKey = "issuekey",
                 SourceName = "Issue Key",
-                PropertyTypeKind = PropertyTypeKind.String,
+                PropertyTypeKind = PropertyTypeKind.Text,
                 SourceIsReadOnly = true
             };
 
@@ -471,7 +471,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                 Name = "RequirementHyperlink",
                 LocalizationKey = "RestApiPropertyMappingDialog_ComboItem_RequirementHyperlink",
                 IsBuiltIn = false,
-                PropertyTypeKind = PropertyTypeKind.HyperLink,
+                PropertyTypeKind = PropertyTypeKind.Link,
                 IsReadOnly = true
             };
             stereoTypeData.PropertyTypes.Add(availablePropertyType);
@@ -486,7 +486,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             {
                 SourceKey = "status",
                 SourceName = "Status",
-                PropertyTypeKind = PropertyTypeKind.Enumeration,
+                PropertyTypeKind = PropertyTypeKind.Enum,
                 IsState = true,
                 PropertyValueMappings = new ViewDataCollection<RestApiArtifactPropertyValueMappingViewData>()
             };
@@ -522,10 +522,10 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                 case "creator":
                 case "aggregateprogress":
                 case "issuetype":
-                    return PropertyTypeKind.String;
+                    return PropertyTypeKind.Text;
                 case "description":
                 case "environment":
-                    return PropertyTypeKind.HyperLink;
+                    return PropertyTypeKind.Link;
                 default:
                     return JiraIssueTypeToPropertyKind(field);
             }
@@ -540,20 +540,20 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             {
                 case "string":
                     if (schema.Custom != null && schema.Custom.EndsWith("textarea"))
-                        return PropertyTypeKind.HyperLink;
+                        return PropertyTypeKind.Link;
                     else
-                        return PropertyTypeKind.String;
+                        return PropertyTypeKind.Text;
                 case "datetime":
                     return PropertyTypeKind.DateTime;
                 case "date":
                     return PropertyTypeKind.Date;
                 case "option":
                 case "priority":
-                    return PropertyTypeKind.Enumeration;
+                    return PropertyTypeKind.Enum;
                 case "number":
                     return PropertyTypeKind.Integer;
                 default:
-                    return PropertyTypeKind.String;
+                    return PropertyTypeKind.Text;
             }
         }
 

@@ -9,6 +9,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Xhtml,
         SingleLine,
         MultiLine,
-        MarkdownOrPlainText
+        MarkdownOrPlainText,
+        Html
     }
 }

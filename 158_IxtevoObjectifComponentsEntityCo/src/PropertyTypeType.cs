@@ -226,6 +226,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A list of database versions, kept in the string value.
         /// </summary>
-        DBVersionList
+        DBVersionList,
+
+        /// <summary>
+        /// A version.
+        /// </summary>
+        Version,
+
+        /// <summary>
+        /// A value of any kind.
+        /// </summary>
+        Any
     }
 }

@@ -27,6 +27,7 @@ using NHibernate.Proxy;
     [AllowedCopyMoveAction(CopyMoveAction.Copy)]
     public class Activity : IElement
     {
+        public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity";
         #region Properties
 
         #region PercentageDone

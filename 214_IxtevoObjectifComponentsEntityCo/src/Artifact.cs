@@ -17,6 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	[AllowedCopyMoveAction(CopyMoveAction.CopyAndMove)]
 	public class Artifact : IElement
 	{
+		public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.Artifact";
 		/// <summary>
 		/// Event handled by method invoked at entity validation
 		/// delegate is of type Artifact

@@ -22,6 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
   [AllowedCopyMoveAction(CopyMoveAction.Move | CopyMoveAction.Copy)]
   public class IClass : IType
   {
+    public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.IClass";
     public IClass ()
     {
     }

@@ -23,6 +23,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [AllowedCopyMoveActionAttribute(CopyMoveAction.Copy | CopyMoveAction.Move)]
     public class IPackage : IElement
     {
+        public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage";
         private string _technicalName;
         private string _assignedLanguage;
         private bool _public;

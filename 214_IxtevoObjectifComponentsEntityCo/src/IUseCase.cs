@@ -30,6 +30,7 @@ using System.Collections.Generic;
     [SemanticEntityNameAttribute("UseCase"), AllowedCopyMoveActionAttribute(CopyMoveAction.Move, false)]
     public class IUseCase : IElement
     {
+        public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase";
         
         #region Domain Generated Properties
         

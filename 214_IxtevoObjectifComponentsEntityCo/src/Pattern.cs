@@ -24,6 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [GuaranteedAcceessKind((AccessKind.Read | AccessKind.Write))]
     public class Pattern : IElement
     {
+        public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern";
         /// <summary>
         /// Specification of the pattern concept.
         /// </summary>

@@ -139,8 +139,8 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
       var resultViewData = new IntentRecognitionPredictionResultViewData()
       {
         IsProvidedCommand = true,
-        IsContextKnown = predictionResponse.Prediction.TopContextType != IntentRecognitionContextType.None,
-        IsTypeKnown = predictionResponse.Prediction.TopElementType != IntentRecognitionElementType.None,
+        IsContextKnown = predictionResponse.Prediction.TopContextType != IntentRecognitionContextType.Unknown,
+        IsTypeKnown = predictionResponse.Prediction.TopElementType != IntentRecognitionElementType.Unknown,
         Message = predictionResponse.ToString()
       };
 
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
           }
 
           var interpretedName = string.Empty;
-          var interpretedTargetIntent = predictionResponse.Prediction.Entities.FirstOrDefault(e => e.Type == IntentRecognitionSlotType.TargetEntity);
+          var interpretedTargetIntent = predictionResponse.Prediction.Entities.FirstOrDefault(e => e.Type == IntentRecognitionSlotType.ElementName);
           if (interpretedTargetIntent != null)
           {
             interpretedName = interpretedTargetIntent.Entity;
@@ -209,13 +209,13 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
       var filteredElements = new List<IElement>();
 
       var interpretedName = string.Empty;
-      var interpretedTargetIntent = predictionResponse.Prediction.Entities.FirstOrDefault(e => e.Type == IntentRecognitionSlotType.TargetEntity);
+      var interpretedTargetIntent = predictionResponse.Prediction.Entities.FirstOrDefault(e => e.Type == IntentRecognitionSlotType.ElementName);
       if (interpretedTargetIntent != null)
       {
         interpretedName = interpretedTargetIntent.Entity;
       }
 
-      var targetEntities           = predictionResponse.Prediction.Entities.Where(e => e.Type == IntentRecognitionSlotType.TargetType);
+      var targetEntities           = predictionResponse.Prediction.Entities.Where(e => e.Type == IntentRecognitionSlotType.ElementType);
       var combinedTargetIntentSlot = string.Join(" ", targetEntities.Select(ts => ts.Entity));
 
       // When there is no TargetEntity slot, the joined TargetType slots serve as the name. For
@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
         // When nothing matched, every candidate is returned, except for folders, where an empty
         // result is kept.
-        if (!filteredElements.Any() && predictionResponse.Prediction.TopElementType != IntentRecognitionElementType.Folder)
+        if (!filteredElements.Any() && predictionResponse.Prediction.TopElementType != IntentRecognitionElementType.Query_CVT)
         {
           filteredElements = elements.ToList();
         }
@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
       var hierarchicalOwnerId = contextProjectOrOrganization.HierarchicalOwnerId;
       switch (contextType)
       {
-        case IntentRecognitionContextType.Folder:
+        case IntentRecognitionContextType.Package:
 
           criteria = session.CreateCriteria<IPackage>();
           criteria.Add(Restrictions.Like("Name", contextName));
@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         case IntentRecognitionContextType.Organization:
           return null;
 
-        case IntentRecognitionContextType.FolderVariant:
+        case IntentRecognitionContextType.Activity:
 
           criteria = session.CreateCriteria<Activity>();
           criteria.Add(Restrictions.Like("Name", contextName));
@@ -462,14 +462,14 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     {
       IList<IPackage> result = null;
       message = string.Empty;
-      if (predictionResponse.Prediction.TopContextType != IntentRecognitionContextType.Folder)
+      if (predictionResponse.Prediction.TopContextType != IntentRecognitionContextType.Package)
       {
         message = $"_MESSAGE_|IntentRecognitionService_ChooseTargetPackage";
         return result;
       }
 
       var interpretedName         = string.Empty;
-      var interpretedContext      = predictionResponse.Prediction.Entities.FirstOrDefault(e => e.Type == IntentRecognitionSlotType.Context);
+      var interpretedContext      = predictionResponse.Prediction.Entities.FirstOrDefault(e => e.Type == IntentRecognitionSlotType.ContextName);
       if (interpretedContext != null)
       {
         interpretedName = interpretedContext.Entity;
@@ -558,9 +558,9 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
       var utterancePartsContainer = new IntentRecognitionUtterancePartsContainer();
       var resultItems = new List<IntentRecognitionUtterancePartsItem>();
-      resultItems.AddRange(CreateTrainingData(nhSession, contextProjectOrOrganization, IntentRecognitionElementType.Folder, "QueryInstance"));
-      resultItems.AddRange(CreateTrainingData(nhSession, contextProjectOrOrganization, IntentRecognitionElementType.Folder, "CustomizedViewType"));
-      resultItems.AddRange(CreateTrainingData(nhSession, contextProjectOrOrganization, IntentRecognitionElementType.Folder, "HierarchicalQuery"));
+      resultItems.AddRange(CreateTrainingData(nhSession, contextProjectOrOrganization, IntentRecognitionElementType.Query_CVT, "QueryInstance"));
+      resultItems.AddRange(CreateTrainingData(nhSession, contextProjectOrOrganization, IntentRecognitionElementType.Query_CVT, "CustomizedViewType"));
+      resultItems.AddRange(CreateTrainingData(nhSession, contextProjectOrOrganization, IntentRecognitionElementType.Query_CVT, "HierarchicalQuery"));
 
       foreach (var resultItem in resultItems)
       {
@@ -608,7 +608,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
           Name        = element.Name,
           Type        = type,
           TypeExample = entityTypeName,
-          Context     = IntentRecognitionContextType.Folder,
+          Context     = IntentRecognitionContextType.Package,
           ContextName = parentFolderName,
         });
       }

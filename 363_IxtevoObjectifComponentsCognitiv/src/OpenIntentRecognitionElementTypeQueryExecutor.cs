@@ -83,35 +83,35 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         {
             switch (_intentRecognitionElementType)
             {
-                case IntentRecognitionElementType.Default:
+                case IntentRecognitionElementType.Query_CVT:
                     return ExecuteElementQuery("QueryInstance", "QueryInstanceReference", "CustomizedViewType", "HierarchicalQuery");
-                case IntentRecognitionElementType.PlanView:
+                case IntentRecognitionElementType.GanttChart:
                     return ExecuteCustomizedViewTypeQuery("ProjectPlanView", "ActivityProjectPlanView", "OrganizationPlanView", "ProjectPlanWithWorkloadChartView");
                 case IntentRecognitionElementType.Diagram:
                     return ExecuteDiagramQuery();
-                case IntentRecognitionElementType.DashboardView:
+                case IntentRecognitionElementType.Dashboard:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard");
-                case IntentRecognitionElementType.Kanban:
+                case IntentRecognitionElementType.KanbanBoard:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard",
                         "Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers.ElementKanbanBoard");
                 case IntentRecognitionElementType.UserStoryBoard:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserStoryBoard");
-                case IntentRecognitionElementType.BurnUpChart:
+                case IntentRecognitionElementType.BurnUp:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.BurnUpChartInstance",
                         "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance");
-                case IntentRecognitionElementType.ProjectResourceWorkloadChart:
+                case IntentRecognitionElementType.Staff:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectResourceWorkloadChartInstance",
                         "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance");
-                case IntentRecognitionElementType.CumulativeFlowDiagram:
+                case IntentRecognitionElementType.CumulativeFlow:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram");
-                case IntentRecognitionElementType.EarnedValueAnalysis:
+                case IntentRecognitionElementType.EVA:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueAnalysis",
                         "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueChartInstance",
                         "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueTreeMapChartInstance");
-                case IntentRecognitionElementType.RoadMap:
+                case IntentRecognitionElementType.Roadmap:
                     return ExecuteDomainElementQuery("Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstance",
                         "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstance");
-                case IntentRecognitionElementType.TimeRecordingView:
+                case IntentRecognitionElementType.TimeRecording:
                     return ExecuteCustomizedViewTypeQuery("ProjectTimeRecordingView", "OrganizationTimeRecordingView");
                 // Element types without a mapping return an empty list instead of failing.
                 default:
@@ -256,13 +256,13 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             // With no context type, both context fields stay null and the search covers the whole
             // constructor context.
             var contextType = _predictionResponse.Prediction.TopContextType;
-            if (contextType == IntentRecognitionContextType.None)
+            if (contextType == IntentRecognitionContextType.Unknown)
             {
                 return;
             }
 
             var prediction = _predictionResponse.Prediction.Entities
-                .FirstOrDefault(e => e.Type == IntentRecognitionSlotType.IntentEntity);
+                .FirstOrDefault(e => e.Type == IntentRecognitionSlotType.ContextName);
             if (prediction != null)
             {
                 _contextElements = GetContextElements(contextType, prediction.Entity, _contextProjectOrOrganization);

@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 				Uuid = contextElement.Uuid,
 				EntityId = session.GetEntityId(contextElement),
 				SentenceExtent = qualityCheckResponse.SentenceExtent.ToString(),
-				IsPassiveSentence = qualityCheckResponse.SentenceType is QualitySentenceType.PassiveAuxiliary or QualitySentenceType.PassiveNotUnderstood,
+				IsPassiveSentence = qualityCheckResponse.SentenceType is QualitySentenceType.Passive or QualitySentenceType.PassiveNotUnderstood,
 				ModalVerb = qualityCheckResponse.ModalVerb ?? string.Empty,
 				SubClauses = qualityCheckResponse.SubClauses != null ? qualityCheckResponse.SubClauses.ToList() : new List<string>(),
 				Conjunctions = qualityCheckResponse.Conjunctions != null ? qualityCheckResponse.Conjunctions.ToList() : new List<string>(),

@@ -584,7 +584,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                         Id = element.Id,
                         Partition = elementContext.Uuid.ToString(),
                         Sentence = name,
-                        CollectionSuffix = SimilarityResources.CognitiveServicesSimilarityResource.CreateCollectionSuffix(),
+                        CollectionSuffix = CognitiveServicesInterface.Similarity.SimilarityResources.CognitiveServicesSimilarityResource.CreateCollectionSuffix(),
                     });
 
                     if (++elementCount >= 100)

@@ -426,7 +426,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			{
 				_logger.DebugFormat("Deleting Azure WorkItem {0}.", azureWorkItem.Id);
 
-				restApiService.WorkItemService.DeleteWorkItem(azureConfiguration.ProjectId, azureWorkItem.Id);
+				restApiService.WorkItemService.DeleteWorkItem(azureConfiguration.ProjectId, azureWorkItem.Id, false);
 
 				AddLogEntry(session, false, null, azureWorkItem, RestApiSynchronisationResultKind.Deleted,
 					null);
@@ -642,7 +642,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 		{
 			AttachmentReference attachment;
 			FileProduct fileProduct = attachRship.FileProduct;
-			using (Stream stream = fileProduct.GetFileStream("Content", false))
+			using (Stream stream = fileProduct.GetFileStream("Content", false, FileAccess.Read))
 			{
 				try
 				{
@@ -715,7 +715,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			foreach (RestApiArtifactPropertyMappingConfiguration propertyMapping in
 			         mapping.PropertyMappings)
 			{
-				if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.Import)
+				if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.OnlyToObjectif)
 				{
 					continue;
 				}
@@ -924,7 +924,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			PropertyTypeKind propertyTypeKind = propertyMapping.PropertyTypeKind;
 			// HTML properties are stored as RTF locally, so they are resolved as RTF and converted
 			// to HTML on the way out.
-			if (propertyTypeKind == PropertyTypeKind.Html)
+			if (propertyTypeKind == PropertyTypeKind.XHtml)
 			{
 				propertyTypeKind = PropertyTypeKind.Rtf;
 			}
@@ -957,7 +957,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				}
 			}
 
-			if (propertyTypeKind == PropertyTypeKind.UserDefinedEnum)
+			if (propertyTypeKind == PropertyTypeKind.Enum)
 			{
 				if (propertyValue != null)
 				{
@@ -966,8 +966,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				}
 			}
 
-			if (propertyTypeKind == PropertyTypeKind.UserDefinedDate ||
-			    propertyTypeKind == PropertyTypeKind.UserDefinedDateTime)
+			if (propertyTypeKind == PropertyTypeKind.Date ||
+			    propertyTypeKind == PropertyTypeKind.DateTime)
 			{
 				if (propertyValue is DateTime dateValue)
 				{
@@ -985,8 +985,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			// Convert null to empty string instead
 			if (propertyValue == null)
 			{
-				if (propertyTypeKind == PropertyTypeKind.String ||
-				    propertyTypeKind == PropertyTypeKind.ExternalLink)
+				if (propertyTypeKind == PropertyTypeKind.Text ||
+				    propertyTypeKind == PropertyTypeKind.Link)
 				{
 					propertyValue = string.Empty;
 				}
@@ -1770,15 +1770,14 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			object fieldValue = null;
 			foreach (RestApiArtifactPropertyMappingConfiguration propertyMapping in mapping.PropertyMappings)
 			{
-				if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.Export)
+				if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.OnlyToRestApi)
 				{
 					continue;
 				}
 
 				// For keys starting with "Custom." a missing field does not skip the mapping;
-				// fieldValue then keeps whatever the previous mapping left in it, since it is
-				// declared outside the loop.
-				if (!azureWorkItem.TryGetFieldValue(propertyMapping.SourceKey, ref fieldValue))
+				// fieldValue is then null.
+				if (!azureWorkItem.TryGetFieldValue(propertyMapping.SourceKey, out fieldValue))
 				{
 					// Do not log a warning, if the key is defined by user (starts with Custom.)
 					if (!propertyMapping.SourceKey.StartsWith("Custom."))
@@ -1791,7 +1790,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				}
 
 				// Enum to string value type conversion
-				if (propertyMapping.PropertyTypeKind == PropertyTypeKind.UserDefinedEnum)
+				if (propertyMapping.PropertyTypeKind == PropertyTypeKind.Enum)
 				{
 					// Enum fields are translated through the value mappings; an unmapped value
 					// adds a message and leaves the property unchanged.
@@ -1875,7 +1874,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				return;
 			}
 
-			if (propertyMapping.PropertyTypeKind == PropertyTypeKind.Html)
+			if (propertyMapping.PropertyTypeKind == PropertyTypeKind.XHtml)
 			{
 				htmlValue = fieldValue as string;
 				if (htmlValue != null)
@@ -2018,7 +2017,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 		private PropertyTypeKind GetPropertyTypeKindForUserDefinedPropertyResolver(
 			PropertyTypeKind propertyTypeKind)
 		{
-			if (propertyTypeKind == PropertyTypeKind.Html)
+			if (propertyTypeKind == PropertyTypeKind.XHtml)
 			{
 				return PropertyTypeKind.Rtf;
 			}
@@ -2045,7 +2044,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			}
 
 			string htmlValue;
-			if (propertyMapping.PropertyTypeKind == PropertyTypeKind.Html)
+			if (propertyMapping.PropertyTypeKind == PropertyTypeKind.XHtml)
 			{
 				htmlValue = fieldValue as string;
 				if (htmlValue != null)
@@ -2164,7 +2163,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session,
 					contextElement, null, InvokeType.EntryStateAction);
 				ProcessStateMachineComponent.ProcessStateMachineInterpreterServer.ActionHandler.ExecuteActions(session,
-					contextElement, null, InvokeType.EntryStateAction);
+					contextElement, null, InvokeType.StateAction);
 			};
 		}
 

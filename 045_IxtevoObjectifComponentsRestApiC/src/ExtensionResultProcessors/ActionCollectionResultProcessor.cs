@@ -42,9 +42,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
             }
 
             // Actions of any other type are dropped here without error.
-            var messages = actionCollection.Where(a => a.ActionType == ExtensionActionType.Message).ToList();
+            var messages = actionCollection.Where(a => a.ActionType == ExtensionActionType.PrintMessage).ToList();
             var files = actionCollection.Where(a => a.ActionType == ExtensionActionType.File).ToList();
-            var entities = actionCollection.Where(a => a.ActionType == ExtensionActionType.Entity).ToList();
+            var entities = actionCollection.Where(a => a.ActionType == ExtensionActionType.UpdateSource).ToList();
 
             //All other types of actions registered in the extension, but not processed by this result processor, need to be processed by other couple action type-result processor, e.g. for 
             //the following action types: Diagram1, ChangeDataStoredInFields, IterationContent, Layout, RelationshipQuery, ... .

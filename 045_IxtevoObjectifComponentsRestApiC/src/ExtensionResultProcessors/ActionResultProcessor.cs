@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
             var result = new ExtensionExecutionResult(action.DataAsString);
             switch (action.ActionType)
             {
-                case ExtensionActionType.Message:
+                case ExtensionActionType.PrintMessage:
                     if (!_messageResultProcessor.CanProcess(extension, result))
                     {
                         throw new NotSupportedException("_MESSAGE_|ExtensionService_Exceptions_PartialExecutionResultCannotBeProcessed");
@@ -50,12 +50,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
                     // File actions use the entity processor through the overload without an action
                     // type, unlike Entity below.
                     return _entityResultProcessor.ProcessResult(session, contextEntity, extension, result, remoteService);
-                case ExtensionActionType.Entity:
+                case ExtensionActionType.UpdateSource:
                     if (!_entityResultProcessor.CanProcess(extension, result))
                     {
                         throw new NotSupportedException("_MESSAGE_|ExtensionService_Exceptions_PartialExecutionResultCannotBeProcessed");
                     }
-                    return _entityResultProcessor.ProcessResult(session, contextEntity, ExtensionActionType.Entity, extension, result, remoteService);
+                    return _entityResultProcessor.ProcessResult(session, contextEntity, ExtensionActionType.UpdateSource, extension, result, remoteService);
             }
 
             // Action types other than Message, File and Entity yield null without error.

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
                                       ExtensionServiceApi remoteService)
         {
             // The interface call always treats the result as a refresh of the context entity.
-            return ProcessResult(session, contextEntity, ExtensionActionType.REFRESH, extension, extensionExecutionResult, remoteService);
+            return ProcessResult(session, contextEntity, ExtensionActionType.UpdateSource, extension, extensionExecutionResult, remoteService);
         }
 
         /// <summary>
@@ -83,11 +83,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
                 // JSON, so it must run before the download step.
                 var deserializer = JsonSchemaServiceFactory.CreateJsonSchemaJsonDeserializer(session, remoteFilesToDownload);
                 deserializer.Listeners.Add(loggingDeserializationListener);
-                if (extensionActionType == ExtensionActionType.REFRESH)
+                if (extensionActionType == ExtensionActionType.UpdateSource)
                 {
                     deserializer.ApplyJson(contextEntity, extensionExecutionResult.AsRaw(), extension.ResponseSchema.Schema);
                 }
-                else if (extensionActionType == ExtensionActionType.COPY)
+                else if (extensionActionType == ExtensionActionType.CopySource)
                 {
                     deserializer.ApplyJsonForCopyOperation(contextEntity, extensionExecutionResult.AsRaw(), extension.ResponseSchema.Schema);
                 }

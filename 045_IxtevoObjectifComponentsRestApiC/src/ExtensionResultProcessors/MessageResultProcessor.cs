@@ -51,13 +51,13 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
                     return new OutputMessageViewData()
                     {
                         Message = messageResult.Message,
-                        MessageType = OutputMessageType.INFO
+                        MessageType = OutputMessageType.Info
                     };
                 case ExtensionServiceInterface.DataTransfer.ExtensionMessageResponseType.Warning:
                     return new OutputMessageViewData()
                     {
                         Message = messageResult.Message,
-                        MessageType = OutputMessageType.WARNING
+                        MessageType = OutputMessageType.Warning
                     };
                 case ExtensionServiceInterface.DataTransfer.ExtensionMessageResponseType.Error:
                     // An error message reaches the user as an exception, not as view data.
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
             return new OutputMessageViewData
             {
                 Message = messageResult.Message,
-                MessageType = OutputMessageType.INFO
+                MessageType = OutputMessageType.Info
             };
         }
 

@@ -1,7 +1,7 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface.Enums;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface.Enums;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
@@ -290,9 +290,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.FieldDeser
 			// as a Bearer value.
 			switch ((JiraAuthorizationKind)restApiConfiguration.AuthorizationKind)
 			{
-				case JiraAuthorizationKind.BasicAuthentication:
+				case JiraAuthorizationKind.Basic:
 					return "Basic " + GetEncodedBasicCredentials(restApiConfiguration);
-				case JiraAuthorizationKind.ApiToken:
+				case JiraAuthorizationKind.Bearer:
 					return "Bearer " + GetEncodedBearerCredentials(restApiConfiguration);
 				default:
 					throw new Exception("Authorization for Jira Connection is not valid.");

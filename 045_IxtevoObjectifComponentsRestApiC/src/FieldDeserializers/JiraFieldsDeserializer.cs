@@ -1,5 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Configurations;
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.FieldDeser
             var fieldByPropertyTypeDeserializer = new JiraFieldByPropertyTypeDeserializer(session, issue, configuration, credentials, isCloud);
             // Properties synced only remote-to-local are skipped, since their values are never
             // read from the issue here.
-            foreach (var propertyMapping in mapping.PropertyMappings.Where(m => m.SynchronizationDirection != Constants.RestApiSynchronizationDirection.RemoteToLocal))
+            foreach (var propertyMapping in mapping.PropertyMappings.Where(m => m.SynchronizationDirection != RestApiViewDatas.Constants.RestApiSynchronizationDirection.OnlyToObjectif))
             {
                 var jiraPropertyName = propertyMapping.SourceKey;
                 // Name-specific handling wins over the schema type; only unhandled names fall back

@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Helper
             // rich text differently from plain text.
             if ( propertyTypeData.PropertyTypeKind == PropertyTypeKind.Text && propertyType.LargeTextFormat == LargeTextFormat.Xhtml )
             {
-               propertyTypeData.PropertyTypeKind = PropertyTypeKind.XhtmlText;
+               propertyTypeData.PropertyTypeKind = PropertyTypeKind.XHtml;
             }
             stereoTypeData.PropertyTypes.Add( propertyTypeData );
 
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Helper
             {
                if ( largeTextFormatAttribute.Format == LargeTextFormat.Xhtml.ToString() )
                {
-                  propertyTypeData.PropertyTypeKind = PropertyTypeKind.XhtmlText;
+                  propertyTypeData.PropertyTypeKind = PropertyTypeKind.XHtml;
                }
             }
          }
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Helper
          propertyTypeData.LocalizationKey = MetamodelLocalizationExtension.ToLocalizationKey( typeof( IElement ).FullName, "CurrentState" );
          propertyTypeData.IsBuiltIn = true;
          propertyTypeData.IsState = true;
-         propertyTypeData.PropertyTypeKind = PropertyTypeKind.SelectionList;
+         propertyTypeData.PropertyTypeKind = PropertyTypeKind.Enum;
          propertyTypeData.PropertyTypeValues = new RiaFramework.RiaViewData.ViewDataCollection<AvailablePropertyTypeValueViewData>();
          // This Azure DevOps key is set here. The Jira defaults later overwrite it with "status",
          // while the Azure defaults leave it as is.

@@ -20,8 +20,8 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.FieldDeserializers;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface;
-using Ixtevo.Objectif.Components.RestApiComponent.JiraInterface.Resources;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface;
+using Ixtevo.Priritro.Components.RestApiComponent.JiraInterface.Resources;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOps;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices.Extensions;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Configurations;
@@ -666,7 +666,7 @@ public class JiraSynchronization(
             // The second argument asks Jira to delete sub-tasks too. A failure is logged as
             // skipped and the run goes on.
             this._jiraRestApiService.Issue.DeleteIssue(restApiItem.Id, true);
-            AddLogEntry(session, false, null, restApiItem, RestApiSynchronisationResultKind.Deleted);
+            AddLogEntry(session, false, null, restApiItem, RestApiSynchronisationResultKind.Deleted, null);
         }
         catch (Exception ex)
         {
@@ -1541,7 +1541,7 @@ public class JiraSynchronization(
                 issueAsRequirement.Name,
                 requirementToLink.Name);
 
-            AddLogEntry(session, false, issueAsRequirement, null, RestApiSynchronisationResultKind.CannotCreateDependsDependency, message); 
+            AddLogEntry(session, false, issueAsRequirement, null, RestApiSynchronisationResultKind.CannotCreateDependsDependency, message, null); 
             
             return;
         }
@@ -1583,7 +1583,7 @@ public class JiraSynchronization(
             SuperStereotype = dependsRshipStereoType,
             ObjectiFType = string.Empty,
             InStepType = string.Empty,
-            ContextKind = StereoTypeContextKind.ObjectiFAndStep,
+            ContextKind = StereoTypeContextKind.Project,
             ParentAsProject = session.GetProject(),
             Selectable = true,
             Visible = true

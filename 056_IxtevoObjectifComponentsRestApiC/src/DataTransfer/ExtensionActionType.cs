@@ -8,5 +8,6 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.
     PrintMessage = 0,
     UpdateSource = 1,
     CopySource = 2,
+    File = 3,
   }
 }

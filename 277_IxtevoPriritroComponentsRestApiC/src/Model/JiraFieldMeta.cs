@@ -25,5 +25,8 @@ namespace Ixtevo.Priritro.Components.RestApiComponent.JiraInterface
 
         [JsonProperty("allowedValues")]
         public List<JiraAllowedValue> AllowedValues { get; set; }
+
+        [JsonProperty("operations")]
+        public List<string> Operations { get; set; }
     }
 }

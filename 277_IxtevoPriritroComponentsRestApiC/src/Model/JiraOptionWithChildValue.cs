@@ -15,6 +15,6 @@ namespace Ixtevo.Priritro.Components.RestApiComponent.JiraInterface
         public string Value { get; set; }
 
         [JsonProperty("child")]
-        public JiraOptionValue Child { get; set; }
+        public JiraSimpleValue Child { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace Ixtevo.Priritro.Components.RestApiComponent.JiraInterface
         public long Total { get; set; }
 
         [JsonProperty("percent")]
-        public int Percent { get; set; }
+        public string Percent { get; set; }
     }
 }

@@ -13,6 +13,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
         Group,
 
-        Activity
+        Activity,
+
+        Organization,
+
+        InstanceReference
     }
 }

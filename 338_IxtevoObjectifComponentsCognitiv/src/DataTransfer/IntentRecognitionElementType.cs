@@ -36,6 +36,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
         UseCase,
 
-        TestCase
+        TestCase,
+
+        Issue,
+
+        Element
     }
 }

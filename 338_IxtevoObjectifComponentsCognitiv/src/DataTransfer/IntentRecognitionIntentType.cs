@@ -19,6 +19,8 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
         ScreenSharing,
 
-        AddToGroup
+        AddToGroup,
+
+        ExecuteCommand
     }
 }

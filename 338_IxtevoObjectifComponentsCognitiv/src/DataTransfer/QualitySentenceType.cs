@@ -8,6 +8,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         Active,
         ActiveModal,
         Passive,
-        PassiveModal
+        PassiveModal,
+        PassiveNotUnderstood
     }
 }

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             // out.
             return AiAssistantFactory.GetAvailableConfigurableAssistants((IAiAssistant configurableAssistant) =>
             {
-                configurableAssistant.InitializeAiAssistant(session);
+                configurableAssistant.InitializeAiAssistant(session, null);
                 return configurableAssistant.IsValid(stereoType);
             });
         }

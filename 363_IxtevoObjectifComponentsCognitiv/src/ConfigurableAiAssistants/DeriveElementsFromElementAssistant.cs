@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                         Key = propertyName,
                         Value = propertyValue
                     };
-                    var propertyTypeKind = PropertyTypeKind.Undefined;
+                    var propertyTypeKind = PropertyTypeKind.Unknown;
                     var largeTextFormat = LargeTextFormat.SingleLine;
 
                     // Type information is cached per property name for the duration of this call.
@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                         Key = prop.Name,
                         Value = parsedPropertyValue,
                         LargeTextFormat = typeInfo?.LargeTextFormat ?? LargeTextFormat.SingleLine,
-                        PropertyTypeKind = typeInfo?.PropertyTypeKind ?? PropertyTypeKind.Undefined,
+                        PropertyTypeKind = typeInfo?.PropertyTypeKind ?? PropertyTypeKind.Unknown,
                         LocalizationKey = typeInfo?.LocalizationKey,
                         AvailableEnumValues = new ViewDataCollection<EnumPropertyValueViewData>(typeInfo.EnumValues)
                     };
@@ -889,7 +889,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                             SourceActivity = sourceActivity,
                             TargetActivity = targetActivity,
                             StereoType = targetRshipStereoType,
-                            RelationshipType = ControlFlowRelationshipType.FromComponentsUI
+                            RelationshipType = ControlFlowRelationshipType.FinishToStart
                         };
 
                         LifecycleExtensionFactory.ExecutePreCreateOperation(Session, newRShip, null);
@@ -1030,10 +1030,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             {
                 foreach (var propertyInfoOfServerElSubset in serverElementProperties)
                 {
-                    contextCanBeClient = contextCanBeClient || propertyInfoOfClientElSubset.SubsetsSupportsType(contextType);
-                    contextCanBeServer = contextCanBeServer || propertyInfoOfServerElSubset.SubsetsSupportsType(contextType);
-                    targetCanBeServer = targetCanBeServer || propertyInfoOfServerElSubset.SubsetsSupportsType(targetType);
-                    targetCanBeClient = targetCanBeClient || propertyInfoOfClientElSubset.SubsetsSupportsType(targetType);
+                    contextCanBeClient = contextCanBeClient || AiAssistantTypeInfoService.SubsetsSupportsType(propertyInfoOfClientElSubset, contextType);
+                    contextCanBeServer = contextCanBeServer || AiAssistantTypeInfoService.SubsetsSupportsType(propertyInfoOfServerElSubset, contextType);
+                    targetCanBeServer = targetCanBeServer || AiAssistantTypeInfoService.SubsetsSupportsType(propertyInfoOfServerElSubset, targetType);
+                    targetCanBeClient = targetCanBeClient || AiAssistantTypeInfoService.SubsetsSupportsType(propertyInfoOfClientElSubset, targetType);
                     if ((contextCanBeClient && targetCanBeServer) || (contextCanBeServer && targetCanBeClient))
                     {
                         return;
@@ -1096,7 +1096,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             isWriteable = false;
 
             var format = LargeTextFormat.SingleLine;
-            var propertyTypeKind = PropertyTypeKind.Undefined;
+            var propertyTypeKind = PropertyTypeKind.Unknown;
             var propertyInfo = entityOrWrapperType.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
             if (propertyInfo != null)
             {
@@ -1139,7 +1139,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     var parsedBoolValue = value.GetParsedBoolValue();
                     if (parsedBoolValue.HasValue)
                     {
@@ -1149,7 +1149,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
                     return false;
 
-                case PropertyTypeType.Enumeration:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     var valueAsString = value?.ToString();
                     var enumPropertyType = propertyType.GetEnumPropertyType(Session);
                     // An enumeration value must match a defined value name exactly, including
@@ -1162,7 +1162,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
                     return false;
 
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     // An empty or missing integer becomes 0 and is not rejected. Non-numeric text
                     // is rejected. The parsed value is a long, and ProcessResult writes it as
                     // such.
@@ -1180,7 +1180,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
                     return false;
 
-                case PropertyTypeType.Real:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     // An empty or missing real becomes 0.0, while unparsable text is rejected.
                     // double.TryParse uses the current culture, so whether "1.5" or "1,5" parses
                     // depends on the server culture.
@@ -1197,14 +1197,14 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     }
 
                     return false;
-                case PropertyTypeType.Creator:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.Modifier:
-                case PropertyTypeType.TimeSpan:
+                case PropertyTypeType.Creation:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.ModificationUser:
+                case PropertyTypeType.PTT_TIMESPANPROPERTY:
                     // Creator and Modifier values are always reduced to plain text. Text values
                     // are reduced only when the property type is not MultiLine.
-                    if (propertyType.Type == PropertyTypeType.Creator ||
-                        propertyType.Type == PropertyTypeType.Modifier ||
+                    if (propertyType.Type == PropertyTypeType.Creation ||
+                        propertyType.Type == PropertyTypeType.ModificationUser ||
                         propertyType.LargeTextFormat != LargeTextFormat.MultiLine)
                     {
                         if (value is string valueText && valueText.IsRtf())
@@ -1235,7 +1235,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
                     return true;
 
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     if (value == null)
                     {
                         return false;
@@ -1251,7 +1251,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     parsedPropertyValue = dateTimeValueDate.Date;
                     return true;
 
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                     if (value == null)
                     {
                         return false;
@@ -1266,7 +1266,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     return true;
 
                 // Picture properties cannot be filled from text and are always rejected.
-                case PropertyTypeType.Picture:
+                case PropertyTypeType.PTT_IMAGEPROPERTY:
                     parsedPropertyValue = null;
                     typeInfo = null;
                     return false;
@@ -1580,44 +1580,44 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             {
                 case Type aggregation when aggregation == typeof(IAggregation):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IClass).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IClass).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
                 case Type association when association == typeof(IAssociation):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IClass).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IClass).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
                 case Type generalisation when generalisation == typeof(IGeneralisation):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IClass).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IClass).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
                 case Type extendsRelationship when extendsRelationship == typeof(IExtendsRelationship):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IUseCase).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IUseCase).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
                 case Type useCaseGeneralization when useCaseGeneralization == typeof(IUseCaseGeneralization):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IUseCase).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IUseCase).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
                 case Type usesRelationship when usesRelationship == typeof(IUsesRelationship):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IUseCase).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IUseCase).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
 
                 case Type actorGeneralization when actorGeneralization == typeof(IActorGeneralization):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(IActor).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IActor).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }
@@ -1626,15 +1626,15 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     {
                         // CommunicatesRelationship is the only built-in type whose two ends
                         // differ: an actor on one side and a use case on the other.
-                        var genericAiAssistantTypeInfoActor = Session.InitAiAssistantTypeInfo(typeof(IActor).FullName, typeof(IElement).FullName);
-                        var genericAiAssistantTypeInfoUseCase = Session.InitAiAssistantTypeInfo(typeof(IUseCase).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfoActor = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IActor).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfoUseCase = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(IUseCase).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfoActor, genericAiAssistantTypeInfoUseCase);
                         break;
                     }
 
                 case Type controlFlow when controlFlow == typeof(ControlFlow):
                     {
-                        var genericAiAssistantTypeInfo = Session.InitAiAssistantTypeInfo(typeof(Activity).FullName, typeof(IElement).FullName);
+                        var genericAiAssistantTypeInfo = AiAssistantTypeInfoService.InitAiAssistantTypeInfo(Session, typeof(Activity).FullName, typeof(IElement).FullName);
                         aiAssistantRelationshipTypeInfo = new AiAssistantRelationshipTypeInfo(supportedRelationshipType, relationshipStereoType, genericAiAssistantTypeInfo, genericAiAssistantTypeInfo);
                         break;
                     }

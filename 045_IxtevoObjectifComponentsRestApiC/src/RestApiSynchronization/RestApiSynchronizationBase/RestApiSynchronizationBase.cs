@@ -1254,7 +1254,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             {
                 // Mappings that only export are skipped here. Mappings marked in either direction
                 // or import-only are applied.
-                if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.RequirementToRestApi)
+                if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.OnlyToRestApi)
                 {
                     continue;
                 }
@@ -1477,7 +1477,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
 
             // Incoming HTML is turned into RTF with the default font of the requirement's context.
             // Non-string values fall through and are stored unchanged.
-            if (IsHtmlRtfConversionEnabled && propertyMapping.PropertyTypeKind == PropertyTypeKind.RTF)
+            if (IsHtmlRtfConversionEnabled && propertyMapping.PropertyTypeKind == PropertyTypeKind.XHtml)
             {
                 var text = fieldValue as string;
 
@@ -1519,7 +1519,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
 
             // Same HTML-to-RTF handling as for wrapper properties, here for user-defined RTF
             // properties.
-            if (IsHtmlRtfConversionEnabled && propertyMapping.PropertyTypeKind == PropertyTypeKind.RTF)
+            if (IsHtmlRtfConversionEnabled && propertyMapping.PropertyTypeKind == PropertyTypeKind.XHtml)
             {
                 var text = fieldValue as string;
 
@@ -1537,7 +1537,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
 
         private PropertyTypeKind GetPropertyTypeKindForUserDefinedPropertyResolver(PropertyTypeKind propertyTypeKind)
         {
-            if (propertyTypeKind == PropertyTypeKind.RTF)
+            if (propertyTypeKind == PropertyTypeKind.XHtml)
             {
                 return PropertyTypeKind.Text;
             }
@@ -1597,7 +1597,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             foreach (RestApiArtifactPropertyMappingConfiguration propertyMapping in mapping.PropertyMappings)
             {
                 // Import-only mappings are skipped when building the fields sent to the tracker.
-                if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.RestApiToRequirement)
+                if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.OnlyToObjectif)
                 {
                     continue;
                 }
@@ -1697,7 +1697,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
             }
 
             var propertyValue = _classPropertyResolver.GetPropertyValue(requirement, propertyName);
-            if (type == PropertyTypeKind.RTF)
+            if (type == PropertyTypeKind.XHtml)
             {
                 var text = propertyValue as string;
                 if (text != null)
@@ -1726,7 +1726,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
                 {
                     wasPropertyResolved = true;
                     var propertyValue = requirement.Instance.GetPropertyValueAsString(propertyMapping.MappedPropertyName, session.GetContext(requirement.Instance));
-                    if (type == PropertyTypeKind.RTF)
+                    if (type == PropertyTypeKind.XHtml)
                     {
                         return ConvertRtf(requirement, propertyMapping, propertyMapping.MappedPropertyName, propertyValue, synchronizationMessages);
                     }
@@ -1747,7 +1747,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
 
             var value = propertyResolver.GetPropertyValue(requirement, propertyMapping.MappedPropertyName, type);
 
-            if (type == PropertyTypeKind.RTF)
+            if (type == PropertyTypeKind.XHtml)
             {
                 var text = value as string;
                 if (text != null)

@@ -1,0 +1,38 @@
+namespace ComponentServices.Tests
+{
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices;
+    using Ixtevo.RiaFramework.RiaServices;
+
+    using Xunit;
+
+    /// <summary>
+    /// 363 CognitiveServicesServices. The similarity, quality assessment, intent recognition and
+    /// assistant operations read their settings and elements from the database and wait for it.
+    /// </summary>
+    public class CognitiveServicesServicesTests
+    {
+        [Fact]
+        public void TheSimilarityServiceTheSettingsDialogNamesIsFound()
+        {
+            IModelService service;
+
+            // 382's general settings dialog sends this id to create and fill the similarity database
+            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.SimilarityService", out service));
+            Assert.IsType<SimilarityService>(service);
+        }
+
+        [Fact]
+        public void TheQualityAssessmentServerIsAddressedOnlyWhenEnabledWithAddressAndPort()
+        {
+            var settings = new GeneralSettingsDialogData { IsQualityAssessmentFeatureEnabled = true, QualityAssessmentServerUrl = "http://localhost/", QualityAssessmentServerPort = "5000" };
+
+            Assert.True(SimilarityService.CheckServiceSettings(settings, out var url));
+            Assert.Equal("http://localhost:5000", url);
+
+            settings.QualityAssessmentServerPort = string.Empty;
+            Assert.False(SimilarityService.CheckServiceSettings(settings, out url));
+            Assert.Equal(string.Empty, url);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+namespace ComponentServices.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Net;
+    using System.Net.Http;
+    using System.Net.Sockets;
+
+    using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
+    using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
+    using Ixtevo.RiaFramework.RiaFilter;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    using Xunit;
+
+    /// <summary>
+    /// 045 RestApiServices, reached by the service and operation ids 291 and 107 send, with the
+    /// Jira, Azure DevOps and GitHub server on a port of this machine that nothing listens on.
+    /// Import, export and synchronization read the project and its rights from the database and
+    /// wait for it.
+    /// </summary>
+    public class RestApiServicesTests
+    {
+        private const string Services = "Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.";
+
+        private static ViewData Execute(string serviceId, string operationId, params ViewData[] inputs)
+        {
+            return ModelServiceFactory.ExecuteCommand(null, serviceId, operationId, null, inputs, new List<Filter>());
+        }
+
+        private static string UnreachableServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return "http://localhost:" + port;
+        }
+
+        [Fact]
+        public void LoadingProjectsFromAJiraThatCannotBeReachedFailsTheLogin()
+        {
+            var configuration = new RestApiConfigurationDialogData { Url = UnreachableServer(), Login = "user", Password = "secret", AuthorizationKind = RestApiAuthorizationKind.Basic };
+
+            var error = Assert.Throws<Exception>(() => Execute(Services + "JiraService", "LoadProjectsFromJira", configuration));
+            Assert.Equal("_MESSAGE_|RestApiConfigurationDialog_LoadProjects_InvalidLogin", error.Message);
+        }
+
+        [Fact]
+        public void SelectingAProjectOfAnAzureDevOpsThatCannotBeReachedFails()
+        {
+            var configuration = new AzureRestApiConfigurationDialogData { Url = UnreachableServer(), Password = "token" };
+
+            var error = Record.Exception(() => Execute(Services + "AzureDevOpsService", "QuerySelectAzureDevOpsProjectDialog", configuration));
+            // the request's own failure, not a message made up in its place
+            while (error != null && !(error is HttpRequestException || error is WebException || error is SocketException))
+            {
+                error = error.InnerException;
+            }
+            Assert.NotNull(error);
+        }
+
+        [Fact]
+        public void TestingAGitHubConfigurationThatCannotBeReachedReportsTheFailure()
+        {
+            var configuration = new GitConfigurationDialogData { Url = UnreachableServer(), Name = "owner/repository", Password = "token" };
+
+            var result = (GitConfigurationDialogData)Execute(Services + "GitHubService", "TestGitHubApiConfiguration", configuration);
+            Assert.False(result.ConfigurationTestSucceeded);
+            Assert.StartsWith("_MESSAGE_|GitConfigurationDialog_Test_Other_Failure", result.OperationStatus);
+        }
+    }
+}
