@@ -8,16 +8,61 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewDatas
     /// exchange of these dialogs between client and server.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ClientComponent/ProductlineClientViewDatas")]
-    public class WelcomeDialogViewData : ViewData { }
+    public class WelcomeDialogViewData : ViewData
+    {
+        [DataMember]
+        public bool OpenOnStartup { get; set; }
+
+        [DataMember]
+        public string StartupMediaUri { get; set; }
+
+        [DataMember]
+        public string ApplicationName { get; set; }
+    }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ClientComponent/ProductlineClientViewDatas")]
-    public class TrialRegistrationViewData : ViewData { }
+    public class TrialRegistrationViewData : ViewData
+    {
+        [DataMember]
+        public string Name { get; set; }
 
-    /// <summary>
-    /// No members are marked DataMember, so only base-type data is serialized.
-    /// </summary>
+        [DataMember]
+        public string Email { get; set; }
+
+        [DataMember]
+        public bool AcceptTermsAndConditions { get; set; }
+
+        [DataMember]
+        public bool SubscribeToNewsletter { get; set; }
+    }
+
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ClientComponent/ProductlineClientViewDatas")]
-    public class CustomerRegistrationViewData : ViewData { }
+    public class CustomerRegistrationViewData : ViewData
+    {
+        [DataMember]
+        public string Salutation { get; set; }
+
+        [DataMember]
+        public string LastName { get; set; }
+
+        [DataMember]
+        public string FirstName { get; set; }
+
+        [DataMember]
+        public string CompanyName { get; set; }
+
+        [DataMember]
+        public string CompanyPosition { get; set; }
+
+        [DataMember]
+        public string Email { get; set; }
+
+        [DataMember]
+        public bool SubscribeToNewsletter { get; set; }
+
+        [DataMember]
+        public bool AcceptTermsAndConditions { get; set; }
+    }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ClientComponent/ProductlineClientViewDatas")]
     public class RegistrationSelectionViewData : ViewData { }

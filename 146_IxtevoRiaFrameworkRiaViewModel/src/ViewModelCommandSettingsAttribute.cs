@@ -43,6 +43,17 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             SupportedExtendedViewModelCommandKindForRevision = supportedExtendedViewModelCommandKindForRevision;
         }
 
+        /// <summary>
+        /// Constructs an instance from the kinds that are not allowed: every other kind of allowed is supported.
+        /// </summary>
+        /// <param name="dontAllowTargeting">The kinds not allowed for commands on the view model itself.</param>
+        /// <param name="dontAllowDeviance">The kinds not allowed for commands with revision.</param>
+        /// <param name="allowed">The kinds the not allowed ones are taken from.</param>
+        public ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind dontAllowTargeting, SupportedExtendedViewModelCommandKind dontAllowDeviance, SupportedExtendedViewModelCommandKind allowed = RiaViewModel.SupportedExtendedViewModelCommandKind.All)
+            : this(allowed & ~dontAllowTargeting, allowed & ~dontAllowDeviance)
+        {
+        }
+
 
         /// <summary>
         /// Gets the type of the ViewModelCommand setting.

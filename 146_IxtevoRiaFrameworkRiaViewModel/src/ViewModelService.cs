@@ -362,7 +362,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.CheckConversationState(conversationData, out riaConversationException);
     }
 
-    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, int depth = 0, ConversationData conversationData = null)
+    public static ViewModelType QueryViewModel<ViewModelType>(this ViewModel contextViewModel, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -1557,13 +1557,20 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     /// <summary>
-    /// forceOpeningAssessmentOutput defaults to false.
+    /// forceOpeningAssessmentOutput defaults to false. With async the infos are handled on a
+    /// worker thread, the caller does not wait, and an error goes to the error provider.
     /// </summary>
-    public static void HandleQualityAssementInfos(IEnumerable<QualityAssessmentInfo> qualityAssessmentInfos, bool forceOpeningAssessmentOutput = false)
+    public static void HandleQualityAssementInfos(IEnumerable<QualityAssessmentInfo> qualityAssessmentInfos, bool forceOpeningAssessmentOutput = false, bool async = false)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
+      }
+      if (async)
+      {
+        var instance = Instance;
+        System.Threading.Tasks.Task.Run(() => { try { instance.HandleQualityAssementInfos(qualityAssessmentInfos, forceOpeningAssessmentOutput); } catch (Exception ex) { RiaViewModelService.AddErrorToErrorProvider(ex); } });
+        return;
       }
       Instance.HandleQualityAssementInfos(qualityAssessmentInfos, forceOpeningAssessmentOutput);
     }

@@ -126,8 +126,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             {
                 return false;
             }
-            return SourceValue.PropertyTypeKind == PropertyTypeKind.Rtf
-                && TargetValue.PropertyTypeKind == PropertyTypeKind.Rtf;
+            return SourceValue.PropertyTypeKind == PropertyTypeKind.RichText
+                && TargetValue.PropertyTypeKind == PropertyTypeKind.RichText;
         }
 
         public string LocalizationKey

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
             // NotMultiVariant is the starting kind, so UpdateHasMultiVariantsInHierarchyFlag does
             // nothing unless view data sets another kind.
-            MultiVariantKind = MultiVariantKind.NotMultiVariant;
+            MultiVariantKind = MultiVariantKind.None;
 
             // IsElementDisabled and IsVisible are computed and have no setters. This handler
             // re-raises them whenever one of their inputs changes. If a new input is added to
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                 // Apart from the cases above, only internal delete conflicts can be disabled. That
                 // happens when the subtree or the version is not selected, or when any depending
                 // subtree-disable conflict is recorded.
-                return ConflictKind == ConflictKind.INTERNAL_DELETE && (SelectionState == SelectionState.SUBTREE_NOT_SELECTED 
+                return ConflictKind == ConflictKind.DeletedInSource && (SelectionState == SelectionState.SUBTREE_NOT_SELECTED 
                                                                        || SelectionState == SelectionState.VERSION_NOT_SELECTED
                                                                        || DependingSubtreeDisableConflicts.Count > 0);
             }
@@ -1416,16 +1416,16 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
             switch (ConflictKind)
             {
-                case ConflictKind.INTERNAL_DELETE:
+                case ConflictKind.DeletedInSource:
                     conflictBrowser.DeleteConflictEntityViewModels.Add(this);
                     break;
                 // Added and changed elements, but not deleted ones, may be offered as referenced
                 // entities.
-                case ConflictKind.ADD:
+                case ConflictKind.DeletedInTarget:
                     conflictBrowser.AddedConflictEntityViewModels.Add(this);
                     conflictBrowser.AvailableReferencedConflictEntityViewModels.Add(this);
                     break;
-                case ConflictKind.CHANGE:
+                case ConflictKind.Attribute:
                     conflictBrowser.ChangedConflictEntityViewModels.Add(this);
                     conflictBrowser.AvailableReferencedConflictEntityViewModels.Add(this);
                     break;
@@ -1440,11 +1440,11 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
         {
             switch (MultiVariantKind)
             {
-                case MultiVariantKind.DirectMultiVariant:
+                case MultiVariantKind.VariantSingleFiltered:
                     SetParentContainsManyToOne(ParentViewModel);
                     break;
 
-                case MultiVariantKind.MultiVariantInHierarchy:
+                case MultiVariantKind.ManyToOne:
                     SetParentContainsManyToOne(ParentViewModel);
                     break;
             }

@@ -137,13 +137,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             var markForImport = true;
             switch (context.ConflictKind)
             {
-                case ConflictKind.Delete:
-                case ConflictKind.Equal:
+                case ConflictKind.DeletedInSource:
+                case ConflictKind.ChildChanged:
                     return;
-                case ConflictKind.New:
+                case ConflictKind.DeletedInTarget:
                     markForImport = context.IsMarkedForImport ?? false;
                     break;
-                case ConflictKind.NameConflict:
+                case ConflictKind.Attribute:
                     markForImport = context.IsMarkedForImport != false;
                     break;
             }
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             // The result holds the toggled value for a delete conflict: it is true only when the
             // entity is currently unmarked, so a partial (null) state toggles to false.
             var forImport = context.IsMarkedForImport == false;
-            if (context.ConflictKind == ConflictKind.Delete)
+            if (context.ConflictKind == ConflictKind.DeletedInSource)
             {
                 context.SetIsMarkedForImportDeleteConflictEntity(forImport, true);
             }
@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             bool? markForImport,
             bool withParent)
         {
-            if (context.ConflictKind != ConflictKind.Delete)
+            if (context.ConflictKind != ConflictKind.DeletedInSource)
             {
                 return;
             }
@@ -380,16 +380,16 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             bool currentConflictMarkedForImport = true;
             switch (referencingEntity.ConflictKind)
             {
-                case ConflictKind.Delete:
-                case ConflictKind.Equal:
+                case ConflictKind.DeletedInSource:
+                case ConflictKind.ChildChanged:
                     // Delete and Equal entities do not pass a change on to the entities they
                     // reference, even when their own mark just changed.
                     checkReferencingEntityChildren = false;
                     break;
-                case ConflictKind.New:
+                case ConflictKind.DeletedInTarget:
                     currentConflictMarkedForImport = referencingEntity.IsMarkedForImport ?? false;
                     break;
-                case ConflictKind.NameConflict:
+                case ConflictKind.Attribute:
                     currentConflictMarkedForImport = referencingEntity.IsMarkedForImport != false;
                     break;
             }
@@ -537,8 +537,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                 var processChildren = true;
                 if (context.HasMultiVariantsInHierarchy)
                 {
-                    if (subConflictEntity.MultiVariantKind == MultiVariantKind.VariantRoot ||
-                        subConflictEntity.MultiVariantKind == MultiVariantKind.ObjectRoot)
+                    if (subConflictEntity.MultiVariantKind == MultiVariantKind.VariantSingleFiltered ||
+                        subConflictEntity.MultiVariantKind == MultiVariantKind.ManyToOne)
                     {
                         // Sub-entities that share an Identifier are variants of one object. Only
                         // the first is processed normally; the later ones are disabled when the
@@ -554,7 +554,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                     }
                 }
 
-                if (subConflictEntity.ConflictKind == ConflictKind.Delete)
+                if (subConflictEntity.ConflictKind == ConflictKind.DeletedInSource)
                 {
                     subConflictEntity.SetIsMarkedForImportDeleteConflictEntity(markForImport, false);
                     continue;
@@ -619,8 +619,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
             // Selecting a variant root disables its sibling variants, which are siblings with the
             // same Identifier but a different XmiId. Fully unmarking it re-enables them.
-            if (context.MultiVariantKind == MultiVariantKind.VariantRoot ||
-                context.MultiVariantKind == MultiVariantKind.ObjectRoot)
+            if (context.MultiVariantKind == MultiVariantKind.VariantSingleFiltered ||
+                context.MultiVariantKind == MultiVariantKind.ManyToOne)
             {
                 var siblings = parent.SubConflictEntities.Where(c =>
                         c.Identifier != null && c.Identifier.Equals(context.Identifier) && c.XmiId != context.XmiId)

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ixtevo.RiaFramework.RiaViewModel;
-using ObjectifReplication.EntityEnums;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {

@@ -3,7 +3,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
-using ObjectifReplication.EntityEnums;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 {

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 		/// Static flags are shared by every export tree in the process, not kept per instance.
 		/// </summary>
 		private static bool _updateOnSynchronized;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AlphabeticalStructureNodesFirst;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
 		/// <summary>
 		/// Guards against re-entry: setting the tick state of a child or parent raises the same

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
         }
 
         TreeViewSortCriteria _subElementsSortCriteria =
-            TreeViewSortCriteria.NameAscending;
+            TreeViewSortCriteria.Name;
 
         #endregion
 

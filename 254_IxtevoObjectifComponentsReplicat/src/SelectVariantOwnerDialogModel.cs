@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
       /// Owner tree sorts alphabetically with nodes first; the export tree uses the structure-node
       /// variant instead.
       /// </summary>
-      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.AlphabeticalNodesFirst;
+      private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
       private ObservableCompositeList _subElements;
 
       /// <summary>

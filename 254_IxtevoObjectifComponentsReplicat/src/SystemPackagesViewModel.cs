@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
     {
         private readonly ViewModelCollection<ViewModel> _rootPackages = new ViewModelCollection<ViewModel>();
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.QualifierAndName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Stereotype;
 
         public SystemPackagesViewModel()
             : base()

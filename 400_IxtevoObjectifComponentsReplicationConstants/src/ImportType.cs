@@ -14,6 +14,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationConstants
         ProjectFromTemplate,
         OrganizationFromTemplate,
         ProjectToCompare,
-        MergeFromTemplateToContextOrganization
+        MergeFromTemplateToContextOrganization,
+        ContextResolutionNoUserInput,
+        ContextResolutionImportSelectionUserInputRequired,
+        InteractiveResolve
     }
 }

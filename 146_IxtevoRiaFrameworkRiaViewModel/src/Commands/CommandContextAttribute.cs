@@ -21,6 +21,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
             ContextTypeId = contextTypeId;
         }
 
+        public CommandContextAttribute(Type contextType) : this(contextType?.FullName) { }
+
         /// <summary>
         /// The cache is keyed by full type name, so two types with the same full name from
         /// different assemblies share one entry.

@@ -23,6 +23,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 			EntityTypeFullName = entityTypeFullName;
 		}
 
+		public GenericeCommandForEntityTypeAttribute(Type entityType) : this(entityType?.FullName) { }
+
 		public GenericeCommandForEntityTypeAttribute(string entityTypeFullName, string stereoTypeName) : this(entityTypeFullName)
 		{
 			// The stereotype name is not checked and may be null.

@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             }
 
             var result = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel,
-                viewModelsToRefresh, conversation: null) as ElementGroupDialogModel;
+                viewModelsToRefresh, conversationData: null) as ElementGroupDialogModel;
 
             // The returned dialog is re-linked to the same parent so the next save inserts into
             // the same place.

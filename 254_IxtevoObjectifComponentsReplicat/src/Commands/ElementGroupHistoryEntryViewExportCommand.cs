@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         /// <summary>
         /// Necessary <see cref="ExportImportRights"/> to execute command when exporting to SysMLi.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportFile;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         public override void Execute(ElementGroupHistoryEntryViewModel contextViewModel, object contextView)
         {

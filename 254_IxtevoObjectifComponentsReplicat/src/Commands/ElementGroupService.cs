@@ -224,8 +224,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
                 foreach (ViewModel item in itemsToAdd)
                 {
-                    // Each new item is created with undo tracking, so the additions can be undone.
-                    var groupItem = targetElementGroup.CreateItemInGroupItems(includeInUndo: true);
+                    // Each new item is created locally in the dialog, as the dialog's own add command does.
+                    var groupItem = targetElementGroup.CreateItemInGroupItems(localInitialization: true);
 
                     groupItem.Name = item.GetType().GetProperty("Name").GetValue(item, null).ToString();
                     groupItem.StereoTypeName = item.GetType().GetProperty("StereoTypeName").GetValue(item, null).ToString();

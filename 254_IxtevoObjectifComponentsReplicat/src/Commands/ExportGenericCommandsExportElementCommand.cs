@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         {
             // This view model supplies the element name for the default file name. It is removed
             // from the factory at the end, whether or not the dialog was confirmed.
-            ExportElementViewModel exportElementViewModel = (ExportElementViewModel) ViewModelService.QueryViewModel(DevianceContextEntityId, 1, null);
+            ExportElementViewModel exportElementViewModel = (ExportElementViewModel) ViewModelService.QueryViewModel(typeof(ExportElementViewModel), DevianceContextEntityId, 1, null);
             // Hyphens instead of colons keep the timestamp usable in a file name, giving e.g.
             // "Name (yyyy-MM-dd HH-mm-ss)".
             string format = string.Format("{0:yyyy-MM-dd HH-mm-ss}", DateTime.Now);

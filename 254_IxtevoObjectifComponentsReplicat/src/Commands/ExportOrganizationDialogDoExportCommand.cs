@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                 // FilePath. That file is streamed to the path the user chose and then deleted.
                 ExportOrganizationDialogModel exportOrganizationDialogModel = (ExportOrganizationDialogModel)ViewModelService.ExecuteOperation(
                                     ModelServiceId, OperationId, dialogModel, dialogModel, new List<ViewModel>(),
-                                    conversation: conversation);
+                                    conversationData: conversation);
 
                 // FileMode.Create overwrites any existing file at the chosen path.
                 using (var fileStream = new FileStream(dialogModel.FilePath, FileMode.Create, FileAccess.Write))
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
                 // The temporary file is deleted only after the stream succeeds; if the copy fails,
                 // this call is skipped and the conversation is rolled back.
-                ViewModelService.ExecuteOperation(ModelServiceId,"DeleteTempExportFile", exportOrganizationDialogModel, exportOrganizationDialogModel, new List<ViewModel>(), conversation: conversation);
+                ViewModelService.ExecuteOperation(ModelServiceId,"DeleteTempExportFile", exportOrganizationDialogModel, exportOrganizationDialogModel, new List<ViewModel>(), conversationData: conversation);
 
                 ViewModelService.CommitConversation(conversation);
                 dialogModel.OperationSucceeded = true;

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
         public override void Execute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, object contextView)
         {
-            ExportPackagesDialogModel dialog = (ExportPackagesDialogModel)ViewModelService.QueryViewModel(contextViewModel.EntityId, 1);
+            ExportPackagesDialogModel dialog = (ExportPackagesDialogModel)ViewModelService.QueryViewModel(typeof(ExportPackagesDialogModel), contextViewModel.EntityId, 1);
             // Clears every selection in the dialog tree before showing it, so the dialog always
             // opens with nothing selected.
             DeselectAllChildren(dialog);

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
         public override void Execute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, object contextView)
         {
-            ImportProjectDialogModel dialog = (ImportProjectDialogModel)ViewModelService.QueryViewModel(contextViewModel.EntityId, 0);
+            ImportProjectDialogModel dialog = (ImportProjectDialogModel)ViewModelService.QueryViewModel(typeof(ImportProjectDialogModel), contextViewModel.EntityId, 0);
             ViewModelService.ViewService.ShowDialog(dialog, contextView);
         }
 

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                     projectToCompare,
                     sourceViewModel
                 },
-                new List<Filter>(), new List<ViewModel>(), conversation: conversation);
+                new List<Filter>(), new List<ViewModel>(), conversationData: conversation);
             }
             catch (Exception exception)
             {
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             ViewModelService.ExecuteOperation(ModelServiceId, UpdateProjectFromTemplateXmiStreamOperationId,
                 conflictBrowser, conflictBrowser,
                 new List<ViewModel>(),
-                conversation: conversation);
+                conversationData: conversation);
         }
 
         /// <summary>

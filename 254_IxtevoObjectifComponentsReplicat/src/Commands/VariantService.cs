@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         }
         OutputProvider.Instance.AddToLastMessage(MessageType.Error, LocalizationService.Localize("OutputProvider_Failed"));
         // Only the exception message is recorded; the stack trace is not kept.
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {
@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
           ViewModelService.RollbackConversation(conversation);
         }
         OutputProvider.Instance.AddToLastMessage(MessageType.Error, LocalizationService.Localize("OutputProvider_Failed"));
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {
@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
           ViewModelService.RollbackConversation(conversation);
         }
         OutputProvider.Instance.AddToLastMessage(MessageType.Error, LocalizationService.Localize("OutputProvider_Failed"));
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {
@@ -467,7 +467,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
           ViewModelService.RollbackConversation(conversation);
         }
         OutputProvider.Instance.AddToLastMessage(MessageType.Error, LocalizationService.Localize("OutputProvider_Failed"));
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {
@@ -540,7 +540,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
           ViewModelService.RollbackConversation(conversation);
         }
         OutputProvider.Instance.AddToLastMessage(MessageType.Error, LocalizationService.Localize("OutputProvider_Failed"));
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {
@@ -587,7 +587,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         // A null result means no template is linked to the project.
         if (revisionsBrowserModel == null)
         {
-          ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_ | BackstageComponent_Exceptions_TemplateNotFound"));
+          ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_ | BackstageComponent_Exceptions_TemplateNotFound", string.Empty));
           return;
         }
 
@@ -656,7 +656,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
           ViewModelService.RollbackConversation(conversation);
         }
         OutputProvider.Instance.AddToLastMessage(MessageType.Error, LocalizationService.Localize("OutputProvider_Failed"));
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {
@@ -769,7 +769,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
           ViewModelService.RollbackConversation(conversation);
         }
         OutputProvider.Instance.AddToLastMessage(LocalizationService.Localize("OutputProvider_Failed"));
-        ErrorProvider.Instance.AddError(new GeneralError(ex.Message));
+        ErrorProvider.Instance.AddError(new GeneralError(ex.Message, string.Empty));
       }
       finally
       {

@@ -14,18 +14,18 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
          // rather than throwing.
          switch (importType)
          {
-            case ImportType.Original:
-               return nameof(ImportType.Original);
-            case ImportType.Variant:
-               return nameof(ImportType.Variant);
-            case ImportType.Template:
-               return nameof(ImportType.Template);
-            case ImportType.OrganizationTemplate:
-               return nameof(ImportType.OrganizationTemplate);
-            case ImportType.Revision:
-               return nameof(ImportType.Revision);
-            case ImportType.RevisionEntity:
-               return nameof(ImportType.RevisionEntity);
+            case ImportType.OriginalFromVariant:
+               return nameof(ImportType.OriginalFromVariant);
+            case ImportType.VariantFromOriginal:
+               return nameof(ImportType.VariantFromOriginal);
+            case ImportType.ProjectFromTemplate:
+               return nameof(ImportType.ProjectFromTemplate);
+            case ImportType.OrganizationFromTemplate:
+               return nameof(ImportType.OrganizationFromTemplate);
+            case ImportType.ConflictOnRevisions:
+               return nameof(ImportType.ConflictOnRevisions);
+            case ImportType.ConflictOnRevisionWithCurrentVersion:
+               return nameof(ImportType.ConflictOnRevisionWithCurrentVersion);
             default:
                return String.Empty;
          }

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             conflictEntityViewModel.ExistingOrCalculatedAccessKind = conflictEntitiyModel.ExistingOrCalculatedAccessKind;
             // Default mode queries the replication service; every other mode goes to the ReqIf
             // service.
-            string modelServiceId = (conflictBrowserViewModel.Mode == ConflictBrowserMode.Default)
+            string modelServiceId = (conflictBrowserViewModel.Mode == ConflictBrowserMode.XMI)
                 ? REPLICATION_SERVICE_OPERATION_ID
                 : REQIF_SERVICE_OPERATION_ID;
             // The operation name comes from IsXmiMerge, while IsXmiMergeMode further down comes
