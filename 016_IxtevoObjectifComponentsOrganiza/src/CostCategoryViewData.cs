@@ -3,11 +3,13 @@ using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBrowserViewDatas
 {
-    /// <summary>
-    /// Adds no members beyond ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class CostCategoryViewData : ViewData
     {
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
     }
 }

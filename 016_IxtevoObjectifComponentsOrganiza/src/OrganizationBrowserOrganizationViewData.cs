@@ -6,6 +6,18 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class OrganizationBrowserOrganizationViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
         /// <summary>
         /// Recursive: an organization holds its child organizations, so the tree can be any depth.
         /// </summary>

@@ -9,6 +9,18 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class OrganizationBrowserProjectViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
         /// <summary>
         /// Lazy, and each value stream points back to a project, so the cycle is cut by deferred
         /// loading.

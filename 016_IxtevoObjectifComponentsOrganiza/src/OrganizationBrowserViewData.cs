@@ -11,6 +11,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class OrganizationBrowserViewData : ViewData
     {
         [DataMember]
+        public EntityId EntityIdToPreload { get; set; }
+
+        [DataMember]
         public ViewDataCollection<OrganizationBrowserOrganizationViewData> ChildOrganizations { get; set; }
 
         [DataMember]

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -9,6 +10,13 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class ProjectBudgetViewData : ViewData
     {
+        [DataMember]
+        public double Budget { get; set; }
 
+        [DataMember]
+        public DateTime? ValidFrom { get; set; }
+
+        [DataMember]
+        public DateTime? ValidTo { get; set; }
     }
 }

@@ -9,6 +9,13 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class ProjectReferenceViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
 
+        [DataMember]
+        public EntityId ServerElementId { get; set; }
+
+        [DataMember]
+        public string ServerElementName { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -9,6 +10,16 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class RemoteProjectViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
 
+        [DataMember]
+        public Guid RemoteProjectUuid { get; set; }
+
+        [DataMember]
+        public EntityId ServiceAuthenticationId { get; set; }
+
+        [DataMember]
+        public string ServiceAuthenticationName { get; set; }
     }
 }

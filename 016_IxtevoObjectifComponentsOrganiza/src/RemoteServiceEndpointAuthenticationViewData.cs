@@ -9,6 +9,19 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class RemoteServiceEndpointAuthenticationViewData : ViewData
     {
+        [DataMember]
+        public bool IsSelected { get; set; }
 
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string ServiceEndpointUrl { get; set; }
+
+        [DataMember]
+        public string ServiceUrl { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
     }
 }

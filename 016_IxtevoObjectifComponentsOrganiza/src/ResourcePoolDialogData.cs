@@ -11,6 +11,15 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class ResourcePoolDialogData : ViewData
     {
         [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string ParentOrganizationCurrencyUnit { get; set; }
+
+        [DataMember]
+        public EntityId ParentOrganizationId { get; set; }
+
+        [DataMember]
         public ViewDataCollection<ResourcePoolDialogResourcePoolUserViewData> ResourcePoolUsers { get; set; }
 
         /// <summary>
@@ -24,6 +33,24 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class ResourcePoolDialogResourcePoolUserViewData : ViewData
     {
+        [DataMember]
+        public long RelativeAvailability { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
+        public string UserFullName { get; set; }
+
+        [DataMember]
+        public EntityId UserId { get; set; }
+
+        [DataMember]
+        public bool UserIsAdministrator { get; set; }
+
         [DataMember]
         public EntityId DatabaseUserId { get; set; }
     }

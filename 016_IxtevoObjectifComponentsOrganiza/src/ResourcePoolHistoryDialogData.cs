@@ -11,6 +11,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class ResourcePoolHistoryDialogData : ViewData
     {
         [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
         public ViewDataCollection<ResourcePoolHistoryEntryViewData> HistoryEntries { get; set; }
     }
 

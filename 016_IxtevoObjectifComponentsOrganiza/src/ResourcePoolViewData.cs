@@ -10,18 +10,40 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class ResourcePoolViewData : ViewData
     {
         [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
         public LazyViewDataCollection<ResourcePoolUserViewData> ResourcePoolUsers { get; set; }
 
         [DataMember]
         public LazyViewDataCollection<ResourceRequestViewData> ResourceRequests { get; set; }
     }
 
-    /// <summary>
-    /// Adds no members beyond ViewData.
-    /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class ResourcePoolUserViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
 
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
+        public EntityId UserId { get; set; }
     }
 }

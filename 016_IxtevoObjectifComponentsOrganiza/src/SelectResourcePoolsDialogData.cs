@@ -10,6 +10,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class SelectResourcePoolsDialogData : ViewData
     {
         [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
         public ViewDataCollection<SelectResourcePoolsDialogOrganizationViewData> ChildOrganizations { get; set; }
         
         [DataMember]
@@ -24,6 +27,18 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class SelectResourcePoolsDialogOrganizationViewData : ViewData
     {
         [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
         public ViewDataCollection<SelectResourcePoolsDialogOrganizationViewData> ChildOrganizations { get; set; }
 
         [DataMember]
@@ -31,11 +46,21 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     }
 
     /// <summary>
-    /// Leaf of the picker tree with no members of its own.
+    /// Leaf of the picker tree.
     /// </summary>
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class SelectResourcePoolsDialogResourcePoolViewData : ViewData
     {
+        [DataMember]
+        public string Name { get; set; }
 
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
     }
 }

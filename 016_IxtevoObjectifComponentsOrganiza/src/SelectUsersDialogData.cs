@@ -10,12 +10,27 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class SelectUsersDialogData : ViewData
     {
         [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
         public ViewDataCollection<UserViewData> Users { get; set; }
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/OrganizationBrowserComponent/OrganizationBrowserViewDatas")]
     public class UserViewData : ViewData
     {
+        [DataMember]
+        public string DatabaseUserLogin { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public EntityId ParentOrganizationId { get; set; }
+
+        [DataMember]
+        public string ParentOrganizationName { get; set; }
+
         [DataMember]
         public EntityId DatabaseUserId { get; set; }
     }

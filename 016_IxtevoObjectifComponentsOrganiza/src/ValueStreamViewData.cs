@@ -10,6 +10,21 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     public class ValueStreamViewData : ViewData
     {
         [DataMember]
+        public string Identifier { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string StereoTypeHierarchy { get; set; }
+
+        [DataMember]
+        public EntityId StereoTypeId { get; set; }
+
+        [DataMember]
+        public string StereoTypeName { get; set; }
+
+        [DataMember]
         public OrganizationBrowserProjectViewData ValueStreamProject { get; set; }
     }
 }

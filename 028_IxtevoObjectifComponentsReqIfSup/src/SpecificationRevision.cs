@@ -55,6 +55,20 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
 
     }
 
+    /// <summary>
+    /// The description as the specification kept it at this revision (RTF); "" when it had none.
+    /// </summary>
+    [DomainElementProperty]
+    [LargeTextFormat("RTF")]
+    public string Description
+    {
+      get
+      {
+        var prop = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+        return prop != null && prop.ValueAsRtf != null ? prop.ValueAsRtf : "";
+      }
+    }
+
 
     /// <summary>
     /// Both arguments are required so every property after construction can use the session and

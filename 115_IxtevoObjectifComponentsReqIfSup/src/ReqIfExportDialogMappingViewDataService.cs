@@ -17,11 +17,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
     public class ReqIfExportDialogMappingViewDataService : EntityViewDataServiceBase<ReqIfExportDialogMappingViewData, object>
     {
         /// <summary>
-        /// Only read access to the export configuration is demanded; the check runs before any view
-        /// data is filled.
+        /// The ReqIF export right is demanded, as by the export's other dialogs; the check runs
+        /// before any view data is filled.
         /// </summary>
         private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_EXPORT =
-            ExportImportRights.ReqIFExportConfigurationRead;
+            ExportImportRights.ReqIfExport;
 
         /// <summary>
         /// Copies the required data from the underlying model entities and their view data.

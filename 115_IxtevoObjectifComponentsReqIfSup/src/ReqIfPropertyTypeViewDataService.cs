@@ -78,29 +78,29 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
         private Int64 GetPropertyType(IPropertyType propertyType)
         {
             switch (propertyType.Type) {
-                case PropertyTypeType.LongText:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                     // Long text yields 5 only in HTML format; every other format gives 6.
                     if(propertyType.LargeTextFormat == LargeTextFormat.Html) {
                         return 5L;
                     }
                     return 6L;
-                case PropertyTypeType.Text:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     return 0L;
-                case PropertyTypeType.Enumeration:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     return 2L;
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return 8L;
                 case PropertyTypeType.Version:
                     return 8L;
                 case PropertyTypeType.Any:
                     return 3L;
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     return 1L;
-                case PropertyTypeType.Real:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return 9L;
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return 5L;
-                case PropertyTypeType.User:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     return 10L;
             }
             return 0L;

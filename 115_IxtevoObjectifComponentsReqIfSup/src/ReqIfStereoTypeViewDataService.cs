@@ -105,8 +105,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 Boolean filterUnsupportedTypes = cur.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY
                     || cur.Type == PropertyTypeType.PTT_STRINGPROPERTY
                     || cur.Type == PropertyTypeType.PTT_ENUMPROPERTY
-                    || cur.Type == PropertyTypeType.PTT_NUMERICPROPERTY
-                    || cur.Type == PropertyTypeType.PTT_STRINGPROPERTY
+                    || cur.Type == PropertyTypeType.Version
+                    || cur.Type == PropertyTypeType.Any
                     || cur.Type == PropertyTypeType.PTT_NUMERICPROPERTY
                     || cur.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
                     || cur.Type == PropertyTypeType.PTT_DATEPROPERTY

@@ -9,7 +9,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 
-using IEntity = Ixtevo.RiaFramework.RiaServices.IEntity;
 
 #endregion
 

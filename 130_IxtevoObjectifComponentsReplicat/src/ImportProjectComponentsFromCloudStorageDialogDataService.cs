@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 {
 	public class ImportProjectComponentsFromCloudStorageDialogDataService : EntityViewDataServiceBase<ImportProjectComponentsFromCloudStorageDialogData, Project>
 	{
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_PROCESS_COMPONENTS = ExportImportRights.Import_Project_Components;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_PROCESS_COMPONENTS = ExportImportRights.ImportProcessComponentsFromCatalog;
 
 		/// <summary>
 		/// Rights are checked before any data is read, so a caller without the project-component

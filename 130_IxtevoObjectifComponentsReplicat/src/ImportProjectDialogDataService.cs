@@ -5,6 +5,7 @@ using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
 using SystemPackagesViewData = Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas.SystemPackagesViewData;
-using IEntity = Ixtevo.RiaFramework.RiaServices.IEntity;
 using IElement = Ixtevo.Objectif.Components.EntityComponent.Entities.IElement;
 using IDomainEntityWrapper = Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper;
 using Organization = Ixtevo.Objectif.Components.EntityComponent.Entities.Organization;

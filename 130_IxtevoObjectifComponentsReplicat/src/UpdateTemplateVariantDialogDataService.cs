@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 		{
 			if (projectTemplate.StereoType == null)
 			{
-				return ProjectStereoType.PROJECT;
+				return ProjectStereoType.Project;
 			}
 
 			string stereoTypeHierarchy = projectTemplate.StereoType.GetStereoTypeHierarchy(session);
@@ -79,15 +79,15 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 				string[] stereoTypeStringArray = stereoTypeHierarchy.Split('|');
 				if (stereoTypeStringArray.Contains("Program"))
 				{
-					return ProjectStereoType.PROGRAM;
+					return ProjectStereoType.Program;
 				}
 
 				if (stereoTypeStringArray.Contains("Portfolio"))
 				{
-					return ProjectStereoType.PORTFOLIO;
+					return ProjectStereoType.Portfolio;
 				}
 			}
-			return ProjectStereoType.PROJECT;
+			return ProjectStereoType.Project;
 		}
 
 		/// <summary>
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 				sb.AppendLine("SELECT pr.[ID]");
 				sb.AppendLine("FROM [PROJECT] pr");
 				sb.AppendLine("INNER JOIN [IElement] pre ON pre.[IElementID] = pr.[ID]");
-				sb.AppendLine($"WHERE pr.[PROJECTKIND] <> {(int)ProjectKind.TEMPLATE}");
+				sb.AppendLine($"WHERE pr.[PROJECTKIND] <> {(int)ProjectKind.TemplateProject}");
 				sb.AppendLine("  AND pre.[Ouid] = :templateUuid");
 			}
 			else
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 					sb.AppendLine("SELECT pr.[ID]");
 					sb.AppendLine("FROM [PROJECT] pr");
 					sb.AppendLine("INNER JOIN [IElement] pre ON pre.[IElementID] = pr.[ID]");
-					sb.AppendLine($"WHERE pr.[PROJECTKIND] <> {(int)ProjectKind.TEMPLATE}");
+					sb.AppendLine($"WHERE pr.[PROJECTKIND] <> {(int)ProjectKind.TemplateProject}");
 					sb.AppendLine("  AND pre.[HierarchicalOwnerId] LIKE :hierarchicalOwnerIdPattern");
 					sb.AppendLine("  AND pre.[Ouid] = :templateUuid");
 					// Prefix match on the hierarchical owner id covers every element below the

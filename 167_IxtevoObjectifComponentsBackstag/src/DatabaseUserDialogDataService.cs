@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
       resultViewData.CountOfLocalNamedUserLicensesOnServer = RiaService.CountOfLocalNamedUserLicenses;
 			// This must come before PasswordHistories is turned into view data at the end, because
 			// this call supplies the list. It also runs when sourceEntity is null.
-			PasswordSettingsService.InitPasswordSettingsViewWithPasswordHistoryView(resultViewData, session, sourceEntity, ref PasswordHistories);
+			PasswordSettingsService.InitPasswordSettingsViewWithPasswordHistoryView(resultViewData, session, sourceEntity, out PasswordHistories);
 
 
       if (sourceEntity != null)

@@ -4,6 +4,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Settings;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Constants;
+using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
@@ -138,7 +139,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 }).ToList()
             };
 
-            return list.ToXml();
+            return FunctionalScopeCommandConfigurationList.ToXml(list);
         }
 
         private string GetOriginalStereoTypeHierarchy(RiaSession session, FunctionalScopeConfigurationCommandViewData cmdConfig, EntityId currentStereoTypeId)

@@ -6,7 +6,6 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using NHibernate;
 using NHibernate.Criterion;
-using RiaFramework.Objectif.WebApplication.Models.ODataMetaData;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,7 @@
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.RiaFramework.RiaFilter;
+using RiaFilter = Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;

@@ -119,11 +119,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
                 switch (curPropertyTypeRevision.Type)
                 {
-                    case PropertyTypeType.String:
+                    case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                         {
                             // Only plain-format large text is offered; every other text format is
                             // left out of the result.
-                            if (curPropertyTypeRevision.LargeTextFormat != LargeTextFormat.Plain)
+                            if (curPropertyTypeRevision.LargeTextFormat != LargeTextFormat.PlainText)
                             {
                                 continue;
                             }
@@ -132,36 +132,36 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                             configurationProperties.Add(configurationProperty);
                             continue;
                         }
-                    case PropertyTypeType.ShortString:
+                    case PropertyTypeType.PTT_STRINGPROPERTY:
                         configurationProperty.ProcessStringProperty(projectRevision.GetPropertyValueAsString(templateConfigurationPropertyInfo.PropertyName, projectRevision), templateConfigurationPropertyInfo.Default);
                         configurationProperties.Add(configurationProperty);
                         continue;
-                    case PropertyTypeType.Link:
+                    case PropertyTypeType.PTT_LINKPROPERTY:
                         configurationProperty.ProcessLinkProperty(projectRevision.GetPropertyValueAsString(templateConfigurationPropertyInfo.PropertyName, projectRevision), templateConfigurationPropertyInfo.Default);
                         configurationProperties.Add(configurationProperty);
                         continue;
-                    case PropertyTypeType.Boolean:
+                    case PropertyTypeType.PTT_BOOLEANPROPERTY:
                         configurationProperty.ProcessBoolProperty(projectRevision.GetPropertyValueAsBool(templateConfigurationPropertyInfo.PropertyName, projectRevision), templateConfigurationPropertyInfo.Default);
                         configurationProperties.Add(configurationProperty);
                         continue;
-                    case PropertyTypeType.Long:
+                    case PropertyTypeType.PTT_NUMERICPROPERTY:
                         configurationProperty.ProcessLongProperty(projectRevision.GetPropertyValueAsLong(templateConfigurationPropertyInfo.PropertyName, projectRevision), templateConfigurationPropertyInfo.Default);
                         configurationProperties.Add(configurationProperty);
                         continue;
-                    case PropertyTypeType.Double:
+                    case PropertyTypeType.PTT_DOUBLEPROPERTY:
                         configurationProperty.ProcessDoubleProperty(projectRevision.GetPropertyValueAsDouble(templateConfigurationPropertyInfo.PropertyName, projectRevision), templateConfigurationPropertyInfo.Default);
                         configurationProperties.Add(configurationProperty);
                         continue;
-                    case PropertyTypeType.Date:
+                    case PropertyTypeType.PTT_DATEPROPERTY:
                     // Date and DateTime share one path; the flag tells the property whether a time
                     // part is kept.
-                    case PropertyTypeType.DateTime:
-                        configurationProperty.ProcessDateTimeProperty(projectRevision.GetPropertyValueAsDateTime(templateConfigurationPropertyInfo.PropertyName, projectRevision), curPropertyTypeRevision.Type == PropertyTypeType.DateTime, templateConfigurationPropertyInfo.Default);
+                    case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                        configurationProperty.ProcessDateTimeProperty(projectRevision.GetPropertyValueAsDateTime(templateConfigurationPropertyInfo.PropertyName, projectRevision), curPropertyTypeRevision.Type == PropertyTypeType.PTT_DATETIMEPROPERTY, templateConfigurationPropertyInfo.Default);
                         configurationProperties.Add(configurationProperty);
                         continue;
                     // Enum leaves the switch so the allowed value names can be read below; unknown
                     // types are skipped by the default branch.
-                    case PropertyTypeType.Enum:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         break;
                     default:
                         continue;

@@ -243,9 +243,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
       switch (propertyType.Type)
       {
-        case PropertyTypeType.String :
+        case PropertyTypeType.PTT_LARGESTRINGPROPERTY :
           // Only plain large text is supported; other large text formats are rejected.
-          if (propertyType.LargeTextFormat == LargeTextFormat.Plain)
+          if (propertyType.LargeTextFormat == LargeTextFormat.PlainText)
           {
             configurationProperty.ProcessLargeStringProperty(contextProject.GetPropertyValueAsString(templateConfigurationProperty.PropertyName, contextProject),
               templateConfigurationProperty.Default);
@@ -254,39 +254,39 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
           return false;
 
-        case PropertyTypeType.Text :
+        case PropertyTypeType.PTT_STRINGPROPERTY :
           configurationProperty.ProcessStringProperty(contextProject.GetPropertyValueAsString(templateConfigurationProperty.PropertyName, contextProject),
             templateConfigurationProperty.Default);
           return true;
 
-        case PropertyTypeType.Link :
+        case PropertyTypeType.PTT_LINKPROPERTY :
           configurationProperty.ProcessLinkProperty(contextProject.GetPropertyValueAsString(templateConfigurationProperty.PropertyName, contextProject),
             templateConfigurationProperty.Default);
           return true;
 
-        case PropertyTypeType.Bool :
+        case PropertyTypeType.PTT_BOOLEANPROPERTY :
           configurationProperty.ProcessBoolProperty(contextProject.GetPropertyValueAsBool(templateConfigurationProperty.PropertyName, contextProject),
             templateConfigurationProperty.Default);
           return true;
 
-        case PropertyTypeType.Int :
+        case PropertyTypeType.PTT_NUMERICPROPERTY :
           configurationProperty.ProcessLongProperty(contextProject.GetPropertyValueAsLong(templateConfigurationProperty.PropertyName, contextProject),
             templateConfigurationProperty.Default);
           return true;
 
-        case PropertyTypeType.Double :
+        case PropertyTypeType.PTT_DOUBLEPROPERTY :
           configurationProperty.ProcessDoubleProperty(contextProject.GetPropertyValueAsDouble(templateConfigurationProperty.PropertyName, contextProject),
             templateConfigurationProperty.Default);
           return true;
 
-        case PropertyTypeType.Date :
+        case PropertyTypeType.PTT_DATEPROPERTY :
         // Date and DateTime share one path; the flag tells them apart.
-        case PropertyTypeType.DateTime :
+        case PropertyTypeType.PTT_DATETIMEPROPERTY :
           configurationProperty.ProcessDateTimeProperty(contextProject.GetPropertyValueAsDateTime(templateConfigurationProperty.PropertyName, contextProject),
-            propertyType.Type == PropertyTypeType.DateTime, templateConfigurationProperty.Default);
+            propertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY, templateConfigurationProperty.Default);
           return true;
 
-        case PropertyTypeType.Enum:
+        case PropertyTypeType.PTT_ENUMPROPERTY:
           IEnumPropertyType enumPropertyType = propertyType as IEnumPropertyType;
 
           // An Enum type that does not give enum values falls through and returns false.

@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                                 resultViewData.ContentKind = UserBoardTileContentKind.ProgramPlanner;
                                 break;
                             default:
-                                resultViewData.ContentKind = UserBoardTileContentKind.Program;
+                                resultViewData.ContentKind = UserBoardTileContentKind.Programme;
                                 break;
                         }
                     }
