@@ -99,8 +99,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
                         break;
 
                     case "/list":
-                        Console.WriteLine(string.Join(Environment.NewLine, EndpointInformationService.GetWebServiceConfigurations()));
-                        _logger.Info(string.Join(Environment.NewLine, EndpointInformationService.GetWebServiceConfigurations()));
+                        Console.WriteLine(string.Join(Environment.NewLine, EndpointInformationService.GetWebServiceConfigurations().Select(e => e.ServiceIdentifier)));
+                        _logger.Info(string.Join(Environment.NewLine, EndpointInformationService.GetWebServiceConfigurations().Select(e => e.ServiceIdentifier)));
                         break;
 
                     case "/startservice":
@@ -1004,7 +1004,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
                 // it.
                 var endpointInformation = EndpointInformationService.GetWebServiceConfiguration(configFileFromArgs.Substring(PARAMETER_CONFIGFILE.Length).Trim('"'));
                 endpointInformation.ServiceIdentifier = serviceEndpointName;
-                AdministrationService.UpdateWindowsIdentificationWebServiceConfiguration(endpointInformation, AdministrationService.DbCreationMode.UseExistingDatabase, string.Empty);
+                AdministrationService.UpdateWindowsIdentificationWebServiceConfiguration(endpointInformation, AdministrationService.DbCreationMode.None, string.Empty);
                 return;
             }
 
@@ -1020,7 +1020,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
             var isRunning = GetRunningWebServices().Any(s => s.Equals(serviceEndpointName, StringComparison.InvariantCultureIgnoreCase));
             StopServiceEndpoint(serviceEndpointName);
             UpdateEndpointInformationFromArgs(endpointInformationFromIdentfier, args);
-            AdministrationService.UpdateWindowsIdentificationWebServiceConfiguration(endpointInformationFromIdentfier, AdministrationService.DbCreationMode.UseExistingDatabase, string.Empty);
+            AdministrationService.UpdateWindowsIdentificationWebServiceConfiguration(endpointInformationFromIdentfier, AdministrationService.DbCreationMode.None, string.Empty);
             if (isRunning || endpointInformationFromIdentfier.AutoStart)
             {
                 StartServiceEndpoint(serviceEndpointName);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 using log4net;
 using log4net.Core;
 using log4net.Util;

@@ -8,6 +8,7 @@ using FaultException = System.ServiceModel.FaultException;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
+using MSBuild = Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
 
 using Binding = System.ServiceModel.Channels.Binding;
 
@@ -46,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
 
             _serviceStarterServiceAddresss = new Uri(string.Format("net.pipe://localhost/{0}/{1}/{2}.{3}/ServiceStarter", _companyName, _productName, _fileVersionInfo.ProductMajorPart, _fileVersionInfo.ProductMinorPart));
             
-            _endpoint = new EndpointAddress(_serviceStarterServiceAddresss);
+            _endpoint = new EndpointAddress($"{_serviceStarterServiceAddresss}/PipeReverse");
 
             Connect();
         }

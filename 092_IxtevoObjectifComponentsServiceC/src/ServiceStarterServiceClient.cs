@@ -7,7 +7,7 @@ using System.Reflection;
 
 using log4net;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
-using Ixtevo.Objectif.Components.UtilsComponent;
+using Constants = Ixtevo.Objectif.Components.UtilsComponent.Constants;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
 {
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
         /// <summary>
         /// The pipe address depends on company name, product name and product major.minor of this
         /// assembly, so it only matches a host built with the same values; e.g. major 5, minor 2
-        /// gives ".../5.2/ServiceStarter".
+        /// gives ".../5.2/ServiceStarter", whose "Pipe" endpoint this client calls.
         /// </summary>
         static ServiceStarterServiceClient()
         {
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
             _fileVersionInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
             _productName = _fileVersionInfo.ProductName;
             _serviceStarterServiceAddresss = new Uri($"net.pipe://localhost/{_companyName}/{_productName}/{_fileVersionInfo.ProductMajorPart}.{_fileVersionInfo.ProductMinorPart}/ServiceStarter");
-            _endpoint = new EndpointAddress(_serviceStarterServiceAddresss);
+            _endpoint = new EndpointAddress($"{_serviceStarterServiceAddresss}/Pipe");
             // Connecting here runs once, on first use of the class; a failure that is not
             // EndpointNotFoundException escapes as a TypeInitializationException.
             Connect();

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer
     using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.License;
     using Ixtevo.Objectif.Components.ServiceComponent.SystemUtils;
     using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
-    using Ixtevo.Objectif.Components.UtilsComponent;
+    using Constants = Ixtevo.Objectif.Components.UtilsComponent.Constants;
 
     /// <summary>
     /// Maintenance steps run after the host changes: certificate, endpoints, database logins,

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Configuration;
 using System.Net;
 using System.Web.Script.Serialization;
 
@@ -6,6 +7,12 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
 {
     public static class AwsEc2InstanceMetaDataService
     {
+        /// <summary>
+        /// The metadata host, "http://instance-data/" on an instance; the app setting
+        /// AwsEc2InstanceMetaDataAddress names another one (a stand-in on this machine).
+        /// </summary>
+        private static readonly string _metaDataAddress = ConfigurationManager.AppSettings["AwsEc2InstanceMetaDataAddress"] ?? "http://instance-data/";
+
         /// <summary>
         /// Stays null while the static constructor is still probing, so that probe call is not
         /// blocked by the false check in the metadata methods. After construction it holds the
@@ -118,7 +125,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
         {
             // The host name must resolve inside the instance. Elsewhere the request fails and the
             // catch turns it into false.
-            const string METADATA_BASE_URI = "http://instance-data/latest/meta-data/";
+            string METADATA_BASE_URI = _metaDataAddress + "latest/meta-data/";
 
             result = null;
 
@@ -156,7 +163,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
         /// <returns>True means success.</returns>
         public static bool TryGetInstanceIdentityDocument(out Dictionary<string, object> instanceIdentityProperties)
         {
-            const string METADATA_BASE_URI = "http://instance-data/latest/dynamic/instance-identity/document";
+            string METADATA_BASE_URI = _metaDataAddress + "latest/dynamic/instance-identity/document";
 
             // Starts as an empty dictionary so callers can index it even on failure. A failed
             // deserialization leaves this empty instance in place.

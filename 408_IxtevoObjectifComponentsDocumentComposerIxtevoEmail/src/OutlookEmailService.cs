@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security;
 using System.Text;
 using log4net;
 using Microsoft.Exchange.WebServices.Data;
@@ -60,6 +61,30 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoEmail
                 _logger.Error("Sending the mail through Exchange failed.", ex);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Sends the mail-configuration test mail from the sender's mailbox on the Exchange server at serverUrl to
+        /// receiverAddress, logging on with userName and password when authenticate is set. Unlike the other Try
+        /// methods it lets a failure go to the caller, which reports it as the test's result.
+        /// </summary>
+        public static void TrySendConfigurationEmailWithExchangeService(string serverUrl, string senderAddress, string senderName,
+            string receiverAddress, bool authenticate, string userName, SecureString password, string subject, string body)
+        {
+            var service = new ExchangeService { Url = new Uri(serverUrl) };
+            if (authenticate)
+            {
+                service.Credentials = new WebCredentials(userName, new NetworkCredential(string.Empty, password).Password);
+            }
+
+            var message = new EmailMessage(service)
+            {
+                From = new EmailAddress { Name = senderName, Address = senderAddress },
+                Subject = subject,
+                Body = new MessageBody(body) { BodyType = BodyType.HTML }
+            };
+            message.ToRecipients.Add(new EmailAddress { Address = receiverAddress });
+            message.SendAndSaveCopy();
         }
 
         /// <summary>

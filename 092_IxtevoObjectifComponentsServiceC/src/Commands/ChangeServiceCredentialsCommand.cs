@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Input;
 using log4net;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Dialogs;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;

@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.Dialogs;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
 {

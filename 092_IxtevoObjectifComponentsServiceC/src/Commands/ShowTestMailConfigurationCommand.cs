@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Dialogs;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
 

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.Dialogs;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using System.Globalization;
 

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.ViewMod
             // The success message appears only when nothing is left to do: no rename advised, a
             // URL set and a licence found.
             if (!RenamingMachineIsRecommended && WebServiceUrlConfigured && LicenseFound)
-                SuccessMessage = LocalizationManager.Instance.Localize("ServiceInitializer_SystemInitialized");
+                SuccessMessage = LocalizationManager.Instance.LocalizeString("ServiceInitializer_SystemInitialized");
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 					int cmContainer;
 					LicenseActivation.GetProductInformation(out productVersion, out productKey, out customerNumber, out cmContainer);
 					LicenseActivation.ActivatePersonalEdition(productKey, customerNumber, cmContainer);
-					activationViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Activate", true);
+					activationViewModel.SuccessMessage = LocalizationManager.Instance.LocalizeString("ActivationDialog_Success_Activate", true);
 					return true;
 				}
 				catch (Exception ex)
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			try
 			{
 				LicenseActivationService.ActivateOrUpdateLicense(activationViewModel.ActivationKey, activationViewModel.AvailableCmContainers);
-				activationViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Update", true);
+				activationViewModel.SuccessMessage = LocalizationManager.Instance.LocalizeString("ActivationDialog_Success_Update", true);
 				return true;
 			}
 			catch (System.ServiceModel.EndpointNotFoundException)

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 				int cmContainer;
 				LicenseActivation.GetProductInformation(out productVersion, out productKey, out customerNumber, out cmContainer);
 				LicenseActivation.ActivateTrial(productKey, customerNumber, cmContainer);
-				activationViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Activate", true);
+				activationViewModel.SuccessMessage = LocalizationManager.Instance.LocalizeString("ActivationDialog_Success_Activate", true);
 			}
 			catch (Exception ex)
 			{

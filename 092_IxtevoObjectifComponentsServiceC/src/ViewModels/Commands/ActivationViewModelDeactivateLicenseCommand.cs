@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 				return false;
 			}
 
-			activationViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Deactivate", true);
+			activationViewModel.SuccessMessage = LocalizationManager.Instance.LocalizeString("ActivationDialog_Success_Deactivate", true);
 			return true;
 		}
 	}

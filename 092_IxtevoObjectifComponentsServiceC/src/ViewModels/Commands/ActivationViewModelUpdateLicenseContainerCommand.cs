@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			try
 			{
 				LicenseActivationService.UpdateLicense(activationViewModel.CmContainerId);
-				activationViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Update", true);
+				activationViewModel.SuccessMessage = LocalizationManager.Instance.LocalizeString("ActivationDialog_Success_Update", true);
 				return true;
 			}
 			catch (System.ServiceModel.EndpointNotFoundException)

@@ -16,11 +16,11 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			{
 				AdministrationService.DbCreationMode dbCreationMode;
 				if (serviceConfigurationDialogModel.CreateDatabase && serviceConfigurationDialogModel.IsExistingDatabase)
-					dbCreationMode = AdministrationService.DbCreationMode.CreatedAndInitTestData;
+					dbCreationMode = AdministrationService.DbCreationMode.CreateIntoExistingEmptyDatabase;
 				else if (serviceConfigurationDialogModel.CreateDatabase)
-					dbCreationMode = AdministrationService.DbCreationMode.CreatedAndInit;
+					dbCreationMode = AdministrationService.DbCreationMode.CreateNewDatabase;
 				else
-					dbCreationMode = AdministrationService.DbCreationMode.UsedExisting;
+					dbCreationMode = AdministrationService.DbCreationMode.None;
 
 				if (update)
 				{

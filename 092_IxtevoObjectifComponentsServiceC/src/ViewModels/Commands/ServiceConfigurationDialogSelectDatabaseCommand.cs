@@ -3,7 +3,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 	using System;
 	using System.Windows;
 
-	using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+	using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Dialogs;
 
 	public class ServiceConfigurationDialogSelectDatabaseCommand
 	{

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;
-using MILANIX.RiaFramework.ModelBase.Framework;
 using NHibernate.Transform;
 using System;
 using System.Collections.Generic;
@@ -65,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 
             _logger.Info($"ConnectDatabaseAndCreateFilePreviews done for '{serviceIdentifier}'.");
 
-            MessageBox.Show(LocalizationManager.Instance.Localize("SM_CreateFilePreviewsSuccessMessage"), LocalizationManager.Instance.Localize("SM_CreateFilePreviewsSuccessTitle"), MessageBoxButton.OK, MessageBoxImage.Information);
+            MessageBox.Show(LocalizationManager.Instance.LocalizeString("SM_CreateFilePreviewsSuccessMessage"), LocalizationManager.Instance.LocalizeString("SM_CreateFilePreviewsSuccessTitle"), MessageBoxButton.OK, MessageBoxImage.Information);
 
             if (contextViewModel.Parent != null)
             {
@@ -98,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
                 string message = $"ConnectDatabaseAndCreateFilePreviews failed for '{endpointInformation.ServiceIdentifier}'.";
                 message = ServiceManagerWindowStartServiceCommand.BuildExceptionMessage(message, ex);
                 _logger.Error(message, ex);
-                MessageBox.Show(message, LocalizationManager.Instance.Localize("SM_FailedToCreateFilePreviewsTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(message, LocalizationManager.Instance.LocalizeString("SM_FailedToCreateFilePreviewsTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
 
@@ -152,7 +151,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
                     string message = $"ConnectDatabaseAndCreateFilePreviews failed for '{endpointInformation.ServiceIdentifier}'.";
                     message = ServiceManagerWindowStartServiceCommand.BuildExceptionMessage(message, ex);
                     _logger.Error(message, ex);
-                    MessageBox.Show(message, LocalizationManager.Instance.Localize("SM_FailedToCreateFilePreviewsTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(message, LocalizationManager.Instance.LocalizeString("SM_FailedToCreateFilePreviewsTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
                     return false;
                 }
             }
@@ -220,7 +219,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
                         string message = $"ConnectDatabaseAndCreateFilePreviews failed for '{endpointInformation.ServiceIdentifier}'.";
                         message = ServiceManagerWindowStartServiceCommand.BuildExceptionMessage(message, ex);
                         _logger.Error(message, ex);
-                        MessageBox.Show(message, LocalizationManager.Instance.Localize("SM_FailedToCreateFilePreviewsTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(message, LocalizationManager.Instance.LocalizeString("SM_FailedToCreateFilePreviewsTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
                         return false;
                     }
                 }

@@ -5,7 +5,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 	using System.Windows;
 
 	using Ixtevo.Objectif.Components.ServiceComponent.LicenseActivationServices;
-	using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+	using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Dialogs;
 	using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Views;
 	using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
@@ -26,17 +26,17 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 					_licenseWasCheckedForHint = true;
 					if (!LicenseActivationService.CheckForLicense())
 					{
-						if (MessageBox.Show(LocalizationManager.Instance.Localize("TrialActivation_Question"), LocalizationManager.Instance.Localize("TrialActivation_Question_Header"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+						if (MessageBox.Show(LocalizationManager.Instance.LocalizeString("TrialActivation_Question"), LocalizationManager.Instance.LocalizeString("TrialActivation_Question_Header"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
 						{
 							var activationVm = new ActivationViewModel();
 							new ActivationViewModelActivateTrialLicenseCommand().Execute(activationVm);
 							if (!string.IsNullOrEmpty(activationVm.SuccessMessage))
 							{
-								MessageBox.Show(activationVm.SuccessMessage, LocalizationManager.Instance.Localize("TrialActivation_SuccessJalvonor"), MessageBoxButton.OK, MessageBoxImage.Information);
+								MessageBox.Show(activationVm.SuccessMessage, LocalizationManager.Instance.LocalizeString("TrialActivation_SuccessJalvonor"), MessageBoxButton.OK, MessageBoxImage.Information);
 							}
 							else
 							{
-								MessageBox.Show(activationVm.ErrorMessage, LocalizationManager.Instance.Localize("TrialActivation_ErrorJalvonor"), MessageBoxButton.OK, MessageBoxImage.Error);
+								MessageBox.Show(activationVm.ErrorMessage, LocalizationManager.Instance.LocalizeString("TrialActivation_ErrorJalvonor"), MessageBoxButton.OK, MessageBoxImage.Error);
 							}
 						}
 					}

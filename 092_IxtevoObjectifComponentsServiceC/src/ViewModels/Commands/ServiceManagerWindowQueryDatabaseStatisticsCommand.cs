@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			var builder = new SqlConnectionStringBuilder(contextViewModel.ConnectionString);
 
 			var databaseName = builder.InitialCatalog;
-			var fileFilter = LocalizationManager.Instance.Localize("ServiceManager_ExportDatabaseStatistics_SaveFileDialogFilter", true);
+			var fileFilter = LocalizationManager.Instance.LocalizeString("ServiceManager_ExportDatabaseStatistics_SaveFileDialogFilter", true);
 			var defaultFileName = $"{now.Year:D4}-{now.Month:D2}-{now.Day:D2} {now.Hour:D2}.{now.Minute:D2}";
 			var fileName = $"Database Statistics for '{databaseName}' ({defaultFileName})";
 
@@ -49,8 +49,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			}
 			catch (Exception exception)
 			{
-				string message = LocalizationManager.Instance.Localize("SM_FailedToCollectDatabaseStatistics", true);
-				string caption = LocalizationManager.Instance.Localize("SM_ailedToCollectDatabaseStatisticsTitle", true);
+				string message = LocalizationManager.Instance.LocalizeString("SM_FailedToCollectDatabaseStatistics", true);
+				string caption = LocalizationManager.Instance.LocalizeString("SM_ailedToCollectDatabaseStatisticsTitle", true);
 
 				_logger.Error($"Querying report data failed failed.", exception);
 				MessageBox.Show(message, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -73,8 +73,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			}
 			catch (Exception exception)
 			{
-				string message = LocalizationManager.Instance.Localize("SM_FailedToGenerateDatabaseStatistics", true);
-				string caption = LocalizationManager.Instance.Localize("SM_ailedToCollectDatabaseStatisticsTitle", true);
+				string message = LocalizationManager.Instance.LocalizeString("SM_FailedToGenerateDatabaseStatistics", true);
+				string caption = LocalizationManager.Instance.LocalizeString("SM_ailedToCollectDatabaseStatisticsTitle", true);
 
 				_logger.Info($"Serializing report to file failed.", exception);
 				MessageBox.Show($"{message}{Environment.NewLine}{exception.Message}", caption, MessageBoxButton.OK, MessageBoxImage.Hand);

@@ -1,5 +1,5 @@
 using System.Windows;
-using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.Dialogs;
+using Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Dialogs;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.Commands
 {

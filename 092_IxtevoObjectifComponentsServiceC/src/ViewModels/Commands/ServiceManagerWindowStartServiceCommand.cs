@@ -26,8 +26,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 			}
 			catch (Exception exception)
 			{
-				string message = BuildExceptionMessage(LocalizationManager.Instance.Localize("SM_FailedToStartService"), exception);
-				MessageBox.Show(message, LocalizationManager.Instance.Localize("SM_FailedToStartServiceTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
+				string message = BuildExceptionMessage(LocalizationManager.Instance.LocalizeString("SM_FailedToStartService"), exception);
+				MessageBox.Show(message, LocalizationManager.Instance.LocalizeString("SM_FailedToStartServiceTitle"), MessageBoxButton.OK, MessageBoxImage.Error);
 				if (contextViewModel.Parent != null)
 					contextViewModel.Parent.Refresh();
 				return false;

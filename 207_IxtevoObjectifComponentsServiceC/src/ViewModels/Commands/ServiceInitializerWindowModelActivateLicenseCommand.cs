@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.ViewMod
             try
             {
                 LicenseActivationService.ActivateOrUpdateLicense(contextViewModel.LicenseActivationKey);
-                contextViewModel.SuccessMessage = LocalizationManager.Instance.Localize("ActivationDialog_Success_Update");
+                contextViewModel.SuccessMessage = LocalizationManager.Instance.LocalizeString("ActivationDialog_Success_Update");
                 return true;
             }
             catch (EndpointNotFoundException)

@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.ViewMod
         public bool Execute(ServiceInitializerWindowModel contextViewModel)
         {
             // Closing the box cannot return No with YesNo buttons, so only an explicit No cancels.
-            if (MessageBox.Show(LocalizationManager.Instance.Localize("ServiceInitializer_RenameMachineQuestion"),
-                LocalizationManager.Instance.Localize("ServiceInitializer_RenameMachineCaption"), MessageBoxButton.YesNo) == MessageBoxResult.No)
+            if (MessageBox.Show(LocalizationManager.Instance.LocalizeString("ServiceInitializer_RenameMachineQuestion"),
+                LocalizationManager.Instance.LocalizeString("ServiceInitializer_RenameMachineCaption"), MessageBoxButton.YesNo) == MessageBoxResult.No)
                 return false;
 
             RenameMachine(contextViewModel.MachineName);

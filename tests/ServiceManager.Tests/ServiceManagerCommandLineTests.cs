@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
+using Xunit;
+
+namespace ServiceManager.Tests
+{
+    /// <summary>
+    /// Runs ServiceManager's command line as App.OnStartup hands it on (the WPF application itself
+    /// can't start under Mono), against service configurations in the folder the server reads.
+    /// Commands that need the server's pipe, SQL Server or the licence runtime are left out.
+    /// </summary>
+    public class ServiceManagerCommandLineTests
+    {
+        private static string Run(params string[] args)
+        {
+            var commandlineService = Assembly.Load("ServiceManager")
+                .GetType("Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.CommandlineService");
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                commandlineService.GetMethod("RunCommandLineCommand", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { args });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// A service configuration as the server keeps it: the database, the service host's base
+        /// address and the settings.
+        /// </summary>
+        private static string WriteConfiguration(string serviceIdentifier)
+        {
+            var folder = EndpointInformationService.GetServiceConfigurationsPath();
+            Directory.CreateDirectory(folder);
+            XNamespace nh = "urn:nhibernate-configuration-2.2";
+            var file = Path.Combine(folder, serviceIdentifier + ".config");
+            new XElement("configuration",
+                new XElement(nh + "hibernate-configuration",
+                    new XElement(nh + "session-factory",
+                        new XElement(nh + "property", new XAttribute("name", "connection.connection_string"), "Data Source=.;Initial Catalog=Demo;Integrated Security=True"))),
+                new XElement("system.serviceModel",
+                    new XElement("services",
+                        new XElement("service", new XAttribute("name", "Ixtevo.RiaFramework.RiaWebService.RiaWebService"),
+                            new XElement("host",
+                                new XElement("baseAddresses",
+                                    new XElement("add", new XAttribute("baseAddress", "http://localhost:7000/Demo"))))))),
+                new XElement("appSettings",
+                    new XElement("add", new XAttribute("key", "Autostart"), new XAttribute("value", "True")))).Save(file);
+            return file;
+        }
+
+        private static string NewServiceIdentifier() => "ServiceManagerTest" + Guid.NewGuid().ToString("N");
+
+        [Fact]
+        public void HelpNamesTheCommands()
+        {
+            string help = Run("/?");
+
+            Assert.Contains("/list", help);
+            Assert.Contains("/reconfigure ServiceEndpointName -Autostart:true/false", help);
+        }
+
+        [Fact]
+        public void ListPrintsTheServicesByTheirNames()
+        {
+            string serviceIdentifier = NewServiceIdentifier();
+            string file = WriteConfiguration(serviceIdentifier);
+            try
+            {
+                Assert.Contains(serviceIdentifier + Environment.NewLine, Run("/list"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ReconfigureWritesTheGivenSettingsIntoTheServicesConfiguration()
+        {
+            string serviceIdentifier = NewServiceIdentifier();
+            string file = WriteConfiguration(serviceIdentifier);
+            try
+            {
+                Run("/reconfigure", serviceIdentifier.ToUpperInvariant(), "-autostart:\"false\"", "-WebAddress:http://web.example/objectif");
+
+                var endpointInformation = EndpointInformationService.GetWebServiceConfiguration(file);
+                Assert.False(endpointInformation.AutoStart);
+                Assert.Equal("http://web.example/objectif", endpointInformation.WebServiceUrl);
+                Assert.Equal("http://localhost:7000/Demo", endpointInformation.BaseAddress);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void DeleteRemovesTheServicesConfiguration()
+        {
+            string serviceIdentifier = NewServiceIdentifier();
+            string file = WriteConfiguration(serviceIdentifier);
+            try
+            {
+                Run("/delete", serviceIdentifier);
+
+                Assert.False(File.Exists(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
