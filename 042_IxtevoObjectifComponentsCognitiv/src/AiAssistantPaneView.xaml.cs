@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent
                 (
                     viewModel,
                     viewModel,
-                    ClientKind.Desktop,
+                    ClientKind.Client,
                     Keyboard.Modifiers.AreRedirectionKeysPressed() );
             }
 

@@ -230,6 +230,25 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
         }
 
         /// <summary>
+        /// A lookup that takes a missing key as null unless a placeholder is asked for. With space
+        /// replacement off, a found text is the resource as it stands, without the tidying of spaces
+        /// Localize gives it. A missing key throws only with haltOnRequiredMissingKeyEnabled, and is
+        /// entered into the application's resources, holding its key, only with createResourceEntryEnabled.
+        /// </summary>
+        public virtual string LocalizeString(string key, bool spaceReplacementEnabled, bool haltOnRequiredMissingKeyEnabled, bool createResourceEntryEnabled, bool returnPlaceholder = false)
+        {
+            object localized = spaceReplacementEnabled || key == null || LocalizationProvider == null ? Localize(key, false) : LocalizationProvider.TryFindResource(key);
+
+            if (localized == null && key != null && haltOnRequiredMissingKeyEnabled)
+                throw new KeyNotFoundException("Localization key not found: " + key);
+
+            if (localized == null && key != null && createResourceEntryEnabled && LocalizationProvider?.LocalizationResources is System.Windows.Application application)
+                application.Resources[key] = localized = key;
+
+            return localized?.ToString() ?? (returnPlaceholder && key != null ? "@" + key + "@" : null);
+        }
+
+        /// <summary>
         /// A null key returns null. A null provider, or a non-string resource, falls through to the
         /// placeholder rules at the end; with logNotFound such a key is logged as not found.
         /// </summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 
@@ -157,6 +158,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 }
             }
         }
+
+        /// <summary>
+        /// The language the file is parsed and generated with; set on the client, not copied to the view data.
+        /// </summary>
+        public ILanguage Language { get; set; }
+
+        /// <summary>
+        /// Folder, name and extension joined, as TextFileInfoModel joins them.
+        /// </summary>
+        public string FilePath => System.IO.Path.Combine(AbsolutePath, Name + Extension);
 
         protected override List<ViewModel> GetChildren()
         {

@@ -18,6 +18,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
   public class UseCaseExtensionPoint
     : AbstractDomainEntityWrapper
   {
+    public const string FullName = "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPoint";
     private static Func<RiaSession, UseCaseExtensionPoint, String> validationMethod;
     private static Action<RiaSession, UseCaseExtensionPoint, String> updatedMethod;
     private static Action<RiaSession, UseCaseExtensionPoint> deletedMethod;

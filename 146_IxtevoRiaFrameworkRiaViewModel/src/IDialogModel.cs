@@ -76,5 +76,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         bool IsReadOnly { get; set; }
         string Name { get; }
         Func<EntityId, IGraphNodeElementViewModel> CreateNewNodeFunction { get; set; }
+        IFormNodeView GetFormNodeView(IGraphNodeElementViewModel tmpNode, EntityId diagramEntityId, EntityId containingRegionOrLaneEntityId);
+        void AddPropertyChangedAction<T>(string propertyName, Action<T, IGraphNodeElementViewModel> action, T defaultValue);
+        void AddEnumPropertyChangedAction(string propertyName, Action<string, IGraphNodeElementViewModel> action, string defaultValue);
+        void SetPropertyChangedActions(IGraphNodeElementViewModel node);
     }
 }

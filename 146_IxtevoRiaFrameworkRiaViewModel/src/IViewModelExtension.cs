@@ -29,7 +29,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         All = -1,
         Application = 16,
         CommentValidator = 32,
-        RightClickExtensions = 64
+        RightClickExtensions = 64,
+        OpenAsNewWindow = 128,
+        Visual = 256,
+        Core = 512,
+        NewCommand = 1024,
+        ChangeCommand = 2048
     }
 
     /// <summary>

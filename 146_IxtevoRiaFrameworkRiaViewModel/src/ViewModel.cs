@@ -1595,5 +1595,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         {
             return EntityId?.EntityTypeId == fullTypeName;
         }
+
+        /// <summary>
+        /// The view model of a child view data, taken from the factory with this view model as its parent.
+        /// </summary>
+        protected TViewModelType GetOrCreate<TViewModelType>(ViewData viewData) where TViewModelType : ViewModel
+        {
+            return ViewModelFactory.GetOrCreate<TViewModelType>(this, viewData);
+        }
     }
 }

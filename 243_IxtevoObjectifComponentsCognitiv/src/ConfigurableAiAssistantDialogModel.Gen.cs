@@ -15,6 +15,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
     using Ixtevo.Objectif.Components.UserInterfaceComponent;
+    using UiLocalization = Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
     // BEGIN USER CODE
     // END USER CODE
@@ -64,7 +65,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         private readonly ViewModelCollection<ConfigurableAiAssistantDialogPromptViewModel> _prompts = new ViewModelCollection<ConfigurableAiAssistantDialogPromptViewModel>();
 
         // BEGIN USER CODE
-        private TreeViewSortCriteria _promptsCollectionSortCriteria = TreeViewSortCriteria.PositionAscending;
+        private TreeViewSortCriteria _promptsCollectionSortCriteria = TreeViewSortCriteria.Position;
 
         private readonly ViewModelCollection<AvailablePropertyViewModel> _availableContextElementProperties = new ViewModelCollection<AvailablePropertyViewModel>();
 

@@ -20,6 +20,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
   [AllowedCopyMoveAction(CopyMoveAction.CopySameOwner|CopyMoveAction.Copy)]
   public class Block:RiaFramework.RiaServices.AbstractDomainEntityWrapper
   {
+    public const string FullName = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block";
 
     #region Methods
 

@@ -15,6 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
     [DomainEntityWrapperAttribute(typeof(IDomainElement))]
     [AllowedCopyMoveActionAttribute(CopyMoveAction.CopyAndMove, false)]
     public class BlockInterface : AbstractDomainEntityWrapper {
+        public const string FullName = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface";
         /// <summary>
         /// These handlers are static and shared by every BlockInterface in the process and across
         /// all sessions. Each handler receives the session and the wrapper explicitly for that

@@ -16,6 +16,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
  	[DomainEntityWrapper(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
 	public class BlockInterfaceOperation : AbstractDomainEntityWrapper
 	{
+		public const string FullName = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterfaceOperation";
 		private static Func<RiaSession, BlockInterfaceOperation, string> _validationMethod;
 		private static Action<RiaSession, BlockInterfaceOperation, string> _updatedMethod;
 		private static Action<RiaSession, BlockInterfaceOperation> _savedMethod;

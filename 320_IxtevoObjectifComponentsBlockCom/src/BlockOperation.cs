@@ -21,6 +21,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 	[DomainEntityWrapper( typeof(IDomainElement) )]
 	public class BlockOperation : AbstractDomainEntityWrapper
 	{
+		public const string FullName = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockOperation";
 		#region Fields
 
 		private static Func<RiaSession,BlockOperation,String> _validationMethod;

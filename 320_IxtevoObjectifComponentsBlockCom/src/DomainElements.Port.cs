@@ -17,6 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     [DomainEntityWrapper(typeof(IDomainElement))]
     public partial class Port : AbstractDomainEntityWrapper
     {
+        public const string FullName = "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port";
         protected RiaSession RiaSession { get; private set; }
 
         public IDomainElement Instance { get; private set; }

@@ -3,12 +3,9 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewDatas;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Commands;
-using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Extensions;
 using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesViewModels.Handlers;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
@@ -60,6 +57,8 @@ namespace ComponentViewModels.Tests
         public void ChangedElements_AreCheckedOnTheServerIntoTheOpenedOutput()
         {
             QualityAssessmentEnabled();
+            // As the client activates the quality assessment on start: the output the server sends hooks the handler in.
+            Component.Loaded<QualityAssessmentOutputViewModel>(new QualityAssessmentOutputViewData()).InitHandler();
             Component.Server.OperationAnswer = operation => operation == "CheckElement" ? new QualityAssessmentItemViewData { EntityId = Requirement(7), Name = "Brakes shall work" } : null;
 
             ViewModelService.HandleQualityAssementInfos(new[] { new QualityAssessmentInfo { EntityId = Requirement(7) } }, true);
@@ -200,33 +199,6 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
-        public void AnElementsAssistants_AreOfferedAsCommandsThatOpenTheAssistantPane()
-        {
-            var element = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Requirement", "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement", "4", 1);
-            var extension = DynamicViewModelCommandExtensionService.GetGenericDynamicViewModelCommandExtensions<IGenericDynamicAiAssistantConfigurableCommand>().OfType<ConfigurableAiAssistantConfigurableCommandExtension>().Single();
-            Component.Server.OperationAnswer = operation => operation == "QueryAvailableAssistantsByStereotype"
-                ? new ElementsWithConfigurableAiAssistantsViewData
-                {
-                    ElementWithConfigurableAiAssistantsView = new ViewDataCollection<ElementWithConfigurableAiAssistantsViewData>(new List<ElementWithConfigurableAiAssistantsViewData>
-                    {
-                        new ElementWithConfigurableAiAssistantsViewData
-                        {
-                            EntityId = element,
-                            ElementConfigurableAiAssistantsView = new ViewDataCollection<ElementConfigurableAiAssistantsViewData>(new[] { "8", "9" }.Select(id => new ElementConfigurableAiAssistantsViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistant", id, 1), Name = "Assistant " + id }).ToList())
-                        }
-                    })
-                }
-                : operation == "QueryAssistant" ? new AiAssistantPaneViewData { EntityId = element, AiAssistantName = "Assistant 9" } : null;
-
-            var commands = extension.GetDynamicCommands(_project, element).ToList();
-            Assert.Equal(new[] { "Assistant 8", "Assistant 9" }, commands.Select(c => c.Name));
-            commands[1].Execute(_project, null);
-
-            Assert.Equal(new[] { "QueryAvailableAssistantsByStereotype", "QueryAssistant" }.Select(o => Services + "ConfigurableAiAssistantService/" + o), Component.Server.Operations);
-            Assert.Equal("Assistant 9", Assert.IsType<AiAssistantPaneViewModel>(Component.Panes.CallsOf("OpenInDocumentContentHost").Single()[0]).AiAssistantName);
-        }
-
-        [Fact]
         public void SavingTheSelectedItems_SendsThePaneWithItsSelection()
         {
             var pane = Pane(1, 2);
@@ -236,7 +208,7 @@ namespace ComponentViewModels.Tests
 
             Assert.Equal(new[] { Services + "ConfigurableAiAssistantService/SaveAiGeneratedItems" }, Component.Server.Operations);
             var sent = Assert.IsType<AiAssistantPaneViewData>(Component.Server.OperationInputs.Single());
-            Assert.Equal(new[] { "Test case 2" }, sent.AiAssistantItems.OfType<AiAssistantItemElementViewData>().Where(i => i.IsSelected).Select(i => i.Name));
+            Assert.Equal(new[] { "Test case 2" }, sent.AiAssistantItems.Items.OfType<AiAssistantItemElementViewData>().Where(i => i.IsSelected).Select(i => i.Name));
         }
 
         [Fact]

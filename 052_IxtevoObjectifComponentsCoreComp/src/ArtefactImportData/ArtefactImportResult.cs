@@ -11,6 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportD
         Unchanged,
         SkippedDueToAnError, 
         SkippedDueToTheImportSettings,
-        Deleted
+        Deleted,
+        Information
     }
 }

@@ -35,8 +35,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 		/// <returns><value>true</value>, if the command was successfully executed, otherwise <value>false</value>.</returns>
 		public static bool ExecuteDefaultCommand(this ViewModel contextViewModel,
 												 ViewModel containerOrSenderViewModel,
-                                                 ClientKind clientKind,
-                                                 bool areRedirectionKeysPressed,
+                                                 ClientKind clientKind = ClientKind.Client,
+                                                 bool areRedirectionKeysPressed = false,
 												 bool ignoreShowGenericCommandsAttribute = false,
 												 bool withEqualityCheck = false,
 												 bool isMouseDoubleClick = false)

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Filters
             return InitFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType");
         }
 
-        public static Filter InitStereoTypeFilter(ConditionBase condition)
+        public static Filter InitStereoTypeFilter(this ConditionBase condition)
         {
             return InitFilter("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType", condition);
         }

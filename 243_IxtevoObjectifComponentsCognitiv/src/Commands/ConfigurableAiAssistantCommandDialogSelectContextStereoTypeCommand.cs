@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
         protected override IEnumerable<Filter> GetFilters(ConfigurableAiAssistantCommandDialogModel contextViewModel)
         {
-            var stereoTypeAllAccessCollectionFilter = FilterExtensions.CreateAllCollectionsFilter(
+            var stereoTypeAllAccessCollectionFilter = CoreComponent.CoreViewDatas.Filters.FilterExtensions.CreateAllCollectionsFilter(
                 "Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType");
 
             // When the assistant has no context stereotype name, the condition holds only the

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             }
         }
 
-        public void BeginExecute(ViewModel contextViewModel, object contextView)
+        public void BeginExecute(ViewModel contextViewModel, object contextView = null)
         {
             IsWorking = true;
 

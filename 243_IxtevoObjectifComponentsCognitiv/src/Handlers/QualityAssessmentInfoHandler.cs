@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                             {
                                 // Caching and adding run on the UI thread because CheckedElements
                                 // can be bound to the open pane.
-                                ViewModelCache.CacheViewModel(thatModel: nextQualityAssessmentItemViewModel);
+                                ViewModelCache.CacheViewModel(viewModel: nextQualityAssessmentItemViewModel);
                                 currentAssessmentOutput.AddCheckedElement(nextQualityAssessmentItemViewModel);
                             }
                         });

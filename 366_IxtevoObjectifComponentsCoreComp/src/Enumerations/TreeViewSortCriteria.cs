@@ -26,5 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations
 		Custom,
 		ElementsFirstThenTypesViaYellowPages,
 		Display,
+		Separators,
+		ChangeTime,
 	}
 }

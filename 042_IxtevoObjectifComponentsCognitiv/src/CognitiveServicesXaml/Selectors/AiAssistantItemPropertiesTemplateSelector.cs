@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                         return Application.Current.TryFindResource("BooleanPropertyTemplate") as DataTemplate;
                     // Enumerations use an assistant-specific template, while the other kinds share
                     // the general property templates.
-                    case PropertyTypeKind.Enumeration:
+                    case PropertyTypeKind.Enum:
                         return Application.Current.TryFindResource("AiAssistantEnumPropertyTemplate") as DataTemplate;
                     case PropertyTypeKind.Integer:
                         return Application.Current.TryFindResource("NumericPropertyTemplate") as DataTemplate;
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                         return Application.Current.TryFindResource("DatePropertyTemplate") as DataTemplate;
                     case PropertyTypeKind.DateTime:
                         return Application.Current.TryFindResource("DateTimePropertyTemplate") as DataTemplate;
-                    case PropertyTypeKind.String:
+                    case PropertyTypeKind.Text:
                         return Application.Current.TryFindResource("StringPropertyTemplate") as DataTemplate;
                     case PropertyTypeKind.Double:
                         return Application.Current.TryFindResource("DoublePropertyTemplate") as DataTemplate;
