@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             // This can only happen in delta import.
             // If you merge two elements that are in the same local database. When both elements changed an ConflictInformation is generated.
             // There is no filed EntityId to the original entity.
-            if (entitiesExportImport.ImportContext.Configuration.ImportType == ImportType.DeltaImport)
+            if (entitiesExportImport.ImportContext.Configuration.ImportType == ImportType.Delta)
             {
                 result.EntityOriginal = EntityService.QueryEntity<FileProduct>(session, (long)conflictInformation.EntityId);
                 // The compared entity id is the part of XmiId after the first underscore, so
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 return null;
             }
 
-            FileProduct fileProduct = session.GetEntityByUuid<FileProduct>(xmiEntityInformation.Uuid);
+            FileProduct fileProduct = LocateElementsServices.GetEntityByUuid<FileProduct>(session, xmiEntityInformation.Uuid);
             if (fileProduct == null)
             {
                 return null;

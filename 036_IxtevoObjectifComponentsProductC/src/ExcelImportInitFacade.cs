@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             var cultureInfo = GetCultureInfo(fileProduct);
             // Here Identifier is used only when the dialog also reports that the sheet has an
             // identifier; the settings below check only IdentifiedByIdentifier.
-            var identifier = importDialog.IdentifiedByIdentifier && importDialog.HasIdentifier ? nameof(IElement.Identifier) : string.Empty;
+            var identifier = importDialog.IdentifiedByIdentifier && importDialog.HasIdentifier ? nameof(Artifact.Identifier) : string.Empty;
             var workloadUnit = mappingView.WorkloadUnit;
             var defaultStereoTypeName = mappingView.DefaultStereoTypeForNewArtefactsName;
             masterImporter.Init(session, cultureInfo, identifier, targetOwner, workloadUnit, importDialog.CreateNewArtefacts, importDialog.ChangeExistingArtefacts,
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
         public static ExcelColumnsToArtefactPropertiesMapping CreateSettings(ArtefactsFromExcelDialogData importDialog, IElement targetOwner, ArtefactsExcelMappingViewData mappingView)
         {
             var propertyToExcelColumns = mappingView.ArtefactPropertyToExcelColumnViews.Items;
-            var identifier = importDialog.IdentifiedByIdentifier ? nameof(IElement.Identifier) : string.Empty;
+            var identifier = importDialog.IdentifiedByIdentifier ? nameof(Artifact.Identifier) : string.Empty;
             var defaultStereoTypeForNewArtefactsName = mappingView.DefaultStereoTypeForNewArtefactsName;
             var workloadUnit = mappingView.WorkloadUnit;
             return ConvertToColumnsToPropertiesMapping(

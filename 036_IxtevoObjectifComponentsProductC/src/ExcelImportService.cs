@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
     /// </summary>
     public class ExcelImportService : IModelService
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ManageProductArtefactsByExcel;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
 
         #region Interface Implementation
         /// <summary>

@@ -130,10 +130,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             var fileProductViewData = inputViewDatas.FirstOrDefault(viewData => viewData is GetFileProductViewData) as GetFileProductViewData;
 
             string uploadValidationError;
-            double? maxFileSizeLimit = parentDirectoryProduct.GetContextElementMaxSizeLimit(requestSpecific: true);
+            double? maxFileSizeLimit = parentDirectoryProduct.GetContextElementMaxSizeLimit(checkInheritedRights: true);
             // Validation runs before any entity is created, so an oversized or invalid upload
             // leaves nothing behind; the limit comes from the parent's context and may be null.
-            if (!fileProductViewData.Name.AssertNewFileValidWithUploadValidationError(fileProductViewData.FileSizeInBytes, maxFileSizeLimit, out uploadValidationError))
+            if (!FileProductExtension.AssertNewFileValidWithUploadValidationError(fileProductViewData.Name, fileProductViewData.FileSizeInBytes, maxFileSizeLimit, out uploadValidationError))
             {
                 throw new Exception(uploadValidationError);
             }
@@ -178,11 +178,11 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             session.Flush();
 
             // The state-machine entry actions are deferred until the whole operation is about to
-            // complete; OnEntry runs before OnRolledBackEntry for the same file.
+            // complete; the entry actions run before the state actions for the same file.
             session.BeforeOperationCompletedEvent += delegate
             {
                 ActionHandler.ExecuteActions(session, fileProduct, null, InvokeType.EntryStateAction);
-                ActionHandler.ExecuteActions(session, fileProduct, null, InvokeType.OnRolledBackEntry);
+                ActionHandler.ExecuteActions(session, fileProduct, null, InvokeType.StateAction);
             };
 
             return ViewDataServiceFactory.QueryViewData<FileProductViewData>(session, fileProduct, 0);

@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             session.BeforeOperationCompletedEvent += (_, _) =>
             {
                 ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnUpdate);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.StateAction);
             };
         }
 
@@ -1239,12 +1239,12 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                     {
                         if (!string.Equals(subFile.Checksum, existingFile.Checksum, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            existingFileComparison.Changes |= FileProductChangeKind.ContentChanged;
+                            existingFileComparison.Changes |= FileProductChangeKind.Checksum;
                         }
 
                         if (subFile.FileModificationDate != existingFile.FileModificationDate)
                         {
-                            existingFileComparison.Changes |= FileProductChangeKind.DateTimeChanged;
+                            existingFileComparison.Changes |= FileProductChangeKind.ModificationDate;
                         }
                     }
                 }
@@ -1303,7 +1303,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 return null;
 
             Type satisfiesReqRshipType = null;
-            if (!EntityService.TryGetKnownEntityWrapperTypeByFullName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.SatisfiesReqRship", ref satisfiesReqRshipType))
+            if (!EntityService.TryGetKnownEntityWrapperTypeByFullName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.SatisfiesReqRship", out satisfiesReqRshipType))
                 return null;
 
             List<IElement> satisfyingProducts = new List<IElement>();
@@ -1454,7 +1454,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 return null;
 
             Type satisfiesReqRshipType = null;
-            if (!EntityService.TryGetKnownEntityWrapperTypeByFullName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.SatisfiesReqRship", ref satisfiesReqRshipType))
+            if (!EntityService.TryGetKnownEntityWrapperTypeByFullName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.SatisfiesReqRship", out satisfiesReqRshipType))
                 return null;
 
             foreach (SatisfiedRequirementViewData satisfiedRequirement in inputViewData.SatisfiedRequirements.Items)
@@ -1563,7 +1563,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 XElement fileSettingsElement = xDocument.Root.Element("File");
                 if (fileSettingsElement != null)
                 {
-                    filePath = fileSettingsElement.GetStringAttributeValue("FilePath");
+                    filePath = XmlReaderService.GetStringAttributeValue(fileSettingsElement, "FilePath");
                 }
 
                 return !String.IsNullOrEmpty(filePath);

@@ -8,6 +8,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices;
+using Ixtevo.Objectif.Components.FormsComponent.FormsServices.AccessScope;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.DataObjects;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services;
@@ -132,13 +133,13 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices
             }
 
             contextEntity.TryCastToIElement(out var contextIElement);
-            FormEntityTypeCheckService.AssertEntityOwnerType(contextStereoType, session, contextIElement);
+            TypeHelper.AssertEntityOwnerType(contextStereoType, session, contextIElement);
 
-            var entityKind = ObjectExtension.CastToIElement(contextEntity) is IRelationship ? FormsEntityKind.Relationship : FormsEntityKind.Element;
+            var entityKind = ObjectExtension.CastToIElement(contextEntity) is IDependsRelationship ? FormsEntityKind.Relationship : FormsEntityKind.Element;
             // Without a configured stereotype access scope, the default hierarchy access applies;
             // as above, NoRights does not block creation, only a partial right set lacking Create
             // does.
-            var accessKind = AccessScope.StereoTypeAccessScope?.GetAccessKind(session.SessionInfo.ContextId, session.SessionInfo.UserId, contextStereoType.Id.ToString(), entityKind) ?? StereoTypeAccessInfo.DefaultHierarchyAccessInfo;
+            var accessKind = AccessScope.StereoTypeAccessScope?.GetAccessKind(session.SessionInfo.GetContextId(), session.SessionInfo.UserId, contextStereoType.Id.ToString(), entityKind) ?? StereoTypeAccessInfo.DefaultHierarchyAccessInfo;
             if (accessKind != AccessKind.None && !accessKind.HasFlag(AccessKind.Create))
             {
                 throw new InsufficientAccessRightsException(AccessKind.Create, accessKind);

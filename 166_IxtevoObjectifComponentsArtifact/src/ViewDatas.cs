@@ -27,30 +27,68 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas {
 		public Ixtevo.RiaFramework.RiaViewData.LazyViewDataCollection<global::Ixtevo.RiaFramework.RiaViewData.ViewData> AdditionalChildren { get; set; }
 		[DataMember]
 		public Ixtevo.RiaFramework.RiaViewData.ViewDataCollection<Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas.StereoTypeAggregationViewData> OwnerStereoTypes { get; set; }
+		[DataMember]
+		public string Name { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId StereoTypeId { get; set; }
+		[DataMember]
+		public string StereoTypeName { get; set; }
+		[DataMember]
+		public string StereoTypeHierarchy { get; set; }
 	}
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class AvailableArtifactViewData : Ixtevo.RiaFramework.RiaViewData.ViewData {
 		[DataMember]
 		public Ixtevo.RiaFramework.RiaViewData.ViewDataCollection<Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas.ArtifactAvailableFormViewData> AvailableForms { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId ContextFormId { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId ContextElementId { get; set; }
+		[DataMember]
+		public string ContextElementName { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId ContextElementStereoTypeId { get; set; }
+		[DataMember]
+		public string ContextElementStereoTypeName { get; set; }
 	}
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class AvailableArtifactsViewData : Ixtevo.RiaFramework.RiaViewData.ViewData {
 		[DataMember]
 		public Ixtevo.RiaFramework.RiaViewData.ViewDataCollection<Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas.AvailableArtifactViewData> AvailableArtifacts { get; set; }
 	}
-	/// <summary>
-	/// Carries no members of its own, so everything sent comes from the ViewData base; it still has
-	/// to stay a data contract so it can sit in AvailableForms.
-	/// </summary>
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class ArtifactAvailableFormViewData : Ixtevo.RiaFramework.RiaViewData.ViewData {
+		[DataMember]
+		public bool IsDefault { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId FormId { get; set; }
+		[DataMember]
+		public string FormName { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId FormContextStereoTypeId { get; set; }
+		[DataMember]
+		public string FormContextStereoTypeName { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId ContextStereoTypeId { get; set; }
+		[DataMember]
+		public string ContextStereoTypeName { get; set; }
+		[DataMember]
+		public string StereoTypeHierarchy { get; set; }
 	}
-	/// <summary>
-	/// Same shape as ArtifactDialogData, but a separate contract, so the two stay distinguishable
-	/// on the wire and can change independently.
-	/// </summary>
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class ArtifactRelationshipDialogData : Ixtevo.RiaFramework.RiaViewData.ViewData {
+		[DataMember]
+		public string Identifier { get; set; }
+		[DataMember]
+		public string Name { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId SourceId { get; set; }
+		[DataMember]
+		public string SourceName { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId TargetId { get; set; }
+		[DataMember]
+		public string TargetName { get; set; }
 		[DataMember]
 		public Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementStateViewData Element { get; set; }
 		[DataMember]
@@ -59,12 +97,20 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas {
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class ArtifactDialogData : Ixtevo.RiaFramework.RiaViewData.ViewData {
 		[DataMember]
+		public string Identifier { get; set; }
+		[DataMember]
+		public string Name { get; set; }
+		[DataMember]
 		public Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementStateViewData Element { get; set; }
 		[DataMember]
 		public Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ElementVariationViewData ElementVariation { get; set; }
 	}
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class ArtifactFormInfoViewData : Ixtevo.RiaFramework.RiaViewData.ViewData {
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId FormId { get; set; }
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId ContextStereoTypeId { get; set; }
 	}
 	/// <summary>
 	/// Wraps the shared core history entry instead of inheriting it, so the entry arrives as a
@@ -77,6 +123,8 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas {
 	}
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class ArtifactHistoryDialogData : Ixtevo.RiaFramework.RiaViewData.ViewData {
+		[DataMember]
+		public string Name { get; set; }
 		[DataMember]
 		public Ixtevo.RiaFramework.RiaViewData.ViewDataCollection<Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas.ArtifactHistoryEntryViewData> HistoryEntries { get; set; }
 	}
@@ -91,13 +139,18 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas {
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class ArtifactRelationshipHistoryDialogData : Ixtevo.RiaFramework.RiaViewData.ViewData {
 		[DataMember]
+		public string Name { get; set; }
+		[DataMember]
 		public Ixtevo.RiaFramework.RiaViewData.ViewDataCollection<Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas.ArtifactRelationshipHistoryEntryViewData> HistoryEntries { get; set; }
 	}
-	/// <summary>
-	/// Has no members beyond the base and is used only as the element type of OwnerStereoTypes.
-	/// </summary>
 	[DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ArtifactComponent/ArtifactViewDatas")]
 	public class StereoTypeAggregationViewData : Ixtevo.RiaFramework.RiaViewData.ViewData {
+		[DataMember]
+		public Ixtevo.RiaFramework.RiaViewData.EntityId OwnerStereoTypeId { get; set; }
+		[DataMember]
+		public string OwnerStereoTypeName { get; set; }
+		[DataMember]
+		public string OwnerStereoTypeHierarchy { get; set; }
 	}
 }
 

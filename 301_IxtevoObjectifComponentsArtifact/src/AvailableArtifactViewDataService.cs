@@ -113,6 +113,19 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
             return contextElement;
         }
 
+        /// <summary>
+        /// The create forms of the artifact stereotypes the context element can own, in the
+        /// element's project or organization, that the user's functional scopes allow.
+        /// </summary>
+        private IEnumerable<object> GetAvailableForms(RiaSession session, FormsQueryContextInfo queryContextInfo, IEnumerable<Filter> filter)
+        {
+            IElement contextProjectOrOrganization = queryContextInfo.ContextElement.GetElementContext(session);
+
+            return GetAvailableFormsForContext(session, contextProjectOrOrganization, queryContextInfo.ContextElement, filter)
+                .Where(form => IsFormAvailableInFunctionalScopes(session, form, contextProjectOrOrganization))
+                .ToList();
+        }
+
         private IList<FormInfo> GetAvailableFormsForContext(RiaSession session, IElement contextProjectOrOrganization,
           IElement parentEntity, IEnumerable<Filter> filter)
         {

@@ -42,5 +42,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         PreUpdate = UpdateEntityProperty,
         ObjectExtension = SaveEntity | DeleteEntity,
         ObjectSave = SaveEntity,
+        OnHandlingOnlyNHEvents = DeleteEntity | SaveEntity | UpdateEntityProperty,
     }
 }

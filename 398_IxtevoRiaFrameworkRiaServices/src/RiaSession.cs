@@ -530,6 +530,11 @@ namespace Ixtevo.RiaFramework.RiaServices
             return ViewDataServiceFactory.QueryViewData<T>(this, sourceEntity, depth, filter);
         }
 
+        public T QueryViewData<T>(object sourceEntity, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts) where T : ViewData
+        {
+            return ViewDataServiceFactory.QueryViewData<T>(this, sourceEntity, depth, filter, grandChildCounts);
+        }
+
         public T QueryViewData<T>(object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter) where T : ViewData
         {
             return ViewDataServiceFactory.QueryViewData<T>(this, sourceEntity, entityType, depth, filter);

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
         private CultureInfo GetCultureInfo(FileProduct fileProduct)
         {
             var cultureInfo = CultureInfo.GetCultureInfo("de-DE");
-            using (Stream fileToUploadStream = fileProduct.GetFileStream(FileProduct.CONTENT_PROPERTY_NAME, FileAccess.Read))
+            using (Stream fileToUploadStream = fileProduct.GetFileStream(fileProduct.ContentIdentifier, FileAccess.Read))
             {
                 cultureInfo = CellsService.GetCellsServiceFromExtension(fileProduct.FileExtension, CsvSeparatorToUse).GetCultureInfo(fileToUploadStream);
             }

@@ -14,6 +14,7 @@ using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
+using ArtefactImportData = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImport {
     /// <summary>
@@ -163,7 +164,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
         {
             if (importer.ImportArtefact(propertyNameToExcelValueMapping, out ArtefactImportData.ArtefactImportLogEntry logEntry, out object importedArtefact))
             {
-                if (logEntry.ArtefactImportResult == ArtefactImportData.ArtefactImportResult.Created
+                if (logEntry.ArtefactImportResult == ArtefactImportData.ArtefactImportResult.Inserted
                     || logEntry.ArtefactImportResult == ArtefactImportData.ArtefactImportResult.Updated)
                 {
                     // The state change is deferred to the session's completion event, so it runs
@@ -201,7 +202,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
 
         private IEnumerable<RowInfo> GetRowInfos(FileProduct fileProduct) {
             IEnumerable<RowInfo> result;
-            using (Stream fileToUploadStream = fileProduct.GetFileStream(FileProduct.CONTENT_PROPERTY_NAME, FileAccess.Read)) {
+            using (Stream fileToUploadStream = fileProduct.GetFileStream(fileProduct.ContentIdentifier, FileAccess.Read)) {
                 result = CellsService.GetCellsServiceFromExtension(fileProduct.FileExtension, MasterMapping.CsvSeparator).GetRowInfosFromExcel(fileToUploadStream);
             }
             return result;
@@ -249,7 +250,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
             // not cleared.
             if (ImportDialog.ArtefactsImportErrorDialog == null)
             {
-                ImportDialog.ArtefactsImportErrorDialog = ViewDataServiceFactory.QueryViewData<ImportLogDialogData>(Session);
+                ImportDialog.ArtefactsImportErrorDialog = ViewDataServiceFactory.QueryViewData<ImportLogDialogData>(Session, null);
             }
 
             var importLog = new Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportLog();
@@ -263,15 +264,15 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
 
                 importLogEntry.LogText = entry.ToStringForClientLocalization();
 
-                if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.Error)
+                if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.SkippedDueToAnError)
                 {
                     importLogEntry.LogTextColor = Color.LightCoral;
                 }
-                else if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.Skipped)
+                else if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.SkippedDueToTheImportSettings)
                 {
                     importLogEntry.LogTextColor = Color.LightGray;
                 }
-                else if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.Created)
+                else if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.Inserted)
                 {
                     importLogEntry.LogTextColor = Color.LightGreen;
                 }
@@ -279,7 +280,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
                 {
                     importLogEntry.LogTextColor = Color.LightBlue;
                 }
-                else if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.NoChange)
+                else if (entry.ArtefactImportResult == Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.ArtefactImportData.ArtefactImportResult.Unchanged)
                 {
                     importLogEntry.LogTextColor = Color.LightGray;
                 }
