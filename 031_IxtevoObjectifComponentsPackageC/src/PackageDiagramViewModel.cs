@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 		{
 			// Returns the flag values 2 and 4 combined (1 << 1 is 2, 1 << 2 is 4, so the result is
 			// 6); the casts make the shifts and the OR work on the enum type.
-			get { return (CommandExtensionKind)1 << 1 | (CommandExtensionKind)1 << 2; }
+			get { return (CommandExtensionKind)(1 << 1) | (CommandExtensionKind)(1 << 2); }
 		}
 
 		private string _name;

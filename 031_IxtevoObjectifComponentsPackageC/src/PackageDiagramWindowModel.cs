@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
         {
             get
             {
-                return CommandExtensionKind.ViewModel | CommandExtensionKind.OpenAsNewWindow;
+                return CommandExtensionKind.ViewModelCommand | CommandExtensionKind.OpenAsNewWindow;
             }
         }
 
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
             private set;
         }
 
-        public PackageImportLinkViewModel CreateItemInPackageImportLinks( bool localInitialization )
+        public PackageImportLinkViewModel CreateItemInPackageImportLinks( bool localInitialization = true )
         {
             PackageImportLinkViewModel item;
             // With localInitialization the item is created here and initialised against this
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
         /// <summary>
         /// Same creation rule as CreateItemInPackageImportLinks, for package nodes.
         /// </summary>
-        public PackageNodeViewModel CreateItemInPackageNodes( bool localInitialization )
+        public PackageNodeViewModel CreateItemInPackageNodes( bool localInitialization = true )
         {
             PackageNodeViewModel item;
             if( localInitialization )

@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 
             
             // The parent is set for every branch, including children handled by the base class.
-            childViewModel.SetParentViewModel( parentViewModel: this );
+            childViewModel.SetParentViewModel( parent: this );
         }
 
         protected override void CopyFromViewData( ViewData viewData )
@@ -464,7 +464,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
         public void InitTempSemanticElement( EntityId semanticElementId )
         {
             PackageDiagram = new RequirementPackageDiagramNodePackageDiagramViewModel();
-            PackageDiagram.Init( semanticElementId, commonDiagramRootEntityId: null );
+            PackageDiagram.Init( semanticElementId, ownerEntityId: null );
         }
 
         #region Validation

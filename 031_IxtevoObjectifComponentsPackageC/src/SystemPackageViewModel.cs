@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 					// Only Position sorts by position and name; every other sort kind falls back
 					// to grouping by separators.
 					SubElementsSortCriteria = PackageSortKind == PackageSortKind.Position
-						? TreeViewSortCriteria.PositionName
+						? TreeViewSortCriteria.PositionAndName
 						: TreeViewSortCriteria.Separators;
 				}
 
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 			{
 				// Only a top-most view model that implements the expand-settings view can record
 				// the state. Otherwise nothing is persisted.
-				var settingsView = TopMostViewModel as ViewServiceDefinition.IExpandSettingsView;
+				var settingsView = TopMostViewModel as CoreComponent.CoreViewServices.ViewServiceDefinition.IExpandSettingsView;
 				if (settingsView == null)
 				{
 					return;

@@ -572,7 +572,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 			newStereoType.SuperStereotype = superStereoType;
 			newStereoType.ObjectiFType = "";
 			newStereoType.InStepType = "";
-			newStereoType.ContextKind = StereoTypeContextKind.Global;
+			newStereoType.ContextKind = StereoTypeContextKind.Project;
 			newStereoType.ParentAsProject = project;
 			session.SaveOrUpdate(newStereoType);
 

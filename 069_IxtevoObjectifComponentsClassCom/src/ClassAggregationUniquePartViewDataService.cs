@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         {
             // Optimistic concurrency check. The client must send back the version it read, or the
             // write is refused before any field is changed.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
                 throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }

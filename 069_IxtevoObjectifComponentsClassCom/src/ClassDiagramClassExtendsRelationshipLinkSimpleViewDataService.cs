@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // The stored version must equal the version the client read. Otherwise someone else
             // changed the link in the meantime, and the edit is rejected before anything is
             // written.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
                 throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }

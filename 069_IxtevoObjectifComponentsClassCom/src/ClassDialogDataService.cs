@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             if (sourceEntity != null)
             {
                 // case revision editing
-                resultViewData.AssignedLanguage = IElementRevisionExtension.GetAssignedLanguage(sourceEntity);
+                resultViewData.AssignedLanguage = Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions.IElementRevisionExtension.GetAssignedLanguage(sourceEntity);
 
                 // case new revision entity (without parent, parent normaly into AssignedLanguage)
                 if (resultViewData.AssignedLanguage == LANGUAGE.UNDEFINED)

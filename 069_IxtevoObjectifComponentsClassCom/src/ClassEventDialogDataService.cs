@@ -53,11 +53,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         // The signature is produced by building the language tree for this event and generating
         // its full output in the event's assigned language.
         IList<Object> processesToGenerate =
-          LCServer.ConstructTreeAsList(elementType | LCCommon.Const.LanguageElementType.FullOutput, sourceEntity, lcLanguage,
+          LCServer.ConstructTreeAsList(elementType | LCCommon.Const.LanguageElementType.DECLARATION, sourceEntity, lcLanguage,
             ELanguage.LanguageServer.ParserExtensions.TreeWalkerConstructOptions.AsForDifferenceTreeBuilding, true, out newTimestamp);
         // A failed generation aborts the whole read with a message key rather than returning a
         // dialog without a signature.
-        if (!lcLanguage.Generate(elementType | LCCommon.Const.LanguageElementType.FullOutput, processesToGenerate, ref fileDelta))
+        if (!lcLanguage.Generate(elementType | LCCommon.Const.LanguageElementType.DECLARATION, processesToGenerate, out fileDelta))
         {
           throw new Exception("_MESSAGE_|ClassComponent_Exceptions_CannotCreateSignature");
         }
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       Entities.DatabaseUser databaseUser = ServerExtensions.SessionExtension.GetDatabaseUser(session);
       // Tab positions are per database user and per view data type, so each user reopens the
       // dialog with their own layout.
-      resultViewData.TabPositionSettings = CoreComponent.Utils.SettingsServices.GetTabPositionSettings(session, databaseUser, resultViewData.GetType());
+      resultViewData.TabPositionSettings = CoreComponent.CoreServices.Utils.SettingsServices.GetTabPositionSettings(session, databaseUser, resultViewData.GetType());
 
       if (sourceEntity != null)
       {
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
 
       //Store the last TabPositionSettings to the database
-      CoreComponent.Utils.SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
+      CoreComponent.CoreServices.Utils.SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
 
       targetEntity.Name = sourceViewData.Name;
       targetEntity.Note = sourceViewData.Note;

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         {
             // Rejects the write when the constraint changed since the client read it, so stale
             // edits never overwrite it.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
                 throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
             }

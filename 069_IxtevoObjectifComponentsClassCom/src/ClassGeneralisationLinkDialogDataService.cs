@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 	/// Maps a class diagram's generalisation link to its dialog data, nesting the linked
 	/// generalisation one level shallower than the link itself.
 	/// </summary>
-	[EntityViewDataService(EntityType = typeof(ClassGeneralisationLink))]
+	[EntityViewData(EntityType = typeof(ClassGeneralisationLink))]
 	public class ClassGeneralisationLinkDialogDataService : EntityViewDataServiceBase<ClassGeneralisationLinkDialogData, ClassGeneralisationLink>
 	{
 		protected override void CopyFromEntity(RiaSession session, ClassGeneralisationLinkDialogData resultViewData, object parentEntity, ClassGeneralisationLink sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)

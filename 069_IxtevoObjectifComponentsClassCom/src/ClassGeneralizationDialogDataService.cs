@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 	/// <summary>
 	/// Maps a generalisation to its dialog data, including the user's saved tab positions.
 	/// </summary>
-	[EntityViewDataService(EntityType = typeof(IGeneralisation))]
+	[EntityViewData(EntityType = typeof(IGeneralisation))]
 	public class ClassGeneralizationDialogDataService : EntityViewDataServiceBase<ClassGeneralizationDialogData, IGeneralisation>
 	{
 		protected override void CopyFromEntity(RiaSession session, ClassGeneralizationDialogData resultViewData, object parentEntity, IGeneralisation sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)

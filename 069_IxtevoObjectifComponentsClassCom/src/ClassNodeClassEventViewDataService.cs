@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                                              ClassNodeClassEventViewData sourceViewData)
         {
             // Check the EntityVersion.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
                 // Rejects the edit when the stored version differs from the one the client read.
                 // This stops one user's save from overwriting another user's newer change.

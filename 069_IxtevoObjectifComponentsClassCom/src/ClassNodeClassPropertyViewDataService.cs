@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                                              ClassNodeClassPropertyViewData sourceViewData)
         {
             // Check the EntityVersion.
-            if (targetEntity.GetEntityVersion() != sourceViewData.Version)
+            if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
             {
                 // The client sends back the version it last read. Any mismatch means another user
                 // saved in between, so nothing is written.

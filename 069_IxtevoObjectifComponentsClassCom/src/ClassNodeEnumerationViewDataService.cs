@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     /// <summary>
     /// Maps an enumeration, or a stored revision of one, to its class diagram node data.
     /// </summary>
-    [EntityViewDataService(EntityType = typeof(IEnumeration))]
+    [EntityViewData(EntityType = typeof(IEnumeration))]
 	public class ClassNodeEnumerationViewDataService:EntityAndRevisionViewDataServiceBase<ClassNodeEnumerationViewData, IEnumeration, IEnumerationRevision>
 	{
 		protected override void CopyFromEntity(RiaSession session, ClassNodeEnumerationViewData resultViewData, object parentEntity, IEnumeration sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageServer;
+using ParserExtensions = Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExtensions;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
@@ -38,11 +39,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         // The tree is built with the code-block statement list flag added to the basic element
         // type, and the same combined type must be passed to Generate below, or the signature will
         // not match the tree.
-        IList<object> codeList = LCServer.ConstructTreeAsList(elementType | LanguageElementType.CSharpCodeBlockStatementList, sourceEntity, lang,
+        IList<object> codeList = LCServer.ConstructTreeAsList(elementType | LanguageElementType.DECLARATION, sourceEntity, lang,
           ParserExtensions.TreeWalkerConstructOptions.WalkingCodeStatementList, true, out DateTime lastChange);
         // Generate writes the signature through the ref argument and reports failure by returning
         // false; a false result stops the whole copy with an exception that carries a message key.
-        if (!lang.Generate(elementType | LanguageElementType.CSharpCodeBlockStatementList, codeList, ref signature))
+        if (!lang.Generate(elementType | LanguageElementType.DECLARATION, codeList, out signature))
         {
           throw new Exception("_MESSAGE_|ClassComponent_Exceptions_CannotCreateSignature");
         }

@@ -54,11 +54,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 DateTime constructTime;
                 // The tree is built with error reporting on so that a model the language cannot
                 // express makes Generate fail rather than return a partial signature.
-                IList<object> technicalModel = LCServer.ConstructTreeAsList(parseType | LanguageElementType.EnableErrorReporting, sourceEntity, language, TreeWalkerConstructOptions.Semantic, true, out constructTime);
+                IList<object> technicalModel = LCServer.ConstructTreeAsList(parseType | LanguageElementType.DECLARATION, sourceEntity, language, TreeWalkerConstructOptions.Semantic, true, out constructTime);
                 string signature = null;
                 // signature starts as null and is filled by Generate only on success; a false
                 // result is turned into the exception below.
-                bool parseOk = language.Generate(parseType | LanguageElementType.EnableErrorReporting, technicalModel, ref signature);
+                bool parseOk = language.Generate(parseType | LanguageElementType.DECLARATION, technicalModel, out signature);
 
                 // This error should never be shown. If it will show, we have problem writing things in language or language server's worker class
                 if (!parseOk)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClassDiagramUpdaters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -11,9 +10,9 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageServer;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExtensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Updaters;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -53,11 +52,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         Const.LanguageElementType basicLanguageElementType = LCServer.GetBasicLanguageElementType((object) sourceEntity);
         // Only the header is generated, so the signature is a single declaration line, not a full
         // body.
-        IList<object> tree = (IList<object>) LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.HEADER, (object) sourceEntity, language, (TreeWalkerConstructOptions) 1, true, out DateTime _);
+        IList<object> tree = (IList<object>) LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.DECLARATION, (object) sourceEntity, language, (TreeWalkerConstructOptions) 1, true, out DateTime _);
         string result = null;
         // A failed generation stops the dialog load. The message is a localisation key followed by
         // the language error.
-        if (!language.Generate(basicLanguageElementType | Const.LanguageElementType.HEADER, tree, ref result))
+        if (!language.Generate(basicLanguageElementType | Const.LanguageElementType.DECLARATION, tree, out result))
           throw new Exception("_MESSAGE_|ClassComponent_Exceptions_CannotCreateSignatureWithMessage|" + language.LastError);
         resultViewData.Signature = result;
         resultViewData.AssignedLanguage = assignedLanguage;
@@ -103,7 +102,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     {
       // The technical part is updated from the edited signature before Name is assigned, and it
       // receives the dialog's name explicitly.
-      LCServer.UpdateTechnicalPart((IElement) targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
+      LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
       SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, ((object) sourceViewData).GetType());
       targetEntity.Name = sourceViewData.Name;
       targetEntity.Note = sourceViewData.Note;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClassDiagramUpdaters;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -11,9 +10,9 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageServer;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExtensions;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Updaters;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -54,9 +53,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         ILanguage language = LC.GetLanguage(str);
         Const.LanguageElementType basicLanguageElementType = LCServer.GetBasicLanguageElementType((object) sourceEntity);
         // Only the header is generated, which yields the declaration line shown as the signature.
-        IList<object> tree = (IList<object>) LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.HEADER, (object) sourceEntity, language, (TreeWalkerConstructOptions) 1, true, out DateTime _);
+        IList<object> tree = (IList<object>) LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.DECLARATION, (object) sourceEntity, language, (TreeWalkerConstructOptions) 1, true, out DateTime _);
         string result = null;
-        if (!language.Generate(basicLanguageElementType | Const.LanguageElementType.HEADER, tree, ref result))
+        if (!language.Generate(basicLanguageElementType | Const.LanguageElementType.DECLARATION, tree, out result))
           throw new Exception("Cannot create signature." + Environment.NewLine + language.LastError);
         resultViewData.Signature = result;
         resultViewData.AssignedLanguage = str;
@@ -103,7 +102,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     {
       // The signature and language are applied before Name and Note are written and the entity is
       // saved.
-      LCServer.UpdateTechnicalPart((IElement) targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
+      LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
       SettingsServices.UpdateDialogSettings(session, sourceViewData.DialogSettings, ((object) sourceViewData).GetType());
       targetEntity.Name = sourceViewData.Name;
       targetEntity.Note = sourceViewData.Note;

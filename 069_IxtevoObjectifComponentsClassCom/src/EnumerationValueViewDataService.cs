@@ -165,13 +165,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             if (parentEntity is IEnumeration)
             {
                 IEnumeration parentEnumeration = (IEnumeration)parentEntity;
-                result = new EnumerationValue();
+                result = new IEnumerationValue();
                 result.Parent = parentEnumeration;
             }
             else if (parentEntity is IElement)
             {
                 IElement parent = (IElement)parentEntity;
-                result = new EnumerationValue();
+                result = new IEnumerationValue();
                 parent.AddItemToOwnedElements(result);
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))

@@ -54,10 +54,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             DateTime timeStamp;
             // The tree is built with the OFRT flag added to the element's basic type, and Generate
             // must receive the same combination or the tree and the request would not match.
-            List<object> ofrt = LCServer.ConstructTreeAsList(ofrtToGenerate | LanguageElementType.OFRT, sourceEntity, loc, TreeWalkerConstructOptions.IgnoreLanguageGroup, true, out timeStamp);
+            IList<object> ofrt = LCServer.ConstructTreeAsList(ofrtToGenerate | LanguageElementType.DECLARATION, sourceEntity, loc, TreeWalkerConstructOptions.IgnoreLanguageGroup, true, out timeStamp);
             // A signature that cannot be generated stops loading the dialog instead of showing it
             // empty.
-            if (!loc.Generate(ofrtToGenerate | LanguageElementType.OFRT, ofrt, ref sig))
+            if (!loc.Generate(ofrtToGenerate | LanguageElementType.DECLARATION, ofrt, out sig))
             {
                 throw new Exception("_MESSAGE_|ClassComponent_Exceptions_CannotCreateSignature");
             }

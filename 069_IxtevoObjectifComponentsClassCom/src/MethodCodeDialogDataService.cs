@@ -4,7 +4,9 @@ using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageServer;
+using ParserExtensions = Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExtensions;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
@@ -40,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 // The signature is produced by generating from the method's construction tree with
                 // the SIGNATURE flag added to its basic element type; a failed generation aborts
                 // the whole query with a message key rather than returning an empty signature.
-                if (!langCtx.Generate(basicType | Const.LanguageElementType.SIGNATURE, LCServer.ConstructTreeAsList(basicType | Const.LanguageElementType.SIGNATURE, sourceEntity, langCtx, ParserExtensions.TreeWalkerConstructOptions.RespectSemanticHierarchy, true, out calculationStart), ref s))
+                if (!langCtx.Generate(basicType | Const.LanguageElementType.DECLARATION, LCServer.ConstructTreeAsList(basicType | Const.LanguageElementType.DECLARATION, sourceEntity, langCtx, ParserExtensions.TreeWalkerConstructOptions.RespectSemanticHierarchy, true, out calculationStart), out s))
                     throw new Exception("_MESSAGE_|ClassComponent_Exceptions_CannotCreateSignature");
 
                 resultViewData.Signature = s;

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
     /// <summary>
     /// Shows a class diagram as an item referenced from a workspace view group.
     /// </summary>
-    [EntityViewDataService(EntityType = typeof(ClassDiagram))]
+    [EntityViewData(EntityType = typeof(ClassDiagram))]
     public class  ViewGroupItemReferencedClassDiagramViewDataService : EntityViewDataServiceBase<ViewGroupItemReferencedClassDiagramViewData, ClassDiagram>
     {
         protected override void CopyFromEntity(RiaSession session, ViewGroupItemReferencedClassDiagramViewData resultViewData, object parentEntity, ClassDiagram sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)

@@ -543,8 +543,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
             IEnumerable<IVirtualExtensionSchemaProperty> virtualSchemaProperties)
         {
             // Properties with no extension access are left out of both attributes and relations.
-            var getters = properties.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.ReadWrite).ToList();
-            var virtualExtensionSchemaCollections = relations.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.ReadWrite).ToList();
+            var getters = properties.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
+            var virtualExtensionSchemaCollections = relations.Where(p => p.ExtensionAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
 
             // Non-entity getters become attributes, and virtual properties are appended after
             // them; entity-typed getters become single relations.

@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
             {
                 // Refinement is matched against the context stereotype hierarchy, while extension
                 // below is matched against the pattern context hierarchy.
-                CanBeRefinementPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Create)
+                CanBeRefinementPattern = HasRequiredAccessKind(model.ContextElementAccessKind, AccessKind.Write)
                     && HasValidStereoType(model.ContextElementStereoTypeHierarchy, ContextStereoTypeHierarchy);
             }
 

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		private string _selectedApplyCommandContextMenuGroupName;
 
 		private ObservableCompositeList _subElements;
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeAndPositionAndStereotype;
 
 		private string _tabPositionSettings;
 

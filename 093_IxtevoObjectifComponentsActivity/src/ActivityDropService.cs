@@ -1038,7 +1038,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             activityPort.CurrentState = activityPort.GetInitialState(session, activity.Project);
             ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.EntryStateAction);
-            ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.EntryStateAction);
+            ActionHandler.ExecuteActions(session, activityPort, null, InvokeType.StateAction);
         }
 
         public ViewData QuerySelectTargetDialogForActivityDuplicate(RiaSession session, object contextEntity,

@@ -472,7 +472,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfOrganizationToExport(
 				session,
 				organization,
-				organization.OrganizationKind == OrganizationKind.TemplateOrganization);
+				organization.OrganizationKind == OrganizationKind.Sandbox);
 
 			// Only a full export writes to fileStream. Otherwise the stream is left empty and no
 			// replication point is created.

@@ -5,6 +5,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Organization,
         TemplateOrganization,
         Environment,
-        Resource
+        Resource,
+        /// <summary>
+        /// A sandbox organization; exporting one takes administrative rights.
+        /// </summary>
+        Sandbox
     }
 }

@@ -6,6 +6,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Finished,
         Archived,
         Preplanning,
-        Stopped
+        Stopped,
+        Approved,
+        Planned
     }
 }

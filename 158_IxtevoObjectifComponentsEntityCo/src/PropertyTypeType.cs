@@ -236,6 +236,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A value of any kind.
         /// </summary>
-        Any
+        Any,
+
+        /// <summary>
+        /// A decimal number, kept apart from the floating-point PTT_DOUBLEPROPERTY.
+        /// </summary>
+        Decimal,
+
+        /// <summary>
+        /// A decimal number that is not changed once set.
+        /// </summary>
+        ImmutableDecimal
     }
 }

@@ -20,6 +20,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// All is the OR of bits 0 to 6, which is 127; add any new kind here as well.
         /// </summary>
-        All                 = TechnicalReview | InformalReview | Walkthrough | Inspection | ManagementReview | Assessment | Other
+        All                 = TechnicalReview | InformalReview | Walkthrough | Inspection | ManagementReview | Assessment | Other,
+        Norm                = 1 << 7,
+        Potential           = 1 << 8
     }
 }

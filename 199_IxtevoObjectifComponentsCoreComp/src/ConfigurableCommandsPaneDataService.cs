@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             // The project is saved before the owned command list is synchronised against the view
             // data's commands.
             session.SaveOrUpdate(targetEntity);
-            var ExtensionCommands = ViewDataServiceFactory.SaveOwnedEntityList<ExtensionCommand, ExtensionCommandViewData>(session, targetEntity, targetEntity.ExtensionCommands, sourceViewData.ExtensionCommands);
+            ViewDataServiceFactory.SaveOwnedEntityList<ExtensionCommand, ExtensionCommandViewData>(session, targetEntity, targetEntity.ExtensionCommands, sourceViewData.ExtensionCommands);
         }
 
 

@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			{
 				Ixtevo.Objectif.Components.EntityComponent.Entities.IElement owner = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)parentEntity;
 				createdEntity = new Ixtevo.Objectif.Components.EntityComponent.Entities.IState();
-				owner.OwnedElements.Add(createdEntity);
+				owner.AddItemToOwnedElements(createdEntity);
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

@@ -574,10 +574,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 // show only the date, and other dates stay as they are.
                 switch (propertyInfo.PropertyNameParts.Last())
                 {
-                    case nameof(IPropertyHolder.TimeStamp):
+                    case nameof(IElement.TimeStamp):
                         return dateTime.ConvertUtcTimeToLocalTime();
-                    case nameof(ITaskShort.StartDate):
-                    case nameof(ITaskShort.EndDate):
+                    case nameof(Activity.StartDate):
+                    case nameof(Activity.EndDate):
                         return dateTime.Date.ToShortDateString();
                     default:
                         return dateTime;

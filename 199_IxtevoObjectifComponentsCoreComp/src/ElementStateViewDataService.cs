@@ -13,7 +13,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
-using Ixtevo.Objectif.Components.UtilsComponent;
+using Constants = Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             IElement currentElement = null;
             if (sourceEntity != null)
             {
-                if (!sourceEntity.TryGetElementContext(session, ref currentElement))
+                if (!sourceEntity.TryGetElementContext(session, currentElement, out currentElement))
                 {
                     currentElement = session.GetContextOrDefault();
                 }
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 var parentElement = parentEntity as IElement;
                 if (parentElement != null)
                 {
-                    if (!parentElement.TryGetElementContext(session, ref currentElement))
+                    if (!parentElement.TryGetElementContext(session, currentElement, out currentElement))
                     {
                         currentElement = session.GetContextOrDefault();
                     }
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             }
 
             inverseProperties = CalculateInverseProperties(session, sourceEntity, filter);
-            propertyTypes = GetItems(session, IStereoTypeExtension.GetAllPropertyTypesFromObjectifType(session, entityType, currentElement), nameof(IElement.PropertyTypes), filter);
+            propertyTypes = GetItems(session, IStereoTypeExtension.GetAllPropertyTypesFromObjectifType(session, entityType, currentElement), nameof(IStereoType.PropertyTypes), filter);
 
             if (sourceEntity != null)
             {
@@ -299,10 +299,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                         contextRevision = organisation.GetRevisionByRevisionPointId(session, sourceEntity.ContextRevisionPointId);
                     }
                 }
-                propertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextRevision), nameof(IElement.PropertyTypes), filter);
+                propertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextRevision), nameof(IStereoType.PropertyTypes), filter);
                 // Inherited property types from super-stereotypes are merged into the directly
                 // declared ones.
-                propertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(propertyTypes, contextRevision), nameof(IElement.PropertyTypes), filter);
+                propertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(propertyTypes, contextRevision), nameof(IStereoType.PropertyTypes), filter);
             }
 
             if (sourceEntity != null)
@@ -390,10 +390,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 return result;
             }
             var contextElement = session.GetContextOrDefault();
-            var stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextElement), nameof(IElement.PropertyTypes), filter);
+            var stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextElement), nameof(IStereoType.PropertyTypes), filter);
             // The second pass uses an empty filter, so inherited types are merged without
             // filtering again.
-            stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(stereotypePropertyTypes, contextElement), nameof(IElement.PropertyTypes), new Filter[0]);
+            stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(stereotypePropertyTypes, contextElement), nameof(IStereoType.PropertyTypes), new Filter[0]);
             var referenceProperties = stereotypePropertyTypes.Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.PropertyType != null);
             foreach (var referenceProperty in referenceProperties)
             {
@@ -439,8 +439,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 }
             }
 
-            var stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextRevision), nameof(IElement.PropertyTypes), filter);
-            stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(stereotypePropertyTypes, contextRevision), nameof(IElement.PropertyTypes), new Filter[0]);
+            var stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.GetContextPropertyTypes(contextRevision), nameof(IStereoType.PropertyTypes), filter);
+            stereotypePropertyTypes = GetItems(session, sourceEntity.StereoType.SuperStereotype.CollectInheritedPropertyTypes(stereotypePropertyTypes, contextRevision), nameof(IStereoType.PropertyTypes), new Filter[0]);
 
             var referenceProperties = stereotypePropertyTypes.Where(pt => pt.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY && pt.PropertyType != null);
             foreach (var referenceProperty in referenceProperties)
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             session.BeforeOperationCompletedEvent += (c, e) =>
             {
                 ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.EntryStateAction);
-                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.OnStateChangedCompleted);
+                ActionHandler.ExecuteActions(session, contextElement, null, InvokeType.StateAction);
             };
         }
     }

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 propertiesProperty = GetItems(session, sourceEntity.GetContextPropertyTypes(context), "PropertyTypes", filter);
                 // Unlike the entity path, the inherited merge here is filtered again with the
                 // client filter.
-                propertiesProperty = GetItems(session, IStereoTypeRevisionExtension.CollectInheritedPropertyTypes(sourceEntity.SuperStereotype, propertiesProperty, context), "PropertyTypes", filter);
+                propertiesProperty = GetItems(session, EntityComponent.EntityRevisionExtensions.IStereoTypeRevisionExtension.CollectInheritedPropertyTypes(sourceEntity.SuperStereotype, propertiesProperty, context), "PropertyTypes", filter);
                 resultViewData.HierarchicalSuperStereoTypeId = sourceEntity.HierarchicalSuperStereotypeId;
             }
             //(RE)CALCULATE FIELDS END

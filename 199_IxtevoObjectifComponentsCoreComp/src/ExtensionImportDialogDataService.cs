@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     public class ExtensionImportDialogDataService : EntityViewDataServiceBase<ExtensionImportDialogData, object>
     {
     	private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_IMPORT_EXTENSIONS =
-                                                ExportImportRights.CanImportExtensions;
+                                                ExportImportRights.ImportExtensions;
 
         protected override void CopyFromEntity(RiaSession session, ExtensionImportDialogData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {

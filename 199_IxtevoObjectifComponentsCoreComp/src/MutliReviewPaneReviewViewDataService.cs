@@ -6,7 +6,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
-using Objectif.Helper.ProcessStateMachineInterpreter.Server;
+using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
 using System;
 using System.Collections.Generic;
 using System.Linq;

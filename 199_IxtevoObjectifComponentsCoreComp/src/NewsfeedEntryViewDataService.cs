@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
       {
          // The excerpt is turned from HTML into RTF and then into plain text before it is stored.
          // The screen data is changed as well.
-         sourceViewData.Excerpt = RtfConverter.ConvertToPlainText(RtfConverter.ConvertFromHtml(sourceViewData.Excerpt));
+         sourceViewData.Excerpt = RtfConverter.ConvertToPlainText(RtfConverter.ConvertFromHtml(sourceViewData.Excerpt, string.Empty, 1.0d));
          // Text longer than 255 characters is cut to 250 and gets "..." added, for 253 in all. A
          // 300-character excerpt is stored as 253; one of exactly 255 stays as it is.
          sourceViewData.Excerpt = sourceViewData.Excerpt.Length > 255 ? sourceViewData.Excerpt.Substring(0, 250) + "..." : sourceViewData.Excerpt;

@@ -24,14 +24,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
                 switch (sourceEntity.Type)
                 {
-                    case PropertyTypeType.Reference:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                         if (sourceEntity.AcceptedStereoType != null)
                         {
                             resultViewData.AcceptedStereoTypeHierarchicalId = sourceEntity.AcceptedStereoType.HierarchicalSuperStereotypeId;
                             resultViewData.AcceptedStereoTypeHierarchy = sourceEntity.AcceptedStereoType.GetStereoTypeHierarchy(session);
                         }
                         break;
-                    case PropertyTypeType.Enum:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         if (sourceEntity is not IEnumPropertyType enumPropertyType)
                         {
                             sourceEntity = (IPropertyType)EntityService.QueryEntity(session, EntityService.GetEntityId(session, sourceEntity));
@@ -103,14 +103,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
                 switch (sourceEntity.Type)
                 {
-                    case PropertyTypeType.Reference:
+                    case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                         if (sourceEntity.AcceptedStereoType != null)
                         {
                             resultViewData.AcceptedStereoTypeHierarchicalId = sourceEntity.AcceptedStereoType.HierarchicalSuperStereotypeId;
                             resultViewData.AcceptedStereoTypeHierarchy = sourceEntity.AcceptedStereoType.GetStereoTypeHierarchy(session);
                         }
                         break;
-                    case PropertyTypeType.Enum:
+                    case PropertyTypeType.PTT_ENUMPROPERTY:
                         if (sourceEntity is not IEnumPropertyTypeRevision revisionPt)
                         {
                             sourceEntity = (IPropertyTypeRevision)EntityService.QueryEntity(session, EntityService.GetEntityId(session, sourceEntity));

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
         protected override GrandChildCounts CountGrandChildEntities(RiaSession session, EntityId entityId, ViewDataChildEntityInformation viewDataGrandChildEntityInformation)
         {
-            return session.CountGrandChildElements(entityId, viewDataGrandChildEntityInformation);
+            return ChildCountService.CountGrandChildElements(session, entityId, viewDataGrandChildEntityInformation);
         }
     }
 }

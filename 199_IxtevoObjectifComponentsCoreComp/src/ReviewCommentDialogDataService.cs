@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                     
                     // HTML large-text attributes of the element follow the RTF fields;
                     // short.MaxValue places them after every fixed position.
-                    foreach (var elementAttribute in elementToReview.AllProperties.Where(prop => prop.PropertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY && prop.PropertyType.LargeTextFormat == LargeTextFormat.HTML && !string.IsNullOrEmpty(prop.ValueAsString)).ToList())
+                    foreach (var elementAttribute in elementToReview.AllProperties.Where(prop => prop.PropertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY && prop.PropertyType.LargeTextFormat == LargeTextFormat.Html && !string.IsNullOrEmpty(prop.ValueAsString)).ToList())
                     {
                         rtfTextPropertyViewData.Add(new RtfTextPropertyViewData()
                         {

@@ -12,15 +12,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 	using AbstractDomainEntityWrapper = Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper;
 	using Entities = Objectif.Components.EntityComponent.Entities;
 	using Objectif.Components.EntityComponent.Entities;
-	using Objectif.Components.EntityComponent.EntityWrappers;
 	using Objectif.Components.EntityComponent.EntityExtensions;
 	using Objectif.Components.EntityComponent.EntityRevisionExtensions;
-	using Objectif.Components.EntityComponent.EntityExtensions.BindingExtensionPointExtension;
-	using Objectif.Components.EntityComponent.EntityExtensions.ExtendingExtensionPointExtension;
-	using Objectif.Components.EntityComponent.EntityExtensionService;
-	using Objectif.Components.ServerComponent.NHibernateExtensions._context;
-	using Objectif.Components.ServerComponent.NHibernateExtensions._criteria;
-	using Objectif.Components.ServerComponent.NHibernateExtensions._queryOver;
 	using Objectif.Components.ServiceComponent.ServerExtensions;
 	using ProjectEntity = Objectif.Components.EntityComponent.Entities.Project;
 	using Ixtevo.RiaFramework.RiaFilter;

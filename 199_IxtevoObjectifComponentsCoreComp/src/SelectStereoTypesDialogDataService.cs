@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
             // Overwrites the empty list; the root stereotypes are not tied to sourceEntity, so
             // they load even when it is null.
-            stereoTypes = GetItems(session, IStereoTypeExtension.GetRootStereoTypes(session), "StereoTypes", filter);
+            stereoTypes = GetItems(session, IStereoTypeExtension.GetRootStereoTypes(session, null), "StereoTypes", filter);
 
             if (sourceEntity != null)
             {

@@ -1520,7 +1520,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             {
                 statusValues.GetValue((int)ProjectStatusKind.Preplanning), 
                 statusValues.GetValue((int)ProjectStatusKind.Approved), 
-                statusValues.GetValue((int)ProjectStatusKind.Preplanning), 
+                statusValues.GetValue((int)ProjectStatusKind.Planned), 
                 statusValues.GetValue((int)ProjectStatusKind.Open)
             };
         }

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Version
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.ReadOnly )]
 		public virtual long Version
 		{
 			get
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// SemanticVersion - avoid generation of find by method
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.ReadOnly )]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Stub
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.ReadOnly )]
 		public virtual bool Stub
 		{
 			get

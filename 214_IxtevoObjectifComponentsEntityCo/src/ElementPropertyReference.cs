@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		#region Cuid
 
 		private System.Guid _cuid;
-		[QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
+		[QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
 		public virtual System.Guid Cuid
 		{
 			get

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Version
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.ReadOnly )]
 		public virtual long Version
 		{
 			get
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// SemanticVersion - avoid generation of find by method
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.ReadOnly )]
 		protected internal virtual int SemanticVersion
 		{
 			get
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		// Stub
-		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.NoAccess )]
+		[QueryAccessRestrictionAttribute( QueryAccessRestrictionKind.ReadOnly )]
 		public virtual bool Stub
 		{
 			get

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 		#region Public Properties
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual long Version
         {
             get { return _version; }
@@ -96,13 +96,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             ++_semanticVersion;
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         protected internal virtual int SemanticVersion
         {
             get { return _semanticVersion; }
         }
 
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.NoAccess)]
         public virtual bool Stub
         {
             get { return _stub; }

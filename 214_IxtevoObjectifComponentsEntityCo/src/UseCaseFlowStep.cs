@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// <summary>
         /// Defines the number of the step within the UseCaseFlow.
         /// </summary>
-        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadOnly)]
+        [QueryAccessRestriction(QueryAccessRestrictionKind.ReadWrite)]
         public virtual long StepNumber
         {
             get { return this._stepNumber; }

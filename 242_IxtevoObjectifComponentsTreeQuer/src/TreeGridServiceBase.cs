@@ -1635,11 +1635,11 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                     // left out.
                     if (propertyType.Type == PropertyTypeType.PTT_BOOLEANPROPERTY
                         || propertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY
-                        || propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
-                        || propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                        || propertyType.Type == PropertyTypeType.ImmutableDecimal
+                        || propertyType.Type == PropertyTypeType.PTT_INTPROPERTY
                         || propertyType.Type == PropertyTypeType.PTT_STRINGPROPERTY
-                        || propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY
-                        || propertyType.Type == PropertyTypeType.PTT_NUMERICPROPERTY
+                        || propertyType.Type == PropertyTypeType.Decimal
+                        || propertyType.Type == PropertyTypeType.PTT_BYTEPROPERTY
                         || propertyType.Type == PropertyTypeType.PTT_DATEPROPERTY
                         || propertyType.Type == PropertyTypeType.PTT_DATETIMEPROPERTY
                         || propertyType.Type == PropertyTypeType.PTT_DOUBLEPROPERTY

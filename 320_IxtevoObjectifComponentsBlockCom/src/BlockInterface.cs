@@ -651,7 +651,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
         /// <summary>
         /// Block Interface description in its plain text.
         /// </summary>
-        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadWrite)]
+        [QueryAccessRestrictionAttribute(QueryAccessRestrictionKind.ReadOnly)]
         public string DescriptionAsPlainText {
             get {
                 // Returns null when there is no instance. The conversion from RTF is left to

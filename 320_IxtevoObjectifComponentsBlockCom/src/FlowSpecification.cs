@@ -314,5 +314,27 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				if (Instance.Parent == null || !Instance.Parent.Equals(value)) Instance.Parent = value;
 			}
 		}
+
+		[DomainElementPropertyAttribute]
+		[LargeTextFormat("RTF")]
+		public string Description
+		{
+			get
+			{ string ds = ""; var p = Instance.DomainElementProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return (string) ds; }
+			set
+			{
+				IDomainElementProperty property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				if (property == null)
+				{
+					property = new IDomainElementProperty();
+					property.PropertyName = "Description";
+					property.DomainElement = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Description");
+				Instance.Touch();
+			}
+		}
 	}
 }

@@ -240,5 +240,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = (IElement)value.Instance;
 			}
 		}
+
+		[DomainElementInstanceProperty]
+		public string Name
+		{
+			get { return Instance.Name; }
+			set { Instance.Name = value; }
+		}
+
+		[Subsets(typeof(IElement), "StereoType")]
+		public IStereoType StereoType
+		{
+			get { return Instance.StereoType; }
+			set { Instance.StereoType = value; }
+		}
 	}
 }

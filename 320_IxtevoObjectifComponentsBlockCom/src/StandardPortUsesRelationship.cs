@@ -263,5 +263,27 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = (IElement)value.Instance;
 			}
 		}
+
+		[DomainElementPropertyAttribute]
+		[LargeTextFormat("RTF")]
+		public string Description
+		{
+			get
+			{ string ds = ""; var p = Instance.DomainDependencyProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return (string) ds; }
+			set
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				if (property == null)
+				{
+					property = new IDomainDependencyProperty();
+					property.PropertyName = "Description";
+					property.DomainDependency = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Description");
+				Instance.Touch();
+			}
+		}
 	}
 }

@@ -571,7 +571,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             IElement newParentEntity = GetEntity(session, patternElement.NewTargetId);
             if (newParentEntity == null)
             {
-                throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
+                throw new MultiUserException(MultiUserExceptionKind.ParentEntityDeleted);
             }
 
             if (patternElement.IsPlaceholderElement)

@@ -553,7 +553,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             // whenever its id is of the Database kind, even if nobody has locked it. The flag is
             // worked out here only after the lock fields above have been copied, because IsLocked
             // and IsLockedByCurrentUser read LockedByUserId.
-            IsReadOnly = IsLocked && !IsLockedByCurrentUser || EntityId != null && EntityId.EntityIdKind == EntityIdKind.Entity;
+            IsReadOnly = IsLocked && !IsLockedByCurrentUser || EntityId != null && EntityId.EntityIdKind == EntityIdKind.EntityRevision;
 
             // This must run before anything later changes the context flags, so that
             // IsContextOrganization and IsContextProject never mark the dialog dirty. The base

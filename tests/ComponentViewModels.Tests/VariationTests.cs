@@ -8,19 +8,6 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Xunit;
 
-namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
-{
-    public class SystemPackageTestData : ViewData
-    {
-    }
-
-    /// <summary>Stands in for the system package node of the package view models (031, not built yet).</summary>
-    [ViewModel(typeof(SystemPackageTestData))]
-    public class SystemPackageViewModel : ViewModel
-    {
-    }
-}
-
 namespace ComponentViewModels.Tests
 {
     public class VariationTests

@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                     // With no stored content, the code is generated from the syntax tree. Bodies
                     // are first filled in from the repository.
                     IList<object> syntaxTree = LCClient.ScanTreeFromRepositoryForBodies(codeFileInfo.SyntaxTreeView.SyntaxTree, language);
-                    if (!language.Generate(LanguageElementType.CompilationUnit, syntaxTree, out fileContent))
+                    if (!language.Generate(LanguageElementType.COMPILATION_UNIT, syntaxTree, out fileContent))
                         throw new Exception("Code could not be generated!");
                 }
                 // Empty output is an error rather than an empty file, whether it came from stored
@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         /// <param name="fileContent"></param>
         /// <param name="codepage"></param>
         /// <param name="generateCheckoutInfo"></param>
-        public static void WriteTextFileToFileSystem(string filePath, string fileContent, int codepage, bool generateCheckoutInfo, DateTime repositoryTimestamp)
+        public static void WriteTextFileToFileSystem(string filePath, string fileContent, int codepage, bool generateCheckoutInfo = false, DateTime repositoryTimestamp = default(DateTime))
         {
             // Only try to generate valid directories
             string directory = Path.GetDirectoryName(filePath);
@@ -1091,7 +1091,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 IList<object> unit;
                 // The code page is stored only when parsing succeeds. Otherwise the method throws
                 // and the model keeps its previous content.
-                if (language.Parse(LanguageElementType.CompilationUnit, fileContent, out unit))
+                if (language.Parse(LanguageElementType.COMPILATION_UNIT, fileContent, out unit))
                 {
                     unit = LCClient.SetCompilationUnitName(unit, language, codeInfo.Name) as IList<object>;
                     unit = LCClient.ScanTreeFromDiskForBodies(unit, language);
@@ -1249,7 +1249,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         /// value or a missing executable each throws before anything starts. With waitForExit
         /// false, the method returns as soon as the tool is started.
         /// </summary>
-        public static void DiffFiles(string leftFilePath, string rightFilePath, bool waitForExit)
+        public static void DiffFiles(string leftFilePath, string rightFilePath, bool waitForExit = false)
         {
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\ixteVo GmbH\objectiF\Comparing");
             if (key == null)

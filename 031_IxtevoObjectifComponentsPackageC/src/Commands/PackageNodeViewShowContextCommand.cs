@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 				{
 					// First throws if the diagram registers no ContainmentLinkContextBuilder.
 					var builder = DiagramContextService.GetDiagramEdgeBuilders(diagramViewModel).First(c=>c is ContainmentLinkContextBuilder);
-					var edge = builder.BuildEdgeForSemanticElementId(diagramViewModel, contextViewModel, otherElement, item.DirectionName);
+					var edge = builder.BuildEdgeForSemanticElementId(diagramViewModel, contextViewModel, otherElement, item.DirectionName, item.RelationshipId);
 					linksToInsert.Add(edge);
 				}else{
 					var edgeViewModel = BuildEdgeByExtension(diagramViewModel, contextViewModel, otherElement, item.RelationshipViewDataFullName, item.DirectionName, item.RelationshipId);

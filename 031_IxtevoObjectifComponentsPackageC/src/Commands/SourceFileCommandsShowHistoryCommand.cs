@@ -56,9 +56,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 // Show the dialog window and remove its view model from the factory
                 // as soon as the window is closed.
                 ViewModelService.ViewService.ShowDialog(viewModel: viewModelToShow,
-                    currentContextView: null,
+                    contextView: null,
                     contextViewModel: null,
-                    dialogCloseCallback: _ =>
+                    result: _ =>
                     {
                         // The view model is removed from the factory on close so a later Show
                         // History builds a fresh instance instead of reusing this one.

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 		/// <summary>
 		/// Only the Export right is needed here, not import.
 		/// </summary>
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.Export;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
 		public override void Execute(SourceFileHistoryEntryViewModel contextViewModel, object contextView)
 		{

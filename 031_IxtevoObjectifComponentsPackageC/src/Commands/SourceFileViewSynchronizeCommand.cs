@@ -3,6 +3,7 @@ using System.IO;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageClient;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -60,7 +61,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 			IList<object> syntaxTree = null;
 
 			CodeFileInfoModel returnValue = null;
-			if (language.Parse(Const.LanguageElementType.SourceFile, sourceCode, out syntaxTree))
+			if (language.Parse(Const.LanguageElementType.COMPILATION_UNIT, sourceCode, out syntaxTree))
 			{
 				string fileName = Path.GetFileName(path);
 				// Strips the extension to get the compilation unit name, e.g. "Foo.cs" with
@@ -95,7 +96,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 			// Bodies are read from the repository's merged tree, so the written file reflects the
 			// model after the merge.
 			IList<object> sourceTree = LCClient.ScanTreeFromRepositoryForBodies(returnValue.SyntaxTreeView.SyntaxTree, language);
-			if (!language.Generate(Const.LanguageElementType.SourceFile, sourceTree, out sourceText))
+			if (!language.Generate(Const.LanguageElementType.COMPILATION_UNIT, sourceTree, out sourceText))
 				throw (new System.Exception(string.Format("{0}: Code could not be generated!", path)));
 
 			// The file existed at the start; the directory is created only if it disappeared

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait);
                 bool executeAsync = GetExecuteAsync(contextViewModel);
                 // GenerateBinary is the only difference from the source command.
-                GeneratePackage.Generate(GenerateKind.GenerateBinary, transactionId, contextViewModel, ModelServiceId, OperationId, executeAsync);
+                GeneratePackage.Generate(GenerateKind.GenerateBinaryPackage, transactionId, contextViewModel, ModelServiceId, OperationId, executeAsync);
                 ViewModelService.CommitConversation(transactionId);
                 // isOk becomes true only after the commit, so a failed commit is rolled back too.
                 isOk = true;

@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 {
                     var asynchronous = this.GetExecuteAsync(contextViewModel);
                     GeneratePackage.Generate(
-                        UtilsComponent.Constants.MSBuild.GenerateKind.SystemPackage,
+                        UtilsComponent.Constants.MSBuild.GenerateKind.GenerateCodePackageWithProjectRefs,
                         conversationDate,
                         contextViewModel,
                         ModelServiceId,

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait);
                 bool executeAsync = GetExecuteAsync(contextViewModel);
                 // The GenerateKind value is the only difference from the binaries command.
-                GeneratePackage.Generate(GenerateKind.GenerateSourceWithAssemblyRefs, transactionId, contextViewModel, ModelServiceId, OperationId, executeAsync);
+                GeneratePackage.Generate(GenerateKind.GenerateCodePackageWithAssemblyRefs, transactionId, contextViewModel, ModelServiceId, OperationId, executeAsync);
                 // isOk is set only after a successful commit, so a failure while generating or
                 // committing leads to a rollback.
                 ViewModelService.CommitConversation(transactionId);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaDiagramEnums;

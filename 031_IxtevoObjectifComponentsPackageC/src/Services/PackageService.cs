@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
           }
 
           var bodies = LCClient.ScanTreeFromRepositoryForBodies((List<object>)codeFileInfo.SyntaxTreeView.SyntaxTree, fileToMergeInto.Language);
-          if (!fileToMergeInto.Language.Generate(LanguageElementType.CompilationUnit, bodies, out generatedCode))
+          if (!fileToMergeInto.Language.Generate(LanguageElementType.COMPILATION_UNIT, bodies, out generatedCode))
           {
             throw new Exception("Code could not be generated!");
           }

@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
                         // syntax tree. Bodies are filled in from the repository first.
                         if (fileInfoModel.Content == null) {
                             var unbrokenSyntaxTree = LCClient.ScanTreeFromRepositoryForBodies(fileInfoModel.SyntaxTreeView.SyntaxTree, language);
-                            if(!language.Generate(LanguageElementType.Language, unbrokenSyntaxTree, out output)) {
+                            if(!language.Generate(LanguageElementType.COMPILATION_UNIT, unbrokenSyntaxTree, out output)) {
                                 throw new Exception("Code could not be generated!");
                             }
                         } else {
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
                 ViewModel fileInfoViewModel = null;
 
                 if (sourceFileInfo.Parse) {
-                    if (language.Parse(LanguageElementType.Language, codeFile, out syntaxTree)) {
+                    if (language.Parse(LanguageElementType.COMPILATION_UNIT, codeFile, out syntaxTree)) {
                         var filename = Path.GetFileName(inputFile);
                         // Strips the extension to get the compilation unit name. For example,
                         // "Order.cs" with Extension ".cs" gives "Order". This relies on the file
@@ -364,7 +364,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
                     // Content is null here only when a syntax tree exists, as the check above
                     // ensures. The code is then generated from that tree.
                     var unbrokenSyntaxTree = LCClient.ScanTreeFromRepositoryForBodies(codeFileInfoModel.SyntaxTreeView.SyntaxTree, language);
-                    if(!language.Generate(LanguageElementType.Language, unbrokenSyntaxTree, out output)) {
+                    if(!language.Generate(LanguageElementType.COMPILATION_UNIT, unbrokenSyntaxTree, out output)) {
                         throw new Exception("Code could not be generated!");
                     }
                 } else {

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
 			newSubNode.StandardPort.IsQueryOnly = true;
 			// Places the port just outside the owner's north-east corner, offset by -10 and 3 in
 			// the owner's coordinates.
-			newSubNode.SetSubNodeOffsetPosition(-10, 3, Direction.Right);
+			newSubNode.SetSubNodeOffsetPosition(-10, 3, Direction.Top);
 		}
 	}
 }

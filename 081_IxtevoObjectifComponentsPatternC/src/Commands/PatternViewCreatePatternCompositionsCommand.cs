@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     /// Lets the user select other patterns and add each one as a composition of this pattern.
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRight(AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.List)]
     public class PatternViewCreatePatternCompositionsCommand : SelectFromDialogAndProcessCmd<PatternViewModel, SelectElementsDialogModel>
     {
         /// <inheritdoc />

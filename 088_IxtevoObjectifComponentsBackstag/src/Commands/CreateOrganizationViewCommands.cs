@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             return selectedTemplate != null && selectedTemplate.HasConfiguration;
         }
     }
-    [CommandPosition(1700), CommandRequiredAccessRight(AccessKind.Read)]
+    [CommandPosition(1700), CommandRequiredAccessRight(AccessKind.List)]
     public class CreateOrganizationViewReturnToOrganizationSelectionCommand : ViewModelCommand<CreateOrganizationViewModel>
     {
         public override bool CanExecute(CreateOrganizationViewModel contextViewModel)

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             contextViewModel.IsEditPlaceholder = true;
         }
     }
-    [CommandPosition(1900), CommandRequiredAccessRight(AccessKind.Read)]
+    [CommandPosition(1900), CommandRequiredAccessRight(AccessKind.List)]
     public class CreateProjectViewReturnToProjectSelectionCommand : ViewModelCommand<CreateProjectViewModel>
     {
         public override bool CanExecute(CreateProjectViewModel contextViewModel)

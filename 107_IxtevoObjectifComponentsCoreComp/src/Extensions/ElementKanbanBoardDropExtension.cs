@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
                 // Clearing the list tells the framework that nothing is left for other extensions
                 // to handle.
                 remainingDragViewModels = [];
-                ErrorProvider.Instance.AddError(new InsufficientAccessRightsException(AccessKind.Write, AccessKind.None));
+                ErrorProvider.Instance.AddError(new InsufficientAccessRightsException(AccessKind.ChangeState, AccessKind.None));
                 return;
             }
 
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
             // AccessKind.None also passes, so only an access kind that is set but lacks
             // UpdateLocked refuses the move.
             return elementKanbanBoardPaneElement.ElementAccessKind == AccessKind.None ||
-                    elementKanbanBoardPaneElement.ElementAccessKind.HasFlag(AccessKind.Write);
+                    elementKanbanBoardPaneElement.ElementAccessKind.HasFlag(AccessKind.ChangeState);
         }
 
         /// <inheritdoc/>

@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
         public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
             // Moving an element needs UpdateLocked on the element and Update on the target column.
-            return AccessKind.Write;
+            return AccessKind.ChangeState;
         }
 
         /// <inheritdoc/>

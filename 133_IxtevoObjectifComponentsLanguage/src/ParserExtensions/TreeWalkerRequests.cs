@@ -23,6 +23,16 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
         /// repository tree that Synchronize merges with.
         /// </summary>
         PrepareSynchronize = SkipTransientElements,
+
+        /// <summary>
+        /// Options the class dialogs' services (069) pass when they construct the tree of a
+        /// signature.
+        /// </summary>
+        AsForDifferenceTreeBuilding = 1 << 1,
+        WalkingCodeStatementList = 1 << 2,
+        Semantic = 1 << 3,
+        RespectSemanticHierarchy = 1 << 4,
+        IgnoreLanguageGroup = 1 << 5,
     }
 
     /// <summary>

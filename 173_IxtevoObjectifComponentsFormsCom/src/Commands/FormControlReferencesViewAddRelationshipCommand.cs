@@ -640,7 +640,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
                 var isFirstCondition = true;
                 foreach (var stereoTypeHierarchicalId in acceptedStereoTypeHierarchicalIds)
                 {
-                    innerCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(stereoTypeHierarchicalId, isFirstCondition ? Operator.AND : Operator.OR));
+                    innerCondition.AddSubCondition(InitAnyElementInHierarchyHasStereotypeHierarchicalIdInCondition(stereoTypeHierarchicalId, isFirstCondition ? Operator.UNDEFINED : Operator.OR));
                     isFirstCondition = false;
                 }
                 contextCondition.AddSubCondition(innerCondition);

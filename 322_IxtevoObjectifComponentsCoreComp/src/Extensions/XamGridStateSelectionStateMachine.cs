@@ -34,14 +34,14 @@ public class XamGridStateSelectionStateMachine : BaseSemanticStateMachine
   {
     // Busy tells the event manager the click was not handled here.
     if (baseEventParams.ContainerElement is not FrameworkElement originalSource)
-      return HandlerResponse.Handled;
+      return HandlerResponse.Unhandled;
     // If no Button ancestor is found, originalSource becomes null and the next line dereferences
     // it.
     if (typeof(Button) != originalSource.GetType())
       originalSource = TryFindParent<Button>(originalSource);
 
     if (originalSource.DataContext is not ViewModel viewModel || viewModel.ViewModelState == ViewModelState.UnInitialized)
-      return HandlerResponse.Handled;
+      return HandlerResponse.Unhandled;
     DependencyObject dependencyObject = originalSource;
     CreateStateSelectionMenu(originalSource, dependencyObject, viewModel, "", null);
 

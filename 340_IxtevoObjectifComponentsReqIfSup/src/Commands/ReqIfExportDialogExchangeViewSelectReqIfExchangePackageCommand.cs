@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 SelectElementDialogModel selectElementDialogModel = (SelectElementDialogModel)ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId,
                     contextViewModel, contextViewModel, new Filter[] { browserDataFilter }, viewModelsToRefresh, executeAsync, null);
                 selectElementDialogModel.IsResetDisabled = true;
-                selectElementDialogModel.RequiredAccessKind = AccessKind.Read;
+                selectElementDialogModel.RequiredAccessKind = AccessKind.List;
                 // The cursor is reset before the modal dialog opens so that the user does not get
                 // a wait cursor; the finally block resets it again.
                 ViewModelService.CursorService.ResetOverrideCursor();

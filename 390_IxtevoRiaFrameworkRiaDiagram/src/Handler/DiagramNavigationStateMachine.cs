@@ -110,7 +110,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       _isReady = false;
 
       // Finishes on every button release, even when no drag took place.
-      return HandlerResponse.Handled;
+      return HandlerResponse.HandledReleaseCapture;
     }
   }
 

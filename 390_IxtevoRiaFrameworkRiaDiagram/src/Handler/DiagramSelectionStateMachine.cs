@@ -81,7 +81,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		  _diagram.SelectedElements.ForEach(gn => gn.IsSelected = false);
 		  _diagram.SelectedElements.Clear();
 	  }
-      return HandlerResponse.Handled;
+      return HandlerResponse.HandledReleaseCaptureAndProcessEvents;
     }
 
     [SemanticEventHandler(SemanticEvents.MouseMove)]
@@ -214,7 +214,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       _diagram.SelectRectangle = new Rectangle();
     }
 	    _isReady = false;
-      return HandlerResponse.Handled;
+      return HandlerResponse.HandledReleaseCapture;
     }
 
     /// <summary>

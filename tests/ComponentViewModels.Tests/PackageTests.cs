@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensions;
+using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Commands;
+using Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
+using Ixtevo.RiaFramework.RiaDiagram;
+using Ixtevo.RiaFramework.RiaServiceInterface;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Handler;
+using Xunit;
+
+namespace ComponentViewModels.Tests
+{
+    public class PackageTests
+    {
+        private static readonly EntityId PackageId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Package", "1", 1);
+
+        public PackageTests() => Component.Start();
+
+        [Fact]
+        public void SystemPackage_OffersTheCreateCommandsOtherComponentsNameForIt()
+        {
+            var package = Component.Loaded<SystemPackageViewModel>(new SystemPackageViewData { EntityId = PackageId, Name = "Drive" });
+
+            Component.Command(package, typeof(SystemPackageCommandsCreateFunctionalScopeCommand));
+            Component.Command(package, typeof(SystemPackageCommandExtensionCreateElementGroupCommand));
+        }
+
+        [Fact]
+        public void SystemPackage_SortsItsChildrenByPositionAndNameOnlyWhileItIsSortedByPosition()
+        {
+            var data = new SystemPackageViewData { EntityId = PackageId, Name = "Drive", PackageSortKind = PackageSortKind.Position };
+            var package = Component.Loaded<SystemPackageViewModel>(data);
+
+            Assert.Equal(TreeViewSortCriteria.PositionAndName, package.SubElementsSortCriteria);
+
+            data.PackageSortKind = PackageSortKind.Default;
+            Component.Loaded<SystemPackageViewModel>(data);
+
+            Assert.Equal(TreeViewSortCriteria.Separators, package.SubElementsSortCriteria);
+        }
+
+        [Fact]
+        public void PackageDialog_SavesANewPackageOfAnOrganizationAsAnOrganizationPackageAndCloses()
+        {
+            var organization = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", "4", 1) { ContextKind = ContextKind.Organization };
+            var dialog = Component.Loaded<PackageDialogModel>(new PackageDialogData { OwnerEntityId = organization, Name = "Sales", AvailableLanguages = new List<string>() });
+            ViewModel saved = null;
+            dialog.ProcessResultAction = result => saved = result;
+            Component.Server.InsertAnswer = request => new OrgPackageViewData { EntityId = PackageId, Name = ((PackageDialogData)request.ViewDataToInsert).Name };
+
+            Component.Command(dialog, typeof(PackageDialogSaveCommand)).Execute(dialog, "view");
+
+            Assert.Equal("Sales", Assert.IsType<OrgPackageViewModel>(saved).Name);
+            Assert.Equal(new object[] { "view" }, Component.View.Closed);
+        }
+
+        [Fact]
+        public void PackageHistory_ShowsTheRevisionOfEachEntry()
+        {
+            var history = Component.Loaded<PackageHistoryDialogModel>(new PackageHistoryDialogData
+            {
+                EntityId = PackageId,
+                HistoryEntries = new ViewDataCollection<PackageHistoryEntryViewData>(new List<PackageHistoryEntryViewData>
+                {
+                    new PackageHistoryEntryViewData
+                    {
+                        EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.PackageRevision", "7", 1),
+                        ElementHistoryEntryView = new ElementHistoryEntryViewData { EntityId = new EntityId("Revision", "7", 1), UserName = "ann", EntityVersion = 3 },
+                    },
+                }),
+            });
+
+            var entry = history.HistoryEntries.Single().ElementHistoryEntryView;
+            Assert.Equal("ann", entry.UserName);
+            Assert.Equal(3, entry.EntityVersion);
+        }
+
+        [Fact]
+        public void PackageDiagram_LinksAContainedPackageFromItsParentWhicheverEndTheContextIs()
+        {
+            var diagram = Component.Loaded<PackageDiagramWindowModel>(new PackageDiagramWindowData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.PackageDiagram", "2", 1) });
+            var parent = diagram.CreateItemInPackageNodes();
+            var child = diagram.CreateItemInPackageNodes();
+            var builder = new ContainmentLinkContextBuilder();
+
+            var fromParent = builder.BuildEdgeForSemanticElementId(diagram, parent, child, "Packages", null);
+            var fromChild = builder.BuildEdgeForSemanticElementId(diagram, child, parent, "ParentAsPackage", null);
+
+            foreach (var link in new[] { fromParent, fromChild })
+            {
+                Assert.Equal(parent.IntermediaryId, link.SourceNodeIntermediaryId);
+                Assert.Equal(child.IntermediaryId, link.TargetNodeIntermediaryId);
+            }
+            Assert.Equal(2, diagram.PackageContainmentLinks.Count);
+        }
+
+        [Fact]
+        public void GenerateBinaries_AsksForTheBinaryPackageAndRollsBackWhenNoPackageComes()
+        {
+            var server = new ConversationServer();
+            var service = new RiaViewModelService();
+            service.Init();
+            service.SetRiaService(server, false);
+            ViewModelService.SetViewModelServiceInstance(service);
+            ViewModelService.SetViewService(Component.View);
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            var package = Component.Loaded<SystemPackageViewModel>(new SystemPackageViewData { EntityId = PackageId, Name = "Drive" });
+
+            new SystemPackageViewGenerateBinariesCommand().Execute(package, null);
+
+            Assert.Equal(new[] { "start", "Ixtevo.Objectif.Components.ProgrammingComponent.ProgrammingServices.ProgrammingService/GetPackageInfo", "rollback" }, server.Steps);
+            Assert.Equal((long)GenerateKind.GenerateBinaryPackage, server.OperationInputs.OfType<PackageInfoData>().Single().GenerateKind);
+        }
+
+        /// <summary>Opens and ends conversations and records each step; answers no operation.</summary>
+        private class ConversationServer : Server, IRiaService, IRiaConversationService
+        {
+            public List<string> Steps = new List<string>();
+
+            ViewData IRiaService.ExecuteOperation(SessionInfo sessionInfo, ConversationData conversationData, string modelServiceId, string operationId, ViewDataId contextViewDataId, IEnumerable<ViewData> inputViewDatas, IEnumerable<string> filter, IEnumerable<SubTreeRequest> resultSubTreeRequests, out IList<ViewData> resultViewDataSubTrees, out IList<EntityId> modifiedEntities, out IList<ViewDataInstanceId> movedAndRemovedViewDataIds, out IList<ServerMessageInfo> serverMessages, out IList<QualityAssessmentInfo> qualityAssessmentInfos)
+            {
+                Steps.Add(modelServiceId + "/" + operationId);
+                return ExecuteOperation(sessionInfo, conversationData, modelServiceId, operationId, contextViewDataId, inputViewDatas, filter, resultSubTreeRequests, out resultViewDataSubTrees, out modifiedEntities, out movedAndRemovedViewDataIds, out serverMessages, out qualityAssessmentInfos);
+            }
+
+            ConversationData IRiaConversationService.StartConversation(SessionInfo s, ConversationMode m)
+            {
+                Steps.Add("start");
+                return new ConversationData(m);
+            }
+
+            void IRiaConversationService.CommitConversation(SessionInfo s, ConversationData c, out IList<EntityId> e)
+            {
+                Steps.Add("commit");
+                e = new List<EntityId>();
+            }
+
+            void IRiaConversationService.RollbackConversation(SessionInfo s, ConversationData c) => Steps.Add("rollback");
+        }
+    }
+
+    /// <summary>Stands in for the forms component (173, not built yet): no form creates diagram nodes.</summary>
+    public class NoFormsDiagramService : IFormDiagramService
+    {
+        public List<IFormInfo> GetFormInfosByFullTypeName(string semanticEntityType, BaseSemanticStateMachine handler) => new List<IFormInfo>();
+
+        public bool TryGetFormByEntityId(EntityId formEntityId, EntityId ownerEntityId, ViewModel diagram, string ownerPropertyName, out ViewModel formViewModel)
+        {
+            formViewModel = null;
+            return false;
+        }
+
+        public string GetStereoTypeNameByFullTypeName(string fullTypeName) => null;
+    }
+}
