@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 								continue;
 							}
 
-							if (taskConfig.OrganizationId != null && taskConfig.OrganizationOrganizationKind == OrganizationKind.Template ||
+							if (taskConfig.OrganizationId != null && taskConfig.OrganizationOrganizationKind == OrganizationKind.TemplateOrganization ||
 							    taskConfig.ProjectId != null && taskConfig.ProjectProjectKind == ProjectKind.TemplateProject)
 							{
 								continue;
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 							}
 							else
 							{
-								if (taskConfig.Interval == TaskInterval.EventDrivenOnly)
+								if (taskConfig.Interval == TaskInterval.Once)
 								{
 									if (taskConfig.Start <= dateTimeNow)
 									{
@@ -209,27 +209,27 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 
 									switch (taskConfig.Interval)
 									{
-										case TaskInterval.EachMinute:
+										case TaskInterval.EveryMinute:
 											if (taskConfig.LastExecution == null || dateTimeNow.Subtract(taskConfig.LastExecution.Value).TotalMinutes >= 1)
 											{
 												RunTask(taskConfig);
 											}
 											break;
 
-										case TaskInterval.Hourly:
+										case TaskInterval.EveryHour:
 											if (taskConfig.LastExecution == null || dateTimeNow.Subtract(taskConfig.LastExecution.Value).TotalHours >= 1)
 											{
 												RunTask(taskConfig);
 											}
 											break;
 
-										case TaskInterval.Daily:
+										case TaskInterval.EveryDay:
 											RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
 											break;
 
 										// On Saturday and Sunday a work-daily job is skipped, and
 										// the pause after the job is skipped with it.
-										case TaskInterval.WorkDaily:
+										case TaskInterval.EveryWorkingDay:
 											if (dateTimeNow.DayOfWeek == DayOfWeek.Saturday || dateTimeNow.DayOfWeek == DayOfWeek.Sunday)
 											{
 												continue;
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 											RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
 											break;
 
-										case TaskInterval.Weekly:
+										case TaskInterval.EveryWeek:
 											// If a weekly, monthly, quarterly or yearly job has
 											// never run and its Start has passed, the weekday,
 											// month and year checks are bypassed, so the first run
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 											RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
 											break;
 
-										case TaskInterval.Monthly:
+										case TaskInterval.EveryMonth:
 											if (taskConfig.LastExecution == null && taskConfig.Start < dateTimeNow)
 											{
 												RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 											RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
 											break;
 
-										case TaskInterval.Quarterly:
+										case TaskInterval.EveryQuarter:
 											if (taskConfig.LastExecution == null && taskConfig.Start < dateTimeNow)
 											{
 												RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 											RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
 											break;
 
-										case TaskInterval.Yearly:
+										case TaskInterval.EveryYear:
 											if (taskConfig.LastExecution == null && taskConfig.Start < dateTimeNow)
 											{
 												RunTaskIfTimeOfDayIsReached(taskConfig, dateTimeNow);
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 			{
 				_logger.InfoFormat("Connecting to <{0}> to query tasks. (Run {1})", _endpointInformation.ServiceIdentifier, _run++);
 				ViewModelService.SetRiaService(ConnectWithServiceWindowsAuthentication(_endpointInformation));
-				ViewModelService.SetConnectedApplicationClientInfo(new ConnectedApplicationClientInfo { ConnectedApplicationClientType = ConnectedApplicationClientType.TaskManager });
+				ViewModelService.SetConnectedApplicationClientInfo(new ConnectedApplicationClientInfo { ConnectedApplicationClientType = ConnectedApplicationClientType.ApplicationService });
 				ViewModelFactory.SetViewModelFactoyInstance(new TaskManagerViewModelFactory());
 				return ViewModelService.ExecuteLogOnClientOperation(TASK_MANAGER_SERVICE, QUERY_TASK_CONFIGURATIONS, null, Enumerable.Empty<Filter>()) as ObjectifTaskConfigurationsViewModel;
 			}
@@ -440,7 +440,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 				_logger.InfoFormat("Taskmanager - Logging Error ({0}): {1}", _endpointInformation.ServiceIdentifier, errorMessage);
 
 				ViewModelService.SetRiaService(ConnectWithServiceWindowsAuthentication(_endpointInformation));
-				ViewModelService.SetConnectedApplicationClientInfo(new ConnectedApplicationClientInfo { ConnectedApplicationClientType = ConnectedApplicationClientType.TaskManager });
+				ViewModelService.SetConnectedApplicationClientInfo(new ConnectedApplicationClientInfo { ConnectedApplicationClientType = ConnectedApplicationClientType.ApplicationService });
 				ViewModelFactory.SetViewModelFactoyInstance(new TaskManagerViewModelFactory());
 				var taskConfig = ViewModelService.ExecuteLogOnClientOperation(TASK_MANAGER_SERVICE, "QueryTaskConfiguration", objectifTaskConfiguration) as ObjectifTaskConfigurationViewModel;
 				if (taskConfig != null)
@@ -565,18 +565,18 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 
 			switch (taskConfig.Interval)
 			{
-				case TaskInterval.EachMinute:
+				case TaskInterval.EveryMinute:
 					return dateTimeNow.AddMinutes(1);
-				case TaskInterval.Hourly:
+				case TaskInterval.EveryHour:
 					return dateTimeNow.AddHours(1);
-				case TaskInterval.Daily:
+				case TaskInterval.EveryDay:
 					if (taskConfig.Start.TimeOfDay >= dateTimeNow.TimeOfDay)
 					{
 						return dateTimeNow.Date.Add(taskConfig.Start.TimeOfDay);
 					}
 					return dateTimeNow.Date.AddDays(1).Add(taskConfig.Start.TimeOfDay);
 
-				case TaskInterval.WorkDaily:
+				case TaskInterval.EveryWorkingDay:
 					if (dateTimeNow.DayOfWeek != DayOfWeek.Saturday && dateTimeNow.DayOfWeek != DayOfWeek.Sunday && taskConfig.Start.TimeOfDay >= dateTimeNow.TimeOfDay)
 					{
 						return dateTimeNow.Date.Add(taskConfig.Start.TimeOfDay);
@@ -588,7 +588,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 					}
 					return nextTime;
 
-				case TaskInterval.Weekly:
+				case TaskInterval.EveryWeek:
 					if (dateTimeNow.DayOfWeek == taskConfig.Start.DayOfWeek && taskConfig.Start.TimeOfDay >= dateTimeNow.TimeOfDay)
 					{
 						return dateTimeNow.Date.Add(taskConfig.Start.TimeOfDay);
@@ -600,8 +600,8 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 					}
 					return nextTime;
 
-				case TaskInterval.Monthly:
-				case TaskInterval.Quarterly:
+				case TaskInterval.EveryMonth:
+				case TaskInterval.EveryQuarter:
 					// Quarterly shares the monthly estimate, so it can wake the loop in months
 					// when the job is not due. This is harmless, because RunTasks checks the
 					// quarter again.
@@ -619,7 +619,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 					// in April gives 30 April, then 30 May.
 					return nextDateTime.AddMonths(1);
 
-				case TaskInterval.Yearly:
+				case TaskInterval.EveryYear:
 					// This throws when Start is 29 February and the current year is not a leap
 					// year.
 					nextDateTime = new DateTime(dateTimeNow.Year, taskConfig.Start.Month, taskConfig.Start.Day, taskConfig.Start.Hour, taskConfig.Start.Minute, 0);
@@ -632,7 +632,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 						return nextDateTime;
 					}
 					return nextDateTime.AddYears(1);
-				case TaskInterval.EventDrivenOnly:
+				case TaskInterval.Once:
 					if (taskConfig.Start > dateTimeNow)
 					{
 						return taskConfig.Start;

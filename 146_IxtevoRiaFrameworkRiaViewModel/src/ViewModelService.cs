@@ -560,6 +560,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return InitViewModel<ViewModelType>(ownerViewModel, placeholdersCount, (ConversationData)null);
     }
 
+    /// <summary>
+    /// Initializes the view model in the given mode; inits always wait for the server's answer.
+    /// </summary>
+    public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, ExecutionMode executionMode)
+        where ViewModelType : ViewModel, new()
+    {
+      return InitViewModel<ViewModelType>(ownerViewModel, 0, (ConversationData)null);
+    }
+
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int depth, IEnumerable<Filter> filter, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
@@ -815,6 +824,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       Instance.DeleteViewModels(viewModelsToDelete, executeAsync, conversationData);
+    }
+
+    /// <summary>
+    /// Deletes the entity in the service's default execution mode.
+    /// </summary>
+    public static void DeleteEntity(EntityId entityToDelete)
+    {
+      DeleteEntity(entityToDelete, ExecuteAsyncByDefault);
     }
 
     public static void DeleteEntity(EntityId entityToDelete, bool executeAsync, ConversationData conversationData = null)
@@ -1141,6 +1158,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return ExecuteLogOnClientOperation(modelServiceId, operationId, inputData, new Filter[] { }, executeAsync);
     }
 
+    public static ViewModel ExecuteLogOnClientOperation(string modelServiceId, string operationId, ViewModel inputData)
+    {
+      return ExecuteLogOnClientOperation(modelServiceId, operationId, inputData, new Filter[] { }, false);
+    }
+
     /// <summary>
     /// Unlike most operations, log-on takes no conversation.
     /// </summary>
@@ -1148,7 +1170,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
        string operationId,
        ViewModel inputData,
        IEnumerable<Filter> filter,
-       bool executeAsync)
+       bool executeAsync = false)
     {
       if (Instance == null)
       {
@@ -1216,6 +1238,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       Instance.RefreshViewModelsWithAllLoadedChildren(new[] { viewModel }, executeAsync ?? ExecuteAsyncByDefault, useCache);
+    }
+
+    /// <summary>
+    /// With completion the refresh has run to its end when the call returns; otherwise it runs as
+    /// the service runs it by default.
+    /// </summary>
+    public static void RefreshViewModel(ViewModel viewModel, bool completion)
+    {
+      RefreshViewModel(viewModel, executeAsync: completion ? false : (bool?)null);
     }
 
     /// <summary>
