@@ -26,6 +26,10 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         // import mode to export the selected branch to a variant and then load this variant into the base database
         MergeFromVariant = 10,
         UpdateVariantConfiguration = 11,
-        CreateNewWorkspace = 12
+        CreateNewWorkspace = 12,
+        MergeInProjectContext = 13,
+        Manual = 14,
+        CreateOrganizationCategory = 15,
+        CreateOrganizationCatalog = 16
     }
 }

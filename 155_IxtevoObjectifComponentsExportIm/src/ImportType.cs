@@ -138,6 +138,28 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         Feature,
 
-        Derivative
+        Derivative,
+
+        LibraryImport,
+
+        KnowledgeBaseImport,
+
+        ProjectImport,
+
+        ProjectRestore,
+
+        FullProject,
+
+        VariationGroup,
+
+        SelectedElements,
+
+        NewProject,
+
+        Migrate,
+
+        Create,
+
+        Retarget
     }
 }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataSer
 			{
 				availableTasks =
 					ObjectifTaskFactory.GetAvailableObjectifTasks(task =>
-						task.TaskContextKind.HasFlag(ObjectifTaskContextKind.Project) &&
+						task.TaskContextKind.HasFlag(TaskContextKind.Project) &&
 						IsServiceAvailable(session, task));
 
 			}
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataSer
 			{
 				availableTasks =
 					ObjectifTaskFactory.GetAvailableObjectifTasks(task =>
-						task.TaskContextKind.HasFlag(ObjectifTaskContextKind.Organization) &&
+						task.TaskContextKind.HasFlag(TaskContextKind.Organization) &&
 						IsServiceAvailable(session, task));
 			}
 			else

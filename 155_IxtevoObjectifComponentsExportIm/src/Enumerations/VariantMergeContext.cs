@@ -14,6 +14,11 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         toMergeSave,
         CreateVariant,
         AddToBaseline,
-        VariantHandlingMerge
+        VariantHandlingMerge,
+        BetweenVariants,
+        UpdateCommonPackage,
+        AsNewVariant,
+        ExternalMerge,
+        MigrateMerge
     }
 }
