@@ -9,6 +9,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.ServiceComponent;
+    using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
     using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDatas;
 
     /// <summary>

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml
 
         // The view model is released from the factory along with its children once the window has
         // closed. Closing is cancelled earlier while an export runs.
-        ViewModelFactory.RemoveViewModelInstanceFromFactory(this.DataContext as ViewModel, recursiveRemove: true);
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(this.DataContext as ViewModel, withChildren: true);
       }
     }
 

@@ -42,6 +42,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             return GetInstance().Localize(localizationKey, returnPlaceholder, returnUntranslatedValue) as string;
         }
 
+        /// <summary>
+        /// Without lookForLocalizationCode the text is taken as plain text: its translation where one
+        /// is filed under it, else the text itself, never a placeholder.
+        /// </summary>
+        public static string Localize(string localizationKey, bool returnPlaceholder = true, bool returnUntranslatedValue = false, bool lookForLocalizationCode = true)
+        {
+            return lookForLocalizationCode
+                ? Localize(localizationKey, returnPlaceholder, returnUntranslatedValue)
+                : Localize(localizationKey, false, true);
+        }
+
         public static string BuildMessage(string desiredLocalizationKey)
         {
             return GetInstance().BuildMessage(desiredLocalizationKey);

@@ -43,5 +43,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         ObjectExtension = SaveEntity | DeleteEntity,
         ObjectSave = SaveEntity,
         OnHandlingOnlyNHEvents = DeleteEntity | SaveEntity | UpdateEntityProperty,
+        RelationExtension = SaveEntity | DeleteEntity,
     }
 }

@@ -683,6 +683,14 @@ namespace Ixtevo.RiaFramework.RiaServices
             }
         }
 
+        public void AddServerMessage(MessageType type, string message, string detail, bool addStatusBarMessage, bool printInOutputprovider = true)
+        {
+            lock (_serverMessages)
+            {
+                _serverMessages.Add(new ServerMessageInfo(type, message, detail, printInOutputprovider) { AddStatusBarMessage = addStatusBarMessage });
+            }
+        }
+
         public void AddServerMessages(IEnumerable<ServerMessageInfo> serverMessages)
         {
             if (serverMessages == null)

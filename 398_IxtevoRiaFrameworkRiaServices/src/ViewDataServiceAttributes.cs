@@ -28,6 +28,37 @@ namespace Ixtevo.RiaFramework.RiaServices
     }
 
     /// <summary>
+    /// Names, on a view-data service, the view data type it serves and the entity type it reads,
+    /// in that order.
+    /// </summary>
+    public class RiaViewDataServiceAttribute : ViewDataServiceAttribute
+    {
+        public RiaViewDataServiceAttribute(Type viewDataType, Type entityType)
+        {
+            this.ViewDataType = viewDataType;
+            this.EntityType = entityType;
+        }
+    }
+
+    /// <summary>
+    /// Marks a view-data service's static LoadExtendingEntities method: the view data type its
+    /// entities are shown as, and whether it loads entity revisions.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = false)]
+    public class ViewDataServiceExtensionAttribute : Attribute
+    {
+        public ViewDataServiceExtensionAttribute(Type viewDataType, bool isRevision)
+        {
+            this.ViewDataType = viewDataType;
+            this.IsRevision = isRevision;
+        }
+
+        public Type ViewDataType { get; private set; }
+
+        public bool IsRevision { get; private set; }
+    }
+
+    /// <summary>
     /// Names, on a view-data service, the view data type it serves.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]

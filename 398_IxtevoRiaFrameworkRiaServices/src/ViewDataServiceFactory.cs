@@ -238,6 +238,15 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
+        /// The view data of the entity with its own collections (depth 1), read by its own service
+        /// alone (None).
+        /// </summary>
+        public static T QueryViewData<T>(RiaSession session, object sourceEntity, ViewDataServices services) where T : ViewData
+        {
+            return QueryViewData<T>(session, sourceEntity, null, 1, null);
+        }
+
+        /// <summary>
         /// The view data of the given type and entity, read again (e.g. for a refresh).
         /// </summary>
         public static ViewData QueryViewData(RiaSession session, ViewDataId viewDataId)
@@ -369,6 +378,23 @@ namespace Ixtevo.RiaFramework.RiaServices
                 return new LazyViewDataCollection<T>(countPerViewDataType);
             }
             return new LazyViewDataCollection<T>(QueryItems<T>(session, items, depth, filter, grandChildCounts));
+        }
+
+        /// <summary>
+        /// The entities with these ids; an id whose entity is not found is left out.
+        /// </summary>
+        public static List<T> QueryEntityCollection<T>(RiaSession session, IEnumerable<EntityId> entityIds) where T : class
+        {
+            var result = new List<T>();
+            foreach (var entityId in entityIds)
+            {
+                var entity = EntityService.QueryEntity<T>(session, entityId);
+                if (entity != null)
+                {
+                    result.Add(entity);
+                }
+            }
+            return result;
         }
 
         private static List<T> QueryItems<T>(RiaSession session, IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter, GrandChildCounts grandChildCounts) where T : ViewData

@@ -12,6 +12,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationConstants
         CASCADED,
         INDIRECT_CASCADED,
         SUBTREE_NOT_SELECTED,
-        VERSION_NOT_SELECTED
+        VERSION_NOT_SELECTED,
+        CheckedReason,
+        UncheckedReason
     }
 }

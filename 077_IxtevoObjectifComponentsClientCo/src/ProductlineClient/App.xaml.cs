@@ -495,7 +495,7 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
                                 return;
                             }
                             
-                            if (!LinkFileReader.TryReadProductlineLinkFile(file, ref ProductlineLink))
+                            if (!LinkFileReader.TryReadProductlineLinkFile(file, out ProductlineLink))
                             {
                                 return;
                             }

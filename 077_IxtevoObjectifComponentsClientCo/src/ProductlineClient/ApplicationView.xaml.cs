@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
             XmlConfigurator.Configure();
 
             RiaServiceConnection.Instance = new RiaServiceConnection();
-            RiaServiceConnection.ClientKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.ConnectedClient;
+            RiaServiceConnection.ClientKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.Client;
             ViewModelService.SetConnectedApplicationClientInfo(new ConnectedApplicationClientInfo
             {
                 MachineName = Environment.MachineName,
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
             // Despite its name, isCriticalMessage is true when there is no message or the last
             // message is not an error. Only an error while the workspace is hidden gets a modal
             // error box; everything else goes to the output pane with this flag.
-            bool isCriticalMessage = lastMessage == null || lastMessage.Type != OutputProvider.MessageType.Error;
+            bool isCriticalMessage = lastMessage == null || lastMessage.Type != MessageType.Error;
             if (!ApplicationService.WorkspaceIsVisible && !isCriticalMessage)
             {
                 // lastMessage cannot be null here, because a null message makes isCriticalMessage
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
                     // name. Only a preselected configuration without a user name is connected
                     // automatically. The order matters: preselectedServiceConfiguration is read
                     // only after TryGetPreselectedServiceConfiguration has succeeded.
-                    if (!useLastEndpoint || !ServiceConfigurationManager.ServiceConfigurationReader.TryGetPreselectedServiceConfiguration(ref preselectedServiceConfiguration) || !string.IsNullOrEmpty(preselectedServiceConfiguration.UserName))
+                    if (!useLastEndpoint || !ServiceConfigurationManager.ServiceConfigurationReader.TryGetPreselectedServiceConfiguration(out preselectedServiceConfiguration) || !string.IsNullOrEmpty(preselectedServiceConfiguration.UserName))
                     {
                         ShowEndpointSelection();
                     }

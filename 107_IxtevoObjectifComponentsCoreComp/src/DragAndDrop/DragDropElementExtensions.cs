@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
             return false;
         }
 
-        public static bool HasFunctionalScopeRightToCreate(string fullTypeName)
+        public static bool HasFunctionalScopeRightToCreate(this string fullTypeName)
         {
             return HasFunctionalScopeRightToCreate(fullTypeName, null);
         }

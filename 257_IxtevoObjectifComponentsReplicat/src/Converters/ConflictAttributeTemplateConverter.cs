@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
                     case PropertyTypeKind.Icon:
                         resourceKey = "IconConflictEntityAttributeValueTemplate";
                         break;
-                    case PropertyTypeKind.Image:
+                    case PropertyTypeKind.Picture:
                         resourceKey = "PictureConflictEntityAttributeValueTemplate";
                         break;
                     case PropertyTypeKind.RichText:

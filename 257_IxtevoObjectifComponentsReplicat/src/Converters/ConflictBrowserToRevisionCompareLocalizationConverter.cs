@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
             var cultureInfo = LocalizationManager.Instance.CurrentCulture ?? culture;
             switch (importType)
             {
-                case ImportType.RevisionToRevision:
+                case ImportType.ConflictOnRevisions:
                     {
                         var localizedFirstTime = ConflictBrowserToRevisionToolTipHeaderLocalizationConverter.GetLocalizedDateTimeAsString(firstTime, cultureInfo);
                         var localizedSecondTime = ConflictBrowserToRevisionToolTipHeaderLocalizationConverter.GetLocalizedDateTimeAsString(secondTime, cultureInfo);
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
                             true, false, false) as string;
                     }
 
-                case ImportType.RevisionToEntity:
+                case ImportType.ConflictOnRevisionWithCurrentVersion:
                     {
                         // A revision-to-current comparison has only one revision, so the second
                         // time is ignored.

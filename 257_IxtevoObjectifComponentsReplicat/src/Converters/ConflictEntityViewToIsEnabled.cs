@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
 
             // even if it is an invalid node (e.g. element that is deleted in the source/target replication node),
             // it is possible to import the element as long as the user is explicitly selecting it this way
-            if (conflictKind == ConflictKind.ElementRemoved)
+            if (conflictKind == ConflictKind.DeletedInSource)
             {
                 // is isn't enabled only if it is a subnode, not if it is the topmost removed node
                 if (selectionState == SelectionState.CheckedReason ||

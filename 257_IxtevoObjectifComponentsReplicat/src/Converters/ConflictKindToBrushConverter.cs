@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Conflict kind 
-            var conflictKind = ConflictKind.AttributeChanged;
+            var conflictKind = ConflictKind.Attribute;
             var conflictEntityIsInvalid = false;
             if (value is ConflictEntityViewModel)
             {
@@ -36,13 +36,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
             }
             switch (conflictKind)
             {
-                case ConflictKind.AttributeChanged:
+                case ConflictKind.Attribute:
                     return GetConflictKindBrush(Brushes.DiffControlChangedColorBrush, conflictEntityIsInvalid);
                 case ConflictKind.ChildChanged:
                     return GetConflictKindBrush(Brushes.DiffControlChildChangedColorBrush, conflictEntityIsInvalid);
-                case ConflictKind.ElementRemoved:
+                case ConflictKind.DeletedInSource:
                     return GetConflictKindBrush(Brushes.DiffControlRemovedColorBrush, conflictEntityIsInvalid);
-                case ConflictKind.ElementAdded:
+                case ConflictKind.DeletedInTarget:
                     return GetConflictKindBrush(Brushes.DiffControlAddedColorBrush, conflictEntityIsInvalid);
                 default:
                     // A new empty brush for unknown kinds, so the result is never a shared

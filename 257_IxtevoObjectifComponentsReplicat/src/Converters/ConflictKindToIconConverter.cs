@@ -31,15 +31,15 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
             var conflictKind = (ConflictKind)value;
             switch (conflictKind)
             {
-                case ConflictKind.AttributeChanged:
+                case ConflictKind.Attribute:
                     // TryFindResource returns null when the key is missing, so a missing icon
                     // shows nothing instead of throwing.
                     return Application.Current.TryFindResource(AttributeIconResourceKey);
                 case ConflictKind.ChildChanged:
                     return Application.Current.TryFindResource(ChildChangedIconResourceKey);
-                case ConflictKind.ElementRemoved:
+                case ConflictKind.DeletedInSource:
                     return Application.Current.TryFindResource(DeletedInSourceIconResourceKey);
-                case ConflictKind.ElementAdded:
+                case ConflictKind.DeletedInTarget:
                     return Application.Current.TryFindResource(DeletedInTargetIconResourceKey);
                 default:
                     return null;

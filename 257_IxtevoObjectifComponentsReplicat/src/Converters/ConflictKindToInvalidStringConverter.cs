@@ -38,13 +38,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
                                                                  : "ConflictDialog_TextBlock_Detail_ChildrenChanged_Invalid";
                         result = LocalizationManager.Instance.Localize(localizationKeyChildChanged, true, false, false) as string;
                         break;
-                    case ConflictKind.ElementRemoved:
+                    case ConflictKind.DeletedInSource:
                         string localizationKeyElementRemoved = conflictEntity.IsDisabledWithInsufficientRights
                                                                    ? "ConflictDialog_TextBlock_Detail_ElementRemoved_InvalidRights"
                                                                    : "ConflictDialog_TextBlock_Detail_ElementRemoved_Invalid";
                         result = LocalizationManager.Instance.Localize(localizationKeyElementRemoved, true, false, false) as string;
                         break;
-                    case ConflictKind.ElementAdded:
+                    case ConflictKind.DeletedInTarget:
                         string localizationKeyElementAdded = conflictEntity.IsDisabledWithInsufficientRights
                                                                  ? "ConflictDialog_TextBlock_Detail_ElementAdded_InvalidRights"
                                                                  : "ConflictDialog_TextBlock_Detail_ElementAdded_Invalid";

@@ -32,11 +32,11 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
             {
                 case ConflictKind.ChildChanged:
                     return GetLocalized(ChildChangedDescriptionLocalizationKey);
-                case ConflictKind.ElementRemoved:
+                case ConflictKind.DeletedInSource:
                     // Removed elements can carry an extra description line, so they are built
                     // separately.
                     return GetDeletedInSourceDescription(conflictEntity);
-                case ConflictKind.ElementAdded:
+                case ConflictKind.DeletedInTarget:
                     return GetLocalized(DeletedInTargetDescriptionLocalizationKey);
                 default:
                     return null;

@@ -78,16 +78,16 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
         {
             switch (conflictEntity.ConflictKind)
             {
-                case ConflictKind.WasChanged:
+                case ConflictKind.Attribute:
                     return AttributeDescriptionLocalizationKey;
 
-                case ConflictKind.ChildWasChanged:
+                case ConflictKind.ChildChanged:
                     return ChildChangedDescriptionLocalizationKey;
 
-                case ConflictKind.WasDeletedInSource:
+                case ConflictKind.DeletedInSource:
                     return DeletedInSourceDescriptionLocalizationKey;
 
-                case ConflictKind.WasDeletedInTarget:
+                case ConflictKind.DeletedInTarget:
                     return DeletedInTargetDescriptionLocalizationKey;
 
                 // Unmapped conflict kinds return an empty key, which Convert treats as "no text".
@@ -100,10 +100,10 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
         {
             switch (conflictEntity.ImportType)
             {
-                case ImportType.RevisionToRevision:
+                case ImportType.ConflictOnRevisions:
                     return RevisionToRevisionLocalizationKeySuffix;
 
-                case ImportType.RevisionToEntity:
+                case ImportType.ConflictOnRevisionWithCurrentVersion:
                     return RevisionToEntityLocalizationKeySuffix;
                 // Non-revision import types use the unsuffixed base key.
                 default:

@@ -29,13 +29,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
 
             switch ((ConflictKind)values[4])
             {
-                case ConflictKind.ElementAdded:
+                case ConflictKind.DeletedInTarget:
                     return !((bool)values[0]) ? Visibility.Collapsed : Visibility.Visible;
 
-                case ConflictKind.AttributeChanged:
+                case ConflictKind.Attribute:
                     return !((bool)values[1]) ? Visibility.Collapsed : Visibility.Visible;
 
-                case ConflictKind.ElementRemoved:
+                case ConflictKind.DeletedInSource:
                     return !((bool)values[2]) ? Visibility.Collapsed : Visibility.Visible;
 
                 case ConflictKind.ChildChanged:

@@ -38,8 +38,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
                 {
                     // Both revision import types share one wording: the parameter key plus
                     // "Revision", e.g. "Title" becomes "TitleRevision".
-                    case ImportType.RevisionToEntity:
-                    case ImportType.RevisionToRevision:
+                    case ImportType.ConflictOnRevisionWithCurrentVersion:
+                    case ImportType.ConflictOnRevisions:
                         importChangeKindSuffix = "Revision";
                         break;
                     default:

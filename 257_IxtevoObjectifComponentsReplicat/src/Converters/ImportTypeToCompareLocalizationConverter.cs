@@ -28,17 +28,17 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Conver
             {
                 switch ((ImportType)value)
                 {
-                    case ImportType.RevisionsCompare:
+                    case ImportType.ConflictOnRevisions:
                         localizationSuffix = "RevisionsCompare";
                         break;
-                    case ImportType.RevisionEntityCompare:
+                    case ImportType.ConflictOnRevisionWithCurrentVersion:
                         localizationSuffix = "RevisionEntityCompare";
                         break;
-                    // The TemplateOrLibrary import type uses the "TemplateToProject" suffix.
-                    case ImportType.TemplateOrLibrary:
+                    // The ProjectFromTemplate import type uses the "TemplateToProject" suffix.
+                    case ImportType.ProjectFromTemplate:
                         localizationSuffix = "TemplateToProject";
                         break;
-                    case ImportType.Library:
+                    case ImportType.OrganizationFromTemplate:
                         localizationSuffix = "TemplateToOrganization";
                         break;
                 }

@@ -12,6 +12,7 @@ using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using EventManager = Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager;
+using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 {

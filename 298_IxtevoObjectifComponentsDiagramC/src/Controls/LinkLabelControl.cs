@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 			// from ParentViewModel instead of the data context itself.
 			switch (labelType)
 			{
-				case LabelType.Unique:
+				case LabelType.Edge:
 					if (DataContext is MultiEdgeSharedPartViewModel || !(DataContext is GraphEdgeViewModel))
 					{
 						parentPath = "ParentViewModel.";
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 			// the Single label also triggers the routing step.
 			if (edgePart is GraphEdgeViewModel edge)
 			{
-				if (control.LabelType == LabelType.Unique)
+				if (control.LabelType == LabelType.Edge)
 				{
 					HandleEdgeLabel(control, routingStrategy, edge);
 				}
@@ -317,10 +317,10 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 				{
 					// A Single label on a shared part updates the owning edge only when the part
 					// is the top-most shared part.
-					if (edgePart.IsTopmostSharedPart && control.LabelType == LabelType.Unique)
+					if (edgePart.IsTopmostSharedPart && control.LabelType == LabelType.Edge)
 					{
-						GraphEdgeViewModel edge = edgePart.Edge;
-						HandleEdgeLabel(control, routingStrategy, edge);
+						GraphEdgeViewModel owningEdge = edgePart.Edge;
+						HandleEdgeLabel(control, routingStrategy, owningEdge);
 					}
 				}
 			}

@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.BindingPropertyExtensions;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CoreAnimations;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CustomEffects;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.DelayBindings;

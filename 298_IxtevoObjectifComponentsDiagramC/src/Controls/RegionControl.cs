@@ -12,6 +12,7 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaXamlView.Adapter;
 using EventManager = Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager;
+using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 {
@@ -283,7 +284,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
             if (_hitResultsList.Count > 0)
             {
                 // Just take one lane. First one is topmost  
-                var laneView = UIHelper.TryFindFromPoint<LaneControl>(regionControl, point);
+                var laneView = UserInterfaceComponent.UiCore.UiHelper.TryFindFromPoint<LaneControl>(regionControl, point);
                 if (laneView != null)
                 {
                     // A lane under the mouse takes the hover away from its region, so edit mode

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using Color = System.Windows.Media.Color;
+using Colors = Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Colors;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ColorSelector;
 
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
@@ -20,7 +21,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
                 .DefaultValue)
                 return System.Windows.Media.Colors.Black;
             // Result for a null background colour.
-            var result = (Color) Application.Current.TryFindResource(Colors.DarkForegroundOnLightBackgroundColor);
+            var result = (Color) Application.Current.TryFindResource(Colors.DarkOnLightColor);
             if (value == null)
                 return result;
             if (parameter == null)
@@ -29,11 +30,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
             // Brightness below 150 counts as a dark background.
             var hints = ColorTools.GetColorBrightness((Color) value) < 150
                 ? (colorMode != "Light"
-                    ? Colors.DarkForegroundOnDarkBackgroundColor
-                    : Colors.LightForegroundOnDarkBackgroundColor)
+                    ? Colors.DarkOnDarkColor
+                    : Colors.LightOnDarkColor)
                 : (colorMode != "Light"
-                    ? Colors.DarkForegroundOnLightBackgroundColor
-                    : Colors.LightForegroundOnLightBackgroundColor);
+                    ? Colors.DarkOnLightColor
+                    : Colors.LightOnLightColor);
             result = (Color) Application.Current.TryFindResource(hints);
             return result;
         }

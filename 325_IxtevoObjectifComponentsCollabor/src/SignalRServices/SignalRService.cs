@@ -2,6 +2,7 @@ using log4net;
 using Microsoft.AspNet.SignalR.Client;
 using Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System;
 using System.Collections.Generic;
 using System.Net;

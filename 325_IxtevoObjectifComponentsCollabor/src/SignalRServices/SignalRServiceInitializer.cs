@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
 using System.Text.RegularExpressions;
 

@@ -1,6 +1,7 @@
 using log4net;
 using Microsoft.Owin.Hosting;
 using Ixtevo.Objectif.Components.ServiceComponent;
+using ServerExtensions = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using System;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension;
 
