@@ -1046,10 +1046,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 
 		private void InitializeApplyCommandData(PatternDialogData dialogData)
 		{
-			// Writes straight into the backing fields through ref, bypassing the setters, so no
+			// Writes straight into the backing fields through out parameters, bypassing the setters, so no
 			// Validate runs here and the two notifications below are the only change signal the
 			// view receives.
-			UserDefinedCommandLocalizations.DeserializeLocalizations(this.ApplyCommandLocalizations, ref _applyCommandGermanLocalization, ref _applyCommandEnglishLocalization);
+			UserDefinedCommandLocalizations.DeserializeLocalizations(this.ApplyCommandLocalizations, out _applyCommandGermanLocalization, out _applyCommandEnglishLocalization);
 			FirePropertyChanged(nameof(ApplyCommandGermanLocalization));
 			FirePropertyChanged(nameof(ApplyCommandEnglishLocalization));
 

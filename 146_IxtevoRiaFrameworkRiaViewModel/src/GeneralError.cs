@@ -17,7 +17,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 
 		public GeneralError InnerError { get; private set; }
 
-		public GeneralError(string message, string detail)
+		public GeneralError(string message, string detail = "")
 			: this(message, detail, string.Empty)
 		{ }
 

@@ -34,7 +34,28 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Visual = 256,
         Core = 512,
         NewCommand = 1024,
-        ChangeCommand = 2048
+        ChangeCommand = 2048,
+        SyncModelViewModelCommandExtension = 4096,
+        Other = 8192,
+        SupplierExtension = 16384,
+        ModelTreeContextMenuCommandExtensionType = 32768,
+        CreateContext = 65536,
+        Extension = 131072,
+        NavigationTreeMenu = 262144,
+        DiagramMenu = 524288,
+        Diagram = 1048576,
+        XRef = 2097152,
+        DuplicateCommand = 4194304,
+        NewRevisionCommand = 8388608,
+        ExcludeCommand = 16777216,
+        Tracing = 33554432,
+        Copy = 67108864,
+        Paste = 134217728,
+        DynamicViewModelCommandExtension = 268435456,
+        ToolStripMenu = 536870912,
+        RelationshipProperty = 1073741824,
+        DynamicEditWithForm = 2147483648,
+        ContextMenu = 4294967296
     }
 
     /// <summary>

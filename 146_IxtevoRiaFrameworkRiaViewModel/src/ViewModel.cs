@@ -436,6 +436,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return ViewModelService.InitViewModel<TViewModel>(ownerViewModel ?? this);
         }
 
+        /// <summary>
+        /// Creates a new view model of the given type owned by this one, initialized depth levels deep.
+        /// </summary>
+        public TViewModel InitViewModel<TViewModel>(int depth) where TViewModel : ViewModel, new()
+        {
+            return ViewModelService.InitViewModel<TViewModel>(this, depth);
+        }
+
         public void SetParentViewModel(ViewModel parent)
         {
             _parentViewModel = parent != null ? new WeakReference(parent) : null;

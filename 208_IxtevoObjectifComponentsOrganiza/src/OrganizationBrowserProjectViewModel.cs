@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         private EntityId _stereoTypeId;
 
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private bool _isExpanded;
         private string _stereoTypeHierarchy;
         #endregion Fields

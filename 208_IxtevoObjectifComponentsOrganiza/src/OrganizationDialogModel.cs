@@ -712,7 +712,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         }
 
         /// <summary>
-        /// Maps the nullable flag to three states: null is None, true is Standard, false is Custom.
+        /// Maps the nullable flag to three states: null is Default, true is Enabled, false is Disabled.
         /// The setter is the exact inverse. Any other enum value is ignored and leaves the flag
         /// unchanged.
         /// </summary>
@@ -722,27 +722,27 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             {
                 if (!GridPagingIsEnabled.HasValue)
                 {
-                    return GridPagingKind.None;
+                    return GridPagingKind.Default;
                 }
 
                 if (GridPagingIsEnabled.Value)
                 {
-                    return GridPagingKind.Standard;
+                    return GridPagingKind.Enabled;
                 }
 
-                return GridPagingKind.Custom;
+                return GridPagingKind.Disabled;
             }
             set
             {
                 switch (value)
                 {
-                    case GridPagingKind.None:
+                    case GridPagingKind.Default:
                         GridPagingIsEnabled = null;
                         break;
-                    case GridPagingKind.Standard:
+                    case GridPagingKind.Enabled:
                         GridPagingIsEnabled = true;
                         break;
-                    case GridPagingKind.Custom:
+                    case GridPagingKind.Disabled:
                         GridPagingIsEnabled = false;
                         break;
                 }

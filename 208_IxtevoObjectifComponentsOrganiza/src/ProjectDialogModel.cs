@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         private bool? _gridPagingIsEnabled;
         private long? _gridPagingDefaultSize;
         private long _lastGridPagingDefaultSize;
-        private TreeViewSortCriteria _subReferencesSortCriteria = TreeViewSortCriteria.ByName;
+        private TreeViewSortCriteria _subReferencesSortCriteria = TreeViewSortCriteria.Name;
         /// <summary>
         /// Each list is exposed only through a read-only wrapper created in the constructor, so
         /// items change only through the Create, Remove and Add methods.
@@ -1937,7 +1937,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         }
 
         /// <summary>
-        /// null means Inherited, true means Enabled, and false means Disabled. The setter maps back
+        /// null means Default, true means Enabled, and false means Disabled. The setter maps back
         /// the same way and ignores any other value.
         /// </summary>
         public GridPagingKind GridPagingKind
@@ -1945,7 +1945,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             get
             {
                 if ( !GridPagingIsEnabled.HasValue)
-                    return GridPagingKind.Inherited;
+                    return GridPagingKind.Default;
                 
                 if ( GridPagingIsEnabled.Value)
                     return GridPagingKind.Enabled;
@@ -1956,7 +1956,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             {
                 switch (value)
                 {
-                    case GridPagingKind.Inherited:
+                    case GridPagingKind.Default:
                         GridPagingIsEnabled = null;
                         break;
                     case GridPagingKind.Enabled:

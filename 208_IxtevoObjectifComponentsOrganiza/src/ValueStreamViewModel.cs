@@ -35,9 +35,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 		private OrganizationBrowserProjectViewModel _valueStreamProject;
         private ObservableCompositeList _subElements;
         /// <summary>
-        /// Starts with the Legacy ordering until the view changes it.
+        /// Starts with the default (Unknown) ordering until the view changes it.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Legacy;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         private bool _isExpanded;
         #endregion
 

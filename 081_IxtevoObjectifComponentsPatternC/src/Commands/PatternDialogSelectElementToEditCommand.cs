@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             var vm = new SimpleElementViewModel();
             // The browser operation is rooted at the project or organization of the pattern
             // dialog.
-            _ = vm.Init(contextViewModel.ContextProjectOrOrganizationId, null);
+            vm.Init(contextViewModel.ContextProjectOrOrganizationId, null);
             var dialogModel = ViewModelService.ExecuteOperation(
                 ModelServiceId,
                 operationId,

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             }
             // Expands the browser down to the preloaded entity, which is null when no form was
             // chosen before.
-            CoreViewModels.Services.BrowserService.ExpandSelectElementBrowserWithChildren(dialogModel, entityIdToExpand);
+            CoreComponent.CoreViewModels.Services.BrowserService.ExpandSelectElementBrowserWithChildren(dialogModel, entityIdToExpand);
         }
 
         /// <summary>

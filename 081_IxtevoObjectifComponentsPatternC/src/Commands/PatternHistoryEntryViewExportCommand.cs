@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 		/// <summary>
 		/// Export needs only the export right; import rights are not required.
 		/// </summary>
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.EXPORT;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 		
 		/// <summary>
 		/// Executes the export command for the <see cref="Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern"/>.

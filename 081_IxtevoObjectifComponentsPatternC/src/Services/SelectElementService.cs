@@ -726,7 +726,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
 			// The title depends on the mode: placeholders pick the view group itself, while
 			// parents pick its owner.
 			var titleLocalizationKey = isElementPlaceholder ? "SelectViewGroupDialog_SelectViewGroup" : "SelectViewGroupDialog_SelectViewGroupOwner";
-			return LocalizationManager.Instance.LocalizeString(titleLocalizationKey, true, false, false);
+			return UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.LocalizeString(titleLocalizationKey, true, false, false);
 		}
 
 		bool TryGetDefaultTargetRestrictionTypeInfoStereoTypeHierarchy(out string stereoTypeHierarchy)

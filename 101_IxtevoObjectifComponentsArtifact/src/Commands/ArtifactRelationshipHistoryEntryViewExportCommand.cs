@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
     [CommandRequiredAccessRight(AccessKind.Read)]
     public class ArtifactRelationshipHistoryEntryViewExportCommand : ViewModelCommand<ArtifactRelationshipHistoryEntryViewModel>
     {
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.Export;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
 		
 		#region Public methods 

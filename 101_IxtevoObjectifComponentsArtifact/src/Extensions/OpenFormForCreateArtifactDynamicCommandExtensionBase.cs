@@ -232,11 +232,11 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Extens
                 ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.Wait);
 
                 var artifactViewModel = viewModelToShow as FormDialogModel;
-                var formContainerType = artifactViewModel?.Layout != null ? artifactViewModel.Layout.ContainerType : FormLayoutContainerKind.Dialog;
+                var formContainerType = artifactViewModel?.Layout != null ? artifactViewModel.Layout.ContainerType : FormLayoutContainerKind.ModalDialog;
 
-                if (formContainerType == FormLayoutContainerKind.Pane)
+                if (formContainerType == FormLayoutContainerKind.DocumentPane)
                 {
-                    WpfViewService.PaneService.OpenFloatingPane(viewModelToShow, containerType: formContainerType);
+                    WpfViewService.PaneService.OpenFloatingPane(viewModelToShow, resourceKey: formContainerType);
                 }
                 else
                 {

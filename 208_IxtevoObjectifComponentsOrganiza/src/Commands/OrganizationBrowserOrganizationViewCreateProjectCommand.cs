@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 
             // Always creates a Regular project; other stereotypes reach the same dialog through
             // ShowCreateProjectDialog with a different target.
-            ShowCreateProjectDialog(contextViewModel, contextView, ModelServiceId, OperationId, ProjectStereoType.Regular, filter);
+            ShowCreateProjectDialog(contextViewModel, contextView, ModelServiceId, OperationId, ProjectStereoType.Project, filter);
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         {
             // The cast yields null if the service returns anything other than a
             // CreateProjectViewModel, and the check below then ends the command silently.
-            var createProjectViewModel = ViewModelService.ExecuteOperation(modelServiceId, operationId, contextViewModel, new List<ViewModel> { contextViewModel }, filter) as CreateProjectViewModel;
+            var createProjectViewModel = ViewModelService.ExecuteOperation(modelServiceId, operationId, contextViewModel, new List<ViewModel> { contextViewModel }, filter, null) as CreateProjectViewModel;
 
             // AssertCanCreateProject runs before any dialog model is created, so a refused check
             // leaves nothing to clean up.

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
                                     contextView,
                                     ModelServiceId,
                                     OperationId,
-                                    ProjectStereoType.Regular,
+                                    ProjectStereoType.Project,
                                     filter);
         }
 
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         internal static void ShowCreateProjectDialog(OrganizationBrowserViewModel contextViewModel, object contextView, string modelServiceId, string operationId, ProjectStereoType targetStereoType, IEnumerable<Filter> filter)
         {
             // A result of the wrong type becomes null here and is treated the same as a refusal.
-            var createProjectViewModel = ViewModelService.ExecuteOperation(modelServiceId, operationId, contextViewModel, new List<ViewModel> { contextViewModel }, filter) as CreateProjectViewModel;
+            var createProjectViewModel = ViewModelService.ExecuteOperation(modelServiceId, operationId, contextViewModel, new List<ViewModel> { contextViewModel }, filter, null) as CreateProjectViewModel;
 
             // Stops before any dialog model is created when the service gives no view model or
             // creation is not allowed.

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         /// <summary>
         /// Export needs only the export right; import rights are not required.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.Export;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         public override void Execute(ResourcePoolHistoryEntryViewModel contextViewModel, object contextView)
         {
