@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         /// Suggested requirements start sorted by rule in descending order, while the folder tree
         /// starts with the default criteria.
         /// </summary>
-        private TreeViewSortCriteria _suggestedRequirementsSortCriteria = TreeViewSortCriteria.ByRuleDescending;
+        private TreeViewSortCriteria _suggestedRequirementsSortCriteria = TreeViewSortCriteria.Unknown;
 
         private readonly ViewModelCollection<SatisfiedRequirementViewModel> _satisfiedRequirements =
             new ViewModelCollection<SatisfiedRequirementViewModel>();

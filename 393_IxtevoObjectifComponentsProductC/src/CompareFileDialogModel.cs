@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
     private readonly ViewModelCollection<SatisfiedRequirementViewModel> _satisfiedRequirements = new ViewModelCollection<SatisfiedRequirementViewModel>();
     private readonly ViewModelCollection<SatisfiedRequirementViewModel> _recentlySatisfiedRequirements = new ViewModelCollection<SatisfiedRequirementViewModel>();
     private ObservableCompositeList _suggestedRequirements;
-    private TreeViewSortCriteria _suggestedRequirementsSortCriteria = TreeViewSortCriteria.Icon;
+    private TreeViewSortCriteria _suggestedRequirementsSortCriteria = TreeViewSortCriteria.Stereotype;
     private SatisfiedRequirementViewModel _selectedSatisfiedRequirement;
     private SatisfiedRequirementViewModel _selectedRecentlySatisfiedRequirement;
     private string _name;

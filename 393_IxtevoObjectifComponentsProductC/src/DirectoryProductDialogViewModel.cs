@@ -35,9 +35,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_defaultWorkingFolderPath == value) return;
-				// The previous value is passed to Dirty before the field changes; other setters
+				// The previous value is passed to DeepDebugNotifyPropertyChanging before the field changes; other setters
 				// follow the same order.
-				Dirty(this.DefaultWorkingFolderPath);
+				DeepDebugNotifyPropertyChanging(this.DefaultWorkingFolderPath);
 				_defaultWorkingFolderPath = value;
 				// The calculated path depends on both the name and the default path, so it is
 				// recomputed here and in the Name setter; reading the backing fields avoids
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_calculatedDefaultWorkingFolderPath == value) return;
-				Dirty(this.CalculatedDefaultWorkingFolderPath);
+				DeepDebugNotifyPropertyChanging(this.CalculatedDefaultWorkingFolderPath);
 				_calculatedDefaultWorkingFolderPath = value;
 				Validate();
 				FirePropertyChanged("CalculatedDefaultWorkingFolderPath");
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_currentUserWorkingFolderPath == value) return;
-				Dirty(CurrentUserWorkingFolderPath);
+				DeepDebugNotifyPropertyChanging(CurrentUserWorkingFolderPath);
 				_currentUserWorkingFolderPath = value;
 				Validate();
 				FirePropertyChanged("CurrentUserWorkingFolderPath");
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_isRelativeWorkingFolderPath == value) return;
-				Dirty(IsRelativeWorkingFolderPath);
+				DeepDebugNotifyPropertyChanging(IsRelativeWorkingFolderPath);
 				_isRelativeWorkingFolderPath = value;
 				Validate();
 				FirePropertyChanged("IsRelativeWorkingFolderPath");
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_element == value) return;
-				// The child is only assigned here and not passed to Dirty, so replacing it does
+				// The child is only assigned here and not passed to DeepDebugNotifyPropertyChanging, so replacing it does
 				// not mark the dialog dirty.
 				_element = value;
 				if (_element != null)
@@ -402,7 +402,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_directoryDescription == value) return;
-				Dirty(this.DirectoryDescription);
+				DeepDebugNotifyPropertyChanging(this.DirectoryDescription);
 				_directoryDescription = value;
 				Validate();
 				FirePropertyChanged("DirectoryDescription");
@@ -438,7 +438,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_name == value) return;
-				Dirty(this.Name);
+				DeepDebugNotifyPropertyChanging(this.Name);
 				_name = value;
 				// Uses the new name together with the current default path; if the default path is
 				// still null the fallback returns null.
@@ -467,7 +467,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if (_tabPositionSettings == value) return;
-				Dirty(this.TabPositionSettings);
+				DeepDebugNotifyPropertyChanging(this.TabPositionSettings);
 				_tabPositionSettings = value;
 				Validate();
 				FirePropertyChanged("TabPositionSettings");
@@ -541,7 +541,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 			set
 			{
 				if(_isContextOrganization == value) return;
-				// Not passed to Dirty; changes here do not count as user edits.
+				// Not passed to DeepDebugNotifyPropertyChanging; changes here do not count as user edits.
 				_isContextOrganization = value;
 				FirePropertyChanged("IsContextOrganization");
 			}

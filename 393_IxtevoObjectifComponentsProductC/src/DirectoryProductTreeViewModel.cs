@@ -34,9 +34,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         }
 
         /// <summary>
-        /// Sorting defaults to Data.
+        /// Sorting defaults to Unknown: the items keep the order the data comes in.
         /// </summary>
-        private TreeViewSortCriteria  _subElementsSortCriteria = TreeViewSortCriteria.Data;
+        private TreeViewSortCriteria  _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
 
         public TreeViewSortCriteria SubElementsSortCriteria
         {

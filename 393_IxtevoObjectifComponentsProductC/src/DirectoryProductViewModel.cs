@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         /// outside code sees it through the read-only FileProducts wrapper made in the constructor.
         /// </summary>
         private readonly ViewModelCollection<FileProductViewModel> _fileProducts = new ViewModelCollection<FileProductViewModel>();
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private string _stereoTypeName;
         private EntityId _stereoTypeId;
         private readonly ViewModelCollection<DirectoryProductViewModel> _subDirectoryProducts = new ViewModelCollection<DirectoryProductViewModel>();

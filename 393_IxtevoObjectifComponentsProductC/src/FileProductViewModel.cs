@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         private bool? _itemBoldFont;
         private bool _isExpanded;
         private ObservableCompositeList _subElements;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
         private string _stereoTypeHierarchy;
         private string _checkOutPath;
         private EntityId _checkOutUserId;

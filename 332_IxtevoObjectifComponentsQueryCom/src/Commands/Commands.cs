@@ -6,16 +6,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     using System.Threading.Tasks;
     using CoreComponent.CoreViewDatas;
     using CoreComponent.CoreViewModels;
-    using CoreComponent.CoreViewModels.Constants;
     using CoreComponent.CoreViewModels.Services;
     using CoreComponent.CoreViewServices;
     using static CoreComponent.CoreViewServices.WpfViewService;
     using EntityComponent.EntityEnums;
     using QueryViewDatas;
-    using QueryViewDatas.Descriptions;
     using QueryViewModels;
-    using QueryViewModels.Queries;
-    using QueryViewModels.Queries.Parsing;
     using RiaFramework.RiaAccessScopes;
     using RiaFramework.RiaViewData.RiaConversation;
     using RiaFramework.RiaViewModel;

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// Exports the query grid through the server, then downloads and opens the result. Needs only
    /// Read rights.
    /// </summary>
-   [CommandPositionAttribute(commandPosition: 400)]
+   [CommandPositionAttribute(position: 400)]
    [CommandRequiredAccessRightAttribute(RiaFramework.RiaAccessScopes.AccessKind.Read)]
    [IsSessionContextIndependent]
    public class QueryGridViewExportDataGridCommand : ViewModelCommand<QueryGridViewModel>
@@ -355,7 +355,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
    /// Offered on pattern view models. It opens a new query instance dialog.
    /// </summary>
    [CommandContextAttribute("Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternViewModel")]
-   [CommandPositionAttribute(commandPosition: 100)]
+   [CommandPositionAttribute(position: 100)]
    public class PatternQueryCommandsCreateQueryInstanceCommand : CreateViewWithDialogCmd<ViewModel, QueryInstanceDialogModel, SystemQueryViewModel>
    {
       /// <summary>

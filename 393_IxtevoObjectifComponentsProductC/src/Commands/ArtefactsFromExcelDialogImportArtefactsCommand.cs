@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 				ViewModelService.ViewService.ShowErrorMessageBox(
 					errorMessage,
 					Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager
-						.Instance.Localize("ArtefactsFromExcelDialogModel_ValidationErrorCaption", true, false, false), contextViewModel);
+						.Instance.Localize("ArtefactsFromExcelDialogModel_ValidationErrorCaption", true, false, false) as string, contextViewModel);
 				return;
 			}
 
@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			if (contextViewModel.SelectedOwnerId == null)
 			{
 				errorMessages.Add(Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager
-					.Instance.Localize("ArtefactsFromExcelDialog_FileIdMissing", true, false, false));
+					.Instance.Localize("ArtefactsFromExcelDialog_FileIdMissing", true, false, false) as string);
 			}
 
 			var mappingDialog = contextViewModel.MappingDialog;
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			if (!nameMappingExists)
 			{
 				errorMessages.Add(Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager
-					.Instance.Localize("ArtefactsFromExcelDialogModel_ValidationError_MissingNamePropertyMapping", true, false, false));
+					.Instance.Localize("ArtefactsFromExcelDialogModel_ValidationError_MissingNamePropertyMapping", true, false, false) as string);
 			}
 
 			// An "Identifier" mapping is required only when artefacts are matched by identifier
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 				if (!idMappingExists)
 				{
 					errorMessages.Add(Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager
-						.Instance.Localize("ArtefactsFromExcelDialogModel_ValidationError_MissingIdPropertyMapping", true, false, false));
+						.Instance.Localize("ArtefactsFromExcelDialogModel_ValidationError_MissingIdPropertyMapping", true, false, false) as string);
 				}
 			}
 
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 						{
 							Thread.Sleep(TimeSpan.FromSeconds(1d));
 							Exception ex = null;
-							state = ViewModelService.GetState(conversation, ref ex);
+							state = ViewModelService.GetState(conversation, out ex);
 						}
 						if (state == RiaConversationState.CLOSED)
 						{

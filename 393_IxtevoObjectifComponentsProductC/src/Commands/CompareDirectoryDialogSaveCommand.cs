@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                 return QuotedString(name);
             }
 
-            var result = item.TryGetElementName(ref name);
+            var result = item.TryGetElementName(out name);
             if (result && !string.IsNullOrEmpty(name))
             {
                 return QuotedString(name);

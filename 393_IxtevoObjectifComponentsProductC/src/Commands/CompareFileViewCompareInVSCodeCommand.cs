@@ -4,6 +4,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
+using RiaConversation = Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

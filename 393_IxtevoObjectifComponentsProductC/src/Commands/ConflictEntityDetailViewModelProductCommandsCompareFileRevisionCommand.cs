@@ -74,10 +74,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 
         private bool IsValidImportType(ImportType type)
         {
-            return type == ImportType.PrimaryAssignment
-                || type == ImportType.SecondaryAssignment
-                || type == ImportType.OriginalOwner
-                || type == ImportType.DeviationOwner;
+            return type == ImportType.ConflictOnRevisions
+                || type == ImportType.ConflictOnRevisionWithCurrentVersion
+                || type == ImportType.OriginalFromVariant
+                || type == ImportType.VariantFromOriginal;
         }
         private bool IsFileProduct(ConflictEntityViewModel entity)
         {

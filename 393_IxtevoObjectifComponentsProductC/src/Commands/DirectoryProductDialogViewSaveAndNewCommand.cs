@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 
 			// Returns the freshly initialised dialog view model that replaces the current one in
 			// the same window.
-			var newDialogViewModel = contextViewModel.ExecuteSaveAndNewAction();
+			var newDialogViewModel = contextViewModel.ExecuteSaveAndNewAction<DirectoryProductDialogViewModel, DirectoryProductViewModel>();
 
 			// only change if both have the same type! that is not allways the case!
 			WpfViewService.PaneService.ChangeWindowDataContext(contextViewModel, newDialogViewModel);
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			// gets AdditionalChildren. A null context view model also gets AdditionalChildren.
 			return contextViewModel?.GetType().FullName == "Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.DirectoryProductViewModel"
 				? nameof(DirectoryProductViewModel.SubDirectoryProducts)
-				: nameof(ProductDialogViewModel.AdditionalChildren);
+				: nameof(DirectoryProductDialogViewModel.AdditionalChildren);
 		}
 
 		/// <inheritdoc />

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 					}   
 				}
 
-				contextViewModel.ExecuteSaveAction(false);
+				contextViewModel.ExecuteSaveAction<DirectoryProductDialogViewModel, DirectoryProductViewModel>(false);
 
 				contextViewModel.IsDirty = false;
 
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			// subclass gets AdditionalChildren.
 			return contextViewModel?.GetType().FullName == "Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.DirectoryProductViewModel"
 				? nameof(DirectoryProductViewModel.SubDirectoryProducts)
-				: nameof(ProductDialogViewModel.AdditionalChildren);
+				: nameof(DirectoryProductDialogViewModel.AdditionalChildren);
 		}
 
 		/// <inheritdoc />

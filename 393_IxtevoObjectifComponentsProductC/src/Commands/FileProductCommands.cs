@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     [CommandRequiredAccessRight(AccessKind.Read)]
     public class FileProductCommandsImportArtifactsFromExcelCommand : GenericExecuteCmd
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.OpenExcelArtifactImportDialog;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
 
         protected override string ModelServiceId
         {

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
     /// This is the default desktop command for FileProduct entities. It opens the file viewer and
     /// does not depend on the session context.
     /// </summary>
-    [DefaultCommand(ClientKind=Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.DESKTOP)]
+    [DefaultCommand(ClientKind=Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.ClientKind.Client)]
 	[GenericeCommandForEntityType("Ixtevo.Objectif.Components.EntityComponent.Entities.FileProduct")]	
 	[CommandPosition(1700)]
 	[CommandRequiredAccessRight(AccessKind.Read)]

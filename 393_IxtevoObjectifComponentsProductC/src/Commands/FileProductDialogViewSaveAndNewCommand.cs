@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 
 					// The dialog data is copied before the window swap, so the new dialog already
 					// holds it when it is shown.
-					contextViewModel.CopyStaticDialogData(newDialogViewModel);
+					DialogSaveAndNewService.CopyStaticDialogData(contextViewModel, newDialogViewModel);
 
 					WpfViewService.PaneService.ChangeWindowDataContext(contextViewModel, newDialogViewModel);
 

@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.OperationResult;
 
 namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 {

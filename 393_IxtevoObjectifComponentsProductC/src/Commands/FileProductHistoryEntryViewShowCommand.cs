@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         {
             // The instance is removed from the factory on close so later queries do not reuse this
             // revision's view model.
-            ViewModelService.ViewService.ShowDialog(viewModelToShow, closedCallback: (result) =>
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, result: (result) =>
             {
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, true);
             });

@@ -187,8 +187,6 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                 ConversationData conversationData = null;
                 try
                 {
-                    parameterViewModel.RecentlyUsedPathSettings.ToList().Add(parameterViewModel);
-
                     conversationData = ProductViewServices.ProductConversationService.StartProductConversation();
 
                     // A null conversation is reported as another conversation already being open,
@@ -199,6 +197,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                     }
 
                     var inputs = new List<ViewModel>() { parameterViewModel };
+                    inputs.AddRange(parameterViewModel.RecentlyUsedPathSettings);
                     var downloadSettings = new DirectoryProductDownloadSettingsViewModel();
 
                     // The download settings are keyed to the context entity, while the dialog and
@@ -514,12 +513,12 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                 BrowserService.ExpandSelectElementBrowserWithChildren(selectElementDialog, selectElementDialog.PreloadedEntityId);
             }
 
-            ViewModelService.ViewService.ShowDialog(selectElementDialog, contextView, parentViewModel: contextViewModel,
-                callback: result =>
+            ViewModelService.ViewService.ShowDialog(selectElementDialog, contextView, contextViewModel,
+                result: result =>
                 {
                     // The dialog is removed from the factory on every result, before the OK check,
                     // so a cancelled dialog is released too.
-                    ViewModelFactory.RemoveViewModelInstanceFromFactory(selectElementDialog, andUpdateConversation: true);
+                    ViewModelFactory.RemoveViewModelInstanceFromFactory(selectElementDialog, withChildren: true);
                     if (result != DialogResult.OK)
                         return;
 

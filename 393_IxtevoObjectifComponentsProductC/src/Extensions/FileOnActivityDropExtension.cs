@@ -113,13 +113,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
                             UploadService.UploadFromFileSystem(
                                 sevm,
                                 new List<string>(dragFiles),
-                                ignoreDuplicatedFiles: true,
-                                handleSubFolders: true,
-                                handleSubFolder: dragFiles.Any(Directory.Exists),
-                                createdProductsSynchronously: true,
+                                recursive: true,
+                                emptyDirectories: true,
+                                createNewRootDirectory: dragFiles.Any(Directory.Exists),
+                                queryProcessedFiles: true,
                                 processedFiles: processedFiles,
                                 importDialog: importDialog,
-                                directUploadCallback: callAddActivityPortsAction);
+                                postUploadAction: callAddActivityPortsAction);
                         }
                         catch (Exception e)
                         {

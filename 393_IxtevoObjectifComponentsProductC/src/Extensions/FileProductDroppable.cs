@@ -77,19 +77,19 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
 
                     if (targetViewModel.TryGetContextViewModelEntityId(SystemRequirementViewName, out entityId) ||
                              targetViewModel.TryGetContextViewModelEntityId(RequirementsHierarchyRequirementViewName, out entityId) ||
-                             targetViewModel.TryGetNodeSemanticElement(RequirementNodeViewName, ref entityId))
+                             targetViewModel.TryGetNodeSemanticElement(RequirementNodeViewName, out entityId))
                     {
                         return DragDropElementExtensions.HasFunctionScopeRightToCreateRequirementAttachRship();
                     }
 
                     if (targetViewModel.TryGetContextViewModelEntityId(TestCaseViewName, out entityId) ||
-                        targetViewModel.TryGetNodeSemanticElement(TestCaseNodeViewName, ref entityId))
+                        targetViewModel.TryGetNodeSemanticElement(TestCaseNodeViewName, out entityId))
                     {
                         return DragDropElementExtensions.HasFunctionScopeRightToCreateTestCaseAttachRship();
                     }
 
                     if (targetViewModel.TryGetContextViewModelEntityId(UseCaseViewName, out entityId) ||
-                        targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewName, ref entityId))
+                        targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewName, out entityId))
                     {
                         return DragDropElementExtensions.HasFunctionScopeRightToCreateUseCaseAttachRship();
                     }

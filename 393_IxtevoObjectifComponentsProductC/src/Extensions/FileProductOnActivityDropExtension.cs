@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
       // Only a plain drop directly on the element is handled; copy drops and positional drops go
       // to other extensions.
       if ((dragDropPosition != DragDropLocation.On) ||
-        (dropType != DragDropType.Default))
+        (dropType != DragDropType.Move))
       {
         return false;
       }

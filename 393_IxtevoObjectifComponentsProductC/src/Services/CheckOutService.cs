@@ -571,6 +571,58 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             return false;
         }
 
+        /// <summary>
+        /// Opens the file in a new visible Word and checks it in when Word closes that document.
+        /// False when Word is not installed; the caller then opens the file some other way.
+        /// </summary>
+        private static bool OpenWordFileWithCloseEvent(string path, EntityId fileProductEntityId)
+        {
+            var wordType = Type.GetTypeFromProgID("Word.Application");
+            if (wordType == null)
+            {
+                return false;
+            }
+
+            var wordApplication = (Application)Activator.CreateInstance(wordType);
+            wordApplication.Visible = true;
+            object fileName = path;
+            object missing = Type.Missing;
+            var document = wordApplication.Documents.Open(ref fileName, ref missing, ref missing, ref missing,
+                ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
+                ref missing, ref missing, ref missing, ref missing, ref missing);
+
+            var wordEvent = (ApplicationEvents4_Event)wordApplication;
+            WordCloseEvents.Add(wordEvent);
+            wordEvent.DocumentBeforeClose += (Document closingDocument, ref bool cancel) =>
+            {
+                if (closingDocument.FullName == document.FullName)
+                {
+                    OnWordClose(wordEvent, fileProductEntityId);
+                }
+            };
+            return true;
+        }
+
+        /// <summary>
+        /// Opens the file in a new visible Excel and checks it in once Excel has released the
+        /// closed workbook. False when Excel is not installed.
+        /// </summary>
+        private static bool OpenExcelFileWithCloseEvent(string path, EntityId fileProductEntityId)
+        {
+            var excelType = Type.GetTypeFromProgID("Excel.Application");
+            if (excelType == null)
+            {
+                return false;
+            }
+
+            var excelApplication = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(excelType);
+            excelApplication.Visible = true;
+            var workbook = excelApplication.Workbooks.Open(path);
+            ExcelSheets.Add(workbook);
+            workbook.BeforeClose += (ref bool cancel) => OnExcelClose(workbook, path, fileProductEntityId);
+            return true;
+        }
+
         private static void OnClosedFile(EntityId fileProductEntityId)
         {
             if (fileProductEntityId == null)

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                 TryGetDirectory(directoryProductId, contextViewModel, dialogModel);
                 if (openInExplorer)
                 {
-                    WpfViewService.ApplicationService.ShellExecute(dialogModel.LocalPath, string.Empty, openWindowIfNotFound: true);
+                    WpfViewService.ApplicationService.ShellExecute(dialogModel.LocalPath, string.Empty, showWindow: true);
                 }
             }
 
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             downloadSettingsVM.RecursiveDownload = dialogModel.Recursive;
             operationCompareConfiguration.Add(downloadSettingsVM);
 
-            ViewModelService.ExecuteOperation(ProductSettingsServiceId, "SaveDirectoryProductDownloadAndRecentlyUsedPathSettings", contextViewModel, operationCompareConfiguration, new List<ViewModel>(), isPubliclyAccessible: true, conversation: null);
+            ViewModelService.ExecuteOperation(ProductSettingsServiceId, "SaveDirectoryProductDownloadAndRecentlyUsedPathSettings", contextViewModel, operationCompareConfiguration, new List<ViewModel>(), executeAsync: true, conversationData: null);
         }
     }
 }

@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 					{
 						switch (GetActionForFileConflictDispatched(conflictDialogModel, fileName))
 						{
-							case HandleDoubleFileProductKind.KeepBothDoNotOverwrite:
+							case HandleDoubleFileProductKind.Cancel:
 								needDownload = false;
 								break;
 
@@ -864,7 +864,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 				case HandleDoubleFileProductKind.Rename:
 					throw new NotImplementedException(LocalizationService.Localize("DownloadService_Exceptions_RenameNotAllowed") as string);
 
-				case HandleDoubleFileProductKind.KeepBothDoNotOverwrite:
+				case HandleDoubleFileProductKind.Cancel:
 					return true;
 
 				case HandleDoubleFileProductKind.Skip:

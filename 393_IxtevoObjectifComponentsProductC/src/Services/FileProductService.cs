@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             if (!string.IsNullOrEmpty(file))
             {
                 var fileInfo = new FileInfo(file);
-                WpfViewService.ApplicationService.ShellExecute(file, string.Empty, openWindowIfNotFound: true);
+                WpfViewService.ApplicationService.ShellExecute(file, string.Empty, showWindow: true);
             }
         }
 
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             downloadSettingsVM.UseWorkingFolders = dialogModel.UseWorkingFolders;
             operationCompareConfiguration.Add(downloadSettingsVM);
 
-            ViewModelService.ExecuteOperation(ProductSettingsServiceId, "SaveFileProductDownloadAndRecentlyUsedPathSettings", contextViewModel, operationCompareConfiguration, new List<ViewModel>(), isPubliclyAccessible: true, conversation: null);
+            ViewModelService.ExecuteOperation(ProductSettingsServiceId, "SaveFileProductDownloadAndRecentlyUsedPathSettings", contextViewModel, operationCompareConfiguration, new List<ViewModel>(), executeAsync: true, conversationData: null);
         }
 
         /// <summary>
@@ -239,11 +239,11 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             // split the /select argument.
             if (File.Exists(filePath))
             {
-                WpfViewService.ApplicationService.ShellExecute("explorer.exe", $@"/select,""{filePath}""", openWindowIfNotFound: true);
+                WpfViewService.ApplicationService.ShellExecute("explorer.exe", $@"/select,""{filePath}""", showWindow: true);
             }
             else
             {
-                WpfViewService.ApplicationService.ShellExecute(directoryPath, string.Empty, openWindowIfNotFound: true);
+                WpfViewService.ApplicationService.ShellExecute(directoryPath, string.Empty, showWindow: true);
             }
         }
     }

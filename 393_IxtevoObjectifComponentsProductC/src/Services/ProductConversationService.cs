@@ -23,9 +23,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
         /// <summary>
         /// Starts a conversation for product operations
         /// </summary>
-        /// <param name="conversationMode">The conversation mode</param>
+        /// <param name="conversationMode">The conversation mode (read-write unless given)</param>
         /// <returns>The <see cref="ConversationData"/></returns>
-        public static ConversationData StartProductConversation(ConversationMode conversationMode)
+        public static ConversationData StartProductConversation(ConversationMode conversationMode = ConversationMode.ReadWrite)
         {
             // The check and the later set are separate steps, so two callers racing here can both
             // pass; the flag guards against nesting on one thread rather than concurrent starts.

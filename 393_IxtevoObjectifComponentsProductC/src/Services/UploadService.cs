@@ -1445,7 +1445,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                     singleFileConflictModel.DontAskAgain = true;
                     singleFileConflictModel.UserDecision = HandleDoubleFileProductKind.Overwrite;
                     singleDirectoryConflictModel.DontAskAgain = true;
-                    singleDirectoryConflictModel.UserDecision = HandleDoubleDirectoryProductKind.Overwrite;
+                    singleDirectoryConflictModel.UserDecision = HandleDoubleDirectoryProductKind.Merge;
                 }
 
                 // Handle all conflicting file products. Do nothing about non-conflicting file products.
@@ -2091,7 +2091,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                         // False makes the caller stop when the decision applies to all files.
                         return false;
 
-                    case HandleDoubleFileProductKind.None:
+                    case HandleDoubleFileProductKind.Cancel:
                         return null;
                 }
             }
@@ -2154,7 +2154,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                 {
                     // Overwrite existing files and add new files to directory.
                     // This won't have any effect for ixtevo server, due to the filesystem gets overwritten even without any conflict solving by server.
-                    case HandleDoubleDirectoryProductKind.Overwrite:
+                    case HandleDoubleDirectoryProductKind.Merge:
                         // Merge: the directory and its content are packed. The server merges with
                         // the existing tree.
                         return true;
@@ -2165,7 +2165,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                     case HandleDoubleDirectoryProductKind.Skip:
                         return false;
 
-                    case HandleDoubleDirectoryProductKind.None:
+                    case HandleDoubleDirectoryProductKind.Cancel:
                         return null;
                 }
             }
@@ -2193,7 +2193,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                 return conflictDialogModel.UserDecision;
             }
 
-            var action = HandleDoubleDirectoryProductKind.None;
+            var action = HandleDoubleDirectoryProductKind.Cancel;
             // The dialog must run on the UI thread. This call assumes Dispatch blocks until the
             // lambda has finished, because the decision is read afterwards.
             ViewModelService.ViewService.Dispatch(
@@ -2233,7 +2233,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                 return conflictDialogModel.UserDecision;
             }
 
-            var action = HandleDoubleFileProductKind.None;
+            var action = HandleDoubleFileProductKind.Cancel;
             ViewModelService.ViewService.Dispatch(
                 (Action)(() =>
                 {
@@ -2280,7 +2280,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
         /// <param name="targetViewModel">the model of the folder in which the new files or the files to be overwritten lie.</param>
         /// <param name="fileProductNames">the names of the file products involved.</param>
         /// <param name="isImportOfDirectory">true if this import is resulting from a directory import</param>
-        public static ImportFileProductsDialogViewModel CreateImportFileProductsDialogView(ViewModel targetViewModel, List<string> fileProductNames, bool isImportOfDirectory)
+        public static ImportFileProductsDialogViewModel CreateImportFileProductsDialogView(ViewModel targetViewModel, List<string> fileProductNames, bool isImportOfDirectory = false)
         {
             var result = ViewModelService.InitViewModel<ImportFileProductsDialogViewModel>(targetViewModel.EntityId, OperationControlFlags.None, null);
             result.FileProductNames = new List<string>(fileProductNames);
