@@ -386,12 +386,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			object parentEntity, BlockEntityWrappersRevisions.BlockDiagramRevision sourceEntity, int depth,
 			IEnumerable<Filter> filter)
 		{
-			// Revision children are queried one level shallower than the diagram, floored at zero:
-			// depth 2 gives children depth 1, and depth 0 or 1 both give 0. The live copy passes
-			// depth through unchanged.
-			var innerDepth = Math.Max(0, depth - 1);
-			// Typed as List, so the loaded sequences are copied with ToList; the view data
-			// collections below are materialised the same way, unlike the live copy.
+			// Typed as List, so the loaded sequences are copied with ToList.
 			var additionalNodes = new List<KeyValuePair<object, Type>>();
 			var additionalEdges = new List<KeyValuePair<object, Type>>();
 
@@ -493,63 +488,63 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 					"ChildReqInternalBlockDiagramNodes", filter);
 				resultViewData.BlockNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<BlockNodeViewData>(session, items,
-						innerDepth,
-						filter, grandChildCounts).ToList();
+						depth,
+						filter, grandChildCounts);
 				resultViewData.BlockAggregationLinks =
 					ViewDataServiceFactory.QueryViewDataCollection<BlockAggregationLinkViewData>(session,
-						items1, innerDepth, filter, grandChildCounts).ToList();
+						items1, depth, filter, grandChildCounts);
 				resultViewData.BlockInterfaceNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<BlockInterfaceNodeViewData>(session,
-						items2, innerDepth, filter, grandChildCounts).ToList();
+						items2, depth, filter, grandChildCounts);
 				resultViewData.StandardPortRealizesLinks =
 					ViewDataServiceFactory.QueryViewDataCollection<StandardPortRealizesLinkViewData>(session,
-						items3, innerDepth, filter, grandChildCounts).ToList();
+						items3, depth, filter, grandChildCounts);
 				resultViewData.StandardPortUsesLinks =
 					ViewDataServiceFactory.QueryViewDataCollection<StandardPortUsesLinkViewData>(session,
-						items4, innerDepth, filter, grandChildCounts).ToList();
+						items4, depth, filter, grandChildCounts);
 				resultViewData.UnitNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<UnitNodeViewData>(session, items5,
-						innerDepth,
-						filter, grandChildCounts).ToList();
+						depth,
+						filter, grandChildCounts);
 				resultViewData.QuantityKindNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<QuantityKindNodeViewData>(session,
-						items6, innerDepth, filter, grandChildCounts).ToList();
+						items6, depth, filter, grandChildCounts);
 				resultViewData.ValueTypeNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<BlockValueTypeNodeViewData>(session,
-						items7, innerDepth, filter, grandChildCounts).ToList();
+						items7, depth, filter, grandChildCounts);
 				resultViewData.FlowSpecificationNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<FlowSpecificationNodeViewData>(session,
-						items8, innerDepth, filter, grandChildCounts).ToList();
+						items8, depth, filter, grandChildCounts);
 				resultViewData.SignalNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<SignalNodeViewData>(session, items9,
-						innerDepth,
-						filter, grandChildCounts).ToList();
+						depth,
+						filter, grandChildCounts);
 				resultViewData.GeneralisationRelationshipLinks =
 					ViewDataServiceFactory.QueryViewDataCollection<GeneralisationRelationshipLinkViewData>(
-						session, items10, innerDepth, filter, grandChildCounts).ToList();
+						session, items10, depth, filter, grandChildCounts);
 				resultViewData.BlockAssociationLinks =
 					ViewDataServiceFactory.QueryViewDataCollection<BlockAssociationLinkViewData>(session,
-						items11, innerDepth, filter, grandChildCounts).ToList();
+						items11, depth, filter, grandChildCounts);
 				resultViewData.ItemFlowRelationshipLinks =
 					ViewDataServiceFactory.QueryViewDataCollection<ItemFlowLinkViewData>(session, items12,
-						innerDepth,
-						filter, grandChildCounts).ToList();
+						depth,
+						filter, grandChildCounts);
 				resultViewData.BlockDiagramRegions =
 					ViewDataServiceFactory.QueryViewDataCollection<BlockDiagramRegionViewData>(session,
-						items13, innerDepth, filter, grandChildCounts).ToList();
+						items13, depth, filter, grandChildCounts);
 				resultViewData.ChildReqBlockDiagramNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<RequirementBlockDiagramNodeViewData>(session
-						, items14, innerDepth, filter, grandChildCounts).ToList();
+						, items14, depth, filter, grandChildCounts);
 				resultViewData.ChildReqInternalBlockDiagramNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<RequirementInternalBlockDiagramNodeViewData>(
-						session, items15, innerDepth, filter, grandChildCounts).ToList();
+						session, items15, depth, filter, grandChildCounts);
 				resultViewData.AdditionalNodes =
 					ViewDataServiceFactory.QueryViewDataCollection<ViewData>(session, additionalNodes,
-						innerDepth,
-						filter, grandChildCounts).ToList();
+						depth,
+						filter, grandChildCounts);
 				resultViewData.AdditionalEdges =
 					ViewDataServiceFactory.QueryViewDataCollection<ViewData>(session, additionalEdges,
-						innerDepth, filter, grandChildCounts).ToList();
+						depth, filter, grandChildCounts);
 			}
 		}
 	}

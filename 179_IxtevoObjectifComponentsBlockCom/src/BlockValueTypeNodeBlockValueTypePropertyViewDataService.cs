@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
       else if (parentEntity is IElement) {
         IElement element = (IElement)parentEntity;
         result = new BlockValueTypeProperty(session);
-        ((IPackageableElement)result.Instance).Parent = element;
+        ((IDomainElement)result.Instance).Parent = element;
       }
       else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
         result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());

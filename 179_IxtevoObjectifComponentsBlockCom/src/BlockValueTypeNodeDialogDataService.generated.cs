@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			if (parentEntity != null)
 			{
 			    // The parent must be an AbstractDomainEntityWrapper here, or the cast throws.
-			    var owner = ((AbstractDomainEntityWrapper)parentEntity).GetInstance().Owner;
+			    var owner = ((IElement)((AbstractDomainEntityWrapper)parentEntity).GetInstance()).Owner;
 			    if (owner is IPackage package)
                 {
                     relationParentEntity = package;

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				entity = new QuantityKindProperty(session);
 
 
-				((IElement)entity.Instance).Parent = castedParentEntity;
+				((IDomainElement)entity.Instance).Parent = castedParentEntity;
 			}
 			else
 			{

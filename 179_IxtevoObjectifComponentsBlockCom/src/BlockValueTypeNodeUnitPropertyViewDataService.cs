@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				entity = new UnitProperty(session);
 
 
-				((IElement)entity.Instance).Parent = castedParentEntity;
+				((IDomainElement)entity.Instance).Parent = castedParentEntity;
 			}
 			else
 			{

@@ -144,9 +144,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			{
 				IElement parentEntity_m = (IElement)parentEntity;
 				entity = new FlowProperty(session);
-				// The IElement parent is cast to Element; a different implementation throws
-				// InvalidCastException.
-				entity.Instance.Parent = (Element)parentEntity_m;
+				entity.Instance.Parent = parentEntity_m;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

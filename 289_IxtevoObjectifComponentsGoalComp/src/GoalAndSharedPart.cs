@@ -215,5 +215,67 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get { return Instance.AllProperties; }
 		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "FollowingSharedParts", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndSharedPart")]
+		public virtual IList<GoalAndSharedPart> FollowingGoalAndSharedParts
+		{
+			get
+			{
+				IList<GoalAndSharedPart> result = new List<GoalAndSharedPart>();
+				if (Instance == null) return result;
+				foreach (IAbstractSharedEdgePart item in Instance.FollowingSharedParts.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndSharedPart"))
+				{
+					result.Add(new GoalAndSharedPart(RiaSession, item));
+				}
+				return result;
+			}
+		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "UniqueParts", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndUniquePart")]
+		public virtual IList<GoalAndUniquePart> UniqueGoalAndParts
+		{
+			get
+			{
+				IList<GoalAndUniquePart> result = new List<GoalAndUniquePart>();
+				if (Instance == null) return result;
+				foreach (IAbstractUniqueEdgePart item in Instance.UniqueParts.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndUniquePart"))
+				{
+					result.Add(new GoalAndUniquePart(RiaSession, item));
+				}
+				return result;
+			}
+		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "MultiEdge", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndLink")]
+		public virtual GoalAndLink GoalAndLink
+		{
+			get
+			{
+				IAbstractDiagramEdge e = Instance == null ? null : Instance.MultiEdge;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndLink" ? new GoalAndLink(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.MultiEdge = null; return; }
+				if (Instance.MultiEdge == null || !Instance.MultiEdge.Equals(value.Instance)) Instance.MultiEdge = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "PreviousSharedPart", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndSharedPart")]
+		public virtual GoalAndSharedPart PreviousGoalAndSharedPart
+		{
+			get
+			{
+				IAbstractSharedEdgePart e = Instance == null ? null : Instance.PreviousSharedPart;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndSharedPart" ? new GoalAndSharedPart(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.PreviousSharedPart = null; return; }
+				if (Instance.PreviousSharedPart == null || !Instance.PreviousSharedPart.Equals(value.Instance)) Instance.PreviousSharedPart = value.Instance;
+			}
+		}
 	}
 }

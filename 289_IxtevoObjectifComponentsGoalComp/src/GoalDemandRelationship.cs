@@ -203,6 +203,30 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			set { Instance.Name = value; }
 		}
 
+		[DomainElementProperty, LargeTextFormat("RTF")]
+		public string Description
+		{
+			get
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				return property != null && property.ValueAsRtf != null ? property.ValueAsRtf : "";
+			}
+			set
+			{
+				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				if (property == null)
+				{
+					property = new IDomainDependencyProperty();
+					property.PropertyName = "Description";
+					property.DomainDependency = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Description");
+				Instance.Touch();
+			}
+		}
+
 		[Subsets(typeof(IElement),"StereoType")]
 		public IStereoType StereoType
 		{

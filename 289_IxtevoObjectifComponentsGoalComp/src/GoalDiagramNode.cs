@@ -196,6 +196,20 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
 		}
 
+		[DomainElementInstanceProperty]
+		public string Name
+		{
+			get { return Instance.Name; }
+			set { Instance.Name = value; }
+		}
+
+		[Subsets(typeof(IElement), "StereoType")]
+		public IStereoType StereoType
+		{
+			get { return Instance.StereoType; }
+			set { Instance.StereoType = value; }
+		}
+
 		public virtual GoalDiagram GoalDiagram
 		{
 			get

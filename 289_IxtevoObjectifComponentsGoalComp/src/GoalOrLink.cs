@@ -281,5 +281,38 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 				if (Instance.Target == null || !Instance.Target.Equals(value.GetInstance())) Instance.Target = value.Instance;
 			}
 		}
+
+		public virtual GoalNode CommonGoalNode
+		{
+			get
+			{
+				IDiagramElement entity = Instance == null ? null : Instance.CommonElement;
+				if (entity == null) return null;
+				IAbstractDiagramNode e = entity as IAbstractDiagramNode ?? EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, entity.Id);
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalNode" ? new GoalNode(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.CommonElement = null; return; }
+				if (Instance.CommonElement == null || !Instance.CommonElement.Equals(value.Instance)) Instance.CommonElement = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IAbstractDiagramEdge), "TopmostSharedPart", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrSharedPart")]
+		public virtual GoalOrSharedPart TopmostGoalOrSharedPart
+		{
+			get
+			{
+				IAbstractSharedEdgePart e = Instance == null ? null : Instance.TopmostSharedPart;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrSharedPart" ? new GoalOrSharedPart(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.TopmostSharedPart = null; return; }
+				if (Instance.TopmostSharedPart == null || !Instance.TopmostSharedPart.Equals(value.Instance)) Instance.TopmostSharedPart = value.Instance;
+			}
+		}
 	}
 }

@@ -215,5 +215,67 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get { return Instance.AllProperties; }
 		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "FollowingSharedParts", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrSharedPart")]
+		public virtual IList<GoalOrSharedPart> FollowingGoalOrSharedParts
+		{
+			get
+			{
+				IList<GoalOrSharedPart> result = new List<GoalOrSharedPart>();
+				if (Instance == null) return result;
+				foreach (IAbstractSharedEdgePart item in Instance.FollowingSharedParts.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrSharedPart"))
+				{
+					result.Add(new GoalOrSharedPart(RiaSession, item));
+				}
+				return result;
+			}
+		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "UniqueParts", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrUniquePart")]
+		public virtual IList<GoalOrUniquePart> UniqueGoalOrParts
+		{
+			get
+			{
+				IList<GoalOrUniquePart> result = new List<GoalOrUniquePart>();
+				if (Instance == null) return result;
+				foreach (IAbstractUniqueEdgePart item in Instance.UniqueParts.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrUniquePart"))
+				{
+					result.Add(new GoalOrUniquePart(RiaSession, item));
+				}
+				return result;
+			}
+		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "MultiEdge", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrLink")]
+		public virtual GoalOrLink GoalOrLink
+		{
+			get
+			{
+				IAbstractDiagramEdge e = Instance == null ? null : Instance.MultiEdge;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrLink" ? new GoalOrLink(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.MultiEdge = null; return; }
+				if (Instance.MultiEdge == null || !Instance.MultiEdge.Equals(value.Instance)) Instance.MultiEdge = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IAbstractSharedEdgePart), "PreviousSharedPart", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrSharedPart")]
+		public virtual GoalOrSharedPart PreviousGoalOrSharedPart
+		{
+			get
+			{
+				IAbstractSharedEdgePart e = Instance == null ? null : Instance.PreviousSharedPart;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrSharedPart" ? new GoalOrSharedPart(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.PreviousSharedPart = null; return; }
+				if (Instance.PreviousSharedPart == null || !Instance.PreviousSharedPart.Equals(value.Instance)) Instance.PreviousSharedPart = value.Instance;
+			}
+		}
 	}
 }

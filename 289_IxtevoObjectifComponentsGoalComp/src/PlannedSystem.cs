@@ -243,6 +243,42 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			}
 		}
 
+		[Subsets(typeof (IElement), "Owner")]
+		public virtual Pattern ParentAsPattern
+		{
+			get { return Instance == null ? null : Instance.GetParentAs<Pattern>(); }
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) { Instance.Parent = null; return; }
+				if (Instance.Parent == null || !Instance.Parent.Equals(value)) Instance.Parent = value;
+			}
+		}
+
+		[DomainElementProperty, LargeTextFormat("RTF")]
+		public System.String Description
+		{
+			get
+			{
+				IDomainElementProperty property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				return property != null && property.ValueAsRtf != null ? property.ValueAsRtf : "";
+			}
+			set
+			{
+				IDomainElementProperty property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+				if (property == null)
+				{
+					property = new IDomainElementProperty();
+					property.PropertyName = "Description";
+					property.DomainElement = Instance;
+				}
+				else if (property.ValueAsRtf == value) return;
+				property.ValueAsRtf = value;
+				EntityUpdated("Description");
+				Instance.Touch();
+			}
+		}
+
 		[Subsets(typeof (IElement), "Clients", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextElementRelationship")]
 		public virtual IList<ContextElementRelationship> ContextRelationships
 		{

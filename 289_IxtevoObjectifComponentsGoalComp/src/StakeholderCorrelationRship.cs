@@ -218,6 +218,44 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 				IDomainElement e = Instance == null ? null : Instance.GetParentAs<IDomainElement>();
 				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder" ? new Stakeholder(RiaSession, e) : null;
 			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) Instance.Parent = null;
+				else if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance)) Instance.Parent = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IDependsRelationship), "ClientElement", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
+		public virtual Stakeholder CorrelationFromStakeholder
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetClientElementAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder" ? new Stakeholder(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) Instance.ClientElement = null;
+				else if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance)) Instance.ClientElement = value.Instance;
+			}
+		}
+
+		[Subsets(typeof(IDependsRelationship), "ServerElement", "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder")]
+		public virtual Stakeholder CorrelationToStakeholder
+		{
+			get
+			{
+				IDomainElement e = Instance == null ? null : Instance.GetServerElementAs<IDomainElement>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder" ? new Stakeholder(RiaSession, e) : null;
+			}
+			set
+			{
+				if (Instance == null) return;
+				if (value == null) Instance.ServerElement = null;
+				else if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance)) Instance.ServerElement = value.Instance;
+			}
 		}
 
 		[Subsets(typeof(IElement), "AllProperties")]

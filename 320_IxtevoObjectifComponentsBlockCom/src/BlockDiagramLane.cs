@@ -271,5 +271,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				return result;
 			}
 		}
+
+		[DomainElementInstanceProperty]
+		public string Name
+		{
+			get { return Instance.Name; }
+			set { Instance.Name = value; }
+		}
+
+		[Subsets(typeof(IElement), "StereoType")]
+		public IStereoType StereoType
+		{
+			get { return Instance.StereoType; }
+			set { Instance.StereoType = value; }
+		}
 	}
 }
