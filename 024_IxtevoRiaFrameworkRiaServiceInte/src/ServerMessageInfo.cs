@@ -42,6 +42,8 @@ namespace Ixtevo.RiaFramework.RiaServiceInterface
 
         public bool PrintInOutputprovider { get; set; }
 
+        public bool AddStatusBarMessage { get; set; }
+
         public DateTime TimeStamp { get; private set; }
 
         #endregion
