@@ -873,7 +873,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                               ViewModel context,
                                               ViewModel inputViewModel,
                                               IEnumerable<Filter> filter,
-                                              IEnumerable<ViewModel> resultViewModels = null,
+                                              IEnumerable<ViewModel> resultViewModels,
                                               bool? executeAsync = null,
                                               ConversationData conversationData = null)
     {
@@ -967,7 +967,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              ViewModel contextViewModel,
                                              EntityId devianceContextEntity,
                                              IEnumerable<ViewModel> inputViewModels,
-                                             IEnumerable<ViewModel> resultViewModels = null,
+                                             IEnumerable<ViewModel> resultViewModels,
                                              bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
