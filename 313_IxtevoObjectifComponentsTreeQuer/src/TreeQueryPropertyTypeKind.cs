@@ -26,6 +26,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas {
 		FormattedText,
 		Image,
 		Icon,
-		DurationFloored
+		DurationFloored,
+		UniqueIdentifier,
+		IdList,
+		Reference,
+		FreeTextList
 	}
 }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
         /// </summary>
         private void DecisionCancel(object sender, RoutedEventArgs e)
         {
-            this.DialogModel.UserDecision = HandleDoubleDirectoryProductKind.NotSet;
+            this.DialogModel.UserDecision = HandleDoubleDirectoryProductKind.Cancel;
             this.DialogResult = false;
         }
     }

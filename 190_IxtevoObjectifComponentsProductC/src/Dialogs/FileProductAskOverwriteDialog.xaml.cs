@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
         /// </summary>
         private void DecisionCancel(object sender, RoutedEventArgs e)
         {
-            this.DialogModel.UserDecision = HandleDoubleFileProductKind.NotSet;
+            this.DialogModel.UserDecision = HandleDoubleFileProductKind.Cancel;
             this.DialogResult = false;
         }
     }

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Antlr.Runtime;
 using Infragistics.Controls.Editors;
-using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.TextBoxBehavior;
 using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchInterpreter;
 using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewModels.Commands;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore;

@@ -33,22 +33,22 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters
                 // Kinds without a case here add no flag and are silently left out of the result.
                 switch (kind)
                 {
-                    case GridColumnFilterConditionKind.Equals:
+                    case GridColumnFilterConditionKind.Equal:
                         allowableOperatorFlags |= ComparisonOperatorFlags.Equals;
                         break;
-                    case GridColumnFilterConditionKind.NotEquals:
+                    case GridColumnFilterConditionKind.NotEqual:
                         allowableOperatorFlags |= ComparisonOperatorFlags.NotEquals;
                         break;
-                    case GridColumnFilterConditionKind.GreaterThan:
+                    case GridColumnFilterConditionKind.Greater:
                         allowableOperatorFlags |= ComparisonOperatorFlags.GreaterThan;
                         break;
-                    case GridColumnFilterConditionKind.GreaterThanOrEqualTo:
+                    case GridColumnFilterConditionKind.GreaterEqual:
                         allowableOperatorFlags |= ComparisonOperatorFlags.GreaterThanOrEqualsTo;
                         break;
-                    case GridColumnFilterConditionKind.LessThan:
+                    case GridColumnFilterConditionKind.Less:
                         allowableOperatorFlags |= ComparisonOperatorFlags.LessThan;
                         break;
-                    case GridColumnFilterConditionKind.LessThanOrEqualTo:
+                    case GridColumnFilterConditionKind.LessEqual:
                         allowableOperatorFlags |= ComparisonOperatorFlags.LessThanOrEqualsTo;
                         break;
                     case GridColumnFilterConditionKind.Contains:

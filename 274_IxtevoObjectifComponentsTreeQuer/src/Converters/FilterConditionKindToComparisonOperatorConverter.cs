@@ -24,17 +24,17 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters
 
             switch (filterConditionKind)
             {
-                case GridColumnFilterConditionKind.Equals:
+                case GridColumnFilterConditionKind.Equal:
                     return ComparisonOperator.Equals;
-                case GridColumnFilterConditionKind.NotEquals:
+                case GridColumnFilterConditionKind.NotEqual:
                     return ComparisonOperator.NotEquals;
-                case GridColumnFilterConditionKind.GreaterThan:
+                case GridColumnFilterConditionKind.Greater:
                     return ComparisonOperator.GreaterThan;
-                case GridColumnFilterConditionKind.GreaterThanOrEqualTo:
+                case GridColumnFilterConditionKind.GreaterEqual:
                     return ComparisonOperator.GreaterThanOrEqualTo;
-                case GridColumnFilterConditionKind.LessThan:
+                case GridColumnFilterConditionKind.Less:
                     return ComparisonOperator.LessThan;
-                case GridColumnFilterConditionKind.LessThanOrEqualTo:
+                case GridColumnFilterConditionKind.LessEqual:
                     return ComparisonOperator.LessThanOrEqualTo;
                 case GridColumnFilterConditionKind.Contains:
                     return ComparisonOperator.Contains;
@@ -55,17 +55,17 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters
             switch (comparisonOperator)
             {
                 case ComparisonOperator.Equals:
-                    return GridColumnFilterConditionKind.Equals;
+                    return GridColumnFilterConditionKind.Equal;
                 case ComparisonOperator.NotEquals:
-                    return GridColumnFilterConditionKind.NotEquals;
+                    return GridColumnFilterConditionKind.NotEqual;
                 case ComparisonOperator.GreaterThan:
-                    return GridColumnFilterConditionKind.GreaterThan;
+                    return GridColumnFilterConditionKind.Greater;
                 case ComparisonOperator.GreaterThanOrEqualTo:
-                    return GridColumnFilterConditionKind.GreaterThanOrEqualTo;
+                    return GridColumnFilterConditionKind.GreaterEqual;
                 case ComparisonOperator.LessThan:
-                    return GridColumnFilterConditionKind.LessThan;
+                    return GridColumnFilterConditionKind.Less;
                 case ComparisonOperator.LessThanOrEqualTo:
-                    return GridColumnFilterConditionKind.LessThanOrEqualTo;
+                    return GridColumnFilterConditionKind.LessEqual;
                 case ComparisonOperator.Contains:
                     return GridColumnFilterConditionKind.Contains;
                 case ComparisonOperator.DoesNotContain:

@@ -12,8 +12,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters
         /// Captions may end in "_" plus the enum name to carry sort state; this strips that suffix,
         /// e.g. "Cost_Ascending" shows "Cost".
         /// </summary>
-        private static readonly string AscendingSuffix = $@"_{SortOrderKind.Ascending.ToString()}";
-        private static readonly string DescendingSuffix = $@"_{SortOrderKind.Descending.ToString()}";
+        private static readonly string AscendingSuffix = $@"_{SortOrderKind.ASCENDING.ToString()}";
+        private static readonly string DescendingSuffix = $@"_{SortOrderKind.DESCENDING.ToString()}";
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

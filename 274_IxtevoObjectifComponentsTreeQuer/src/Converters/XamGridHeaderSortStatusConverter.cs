@@ -13,8 +13,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters
         /// Reads the same caption suffixes the display name converter strips, e.g.
         /// "Cost_Descending" gives the descending arrow.
         /// </summary>
-        private static readonly string AscendingSuffix = $@"_{SortOrderKind.Ascending.ToString()}";
-        private static readonly string DescendingSuffix = $@"_{SortOrderKind.Descending.ToString()}";
+        private static readonly string AscendingSuffix = $@"_{SortOrderKind.ASCENDING.ToString()}";
+        private static readonly string DescendingSuffix = $@"_{SortOrderKind.DESCENDING.ToString()}";
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var displayName = value as string;

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
 
         public override FrameworkElement ResolveDisplayElement(Cell cell, Binding cellBinding)
         {
-            var columnViewModel = this.GetColumnViewModel(cell);
+            var columnViewModel = GetColumnViewModel(cell);
 
             // Filter row cells reuse one TextBlock per provider, re-bound on each call instead of
             // being recreated.
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                 }
             }
 
-            var columnModel = this.GetColumnViewModel(cell);
+            var columnModel = GetColumnViewModel(cell);
 
             // Without a key or a bound data context there is nothing to bind an editor to, so the
             // cell stays read-only.

@@ -25,6 +25,7 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Converters;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Brushes = System.Windows.Media.Brushes;
 
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdministrators
 {
@@ -298,7 +299,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                         return CreateTextBlockControl(multiBinding, style);
                     }
                 // Predicate values are displayed as clickable links with no style.
-                case TreeQueryPropertyTypeKind.Predicate:
+                case TreeQueryPropertyTypeKind.Hyperlink:
                     return CreateHyperLinkControl(binding, null);
 
             }
@@ -357,7 +358,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
 
             switch (propertyType)
             {
-                case TreeQueryPropertyTypeKind.Predicate:
+                case TreeQueryPropertyTypeKind.Hyperlink:
 
                     var xamGridEditableCell = cell as XamGridEditableCell;
                     if (xamGridEditableCell != null)

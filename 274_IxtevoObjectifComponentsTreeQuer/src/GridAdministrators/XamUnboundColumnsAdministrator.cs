@@ -392,7 +392,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
             // filtering, and any mapped features for that key are discarded. Groupable, filterable
             // and the other flags then take the defaults of XamGridColumnFeatures.
             if (!column.ColumnViewModel.IsBuiltInProperty && 
-                (column.ColumnViewModel.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Float ||
+                (column.ColumnViewModel.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Double ||
                 column.ColumnViewModel.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Integer))
             {
                 xamGridColumnFeatures = new XamGridColumnFeatures
@@ -465,14 +465,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                         };
                         break;
 
-                    case TreeQueryPropertyTypeKind.Float:
+                    case TreeQueryPropertyTypeKind.Double:
                         column.SortComparer = new DoubleFromPropertyNameComparer()
                         {
                             AdditionalValueName = column.Key
                         };
                         break;
 
-                    case TreeQueryPropertyTypeKind.UserDefinedEnum:
+                    case TreeQueryPropertyTypeKind.Enum:
                         // Only user-defined enum properties get the enum comparer, and other enum
                         // values are sorted as text.
                         if (gridColumnViewModel.IsUserDefinedProperty)
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                         }
                         break;
 
-                    case TreeQueryPropertyTypeKind.Binary:
+                    case TreeQueryPropertyTypeKind.BinaryObject:
                     case TreeQueryPropertyTypeKind.Unknown:
                         column.SortComparer = null;
                         break;
@@ -503,7 +503,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                         };
                         break;
 
-                    case TreeQueryPropertyTypeKind.String:
+                    case TreeQueryPropertyTypeKind.Text:
                         column.SortComparer = new StringFromPropertyNameComparer
                         {
                             AdditionalValueName = column.Key

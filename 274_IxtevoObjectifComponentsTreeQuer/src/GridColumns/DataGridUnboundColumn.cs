@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumn
                     frameworkElement = DataGridCellControlFactory.CreateXamComboEditor(type, CreateTwoWayBinding(cell),
                         CellEditorXamComboStyleSelector.Instance.SelectStyle(dataItem, cell));
                 }
-                else if (columnViewModel.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Enumeration &&
+                else if (columnViewModel.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Enum &&
                          columnViewModel.EnumValues != null && columnViewModel.EnumValues.Any())
                 {
                     frameworkElement = DataGridCellControlFactory.CreateXamComboEditor(columnViewModel, CreateTwoWayBinding(cell),

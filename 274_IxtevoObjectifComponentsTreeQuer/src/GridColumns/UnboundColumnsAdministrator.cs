@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -124,7 +125,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumn
             }
 
             // Subscribed after the initial pass, so the existing view models are not added twice.
-            _columnViewModels.CollectionChanged += ColumnViewModelsCollectionChanged;
+            ((INotifyCollectionChanged)_columnViewModels).CollectionChanged += ColumnViewModelsCollectionChanged;
         }
 
         /// <summary>
@@ -140,7 +141,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumn
                     viewModel.PropertyChanged -= GridColumnPropertyChanged;
                 }
 
-                _columnViewModels.CollectionChanged -= ColumnViewModelsCollectionChanged;
+                ((INotifyCollectionChanged)_columnViewModels).CollectionChanged -= ColumnViewModelsCollectionChanged;
             }
 
             _container = null;

@@ -271,14 +271,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Selectors 
                     break;
                 case TreeQueryPropertyTypeKind.Double:
                 case TreeQueryPropertyTypeKind.Decimal:
-                case TreeQueryPropertyTypeKind.IntegerNumber:
+                case TreeQueryPropertyTypeKind.Integer:
                     resourceKey = "NumericFilterTemplate";
                     break;
                 case TreeQueryPropertyTypeKind.Boolean:
                 case TreeQueryPropertyTypeKind.Enum:
                     resourceKey = "EnumFilterTemplate";
                     break;
-                case TreeQueryPropertyTypeKind.OtherReferenceToNext:
+                case TreeQueryPropertyTypeKind.SuccorsOrFollowers:
                 case TreeQueryPropertyTypeKind.FreeTextList:
                 default:
                     resourceKey = "StringFilterTemplate";

@@ -110,6 +110,14 @@ namespace Infragistics.Controls.Grids
         public bool IsMovable { get; set; } = true;
         public bool IsSummable { get; set; } = true;
         public bool IsFilterable { get; set; } = true;
+        public bool IsHideable { get; set; } = true;
+        public bool IsGroupBy { get; set; }
+
+        /// <summary>The IComparer&lt;T&gt; that sorts the column's rows; null sorts by value.</summary>
+        public object SortComparer { get; set; }
+
+        /// <summary>The IEqualityComparer&lt;T&gt; that groups the column's rows; null groups by value.</summary>
+        public object GroupByComparer { get; set; }
         public FixedState IsFixed { get; set; }
         public AllowToolTips AllowToolTips { get; set; }
         public Style CellStyle { get; set; }

@@ -48,6 +48,7 @@ namespace Infragistics.Controls.Grids
         private List<Column> groupedColumns = new List<Column>();
         private SelectionSettings selectionSettings;
         private SelectedRowsCollection selectedRows = new SelectedRowsCollection();
+        private SelectedCellsCollection selectedCells = new SelectedCellsCollection();
 
         public XamGrid()
         {
@@ -77,17 +78,21 @@ namespace Infragistics.Controls.Grids
             }
         }
 
-        /// <summary>The selection; a change of its SelectedRows raises SelectedRowsCollectionChanged.</summary>
+        /// <summary>The selection; a change of its SelectedRows or SelectedCells raises SelectedRowsCollectionChanged or SelectedCellsCollectionChanged.</summary>
         public SelectionSettings SelectionSettings
         {
             get => selectionSettings;
             set
             {
                 if (selectionSettings != null) selectionSettings.SelectedRows.CollectionChanged -= OnSelectedRowsChanged;
+                if (selectionSettings != null) selectionSettings.SelectedCells.CollectionChanged -= OnSelectedCellsChanged;
                 selectionSettings = value ?? new SelectionSettings();
                 selectionSettings.SelectedRows.CollectionChanged += OnSelectedRowsChanged;
+                selectionSettings.SelectedCells.CollectionChanged += OnSelectedCellsChanged;
                 selectedRows = new SelectedRowsCollection();
                 foreach (var row in selectionSettings.SelectedRows) selectedRows.Add(row);
+                selectedCells = new SelectedCellsCollection();
+                foreach (var cell in selectionSettings.SelectedCells) selectedCells.Add(cell);
             }
         }
 
@@ -198,6 +203,7 @@ namespace Infragistics.Controls.Grids
         public event EventHandler<InitializeRowEventArgs> InitializeRow;
         public event EventHandler<GroupByCollectionChangedEventArgs> GroupByCollectionChanged;
         public event EventHandler<SelectionCollectionChangedEventArgs<SelectedRowsCollection>> SelectedRowsCollectionChanged;
+        public event EventHandler<SelectionCollectionChangedEventArgs<SelectedCellsCollection>> SelectedCellsCollectionChanged;
         public event EventHandler<CellClickedEventArgs> CellDoubleClicked;
         public event EventHandler<CancellableFilteringEventArgs> Filtering;
 
@@ -480,6 +486,14 @@ namespace Infragistics.Controls.Grids
             foreach (var row in previous.Where(r => !selectedRows.Contains(r))) row.IsSelected = false;
             foreach (var row in selectedRows) row.IsSelected = true;
             SelectedRowsCollectionChanged?.Invoke(this, new SelectionCollectionChangedEventArgs<SelectedRowsCollection>(previous, selectedRows));
+        }
+
+        private void OnSelectedCellsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            var previous = selectedCells;
+            selectedCells = new SelectedCellsCollection();
+            foreach (var cell in selectionSettings.SelectedCells) selectedCells.Add(cell);
+            SelectedCellsCollectionChanged?.Invoke(this, new SelectionCollectionChangedEventArgs<SelectedCellsCollection>(previous, selectedCells));
         }
 
         private void OnActiveCellCleared(object sender, EventArgs e)
