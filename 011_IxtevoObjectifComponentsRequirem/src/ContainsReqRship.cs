@@ -17,6 +17,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
     [DomainEntityWrapper(typeof(IDomainDependency))]
     public class ContainsReqRship : AbstractDomainEntityWrapper
     {
+        public const string MappedSubTypeName = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ContainsReqRship";
+
         #region Declarations
 
         public override bool IsEntityTransient => Instance.IsEntityTransient;

@@ -17,6 +17,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
   [DomainEntityWrapperAttribute(typeof(IDomainDependency))]
   public class DependsReqRship :  AbstractDomainEntityWrapper
   {
+    public const string MappedSubTypeName = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DependsReqRship";
+
     private static Func<RiaSession, DependsReqRship, string> _validationMethod;
     public static Func<RiaSession, DependsReqRship, string> ValidationMethod
       {

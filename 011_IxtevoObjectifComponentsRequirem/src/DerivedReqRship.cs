@@ -14,6 +14,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 	[DomainEntityWrapper(typeof(IDomainDependency))]
 	public class DerivedReqRship : AbstractDomainEntityWrapper
 	{
+        public const string MappedSubTypeName = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DerivedReqRship";
+
         /// <summary>
         /// Gets <see cref="RiaSession"/> in which <see cref="Instance"/> is instantiated.
         /// </summary>

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Document = Ixtevo.Objectif.Components.EntityComponent.Entities.Document;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 {
@@ -432,7 +433,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
         {
             string result = null;
 
-            PropertyTypeKind propertyTypeKind = PropertyTypeKind.InvalidDataType;
+            PropertyTypeKind propertyTypeKind = PropertyTypeKind.Unknown;
             if (contextElement is IDomainEntityWrapper)
             {
                 result = TryGetPropertyValue<string>(session, contextElement, propertyName, out propertyTypeKind)
@@ -482,7 +483,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             {
                 GenerateRTF(textDocument, bookmarkName, result);
             }
-            else if (propertyTypeKind == PropertyTypeKind.Hyperlink)
+            else if (propertyTypeKind == PropertyTypeKind.Link)
             {
                 GenerateWeblink(textDocument, bookmarkName, result);
             }
@@ -513,7 +514,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             IStereoType stereoTypeBound;
             GetPropertyName(session, contextPropertyName, out propertyName, out stereoTypeBound);
 
-            propertyTypeKind = PropertyTypeKind.InvalidDataType;
+            propertyTypeKind = PropertyTypeKind.Unknown;
 
             // An expression that resolves to no property name yields no value and an invalid kind,
             // without touching the element.

@@ -26,7 +26,7 @@ using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.WordComponent.WordViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
-using RiaUtils = Ixtevo.RiaFramework.RiaServices.RiaUtils;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 {
@@ -550,7 +550,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             }
 
             // otherwise last: try calculated property value in general
-            PropertyReader.TryGetCalculatedPropertyValue(session, contextElement, sortProperty, ref sortValue);
+            PropertyReader.TryGetCalculatedPropertyValue(session, contextElement, sortProperty, out sortValue);
             return sortValue;
         }
 

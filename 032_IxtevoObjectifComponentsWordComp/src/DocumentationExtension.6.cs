@@ -19,6 +19,8 @@ using Color = System.Drawing.Color;
 using UtcDateTimeExtensions = Ixtevo.Objectif.Components.CoreComponent.CoreCommon.UtcDateTimeExtensions;
 using Newtonsoft.Json;
 using static Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind;
+using PropertyTypeKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 {
@@ -499,7 +501,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 {
                     // RTF client values keep their own fonts. Applying the style font would
                     // override the embedded formatting.
-                    if (!(column.PropertyTypeKind == RiaClientValueType && value.ToString().StartsWith(@"{\rtf")))
+                    if (!(column.PropertyTypeKind == PropertyTypeKind.Rtf && value.ToString().StartsWith(@"{\rtf")))
                     {
                         builder.Font.Size = font.Size;
                         builder.Font.Name = font.Name;
@@ -514,41 +516,41 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
                 // Reference attribute images keep their natural size, while RiaImageType images
                 // are forced to 16 by 16 points.
-                if (column.PropertyTypeKind == ReferenceEntityAttributeValueType && valueBytes != null)
+                if (column.PropertyTypeKind == PropertyTypeKind.CalculatedQueryPropertyReferencedEntityValueType && valueBytes != null)
                 {
                     builder.InsertImage(valueBytes);
                 }
-                else if (column.PropertyTypeKind == RiaImageType && valueBytes != null)
+                else if (column.PropertyTypeKind == PropertyTypeKind.Picture && valueBytes != null)
                 {
                     builder.InsertImage(valueBytes, 16, 16);
                 }
-                else if (column.PropertyTypeKind == RiaEnumType)
+                else if (column.PropertyTypeKind == PropertyTypeKind.Enum)
                 {
                     // An enum value without an entry in EnumValues throws, and the catch then
                     // leaves the cell empty.
                     builder.Write(column.EnumValues[Convert.ToInt64(value)]);
                 }
-                else if (column.PropertyTypeKind == RiaBooleanType)
+                else if (column.PropertyTypeKind == PropertyTypeKind.Boolean)
                 {
                     builder.Write(Convert.ToBoolean(value) ? "true" : "false");
                 }
-                else if (column.PropertyTypeKind == RiaHyperlinkType && !string.IsNullOrWhiteSpace(value.ToString()))
+                else if (column.PropertyTypeKind == PropertyTypeKind.Link && !string.IsNullOrWhiteSpace(value.ToString()))
                 {
                     var link = value.ToString();
                     GenerateLink(builder, link, link);
                 }
-                else if (column.PropertyTypeKind == RiaCategoryHyperlinkType)
+                else if (column.PropertyTypeKind == PropertyTypeKind.ProductlineWeblink)
                 {
                     // Category links always show WeblinkAlias as their text, not the address.
                     GenerateLink(builder, WeblinkAlias, value.ToString());
                 }
-                else if (column.PropertyTypeKind == RiaClientValueType && value.ToString().StartsWith(@"{\rtf"))
+                else if (column.PropertyTypeKind == PropertyTypeKind.Rtf && value.ToString().StartsWith(@"{\rtf"))
                 {
                     var rtfValue = value.ToString();
 
                     textDocument.InsertRTF(builder.CurrentParagraph, rtfValue);
                 }
-                else if (column.PropertyTypeKind == RiaInitialsGridPropertyType)
+                else if (column.PropertyTypeKind == PropertyTypeKind.AssignedResourceInitials)
                 {
                     var initials = value.ToString();
                     if (!string.IsNullOrWhiteSpace(initials))
@@ -566,7 +568,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                         builder.Write(initials);
                     }
                 }
-                else if (column.PropertyTypeKind == RiaResourcesGridPropertyType)
+                else if (column.PropertyTypeKind == PropertyTypeKind.AssignedResource)
                 {
                     var resources = value.ToString();
                     if (!string.IsNullOrWhiteSpace(resources))
@@ -584,7 +586,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 {
                     // Only DateTime values in UTC date or date-time columns are converted to local
                     // time. Other types print as they are.
-                    if (column.IsUtc && (column.PropertyTypeKind == RiaDateTimeType || column.PropertyTypeKind == RiaDateType) && value is DateTime)
+                    if (column.IsUtc && (column.PropertyTypeKind == PropertyTypeKind.DateTime || column.PropertyTypeKind == PropertyTypeKind.Date) && value is DateTime)
                     {
                         var dateTime = (DateTime)value;
                         value = UtcDateTimeExtensions.ConvertUtcTimeToLocalTime(dateTime);

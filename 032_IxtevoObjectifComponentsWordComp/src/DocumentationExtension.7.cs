@@ -26,6 +26,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Text;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 {
@@ -69,7 +70,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             {
                 BitmapExportSettingsViewData bitmapExportSettings = new BitmapExportSettingsViewData
                 {
-                    BitmapEncoderKind = BitmapEncoderKind.PNG,
+                    BitmapEncoderKind = BitmapEncoderKind.PngBitmap,
                     IetfLanguageTag = Thread.CurrentThread.CurrentUICulture.IetfLanguageTag
                 };
                 BitmapExportResultViewData value = (BitmapExportResultViewData)

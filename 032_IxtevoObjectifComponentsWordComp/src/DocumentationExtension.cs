@@ -14,6 +14,7 @@ using Ixtevo.Objectif.Components.WordComponent.WordConstants;
 using Ixtevo.Objectif.Components.WordComponent.WordViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using System;
 using System.Collections.Generic;

@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 // The diagram is rendered as PNG at scale 1 with no fixed width or height,
                 // prioritising height and using the current UI culture for labels. The shape is
                 // looked up by the variable name.
-                using (MemoryStream ms = DiagramRenderService.RenderDiagramAsBitmapMemoryStream(viewData, BitmapEncoderKind.Png, 1, -1, -1, ScalingPriorityKind.Height, CultureInfo.CurrentUICulture.IetfLanguageTag))
+                using (MemoryStream ms = DiagramRenderService.RenderDiagramAsBitmapMemoryStream(viewData, BitmapEncoderKind.PngBitmap, 1, -1, -1, ScalingPriorityKind.Resolution, CultureInfo.CurrentUICulture.IetfLanguageTag))
                 {
                     _logger.InfoFormat("UpdateImageShapeByName for diagram: {0}", viewData.ViewDataId);
                     editTextDocument.UpdateImageShapeByName(kvp.Key, ms.ToArray(), allowUpscaling);

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
       if (contextEntity == null)
         return false;
 
-      if (!contextEntity.TryCastToIElement(ref contextElement))
+      if (!contextEntity.TryCastToIElement(out contextElement))
         return false;
 
       dynamicDocumentTemplate = EntityService.QueryEntity(session, dynamicDocumentTemplateRequest.ContextDocumentTemplateId) as DocumentTemplate;

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     public class NavigationBarDialogModel : ValidatingViewModel
     {
         #region Members
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TreeViewSortCriteria_ByRankOrder;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         private readonly ViewModelCollection<ViewModel> _privateViewGroups = new ViewModelCollection<ViewModel>();
         private readonly ViewModelCollection<ViewModel> _publicViewGroups = new ViewModelCollection<ViewModel>();
         private ObservableCompositeList _publicViewGroupsAsCompositeList;
@@ -429,8 +429,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             var eViewData = (NavigationBarDialogData)viewData;
 
             eViewData.IsAdmin = this.IsAdmin;
-            eViewData.PrivateViewGroups = this._privateViewGroups.GetViewDataCollection();
-            eViewData.PublicViewGroups = this._publicViewGroups.GetViewDataCollection();
+            eViewData.PrivateViewGroups = this._privateViewGroups.GetViewDataCollection<ViewData>();
+            eViewData.PublicViewGroups = this._publicViewGroups.GetViewDataCollection<ViewData>();
             eViewData.QueryTimeStamp = this.QueryTimeStamp;
             eViewData.QueriedPrivateViewGroupsIds = this.QueriedPrivateViewGroupsIds;
             eViewData.QueriedPublicViewGroupsIds = this.QueriedPublicViewGroupsIds;
@@ -510,7 +510,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         /// <param name="localInitialization">Indicates if this item should be initialized
         /// locally.</param>
         /// <returns>The new item.</returns>
-        public NavigationBarDialogViewGroupViewModel CreateItemInPublicViewGroups(bool localInitialization)
+        public NavigationBarDialogViewGroupViewModel CreateItemInPublicViewGroups(bool localInitialization = true)
         {
             NavigationBarDialogViewGroupViewModel publicViewGroup;
 
@@ -541,7 +541,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         /// <param name="localInitialization">Indicates if this item should be initialized
         /// locally.</param>
         /// <returns>The new item.</returns>
-        public NavigationBarDialogViewGroupViewModel CreateItemInPrivateViewGroups(bool localInitialization)
+        public NavigationBarDialogViewGroupViewModel CreateItemInPrivateViewGroups(bool localInitialization = true)
         {
             // If private view groups are disabled then do not create private view
             // groups.

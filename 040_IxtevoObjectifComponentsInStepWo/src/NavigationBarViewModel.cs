@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         private ObservableCompositeList _publicViewGroupsAsCompositeList;
         private EntityId _currentProjectUserId;
         private NavigationBarSettingsViewModel _navigationBarSettings;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ChangedDateNewestFirst;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ChangeTime;
         private readonly ViewModelCollection<ViewModel> _publicViewGroups = new ViewModelCollection<ViewModel>();
         private readonly ViewModelCollection<ViewModel> _privateViewGroups = new ViewModelCollection<ViewModel>();
 

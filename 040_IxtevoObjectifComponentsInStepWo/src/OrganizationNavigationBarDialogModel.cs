@@ -148,8 +148,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         /// Packages default to plain alphabetical order, while group contents sort by type first
         /// and then alphabetically.
         /// </summary>
-        private TreeViewSortCriteria _subPackagesSortCriteria = TreeViewSortCriteria.AlphabeticalAscending;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeThenAlphabeticalAscending;
+        private TreeViewSortCriteria _subPackagesSortCriteria = TreeViewSortCriteria.Name;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
         private readonly ViewModelCollection<OrgPackageViewModel> _packages = new ViewModelCollection<OrgPackageViewModel>();
         private readonly ViewModelCollection<ViewModel> _publicViewGroups = new ViewModelCollection<ViewModel>();
         private readonly ViewModelCollection<ViewModel> _privateViewGroups = new ViewModelCollection<ViewModel>();

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             }
         }
 
-        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.MissionResultSortedByTimestampMacroStatusData;
+        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.DateAndTime;
 
         #endregion
 

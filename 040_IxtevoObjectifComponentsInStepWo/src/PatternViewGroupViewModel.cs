@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 		
 		private readonly ViewModelCollection<ViewModel> _groupItems = new ViewModelCollection<ViewModel>();
 
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByElementTypeAndName;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 		private readonly ViewModelCollection<PatternViewGroupViewModel> _childViewGroups = new ViewModelCollection<PatternViewGroupViewModel>();
 
 		/// <summary>

@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             childViewModel.SetParentViewModel(this);
         }
 
-        protected override void CopyFromViewData(ViewData.ViewData viewData)
+        protected override void CopyFromViewData(ViewData viewData)
         {
             var data = (BlockDiagramHistoryDialogData)viewData;
             Name = data.Name;

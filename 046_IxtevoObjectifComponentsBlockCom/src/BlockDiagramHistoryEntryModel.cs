@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             childViewModel.SetParentViewModel(this);
         }
 
-        protected override void CopyFromViewData(ViewData.ViewData viewData)
+        protected override void CopyFromViewData(ViewData viewData)
         {
             var data = (BlockDiagramHistoryEntryData)viewData;
             // A missing entry view in the data clears the property to null.

@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             childViewModel.SetParentViewModel(this);
         }
 
-        protected override void CopyFromViewData(ViewData.ViewData viewData)
+        protected override void CopyFromViewData(ViewData viewData)
         {
             var data = (BlockHistoryDialogData)viewData;
             Name = data.Name;

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {
   [ViewModelAttribute(typeof(BlockNodeStandardPortViewData))]
   [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.
-                                     Properties)]
+                                     Generic)]
   public class BlockNodeStandardPortViewModel : ViewModel
   {
 

@@ -10,9 +10,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
   /// </summary>
   [ViewModelAttribute(typeof(BlockValueTypeNodeViewData))]
   [ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.
-                                     Open |
+                                     Generic |
                                      SupportedExtendedViewModelCommandKind.
-                                     Cut)]
+                                     Dynamic)]
   public class BlockValueTypeNodeViewModel : GraphNodeViewModel
   {
     #region Properties

@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             childViewModel.SetParentViewModel(this);
         }
 
-        protected override void CopyFromViewData(ViewData.ViewData viewData)
+        protected override void CopyFromViewData(ViewData viewData)
         {
             var data = (PartPropertyDialogData)viewData;
             Name = data.Name;
@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         /// TypeName, StereoTypeName and TypeId are not written back; only the editable values below
         /// are copied to the data.
         /// </summary>
-        protected override void CopyToViewData(ViewData.ViewData viewData)
+        protected override void CopyToViewData(ViewData viewData)
         {
             var data = (PartPropertyDialogData)viewData;
             data.Name = Name;

@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		/// otherwise it is built through ViewModelService. Either way it is added with this model
 		/// as owner.
 		/// </summary>
-		public PortFlowPropertyRshipViewModel CreateItemInChildPortFlowPropertyRships(bool localInitialization)
+		public PortFlowPropertyRshipViewModel CreateItemInChildPortFlowPropertyRships(bool localInitialization = true)
 		{
 			PortFlowPropertyRshipViewModel newItem;
 			if (localInitialization)

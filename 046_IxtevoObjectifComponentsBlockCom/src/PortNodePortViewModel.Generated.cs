@@ -17,8 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	using global::System.Windows.Media.Animation;
 	using global::System.Windows.Media;
 	using global::Ixtevo.RiaFramework.RiaResources;
-	using global::BlockComponent.BlockViewDatas;
-	using global::UiComponent.DialogViewModels;
+	using global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 	/// <summary>
 	/// The <code>PortNodePortViewModel</code> defines a view model that represents the <code>PortNodePortViewData</code> view data type.
 	/// </summary>

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         /// </summary>
         private TreeQueryProperty CreateWorkingTimeProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            var queryProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.PureDomainElementAttribute, typeof(long), viewAttribute.Name, displayName, "WorkingTime");
+            var queryProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "WorkingTime");
             queryProperty.BuiltInPropertyName = "WorkingTime";
             queryProperty.IsBuiltInProperty = true;
             return queryProperty;

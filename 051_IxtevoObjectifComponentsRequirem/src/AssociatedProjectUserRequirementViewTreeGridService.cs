@@ -19,6 +19,7 @@ using SortDirection = System.ComponentModel.ListSortDirection;
 #endregion
 #region using for part File
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 #endregion
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServices
@@ -147,7 +148,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 			return CreateViewDatas(session, viewType, customizedViewType, query.Key, querySvc.Result, null);
 		}
 
-		public void LoadViewDataForLazyChildCollections(RiaSession session, CustomizedViewType customizedViewType, ViewType viewType, AssociatedProjectUserRequirementViewData viewData, SubTreeRequest subTreeRequest, int queryDepth, IEnumerable<RiaFilter.Filter> filters)
+		public void LoadViewDataForLazyChildCollections(RiaSession session, CustomizedViewType customizedViewType, ViewType viewType, AssociatedProjectUserRequirementViewData viewData, SubTreeRequest subTreeRequest, int queryDepth, IEnumerable<Filter> filters)
 		{
 			foreach (var viewTypeComposition in viewType.ChildViewTypeCompositions)
 			{
@@ -156,7 +157,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 			viewData.AreLazyChildrenLoaded = true;
 		}
 
-		public override void LoadSubTree(RiaSession session, CustomizedViewType customizedViewType, ViewType viewType, ViewData viewData, SubTreeRequest subTreeRequest, int depth, IEnumerable<RiaFilter.Filter> filters)
+		public override void LoadSubTree(RiaSession session, CustomizedViewType customizedViewType, ViewType viewType, ViewData viewData, SubTreeRequest subTreeRequest, int depth, IEnumerable<Filter> filters)
 		{
 			var antivityViewData = viewData as AssociatedProjectUserRequirementViewData;
 
@@ -283,7 +284,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 			return false;
 		}
 
-		public override ViewData QueryTreeGrid(RiaSession session, object contextEntity, long revisionPointId, ViewData contextViewData, IEnumerable<RiaFilter.Filter> filter)
+		public override ViewData QueryTreeGrid(RiaSession session, object contextEntity, long revisionPointId, ViewData contextViewData, IEnumerable<Filter> filter)
 		{
 			return null;
 		}

@@ -1,6 +1,7 @@
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServices
 {
     using System;
+    using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -24,11 +24,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         private TreeQueryProperty CreateActivityWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, String displayName)
         {
             var result = new TreeQueryColumnValueProperty(
-                parentTable: attributeTable,
-                valueDataType: typeof(long),
-                viewAttributeName: viewAttribute.Name,
-                displayName: displayName,
-                columnValueFieldName: "WORKLOAD");
+                table: attributeTable,
+                propertyType: typeof(long),
+                name: viewAttribute.Name,
+                columnCaption: displayName,
+                fieldName: "WORKLOAD");
             // The built-in name is the key CreateViewDatas uses to look up the result alias, so
             // renaming it on one side only breaks row binding.
             result.BuiltInPropertyName = "ActivityWorkload";
@@ -39,11 +39,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         private TreeQueryProperty CreateActivityIdProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, String displayName)
         {
             var result = new TreeQueryColumnValueProperty(
-                parentTable: attributeTable,
-                valueDataType: typeof(long),
-                viewAttributeName: viewAttribute.Name,
-                displayName: displayName,
-                columnValueFieldName: attributeTable.IsRevisionTable ? "ActivityID" : "ID");
+                table: attributeTable,
+                propertyType: typeof(long),
+                name: viewAttribute.Name,
+                columnCaption: displayName,
+                fieldName: attributeTable.IsRevisionTable ? "ActivityID" : "ID");
             result.BuiltInPropertyName = "ActivityId";
             result.IsBuiltInProperty = true;
             return result;
@@ -452,8 +452,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             var result = new TreeQueryTable(
                 tableName: getRevisionTable ? "ActivityRealizePackageRshipRevision" : "ActivityRealizePackageRship",
                 entityName:"ActivityRealizePackageRship",                
-                alias: tableAlias,
-                isRevision: getRevisionTable);
+                tableAlias: tableAlias,
+                isRevisionTable: getRevisionTable);
 
             // Revision tables have their own row id, separate from the entity id, plus a revision
             // point field. Live tables use one column as both the row id and the entity id.
@@ -491,8 +491,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             var result = new TreeQueryTable(
                 tableName: getRevisionTable ? "IDependsRelationshipRevision" : "IDependsRelationship",
                 entityName:"IDependsRelationship",                
-                alias: tableAlias,
-                isRevision: getRevisionTable);
+                tableAlias: tableAlias,
+                isRevisionTable: getRevisionTable);
 
             if(getRevisionTable)
             {
@@ -526,8 +526,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             var result = new TreeQueryTable(
                 tableName: getRevisionTable ? "IElementRevision" : "IElement",
                 entityName:"IElement",                
-                alias: tableAlias,
-                isRevision: getRevisionTable);
+                tableAlias: tableAlias,
+                isRevisionTable: getRevisionTable);
 
             if(getRevisionTable)
             {
@@ -570,8 +570,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             var result = new TreeQueryTable(
                 tableName: getRevisionTable ? "ActivityRevision" : "ACTIVITY",
                 entityName:"ACTIVITY",                
-                alias: tableAlias,
-                isRevision: getRevisionTable);
+                tableAlias: tableAlias,
+                isRevisionTable: getRevisionTable);
 
             if(getRevisionTable)
             {

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         {
             return new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon")
                        {
-                           ByteArrayFormat = ByteArrayFormat.Decimal,
+                           ByteArrayFormat = ByteArrayFormat.Image,
                            BuiltInPropertyName = "CurrentStateIcon",
                            IsBuiltInProperty = true
                        };
@@ -447,7 +447,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             {
                 // QueryId points at the customized view type when there is one, and at the view
                 // type otherwise.
-                var viewData = new RequirementsBacklogPackageViewData { QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IElement)viewType), DataServiceKind = DataServiceKind.TreeQueryService, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint) };
+                var viewData = new RequirementsBacklogPackageViewData { QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType), DataServiceKind = DataServiceKind.TreeQueryService, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint) };
 
                 viewData.Name = (string)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]];
                 viewData.StereoTypeName = (string)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["StereoTypeName"]];
@@ -941,7 +941,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                     }
                 }
             }
-            IEnumerable<ViewData> childViewDatasForViewTypeExtensions = requirementsBacklogPackageViewData.AdditionalChildRows;
+            IEnumerable<ViewData> childViewDatasForViewTypeExtensions = requirementsBacklogPackageViewData.AdditionalChildRows?.Items;
             if (childViewDatasForViewTypeExtensions != null)
             {
                 // Rows from view type extensions are loaded one level shallower with the same

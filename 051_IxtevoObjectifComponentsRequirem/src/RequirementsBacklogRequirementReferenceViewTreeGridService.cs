@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         /// </summary>
         private TreeQueryProperty CreateIdentifierProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            TreeQueryProperty newProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryConstants.TreeQueryDomainElementPropertyTypeKind.DomainElementPropertyString, typeof(string), viewAttribute.Name, displayName, "Identifier");
+            TreeQueryProperty newProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryConstants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(string), viewAttribute.Name, displayName, "Identifier");
 
             newProperty.BuiltInPropertyName = "Identifier";
             newProperty.IsBuiltInProperty = true;
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreatePlannedWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            TreeQueryProperty newProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryConstants.TreeQueryDomainElementPropertyTypeKind.DomainElementPropertyLong, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload");
+            TreeQueryProperty newProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryConstants.TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload");
 
             newProperty.BuiltInPropertyName = "PlannedWorkload";
             newProperty.IsBuiltInProperty = true;
@@ -573,7 +573,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             var queryService = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.TreeQuerySqlService(session, query);
             queryService.ExecuteSqlBaseQuery(queryContext);
             queryService.ExecuteSqlSubQueries();
-            TreeGridServiceBase.ExecuteSqlManualViewCompositionSubQueries(session, queryService, query, queryContext, viewType, customizedViewType);
+            base.ExecuteSqlManualViewCompositionSubQueries(session, queryService, query, queryContext, viewType, customizedViewType);
             return this.CreateViewDatas(session, viewType, customizedViewType, query.Key, queryService.Result, null);
         }
 
@@ -1045,7 +1045,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreateIsFixedProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            TreeQueryProperty newProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryConstants.TreeQueryDomainElementPropertyTypeKind.DomainElementPropertyBool, typeof(bool), viewAttribute.Name, displayName, "IsFixed");
+            TreeQueryProperty newProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryConstants.TreeQueryDomainElementPropertyTypeKind.Boolean, typeof(bool), viewAttribute.Name, displayName, "IsFixed");
 
             newProperty.BuiltInPropertyName = "IsFixed";
             newProperty.IsBuiltInProperty = true;

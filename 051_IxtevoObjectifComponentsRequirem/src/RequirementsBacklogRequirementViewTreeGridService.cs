@@ -22,6 +22,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Types;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServices.Utils;
 using Newtonsoft.Json;
 using NHibernate.Transform;
+using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServices
 {
@@ -30,7 +31,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
     {
         private TreeQueryProperty CreateIdentifierProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable, Constants.TreeQueryDomainElementPropertyTypeKind.CalculatedId, typeof(string), viewAttribute.Name, displayName, "Identifier");
+            TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable, Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(string), viewAttribute.Name, displayName, "Identifier");
             property.BuiltInPropertyName = "Identifier";
             property.IsBuiltInProperty = true;
             return property;
@@ -38,7 +39,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreatePlannedWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable, Constants.TreeQueryDomainElementPropertyTypeKind.PlannedWorkload, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload");
+            TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable, Constants.TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload");
             property.BuiltInPropertyName = "PlannedWorkload";
             property.IsBuiltInProperty = true;
             return property;
@@ -1023,7 +1024,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreateIsFixedProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable, Constants.TreeQueryDomainElementPropertyTypeKind.IsFixed, typeof(bool), viewAttribute.Name, displayName, "IsFixed");
+            TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable, Constants.TreeQueryDomainElementPropertyTypeKind.Boolean, typeof(bool), viewAttribute.Name, displayName, "IsFixed");
             property.BuiltInPropertyName = "IsFixed";
             property.IsBuiltInProperty = true;
             return property;

@@ -339,8 +339,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                             // positions are handed out.
                             foreach (var childElement in childElements.OrderBy(p => p.HierarchicalOwnerId))
                             {
-                                var viewData = childActivityViewDatas.FirstOrDefault(vd => vd.EntityId.Id == childElement.Id.ToString()) as RequirementsSchedulingActivityViewData;
-                                if (viewData == null)
+                                var childViewData = childActivityViewDatas.FirstOrDefault(vd => vd.EntityId.Id == childElement.Id.ToString()) as RequirementsSchedulingActivityViewData;
+                                if (childViewData == null)
                                 {
                                     // Position still advances for an element that has no view data
                                     // in the sub query result, so the positions shown can have
@@ -353,10 +353,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                                 // again by the later context element.
                                 if (!(viewDatas.FirstOrDefault(vd => vd.EntityId.Id == childElement.Id.ToString()) is RequirementsSchedulingActivityViewData))
                                 {
-                                    viewDatas.Add(viewData);
+                                    viewDatas.Add(childViewData);
                                 }
-                                viewData.IsSourceActivity = contextElement.IsSource;
-                                viewData.Position = globalOrder;
+                                childViewData.IsSourceActivity = contextElement.IsSource;
+                                childViewData.Position = globalOrder;
                                 globalOrder++;
                             }
                         }
@@ -396,8 +396,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                             // missing from the result still use up a position.
                             foreach (var childElement in childElements.OrderBy(p => p.HierarchicalOwnerId))
                             {
-                                var viewData = childPackageViewDatas.FirstOrDefault(vd => vd.EntityId.Id == childElement.Id.ToString()) as RequirementsBacklogPackageViewData;
-                                if (viewData == null)
+                                var childViewData = childPackageViewDatas.FirstOrDefault(vd => vd.EntityId.Id == childElement.Id.ToString()) as RequirementsBacklogPackageViewData;
+                                if (childViewData == null)
                                 {
                                     globalOrder++;
                                     continue;
@@ -405,13 +405,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
                                 if (!(viewDatas.FirstOrDefault(vd => vd.EntityId.Id == childElement.Id.ToString()) is RequirementsBacklogPackageViewData))
                                 {
-                                    viewDatas.Add(viewData);
+                                    viewDatas.Add(childViewData);
                                 }
                                 // As with activities, a package reached by several context
                                 // elements keeps the source flag and position of the last context
                                 // element that reached it.
-                                viewData.IsSourceBacklog = contextElement.IsSource;
-                                viewData.Position = globalOrder;
+                                childViewData.IsSourceBacklog = contextElement.IsSource;
+                                childViewData.Position = globalOrder;
                                 globalOrder++;
                             }
                         }

@@ -658,7 +658,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             return new TreeQueryColumnValueProperty(attributeTable, typeof(Byte[]), 
                 viewAttribute.Name, 
                 displayName, 
-                "Icon") { ByteArrayFormat = ByteArrayFormat.Stream, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true };
+                "Icon") { ByteArrayFormat = ByteArrayFormat.Image, BuiltInPropertyName = "CurrentStateIcon", IsBuiltInProperty = true };
         }
         TreeQueryProperty CreateCurrentStatePositionProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {

@@ -534,7 +534,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
 					// With no context package the constant parent id becomes 0.
 					var contextIds = new List<string> { string.Format("{0} as ConstParentId", (contextPackage != null ? contextPackage.Id : 0)) };
-					var table = treeQuerySqlService.ExecuteSqlManualViewCompositionSubQueries(subQuery, packageIds, contextIds);
+					treeQuerySqlService.ExecuteSqlManualViewCompositionSubQueries(subQuery, packageIds, contextIds);
 				}
 			}
 

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
 	private TreeQueryProperty CreateRelativeWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 	{
-		TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.AssignedWorkload, typeof(System.Double), viewAttribute.Name, displayName, "RelativeWorkload");
+		TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Double, typeof(System.Double), viewAttribute.Name, displayName, "RelativeWorkload");
 		property.BuiltInPropertyName = "RelativeWorkload";
 		property.IsBuiltInProperty = true;
 		return property;
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
 	private TreeQueryProperty CreateIdentifierProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 	{
-		TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Identifier, typeof(System.String), viewAttribute.Name, displayName, "Identifier");
+		TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "Identifier");
 		property.BuiltInPropertyName = "Identifier";
 		property.IsBuiltInProperty = true;
 		return property;
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
 	private TreeQueryProperty CreatePlannedWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 	{
-		TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.PlannedWorkload, typeof(System.Int64), viewAttribute.Name, displayName, "PlannedWorkload");
+		TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(System.Int64), viewAttribute.Name, displayName, "PlannedWorkload");
 		property.BuiltInPropertyName = "PlannedWorkload";
 		property.IsBuiltInProperty = true;
 		return property;

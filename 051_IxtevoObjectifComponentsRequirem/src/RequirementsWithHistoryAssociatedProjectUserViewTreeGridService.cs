@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 		{
 			// WorkingTime is a domain element property value read as a long. It is not a plain
 			// column.
-			return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.IntPropertyValue, typeof(long), viewAttribute.Name, displayName, "WorkingTime")
+			return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "WorkingTime")
 			{
 				BuiltInPropertyName = "WorkingTime", 
 				IsBuiltInProperty = true

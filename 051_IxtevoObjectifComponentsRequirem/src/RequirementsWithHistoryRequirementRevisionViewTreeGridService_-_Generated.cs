@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							Ixtevo.Objectif.Components.EntityComponent.Entities.ViewAttribute viewAttribute,
 							string displayName)
 		{
-			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.TextLine, typeof(System.String), viewAttribute.Name, displayName, "Identifier");
+			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "Identifier");
 			property.BuiltInPropertyName = "Identifier";
 			property.IsBuiltInProperty = true;
 			return property;
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "Content");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "SourceOther");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "ApproachAndReason");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "RiskDescription");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "RiskEstimation");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "Procedures");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "OtherAcceptanceCriteria");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Text, typeof(System.String), viewAttribute.Name, displayName, "RemarksToAcceptance");
-			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.HTML;
+			property.LargeTextFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.LargeTextFormat.Html;
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							Ixtevo.Objectif.Components.EntityComponent.Entities.ViewAttribute viewAttribute,
 							string displayName)
 		{
-			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.TimeSpan, typeof(System.Int64), viewAttribute.Name, displayName, "PlannedWorkload");
+			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryDomainElementProperty(attributeTable, Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants.TreeQueryDomainElementPropertyTypeKind.Long, typeof(System.Int64), viewAttribute.Name, displayName, "PlannedWorkload");
 			property.IsBuiltInProperty = false;
 			return property;
 		}
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							string displayName)
 		{
 			var property = new Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData.Properties.TreeQueryColumnValueProperty(attributeTable, typeof(System.Byte[]), viewAttribute.Name, displayName, "Icon");
-			property.ByteArrayFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ByteArrayFormat.PNG;
+			property.ByteArrayFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ByteArrayFormat.Image;
 			property.BuiltInPropertyName = "CurrentStateIcon";
 			property.IsBuiltInProperty = true;
 			return property;

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreateIdentifierProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.PropertyValue, typeof(string), viewAttribute.Name, displayName, "Identifier")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Text, typeof(string), viewAttribute.Name, displayName, "Identifier")
             {
                 BuiltInPropertyName = "Identifier",
                 IsBuiltInProperty = true,
@@ -61,79 +61,79 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
         private TreeQueryProperty CreateContentProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "Content")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "Content")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateSourceOtherProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "SourceOther")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "SourceOther")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateApproachAndReasonProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "ApproachAndReason")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "ApproachAndReason")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateRiskDescriptionProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "RiskDescription")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "RiskDescription")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateRiskEstimationProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "RiskEstimation")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "RiskEstimation")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateProceduresProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "Procedures")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "Procedures")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateOtherAcceptanceCriteriaProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "OtherAcceptanceCriteria")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "OtherAcceptanceCriteria")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreateRemarksToAcceptanceProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeTextPropertyValue, typeof(string), viewAttribute.Name, displayName, "RemarksToAcceptance")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "RemarksToAcceptance")
             {
-                LargeTextFormat = LargeTextFormat.TextOnly,
+                LargeTextFormat = LargeTextFormat.PlainText,
                 IsBuiltInProperty = false,
             };
         }
 
         private TreeQueryProperty CreatePlannedWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.NumericPropertyValue, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload")
+            return new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload")
             {
                 IsBuiltInProperty = false,
             };
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             // The icon bytes go to the client as a stream URL, not inline.
             return new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon")
             {
-                ByteArrayFormat = ByteArrayFormat.AsStreamUrl,
+                ByteArrayFormat = ByteArrayFormat.Image,
                 BuiltInPropertyName = "CurrentStateIcon",
                 IsBuiltInProperty = true,
             };
@@ -582,19 +582,19 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
         {
             switch (propertyTypeType)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return propertyRevision.ValueAsBool;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     // Assumes an enum property always has an enum value set; a null value here
                     // would throw.
                     return propertyRevision.ValueAsEnumValue.Name;
-                case PropertyTypeType.Int:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                 case PropertyTypeType.Hierarchical:
                     return propertyRevision.ValueAsLong;
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     return propertyRevision.ValueAsString;
                 case PropertyTypeType.Time:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return propertyRevision.ValueAsDateTime;
                 default:
                     return string.Empty;

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 					viewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy(session);
 				}
 
-				viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Minutes;
+				viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManHours;
 			}
 
 

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 
 		private TreeQueryProperty CreateWorkingTimeProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.DomainValue, typeof(long), viewAttribute.Name, displayName, "WorkingTime");
+			var property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "WorkingTime");
 			property.BuiltInPropertyName = "WorkingTime";
 			property.IsBuiltInProperty = true;
 			return property;

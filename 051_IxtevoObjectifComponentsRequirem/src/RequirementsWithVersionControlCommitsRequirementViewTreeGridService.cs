@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             ViewAttribute viewAttribute, string displayName)
         {
             return new TreeQueryDomainElementProperty(attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.Attribute,
+                TreeQueryDomainElementPropertyTypeKind.Text,
                 typeof(string),
                 viewAttribute.Name,
                 displayName,
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             ViewAttribute viewAttribute, string displayName)
         {
             return new TreeQueryDomainElementProperty(attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.Workload,
+                TreeQueryDomainElementPropertyTypeKind.Long,
                 typeof(Int64),
                 viewAttribute.Name,
                 displayName,

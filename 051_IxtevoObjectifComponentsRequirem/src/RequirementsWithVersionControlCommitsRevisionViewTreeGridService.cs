@@ -379,17 +379,17 @@ private RequirementsWithVersionControlCommitsRevisionViewData CreateVersionContr
         {
             switch (propertyTypeType)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return propertyRevision.ValueAsBool;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     return propertyRevision.ValueAsEnumValue.Name;
                 case PropertyTypeType.Types:
                 case PropertyTypeType.InternalRefHierarchyId:
                     return propertyRevision.ValueAsLong;
-                case PropertyTypeType.String:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
                     return propertyRevision.ValueAsString;
-                case PropertyTypeType.DateTime:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     return propertyRevision.ValueAsDateTime;
                 case PropertyTypeType.Unknown:
                     return string.Empty;
@@ -530,7 +530,7 @@ private RequirementsWithVersionControlCommitsRevisionViewData CreateVersionContr
         {
             var property = new TreeQueryDomainElementProperty(
                   attributeTable,
-                  TreeQueryDomainElementPropertyTypeKind.String,
+                  TreeQueryDomainElementPropertyTypeKind.Text,
                   typeof(string),
                   viewAttribute.Name, displayName, "Identifier");
 

@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 {
                     viewData.StereoTypeHierarchy = (customizedViewType as IElement).StereoType.GetStereoTypeHierarchy(session);
                 } 
-                viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Undefined;
+                viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManHours;
                 #endregion
 
             }

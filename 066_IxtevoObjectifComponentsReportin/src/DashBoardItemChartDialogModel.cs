@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             // A single-element context may not be a project, so switching to a type that uses that
             // context kind drops a project that was chosen before; SetContextElement also
             // refreshes the suggested name and extended configuration.
-            if (ContextKind == DashBoardItemContextKind.SingleElementOrActivity && ContextElementId != null && ContextElementId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
+            if (ContextKind == DashBoardItemContextKind.Element && ContextElementId != null && ContextElementId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
             {
                 SetContextElement(null, null);
             }
@@ -103,8 +103,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
         {
             ContextKind = DashBoardItemTypeName ==
                               "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateChartItem"
-                              ? DashBoardItemContextKind.SingleElementOrActivity
-                              : DashBoardItemContextKind.ContextAndSubElements;
+                              ? DashBoardItemContextKind.Element
+                              : DashBoardItemContextKind.Project;
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             string error = null;
             // A single-element context is not checked here, since the element is replaced by the
             // active project when saved.
-            if (ContextKind != DashBoardItemContextKind.SingleElementOrActivity && ContextElementId != null && !DashboardTypeService.IsEntityIdValidForCharts(ContextElementId, DashBoardItemTypeName))
+            if (ContextKind != DashBoardItemContextKind.Element && ContextElementId != null && !DashboardTypeService.IsEntityIdValidForCharts(ContextElementId, DashBoardItemTypeName))
             {
                 error = LocalizationService.Localize("DashBoardDialog_Error_FalseContextElement");
             }
@@ -462,7 +462,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                     // ContextKind setter keeps that value while this flag is true.
                     if (_isInOrganization)
                     {
-                        ContextKind = DashBoardItemContextKind.ContextAndSubElements;
+                        ContextKind = DashBoardItemContextKind.Project;
                     }
 
                     Validate();
@@ -547,7 +547,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 
             UpdateDetailedType();
 
-            if (ContextKind == DashBoardItemContextKind.SingleElementOrActivity && ContextElementId != null && ContextElementId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
+            if (ContextKind == DashBoardItemContextKind.Element && ContextElementId != null && ContextElementId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
             {
                 SetContextElement(null, null);
             }
@@ -578,7 +578,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             // A stereotype-per-state chart with a single element uses the whole active project as
             // its element, with hierarchy included; without an active project saving fails with an
             // exception.
-            if (ContextKind == DashBoardItemContextKind.SingleElementOrActivity && _dashBoardItemTypeName ==  "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateChartItem")
+            if (ContextKind == DashBoardItemContextKind.Element && _dashBoardItemTypeName ==  "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateChartItem")
             {
                 IncludeHierarchy = true;
                 var project = WorkspaceService.GetActiveProject();
@@ -929,7 +929,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                     // property never holds another kind there.
                     if (IsInOrganization)
                     {
-                        _contextKind = DashBoardItemContextKind.ContextAndSubElements;
+                        _contextKind = DashBoardItemContextKind.Project;
                     }
 
                     Validate();
@@ -1173,7 +1173,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             // checks ExtendedConfiguration.
             if (HasExtendedConfiguration && string.IsNullOrWhiteSpace(ExtendedConfiguration))
             {
-                error = Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.LocalizeString("DashBoardChartDialog_Error_NoExtendedConfiguration", localizeAlways: true, addLanguageExtension: false, allowEmptyKey: false);
+                error = Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.LocalizeString("DashBoardChartDialog_Error_NoExtendedConfiguration", returnPlaceholder: true, returnUntranslatedValue: false, removeUnderscoreFromResource: false);
             }
             SetValidationError(nameof(ExtendedConfigurationDisplayText), error);
         }

@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 			ChartUnit = WorkloadOrCountContextKind.Workload;
 			if (!string.IsNullOrEmpty(this.ChartConfiguration))
 			{
-				var chartConfiguration = ChartConfiguration.FromXml(this.ChartConfiguration);
+				var chartConfiguration = ReportingViewDatas.Configuration.ChartConfiguration.FromXml(this.ChartConfiguration);
 
 				if (!string.IsNullOrEmpty(chartConfiguration.ChartUnit))
 				{
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 			// instead of being parsed.
 			if (!string.IsNullOrEmpty(viewDataTyped.ChartConfiguration))
 			{
-				configuration = ChartConfiguration.FromXml(ChartConfiguration);
+				configuration = ReportingViewDatas.Configuration.ChartConfiguration.FromXml(ChartConfiguration);
 			}
 
 			// The unit is written back into the configuration XML, so the ChartConfiguration sent

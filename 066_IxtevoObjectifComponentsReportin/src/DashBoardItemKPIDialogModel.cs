@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                     // ContextKind as it was.
                     if (_isInOrganization)
                     {
-                        ContextKind = DashBoardItemContextKind.Organization;
+                        ContextKind = DashBoardItemContextKind.Project;
                     }
 
                     Validate();
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             // Only StereoTypePerStateIndicatorItem uses the Element kind; every other type falls
             // back to Organization. The ContextKind setter may still force Organization when
             // IsInOrganization is true.
-            ContextKind = DashBoardItemTypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateIndicatorItem" ? DashBoardItemContextKind.Element : DashBoardItemContextKind.Organization;
+            ContextKind = DashBoardItemTypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateIndicatorItem" ? DashBoardItemContextKind.Element : DashBoardItemContextKind.Project;
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
         /// Updates the <see cref="DashBoardItemDetailedType"/> according to the <c>DashBoardItemType</c>.
         /// </summary>
         /// <remarks>
-        /// Automatically sets this value to the default of the <c>DashBoardItemType</c> if the old value was <see cref=" DashBoardItemDetailedType.None"/>.
+        /// Automatically sets this value to the default of the <c>DashBoardItemType</c> if the old value was <see cref=" DashBoardItemDetailedType.Undefined"/>.
         /// </remarks>
         private void UpdateDetailedType()
         {
@@ -269,18 +269,18 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             // offers none. This keeps a stale value from a previous type from being stored.
             if (DashBoardItemType == null || !DashBoardItemType.AvailableDetailedTypes.Any())
             {
-                DashBoardItemDetailedType = DashBoardItemDetailedType.None;
+                DashBoardItemDetailedType = DashBoardItemDetailedType.Undefined;
                 return;
             }
 
             // If DashBoardItemDetailedType is not available for this DashBoardItemType, fall back to none.
             if (!DashBoardItemType.AvailableDetailedTypes.Contains(DashBoardItemDetailedType))
             {
-                DashBoardItemDetailedType = DashBoardItemDetailedType.None;
+                DashBoardItemDetailedType = DashBoardItemDetailedType.Undefined;
             }
 
             // If DashBoardItemDetailedType is none (either old one or fallback), automatically set it to the default (if there is one)
-            if (DashBoardItemDetailedType == DashBoardItemDetailedType.None)
+            if (DashBoardItemDetailedType == DashBoardItemDetailedType.Undefined)
             {
                 // The default is applied only when it is also listed as available, so a default
                 // outside the list leaves the value at None.
@@ -970,7 +970,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                     // and the event fires even when the stored value stays the same.
                     if (IsInOrganization)
                     {
-                        _contextKind = DashBoardItemContextKind.Organization;
+                        _contextKind = DashBoardItemContextKind.Project;
                     }
 
                     Validate();

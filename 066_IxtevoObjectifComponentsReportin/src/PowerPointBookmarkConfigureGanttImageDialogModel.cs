@@ -115,12 +115,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             }
             else
             {
-                dateTimeViewModel.FilterDateRestrictionKind = FilterDateRestrictionKind.GreaterEqual;
+                dateTimeViewModel.FilterDateRestrictionKind = FilterDateRestrictionKind.CurrentDate;
             }
 
             // For every kind other than Range the stored date is dropped and replaced with the
             // current time.
-            if (dateTimeViewModel.FilterDateRestrictionKind != FilterDateRestrictionKind.Range)
+            if (dateTimeViewModel.FilterDateRestrictionKind != FilterDateRestrictionKind.Date)
             {
                 dateTimeViewModel.Date = System.DateTime.Now;
             }
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             // what was stored.
             if (dateTimeViewModel.DateShift == 0)
             {
-                dateTimeViewModel.DateShiftKind = DateTimeShiftKind.DateTimeNow;
+                dateTimeViewModel.DateShiftKind = DateTimeShiftKind.Day;
             }
         }
 

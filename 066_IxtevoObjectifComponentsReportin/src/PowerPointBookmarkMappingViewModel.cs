@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 			// A property is required only for Simple bookmarks. Other kinds may leave PropertyName
 			// empty.
 			if (string.IsNullOrWhiteSpace(_propertyName) &&
-				BookmarkKindAsEnum == PowerPointBookmarkKind.Simple)
+				BookmarkKindAsEnum == PowerPointBookmarkKind.TextProperty)
 			{
 				error = LocalizationManager.Instance.LocalizeString("GenericDialog_Validation_IsEmpty");
 			}

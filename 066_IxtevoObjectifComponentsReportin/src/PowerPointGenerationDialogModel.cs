@@ -383,10 +383,10 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 		/// False when there are no mappings. The same holds for the table and image flags below.
 		/// </summary>
 		public bool HasTextPropertyBookmarks =>
-			PowerPointBookmarkMappings.Any(m => m.BookmarkKindAsEnum == PowerPointBookmarkKind.TextBookmark);
+			PowerPointBookmarkMappings.Any(m => m.BookmarkKindAsEnum == PowerPointBookmarkKind.TextProperty);
 		public bool HasTableBookmarks =>
-			PowerPointBookmarkMappings.Any(m => m.BookmarkKindAsEnum == PowerPointBookmarkKind.TableBookmark);
+			PowerPointBookmarkMappings.Any(m => m.BookmarkKindAsEnum == PowerPointBookmarkKind.Table);
 		public bool HasImageBookmarks =>
-			PowerPointBookmarkMappings.Any(m => m.BookmarkKindAsEnum == PowerPointBookmarkKind.ImageBookmark);
+			PowerPointBookmarkMappings.Any(m => m.BookmarkKindAsEnum == PowerPointBookmarkKind.Image);
 	}
 }

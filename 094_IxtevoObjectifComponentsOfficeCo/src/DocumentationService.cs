@@ -154,13 +154,13 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
         public ViewData QueryInsertDocumentTemplateDialog(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             var project = session.GetProject();
-            return ViewDataServiceFactory.InitViewData<InsertDocumentTemplateDialogData>(session, project, typeof(DocumentTemplate), (long)ModelQueryEditModes.Create, filter);
+            return ViewDataServiceFactory.InitViewData<InsertDocumentTemplateDialogData>(session, project, typeof(DocumentTemplate), (int)ModelQueryEditModes.Create, filter);
         }
 
         public ViewData QueryInsertDocumentDialog(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             var project = session.GetProject();
-            return ViewDataServiceFactory.InitViewData<InsertDocumentDialogData>(session, project, typeof(Document), (long)ModelQueryEditModes.Create, filter);
+            return ViewDataServiceFactory.InitViewData<InsertDocumentDialogData>(session, project, typeof(Document), (int)ModelQueryEditModes.Create, filter);
         }
 
         public ViewData GetContextElementInfo(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
@@ -1179,7 +1179,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             IStereoType navigationPropertyStereoType = entityPropertyInfo.StereoType;
             if (navigationPropertyStereoType == null)
             {
-                session.GetNHibernateSession().TryGetGlobalStereoTypeByType(navigationPropertyType, ref navigationPropertyStereoType);
+                IStereoTypeExtension.TryGetGlobalStereoTypeByType(session.GetNHibernateSession(), navigationPropertyType, out navigationPropertyStereoType);
             }
 
             // A property declared with the bare IDomainEntityWrapper interface has no concrete
@@ -1704,7 +1704,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                 wrapperType = attr?.EntityType;
             }
 
-            var extensions = new Dictionary<string, EntityPropertyInfo>();
+            var extensions = new Dictionary<string, CoreComponent.CoreServices.MetamodelServices.PropertyInfos.EntityPropertyInfo>();
 
             // Extensions of both types are collected into one dictionary, so an extension found on
             // both types appears only once.

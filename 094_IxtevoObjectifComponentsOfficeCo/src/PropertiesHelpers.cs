@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
         public static void AddBytePublicGetter(
             this Dictionary<string, WordPropertyInfo> publicGetters,
             PropertyInfo contextPropertyInfo,
-            NavigationPropertyInfo navigationPropertyInfo)
+            NavigationPropertyInfo navigationPropertyInfo = null)
         {
             // The property name is used both as the display name and as the dictionary key, so two
             // image properties with the same name from different navigations would collide.
@@ -287,8 +287,8 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             string propertyName,
             string propertyKey,
             string propertyValue,
-            PropertyInfo contextPropertyInfo,
-            NavigationPropertyInfo navigationPropertyInfo)
+            PropertyInfo contextPropertyInfo = null,
+            NavigationPropertyInfo navigationPropertyInfo = null)
         {
             publicGetters.AddPublicGetter(
                 propertyName,
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             string propertyValue,
             PropertyInfo contextPropertyInfo,
             IStereoType contextStereoType,
-            NavigationPropertyInfo navigationPropertyInfo)
+            NavigationPropertyInfo navigationPropertyInfo = null)
         {
             var localizationKeyInfos = new List<LocalizationKeyInfo>();
 
@@ -383,8 +383,8 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
             string propertyKey,
             string propertyValue,
             ICalculatedQueryProperty calculatedQueryProperty,
-            IStereoType contextStereoType,
-            NavigationPropertyInfo navigationPropertyInfo)
+            IStereoType contextStereoType = null,
+            NavigationPropertyInfo navigationPropertyInfo = null)
         {
             // A null calculated property adds nothing and raises no error, so callers may pass the
             // result of a lookup directly.
@@ -492,7 +492,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
         /// Only charts count as image items; KPIs are dashboard items but are not rendered as
         /// images.
         /// </summary>
-        public static bool IsDashBoardImageItem(string subTypeName)
+        public static bool IsDashBoardImageItem(this string subTypeName)
         {
             return subTypeName == typeof(ReportingComponent.ReportingEntityWrapper.DashBoardChart).FullName;
         }
@@ -500,7 +500,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
         /// <summary>
         /// true if the element is a dashboard item / chart or kpi
         /// </summary>
-        public static bool IsDashBoardItem(IElement element)
+        public static bool IsDashBoardItem(this IElement element)
         {
             // Elements that are not domain elements are never dashboard items, and neither is a
             // null element.

@@ -13,6 +13,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreExtensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
+using EntityRevisions = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices
 {

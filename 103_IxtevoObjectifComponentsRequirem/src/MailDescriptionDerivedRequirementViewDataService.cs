@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.ServiceComponent;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices
 {

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 // One visited list is shared across all contained requirements, so a requirement
                 // reached through two links or a cycle is meant to be counted once by the callee;
                 // an empty link set sums to zero.
-                resultViewData.AccumulatedPlannedWorkload = sourceEntity.ChildContainsReqRships.Sum(containedRshp => containedRshp.TargetRequirement.CalculateAccumulatedPlannedWorkload(visitedReqs));
+                resultViewData.AccumulatedPlannedWorkload = sourceEntity.ChildContainsReqRships.Sum(containedRshp => AccumulatedPlannedWorkloadService.CalculateAccumulatedPlannedWorkload(containedRshp.TargetRequirement, visitedReqs));
                 resultViewData.ContainedReqsCount = sourceEntity.ChildContainsReqRships.Count;
             }
             if (sourceEntity != null) {
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 var visitedReqs = new List<long>();
                 // The revision variant of the workload calculation walks contained requirements as
                 // of that revision, sharing one visited list as above.
-                resultViewData.AccumulatedPlannedWorkload = sourceEntity.ChildContainsReqRships.Sum(containedRshp => containedRshp.TargetRequirement.CalculateAccumulatedPlannedWorkloadRevision(visitedReqs));
+                resultViewData.AccumulatedPlannedWorkload = sourceEntity.ChildContainsReqRships.Sum(containedRshp => AccumulatedPlannedWorkloadService.CalculateAccumulatedPlannedWorkloadRevision(containedRshp.TargetRequirement, visitedReqs));
                 resultViewData.ContainedReqsCount = sourceEntity.ChildContainsReqRships.Count;
             }
             if (sourceEntity != null) {

@@ -118,11 +118,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.ActivityRealizeReqRships = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogRealizedByActivityViewData>(session, activityRealizeReqRships, depth, filter, grandChildCounts);
                 resultViewData.Contained = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogContainedViewData>(session, containedReqRships, depth, filter, grandChildCounts);
                 resultViewData.ContainedIn = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogContainedInViewData>(session, containedInReqRships, depth, filter, grandChildCounts);
-                resultViewData.ChildRequirementAttachRships = ViewDataServiceFactory.QueryViewDataCollection<RequirementAttachRshipViewData>(session, attachedReqRships, depth, filter, childCounts: grandChildCounts);
+                resultViewData.ChildRequirementAttachRships = ViewDataServiceFactory.QueryViewDataCollection<RequirementAttachRshipViewData>(session, attachedReqRships, depth, filter, grandChildCounts);
                 resultViewData.DependsOn = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogDependsOnViewData>(session, dependsOnReqRships, depth, filter, grandChildCounts);
                 resultViewData.Depending = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogDependingViewData>(session, dependingReqRships, depth, filter, grandChildCounts);
-                resultViewData.AssociatedProjectUsers = ViewDataServiceFactory.QueryViewDataCollection<AssociatedProjectUserViewData>(session, associatedProjectUsers, depth, filter, childCounts: grandChildCounts);
-                resultViewData.ChildMailDerivedReqRshps = ViewDataServiceFactory.QueryViewDataCollection<DerivedByMailViewData>(session, derivedMailReqRships, depth, filter, childCounts: grandChildCounts);
+                resultViewData.AssociatedProjectUsers = ViewDataServiceFactory.QueryViewDataCollection<AssociatedProjectUserViewData>(session, associatedProjectUsers, depth, filter, grandChildCounts);
+                resultViewData.ChildMailDerivedReqRshps = ViewDataServiceFactory.QueryViewDataCollection<DerivedByMailViewData>(session, derivedMailReqRships, depth, filter, grandChildCounts);
 
                 resultViewData.RequirementDialogReqDescriptiveLinksView = ViewDataServiceFactory.QueryViewData<RequirementDialogReqDescriptiveLinksViewData>(session, sourceEntity, entityType, depth, filter);
                 resultViewData.ElementDialogHistoryView = ViewDataServiceFactory.QueryViewData<ElementDialogHistoryViewData>(session, sourceEntity.Instance, entityType, depth, filter);
@@ -390,11 +390,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.ActivityRealizeReqRships = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogRealizedByActivityViewData>(session, activityRealizeReqRships, depth, filter, grandChildCounts);
                 resultViewData.Contained = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogContainedViewData>(session, containedReqRships, depth, filter, grandChildCounts);
                 resultViewData.ContainedIn = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogContainedInViewData>(session, containedInReqRships, depth, filter, grandChildCounts);
-                resultViewData.ChildRequirementAttachRships = ViewDataServiceFactory.QueryViewDataCollection<RequirementAttachRshipViewData>(session, attachedReqRships, depth, filter, childCounts: grandChildCounts);
+                resultViewData.ChildRequirementAttachRships = ViewDataServiceFactory.QueryViewDataCollection<RequirementAttachRshipViewData>(session, attachedReqRships, depth, filter, grandChildCounts);
                 resultViewData.DependsOn = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogDependsOnViewData>(session, dependsOnReqRships, depth, filter, grandChildCounts);
                 resultViewData.Depending = ViewDataServiceFactory.QueryViewDataCollection<RequirementDialogDependingViewData>(session, dependingReqRships, depth, filter, grandChildCounts);
-                resultViewData.AssociatedProjectUsers = ViewDataServiceFactory.QueryViewDataCollection<AssociatedProjectUserViewData>(session, associatedProjectUsers, depth, filter, childCounts: grandChildCounts);
-                resultViewData.ChildMailDerivedReqRshps = ViewDataServiceFactory.QueryViewDataCollection<DerivedByMailViewData>(session, derivedMailReqRships, depth, filter, childCounts: grandChildCounts);
+                resultViewData.AssociatedProjectUsers = ViewDataServiceFactory.QueryViewDataCollection<AssociatedProjectUserViewData>(session, associatedProjectUsers, depth, filter, grandChildCounts);
+                resultViewData.ChildMailDerivedReqRshps = ViewDataServiceFactory.QueryViewDataCollection<DerivedByMailViewData>(session, derivedMailReqRships, depth, filter, grandChildCounts);
 
                 resultViewData.RequirementDialogReqDescriptiveLinksView =
                     ViewDataServiceFactory.QueryViewData<RequirementDialogReqDescriptiveLinksViewData>(session, sourceEntity, depth, filter);

@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using System;
 using Ixtevo.RiaFramework.RiaFilter;
 using System.Collections.Generic; 
+using Entities = Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices

@@ -461,7 +461,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
         switch (attr.AttributeKind)
         {
-          case ViewAttributeKind.IntrinsicAttribute:
+          case ViewAttributeKind.BUILD_IN_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var newValue))
               break;
 
@@ -479,7 +479,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             }
 
             break;
-          case ViewAttributeKind.VirtualAttribute:
+          case ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var virtualValue))
               break;
 
@@ -497,7 +497,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             }
 
             break;
-          case ViewAttributeKind.StereoTypeAttribute:
+          case ViewAttributeKind.USER_DEFINED_PROPERTY:
             if (attr.StereoTypePropertyType == null)
               break;
 
@@ -552,7 +552,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
         switch (attr.AttributeKind)
         {
-          case ViewAttributeKind.IntrinsicAttribute:
+          case ViewAttributeKind.BUILD_IN_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var newValue))
               break;
 
@@ -570,7 +570,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             }
 
             break;
-          case ViewAttributeKind.StereoTypeAttribute:
+          case ViewAttributeKind.USER_DEFINED_PROPERTY:
             if (attr.StereoTypePropertyType == null)
               break;
 
@@ -618,7 +618,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
         switch (attr.AttributeKind)
         {
-          case ViewAttributeKind.IntrinsicAttribute:
+          case ViewAttributeKind.BUILD_IN_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var newValue))
               break;
 
@@ -631,7 +631,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
               requirement.Instance.GetType().GetProperty(viewAttribute.Name),
               newValue);
             break;
-          case ViewAttributeKind.VirtualAttribute:
+          case ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var virtualValue))
               break;
 
@@ -642,7 +642,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
               typeof(Requirement).GetProperty(viewAttribute.Name),
               virtualValue);
             break;
-          case ViewAttributeKind.StereoTypeAttribute:
+          case ViewAttributeKind.USER_DEFINED_PROPERTY:
             if (attr.StereoTypePropertyType == null)
               break;
 
@@ -681,7 +681,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
         switch (attr.AttributeKind)
         {
-          case ViewAttributeKind.IntrinsicAttribute:
+          case ViewAttributeKind.BUILD_IN_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var newValue))
               break;
 
@@ -694,7 +694,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
               requirement.Instance.GetType().GetProperty(viewAttribute.Name),
               newValue);
             break;
-          case ViewAttributeKind.VirtualAttribute:
+          case ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var virtualValue))
               break;
 
@@ -705,7 +705,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
               typeof(Requirement).GetProperty(viewAttribute.Name),
               virtualValue);
             break;
-          case ViewAttributeKind.StereoTypeAttribute:
+          case ViewAttributeKind.USER_DEFINED_PROPERTY:
             if (attr.StereoTypePropertyType == null)
               break;
 
@@ -746,7 +746,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
         switch (attr.AttributeKind)
         {
-          case ViewAttributeKind.IntrinsicAttribute:
+          case ViewAttributeKind.BUILD_IN_PROPERTY:
             if (viewAttribute == null || !additionalValues.TryGetValue(viewAttribute.Name, out var newValue))
               break;
 
@@ -759,7 +759,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
               useCase.GetType().GetProperty(viewAttribute.Name),
               newValue);
             break;
-          case ViewAttributeKind.StereoTypeAttribute:
+          case ViewAttributeKind.USER_DEFINED_PROPERTY:
             if (attr.StereoTypePropertyType == null)
               break;
 
@@ -875,7 +875,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
       bool boolValue;
       switch (propertyType.Type)
       {
-        case PropertyTypeType.Boolean:
+        case PropertyTypeType.PTT_BOOLEANPROPERTY:
           if (bool.TryParse(uiValue, out boolValue))
           {
             AssertWriteRight(contextEntityId);
@@ -889,16 +889,16 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
               $"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_BoolExpected|{propertyType.Name}");
           }
           break;
-        case PropertyTypeType.ElementReference:
+        case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
           // Element reference properties can never be edited from the backlog, whatever the value.
           throw new Exception(
             $"_MESSAGE_|QueryServices_Exceptions_ElementReferencesAreNotEditable|{propertyType.Name}");
-        case PropertyTypeType.FixedEnumeration:
+        case PropertyTypeType.PTT_ENUMPROPERTY:
           AssertWriteRight(contextEntityId);
           // Fixed enumerations are passed as raw text. Validity is left to the entity setter.
           entity.SetPropertyValueAsEnumValue(session, propertyType.Name, uiValue, contextElement);
           break;
-        case PropertyTypeType.Integer:
+        case PropertyTypeType.PTT_NUMERICPROPERTY:
           if (string.IsNullOrEmpty(uiValue))
           {
             AssertWriteRight(contextEntityId);
@@ -919,7 +919,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             }
           }
           break;
-        case PropertyTypeType.RealNumber:
+        case PropertyTypeType.PTT_DOUBLEPROPERTY:
           if (string.IsNullOrEmpty(uiValue))
           {
             AssertWriteRight(contextEntityId);
@@ -941,12 +941,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
           }
           break;
         case PropertyTypeType.UnboundEnumeration:
-        case PropertyTypeType.Text:
+        case PropertyTypeType.PTT_STRINGPROPERTY:
           AssertWriteRight(contextEntityId);
           entity.SetPropertyValueAsString(session, propertyType.Name, uiValue, contextElement);
           break;
-        case PropertyTypeType.Date:
-        case PropertyTypeType.DateTime:
+        case PropertyTypeType.PTT_DATEPROPERTY:
+        case PropertyTypeType.PTT_DATETIMEPROPERTY:
           if (string.IsNullOrEmpty(uiValue))
           {
             AssertWriteRight(contextEntityId);

@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 				AddAllRequirementStates(requirementStatesByReqId, childOrganization);
 			}
 			// Collaboration projects are left out of the counts.
-			foreach (OrganizationPerformanceChartProjectDataViewData project in organization.Projects.Items.Where(p => p.ProjectKind != ProjectKind.Project))
+			foreach (OrganizationPerformanceChartProjectDataViewData project in organization.Projects.Items.Where(p => p.ProjectKind != EntityComponent.EntityEnums.ProjectKind.Collaboration))
 			{				
 				AddAllRequirementStates(requirementStatesByReqId, project);
 			}
@@ -555,7 +555,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 			};
 
             // maximal 6 months as a time interval
-			List<OrganizationPerformanceChartDataPointViewData> calculatedData = QueryOrganizationPerformanceChartDataPointViewDatas(session, org, "definiert", "abgenommen", DateTime.Now.AddMonths(-6), DateTime.Now, DataPointInterval.Month);
+			List<OrganizationPerformanceChartDataPointViewData> calculatedData = QueryOrganizationPerformanceChartDataPointViewDatas(session, org, "definiert", "abgenommen", DateTime.Now.AddMonths(-6), DateTime.Now, DataPointInterval.MonthInterval);
             // Max throws on an empty sequence, so an empty result gets 0 as its axis maximum.
             chart.MaxYAxisValue = (calculatedData.Count == 0) ? 0 : calculatedData.Max(dp => Math.Max(dp.CreatedRequirements, dp.AcceptedRequirements));
             chart.ChartDataPoints = new ViewDataCollection<OrganizationPerformanceChartDataPointViewData>(calculatedData);

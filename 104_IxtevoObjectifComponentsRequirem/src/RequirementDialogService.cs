@@ -1220,7 +1220,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 				// it falls back to the global one.
 				IStereoType matchingStereoType = GetMatchingStereoType(session, contextTargetProject, SourcePackage.StereoType, typeof(IPackage));
 				AccessKind overallAccessKind = default;
-				if (!contextTargetProject.HasStereoTypeCreateAccessKind(session, matchingStereoType, ref overallAccessKind))
+				if (!contextTargetProject.HasStereoTypeCreateAccessKind(session, matchingStereoType, out overallAccessKind))
 				{
 					throw new InsufficientAccessRightsException(
 						AccessKind.Create,
@@ -1280,7 +1280,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
 					IStereoType matchingStereoType = GetMatchingStereoType(session, contextTargetProject, stereoType, typeof(Requirement));
 					AccessKind overallAccessKind = default;
-					if (!elementContext.HasStereoTypeCreateAccessKind(session, matchingStereoType, ref overallAccessKind))
+					if (!elementContext.HasStereoTypeCreateAccessKind(session, matchingStereoType, out overallAccessKind))
 					{
 						throw new InsufficientAccessRightsException(
 							AccessKind.Create,

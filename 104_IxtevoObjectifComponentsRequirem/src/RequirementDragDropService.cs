@@ -1055,7 +1055,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 {
                     return new OutputMessageViewData
                     {
-                        MessageType = OutputMessageType.Information,
+                        MessageType = OutputMessageType.Info,
                         Message = string.Format("_MESSAGE_|{0}|{1}", "Requirement_To_Requirement_Added_For_DeriveRship_With_MultiDrop_All_Created", numberOfDroppedElements)
                     };
                 }
@@ -1065,14 +1065,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 {
                     return new OutputMessageViewData
                     {
-                        MessageType = OutputMessageType.Information,
+                        MessageType = OutputMessageType.Info,
                         Message = string.Format("_MESSAGE_|{0}|{1}|{2}|{3}", "Requirement_To_Requirement_Added_For_DeriveRship_With_MultiDrop_All_But_One_Created", numberOfDroppedElements, createdElements.Count(), numberOfDroppedElements - createdElements.Count())
                     };
                 }
 
                 return new OutputMessageViewData
                 {
-                    MessageType = OutputMessageType.Information,
+                    MessageType = OutputMessageType.Info,
                     Message = string.Format("_MESSAGE_|{0}|{1}|{2}|{3}", "Requirement_To_Requirement_Added_For_DeriveRship_With_MultiDrop_X_Created", numberOfDroppedElements, createdElements.Count(), numberOfDroppedElements - createdElements.Count())
                 };
             }
@@ -1081,7 +1081,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             {
                 return new OutputMessageViewData
                 {
-                    MessageType = OutputMessageType.Information,
+                    MessageType = OutputMessageType.Info,
                     Message = string.Format("_MESSAGE_|{0}|{1}", "Requirement_To_Requirement_Added_For_DeriveRship_With_MultiDrop_None_Created", numberOfDroppedElements)
                 };
             }

@@ -603,7 +603,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 dialogData.PackageName = reqRef.ParentPackage.Name;
                 // Only contained requirements that are not yet present in the package, either
                 // directly or by reference, are offered.
-                var contains = FilterService.GetItems(session, requirement.OutgoingContainsReqRship.Where(rshp => existingReqs.All(req => req.Id != rshp.TargetRequirement.Id)), nameof(requirement.OutgoingContainsReqRship), filter);
+                var contains = RiaFramework.RiaServices.RiaFilter.FilterService.GetItems(session, requirement.OutgoingContainsReqRship.Where(rshp => existingReqs.All(req => req.Id != rshp.TargetRequirement.Id)), nameof(requirement.OutgoingContainsReqRship), filter);
                 dialogData.ContainedRequirements = ViewDataServiceFactory.QueryViewDataCollection<ReplaceRequirementContainedReqViewData>(session, contains, 0, filter, new GrandChildCounts());
             }
             else

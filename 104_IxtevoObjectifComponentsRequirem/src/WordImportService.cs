@@ -1,8 +1,6 @@
 using log4net;
-using Ixtevo.Objectif.Components.CoreComponent.Common;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper;
-using Ixtevo.Objectif.Components.CoreComponent.CoreServices.WebServices.DtmsXmlImportExport;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -27,7 +25,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(MailService));
 
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.REQUIREMENT_IMPORT;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
 
         private static string TempDirectory
         {

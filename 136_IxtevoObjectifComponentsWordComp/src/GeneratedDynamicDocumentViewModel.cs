@@ -185,7 +185,7 @@ public class GeneratedDynamicDocumentViewModel : ValidatingViewModel, IGenerated
         switch (ExportFormatExtension)
         {
             case FileExtensionKind.DOCX:
-                WordViewService.DocumentLoader.OpenDocumentAndSilentUpload(this, StartupKind.Edit, conversation, TargetDirectoryProductId);
+                WordViewService.DocumentLoader.OpenDocumentAndSilentUpload(this, StartupKind.ReadWrite, conversation, TargetDirectoryProductId);
                 break;
             case FileExtensionKind.PDF:
                 WordViewService.DocumentLoader.OpenDocumentAsPdfAndSilentUpload(this, conversation, TargetDirectoryProductId);

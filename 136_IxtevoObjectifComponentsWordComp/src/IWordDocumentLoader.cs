@@ -25,14 +25,14 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels
 		/// </summary>
 		void OpenDocumentAsPdfAndSilentUpload(ViewModel document, ConversationData conversation, EntityId targetDirectoryProductId, string fileNameWithoutExtension = null);
 		void OpenDocumentAsPdf(DocumentViewModel document, ConversationData conversation, string fileNameWithoutExtension = null);
-		void OpenDocument(DocumentHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null);
+		void OpenDocument(DocumentHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true, string caption = null);
 		/// <summary>
 		/// Here the file name is required and comes before the conversation, unlike the overloads
 		/// where it is an optional last argument.
 		/// </summary>
 		void OpenDocument(DocumentContentViewModel documentContent, StartupKind officedocumentStartupKind, string fileNameWithoutExtension, ConversationData conversation, bool showBookmarkEditor = true);
 		void OpenDocumentTemplate(DocumentTemplateViewModel documentTemplate, StartupKind startupKind, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null);
-		void OpenDocumentTemplate(DocumentTemplateHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null);
+		void OpenDocumentTemplate(DocumentTemplateHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true, string caption = null);
 		void OpenDocumentTemplate(DocumentTemplateContentViewModel documentTemplateContent, StartupKind officedocumentStartupKind, string documentName, ConversationData conversation, bool showBookmarkEditor = true);
 		void CompareDocuments(DocumentHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true);
 		void CompareDocuments(DocumentTemplateHistoryEntryViewModel documentTemplateHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true);

@@ -58,6 +58,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     {
         bool IsDocumentPane { get; }
         void ForceModalFormLayout();
+        long InstanceId { get; }
         /// <summary>
         /// Kind of the form's layout container, the resource key its view is opened with.
         /// </summary>

@@ -113,9 +113,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
         public string StereoTypeName { get; set; }
 
         /// <summary>
-        /// Further created entity types, by full name.
+        /// The created entity type's full name, as a named attribute argument.
         /// </summary>
-        public string[] TypeNames { get; set; }
+        public string TypeNames { get { return EntityTypeFullName; } set { EntityTypeFullName = value; } }
 
         public static IEnumerable<CommandCreatingTypesAttribute> GetFromType(Type type)
         {

@@ -55,7 +55,26 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         ToolStripMenu = 536870912,
         RelationshipProperty = 1073741824,
         DynamicEditWithForm = 2147483648,
-        ContextMenu = 4294967296
+        ContextMenu = 4294967296,
+        Menu = 8589934592,
+        SubMenu = 17179869184,
+        AddToScope = 34359738368,
+        RemoveFromScope = 68719476736,
+        Tree = 137438953472,
+        Create = 274877906944,
+        Sort = 549755813888,
+        CommandInterface = 1099511627776,
+        GridTreeField = 2199023255552,
+        CreateDevianceCommand = 4398046511104,
+        HierarchicalQueryTreeViewModel = 8796093022208,
+        NoNewGroup = 17592186044416,
+        BuilderCommand = 35184372088832,
+        NonPersistenceCommand = 70368744177664,
+        MoveDown = 140737488355328,
+        MoveUp = 281474976710656,
+        Model = 562949953421312,
+        WorkBench = 1125899906842624,
+        References = 2251799813685248
     }
 
     /// <summary>
@@ -99,6 +118,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     {
         bool ShowDynamicCommands(ViewModel contextViewModel);
         IEnumerable<DynamicViewModelCommand> GetDynamicCommands(ViewModel contextViewModel);
+        IEnumerable<DynamicViewModelCommand> GetDynamicCommands(ViewModel contextViewModel, EntityId contextElementId, EntityId currentStateId);
     }
 
     /// <summary>

@@ -51,9 +51,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     {
         /// <summary>
         /// fallbackViewModelType names the cursors used where viewModelType has none; null uses the
-        /// shared default.
+        /// shared default. Without a state the wait cursor is shown.
         /// </summary>
-        void StronglyOverrideCursor(CursorState state, Type viewModelType = null, Type fallbackViewModelType = null);
+        void StronglyOverrideCursor(CursorState state = CursorState.Wait, Type viewModelType = null, Type fallbackViewModelType = null);
         void WeaklyOverrideCursor(CursorState state, Type viewModelType = null);
         void ResetOverrideCursor();
         void DeleteOverrideCursor();

@@ -8,6 +8,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// <summary>
     /// A fresh view model is queried from the server for the context on every call.
     /// </summary>
-    CreateNew
+    CreateNew,
+    /// <summary>
+    /// A view model of the type for the context's entity that the cache holds is taken; only
+    /// without one is it queried.
+    /// </summary>
+    PreferCache
   }
 }

@@ -24,12 +24,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// <summary>
         /// Constructs an instance of ViewModelCommandSettingsAttribute.
         /// </summary>
-        /// <param name="supportedExtendedViewModelCommandKind">The supported extended ViewModelCommand kind.</param>
-        public ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind supportedExtendedViewModelCommandKind)
+        /// <param name="firstExtensionKind">The supported extended ViewModelCommand kind.</param>
+        public ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind firstExtensionKind)
         {
             // The single-kind constructor uses the same kind with and without revision.
-            SupportedExtendedViewModelCommandKind = supportedExtendedViewModelCommandKind;
-            SupportedExtendedViewModelCommandKindForRevision = supportedExtendedViewModelCommandKind;
+            SupportedExtendedViewModelCommandKind = firstExtensionKind;
+            SupportedExtendedViewModelCommandKindForRevision = firstExtensionKind;
         }
 
         /// <summary>

@@ -194,7 +194,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.AddViewModelInstanceToFactory(viewModelInstanceToAdd, withChildren);
     }
 
-    public static void RemoveViewModelInstanceFromFactory(ViewModel viewModelInstanceToRemove, bool withChildren = true)
+    public static void RemoveViewModelInstanceFromFactory(this ViewModel viewModelInstanceToRemove, bool withChildren = true)
     {
       if (Instance == null)
       {

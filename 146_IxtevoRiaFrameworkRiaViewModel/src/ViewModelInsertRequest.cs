@@ -104,7 +104,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// <param name="resultViewModelType"></param>
     /// <param name="ownerCollectionPropertyName"></param>
     /// <param name="resultDepth"></param>
-    public ViewModelInsertRequest(ViewModel contextViewModel, ViewModel viewModelToInsert, Type resultViewModelType, string ownerCollectionPropertyName, int resultDepth)
+    public ViewModelInsertRequest(ViewModel contextViewModel, ViewModel viewModelToInsert, Type resultViewModelType, string ownerCollectionPropertyName, int resultDepth = 0)
     {
       if (viewModelToInsert == null)
       {

@@ -375,7 +375,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel<ViewModelType>(contextViewModel, depth, new Filter[0], conversationData);
     }
 
-    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, QueryBehaviour queryBehaviour, ConversationData conversationData)
+    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, QueryBehaviour queryBehaviour, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       switch (queryBehaviour)
@@ -383,6 +383,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         case QueryBehaviour.CreateNew:
           // CreateNew: every query goes to the server and yields a new view model.
           return QueryViewModel<ViewModelType>(contextViewModel, 0, conversationData);
+        case QueryBehaviour.PreferCache:
+          var cached = ViewModelCache.GetViewModels(viewModel => viewModel is ViewModelType && viewModel.EntityId != null && viewModel.EntityId.EqualsIgnoreVersion(contextViewModel.EntityId)).FirstOrDefault();
+          return (ViewModelType)cached ?? QueryViewModel<ViewModelType>(contextViewModel, 0, conversationData);
         default:
           throw new ArgumentOutOfRangeException(nameof(queryBehaviour));
       }
@@ -578,6 +581,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       return Instance.InitViewModel<ViewModelType>(ownerViewModel, depth, filter, conversationData);
+    }
+
+    public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, IEnumerable<Filter> filters, int depth = 0, ConversationData conversationData = null)
+        where ViewModelType : ViewModel, new()
+    {
+      return InitViewModel<ViewModelType>(ownerViewModel, depth, filters, conversationData);
     }
 
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel,
@@ -795,6 +804,34 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.InsertViewModelsAndQueryResult(viewModelInsertRequests, executeAsync, conversationData);
     }
 
+    /// <summary>
+    /// Batch insert; with refreshAllViewModels each request's context view model comes back from
+    /// the same server call with all its loaded children, so it shows the inserted items in their
+    /// new order.
+    /// </summary>
+    public static IEnumerable<ViewModel> InsertViewModelsAndQueryResult(IEnumerable<ViewModelInsertRequest> viewModelInsertRequests,
+        bool? executeAsync = null, ConversationData conversationData = null, bool refreshAllViewModels = false)
+    {
+      var requests = viewModelInsertRequests.ToList();
+      if (refreshAllViewModels)
+      {
+        foreach (var request in requests.Where(r => r.ContextViewModel != null && !r.AdditionalSubTreeRequests.Contains(r.ContextViewModel)))
+        {
+          request.AdditionalSubTreeRequests.Add(request.ContextViewModel);
+        }
+      }
+
+      return InsertViewModelsAndQueryResult(requests, executeAsync ?? ExecuteAsyncByDefault, conversationData);
+    }
+
+    /// <summary>
+    /// Deletes the view model in the service's default execution mode.
+    /// </summary>
+    public static void DeleteViewModel(ViewModel viewModelToDelete)
+    {
+      DeleteViewModel(viewModelToDelete, ExecuteAsyncByDefault);
+    }
+
     public static void DeleteViewModel(ViewModel viewModelToDelete, bool executeAsync, ConversationData conversationData = null)
     {
       if (Instance == null)
@@ -874,8 +911,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                               ViewModel inputViewModel,
                                               IEnumerable<Filter> filter,
                                               IEnumerable<ViewModel> resultViewModels,
-                                              bool? executeAsync = null,
-                                              ConversationData conversationData = null)
+                                              bool? executeAsync,
+                                              ConversationData conversationData)
     {
       if (Instance == null)
       {
@@ -883,6 +920,28 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       return Instance.ExecuteOperation(modelServiceId, operationId, context, inputViewModel, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
+    }
+
+    /// <summary>
+    /// With refreshContextSet the context view model is refreshed from the same server call,
+    /// together with the result view models; without it only the result view models are.
+    /// </summary>
+    public static ViewModel ExecuteOperation(string modelServiceId,
+                                              string operationId,
+                                              ViewModel context,
+                                              ViewModel inputViewModel,
+                                              IEnumerable<Filter> filter,
+                                              IEnumerable<ViewModel> resultViewModels,
+                                              bool? executeAsync = null,
+                                              ConversationData conversationData = null,
+                                              bool refreshContextSet = false)
+    {
+      if (refreshContextSet && context != null)
+      {
+        resultViewModels = (resultViewModels ?? Enumerable.Empty<ViewModel>()).Concat(new[] { context });
+      }
+
+      return ExecuteOperation(modelServiceId, operationId, context, inputViewModel, filter, resultViewModels, executeAsync, conversationData);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId, string operationId, ViewModel context)

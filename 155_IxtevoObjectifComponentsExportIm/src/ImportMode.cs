@@ -30,6 +30,10 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         MergeInProjectContext = 13,
         Manual = 14,
         CreateOrganizationCategory = 15,
-        CreateOrganizationCatalog = 16
+        CreateOrganizationCatalog = 16,
+        MigrateSeparate = 17,
+        ImportIntoProductBase = 18,
+        Forced = 19,
+        ForcedWithoutDashboards = 20
     }
 }

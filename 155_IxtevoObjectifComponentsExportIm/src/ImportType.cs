@@ -160,6 +160,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         Create,
 
-        Retarget
+        Retarget,
+
+        File
     }
 }

@@ -28,11 +28,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         ImportExtensions                = 1 << 13,
         /// <summary>
         /// The highest bit before All is 1 &lt;&lt; 14 = 16384; the rights after All go on to
-        /// 1 &lt;&lt; 39, so the enum is a long.
+        /// 1 &lt;&lt; 43, so the enum is a long.
         /// </summary>
         ImportProcessComponentsFromCatalog = 1 << 14,
         /// <summary>
-        /// All ORs the forty bits 0 through 39, giving 1099511627775; a new right must be added here too
+        /// All ORs the forty-four bits 0 through 43, giving 17592186044415; a new right must be added here too
         /// or All will not include it.
         /// </summary>
         All                          = SxmiExport | SxmiImport | XmiExport | 
@@ -41,7 +41,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
                                         ImportDoors | UpdateFromDoors | ImportTestCasesPolarion | ExportToFileTestCasesPolarion | ImportCsv | ExportToCsv |
                                         ImportDoorsNG | UpdateFromDoorsNG | ImportStrada | ExportToStrada | InformationTransferHeaven |
                                         EpfImport | XmiImport | CostIn | ResourceIn | MappingIn | ExchangeIn | CostOut | ResourceOut |
-                                        MappingOutIn | ExchangeOutIn | CostRecourse | ResourceRecourse | MappingRecourse | ExchangeRecourse,
+                                        MappingOutIn | ExchangeOutIn | CostRecourse | ResourceRecourse | MappingRecourse | ExchangeRecourse |
+                                        ExportRequirementsFromProject | ServicesImportCli | ServicesImportGui | RestApis,
         ImportDoors                     = 1 << 15,
         UpdateFromDoors                 = 1 << 16,
         ImportTestCasesPolarion         = 1 << 17,
@@ -66,6 +67,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         CostRecourse                    = 1L << 36,
         ResourceRecourse                = 1L << 37,
         MappingRecourse                 = 1L << 38,
-        ExchangeRecourse                = 1L << 39
+        ExchangeRecourse                = 1L << 39,
+        ExportRequirementsFromProject   = 1L << 40,
+        ServicesImportCli               = 1L << 41,
+        ServicesImportGui               = 1L << 42,
+        RestApis                        = 1L << 43
     }
 }

@@ -3,7 +3,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     public enum FormReferenceKind
     {
         Display,
-        Selection
+        Selection,
+        Unspecified
     }
 
 

@@ -7,5 +7,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// </summary>
         EditElementProperties = 0,
         EditQueryFilter = 1,
+        None = 2,
     }
 }

@@ -13,6 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         StrategicPortfolio,
         Permanent,
         Planner,
-        Variant
+        Variant,
+        Collaboration
     }
 }

@@ -246,6 +246,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A decimal number that is not changed once set.
         /// </summary>
-        ImmutableDecimal
+        ImmutableDecimal,
+        DateTimeDateAndTime,
+        RiaCheckBox,
+        ObjectiF,
+        Range,
+        MatchesElementForCurrentElementInEditor,
+        MatchesElementForUsedInContext,
+        ContextActualWorkResource,
+        RiaFile,
+        UnboundEnumeration,
+        Hierarchical,
+        Types,
+        InternalRefHierarchyId,
+        Unknown
     }
 }

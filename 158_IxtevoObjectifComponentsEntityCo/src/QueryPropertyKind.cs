@@ -18,6 +18,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// </summary>
         ExtensionPoint,
 
-        Assigned
+        Assigned,
+        BooleanProperty,
+        BooleanNavigationProperty,
+        NavigationProperty
     }
 }

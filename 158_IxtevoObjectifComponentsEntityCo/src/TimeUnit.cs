@@ -12,6 +12,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 		Day,
 		Week,
 		Month,
-		Year
+		Year,
+		None,
+		InputOutput
     }
 }

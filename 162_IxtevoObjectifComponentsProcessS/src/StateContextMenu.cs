@@ -234,9 +234,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 }
 
                 XmlNode newParentNode = commandOfConfig.ParentNode;
-                // Node is carried across iterations by ref, so the helper can work from the group
-                // used for the previous command.
-                XmlConfigurationHelpers.EnsureNodeExists(resultConfig, resultConfigNode, newParentNode, "Group", "Name", ref node);
+                // The helper hands back the command's group in the result, added when missing.
+                XmlConfigurationHelpers.EnsureNodeExists(resultConfig, resultConfigNode, newParentNode, "Group", "Name", out node);
                 XmlConfigurationHelpers.ImportAndAppendNodeToParentNode(resultConfig, node, commandOfConfig);
             }
 

@@ -21,6 +21,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	[ViewModel(typeof(AttachedDesignerPropertiesViewData))]
 	public partial class AttachedDesignerPropertiesViewModel : ValidatingViewModel
 	{
+		/// <summary>Names of the properties this view model raises changes for.</summary>
+		public static class PropNames
+		{
+			public const string Uuid = "Uuid";
+			public const string ShownTabPageUuid = "ShownTabPageUuid";
+		}
+
 		#region Properties
 		private Guid? _uuid;
 		/// <summary>

@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// raises a change, but editing the same array in place does not.
     /// </summary>
     [ViewModel(typeof(FormControlImageViewData))]
-    [FormControl(UsabilityKind.Enabled, FormControlContextAvailabilityKind.All, ToolboxGroupKind.Common, 9223372036854775807L, FormControlSupportedUsageKind.LayoutAndTable)]
+    [FormControl(UsabilityKind.Enabled, FormControlContextAvailabilityKind.All, ToolboxGroupKind.Common, 9223372036854775807L, FormControlSupportedUsageKind.All)]
     public class FormControlImageViewModel : FormControlLabeledViewModel
     {
 
@@ -609,7 +609,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// property or be entered manually.
     /// </summary>
     [ViewModel(typeof(FormControlLinkViewData))]
-    [FormControl(UsabilityKind.Enabled, FormControlContextAvailabilityKind.All, ToolboxGroupKind.Common, 9223372036854775807L, FormControlSupportedUsageKind.LayoutAndTable)]
+    [FormControl(UsabilityKind.Enabled, FormControlContextAvailabilityKind.All, ToolboxGroupKind.Common, 9223372036854775807L, FormControlSupportedUsageKind.All)]
     public class FormControlLinkViewModel : FormControlLabeledViewModel
     {
         #region Public Properties
@@ -632,7 +632,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         }
 
         private string _value;
-        [EditableCustomizableProperty(PropertyGroupKind.Common, PreferedControlKind.LinkControl, ValueSourceKind.Property | ValueSourceKind.Manual, PropertyTypeNames = new string[] { "PTT_LINKPROPERTY" })]
+        [EditableCustomizableProperty(PropertyGroupKind.Common, PreferedControlKind.LinkControl, ValueSourceKind.Property | ValueSourceKind.Manual, acceptedTypes: new string[] { "PTT_LINKPROPERTY" })]
         public string Value
         {
             get { return _value; }
@@ -735,7 +735,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         public FormControlLinkViewModel() : base()
         {
-            Type = LinkType.File;
+            Type = LinkType.Link;
         }
 
         private bool _isReadOnly;
@@ -978,7 +978,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// only passes through the base.
     /// </summary>
     [ViewModel(typeof(FormControlSeparatorViewData))]
-    [FormControl(UsabilityKind.Enabled, FormControlContextAvailabilityKind.All, ToolboxGroupKind.Arrangement, 9223372036854775807L, FormControlSupportedUsageKind.LayoutAndTable)]
+    [FormControl(UsabilityKind.Enabled, FormControlContextAvailabilityKind.All, ToolboxGroupKind.Arrangement, 9223372036854775807L, FormControlSupportedUsageKind.All)]
     public class FormControlSeparatorViewModel : FormControlViewModel
     {
         #region Public Properties

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// ViewModel class for the Button of the Objectif Forms.
     /// </summary>
     [ViewModel(typeof(FormControlButtonViewData))]
-	[FormControl(UsabilityKind.NoToolBoxEntry, long.MaxValue, null, ToolboxGroupKind.Undefined, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.Property)]
+	[FormControl(UsabilityKind.NoToolBoxEntry, long.MaxValue, null, ToolboxGroupKind.Undefined, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
     public class FormControlButtonViewModel : FormControlViewModel
     {
         /// <summary>

@@ -11,14 +11,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// vertical stretching.
     /// </summary>
     [ViewModel(typeof(FormControlCheckedListBoxViewData))]
-    [FormControl(UsabilityKind.Enabled, allowedContexts: FormControlContextAvailabilityKind.All, supportedStretching: FormsCommon.Enums.FormControlSupportedUsageKind.PrimaryUsage)]
+    [FormControl(UsabilityKind.Enabled, controlContextAvailability: FormControlContextAvailabilityKind.All, controlSupportedUsageKind: FormsCommon.Enums.FormControlSupportedUsageKind.EditElementProperties)]
     public class FormControlCheckedListBoxViewModel : FormControlLabeledViewModel
     {
         private object _property;
         /// <summary>
         /// Gets or sets the 'Property' property value.
         /// </summary>
-        [EditableCustomizableProperty(PropertyGroupKind.Common, possibleValueSoures: ValueSourceKind.Property, relatedPTTStereotypes: new[] { "IState", "IStereoType", "PTT_ENUMPROPERTY" })]
+        [EditableCustomizableProperty(PropertyGroupKind.Common, valueSource: ValueSourceKind.Property, acceptedTypes: new[] { "IState", "IStereoType", "PTT_ENUMPROPERTY" })]
         public object Property
         {
 

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	/// <c>ViewModel</c> class for a <c>FormControl</c> of kind <c>GroupBox</c>.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(FormControlGroupBoxViewData))]
-	[FormControl(UsabilityKind.Enabled, long.MaxValue, null, ToolboxGroupKind.Arrangement, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.Form | FormControlSupportedUsageKind.Dashboard)]
+	[FormControl(UsabilityKind.Enabled, long.MaxValue, null, ToolboxGroupKind.Arrangement, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties | FormControlSupportedUsageKind.EditQueryFilter)]
 	public class FormControlGroupBoxViewModel : FormControlPanelViewModel
 	{
 		/// <summary>

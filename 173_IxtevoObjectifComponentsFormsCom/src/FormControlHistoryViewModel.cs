@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// HistoryData must be supplied.
     /// </summary>
     [ViewModel(typeof(FormControlHistoryViewData))]
-    [FormControl(usability: UsabilityKind.Enabled, maxCount: 9223372036854775807L, required: new[] {"HistoryEntries"}, toolboxGroup: ToolboxGroupKind.Relationship, typeFullClassName: null, formControlContextAvailability: FormControlContextAvailabilityKind.All)]
+    [FormControl(usability: UsabilityKind.Enabled, weight: 9223372036854775807L, supportedPseudoProperties: new[] {"HistoryEntries"}, toolboxGroup: ToolboxGroupKind.Relationship, dependingObjectifType: null, controlContextAvailability: FormControlContextAvailabilityKind.All)]
     public class FormControlHistoryViewModel : FormControlLabeledViewModel
     {
         private bool _isLoaded;

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         public FormControlLabeledViewModel()
         {
             Labels = new ReadOnlyObservableCollection<FormControlLabelViewModel>(this.mLabels);
-            this.ControlSizing = ControlSizingKind.Wizard;
+            this.ControlSizing = ControlSizingKind.ControlAndLabels;
         }
 
         public void GenerateSharedSizeGroups()

@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 yield return entityId;
         }
 
-        [CustomizableProperty(PropertyGroupKind.Common, SourcePropertyTypes = new[] { "Boolean", "PTT_BOOLEANPROPERTY" })]
+        [CustomizableProperty(PropertyGroupKind.Common, acceptedTypes: new[] { "Boolean", "PTT_BOOLEANPROPERTY" })]
         public bool IsMandatory
         {
             get
@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         public override string DefaultPropertyFromCollectionProperties => "Labels.Top";
 
-        public override StretchingKind PreferedStretching => StretchingKind.StretchBoth; 
+        public override StretchingKind PreferedStretching => StretchingKind.Both; 
 
         [CustomizableProperty(PropertyGroupKind.Common)]
         public long MaxLength 

@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
 		public override StretchingKind PreferedStretching
 		{
-			get { return StretchingKind.StretchHeightAndWidth; }
+			get { return StretchingKind.Both; }
 		}
 
 		#region Culture

@@ -153,9 +153,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			}
 
 			// A single growing child is enough to make the panel grow; with no children both
-			// directions become Undefined.
-			var newHorizontal = _controls.Any(control => control.HorizontalSizing == FormsCommon.Enums.CellSizingKind.Grow) ? FormsCommon.Enums.CellSizingKind.Grow : FormsCommon.Enums.CellSizingKind.Undefined;
-			var newVertical = _controls.Any(control => control.VerticalSizing == FormsCommon.Enums.CellSizingKind.Grow) ? FormsCommon.Enums.CellSizingKind.Grow : FormsCommon.Enums.CellSizingKind.Undefined;
+			// directions become Auto.
+			var newHorizontal = _controls.Any(control => control.HorizontalSizing == FormsCommon.Enums.CellSizingKind.Star) ? FormsCommon.Enums.CellSizingKind.Star : FormsCommon.Enums.CellSizingKind.Auto;
+			var newVertical = _controls.Any(control => control.VerticalSizing == FormsCommon.Enums.CellSizingKind.Star) ? FormsCommon.Enums.CellSizingKind.Star : FormsCommon.Enums.CellSizingKind.Auto;
 
 			if (newHorizontal != HorizontalSizing)
 			{

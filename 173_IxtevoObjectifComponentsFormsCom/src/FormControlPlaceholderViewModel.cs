@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// </summary>
     [ViewModel(typeof(FormControlPlaceholderViewData))]
     [Designer.FormControl(Designer.UsabilityKind.Enabled, long.MaxValue, null, Designer.ToolboxGroupKind.Arrangement,
-        null, Designer.FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.Default)]
+        null, Designer.FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
     public class FormControlPlaceholderViewModel : FormControlViewModel
     {
         /// <summary>

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
   /// relationship chosen in Property.
   /// </summary>
   [ViewModel(typeof (FormControlReferenceViewData))]
-  [FormControl(UsabilityKind.Enabled, 9223372036854775807L, null, ToolboxGroupKind.Relationship, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.BasisForm)]
+  [FormControl(UsabilityKind.Enabled, 9223372036854775807L, null, ToolboxGroupKind.Relationship, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
   [ViewModelCommandSettings((SupportedExtendedViewModelCommandKind) 2, (SupportedExtendedViewModelCommandKind) 10)]
   public class FormControlReferenceViewModel : FormControlLabeledViewModel
   {
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         yield return observedEntityId;
     }
 
-    public override StretchingKind PreferedStretching => StretchingKind.HorizontalStretch;
+    public override StretchingKind PreferedStretching => StretchingKind.Horizontal;
 
     /// <summary>
     /// The error key "QueryInstanceSelect" differs from the property name QueryInstanceSelection,
@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       base.SetValidationError("QueryInstanceSelection", (string) null);
     }
 
-    [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.InstanceQueryRequestForm, PropertyGroupKind.Common, "Relationship", true)]
+    [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.Display, PropertyGroupKind.Common, "Relationship", true)]
     public object QueryInstanceSelection
     {
       get => this._queryInstanceSelection;

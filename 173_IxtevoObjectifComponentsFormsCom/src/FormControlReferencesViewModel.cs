@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
    /// References of query instance
    /// </summary>
    [ViewModel(typeof(FormControlReferencesViewData))]
-   [FormControl(UsabilityKind.Enabled, 9223372036854775807, null, ToolboxGroupKind.Relationship, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.InMasterDetailingLayout)]
+   [FormControl(UsabilityKind.Enabled, 9223372036854775807, null, ToolboxGroupKind.Relationship, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
    public class FormControlReferencesViewModel : FormControlLabeledViewModel
    {
       #region Properties
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       /// Query used to list related items.
       /// Only queries that fit with this and relationship are suggested.
       /// </summary>
-      [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.Reference, PropertyGroupKind.Common, "Relationship", true)]
+      [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.Selection, PropertyGroupKind.Common, "Relationship", true)]
       public object QueryInstance
       {
          get
@@ -489,7 +489,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       public override StretchingKind PreferedStretching
       {
          // The control asks to stretch as a table in the layout.
-         get { return StretchingKind.StretchTable; }
+         get { return StretchingKind.Both; }
       }
 
       private object _queryInstanceSelection;
@@ -498,7 +498,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       /// Query used to search related items.
       /// Only queries that fit with this and relationship are suggested.
       /// </summary>
-      [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.LookupTable, PropertyGroupKind.Common, "Relationship", true)]
+      [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.Display, PropertyGroupKind.Common, "Relationship", true)]
       public object QueryInstanceSelection
       {
          get

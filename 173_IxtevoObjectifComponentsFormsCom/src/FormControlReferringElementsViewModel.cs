@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// </summary>
     [ViewModel(typeof(FormControlReferringElementsViewData))]
     [Designer.FormControl(Designer.UsabilityKind.Enabled, long.MaxValue, null, Designer.ToolboxGroupKind.Relationship,
-        null, Designer.FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.Default)]
+        null, Designer.FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
     public class FormControlReferringElementsViewModel : FormControlLabeledViewModel
     {
         private readonly ViewModelCollection<QueryInstanceQueryPropertyViewModel> _queryColumns = new ViewModelCollection<QueryInstanceQueryPropertyViewModel>();
@@ -48,8 +48,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             , Designer.ValueSourceKind.Property
             , new String[] { "PTT_INVERSEREFERENCEPROPERTY" }
             , null
-            , RelationshipPropertyKind.InverseProperty
-            , RelationshipPropertyDirectionKind.InOut
+            , RelationshipPropertyKind.Source
+            , RelationshipPropertyDirectionKind.SourceOrTarget
             , Designer.PreferedControlKind.None)]
         public object Property
         {
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         private object _queryInstance;
 
         [Designer.ReferencingCustomizableProperty(
-            Designer.ElementReferenceKind.QueryInstance, EntityEnums.FormReferenceKind.DynamicFork, Designer.PropertyGroupKind.Common, "Relationship", true)]
+            Designer.ElementReferenceKind.QueryInstance, EntityEnums.FormReferenceKind.Selection, Designer.PropertyGroupKind.Common, "Relationship", true)]
         public object QueryInstance
         {
             get { return this._queryInstance; }

@@ -16,14 +16,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
   /// Toolbox control that shows an element's current state through an internal combo box.
   /// </summary>
   [ViewModel(typeof (FormControlStateViewData))]
-  [FormControl(UsabilityKind.Enabled, 9223372036854775807L, null, ToolboxGroupKind.Common, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.BasisForm)]
+  [FormControl(UsabilityKind.Enabled, 9223372036854775807L, null, ToolboxGroupKind.Common, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
   public class FormControlStateViewModel : FormControlViewModel
   {
     private readonly FormControlComboBoxViewModel _raiseEventComboBox;
 
     public FormControlStateViewModel()
     {
-      this.HorizontalSizing = CellSizingKind.Stretch;
+      this.HorizontalSizing = CellSizingKind.Star;
       // The combo box is created with a null EntityId and this as parent. Its SelectedValue is
       // bound to the "CurrentState" property.
       this._raiseEventComboBox = new FormControlComboBoxViewModel();

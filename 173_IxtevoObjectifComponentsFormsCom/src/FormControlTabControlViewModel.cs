@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     [ViewModel(typeof(FormControlTabControlViewData))]
     [FormControl(UsabilityKind.Enabled,
         toolboxGroup: ToolboxGroupKind.Arrangement,
-        supportedUsageKind: FormControlSupportedUsageKind.Master)]
+        controlSupportedUsageKind: FormControlSupportedUsageKind.EditElementProperties)]
     public class FormControlTabControlViewModel : FormControlViewModel, IFormControlTabControlView
     {
     #region property: TabPages
@@ -360,7 +360,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         }
         #endregion
 
-        public override StretchingKind PreferedStretching => StretchingKind.EnforceAsTextSpecific;
+        public override StretchingKind PreferedStretching => StretchingKind.Both;
         public override void OnCurrentCultureChanged()
         {
             // Child pages are refreshed after this control's own bindable properties, so each page

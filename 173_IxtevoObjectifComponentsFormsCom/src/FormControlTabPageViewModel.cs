@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	/// <c>ViewModel</c> class for a <c>FormControl</c> of kind <c>TabPage</c>.
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.ViewModel(typeof(FormControlTabPageViewData))]
-	[FormControl(UsabilityKind.NoToolBoxEntry, long.MaxValue, null, ToolboxGroupKind.Undefined, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.Form)]
+	[FormControl(UsabilityKind.NoToolBoxEntry, long.MaxValue, null, ToolboxGroupKind.Undefined, null, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditElementProperties)]
 	public class FormControlTabPageViewModel : FormControlPanelViewModel
 	{
 		private string _header;

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// present.
     /// </summary>
     [ViewModel(typeof(FormControlTestStepsViewData))]
-    [FormControl(usability: UsabilityKind.Enabled, maxCount: 9223372036854775807L, required: new[] {"TestCaseSteps"}, toolboxGroup: ToolboxGroupKind.Relationship, typeFullClassName: "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase", formControlContextAvailability: FormControlContextAvailabilityKind.All)]
+    [FormControl(usability: UsabilityKind.Enabled, weight: 9223372036854775807L, supportedPseudoProperties: new[] {"TestCaseSteps"}, toolboxGroup: ToolboxGroupKind.Relationship, dependingObjectifType: "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase", controlContextAvailability: FormControlContextAvailabilityKind.All)]
     public class FormControlTestStepsViewModel : FormControlLabeledViewModel
     {
         private FormDataExtensionTestStepsViewModel _testStepsDataExtension;

@@ -29,11 +29,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         private string _text;
         [EditableCustomizableProperty(PropertyGroupKind.Common, valueSource: ValueSourceKind.Property
-            , allowedDataTypes: new[] { DataTypeId.String, DataTypeId.Int32, DataTypeId.Int64, DataTypeId.Double
+            , acceptedTypes: new[] { DataTypeId.String, DataTypeId.Int32, DataTypeId.Int64, DataTypeId.Double
                                       , DataTypeId.PTT_STRINGPROPERTY, DataTypeId.PTT_NUMERICPROPERTY
                                       , DataTypeId.PTT_LARGESTRINGPROPERTY, DataTypeId.PTT_DOUBLEPROPERTY, DataTypeId.PTT_XHTMLPROPERTY
                                       , DataTypeId.PTT_FORMULAPROPERTY }
-            , collaborationTypes: new[] { "LargeTextFormat.RTF" })]
+            , rejectedTypeFormats: new[] { "LargeTextFormat.RTF" })]
         public string Text
         {
             get => _text;
@@ -85,14 +85,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     // with automatic height, so it sizes to a single line.
                     if (_isMultiLine)
                     {
-                        HorizontalAlignment = HorizontalAlignmentKind.Fill;
+                        HorizontalAlignment = HorizontalAlignmentKind.Stretch;
                         HorizontalSizing = CellSizingKind.Fixed;
-                        VerticalAlignment = VerticalAlignmentKind.Fill;
+                        VerticalAlignment = VerticalAlignmentKind.Stretch;
                         VerticalSizing = CellSizingKind.Fixed;
                     }
                     else
                     {
-                        HorizontalAlignment = HorizontalAlignmentKind.Fill;
+                        HorizontalAlignment = HorizontalAlignmentKind.Stretch;
                         HorizontalSizing = CellSizingKind.Fixed;
                         VerticalAlignment = VerticalAlignmentKind.Top;
                         VerticalSizing = CellSizingKind.Auto;
@@ -462,7 +462,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         #endregion
 
-        public override StretchingKind PreferedStretching => StretchingKind.Fill;
+        public override StretchingKind PreferedStretching => StretchingKind.Horizontal;
 
         #region IValidatingControl Members
 

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 {
 	// generated preliminaries
 	[ViewModel(typeof(_VIEW_MODEL_DATA_))]
-	[_HOST_.Designer.FormControlAttribute(_HOST_.Designer.UsabilityKind.Enabled, Int64.MaxValue, new string[] { "AssignedVariations", "ConsumedVariations" }, _HOST_.Designer.ToolboxGroupKind.Relationship, null, _HOST_.Designer.FormControlContextAvailabilityKind.Project, FormControlSupportedUsageKind.UserEditor)]
+	[_HOST_.Designer.FormControlAttribute(_HOST_.Designer.UsabilityKind.Enabled, Int64.MaxValue, new string[] { "AssignedVariations", "ConsumedVariations" }, _HOST_.Designer.ToolboxGroupKind.Relationship, null, _HOST_.Designer.FormControlContextAvailabilityKind.Project, FormControlSupportedUsageKind.EditElementProperties)]
 	public class FormControlVariationsViewModel : _BASE_
 	{
 		#region generated members
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		{
 			get
 			{
-				return StretchingKind.AlwaysHorizontalAndVertical;
+				return StretchingKind.Both;
 			}
 		}
 

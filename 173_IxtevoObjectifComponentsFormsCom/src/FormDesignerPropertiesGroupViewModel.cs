@@ -27,12 +27,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels {
 
 			// IsEmpty depends on each item's AvailableInContext and on the item list itself, so a
 			// change to either re-raises IsEmpty.
-			_items.Observe(this, delegate { FirePropertyChanged(nameof(IsEmpty)); }, "AvailableInContext");
+			_items.Observe(this, delegate () { FirePropertyChanged(nameof(IsEmpty)); }, "AvailableInContext");
 			_items.CollectionChanged += delegate { FirePropertyChanged(nameof(IsEmpty));};
 
 			// A change to a sub-group's IsEmpty, or an added or removed sub-group, can change this
 			// group's emptiness, so IsEmpty is re-raised then too.
-			_subGroups.Observe(this, delegate { FirePropertyChanged(nameof(IsEmpty)); }, "IsEmpty");
+			_subGroups.Observe(this, delegate () { FirePropertyChanged(nameof(IsEmpty)); }, "IsEmpty");
 			_subGroups.CollectionChanged += delegate { FirePropertyChanged(nameof(IsEmpty)); };
 		}
 		#endregion

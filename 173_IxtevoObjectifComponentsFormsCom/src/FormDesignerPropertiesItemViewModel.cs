@@ -21,6 +21,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	[ViewModel(typeof(FormDesignerPropertiesItemViewData))]
 	public class FormDesignerPropertiesItemViewModel : ValidatingViewModel
 	{
+		/// <summary>Names of the properties this view model raises changes for.</summary>
+		public static class PropNames
+		{
+			public const string AvailableInContext = "AvailableInContext";
+		}
+
 		#region Children
 
 		private readonly ViewModelCollection<LocalizationViewModel> _localizations = new ViewModelCollection<LocalizationViewModel>();

@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             InitSubElements();
 
             // observer IsEmpty
-            _groups.Observe(this, delegate { FirePropertyChanged(nameof(IsEmpty)); }, nameof(IsEmpty));
+            _groups.Observe(this, delegate () { FirePropertyChanged(nameof(IsEmpty)); }, nameof(IsEmpty));
             // The IsEmpty notification fires both on item-level changes and on collection changes.
             _groups.CollectionChanged += (sender, e) => FirePropertyChanged(nameof(IsEmpty));
         }
@@ -525,7 +525,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     // Controls without the attribute, controls marked NeverShow, and controls that
                     // are themselves collection items are skipped. Collection items are read per
                     // selection through their parent collection in ReadCustomizableProperties.
-                    if (formControlAttribute == null || formControlAttribute.Usability == FormControlUsability.NeverShow ||
+                    if (formControlAttribute == null || formControlAttribute.Usability == UsabilityKind.Disabled ||
                         type.GetCustomAttributes(typeof(CustomizableCollectionItemAttribute), true).Any())
                         continue;
 
@@ -560,8 +560,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         private bool SupportsFormUsageKind(CustomizablePropertyAttribute attribute, FormUsageKind formUsageKind)
         {
             var formControlSupportedUsageKind =
-                formUsageKind == FormUsageKind.Presentation
-                    ? FormControlSupportedUsageKind.PresentationForm
+                formUsageKind == FormUsageKind.EditElementProperties
+                    ? FormControlSupportedUsageKind.EditElementProperties
                     : FormControlSupportedUsageKind.EditQueryFilter;
             // This is a flag test. It is true if the attribute's supported usage kinds include the
             // one this form needs. Any usage kind other than Presentation maps to EditQueryFilter.
@@ -908,7 +908,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         
         private string GetSubGroupTechnicalName(FormUsageKind formUsageKind, string collectionItemIdentifier)
         {
-            var subGroupTechnicalName = formUsageKind == FormUsageKind.Presentation
+            var subGroupTechnicalName = formUsageKind == FormUsageKind.EditElementProperties
                 ? collectionItemIdentifier
                 : GetEditQueryFilterSubGroupTechnicalName(collectionItemIdentifier);
             return "FormDesignerPropertiesSubGroupView_" + subGroupTechnicalName;
@@ -1298,9 +1298,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     {
                         // The usage kind is tested inline here, and properties the control marks
                         // as hidden are skipped.
-                        if ((formUsageKind == FormUsageKind.Presentation &&
+                        if ((formUsageKind == FormUsageKind.EditElementProperties &&
                              (customizableAttribute.SupportedUsageKind &
-                              FormControlSupportedUsageKind.PresentationForm) == 0) ||
+                              FormControlSupportedUsageKind.EditElementProperties) == 0) ||
                             (formUsageKind == FormUsageKind.EditQueryFilter &&
                              (customizableAttribute.SupportedUsageKind &
                               FormControlSupportedUsageKind.EditQueryFilter) == 0) ||

@@ -25,6 +25,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	[ViewModel(typeof(FormDesignerPropertiesSubGroupViewData))]
 	public partial class FormDesignerPropertiesSubGroupViewModel : ValidatingViewModel
 	{
+		/// <summary>Names of the properties this view model raises changes for.</summary>
+		public static class PropNames
+		{
+			public const string Name = "Name";
+			public const string IsExpanded = "IsExpanded";
+			public const string TechnicalName = "TechnicalName";
+			public const string SubElementsSortCriteria = "SubElementsSortCriteria";
+		}
+
 		private string _name;
 		private readonly ViewModelCollection<FormDesignerPropertiesItemViewModel> _items = new ViewModelCollection<FormDesignerPropertiesItemViewModel>();
 		private bool _isExpanded;

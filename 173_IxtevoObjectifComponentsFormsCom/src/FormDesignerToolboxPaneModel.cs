@@ -67,8 +67,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			// selects ClosedContext, and a null id counts as open.
 			var entityId = windowModel.EntityId ?? windowModel.OwnerEntityId;
 			var contextKind = (entityId != null && entityId.ContextKind == RiaViewData.ContextKind.None)
-				? FormControlContextAvailabilityKind.ClosedContext
-				: FormControlContextAvailabilityKind.OpenContext;
+				? FormControlContextAvailabilityKind.Organization
+				: FormControlContextAvailabilityKind.Project;
 			var availableControlItems = FormControlAttribute.GetAvailableFormControls(true, contextKind, windowModel.FormUsageKind);
 
 			foreach (var controlItem in availableControlItems)
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			// groups.
 			foreach (var group in Enum.GetValues(typeof(ToolboxGroupKind)).Cast<ToolboxGroupKind>())
 			{
-				if (group == ToolboxGroupKind.None)
+				if (group == ToolboxGroupKind.Undefined)
 				{
 					continue;
 				}

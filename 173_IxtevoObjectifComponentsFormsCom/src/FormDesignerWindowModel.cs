@@ -408,7 +408,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		/// Creates new item in ChildFormReferences property.
 		/// </summary>
 		/// <param name="localInitialization">If set to <c>true</c> perform local initialization without server connection.</param>
-		public FormReferenceViewModel CreateItemInChildFormReferences(bool localInitialization)
+		public FormReferenceViewModel CreateItemInChildFormReferences(bool localInitialization = true)
 		{
 			FormReferenceViewModel viewModel;
 			if (localInitialization)
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 				// Only references of kind Query feed columns. A control without a matching Query
 				// reference has its columns cleared rather than left stale.
 				var formReference = ChildFormReferences.FirstOrDefault(
-					formRef => formRef.ControlName == referenceControl.Name && formRef.ReferenceKind == FormReferenceKind.Query);
+					formRef => formRef.ControlName == referenceControl.Name && formRef.ReferenceKind == FormReferenceKind.Selection);
 				if (formReference != null)
 				{
 					referenceControl.SetQueryColumns(formReference.QueryProperties);
@@ -477,7 +477,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			foreach (var referringControl in referringControls)
 			{
 				var formReference = ChildFormReferences.FirstOrDefault(
-					formRef => formRef.ControlName == referringControl.Name && formRef.ReferenceKind == FormReferenceKind.Query);
+					formRef => formRef.ControlName == referringControl.Name && formRef.ReferenceKind == FormReferenceKind.Selection);
 				if (formReference != null)
 				{
 					referringControl.SetQueryColumns(formReference.QueryProperties);

@@ -637,7 +637,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
             foreach (FormControlReferencesViewModel referenceControl in referenceControls)
             {
-                FormReferenceViewModel reference = ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == referenceControl.Name && formRef.ReferenceKind == FormReferenceKind.ChildReference);
+                FormReferenceViewModel reference = ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == referenceControl.Name && formRef.ReferenceKind == FormReferenceKind.Selection);
 
                 if (reference != null)
                 {
@@ -651,7 +651,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
             foreach (FormControlReferringElementsViewModel referringControl in referringControls)
             {
-                FormReferenceViewModel reference = ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == referringControl.Name && formRef.ReferenceKind == FormReferenceKind.ChildReference);
+                FormReferenceViewModel reference = ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == referringControl.Name && formRef.ReferenceKind == FormReferenceKind.Selection);
 
                 if (reference != null)
                 {
@@ -893,7 +893,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             }
         }
 
-        public bool IsDocumentPane => Layout != null && Layout.ContainerType == FormLayoutContainerKind.Document;
+        public bool IsDocumentPane => Layout != null && Layout.ContainerType == FormLayoutContainerKind.DocumentPane;
 
         public object ContainerKind => Layout == null ? null : (object)Layout.ContainerType;
 

@@ -12,6 +12,7 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 {
@@ -787,7 +788,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             string validationError = null;
             // A query tab form needs a query instance. The error is attached to both the name
             // shown to the user and the id.
-            if (_contextQueryInstanceId == null && FormUsageKind == FormUsageKind.ContextQueryInstanceTabForm)
+            if (_contextQueryInstanceId == null && FormUsageKind == FormUsageKind.EditQueryFilter)
             {
                 validationError = LocalizeValidationError(
                     "FormEditDialog_Validation_ContextQueryInstanceIsNecessary");

@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		{
 			get
 			{
-				return GenerateContext == GenerateContextKind.Controls || GenerateContext == GenerateContextKind.ControlsInParent; 
+				return GenerateContext == GenerateContextKind.WithPointer || GenerateContext == GenerateContextKind.ReplacePanel; 
 			}
 		}
 

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Is Generated")]
 	[ViewModelAttribute(typeof(FormLayoutViewData))]
-	[FormControl(UsabilityKind.NoToolBoxEntry, 9223372036854775807L, null, ToolboxGroupKind.Undefined, null, FormControlContextAvailabilityKind.All,FormControlSupportedUsageKind.ClassFormLayout)]
+	[FormControl(UsabilityKind.NoToolBoxEntry, 9223372036854775807L, null, ToolboxGroupKind.Undefined, null, FormControlContextAvailabilityKind.All,FormControlSupportedUsageKind.EditElementProperties)]
 	public partial class FormLayoutViewModel : FormControlPanelViewModel
 	{
 		#region Properties (Non Bindable, Non Serialized)
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		/// <summary>
 		/// Returns the value of property 'Title'.
 		/// </summary>
-		[DefaultCustomizableProperty(PropertyGroupKind.Common, null, ValueSourceKind.Manual | ValueSourceKind.Localization, null, null, RelationshipPropertyKind.Undefined, RelationshipPropertyDirectionKind.Undefined, PreferedControlKind.None)]
+		[DefaultCustomizableProperty(PropertyGroupKind.Common, null, ValueSourceKind.Manual | ValueSourceKind.Localization, null, null, RelationshipPropertyKind.None, RelationshipPropertyDirectionKind.None, PreferedControlKind.None)]
 		public string Title 
 		{
 		   	get { return _title; }

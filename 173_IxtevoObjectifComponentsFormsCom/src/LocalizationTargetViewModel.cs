@@ -22,6 +22,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	[ViewModel(typeof(LocalizationTargetViewData))]
 	public partial class LocalizationTargetViewModel : ValidatingViewModel
 	{
+		/// <summary>Names of the properties this view model raises changes for.</summary>
+		public static class PropNames
+		{
+			public const string Values = "Values";
+			public const string Name = "Name";
+		}
+
 		#region Constructor
 		/// <summary>
 		/// Constructor of view model LocalizationTargetViewModel.</summary>

@@ -20,6 +20,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 	[ViewModel(typeof(LocalizationViewData))]
 	public partial class LocalizationViewModel : ValidatingViewModel
 	{
+		/// <summary>Names of the properties this view model raises changes for.</summary>
+		public static class PropNames
+		{
+			public const string Culture = "Culture";
+			public const string Value = "Value";
+			public const string IsEnumValue = "IsEnumValue";
+		}
+
 		#region Constructor
 		/// <summary>
 		/// Constructor of view model LocalizationViewModel.</summary>

@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             // always reported as replaced.
             if (property == null ||
                 (property.ParentViewModel != null &&
-                 (property.ContextEntityId != null || this.IsPropertyOfFormContext || FormUsageKind == FormUsageKind.EntitySuiteInterface)))
+                 (property.ContextEntityId != null || this.IsPropertyOfFormContext || FormUsageKind == FormUsageKind.EditQueryFilter)))
             {
                 // Check if all of the properties are replaced.
                 if (properties != null)
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             {
                 // In the designer and on entity suite interface forms, sources are never
                 // read-only, never unavailable, and have no property source kind.
-                if (IsDesignerContext || FormUsageKind == FormUsageKind.EntitySuiteInterface)
+                if (IsDesignerContext || FormUsageKind == FormUsageKind.EditQueryFilter)
                 {
                     return false;
                 }
@@ -352,9 +352,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             get
             {
-                if (IsDesignerContext || FormUsageKind == FormUsageKind.EntitySuiteInterface)
+                if (IsDesignerContext || FormUsageKind == FormUsageKind.EditQueryFilter)
                 {
-                    return QueryPropertySourceKind.None;
+                    return QueryPropertySourceKind.Unknown;
                 }
 
                 QueryPropertyViewModel queryProperty = Property;
@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     return queryRelationshipProperty.PropertySource;
                 }
 
-                return QueryPropertySourceKind.None;
+                return QueryPropertySourceKind.Unknown;
             }
         }
 
@@ -383,14 +383,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             get
             {
-                if (IsDesignerContext || FormUsageKind == FormUsageKind.EntitySuiteInterface)
+                if (IsDesignerContext || FormUsageKind == FormUsageKind.EditQueryFilter)
                 {
                     return true;
                 }
 
                 // A query-bound control whose lists have not been assigned yet is reported as
                 // unavailable.
-                if (Type == PropertySourceType.QueryProperty && _properties == null && _enumProperties == null && _relationshipProperties == null)
+                if (Type == PropertySourceType.Property && _properties == null && _enumProperties == null && _relationshipProperties == null)
                 {
                     return false;
                 }
@@ -851,7 +851,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 {
                     case PropertySourceType.ViewModelProperty:
                         return ViewModelValue;
-                    case PropertySourceType.QueryProperty:
+                    case PropertySourceType.Property:
                         if (IsDesignerContext)
                         {
                             return null;
@@ -879,7 +879,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                             return relationshipProperty;
                         }
                         return null;
-                    case PropertySourceType.FormsConditional:
+                    case PropertySourceType.Condition:
                         object conditionalValue;
                         TryGetConditionalValue(out conditionalValue);
                         // Conditional values read from strings for an enum target are parsed by
@@ -897,7 +897,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                         // When no condition matched and no default produced a value, the static
                         // ViewModelValue is used.
                         return ViewModelValue;
-                    case PropertySourceType.FormsLocalization:
+                    case PropertySourceType.Localization:
                         // Localizations must be set for this source type, because the getter
                         // dereferences it without a check.
                         List<LocalizationViewModel> existingLocalizations =
@@ -912,7 +912,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                         }
 
                         return null;
-                    case PropertySourceType.FormsFormat:
+                    case PropertySourceType.CalculatedColumn:
                         throw new NotSupportedException();
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -925,7 +925,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     case PropertySourceType.ViewModelProperty:
                         ViewModelValue = value;
                         break;
-                    case PropertySourceType.QueryProperty:
+                    case PropertySourceType.Property:
                         if (IsDesignerContext)
                         {
                             return;
@@ -991,11 +991,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                             }
                         }
                         break;
-                    case PropertySourceType.FormsConditional:
+                    case PropertySourceType.Condition:
                         return;
-                    case PropertySourceType.FormsLocalization:
+                    case PropertySourceType.Localization:
                         return;
-                    case PropertySourceType.FormsFormat:
+                    case PropertySourceType.CalculatedColumn:
                         throw new NotSupportedException();
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -1070,7 +1070,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 
                     switch (condition.Operator)
                     {
-                        case ConditionOperatorKind.Equals:
+                        case ConditionOperatorKind.Equality:
                             // Equals compares by runtime type. For example, an int 5 parsed for a
                             // Long property is not equal to a boxed long 5, so the condition would
                             // not match.
@@ -1082,7 +1082,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                                 return true;
                             }
                             break;
-                        case ConditionOperatorKind.NotEqual:
+                        case ConditionOperatorKind.Inequality:
                             if (!propertyConditionValue.Equals(foundPropertyValue))
                             {
                                 conditionalValue = condition.ValueToSet is string
@@ -1110,7 +1110,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             switch (propertyTypeKind)
             {
                 case PropertyTypeKind.Integer:
-                case PropertyTypeKind.Long:
+                case PropertyTypeKind.Number:
                     // Long is parsed as int here, so values above Int32.MaxValue (2147483647)
                     // throw, and the condition is then skipped by the caller's catch.
                     return int.Parse(valueAsString);
@@ -1125,9 +1125,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 case PropertyTypeKind.Boolean:
                     return bool.Parse(valueAsString);
 
-                case PropertyTypeKind.String:
+                case PropertyTypeKind.Text:
                 case PropertyTypeKind.Enum:
-                case PropertyTypeKind.RtfString:
+                case PropertyTypeKind.Rtf:
                     return valueAsString;
 
                 case PropertyTypeKind.ContentPackage:
@@ -1135,10 +1135,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 case PropertyTypeKind.ReportPackage:
                 case PropertyTypeKind.WorkspacePackage:
                 case PropertyTypeKind.Binary:
-                case PropertyTypeKind.Image:
+                case PropertyTypeKind.Picture:
                 case PropertyTypeKind.Object:
                 case PropertyTypeKind.Document:
-                case PropertyTypeKind.Other:
+                case PropertyTypeKind.Unknown:
                     return null;
 
                 default:
@@ -1363,7 +1363,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             get
             {
-                if (Type == PropertySourceType.QueryProperty && !IsDesignerContext)
+                if (Type == PropertySourceType.Property && !IsDesignerContext)
                 {
                     QueryPropertyViewModel prop = Property;
                     if (prop != null)
@@ -1378,11 +1378,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     }
                 }
 
-                return QueryFilterConditionType.None;
+                return QueryFilterConditionType.Undefined;
             }
             set
             {
-                if (this.Type == PropertySourceType.QueryProperty && !IsDesignerContext)
+                if (this.Type == PropertySourceType.Property && !IsDesignerContext)
                 {
                     QueryPropertyViewModel prop = Property;
                     if (prop != null)
@@ -1405,13 +1405,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             get
             {
-                if (Type == PropertySourceType.QueryProperty)
+                if (Type == PropertySourceType.Property)
                 {
                     if (IsDesignerContext)
                     {
                         // The designer offers only None, because no queried property exists there
                         // yet.
-                        return new List<QueryFilterConditionType> { QueryFilterConditionType.None };
+                        return new List<QueryFilterConditionType> { QueryFilterConditionType.Undefined };
                     }
 
                     QueryPropertyViewModel prop = Property;

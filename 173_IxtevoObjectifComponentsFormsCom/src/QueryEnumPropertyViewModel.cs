@@ -708,7 +708,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             {
                 // The list is recomputed on every read and is the same for every enumeration
                 // property.
-                return Objectif.Components.QueryComponent.QueryViewDatas.Utils.QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Enumeration);
+                return Objectif.Components.QueryComponent.QueryViewDatas.Utils.QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Enum);
             }
         }
         #endregion FilterProperty

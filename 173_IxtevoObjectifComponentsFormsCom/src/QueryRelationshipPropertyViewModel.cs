@@ -291,8 +291,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			// itself, so bindings on the whole collection refresh. Only Targets and Sources are
 			// observed this way; CreateCommands and AvailableTargetTypes raise nothing for those
 			// flags.
-			_targets.Observe(this, () => FirePropertyChanged(nameof(Targets)), nameof(IsCreated), nameof(IsRemoved));
-			_sources.Observe(this, () => FirePropertyChanged(nameof(Sources)), nameof(IsCreated), nameof(IsRemoved));
+			_targets.Observe(this, () => FirePropertyChanged(nameof(Targets)), nameof(QueryRelationshipTargetViewModel.IsCreated), nameof(QueryRelationshipTargetViewModel.IsRemoved));
+			_sources.Observe(this, () => FirePropertyChanged(nameof(Sources)), nameof(QueryRelationshipTargetViewModel.IsCreated), nameof(QueryRelationshipTargetViewModel.IsRemoved));
 		}
 	
 		/// <summary>Validates all the properties of the view model.</summary>

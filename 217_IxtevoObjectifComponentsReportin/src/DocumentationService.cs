@@ -29,7 +29,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelServices.PropertyInfos;
 using Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils;
-using EntityPropertyInfoUtil = Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils.EntityPropertyInfoUtil;
+using EntityPropertyInfoUtil = Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils.EntityPropertyInfoUtil;
+using Ixtevo.RiaFramework.RiaEntityAttributes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.ProductComponent.ProductServices;
@@ -291,7 +292,7 @@ public class DocumentationService : IModelService
 
     private object GetContextElement(RiaSession session, PowerPointBookmarkMapping bookmarkMapping)
     {
-        var contextElement = bookmarkMapping.ContextElement;
+        object contextElement = bookmarkMapping.ContextElement;
 
         if (contextElement is IDomainElement de)
         {
@@ -1055,8 +1056,8 @@ public class DocumentationService : IModelService
                ICollection<EntityPropertyInfo> properties, IEnumerable<EntityPropertyInfo> relations)
     {
         // Properties without any query access are left out of the dialog.
-        var publicProperties = properties.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
-        var publicRelations = relations.Where(p => p.QueryAccessRestriction != QueryAccessRestriction.None).ToList();
+        var publicProperties = properties.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
+        var publicRelations = relations.Where(p => p.QueryAccessRestriction != QueryAccessRestrictionKind.NoAccess).ToList();
         List<SelectContextElementPropertyDialogEntityPropertyViewData> resultSelectProperties = null;
 
         resultSelectProperties = new List<SelectContextElementPropertyDialogEntityPropertyViewData>();
@@ -1181,7 +1182,7 @@ public class DocumentationService : IModelService
             IsChecked = false,
             PropertyTypeKind = EntityPropertyInfoUtil.GetPropertyTypeKind(entityOrWrapperTypeFullName, property),
             LocalizationKey = GetLocalizationKey(property, property.NavigationPath),
-            PropertyKind = property.IsUserDefinedProperty ? QueryPropertyKind.USER_DEFINED_PROPERTY : QueryPropertyKind.PromotedProperty
+            PropertyKind = property.IsUserDefinedProperty ? QueryPropertyKind.USER_DEFINED_PROPERTY : QueryPropertyKind.BUILD_IN_PROPERTY
         };
     }
 
@@ -1282,7 +1283,7 @@ public class DocumentationService : IModelService
                 FileProduct excelFileCheckOut = EntityService.QueryEntity<FileProduct>(checkOutSession, excelFileId);
                 DatabaseUser databaseUser = checkOutSession.GetDatabaseUser();
                 CheckOutService.LockElement(checkOutSession, excelFileCheckOut);
-                excelFileCheckOut.SetCheckoutProperties(databaseUser, null, null, DateTime.UtcNow);
+                CheckOutService.SetCheckoutProperties(excelFileCheckOut, databaseUser, null, null, DateTime.UtcNow);
 
                 checkOutSession.Flush();
                 checkOutSession.Commit();
@@ -1346,7 +1347,7 @@ public class DocumentationService : IModelService
 
                 // checkin the checkout document
                 CheckOutService.UnlockElement(generationSession, excelFileSession);
-                excelFileSession.ResetCheckoutProperties();
+                CheckOutService.ResetCheckoutProperties(excelFileSession);
 
                 generationSession.Flush();
                 generationSession.Commit();

@@ -142,7 +142,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <summary>
         /// The date kinds a context element's delay is measured from.
         /// </summary>
-        ContextElement = Date | DateTime
+        ContextElement = Date | DateTime,
+        CollectionSetMethod = 1024
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ProcessStateMachineComponent/ProcessStateMachineViewDatas")]

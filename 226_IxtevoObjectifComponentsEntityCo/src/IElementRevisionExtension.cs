@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionExtensions
         /// <summary>
         /// Returns null when the element has no non-deleted revision.
         /// </summary>
-        public static DatabaseUserRevision GetCreatingUserOfFirstRevision(IElement contextElement, RiaSession session)
+        public static DatabaseUserRevision GetCreatingUserOfFirstRevision(this IElement contextElement, RiaSession session)
         {
             if (contextElement == null)
             {

@@ -121,8 +121,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 			// return if not an enum
 			if(propertyParameter == null || propertyParameter.SelectedValue == null || (propertyParameter.SelectedValue.ValueKind != ConfigurationParameterValueKind.Enum
-				&& propertyParameter.SelectedValue.ValueKind != ConfigurationParameterValueKind.EnumAlias
-				&& propertyParameter.SelectedValue.ValueKind != ConfigurationParameterValueKind.EnumMultiOrderSelection))
+				&& propertyParameter.SelectedValue.ValueKind != ConfigurationParameterValueKind.UserDefinedEnum
+				&& propertyParameter.SelectedValue.ValueKind != ConfigurationParameterValueKind.RawEnum))
 			{
 				return;
 			}

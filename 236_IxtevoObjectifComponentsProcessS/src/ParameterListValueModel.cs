@@ -262,9 +262,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             var property = contextEntity.SelectedValue.SubParameter.FirstOrDefault(list => list.Id == "Property");
             if (property?.SelectedValue == null ||
-                (property.SelectedValue.ValueKind != ConfigurationParameterValueKind.Enumeration &&
-                 property.SelectedValue.ValueKind != ConfigurationParameterValueKind.EnumerationList &&
-                 property.SelectedValue.ValueKind != ConfigurationParameterValueKind.NonPersistentEnumeration))
+                (property.SelectedValue.ValueKind != ConfigurationParameterValueKind.Enum &&
+                 property.SelectedValue.ValueKind != ConfigurationParameterValueKind.UserDefinedEnum &&
+                 property.SelectedValue.ValueKind != ConfigurationParameterValueKind.RawEnum))
             {
                 return;
             }

@@ -205,22 +205,22 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // is.
                 switch (propertyParameterSelectedValue.ValueKind)
                 {
-                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.String:
+                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Text:
                         valueParameter.Value = null;
                         break;
-                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Int:
+                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Number:
                         valueParameter.Value = 0.ToString();
                         break;
                     case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Double:
                         valueParameter.Value = 0.0.ToString();
                         break;
-                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Bool:
+                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Boolean:
                         valueParameter.Value = false.ToString();
                         break;
                     case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.Enum:
-                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.GetMethod:
-                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.CollectionGetMethod:
-                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.SetMethod:
+                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.UserDefinedEnum:
+                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.UserDefinedReference:
+                    case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.RawEnum:
                     case Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.ConfigurationParameterValueKind.CollectionSetMethod:
                         valueParameter.Value = null;
                         break;

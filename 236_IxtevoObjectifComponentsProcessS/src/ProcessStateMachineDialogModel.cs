@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <summary>
         /// Sub elements start in custom order until another criterion is set.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.CustomOrder;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Custom;
         private bool _createAutoRevisionForChanges;
 
         #endregion Fields
@@ -510,7 +510,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
         }
 
-        public ProcessEventViewModel CreateItemInEvents(bool localInitialization)
+        public ProcessEventViewModel CreateItemInEvents(bool localInitialization = true)
         {
             ProcessEventViewModel itemViewModel;
 

@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     at => 
                         at.SupportedInvokeTypes == null || 
                         !at.SupportedInvokeTypes.Any() || 
-                        at.SupportedInvokeTypes.Contains(Objectif.Components.EntityComponent.EntityEnums.InvokeType.Transition))); }
+                        at.SupportedInvokeTypes.Contains(Objectif.Components.EntityComponent.EntityEnums.InvokeType.TransitionAction))); }
         }
         #endregion
 

@@ -106,13 +106,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     xmlProp.Add(element.EntityId.ToXmlElement("EntityID"));
                     switch (userProperty.Type)
                     {
-                        case PropertyTypeType.Bool:
+                        case PropertyTypeType.PTT_BOOLEANPROPERTY:
                             xmlProp.Add(new XAttribute("ValueAsBool", userProperty.Value.ValueAsBool));
                             break;
-                        case PropertyTypeType.Enum:
+                        case PropertyTypeType.PTT_ENUMPROPERTY:
                             xmlProp.Add(userProperty.Value.ValueAsEnumValueId.ToXmlElement("EntityID"));
                             break;
-                        case PropertyTypeType.Reference:
+                        case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                             xmlProp.Add(userProperty.Value.ValueAsReferenceId.ToXmlElement("EntityID"));
                             break;
                         default:
@@ -144,13 +144,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 {
                     switch (type)
                     {
-                        case PropertyTypeType.Bool:
+                        case PropertyTypeType.PTT_BOOLEANPROPERTY:
                             typeModelEntry.Value.ValueAsBool = bool.Parse(prop.Attribute("ValueAsBool").Value);
                             break;
-                        case PropertyTypeType.Enum:
+                        case PropertyTypeType.PTT_ENUMPROPERTY:
                             typeModelEntry.Value.ValueAsEnumValueId=EntityId.FromXElement(prop.Elements("EntityID").LastOrDefault());
                             break;
-                        case PropertyTypeType.Reference:
+                        case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                             typeModelEntry.Value.ValueAsReferenceId = EntityId.FromXElement(prop.Elements("EntityID").LastOrDefault());
                             break;
                         default:
@@ -182,13 +182,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                             textConfig += " AND ";
                         switch (userProperty.Type)
                         {
-                            case PropertyTypeType.Bool:
+                            case PropertyTypeType.PTT_BOOLEANPROPERTY:
                                 textConfig += string.Format("{0} = '{1}'", userProperty.Name, userProperty.Value.ValueAsBool);
                                 break;
-                            case PropertyTypeType.Enum:
+                            case PropertyTypeType.PTT_ENUMPROPERTY:
                                 textConfig += string.Format("{0} = '{1}'", userProperty.Name, GetEnumName(userProperty.Value.ValueAsEnumValueId));
                                 break;
-                            case PropertyTypeType.Reference:
+                            case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                                 textConfig += string.Format("{0} = '{1}'", userProperty.Name, userProperty.Value.ValueAsReferenceName);
                                 break;
                             default:

@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                             contentViewModel,
                             contentViewModel,
                             new ViewModel[0],
-                            conversation: conversation).EntityId, conversation: conversation);
+                            conversationData: conversation).EntityId, conversationData: conversation);
 
                     // The returned EntityId comes from the bookmark-mapping result, not the
                     // content view model, so the caller receives that entity's current id and
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                             contentViewModel,
                             contentViewModel,
                             new ViewModel[0],
-                            conversation: conversation).EntityId, conversation: conversation);
+                            conversationData: conversation).EntityId, conversationData: conversation);
 
                     result.EntityId = mappingResult.EntityId.ToXmlElement().ToString();
                 }
@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
 
                 var dialog = new InsertDocumentDialogModel();
                 dialog.Init();
-                dialog = (InsertDocumentDialogModel)ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "QueryInsertDocumentDialog", dialog, dialog, new List<ViewModel>(), conversation: conversation);
+                dialog = (InsertDocumentDialogModel)ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "QueryInsertDocumentDialog", dialog, dialog, new List<ViewModel>(), conversationData: conversation);
 
                 dialog.SetOwnerEntityId(!string.IsNullOrEmpty(documentInfo.ParentId) ? EntityId.FromXmlString(documentInfo.ParentId) : null);
 
@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     }
 
                     dialog.DataFormat = Path.GetExtension(documentPath);
-                    dialog = ViewModelService.InsertViewModelAndQueryResult<InsertDocumentDialogModel>(null, dialog, "AdditionalChildren", conversation: conversation);
+                    dialog = ViewModelService.InsertViewModelAndQueryResult<InsertDocumentDialogModel>(null, dialog, "AdditionalChildren", conversationData: conversation);
                     // When there is no suffixed copy on disk, it is created from the original so
                     // the upload never reads the file the add-in has open.
                     if (!File.Exists(backUpPath))
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     dialog.ExistingQueryInstances = documentInfo.ExistingQueryInstances;
                     dialog.ExistingDashBoardItems = documentInfo.ExistingDashBoardItems;
 
-                    contentViewModel = ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "UpdateDocumentReferenceBookmarks", dialog, dialog, new ViewModel[0], conversation: conversation);
+                    contentViewModel = ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "UpdateDocumentReferenceBookmarks", dialog, dialog, new ViewModel[0], conversationData: conversation);
                 }
 
                 // The commit happens even when the dialog was cancelled, in which case
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
 
                 var dialog = new InsertDocumentTemplateDialogModel();
                 dialog.Init();
-                dialog = (InsertDocumentTemplateDialogModel)ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "QueryInsertDocumentTemplateDialog", dialog, dialog, new List<ViewModel>(), conversation: conversation);
+                dialog = (InsertDocumentTemplateDialogModel)ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "QueryInsertDocumentTemplateDialog", dialog, dialog, new List<ViewModel>(), conversationData: conversation);
 
                 dialog.SetOwnerEntityId(!string.IsNullOrEmpty(documentInfo.ParentId) ? EntityId.FromXmlString(documentInfo.ParentId) : null);
 
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     }
 
                     dialog.DataFormat = Path.GetExtension(documentPath);
-                    dialog = ViewModelService.InsertViewModelAndQueryResult<InsertDocumentTemplateDialogModel>(null, dialog, "AdditionalChildren", conversation: conversation);
+                    dialog = ViewModelService.InsertViewModelAndQueryResult<InsertDocumentTemplateDialogModel>(null, dialog, "AdditionalChildren", conversationData: conversation);
                     // If no suffixed copy exists, the original file is copied first. The checksum
                     // and upload then always read from the backup path, never from the file the
                     // add-in may still hold open.
@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     dialog.ExistingQueryInstances = documentInfo.ExistingQueryInstances;
                     dialog.ExistingDashBoardItems = documentInfo.ExistingDashBoardItems;
 
-                    contentViewModel = ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "UpdateDocumentTemplateReferenceBookmarks", dialog, dialog, new ViewModel[0], conversation: conversation);
+                    contentViewModel = ViewModelService.ExecuteOperation(OfficeCoreDocumentationServiceId, "UpdateDocumentTemplateReferenceBookmarks", dialog, dialog, new ViewModel[0], conversationData: conversation);
                 }
 
                 ViewModelService.CommitConversation(conversation);

@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
             // becomes the default sort, descending, written back to the view model so the sort
             // state there matches the grid.
             if (firstTimeCreation && !columnHasSortIndex) {
-                columnToSort = columns.FirstOrDefault(c => c.PropertyTypeKind == PropertyTypeKind.EnumWithIcon);
+                columnToSort = columns.FirstOrDefault(c => c.PropertyTypeKind == PropertyTypeKind.EditableTextEnum);
                 if (columnToSort != null) {
                     columnToSort.SortIndex = 0;
                     columnToSort.SortOrder = SortOrderKind.DESCENDING;
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                     }
                 }
                 else if ((columnViewModel.PropertyTypeKind == PropertyTypeKind.Integer) ||
-                         (columnViewModel.PropertyTypeKind == PropertyTypeKind.Long) ||
+                         (columnViewModel.PropertyTypeKind == PropertyTypeKind.Number) ||
                          (columnViewModel.PropertyTypeKind == PropertyTypeKind.Float)) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.FilterOperatorDropDownItems = ComparisonOperatorFlags.Equals | ComparisonOperatorFlags.NotEquals
@@ -537,7 +537,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                         unboundField.Settings.Width = new FieldLength((double)columnViewModel.ColumnWidth);
                     }
                 }
-                else if(columnViewModel.PropertyTypeKind == PropertyTypeKind.Percentage) {
+                else if(columnViewModel.PropertyTypeKind == PropertyTypeKind.PercentageAsNumber) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.FilterOperatorDropDownItems = ComparisonOperatorFlags.Equals | ComparisonOperatorFlags.NotEquals
                                                                       | ComparisonOperatorFlags.LessThan | ComparisonOperatorFlags.LessThanOrEqualsTo
@@ -601,7 +601,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                         unboundField.Settings.Width = new FieldLength((double)columnViewModel.ColumnWidth);
                     }
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.EnumWithIcon) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.EditableTextEnum) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
 
                     var valueBinding = new Binding {
@@ -626,7 +626,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                         unboundField.Settings.Width = new FieldLength((double)columnViewModel.ColumnWidth);
                     }
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.EnumWithIntBackingValue) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.EditableNumberEnum) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
 
                     var valueBinding = new Binding {
@@ -698,7 +698,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                     // Auto width, with 50 used when no stored width exists.
                     unboundField.Settings.Width = new FieldLength(columnViewModel.ColumnWidth ?? 50, FieldLengthUnitType.Auto);
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Image) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Picture) {
                     unboundField.DataType = typeof(BitmapImage);
                     unboundField.Converter = new ByteArrayToImageConverter();
                     unboundField.Settings.CellValuePresenterStyleSelector = new ImageFieldStyleSelector();
@@ -711,14 +711,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                          columnViewModel.LargeTextFormat == LargeTextFormat.RTF) {
                     ConfigureRichTextEditorUnboundField(unboundField, columnViewModel, allowRecordFiltering, showRtfAsPlainText);
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.State) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.StateWithPosition) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.SortComparer = new StateSortComparer();
                     unboundField.Settings.FilterComparer = new StateSortComparer();
                     unboundField.Settings.Width = new FieldLength(columnViewModel.ColumnWidth ?? 160);
                     unboundField.Settings.CellValuePresenterStyleSelector = new StateCellStyleSelector(){ReadOnly = columnViewModel.ReadOnly};
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.StateWithIcon) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.StateWithPositionAndIcon) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.SortComparer = new StateSortComparer();
                     unboundField.Settings.FilterComparer = new StateSortComparer();
@@ -726,11 +726,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                     unboundField.Settings.CellValuePresenterStyleSelector = new StateWithIconCellStyleSelector(){ReadOnly = columnViewModel.ReadOnly};
                 }
                 else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Text ||
-                         columnViewModel.PropertyTypeKind == PropertyTypeKind.XHTML) {
+                         columnViewModel.PropertyTypeKind == PropertyTypeKind.XHtml) {
                     ConfigureTextOrXHtmlEditorUnboundField(unboundField, columnViewModel, allowRecordFiltering);
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Hyperlink ||
-                         columnViewModel.PropertyTypeKind == PropertyTypeKind.Uri) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Link ||
+                         columnViewModel.PropertyTypeKind == PropertyTypeKind.ProductlineWeblink) {
                     unboundField.Settings.EditorType = typeof(XamTextEditor);
                     unboundField.Settings.EditAsType = typeof(string);
                     unboundField.Settings.EditorStyleSelector = new HyperlinkCellStyleSelector();
@@ -739,20 +739,20 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                     unboundField.Settings.SortComparer = new NaturalSortComparer();
                     unboundField.Settings.Width = new FieldLength(columnViewModel.ColumnWidth ?? 200);
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.EmailAddress) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.EMail) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.SortComparer = new NaturalSortComparer();
                     unboundField.Settings.Width = new FieldLength(columnViewModel.ColumnWidth ?? 200);
                     unboundField.Settings.CellValuePresenterStyleSelector = new EMailCellStyleSelector();
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.PhoneNumber) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.StringWithIcon) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.SortComparer = new NaturalSortComparer();
                     unboundField.Settings.Width = new FieldLength(columnViewModel.ColumnWidth ?? 200);
                     unboundField.Settings.CellClickAction = CellClickAction.SelectRecord;
                     unboundField.Settings.EditorStyleSelector = new StringWithIconCellStyleSelector();
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.AssignedInitials) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.AssignedResourceInitials) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.FilterOperandUIType = FilterOperandUIType.TextBox;
                     unboundField.Settings.FilterComparer = new AssignedResourceInitialsComparer();
@@ -765,7 +765,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                     unboundField.Settings.Width = new FieldLength(columnViewModel.ColumnWidth ?? 200);
                     unboundField.Settings.CellValuePresenterStyleSelector = new AssignedResourceInitialsCellStyleSelector();
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.AssignedResources) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.AssignedResource) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.FilterOperandUIType = FilterOperandUIType.TextBox;
                     unboundField.Settings.FilterOperatorDropDownItems = ComparisonOperatorFlags.Equals | ComparisonOperatorFlags.NotEquals

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml
                 if (sender is DynamicHierarchicalQueryGridView dynamicgridView &&
                     dynamicgridView.DataContext is DynamicHierarchicalQueryGridViewModel dynamicQueryViewModel)
                 {
-                    ViewModelService.RefreshViewModelsWithAllLoadedChildren(new[] { dynamicQueryViewModel }, updateRows: true);
+                    ViewModelService.RefreshViewModelsWithAllLoadedChildren(new[] { dynamicQueryViewModel }, executeAsync: true);
                 }
             }
             catch (Exception ex)

@@ -765,9 +765,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         /// </summary>
         public long GetCustomWidth()
         {
-            if (_dialogSettings != null && _dialogSettings.Width.HasValue)
+            if (_dialogSettings != null && _dialogSettings.Width != 0)
             {
-                return _dialogSettings.Width.Value;
+                return _dialogSettings.Width;
             }
             else
             {
@@ -781,9 +781,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         /// </summary>
         public long GetCustomHeight()
         {
-            if (_dialogSettings != null && _dialogSettings.Height.HasValue)
+            if (_dialogSettings != null && _dialogSettings.Height != 0)
             {
-                return _dialogSettings.Height.Value;
+                return _dialogSettings.Height;
             }
             else
             {

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
     /// <summary>
     /// New nodes sort ascending until the tree sets another order.
     /// </summary>
-    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Ascending;
+    private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
     private ObservableCompositeList _subElements;
     private readonly ViewModelCollection<DocumentTemplateCompositionViewModel> _childTemplateCompositions = new ViewModelCollection<DocumentTemplateCompositionViewModel>();
     private string _contextStereoTypeName;

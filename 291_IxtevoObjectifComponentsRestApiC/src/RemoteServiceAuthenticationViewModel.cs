@@ -10,7 +10,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Interfaces;using Ixtevo.Objectif.Core.Services;using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
+using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Interfaces;using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 {

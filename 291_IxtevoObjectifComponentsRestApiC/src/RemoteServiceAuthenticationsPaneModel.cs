@@ -15,7 +15,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
-using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Interfaces;using Ixtevo.Objectif.Core.Services;using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
+using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Interfaces;using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 {
@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 		/// </summary>
 		public ViewModel InitializeViewModel(XElement additionalSerializationInfo)
 		{
-			var result = this.QueryViewModel<RemoteServiceAuthenticationsPaneModel>(this.EntityId);
+			var result = ViewModelService.QueryViewModel<RemoteServiceAuthenticationsPaneModel>(this.EntityId);
 
 			if (!result.HasWriteAccessKind || result.IsRevisionViewModel)
 			{

@@ -194,9 +194,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 
             // 411745 REST: Setting the Mapping direction will revert to the default direction when you re-open the mapping dialog
             if (!IsSyncOnlyInOneDirection)
-                SynchronizationDirection = RestApiSynchronizationDirection.Bidirectional;
+                SynchronizationDirection = RestApiSynchronizationDirection.Both;
             else
-               SynchronizationDirection = RestApiSynchronizationDirection.SourceToObjectif;
+               SynchronizationDirection = RestApiSynchronizationDirection.OnlyToRestApi;
 
         }
 
@@ -273,18 +273,18 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
                         ValidateSiblingPropertyMappings();
                     }
 
-                    // A read-only source is forced to ObjectifToSource; when the target is also
-                    // read-only, the next check overrides this with SourceToObjectif.
+                    // A read-only source is forced to OnlyToObjectif; when the target is also
+                    // read-only, the next check overrides this with OnlyToRestApi.
                     if (SourceIsReadOnly)
                     {
                         // 411750 REST: Mapping will show wrong  direction when remapping a ReadOnly source  to a ReadWrite target
-                        SynchronizationDirection = RestApiSynchronizationDirection.ObjectifToSource;
+                        SynchronizationDirection = RestApiSynchronizationDirection.OnlyToObjectif;
                     }
 
                     if (MappedPropertyType != null && MappedPropertyType.IsReadOnly)
                     {
                         // 411751 REST: Mapping to ReadOnly target using Bidirectional will let a broken mapping on close
-                        SynchronizationDirection = RestApiSynchronizationDirection.SourceToObjectif;
+                        SynchronizationDirection = RestApiSynchronizationDirection.OnlyToRestApi;
                     }
 
                     // Runs after the value lists are rebuilt, since the matching searches each

@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
         private bool ContainsInvalidXHTMLMapping()
         {
             Func<RestApiArtifactPropertyMappingConfiguration, bool> isInvalidXHTMLMapping =
-                pm => pm.PropertyTypeKind == PropertyTypeKind.XHTML && pm.SynchronizationDirection == 0;
+                pm => pm.PropertyTypeKind == PropertyTypeKind.XHtml && pm.SynchronizationDirection == 0;
 
             return RestApiConfiguration
                 .ArtifactMappings
@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
             // This is set here as well as in the AuthorizationKind setter, because that setter
             // only updates it when the value changes. An incoming kind equal to the field's
             // current value would otherwise leave the flag stale.
-            IsUserNameRequired = _authorizationKind == RestApiAuthorizationKind.BasicAuth;
+            IsUserNameRequired = _authorizationKind == RestApiAuthorizationKind.Basic;
 
             // The final pass is needed because Login's error depends on IsUserNameRequired, and
             // setting that flag does not validate.
@@ -974,7 +974,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
                     var _ = _authorizationKind;
                     _authorizationKind = value;
 
-                    IsUserNameRequired = _authorizationKind == RestApiAuthorizationKind.BasicAuth;
+                    IsUserNameRequired = _authorizationKind == RestApiAuthorizationKind.Basic;
 
                     Validate();
                     FirePropertyChanged(nameof(AuthorizationKind));

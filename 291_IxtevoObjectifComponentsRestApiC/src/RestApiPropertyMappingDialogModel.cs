@@ -344,15 +344,15 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
                                 {
                                     propertyMapping.MappedPropertyType = mappedPropertyType;
                                     propertyMapping.SynchronizationDirection = artifactPropertyMappingConfiguration.SynchronizationDirection;
-                                    // A saved "not synchronized" is not kept for a property that
+                                    // A saved two-way direction is not kept for a property that
                                     // can sync only one way. It is turned into
                                     // Objectif-to-external sync, and a warning is raised so the
                                     // user sees the change.
-                                    if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.NotSynchronized &&
+                                    if (propertyMapping.SynchronizationDirection == RestApiSynchronizationDirection.Both &&
                                         propertyMapping.IsSyncOnlyInOneDirection)
                                     {
                                         propertyMapping.ShowSyncOnlyInOneDirectionWarning = true;
-                                        propertyMapping.SynchronizationDirection = RestApiSynchronizationDirection.ObjectifToExternalTool;
+                                        propertyMapping.SynchronizationDirection = RestApiSynchronizationDirection.OnlyToRestApi;
                                     }
 
                                     foreach (var artifactPropertyValueMappingConfiguration in artifactPropertyMappingConfiguration.PropertyValueMappings)

@@ -1,3 +1,4 @@
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewData;
 using System.Runtime.Serialization;
 
@@ -17,5 +18,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewDatas
 
         [DataMember]
         public string Name { get; set; }
+
+        [DataMember]
+        public EntityId TargetDirectoryProductId { get; set; }
+
+        [DataMember]
+        public FileExtensionKind ExportFormatExtension { get; set; }
     }
 }

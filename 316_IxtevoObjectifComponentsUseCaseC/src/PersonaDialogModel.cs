@@ -1282,7 +1282,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 		/// <summary>
 		/// Creates a new item in the OwningRelationships list.
 		/// </summary>
-		public OwningPersonaScenarioViewModel CreateItemInOwningRelationships(bool localInitialization)
+		public OwningPersonaScenarioViewModel CreateItemInOwningRelationships(bool localInitialization = true)
 		{
 			OwningPersonaScenarioViewModel item;
 			if (localInitialization)

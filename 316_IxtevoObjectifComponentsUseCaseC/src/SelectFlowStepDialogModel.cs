@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
         private string _name;
         private UseCaseFlowStepViewModel _selectedStep;
         private readonly ViewModelCollection<UseCaseFlowStepViewModel> _flowSteps = new ViewModelCollection<UseCaseFlowStepViewModel>();
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Ascending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         #endregion
     }
 }

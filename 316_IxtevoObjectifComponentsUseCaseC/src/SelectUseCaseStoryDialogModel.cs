@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
         #region Sub Elements
 
         readonly ObservableCompositeList _subElements = new ObservableCompositeList();
-        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeThenName;
+        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
         /// <summary>
         /// Adds the read-only wrapper, not the backing collection, so later additions to the

@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 				}
 			}
 		}
-		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ByDevianceStateThenByState;
+		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.TypeAndPositionAndStereotype;
 		#endregion SubElementsSortCriteria
 
 		protected override void Validate()

@@ -3,10 +3,10 @@ using System.Linq;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
-using PackageViewModels;
-using CoreViewDatas;
-using CoreViewModels;
-using DiagramViewModels;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels

@@ -1680,7 +1680,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             {
                 if (!GridPagingIsEnabled.HasValue)
                 {
-                    return GridPagingKind.ConfiguredOnClient;
+                    return GridPagingKind.Default;
                 }
 
                 return GridPagingIsEnabled.Value ? GridPagingKind.Enabled : GridPagingKind.Disabled;
@@ -1689,7 +1689,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             {
                 switch (value)
                 {
-                    case GridPagingKind.ConfiguredOnClient:
+                    case GridPagingKind.Default:
                         GridPagingIsEnabled = null;
                         break;
 

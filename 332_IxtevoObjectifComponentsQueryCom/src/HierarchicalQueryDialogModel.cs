@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             SetNavigationInfoTargetQueries();
             // Loading marks view models dirty through their setters, so every node in the tree is
             // reset to clean here.
-            this.WithChildren(v => v.GetChildren<ViewModel>()).ForEach(v => { v.IsDirty = false; });
+            this.WithChildren<ViewModel>(v => v.GetChildren<ViewModel>()).ForEach(v => { v.IsDirty = false; });
             if(QueryConfiguration != null && !string.IsNullOrWhiteSpace(QueryConfiguration.EntityOrWrapperTypeFullName))
             {
                 QueryConfiguration.ExpandAll();

@@ -782,7 +782,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             set => this._gridPagingCurrentPageSize = value;
         }  // set im Kontext dieses ViewModels
 
-        public bool HasExportImportRights => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.ExportReportGrid);
+        public bool HasExportImportRights => ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.QueryExport);
         private void ValidateGridPagingCurrentPageIndex() => SetValidationError("GridPagingCurrentPageIndex", null);
 
         private void ValidateGridPagingCurrentPageSize() => SetValidationError("GridPagingCurrentPageSize", null);
@@ -793,9 +793,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             // also produces this grid's rows.
             if (ParentViewModel is DynamicHierarchicalQueryGridViewModel parentDHQGridViewModel)
             {
-                ViewModelService.RefreshViewModel(parentDHQGridViewModel, RefreshOptions.IncludingSelf, executeAsync);
+                ViewModelService.RefreshViewModel(parentDHQGridViewModel, LoadState.Full, executeAsync);
             }
-            ViewModelService.RefreshViewModel(this, RefreshOptions.IncludingSelf, executeAsync);
+            ViewModelService.RefreshViewModel(this, LoadState.Full, executeAsync);
         }
 
         public override bool GetRefreshQueryRequest(int depth, bool refreshLoadedCompleteSubTree, out Ixtevo.RiaFramework.RiaServiceInterface.QueryRequest queryRequest, out ViewModel viewModelToBeRefreshed)

@@ -360,7 +360,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             
             // This is set here and also inside InitDateTimeFormat. It raises a notification only
             // when the value changes, because the silent path writes the field directly.
-            IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Default;
+            IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Date;
             // Runs after PropertyLocalizationKey, DeclaringTypeFullName and
             // NavigationLocalizationKeys are copied, since the localized texts are built from
             // them.
@@ -527,23 +527,23 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
         /// setDefaultProperty is true, the format is reset to Default, but only for date and time
         /// columns.
         /// </summary>
-        internal void InitDateTimeFormat(bool silentInit, bool setDefaultProperty)
+        internal void InitDateTimeFormat(bool silentInit = false, bool setDefaultProperty = true)
         {
-            if (PropertyTypeKind == PropertyTypeKind.DateTimeOrDateTimeOffsetKind) 
+            if (PropertyTypeKind == PropertyTypeKind.DateTime) 
             {
                 if (setDefaultProperty)
                 {
-                    DateTimeFormat = DateTimeFormat.Default;
+                    DateTimeFormat = DateTimeFormat.Date;
                 }
                 if (silentInit)
                 {
                     _canSetDateTimeFormat = true;
-                    _isDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Default;
+                    _isDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Date;
                 }
                 else
                 {
                     CanSetDateTimeFormat = true;
-                    IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Default;
+                    IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Date;
                 }
             }
             else

@@ -944,7 +944,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             // The current filters are always written, even when there are none, so
             // InitializeViewModel finds a Filters element to read.
             XElement contextFilter = new XElement("Filters");
-            contextFilter.Add(Filter.SerializeFiltersToXml(Filter));
+            contextFilter.Add(RiaFramework.RiaFilter.Filter.SerializeFiltersToXml(Filter));
             element.Add(contextFilter);
 
             return element;
@@ -976,7 +976,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
                         // Filters can't be queried while loading from IdObjectId, because the query grid is already refreshed from ReportTypeCaller.
                         // We have to manually fill the filter and execute in SetParentViewModel. However do not refresh us.
 
-                        Filter.TryGetFiltersFromXml(element.Value, ref filters);
+                        RiaFramework.RiaFilter.Filter.TryGetFiltersFromXml(element.Value, out filters);
                     }
                 }
                 catch (Exception) { } // Default to empty query
@@ -1288,7 +1288,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
         public bool HasExportImportRights
         {
             // The rights check runs again on every read, with nothing cached.
-            get { return ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.ExportCsvFromQueryGrid); }
+            get { return ExportImportRightsService.HasNecessaryExportImportRights(ExportImportRights.QueryExport); }
         }
 
         private void ValidateGridPagingCurrentPageIndex()

@@ -1706,7 +1706,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             {
                 if (!GridPagingIsEnabled.HasValue)
                 {
-                    return GridPagingKind.Inherited;
+                    return GridPagingKind.Default;
                 }
 
                 return GridPagingIsEnabled.Value ? GridPagingKind.Enabled : GridPagingKind.Disabled;
@@ -1716,7 +1716,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
                 // A value outside the three known kinds falls through without changing anything.
                 switch (value)
                 {
-                    case GridPagingKind.Inherited:
+                    case GridPagingKind.Default:
                         GridPagingIsEnabled = null;
                         break;
                     case GridPagingKind.Enabled:

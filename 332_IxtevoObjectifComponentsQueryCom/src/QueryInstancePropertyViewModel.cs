@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 				NavigationLocalizationKeys = data.NavigationLocalizationKeys;
 				DateTimeFormat = data.DateTimeFormat;
 				// The flag is assigned after DateTimeFormat, so it reflects the loaded format.
-				IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Default;
+				IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Date;
 
 				// Loaded data passes false, so an existing DisplayName is never overwritten by the
 				// localized name.
@@ -590,22 +590,22 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 		        return;
 	        }
 
-	        if (contextProperty.PropertyTypeKind == PropertyTypeKind.TimePoint)
+	        if (contextProperty.PropertyTypeKind == PropertyTypeKind.DateTime)
 	        {
 		        if (setDefaultProperty)
 		        {
-			        DateTimeFormat = DateTimeFormat.Default;
+			        DateTimeFormat = DateTimeFormat.Date;
 		        }
 
 		        if (silentInit)
 		        {
 			        _canSetDateTimeFormat = true;
-			        _isDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Default;
+			        _isDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Date;
 		        }
 		        else
 		        {
 			        CanSetDateTimeFormat = true;
-			        IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Default;
+			        IsDateTimeFormatDefault = DateTimeFormat == DateTimeFormat.Date;
 		        }
 	        }
 	        else

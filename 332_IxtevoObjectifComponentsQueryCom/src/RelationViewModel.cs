@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 			relationViewData.ContextStereoTypeId = ContextStereoTypeId;
 			relationViewData.LocalizationKey = LocalizationKey;
 
-			LazyViewDataCollection<RelationViewData> avdata = _availableRelations.GetViewDataCollection<RelationViewData>();
+			ViewDataCollection<RelationViewData> avdata = _availableRelations.GetViewDataCollection<RelationViewData>();
 			// When the lazy children are loaded, their items are copied into the view data.
 			// Otherwise only the item count is sent, so unloaded children are not materialized.
 			if (AreLazyChildrenLoaded)

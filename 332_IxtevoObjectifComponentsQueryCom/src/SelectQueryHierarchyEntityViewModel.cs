@@ -595,11 +595,18 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
         /// updateParent false, so the parent chain is re-evaluated once, from this node, and not
         /// once per child.
         /// </summary>
-        internal void SetIsChecked(bool? value, bool updateParent, bool updateChildren)
+        internal void SetIsChecked(bool? value, bool updateParent = true, bool propagateDown = true, bool raiseChangedEvents = true)
         {
-            IsChecked = value;
+            if (raiseChangedEvents)
+            {
+                IsChecked = value;
+            }
+            else
+            {
+                _isChecked = value;
+            }
 
-            if (updateChildren)
+            if (propagateDown)
             {
                 // unchecked -> uncheck all subelements
                 if (value == false)

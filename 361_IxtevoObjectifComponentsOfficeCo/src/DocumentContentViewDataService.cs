@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 
             // Don't use Package.AddItemToOwnedElements because this method causes to load the whole package containment.
             // In RELEASE-8.3.0 - when a new document was created this unexpected dehydration meant unintended load of the document's contents.
-            if (result.Package != null && result.Package.PackageSortKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PackageSortKind.Structure)
+            if (result.Package != null && result.Package.PackageSortKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.PackageSortKind.Position)
             {
                 // Assigning a position makes sure that the new document is correctly sorted in its package...
                 result.SetPosition(result.Package.GetMaxElementPosition() + 1);

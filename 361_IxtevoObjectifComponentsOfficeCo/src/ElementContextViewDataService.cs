@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             if (stereoType == null)
             {
                 // With no stereotype in the name, the whole type name is tried as a stereotype.
-                IStereoTypeExtension.TryGetStereoTypeFromObjectiFType(session, resultViewData.ElementTypeFullName, ref stereoType);
+                IStereoTypeExtension.TryGetStereoTypeFromObjectiFType(session, resultViewData.ElementTypeFullName, out stereoType);
             }
 
             if (stereoType != null)
@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
                 return;
             }
 
-            IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, fullTypeArray[1], session.GetContext(), ref stereoType);
+            IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, fullTypeArray[1], session.GetContext(), out stereoType);
         }
     }
 }

@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             // Format and checksum start empty and the kind is always Ordinary; the view data
             // format is not used on creation.
             createdTemplate.DataFormat = string.Empty;
-            createdTemplate.TemplateKind = DocumentTemplateKind.Ordinary;
+            createdTemplate.TemplateKind = DocumentTemplateKind.Template;
             createdTemplate.Checksum = string.Empty;
            
             // A stereotype chosen in the dialog wins; otherwise the project's "DocumentTemplate"

@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         /// <param name="similaritySearchString">The string to be used for the similarity check.</param>
         /// <param name="id">The database Id of the similarity search element. If id is null, retrieves the value from the element itself.</param>
         /// <returns>An IList&lt;QualityAssessmentSimilarityItemViewData&gt;</returns>
-        public static IList<QualityAssessmentSimilarityItemViewData> CheckSimilarity(RiaSession riaSession, IElement contextElement, string similaritySearchString, long? id)
+        public static IList<QualityAssessmentSimilarityItemViewData> CheckSimilarity(RiaSession riaSession, IElement contextElement, string similaritySearchString, long? id = null)
         {
             var context = contextElement.GetElementContext();
             if (context == null)

@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
         public ReadOnlyObservableCollection<ViewGroupReferenceItemViewModel> ChildViewGroupReferenceItems { get; private set; }
 
-        public ViewGroupReferenceItemViewModel CreateItemInChildViewGroupReferenceItems(bool localInitialization)
+        public ViewGroupReferenceItemViewModel CreateItemInChildViewGroupReferenceItems(bool localInitialization = true)
         {
             ViewGroupReferenceItemViewModel newItem;
             // With local initialization, the item is built here and tied to this group's EntityId.

@@ -44,5 +44,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         ObjectSave = SaveEntity,
         OnHandlingOnlyNHEvents = DeleteEntity | SaveEntity | UpdateEntityProperty,
         RelationExtension = SaveEntity | DeleteEntity,
+        Event = UpdateEntityProperty,
     }
 }

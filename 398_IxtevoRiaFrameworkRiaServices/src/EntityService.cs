@@ -239,6 +239,12 @@ namespace Ixtevo.RiaFramework.RiaServices
             return wrapperType != null;
         }
 
+        public static bool IsKnownWrapperType(string fullTypeName)
+        {
+            Type wrapperType;
+            return TryGetKnownEntityWrapperTypeByFullName(fullTypeName, out wrapperType);
+        }
+
         public static bool TryGetKnownEntityTypeByFullName(string fullTypeName, out Type entityType)
         {
             return Instance.TryGetKnownEntityTypeByFullName(fullTypeName, out entityType);

@@ -550,7 +550,7 @@ namespace Ixtevo.RiaFramework.RiaServices
             return ViewDataServiceFactory.QueryViewDataCollection<T>(this, sourceEntities);
         }
 
-        public ViewDataCollection<T> QueryViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth, IEnumerable<Filter> filter = null, GrandChildCounts grandChildCounts = null) where T : ViewData
+        public ViewDataCollection<T> QueryViewDataCollection<T>(System.Collections.IEnumerable sourceEntities, int depth = 1, IEnumerable<Filter> filter = null, GrandChildCounts grandChildCounts = null) where T : ViewData
         {
             return ViewDataServiceFactory.QueryViewDataCollection<T>(this, sourceEntities, depth, filter, grandChildCounts);
         }

@@ -443,6 +443,18 @@ namespace Aspose.Words
             get { return package.PackageProperties.Creator ?? string.Empty; }
             set { package.PackageProperties.Creator = value; }
         }
+
+        public string LastSavedBy
+        {
+            get { return package.PackageProperties.LastModifiedBy ?? string.Empty; }
+            set { package.PackageProperties.LastModifiedBy = value; }
+        }
+
+        public DateTime LastSavedTime
+        {
+            get { return package.PackageProperties.Modified ?? DateTime.MinValue; }
+            set { package.PackageProperties.Modified = value; }
+        }
     }
 
     /// <summary>A Word document, held in memory as a WordprocessingML package.</summary>
@@ -496,6 +508,12 @@ namespace Aspose.Words
         public BuiltInDocumentProperties BuiltInDocumentProperties
         {
             get { return new BuiltInDocumentProperties(package); }
+        }
+
+        /// <summary>The document variables (kept in the document's settings).</summary>
+        public VariableCollection Variables
+        {
+            get { return new VariableCollection(package); }
         }
 
         /// <summary>Writes the document as .docx to <paramref name="output"/>.</summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     [CommandRequiredAccessRight(AccessKind.Read)]
     [WorkspaceMenuCommand(
         "TopicsGroup",
-        position: 10)]
+        commandWeight: 10)]
     public class ProjectViewCommandsShowNavigationBarCommand
         : ProceedToNextViewCmd<ViewModel, NavigationBarViewModel>
     {
@@ -25,10 +25,10 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         {
             var viewModelToShow = Init(contextViewModel, contextView);
 
-            // The pane is opened with show set to false.
+            // The pane is opened as the only navigation pane of its view model.
             WpfViewService.PaneService.OpenNavigationPane(
                 viewModelToShow,
-                show: false);
+                allowMultiple: false);
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             }
             // The separator is added through the ViewGroupService AddViewGroupSeparator operation
             // with no extra arguments.
-            ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.ViewGroupService", "AddViewGroupSeparator", contextViewModel, null, null);
+            ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.ViewGroupService", "AddViewGroupSeparator", contextViewModel, inputViewModel: null, resultViewModels: null);
         }
     }
 

@@ -16,16 +16,16 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     [CommandRequiredAccessRight(AccessKind.Read)]
     [WorkspaceMenuCommand(
         "TopicsGroup",
-        position: 10)]
+        commandWeight: 10)]
     public class WorkspaceOrganizationCommandsShowOrganizationNavigationBarCommand
         : ProceedToNextViewCmd<ViewModel, OrganizationNavigationBarViewModel>
     {
         protected override void ShowView(OrganizationNavigationBarViewModel viewModelToShow)
         {
-            // The pane is opened with show set to false, as for projects.
+            // The pane is opened as the only navigation pane of its view model, as for projects.
             WpfViewService.PaneService.OpenNavigationPane(
                viewModelToShow,
-               show: false);
+               allowMultiple: false);
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             // A drop directly on the group is always accepted when there are items. Above and
             // below are refused for a group nested inside another group, so only top-level groups
             // can be reordered.
-            if (dragDropPosition != DragDropLocation.ViewModel) {
+            if (dragDropPosition != DragDropLocation.On) {
                 if (dragDropPosition == DragDropLocation.None) {
                     return false;
                 }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         {
             // Drops directly on an entry are left to other extensions, and only above and below
             // are handled here.
-            if (dragDropPosition == DragDropLocation.ViewModel) {
+            if (dragDropPosition == DragDropLocation.On) {
                 return false;
             }
             // Only copy-type drags are accepted, and every other drop type is refused.

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
                 }
             }
             else {
-                contextViewModel.ExecuteSaveAction<UnitDialogModel, UnitViewModel>(updateElementOfCompositeAssociation: false);
+                contextViewModel.ExecuteSaveAction<UnitDialogModel, UnitViewModel>(queryResultOnUpdate: false);
             }
 
             // Clearing IsDirty before closing keeps the view from asking to discard changes that

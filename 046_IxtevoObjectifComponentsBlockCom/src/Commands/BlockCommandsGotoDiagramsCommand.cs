@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             // Removes the dialog model from the ViewModelFactory when the dialog is closed.
             ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, (DialogResult result) =>
             {
-                global::Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, reinitializeSingletons: true);
+                global::Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, withChildren: true);
             });
         }
     }

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     public BlockDiagramWindowModel QueryDiagramModel(BlockDiagramHistoryEntryModel contextViewModel)
     {
       BlockDiagramWindowModel activatedDiagram = ViewModelService.QueryViewModel<BlockDiagramWindowModel>(
-          contextViewModel, ViewModelService.QueryModeKind.QueryIfNotQueried);
+          contextViewModel, QueryBehaviour.PreferCache);
 
       return activatedDiagram;
     }

@@ -117,11 +117,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			rootCondition.AddSubCondition(new PredicateCondition
 			{
 				PredicateType = "IsOfType",
-				Param = typeof(IPackage),
+				Param = typeof(IPackage).FullName,
 			});
 			var rootFilter = new Filter
 			{
-				ContextType = typeof(IElement),
+				ContextType = typeof(IElement).FullName,
 				CollectionName = "*",
 				Condition = rootCondition
 			};
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 				(rootFilter.Condition as CombinedCondition).AddSubCondition(new PredicateCondition
 				{
 					PredicateType = "IsOfType",
-					Param = typeof(Pattern),
+					Param = typeof(Pattern).FullName,
 					CombinationOperatorToPreviousCondition = Operator.OR
 				});
 				(rootFilter.Condition as CombinedCondition).AddSubCondition(new PredicateCondition

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// diagram it also places a new node, and closes the window when there is no free space.
     /// </summary>
     [CommandPosition(1300)]
-    [CommandRequiredAccessRight(AccessScope.InsertAccess)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class BlockDialogSaveAndNewCommand : ViewModelCommand<BlockDialogModel>, IAsyncViewModelCommand
     {
         #region Private Fields

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     public override BlockDialogModel QueryViewModelToProceed(BlockHistoryEntryModel contextViewModel)
     {
-      BlockDialogModel blockModel = ViewModelService.QueryViewModel<BlockDialogModel>(contextViewModel, ViewModelService.QueryModeKind.Query);
+      BlockDialogModel blockModel = ViewModelService.QueryViewModel<BlockDialogModel>(contextViewModel, QueryBehaviour.CreateNew);
       blockModel.IsReadOnly = true;
 
       return blockModel;

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             //Set IsDirty on old context AFTER all DataBindings have been done and executed
             ViewModelService.ViewService.AsyncDispatch(new System.Action(() => contextViewModel.IsDirty = false));
             // The old model leaves the factory only after the dirty flag reset has been queued.
-            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, b_ItemOrSet: true);
+            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, withChildren: true);
         }
 
         /// <summary>

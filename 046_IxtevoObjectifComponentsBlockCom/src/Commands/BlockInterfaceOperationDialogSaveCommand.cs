@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         public override void Execute(BlockInterfaceOperationDialogModel contextViewModel, object contextView)
         {
             // The dialog model is removed from the factory before it is inserted or updated.
-            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, b_ItemOrSet: true);
+            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, withChildren: true);
 
             var parent = contextViewModel.ParentViewModel;
             // A missing entity id means the dialog was opened to create an operation rather than

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// <returns>Dialog Model containing information about the context.</returns>
         public override ShowBlockElementsDialogModel QueryDialog(BlockNodeViewModel contextViewModel)
         {
-            var ret = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, null) as ShowBlockElementsDialogModel;
+            var ret = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, resultViewModels: null) as ShowBlockElementsDialogModel;
 
             SetOwnerViewModelPropertyOnDialog(contextViewModel, ret);
 

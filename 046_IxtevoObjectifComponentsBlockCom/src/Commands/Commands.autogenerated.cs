@@ -543,7 +543,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
       // Creation needs a non-null context, create access on the context entity, and workspace
       // permission to create an internal block diagram or a sub-stereotype of it. The null check
       // comes after the base check, so the base check sees the context first.
-      return base.CanExecute(contextViewModel) && contextViewModel != null && contextViewModel.EntityId.HasCreateAccessKind() && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram", null);
+      return base.CanExecute(contextViewModel) && contextViewModel != null && contextViewModel.EntityId.HasCreateAccessKind() && CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram", null);
     }
 
     public override bool IsRedirectionAvailable

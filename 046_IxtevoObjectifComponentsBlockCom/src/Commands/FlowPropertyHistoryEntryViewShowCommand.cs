@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // The dialog model is removed from the factory once the dialog closes, so each viewing
             // queries a fresh instance.
-            ViewModelService.ViewService.ShowDialog(viewModel: viewModelToShow, dialogCallback: result => ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow));
+            ViewModelService.ViewService.ShowDialog(viewModel: viewModelToShow, contextView: null, contextViewModel: null, result: result => ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow));
         }
     }
 
@@ -64,12 +64,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     public class FlowPropertyHistoryEntryViewExportCommand : ViewModelCommand<FlowPropertyHistoryEntryViewModel>
     {
         /// <summary>
-        /// Exporting needs write export/import rights, even though the command itself only needs
+        /// Exporting needs the SXMI export right, even though the command itself only needs
         /// read access.
         /// </summary>
         private const
           EntityComponent.EntityEnums.ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT =
-          EntityComponent.EntityEnums.ExportImportRights.Write;
+          EntityComponent.EntityEnums.ExportImportRights.SxmiExport;
         /// <inheritdoc />
         public override void Execute(FlowPropertyHistoryEntryViewModel contextViewModel, object contextView)
         {

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// </summary>
         private void SetDialogNodePositionAndParent(GeneralisationSetNodeDialogModel dialogModel, GeneralisationSetNodeDialogModel contextViewModel)
         {
-            var point = SubNodeSaveAndNewPositionCalculator.GetPosition(contextViewModel.ParentViewModel as GraphNodeViewModel, contextViewModel.X, contextViewModel.Y, contextViewModel.Height);
+            var point = SubNodeSaveAndNewPositionCalculator.GetPosition(contextViewModel.ParentViewModel as GraphNodeViewModel, (long)contextViewModel.X, (long)contextViewModel.Y, (long)contextViewModel.Height);
 
             dialogModel.X = point.X;
             dialogModel.Y = point.Y;

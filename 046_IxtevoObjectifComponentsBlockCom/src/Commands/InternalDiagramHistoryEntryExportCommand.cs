@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// <summary>
         /// Export right alone is demanded; the access attribute above only requires read.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.Export;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
         /// <summary>
         /// Base checks are not combined here, so availability depends solely on the export-import
         /// rights.

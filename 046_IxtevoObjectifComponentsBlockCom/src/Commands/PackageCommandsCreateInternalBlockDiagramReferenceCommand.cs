@@ -98,21 +98,21 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			var rootCondition = new CombinedCondition();
 			// The three type tests are joined by Or, so an element that matches any one of these
 			// types is shown.
-			rootCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = typeof(IPackage)});
+			rootCondition.AddSubCondition(new PredicateCondition {PredicateType = "IsOfType", Param = typeof(IPackage).FullName});
 			rootCondition.AddSubCondition(new PredicateCondition {
 				PredicateType = "IsOfType",
-				Param = typeof(Block),
+				Param = typeof(Block).FullName,
 				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 			rootCondition.AddSubCondition(new PredicateCondition {
 				PredicateType = "IsOfType",
-				Param = typeof(InternalBlockDiagram),
+				Param = typeof(InternalBlockDiagram).FullName,
 				CombinationOperatorToPreviousCondition = Operator.OR
 			});
 
 			var rootFilter = new Filter
 			{
-				ContextType = typeof(IElement),
+				ContextType = typeof(IElement).FullName,
 				CollectionName = "*",
 				Condition = rootCondition
 			};
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             // InternalBlockDiagram stereotype, so branches with nothing to pick stay hidden.
             var packageFilter = new Filter
             {
-                ContextType = typeof(IPackage),
+                ContextType = typeof(IPackage).FullName,
                 CollectionName = "Packages",
                 Condition = new PredicateCondition { PredicateType = "AnyElementInHierarchyHasStereotype", Param = "InternalBlockDiagram" }
             };

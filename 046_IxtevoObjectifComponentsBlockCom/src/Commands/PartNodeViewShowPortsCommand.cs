@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                 switch (entryViewModel.ElementId.EntityTypeId)
                 {
                     case "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPort":
-                        var baseViewModel1 = (ViewModel) contextViewModel;
+                        var baseViewModel1 = (GraphNodeViewModel) contextViewModel;
                         var newFlowPortNode = contextViewModel.CreateItemInFlowPortPartNodes(true);
 
                         newFlowPortNode.FlowPortPart = new FlowPortPartNodeFlowPortPartViewModel();
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         newViewModels.Add(new ViewModelInsertRequest(baseViewModel1, newFlowPortNode, typeof (FlowPortPartNodeViewModel), "FlowPortPartNodes"));
                         break;
                     case "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPort":
-                        var baseViewModel2 = (ViewModel) contextViewModel;
+                        var baseViewModel2 = (GraphNodeViewModel) contextViewModel;
                         var newStandardPortNode = contextViewModel.CreateItemInStandardPortPartNodes(true);
 
                         newStandardPortNode.StandardPortPart = new StandardPortPartNodeStandardPortPartViewModel();
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         newViewModels.Add(new ViewModelInsertRequest(baseViewModel2, newStandardPortNode, typeof (StandardPortPartNodeViewModel), "StandardPortPartNodes"));
                         break;
                     case "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port":
-                        var baseViewModel3 = (ViewModel) contextViewModel;
+                        var baseViewModel3 = (GraphNodeViewModel) contextViewModel;
                         var newPortNode = contextViewModel.CreateItemInPortPartNodes(true);
 
                         newPortNode.PortPart = new PortPartNodePortPartViewModel();

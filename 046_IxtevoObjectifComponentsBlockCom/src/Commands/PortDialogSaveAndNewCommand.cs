@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // The position depends on the saved node's X, Y and height, so the next node is placed
             // clear of it inside the same parent.
-            var pos = SubNodeSaveAndNewPositionCalculator.GetPosition(contextViewModel.ParentViewModel as GraphNodeViewModel, contextViewModel.X, contextViewModel.Y, contextViewModel.Height);
+            var pos = SubNodeSaveAndNewPositionCalculator.GetPosition(contextViewModel.ParentViewModel as GraphNodeViewModel, (long)contextViewModel.X, (long)contextViewModel.Y, (long)contextViewModel.Height);
             dialogModel.X = pos.X;
             dialogModel.Y = pos.Y;
             dialogModel.Width = contextViewModel.Width;

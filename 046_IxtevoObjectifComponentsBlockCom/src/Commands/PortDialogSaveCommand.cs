@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// inserted if it has no EntityId yet and is updated otherwise.
     /// </summary>
     [CommandPosition(2500)]
-    [CommandRequiredAccessRight(AccessScope.InsertAccess)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class PortDialogSaveCommand : ViewModelCommand<PortDialogModel>, IAsyncViewModelCommand
     {
 

@@ -5,6 +5,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
           OperationId,
           contextViewModel,
           contextViewModel,
-          null) as ShowBlockElementsDialogModel;
+          resultViewModels: null) as ShowBlockElementsDialogModel;
 
       SetOwnerViewModelPropertyOnDialog(contextViewModel, dialogModel);
 

@@ -52,10 +52,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			//Show the diagram selection viewmodel.
 			ViewModelService.ViewService.ShowDialog
 			(
-				viewModelToShow, contextView: null, contextViewModel: null, callback: result =>
+				viewModelToShow, contextView: null, contextViewModel: null, result: result =>
 				{
 					//Remove the viewmodel from the list of child viewmodel instances in the factory.
-					ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, b_ItemOrSet: true);
+					ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, withChildren: true);
 				}
 			);
 		}

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
                 return false;
             }
 
-            if (dragDropPosition != DragDropLocation.Into)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }

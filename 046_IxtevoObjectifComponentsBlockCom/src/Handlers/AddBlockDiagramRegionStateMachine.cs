@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// <summary>
     /// Handler for drawing a region on a block diagram; each new region starts with one lane.
     /// </summary>
-    [AddRegionHandlerDiagramContext(typeof(BlockDiagramWindowModel), "BlockDiagramRegions")]
+    [AddRegionHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "BlockDiagramRegions")]
     public class AddBlockDiagramRegionStateMachine : AddRegionStateMachine<BlockDiagramRegionViewModel>, IDiagramAddRegionStateMachine
     {
         #region interface members of IDiagramAddRegionStateMachine

@@ -1,3 +1,4 @@
+using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Forms;
 using Ixtevo.Objectif.Components.CoreComponent;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
@@ -14,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Registered for block diagram windows under the "ValueTypeNodes" key; places a value-type
     /// node through a preview, a dialog or form, then a save.
     /// </summary>
-    [AddNodeHandlerDiagramContext(typeof(BlockDiagramWindowModel), "ValueTypeNodes")]
+    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "ValueTypeNodes")]
     public class AddBlockValueTypeNodeStateMachine : AddNodeStateMachine<BlockValueTypeNodeViewModel>
     {
         /// <summary>
@@ -28,8 +29,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             tmpNode.ValueType.InitNew(Diagram.OwnerEntityId, tmpNode);
             // A stereotype from the active form takes precedence for the preview colour; without
             // one the colour comes from the value-type entity type.
-            tmpNode.ValueType.StereoTypeCustomColor = ActiveForm?.FormContextStereoTypeId != null ? CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(ActiveForm.FormContextStereoTypeId.Id)
-                                                                                                 : CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache(SemanticEntityType);
+            tmpNode.ValueType.StereoTypeCustomColor = ActiveForm?.FormContextStereoTypeId != null ? CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(ActiveForm.FormContextStereoTypeId.Id)
+                                                                                                 : CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache(SemanticEntityType);
             // Keeps the preview above existing nodes while it follows the mouse.
             Diagram.BringToFront(tmpNode);
             return tmpNode;
@@ -107,7 +108,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         public override bool HasRightToCreateSemanticElement()
         {
-            return CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType");
+            return CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType");
         }
 
         protected override string SemanticEntityType => "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType";
@@ -137,8 +138,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             var nodeTypeNameByForm = _formDiagramService.GetStereoTypeNameByFullTypeName(SemanticEntityType);
             // Name and stereotype changes in the form are mirrored onto the preview node's value
             // type.
-            formDialogModel.AddPropertyChangedAction<string>(nameof(IGraphNodeElementViewModel.Name), NameChangedAction, string.Empty);
-            formDialogModel.AddEnumPropertyChangedAction(nameof(IGraphNodeElementViewModel.StereoType), StereoTypeChangedAction, nodeTypeNameByForm);
+            formDialogModel.AddPropertyChangedAction<string>(nameof(FormStereoTypeModel.Name), NameChangedAction, string.Empty);
+            formDialogModel.AddEnumPropertyChangedAction(nameof(FormStereoTypeModel.StereoType), StereoTypeChangedAction, nodeTypeNameByForm);
             formDialogModel.CreateNewNodeFunction = CreateNewNode;
 
             // Here the overlap check runs after the form is wired up but before the change actions
@@ -207,7 +208,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             tmpNode.InitNew(Diagram.EntityId, Diagram);
             tmpNode.ValueType = new BlockValueTypeNodeBlockValueTypeViewModel();
             tmpNode.ValueType.InitNew(semanticElementOwnerId, tmpNode);
-            tmpNode.ValueType.StereoTypeCustomColor = CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(ActiveForm?.FormContextStereoTypeId?.Id);
+            tmpNode.ValueType.StereoTypeCustomColor = CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(ActiveForm?.FormContextStereoTypeId?.Id);
             return tmpNode;
         }
 
@@ -215,7 +216,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
         {
             // Forms open in a pane when possible; otherwise the modal dialog from the base is
             // used.
-            if (!CoreViewServices.WpfViewService.PaneService.TryOpenFormPane(base.Dialog))
+            if (!CoreComponent.CoreViewServices.WpfViewService.PaneService.TryOpenFormPane(base.Dialog))
             {
                 // fall back to legacy dialog
                 base.ShowDialog(eventParams);

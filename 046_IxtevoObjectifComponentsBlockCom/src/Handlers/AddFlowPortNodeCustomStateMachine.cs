@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Registered as a sub-node handler: flow ports are placed on block nodes, not on the diagram
     /// itself.
     /// </summary>
-    [AddSubNodeHandlerDiagramContext(typeof(BlockDiagramWindowModel), typeof(BlockNodeViewModel), "FlowPortNodes")]
+    [AddSubNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockNodeViewModel", "FlowPortNodes")]
     public class AddFlowPortNodeCustomStateMachine : AddSubNodeStateMachine<FlowPortNodeViewModel>
     {
         protected override FlowPortNodeViewModel CreateTmpSubNode()
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         public override bool HasRightToCreateSemanticElement()
         {
-            return CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPort");
+            return CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPort");
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Registered for block diagram windows under the "FlowSpecificationNodes" key; same flow as
     /// value types but with no form path.
     /// </summary>
-    [AddNodeHandlerDiagramContext(typeof(BlockDiagramWindowModel), "FlowSpecificationNodes")]
+    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "FlowSpecificationNodes")]
     public class AddFlowSpecificationNodeStateMachine : AddNodeStateMachine<FlowSpecificationNodeViewModel>
     {
         protected override FlowSpecificationNodeViewModel CreateTmpNode()
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             tmpNode.FlowSpecification.InitNew(Diagram.OwnerEntityId, tmpNode);
             // Colour always comes from the flow specification entity type, never from an active
             // form.
-            tmpNode.FlowSpecification.StereoTypeCustomColor = CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification");
+            tmpNode.FlowSpecification.StereoTypeCustomColor = CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification");
             Diagram.BringToFront(tmpNode);
             return tmpNode;
         }
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         public override bool HasRightToCreateSemanticElement()
         {
-            return CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification");
+            return CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification");
         }
 
         protected override string SemanticEntityType => "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification";

@@ -11,8 +11,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// <summary>
     /// Item flows are drawn between nodes on both block and internal block diagrams.
     /// </summary>
-    [AddEdgeHandlerDiagramContext(typeof(BlockDiagramWindowModel), "ItemFlowRelationshipLinks")]
-    [AddEdgeHandlerDiagramContext(typeof(InternalBlockDiagramWindowModel), "ItemFlowRelationshipLinks")]
+    [AddEdgeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "ItemFlowRelationshipLinks")]
+    [AddEdgeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.InternalBlockDiagramWindowModel", "ItemFlowRelationshipLinks")]
     public class AddItemFlowLinkStateMachine : AddEdgeStateMachine<ItemFlowLinkViewModel>
     {
         protected override EdgeJoinConstraintKind EdgeJoinConstraint

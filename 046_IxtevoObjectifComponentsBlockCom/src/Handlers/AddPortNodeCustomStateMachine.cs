@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Handler for adding a port sub-node to a block node on a block diagram; the temporary port
     /// node mirrors the dialog's name and stereotype until saved.
     /// </summary>
-    [AddSubNodeHandlerDiagramContext(typeof(BlockDiagramWindowModel), typeof(BlockNodeViewModel), "PortNodes")]
+    [AddSubNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel", "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockNodeViewModel", "PortNodes")]
     public class AddPortNodeCustomStateMachine : AddSubNodeStateMachine<PortNodeViewModel>
     {
         #region implemented abstract members of AddSubNodeStateMachine

@@ -13,8 +13,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Port parts may be added to both part nodes and reference nodes on internal block diagrams,
     /// hence one attribute per owner type.
     /// </summary>
-    [AddSubNodeHandlerDiagramContext(typeof(InternalBlockDiagramWindowModel), typeof(PartNodeViewModel), "PortPartNodes")]
-    [AddSubNodeHandlerDiagramContext(typeof(InternalBlockDiagramWindowModel), typeof(ReferenceNodeViewModel), "PortPartNodes")]
+    [AddSubNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.InternalBlockDiagramWindowModel", "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.PartNodeViewModel", "PortPartNodes")]
+    [AddSubNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.InternalBlockDiagramWindowModel", "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.ReferenceNodeViewModel", "PortPartNodes")]
     public class AddPortPartNodeCustomStateMachine : AddSubNodeStateMachine<PortPartNodeViewModel>
     {
         #region implemented abstract members of AddSubNodeStateMachine

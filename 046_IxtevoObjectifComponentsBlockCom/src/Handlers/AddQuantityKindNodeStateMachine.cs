@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Registers this handler for the block diagram window so that placed nodes land in the
     /// QuantityKindNodes collection.
     /// </summary>
-    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel",nameof(BlockDiagramViewModel.QuantityKindNodes))]
+    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel",nameof(BlockDiagramWindowModel.QuantityKindNodes))]
     public class AddQuantityKindNodeStateMachine : AddNodeStateMachine<QuantityKindNodeViewModel>
     {
         /// <summary>
@@ -34,9 +34,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             // A stereotype from the active form context takes precedence for the colour. Otherwise
             // the colour cached for the plain QuantityKind type is used.
             tmpNodeViewModel.QuantityKind.StereoTypeCustomColor = ActiveForm?.FormContextStereoTypeId != null
-                ? ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(
+                ? CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(
                     ActiveForm.FormContextStereoTypeId.Id)
-                : ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache(
+                : CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache(
                     SemanticEntityType);
 
             base.Diagram.BringToFront(tmpNodeViewModel);
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         public override bool HasRightToCreateSemanticElement()
         {
-            return ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType(typeof(QuantityKind).FullName);
+            return CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType(typeof(QuantityKind).FullName);
         }
         protected override string SemanticEntityType => typeof(QuantityKind).FullName;
 
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
             formDialogModel.GetFormNodeView(TmpNode, Diagram.EntityId, containingRegionOrLaneEntityId);
             var stereoTypeName = _formDiagramService.GetStereoTypeNameByFullTypeName(SemanticEntityType);
-            formDialogModel.AddPropertyChangedAction(nameof(FormStereoTypeModel.Name), NameChangedAction);
+            formDialogModel.AddPropertyChangedAction<string>(nameof(FormStereoTypeModel.Name), NameChangedAction, string.Empty);
             formDialogModel.AddEnumPropertyChangedAction(nameof(FormStereoTypeModel.StereoType),StereoTypeChangedAction, stereoTypeName);
             formDialogModel.CreateNewNodeFunction = CreateNewNode;
 
@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             }
 
             // A name that is not in the stereotype cache leaves StereoTypeId null.
-            tmpNode.QuantityKind.StereoTypeId = stereoTypeName.GetCachedStereoType()?.EntityId;
+            tmpNode.QuantityKind.StereoTypeId = StereoTypeCacheHelper.GetCachedStereoType(stereoTypeName)?.EntityId;
         }
 
         private GraphNodeViewModel CreateNewNode(EntityId semanticElementOwnerId)
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             tmpNodeViewModel.QuantityKind.InitNew(semanticElementOwnerId, tmpNodeViewModel);
             // No type-colour fallback here. Without a form context stereotype, the cache lookup
             // receives a null id.
-            tmpNodeViewModel.QuantityKind.StereoTypeCustomColor = ApplicationService.WorkspaceMenu
+            tmpNodeViewModel.QuantityKind.StereoTypeCustomColor = CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu
                 .GetStereotypeCustomColorByStereoTypeIdFromCache(ActiveForm?.FormContextStereoTypeId?.Id);
             return tmpNodeViewModel;
         }

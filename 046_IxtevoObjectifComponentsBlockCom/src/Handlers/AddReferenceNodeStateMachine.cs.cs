@@ -2,6 +2,7 @@ using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using System;
 using System.Collections.Generic;
 

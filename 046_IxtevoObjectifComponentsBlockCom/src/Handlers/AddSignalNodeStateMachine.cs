@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
+using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Forms;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;

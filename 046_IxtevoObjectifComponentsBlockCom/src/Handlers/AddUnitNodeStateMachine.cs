@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
     /// Registers this handler for the block diagram window so that placed nodes land in the
     /// UnitNodes collection.
     /// </summary>
-    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel",nameof(BlockDiagramViewModel.UnitNodes))]
+    [AddNodeHandlerDiagramContext("Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockDiagramWindowModel",nameof(BlockDiagramWindowModel.UnitNodes))]
     public class AddUnitNodeStateMachine : AddNodeStateMachine<UnitNodeViewModel>
     {
         /// <summary>
@@ -34,9 +34,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             // A stereotype from the active form context takes precedence for the colour. Otherwise
             // the colour cached for the plain Unit type is used.
             tmpNodeViewModel.Unit.StereoTypeCustomColor = ActiveForm?.FormContextStereoTypeId != null
-                ? ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(
+                ? CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByStereoTypeIdFromCache(
                     ActiveForm.FormContextStereoTypeId.Id)
-                : ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache(
+                : CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.GetStereotypeCustomColorByObjectifTypeFromCache(
                     SemanticEntityType);
 
             // Raises the preview above existing nodes so it stays visible while the user positions
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
         public override bool HasRightToCreateSemanticElement()
         {
-            return ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType(typeof(Unit).FullName);
+            return CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType(typeof(Unit).FullName);
         }
         protected override string SemanticEntityType => typeof(Unit).FullName;
 
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
 
             formDialogModel.GetFormNodeView(TmpNode, Diagram.EntityId, containingRegionOrLaneEntityId);
             var stereoTypeName = _formDiagramService.GetStereoTypeNameByFullTypeName(SemanticEntityType);
-            formDialogModel.AddPropertyChangedAction(nameof(FormStereoTypeModel.Name), NameChangedAction);
+            formDialogModel.AddPropertyChangedAction<string>(nameof(FormStereoTypeModel.Name), NameChangedAction, string.Empty);
             formDialogModel.AddEnumPropertyChangedAction(nameof(FormStereoTypeModel.StereoType),StereoTypeChangedAction, stereoTypeName);
             formDialogModel.CreateNewNodeFunction = CreateNewNode;
 
@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             }
 
             // An unknown stereotype name clears StereoTypeId instead of keeping the old value.
-            tmpNode.Unit.StereoTypeId = stereoTypeName.GetCachedStereoType()?.EntityId;
+            tmpNode.Unit.StereoTypeId = StereoTypeCacheHelper.GetCachedStereoType(stereoTypeName)?.EntityId;
         }
 
         private GraphNodeViewModel CreateNewNode(EntityId semanticElementOwnerId)
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             tmpNodeViewModel.Unit.InitNew(semanticElementOwnerId, tmpNodeViewModel);
             // Unlike CreateTmpNode, this has no fallback to the type colour. Without a form
             // context stereotype, the lookup receives a null id.
-            tmpNodeViewModel.Unit.StereoTypeCustomColor = ApplicationService.WorkspaceMenu
+            tmpNodeViewModel.Unit.StereoTypeCustomColor = CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu
                 .GetStereotypeCustomColorByStereoTypeIdFromCache(ActiveForm?.FormContextStereoTypeId?.Id);
             return tmpNodeViewModel;
         }

@@ -9,5 +9,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         WebClient,
         TabletClient,
         SingleUser,
+        RiaOpen = 4,
+        RiaWpf = 8,
     }
 }

@@ -72,6 +72,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         Rtf,
         Password,
         RuntimeInformation,
-        LargeText
+        LargeText,
+        ContentPackage,
+        ImagePackage,
+        ReportPackage,
+        WorkspacePackage,
+        Object,
+        Rank,
+        Index,
+        LargeObject,
+        Document,
+        ChildEntityObject
     }
 }

@@ -30,6 +30,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
 
         None,
 
-        Outgoing
+        Outgoing,
+        Association,
+        Composition
     }
 }

@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions
     /// <param name="failOnDateWithNotValidFormat">False: When the format was wrong Date was used as current date, otherewise false</param>
     /// <param name="date">The resulting <see cref="DateTime"/></param>
     /// <returns>True on success, false on error</returns>
-    public static bool TryGetDate(string formattedDateTime, bool failOnDateWithNotValidFormat, out DateTime? date)
+    public static bool TryGetDate(this string formattedDateTime, bool failOnDateWithNotValidFormat, out DateTime? date)
     {
       DateTimeObject dateObject;
       date = null;

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions
     /// </summary>
     /// <param name="name">The string to get the initials from.</param>
     /// <returns>The <see cref="string"/> with the initials</returns>
-    public static string GetInitials(string name)
+    public static string GetInitials(this string name)
     {
       if (string.IsNullOrEmpty(name))
       {
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions
     /// </summary>
     /// <param name="name">The string to get the initials from.</param>
     /// <returns>The <see cref="string"/> with the initials</returns>
-    public static string GetInitialsFirstWord(string name)
+    public static string GetInitialsFirstWord(this string name)
     {
       if (string.IsNullOrEmpty(name))
       {

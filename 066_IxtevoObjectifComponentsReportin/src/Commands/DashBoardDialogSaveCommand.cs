@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
         public override void Execute(DashBoardDialogModel contextViewModel, object contextView)
         {
             // only to be 100% save => because the same object could be placed below a property
-            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, useUniqueId: true);
+            ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, withChildren: true);
 
             // new or existing viewmodel => depending on the id must not be null or empty
             if (contextViewModel.EntityId == null)

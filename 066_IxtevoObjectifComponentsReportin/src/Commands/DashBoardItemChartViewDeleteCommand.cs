@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Events;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

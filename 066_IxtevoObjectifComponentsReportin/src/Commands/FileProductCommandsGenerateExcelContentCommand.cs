@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
             // The file is opened only when the result is a ResultViewModel with BooleanResult true
             // and the client is Smart; any other result leaves the file closed.
-            if (result != null && result.BooleanResult && RiaServiceConnection.ClientKind == ClientKind.Smart)
+            if (result != null && result.BooleanResult && RiaServiceConnection.ClientKind == ClientKind.Client)
             {
                try
                {

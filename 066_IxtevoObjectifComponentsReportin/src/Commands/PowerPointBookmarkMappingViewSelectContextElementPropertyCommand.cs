@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     public override bool CanExecute(PowerPointBookmarkMappingViewModel contextViewModel)
     {
       // Only simple-property bookmarks that already have a context element can pick a property.
-      return base.CanExecute(contextViewModel) && contextViewModel is not null && contextViewModel.ContextElementId != null && contextViewModel.BookmarkKindAsEnum == PowerPointBookmarkKind.SIMPLE_PROPERTY;
+      return base.CanExecute(contextViewModel) && contextViewModel is not null && contextViewModel.ContextElementId != null && contextViewModel.BookmarkKindAsEnum == PowerPointBookmarkKind.TextProperty;
     }
   }
 }

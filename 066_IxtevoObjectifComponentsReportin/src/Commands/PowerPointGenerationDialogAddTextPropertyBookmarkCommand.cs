@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             newBookmarkMapping.ContextElementName = dialogModel.SelectedElement.TryGetName();
             // The kind is stored as a long. This Text value decides which of the three typed lists
             // shows the mapping and which remove command applies to it.
-            newBookmarkMapping.BookmarkKind = (long)PowerPointBookmarkKind.Text;
+            newBookmarkMapping.BookmarkKind = (long)PowerPointBookmarkKind.TextProperty;
             return new[] { newBookmarkMapping };
         }
         public SelectElementOrActivityFromProjectsDialogModel QueryDialog(PowerPointGenerationDialogModel contextViewModel)
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // The null argument means there is no current element to preselect, because this is a
             // new mapping.
             return PowerPointBookmarkMappingCommandService.QuerySelectContextElementDialog(contextViewModel, 
-                                                                                           PowerPointBookmarkKind.Text, null);
+                                                                                           PowerPointBookmarkKind.TextProperty, null);
         }
     } // class PowerPointGenerationDialogAddTextPropertyBookmarkCommand
 } // namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Commands

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       
       switch(reportingUnit){
         // Integer values are still formatted with two decimals and no unit.
-        case DashBoardReportingUnit.Integer:
+        case DashBoardReportingUnit.Count:
           kpiText = string.Format("{0:N2}", value);
           break;
         case DashBoardReportingUnit.PersonDays:
@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
         case DashBoardReportingUnit.Days:
           kpiText = string.Format("{0:N2} {1}", value, LocalizationManager.Instance.LocalizeString("AgileEarnedValuePane_ShortUnit_Days", true, false, false));
           break;
-        case DashBoardReportingUnit.Procent:
+        case DashBoardReportingUnit.Percent:
           kpiText = string.Format("{0:N2} {1}", value, "%");
           break;
         case DashBoardReportingUnit.Currency:

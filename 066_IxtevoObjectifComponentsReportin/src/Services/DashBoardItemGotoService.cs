@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 
       string errorMessage = null;
       if(!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(elementId, false) &&
-         !WorkspaceService.TryOpenContextWorkspace(elementId.ContextKind, elementId.ContextId, ref newWorkspaceContextViewModel, ref errorMessage)){
+         !WorkspaceService.TryOpenContextWorkspace(elementId.ContextKind, elementId.ContextId, out newWorkspaceContextViewModel, out errorMessage)){
         if(!string.IsNullOrWhiteSpace(errorMessage)){
           ErrorProvider.Instance.AddError(new System.Exception(errorMessage));
         }

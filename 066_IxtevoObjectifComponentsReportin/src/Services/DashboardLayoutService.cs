@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       if (layout == null)
       {
         // fallack: return the first value
-        layout = GetKnownDashboardLayouts().FirstOrDefault(l => l.LayoutType == LayoutType.ThreeByTwo);
+        layout = GetKnownDashboardLayouts().FirstOrDefault(l => l.LayoutType == LayoutType.Default);
       }
 
       return layout;
@@ -58,11 +58,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       // entry leaves ShowChartLabelWhenBreakingWidthIsReached at false.
       return new[]
       {
-        new DashBoardLayout {MinHeigth = 260, PanelItemMinWidth = 290, PanelColumnsCount = 4, IsColumnLayoutActivated = false, IsFlexActivated = true, LayoutType = LayoutType.ThreeByTwo},
-        new DashBoardLayout {MinHeigth = 260, PanelItemMinWidth = 290, PanelColumnsCount = 2, IsColumnLayoutActivated = true, IsFlexActivated = true, LayoutType = LayoutType.TwoByFourOrFour},
-        new DashBoardLayout {MinHeigth = 260, PanelItemMinWidth = 290, PanelColumnsCount = 3, IsColumnLayoutActivated = true, IsFlexActivated = true, LayoutType = LayoutType.ThreeByThreeOrSix},
-        new DashBoardLayout {MinHeigth = 290, PanelItemMinWidth = 320, PanelColumnsCount = 4, IsColumnLayoutActivated = false, IsFlexActivated = true, LayoutType = LayoutType.OneByEight},
-        new DashBoardLayout {MinHeigth = 290, PanelItemMinWidth = 320, PanelColumnsCount = 2, IsColumnLayoutActivated = true, IsFlexActivated = true, LayoutType = LayoutType.TwoByTwo}
+        new DashBoardLayout {MinHeigth = 260, PanelItemMinWidth = 290, PanelColumnsCount = 4, IsColumnLayoutActivated = false, IsFlexActivated = true, LayoutType = LayoutType.Default},
+        new DashBoardLayout {MinHeigth = 260, PanelItemMinWidth = 290, PanelColumnsCount = 2, IsColumnLayoutActivated = true, IsFlexActivated = true, LayoutType = LayoutType.TwoColumns},
+        new DashBoardLayout {MinHeigth = 260, PanelItemMinWidth = 290, PanelColumnsCount = 3, IsColumnLayoutActivated = true, IsFlexActivated = true, LayoutType = LayoutType.ThreeColumns},
+        new DashBoardLayout {MinHeigth = 290, PanelItemMinWidth = 320, PanelColumnsCount = 4, IsColumnLayoutActivated = false, IsFlexActivated = true, LayoutType = LayoutType.DefaultBig},
+        new DashBoardLayout {MinHeigth = 290, PanelItemMinWidth = 320, PanelColumnsCount = 2, IsColumnLayoutActivated = true, IsFlexActivated = true, LayoutType = LayoutType.TwoColumnsBig}
       };
     }
   }

@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       {
         // For Value the key has no suffix; other detailed types append the enum name, as in
         // "DashBoard_KPI_{name}_{type}".
-        if (itemDetailedType == DashBoardItemDetailedType.Value)
+        if (itemDetailedType == DashBoardItemDetailedType.Undefined)
         {
           suggestedName = (string)(object)LocalizationManager.Instance.Localize("DashBoard_KPI_" + shortenedName);
         }

@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       if(contextOrDevianceEntityId == null){
         return false;
       }
-      if(!contextOrDevianceEntityId.TryGetElementName(ref excelFileName)){
+      if(!contextOrDevianceEntityId.TryGetElementName(out excelFileName)){
         return false;
       }
       if(ContextIsExcelFile(excelFileName)){

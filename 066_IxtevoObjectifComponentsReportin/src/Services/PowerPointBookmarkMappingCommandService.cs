@@ -34,13 +34,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       queryBrowserInfoModel.InitNew(null);
       
       var selectElementOrActivityFromProjectsDialogModel = (SelectElementOrActivityFromProjectsDialogModel)ViewModelService.ExecuteOperation(
-        serviceId : QuerySelectContextElementDialogModelServiceId,
+        modelServiceId : QuerySelectContextElementDialogModelServiceId,
         operationId : QuerySelectContextElementDialogOperationId,
-        contextViewModel : contextViewModel,
-        parameter : queryBrowserInfoModel,
-        filters : GetFilters(contextViewModel, bookmarkKind),
-        activityColumns : emptyActivityColumns,
-        hasHelpStereotype : false
+        context : contextViewModel,
+        inputViewModel : queryBrowserInfoModel,
+        filter : GetFilters(contextViewModel, bookmarkKind),
+        resultViewModels : emptyActivityColumns,
+        executeAsync : false
       );
 
       // Titles the dialog and limits which stereotypes it accepts for the bookmark kind, before
@@ -61,11 +61,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
     private static void SetupDialog(SelectElementOrActivityFromProjectsDialogModel dialogModel, PowerPointBookmarkKind bookmarkKind){
       dialogModel.DialogTitleLocalizationKey = "PowerPointGenerationDialog_SelectContextElementCaption";
       // A bookmark kind with no branch here leaves AcceptedStereotypeHierarchies unchanged.
-      if(bookmarkKind == PowerPointBookmarkKind.Chart){
+      if(bookmarkKind == PowerPointBookmarkKind.Table){
         dialogModel.AcceptedStereotypeHierarchies = new List<string>{
           "QueryInstance"
         };
-      }else if(bookmarkKind == PowerPointBookmarkKind.Viewtype){
+      }else if(bookmarkKind == PowerPointBookmarkKind.Image){
         dialogModel.AcceptedStereotypeHierarchies = new List<string>{
           "CustomizedViewType"
         };
@@ -110,12 +110,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
         // no combination operator, so it uses the CombinedCondition's default.
         var elementCondition = new CombinedCondition();
         elementCondition.AddSubCondition(parentProjectPredicate);
-        if(bookmarkKind == PowerPointBookmarkKind.Chart){
+        if(bookmarkKind == PowerPointBookmarkKind.Table){
           elementCondition.AddSubCondition(new PredicateCondition(){
             PredicateType = "AnyElementInHierarchyHasStereotypeIn", 
             Param = "QueryInstance"
           });
-        }else if(bookmarkKind == PowerPointBookmarkKind.Viewtype){
+        }else if(bookmarkKind == PowerPointBookmarkKind.Image){
           elementCondition.AddSubCondition(new PredicateCondition(){
             PredicateType = "AnyElementInHierarchyHasStereotypeIn", 
             Param = "CustomizedViewType"
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 
         // View type bookmarks also need a second filter on the view types themselves, limited to
         // the three plan view data types.
-        if(bookmarkKind == PowerPointBookmarkKind.Viewtype){
+        if(bookmarkKind == PowerPointBookmarkKind.Image){
           var viewTypeFilter = new Filter{
             CollectionName = "*",
             ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.CustomizedViewType"

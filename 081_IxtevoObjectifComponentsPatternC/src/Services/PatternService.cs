@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Services
         /// Opens a dialog to set the basic parameters of a pattern instance (p.e. instance name).
         /// </summary>
         /// <returns></returns>
-        public static PatternSettingDialogModel QuerySettingDialog(ViewModel executionContextViewModel, IList<ViewModel> resultViewModels, ViewModel patternViewModel, Action onSuccess)
+        public static PatternSettingDialogModel QuerySettingDialog(ViewModel executionContextViewModel, IList<ViewModel> resultViewModels, ViewModel patternViewModel, Action onSuccess = null)
         {
             // The order matters: the pattern comes first, then the execution context.
             var contextViewModels = new List<ViewModel> { patternViewModel, executionContextViewModel };

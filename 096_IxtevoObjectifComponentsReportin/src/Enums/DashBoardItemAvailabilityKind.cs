@@ -7,6 +7,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums
     {
         All = 0,
         Project = 1,
-        Organization = 2
+        Organization = 2,
+        SingleSelection = 3
     }
 }

@@ -7,6 +7,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums
     {
         TextProperty = 0,
         Table = 1,
-        Image = 2
+        Image = 2,
+        None = 3
     }
 }

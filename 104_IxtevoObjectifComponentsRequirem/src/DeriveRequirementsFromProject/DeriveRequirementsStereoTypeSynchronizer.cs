@@ -6,7 +6,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationEntityWrappers;
 using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas.ContextViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
@@ -143,7 +142,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
         /// </summary>
         public IStereoType CreateStereoType(IStereoType sourceStereoType, IStereoType superStereoType)
         {
-            var newStereoType = new StereoType
+            var newStereoType = new IStereoType
             {
                 Name = sourceStereoType.Name,
                 SuperStereotype = superStereoType,
@@ -288,7 +287,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
 
             // Only large text carries a format that must match the source; other types have
             // nothing extra to copy.
-            if (propertyType.Type == PropertyTypeType.RiaLargeText)
+            if (propertyType.Type == PropertyTypeType.PTT_LARGESTRINGPROPERTY)
             {
                 targetPropertyType.LargeTextFormat = propertyType.LargeTextFormat;
             }
@@ -310,24 +309,24 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.String:
-                case PropertyTypeType.Long:
-                case PropertyTypeType.Bool:
-                case PropertyTypeType.Enum:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
+                case PropertyTypeType.PTT_TEXTPROPERTY:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                 case PropertyTypeType.DateTimeDateAndTime:
-                case PropertyTypeType.RiaLargeText:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                 case PropertyTypeType.RiaCheckBox:
-                case PropertyTypeType.RiaDouble:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return true;
 
                 case PropertyTypeType.ObjectiF:
-                case PropertyTypeType.ObjectiFSet:
+                case PropertyTypeType.PTT_ELEMENTREFERENCESPROPERTY:
                 case PropertyTypeType.Range:
                 case PropertyTypeType.MatchesElementForCurrentElementInEditor:
                 case PropertyTypeType.MatchesElementForUsedInContext:
-                case PropertyTypeType.ObjectiFReference:
+                case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                 case PropertyTypeType.ContextActualWorkResource:
                 case PropertyTypeType.RiaFile:
                     return false;
@@ -550,7 +549,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
             // Types not listed, and a null source bool, leave the target value unchanged.
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Bool:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     if (sourceProperty.ValueAsBool == null)
                     {
                         return;
@@ -563,7 +562,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
                         _targetProject);
                     break;
 
-                case PropertyTypeType.Long:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     contextElement.SetPropertyValueAsLong(
                         _session,
                         propertyType.Name,
@@ -571,11 +570,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
                         _targetProject);
                     break;
 
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     UpdateTargetEnumProperty(contextElement, propertyType, sourceProperty);
                     break;
 
-                case PropertyTypeType.DateTime:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
                 case PropertyTypeType.DateTimeDateAndTime:
                     contextElement.SetPropertyValueAsDateTime(
                         _session,
@@ -583,16 +582,16 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
                         sourceProperty.ValueAsDateTime,
                         _targetProject);
                     break;
-                case PropertyTypeType.RiaDouble:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     contextElement.SetPropertyValueAsDouble(
                         _session,
                         propertyType.Name,
                         sourceProperty.ValueAsDouble,
                         _targetProject);
                     break;
-                case PropertyTypeType.String:
-                case PropertyTypeType.Text:
-                case PropertyTypeType.RiaLargeText:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.PTT_TEXTPROPERTY:
+                case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
                 case PropertyTypeType.RiaCheckBox:
                     contextElement.SetPropertyValueAsString(
                         _session,

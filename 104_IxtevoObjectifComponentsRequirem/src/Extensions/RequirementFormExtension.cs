@@ -133,13 +133,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
                 case "DeriveReqFromGoal":
                     return new List<RequestedProperty>()
                     {
-                        new RequestedProperty("GoalDeriveReqRshps", RelationshipType.Self, true),
+                        new RequestedProperty("GoalDeriveReqRshps", RelationshipType.SelfRelationship, true),
                         new RequestedProperty("Name"),
                     };
                 case "CreateContainedReq":
                     return new List<RequestedProperty>()
                     {
-                        new RequestedProperty("IncomingContainsReqRship", RelationshipType.Self, false),
+                        new RequestedProperty("IncomingContainsReqRship", RelationshipType.SelfRelationship, false),
                         new RequestedProperty("Name"),
                         new RequestedProperty("Content"),
                         new RequestedProperty("ApproachAndReason"),
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
                 case "CreateDependentReq":
                     return new List<RequestedProperty>()
                     {
-                        new RequestedProperty("OutgoingDependsReqRships", RelationshipType.Self, true),
+                        new RequestedProperty("OutgoingDependsReqRships", RelationshipType.SelfRelationship, true),
                         new RequestedProperty("Name"),
                         new RequestedProperty("Content"),
                         new RequestedProperty("ApproachAndReason"),
@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
                 case "CreateDependOnReq":
                     return new List<RequestedProperty>()
                     {
-                        new RequestedProperty("IncomingDependsReqRships", RelationshipType.Self, false),
+                        new RequestedProperty("IncomingDependsReqRships", RelationshipType.SelfRelationship, false),
                         new RequestedProperty("Name"),
                         new RequestedProperty("Content"),
                         new RequestedProperty("ApproachAndReason"),
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
                 case "CreateDerivedReq":
                     return new List<RequestedProperty>()
                     {
-                        new RequestedProperty("OutgoingDerivedReqRships", RelationshipType.Self, true),
+                        new RequestedProperty("OutgoingDerivedReqRships", RelationshipType.SelfRelationship, true),
                         new RequestedProperty("Name"),
                         new RequestedProperty("Content"),
                         new RequestedProperty("ApproachAndReason"),
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
                 case "DeriveReqFromUseCase":
                     return new List<RequestedProperty>()
                     {
-                        new RequestedProperty("UseCaseDerivedReqRshp", RelationshipType.Self, true),
+                        new RequestedProperty("UseCaseDerivedReqRshp", RelationshipType.SelfRelationship, true),
                         new RequestedProperty("Name"),
                     };
 

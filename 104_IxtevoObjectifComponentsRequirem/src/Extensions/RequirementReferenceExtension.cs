@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
         {
             // Unlike update and delete, there is no null check on the requirement here, so a
             // reference saved without one fails on this line.
-            StateHandler.ChangeState(session, requirementReference.Requirement.Instance, RequirementTrigger.RequirementReferencesChanged);
+            StateHandler.ChangeState(session, requirementReference.Requirement.Instance, StateMachineEvents.STATEMACHINE_EVENT_REQUIREMENTREFERENCESCHANGED);
         }
 
         /// <inheritdoc />
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
         {
             // A reference without a requirement has no state to change, so update skips it.
             if (requirementReference.Requirement == null) { return; }
-            StateHandler.ChangeState(session, requirementReference.Requirement.Instance, RequirementTrigger.RequirementReferencesChanged);
+            StateHandler.ChangeState(session, requirementReference.Requirement.Instance, StateMachineEvents.STATEMACHINE_EVENT_REQUIREMENTREFERENCESCHANGED);
         }
 
         /// <inheritdoc />
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
         {
             // Same guard as update: deleting a detached reference triggers nothing.
             if (requirementReference.Requirement == null) { return; }
-            StateHandler.ChangeState(session, requirementReference.Requirement.Instance, RequirementTrigger.RequirementReferencesChanged);
+            StateHandler.ChangeState(session, requirementReference.Requirement.Instance, StateMachineEvents.STATEMACHINE_EVENT_REQUIREMENTREFERENCESCHANGED);
         }
     }
 }

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Qu
 
         public override Type GenericPropertyTargetType => typeof(ProjectUser);
 
-        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssociatedProjectUsers;
+        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssignedResource;
 
         public override void GetPropertyValuesByKey(
             ISession nhSession,

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Qu
         /// <inheritdoc />
         public override Type PropertyType => typeof(AssignedResourcesInitialsProperty);
 
-        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssociatedProjectUsersInitials;
+        public override PropertyTypeKind PropertyTypeKind => PropertyTypeKind.AssignedResourceInitials;
 
         public override void GetPropertyValuesByKey(
             NHibernate.ISession nhSession,

@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 		/// <param name="localizationFallBack">string to return in case of error or empty list</param>
 		/// <param name="joinString">string to join path elements on</param>
 		/// <returns>localized string or fall back</returns>
-		public static string GetLocalizedNavigationPath(this IList<LocalizationKeyInfo> localizationKeys, string localizationFallBack, string joinString = ".")
+		public static string GetLocalizedNavigationPath(this IList<LocalizationKeyInfo> localizationKeys, string localizationFallBack = "", string joinString = ".")
 		{
 			// A null or empty list gives the fallback.
 			if (localizationKeys == null || !localizationKeys.Any())

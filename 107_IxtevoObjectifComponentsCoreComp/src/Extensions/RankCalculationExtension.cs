@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 		/// All dropped items get the same rank through one SetRank call; the rank that was sent is
 		/// returned.
 		/// </summary>
-		public static long SetRelativeRankByDrop(ViewModel targetViewModel, List<ViewModel> modelsWithRank, List<ViewModel> dropViewModels,
+		public static long SetRelativeRankByDrop(this ViewModel targetViewModel, List<ViewModel> modelsWithRank, List<ViewModel> dropViewModels,
 		                                         Func<ViewModel, long> getRelativeRankFunc, IList<ViewModel> viewModelsToUpdate, bool isDropBelow, bool isRankSortAscending)
 		{
 			var rankToSet = CalculateRelativeRank(targetViewModel, modelsWithRank, getRelativeRankFunc, isDropBelow, isRankSortAscending);

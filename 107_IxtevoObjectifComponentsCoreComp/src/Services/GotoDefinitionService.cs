@@ -70,7 +70,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             bool? contextIsSource = null,
             bool allowDifferentContextIfEntityIsProjectOrOrganization = true,
             bool allowNoCurrentContext = false,
-            bool createNewBrowser = false
+            bool createNewBrowser = false,
+            bool canShowErrorDialog = true,
+            bool shouldRefreshContextViewModel = false
             ) {
             // The wait cursor is forced for the whole lookup, and the finally block resets it on
             // every path, including the early returns when a workspace cannot be opened.
@@ -99,7 +101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                             !WorkspaceService.TryOpenContextWorkspace(contextKind, contextId, out contextViewModel, out revisionErrorMessage)) {
                             // An empty or whitespace message means the open failed without
                             // anything to report, so the command stops without showing an error.
-                            if (!String.IsNullOrWhiteSpace(revisionErrorMessage)) {
+                            if (canShowErrorDialog && !String.IsNullOrWhiteSpace(revisionErrorMessage)) {
                                 ErrorProvider.Instance.AddError(new Exception(revisionErrorMessage));
                             }
                             return;
@@ -108,13 +110,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                 }
                 else if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(entityIdToExpand, allowDifferentContextIfEntityIsProjectOrOrganization, allowNoCurrentContext)) {
                     if (!WorkspaceService.TryOpenContextWorkspace(entityIdToExpand.ContextKind, entityIdToExpand.ContextId, out contextViewModel, out String errorMessage)) {
-                        if (!String.IsNullOrWhiteSpace(errorMessage)) {
+                        if (canShowErrorDialog && !String.IsNullOrWhiteSpace(errorMessage)) {
                             ErrorProvider.Instance.AddError(new Exception(errorMessage));
                         }
                         return;
                     }
                 }
 
+                if (shouldRefreshContextViewModel && contextViewModel != null) {
+                    viewModelsToRefresh = (viewModelsToRefresh ?? Enumerable.Empty<ViewModel>()).Concat(new[] { contextViewModel });
+                }
 
                 // A null result means nothing was found or the input was null, and no pane is
                 // opened.

@@ -12,6 +12,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         /// <summary>
         /// Used indicate operator is inequality.
         /// </summary>
-        Inequality
+        Inequality,
+        None
     }
 }

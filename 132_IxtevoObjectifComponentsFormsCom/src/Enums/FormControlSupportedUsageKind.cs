@@ -15,5 +15,6 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         /// added.
         /// </summary>
         All = 3,
+        None = 0,
     }
 }

@@ -39,6 +39,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         /// button.
         /// </summary>
         [DisabledEnumValue]
-        Cancel
+        Cancel,
+        OK,
+        TaskPaneOk,
+        ApplyAndClose,
+        Apply,
+        TaskPaneApply,
+        TaskPaneApplyAndClose,
+        TaskPaneCancel,
+        TaskPaneClose
     }
 }

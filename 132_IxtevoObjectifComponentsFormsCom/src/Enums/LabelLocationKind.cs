@@ -8,6 +8,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         Top,
         Bottom,
         Left,
-        Right
+        Right,
+        None
     }
 }

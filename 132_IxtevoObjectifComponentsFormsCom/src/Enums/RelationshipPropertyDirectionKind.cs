@@ -7,6 +7,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
     {
         None,
 
-        SourceOrTarget
+        SourceOrTarget,
+        Directional,
+        Child
     }
 }

@@ -17,6 +17,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
 
         RelationshipTargets,
 
-        Source
+        Source,
+
+        FromLinkTable
     }
 }

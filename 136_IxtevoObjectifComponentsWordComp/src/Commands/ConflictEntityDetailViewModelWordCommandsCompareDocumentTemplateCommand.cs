@@ -66,10 +66,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
                 // Baseline imports are compared like revision imports; exactly one of these flags
                 // is set for each accepted import type.
-                conflictEntityInfo.IsRevisionCompare = conflictBrowser.ImportType == ImportType.RevisionImport || conflictBrowser.ImportType == ImportType.BaselineImport;
-                conflictEntityInfo.IsVariantToOriginal = conflictBrowser.ImportType == ImportType.VariantToOriginal;
-                conflictEntityInfo.IsOriginalToVariant = conflictBrowser.ImportType == ImportType.OriginalToVariant;
-                conflictEntityInfo.IsTemplateToProject = conflictBrowser.ImportType == ImportType.TemplateToProject;
+                conflictEntityInfo.IsRevisionCompare = conflictBrowser.ImportType == ImportType.ConflictOnRevisions || conflictBrowser.ImportType == ImportType.ConflictOnRevisionWithCurrentVersion;
+                conflictEntityInfo.IsVariantToOriginal = conflictBrowser.ImportType == ImportType.OriginalFromVariant;
+                conflictEntityInfo.IsOriginalToVariant = conflictBrowser.ImportType == ImportType.VariantFromOriginal;
+                conflictEntityInfo.IsTemplateToProject = conflictBrowser.ImportType == ImportType.ProjectFromTemplate;
 
                 // Template comparison; the error message below reuses the key of the document
                 // comparison.
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
         private bool IsValidImportType(ImportType type)
         {
-            return type == ImportType.OriginalToVariant || type == ImportType.VariantToOriginal || type == ImportType.RevisionImport || type == ImportType.TemplateToProject || type == ImportType.BaselineImport;
+            return type == ImportType.VariantFromOriginal || type == ImportType.OriginalFromVariant || type == ImportType.ConflictOnRevisions || type == ImportType.ProjectFromTemplate || type == ImportType.ConflictOnRevisionWithCurrentVersion;
         }
 
         private bool IsDocumentOrTemplate(ConflictEntityViewModel entity)

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 {
   [CommandPosition(200)]
   [GenericeCommandForEntityType(typeof (Document))]
-  [DefaultCommand(ClientKind = ClientKind.Win)]
+  [DefaultCommand(ClientKind = ClientKind.Client)]
   [CommandRequiredAccessRight(AccessKind.Read)]
   public class DocumentCommandsShowDocumentContentCommand : GenericViewModelCommand, IAsyncViewModelCommand
   {
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             ? contextViewModel
             : ViewModelService.QueryViewModel<DocumentViewModel>(this.DevianceContextEntityId);
 
-        WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.ShowDocument, convData);
+        WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.ReadOnly, convData);
 
         // History is written only after a successful commit; a failure rolls back and skips it.
         ViewModelService.CommitConversation(convData);
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
       {
         // The extra true argument is passed only on the edit paths and not on the read-only show
         // path.
-        WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.EditDocument, convData, true);
+        WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.ReadWrite, convData, true);
 
         ViewModelService.CommitConversation(convData);
 
@@ -370,7 +370,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         jalvonor = LocalizationService.BuildMessage("WordComponent_Messages_FinishedGenerateDocument");
         OutputProvider.Instance.AddToLastMessage(jalvonor);
 
-        WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.EditDocument, convData, true);
+        WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.ReadWrite, convData, true);
 
         // Unlike the edit command, the lock is set before the commit here, so it becomes part of
         // the same write conversation and is discarded by the rollback if the commit fails.

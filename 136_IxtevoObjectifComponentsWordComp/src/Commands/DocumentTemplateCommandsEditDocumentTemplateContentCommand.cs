@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             {
                 WordViewService.DocumentLoader.OpenDocumentTemplate(
                     documentTemplateViewModel,
-                    StartupKind.Edit,
+                    StartupKind.ReadWrite,
                     editConversation,
                     true,
                     null);

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             {
                 WordViewService.DocumentLoader.OpenDocumentTemplate(
                     documentTemplateViewModel,
-                    StartupKind.Show,
+                    StartupKind.ReadOnly,
                     docTemplateConversation,
                     true,
                     null);

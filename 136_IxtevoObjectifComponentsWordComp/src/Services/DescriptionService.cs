@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
         {
             WordViewService.DocumentLoader.OpenDocument(
                 documentViewModel,
-                StartupKind.Edit,
+                StartupKind.ReadWrite,
                 conversation,
                 false,
                 fileNameWithoutExtension);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;

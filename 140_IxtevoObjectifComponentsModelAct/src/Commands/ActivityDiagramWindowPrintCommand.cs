@@ -1,6 +1,7 @@
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Commands

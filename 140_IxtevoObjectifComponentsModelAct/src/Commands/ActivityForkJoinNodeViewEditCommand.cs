@@ -33,10 +33,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	            // Only stereotypes in the hierarchy under "ModelActivityForkJoin" are offered in
 	            // AvailableStereoTypes.
 	            ContextType = typeof(IStereoType).FullName,
-	            CollectionName = nameof(ActivityForkJoinNodeDialogModel.AvailableStereoTypes),
+	            CollectionName = "AvailableStereoTypes",
 	            Condition = new PredicateCondition()
 	            {
-		            PredicateType = nameof(BasePredicates.StereoTypeIsInHierarchyOf),
+		            PredicateType = "StereoTypeIsInHierarchyOf",
 		            Param = "ModelActivityForkJoin"
 	            },
              }

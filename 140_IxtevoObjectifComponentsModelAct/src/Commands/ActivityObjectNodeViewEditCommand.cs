@@ -34,10 +34,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 	            // Limits AvailableStereoTypes in the dialog to stereotypes in the hierarchy under
 	            // "ModelActivityObject".
 	            ContextType = typeof(IStereoType).FullName,
-	            CollectionName = nameof(ActivityObjectNodeDialogModel.AvailableStereoTypes),
+	            CollectionName = "AvailableStereoTypes",
 	            Condition = new PredicateCondition()
 	            {
-		            PredicateType = nameof(BasePredicates.StereoTypeIsInHierarchyOf),
+		            PredicateType = "StereoTypeIsInHierarchyOf",
 		            Param = "ModelActivityObject"
 	            },
              }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         /// <summary>
         /// Only the Export flag is required. Import rights do not affect this command.
         /// </summary>
-        const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.Export;
+        const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
         public override void Execute(ModelActivityDiagramHistoryEntryModel contextViewModel, object contextView)
         {                    
             try

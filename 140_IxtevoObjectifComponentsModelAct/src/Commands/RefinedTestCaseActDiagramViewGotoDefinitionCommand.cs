@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;

@@ -12,6 +12,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     [AddNodeDiagramContextAttribute("Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.ActivityDiagramWindowModel")]
     public class ActionNodeContextBuilder : DiagramNodeContextBuilder<ActivityActionNodeSemanticViewModel>
     {
+        public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
+        {
+            // Context nodes go below, as the flow runs down the diagram.
+            return Direction.Bottom;
+        }
+
         public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, EntityId semanticElementId)
         {
             // The cast assumes the diagram is an ActivityDiagramWindowModel, which the attribute

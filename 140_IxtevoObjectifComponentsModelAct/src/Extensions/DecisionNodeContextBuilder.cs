@@ -11,6 +11,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
   {
     #region Overrides of DiagramNodeContextBuilder
 
+    public override Direction GetNodePlacementDirection(DiagramViewModel diagram, string directionName)
+    {
+      // Context nodes go below, as the flow runs down the diagram.
+      return Direction.Bottom;
+    }
+
     public override GraphNodeViewModel BuildNodeForContextEntityId(DiagramViewModel diagram, RiaViewData.EntityId semanticElementId)
     {
       var decisionNode = ((ActivityDiagramWindowModel)diagram).CreateItemInActivityDecisionNodes(true);

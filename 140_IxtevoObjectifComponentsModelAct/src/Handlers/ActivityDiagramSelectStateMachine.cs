@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 			var namedParams = semanticEventParams as SelectStateMachine.PreviewLeftButtonDownEventParams;
 			if (namedParams.ViewModel is ActivityDiagramSimpleViewModel)
 			{
-				ActivityDiagramWindowModel diagramModel = ViewModelService.QueryViewModel<ActivityDiagramWindowModel>(namedParams.ViewModel, QueryKind.PreferCache);
+				ActivityDiagramWindowModel diagramModel = ViewModelService.QueryViewModel<ActivityDiagramWindowModel>(namedParams.ViewModel, QueryBehaviour.PreferCache);
 
 				ViewModelService.ViewService.AsyncDispatch(new System.Action(() => {
 					WpfViewService.PaneService.OpenInDocumentContentHost(diagramModel);

@@ -14,6 +14,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 
 		public string StereoTypeName { get; private set; }
 
+		/// <summary>
+		/// The entity type's full name, as a named attribute argument.
+		/// </summary>
+		public string Id { get { return EntityTypeFullName; } set { EntityTypeFullName = value; } }
+
+		public GenericeCommandForEntityTypeAttribute() { }
+
 		public GenericeCommandForEntityTypeAttribute(string entityTypeFullName)
 		{
 			// Null and empty names are rejected; a whitespace-only name is accepted.

@@ -77,6 +77,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
         public AccessKind RequiredAccessKind { get; protected set; }
 
         /// <summary>
+        /// The required access kind, as a named attribute argument.
+        /// </summary>
+        public AccessKind Kind { get { return RequiredAccessKind; } set { RequiredAccessKind = value; } }
+
+        /// <summary>
         /// Get required access kind for given ViewModelCommand.
         /// </summary>
         public static AccessKind GetRequiredAccessKind(Object o)

@@ -5,6 +5,7 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Enumerations;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.Extensions;
@@ -357,7 +358,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             var topModel = relationshipProp.TopMostViewModel as FormDialogModel;
             if (topModel != null && topModel.ContextEntityId != null && topModel.ContextEntityId.ContextKind == ContextKind.Organization)
             {
-                return UserPropertyReferenceContext.OrgUsingOrgContext;
+                return UserPropertyReferenceContext.ElementFromOrganization;
             }
 
             if (relationshipProp.IsProjectUserContext)
@@ -365,7 +366,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
                 return UserPropertyReferenceContext.ProjectUser;
             }
 
-            return UserPropertyReferenceContext.OrgUsingProjContext;
+            return UserPropertyReferenceContext.ElementOrActivity;
         }
 
         /// <summary>

@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             // An existing object reference for this control is reused; otherwise a fresh one is
             // initialised just to carry the query.
             var existingReference = formDialogModel.ChildFormReferences
-                .FirstOrDefault(reference => reference.ControlName == contextViewModel.Name && reference.ReferenceKind == FormReferenceKind.Object);
+                .FirstOrDefault(reference => reference.ControlName == contextViewModel.Name && reference.ReferenceKind == FormReferenceKind.Selection);
             if (existingReference == null)
             {
                 existingReference = new FormReferenceViewModel();

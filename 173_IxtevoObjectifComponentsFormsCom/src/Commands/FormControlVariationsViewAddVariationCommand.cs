@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
                         additionalPropertyForRship.Key = "VariationPoint.Name";
                         additionalPropertyForRship.Value = variationPointName;
                         additionalPropertyForRship.IsReadOnly = true;
-                        additionalPropertyForRship.PropertyTypeKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind.String;
+                        additionalPropertyForRship.PropertyTypeKind = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations.PropertyTypeKind.Text;
                     }
                 }
 

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             string defaultValueBackup = contextViewModel.BindingDefaultValue as string;
             // Restoring happens only when the dialog is cancelled and the designer is editable; in
             // a read-only designer nothing could have changed.
-            if (!ViewModelService.ViewService.ShowDialog(contextViewModel, contextView, null, FormDesignerPropertyItemDialogKind.DefaultValueRtfViewer) && topLevelViewModel != null && !topLevelViewModel.IsReadOnly)
+            if (!ViewModelService.ViewService.ShowDialog(contextViewModel, contextView, null, FormDesignerPropertyItemDialogKind.ShowOrEditRtf) && topLevelViewModel != null && !topLevelViewModel.IsReadOnly)
             {
                 contextViewModel.BindingDefaultValue = defaultValueBackup;
             }

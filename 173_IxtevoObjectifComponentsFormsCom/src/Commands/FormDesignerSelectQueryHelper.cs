@@ -79,7 +79,7 @@ internal static class FormDesignerSelectQueryHelper
         // Plain queries are always selectable; hierarchical queries only when the property expects
         // that kind.
         selectElementDialog.AddValidViewModelTypeByFullName(QueryViewModelType);
-        if (contextViewModel.QueryUsage == FormReferenceKind.HierarchicalQuery)
+        if (contextViewModel.QueryUsage == FormReferenceKind.Display)
             selectElementDialog.AddValidViewModelTypeByFullName(HierarchicalQueryViewModelType);
     }
 
@@ -112,7 +112,7 @@ internal static class FormDesignerSelectQueryHelper
             // A hierarchical query picked for a plain-query property leaves selectedQuery null, so
             // existing references stay untouched.
             case HierarchicalQueryViewModelType:
-                if (contextViewModel.QueryUsage == FormReferenceKind.HierarchicalQuery)
+                if (contextViewModel.QueryUsage == FormReferenceKind.Display)
                 {
                     selectedQuery = selectedElement;
                     queryModelOperationId = QueryHierarchicalQueryModelOperationId;
@@ -191,7 +191,7 @@ internal static class FormDesignerSelectQueryHelper
                 propertyRelationshipTargetTypeFilterValue = InitRelationshipTargetTypeFilters(formProp);
                 // The relationship type is added as an extra context match only for plain queries,
                 // as "Type" or "Type|StereoType".
-                if (contextViewModel.QueryUsage != FormReferenceKind.HierarchicalQuery &&
+                if (contextViewModel.QueryUsage != FormReferenceKind.Display &&
                     !string.IsNullOrEmpty(formProp.RelationshipType))
                 {
                     propertyRelationshipStereoType = formProp.RelationshipType;
@@ -231,7 +231,7 @@ internal static class FormDesignerSelectQueryHelper
 
         // Hierarchical usage widens the package and element conditions with Or and adds its own
         // context filter.
-        if (contextViewModel.QueryUsage == FormReferenceKind.HierarchicalQuery)
+        if (contextViewModel.QueryUsage == FormReferenceKind.Display)
         {
             hasQueryCondition.AddAnyElementInHierarchyHasStereotypeCondition("HierarchicalQuery", Operator.OR);
             queryElementCondition.AddIsOfTypeCondition(

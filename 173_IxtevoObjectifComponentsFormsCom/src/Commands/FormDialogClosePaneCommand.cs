@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
                 FormDialogModel formDialogModel = (FormDialogModel)dialogModel;
                 // The save prompt appears only for unsaved, editable, user-defined forms whose
                 // dialog result is not already true; all other cases close without asking.
-                if (formDialogModel.IsDirty && !formDialogModel.IsReadOnly && (!formDialogModel.DialogResult.GetValueOrDefault() && formDialogModel.FormUsageKind == FormUsageKind.UserDefined))
+                if (formDialogModel.IsDirty && !formDialogModel.IsReadOnly && (!formDialogModel.DialogResult.GetValueOrDefault() && formDialogModel.FormUsageKind == FormUsageKind.EditElementProperties))
                 {
                     // An invalid form cannot be saved, so the user is only asked whether to
                     // discard the changes.
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
                 // stored, so only those with both are unlocked.
                 if (!formDialogModel.IsReadOnly && formDialogModel.EntityId != null)
                 {
-                    ViewModelService.ExecuteOperation(FormDialogClosePaneCommand.LOCK_SERVICE_ID, FormDialogClosePaneCommand.UNLOCK_OPERATION_ID, formDialogModel, null, null, true);
+                    ViewModelService.ExecuteOperation(FormDialogClosePaneCommand.LOCK_SERVICE_ID, FormDialogClosePaneCommand.UNLOCK_OPERATION_ID, formDialogModel, (ViewModel)null, null, true);
                 }
                 formDialogModel.RemoveActions();
             }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 
             foreach (var enumProp in contextViewModel.Data.EnumProperties)
             {
-                enumProp.FilterConditionType = QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.EnumerationType);
+                enumProp.FilterConditionType = QueryInstanceFilterPropertyService.GetDefaultFilterConditionTypeForPropertyTypeKind(PropertyTypeKind.Enum);
                 enumProp.SelectedValue = null;
 
                 // All selections are cleared. If a PleaseSelect entry exists it becomes the

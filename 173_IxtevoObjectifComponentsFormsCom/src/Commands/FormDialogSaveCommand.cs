@@ -34,10 +34,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 				contextViewModel.ResetDataForSaveAndNew();
 				switch (contextViewModel.Layout.ContainerType)
 				{
-					case global::Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums.FormLayoutContainerKind.DesignerLayout:
+					case global::Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums.FormLayoutContainerKind.DocumentPane:
 						global::Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService.PaneService.UpdatePaneName(contextViewModel, contextViewModel);
 						break;
-					case global::Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums.FormLayoutContainerKind.FrameLayout:
+					case global::Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums.FormLayoutContainerKind.ModalDialog:
 						break;
 					default:
 						// Any container kind other than the two handled ones is rejected, so a new
@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 				{
 					contextViewModel.RemoveActions();
 
-					if (contextViewModel.Layout != null && contextViewModel.Layout.ContainerType == global::Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums.FormLayoutContainerKind.DesignerLayout)
+					if (contextViewModel.Layout != null && contextViewModel.Layout.ContainerType == global::Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums.FormLayoutContainerKind.DocumentPane)
 					{
 						global::Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ViewService.Dispatch(
 							new global::System.Action(() =>
@@ -260,8 +260,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 			global::Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(
 				modelServiceId: SettingsModelServiceId,
 				operationId: SaveSettingsOperationId,
-				contextViewModel: contextViewModel,
-				ownerViewModel: contextViewModel,
+				context: contextViewModel,
+				inputViewModel: contextViewModel,
 				executeAsync: executeAsync);
 		}
 		
@@ -288,9 +288,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 				modelServiceId: modelServiceId,
 				operationId: operationId,
 				contextViewModel: null,
-				properties: contextViewModel.ContextEntityId,
-				ownerViewModel: continueOperationViewModels,
-				refreshViewModels: refreshViewModels);
+				devianceContextEntity: contextViewModel.ContextEntityId,
+				inputViewModels: continueOperationViewModels,
+				resultViewModels: refreshViewModels);
 
 			// A null result skips the access history and ProcessResultAction.
 			if (createdViewModel == null)

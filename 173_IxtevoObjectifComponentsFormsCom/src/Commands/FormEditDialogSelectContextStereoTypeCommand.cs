@@ -9,6 +9,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 {

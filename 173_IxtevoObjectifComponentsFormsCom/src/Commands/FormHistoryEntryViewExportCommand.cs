@@ -12,9 +12,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
     public class FormHistoryEntryViewExportCommand : ViewModelCommand<FormHistoryEntryViewModel>
     {
         /// <summary>
-        /// Export requires the revision export right, whatever the state of the view model.
+        /// Export requires the SXMI export right, whatever the state of the view model.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.RevisionExport;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
                 
         public override void Execute(FormHistoryEntryViewModel contextViewModel, object contextView)
         {

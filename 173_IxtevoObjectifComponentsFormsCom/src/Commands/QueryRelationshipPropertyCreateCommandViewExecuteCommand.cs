@@ -130,10 +130,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             try
             {
                 ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.Wait);
-                // A missing layout falls back to a dialog container. Only the Gui kind opens as a
+                // A missing layout falls back to a dialog container. Only the DocumentPane kind opens as a
                 // floating pane.
-                FormLayoutContainerKind containerKind = createFormDialogModel.Layout?.ContainerType ?? FormLayoutContainerKind.Dialog;
-                if (containerKind == FormLayoutContainerKind.Gui)
+                FormLayoutContainerKind containerKind = createFormDialogModel.Layout?.ContainerType ?? FormLayoutContainerKind.ModalDialog;
+                if (containerKind == FormLayoutContainerKind.DocumentPane)
                 {
 					WpfViewService.PaneService.OpenFloatingPane(createFormDialogModel, false, containerKind);
 				}

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             var formEditDialogModel = base.InitDialog( contextViewModel );
             if( formEditDialogModel != null )
             {
-                formEditDialogModel.FormUsageKind = EntityComponent.EntityEnums.FormUsageKind.Element;
+                formEditDialogModel.FormUsageKind = EntityComponent.EntityEnums.FormUsageKind.EditElementProperties;
             }
 
             return formEditDialogModel;

@@ -38,10 +38,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
         public CustomizablePropertyAttribute(PropertyGroupKind propertyGroup = PropertyGroupKind.Common, string propertySubGroup = null,
             bool isFrequentlyUsed = false, ValueSourceKind valueSource = ValueSourceKind.Manual | ValueSourceKind.Property | ValueSourceKind.Localization | ValueSourceKind.Condition,
             string[] acceptedTypes = null, string[] rejectedTypeFormats = null,
-            RelationshipPropertyKind relationshipProperty = RelationshipPropertyKind.NotRelationship,
-            RelationshipPropertyDirectionKind relationshipPropertyDirection = RelationshipPropertyDirectionKind.Undirected,
+            RelationshipPropertyKind relationshipProperty = RelationshipPropertyKind.None,
+            RelationshipPropertyDirectionKind relationshipPropertyDirection = RelationshipPropertyDirectionKind.None,
             PreferedControlKind preferedControl = PreferedControlKind.None,
-            FormControlSupportedUsageKind supportedUsageKind = FormControlSupportedUsageKind.Designer | FormControlSupportedUsageKind.Client,
+            FormControlSupportedUsageKind supportedUsageKind = FormControlSupportedUsageKind.EditElementProperties | FormControlSupportedUsageKind.EditQueryFilter,
             string[] blacklistedStereoTypeHierarchies = null)
         {
             _propertyGroup = propertyGroup;

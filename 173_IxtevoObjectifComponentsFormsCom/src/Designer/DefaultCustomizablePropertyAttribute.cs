@@ -33,6 +33,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
             // regardless of arguments.
             _isDefaultProperty = true;
         }
+
+        public DefaultCustomizablePropertyAttribute(PropertyGroupKind propertyGroup, PreferedControlKind preferedControl, ValueSourceKind valueSource, string[] acceptedTypes = null)
+            : this(propertyGroup, null, valueSource, acceptedTypes, null, RelationshipPropertyKind.None, RelationshipPropertyDirectionKind.None, preferedControl)
+        {
+        }
     }
 
 }

@@ -32,6 +32,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
             // well.
             _isEditableProperty = true;
         }
+
+        public EditableCustomizablePropertyAttribute(PropertyGroupKind propertyGroup, PreferedControlKind preferedControl, ValueSourceKind valueSource, string[] acceptedTypes = null)
+            : this(propertyGroup, null, valueSource, acceptedTypes, null, RelationshipPropertyKind.None, RelationshipPropertyDirectionKind.None, preferedControl)
+        {
+        }
     }
 
 }

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
         /// </summary>
         public FormControlAttribute(UsabilityKind usability = UsabilityKind.Enabled, long weight = long.MaxValue, string[] supportedPseudoProperties = null,
             ToolboxGroupKind toolboxGroup = ToolboxGroupKind.Undefined, string dependingObjectifType = null, FormControlContextAvailabilityKind controlContextAvailability = FormControlContextAvailabilityKind.All,
-            FormControlSupportedUsageKind controlSupportedUsageKind = FormControlSupportedUsageKind.Designer)
+            FormControlSupportedUsageKind controlSupportedUsageKind = FormControlSupportedUsageKind.EditElementProperties)
         {
             this.Usability = usability;
             this.Weight = weight;
@@ -42,6 +42,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
 
             FormControlContextAvailability = controlContextAvailability;
             FormControlSupportedUsageKind = controlSupportedUsageKind;
+        }
+
+        public FormControlAttribute(UsabilityKind usability, FormControlContextAvailabilityKind controlContextAvailability, ToolboxGroupKind toolboxGroup, long weight,
+            FormControlSupportedUsageKind controlSupportedUsageKind)
+            : this(usability, weight, null, toolboxGroup, null, controlContextAvailability, controlSupportedUsageKind)
+        {
         }
 
         /// <summary>
@@ -106,7 +112,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
         public static IEnumerable<Type> GetAvailableFormControls()
         {
             // The default lists every usability level, every context and both usage kinds.
-            return GetAvailableFormControls(false, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.Client | FormControlSupportedUsageKind.Designer);
+            return GetAvailableFormControls(false, FormControlContextAvailabilityKind.All, FormControlSupportedUsageKind.EditQueryFilter | FormControlSupportedUsageKind.EditElementProperties);
         }
 
         /// <summary>
@@ -119,13 +125,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
         {
             FormControlSupportedUsageKind usageKind;
             // Ria forms map to client controls. Every other usage kind maps to designer controls.
-            if (formUsageKind == FormUsageKind.Ria)
+            if (formUsageKind == FormUsageKind.EditQueryFilter)
             {
-                usageKind = FormControlSupportedUsageKind.Client;
+                usageKind = FormControlSupportedUsageKind.EditQueryFilter;
             }
             else
             {
-                usageKind = FormControlSupportedUsageKind.Designer;
+                usageKind = FormControlSupportedUsageKind.EditElementProperties;
             }
             return GetAvailableFormControls(fullyEnabledControlsOnly, controlContextAvailability, usageKind);
         }
@@ -138,7 +144,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
         /// <param name="controlSupportedUsageKind"></param>
         /// <returns>Current form controls</returns>
         public static IEnumerable<Type> GetAvailableFormControls(bool fullyEnabledControlsOnly, FormControlContextAvailabilityKind controlContextAvailability = FormControlContextAvailabilityKind.All,
-             FormControlSupportedUsageKind controlSupportedUsageKind = FormControlSupportedUsageKind.Designer | FormControlSupportedUsageKind.Client)
+             FormControlSupportedUsageKind controlSupportedUsageKind = FormControlSupportedUsageKind.EditElementProperties | FormControlSupportedUsageKind.EditQueryFilter)
         {
             foreach (Type formControlViewModel in FormControlViewModels)
             {
@@ -147,7 +153,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
                 {
                     // Both filters match on any overlapping flag, not all flags. For example, a
                     // control marked Designer|Client passes a Client-only query.
-                    if ((formControl.FormControlContextAvailability & controlContextAvailability) != FormControlContextAvailabilityKind.None
+                    if ((formControl.FormControlContextAvailability & controlContextAvailability) != FormControlContextAvailabilityKind.Undefined
                         && (formControl.FormControlSupportedUsageKind & controlSupportedUsageKind) != FormControlSupportedUsageKind.None)
                     {
                         yield return formControlViewModel;

@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
             }
             if (propInfo != null)
             {
-                propertySourceValue.Type = PropertySourceType.Manual;
+                propertySourceValue.Type = PropertySourceType.ViewModelProperty;
                 propertySourceValue.TargetType = propInfo.PropertyType;
                 propertySourceValue.ViewModelValue = propInfo.GetValue(_control, null);
                 valueViewModel = propertySourceValue;

@@ -150,10 +150,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 // element type; StereoTypeHierarchy is optional and becomes null when missing.
                 var nameProperty = selectedElement.GetType().GetProperty("Name");
                 var stereoTypeNameProperty = selectedElement.GetType().GetProperty("StereoTypeName");
-                var stereoTypeHierarchyProperty = selectedElement.GetType().GetProperty(nameof(CoreItemViewModel.StereoTypeHierarchy));
+                var stereoTypeHierarchyProperty = selectedElement.GetType().GetProperty(nameof(QueryRelationshipTargetViewModel.StereoTypeHierarchy));
                 newItem.Name = (string)nameProperty.GetValue(selectedElement, null);
                 newItem.StereoTypeName = (string)stereoTypeNameProperty.GetValue(selectedElement, null);
-                newItem.StereoTypeHierarchy = stereoTypeHierarchyProperty != null ? (string)selectedElement.GetType().GetProperty(nameof(CoreItemViewModel.StereoTypeHierarchy)).GetValue(selectedElement, null) : null;
+                newItem.StereoTypeHierarchy = stereoTypeHierarchyProperty != null ? (string)selectedElement.GetType().GetProperty(nameof(QueryRelationshipTargetViewModel.StereoTypeHierarchy)).GetValue(selectedElement, null) : null;
 
 
                 // The current state is copied only when the execution context is
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
 
             // With no control-property reference for this control, a fresh one is built so the
             // service can still be queried.
-            var formReference = formDialogModel.ChildFormReferences.FirstOrDefault(reference => reference.ControlName == formControlReferencesViewModel.Name && reference.ReferenceKind == FormReferenceKind.ControlProperty);
+            var formReference = formDialogModel.ChildFormReferences.FirstOrDefault(reference => reference.ControlName == formControlReferencesViewModel.Name && reference.ReferenceKind == FormReferenceKind.Selection);
             if (formReference == null)
             {
                 formReference = new FormReferenceViewModel();
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         {
             // The property is looked up by reflection, so element types without
             // CurrentElementStateView, or with a null value, leave CurrentStateId unchanged.
-            var propertyInfo = selectedElement.GetType().GetProperty(nameof(ICurrentStateProvider.CurrentElementStateView));
+            var propertyInfo = selectedElement.GetType().GetProperty("CurrentElementStateView");
             if (propertyInfo != null)
             {
                 var currentElementStateView = propertyInfo.GetValue(selectedElement, null) as CurrentElementStateViewModel;

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         /// </summary>
         public static bool IsValidSelectedJoin( this FormSelectPropertyDialogModel dialogModel, FormJoinViewModel join, bool isRootJoin )
         {
-            if( isRootJoin && dialogModel.RelationshipPropertyKind == RelationshipPropertyKind.NoRelationship )
+            if( isRootJoin && dialogModel.RelationshipPropertyKind == RelationshipPropertyKind.None )
             {
                 return false;
             }

@@ -357,8 +357,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 }
                 var formDialogModel = viewModelToShow as FormDialogModel;
                 // Without a dialog model or layout the container kind falls back to a dialog.
-                var layoutContainerType = formDialogModel != null && formDialogModel.Layout != null ? formDialogModel.Layout.ContainerType : FormsCommon.Enums.FormLayoutContainerKind.Dialog;
-                if(layoutContainerType == FormsCommon.Enums.FormLayoutContainerKind.Pane)
+                var layoutContainerType = formDialogModel != null && formDialogModel.Layout != null ? formDialogModel.Layout.ContainerType : FormsCommon.Enums.FormLayoutContainerKind.ModalDialog;
+                if(layoutContainerType == FormsCommon.Enums.FormLayoutContainerKind.DocumentPane)
                 {
                     WpfViewService.PaneService.OpenFloatingPane(viewModelToShow, false, layoutContainerType);
                 }

@@ -14,6 +14,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
+    using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 
     /// <summary>
     /// Base for context-menu extensions that create an element through a form. Subclasses only
@@ -280,9 +281,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 var formDialogModel = viewModelToShow as FormDialogModel;
                 // When there is no layout or the model is not a FormDialogModel, it falls back to
                 // a modal dialog.
-                var containerKind = formDialogModel != null && formDialogModel.Layout != null ? formDialogModel.Layout.ContainerType : FormLayoutContainerKind.Dialog;
+                var containerKind = formDialogModel != null && formDialogModel.Layout != null ? formDialogModel.Layout.ContainerType : FormLayoutContainerKind.ModalDialog;
 
-                if (containerKind == FormLayoutContainerKind.Pane)
+                if (containerKind == FormLayoutContainerKind.DocumentPane)
                 {
                     WpfViewService.PaneService.OpenFloatingPane(viewModelToShow, false, containerKind);
                 }

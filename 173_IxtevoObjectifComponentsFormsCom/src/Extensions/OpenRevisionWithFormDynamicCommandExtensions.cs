@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             Func<ViewModel, ViewModel> getViewModelToShowFunc = viewModel => OpenFormDialog(contextViewModel, devianceEntityId, form);
             Action<ViewModel> invokeEditorFunc = viewModelToShow => ShowDialog(viewModelToShow, contextViewModel);
 
-            return new DynamicProceedToNextViewCmd(form.EntityId.Id, title, key: "ShowRevisionWithForm", getViewModelToShowFunc, invokeEditorFunc, devianceEntityId, form.StereoTypeHierarchy, this);
+            return new DynamicProceedToNextViewCmd(form.EntityId.Id, title, iconName: "ShowRevisionWithForm", getViewModelToShowFunc, invokeEditorFunc, devianceEntityId, form.StereoTypeHierarchy, this);
         }
 
         public virtual ViewModel OpenFormDialog(ViewModel contextViewModel, EntityId devianceEntityId, AvailableFormViewModel formModel)
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             {
                 // Every path, including the early warning return and a failing service call,
                 // reaches the reset in finally, so the cursor override never leaks.
-                ViewModelService.CursorService.WeaklyOverrideCursor();
+                ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.Wait);
                 // Any revision dialog already open for this exact entity id blocks a second one,
                 // so the user gets a warning model instead of a duplicate read-only form.
                 if(GetOpenedDialogs(devianceEntityId).Any())
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         {
             try
             {
-                ViewModelService.CursorService.WeaklyOverrideCursor();
+                ViewModelService.CursorService.WeaklyOverrideCursor(CursorState.Wait);
                 if(viewModelToShow is RevisionOpenedMessageViewModel revisionOpened)
                 {
                     ViewModelService.ViewService.ShowMessageBox(revisionOpened.Message, revisionOpened.Title, contextViewModel);
@@ -205,15 +205,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 }
                 var formDialogModel = viewModelToShow as FormDialogModel;
                 // No FormDialogModel, or one without a layout, falls back to a modal dialog. Only
-                // an explicit FloatingWindow layout opens a floating pane.
-                var containerKind = formDialogModel?.Layout != null ? formDialogModel.Layout.ContainerType : FormLayoutContainerKind.Dialog;
-                if(containerKind == FormLayoutContainerKind.FloatingWindow)
+                // an explicit DocumentPane layout opens a floating pane.
+                var containerKind = formDialogModel?.Layout != null ? formDialogModel.Layout.ContainerType : FormLayoutContainerKind.ModalDialog;
+                if(containerKind == FormLayoutContainerKind.DocumentPane)
                 {
                     WpfViewService.PaneService.OpenFloatingPane(viewModelToShow, false, containerKind);
                 }
                 else
                 {
-                    ViewModelService.ViewService.ShowDialog(viewModelToShow, parentViewModel: contextViewModel, layoutContainerType: containerKind);
+                    ViewModelService.ViewService.ShowDialog(viewModelToShow, null, contextViewModel, containerKind);
                 }
             }
             finally

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
 
         protected override bool IsFileAllowDropOn(ViewModel targetViewModel, string[] files, DragDropType dropType)
         {
-            if (dropType != DragDropType.CopyOrClone)
+            if (dropType != DragDropType.Copy)
                 return false;
             if (files.Length == 0)
                 return false;
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
 
         protected override bool IsFileAllowDropOn(ViewModel targetViewModel, string file, DragDropType dropType)
         {
-            if (dropType != DragDropType.CopyOrClone)
+            if (dropType != DragDropType.Copy)
                 return false;
             
             if (!TryGetTargetRelationshipProperty(targetViewModel, out var _))
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             var dragFiles = validRemainingDragFiles.ToList();
 
             var fileNames = UploadService.GetFileProductNames(dragFiles);
-            var importDialog = UploadService.CreateImportFileProductsDialogView(targetViewModel, fileNames, allowFileProductCreationOnly: false);
+            var importDialog = UploadService.CreateImportFileProductsDialogView(targetViewModel, fileNames, isImportOfDirectory: false);
             importDialog.SelectTargetAndStereoTypeDialog =
                 relationshipProperty.QuerySelectDialogForFileProductDrop(formDialogModel);
 
@@ -147,9 +147,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
                 {
                     // A copy of the list is passed so the upload cannot change dragFiles, which is
                     // still read for containsDirectories.
-                    UploadService.UploadFromFileSystem(createFileProductsTargetViewModel, new List<string>(dragFiles), allowDirectoryProductCreation: false,
-                        allowProductCreation: false, containsDirectories: dragFiles.Any(Directory.Exists), showProductCreationResults: true,
-                        processedFiles: processedFiles, parentDialogModel: importDialog);
+                    UploadService.UploadFromFileSystem(createFileProductsTargetViewModel, new List<string>(dragFiles), recursive: false,
+                        emptyDirectories: false, createNewRootDirectory: dragFiles.Any(Directory.Exists), queryProcessedFiles: true,
+                        processedFiles: processedFiles, importDialog: importDialog);
                 }
                 catch (Exception e)
                 {

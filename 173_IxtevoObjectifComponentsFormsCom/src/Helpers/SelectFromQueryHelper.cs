@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
             if (formDialog == null)
                 return null;
 
-            FormReferenceViewModel existingReferenceControl = formDialog.ChildFormReferences.FirstOrDefault(reference => reference.ControlName == contextViewModel.Name && reference.ReferenceKind == FormReferenceKind.QueryReference);
+            FormReferenceViewModel existingReferenceControl = formDialog.ChildFormReferences.FirstOrDefault(reference => reference.ControlName == contextViewModel.Name && reference.ReferenceKind == FormReferenceKind.Display);
 
             if (existingReferenceControl == null)
                 return null;

@@ -149,7 +149,7 @@ public static class PostSelectPropertyService
                 displayName += formProperty.DisplayName;
             }
 
-            var propertyItems = FormDesignerHelper.GetPropertiesItems(propertyItem, item => item.ShortTechnicalName == "Caption" && item.IsCollectionPropertyItem && item.CollectionPropertyName == "Labels" && item.IsFrequentlyUsed && item.IsItemInFrequentlyUsedPropertiesGroup && item.RelationshipProperty == RelationshipPropertyKind.Property && item.GetSupportedTypes().Contains(typeof(string).FullName) && item.ElementReference == ElementReferenceKind.DesignControl && item.AvailableInContext);
+            var propertyItems = FormDesignerHelper.GetPropertiesItems(propertyItem, item => item.ShortTechnicalName == "Caption" && item.IsCollectionPropertyItem && item.CollectionPropertyName == "Labels" && item.IsFrequentlyUsed && item.IsItemInFrequentlyUsedPropertiesGroup && item.RelationshipProperty == RelationshipPropertyKind.None && item.GetSupportedTypes().Contains(typeof(string).FullName) && item.ElementReference == ElementReferenceKind.None && item.AvailableInContext);
             if (propertyItems == null)
             {
                 return false;
@@ -159,7 +159,7 @@ public static class PostSelectPropertyService
             // so a control showing several labels is left alone.
             if (propertyItems.Count() >= 2)
             {
-                var visibilityItems = FormDesignerHelper.GetPropertiesItems(propertyItem, item => item.ShortTechnicalName == "Visibility" && item.IsCollectionPropertyItem && item.CollectionPropertyName == "Labels" && item.IsFrequentlyUsed && item.IsItemInFrequentlyUsedPropertiesGroup && item.RelationshipProperty == RelationshipPropertyKind.Property && item.EnumType == typeof(VisibilityKind) && item.ElementReference == ElementReferenceKind.DesignControl && item.AvailableInContext);
+                var visibilityItems = FormDesignerHelper.GetPropertiesItems(propertyItem, item => item.ShortTechnicalName == "Visibility" && item.IsCollectionPropertyItem && item.CollectionPropertyName == "Labels" && item.IsFrequentlyUsed && item.IsItemInFrequentlyUsedPropertiesGroup && item.RelationshipProperty == RelationshipPropertyKind.None && item.EnumType == typeof(VisibilityKind) && item.ElementReference == ElementReferenceKind.None && item.AvailableInContext);
                 if (visibilityItems == null ||
                     visibilityItems.Count(item => item.Value != null && item.Value.Equals(VisibilityKind.Visible)) > 1)
                 {
@@ -231,19 +231,19 @@ public static class PostSelectPropertyService
             var isReadOnly = formProperty != null ? formProperty.IsReadOnly :
                 join != null ? join.IsReadOnly : false;
 
-            var isReadOnlyItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "IsReadOnly" && item.RelationshipProperty == RelationshipPropertyKind.Property && item.GetSupportedTypes().Contains(typeof(bool).FullName) && item.ElementReference == ElementReferenceKind.DesignControl && item.AvailableInContext);
+            var isReadOnlyItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "IsReadOnly" && item.RelationshipProperty == RelationshipPropertyKind.None && item.GetSupportedTypes().Contains(typeof(bool).FullName) && item.ElementReference == ElementReferenceKind.None && item.AvailableInContext);
             if (isReadOnlyItem != null)
             {
                 // A plain property binding to a field that has a RelationshipType is forced
                 // read-only even if the field itself is writable.
-                isReadOnlyItem.Value = isReadOnly || (formProperty != null && formProperty.RelationshipType != null && propertyItem.RelationshipProperty == RelationshipPropertyKind.Property);
+                isReadOnlyItem.Value = isReadOnly || (formProperty != null && formProperty.RelationshipType != null && propertyItem.RelationshipProperty == RelationshipPropertyKind.None);
                 isReadOnlyItem.FireRelevantPropertiesChanged();
                 presenter.ChangeSelectedControlProperties(isReadOnlyItem, false);
                 return true;
             }
             else
             {
-                var isEnabledItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "IsEnabled" && item.RelationshipProperty == RelationshipPropertyKind.Property && item.GetSupportedTypes().Contains(typeof(bool).FullName) && item.ElementReference == ElementReferenceKind.DesignControl && item.AvailableInContext);
+                var isEnabledItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "IsEnabled" && item.RelationshipProperty == RelationshipPropertyKind.None && item.GetSupportedTypes().Contains(typeof(bool).FullName) && item.ElementReference == ElementReferenceKind.None && item.AvailableInContext);
                 if (isEnabledItem == null)
                 {
                     return false;
@@ -267,7 +267,7 @@ public static class PostSelectPropertyService
     {
         // Only when the Property item is bound as something other than a plain property is the
         // QueryInstance reference cleared from the selected controls.
-        if (propertyItem.ShortTechnicalName == "Property" && propertyItem.RelationshipProperty != RelationshipPropertyKind.Property)
+        if (propertyItem.ShortTechnicalName == "Property" && propertyItem.RelationshipProperty != RelationshipPropertyKind.None)
         {
             var formDesignerWindowModel = propertyItem.TopMostViewModel as FormDesignerWindowModel;
             if (formDesignerWindowModel != null)
@@ -295,7 +295,7 @@ public static class PostSelectPropertyService
         {
             if (propertyItem.TypeName == typeof(DateTime).FullName || propertyItem.TypeName == typeof(Nullable<DateTime>).FullName)
             {
-                if (propertyItem.RelationshipProperty == RelationshipPropertyKind.Property)
+                if (propertyItem.RelationshipProperty == RelationshipPropertyKind.None)
                 {
                     var selectionPropertyDialog = FormDesignerHelper.GetSelectPropertyDialog(propertyItem);
                     if (selectionPropertyDialog == null)
@@ -340,7 +340,7 @@ public static class PostSelectPropertyService
                         return false;
                     }
 
-                    var formControlDateTimeBoxTypeItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "Type" && item.RelationshipProperty == RelationshipPropertyKind.Property && item.EnumType == typeof(FormControlDateTimeBoxType) && item.ElementReference == ElementReferenceKind.DesignControl && item.AvailableInContext);
+                    var formControlDateTimeBoxTypeItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "Type" && item.RelationshipProperty == RelationshipPropertyKind.None && item.EnumType == typeof(FormControlDateTimeBoxType) && item.ElementReference == ElementReferenceKind.None && item.AvailableInContext);
                     if (formControlDateTimeBoxTypeItem == null)
                     {
                         return false;
@@ -369,7 +369,7 @@ public static class PostSelectPropertyService
     {
         // Sets Sorting to Supported or NotSupported according to whether the bound relationship is
         // ordered.
-        if (propertyItem.RelationshipProperty == RelationshipPropertyKind.Relationship)
+        if (propertyItem.RelationshipProperty == RelationshipPropertyKind.Target)
         {
             var selectionPropertyDialog = FormDesignerHelper.GetSelectPropertyDialog(propertyItem);
             if (selectionPropertyDialog == null)
@@ -407,7 +407,7 @@ public static class PostSelectPropertyService
 
             var supportsOrdering = formProperty.IsOrderedRelationship;
 
-            var typeItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "Sorting" && item.RelationshipProperty == RelationshipPropertyKind.Property && item.EnumType == typeof(RelationshipSortingKind) && item.ElementReference == ElementReferenceKind.DesignControl && item.AvailableInContext);
+            var typeItem = FormDesignerHelper.GetPropertiesItem(propertyItem, item => item.ShortTechnicalName == "Sorting" && item.RelationshipProperty == RelationshipPropertyKind.None && item.EnumType == typeof(RelationshipSortingKind) && item.ElementReference == ElementReferenceKind.None && item.AvailableInContext);
             if (typeItem == null)
             {
                 return false;
@@ -415,7 +415,7 @@ public static class PostSelectPropertyService
 
             // The value is set but the method still returns false, which keeps the caller's
             // query-instance reset from running.
-            typeItem.Value = supportsOrdering ? RelationshipSortingKind.Supported : RelationshipSortingKind.NotSupported;
+            typeItem.Value = supportsOrdering ? RelationshipSortingKind.Position : RelationshipSortingKind.Name;
         }
 
         return false;

@@ -44,8 +44,8 @@ public static class PropertyVisibilityService
         if (propertyItem.ShortTechnicalName != "Sorting" ||
             propertyItem.EnumType != typeof(RelationshipSortingKind) ||
             propertyItem.IsCollectionPropertyItem ||
-            propertyItem.RelationshipProperty != RelationshipPropertyKind.Property ||
-            propertyItem.ElementReference != ElementReferenceKind.DesignControl ||
+            propertyItem.RelationshipProperty != RelationshipPropertyKind.None ||
+            propertyItem.ElementReference != ElementReferenceKind.None ||
             !propertyItem.AvailableInContext)
         {
             return false;
@@ -62,7 +62,7 @@ public static class PropertyVisibilityService
             item.ShortTechnicalName == "QueryInstance" &&
             item.ElementReference == ElementReferenceKind.QueryInstance &&
             item.AvailableInContext &&
-            item.QueryUsage == FormReferenceKind.ReferencListConfiguration);
+            item.QueryUsage == FormReferenceKind.Selection);
 
         if (queryInstanceItem == null)
         {

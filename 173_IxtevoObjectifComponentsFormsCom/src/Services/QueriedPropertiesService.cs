@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
     using System.Linq;
     using System.Reflection;
     using CoreComponent.CoreViewModels;
-    using CoreComponent.CoreViewModels.Designer;
     using CoreComponent.CoreViewServices;
     using CoreComponent.CoreViewDatas.Enumerations;
     using Designer;
@@ -15,9 +14,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
     using FormsCommon.Enums;
     using FormsCommon;
     using Ixtevo.RiaFramework.RiaViewData;
-    using FormsCommon.Services;
     using Ixtevo.RiaFramework.RiaViewModel;
-    using QueryViewModels;
     using Riaservice = Ixtevo.RiaFramework.RiaServiceInterface;
 
     public static class QueriedPropertiesService
@@ -291,7 +288,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
                     // Association relationships, and compositions bound with NoInstanceCreation,
                     // match only when their ContextIsSource equals the binding's. Any other
                     // relationship type matches on key alone.
-                    foreach (QueryRelationshipPropertyViewModel propRelationship in queriedProperties.Relationships.Where(queryRelProperty => queryRelProperty.Key == binding.Name && (!(queryRelProperty.RelationshipType == RelationshipType.Association || (queryRelProperty.RelationshipType == RelationshipType.Composition && binding.RelationshipPropertyKind == RelationshipPropertyKind.NoInstanceCreation)) || queryRelProperty.ContextIsSource == binding.ContextIsSource)))
+                    foreach (QueryRelationshipPropertyViewModel propRelationship in queriedProperties.Relationships.Where(queryRelProperty => queryRelProperty.Key == binding.Name && (!(queryRelProperty.RelationshipType == RelationshipType.Association || (queryRelProperty.RelationshipType == RelationshipType.Composition && binding.RelationshipPropertyKind == RelationshipPropertyKind.FromLinkTable)) || queryRelProperty.ContextIsSource == binding.ContextIsSource)))
                     {
                         propRelationshipMatch = propRelationship;
                         // A binding with no relationship kind does not take a relationship. The
@@ -366,13 +363,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
                         if (comboBox != null)
                         {
                             FormDialogModel formDialog = comboBox.TopMostViewModel as FormDialogModel;
-                            FormUsageKind topMostFormKind = formDialog != null ? formDialog.FormUsageKind : FormUsageKind.Unknown;
+                            FormUsageKind topMostFormKind = formDialog != null ? formDialog.FormUsageKind : FormUsageKind.None;
 
                             // State combo boxes outside help dialogs get a "no action" entry at
                             // index zero with Position -1. Sorting by "Position|Value" keeps it
                             // first. The entry is added only once and is selected only when
                             // nothing else is.
-                            if (topMostFormKind != FormUsageKind.HelpDialog && enumPropMatch.TypeName.EndsWith("IState"))
+                            if (topMostFormKind != FormUsageKind.EditQueryFilter && enumPropMatch.TypeName.EndsWith("IState"))
                             {
                                 if (enumPropMatch.AvailableValues.All(availVal => availVal.Key != QueryPropertySpecialValues.NoSelection))
                                 {
@@ -389,7 +386,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
 
                                 comboBox.SortingParameter = "Position|Value";
                             }
-                            else if (topMostFormKind != FormUsageKind.HelpDialog && enumPropMatch.TypeName.EndsWith("IStereoType"))
+                            else if (topMostFormKind != FormUsageKind.EditQueryFilter && enumPropMatch.TypeName.EndsWith("IStereoType"))
                             {
                                 comboBox.SortingParameter = "Value";
                             }
@@ -401,7 +398,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
                                     // in create-with-context dialogs, and in every help dialog.
                                     // Outside help dialogs it replaces any current selection. In a
                                     // help dialog it is selected only when nothing is selected.
-                                    if (formDialog.IsCreateWithFormContext && comboBox.IsMandatory || topMostFormKind == FormUsageKind.HelpDialog)
+                                    if (formDialog.IsCreateWithFormContext && comboBox.IsMandatory || topMostFormKind == FormUsageKind.EditQueryFilter)
                                     {
                                         if (enumPropMatch.AvailableValues.All(availVal => availVal.Key != QueryPropertySpecialValues.PleaseSelect))
                                         {
@@ -409,7 +406,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
                                             pleaseSelectItem.Key = QueryPropertySpecialValues.PleaseSelect;
                                             pleaseSelectItem.Value = LocalizationService.Localize("Dialog_Label_PleaseSelect");
 
-                                            if (enumPropMatch.SelectedValue == null || topMostFormKind != FormUsageKind.HelpDialog)
+                                            if (enumPropMatch.SelectedValue == null || topMostFormKind != FormUsageKind.EditQueryFilter)
                                             {
                                                 enumPropMatch.SelectedValue = pleaseSelectItem;
                                             }

@@ -54,7 +54,7 @@ internal static class QueryInstanceConditionBuilder
     private static ConditionBase CreateConditionForQueryProperty(string baseNavigationPath, QueryPropertyViewModel queryProperty)
     {
         // Ignore means the user has not constrained this property.
-        if (queryProperty.FilterConditionType == QueryFilterConditionType.Ignore)
+        if (queryProperty.FilterConditionType == QueryFilterConditionType.Undefined)
         {
             return null;
         }
@@ -64,14 +64,14 @@ internal static class QueryInstanceConditionBuilder
 
     private static ConditionBase CreateConditionForQueryEnumProperty(string baseNavigationPath, QueryEnumPropertyViewModel queryEnumProperty)
     {
-        if (queryEnumProperty.FilterConditionType == QueryFilterConditionType.Ignore)
+        if (queryEnumProperty.FilterConditionType == QueryFilterConditionType.Undefined)
         {
             return null;
         }
 
-        var propertyTypeKind = queryEnumProperty.PropertySource == FormsCommon.Enums.QueryPropertySourceKind.Enumeration
-                       ? PropertyTypeKind.Enumeration
-                       : PropertyTypeKind.None;
+        var propertyTypeKind = queryEnumProperty.PropertySource == FormsCommon.Enums.QueryPropertySourceKind.Unknown
+                       ? PropertyTypeKind.Enum
+                       : PropertyTypeKind.Unknown;
 
         if (queryEnumProperty.SelectedValue is not null)
         {
@@ -97,7 +97,7 @@ internal static class QueryInstanceConditionBuilder
                 // NotEqualTo values are joined with Or and the others with And. Example: values A
                 // and B with NotEqualTo give "≠A Or ≠B".
                 subCondition.CombinationOperatorToPreviousCondition =
-                    queryEnumProperty.FilterConditionType == QueryFilterConditionType.NotEqualTo
+                    queryEnumProperty.FilterConditionType == QueryFilterConditionType.NotEquals
                         ? Operator.OR
                         : Operator.AND;
 
@@ -119,7 +119,7 @@ internal static class QueryInstanceConditionBuilder
         QueryInstanceConditionHelper.GetConditionNavigationPathAndPropertyName(queryProperty.Key, queryProperty.FilterPropertyNavigationPath, baseQueryNavigationPath, out string navigationPath, out string propertyName);
 
         // Calculated properties take a separate path that bypasses parameter conversion.
-        if (queryProperty.PropertySource == FormsCommon.Enums.QueryPropertySourceKind.CalculatedProperty)
+        if (queryProperty.PropertySource == FormsCommon.Enums.QueryPropertySourceKind.Calculated)
         {
             var calcPropCondition = QueryInstanceFilterPropertyService.GetFilterConditionForCalculatedProperty(navigationPath, propertyName, filterConditionType, propertyTypeKind, queryPropertyValue);
             return calcPropCondition;

@@ -1,5 +1,7 @@
+using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums;
+using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
 
@@ -17,5 +19,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
 
         protected virtual string ServiceId => string.Empty;
         protected virtual string OperationId => string.Empty;
+
+        /// <summary>
+        /// The view data that the service ServiceId computes for the context entity by OperationId.
+        /// </summary>
+        protected T Execute<T>(RiaSession session, object contextEntity) where T : ViewData
+        {
+            return ModelServiceFactory.ExecuteCommand(session, ServiceId, OperationId, contextEntity, Enumerable.Empty<ViewData>(), Enumerable.Empty<Filter>()) as T;
+        }
     }
 }

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
             // Defaults are 0 with status NoTarget, and enum values are stored as long in the view
             // data.
             resultViewData.Value = 0;
-            resultViewData.KPIStatus = (long)DashBoardKeyPerformanceIndicatorStatus.NoTarget;
+            resultViewData.KPIStatus = (long)KeyPerformanceIndicatorStatus.Neutral;
             var reportingUnit = GetReportingUnit();
             resultViewData.ReportingUnit = (long)reportingUnit;
             // The currency is looked up only for the currency-value unit, so for every other unit

@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.PostIm
 
             // Split never returns an empty array, so the queue holds at least one name, and an
             // empty path looks up a stereotype with an empty name.
-            var names = new Queue<string>(stereoTypeHierarchy.Split('|').Reverse());
+            var names = new Queue<string>(stereoTypeHierarchy.Split('|').AsEnumerable().Reverse());
             if (!names.Any())
             {
                 return null;

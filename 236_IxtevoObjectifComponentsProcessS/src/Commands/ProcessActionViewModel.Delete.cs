@@ -59,16 +59,16 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                }
             }
             // Only the list for the deleted action's invoke type is refreshed. With
-            // InvokeType.None, none is refreshed.
+            // InvokeType.TransitionAction, none is refreshed.
             switch (contextViewModel.InvokeType)
             {
-               case EntityComponent.EntityEnums.InvokeType.EntryAction:
+               case EntityComponent.EntityEnums.InvokeType.EntryStateAction:
                   configurationModel.RefreshEntryActions();
                   break;
                case EntityComponent.EntityEnums.InvokeType.StateAction:
                   configurationModel.RefreshStateActions(); 
                   break;
-               case EntityComponent.EntityEnums.InvokeType.ExitAction:
+               case EntityComponent.EntityEnums.InvokeType.ExitStateAction:
                   configurationModel.RefreshExitActions();
                   break;
             }

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             ProcessConfigurationTypeModel actionTypeModel = contextViewModel.Clone() as ProcessConfigurationTypeModel;
             contextViewModel.SetIsUsed(true);
             ProcessActionViewModel createdAction = configurationModel.CreateItemInActions(true);
-            createdAction.InvokeType = EntityComponent.EntityEnums.InvokeType.EntryAction;
+            createdAction.InvokeType = EntityComponent.EntityEnums.InvokeType.EntryStateAction;
             createdAction.XmlConfiguration = string.Empty;
             // The position comes from EntryActions, so entry actions are numbered apart from state
             // and exit actions.

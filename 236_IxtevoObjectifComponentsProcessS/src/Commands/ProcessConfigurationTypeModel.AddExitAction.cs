@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             ProcessConfigurationTypeModel actionTypeModel = contextViewModel.Clone() as ProcessConfigurationTypeModel;
             contextViewModel.SetIsUsed(true);
             ProcessActionViewModel createdAction = configurationModel.CreateItemInActions(true);
-            createdAction.InvokeType = EntityComponent.EntityEnums.InvokeType.ExitAction;
+            createdAction.InvokeType = EntityComponent.EntityEnums.InvokeType.ExitStateAction;
             createdAction.XmlConfiguration = string.Empty;
             // The position comes from ExitActions, so exit actions are numbered apart from entry
             // and state actions.

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // types.
             contextViewModel.SetIsUsed(true);
             ProcessActionViewModel createdAction = transitionConfigurationModel.CreateItemInActions(true);
-            createdAction.InvokeType = EntityComponent.EntityEnums.InvokeType.None;
+            createdAction.InvokeType = EntityComponent.EntityEnums.InvokeType.TransitionAction;
             createdAction.XmlConfiguration = string.Empty;
             // Positions are zero-based. The count is read after the new action is created, so if
             // CreateItemInActions already added it to Actions, three existing actions give 4

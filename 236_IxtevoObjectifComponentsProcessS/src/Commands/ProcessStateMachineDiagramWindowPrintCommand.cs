@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			printDialogModel.InitNew();
 			// The dialog starts out with the saved printer configuration.
 			DiagramService.Export.CopyPrinterConfigurationToDialogModel(printDialogModel);
-			ViewService.ShowDialog(printDialogModel, contextView);
+			ViewModelService.ViewService.ShowDialog(printDialogModel, contextView);
 		}
 
 		#endregion

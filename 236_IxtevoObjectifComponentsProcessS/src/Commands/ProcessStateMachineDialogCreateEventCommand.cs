@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 	{
 		public override void Execute(ProcessStateMachineDialogModel contextViewModel, object contextView)
 		{
-			ProcessStateMachineEventViewModel eventViewModel = contextViewModel.CreateItemInEvents();
+			ProcessEventViewModel eventViewModel = contextViewModel.CreateItemInEvents();
 			// The new event gets a localized default name, so it never starts without a name.
 			eventViewModel.Name = (LocalizationManager.Instance.Localize("StateMachineDialog_Tab_Events_NewEvent")).ToString();
 		}

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <summary>
         /// Export needs quick-start export/import rights on top of Get access.
         /// </summary>
-        const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportImportQuickStart;
+        const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         public override void Execute(ProcessStateMachineHistoryEntryModel contextViewModel, object contextView)
         {

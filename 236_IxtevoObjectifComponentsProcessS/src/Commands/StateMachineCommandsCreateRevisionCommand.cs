@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 				var message = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
 				var caption = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
 
-				ViewService.ShowErrorMessageBox(caption, message, contextViewModel);
+				ViewModelService.ViewService.ShowErrorMessageBox(caption, message, contextViewModel);
 			}
 		}
 

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 			// The view model is removed from the factory once the dialog closes, whatever the
 			// dialog result was.
-			ViewService.ShowDialog(viewModelToShow, null, null, result => ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow));
+			ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, result => ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow));
 		}
 
 		/// <inheritdoc />

@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // The element's stereotype decides which command names are hidden. The id is
             // dereferenced without a null check, so a context with no resolvable id throws here.
             EntityId elementFunctionalScopeId = GetContextEntityId(contextViewModel);
-            string[] hiddenCommandNames =
+            IEnumerable<string> hiddenCommandNames =
                 ApplicationService.WorkspaceMenu.GetHiddenFunctionalScopeCommandNamesFromCache(
                     elementFunctionalScopeId.StereoTypeId);
 

@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Dialogs
                 // A failure in resizing the context element columns is swallowed, because changing
                 // the execution kind must not fail over a layout issue.
                 ListViewResizeBehavior resizeBehavior =
-                    ListViewContextElements.GetValue(ListViewResizeBehavior.ListViewResizeBehaviorProperty) as
+                    ListViewContextElements.GetValue(GridViewColumnResize.ListViewResizeBehaviorProperty) as
                         ListViewResizeBehavior;
 
                 if (resizeBehavior != null)

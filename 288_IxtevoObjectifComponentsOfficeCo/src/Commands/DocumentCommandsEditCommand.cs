@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
       base.SetupDialog(contextViewModel, dialogModel);
       // Read-only when the user lacks write access or the context id is a deviance, so deviances
       // are viewed but not edited.
-      if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == EntityIdKind.Entity)
+      if (!dialogModel.HasWriteAccessKind || this.DevianceContextEntityId.EntityIdKind == EntityIdKind.EntityRevision)
         dialogModel.IsReadOnly = true;
     }
   }

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Ex
             // and the tree is one of the project browsers.
             if (targetViewModel.ParentViewModel is SystemPackageViewModel targetSystemPackageViewModel)
             {
-                if (targetSystemPackageViewModel.PackageSortKind != Objectif.Components.EntityComponent.EntityEnums.PackageSortKind.Content)
+                if (targetSystemPackageViewModel.PackageSortKind != Objectif.Components.EntityComponent.EntityEnums.PackageSortKind.Position)
                 {
                     return false;
                 }

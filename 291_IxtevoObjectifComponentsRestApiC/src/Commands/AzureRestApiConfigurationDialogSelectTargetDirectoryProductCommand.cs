@@ -125,7 +125,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                     OperationId,
                     contextViewModel,
                     queryBrowserInfoModel,
-                    GetFilters());
+                    GetFilters(),
+                    null);
 
             // Trigger tree operation only if entity id is not null
             if (contextViewModel.DirectoryProductId != null) {

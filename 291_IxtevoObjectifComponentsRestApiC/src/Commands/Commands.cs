@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                     dialogModel.DialogTitleLocalizationKey = "AzureRestApiConfigurationDialog_SelectProject";
                     // Single select means ProcessSelection only ever has to handle zero or one
                     // selected entry.
-                    dialogModel.SelectionMode =  DialogSelectionMode.SingleSelect;
+                    dialogModel.SelectionMode =  DialogSelectionMode.Single;
 
                     // The dialog is handed to the continuation through this field, not through the
                     // task result; it is set only on success, which keeps the null check there

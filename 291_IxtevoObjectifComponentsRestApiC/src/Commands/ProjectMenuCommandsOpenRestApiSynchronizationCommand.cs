@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 	{
 		private const string ModelServiceId = @"Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.JiraService";
 		private const string OperationId = @"GetRestApiSynchronizationDialog";
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA = ExportImportRights.CanExport | ExportImportRights.CanImport;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA = ExportImportRights.JiraExport | ExportImportRights.JiraImport;
 
 		public override void Execute(ViewModel contextViewModel, object contextView)
 		{

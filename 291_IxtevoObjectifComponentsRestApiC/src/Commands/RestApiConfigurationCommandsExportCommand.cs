@@ -63,7 +63,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                OperationId,
                contextViewModel,
                DevianceContextEntityId,
-               new List<ViewModel>()) as RestApiImportExportDialogModel;
+               new List<ViewModel>(),
+               null) as RestApiImportExportDialogModel;
 
             if (dialogModel == null)
             {

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 			var queryBrowser = new QueryBrowserInfoModel { PreLoadedEntityId = targetPackageId};
 			queryBrowser.InitNew(null);
 
-			var model = (SelectElementOrActivityDialogModel)ViewModelService.ExecuteOperation(BrowserServiceId, QueryBrowserOperationId, contextViewModel, queryBrowser, new[] { GetTypeFilter() });
+			var model = (SelectElementOrActivityDialogModel)ViewModelService.ExecuteOperation(BrowserServiceId, QueryBrowserOperationId, contextViewModel, queryBrowser, new[] { GetTypeFilter() }, null);
 			// preloadedPackage is null when the id is not among the loaded children;
 			// SelectOldJiraConfigPackage returns early in that case.
 			if (model.TryGetChildViewModel(targetPackageId, out var preloadedPackage))

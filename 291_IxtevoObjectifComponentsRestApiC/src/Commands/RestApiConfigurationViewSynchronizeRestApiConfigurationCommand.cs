@@ -20,8 +20,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 		private const string OperationId = @"GetRestApiSynchronizationDialog";
 		private const string AzureDevOpsModelServiceId = @"Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOpsService";
 		private const string AzureDevOpsOperationId = @"GetAzureDevOpsSynchronizationDialog";
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE_EXPORT_IMPORT = ExportImportRights.CanExportInAzureDevOps | ExportImportRights.CanImportInAzureDevOps;
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_EXPORT_IMPORT = ExportImportRights.CanExport | ExportImportRights.CanImport;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_AZURE_EXPORT_IMPORT = ExportImportRights.AzureExport | ExportImportRights.AzureImport;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_JIRA_EXPORT_IMPORT = ExportImportRights.JiraExport | ExportImportRights.JiraImport;
 
 		public override void Execute(RestApiConfigurationViewModel contextViewModel, object contextView)
 		{

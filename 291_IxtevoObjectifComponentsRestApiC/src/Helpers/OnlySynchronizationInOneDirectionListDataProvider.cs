@@ -7,12 +7,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Helpers
 	public class OnlySynchronizationInOneDirectionListDataProvider
 	{
 		/// <summary>
-		/// Every synchronization direction except TwoSides, in enum order.
+		/// Every synchronization direction except Both, in enum order.
 		/// </summary>
 		public IEnumerable<RestApiSynchronizationDirection> GetValues()
 		{
 			return System.Enum.GetValues(typeof(RestApiSynchronizationDirection)).Cast<RestApiSynchronizationDirection>()
-				.Where(v => v != RestApiSynchronizationDirection.TwoSides).ToList();
+				.Where(v => v != RestApiSynchronizationDirection.Both).ToList();
 		}
 	}
 }

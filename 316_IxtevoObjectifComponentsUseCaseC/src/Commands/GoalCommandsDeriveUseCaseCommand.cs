@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             var workspace = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WorkspaceService.GetActiveProject() ?? contextViewModel;
 
             var settingsViewModel = new SimpleElementViewModel();
-            _ = settingsViewModel.Init(DevianceContextEntityId);
+            settingsViewModel.Init(DevianceContextEntityId);
             // The service receives the deviance context and the whole target dialog, which carries
             // the selected target.
             var parameters = new List<ViewModel> { settingsViewModel, selectTargetDialog };

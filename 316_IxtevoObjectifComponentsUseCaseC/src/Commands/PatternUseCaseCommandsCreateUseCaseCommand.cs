@@ -2,7 +2,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using System.Windows.Forms;
 
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         protected override ViewModel GetInputViewModel(PersonaDialogModel contextViewModel)
         {
             var queryModel = new QueryBrowserInfoModel();
-            _ = queryModel.InitNew(null);
+            queryModel.InitNew(null);
             // Preloads the browser at the persona's owner, or at the location saved under
             // SETTING_KEY, together with its children.
             queryModel.PreLoadedEntityId = contextViewModel.OwnerEntityId;
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             }
 
             // Only persona scenario view models can be selected in the dialog.
-            _ = dialogModel.AddValidViewModelTypeFullName("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.PersonaScenarioViewModel");
+            dialogModel.AddValidViewModelTypeFullName("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.PersonaScenarioViewModel");
         }
 
         public override IEnumerable<ViewModel> ProcessSelection(PersonaDialogModel contextViewModel, SelectElementsDialogModel dialogModel)
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             if (selectedViewModel != null && selectedViewModel.ParentViewModel != null)
             {
                 // Not awaited. The save finishes after the command returns.
-                _ = SelectElementSettingsService.SaveAsync(selectedViewModel, SETTING_KEY);
+                SelectElementSettingsService.SaveAsync(selectedViewModel, SETTING_KEY);
             }
         }
 

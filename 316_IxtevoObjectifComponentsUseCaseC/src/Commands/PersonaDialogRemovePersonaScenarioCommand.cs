@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             if (contextViewModel.SelectedPersonaScenario != null)
             {
-                _ = ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel.SelectedPersonaScenario, true);
-                _ = contextViewModel.RemoveItemFromOwningRelationships(contextViewModel.SelectedPersonaScenario);
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel.SelectedPersonaScenario, true);
+                contextViewModel.RemoveItemFromOwningRelationships(contextViewModel.SelectedPersonaScenario);
             }
 
         }

@@ -7,7 +7,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 
 
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands

@@ -48,9 +48,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
         {
             HierarchicalQueryGridViewModel queryGridViewModel;
             // Reuses an already-loaded grid for this query instead of building a second one.
-            if (ViewModelFactory.TryGetViewModel(contextViewModel: null,
+            if (ViewModelFactory.TryGetViewModel(parentViewModel: null,
                 viewDataId: new ViewDataId(typeof(HierarchicalQueryGridViewData), DevianceContextEntityId),
-                viewModel: out queryGridViewModel))
+                instance: out queryGridViewModel))
             {
                 // Refreshes the reused grid and all loaded children so it does not show stale
                 // rows.

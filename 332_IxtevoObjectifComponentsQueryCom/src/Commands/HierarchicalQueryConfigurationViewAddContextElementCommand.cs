@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent;
+using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;

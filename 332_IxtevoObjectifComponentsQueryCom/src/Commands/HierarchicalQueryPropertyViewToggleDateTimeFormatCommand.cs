@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent;
+using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -24,7 +25,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             // The flag is the source of truth; the format follows it, Default when set and
             // DateTime otherwise.
             contextViewModel.IsDateTimeFormatDefault = !contextViewModel.IsDateTimeFormatDefault;
-            contextViewModel.DateTimeFormat = contextViewModel.IsDateTimeFormatDefault ? EntityEnums.DateTimeFormat.Default : EntityEnums.DateTimeFormat.DateTime;
+            contextViewModel.DateTimeFormat = contextViewModel.IsDateTimeFormatDefault ? EntityEnums.DateTimeFormat.Date : EntityEnums.DateTimeFormat.DateTime;
         }
     }
 }

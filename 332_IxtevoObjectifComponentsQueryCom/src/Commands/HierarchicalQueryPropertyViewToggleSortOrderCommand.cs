@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent;
+using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -22,13 +23,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
         public override void Execute(HierarchicalQueryPropertyViewModel contextViewModel, object contextView)
         {
             // Any value other than Ascending becomes Ascending.
-            if (contextViewModel.SortOrder == EntityEnums.SortOrderKind.Ascending)
+            if (contextViewModel.SortOrder == EntityEnums.SortOrderKind.ASCENDING)
             {
-                contextViewModel.SortOrder = EntityEnums.SortOrderKind.Descending;
+                contextViewModel.SortOrder = EntityEnums.SortOrderKind.DESCENDING;
             }
             else
             {
-                contextViewModel.SortOrder = EntityEnums.SortOrderKind.Ascending;
+                contextViewModel.SortOrder = EntityEnums.SortOrderKind.ASCENDING;
             }
         }
     }

@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent;
+using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
@@ -36,7 +37,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 // 2.
                 long? maximumSortIndex = queryProperties.Max(i => i.SortIndex);
                 contextViewModel.SortIndex = maximumSortIndex != null ? maximumSortIndex + 1 : 0;
-                contextViewModel.SortOrder = EntityEnums.SortOrderKind.Ascending;
+                contextViewModel.SortOrder = EntityEnums.SortOrderKind.ASCENDING;
             }
             else
             {
@@ -48,7 +49,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 }
                 contextViewModel.SortIndex = null;
                 // Reset so the column starts ascending the next time sorting is turned on.
-                contextViewModel.SortOrder = EntityEnums.SortOrderKind.Ascending;
+                contextViewModel.SortOrder = EntityEnums.SortOrderKind.ASCENDING;
             }
         }
     }

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             // The item is built and given its parent before the dialog opens, but is added to the
             // dialog model only if the user confirms.
             var newVm = new QueryCommandItemViewModel();
-            newVm.InitNew(parent: contextViewModel);
+            newVm.InitNew(ownerEntityId: null, parentViewModel: contextViewModel);
             // Starts with an empty command list. The list is filled once a context element is
             // chosen.
             newVm.AvailableQueryCommands = new System.Collections.Generic.Dictionary<string, ConfigurableCommandInfo>();

@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                     var queryTypePropertySelectionView = new QueryTypePropertySelectionViewModel();
                     queryTypePropertySelectionView.Init(contextViewModel.QueryTypeId, null);
                     contextViewModel.SetQueryTypePropertySelectionView(queryTypePropertySelectionView);
-                    ViewModelService.LoadChildViewModelsAndRefresh(queryTypePropertySelectionView, short.MaxValue);
+                    ViewModelService.LoadChildViewModelsAndRefresh(queryTypePropertySelectionView, short.MaxValue, ViewModelService.ExecuteAsyncByDefault);
 
                     contextViewModel.ToCreateEntityType = queryTypeViewModel.ContextElementFullName;
                     // The type's own stereotype name is preferred. Without one, the name falls
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                         var detailQueryTypePropertySelectionView = new QueryTypePropertySelectionViewModel();
                         detailQueryTypePropertySelectionView.Init(contextViewModel.DetailQueryInstance.QueryTypeId, null);
                         contextViewModel.DetailQueryInstance.SetQueryTypePropertySelectionView(detailQueryTypePropertySelectionView);
-                        ViewModelService.LoadChildViewModelsAndRefresh(detailQueryTypePropertySelectionView, short.MaxValue);
+                        ViewModelService.LoadChildViewModelsAndRefresh(detailQueryTypePropertySelectionView, short.MaxValue, ViewModelService.ExecuteAsyncByDefault);
                     }
                 }
                 else // Nothing was selected. The QueryType selection shall be set to "none".

@@ -6,6 +6,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ContextMenuConfiguration;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration;
+using ContextMenuCommand = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ContextMenuConfiguration.ContextMenuCommand;
 using static Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions.ContextMenuExtension;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;

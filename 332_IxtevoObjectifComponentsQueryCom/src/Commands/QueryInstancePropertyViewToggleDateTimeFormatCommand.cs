@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
         {
             contextViewModel.IsDateTimeFormatDefault = !contextViewModel.IsDateTimeFormatDefault;
             contextViewModel.DateTimeFormat = contextViewModel.IsDateTimeFormatDefault
-                ? DateTimeFormat.DateTime_withDefinedOffset
-                : DateTimeFormat.DateTms;
+                ? DateTimeFormat.Date
+                : DateTimeFormat.DateTime;
         }
     }
 }

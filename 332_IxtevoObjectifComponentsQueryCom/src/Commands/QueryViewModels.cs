@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             // other extension, or none, falls through to CSV.
             if (file.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase)) 
             {
-               exportMode = ExportFormatKind.OpenXml;
+               exportMode = ExportFormatKind.Excel;
             }
             else if (file.EndsWith(".docx", StringComparison.OrdinalIgnoreCase))
             {
@@ -155,19 +155,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             }
             else if (file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
             {
-               exportMode = ExportFormatKind.XML;
+               exportMode = ExportFormatKind.Xml;
             }
             else if (file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
             {
-               exportMode = ExportFormatKind.JSON;
+               exportMode = ExportFormatKind.Json;
             }
             else if (file.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
             {
-               exportMode = ExportFormatKind.PDF;
+               exportMode = ExportFormatKind.Pdf;
             }
             else
             {
-               exportMode = ExportFormatKind.CSV;
+               exportMode = ExportFormatKind.Csv;
                // show seperator settings dialog
                if (!ViewModelService.ViewService.ShowDialog(separator, contextView, null))
                {
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
       {
          switch (exportMode)
          {
-            case ExportFormatKind.OpenXml:
+            case ExportFormatKind.Excel:
                exportJalvonor = LocalizationService.BuildMessage("ExcelExport_Output_ExportingData");
                saveJalvonor = LocalizationService.BuildMessage("ExcelExport_Output_SavingData");
                break;
@@ -319,17 +319,17 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                saveJalvonor = LocalizationService.BuildMessage("WordExport_Output_SavingData");
                break;
 
-            case ExportFormatKind.XML:
+            case ExportFormatKind.Xml:
                exportJalvonor = LocalizationService.BuildMessage("XMLExport_Output_ExportingData");
                saveJalvonor = LocalizationService.BuildMessage("XMLExport_Output_SavingData");
                break;
 
-            case ExportFormatKind.JSON:
+            case ExportFormatKind.Json:
                exportJalvonor = LocalizationService.BuildMessage("JSONExport_Output_ExportingData");
                saveJalvonor = LocalizationService.BuildMessage("JSONExport_Output_SavingData");
                break;
 
-            case ExportFormatKind.PDF:
+            case ExportFormatKind.Pdf:
                exportJalvonor = LocalizationService.BuildMessage("PDFExport_Output_ExportingData");
                saveJalvonor = LocalizationService.BuildMessage("PDFExport_Output_SavingData");
                break;

@@ -44,7 +44,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 QueryDerivedEntityTypeOperationId,
                 contextDialogModel,
                 contextEntityId,
-                viewModels);
+                viewModels,
+                null);
 
             var parentHierarchicalViewModel = contextViewModel.ParentViewModel as SelectQueryHierarchyEntityViewModel;
             // The new node is attached and checked only when this node sits under another

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
             var rankingGridViewModels = new System.Collections.Generic.List<ViewModel>();
             rankingGridViewModels.Add(gridViewModel);
             // An explicit grid sort field overrides the rank column's configured order.
-            var isSortAscending = !string.IsNullOrEmpty(gridViewModel.SortFieldName) ? gridViewModel.IsSortAscending : rankColumn.SortOrder == EntityComponent.EntityEnums.SortOrderKind.Ascending;
+            var isSortAscending = !string.IsNullOrEmpty(gridViewModel.SortFieldName) ? gridViewModel.IsSortAscending : rankColumn.SortOrder == EntityComponent.EntityEnums.SortOrderKind.ASCENDING;
             // The single returned rank is written to every dragged row below.
             var rank = targetViewModel.SetRelativeRankByDrop(
                 viewModels,

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
             // Besides Onto drops, any drop type is allowed when the query currently sits under a
             // pattern; drops onto a writable pattern need only read access on the query.
             return (dragViewModel.CanExecuteMoveOnPackageOrElementGroup(targetViewModel)
-                   && (dropType == DragDropType.Onto
+                   && (dropType == DragDropType.Move
                        || dragViewModel.ParentViewModel != null && dragViewModel.ParentViewModel.IsViewModel("Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternViewModel")))
                    || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternViewModel")
                    && dragViewModel.HasReadAccessKind

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Extensions
 
             // Two ways in: a plain drop onto a package or element group the query may move to, or
             // any drop type onto a pattern when the query is readable and the pattern writable.
-            return (dragViewModel.CanExecuteMoveOnPackageOrElementGroup(targetViewModel) && dropType == DragDropType.Onto) ||
+            return (dragViewModel.CanExecuteMoveOnPackageOrElementGroup(targetViewModel) && dropType == DragDropType.Move) ||
                    targetViewModel.IsViewModel("Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.PatternViewModel") && dragViewModel.HasReadAccessKind && targetViewModel.HasWriteAccessKind;
         }
 

@@ -22,8 +22,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils
             HierarchicalQueryConfigurationViewModel queryConfiguration,
             SelectQueryHierarchyEntityViewModel queryEntity,
             SelectQueryHierarchyPropertyViewModel property,
-            string queryJoinIdentifier,
-            List<LocalizationKeyInfo> parentLocalizationKeyInfos)
+            string queryJoinIdentifier = null,
+            List<LocalizationKeyInfo> descriptions = null)
         {
             // The next position is one past the highest existing position, or 1 when the
             // configuration has no properties yet. For example, positions 1, 2 and 5 give 6.
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils
             queryProperty.QueryJoinIdentifier = queryJoinIdentifier;
             queryProperty.PropertyKind = property.PropertyKind;
             queryProperty.PropertyTypeKind = property.PropertyTypeKind;
-            queryProperty.NavigationLocalizationKeys = parentLocalizationKeyInfos;
+            queryProperty.NavigationLocalizationKeys = descriptions;
             queryProperty.DeclaringTypeFullName = queryEntity.EntityOrDerivedTypeFullName;
             queryProperty.CalculatedPropertyFullTypeName = property.CalculatedPropertyFullTypeName;
             queryProperty.PropertyLocalizationKey = property.LocalizationKey;
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Utils
 
             // RTF columns get an empty display name, and the Name rule below is not applied to
             // them.
-            if (queryProperty.PropertyTypeKind == PropertyTypeKind.RTF)
+            if (queryProperty.PropertyTypeKind == PropertyTypeKind.Rtf)
             {
                 queryProperty.DisplayName = string.Empty;
             }

@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
 		/// <param name="session">The <see cref="RiaSession"/></param>
 		/// <param name="contextElement">The context element</param>
 		public static void SetLocalizationCultureFromContextGeographicalRegion(
-			RiaSession session,
+			this RiaSession session,
 			IElement contextElement)
 		{
 			// Any failure while resolving the culture or building the CultureInfo leaves the

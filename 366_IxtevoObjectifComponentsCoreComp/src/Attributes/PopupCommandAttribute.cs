@@ -23,6 +23,36 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 		{
 			Position = position;
 		}
+
+		/// <summary>
+		/// A command of the miscellaneous group sorts after every command that has a position.
+		/// </summary>
+		public PopupCommandAttribute(MenuGrouping grouping) : this()
+		{
+		}
+
+		/// <summary>
+		/// A command of a popup category sorts after every command that has a position.
+		/// </summary>
+		public PopupCommandAttribute(PopupCommandCategory category) : this()
+		{
+		}
+	}
+
+	/// <summary>
+	/// The popup menu group a command is listed in.
+	/// </summary>
+	public enum MenuGrouping
+	{
+		Miscellaneous
+	}
+
+	/// <summary>
+	/// The popup menu category a command is listed in.
+	/// </summary>
+	public enum PopupCommandCategory
+	{
+		Goto
 	}
 
 	/// <summary>

@@ -43,14 +43,22 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
         }
 
         /// <summary>
+        /// Every predicate found among the application's assemblies, one per name.
+        /// </summary>
+        public static IEnumerable<IPredicate> CommonPredicates
+        {
+            get { return _predicates.Value.Values; }
+        }
+
+        /// <summary>
         /// The predicates by name that can judge elements of the given type; without a type, the
         /// global ones.
         /// </summary>
-        public static IEnumerable<KeyValuePair<string, IPredicate>> GetAvailablePredicates(Type contextType)
+        public static Dictionary<string, IPredicate> GetAvailablePredicates(Type contextType)
         {
             return _predicates.Value.Where(p => contextType != null
                 ? p.Value.ElementType.IsAssignableFrom(contextType)
-                : PredicateConfigurationAttribute.GetFromType(p.Value.GetType())?.IsGlobal == true).ToList();
+                : PredicateConfigurationAttribute.GetFromType(p.Value.GetType())?.IsGlobal == true).ToDictionary(p => p.Key, p => p.Value);
         }
 
         public static IEnumerable<object> GetItems(RiaSession session, IEnumerable items, string roleName, IEnumerable<Filter> filter)
@@ -83,6 +91,14 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
         public static IEnumerable<T> ApplyFilter<T>(IEnumerable<T> items, RiaSession session, IEnumerable<Filter> filter)
         {
             return GetItems(session, items, ANY_COLLECTION, filter);
+        }
+
+        /// <summary>
+        /// The items that pass the one filter; all of them without one.
+        /// </summary>
+        public static IEnumerable<T> ApplyFilter<T>(this IEnumerable<T> items, RiaSession session, Filter filter)
+        {
+            return ApplyFilter(items, session, filter == null ? null : new[] { filter });
         }
 
         private static bool Passes(RiaSession session, Filter filter, object item)

@@ -194,7 +194,7 @@ namespace Infragistics.Windows.DataPresenter
         public FieldLayout DefaultFieldLayout => FieldLayouts.FirstOrDefault(l => l.IsDefault) ?? FieldLayouts.FirstOrDefault();
 
         /// <summary>The top-level records that are shown, i.e. not filtered out.</summary>
-        public ViewableRecordCollection ViewableRecords => new ViewableRecordCollection(Records.Where(r => !r.IsFilteredOut).ToList());
+        public ViewableRecordCollection ViewableRecords => new ViewableRecordCollection(Records.Where(r => r.IsFilteredOut != true).ToList());
 
         /// <summary>Whether the fields are sized to fill the width.</summary>
         public bool? AutoFit { get; set; }
@@ -374,7 +374,7 @@ namespace Infragistics.Windows.DataPresenter
                 foreach (var record in records)
                 {
                     if (record is DataRecord dataRecord) dataRecord.IsFilteredOut = !IsMatch(dataRecord);
-                    if (record.IsFilteredOut) continue;
+                    if (record.IsFilteredOut == true) continue;
                     visible.Add(record);
                     if (record.IsExpanded && record is DataRecord parent) Add(parent.ChildRecords);
                 }
@@ -659,8 +659,8 @@ namespace Infragistics.Windows.DataPresenter
             }
         }
 
-        public IEnumerable<DataRecord> GetFilteredInDataRecords() => owner.Records.OfType<DataRecord>().Where(r => !r.IsFilteredOut).ToList();
-        public IEnumerable<DataRecord> GetFilteredOutDataRecords() => owner.Records.OfType<DataRecord>().Where(r => r.IsFilteredOut).ToList();
+        public IEnumerable<DataRecord> GetFilteredInDataRecords() => owner.Records.OfType<DataRecord>().Where(r => r.IsFilteredOut != true).ToList();
+        public IEnumerable<DataRecord> GetFilteredOutDataRecords() => owner.Records.OfType<DataRecord>().Where(r => r.IsFilteredOut == true).ToList();
     }
 
     /// <summary>A grid of records: a data presenter.</summary>

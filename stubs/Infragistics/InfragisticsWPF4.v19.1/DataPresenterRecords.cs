@@ -40,7 +40,7 @@ namespace Infragistics.Windows.DataPresenter
         public virtual bool IsDataRecord => false;
         public virtual bool HasChildren => false;
         public bool IsEnabled { get; set; } = true;
-        public bool IsFilteredOut { get; internal set; }
+        public bool? IsFilteredOut { get; internal set; }
         public int Index => ParentCollection?.IndexOf(this) ?? -1;
 
         /// <summary>The child records that are shown, i.e. not filtered out.</summary>
@@ -127,7 +127,7 @@ namespace Infragistics.Windows.DataPresenter
         public override bool HasChildren => ChildRecords.Count > 0;
 
         public override ViewableRecordCollection ViewableChildRecords =>
-            new ViewableRecordCollection(ChildRecords.Where(r => !r.IsFilteredOut).ToList());
+            new ViewableRecordCollection(ChildRecords.Where(r => r.IsFilteredOut != true).ToList());
 
         /// <summary>The field's value for this record, read from the data item.</summary>
         public object GetCellValue(Field field)

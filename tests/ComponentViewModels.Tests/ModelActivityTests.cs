@@ -1,0 +1,28 @@
+using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Commands;
+using Ixtevo.RiaFramework.RiaAccessScopes;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Xunit;
+
+namespace ComponentViewModels.Tests
+{
+    public class ModelActivityTests
+    {
+        public ModelActivityTests() => Component.Start();
+
+        [Fact]
+        public void UseCase_AsksTheModelActivityUseCaseServiceForTheActivityDiagramsToAssign()
+        {
+            var useCase = Component.Loaded<EntityContextViewModel>(new EntityContextViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase", "6", 1) { ElementAccessKind = AccessKind.All } });
+            var assign = CommandService.GetGenericViewModelCommands(useCase, true).OfType<UseCaseCommandsAssignActivityDiagramCommand>().Single();
+            Component.Server.OperationAnswer = operation => new SelectElementsDialogData { EntityId = new EntityId("Dialog", "9", 1) };
+
+            assign.QueryDialog(useCase);
+
+            Assert.Equal(new[] { "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityServices.UseCaseExtensionService/QueryBrowserForActivityDialogAssignment" }, Component.Server.Operations);
+        }
+    }
+}

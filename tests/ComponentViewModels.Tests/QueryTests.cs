@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
+using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels;
+using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Xunit;
+
+namespace ComponentViewModels.Tests
+{
+    public class QueryTests
+    {
+        private const string Requirement = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement";
+
+        public QueryTests() => Component.Start();
+
+        // Rows are made here rather than loaded: under Mono the factory cannot scan QueryViewModels
+        // (its tree view models hold WPF collections), so it registers no view model for a row.
+        private static QueryGridViewModel Grid()
+        {
+            return Component.Loaded<QueryGridViewModel>(new QueryGridViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.QueryInstance", "1", 1),
+            });
+        }
+
+        [Fact]
+        public void QueryGridRow_ShowsItsCellUnderTheColumnKeyAndSendsAnEditedCellOnUpdate()
+        {
+            var row = new RowViewModel();
+            row.Init(new EntityId(Requirement, "20", 1), null);
+            row.Values = new Dictionary<string, object> { { "Name", "Login" } };
+
+            Assert.Equal("Login", row["Name"]);
+
+            row["Name"] = "Logout";
+            ViewModelService.UpdateViewModel(row, false);
+
+            var sent = Assert.IsType<RowViewData>(Component.Server.Updated.Single());
+            Assert.Equal("Logout", sent.Values["Name"]);
+        }
+
+        [Fact]
+        public void QueryGrid_SavesTheRowEnteredInItsAddRecordThroughTheQueryGridService()
+        {
+            var grid = Grid();
+            var newRow = new RowViewModel { IsEntityToCreateRow = true };
+            newRow.InitNew(grid.EntityId, grid);
+            newRow.Values = new Dictionary<string, object> { { "Name", "Register" } };
+            grid.EntityToCreateRow = newRow;
+
+            new QueryGridViewSaveEntityToCreateCommand().Execute(grid, "view");
+
+            Assert.Equal("Ixtevo.Objectif.Components.QueryComponent.QueryServices.QueryGridService/SaveEntityToCreate", Component.Server.Operations.Single());
+            var sentRow = Component.Server.OperationInputs.OfType<RowViewData>().Single();
+            Assert.True(sentRow.IsEntityToCreateRow);
+            Assert.Equal("Register", sentRow.Values["Name"]);
+        }
+
+        [Fact]
+        public void QueryGrid_IsExportedOnlyWithTheQueryExportRight()
+        {
+            var grid = Grid();
+
+            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.ExportToCsv);
+            Assert.False(grid.HasExportImportRights);
+
+            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.QueryExport);
+            Assert.True(grid.HasExportImportRights);
+        }
+    }
+}
