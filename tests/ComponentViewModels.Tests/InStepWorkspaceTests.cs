@@ -1,7 +1,6 @@
 using Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewDatas;
 using Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels;
 using Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceViewModels.Commands;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
 using Xunit;
 

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceXam
             if (viewModel != null)
             {
                 // Only view models that pass the drag filter are copied, each at most once.
-                return new[] { viewModel }.GetSupportedDragViewModels().Distinct();
+                return ViewGroupDropExtension.GetSupportedDragViewModels(new[] { viewModel }).Distinct();
             }
 
             return new List<ViewModel>();
