@@ -17,6 +17,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.Dynamic | SupportedExtendedViewModelCommandKind.Generic)]
     public class GoalDiagramWindowModel : Ixtevo.RiaFramework.RiaDiagram.DiagramViewModel
     {
+        public const string ThisFullName = "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalDiagramWindowModel";
+
         /// <summary>
         /// Only create, delete and edit are offered as command extensions for this diagram window.
         /// </summary>

@@ -15,6 +15,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 	[ViewModelCommandSettingsAttribute(SupportedExtendedViewModelCommandKind.Generic | SupportedExtendedViewModelCommandKind.GenericDynamic)]
 	public class StakeholderNodeViewModel : GraphNodeViewModel
 	{
+		public const string ThisFullName = "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.StakeholderNodeViewModel";
+
 		#region Private Data
 		private System.Int64 _zIndex;
 		private System.String _relativeCompartmentHeightsAsString;

@@ -8,6 +8,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 {
     public partial class SystemContextDiagramWindowModel
     {
+        public const string ThisFullName = "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.SystemContextDiagramWindowModel";
+
         /// <summary>
         /// Written only by the RevisionDateTime setter, and only when that value actually changes.
         /// Until then it keeps the default DateTime.

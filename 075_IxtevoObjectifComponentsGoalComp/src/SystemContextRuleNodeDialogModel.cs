@@ -13,6 +13,14 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels {
 	/// </summary>
 	[ViewModel(typeof(SystemContextRuleNodeDialogData))]
 	public class SystemContextRuleNodeDialogModel : ValidatingViewModel, IResizableDialogModel, INodeDialogViewModel {
+		private long _zIndex;
+		private string _relativeCompartmentHeightsAsString;
+		private double _width;
+		private double _x;
+		private double _y;
+		private double _height;
+		private SystemContextRuleDialogModel _semanticElement;
+
 		public SystemContextRuleNodeDialogModel() {
 		}
 

@@ -74,7 +74,18 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         MoveUp = 281474976710656,
         Model = 562949953421312,
         WorkBench = 1125899906842624,
-        References = 2251799813685248
+        References = 2251799813685248,
+        ValidationCommand = 4503599627370496,
+        ValidationInitializationCommand = 9007199254740992,
+        DiagramEditingOfSemanticElement = 18014398509481984,
+        SemanticTreeNode = 36028797018963968,
+        Project = 72057594037927936,
+        Performer = 144115188075855872,
+        DiagramController = 288230376151711744,
+        Atomic = 576460752303423488,
+        EntityOperations = 1152921504606846976,
+        Delete = 2305843009213693952,
+        Edit = 4611686018427387904
     }
 
     /// <summary>

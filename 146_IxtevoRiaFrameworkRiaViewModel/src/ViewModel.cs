@@ -347,9 +347,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             Init(null, ownerEntityId, parentViewModel);
         }
 
-        public void InitNew(EntityId ownerEntityId, ViewModel parentViewModel, bool forceInit)
+        public void InitNew(EntityId ownerEntityId, ViewModel parent, bool forceInit = false)
         {
-            Init(null, ownerEntityId, parentViewModel, forceInit);
+            Init(null, ownerEntityId, parent, forceInit);
         }
 
         public void Init()

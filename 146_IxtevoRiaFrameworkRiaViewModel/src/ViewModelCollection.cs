@@ -160,9 +160,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             }
         }
 
-        public void CopyFromViewDataCollection<TViewData>(ViewModel parentViewModel, ViewDataCollection<TViewData> viewDataCollection) where TViewData : ViewData
+        public void CopyFromViewDataCollection<TViewData>(ViewModel parent, ViewDataCollection<TViewData> viewDatas) where TViewData : ViewData
         {
-            if (viewDataCollection == null)
+            if (viewDatas == null)
             {
                 if (Count != 0)
                 {
@@ -172,16 +172,16 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                 return;
             }
 
-            if (viewDataCollection.IsSubset)
+            if (viewDatas.IsSubset)
             {
-                CopyFromViewDataCollectionSubSet(parentViewModel, viewDataCollection.Items);
+                CopyFromViewDataCollectionSubSet(parent, viewDatas.Items);
             }
             else
             {
-                CopyFromViewDataCollection(parentViewModel, viewDataCollection.Items);
+                CopyFromViewDataCollection(parent, viewDatas.Items);
             }
 
-            _isFiltered = viewDataCollection.IsFiltered;
+            _isFiltered = viewDatas.IsFiltered;
         }
 
         internal void CopyFromViewDataCollection<TViewData>(ViewModel parentViewModel, List<TViewData> values) where TViewData : ViewData

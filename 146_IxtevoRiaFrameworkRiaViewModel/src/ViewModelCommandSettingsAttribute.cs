@@ -44,6 +44,15 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         }
 
         /// <summary>
+        /// Constructs an instance of ViewModelCommandSettingsAttribute.
+        /// </summary>
+        /// <param name="supportedExtendedCommands">The supported extended ViewModelCommand kinds, used with and without revision.</param>
+        public ViewModelCommandSettingsAttribute(params SupportedExtendedViewModelCommandKind[] supportedExtendedCommands)
+            : this(supportedExtendedCommands.Aggregate(RiaViewModel.SupportedExtendedViewModelCommandKind.None, (kinds, kind) => kinds | kind))
+        {
+        }
+
+        /// <summary>
         /// Constructs an instance from the kinds that are not allowed: every other kind of allowed is supported.
         /// </summary>
         /// <param name="dontAllowTargeting">The kinds not allowed for commands on the view model itself.</param>

@@ -375,6 +375,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel<ViewModelType>(contextViewModel, depth, new Filter[0], conversationData);
     }
 
+    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, QueryExistingViewOption existingViewOption, ConversationData conversationData = null)
+        where ViewModelType : ViewModel, new()
+    {
+      return QueryViewModel<ViewModelType>(contextViewModel,
+        existingViewOption == QueryExistingViewOption.AlwaysAskForDistinctView ? QueryBehaviour.CreateNew : QueryBehaviour.PreferCache, conversationData);
+    }
+
     public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, QueryBehaviour queryBehaviour, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {

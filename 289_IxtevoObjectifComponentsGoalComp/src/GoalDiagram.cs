@@ -18,6 +18,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     [AllowedCopyMoveAction((CopyMoveAction)5, false)]
     public class GoalDiagram : AbstractDomainEntityWrapper
     {
+        public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram";
+
         #region Class data
 
         private static Func<RiaSession, GoalDiagram, string> _validationMethod;

@@ -28,6 +28,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
     public class Stakeholder : AbstractDomainEntityWrapper
     {
+        public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder";
+
         /// <summary>
         /// These delegate fields are static and shared across all instances and sessions. A method
         /// attached once stays attached until it is removed explicitly, even after the wrappers

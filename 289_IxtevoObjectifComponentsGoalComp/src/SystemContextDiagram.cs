@@ -17,6 +17,8 @@ using System.Linq;
 [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
 public class SystemContextDiagram : AbstractDomainEntityWrapper
 {
+    public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram";
+
     #region Constructors
     public SystemContextDiagram(RiaSession session, IAbstractDiagram instance)
     {

@@ -18,6 +18,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     [AllowedCopyMoveAction(CopyMoveAction.None, false)]
     public class SystemContextDiagramReference: AbstractDomainEntityWrapper
     {
+        public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagramReference";
+
         #region Denormalized from AbstractDomainEntityWrapperWithOwnership
 
         /// <summary>

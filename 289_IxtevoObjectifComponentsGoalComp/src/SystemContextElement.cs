@@ -16,6 +16,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 	[DomainEntityWrapper(typeof(IDomainElement)), AllowedCopyMoveAction(CopyMoveAction.CopyAndMove, false)]
 	public class SystemContextElement : AbstractDomainEntityWrapper
 	{
+		public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextElement";
+
 		/// <summary>
 		/// These handlers are static, so every registration applies to all SystemContextElement
 		/// wrappers in every session; the session is passed in so a handler can tell which one

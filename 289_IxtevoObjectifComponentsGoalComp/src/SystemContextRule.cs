@@ -18,6 +18,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     [AllowedCopyMoveAction(CopyMoveAction.None, false)]
     public class SystemContextRule: AbstractDomainEntityWrapper
     {
+        public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextRule";
+
         static Func<RiaSession, SystemContextRule, string> _validationMethod;
 
         static Action<RiaSession, SystemContextRule, string> _updatedMethod;

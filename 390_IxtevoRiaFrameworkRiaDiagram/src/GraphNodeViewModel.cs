@@ -728,9 +728,9 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 		/// Tests to see if the semantic element this GraphNodeViewModel represents is the same as another GraphNodeViewModel
 		/// </summary>
 		/// <param name="otherNode">The node we want to check is the same or not</param>
-		/// <param name="checkSemanticElement">Optional parameter that if true checks semantic element instead of node id</param>
+		/// <param name="isBetweenDiffDiagrams">Optional parameter that if true checks semantic element instead of node id</param>
 		/// <returns></returns>
-		public virtual bool IsSameNode(GraphNodeViewModel otherNode, bool checkSemanticElement = true) {
+		public virtual bool IsSameNode(GraphNodeViewModel otherNode, bool isBetweenDiffDiagrams = true) {
 			if (EntityId == null) {
 				// temporary node!
 				return false;
@@ -738,7 +738,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 			// If this node has an id but otherNode has none, the ids don't match, but the semantic
 			// elements are still compared.
 			var sameNode = otherNode.EntityId != null && EntityId.EqualsIgnoreVersion(otherNode.EntityId);
-			if (!checkSemanticElement) {
+			if (!isBetweenDiffDiagrams) {
 				// When not checking the semantic element, return the default value.
 				return sameNode;
 			}

@@ -4,6 +4,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands;
+using Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Comparer;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Xunit;
@@ -69,6 +70,16 @@ namespace ComponentViewModels.Tests
 
             Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.QueryExport);
             Assert.True(grid.HasExportImportRights);
+        }
+
+        [Fact]
+        public void QueryGrid_FiltersNumberWithUnitCellsByTheirNumberWithBlankCellsFirst()
+        {
+            var comparer = new NumberWithUnitComparer();
+
+            Assert.True(comparer.Compare("2 h", "10 h") < 0);
+            Assert.True(comparer.Compare("", "2 h") < 0);
+            Assert.True(comparer.Compare("10 h", null) > 0);
         }
     }
 }

@@ -8,7 +8,6 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Models.EditorData;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 {

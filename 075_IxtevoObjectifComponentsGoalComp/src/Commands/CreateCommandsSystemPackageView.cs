@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
       /// The short stereotype name goes to the redirection check. The access check in CanExecute
       /// uses the full name instead.
       /// </summary>
-      private const string contextStereoTypeName = GoalEntityWrapper.SystemContextElement.Name;
+      private const string contextStereoTypeName = nameof(GoalEntityWrapper.SystemContextElement);
 
       /// <summary>
       /// Redirection is decided against DevianceContextEntityId, not the context's own EntityId as
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
       /// <summary>
       /// The short name feeds redirection, and the full name feeds the menu access check below.
       /// </summary>
-      private const string contextStereoTypeName = GoalEntityWrapper.SystemContextRule.Name;
+      private const string contextStereoTypeName = nameof(GoalEntityWrapper.SystemContextRule);
 
       public override bool IsViewModelCommandRedirected(ViewModel contextViewModel, bool areModifierKeysPressed,
          out IViewModelCommand redirectionCommand)
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             Condition = new PredicateCondition()
             {
                PredicateType = "AnyElementInHierarchyHasStereotype",
-               Param = GoalEntityWrapper.GoalDiagram.Name,
+               Param = nameof(GoalEntityWrapper.GoalDiagram),
             },
          };
 
@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             Condition = new PredicateCondition()
             {
                PredicateType = "AnyElementInHierarchyHasStereotype",
-               Param = GoalEntityWrapper.SystemContextDiagram.Name,
+               Param = nameof(GoalEntityWrapper.SystemContextDiagram),
             },
          };
 

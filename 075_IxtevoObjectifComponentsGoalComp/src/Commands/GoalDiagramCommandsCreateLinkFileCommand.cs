@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // No geographical region is passed, so the link carries only the artefact and
             // DevianceContextEntityId.
-            LinkCreatorService.TrySaveArtefactAsLinkFile(contextViewModel, DevianceContextEntityId, contextGeographicalRegion: null);
+            LinkCreatorService.TrySaveArtefactAsLinkFile(contextViewModel, DevianceContextEntityId, geographicalRegion: null);
         }
     }
 }

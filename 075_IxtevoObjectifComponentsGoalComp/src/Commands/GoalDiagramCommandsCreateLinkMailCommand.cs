@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // No geographical region is passed, so the mail links only the artefact and
             // DevianceContextEntityId.
-            LinkCreatorService.TryCreateLinkMail(contextViewModel, DevianceContextEntityId, contextGeographicalRegion: null);
+            LinkCreatorService.TryCreateLinkMail(contextViewModel, DevianceContextEntityId, geographicalRegion: null);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // No geographical region is passed, so the hyperlink carries only the artefact and
             // DevianceContextEntityId.
-            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, contextGeographicalRegion: null);
+            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, geographicalRegion: null);
         }
     }
 }

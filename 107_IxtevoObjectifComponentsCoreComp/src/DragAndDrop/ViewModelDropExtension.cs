@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
 {
@@ -188,6 +189,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
             // Keeps the order of the dragged items and returns a new list, so the caller may
             // change it freely.
             return draggedViewModels.Where(vm => vm.IsEntity(entityTypeName)).ToList();
+        }
+
+        /// <summary>
+        /// Runs the drop operation of the model service with the dropped view models as input and
+        /// the target refreshed, removes them from the remaining ones and gives the target's name.
+        /// </summary>
+        protected void ExecuteDropOn(ViewModel targetViewModel, ref List<ViewModel> remainingDragViewModels, List<ViewModel> inputViewModels, string modelServiceId, string dropOperationName, out string targetViewModelName)
+        {
+            ViewModelService.ExecuteOperation(modelServiceId, dropOperationName, targetViewModel, inputViewModels, new List<ViewModel> { targetViewModel }, false);
+            remainingDragViewModels.RemoveAll(inputViewModels.Contains);
+            targetViewModelName = targetViewModel.TryGetName();
         }
 
         protected bool AllViewModelsHaveReadRight(IList<ViewModel> contextViewModels)

@@ -402,7 +402,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 			return redirectionCommand != null;
 		}
 
-		public static bool IsViewModelCommandRedirected(this ViewModel viewModel, EntityId entityId, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)
+		public static bool IsViewModelCommandRedirected(this ViewModel contextViewModel, EntityId entityId, bool areModifierKeysPressed, out IViewModelCommand redirectionCommand)
 		{
 			redirectionCommand = null;
 
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 				return false;
 			}
 
-			redirectionCommand = viewModel.GetDefaultFormCommandForEntityId(entityId);
+			redirectionCommand = contextViewModel.GetDefaultFormCommandForEntityId(entityId);
 			return redirectionCommand != null;
 		}
 

@@ -101,12 +101,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 			return TryGetElementName(viewModel, null, out elementName);
         }
 
-		public static bool TryGetElementName(this ViewModel viewModel, EntityId devianceContextEntityId, out string elementName)
+		public static bool TryGetElementName(this ViewModel contextViewModel, EntityId entityId, out string elementName)
 		{
 			elementName = null;
 			// The deviance context id takes precedence over the view model's own id. A null
 			// viewModel without a deviance id throws here, because this overload has no guard.
-			return TryGetElementName(devianceContextEntityId ?? viewModel.EntityId, out elementName);
+			return TryGetElementName(entityId ?? contextViewModel.EntityId, out elementName);
 		}
 
 		public static bool TryGetElementName(this EntityId contextOrDevianceEntityId, out string elementName)
@@ -178,13 +178,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 			}
 		}
 
-		public static bool TryGetElementNameAndReferences(this ViewModel viewModel, EntityId devianceContextEntityId, out string elementName, out IList<ElementReferenceInfo> referenceNameWithStereoType)
+		public static bool TryGetElementNameAndReferences(this ViewModel contextViewModel, EntityId entityId, out string elementName, out IList<ElementReferenceInfo> referenceNameWithStereoType)
 		{
 			elementName = null;
 			referenceNameWithStereoType = null;
 			try
 			{
-				var entityId = devianceContextEntityId ?? viewModel.EntityId;
+				entityId = entityId ?? contextViewModel.EntityId;
 				if (entityId == null)
                 {
 					return false;

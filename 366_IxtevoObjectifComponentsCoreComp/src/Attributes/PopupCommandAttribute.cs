@@ -19,9 +19,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 		{
 		}
 
-		public PopupCommandAttribute(int position)
+		public PopupCommandAttribute(int priority)
 		{
-			Position = position;
+			Position = priority;
 		}
 
 		/// <summary>
