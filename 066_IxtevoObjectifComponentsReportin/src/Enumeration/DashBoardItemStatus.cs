@@ -12,6 +12,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Enum
       /// <summary>
       /// Set when the item no longer matches its data.
       /// </summary>
-      Desynchronized
+      Desynchronized,
+      ReadOnly
    }
 }

@@ -9,6 +9,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Enums
         PersonDays = 1,
         Days = 2,
         Percent = 3,
-        Currency = 4
+        Currency = 4,
+        DefaultUnit = 5
     }
 }

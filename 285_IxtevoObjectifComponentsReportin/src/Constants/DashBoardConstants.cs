@@ -11,13 +11,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Constants
         {
             switch (groupSize)
             {
-                case DashBoardGroupSize.Tiny:
+                case DashBoardGroupSize.SmallItems:
                     return 100;
-                case DashBoardGroupSize.Small:
+                case DashBoardGroupSize.MediumItems:
                     return 230;
-                case DashBoardGroupSize.Medium:
+                case DashBoardGroupSize.LargeItems:
                     return 400;
-                case DashBoardGroupSize.Big:
+                case DashBoardGroupSize.VeryLargeItems:
                     return 800;
                 default:
                     // Any other enum value falls back to the Small height.

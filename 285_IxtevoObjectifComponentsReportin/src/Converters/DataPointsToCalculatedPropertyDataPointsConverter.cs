@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
+using ChartDataPoints = Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.ChartDataPoints;
 
 namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Converters
 {

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
     public class DashboardPanel : WrapPanel
     {
         public static readonly DependencyProperty LayoutTypeProperty = DependencyProperty.Register("LayoutType", typeof(LayoutType), typeof(DashboardPanel),
-            new PropertyMetadata(LayoutType.Column, LayoutTypePropertyChangedCallback));
+            new PropertyMetadata(LayoutType.Default, LayoutTypePropertyChangedCallback));
 
         public LayoutType LayoutType
         {

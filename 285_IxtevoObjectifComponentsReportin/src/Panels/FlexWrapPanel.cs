@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
     public class FlexWrapPanel : WrapPanel
     {
         public static readonly DependencyProperty GroupSizeProperty = DependencyProperty.Register("GroupSize", typeof(DashBoardGroupSize), typeof(FlexWrapPanel),
-            new PropertyMetadata(DashBoardGroupSize.Small, GroupSizePropertyChangedCallback));
+            new PropertyMetadata(DashBoardGroupSize.MediumItems, GroupSizePropertyChangedCallback));
 
         public DashBoardGroupSize GroupSize
         {
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
 
             double maxItemWidthInRow, minItemWidthInRow;
 
-            if (GroupSize == DashBoardGroupSize.Big)
+            if (GroupSize == DashBoardGroupSize.VeryLargeItems)
             {
                 maxItemWidthInRow = finalSize.Width;
             }
@@ -80,11 +80,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
             }
 
 
-            if (GroupSize == DashBoardGroupSize.Big)
+            if (GroupSize == DashBoardGroupSize.VeryLargeItems)
             {
                 minItemWidthInRow = finalSize.Width;
             }
-            else if (GroupSize == DashBoardGroupSize.Medium)
+            else if (GroupSize == DashBoardGroupSize.LargeItems)
             {
                 minItemWidthInRow = finalSize.Width / 3;
             }
