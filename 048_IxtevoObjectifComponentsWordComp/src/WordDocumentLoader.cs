@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 		/// </summary>
 		public void OpenDocument(ViewModel document, StartupKind startupKind, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null)
 		{
-			if (startupKind == StartupKind.Edit)
+			if (startupKind == StartupKind.ReadWrite)
 			{
 				// The lock operation runs before the content is queried, so an edit session is
 				// only opened once the lock call has returned without throwing.
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 
 		public void OpenDocumentAndSilentUpload(ViewModel document, StartupKind startupKind, ConversationData conversation, EntityId targetDirectoryProductId, bool showBookmarkEditor = true, string fileNameWithoutExtension = null)
 		{
-			if (startupKind == StartupKind.Edit)
+			if (startupKind == StartupKind.ReadWrite)
 			{
 				// Same lock-before-query rule as OpenDocument, applied before the silent upload
 				// path.
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 			// view.
 			var fileName = string.IsNullOrEmpty(fileNameWithoutExtension) ? WordViewService.DocumentGenerator.GetRevisionWordDocumentName(documentHistoryEntry.ElementHistoryEntryView) : fileNameWithoutExtension;
 
-			OpenDocument(query, StartupKind.Show, fileName, conversation, showBookmarkEditor);
+			OpenDocument(query, StartupKind.ReadOnly, fileName, conversation, showBookmarkEditor);
 		}
 
 		public void OpenDocument(DocumentContentViewModel documentContent, StartupKind officedocumentStartupKind, string fileNameWithoutExtension, ConversationData conversation, bool showBookmarkEditor = true)
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 
 		public void OpenDocumentTemplate(DocumentTemplateViewModel documentTemplate, StartupKind startupKind, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null)
 		{
-			if (startupKind == StartupKind.Edit)
+			if (startupKind == StartupKind.ReadWrite)
 			{
 				// Only the Edit startup kind takes a lock. Show does not.
 				ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, LOCK_SERVICE_OPERATION_ID, documentTemplate, documentTemplate, null, false, conversation);
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 			}
 
 			var fileName = string.IsNullOrEmpty(fileNameWithoutExtension) ? documentTemplate.Name : fileNameWithoutExtension;
-			OpenDocumentTemplate(query, StartupKind.Edit, fileName, conversation, showBookmarkEditor);
+			OpenDocumentTemplate(query, StartupKind.ReadWrite, fileName, conversation, showBookmarkEditor);
 		}
 
 		public void OpenDocumentTemplate(DocumentTemplateHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null)
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 			}
 			var fileName = string.IsNullOrEmpty(fileNameWithoutExtension) ? WordViewService.DocumentGenerator.GetRevisionWordDocumentName(documentHistoryEntry.ElementHistoryEntryView) : fileNameWithoutExtension;
 
-			OpenDocumentTemplate(query, StartupKind.Show, fileName, conversation, showBookmarkEditor);
+			OpenDocumentTemplate(query, StartupKind.ReadOnly, fileName, conversation, showBookmarkEditor);
 		}
 
 		/// <summary>

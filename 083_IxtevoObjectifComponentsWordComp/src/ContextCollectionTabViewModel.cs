@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices;
 using Ixtevo.Objectif.Components.OfficeCoreComponent;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 {

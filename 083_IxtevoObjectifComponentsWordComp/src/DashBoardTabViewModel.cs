@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml.Linq;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 {

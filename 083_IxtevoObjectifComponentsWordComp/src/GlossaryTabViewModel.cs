@@ -1,6 +1,7 @@
 using System.Xml.Linq;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 {

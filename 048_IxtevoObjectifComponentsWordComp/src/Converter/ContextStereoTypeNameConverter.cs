@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using Ixtevo.Objectif.Components.OfficeCoreComponent;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordXaml.Converter
 {

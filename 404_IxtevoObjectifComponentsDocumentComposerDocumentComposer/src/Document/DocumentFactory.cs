@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
 {
@@ -22,8 +24,31 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
         {
             using (var stream = File.OpenRead(fileName))
             {
-                return LoadTextDocument(stream);
+                return new TextDocument(new Aspose.Words.Document(stream), fileName);
             }
+        }
+
+        /// <summary>
+        /// Drops the list numbering of paragraphs whose list is not defined in the document (as text
+        /// converted from RTF can leave them), which Word would show as broken lists.
+        /// </summary>
+        public static void RepairLists(ITextDocument document)
+        {
+            ((TextDocument)document).Edit(package =>
+            {
+                var main = package.MainDocumentPart;
+                var defined = main.NumberingDefinitionsPart?.Numbering?.Elements<NumberingInstance>().Select(n => n.NumberID?.Value).ToList();
+                foreach (var numbering in main.Document.Descendants<NumberingProperties>().ToList())
+                {
+                    var numberId = numbering.NumberingId?.Val?.Value;
+                    // numId 0 means "no list" and is left as it is.
+                    if (numberId != null && numberId != 0 && (defined == null || !defined.Contains(numberId)))
+                    {
+                        numbering.Remove();
+                    }
+                }
+                main.Document.Save();
+            });
         }
     }
 }

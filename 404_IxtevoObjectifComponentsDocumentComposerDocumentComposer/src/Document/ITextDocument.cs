@@ -30,5 +30,29 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
         /// The document written in the format, read from its start.
         /// </summary>
         Stream GetDocumentAsStream(FileFormat format);
+
+        /// <summary>
+        /// The built-in document property of that name (e.g. "Author", "LastSavedBy").
+        /// </summary>
+        string ReadDocumentProperty(string name);
+
+        void SetDocumentProperty(string name, string value);
+
+        /// <summary>
+        /// Sets the document variable, adding it where the document has none of that name.
+        /// </summary>
+        void SetVariable(string name, string value);
+
+        /// <summary>
+        /// Detaches the Office add-in: drops the custom properties that name its assembly.
+        /// </summary>
+        void UnCustomizeDocument();
+
+        /// <summary>
+        /// Writes the document back to the file it was loaded from.
+        /// </summary>
+        void Save();
+
+        void SaveAs(string fileName);
     }
 }
