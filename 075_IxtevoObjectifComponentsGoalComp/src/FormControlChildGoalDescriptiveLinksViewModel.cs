@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels {
 		/// <summary>
 		/// The control stretches both ways, so the list can grow to fill its form cell.
 		/// </summary>
-		public override StretchingKind PreferedStretching => StretchingKind.HorizontalVertical;
+		public override StretchingKind PreferedStretching => StretchingKind.Both;
 		#endregion
 	}
 }

@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         newViewModel.InitNew(this.EntityId, (ViewModel) this);
       }
       else
-        newViewModel = ViewModelService.InitViewModel<GoalHistoryEntryViewModel>((ViewModel) this, 0, (RiaConversation.ConversationData) null);
+        newViewModel = ViewModelService.InitViewModel<GoalHistoryEntryViewModel>((ViewModel) this, 0, (Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationData) null);
       // The two-argument Add is given this dialog as owner.
       this._historyEntries.Add((ViewModel) this, newViewModel);
       return newViewModel;

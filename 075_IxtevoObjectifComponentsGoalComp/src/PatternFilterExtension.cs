@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         /// </summary>
         /// <param name = "typeFilterCondition">The type filter condition.</param>
         /// <param name = "contextViewModel">The context view model.</param>
-        internal static void AddTypeFilterPatternSubConditions(CombinedCondition typeFilterCondition, ViewModel contextViewModel)
+        internal static void AddTypeFilterPatternSubConditions(this CombinedCondition typeFilterCondition, ViewModel contextViewModel)
         {
             // This is joined with Or to whatever condition precedes it in typeFilterCondition, so
             // it widens rather than narrows an existing type filter.

@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// View model describing a planned system.
     /// </summary>
     [ViewModel(typeof(PlannedSystemViewData))]
-    [ViewModelCommandSettings(settings: SupportedExtendedViewModelCommandKind.Generic |
+    [ViewModelCommandSettings(firstExtensionKind: SupportedExtendedViewModelCommandKind.Generic |
                                                 SupportedExtendedViewModelCommandKind.Dynamic)]
     public class PlannedSystemViewModel : ValidatingViewModel
     {

@@ -229,7 +229,7 @@ using System.Linq;namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewMod
                     _selectedRequirement = value;
                     // A selection change is raised with notify set to false and without
                     // validation, because the selection is view state and not stakeholder data.
-                    FirePropertyChanged(nameof(SelectedRequirement), notify: false);
+                    FirePropertyChanged(nameof(SelectedRequirement), setDirtyFlag: false);
                 }
             }
         }
@@ -308,7 +308,7 @@ using System.Linq;namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewMod
                 if (_selectedGoal != value)
                 {
                     _selectedGoal = value;
-                    FirePropertyChanged(nameof(SelectedGoal), notify: false);
+                    FirePropertyChanged(nameof(SelectedGoal), setDirtyFlag: false);
                 }
             }
         }
@@ -898,7 +898,7 @@ using System.Linq;namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewMod
                 if (_selectedCorrelationToStakeholderRship != value)
                 {
                     _selectedCorrelationToStakeholderRship = value;
-                    FirePropertyChanged(nameof(SelectedCorrelationToStakeholderRship), notify: false);
+                    FirePropertyChanged(nameof(SelectedCorrelationToStakeholderRship), setDirtyFlag: false);
                 }
             }
         }
@@ -922,7 +922,7 @@ using System.Linq;namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewMod
                 if (_selectedCorrelationFromStakeholderRship != value)
                 {
                     _selectedCorrelationFromStakeholderRship = value;
-                    FirePropertyChanged(nameof(SelectedCorrelationFromStakeholderRship), notify: false);
+                    FirePropertyChanged(nameof(SelectedCorrelationFromStakeholderRship), setDirtyFlag: false);
                 }
             }
         }

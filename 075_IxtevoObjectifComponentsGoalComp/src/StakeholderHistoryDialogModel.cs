@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         newViewModel.InitNew(this.EntityId, (ViewModel) this);
       }
       else
-        newViewModel = ViewModelService.InitViewModel<StakeholderHistoryEntryViewModel>((ViewModel) this, 0, (RiaConversation.ConversationData) null);
+        newViewModel = ViewModelService.InitViewModel<StakeholderHistoryEntryViewModel>((ViewModel) this, 0, (Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationData) null);
       // The two-argument Add is given this dialog as owner.
       this._historyEntries.Add((ViewModel) this, newViewModel);
       return newViewModel;

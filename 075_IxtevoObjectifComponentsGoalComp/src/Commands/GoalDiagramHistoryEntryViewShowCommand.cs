@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
         /// Queries directly only, so the returned window model belongs to this history entry.
         /// </summary>
         public GoalDiagramWindowModel QueryDiagramModel(GoalDiagramHistoryEntryViewModel contextViewModel) {
-            return ViewModelService.QueryViewModel<GoalDiagramWindowModel>(contextViewModel, QueryViewModelCommandExecution.QueryDirectlyOnly);
+            return ViewModelService.QueryViewModel<GoalDiagramWindowModel>(contextViewModel, QueryBehaviour.CreateNew);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             else
             {
                 // Passes datasInForQuery false to the save action.
-                contextViewModel.ExecuteSaveAction<GoalDialogModel, GoalViewModel>(datasInForQuery: false);
+                contextViewModel.ExecuteSaveAction<GoalDialogModel, GoalViewModel>(queryResultOnUpdate: false);
             }
 
             // Clearing IsDirty before CloseView skips the unsaved-changes prompt. If the save

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// <summary>
     /// Besides read access, exporting needs the export right from the export/import rights service.
     /// </summary>
-    private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.AllowExport;
+    private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
     public override void Execute(GoalHistoryEntryViewModel contextViewModel, object contextView)
     {

@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
 
             // save and init new semantic element
-            var dialogModel = contextViewModel.ExecuteSaveAndNewAction<PlannedSystemNodeDialogModel, PlannedSystemNodeViewModel>(additionalPropertiesToCopy: additionalPropertiesToCopy);
+            var dialogModel = contextViewModel.ExecuteSaveAndNewAction<PlannedSystemNodeDialogModel, PlannedSystemNodeViewModel>(refreshRequests: additionalPropertiesToCopy);
 
             // copy node dialog properties
             dialogModel.CopyNodeDialogProperties(contextViewModel);

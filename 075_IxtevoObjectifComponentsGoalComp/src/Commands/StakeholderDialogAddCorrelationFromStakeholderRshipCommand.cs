@@ -8,7 +8,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Events;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override IEnumerable<Filter> GetFilters(StakeholderDialogModel contextViewModel)
         {
             CombinedCondition subTypeFilter = new CombinedCondition();
-            subTypeFilter.AddSubCondition(new PredicateCondition{PredicateType = PredicateName.AnyElementInHierarchyHasStereotype, Param = "Stakeholder"});
+            subTypeFilter.AddSubCondition(new PredicateCondition{PredicateType = PredicateType.AnyElementInHierarchyHasStereotype, Param = "Stakeholder"});
 
             // The own Id is added so a stakeholder cannot correlate from itself. Existing sources
             // are listed so the same source is not added twice.
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             subTypeFilter.AddSubCondition(new PredicateCondition
             {
                 CombinationOperatorToPreviousCondition = Ixtevo.RiaFramework.RiaFilter.Operator.AND,
-                PredicateType = PredicateName.ElementHasIdIn,
+                PredicateType = PredicateType.ElementHasIdInPredicate,
                 Param = string.Join("|", correlationFromStakeholders),
                 Negate = true
             });

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
         /// QueryDirectlyOnly binds the window model to this entry.
         /// </summary>
         public SystemContextDiagramWindowModel QueryDiagramModel(SystemContextDiagramHistoryEntryModel contextViewModel) {
-            return ViewModelService.QueryViewModel<SystemContextDiagramWindowModel>(contextViewModel, QueryViewModelCommandExecution.QueryDirectlyOnly);
+            return ViewModelService.QueryViewModel<SystemContextDiagramWindowModel>(contextViewModel, QueryBehaviour.CreateNew);
         }
     }
 }

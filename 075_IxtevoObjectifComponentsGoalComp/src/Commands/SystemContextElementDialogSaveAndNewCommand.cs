@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
 
             // save and init new semantic element
-            var dialogModel = contextViewModel.ExecuteSaveAndNewAction<SystemContextElementNodeDialogModel, SystemContextElementNodeViewModel>(additionalPropertiesToCopy: additionalPropertiesToCopy);
+            var dialogModel = contextViewModel.ExecuteSaveAndNewAction<SystemContextElementNodeDialogModel, SystemContextElementNodeViewModel>(refreshRequests: additionalPropertiesToCopy);
 
             // copy node dialog properties
             dialogModel.CopyNodeDialogProperties(contextViewModel);

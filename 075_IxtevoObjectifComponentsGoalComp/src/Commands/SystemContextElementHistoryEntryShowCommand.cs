@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
         /// before it is returned.
         /// </summary>
         public override SystemContextElementDialogModel QueryViewModelToProceed(SystemContextElementHistoryEntryModel contextViewModel) {
-            var systemContextDialogModel = ViewModelService.QueryViewModel<SystemContextElementDialogModel>(contextViewModel, default(QueryViewModelCommandExecution));
+            var systemContextDialogModel = ViewModelService.QueryViewModel<SystemContextElementDialogModel>(contextViewModel, default(QueryBehaviour));
             systemContextDialogModel.IsReadOnly = true;
             return systemContextDialogModel;
         }

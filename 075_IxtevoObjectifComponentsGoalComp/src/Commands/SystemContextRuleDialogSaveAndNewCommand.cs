@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
 
             // save and init new semantic element
-            var dialogModel = contextViewModel.ExecuteSaveAndNewAction<SystemContextRuleNodeDialogModel, SystemContextRuleNodeViewModel>(additionalPropertiesToCopy: additionalPropertiesToCopy);
+            var dialogModel = contextViewModel.ExecuteSaveAndNewAction<SystemContextRuleNodeDialogModel, SystemContextRuleNodeViewModel>(refreshRequests: additionalPropertiesToCopy);
 
             // copy node dialog properties
             dialogModel.CopyNodeDialogProperties(contextViewModel);

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                 // The dialog view model leaves the factory before the insert; the insert still
                 // reads the entered data from the same instance.
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true);
-                var createdViewModel = ViewModelService.InsertViewModelAndQueryResult(dialogModel);
+                var createdViewModel = ViewModelService.InsertViewModelAndQueryResult<GoalDiagramViewModel>(dialogModel);
 
                 // Going on needs the insert to have returned a created view model and the user to
                 // have ticked OpenDiagram.

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                 // The factory entry goes first, then the insert, which still uses the dialog's
                 // data.
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true);
-                var createdViewModel = ViewModelService.InsertViewModelAndQueryResult(dialogModel);
+                var createdViewModel = ViewModelService.InsertViewModelAndQueryResult<SystemContextDiagramViewModel>(dialogModel);
 
                 // The diagram opens only when the insert produced a view model and OpenDiagram was
                 // chosen in the dialog.

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             // null.
             if (!targetViewModel.TryGetContextEntityId(GoalEntityTypeName, out targetEntityId))
             {
-                targetViewModel.TryGetNodeSemanticElement(GoalNodeViewModelName, ref targetEntityId);
+                targetViewModel.TryGetNodeSemanticElement(GoalNodeViewModelName, out targetEntityId);
             }
             return targetEntityId;
         }
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
         {
             // Only drops inside the target count. Drops before or after it are left to other
             // extensions.
-            if (dragDropPosition != DragDropLocation.Inside)
+            if (dragDropPosition != DragDropLocation.On)
                 return false;
             EntityId targetEntityId = GetTargetEntityId(targetViewModel);
             if (targetEntityId == null)

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 
             // Stakeholder --> Goal
             if (targetViewModel.TryGetContextEntityId(StakeholderEntityTypeName, out var stakeholderEntityId) ||
-                targetViewModel.TryGetNodeSemanticElement(StakeholderNodeViewTypeName, ref stakeholderEntityId))
+                targetViewModel.TryGetNodeSemanticElement(StakeholderNodeViewTypeName, out stakeholderEntityId))
             {
                 // The stakeholder is the source of the owns relationship and the goal is its
                 // target.
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 
             // UseCase --> Goal
             if (targetViewModel.TryGetContextEntityId(UseCaseEntityTypeName, out var useCaseEntityId) ||
-                targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewTypeName, ref useCaseEntityId))
+                targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewTypeName, out useCaseEntityId))
             {
                 return useCaseEntityId.CanCreateRelationship(dragViewModel.EntityId, "GoalDerivedUseCaseRshp");
             }
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             {
                 // A use case reference carries the referenced use case id in "UseCaseId", and that
                 // use case becomes the relationship source.
-                targetViewModel.TryGetEntityId("UseCaseId", ref useCaseEntityId);
+                targetViewModel.TryGetEntityId("UseCaseId", out useCaseEntityId);
                 return useCaseEntityId.CanCreateRelationship(dragViewModel.EntityId, "GoalDerivedUseCaseRshp");
 
             }
@@ -63,9 +63,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
                 return requirementEntityId.CanCreateRelationship(dragViewModel.EntityId, "GoalDerivedReqRshp");
             }
             // A requirement surrogate exposes its requirement id only through GetRequirementId.
-            if (IsRequirementSurrogate(targetViewModel))
+            if (SurrogateElementDropService.IsRequirementSurrogate(targetViewModel))
             {
-                var requiremenId = GetRequirementId(targetViewModel);
+                var requiremenId = SurrogateElementDropService.GetRequirementId(targetViewModel);
                 // A null id does not stop here; the decision is left to CanCreateRelationship.
                 if (requiremenId != null && !requiremenId.HasWriteAccessKind())
                 {

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             if (!targetViewModel.TryGetContextEntityId(StakeholderEntityName, out stackholderEntityId))
             {
                 // Element was dropped onto a new (not yet persisted) stakeholder node
-                targetViewModel.TryGetNodeSemanticElement(StakeholderNodeName, ref stackholderEntityId);
+                targetViewModel.TryGetNodeSemanticElement(StakeholderNodeName, out stackholderEntityId);
             }
 
             return stackholderEntityId;
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
         {
             // Only a drop directly onto the stakeholder is handled; drops before or after it are
             // left to other extensions.
-            if (dragDropPosition != DragDropLocation.Onto)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             // Covers both a goal in context and a goal node on a diagram; the node lookup fills
             // the id through ref when the context lookup fails.
             if (targetViewModel.TryGetContextEntityId(GoalEntityName, out var goalEntityId) ||
-                targetViewModel.TryGetNodeSemanticElement(GoalNodeName, ref goalEntityId))
+                targetViewModel.TryGetNodeSemanticElement(GoalNodeName, out goalEntityId))
             {
                 return dragViewModel.EntityId.CanCreateRelationship(goalEntityId, "OwnsRelationship");
 
@@ -47,9 +47,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             }
 
             // Stakholder --> Requirement
-            if (IsRequirementSurrogate(targetViewModel))
+            if (SurrogateElementDropService.IsRequirementSurrogate(targetViewModel))
             {
-                var requirementId = GetRequirementId(targetViewModel);
+                var requirementId = SurrogateElementDropService.GetRequirementId(targetViewModel);
                 return dragViewModel.EntityId.CanCreateRelationship(requirementId, "StakeholderReqInterestRelationship");                
             }
 

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 		/// <inheritdoc />
 		protected override ViewModel CreateNodeDialog()
 		{
-			var dialogModel = ViewModelService.InitViewModel<StakeholderNodeDialogModel>(Diagram, controllerCouldNotBeCreatedMessageKey: 0, GetFilters());
+			var dialogModel = ViewModelService.InitViewModel<StakeholderNodeDialogModel>(Diagram, depth: 0, GetFilters());
 
 			SetNodeDialogPosition(TmpNode, dialogModel);
 
@@ -155,8 +155,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 
                 // The default values, an empty name and the stakeholder stereotype name, match the
                 // state of the new temporary node.
-                formDialogModel.AddPropertyChangedAction<string>(nameof(StakeholderNodeViewModel.Name), NameChangedAction, string.Empty);
-                formDialogModel.AddEnumPropertyChangedAction(nameof(StakeholderNodeViewModel.StereoType), StereoTypeChangedAction, stereoTypeName);
+                formDialogModel.AddPropertyChangedAction<string>(nameof(GoalEntityWrapper.Stakeholder.Name), NameChangedAction, string.Empty);
+                formDialogModel.AddEnumPropertyChangedAction(nameof(GoalEntityWrapper.Stakeholder.StereoType), StereoTypeChangedAction, stereoTypeName);
                 // The form calls this when it saves its temporary element, so a real node is put
                 // on the diagram.
                 formDialogModel.CreateNewNodeFunction = CreateNewNode;

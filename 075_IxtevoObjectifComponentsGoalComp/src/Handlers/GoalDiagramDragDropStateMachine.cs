@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             goalNode.Goal = new GoalNodeSemanticViewModel();
             // The node shows the existing goal and is marked query only, so the drop adds a view
             // of it on the diagram and does not create a new goal.
-            goalNode.Goal.Init(dragViewModelEntityId, cleanFormId: null);
+            goalNode.Goal.Init(dragViewModelEntityId, ownerEntityId: null);
             goalNode.Goal.IsQueryOnly = true;
             goalNode.IsExpanded = false;
 
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             var goalNode = diagramViewModel.CreateItemInStakeholderNodes(true);
 
             goalNode.Stakeholder = new StakeholderNodeSemanticViewModel();
-            goalNode.Stakeholder.Init(dragViewModelEntityId, cleanFormId: null);
+            goalNode.Stakeholder.Init(dragViewModelEntityId, ownerEntityId: null);
             goalNode.IsExpanded = false;
             goalNode.Stakeholder.IsQueryOnly = true;
 
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             {
                 // The operation named here is used to insert nodes and edges between elements
                 // after the drop.
-                return nameof(GoalDiagramViewModel.InsertIntermediaryNodesAndEdges);
+                return "InsertIntermediaryNodesAndEdges";
             }
         }
     }
