@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
-using LanguageClient;
+using Ixtevo.Objectif.Components.LanguageComponent.LanguageClient;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands

@@ -1,7 +1,6 @@
 using System;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagram.Commands;
-using Source.DiagramServices;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;

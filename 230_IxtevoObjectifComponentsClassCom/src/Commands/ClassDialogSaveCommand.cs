@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
-using LanguageClient;
+using Ixtevo.Objectif.Components.LanguageComponent.LanguageClient;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;

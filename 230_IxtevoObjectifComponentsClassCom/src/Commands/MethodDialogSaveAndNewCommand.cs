@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using static Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.WpfViewService;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

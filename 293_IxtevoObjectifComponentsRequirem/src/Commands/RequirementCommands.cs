@@ -14,7 +14,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using static Ixtevo.RiaFramework.RiaFilter.ConditionBase;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
-using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
@@ -48,7 +47,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             typeof(BlockInterfaceOperationViewModel).FullName,
             typeof(UseCaseViewModel).FullName,
             typeof(BlockAggregationViewModel).FullName,
-            typeof(SystemClassViewModel).FullName,
+            "Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.SystemClassViewModel",
             typeof(DirectoryProductViewModel).FullName,
             typeof(FileProductViewModel).FullName,
             typeof(SystemPackageViewModel).FullName,
