@@ -179,14 +179,14 @@ public class FormListViewReorderColumnBehavior : Behavior<ListView>
 		if (dialog == null)
 			return null;
 
-		var formReference = dialog.ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == listView.Name && formRef.ReferenceKind == FormReferenceKind.List);
+		var formReference = dialog.ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == listView.Name && formRef.ReferenceKind == FormReferenceKind.Display);
 
 		var listviewSetting = ListViewSettings.Deserialize(listViewSettings).ListViews.FirstOrDefault(control => control.Name == listView.Name);
 		var columnSettings = listviewSetting?.Columns.FirstOrDefault(cur => cur.CurrentPosition == curPosition);
 
 		// Saved positions are ignored when the stored query instance no longer matches the form
 		// reference, so the declared order is kept.
-		if (listviewSetting == null || formReference != null && (formReference.ControlName != listviewSetting.Name || formReference.ReferenceKind != FormReferenceKind.List || formReference.QueryInstanceId.Id != listviewSetting.QueryInstanceId))
+		if (listviewSetting == null || formReference != null && (formReference.ControlName != listviewSetting.Name || formReference.ReferenceKind != FormReferenceKind.Display || formReference.QueryInstanceId.Id != listviewSetting.QueryInstanceId))
 			columnSettings = null;
 
 		// With no usable setting a column stays where it is: position i maps back to original
@@ -206,14 +206,14 @@ public class FormListViewReorderColumnBehavior : Behavior<ListView>
 		if (dialog == null)
 			return null;
 
-		var formReference = dialog.ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == listView.Name && formRef.ReferenceKind == FormReferenceKind.List);
+		var formReference = dialog.ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == listView.Name && formRef.ReferenceKind == FormReferenceKind.Display);
 
 		var listviewSetting = ListViewSettings.Deserialize(listViewSettings).ListViews.FirstOrDefault(control => control.Name == listView.Name);
 		// Only the first column with a stored direction is restored, so at most one sort is
 		// applied.
 		var columnSetting = listviewSetting?.Columns.FirstOrDefault(cur => cur.SortDirection != null);
 
-		if (listviewSetting == null || formReference != null && (formReference.ControlName != listviewSetting.Name || formReference.ReferenceKind != FormReferenceKind.List || formReference.QueryInstanceId.Id != listviewSetting.QueryInstanceId)
+		if (listviewSetting == null || formReference != null && (formReference.ControlName != listviewSetting.Name || formReference.ReferenceKind != FormReferenceKind.Display || formReference.QueryInstanceId.Id != listviewSetting.QueryInstanceId)
 			|| columnSetting == null)
 			return null;
 
@@ -267,7 +267,7 @@ public class FormListViewReorderColumnBehavior : Behavior<ListView>
 		if (dialog == null)
 			return;
 
-		var formReference = dialog.ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == designerControl.Name && formRef.ReferenceKind == FormReferenceKind.List);
+		var formReference = dialog.ChildFormReferences.FirstOrDefault(formRef => formRef.ControlName == designerControl.Name && formRef.ReferenceKind == FormReferenceKind.Display);
 
 		var listViewSettings = ListViewSettings.Deserialize(GetListViewSettings(designerControl));
 

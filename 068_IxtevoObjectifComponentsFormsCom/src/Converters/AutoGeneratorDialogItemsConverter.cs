@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
             // For Directory forms the bound view model must be the dialog model itself, not a
             // child of it.
-            if (layoutKind == FormUsageKind.Directory && viewModel != dialogModel)
+            if (layoutKind == FormUsageKind.EditElementProperties && viewModel != dialogModel)
             {
                 return Binding.DoNothing;
             }

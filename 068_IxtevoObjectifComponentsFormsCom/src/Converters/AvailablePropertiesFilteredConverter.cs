@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 		/// </summary>
 		private void ResetContextIsSource(FormDesignerAvailableProperty duplicatedProperty, FormDesignerAvailableProperty addedProperty, FormDesignerPropertiesItemViewModel propertyItem)
 		{
-			if (propertyItem.RelationshipProperty != RelationshipPropertyKind.NDirect)
+			if (propertyItem.RelationshipProperty != RelationshipPropertyKind.Multiple)
 				return;
 
 			if (duplicatedProperty.IsCollectionProperty == false)
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 			if (isEvaluatedProperty == false)
 			{
 				// simple properties are always true
-				if (propertyItem.RelationshipProperty != RelationshipPropertyKind.NDirect)
+				if (propertyItem.RelationshipProperty != RelationshipPropertyKind.Multiple)
 				{
 					return true;
 				}
@@ -145,10 +145,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
 			switch (propertyItem.RelationshipProperty)
 			{
-				case RelationshipPropertyKind.Direct:// if property is a qualified property the component of the property path can be a direct reference
+				case RelationshipPropertyKind.Single:// if property is a qualified property the component of the property path can be a direct reference
 					return true;
 
-				case RelationshipPropertyKind.NDirect://component in property path can be an indirect reference when it is a collection property of the accessed entity
+				case RelationshipPropertyKind.Multiple://component in property path can be an indirect reference when it is a collection property of the accessed entity
 					return property.IsCollectionProperty;
 
 				// Any other relationship kind, such as the context, rejects qualified property

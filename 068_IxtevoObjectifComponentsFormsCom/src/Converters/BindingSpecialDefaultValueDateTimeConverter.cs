@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         {
             // True only for a special default value of the DateTimeOffset kind; any other value,
             // including null, gives false.
-            return value is BindingSpecialDefaultValue bindingSpecialDefaultValue && bindingSpecialDefaultValue.Type == BindingSpecialDefaultValueKind.DateTimeOffset;
+            return value is BindingSpecialDefaultValue bindingSpecialDefaultValue && bindingSpecialDefaultValue.Type == BindingSpecialDefaultValueKind.DateTimeNow;
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 				{
 					// Stretching controls share the spare width equally; the others take their own
 					// size.
-					colDefColl.Add(new ColumnDefinition() { Width = new GridLength(1, control.HorizontalSizing == CellSizingKind.Stretch ? GridUnitType.Star : GridUnitType.Auto) });
+					colDefColl.Add(new ColumnDefinition() { Width = new GridLength(1, control.HorizontalSizing == CellSizingKind.Star ? GridUnitType.Star : GridUnitType.Auto) });
 				}
 			}
 			else

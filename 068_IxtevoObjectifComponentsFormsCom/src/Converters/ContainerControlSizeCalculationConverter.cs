@@ -33,9 +33,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             switch (controlSizingKind)
             {
 
-                case ControlSizingKind.ToContent:
+                case ControlSizingKind.Control:
                     return double.NaN;
-                case ControlSizingKind.Value:
+                case ControlSizingKind.ControlAndLabels:
                     return NullableLongToSizeConverter.Instance.Convert(values[0], targetType, parameter, culture);
             }
 

@@ -34,10 +34,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             switch (controlSizingKind)
             {
 
-                case ControlSizingKind.ToContent:
+                case ControlSizingKind.Control:
                     return NullableLongToSizeConverter.Instance.Convert(values[0], targetType, parameter, culture);
 
-                case ControlSizingKind.Value:
+                case ControlSizingKind.ControlAndLabels:
                     return double.NaN;
             }
 

@@ -54,10 +54,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
             switch (styleKind)
             {
-                case FormControlGroupBoxStyleKind.Standard:
+                case FormControlGroupBoxStyleKind.Classic:
                     return GroupBoxStyle;
 
-                case FormControlGroupBoxStyleKind.Open:
+                case FormControlGroupBoxStyleKind.Modern:
                     return OpenGroupBoxStyle;
 
                 default:

@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             // The checks run from most to least specific: file, then directory, then query.
             switch (formControlReference.NavigationKind)
             {
-                case FormControlReferenceNavigationKind.JumpToProduct:
+                case FormControlReferenceNavigationKind.Open:
                     // Null means there is no single accepted hierarchy, and the generic key then
                     // stays in place.
                     acceptedReferencedEntityStereotypeHierarchy = navigationProperty.GetUniqueAcceptedStereoTypeHierarchy();
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
                     }
 
                     break;
-                case FormControlReferenceNavigationKind.JumpToProductFromVisualStudio:
+                case FormControlReferenceNavigationKind.OpenInVisualStudioCode:
                     // For the Visual Studio variant only files and directories have their own
                     // texts; other hierarchies keep the generic "go to" key.
                     acceptedReferencedEntityStereotypeHierarchy = navigationProperty.GetUniqueAcceptedStereoTypeHierarchy();
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 					}
 
                     break;
-                case FormControlReferenceNavigationKind.JumpToSearch:
+                case FormControlReferenceNavigationKind.GoToDefinition:
                     break;
             }
 

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             {
                 // Automatic picks the command from the relationship target: file, directory, query
                 // or any other element, tested in that order so the first match wins.
-                case FormControlReferenceNavigationKind.Automatic:
+                case FormControlReferenceNavigationKind.Open:
                     if (relationshipStereoTypeHierarchy != null)
                     {
                         if (relationshipStereoTypeHierarchy.IsValidAcceptedStereoTypeHierarchy("FileProduct"))
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
                         }
                     }
                     break;
-                case FormControlReferenceNavigationKind.OpenWithVisualStudioCode:
+                case FormControlReferenceNavigationKind.OpenInVisualStudioCode:
                     // Unlike the Automatic branch, the hierarchy is not checked for null here
                     // before it is tested.
                     if (relationshipStereoTypeHierarchy.IsValidAcceptedStereoTypeHierarchy("FileProduct") ||

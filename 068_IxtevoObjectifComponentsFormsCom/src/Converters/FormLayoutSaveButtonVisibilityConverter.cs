@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
             // A missing or unexpected form type falls back to Directory, which adds no visibility
             // on its own.
-            var formLayoutKind = FormUsageKind.Directory;
+            var formLayoutKind = FormUsageKind.EditElementProperties;
 
             if (values[4] is FormUsageKind layoutKind)
             {

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         // CurrentState.Icon cases overwrite it below.
         GridViewColumnHelper.SetTag( gridViewColumn, visibleFormListViewControlProperty.FullNavigationProperty );
 
-        if( visibleFormListViewControlProperty.PropertyType == PropertyTypeKind.Enumeration )
+        if( visibleFormListViewControlProperty.PropertyType == PropertyTypeKind.Enum )
         {
           if( visibleFormListViewControlProperty.IsUserDefinedProperty )
           {
@@ -143,16 +143,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
         switch( visibleFormListViewControlProperty.PropertyType )
         {
-          case PropertyTypeKind.NumberInteger:
-          case PropertyTypeKind.NumberCurrency:
-          case PropertyTypeKind.NumberFloatPrecision6:
-          case PropertyTypeKind.SByte:
+          case PropertyTypeKind.Integer:
+          case PropertyTypeKind.Currency:
+          case PropertyTypeKind.Double:
+          case PropertyTypeKind.Number:
             gridViewColumn.CellTemplate = NumericGridViewColumnCellTemplate;
             break;
           case PropertyTypeKind.NumberWithUnit:
             gridViewColumn.CellTemplate = NumberWithUnitGridViewColumnCellTemplate;
             break;
-          case PropertyTypeKind.State:
+          case PropertyTypeKind.StateWithPosition:
             gridViewColumn.CellTemplate = StateWithPositionGridViewColumnCellTemplate;
             // Replacing ".CurrentState" by ".CurrentState.Position" for the sake of GridViewColumnHelper.IsNavigationValueOmitted.
             // We can not use GetSortPropertyName because all workload is related with binding path.
@@ -197,18 +197,18 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
           case PropertyTypeKind.Boolean:
             gridViewColumn.CellTemplate = BooleanGridViewColumnCellTemplate;
             break;
-          case PropertyTypeKind.Enumeration:
+          case PropertyTypeKind.Enum:
             gridViewColumn.CellTemplate = EnumGridViewColumnCellTemplate;
             break;
           case PropertyTypeKind.EMail:
             gridViewColumn.CellTemplate = EMailGridViewColumnCellTemplate;
             break;
           case PropertyTypeKind.Link:
-          case PropertyTypeKind.Hyperlink:
+          case PropertyTypeKind.ProductlineWeblink:
             gridViewColumn.CellTemplate = HyperlinkGridViewColumnCellTemplate;
             break;
-          case PropertyTypeKind.String:
-            gridViewColumn.CellTemplate = visibleFormListViewControlProperty.LargeTextFormat == EntityComponent.EntityEnums.LargeTextFormat.Rtf
+          case PropertyTypeKind.Text:
+            gridViewColumn.CellTemplate = visibleFormListViewControlProperty.LargeTextFormat == EntityComponent.EntityEnums.LargeTextFormat.RTF
               ? RtfGridViewColumnCellTemplate
               : DefaultGridViewColumnCellTemplate;
             break;

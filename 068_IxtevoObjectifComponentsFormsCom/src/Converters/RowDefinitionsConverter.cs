@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
                 {
                     // One row per control in collection order: percentage-sized controls share
                     // leftover height as equal stars, others size to content.
-                    rowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, fcVm.VerticalSizing == CellSizingKind.Percentage ? GridUnitType.Star : GridUnitType.Auto) });
+                    rowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, fcVm.VerticalSizing == CellSizingKind.Star ? GridUnitType.Star : GridUnitType.Auto) });
                 }
             }
             // Splitters are inserted only after the rows exist, since they are placed against the

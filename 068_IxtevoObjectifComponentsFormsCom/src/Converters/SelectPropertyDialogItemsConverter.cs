@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             {
                // For NDirect a join is shown only if at least one of its properties passes the
                // property check, since the join target type itself is not matched.
-               if( formDialogModel.RelationshipPropertyKind == RelationshipPropertyKind.NDirect )
+               if( formDialogModel.RelationshipPropertyKind == RelationshipPropertyKind.Multiple )
                {
                   return join.FormProperties.Any( prop => CheckPropertyAvailable( formDialogModel, prop ) );
                }
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
       {
          var isEvaluatedProperty = property.PropertyName.Contains( '.' );
 
-         if( dialogModel.RelationshipPropertyKind == RelationshipPropertyKind.NDirect && property.IsCollectionProperty == false )
+         if( dialogModel.RelationshipPropertyKind == RelationshipPropertyKind.Multiple && property.IsCollectionProperty == false )
          {
             return false;
          }

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             }
 
             // Otherwise the first supported option among binding, localization and condition is shown.
-            if (sourceKind.HasFlag(ValueSourceKind.Binding))
+            if (sourceKind.HasFlag(ValueSourceKind.Property))
             {
                 return hasBinding ? LocalizationManager.Instance.LocalizeString("FormDesignerPropertiesPane_Tooltip_ResetBinding", true, false, false)
                     : LocalizationManager.Instance.LocalizeString("FormDesignerPropertiesPane_Tooltip_SelectProperty", true, false, false);
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         private static int GetBindingFlagCount(ValueSourceKind valueSource)
         {
             int result = 0;
-            if (valueSource.HasFlag(ValueSourceKind.Binding))
+            if (valueSource.HasFlag(ValueSourceKind.Property))
             {
                 result++;
             }

@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             FormControlAttribute attribute = FormControlAttribute.GetAttribute(designerControl);
             // Controls without a FormControlAttribute, or marked as hidden, produce no element at
             // all. The out flag then stays false.
-            if (attribute == null || attribute.Usability == UsabilityKind.Hide)
+            if (attribute == null || attribute.Usability == UsabilityKind.Disabled)
             {
                 return null;
             }
@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                 return formDialogModel.FormUsageKind;
             }
 
-            return FormUsageKind.Administration;
+            return FormUsageKind.None;
         }
 
 
@@ -1332,7 +1332,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             }
             // The filter-condition selector appears only in Insertion forms, and only for controls
             // that have a main property.
-            bool hasFilterCondition = GetFormUsageKind(formWindowModel) == FormUsageKind.Insertion && !string.IsNullOrWhiteSpace(mainPropertyName);
+            bool hasFilterCondition = GetFormUsageKind(formWindowModel) == FormUsageKind.EditQueryFilter && !string.IsNullOrWhiteSpace(mainPropertyName);
             // fill wpfPanel Columns and Rows
             wpfPanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
             SetSharedSizeGroupBinding(designerControlLabeled, wpfPanel.ColumnDefinitions.First(), LabelLocationKind.Left);

@@ -1077,7 +1077,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
                     wpfGrid.RowDefinitions.Add(new RowDefinition {
                         Height = new GridLength(1,
-                            selectedControlModelPair.DesignerControl.VerticalSizing == CellSizingKind.Proportional &&
+                            selectedControlModelPair.DesignerControl.VerticalSizing == CellSizingKind.Star &&
                             selectedControlModelPair.DesignerControl.VerticalAlignment == VerticalAlignmentKind.Stretch
                                 ? GridUnitType.Star
                                 : GridUnitType.Auto)
@@ -1093,7 +1093,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
                     wpfGrid.ColumnDefinitions.Add(new ColumnDefinition {
                         Width = new GridLength(1,
-                            selectedControlModelPair.DesignerControl.HorizontalSizing == CellSizingKind.Proportional &&
+                            selectedControlModelPair.DesignerControl.HorizontalSizing == CellSizingKind.Star &&
                             selectedControlModelPair.DesignerControl.HorizontalAlignment == HorizontalAlignmentKind.Stretch
                                 ? GridUnitType.Star
                                 : GridUnitType.Auto)
@@ -1108,7 +1108,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                     {
                         wpfGrid.ColumnDefinitions.Add(new ColumnDefinition {
                             Width = new GridLength(1,
-                                selectedControlModelPair.DesignerControl.HorizontalSizing == CellSizingKind.Proportional &&
+                                selectedControlModelPair.DesignerControl.HorizontalSizing == CellSizingKind.Star &&
                                 selectedControlModelPair.DesignerControl.HorizontalAlignment == HorizontalAlignmentKind.Stretch
                                     ? GridUnitType.Star
                                     : GridUnitType.Auto)
@@ -1119,7 +1119,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                     {
                         wpfGrid.RowDefinitions.Add(new RowDefinition {
                             Height = new GridLength(1,
-                                selectedControlModelPair.DesignerControl.VerticalSizing == CellSizingKind.Proportional &&
+                                selectedControlModelPair.DesignerControl.VerticalSizing == CellSizingKind.Star &&
                                 selectedControlModelPair.DesignerControl.VerticalAlignment == VerticalAlignmentKind.Stretch
                                     ? GridUnitType.Star
                                     : GridUnitType.Auto)

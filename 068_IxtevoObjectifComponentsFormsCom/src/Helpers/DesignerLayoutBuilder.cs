@@ -18,8 +18,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			var designerControl = new FormControlPanelViewModel
 			{
 				Orientation = orientation,
-				HorizontalSizing = CellSizingKind.Fit,
-				VerticalSizing = CellSizingKind.Fit
+				HorizontalSizing = CellSizingKind.Auto,
+				VerticalSizing = CellSizingKind.Auto
 			};
 			// InitNew runs after the initializer has set orientation and sizing, and
 			// AttachDesignerProperties runs before the WPF grid is built from this view model.
@@ -48,9 +48,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
 			// Search forms get a Search button and every other usage gets an OK button, so a
 			// layout built by this method never gains both.
-			if (formUsageKind == FormUsageKind.EditQueryFilter && layout.Buttons.All(button => button.Type != FormLayoutButtonType.Search))
+			if (formUsageKind == FormUsageKind.EditQueryFilter && layout.Buttons.All(button => button.Type != FormLayoutButtonType.Save))
 			{
-				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.Search;
+				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.Save;
 			}
 
 			if (formUsageKind != FormUsageKind.EditQueryFilter && layout.Buttons.All(button => button.Type != FormLayoutButtonType.OK))
@@ -58,9 +58,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.OK;
 			}
 
-			if (layout.Buttons.All(button => button.Type != FormLayoutButtonType.Delete))
+			if (layout.Buttons.All(button => button.Type != FormLayoutButtonType.ResetQueryFilter))
 			{
-				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.Delete;
+				layout.CreateItemInButtons(true).Type = FormLayoutButtonType.ResetQueryFilter;
 			}
 
 			if (layout.Buttons.All(button => button.Type != FormLayoutButtonType.Close))

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			
 			if (formUsageKind == FormUsageKind.EditQueryFilter)
 			{
-				CreateCommandButton(layout.Buttons.FirstOrDefault(b => b.Type == FormLayoutButtonType.Reset), buttonRow, column++, isDesignerWindow);
+				CreateCommandButton(layout.Buttons.FirstOrDefault(b => b.Type == FormLayoutButtonType.ResetQueryFilter), buttonRow, column++, isDesignerWindow);
 			}
 
 			CreateCommandButton(layout.Buttons.FirstOrDefault(b => b.Type == FormLayoutButtonType.Close), buttonRow, column++, isDesignerWindow);
@@ -108,9 +108,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			var dialogModel     = dialogViewModel as FormDialogModel;
             // A dialog without a layout, or a designer model, is treated as a plain dialog, which
             // picks the dialog close command rather than the pane one.
-            var containerKind   = dialogModel?.Layout != null ? dialogModel.Layout.ContainerType : FormLayoutContainerKind.Dialog;
+            var containerKind   = dialogModel?.Layout != null ? dialogModel.Layout.ContainerType : FormLayoutContainerKind.ModalDialog;
 
-            var usageKind = FormUsageKind.Unknown;
+            var usageKind = FormUsageKind.None;
             if (dialogModel != null)
             {
                 usageKind = dialogModel.FormUsageKind;
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			{
 				switch (buttonModel.Type)
 				{
-					case FormLayoutButtonType.SaveAndClose:
+					case FormLayoutButtonType.ApplyAndClose:
 					case FormLayoutButtonType.SaveToClipboard:
 						break;
 					case FormLayoutButtonType.CheckOut:
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 					case FormLayoutButtonType.Help:
 						buttonModel.Caption = LocalizationManager.Instance.LocalizeString("Dialog_Button_Help");
 						break;
-					case FormLayoutButtonType.Reset:
+					case FormLayoutButtonType.ResetQueryFilter:
 						buttonModel.Caption = LocalizationManager.Instance.LocalizeString("Dialog_Button_Reset");
 						break;
 				}
@@ -262,7 +262,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 				button.SetOneWayBindingToSource(Button.IsDefaultProperty, "SelfAndChildrenAreValid", dialogViewModel, BoolToReversedBoolConverter.Instance);
 				button.IsCancel = true;
 			}
-			else if (buttonModel.Type == FormLayoutButtonType.Reset)
+			else if (buttonModel.Type == FormLayoutButtonType.ResetQueryFilter)
 			{
 				// Reset is fixed at creation from the usage kind and not bound, so it does not
 				// follow later usage changes.
@@ -320,10 +320,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 			{
 				case FormLayoutButtonType.CheckOut     : return nameof(FormDialogCheckOutCommand);
                 // Forms hosted in panes need the pane close command, not the dialog close command.
-                case FormLayoutButtonType.Close        : return containerKind == FormLayoutContainerKind.Dialog ? nameof(FormDialogCloseCommand) : nameof(FormDialogClosePaneCommand);
+                case FormLayoutButtonType.Close        : return containerKind == FormLayoutContainerKind.ModalDialog ? nameof(FormDialogCloseCommand) : nameof(FormDialogClosePaneCommand);
 				case FormLayoutButtonType.Save         : return dialogModel != null && dialogModel.FormUsageKind == FormUsageKind.EditQueryFilter ? nameof(FormDialogRunQueryCommand) : nameof(FormDialogSaveCommand);
 				case FormLayoutButtonType.Help         : return nameof(FormDialogHelpCommand);
-				case FormLayoutButtonType.Reset        : return nameof(FormDialogResetQueryFilterCommand);
+				case FormLayoutButtonType.ResetQueryFilter        : return nameof(FormDialogResetQueryFilterCommand);
 				// Types such as SaveAndClose or SaveToClipboard have no command mapping and throw
 				// here if they reach this point.
 				default: throw new NotImplementedException($"The FormLayoutButtonType '{type}' is not supported.");

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             GetFormControlsSupportedPseudoProperties();
             _propertiesPane.InitPresenters();
             // Use own presenter for save use of its properties.
-            _propertiesPane.PrimaryPresenter.InitPresenterWithAllProperties(FormUsageKind.Normal);
+            _propertiesPane.PrimaryPresenter.InitPresenterWithAllProperties(FormUsageKind.EditElementProperties);
         }
 
         private static void GetFormControlsSupportedTypes()
@@ -136,10 +136,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
             // Dialog forms get no Name TextBox. The name is mandatory only with a designer whose
             // context is not a relationship.
-            if (designer == null || designer.FormUsageKind != FormUsageKind.EditElementProperties)
+            if (designer == null || designer.FormUsageKind != FormUsageKind.EditQueryFilter)
             {
                 // Add Name TextBox as first control.
-                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(designer != null && !designer.IsContextRelationship && designer.FormUsageKind != FormUsageKind.EditElementProperties);
+                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(designer != null && !designer.IsContextRelationship && designer.FormUsageKind != FormUsageKind.EditQueryFilter);
                 layout.AddContent(nameTextbox);
             }
 
@@ -229,8 +229,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
             // For NewControls and CreateSibling the dialog filters used properties and starts with
             // nothing preselected.
-            bool showSelectedOnly = context == GenerateContextKind.NewControls ||
-                                    context == GenerateContextKind.CreateSibling;
+            bool showSelectedOnly = context == GenerateContextKind.WithPointer ||
+                                    context == GenerateContextKind.ReplacePanel;
 
             // The dialog model is reused between openings, so its earlier selections and settings
             // are reset before each showing.
@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             if (nameProperty != null)
             {
                 nameProperty.HandledByAutoGenerator = true;
-                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(formUsageKind != FormUsageKind.EditElementProperties && designer != null && !designer.IsContextRelationship);
+                FormControlTextBoxViewModel nameTextbox = CreateTextBoxWithNameBinding(formUsageKind != FormUsageKind.EditQueryFilter && designer != null && !designer.IsContextRelationship);
                 panelToModify.AddContent(nameTextbox);
             }
 
@@ -542,7 +542,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             FormJoinViewModel controlStateProperty = joins.FirstOrDefault(prop => prop.NavigationProperty == "CurrentState" && prop.TargetElementName == "IState" && !(prop.ParentViewModel is FormJoinViewModel));
             // In Dialog usage the state join is left unhandled here, so HandleOtherProperties
             // gives it the CheckedListBox chosen by GetBestMachingControlType.
-            if (controlStateProperty != null && formUsageKind != FormUsageKind.EditElementProperties)
+            if (controlStateProperty != null && formUsageKind != FormUsageKind.EditQueryFilter)
             {
                 controlStateProperty.HandledByAutoGenerator = true;
                 FormControlStateViewModel controlState = CreateStateControl();
@@ -558,7 +558,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                         panelToModify.MinWidth = 600;
                     }
                     controlState.HorizontalAlignment = HorizontalAlignmentKind.Right;
-                    controlState.HorizontalSizing = CellSizingKind.Stretch;
+                    controlState.HorizontalSizing = CellSizingKind.Star;
 
                     FormControlPanelViewModel panelTopBottomStackPanel = new FormControlPanelViewModel();
                     panelTopBottomStackPanel.InitNew();
@@ -940,7 +940,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             else if (join.NavigationProperty == "CurrentState" && join.TargetElementName == "IState")
             {
                 // STEP_State-Joins can only be displayed in Stereotype ControlState Controls or CheckedListBoxes, depending on the usage kind.
-                Type controlType = formUsageKind == FormUsageKind.EditElementProperties ? typeof(FormControlCheckedListBoxViewModel) : typeof(FormControlStateViewModel);
+                Type controlType = formUsageKind == FormUsageKind.EditQueryFilter ? typeof(FormControlCheckedListBoxViewModel) : typeof(FormControlStateViewModel);
                 if (!IsControlValidInContext(controlType, contextAvailability, formUsageKind))
                 {
                     return null;
@@ -957,8 +957,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                 GetEditableProperty(type, out editablePropAttr, out editableProp);
                 if (editablePropAttr != null && editableProp != null && editableProp.PropertyType != null)
                 {
-                    if (editablePropAttr.RelationshipProperty == RelationshipPropertyKind.DirectRelationship
-                        && editablePropAttr.RelationshipPropertyDirection == RelationshipPropertyDirectionKind.Out)
+                    if (editablePropAttr.RelationshipProperty == RelationshipPropertyKind.Single
+                        && editablePropAttr.RelationshipPropertyDirection == RelationshipPropertyDirectionKind.Directional)
                     {
                         relationControlTypes.Add(type);
                     }
@@ -984,7 +984,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             formLayout.InitNew(null, designer);
             // Dialog layouts are titled after the query instance; others after the stereotype, or
             // "Form" without a designer.
-            if (designer != null && designer.FormUsageKind == FormUsageKind.EditElementProperties)
+            if (designer != null && designer.FormUsageKind == FormUsageKind.EditQueryFilter)
             {
                 formLayout.Title = string.Format(LocalizationManager.Instance.LocalizeString("FormDesigner_FormLayout_InitialTitle_EditQueryFilter"), designer.ContextQueryInstanceName);
             }
@@ -1073,7 +1073,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
             // The control must share at least one flag with the requested context; a control whose
             // availability covers only Relationship is rejected when asked for Entity or Content.
-            if ((formControlAttribute.FormControlContextAvailability & contextAvailabilityKind) == FormControlContextAvailabilityKind.None)
+            if ((formControlAttribute.FormControlContextAvailability & contextAvailabilityKind) == FormControlContextAvailabilityKind.Undefined)
             {
                 return false;
             }
@@ -1081,8 +1081,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             // Bit 1 of FormControlSupportedUsageKind admits the control on Normal forms and bit 2
             // on Dialog forms; any other usage kind is always rejected. For example, a value of 3
             // passes for both, 2 only for Dialog.
-            if ((formUsageKind == FormUsageKind.Normal && ((int)formControlAttribute.FormControlSupportedUsageKind & 1) > 0)
-                || (formUsageKind == FormUsageKind.EditElementProperties && ((int)formControlAttribute.FormControlSupportedUsageKind & 2) > 0))
+            if ((formUsageKind == FormUsageKind.EditElementProperties && ((int)formControlAttribute.FormControlSupportedUsageKind & 1) > 0)
+                || (formUsageKind == FormUsageKind.EditQueryFilter && ((int)formControlAttribute.FormControlSupportedUsageKind & 2) > 0))
             {
                 return true;
             }

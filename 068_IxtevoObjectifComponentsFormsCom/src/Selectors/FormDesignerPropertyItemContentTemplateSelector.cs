@@ -137,10 +137,10 @@ public class FormDesignerPropertyItemContentTemplateSelector : DataTemplateSelec
             {
                 switch ( itemModel.PreferedControl )
                 {
-                    case PreferedControlKind.MultilineText:
+                    case PreferedControlKind.MultiLineTextBox:
                         key = "StringMultiLineFormDesignerPropertiesItemContentStyle";
                         break;
-                    case PreferedControlKind.Hyperlink:
+                    case PreferedControlKind.LinkControl:
                         key = "StringUrlFormDesignerPropertiesItemContentStyle";
                         break;
                     default:

@@ -335,8 +335,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
             var selectedFormControlsCopyForRestore = _selectedFormControls.ToList();
             if (LayoutAutoGenerator.GenerateControlsWithDialog(designerWindowModel, panelToGenerateControlsFor,
                 generationContextKind: layoutIsSelected
-                    ? GenerateContextKind.GenerateChildrenForLayout
-                    : GenerateContextKind.GenerateChildrenForSelectedPanel))
+                    ? GenerateContextKind.ReplaceLayout
+                    : GenerateContextKind.ReplacePanel))
             {
                 // An undo step is added before the rebuild and another one after it.
                 _undoHelper.Add(DataContext as FormDesignerWindowModel);

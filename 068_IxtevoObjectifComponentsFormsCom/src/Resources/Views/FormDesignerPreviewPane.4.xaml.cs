@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 if (isGenerationPointerSelected)
                 {
                     var generationWindowModel = new FormControlPanelViewModel();
-                    if (LayoutAutoGenerator.GenerateControlsWithDialog(windowModel, generationWindowModel, GenerateContextKind.FormDesigner))
+                    if (LayoutAutoGenerator.GenerateControlsWithDialog(windowModel, generationWindowModel, GenerateContextKind.NewLayout))
                     {
                         // An undo entry is taken before the generated controls are inserted, and
                         // another after, so the insertion can be undone as one step.

@@ -710,7 +710,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 
 			if (flagCount == 1)
 			{
-				if (viewModel.ValueSource.HasFlag(ValueSourceKind.BindToProperty))
+				if (viewModel.ValueSource.HasFlag(ValueSourceKind.Property))
 				{
 					if (viewModel.IsBoundToProperty)
 					{
@@ -725,7 +725,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 							command.Execute(viewModel, button);
 					}
 				}
-				else if (viewModel.ValueSource.HasFlag(ValueSourceKind.BindToLocalization))
+				else if (viewModel.ValueSource.HasFlag(ValueSourceKind.Localization))
 				{
 					if (viewModel.IsBoundToLocalization)
 					{
@@ -740,7 +740,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 							command.Execute(viewModel, button);
 					}
 				}
-				else if (viewModel.ValueSource.HasFlag(ValueSourceKind.BindToCondition))
+				else if (viewModel.ValueSource.HasFlag(ValueSourceKind.Condition))
 				{
 					if (viewModel.IsBoundToCondition)
 					{
@@ -782,11 +782,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 		{
 			int count = 0;
 
-			if (valueSource.HasFlag(ValueSourceKind.BindToProperty))
+			if (valueSource.HasFlag(ValueSourceKind.Property))
 				count++;
-			if (valueSource.HasFlag(ValueSourceKind.BindToLocalization))
+			if (valueSource.HasFlag(ValueSourceKind.Localization))
 				count++;
-			if (valueSource.HasFlag(ValueSourceKind.BindToCondition))
+			if (valueSource.HasFlag(ValueSourceKind.Condition))
 				count++;
 
 			return count;
