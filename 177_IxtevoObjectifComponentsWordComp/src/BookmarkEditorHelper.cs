@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
 
             // A revision-table startup needs only the revised file path; every other startup kind
             // goes through the full connection read below.
-            if (startupKindValue == StartupKind.RevisionTable.ToString())
+            if (startupKindValue == StartupKind.CompareRtf.ToString())
             {
                 return ReadRtfCompareOfficeDocumentInfo(documentKindValue, startupKindValue);
             }

@@ -18,6 +18,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
 		/// </summary>
 		private static readonly List<WordDocumentCommand> _commandBarButtons = new List<WordDocumentCommand>();
 
+		private static DocumentBase _document;
+
 		internal static IEnumerable<CommandBarButton> CommandBarButtons => _commandBarButtons.Select(c => c.CommandBarButton);
 
 		/// <summary>

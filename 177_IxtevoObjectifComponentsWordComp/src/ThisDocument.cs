@@ -21,6 +21,7 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Tools.Word;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
+using static Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants.OFFICEDOCUMENT;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreStyles;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
@@ -206,6 +207,26 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         private static string INSERT_OBJECTIF_REFERENCE_BUTTON_TEXT = "Insert objectiF Reference";
         private static string BOOKMARK_EDITOR_BUTTON_TEXT = "Show objectiF Bookmark Editor";
         private static string REMOVE_PROTECTION_TEXT = "Remove document protection";
+
+        /// <summary>Word allows bookmark names of at most 40 characters.</summary>
+        private const int MaxBookmarkNameLength = 40;
+
+        private static string _baseDirectoryFullName;
+        private readonly PaneManagerHost _paneManagerHost;
+        private PaneManager _paneManager;
+        private bool _isSavedToObjectif;
+        private bool _canBeSavedToObjectif;
+        private bool _isSavingToObjectif;
+        private bool _isInitialSave;
+        private bool _showBookmarkEditor;
+        private string _activeBookmark;
+        private object _lastSelection;
+        private string _startupKind;
+        private string _currentCulture;
+        private object _protectionPassword;
+        private object missing;
+
+        internal static StatusProvider StatusProvider { get; private set; }
         
 
         internal CommandBar ActionsPaneContainer { get { return Application.CommandBars["Task Pane"]; } }
@@ -379,7 +400,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
             SetInternalVariables(ofDocumentInfo);
             WordDocumentHelper.RefreshShapes();
 
-            if (_startupKind == StartupKind.ComparisonDocument.ToString() || _startupKind == StartupKind.ComparisonSource.ToString())
+            if (_startupKind == StartupKind.Compare.ToString() || _startupKind == StartupKind.ComparisonSource.ToString())
             {
                 Logger.LogInfo("Compare documents...");
                 Compare(ofDocumentInfo.RevisedFilePath);
@@ -454,7 +475,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
             InitializeUi(bookmarkEditorPane);
             _paneManagerHost.elementHost1.Child = bookmarkEditorPane;
 
-            if (_startupKind == StartupKind.Online.ToString())
+            if (_startupKind == StartupKind.ReadOnly.ToString())
             {
                 Protect(WdProtectionType.wdAllowOnlyReading, ref missing, ref _protectionPassword, ref missing, ref missing);
             }
@@ -601,7 +622,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         {
             try
             {
-                if (_startupKind != StartupKind.Offline.ToString())
+                if (_startupKind != StartupKind.ReadWrite.ToString())
                 {
                     return;
                 }
@@ -686,12 +707,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                     return;
                 }
 
-                if (_startupKind == StartupKind.Online.ToString() && System.Windows.Forms.MessageBox.Show(String.Format(Localize("Query_LockDocument"), Name), Localize("Caption_LockDocument"), System.Windows.Forms.MessageBoxButtons.YesNoCancel) == System.Windows.Forms.DialogResult.Yes)
+                if (_startupKind == StartupKind.ReadOnly.ToString() && System.Windows.Forms.MessageBox.Show(String.Format(Localize("Query_LockDocument"), Name), Localize("Caption_LockDocument"), System.Windows.Forms.MessageBoxButtons.YesNoCancel) == System.Windows.Forms.DialogResult.Yes)
                 {
                     TryUnprotectDocument();
                 }
 
-                if (_startupKind == StartupKind.Offline.ToString())
+                if (_startupKind == StartupKind.ReadWrite.ToString())
                 {
                     if (e.ShowSaveAsDialog == false && !IsSavedToObjectif)
                     {
@@ -728,7 +749,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 {
                     if (WordService.ServiceClient.LockDocument(WordService.DocumentInfo.EntityId))
                     {
-                        _startupKind = StartupKind.Offline.ToString();
+                        _startupKind = StartupKind.ReadWrite.ToString();
                         Unprotect(ref _protectionPassword);
                     }
                     else
@@ -740,7 +761,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 {
                     if (WordService.ServiceClient.LockDocumentTemplate(WordService.DocumentInfo.EntityId))
                     {
-                        _startupKind = StartupKind.Offline.ToString();
+                        _startupKind = StartupKind.ReadWrite.ToString();
                         Unprotect(ref _protectionPassword);
                     }
                     else
@@ -1265,7 +1286,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
 
         private void RemoveDocumentProtectionClick(CommandBarButton ctrl, ref bool cancelDefault)
         {
-            if (_startupKind == StartupKind.Offline.ToString())
+            if (_startupKind == StartupKind.ReadWrite.ToString())
             {
                 return;
             }
@@ -1275,7 +1296,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 // ObjectifObjekt sperren
                 if (WordService.ServiceClient.LockDocument(WordService.DocumentInfo.EntityId))
                 {
-                    _startupKind = StartupKind.Offline.ToString();
+                    _startupKind = StartupKind.ReadWrite.ToString();
                     Unprotect(ref _protectionPassword);
                 }
                 else
@@ -1431,6 +1452,49 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         {
             this.Startup += new EventHandler(ThisDocument_Startup);
             this.Shutdown += new EventHandler(ThisDocument_Shutdown);
+        }
+
+        private void ConfigureCommands()
+        {
+            WordDocumentAddIn.CommandFactory.AppendCommandBarButton(INSERT_OBJECTIF_REFERENCE_BUTTON_TEXT, InsertObjectifReferenceClick, true);
+            if (_showBookmarkEditor)
+            {
+                WordDocumentAddIn.CommandFactory.AppendCommandBarButton(BOOKMARK_EDITOR_BUTTON_TEXT, ShowBookmarkEditorClick, true);
+            }
+            if (ProtectionType != WdProtectionType.wdNoProtection)
+            {
+                WordDocumentAddIn.CommandFactory.AppendCommandBarButton(REMOVE_PROTECTION_TEXT, RemoveDocumentProtectionClick, true);
+            }
+        }
+
+        /// <summary>Shows the editor of the objectiF bookmark the selection lies in, or clears the editor.</summary>
+        private void ThisDocument_SelectionChange(object sender, SelectionEventArgs e)
+        {
+            try
+            {
+                foreach (Bookmark bookmark in e.Selection.Range.Bookmarks)
+                {
+                    if (BookmarkEditorHelper.IsPrefixedObjectifBookmarkName(bookmark.Name) ||
+                        BookmarkEditorHelper.IsPrefixedRTFBookmarkName(bookmark.Name))
+                    {
+                        if (_activeBookmark != bookmark.Name)
+                        {
+                            ShowBookmarkEditorPane(bookmark.Name);
+                            _activeBookmark = bookmark.Name;
+                        }
+                        _lastSelection = bookmark;
+                        return;
+                    }
+                }
+                if (!String.IsNullOrEmpty(_activeBookmark))
+                {
+                    ClearBookmarkEditor();
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError("ThisDocument_SelectionChange failed", ex);
+            }
         }
 
         private void ThisDocument_DeactivateEvent(object sender, Microsoft.Office.Tools.Word.WindowEventArgs e)

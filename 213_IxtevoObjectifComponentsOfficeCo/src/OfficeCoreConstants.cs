@@ -161,6 +161,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants {
         /// Opens with the Compare behaviour but for RTF content.
         /// </summary>
         CompareRtf,
+        ComparisonSource,
     }
 
 }

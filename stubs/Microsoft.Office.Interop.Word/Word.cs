@@ -266,6 +266,7 @@ namespace Microsoft.Office.Interop.Word
         float Height { get; set; }
         void Delete();
         void Select(ref object Replace);
+        void Select();
     }
 
     public interface Dialogs
@@ -282,6 +283,7 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdProtectionType
     {
+        wdNoProtection = -1,
         wdAllowOnlyReading
     }
 
@@ -358,5 +360,6 @@ namespace Microsoft.Office.Interop.Word
     /// <summary>A colour as Word packs it (red + green * 256 + blue * 65536); the project casts it from that number.</summary>
     public enum WdColor
     {
+        wdColorBlue = 16711680
     }
 }
