@@ -53,7 +53,7 @@ namespace Ixtevo.RiaFramework.RiaFilter
             }
         }
 
-        public IEnumerable<ConditionBase> SubConditions => _subConditions;
+        public IList<ConditionBase> SubConditions => _subConditions;
 
         public CombinedCondition AddSubCondition(ConditionBase subCondition)
         {

@@ -24,6 +24,11 @@ namespace Ixtevo.RiaFramework.RiaFilter
 
         public const string ID = "Id";
 
+        /// <summary>
+        /// The collection name that applies a filter to every collection of its context type.
+        /// </summary>
+        public const string All = "*";
+
         public string ContextType { get; set; }
 
         public string CollectionName { get; set; }

@@ -8,6 +8,17 @@ namespace Ixtevo.RiaFramework.RiaFilter
     {
         public string PredicateType { get; set; }
 
+        /// <summary>
+        /// The predicate types the server evaluates, by the names PredicateType carries.
+        /// </summary>
+        public static class PredicateKind
+        {
+            public const string IsOfType = "IsOfType";
+            public const string AnyElementInHierarchyHasStereotype = "AnyElementInHierarchyHasStereotype";
+            public const string IsTemplateOrganization = "IsTemplateOrganization";
+            public const string IsTemplateProject = "IsTemplateProject";
+        }
+
         public PredicateCondition()
         {
         }

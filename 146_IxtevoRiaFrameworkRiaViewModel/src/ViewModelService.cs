@@ -745,7 +745,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 
     public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel context,
         ViewModel viewModelToInsert,
-        string ownerCollectionPropertyName,
+        string ownerCollectionPropertyName = null,
         int resultDepth = 0,
         bool? executeAsync = null,
         ConversationData conversationData = null,
@@ -979,6 +979,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         ConversationData conversationData = null)
     {
       return ExecuteOperation(modelServiceId, operationId, context, inputViewModels, new Filter[] { }, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
+    }
+
+    public static ViewModel ExecuteOperation(string modelServiceId, string operationId,
+        ViewModel context,
+        IEnumerable<ViewModel> inputViewModels,
+        IEnumerable<Filter> filter)
+    {
+      return ExecuteOperation(modelServiceId, operationId, context, inputViewModels, filter ?? new Filter[] { }, null);
     }
 
     public static ViewModel ExecuteOperation(string modelServiceId,

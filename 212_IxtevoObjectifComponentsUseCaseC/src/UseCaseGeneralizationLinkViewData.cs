@@ -51,5 +51,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas
         public string StereoTypeName { get; set; }
         [DataMember]
         public EntityId TargetNodeId { get; set; }
+        [DataMember]
+        public string SourceNodeIntermediaryId { get; set; }
+        [DataMember]
+        public string TargetNodeIntermediaryId { get; set; }
     }
 }

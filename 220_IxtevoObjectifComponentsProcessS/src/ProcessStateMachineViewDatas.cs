@@ -143,7 +143,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// The date kinds a context element's delay is measured from.
         /// </summary>
         ContextElement = Date | DateTime,
-        CollectionSetMethod = 1024
+        CollectionSetMethod = 1024,
+        OffsetDateTime = 2048,
+        ObjectTypeEnumeration = 4096,
+        ObjectStateEnumeration = 8192,
+        Type = 16384
     }
 
     [DataContract(Namespace = "http://Ixtevo.de/Objectif/Components/ProcessStateMachineComponent/ProcessStateMachineViewDatas")]

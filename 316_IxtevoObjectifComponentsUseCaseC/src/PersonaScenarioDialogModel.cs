@@ -5,6 +5,7 @@ using System.Linq;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 

@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
             }
             else
             {
-                newItemViewModel = ViewModelService.InitViewModel<UseCaseFlowStepViewModel>(this, default);
+                newItemViewModel = ViewModelService.InitViewModel<UseCaseFlowStepViewModel>(this, default(int));
             }
             _useCaseFlowSteps.Add(this, newItemViewModel);
             return newItemViewModel;
@@ -525,7 +525,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 			}
 			else
 			{
-				newItemViewModel = ViewModelService.InitViewModel<UseCaseFlowViewModel>(this, default);
+				newItemViewModel = ViewModelService.InitViewModel<UseCaseFlowViewModel>(this, default(int));
 			}
 			_alternativeUseCaseFlows.Add(this, newItemViewModel);
 			return newItemViewModel;

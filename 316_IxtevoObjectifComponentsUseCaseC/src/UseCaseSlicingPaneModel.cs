@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
                 // surface as a UseCaseStories change, which the view binds to.
                 foreach (UseCaseSliceStoryViewModel newViewModel in e.NewItems)
                 {
-                    newViewModel.UseCaseSlices.CollectionChanged += UseCaseSlicingPaneModel_CollectionChanged;
+                    ((INotifyCollectionChanged)newViewModel.UseCaseSlices).CollectionChanged += UseCaseSlicingPaneModel_CollectionChanged;
                     AttachToSlicePropertyChanges(newViewModel.UseCaseSlices);
                 }
             }
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
                 {
                     // Removed stories are unhooked so their slices no longer raise events on this
                     // pane.
-                    oldViewModel.UseCaseSlices.CollectionChanged -= UseCaseSlicingPaneModel_CollectionChanged;
+                    ((INotifyCollectionChanged)oldViewModel.UseCaseSlices).CollectionChanged -= UseCaseSlicingPaneModel_CollectionChanged;
                     DetachFromSlicePropertyChanges(oldViewModel.UseCaseSlices);
                 }
             }

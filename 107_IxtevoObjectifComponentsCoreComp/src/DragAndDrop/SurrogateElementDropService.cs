@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
     /// and answers whether a view model is a requirement or such a placeholder. Types are matched
     /// by full type name string, so a renamed type silently stops matching.
     /// </summary>
-    public class SurrogateElementDropService
+    public static class SurrogateElementDropService
     {
         private const string RequirementFullName = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement";
         private const string RequirementReferenceFullName = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementReference";
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
             return contextViewModel;
         }
 
-        public static bool IsRequirementSurrogate(ViewModel viewModel)
+        public static bool IsRequirementSurrogate(this ViewModel viewModel)
         {
             if (viewModel == null || viewModel.EntityId == null)
             {
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
             return null;
         }
 
-        public static bool IsUseCaseSurrogate(ViewModel viewModel)
+        public static bool IsUseCaseSurrogate(this ViewModel viewModel)
         {
             if (viewModel == null || viewModel.EntityId == null)
             {
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
         /// Returns the view model's own id for a requirement, otherwise the id behind a
         /// placeholder, or null.
         /// </summary>
-        public static EntityId GetRequirementId(ViewModel contextViewModel)
+        public static EntityId GetRequirementId(this ViewModel contextViewModel)
         {
             if (IsRequirement(contextViewModel))
             {

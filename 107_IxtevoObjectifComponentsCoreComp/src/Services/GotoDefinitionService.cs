@@ -62,9 +62,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
         // Actual method with complete input
         public static void GotoDefinition(
             ViewModel contextViewModel,
-            EntityId entityIdToExpand,
-            String modelServiceId,
-            String operationId,
+            EntityId contextEntityId,
+            String modelService,
+            String operation,
             IEnumerable<ViewModel> viewModelsToRefresh,
             bool executeAsync, 
             bool? contextIsSource = null,
@@ -81,9 +81,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                 // A version id carries no usable context of its own, so the revision service is
                 // asked for the owning context id and kind before deciding whether a workspace
                 // must be opened.
-                if (entityIdToExpand.EntityIdKind == EntityIdKind.EntityRevision) {
+                if (contextEntityId.EntityIdKind == EntityIdKind.EntityRevision) {
                     var result = ViewModelService.ExecuteOperation(RevisionServiceId, QueryRevisionContextIdOperationId,
-                        contextViewModel, entityIdToExpand, new List<ViewModel>(), new List<ViewModel>(), false) as ResultViewModel;
+                        contextViewModel, contextEntityId, new List<ViewModel>(), new List<ViewModel>(), false) as ResultViewModel;
                     if (result != null) {
                         Int64 contextId = result.LongResult;
                         ContextKind contextKind = ContextKind.None;
@@ -108,8 +108,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                         }
                     }
                 }
-                else if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(entityIdToExpand, allowDifferentContextIfEntityIsProjectOrOrganization, allowNoCurrentContext)) {
-                    if (!WorkspaceService.TryOpenContextWorkspace(entityIdToExpand.ContextKind, entityIdToExpand.ContextId, out contextViewModel, out String errorMessage)) {
+                else if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(contextEntityId, allowDifferentContextIfEntityIsProjectOrOrganization, allowNoCurrentContext)) {
+                    if (!WorkspaceService.TryOpenContextWorkspace(contextEntityId.ContextKind, contextEntityId.ContextId, out contextViewModel, out String errorMessage)) {
                         if (canShowErrorDialog && !String.IsNullOrWhiteSpace(errorMessage)) {
                             ErrorProvider.Instance.AddError(new Exception(errorMessage));
                         }
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
 
                 // A null result means nothing was found or the input was null, and no pane is
                 // opened.
-                ViewModel contextBrowser = QueryContextBrowser(contextViewModel, entityIdToExpand, modelServiceId, operationId, viewModelsToRefresh, executeAsync, contextIsSource);
+                ViewModel contextBrowser = QueryContextBrowser(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync, contextIsSource);
                 if (contextBrowser != null) {
                     WpfViewService.PaneService.OpenBrowserPane(contextBrowser, createNewBrowser, false, true);
                 }
@@ -176,18 +176,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
         /// <paramref name="contextViewModel" /> being the current context (often active pane or browser),
         /// see GetInputViewModel regarding splitting input and context.
         /// </param>
-        /// <param name="entityIdToExpand"></param>
-        /// <param name="modelServiceId"></param>
-        /// <param name="operationId"></param>
+        /// <param name="contextEntityId"></param>
+        /// <param name="modelService"></param>
+        /// <param name="operation"></param>
         /// <param name="viewModelsToRefresh"></param>
         /// <param name="executeAsync"></param>
         /// <returns>
         /// Query browser content view model or <c>null</c> if context view was <c>null</c> or above entityId was <c>null</c>.
         /// </returns>
-        public static ViewModel QueryContextBrowser(ViewModel contextViewModel, EntityId entityIdToExpand, String modelServiceId, String operationId, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync = false, bool? contextIsSource = null) {
+        public static ViewModel QueryContextBrowser(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync = false, bool? contextIsSource = null) {
             // Returns null for a missing context or id rather than throwing, so callers only need
             // to check the result.
-            if (contextViewModel == null || entityIdToExpand == null) {
+            if (contextViewModel == null || contextEntityId == null) {
                 return null;
             }
 
@@ -195,14 +195,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             // the target id, so the operation runs against an entity the session can resolve.
             if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(contextViewModel.EntityId)) {
                 contextViewModel = new SimpleElementViewModel();
-                contextViewModel.InitNew(entityIdToExpand);
+                contextViewModel.InitNew(contextEntityId);
             }
 
             // Discard progress events for this service, if progress is available, the calling context should be responsible  for showing progress
             ViewModel queryResult = ViewModelService.ExecuteOperation(
-                modelServiceId, operationId, contextViewModel, GetInputViewModel(entityIdToExpand, contextIsSource), viewModelsToRefresh, executeAsync);
+                modelService, operation, contextViewModel, GetInputViewModel(contextEntityId, contextIsSource), viewModelsToRefresh, executeAsync);
             if (queryResult != null) {
-                SetupContextBrowser(queryResult, entityIdToExpand);
+                SetupContextBrowser(queryResult, contextEntityId);
             }
             return queryResult;
         }
@@ -211,10 +211,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
         /// The target id is used both as the input's identity and as PreLoadedEntityId. A null
         /// contextIsSource is passed through as is, leaving the direction to the operation.
         /// </summary>
-        public static ViewModel GetInputViewModel(EntityId entityIdToExpand, bool? contextIsSource = null) {
+        public static ViewModel GetInputViewModel(EntityId contextEntityId, bool? contextIsSource = null) {
             QueryBrowserInfoModel queryBrowserInfoInput = new QueryBrowserInfoModel();
-            queryBrowserInfoInput.InitNew(entityIdToExpand);
-            queryBrowserInfoInput.PreLoadedEntityId = entityIdToExpand;
+            queryBrowserInfoInput.InitNew(contextEntityId);
+            queryBrowserInfoInput.PreLoadedEntityId = contextEntityId;
             queryBrowserInfoInput.ContextIsSource = contextIsSource;
 
             return queryBrowserInfoInput;

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         // public LastOpenedDiagram property, or GetProperty returns null and SetValue throws.
         contextViewModel.ParentViewModel
           .GetType()
-          .GetProperty(nameof(UseCaseViewModel.LastOpenedDiagram))
+          .GetProperty(nameof(UseCaseDialogModel.LastOpenedDiagram))
           .SetValue(contextViewModel.ParentViewModel, viewModelToShow.LastOpenedDiagram, null);
       }
       // The dialog model is removed from the factory after every close so a later call queries a

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 new Filter {ContextType = Print.Type(typeof(IElement)), CollectionName = Filter.All, Condition = typeCondition},
                 new Filter { ContextType = Print.Type(typeof(IPackage)), CollectionName = "Packages", Condition = new PredicateCondition
                 {
-                    PredicateType = PredicateCondition.PredicateKind.AnyElementInHierarchyHasStereotype, Param = nameof(UseCase)
+                    PredicateType = PredicateCondition.PredicateKind.AnyElementInHierarchyHasStereotype, Param = "UseCase"
                 }}
             };
 

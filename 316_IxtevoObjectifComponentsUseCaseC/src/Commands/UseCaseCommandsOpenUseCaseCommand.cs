@@ -8,6 +8,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaServiceInterface;
+    using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
 

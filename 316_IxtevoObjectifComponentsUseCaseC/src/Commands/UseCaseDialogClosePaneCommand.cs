@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 // A read-only dialog holds no lock and an unsaved one has no entity to unlock.
                 if (!testCaseDialogModel.IsReadOnly && testCaseDialogModel.EntityId != null)
                 {
-                    ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, UNLOCK_OPERATION_ID, testCaseDialogModel, null, null, true);
+                    ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, UNLOCK_OPERATION_ID, testCaseDialogModel, (ViewModel)null, null, true);
                 }
             }
             catch (Exception ex)

@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 				}), null);
 				// The old model is removed from the factory only after the pane has switched to
 				// the new one.
-				ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, innerProperties: true);
+				ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel, withChildren: true);
 			}
 			else
 			{

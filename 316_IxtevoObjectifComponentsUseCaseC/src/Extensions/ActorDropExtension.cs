@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         {
             // Only a drop directly onto the target qualifies; drops before, after or beside it are
             // left to other extensions.
-            if (dragDropPosition != DragDropLocation.OnTargetViewModel)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             EntityId targetEntityId = null;
             if (!targetViewModel.TryGetContextEntityId(ActorEntityName, out targetEntityId))
             {
-                targetViewModel.TryGetNodeSemanticElement(ActorNodeViewName, ref targetEntityId);
+                targetViewModel.TryGetNodeSemanticElement(ActorNodeViewName, out targetEntityId);
             }
             return targetEntityId;
         }

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 
             // A use case is accepted either as a context entity or as the semantic element of a
             // use-case node on a diagram.
-            if (targetViewModel.TryGetContextEntityId(UseCaseEntityName, out EntityId targetEntityId) || targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewName, ref targetEntityId))
+            if (targetViewModel.TryGetContextEntityId(UseCaseEntityName, out EntityId targetEntityId) || targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewName, out targetEntityId))
             {
                 return dragEntityId.CanCreateRelationship(targetEntityId, "CommunicatesRelationship", true);
             }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         {
             // Only a drop directly on an element can target a persona; drops before or after an
             // element are left to other extensions.
-            if (dragDropPosition != DragDropLocation.OnElement)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             EntityId targetEntityId = null;
             if (!targetViewModel.TryGetContextEntityId(PersonaEntityName, out targetEntityId))
             {
-                targetViewModel.TryGetNodeSemanticElement(PersonaNodeViewName, ref targetEntityId);
+                targetViewModel.TryGetNodeSemanticElement(PersonaNodeViewName, out targetEntityId);
             }
             return targetEntityId;
         }

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         public override bool CanHandleDrop(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels, DragDropLocation dragDropPosition, DragDropType dropType)
         {
             // Only drops onto the target itself are handled; drops before or after it are refused.
-            if (dragDropPosition != DragDropLocation.Inside)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             // first, then the diagram node's semantic element, then a use case reference. The
             // first lookup that succeeds supplies targetEntityId.
             if (!targetViewModel.TryGetContextEntityId(UseCaseEntityName, out targetEntityId) &&
-                !targetViewModel.TryGetNodeSemanticElement(UseCaseNodeName, ref targetEntityId) &&
+                !targetViewModel.TryGetNodeSemanticElement(UseCaseNodeName, out targetEntityId) &&
                 !this.IsUseCaseReference(targetViewModel, out targetEntityId))
             {
                 return false;
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         {
             EntityId targetEntityId = null;
             if (!targetViewModel.TryGetContextEntityId(UseCaseEntityName, out targetEntityId) &&
-                !targetViewModel.TryGetNodeSemanticElement(UseCaseNodeName, ref targetEntityId))
+                !targetViewModel.TryGetNodeSemanticElement(UseCaseNodeName, out targetEntityId))
             {
                 this.IsUseCaseReference(targetViewModel, out targetEntityId);
             }

@@ -29,10 +29,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         public override bool CanHandleDrop(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels,
             DragDropLocation dragDropPosition, DragDropType dropType)
         {
-            if (dropType != DragDropType.DragAndDrop)
+            if (dropType != DragDropType.Move)
                 return false;
 
-            if (dragDropPosition != DragDropLocation.OnData)
+            if (dragDropPosition != DragDropLocation.On)
                 return false;
 
             if (targetViewModel.EntityId == null || targetViewModel.EntityId.EntityTypeId != "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage" || !targetViewModel.EntityId.HasWriteAccessKind())
@@ -123,6 +123,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             // Called after either operation, and also when derive-requirement was chosen, so
             // handled items are not offered to further extensions.
             RemoveHandledItemsFromRemainingDragViewModels(remainingDragViewModels);
+        }
+
+        protected override void RemoveHandledItemsFromRemainingDragViewModels(List<ViewModel> remainingDragViewModels)
+        {
+            remainingDragViewModels.RemoveAll(GetUseCaseViewModels(remainingDragViewModels).ToList().Contains);
         }
 
         public override bool HasContextDialogForExecuteDropOn(ViewModel selectActionOrDropOnDialogModel)

@@ -25,14 +25,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 
         public override bool CanHandleDrop(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels, DragDropLocation dragDropPosition, DragDropType dropType)
         {
-            if (dragDropPosition != DragDropLocation.OnTargetViewModel)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }
 
-            // Only the Unknown drop type is handled; other drop types are left to other
+            // Only the move drop type is handled; other drop types are left to other
             // extensions.
-            if (dropType != DragDropType.Unknown)
+            if (dropType != DragDropType.Move)
             {
                 return false;
             }

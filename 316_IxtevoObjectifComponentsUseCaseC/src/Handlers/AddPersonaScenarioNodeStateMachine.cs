@@ -176,13 +176,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
 
             // string version.
             iFormDialog.AddPropertyChangedAction<string>(
-                nameof(TmpNode.Name),
+                "Name",
                 NameChangedAction,
                 string.Empty);
 
             // Enumeration version.
             iFormDialog.AddEnumPropertyChangedAction(
-                nameof(TmpNode.StereoType),
+                "StereoType",
                 StereoTypeChangedAction,
                 fullTypeName);
 

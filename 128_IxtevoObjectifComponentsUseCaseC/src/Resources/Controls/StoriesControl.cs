@@ -281,11 +281,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 				return;
 			}
 
-			basicFlow.AlternativeUseCaseFlows.CollectionChanged -= AlternateFlows_CollectionChanged;
+			((INotifyCollectionChanged)basicFlow.AlternativeUseCaseFlows).CollectionChanged -= AlternateFlows_CollectionChanged;
 
 			foreach (var curAlternateFlow in GetAlternateFlows(basicFlow))
 			{
-				curAlternateFlow.AlternativeUseCaseFlows.CollectionChanged -= AlternateFlows_CollectionChanged;
+				((INotifyCollectionChanged)curAlternateFlow.AlternativeUseCaseFlows).CollectionChanged -= AlternateFlows_CollectionChanged;
 			}
 		}
 
@@ -300,12 +300,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 			}
 
 			// Attach to basic flow alternative flows list changed
-			basicFlow.AlternativeUseCaseFlows.CollectionChanged += AlternateFlows_CollectionChanged;
+			((INotifyCollectionChanged)basicFlow.AlternativeUseCaseFlows).CollectionChanged += AlternateFlows_CollectionChanged;
 			// GetAlternateFlows returns every nested level, so each flow gets its own handler;
 			// changes at any depth then reach AlternateFlows_CollectionChanged.
 			foreach (var curAlternateFlow in GetAlternateFlows(basicFlow))
 			{
-				curAlternateFlow.AlternativeUseCaseFlows.CollectionChanged += AlternateFlows_CollectionChanged;
+				((INotifyCollectionChanged)curAlternateFlow.AlternativeUseCaseFlows).CollectionChanged += AlternateFlows_CollectionChanged;
 				_AlternateFlows.Add(curAlternateFlow);
 			}
 		}
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 				var items = e.NewItems.OfType<UseCaseFlowViewModel>();
 				foreach (UseCaseFlowViewModel curItem in items)
 				{
-					curItem.AlternativeUseCaseFlows.CollectionChanged += AlternateFlows_CollectionChanged;
+					((INotifyCollectionChanged)curItem.AlternativeUseCaseFlows).CollectionChanged += AlternateFlows_CollectionChanged;
 					_AlternateFlows.Add(curItem);
 				}
 			}
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 				var items = e.OldItems.OfType<UseCaseFlowViewModel>();
 				foreach (UseCaseFlowViewModel curItem in items)
 				{
-					curItem.AlternativeUseCaseFlows.CollectionChanged -= AlternateFlows_CollectionChanged;
+					((INotifyCollectionChanged)curItem.AlternativeUseCaseFlows).CollectionChanged -= AlternateFlows_CollectionChanged;
 					_AlternateFlows.Remove(curItem);
 					_SelectedAlternateFlows.Remove(curItem);
 
@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 					// removal loop runs.
 					foreach (var curNestedItem in curItem.GetAlternateFlowsRecursive().ToList())
 					{
-						curNestedItem.AlternativeUseCaseFlows.CollectionChanged -= AlternateFlows_CollectionChanged;
+						((INotifyCollectionChanged)curNestedItem.AlternativeUseCaseFlows).CollectionChanged -= AlternateFlows_CollectionChanged;
 						_AlternateFlows.Remove(curNestedItem);
 						_SelectedAlternateFlows.Remove(curNestedItem);
 					}

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Conv
 
             // Items that are not flow step view models are ignored; an empty list yields true
             // because All is vacuously true.
-            return flowStepsObj.OfType<UseCaseFlowStepViewModel>().All(cur => cur.FlowStepKind != FlowStepKind.Basic);
+            return flowStepsObj.OfType<UseCaseFlowStepViewModel>().All(cur => cur.FlowStepKind != FlowStepKind.Base);
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

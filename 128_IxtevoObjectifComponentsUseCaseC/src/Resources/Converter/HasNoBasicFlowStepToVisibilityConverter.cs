@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Conv
             }
 
             // An empty step list counts as having no basic steps and shows the element.
-            if (flowStepsObj.OfType<UseCaseFlowStepViewModel>().All(cur => cur.FlowStepKind != FlowStepKind.Basic))
+            if (flowStepsObj.OfType<UseCaseFlowStepViewModel>().All(cur => cur.FlowStepKind != FlowStepKind.Base))
             {
                 return Visibility.Visible;
             }

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Sele
 
             // This test must precede the plain step test, which would otherwise catch end steps
             // too.
-            if (item is UseCaseFlowStepViewModel viewModel && viewModel.FlowStepKind == FlowStepKind.EndStep)
+            if (item is UseCaseFlowStepViewModel viewModel && viewModel.FlowStepKind == FlowStepKind.End)
             {
                 template = _endStepTemplate;
             }

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Documents;
 using Ixtevo.Objectif.Components.CoreComponent;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineXaml.Dialogs;
+using CoreViewServices = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineXaml.Resources.Configuration
 {

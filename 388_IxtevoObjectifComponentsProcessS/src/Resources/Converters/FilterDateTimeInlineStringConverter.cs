@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             // Defaults to today's date with the current-date kind, so an empty or null stored
             // value still yields a usable view model.
-            var dateTimeView = new FilterDateTimeViewModel { FilterDateRestrictionKind = FilterDateRestrictionKind.DateCurrent, Date = DateTime.Now };
+            var dateTimeView = new FilterDateTimeViewModel { FilterDateRestrictionKind = FilterDateRestrictionKind.CurrentDate, Date = DateTime.Now };
 
             var contextString = value as string;
 
@@ -32,16 +32,16 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 if (splittedDateAsString[0] == DateTimeExtensions.DateTimeCurrentDateIndicator)
                 {
-                    dateTimeView.FilterDateRestrictionKind = FilterDateRestrictionKind.DateCurrent;
+                    dateTimeView.FilterDateRestrictionKind = FilterDateRestrictionKind.CurrentDate;
                 }
                 else if (splittedDateAsString[0] == DateTimeExtensions.DateTimeNoDateIndicator)
                 {
-                    dateTimeView.FilterDateRestrictionKind = FilterDateRestrictionKind.DateNone;
+                    dateTimeView.FilterDateRestrictionKind = FilterDateRestrictionKind.NoDate;
                     return dateTimeView;
                 }
                 else
                 {
-                    dateTimeView.FilterDateRestrictionKind = FilterDateRestrictionKind.DateFixed;
+                    dateTimeView.FilterDateRestrictionKind = FilterDateRestrictionKind.Date;
                     dateTimeView.Date = DateTime.Parse(splittedDateAsString[0], DateTimeExtensions.DateTimeCulture);
                 }
 

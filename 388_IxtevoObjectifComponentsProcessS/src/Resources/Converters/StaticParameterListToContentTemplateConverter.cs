@@ -69,9 +69,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
       switch (property.SelectedValue.ValueKind)
       {
-        case ConfigurationParameterValueKind.String:
+        case ConfigurationParameterValueKind.Text:
           return _textDataTemplate;
-        case ConfigurationParameterValueKind.Int32:
+        case ConfigurationParameterValueKind.Number:
           return _numberDataTemplate;
         case ConfigurationParameterValueKind.Double:
           return _doubleDataTemplate;

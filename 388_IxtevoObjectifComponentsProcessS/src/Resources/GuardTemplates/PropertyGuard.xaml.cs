@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // The stored value is the formatted result of restriction kind, date, shift and shift
             // kind, not the raw date. A data context that is not an input parameter model fails
             // here.
-            propertyGuard.Value = filterDateTimeViewModel.FilterDateRestrictionKind.GetFormattedDate(filterDateTimeViewModel.Date, filterDateTimeViewModel.DateShift, filterDateTimeViewModel.DateShiftKind);
+            propertyGuard.Value = DateTimeExtensions.GetFormattedDate(filterDateTimeViewModel.FilterDateRestrictionKind, filterDateTimeViewModel.Date, filterDateTimeViewModel.DateShift, filterDateTimeViewModel.DateShiftKind);
         }
     }
 }

@@ -17,9 +17,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           // Any type not listed, including new enum members, gets the string input template.
           var templateKey = objArgument.Type switch
           {
-              EntityComponent.EntityEnums.PropertyTypeType.Boolean => "DialogBooleanPropertyTemplate",
-              EntityComponent.EntityEnums.PropertyTypeType.Enum => "DialogEnumPropertyTemplate",
-              EntityComponent.EntityEnums.PropertyTypeType.Object => "DialogReferencePropertyTemplate",
+              EntityComponent.EntityEnums.PropertyTypeType.PTT_BOOLEANPROPERTY => "DialogBooleanPropertyTemplate",
+              EntityComponent.EntityEnums.PropertyTypeType.PTT_ENUMPROPERTY => "DialogEnumPropertyTemplate",
+              EntityComponent.EntityEnums.PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY => "DialogReferencePropertyTemplate",
               _ => "DialogStringPropertyTemplate",
           };
 

@@ -1,0 +1,48 @@
+using System.Linq;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensions;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Xunit;
+
+namespace ComponentViewModels.Tests
+{
+    public class UseCaseTests
+    {
+        public UseCaseTests() => Component.Start();
+
+        [Fact]
+        public void UseCaseDiagram_GeneralizationBetweenNewNodesReachesTheServerWithTheNodesItJoins()
+        {
+            var diagram = Component.Loaded<UseCaseDiagramWindowModel>(new UseCaseDiagramWindowData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCaseDiagram", "3", 1) });
+            var general = diagram.CreateItemInUseCaseNodes(true);
+            var special = diagram.CreateItemInUseCaseNodes(true);
+            var builder = new UseCaseGeneralizationLinkContextBuilder();
+
+            // The same generalization, found from either of its use cases, is drawn the same way.
+            var fromGeneral = builder.BuildEdgeForSemanticElementId(diagram, general, special, "Specializations", null);
+            var fromSpecial = builder.BuildEdgeForSemanticElementId(diagram, special, general, "Generalizations", null);
+            Assert.Equal(fromGeneral.SourceNodeIntermediaryId, fromSpecial.SourceNodeIntermediaryId);
+            Assert.Equal(fromGeneral.TargetNodeIntermediaryId, fromSpecial.TargetNodeIntermediaryId);
+
+            // Unsaved nodes have no ids yet: the diagram sent to the server names them by their
+            // intermediary ids.
+            var sent = diagram.GetViewData<UseCaseDiagramWindowData>().UseCaseGeneralizationLinks.Items;
+            Assert.Equal(2, sent.Count);
+            Assert.All(sent, link => Assert.Equal(new[] { general.IntermediaryId, special.IntermediaryId }.OrderBy(i => i),
+                new[] { link.SourceNodeIntermediaryId, link.TargetNodeIntermediaryId }.OrderBy(i => i)));
+        }
+
+        [Fact]
+        public void UseCaseRelationships_OfferTheKindsOfCommandsTheyName()
+        {
+            // The kinds a view model names hold for it with and without revision.
+            Assert.Equal(SupportedExtendedViewModelCommandKind.Generic, ViewModelCommandSettingsAttribute.GetSetting(typeof(UseCaseReferenceViewModel)));
+            Assert.Equal(SupportedExtendedViewModelCommandKind.Generic, ViewModelCommandSettingsAttribute.GetSettingForRevision(typeof(UseCaseReferenceViewModel)));
+            var attach = ViewModelCommandSettingsAttribute.GetSettingForRevision(typeof(UseCaseAttachRshipViewModel)).Value;
+            Assert.True(attach.HasFlag(SupportedExtendedViewModelCommandKind.Dynamic) && attach.HasFlag(SupportedExtendedViewModelCommandKind.Generic));
+            Assert.False(attach.HasFlag(SupportedExtendedViewModelCommandKind.GenericDynamic));
+        }
+    }
+}
