@@ -14,6 +14,8 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
   public static class AssemblyReader
   {
     public const string COMPONENT_RELATIVE_PATHS_CONFIG_KEY = "ComponentRelativePaths";
+
+    private static readonly System.Threading.Tasks.ParallelOptions OneAtATime = new System.Threading.Tasks.ParallelOptions { MaxDegreeOfParallelism = 1 };
     public const string THIRD_PARTY_PATHS_CONFIG_KEY = "3rdPartyAssemblyPaths";
     public const string BASE_DIRECTORY_CONFIG_KEY = "BaseDirectory";
     public const string BIN_DIRECTORY = "Bin";
@@ -94,9 +96,10 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
         distinctAssemblyFileNames.UnionWith(_productConditions.ExtensionsDirectoriesAssemblies);
       }
 
-      // Each file is probed on its own thread; a missing file throws FileNotFoundException and the
-      // parallel loop ends with an AggregateException.
-      System.Threading.Tasks.Parallel.ForEach(distinctAssemblyFileNames, (assemblyFileName) =>
+      // The files are probed one at a time (Mono deadlocked closing images when several threads
+      // loaded them reflection-only at once); a missing file throws FileNotFoundException and the
+      // loop ends with an AggregateException.
+      System.Threading.Tasks.Parallel.ForEach(distinctAssemblyFileNames, OneAtATime, (assemblyFileName) =>
       {
         Assembly loadedAssembly;
         if (AssemblyLoader.LoadAssemblyIfDerivedTypeFound(assemblyFileName, expectedDerivedTypes, out loadedAssembly))
@@ -122,7 +125,7 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
 
       if (assembliesWithRelativePath != null)
       {
-        System.Threading.Tasks.Parallel.ForEach(assembliesWithRelativePath, (assemblyFileNameWithPath) =>
+        System.Threading.Tasks.Parallel.ForEach(assembliesWithRelativePath, OneAtATime, (assemblyFileNameWithPath) =>
         {
           Assembly loadedAssembly;
           if (AssemblyLoader.LoadAssemblyIfDerivedTypeFound(assemblyFileNameWithPath.Key, expectedDerivedTypes, out loadedAssembly))
