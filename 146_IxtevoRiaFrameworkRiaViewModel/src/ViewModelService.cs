@@ -398,6 +398,25 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
     }
 
+    public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel, TraversalStrategy traversalStrategy, ConversationData conversationData = null)
+        where ViewModelType : ViewModel, new()
+    {
+      switch (traversalStrategy)
+      {
+        case TraversalStrategy.TargetOrOwner:
+          // The target is asked first, then each owner up the parent chain, until one yields a view model.
+          for (var context = contextViewModel; context != null; context = context.ParentViewModel)
+          {
+            var viewModel = QueryViewModel<ViewModelType>(context, 0, conversationData);
+            if (viewModel != null)
+              return viewModel;
+          }
+          return null;
+        default:
+          throw new ArgumentOutOfRangeException(nameof(traversalStrategy));
+      }
+    }
+
     public static ViewModelType QueryViewModel<ViewModelType>(ViewModel contextViewModel,
         int depth,
         IEnumerable<Filter> filter,

@@ -72,7 +72,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             bool allowNoCurrentContext = false,
             bool createNewBrowser = false,
             bool canShowErrorDialog = true,
-            bool shouldRefreshContextViewModel = false
+            bool shouldRefreshContextViewModel = false,
+            bool preventRedirection = false
             ) {
             // The wait cursor is forced for the whole lookup, and the finally block resets it on
             // every path, including the early returns when a workspace cannot be opened.
@@ -123,7 +124,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
 
                 // A null result means nothing was found or the input was null, and no pane is
                 // opened.
-                ViewModel contextBrowser = QueryContextBrowser(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync, contextIsSource);
+                ViewModel contextBrowser = QueryContextBrowser(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync, contextIsSource, preventRedirection);
                 if (contextBrowser != null) {
                     WpfViewService.PaneService.OpenBrowserPane(contextBrowser, createNewBrowser, false, true);
                 }
@@ -184,7 +185,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
         /// <returns>
         /// Query browser content view model or <c>null</c> if context view was <c>null</c> or above entityId was <c>null</c>.
         /// </returns>
-        public static ViewModel QueryContextBrowser(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync = false, bool? contextIsSource = null) {
+        public static ViewModel QueryContextBrowser(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync = false, bool? contextIsSource = null, bool preventRedirection = false) {
             // Returns null for a missing context or id rather than throwing, so callers only need
             // to check the result.
             if (contextViewModel == null || contextEntityId == null) {
@@ -202,7 +203,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             ViewModel queryResult = ViewModelService.ExecuteOperation(
                 modelService, operation, contextViewModel, GetInputViewModel(contextEntityId, contextIsSource), viewModelsToRefresh, executeAsync);
             if (queryResult != null) {
-                SetupContextBrowser(queryResult, contextEntityId);
+                SetupContextBrowser(queryResult, contextEntityId, preventRedirection);
             }
             return queryResult;
         }
@@ -222,14 +223,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
 
         /// <summary>
         /// Expands the queried browser model to the target element, or to an override the result
-        /// type may provide.
+        /// type may provide. With preventRedirection the override is not asked for.
         /// </summary>
-        public static void SetupContextBrowser(ViewModel contextBrowserViewModel, EntityId entityIdToExpand) {
+        public static void SetupContextBrowser(ViewModel contextBrowserViewModel, EntityId entityIdToExpand, bool preventRedirection = false) {
             // Allow specialized queried viewmodel to specifiy specialized entityIdToExpand.
             EntityId specializedEntityIdToExpand = null;
             // The property is found by name through reflection, so renaming EntityIdToPreload on a
             // browser view model silently turns this override off.
-            PropertyInfo preloadProperty = contextBrowserViewModel.GetType().GetProperty("EntityIdToPreload");
+            PropertyInfo preloadProperty = preventRedirection ? null : contextBrowserViewModel.GetType().GetProperty("EntityIdToPreload");
             if (preloadProperty != null) {
                 specializedEntityIdToExpand = preloadProperty.GetValue(contextBrowserViewModel, null) as EntityId;
                 // A type that declares the property but leaves it null counts as a failure: a

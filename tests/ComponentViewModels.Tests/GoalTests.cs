@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
+using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
+using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands;
+using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
+using Xunit;
+
+namespace ComponentViewModels.Tests
+{
+    public class GoalTests
+    {
+        private const string StakeholderType = "Ixtevo.Objectif.Components.EntityComponent.Entities.Stakeholder";
+
+        public GoalTests()
+        {
+            Component.Start();
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+        }
+
+        [Fact]
+        public void CorrelationTo_GoesToTheStakeholderItEndsAt_EvenWhenTheBrowserNamesAnotherToPreload()
+        {
+            var target = new EntityId(StakeholderType, "7", 1);
+            var other = new EntityId(StakeholderType, "8", 1);
+            var correlation = Component.Loaded<StakeholderCorrelationToRshipViewModel>(new StakeholderCorrelationToRshipViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.StakeholderCorrelationRship", "5", 1),
+                CorrelationToStakeholder = new StakeholderDialogStakeholderViewData { EntityId = target, Name = "Target" }
+            });
+            Component.Server.OperationAnswer = operation => operation == "QueryBrowserForGotoDefinition" ? new SystemContextViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Project", "1", 1),
+                EntityIdToPreload = other,
+                Packages = new ViewDataCollection<ViewData>(new List<ViewData>
+                {
+                    new StakeholderDialogStakeholderViewData { EntityId = target, Name = "Target" },
+                    new StakeholderDialogStakeholderViewData { EntityId = other, Name = "Other" }
+                })
+            } : null;
+
+            Component.Command(correlation, typeof(StakeholderCorrelationToRshipViewGotoDefinitionCommand)).Execute(correlation, null);
+
+            var browser = (SystemContextViewModel)Component.Panes.CallsOf("OpenBrowserPane").Single()[0];
+            Assert.True(browser.Packages.Single(p => p.EntityId.Id == "7").IsSelected);
+            Assert.False(browser.Packages.Single(p => p.EntityId.Id == "8").IsSelected);
+        }
+    }
+}
