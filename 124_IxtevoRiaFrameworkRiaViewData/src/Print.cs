@@ -12,7 +12,7 @@ namespace Ixtevo.RiaFramework.RiaViewData
 
         public static string Id(System.Type type)
         {
-            return type.FullName;
+            return Type(type);
         }
     }
 }

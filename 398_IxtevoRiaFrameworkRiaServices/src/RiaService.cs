@@ -50,6 +50,12 @@ namespace Ixtevo.RiaFramework.RiaServices
                 .Select(t => (IPersistenceExceptionConverter)Activator.CreateInstance(t))
                 .ToList());
 
+        private static readonly Lazy<IQueryService> _queryService =
+            new Lazy<IQueryService>(() => KnownTypes.GetImplementations(typeof(IQueryService))
+                .Where(t => t.GetConstructor(Type.EmptyTypes) != null)
+                .Select(t => (IQueryService)Activator.CreateInstance(t))
+                .FirstOrDefault());
+
         private const int LARGE_DATA_CHUNK_SIZE = 64 * 1024;
 
         private readonly IdentityInformation _identity;
@@ -563,7 +569,7 @@ namespace Ixtevo.RiaFramework.RiaServices
                 // The sub tree the client has loaded is read again as a whole.
                 depth = Math.Max(depth, SubTreeDepth(request.SubTreeRequest));
             }
-            var queryService = queryDataServiceRequest == null ? null : KnownTypes.GetImplementations(typeof(IQueryService)).Where(t => t.GetConstructor(Type.EmptyTypes) != null).Select(t => (IQueryService)Activator.CreateInstance(t)).FirstOrDefault();
+            var queryService = queryDataServiceRequest == null ? null : _queryService.Value;
             var queryContext = queryService == null ? null : queryService.GetQueryContext(session, queryDataServiceRequest.QueryId);
             var viewData = treeQueryDataServiceRequest != null
                 ? TreeQueryServiceFactory.QueryViewData(session, request.ViewDataId, treeQueryDataServiceRequest.QueryId, depth, GetFilter(request.Filter), treeQueryDataServiceRequest.ContextViewData, treeQueryDataServiceRequest.RevisionPointId)

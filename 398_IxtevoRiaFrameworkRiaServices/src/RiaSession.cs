@@ -685,10 +685,7 @@ namespace Ixtevo.RiaFramework.RiaServices
 
         public void AddServerMessage(MessageType type, string message, string detail, bool addStatusBarMessage, bool printInOutputprovider = true)
         {
-            lock (_serverMessages)
-            {
-                _serverMessages.Add(new ServerMessageInfo(type, message, detail, printInOutputprovider) { AddStatusBarMessage = addStatusBarMessage });
-            }
+            AddServerMessages(new[] { new ServerMessageInfo(type, message, detail, printInOutputprovider) { AddStatusBarMessage = addStatusBarMessage } });
         }
 
         public void AddServerMessages(IEnumerable<ServerMessageInfo> serverMessages)

@@ -243,7 +243,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// </summary>
         public static T QueryViewData<T>(RiaSession session, object sourceEntity, ViewDataServices services) where T : ViewData
         {
-            return QueryViewData<T>(session, sourceEntity, null, 1, null);
+            return QueryViewData<T>(session, sourceEntity);
         }
 
         /// <summary>

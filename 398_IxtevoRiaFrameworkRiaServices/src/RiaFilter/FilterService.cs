@@ -15,7 +15,7 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
     /// </summary>
     public static partial class FilterService
     {
-        public const string ANY_COLLECTION = "*";
+        public const string ANY_COLLECTION = Filter.All;
 
         private static readonly Lazy<Dictionary<string, IPredicate>> _predicates = new Lazy<Dictionary<string, IPredicate>>(ReadPredicates);
 
@@ -31,7 +31,7 @@ namespace Ixtevo.RiaFramework.RiaServices.RiaFilter
         /// </summary>
         public static bool IsTypeForbidden(RiaSession session, Type type)
         {
-            return type != null && _typeFilters.Value.Any(f => f.IsTypeForbidden(session, type.FullName));
+            return IsTypeForbidden(session, type?.FullName);
         }
 
         /// <summary>
