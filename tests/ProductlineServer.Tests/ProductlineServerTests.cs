@@ -103,6 +103,37 @@ namespace ProductlineServer.Tests
                 AppDomain.Unload(domain);
             }
         }
+
+        // The build lays the server's parts out in its folder; what the server finds there as its
+        // start does: the service extensions (070's task manager beside the server, 325's SignalR
+        // starter in the collaboration component), the task types the task manager runs, and a
+        // component's view-data service.
+        [Fact]
+        public void ServerPartsAreFoundWhereTheLayoutPutsThem()
+        {
+            var setup = new AppDomainSetup
+            {
+                ApplicationBase = ServerDirectory,
+                ConfigurationFile = Path.Combine(ServerDirectory, "ProductlineServer.exe.config")
+            };
+            AppDomain domain = AppDomain.CreateDomain("ProductlineServer", null, setup);
+            try
+            {
+                var server = (ServerDomain)domain.CreateInstanceFromAndUnwrap(typeof(ServerDomain).Assembly.Location, typeof(ServerDomain).FullName);
+                string[] extensions = server.LoadServiceExtensions();
+
+                Assert.Single(extensions, "Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifTaskManagerExtension");
+                Assert.Single(extensions, "Ixtevo.Objectif.Components.CollaborationComponent.CollaborationServices.SignalRServices.SignalRServiceStarterExtension");
+                Assert.Single(extensions, "Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension.CheckLicenseExtension");
+                Assert.Equal(30, server.CountTaskTypes());
+                Assert.Equal("Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataServices.ObjectifTaskConfigurationViewDataService",
+                    server.GetViewDataServiceTypeName("Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas.ObjectifTaskConfigurationViewData"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
     }
 
     public class ServerDomain : MarshalByRefObject
@@ -123,6 +154,29 @@ namespace ProductlineServer.Tests
                 var path = (string)Get(info, "ComponentRelativePath");
                 return $"{document.Root.Attribute("Name").Value}|{path}|{AssemblyReader.IsCoreComponent(path)}";
             }).ToArray();
+        }
+
+        // The extensions the server's extension manager loads at the start (ServiceExtensionManager.Init).
+        public string[] LoadServiceExtensions()
+        {
+            new AssemblyLoaderInitializer().InitializeAssemblyLoader();
+
+            Type manager = typeof(AssemblyLoaderInitializer).Assembly.GetType("Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension.ServiceExtensionManager", true);
+            manager.GetMethod("Init", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+            var loaded = (IEnumerable)manager.GetField("_loadedServiceExtensions", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return loaded.Cast<object>().Select(extension => extension.GetType().FullName).ToArray();
+        }
+
+        public int CountTaskTypes()
+        {
+            Type factory = Type.GetType("Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifTaskFactory, TaskManager", true);
+            var tasks = (IEnumerable)factory.GetMethod("GetAvailableObjectifTasks", Type.EmptyTypes).Invoke(null, null);
+            return tasks.Cast<object>().Count();
+        }
+
+        public string GetViewDataServiceTypeName(string viewDataTypeFullName)
+        {
+            return Ixtevo.RiaFramework.RiaServices.ViewDataServiceFactory.GetViewDataService(null, viewDataTypeFullName).GetType().FullName;
         }
 
         private static object Get(object info, string property)

@@ -37,9 +37,9 @@ namespace ServiceManager.Tests
         /// A service configuration as the server keeps it: the database, the service host's base
         /// address and the settings.
         /// </summary>
-        private static string WriteConfiguration(string serviceIdentifier)
+        private static string WriteConfiguration(string serviceIdentifier, string folder = null, string baseAddress = "http://localhost:7000/Demo")
         {
-            var folder = EndpointInformationService.GetServiceConfigurationsPath();
+            folder = folder ?? EndpointInformationService.GetServiceConfigurationsPath();
             Directory.CreateDirectory(folder);
             XNamespace nh = "urn:nhibernate-configuration-2.2";
             var file = Path.Combine(folder, serviceIdentifier + ".config");
@@ -52,7 +52,7 @@ namespace ServiceManager.Tests
                         new XElement("service", new XAttribute("name", "Ixtevo.RiaFramework.RiaWebService.RiaWebService"),
                             new XElement("host",
                                 new XElement("baseAddresses",
-                                    new XElement("add", new XAttribute("baseAddress", "http://localhost:7000/Demo"))))))),
+                                    new XElement("add", new XAttribute("baseAddress", baseAddress))))))),
                 new XElement("appSettings",
                     new XElement("add", new XAttribute("key", "Autostart"), new XAttribute("value", "True")))).Save(file);
             return file;
@@ -101,6 +101,26 @@ namespace ServiceManager.Tests
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ReconfigureWithAConfigFileTakesItsSettingsUnderTheServicesName()
+        {
+            string serviceIdentifier = NewServiceIdentifier();
+            string file = WriteConfiguration(serviceIdentifier);
+            string otherFile = WriteConfiguration(NewServiceIdentifier(), Path.GetTempPath(), "http://localhost:7001/Other");
+            try
+            {
+                Run("/reconfigure", serviceIdentifier, "-Config:" + otherFile);
+
+                var endpointInformation = EndpointInformationService.GetWebServiceConfiguration(file);
+                Assert.Equal("http://localhost:7001/Other", endpointInformation.BaseAddress);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(otherFile);
             }
         }
 
