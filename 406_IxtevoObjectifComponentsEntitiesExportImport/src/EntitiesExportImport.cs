@@ -25,7 +25,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// OrganizationExportInfo per context; the one exported carries IsExportContext) and the
     /// content element with one element per top-level entity. Entities are written and read by the
     /// per-entity exporters (EntityExportBase) and importers (EntityImportBase) found in the loaded
-    /// assemblies.
+    /// assemblies; a mapped entity type without one is written by EntityExport and read by
+    /// EntityImport.
     /// </summary>
     public class EntitiesExportImport
     {
@@ -236,11 +237,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 EntitiesNamespace = EntitiesNamespace,
                 XmlEnumConvert = new XmlEnumConvertBase()
             };
-            foreach (var pair in FindHandlers(typeof(EntityExportBase<,>), typeof(ExportContextBase)))
-            {
-                context.AddExporterInstance(pair.Key, (IEntityExport)Activator.CreateInstance(pair.Value));
-            }
-
             context.AddContextProjectOrOrganization(Convert.ToInt64(exportInfo.ContextId));
             context.AddContextProjectOrOrganizations(childOrganizationIds);
 
@@ -264,35 +260,56 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 WriteContextInfo(session, exportInfo, exportContextKind, writer);
                 writer.WriteEndElement();
 
-                writer.WriteStartElement(Element_Content);
-                foreach (var entity in exportInfo.EntitiesToExportFully)
-                {
-                    if (duplicationInfo == null || !duplicationInfo.IsExcludedFromExport(Convert.ToInt64(entity.Key)))
-                    {
-                        GetExporter(context, entity.Value).MarkForExportWithChildren(new EntityIdentifier(entity.Value, entity.Key), context);
-                    }
-                }
-
-                // Writing an entity can mark further ones (its references), so read until none is left.
-                List<EntityIdentifier> remaining;
-                while ((remaining = context.EntityExportInformation.RemainingEntitiesToExport.ToList()).Count > 0)
-                {
-                    foreach (var identifier in remaining)
-                    {
-                        if (duplicationInfo != null && duplicationInfo.IsExcludedFromExport(Convert.ToInt64(identifier.Id)))
-                        {
-                            context.EntityExportInformation.MarkAsExported(identifier);
-                            continue;
-                        }
-
-                        GetExporter(context, identifier.Type).Write(identifier, identifier.Type.Name, writer, context);
-                    }
-                }
-
-                writer.WriteEndElement();
+                WriteContent(context, exportInfo.EntitiesToExportFully, duplicationInfo, writer);
                 writer.WriteEndElement();
                 writer.WriteEndDocument();
             }
+        }
+
+        /// <summary>
+        /// Writes the content element: the entities to export fully with all they own and, as
+        /// stubs, the entities they reference, each by the exporter of its type.
+        /// </summary>
+        internal static void WriteContent(ExportContextBase context, IDictionary<object, Type> entitiesToExportFully,
+            EntityDuplicationExportInfo duplicationInfo, XmlWriter writer)
+        {
+            var handledTypes = new HashSet<Type>();
+            foreach (var pair in FindHandlers(typeof(EntityExportBase<,>), typeof(ExportContextBase)))
+            {
+                context.AddExporterInstance(pair.Key, (IEntityExport)Activator.CreateInstance(pair.Value));
+                handledTypes.Add(pair.Key);
+            }
+            foreach (var type in MappedEntity.MappedTypes(context.NHibernateSession).Where(handledTypes.Add))
+            {
+                context.AddExporterInstance(type, (IEntityExport)Activator.CreateInstance(typeof(EntityExport<>).MakeGenericType(type)));
+            }
+
+            writer.WriteStartElement(Element_Content);
+            foreach (var entity in entitiesToExportFully)
+            {
+                if (duplicationInfo == null || !duplicationInfo.IsExcludedFromExport(Convert.ToInt64(entity.Key)))
+                {
+                    GetExporter(context, entity.Value).MarkForExportWithChildren(new EntityIdentifier(entity.Value, entity.Key), context);
+                }
+            }
+
+            // Writing an entity can mark further ones (its references), so read until none is left.
+            List<EntityIdentifier> remaining;
+            while ((remaining = context.EntityExportInformation.RemainingEntitiesToExport.ToList()).Count > 0)
+            {
+                foreach (var identifier in remaining)
+                {
+                    if (duplicationInfo != null && duplicationInfo.IsExcludedFromExport(Convert.ToInt64(identifier.Id)))
+                    {
+                        context.EntityExportInformation.MarkAsExported(identifier);
+                        continue;
+                    }
+
+                    GetExporter(context, identifier.Type).Write(identifier, identifier.Type.Name, writer, context);
+                }
+            }
+
+            writer.WriteEndElement();
         }
 
         private static IEntityExport GetExporter(ExportContextBase context, Type entityType)
@@ -708,10 +725,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         private void ReadXmi(Stream stream, RiaSession session)
         {
+            ImportContext.RiaSession = session;
+            ImportContext.NHibernateSession = session.GetNHibernateSession();
+            ReadXmi(stream);
+        }
+
+        /// <summary>Reads the file in the session the import context holds.</summary>
+        internal void ReadXmi(Stream stream)
+        {
             var context = ImportContext;
             var configuration = Configuration;
-            context.RiaSession = session;
-            context.NHibernateSession = session.GetNHibernateSession();
             context.Initialize();
 
             using (var reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = false, IgnoreWhitespace = true }))
