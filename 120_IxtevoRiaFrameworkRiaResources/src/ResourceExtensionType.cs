@@ -7,6 +7,7 @@ namespace Ixtevo.RiaFramework.RiaResources
 	{
 		UiExtension,
 		CoreComponent,
-		Localization
+		Localization,
+		Custom
 	}
 }

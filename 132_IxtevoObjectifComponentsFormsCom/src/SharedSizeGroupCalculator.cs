@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon
         /// Walks the panel tree. Nested panels and tab pages recurse with the current panel as
         /// their parent, which is what the horizontal case needs.
         /// </summary>
-        public static void UpdateAllSharedSizeGroups(IFormControlPanelView designerPanel, IFormControlPanelView parentOfParentPanel){
+        public static void UpdateAllSharedSizeGroups(IFormControlPanelView designerPanel, IFormControlPanelView parentOfParentPanel = null){
 
             foreach (IFormControlView control in designerPanel.Controls)
             {

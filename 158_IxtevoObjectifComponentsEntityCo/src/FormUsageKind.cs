@@ -8,5 +8,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         EditElementProperties = 0,
         EditQueryFilter = 1,
         None = 2,
+        Subform = 3,
     }
 }

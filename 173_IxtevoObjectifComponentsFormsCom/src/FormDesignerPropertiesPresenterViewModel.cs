@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// <summary>
         /// Erzeugt die Eigenschaftsgruppen mit allen Eigenschaften aller Controls
         /// </summary>
-        public void InitPresenterWithAllProperties(FormUsageKind formUsageKind, string stereoTypeHierarchyOfContextEntity)
+        public void InitPresenterWithAllProperties(FormUsageKind formUsageKind, string stereoTypeHierarchyOfContextEntity = null)
         {
             // If no property is found, no groups are created at all, and that includes the
             // frequently used group.

@@ -82,6 +82,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         Index,
         LargeObject,
         Document,
-        ChildEntityObject
+        ChildEntityObject,
+        Identifier
     }
 }

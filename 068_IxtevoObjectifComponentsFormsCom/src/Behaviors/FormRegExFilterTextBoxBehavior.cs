@@ -454,7 +454,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Behaviors
             // The localized message gets the pattern as {0}.
             string key = ValidationFailedMessageKey ?? "RegExFilterTextBoxBehavior_ValidationMessage_Default";
 
-            string errorMessage = string.Format(LocalizationManager.Instance.Localize(key, true, false, false), FilterRegularExpression);
+            string errorMessage = string.Format(LocalizationManager.Instance.Localize(key, true, false, false) as string, FilterRegularExpression);
 
             ValidationError validationError = new ValidationError(new DataErrorValidationRule(), bindingExpression)
             {
@@ -491,7 +491,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Behaviors
             string minimum = !double.IsNaN(Minimum) ? Minimum.ToString() : string.Empty;
             string maximum = !double.IsNaN(Maximum) ? Maximum.ToString() : string.Empty;
 
-            string errorMessage = string.Format(LocalizationManager.Instance.Localize(setKey, true, false, false), minimum, maximum);
+            string errorMessage = string.Format(LocalizationManager.Instance.Localize(setKey, true, false, false) as string, minimum, maximum);
 
             ValidationError validationErrorOutofBounds = new ValidationError(new DataErrorValidationRule(), bindingExpression)
             {

@@ -77,11 +77,11 @@ public partial class FormLink
         // box.
         this._textBox.SetBinding( ExtendedTextBox.WatermarkProperty,
                                   nameof( this.Watermark ),
-                                  bindingMode: BindingMode.OneWay,
+                                  mode: BindingMode.OneWay,
                                   source: this );
         this._textBox.SetBinding( System.Windows.Controls.Primitives.TextBoxBase.IsReadOnlyProperty,
                                   nameof( this.IsReadOnly ),
-                                  bindingMode: BindingMode.OneWay,
+                                  mode: BindingMode.OneWay,
                                   source: this );
     }
 }

@@ -4,6 +4,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
     using System.Globalization;
     using System.Linq;
     using System.Windows.Data;
+    using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
     using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Constants = Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants;
 
 namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 {

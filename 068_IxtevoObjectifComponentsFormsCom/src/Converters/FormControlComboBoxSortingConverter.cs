@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 				QueriedProperty styleQueriedProperty =
 					comboBox.QueriedProperties.FirstOrDefault(prop => prop.PropertyName == "StereoType");
 
-				if (!(styleQueriedProperty?.QueryProperty is QueryEnumPropertyViewModel stereoTypeQueryProp) ||
+				if (!(styleQueriedProperty.QueryProperty is QueryEnumPropertyViewModel stereoTypeQueryProp) ||
 					stereoTypeQueryProp.SelectedValue == null)
 				{
 					return true;

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
             // Identity comparison, not equality: only the very first instance gets no margin;
             // every other item gets 7 units of top spacing, e.g. the second item yields
             // Thickness(0, 7, 0, 0).
-            return ReferenceEquals(list.First(), values[1]) ? new Thickness() : new Thickness(0, 7, 0, 0);
+            return ReferenceEquals(list[0], values[1]) ? new Thickness() : new Thickness(0, 7, 0, 0);
         }
 
         /// <summary>

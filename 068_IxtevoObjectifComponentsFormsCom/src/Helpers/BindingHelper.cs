@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
         public static void SetBasicControlBindings(
             FormControlViewModel controlElement,
             FrameworkElement wpfElement,
-            string mainPropertyName,
+            string mainPropertyName = null,
             bool setSizeBindings = true)
         {
             // Read once, when the bindings are set. If the top-most view model changes later, the
@@ -430,7 +430,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
         }
 
         public static void SetOneWayBindingToSource(
-            DependencyObject element,
+            this DependencyObject element,
             DependencyProperty property,
             string path,
             object source,
@@ -473,7 +473,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
         }
 
         /// <summary>
-        /// Passes null for both source and relativeSource, so the binding uses the DataContext.
+        /// Passes null as source, so the binding uses the DataContext, or the relative source when
+        /// one is given.
         /// </summary>
         public static void SetBinding(
             DependencyObject element,
@@ -481,7 +482,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             string path,
             BindingMode mode,
             IValueConverter converter = null,
-            object converterParameter = null)
+            object converterParameter = null,
+            RelativeSource relativeSource = null)
         {
             SetBinding(
                 element,
@@ -489,21 +491,22 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                 path,
                 mode,
                 null,
-                null,
+                relativeSource,
                 converter,
                 converterParameter);
         }
 
         public static void SetBinding(
-            DependencyObject element,
+            this DependencyObject element,
             DependencyProperty property,
             string path,
             BindingMode mode,
-            object source = null,
+            object source,
             IValueConverter converter = null,
-            object converterParameter = null)
+            object converterParameter = null,
+            bool validatesOnDataErrors = false)
         {
-            SetBinding(element, property, path, mode, source, null, converter, converterParameter);
+            SetBinding(element, property, path, mode, source, null, converter, converterParameter, validatesOnDataErrors);
         }
 
         /// <summary>
@@ -533,8 +536,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             DependencyProperty property,
             string path,
             BindingMode mode,
-            object source = null,
-            RelativeSource relativeSource = null,
+            object source,
+            RelativeSource relativeSource,
             IValueConverter converter = null,
             object converterParameter = null,
             bool validatesOnDataErrors = false)
@@ -554,7 +557,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             RelativeSource relativeSource = null,
             IValueConverter converter = null,
             object converterParameter = null,
-            bool validatesOnDataErrors = false)
+            bool validatesOnDataErrors = false,
+            object fallBackValue = null)
         {
             var binding = new Binding
             {
@@ -575,11 +579,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             {
                 binding.RelativeSource = relativeSource;
             }
+            // Shown while the path cannot be resolved, e.g. before the source is known.
+            if (fallBackValue != null)
+            {
+                binding.FallbackValue = fallBackValue;
+            }
             return binding;
         }
 
         public static void SetMultiBinding(
-            DependencyObject element,
+            this DependencyObject element,
             DependencyProperty property,
             IMultiValueConverter converter,
             object converterParameter,
@@ -589,15 +598,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             SetMultiBinding(element, property, BindingMode.OneWay, converter, converterParameter, bindings);
         }
 
-        public static void SetMultiBinding(
-            DependencyObject element,
+        public static BindingExpressionBase SetMultiBinding(
+            this DependencyObject element,
             DependencyProperty property,
             BindingMode bindingMode,
             IMultiValueConverter converter,
             object converterParameter,
             params Binding[] bindings)
         {
-            BindingOperations.SetBinding(
+            return BindingOperations.SetBinding(
                 element,
                 property,
                 CreateMultiBinding(bindingMode, converter, converterParameter, bindings));

@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                                              Foreground = TextNormalForegroundBrush
                                          };
             BindingHelper.SetBinding(wpfTextBlock, TextBlock.TextProperty, "Properties[Caption].Value", BindingMode.OneWay, source: designerTextBlock, converter: FormDialogStringConverter.Instance);
-            BindingHelper.SetBinding(wpfTextBlock, TextBlock.TextWrappingProperty, "Properties[IsMultiLine].Value", BindingMode.OneWay, source: designerTextBlock, converter: IsMultiLineToTextWrappingConverter.Instance);
+            BindingHelper.SetBinding(wpfTextBlock, TextBlock.TextWrappingProperty, "Properties[IsMultiLine].Value", BindingMode.OneWay, source: designerTextBlock, converter: FormDialogBooleanToTextWrappingConverter.Instance);
             return CreateBorderedControl(parentGrid, out addedToParentGrid, designerTextBlock, wpfTextBlock, "Caption");
         }
 
@@ -1077,7 +1077,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             RenderOptions.SetBitmapScalingMode(wpfImage, BitmapScalingMode.HighQuality);
             RenderOptions.SetEdgeMode(wpfImage, EdgeMode.Aliased);
             BindingHelper.SetIsReadOnlyBinding(designerImage, wpfImage, UIElement.IsEnabledProperty, "Data", false, true, true);
-            BindingHelper.SetBinding(wpfImage, Image.SourceProperty, "Properties[Data].Value", BindingMode.OneWay, converter: DataToImageSourceConverter.Instance);
+            BindingHelper.SetBinding(wpfImage, Image.SourceProperty, "Properties[Data].Value", BindingMode.OneWay, converter: CoreComponent.CoreXaml.Converters.ByteArrayToImageConverter.Instance);
             BindingHelper.SetBinding(wpfImage, UIElement.VisibilityProperty, "Properties[Data].Value", BindingMode.OneWay, converter: NullToVisibilityConverter.Instance);
             BindingHelper.SetBinding(wpfImage, Image.StretchProperty, "Properties[ScaleImage].Value", BindingMode.OneWay, converter: ScaleImageToStretchConverter.Instance);
             wpfImageGrid.Children.Add(wpfImage);

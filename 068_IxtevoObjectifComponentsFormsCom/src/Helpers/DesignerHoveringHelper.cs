@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             _previewControlsCache = new Dictionary<string, DesignerAndWpfControlPair>();
             foreach (Type formControlType in FormControlAttribute.GetAvailableFormControls(
                          true,
-                         FormControlContextAvailabilityKind.ForToolbox | FormControlContextAvailabilityKind.ForPreview,
+                         FormControlContextAvailabilityKind.Project | FormControlContextAvailabilityKind.Organization,
                          formDesignerWindowModel.FormUsageKind)) {
 
                 _previewControlsCache.Add(

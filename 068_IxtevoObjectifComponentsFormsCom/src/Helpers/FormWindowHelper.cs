@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                 return;
             }
 
-            var urlPropertyValue = helpButtonModel.Properties["Url"];
+            object urlPropertyValue = helpButtonModel.Properties["Url"];
             var urlPropertyModel = urlPropertyValue as PropertySourceValueViewModel;
             // The Url property may hold either a property-source wrapper or a bare string; both
             // are accepted.

@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 						".",
 						BindingMode.OneWay,
 						IsDesignerContextToBooleanReversedConverter.Instance,
-						null);
+						converterParameter: null);
 
 					gridSplitter.HorizontalAlignment = HorizontalAlignment.Stretch;
 					gridSplitter.VerticalAlignment = VerticalAlignment.Top;

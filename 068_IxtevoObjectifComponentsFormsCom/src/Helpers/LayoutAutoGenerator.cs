@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
         private static void GetFormControlsSupportedTypes()
         {
-            foreach (Type type in FormControlAttribute.GetAvailableFormControls(isUserVisible: true))
+            foreach (Type type in FormControlAttribute.GetAvailableFormControls(fullyEnabledControlsOnly: true))
             {
                 EditableCustomizablePropertyAttribute editablePropAttr;
                 PropertyInfo editableProp;
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
         private static void GetFormControlsSupportedPseudoProperties()
         {
-            foreach (Type type in FormControlAttribute.GetAvailableFormControls(isUserVisible: true))
+            foreach (Type type in FormControlAttribute.GetAvailableFormControls(fullyEnabledControlsOnly: true))
             {
                 FormControlAttribute attr = FormControlAttribute.GetAttribute(type);
 
@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             // The context falls back to the owner entity when the designer has none; a
             // relationship context restricts controls to those available for relationships.
             EntityId contextEntityId = designer.EntityId ?? designer.OwnerEntityId;
-            FormControlContextAvailabilityKind layoutContext = contextEntityId != null && contextEntityId.ContextKind == ContextKind.None ? FormControlContextAvailabilityKind.Relationship : FormControlContextAvailabilityKind.Entity;
+            FormControlContextAvailabilityKind layoutContext = contextEntityId != null && contextEntityId.ContextKind == ContextKind.None ? FormControlContextAvailabilityKind.Organization : FormControlContextAvailabilityKind.Project;
 
             // Suggestions are set up before preselection and expansion, because suggesting can add
             // copy items that must also be reset and expanded.
@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                     FormControlAttribute attr = FormControlAttribute.GetAttribute(pseudoProp.Value);
                     if (attr != null)
                     {
-                        if (attr.Usability == UsabilityKind.PseudoProperty)
+                        if (attr.Usability == UsabilityKind.Enabled)
                         {
                             if (attr.DependingObjectifType == null || attr.DependingObjectifType == designer.ContextObjectifType)
                             {
@@ -429,14 +429,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                 BindingViewModel binding = null;
                 foreach (FormJoinViewModel join in dialogControls.OfType<FormJoinViewModel>())
                 {
-                    join.IsBoundInDesigner = formControls.Any(control => control.TryFindBindingByName(join.GetBoundPropertyName(), ref binding));
+                    join.IsBoundInDesigner = formControls.Any(control => control.TryFindBindingByName(join.GetBoundPropertyName(), out binding));
                 }
             }
             {
                 BindingViewModel binding = null;
                 foreach (FormPropertyViewModel property in dialogControls.OfType<FormPropertyViewModel>())
                 {
-                    property.IsBoundInDesigner = formControls.Any(control => control.TryFindBindingByName(property.GetBoundPropertyName(), ref binding));
+                    property.IsBoundInDesigner = formControls.Any(control => control.TryFindBindingByName(property.GetBoundPropertyName(), out binding));
                 }
             }
         }
@@ -636,7 +636,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
                         _propertiesPane.ClearSelections();
                         _propertiesPane.PrimaryPresenter.SelectedFormControls.Add(formControl);
-                        _propertiesPane.PrimaryPresenter.TriggerSelectedFormControlsChanged(formUsageKind, clearSelectedItems: true);
+                        _propertiesPane.PrimaryPresenter.TriggerSelectedFormControlsChanged(formUsageKind, newlyCreatedControl: true);
                         _propertiesPane.PrimaryPresenter.ChangeSelectedControlProperties(true);
                     }
 
@@ -688,13 +688,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                 if (!string.IsNullOrWhiteSpace(property.SuggestedControlTypeFullName))
                 {
                     // First try to find a control with the suggested type name.
-                    matchingControlType = GetBestMachingControlTypes(property, FormControlContextAvailabilityKind.Content, formUsageKind).FirstOrDefault(t => t.FullName == property.SuggestedControlTypeFullName);
+                    matchingControlType = GetBestMachingControlTypes(property, FormControlContextAvailabilityKind.All, formUsageKind).FirstOrDefault(t => t.FullName == property.SuggestedControlTypeFullName);
                 }
 
                 if (matchingControlType == null)
                 {
                     // Else, try to find a matching control by its supported value type and get the first one.
-                    matchingControlType = GetBestMachingControlType(property, FormControlContextAvailabilityKind.Content, formUsageKind);
+                    matchingControlType = GetBestMachingControlType(property, FormControlContextAvailabilityKind.All, formUsageKind);
                 }
             }
 
@@ -708,7 +708,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
 
         private static FormControlViewModel CreateControlForJoin(FormJoinViewModel join, FormUsageKind formUsageKind)
         {
-            Type matchingControlType = GetBestMachingControlType(join, FormControlContextAvailabilityKind.Content, formUsageKind);
+            Type matchingControlType = GetBestMachingControlType(join, FormControlContextAvailabilityKind.All, formUsageKind);
             if (matchingControlType == null)
             {
                 return null;
@@ -803,7 +803,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             for (FormJoinViewModel join = propertyViewModel.ParentViewModel as FormJoinViewModel; join != null; join = join.ParentViewModel as FormJoinViewModel)
             {
                 path.Insert(0, ".");
-                path.Insert(0, join.NavigationPart);
+                path.Insert(0, ((IFormProperty)join).NavigationPart);
             }
             return path.ToString();
         }
@@ -816,7 +816,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             for (FormJoinViewModel join = propertyViewModel.ParentViewModel as FormJoinViewModel; join != null; join = join.ParentViewModel as FormJoinViewModel)
             {
                 path.Insert(0, ".");
-                path.Insert(0, join.LocalizedNavigationPart);
+                path.Insert(0, ((IFormProperty)join).LocalizedNavigationPart);
             }
             return path.ToString();
         }

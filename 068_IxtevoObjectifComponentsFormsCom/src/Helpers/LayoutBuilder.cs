@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
         /// shared-size scope so label columns in nested grids can line up. It also picks how
         /// initial focus is set.
         /// </summary>
-        public static Grid Generate(Grid mainGrid, ViewModel formWindowModel, FormLayoutViewModel layout, bool isDesignerContext, bool isReadOnly)
+        public static Grid Generate(Grid mainGrid, ViewModel formWindowModel, FormLayoutViewModel layout, bool isDesignerContext = false, bool isReadOnly = false)
         {
             if (mainGrid == null)
             {

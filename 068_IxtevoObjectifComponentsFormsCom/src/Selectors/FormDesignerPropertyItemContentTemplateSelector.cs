@@ -68,7 +68,7 @@ public class FormDesignerPropertyItemContentTemplateSelector : DataTemplateSelec
                                                    && itemModel.ToggledBoundLocalization )
                                               || ( e.PropertyName == nameof( FormDesignerPropertiesItemViewModel.Conditions)
                                                    && itemModel.ToggledBoundCondition )
-                                              || ( e.PropertyName == nameof( LocalizationViewModel.SelectedCulture)
+                                              || ( e.PropertyName == nameof( LocalizationViewModel.Culture)
                                                    && item is LocalizationViewModel ) )
                                          {
                                              // Unsubscribe first, because the reselection below

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
     /// Attached properties and handlers that make ListView GridView columns sortable by header
     /// click. Sorting is done either on the list's own items view (AutoSort) or by a SortCommand.
     /// </summary>
-    public class SortableGridViewExtension
+    public static class SortableGridViewExtension
     {
         /// <summary>
         /// Signature of SortingChanged, which bubbles from the ListView after each sortable header
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             return (string)obj.GetValue(SortPropertyNameProperty);
         }
 
-        public static void SetSortPropertyName(DependencyObject obj, string value)
+        public static void SetSortPropertyName(this DependencyObject obj, string value)
         {
             obj.SetValue(SortPropertyNameProperty, value);
         }
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             return (ListSortDirection?)obj.GetValue(InitialSortOnFirstColumnProperty);
         }
 
-        public static void SetInitialSortOnFirstColumn(DependencyObject obj, ListSortDirection? value)
+        public static void SetInitialSortOnFirstColumn(this DependencyObject obj, ListSortDirection? value = ListSortDirection.Ascending)
         {
             obj.SetValue(InitialSortOnFirstColumnProperty, value);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Interop;
 
@@ -15,6 +16,16 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             var handle = new WindowInteropHelper(window).Handle;
             var workingArea = System.Windows.Forms.Screen.FromHandle(handle).WorkingArea;
             return new Rect(workingArea.Left, workingArea.Top, workingArea.Width, workingArea.Height);
+        }
+
+        /// <summary>
+        /// The size a floating pane opens with: the stored size, cut down to the work area of the
+        /// screen that holds the window, so a size saved on a larger screen still fits.
+        /// </summary>
+        public static Size CalculateFloatingPaneDialogSize(this Window window, double width, double height)
+        {
+            var workArea = window.GetCurrentScreenWorkArea();
+            return new Size(Math.Min(width, workArea.Width), Math.Min(height, workArea.Height));
         }
     }
 }

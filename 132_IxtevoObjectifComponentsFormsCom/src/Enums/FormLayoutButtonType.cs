@@ -47,6 +47,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
         TaskPaneApply,
         TaskPaneApplyAndClose,
         TaskPaneCancel,
-        TaskPaneClose
+        TaskPaneClose,
+        SaveToClipboard
     }
 }

@@ -52,6 +52,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
 
         RelatedDomain,
 
-        StereoType
+        StereoType,
+        Relationship,
+        RelationshipInstance
     }
 }

@@ -9,6 +9,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums
 
         SourceOrTarget,
         Directional,
-        Child
+        Child,
+        TargetProperty
     }
 }

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
         /// <summary>
         /// Always returns a new model; the deserialized view data is copied into it.
         /// </summary>
-        public static FormLayoutViewModel Deserialize(string serializedData, bool deserializeDesignerProperties)
+        public static FormLayoutViewModel Deserialize(this string serializedData, bool deserializeDesignerProperties)
         {
             var model = new FormLayoutViewModel();
             model.CopyViewData(FormToXmlSerializer.Deserialize(serializedData, deserializeDesignerProperties));

@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions
     /// <summary>
     ///     Provides additional features to the dashboard grid used in all overviews
     /// </summary>
-    public class XamDataGridExtension : DependencyObject
+    public static class XamDataGridExtension
     {
         /// <summary>
         ///     Set the visibility of the FilterBar that contains the input controls.
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions
             return (bool)obj.GetValue(IsFilterBarVisibleProperty);
         }
 
-        public static void SetIsFilterBarVisible(DependencyObject obj, bool value)
+        public static void SetIsFilterBarVisible(this DependencyObject obj, bool value)
         {
             obj.SetValue(IsFilterBarVisibleProperty, value);
         }

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 [SuppressMessage("ReSharper", "InheritdocConsiderUsage")]
 public static class XamDataGridStateSelectionMenuExtension
 {
-  public static void CreateStateSelectionMenu(FrameworkElement originalSource, DependencyObject dependencyObject,
+  public static void CreateStateSelectionMenu(this FrameworkElement originalSource, DependencyObject dependencyObject,
     ViewModel viewModel, string propertyName, string commandExtensionName,
     Func<ViewModel, string, IDynamicViewModelCommandExtension, List<DynamicViewModelCommand>> customFunction)
   {

@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
             var layoutIsSelected = _isLayoutSelected;
             var selectedFormControlsCopyForRestore = _selectedFormControls.ToList();
             if (LayoutAutoGenerator.GenerateControlsWithDialog(designerWindowModel, panelToGenerateControlsFor,
-                generationContextKind: layoutIsSelected
+                context: layoutIsSelected
                     ? GenerateContextKind.ReplaceLayout
                     : GenerateContextKind.ReplacePanel))
             {

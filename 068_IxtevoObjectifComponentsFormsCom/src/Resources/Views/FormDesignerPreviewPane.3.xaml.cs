@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 IsVerticalWrappingToggled = false;
             }
 
-            e.Handled = _isLayoutChanging || _hoveringHelper.UpdateGridHighlighting(e.GetPosition(wpfGrid), wpfGrid, controlPanel, dragAndDrop: true);
+            e.Handled = _isLayoutChanging || _hoveringHelper.UpdateGridHighlighting(e.GetPosition(wpfGrid), wpfGrid, controlPanel, isDragging: true);
         }
 
         /// <summary>

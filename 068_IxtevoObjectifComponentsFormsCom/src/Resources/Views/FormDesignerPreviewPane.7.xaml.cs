@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                     {
                         if (areControlCornersAnimated)
                         {
-                            selectedRectangle.Fill = Brushes.Transparent;
+                            selectedRectangle.Fill = System.Windows.Media.Brushes.Transparent;
                             selectedRectangle.Stroke = DefaultFocusColorBrush;
                             selectedRectangle.StrokeDashArray = new DoubleCollection { 2 };
                             selectedRectangle.StrokeDashCap = PenLineCap.Round;

@@ -996,7 +996,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 				// Element throws.
 				case ElementReferenceKind.None:
 					return;
-				case ElementReferenceKind.Element:
+				case ElementReferenceKind.QueryInstance:
 					if (isOrganization)
 						viewModelCommand = new FormDesignerPropertiesItemViewSelectOrganizationQueryInstanceCommand();
 					else

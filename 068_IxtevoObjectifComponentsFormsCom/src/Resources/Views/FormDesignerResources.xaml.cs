@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 			var refViewModel = listView.DataContext as FormControlReferencesViewModel;
 			// The first column is only sorted when the view model asks for ascending order;
 			// otherwise the given order is kept.
-			if (refViewModel == null || refViewModel.Sorting != RelationshipSortingKind.Ascending)
+			if (refViewModel == null || refViewModel.Sorting != RelationshipSortingKind.Name)
 			{
 				return;
 			}
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 			}
 
 			var refViewModel = listView.DataContext as FormControlReferringElementsViewModel;
-			if (refViewModel == null || refViewModel.Sorting != RelationshipSortingKind.Ascending)
+			if (refViewModel == null || refViewModel.Sorting != RelationshipSortingKind.Name)
 			{
 				return;
 			}

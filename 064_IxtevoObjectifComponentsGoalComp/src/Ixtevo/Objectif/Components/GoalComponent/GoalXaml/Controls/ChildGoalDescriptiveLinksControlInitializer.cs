@@ -7,6 +7,7 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsXaml;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Controls;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
 using Ixtevo.RiaFramework.RiaViewModel;
 
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalXaml.Controls
@@ -73,7 +74,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalXaml.Controls
             };
 
             Grid grid = ControlFactory.CreateLabeledControlWithCustomWatermark(parentGrid, out addedToParentGrid, formWindowModel, formControlViewModel, restrictedDesiredSizeDecorator, 
-                isReadOnly, labelMargin: new Thickness(0,22,0,0), labelVerticalAlignment: VerticalAlignment.Center, labelHorizontalAlignment: HorizontalAlignment.Center);
+                isReadOnly, padding: new Thickness(0,22,0,0), verticalAlignment: VerticalAlignment.Center, horizontalAlignment: HorizontalAlignment.Center);
 
             // Without a links view model there is nothing to edit, so the area is disabled, except
             // in the designer, where the layout must stay usable.
