@@ -810,7 +810,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 			return false;
 		}
 
-		public static bool IsEntityInCurrentSessionContext(EntityId contextEntityId)
+		public static bool IsEntityInCurrentSessionContext(this EntityId contextEntityId)
 		{
 			return IsEntityInCurrentSessionContext(contextEntityId, true);
 		}

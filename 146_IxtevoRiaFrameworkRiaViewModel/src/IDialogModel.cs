@@ -81,5 +81,6 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         void AddPropertyChangedAction<T>(string propertyName, Action<T, IGraphNodeElementViewModel> action, T defaultValue);
         void AddEnumPropertyChangedAction(string propertyName, Action<string, IGraphNodeElementViewModel> action, string defaultValue);
         void SetPropertyChangedActions(IGraphNodeElementViewModel node);
+        bool ReinitDialogOnSaveAndNew { get; set; }
     }
 }

@@ -85,7 +85,21 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         Atomic = 576460752303423488,
         EntityOperations = 1152921504606846976,
         Delete = 2305843009213693952,
-        Edit = 4611686018427387904
+        Edit = 4611686018427387904,
+        // No single bit is left but the sign bit. Each kind below is the sign bit joined to a bit
+        // that only view models name (no command extension declares it), so each is a value of
+        // its own and a view model naming it admits no extension kind besides.
+        ContextCommand = long.MinValue | Visual,
+        MainMenuCommand = long.MinValue | Core,
+        AddContent = long.MinValue | NewCommand,
+        AddReference = long.MinValue | ChangeCommand,
+        Search = long.MinValue | Other,
+        Checkout = long.MinValue | SupplierExtension,
+        Permanent = long.MinValue | CreateContext,
+        CreateExisting = long.MinValue | Extension,
+        View = long.MinValue | CommentValidator,
+        JsonBase = long.MinValue | RightClickExtensions,
+        ActualAndDevianceDiagram = long.MinValue | OpenAsNewWindow
     }
 
     /// <summary>

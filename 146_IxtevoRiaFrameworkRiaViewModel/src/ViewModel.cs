@@ -444,9 +444,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return ViewModelService.InitViewModel<TViewModel>(this, depth);
         }
 
-        public void SetParentViewModel(ViewModel parent)
+        public void SetParentViewModel(ViewModel viewModel)
         {
-            _parentViewModel = parent != null ? new WeakReference(parent) : null;
+            _parentViewModel = viewModel != null ? new WeakReference(viewModel) : null;
         }
 
         /// <summary>

@@ -20,6 +20,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// Gets the type for the View for command execution with revision.
         /// </summary>
         public SupportedExtendedViewModelCommandKind? SupportedExtendedViewModelCommandKindForRevision { get; private set; }
+        /// <summary>
+        /// Gets the kinds of commands allowed on the view model while a progress report runs; null when not given.
+        /// </summary>
+        public SupportedViewModelCommandKind? AllowedProgressReportCommandKinds { get; private set; }
 
         /// <summary>
         /// Constructs an instance of ViewModelCommandSettingsAttribute.
@@ -63,6 +67,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         {
         }
 
+        /// <summary>
+        /// Constructs an instance that names only the kinds of commands allowed while a progress report runs.
+        /// </summary>
+        /// <param name="allowedProgressReportCommandKinds">The allowed command kinds.</param>
+        public ViewModelCommandSettingsAttribute(SupportedViewModelCommandKind allowedProgressReportCommandKinds)
+        {
+            AllowedProgressReportCommandKinds = allowedProgressReportCommandKinds;
+        }
 
         /// <summary>
         /// Gets the type of the ViewModelCommand setting.

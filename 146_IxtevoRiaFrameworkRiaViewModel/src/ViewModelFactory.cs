@@ -194,6 +194,39 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.AddViewModelInstanceToFactory(viewModelInstanceToAdd, withChildren);
     }
 
+    /// <summary>
+    /// Adds the view model; as a force-visible model it is also held strongly, so it stays in the
+    /// factory (which holds its view models weakly) until it is removed with removeForceVisible.
+    /// </summary>
+    public static void AddViewModelInstanceToFactory(ViewModel viewModelInstanceToAdd, bool addAsForceVisibleModel, bool withChildren = true)
+    {
+      AddViewModelInstanceToFactory(viewModelInstanceToAdd, withChildren);
+      if (addAsForceVisibleModel && viewModelInstanceToAdd != null)
+      {
+        lock (_forceVisibleViewModels)
+        {
+          _forceVisibleViewModels.Add(viewModelInstanceToAdd);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Removes the view model; with removeForceVisible its force-visible hold is released too.
+    /// </summary>
+    public static void RemoveViewModelInstanceFromFactory(this ViewModel viewModelInstanceToRemove, bool removeForceVisible, bool withChildren = true)
+    {
+      if (removeForceVisible && viewModelInstanceToRemove != null)
+      {
+        lock (_forceVisibleViewModels)
+        {
+          _forceVisibleViewModels.Remove(viewModelInstanceToRemove);
+        }
+      }
+      RemoveViewModelInstanceFromFactory(viewModelInstanceToRemove, withChildren);
+    }
+
+    private static readonly HashSet<ViewModel> _forceVisibleViewModels = new HashSet<ViewModel>();
+
     public static void RemoveViewModelInstanceFromFactory(this ViewModel viewModelInstanceToRemove, bool withChildren = true)
     {
       if (Instance == null)

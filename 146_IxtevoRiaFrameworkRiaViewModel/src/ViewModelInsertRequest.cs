@@ -91,7 +91,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// <param name="viewModelToInsert"></param>
     /// <param name="resultViewModelType"></param>
     /// <param name="resultDepth"></param>
-    public ViewModelInsertRequest(ViewModel viewModelToInsert, Type resultViewModelType, int resultDepth)
+    public ViewModelInsertRequest(ViewModel viewModelToInsert, Type resultViewModelType, int resultDepth = 0)
       : this(null, viewModelToInsert, resultViewModelType, null, resultDepth)
     {
     }

@@ -451,7 +451,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel(viewModelType, viewModelEntityId, depth, filter, conversationData);
     }
 
-    public static ViewModelType QueryViewModel<ViewModelType>(EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
+    public static ViewModelType QueryViewModel<ViewModelType>(this EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -1008,6 +1008,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return ExecuteOperation(modelServiceId, operationId, context, inputViewModels, filter ?? new Filter[] { }, null);
     }
 
+    public static ViewModel ExecuteOperation(string modelServiceId, string operationId,
+        ViewModel context,
+        ViewModel inputViewModel,
+        IEnumerable<Filter> filter)
+    {
+      return ExecuteOperation(modelServiceId, operationId, context, inputViewModel, filter ?? new Filter[] { }, null, null, null);
+    }
+
     public static ViewModel ExecuteOperation(string modelServiceId,
                                              string operationId,
                                              ViewModel context,
@@ -1030,7 +1038,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              ViewModel contextViewModel,
                                              EntityId devianceContextEntity,
                                              ViewModel inputViewModel,
-                                             IEnumerable<ViewModel> resultViewModels,
+                                             IEnumerable<ViewModel> resultViewModels = null,
                                              bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
@@ -1060,7 +1068,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
                                              ViewModel contextViewModel,
                                              EntityId devianceContextEntity,
                                              IEnumerable<ViewModel> inputViewModels,
-                                             IEnumerable<ViewModel> resultViewModels,
+                                             IEnumerable<ViewModel> resultViewModels = null,
                                              bool? executeAsync = null,
                                              ConversationData conversationData = null)
     {
@@ -1318,7 +1326,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// Refreshes the view model with the children it has loaded. Without query it is refreshed from
     /// its own data instead of the server; without cache the server reads the views again.
     /// </summary>
-    public static void RefreshViewModel(ViewModel viewModel, bool query = true, bool useCache = true, bool? executeAsync = null)
+    public static void RefreshViewModel(this ViewModel viewModel, bool query = true, bool useCache = true, bool? executeAsync = null)
     {
       if (!query)
       {

@@ -6,6 +6,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         METHODKIND_DESTRUCTOR = 1,
         METHODKIND_METHOD = 2,
         METHODKIND_OPERATOR = 3,
-        METHODKIND_PROCEDURE = 4
+        METHODKIND_PROCEDURE = 4,
+        InheritedOperation = 5,
+        InheritedRework = 6
     }
 }

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.RiaFramework.RiaDiagram;
-using Ixtevo.RiaFramework.RiaDiagramEnums.Functions;
 using Ixtevo.RiaFramework.RiaOrthogonalRouting;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -459,12 +459,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
                         // The language, both combinations and both adapters are rebuilt together,
                         // so they always belong to the same language.
                         language = LC.GetLanguage(AssignedLanguage);
-                        visibilityCombination = language.GetVisibilities(LanguageElementType.Class);
+                        visibilityCombination = language.GetVisibilities(LanguageElementType.CLASS);
                         // The adapter starts from the current AccessType and writes changes back
                         // through the AccessType setter, so validation and notification run. The
                         // bitmask is truncated to int before being cast to AccessRight.
                         visibilitiesAdapter = new ModifierToPersistenceAdapterForBitmask(visibilityCombination, (long)AccessType, bitmask => { AccessType = (AccessRight)(int)bitmask; });
-                        specifierCombination = language.GetSpecifiers(LanguageElementType.Class);
+                        specifierCombination = language.GetSpecifiers(LanguageElementType.CLASS);
                         // Specifier changes from the adapter go through the Specifiers setter and
                         // keep the full long bitmask.
                         specifiersAdapter = new ModifierToPersistenceAdapterForBitmask(specifierCombination, Specifiers, bitmask => { Specifiers = bitmask; });

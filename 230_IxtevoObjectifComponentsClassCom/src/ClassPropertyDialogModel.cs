@@ -403,12 +403,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
 			// Getter and setter visibilities are both read for the Field element type. They are
 			// separate instances, so each adapter writes back only to its own access type.
-			getterVisibilities = language.GetVisibilities(LanguageElementType.Field);
+			getterVisibilities = language.GetVisibilities(LanguageElementType.FIELD);
 			// The adapter writes a bitmask back through the setter. That revalidates and notifies
 			// as if the user had chosen the value directly.
 			getterVisibilitiesAdapter = new ModifierToPersistenceAdapterForBitmask(getterVisibilities, (long)GetterAccessType, (long bitmask) =>
 				GetterAccessType = (AccessRight)bitmask);
-			setterVisibilities = language.GetVisibilities(LanguageElementType.Field);
+			setterVisibilities = language.GetVisibilities(LanguageElementType.FIELD);
 			setterVisibilitiesAdapter = new ModifierToPersistenceAdapterForBitmask(setterVisibilities, (long)SetterAccessType, (long bitmask) =>
 				SetterAccessType = (AccessRight)bitmask);
 		}

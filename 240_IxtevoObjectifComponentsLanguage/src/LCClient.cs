@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient
     /// </summary>
     public static class LCClient
     {
-        public static string BuildCodeForEditor(INamedCodeViewDataList namedCodes, ILanguage language, string prefix)
+        public static string BuildCodeForEditor(INamedCodeViewDataList namedCodes, ILanguage language, string prefix = null)
         {
             CodeblocksTreeWalker walker = new CodeblocksTreeWalker(null, language);
 

@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 {
 	#region usings
 
-	using LanguageClient.ObjectModel;
 	using System.Windows.Controls.Primitives;
 	using Ixtevo.RiaFramework.RiaXamlView;
 

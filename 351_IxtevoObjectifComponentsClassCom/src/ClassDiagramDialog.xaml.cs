@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
 {
 	#region usings
 
-	using LanguageClient.ObjectModel;
 	using Ixtevo.RiaFramework.RiaXamlView;	
 
 	#endregion

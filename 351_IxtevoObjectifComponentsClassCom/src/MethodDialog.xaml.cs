@@ -75,10 +75,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassXaml.Dialogs
             if (!string.IsNullOrWhiteSpace(dataContext.Declaration.DeclarationAsString))
                 return;
 
-            // The return type depends on the language: "nothing" for unmanaged languages, "void"
+            // The return type depends on the language: "nothing" for the modeling language, "void"
             // for all others.
             string returnType =
-                dataContext.Declaration.Language.LanguageType == LanguageType.UNMANAGED ? "nothing" :
+                dataContext.Declaration.Language.LanguageType == LanguageType.ModelingLanguage ? "nothing" :
                 "void";
 
             // A name that cannot become an identifier leaves the declaration empty; no error

@@ -13,6 +13,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
             Position = position;
         }
 
+        public CommandPositionAttribute(long commandPosition)
+        {
+            Position = commandPosition;
+        }
+
         private readonly static ConcurrentDictionary<string, long> _cmdPositionCache = new ConcurrentDictionary<string, long>();
         /// <summary>
         /// Commands without the attribute get Int64.MaxValue, which places them after every

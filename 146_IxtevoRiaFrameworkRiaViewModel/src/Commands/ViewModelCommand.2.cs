@@ -58,9 +58,17 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
         /// <summary>
         /// Create a command required access right attribute instance
         /// </summary>
-        public CommandRequiredAccessRightAttribute(AccessKind requiredAccessKind)
+        public CommandRequiredAccessRightAttribute(AccessKind commandRequiredAccessRight)
         {
-            RequiredAccessKind = requiredAccessKind;
+            RequiredAccessKind = commandRequiredAccessRight;
+        }
+
+        /// <summary>
+        /// Create a command required access right attribute instance requiring both access kinds
+        /// </summary>
+        public CommandRequiredAccessRightAttribute(AccessKind requiredAccessKind, AccessKind furtherRequiredAccessKind)
+            : this(requiredAccessKind | furtherRequiredAccessKind)
+        {
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {
     /// <summary>
@@ -676,7 +677,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         static string GetAttributeTechnicalName(string roleName, string assignedLanguage)
         {
             var language = LC.GetLanguage(assignedLanguage);
-            return language.ToIdentifier(Const.LanguageElementType.ATTRIBUTE, roleName);
+            return language.ToIdentifier(Const.LanguageElementType.FIELD, roleName);
         }
 
         static string GetPropertyTechnicalName(string roleName, string assignedLanguage)

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             // still hides its label, so it greys out once everything is visible.
             if (graphEdgeViewModel.IsCommonLabelVisible)
             {
-                IReadOnlyCollection<MultiEdgeUniquePartViewModel> uniquePartList = graphEdgeViewModel.GetAllUniqueParts();
+                IList<MultiEdgeUniquePartViewModel> uniquePartList = graphEdgeViewModel.GetAllUniqueParts();
 
                 return uniquePartList.Any(uniqueEdge => !uniqueEdge.IsUniqueLabelVisible);
             }

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             // still visible; with it shown, hiding is always offered.
             if (!graphEdgeViewModel.IsCommonLabelVisible)
             {
-                IReadOnlyCollection<MultiEdgeUniquePartViewModel> uniquePartList = graphEdgeViewModel.GetAllUniqueParts();
+                IList<MultiEdgeUniquePartViewModel> uniquePartList = graphEdgeViewModel.GetAllUniqueParts();
 
                 return uniquePartList.Any(uniqueEdge => uniqueEdge.IsUniqueLabelVisible);
             }

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             // Disabled only when the common label and every unique label are already visible.
             if (graphEdgeViewModel.IsCommonLabelVisible)
             {
-                IReadOnlyCollection<MultiEdgeUniquePartViewModel> uniquePartList = graphEdgeViewModel.GetAllUniqueParts();
+                IList<MultiEdgeUniquePartViewModel> uniquePartList = graphEdgeViewModel.GetAllUniqueParts();
 
                 return uniquePartList.Any(uniqueEdge => !uniqueEdge.IsUniqueLabelVisible);
             }

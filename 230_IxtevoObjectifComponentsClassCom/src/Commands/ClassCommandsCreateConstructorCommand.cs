@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             }
             // The constructor is offered only when the class's assigned language supports method
             // elements.
-            return LC.GetLanguage(assignedLanguage).KnowsElementsOfType(LanguageElementType.Method);
+            return LC.GetLanguage(assignedLanguage).KnowsElementsOfType(LanguageElementType.METHOD);
         }
     }
 }

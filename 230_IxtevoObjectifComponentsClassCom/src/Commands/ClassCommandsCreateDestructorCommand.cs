@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             }
             // Like the constructor command, this is enabled only when the class's language
             // supports method elements.
-            return LC.GetLanguage(assignedLanguage).KnowsElementsOfType(LanguageElementType.Method);
+            return LC.GetLanguage(assignedLanguage).KnowsElementsOfType(LanguageElementType.METHOD);
         }
     }
 }

@@ -4,6 +4,7 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands;
 
@@ -720,12 +721,12 @@ public class ClassDiagramClassAssociationLinkViewEditCommand : UpdateViewWithDia
     /// </summary>
     private string GetAttributeTechnicalName(string roleName, string assignedLanguage)
     {
-        return LC.GetLanguage(assignedLanguage).ToIdentifier(Const.LanguageElementType.Attribute, roleName);
+        return LC.GetLanguage(assignedLanguage).ToIdentifier(Const.LanguageElementType.FIELD, roleName);
     }
 
     private string GetPropertyTechnicalName(string roleName, string assignedLanguage)
     {
-        return LC.GetLanguage(assignedLanguage).ToIdentifier(Const.LanguageElementType.Property, roleName);
+        return LC.GetLanguage(assignedLanguage).ToIdentifier(Const.LanguageElementType.PROPERTY, roleName);
     }
 
     /// <summary>

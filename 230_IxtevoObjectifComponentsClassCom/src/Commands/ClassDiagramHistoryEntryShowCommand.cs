@@ -20,9 +20,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         public override void Execute(ClassDiagramHistoryEntryModel contextViewModel, object contextView)
         {
             ClassDiagramWindowModel diagramModel = QueryDiagramModel(contextViewModel);
-            // The preview opens without activating the document or changing its open-state
-            // history, and it is stamped with the revision's local date.
-            WpfViewService.PaneService.OpenInDocumentContentHost(diagramModel, eocdShowPreviewHint:true, eocdActivateDocument:false, eocdChangePastOpenState:false, eocdPastOpenDate:diagramModel.LocalRevisionDateTime);
+            // As the other diagrams' history entries do: the revision opens activated, is not saved
+            // in the layout, and is stamped with the revision's local date.
+            WpfViewService.PaneService.OpenInDocumentContentHost(diagramModel, true, false, false, diagramModel.LocalRevisionDateTime);
             ((ClassDiagramHistoryDialogModel)contextViewModel.ParentViewModel).LastOpenedDiagram = diagramModel;
         }
 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         /// <summary>
         /// Export needs the Export right on top of the read access set by the attribute.
         /// </summary>
-        private const Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights.Export;
+        private const Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights.SxmiExport;
 
         public override void Execute(ClassDiagramHistoryEntryModel contextViewModel, object contextView)
         {

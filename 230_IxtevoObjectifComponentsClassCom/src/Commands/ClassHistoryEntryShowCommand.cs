@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         /// <summary>
         /// Export from class history also needs the Export right, not only read access.
         /// </summary>
-        private const Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights.Export;
+        private const Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ExportImportRights.SxmiExport;
         
         public override void Execute(ClassHistoryEntryModel contextViewModel, object contextView)
         {

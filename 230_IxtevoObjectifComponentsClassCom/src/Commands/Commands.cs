@@ -279,12 +279,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 		/// </summary>
 		protected override void BuildContext(Ixtevo.RiaFramework.RiaDiagram.DiagramViewModel diagramViewModel, Ixtevo.RiaFramework.RiaViewModel.ViewModel nodeContextViewModel, Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.RequirementClassDiagramNodeViewModel contextViewModel, System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel, Ixtevo.RiaFramework.RiaDiagram.Direction>> nodesToInsert, System.Collections.Generic.List<Ixtevo.RiaFramework.RiaDiagram.GraphEdgeViewModel> linksToInsert)
 		{
-            // dir is passed by ref and set by BuildNodeByExtension, so each node is paired with
+            // dir is passed out and set by BuildNodeByExtension, so each node is paired with
             // the direction computed for its own entry.
             Ixtevo.RiaFramework.RiaDiagram.Direction dir = default(Ixtevo.RiaFramework.RiaDiagram.Direction);
 			foreach (Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.ShowNodeContextEntryViewModel entry in ((Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.ShowNodeContextDialogModel)(object)nodeContextViewModel).Entries.Where((c) => c.IsSelected))
 			{
-                Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel node = BuildNodeByExtension(diagramViewModel, entry.OtherElementViewDataFullName, entry.OtherElementId, entry.DirectionName, ref dir);
+                Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel node = BuildNodeByExtension(diagramViewModel, entry.OtherElementViewDataFullName, entry.OtherElementId, entry.DirectionName, out dir);
                 nodesToInsert.Add(new System.Collections.Generic.KeyValuePair<Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel, Ixtevo.RiaFramework.RiaDiagram.Direction>(node, dir));
 
                 // The edge must be built after the node because it connects the context node to

@@ -57,24 +57,24 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			// opens another constructor.
 			switch (contextViewModel.Kind)
 			{
-				case MethodKind.Constructor:
-					newDialogModel.Kind = MethodKind.Constructor;
+				case MethodKind.METHODKIND_CONSTRUCTOR:
+					newDialogModel.Kind = MethodKind.METHODKIND_CONSTRUCTOR;
 					newDialogModel.Declaration.SemanticName = "Constructor";
 					// For a class named Order this gives "Order()", built from the identifier form
 					// of ClassName.
 					newDialogModel.Declaration.DeclarationAsString = ElementName.Create(contextViewModel.ClassName).ToIdentifier().Value + "()";
 					break;
-				case MethodKind.Destructor:
-					newDialogModel.Kind = MethodKind.Destructor;
+				case MethodKind.METHODKIND_DESTRUCTOR:
+					newDialogModel.Kind = MethodKind.METHODKIND_DESTRUCTOR;
 					newDialogModel.Declaration.SemanticName = "Destructor";
 					// Same as the constructor case with a leading tilde, e.g. "~Order()".
 					newDialogModel.Declaration.DeclarationAsString = "~" + ElementName.Create(contextViewModel.ClassName).ToIdentifier().Value + "()";
 					break;
-				case MethodKind.Normal:
-					newDialogModel.Kind = MethodKind.Normal;
+				case MethodKind.METHODKIND_METHOD:
+					newDialogModel.Kind = MethodKind.METHODKIND_METHOD;
 					break;
-				case MethodKind.VirtualMember:
-					newDialogModel.Kind = MethodKind.VirtualMember;
+				case MethodKind.METHODKIND_OPERATOR:
+					newDialogModel.Kind = MethodKind.METHODKIND_OPERATOR;
 					break;
 			}
 #pragma warning restore S1121 // Assignments should not be made from within sub-expressions

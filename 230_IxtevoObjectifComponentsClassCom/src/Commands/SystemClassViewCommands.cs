@@ -12,6 +12,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
+using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageClient;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands;
@@ -142,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                        IList<object> syntaxTree = LCClient.ScanTreeFromRepositoryForBodies((List<object>)mergeCodeFile.SyntaxTreeView.SyntaxTree, currentLanguage);
 
 						if (!currentLanguage.Generate(
-							LanguageElementType.HeadAndTailPlusSectionForHandcodingFile,
+							LanguageElementType.COMPILATION_UNIT,
 							syntaxTree,
 							out codeText))
 						{
@@ -250,7 +251,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 				IList<object> syntaxTree2;
 
 				if (!currentLanguage.Parse(
-					LanguageElementType.HeadAndTailPlusSectionForHandcodingFile,
+					LanguageElementType.COMPILATION_UNIT,
 					modifiedText,
 					out syntaxTree2))
 				{
@@ -432,7 +433,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			syntaxTree = LCClient.ScanTreeFromRepositoryForBodies(syntaxTree, currentLanguage);
 
 			if (!currentLanguage.Generate(
-				LanguageElementType.HeadAndTailPlusSectionForHandcodingFile,
+				LanguageElementType.COMPILATION_UNIT,
 				syntaxTree,
 				out codeText))
 			{
@@ -605,7 +606,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			syntaxTree = LCClient.ScanTreeFromRepositoryForBodies(syntaxTree, currentLanguage);
 
 			if (!currentLanguage.Generate(
-				LanguageElementType.HeadAndTailPlusSectionForHandcodingFile,
+				LanguageElementType.COMPILATION_UNIT,
 				syntaxTree,
 				out codeText))
 			{

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			}
 			// The base checks run first. After they pass, the language's support for class events
 			// decides whether the command is available.
-			return LC.GetLanguage(contextViewModel.AssignedLanguage).KnowsElementsOfType(Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const.LanguageElementType.LE_CLASS_EVENT);
+			return LC.GetLanguage(contextViewModel.AssignedLanguage).KnowsElementsOfType(Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const.LanguageElementType.EVENT);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {
@@ -47,7 +48,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             }
 
             return LC.GetLanguage(contextViewModel.AssignedLanguage)
-                .KnowsElementsOfType(Const.LanguageElementType.CLASS_PROPERTY);
+                .KnowsElementsOfType(Const.LanguageElementType.PROPERTY);
         }
 
         #endregion

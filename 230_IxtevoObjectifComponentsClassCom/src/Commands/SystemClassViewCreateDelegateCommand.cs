@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			}
 			// The class's assigned language decides availability. A language without delegate
 			// elements hides the command, even when the base checks pass.
-			return LC.GetLanguage(contextViewModel.AssignedLanguage).KnowsElementsOfType(Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const.LanguageElementType.LE_DELEGATE);
+			return LC.GetLanguage(contextViewModel.AssignedLanguage).KnowsElementsOfType(Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const.LanguageElementType.DELEGATE);
 		}
 	}
 }

@@ -4,6 +4,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Const = Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Const;
 namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 {
     /// <summary>

@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
         {
             // Inherited operations and reworks belong to a base class, so they cannot be dragged
             // from the class that inherits them.
-            if (dragViewModel.Kind == MethodKind.METHODKIND_METHOD
+            if (dragViewModel.Kind == MethodKind.InheritedOperation
                 || dragViewModel.Kind == MethodKind.InheritedRework)
             {
                 return false;

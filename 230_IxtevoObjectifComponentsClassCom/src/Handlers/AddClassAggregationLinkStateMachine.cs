@@ -237,10 +237,10 @@ public class AddClassAggregationLinkStateMachine : AddEdgeStateMachine<ClassAggr
         {
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ClassAggregationLinkViewModel));
 
-            // In the target-shared splitting scenario the part is inserted directly into
+            // When the click appends to the shared part, the part is inserted directly into
             // UniqueAggregationParts. Otherwise the edge service runs the operation that
             // PrepareServiceCall chose.
-            if (Scenario == BaseAddEdgeStateMachine.ScenarioKind.Splitting_AggregationTargetShared)
+            if (Scenario == BaseAddEdgeStateMachine.ScenarioKind.AppendToSharedPart)
             {
                 ViewModelService.InsertViewModelAndQueryResult<ClassAggregationUniquePartViewModel>(ClickedEdgePart, classAggregationUniquePartTo, "UniqueAggregationParts");
             }

@@ -140,7 +140,7 @@ public class AddClassDiagramClassNodeStateMachine : AddNodeStateMachine<ClassDia
         // The form's name and stereotype fields are pushed onto the placeholder as the user types,
         // so the box on the canvas stays in step with the form.
         formDialogModel.AddPropertyChangedAction<string>(nameof(ClassNodeClassViewModel.Name), NameChangedAction, string.Empty);
-        formDialogModel.AddEnumPropertyChangedAction(nameof(ClassNodeClassViewModel.StereoType), StereoTypeChangedAction, stereoTypeName);
+        formDialogModel.AddEnumPropertyChangedAction("StereoType", StereoTypeChangedAction, stereoTypeName);
         formDialogModel.CreateNewNodeFunction = CreateNewNode;
 
         formDialogModel.SetPropertyChangedActions(TmpNode);
