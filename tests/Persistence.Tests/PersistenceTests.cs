@@ -1,0 +1,160 @@
+namespace Persistence.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaServicesNHibernate;
+    using Ixtevo.RiaFramework.RiaViewData;
+    using NHibernate.Cfg;
+    using NHibernate.Tool.hbm2ddl;
+    using Npgsql;
+    using Xunit;
+
+    /// <summary>
+    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
+    /// </summary>
+    public sealed class DatabaseFactAttribute : FactAttribute
+    {
+        public DatabaseFactAttribute()
+        {
+            if (string.IsNullOrEmpty(PostgreSqlDatabase.ConnectionString))
+            {
+                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Lays the schema of the mapped entities into the given PostgreSQL database and connects the
+    /// NHibernate service to it the way the server does once its licence check has passed.
+    /// </summary>
+    public sealed class PostgreSqlDatabase
+    {
+        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
+
+        public PostgreSqlDatabase()
+        {
+            // The settings a service configuration's hibernate-configuration names: PostgreSQL
+            // stands in for SQL Server through NHibernate's dialect and the Npgsql driver.
+            var settings = new Dictionary<string, string>
+            {
+                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
+                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
+                { "connection.connection_string", ConnectionString }
+            };
+            var configuration = new Configuration();
+            configuration.SetProperties(settings);
+            configuration.AddAssembly(typeof(IElement).Assembly);
+            configuration.AddAssembly(typeof(IElementRevision).Assembly);
+            new SchemaExport(configuration).Execute(false, true, false);
+
+            using (var connection = new NpgsqlConnection(ConnectionString))
+            {
+                connection.Open();
+                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
+                // ConnectToDataBase: no installer lock table exists here.
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
+            }
+
+            new NHibernateEntityService().ConnectToDataBase(settings);
+        }
+    }
+
+    public class PersistenceTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void SessionSavesLoadsAndQueriesProjectRequirementRelationAndRevisions()
+        {
+            long projectId, requirementId, relationId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo" };
+                session.Save(project);
+                var requirement = new IDomainElement { Name = "Lift-off", SubtypeName = "Requirement", Owner = project };
+                session.Save(requirement);
+                var relation = new IDomainDependency { SubtypeName = "Trace", ClientElement = requirement, ServerElement = project, Owner = project };
+                session.Save(relation);
+                session.Commit();
+                projectId = project.Id;
+                requirementId = requirement.Id;
+                relationId = relation.Id;
+            }
+
+            // The revisions as the database's CreateAutoRevision procedure writes them: a first
+            // point with the project still named "Apollo draft", a second with all three.
+            long firstPoint = WriteRevisionPoint("created");
+            WriteRevision("ProjectRevision", "Project", projectId, firstPoint, "Apollo draft", null);
+            long secondPoint = WriteRevisionPoint("renamed");
+            WriteRevision("ProjectRevision", "Project", projectId, secondPoint, "Apollo", null);
+            WriteRevision("IDomainElementRevision", "IDomainElement", requirementId, secondPoint, "Lift-off", projectId);
+            WriteRevision("IDomainDependencyRevision", "IDomainDependency", relationId, secondPoint, "Trace", projectId);
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var nh = session.GetNHibernateSession();
+                var project = session.Get<Project>(projectId);
+                Assert.Equal("Apollo", project.Name);
+
+                var requirement = nh.CreateQuery("from IDomainElement e where e.Owner = :owner and e.SubtypeName = :subtype")
+                    .SetParameter("owner", project).SetParameter("subtype", "Requirement").List<IDomainElement>().Single();
+                Assert.Equal("Lift-off", requirement.Name);
+
+                var relation = Assert.IsType<IDomainDependency>(requirement.Servers.Single());
+                Assert.Equal(relationId, relation.Id);
+                Assert.Same(project, session.UnproxyEntity<IElement>(relation.ServerElement));
+                Assert.Equal(relationId, project.Clients.Single().Id);
+
+                Assert.Equal("Apollo draft", project.GetRevisionByRevisionPointId(session, firstPoint).Name);
+                Assert.Equal("Apollo", project.GetRevisionByRevisionPointId(session, secondPoint).Name);
+                Assert.Null(requirement.GetRevisionByRevisionPointId(session, firstPoint));
+                Assert.Equal("Apollo", requirement.GetRevisionByRevisionPointId(session, secondPoint).Owner.Name);
+                Assert.Equal("Trace", relation.GetRevisionByRevisionPointId(session, secondPoint).Name);
+            }
+        }
+
+        private static long WriteRevisionPoint(string description)
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var point = new RevisionPoint { Time = DateTime.Now, Description = description };
+                session.Save(point);
+                session.Commit();
+                return point.Id;
+            }
+        }
+
+        private static void WriteRevision(string revisionTable, string entityTable, long entityId, long revisionPointId, string name, long? ownerId)
+        {
+            using (var connection = new NpgsqlConnection(PostgreSqlDatabase.ConnectionString))
+            {
+                connection.Open();
+                var id = revisionPointId * 1000 + entityId;
+                var element = new NpgsqlCommand("INSERT INTO IElementRevision (IElementRevisionID, Version, EntityTypeName, IElementRevisionPointId, IElementId, Name, OwnerID, Uuid, Cuid) VALUES (@id, 1, @type, @point, @entity, @name, @owner, @uuid, @uuid)", connection);
+                element.Parameters.AddWithValue("id", id);
+                element.Parameters.AddWithValue("type", entityTable);
+                element.Parameters.AddWithValue("point", revisionPointId);
+                element.Parameters.AddWithValue("entity", entityId);
+                element.Parameters.AddWithValue("name", name);
+                element.Parameters.AddWithValue("owner", (object)ownerId ?? DBNull.Value);
+                element.Parameters.AddWithValue("uuid", Guid.NewGuid());
+                element.ExecuteNonQuery();
+                var levels = entityTable == "IDomainDependency" ? new[] { "IDependsRelationship", entityTable } : new[] { entityTable };
+                foreach (var level in levels)
+                {
+                    // Each level's table keys its row by the revision id and repeats the point and
+                    // the entity id under its own names (e.g. ProjectRevisionPointId, ProjectId).
+                    var row = new NpgsqlCommand(string.Format("INSERT INTO {0}Revision ({0}RevisionID, {0}RevisionPointId, {0}Id) VALUES (@id, @point, @entity)", level), connection);
+                    row.Parameters.AddWithValue("id", id);
+                    row.Parameters.AddWithValue("point", revisionPointId);
+                    row.Parameters.AddWithValue("entity", entityId);
+                    row.ExecuteNonQuery();
+                }
+            }
+        }
+    }
+}
