@@ -6,12 +6,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
     using Ixtevo.RiaFramework.RiaViewData;
     using OfficeCoreComponent;
     using OfficeCoreComponent.OfficeCoreConstants;
-    using OfficeCoreServices;
+    using OfficeCoreComponent.OfficeCoreServices;
     using System;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using WordCommandExtensions;
+    using System.Xml.Linq;
     using WordConstants;
 
     public static partial class DocumentationExtension
@@ -187,6 +187,72 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             }
 
             return GenerateDocument(session, documentToInsert, textDocumentToInsert, contextElement, isInnerInvocation, level, generatedBookmarkswithContextInHierarchie, generatedDocuments, generatedAndSavedDocumentsInSession, cachedTemplates);
+        }
+
+        /// <summary>
+        /// Fills the loaded document or template: its headings move down to the level it is generated
+        /// at, each Objectif bookmark (text, picture, collection, diagram, query, dashboard item,
+        /// history table, glossary) is filled by its kind, with its content's headings moved down as
+        /// far, and its chapters are appended. A bookmark reached again for the same context element
+        /// within its own content is a recursion and stops the generation.
+        /// </summary>
+        private static ITextDocument GenerateDocument(RiaSession session, object documentOrTemplate, ITextDocument textDocument, object contextElement, bool isInnerInvocation, int level,
+                                                        Stack<KeyValuePair<string, EntityId>> generatedBookmarkswithContextInHierarchie, List<object> generatedDocuments,
+                                                        List<Document> generatedAndSavedDocumentsInSession, Dictionary<DocumentTemplate, ITextDocument> cachedTemplates)
+        {
+            textDocument.UpdateHeadingStyles(level);
+
+            // Diagram (OFD_) and RTF variables hold generated content already; chapter marks are no bookmarks to fill.
+            var bookmarkVariables = textDocument.GetVariables().Where(kvp => (kvp.Key.StartsWith(OFFICEDOCUMENT.OBJECTIF_BOOKMARK_PREFIX) || kvp.Key.StartsWith(OFFICEDOCUMENT.OBJECTIF_BOOKMARK_PICTURE_PREFIX))
+                                                                             && kvp.Key != OFFICEDOCUMENT.BOOKMARK_CHAPTER_START && kvp.Key != OFFICEDOCUMENT.BOOKMARK_CHAPTER_END).ToList();
+            foreach (KeyValuePair<string, string> bookmarkVariable in bookmarkVariables)
+            {
+                string bookmarkName = bookmarkVariable.Key;
+                XElement bookmarkElement = XElement.Parse(bookmarkVariable.Value);
+                string kind = bookmarkElement.Attribute(OFFICEDOCUMENT.XML_ATTRIBUTE_BOOKMARK_KIND)?.Value;
+
+                KeyValuePair<string, EntityId>? contextMark = null;
+                EntityId contextId;
+                if (contextElement != null && (kind == OFFICEDOCUMENT.BOOKMARK_KIND_CONTEXT_PROPERTY || kind == OFFICEDOCUMENT.BOOKMARK_KIND_CONTEXT_COLLECTION)
+                    && EntityService.TryGetEntityId(session, contextElement, out contextId))
+                {
+                    contextMark = new KeyValuePair<string, EntityId>(bookmarkName, contextId);
+                    if (generatedBookmarkswithContextInHierarchie.Any(m => m.Key == bookmarkName && Equals(m.Value, contextMark.Value.Value)))
+                    {
+                        throw new ArgumentException(string.Format("_MESSAGE_|DocumentationExtenion_Exceptions_RecursiveDocument|{0}", GetName(documentOrTemplate)));
+                    }
+                    generatedBookmarkswithContextInHierarchie.Push(contextMark.Value);
+                }
+                try
+                {
+                    if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_CONTEXT_PROPERTY)
+                        GenerateContextProperty(session, documentOrTemplate, textDocument, contextElement, bookmarkElement, bookmarkName, isInnerInvocation, level, generatedBookmarkswithContextInHierarchie, generatedAndSavedDocumentsInSession, cachedTemplates);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_CONTEXT_COLLECTION)
+                        GenerateContextCollection(session, documentOrTemplate, textDocument, contextElement, bookmarkElement, bookmarkName, isInnerInvocation, level, generatedBookmarkswithContextInHierarchie, generatedAndSavedDocumentsInSession, cachedTemplates);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_DIAGRAM_GRAPHIC)
+                        GenerateDiagramGraphic(session, textDocument, contextElement, bookmarkElement, bookmarkName, isInnerInvocation);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_QUERY_INSTANCE)
+                        GenerateQueryInstance(session, documentOrTemplate, textDocument, bookmarkElement, bookmarkName, isInnerInvocation);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_HIERARCHICAL_QUERY)
+                        GenerateHierarchicalQuery(session, documentOrTemplate, textDocument, bookmarkElement, bookmarkName, isInnerInvocation);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_DASHBOARD_ITEM)
+                        GenerateDashBoardItem(session, documentOrTemplate, textDocument, bookmarkElement, bookmarkName, isInnerInvocation);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_HISTORY_TABLE)
+                        GenerateHistoryTable(session, documentOrTemplate, textDocument, bookmarkElement, bookmarkName, isInnerInvocation);
+                    else if (kind == OFFICEDOCUMENT.BOOKMARK_KIND_GLOSSARY)
+                        GenerateGlossary(session, textDocument, bookmarkName, isInnerInvocation, level);
+                }
+                finally
+                {
+                    if (contextMark != null)
+                    {
+                        generatedBookmarkswithContextInHierarchie.Pop();
+                    }
+                }
+            }
+
+            GenerateChapters(session, documentOrTemplate, isInnerInvocation, level, textDocument, contextElement, generatedBookmarkswithContextInHierarchie, generatedDocuments, generatedAndSavedDocumentsInSession, cachedTemplates);
+            return textDocument;
         }
 
         /// <summary>

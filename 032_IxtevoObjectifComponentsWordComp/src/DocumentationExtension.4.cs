@@ -27,6 +27,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.Objectif.Components.WordComponent.WordViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using OfficeCoreConstants = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants;
+using Document = Ixtevo.Objectif.Components.EntityComponent.Entities.Document;
 
 namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 {

@@ -57,10 +57,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                     {
                         switch (property.PropertyType.Type)
                         {
-                            case PropertyTypeType.Text:
-                            case PropertyTypeType.MultiLineText:
-                            case PropertyTypeType.Reference:
-                            case PropertyTypeType.Date:
+                            case PropertyTypeType.PTT_TEXTPROPERTY:
+                            case PropertyTypeType.PTT_LARGESTRINGPROPERTY:
+                            case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
+                            case PropertyTypeType.PTT_DATEPROPERTY:
                             case PropertyTypeType.EntryField:
                                 // These property types yield no sort value here. Control falls
                                 // through to the flow, step, position and name fallbacks below.
@@ -69,25 +69,25 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                             case PropertyTypeType.GridText:
                                 sortValue = property.ValueAsString; 
                                 return true;
-                            case PropertyTypeType.Integer:
+                            case PropertyTypeType.PTT_INTPROPERTY:
                             case PropertyTypeType.Decimal:
                                 // Integer and Decimal are both read through ValueAsLong, so
                                 // decimal values sort as long numbers.
                                 sortValue = property.ValueAsLong; 
                                 return true;
-                            case PropertyTypeType.Boolean:
+                            case PropertyTypeType.PTT_BOOLEANPROPERTY:
                                 sortValue = property.ValueAsBool; 
                                 return true;
-                            case PropertyTypeType.Enum:
+                            case PropertyTypeType.PTT_ENUMPROPERTY:
                                 // Enum values sort by their position in the enumeration, not by
                                 // their name.
                                 sortValue = property.ValueAsEnumValue.Position; 
                                 return true;
-                            case PropertyTypeType.DateTime:
+                            case PropertyTypeType.PTT_DATETIMEPROPERTY:
                             case PropertyTypeType.Period:
                                 sortValue = property.ValueAsDateTime;
                                 return true;
-                            case PropertyTypeType.File:
+                            case PropertyTypeType.RiaFile:
                                 sortValue = property.ValueAsByteArray;
                                 return true;
                         }

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
         /// The checksum is taken from a separate save in the same format before the copy, so it
         /// describes the bytes written to the target stream.
         /// </summary>
-        public static void CopyToStream(this ITextDocument contextDocument, Stream documentStream, object documentOrTemplate, FileFormat format)
+        public static void CopyToStream(this ITextDocument contextDocument, Stream documentStream, object documentOrTemplate, FileFormat format = FileFormat.Word)
         {
             var saveStream = contextDocument.GetDocumentAsStream(format);
             SetDocumentChecksum(saveStream, documentOrTemplate);

@@ -444,9 +444,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
             return ViewModelService.InitViewModel<TViewModel>(this, depth);
         }
 
-        public void SetParentViewModel(ViewModel viewModel)
+        public void SetParentViewModel(ViewModel parent)
         {
-            _parentViewModel = viewModel != null ? new WeakReference(viewModel) : null;
+            _parentViewModel = parent != null ? new WeakReference(parent) : null;
         }
 
         /// <summary>

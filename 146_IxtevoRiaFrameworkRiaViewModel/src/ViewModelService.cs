@@ -1323,6 +1323,14 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     /// <summary>
+    /// Sets the parent of a child view model, for callers that name the parent viewModel.
+    /// </summary>
+    public static void SetParentViewModel(this ViewModel childViewModel, ViewModel viewModel)
+    {
+      childViewModel.SetParentViewModel(parent: viewModel);
+    }
+
+    /// <summary>
     /// Refreshes the view model with the children it has loaded. Without query it is refreshed from
     /// its own data instead of the server; without cache the server reads the views again.
     /// </summary>

@@ -259,6 +259,26 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Hierarchical,
         Types,
         InternalRefHierarchyId,
-        Unknown
+        Unknown,
+
+        /// <summary>
+        /// An entry field; the documentation's sort gives its properties no sort value.
+        /// </summary>
+        EntryField,
+
+        /// <summary>
+        /// No kind; the documentation's sort reads such properties by their string value.
+        /// </summary>
+        Null,
+
+        /// <summary>
+        /// A text shown in a grid, kept in the string value.
+        /// </summary>
+        GridText,
+
+        /// <summary>
+        /// A period, read by its date and time.
+        /// </summary>
+        Period
     }
 }

@@ -33,9 +33,9 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
                 // Global types are always offered, Project types only when the session has a
                 // project, and Organization types only when it has an organization; a name the
                 // factory cannot resolve is skipped.
-                if (DashBoardItemFactory.TryGetDashBoardItem(session, dashboardItemFullName, DashBoardItemDetailedType.None, out var dashBoardItem) &&
+                if (DashBoardItemFactory.TryGetDashBoardItem(session, dashboardItemFullName, DashBoardItemDetailedType.Undefined, out var dashBoardItem) &&
                     dashBoardItem.DashBoardItemKind == DashBoardItemKind.Chart &&
-                    (dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.Global ||
+                    (dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.All ||
                      (session.GetProjectOrDefault() != null && dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.Project) ||
                      (session.GetOrganizationOrDefault() != null && dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.Organization)))
                 {
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
             {
                 // Only item types that report an extended configuration fill these fields;
                 // otherwise HasExtendedConfiguration keeps its default.
-                if (DashBoardItemFactory.TryGetDashBoardItem(session, sourceEntity.DashBoardItemTypeName, DashBoardItemDetailedType.None, out var dashBoardItem) && dashBoardItem.HasExtendedConfiguration)
+                if (DashBoardItemFactory.TryGetDashBoardItem(session, sourceEntity.DashBoardItemTypeName, DashBoardItemDetailedType.Undefined, out var dashBoardItem) && dashBoardItem.HasExtendedConfiguration)
                 {
                     dashBoardItem.GetExtendedConfigurationData(session, sourceEntity.ChartConfiguration, out var extendedConfig, out var extendedConfigName);
                     resultViewData.HasExtendedConfiguration = true;

@@ -100,8 +100,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 		/// </summary>
 		private static void SetItemInfos(RiaSession session, DashBoardItemChartViewData resultViewData, DashBoardChart sourceEntity)
 		{
-			// With no configuration, or only whitespace, the chart is treated as a table.
-			DashBoardItemDetailedType type = DashBoardItemDetailedType.Table;
+			// With no configuration, or only whitespace, no detailed type is named and the item takes its default.
+			DashBoardItemDetailedType type = DashBoardItemDetailedType.Undefined;
 			if (!string.IsNullOrWhiteSpace(sourceEntity.ChartConfiguration))
 			{
 				type = ChartConfiguration.FromXml(sourceEntity.ChartConfiguration).DetailedType;

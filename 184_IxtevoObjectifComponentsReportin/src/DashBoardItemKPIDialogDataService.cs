@@ -31,9 +31,9 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
             {
                 // Global types are always offered, Project and Organization types only when the
                 // session has that scope; names the factory cannot resolve are skipped.
-                if (DashBoardItemFactory.TryGetDashBoardItem(session, dashboardItemFullName, DashBoardItemDetailedType.None, out var dashBoardItem) &&
-                    dashBoardItem.DashBoardItemKind == DashBoardItemKind.KPI &&
-                    (dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.Global ||
+                if (DashBoardItemFactory.TryGetDashBoardItem(session, dashboardItemFullName, DashBoardItemDetailedType.Undefined, out var dashBoardItem) &&
+                    dashBoardItem.DashBoardItemKind == DashBoardItemKind.KeyPerformanceIndicator &&
+                    (dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.All ||
                      (session.GetProjectOrDefault() != null && dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.Project) ||
                      (session.GetOrganizationOrDefault() != null && dashBoardItem.AvailabilityKind == DashBoardItemAvailabilityKind.Organization)))
                 {

@@ -89,8 +89,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 		/// </summary>
 		private static void SetItemInfo(RiaSession session, DashBoardItemKPIViewData resultViewData, DashBoardKPI sourceEntity)
 		{
-			// A missing or whitespace-only configuration falls back to the table type.
-			DashBoardItemDetailedType type = DashBoardItemDetailedType.Table;
+			// A missing or whitespace-only configuration names no detailed type, so the item takes its default.
+			DashBoardItemDetailedType type = DashBoardItemDetailedType.Undefined;
 
 			if (!string.IsNullOrWhiteSpace(sourceEntity.KPIConfiguration))
 			{

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 			// An item type name the factory cannot resolve aborts the whole read with a message
 			// key rather than returning partial data.
 			if (!DashBoardItemFactory.TryGetDashBoardItem(session, sourceEntity.DashBoardItemTypeName,
-				DashBoardItemDetailedType.Default, out IDashBoardItem dashboardItem))
+				DashBoardItemDetailedType.Undefined, out IDashBoardItem dashboardItem))
 			{
 				throw new Exception("_MESSAGE_|DashBoardService_Exception_ItemNull");
 			}

@@ -274,5 +274,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas
 		public bool IsContextEntityDiagram { get; set; }
 
 		#endregion
+
+		#region public bool IsStane
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the element created with this form stands alone
+		/// (its context element is no artifact it would nest in).
+		/// </summary>
+		[DataMember]
+		public bool IsStane { get; set; }
+
+		#endregion
 	}
 }

@@ -41,8 +41,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         }
 
 
+        /// <param name="createInterimAutoRevision">true: the element's committed state gets a revision at once,
+        /// in an inner session, before the revision queued for the commit.</param>
+        /// <param name="isNeededAutoRevisionOnExportXmiModel">false: the change needs no revision for the
+        /// XMI model export (read from the revisions), so none is queued; watchers and formulas are
+        /// still updated.</param>
         public static void CreateAutoRevisionOnTransactionCommit(RiaSession session, IElement contextElement,
-            bool alwaysCreateAutoRevision = false, bool notifyObservingUsers = true)
+            bool alwaysCreateAutoRevision = false, bool notifyObservingUsers = true,
+            bool createInterimAutoRevision = false, bool isNeededAutoRevisionOnExportXmiModel = true)
         {
             // Elements not yet persisted get no notification, recalculation or revision.
             if (contextElement.IsEntityTransient)
@@ -55,7 +61,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             NotifyObservingUsers(session, contextElement, ReasonForSendingNotification.ElementChanged);
             HandleElementUpdated(session, contextElement);
 
-            if (contextElement.IsEntityDeleted)
+            if (contextElement.IsEntityDeleted || !isNeededAutoRevisionOnExportXmiModel)
             {
                 return;
             }
@@ -80,6 +86,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // Passing an empty description stores an empty fallback and blocks the formatted
                 // state text, unless an earlier call already stored a value.
                 SetStateChangedRevisionPointDesciptionFallBack(session, contextElement, string.Empty);
+            }
+
+            if (createInterimAutoRevision)
+            {
+                RevisionService.CreateRevision(session, contextElement, true);
             }
 
             AppendEntityToCreateRevision(session, contextElement);

@@ -130,8 +130,26 @@ namespace Aspose.Words
         }
     }
 
-    /// <summary>The formatting of one cell, or the builder's: that of its current cell, which also holds for the cells
-    /// inserted after it.</summary>
+    /// <summary>The background of a cell.</summary>
+    public class Shading
+    {
+        private readonly Action write;
+        private System.Drawing.Color backgroundPatternColor;
+
+        internal Shading(Action write)
+        {
+            this.write = write;
+        }
+
+        public System.Drawing.Color BackgroundPatternColor
+        {
+            get { return backgroundPatternColor; }
+            set { backgroundPatternColor = value; write(); }
+        }
+    }
+
+    /// <summary>The formatting of one cell, or the builder's: that of its current cell (while a row is open), which also
+    /// holds for the cells inserted after it.</summary>
     public class CellFormat
     {
         private readonly DocumentBuilder builder;
@@ -143,14 +161,18 @@ namespace Aspose.Words
         internal CellFormat(DocumentBuilder builder)
         {
             this.builder = builder;
+            Shading = new Shading(() => WriteShading(Target));
         }
 
         internal CellFormat(Cell cell)
         {
             this.cell = cell;
+            Shading = new Shading(() => WriteShading(Target));
         }
 
-        private Cell Target { get { return builder != null ? builder.CurrentCell : cell; } }
+        private Cell Target { get { return builder != null ? (builder.RowOpen ? builder.CurrentCell : null) : cell; } }
+
+        public Shading Shading { get; private set; }
 
         public PreferredWidth PreferredWidth
         {
@@ -178,6 +200,17 @@ namespace Aspose.Words
             WriteMerge(newCell);
             if (leftPadding != 0)
                 WritePadding(newCell);
+            if (!Shading.BackgroundPatternColor.IsEmpty)
+                WriteShading(newCell);
+        }
+
+        private void WriteShading(Cell target)
+        {
+            var color = Shading.BackgroundPatternColor;
+            if (target != null)
+                target.Properties.Shading = color.IsEmpty
+                    ? null
+                    : new W.Shading { Val = W.ShadingPatternValues.Clear, Color = "auto", Fill = string.Format("{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B) };
         }
 
         private void WriteWidth(Cell target)
@@ -235,6 +268,8 @@ namespace Aspose.Words
         public ParagraphFormat ParagraphFormat { get; private set; }
 
         internal W.Paragraph CurrentParagraphElement { get { return paragraph; } }
+
+        internal bool RowOpen { get { return row != null; } }
 
         internal Cell CurrentCell
         {

@@ -12,6 +12,9 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 
+// The document model of DocumentComposer works on the WordprocessingML elements under the nodes.
+[assembly: InternalsVisibleTo("DocumentComposer")]
+
 namespace Aspose.Words
 {
     public enum NodeType

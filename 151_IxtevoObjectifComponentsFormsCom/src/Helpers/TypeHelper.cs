@@ -405,6 +405,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                        .Where(pi => pi.GetCustomAttributes(typeof(SubsetsAttribute), false).Count() == 1);
         }
 
+        /// <summary>
+        /// "Stane" (standalone): an artifact created under the element starts an artifact tree of
+        /// its own, because the element is no artifact it would nest in.
+        /// </summary>
+        public static bool IsStane(IElement element)
+        {
+            return !(element is Artifact);
+        }
+
         internal static bool IsDerivedFromIElement(this Type type)
         {
             while (type != null)

@@ -7,7 +7,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
     /// <summary>
     /// Loads Word documents (.docx).
     /// </summary>
-    public class DocumentFactory
+    public class DocumentFactory : IDocumentFactory
     {
         /// <summary>
         /// The document read from the stream; the stream may be closed afterwards.
@@ -26,6 +26,19 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
             {
                 return new TextDocument(new Aspose.Words.Document(stream), fileName);
             }
+        }
+
+        /// <summary>
+        /// A document of the rich text (RTF): its paragraphs, list items and table rows, with their bold,
+        /// italic and underlined text.
+        /// </summary>
+        public ITextDocument LoadTextDocumentFromRTFString(string rtf)
+        {
+            var document = new Aspose.Words.Document();
+            var body = document.Package.MainDocumentPart.Document.Body;
+            body.RemoveAllChildren();
+            RtfDocumentReader.Read(rtf, body);
+            return new TextDocument(document);
         }
 
         /// <summary>

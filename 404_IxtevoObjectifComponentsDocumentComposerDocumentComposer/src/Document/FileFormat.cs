@@ -9,5 +9,10 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
         /// A Word document (.docx).
         /// </summary>
         Word,
+
+        /// <summary>
+        /// A Word document (.docx) written back as it stands, its tracked revisions kept.
+        /// </summary>
+        Save_TRC,
     }
 }

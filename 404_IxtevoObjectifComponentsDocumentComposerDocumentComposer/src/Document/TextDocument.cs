@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
     /// <summary>
     /// A Word document over its node tree.
     /// </summary>
-    internal class TextDocument : ITextDocument
+    internal partial class TextDocument : ITextDocument
     {
         public TextDocument(Aspose.Words.Document underlyingDocument, string fileName = null)
         {
@@ -50,12 +50,55 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
 
         public string ReadDocumentProperty(string name)
         {
-            return Convert.ToString(typeof(Aspose.Words.BuiltInDocumentProperties).GetProperty(name).GetValue(UnderlyingDocument.BuiltInDocumentProperties));
+            var builtIn = typeof(Aspose.Words.BuiltInDocumentProperties).GetProperty(name);
+            if (builtIn == null)
+            {
+                // Any other name is a custom property's; a document without it gives null.
+                return CustomProperties(false)?.Elements<CustomDocumentProperty>().FirstOrDefault(p => p.Name == name)?.InnerText;
+            }
+            return Convert.ToString(builtIn.GetValue(UnderlyingDocument.BuiltInDocumentProperties));
         }
 
         public void SetDocumentProperty(string name, string value)
         {
-            typeof(Aspose.Words.BuiltInDocumentProperties).GetProperty(name).SetValue(UnderlyingDocument.BuiltInDocumentProperties, value);
+            var builtIn = typeof(Aspose.Words.BuiltInDocumentProperties).GetProperty(name);
+            if (builtIn != null)
+            {
+                builtIn.SetValue(UnderlyingDocument.BuiltInDocumentProperties, value);
+                return;
+            }
+            var properties = CustomProperties(true);
+            properties.Elements<CustomDocumentProperty>().Where(p => p.Name == name).ToList().ForEach(p => p.Remove());
+            int id = properties.Elements<CustomDocumentProperty>().Select(p => p.PropertyId?.Value ?? 1).DefaultIfEmpty(1).Max() + 1;
+            properties.AppendChild(new CustomDocumentProperty(new DocumentFormat.OpenXml.VariantTypes.VTLPWSTR(value ?? string.Empty))
+            {
+                FormatId = "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}",
+                PropertyId = id,
+                Name = name
+            });
+        }
+
+        public void RemoveDocumentProperty(string name)
+        {
+            CustomProperties(false)?.Elements<CustomDocumentProperty>().Where(p => p.Name == name).ToList().ForEach(p => p.Remove());
+        }
+
+        /// <summary>
+        /// The custom properties of the document; with create, made where it has none.
+        /// </summary>
+        private Properties CustomProperties(bool create)
+        {
+            var package = UnderlyingDocument.Package;
+            var part = package.CustomFilePropertiesPart;
+            if (part == null && create)
+            {
+                part = package.AddCustomFilePropertiesPart();
+            }
+            if (part != null && part.Properties == null && create)
+            {
+                part.Properties = new Properties();
+            }
+            return part?.Properties;
         }
 
         public void SetVariable(string name, string value)
