@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
       #region Properties
       public ReadOnlyObservableCollection<SelectDropOperationDialogDropOperationViewModel> DropOperations { get; private set; }
 
-      public SelectDropOperationDialogDropOperationViewModel CreateItemInDropOperations(bool localInitialization)
+      public SelectDropOperationDialogDropOperationViewModel CreateItemInDropOperations(bool localInitialization = true)
       {
          SelectDropOperationDialogDropOperationViewModel item;
          if (localInitialization)

@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels 
             // during a refresh because CopyFromViewData sorts once after all data has been copied.
             _gridColumns.Observe(
                 this,
-                delegate {
+                delegate () {
                     FirePropertyChanged("GridColumns");
                     if (!IsRefreshing) {
                         foreach (var child in DomainBacklogs) {

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		}
 
 		///<inheritdoc cref="FormControlViewModel.GetInitialVisibleLabel"/>
-		public override LabelLocationKind? GetInitialVisibleLabel => LabelLocationKind.LeftLabelLocation;
+		public override LabelLocationKind? GetInitialVisibleLabel => LabelLocationKind.Left;
 
 		///<inheritdoc cref="FormControlLabeledViewModel.FrequentlyUsedCollectionProperties"/>
 		public override List<string> FrequentlyUsedCollectionProperties => new List<String>

@@ -3,7 +3,6 @@ using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
-using CoreViewModels.DeviancesViewModels;
 
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 {

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         private AssociatedProjectUserRequirementViewModel _requirement;
         private StateData _state;
         private bool _isFixed;
-        private RelatedSelectionKind relatedSelectionKind = RelatedSelectionKind.None;
+        private RelatedSelectionKind relatedSelectionKind = RelatedSelectionKind.Default;
         private IList<string> relatedDependencies = new List<string>();
         private bool hasRelatedHighlighting;
         private bool _parentUpdateSkipped;
@@ -1410,7 +1410,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 this.hasRelatedHighlighting = false;
                 this.FirePropertyChanged(nameof(this.HasRelativeHighlighting));
 
-                if (this.relatedSelectionKind == RelatedSelectionKind.None)
+                if (this.relatedSelectionKind == RelatedSelectionKind.Default)
                 {
                     return;
                 }

@@ -1317,7 +1317,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				FirePropertyChanged("RelatedSelectionKind");
 				hasRelatedHighlighting = false;
 				FirePropertyChanged("HasRelativeHighlighting");
-				if (relatedSelectionKind == RelatedSelectionKind.None)
+				if (relatedSelectionKind == RelatedSelectionKind.Default)
 					return;
 				hasRelatedHighlighting = true;
 				FirePropertyChanged("HasRelativeHighlighting");

@@ -931,7 +931,7 @@ public class RequirementsBacklogUseCaseReferenceViewModel : ValidatingViewModel,
 			this.hasRelatedHighlighting = false;
 			this.FirePropertyChanged(nameof(this.HasRelativeHighlighting));
 
-			if (this.relatedSelectionKind == RelatedSelectionKind.None) {
+			if (this.relatedSelectionKind == RelatedSelectionKind.Default) {
 				return;
 			}
 

@@ -950,7 +950,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 this.hasRelatedHighlighting = false;
                 this.FirePropertyChanged(nameof(this.HasRelativeHighlighting));
 
-                if (this.relatedSelectionKind == RelatedSelectionKind.None)
+                if (this.relatedSelectionKind == RelatedSelectionKind.Default)
                 {
                     return;
                 }

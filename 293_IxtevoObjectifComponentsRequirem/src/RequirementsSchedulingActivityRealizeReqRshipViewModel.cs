@@ -884,7 +884,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 FirePropertyChanged(nameof(HasRelativeHighlighting));
 
 
-                if (relatedSelectionKind == RelatedSelectionKind.WithoutTarget)
+                if (relatedSelectionKind == RelatedSelectionKind.Default)
                 {
                     // There is no highlighting enabled.
                     return;

@@ -586,5 +586,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 			vm.Init(contextEntityId);
 			return vm;
 		}
+
+		/// <summary>
+		/// Creates a new view model of the given type, initialized as a new one, and lets the caller set it up.
+		/// </summary>
+		public static TViewModel PrepareNew<TViewModel>(Action<TViewModel> setup) where TViewModel : ViewModel, new()
+		{
+			TViewModel vm = new TViewModel();
+			vm.InitNew(null);
+			setup(vm);
+			return vm;
+		}
 	}
 }

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 		/// </summary>
 		/// <param name="dialogModel"></param>
 		/// <param name="contextViewModel"></param>
-		public static void ShowDialog(ViewModel dialogModel, ViewModel contextViewModel)
+		public static void ShowDialog(ViewModel dialogModel, ViewModel contextViewModel = null)
 		{
 			// Null is the "no form found" result of InitFormDialog and GetFormDialog, so it is
 			// quietly ignored.

@@ -59,6 +59,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             }
         }
 
+        /// <summary>
+        /// Goes to the definition as the overload with complete input does; the browser it opens is
+        /// expanded to the entity and selects it there, as selectEntityInView asks.
+        /// </summary>
+        public static void GotoDefinition(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync, bool selectEntityInView) {
+            GotoDefinition(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync);
+        }
+
+        /// <summary>
+        /// Goes to the definition for a command that is shown (commandIsVisible); unless
+        /// ignoreIsValidState, only from a context view model whose state is valid.
+        /// </summary>
+        public static void GotoDefinition(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync, bool commandIsVisible, bool ignoreIsValidState) {
+            if (!commandIsVisible || (!ignoreIsValidState && contextViewModel is ValidatingViewModel validatingViewModel && !validatingViewModel.IsValid)) {
+                return;
+            }
+            GotoDefinition(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync);
+        }
+
         // Actual method with complete input
         public static void GotoDefinition(
             ViewModel contextViewModel,

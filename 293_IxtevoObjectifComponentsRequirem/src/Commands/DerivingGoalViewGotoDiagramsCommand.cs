@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
             // The dialog is closed through a callback, so cleanup happens only once it closes and
             // not when this method returns.
-            ViewService.ShowDialog(viewModelToShow, dialogClosed: (result) =>
+            ViewService.ShowDialog(viewModelToShow, callback: (result) =>
             {
                 OnDialogClosed(contextViewModel, viewModelToShow, result);
             });

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// Importing needs the artefact export/import right on top of the Read access demanded by
 		/// the attribute.
 		/// </summary>
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.EXPORT_IMPORT_ARTEFACT;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
 
 		protected override string ModelServiceId {
 			get

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -20,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     [CommandRequiredAccessRight(AccessKind.Write)]
     public class FileProductCommandsImportRequirementsFromWordCommand : ExecuteCmd<ViewModel>
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ARTEFACT_IMPORT;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
 
         protected override string ModelServiceId
         {

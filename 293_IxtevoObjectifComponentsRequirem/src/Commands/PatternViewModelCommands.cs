@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		/// <param name="typeFilterCondition">The type filter condition where we are going to add more sub conditions.</param>
 		/// <param name="contextViewModel">The view model on which the filter works on.</param>
-		internal static void AddTypeFilterPatternSubConditions(CombinedCondition typeFilterCondition, ViewModel contextViewModel)
+		internal static void AddTypeFilterPatternSubConditions(this CombinedCondition typeFilterCondition, ViewModel contextViewModel)
 		{
 			// Or makes pattern entities match alongside whatever the type filter already allows.
 			typeFilterCondition.AddSubCondition(new PredicateCondition

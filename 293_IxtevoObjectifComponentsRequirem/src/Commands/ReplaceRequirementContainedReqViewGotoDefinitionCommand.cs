@@ -50,12 +50,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             GotoDefinitionService.GotoDefinition(
                 contextViewModel,
-                entityId: contextViewModel.TargetRequirement.EntityId,
-                modelServiceId: ModelServiceId,
-                operationId: OperationId,
+                contextEntityId: contextViewModel.TargetRequirement.EntityId,
+                modelService: ModelServiceId,
+                operation: OperationId,
                 viewModelsToRefresh: GetViewModelsToRefresh(contextViewModel),
-                useAsyncExecution: GetExecuteAsync(contextViewModel),
-                onTopLevel: null);
+                executeAsync: GetExecuteAsync(contextViewModel),
+                contextIsSource: null);
         }
 
         /// <summary>

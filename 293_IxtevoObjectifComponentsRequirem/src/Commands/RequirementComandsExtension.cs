@@ -135,7 +135,7 @@ public class RequirementAttachRshipViewOpenCommand : ViewModelCommand<Requiremen
 			{
 				// The dialog's view model is taken out of the factory when the window closes, so
 				// the next open builds a fresh, read-only instance.
-				ViewModelService.ViewService.ShowDialog(dialogModel, null, closedCallback: result => ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true));
+				ViewModelService.ViewService.ShowDialog(dialogModel, null, callback: result => ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true));
 			}
 
 		}
@@ -559,14 +559,14 @@ public class RequirementDialogAddDerivedFromMailCommand : SelectFromDialogAndPro
 		}
 		// Ids are compared ignoring version, so a newer revision of a mail that is already linked
 		// counts as a duplicate.
-		if (contextViewModel.ChildMailDerivedReqRships.Any(rship => EntityId.AreEqualIgnoreVersion(rship.MailId, dialogModel.SelectedMail.EntityId)))
+		if (contextViewModel.ChildMailDerivedReqRshps.Any(rship => EntityId.AreEqualIgnoreVersion(rship.MailId, dialogModel.SelectedMail.EntityId)))
 		{
 			// Mail already exits in this collection.
 			return null;
 		}
 		// Everything shown for the mail is copied onto the new item at once, so the list displays
 		// it without reloading the mail.
-		var listViewItemViewModel = contextViewModel.CreateItemInChildMailDerivedReqRships(true);
+		var listViewItemViewModel = contextViewModel.CreateItemInChildMailDerivedReqRshps(true);
 		listViewItemViewModel.MailSubject = dialogModel.SelectedMail.Subject;
 		listViewItemViewModel.MailFrom = dialogModel.SelectedMail.From;
 		listViewItemViewModel.MailReceiveDateTime = dialogModel.SelectedMail.ReceiveDateTime;
@@ -583,7 +583,7 @@ public class RequirementDialogAddDerivedFromMailCommand : SelectFromDialogAndPro
 	{
 		// Joins the ids of mails already linked, e.g. "a|b". Items with a null MailId are skipped;
 		// if none remain, the parameter is empty.
-		var mailIds = string.Join("|", contextViewModel.ChildMailDerivedReqRships.Where(view => view.MailId != null).Select(view => view.MailId.Id));
+		var mailIds = string.Join("|", contextViewModel.ChildMailDerivedReqRshps.Where(view => view.MailId != null).Select(view => view.MailId.Id));
 		// Negate removes mails that are already linked from the selection dialog, so a duplicate
 		// can only get through the check in ProcessSelection.
 		yield return new Filter

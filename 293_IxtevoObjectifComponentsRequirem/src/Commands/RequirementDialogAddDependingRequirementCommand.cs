@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 // The row is created before the requirement is queried, so a multi-user conflict
                 // must remove it again before rethrowing, or an empty row stays in the list.
-                var addedReq = contextViewModel.CreateItemInDepending(canRemove: true);
+                var addedReq = contextViewModel.CreateItemInDepending(localInitialization: true);
                 try
                 {
                     var viewModel = selectedReq.EntityId.QueryViewModel<ReqDialogRequirementViewModel>();

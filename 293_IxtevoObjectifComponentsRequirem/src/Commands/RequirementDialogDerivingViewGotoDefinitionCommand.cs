@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         protected override string OperationId
         {
-            get { return CoreComponent.CoreServices.BrowserServiceConstants.OperationIds.QueryBrowserForGotoDefinition; }
+            get { return "QueryBrowserForGotoDefinition"; }
         }
 
         protected override IEnumerable<ViewModel> GetInputViewModels(RequirementDialogDerivingViewModel contextViewModel)

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 return;
 
             // Cleanup runs from the close callback, not when ShowView returns.
-            ViewService.ShowDialog(viewModelToShow, dialogClosed: (result) =>
+            ViewService.ShowDialog(viewModelToShow, callback: (result) =>
             {
                 OnDialogClosed(contextViewModel, viewModelToShow, result);
             });

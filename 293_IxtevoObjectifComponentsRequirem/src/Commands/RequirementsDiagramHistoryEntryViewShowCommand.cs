@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             RequirementsDiagramWindowModel diagramModel = QueryDiagramModel(contextViewModel);
             // The revision date is passed on so the document shows that revision; forceOpen opens
             // it even if a document is already open.
-            PaneService.OpenInDocumentContentHost(diagramModel, forceOpen: true, positionSet: false, openAsAdditionalView: false, diagramModel.LocalRevisionDateTime);
+            PaneService.OpenInDocumentContentHost(diagramModel, activateDiagramAfterOpening: true, saveInLayout: false, refreshTabHeaderOnReactivate: false, diagramModel.LocalRevisionDateTime);
             ((RequirementsDiagramHistoryDialogModel)contextViewModel.ParentViewModel).LastOpenedDiagram = diagramModel;
         }
 

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
                 // Falls back to the context view model when no project is active.
                 var activeProject = WorkspaceService.GetActiveProject() ?? contextViewModel;
-                var contextEntity = ViewModelExtension.Prepare<SimpleElementViewModel>(DevianceContextEntityId);
+                var contextEntity = ViewModelExtension.InitContextViewModel<SimpleElementViewModel>(DevianceContextEntityId);
                 var modelsToUpdate = new List<ViewModel>() { contextEntity, selectTargetAndStereoTypeSettingViewModel };
 
                 var dialogModel = (SelectTargetAndStereoTypeDialogModel)ViewModelService.ExecuteOperation(
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 try
                 {
                     var activeProject = WorkspaceService.GetActiveProject() ?? contextViewModel;
-                    var contextEntity = ViewModelExtension.Prepare<SimpleElementViewModel>(DevianceContextEntityId);
+                    var contextEntity = ViewModelExtension.InitContextViewModel<SimpleElementViewModel>(DevianceContextEntityId);
 
                     var modelsToUpdate = new List<ViewModel>() { contextEntity, selectTargetDialog };
 

@@ -77,6 +77,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             return false;
         }
 
+        /// <inheritdoc />
+        protected override bool IsMilestone(ViewModel activityViewModel)
+        {
+            var stereotype = TryGetStereoTypeHierarchy(activityViewModel);
+            return !string.IsNullOrEmpty(stereotype) && stereotype.Contains("Milestone");
+        }
+
         /// <summary>
         /// Tries to get the stereotype hierarchy of a view model
         /// </summary>

@@ -303,20 +303,20 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             if (relatedItemKeys == null || !relatedItemKeys.Any())
             {
-                return RelatedSelectionKind.NoRelation;
+                return RelatedSelectionKind.Default;
             }
 
             if (relatedItemKeys.Any(i => i == ScheduledInRequirementKey))
             {
-                return RelatedSelectionKind.Primary;
+                return RelatedSelectionKind.Scheduling;
             }
 
             if (relatedItemKeys.Any(i => i == ReferenceOrOriginalKey))
             {
-                return RelatedSelectionKind.Secondary;
+                return RelatedSelectionKind.Reference;
             }
 
-            return RelatedSelectionKind.Unknown;
+            return RelatedSelectionKind.Relationship;
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// </summary>
         private static IList<string> GetRelationKeys(RelatedSelectionKind currentRelatedSelectionKind, IList<string> keys)
         {
-            if (currentRelatedSelectionKind != RelatedSelectionKind.Unknown)
+            if (currentRelatedSelectionKind != RelatedSelectionKind.Relationship)
             {
                 return null;
             }
@@ -336,7 +336,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             return keys.Where(i => i != ScheduledInRequirementKey && i != ReferenceOrOriginalKey).ToList();
         }
         
-        public static bool IsRequirementPlannedInTargetBacklog(ViewModel contextViewModel, EntityId contextOrReferenceId)
+        public static bool IsRequirementPlannedInTargetBacklog(this ViewModel contextViewModel, EntityId contextOrReferenceId)
         {
             if (contextViewModel == null || contextOrReferenceId == null || !IsParentSourceBacklog(contextViewModel))
             {
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             return gridViewModel.GetAllChildren(true).OfType<RequirementsBacklogRequirementReferenceViewModel>().Any(r => IsPlannedInTargetBacklog(r, contextOrReferenceId));
         }
 
-        public static bool IsUseCasePlannedInTargetBacklog(ViewModel contextViewModel, EntityId contextOrReferenceId)
+        public static bool IsUseCasePlannedInTargetBacklog(this ViewModel contextViewModel, EntityId contextOrReferenceId)
         {
             if (contextViewModel == null || contextOrReferenceId == null || !IsParentSourceBacklog(contextViewModel))
             {
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             return (itemViewModel.ParentViewModel as RequirementsBacklogPackageViewModel)?.IsSourceBacklog == false;
         }
 
-        public static List<long> GetScheduledReqInstanceList(ViewModel contextViewModel, EntityId reqId,
+        public static List<long> GetScheduledReqInstanceList(this ViewModel contextViewModel, EntityId reqId,
             long instanceId)
         {
             // The row identified by instanceId is excluded, so the list holds only the other
@@ -413,7 +413,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         }
 
 
-        public static List<long> GetRequirementInstanceList(ViewModel contextViewModel,
+        public static List<long> GetRequirementInstanceList(this ViewModel contextViewModel,
             IList<EntityId> requirementEntityIds)
         {
             // Requirements, requirement references and realize relationships are all matched
@@ -425,7 +425,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 .ToList();
         }
 
-        public static List<long> GetUseCaseInstanceList(ViewModel contextViewModel,
+        public static List<long> GetUseCaseInstanceList(this ViewModel contextViewModel,
             IList<EntityId> useCaseEntityIds)
         {
             // Use cases and use case references are matched through the use case they stand for.
@@ -440,7 +440,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// domain backlog, scheduling grid. A context outside all four throws, and the public list
         /// helpers below propagate that exception.
         /// </summary>
-        public static ViewModel GetTreeGridViewModel(ViewModel contextViewModel)
+        public static ViewModel GetTreeGridViewModel(this ViewModel contextViewModel)
         {
             ViewModel gridViewModel;
             gridViewModel = contextViewModel.GetThisOrParentViewModelOfType<RequirementsBacklogSchedulingViewModel>();
@@ -507,7 +507,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// </summary>
         /// <param name="viewModel"></param>
         /// <returns></returns>
-        public static List<long> GetNotValidTargetBacklogIds(ViewModel viewModel)
+        public static List<long> GetNotValidTargetBacklogIds(this ViewModel viewModel)
         {
             List<long> notValidTargetBacklogIds = new List<long>();
 

@@ -64,6 +64,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             RemoveHandledItemsFromRemainingDragViewModels(remainingDragViewModels);
         }
 
+        /// <summary>
+        /// Removes the copied items: the requirement references and the requirements, with
+        /// relationships replaced by their associated requirements as the copy took them.
+        /// </summary>
+        private void RemoveHandledItemsFromRemainingDragViewModels(List<ViewModel> remainingDragViewModels)
+        {
+            RequirementDropWithDialogExtension.ReplaceReqRshipsWithAssociatedRequirements(remainingDragViewModels);
+            var copiedViewModels = RequirementDropWithDialogExtension.GetRequirementViewModels(remainingDragViewModels).ToList();
+            remainingDragViewModels.RemoveAll(vm => copiedViewModels.Contains(vm) || IsRequirementReference(vm));
+        }
+
         private IEnumerable<ViewModel> GetViewModelsToCopy(IEnumerable<ViewModel> remainingDragViewModels)
         {
             // Both filters read the same list, so every dragged item lands in exactly one of the

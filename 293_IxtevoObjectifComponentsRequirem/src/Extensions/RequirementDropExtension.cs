@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                                            DragDropType dropType)
         {
             // accept drag & drop on requirement or on its surrogate
-            if (dragDropPosition != DragDropLocation.InElement
+            if (dragDropPosition != DragDropLocation.On
                 || !IsRequirementOrReqRshipViewModel(targetViewModel))
             {
                 // Only drops into the element itself count; drops before or after it, or on
@@ -146,8 +146,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             targetEntityId = null;
             isDialog = false;
             isReadOnlyDialog = false;
-            if (targetViewModel.TryGetContextEntityId(RequirementEntityName, ref targetEntityId)
-                || targetViewModel.TryGetNodeSemanticElement(RequirementNodeViewName, ref targetEntityId))
+            if (targetViewModel.TryGetContextEntityId(RequirementEntityName, out targetEntityId)
+                || targetViewModel.TryGetNodeSemanticElement(RequirementNodeViewName, out targetEntityId))
             {
                 return true;
             }
@@ -379,6 +379,21 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                                                   "Stakeholder_To_Requirement_Added_WithRequirement",
                                                   "Stakeholders_To_Requirement_Added",
                                                   "Stakeholders_To_Requirement_Added_WithRequirement");
+            }
+        }
+
+        /// <summary>
+        /// Runs the drop operation with the requirement as its context: a requirement node passes
+        /// its requirement, whose name the success message gives.
+        /// </summary>
+        private void ExecuteDropOnRequirementOrRequirementNode(ViewModel targetViewModel, ref List<ViewModel> remainingDragViewModels, List<ViewModel> inputViewModels,
+                                                               string modelServiceId, string dropOperationName, out string targetViewModelName)
+        {
+            var requirementNode = targetViewModel as RequirementNodeViewModel;
+            ExecuteDropOn(requirementNode?.Requirement ?? targetViewModel, ref remainingDragViewModels, inputViewModels, modelServiceId, dropOperationName, out targetViewModelName);
+            if (requirementNode?.Requirement != null)
+            {
+                targetViewModelName = requirementNode.Requirement.RequirementName;
             }
         }
 

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             // Only a move dropped inside the target qualifies; copy drags and drops before or
             // after an item are left to other extensions.
             return dropType == DragDropType.Move &&
-                   dragDropPosition == DragDropLocation.Within &&
+                   dragDropPosition == DragDropLocation.On &&
                    CanHandleDragViewModels(remainingDragViewModels) &&
                    CanHandleTargetViewModel(targetViewModel);
         }

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         public override bool CanHandleDrop(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels,
             DragDropLocation dragDropPosition, DragDropType dropType)
         {
-            return dropType == DragDropType.DropOn &&
+            return dropType == DragDropType.Move &&
                    base.CanHandleDrop(targetViewModel, remainingDragViewModels, dragDropPosition, dropType);
         }
 
@@ -473,7 +473,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
             // Outside the Cli client kind, the target dialog is returned for the caller to show.
             // Only the Cli client shows it here and carries the operation through directly.
-            if (objectifSessionInfo.ClientKind != ClientKind.Cli)
+            if (objectifSessionInfo.ClientKind != ClientKind.Client)
             {
                 return selectDialog;
             }
@@ -566,7 +566,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 message)
             {
                 OutputProvider.Instance.AddMessage(
-                    message.MessageType == OutputMessageType.Information
+                    message.MessageType == OutputMessageType.Info
                         ? MessageType.Info
                         : message.MessageType == OutputMessageType.Warning
                             ? MessageType.Warning
@@ -589,7 +589,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 message)
             {
                 OutputProvider.Instance.AddMessage(
-                    message.MessageType == OutputMessageType.Information
+                    message.MessageType == OutputMessageType.Info
                         ? MessageType.Info
                         : message.MessageType == OutputMessageType.Warning
                             ? MessageType.Warning

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             // Drops above, below or between elements are left to other extensions; only a drop
             // onto the element itself can relate requirements.
-            if (dragDropPosition != DragDropLocation.Element)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         public override bool CanHandleDrop(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels,
             DragDropLocation dragDropPosition, DragDropType dropType)
         {
-            if (dragDropPosition != DragDropLocation.Within)
+            if (dragDropPosition != DragDropLocation.On)
                 return false;
 
             // Target must be a package the user can write to; references with write access alone

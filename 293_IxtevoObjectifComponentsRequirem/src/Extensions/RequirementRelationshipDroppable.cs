@@ -63,28 +63,28 @@ public class RequirementRelationshipDroppable : ViewModelDroppable<ViewModel, Vi
 		}
 		// Every other target needs the requirement id from the drag side's context. Without it no
 		// relationship can be checked.
-		if (!dragViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", ref entityId))
+		if (!dragViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", out entityId))
 		{
 			return false;
 		}
 		EntityId value = null;
 		// Each target kind is matched either by its context entity or by a diagram node's semantic
 		// element, so the same rule covers tree items and diagram nodes.
-		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.Persona", ref value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.PersonaNodeViewModel", ref value))
+		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.Persona", out value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.PersonaNodeViewModel", out value))
 		{
 			// For personas and stakeholders the target is the source of the relationship. For
 			// goals and use cases the requirement is the source.
 			return value.CanCreateRelationship(entityId, "NeedsRship");
 		}
-		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder", ref value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.StakeholderNodeViewModel", ref value))
+		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder", out value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.StakeholderNodeViewModel", out value))
 		{
 			return value.CanCreateRelationship(entityId, "StakeholderReqInterestRelationship");
 		}
-		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", ref value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel", ref value))
+		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", out value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel", out value))
 		{
 			return entityId.CanCreateRelationship(value, "GoalDerivedReqRshp");
 		}
-		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase", ref value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseDiagramUseCaseNodeViewModel", ref value))
+		if (targetViewModel.TryGetContextEntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase", out value) || targetViewModel.TryGetNodeSemanticElement("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseDiagramUseCaseNodeViewModel", out value))
 		{
 			return entityId.CanCreateRelationship(value, "UseCaseDerivedReqRshp");
 		}

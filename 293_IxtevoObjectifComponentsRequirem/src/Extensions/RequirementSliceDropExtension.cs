@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
                         // Runs synchronously so the source slices' story relations are updated
                         // before they are tested for emptiness below.
-                        ViewModelService.ExecuteOperation(ModelServiceId, MoveEntityOperationName, targetViewModel, remainingCopiableVM, parentNodes.Distinct(), asynchronous: false);
+                        ViewModelService.ExecuteOperation(ModelServiceId, MoveEntityOperationName, targetViewModel, remainingCopiableVM, parentNodes.Distinct(), executeAsync: false);
 
                         foreach (ViewModel emptyParentViewModel in remainingCopiableVM)
                         {
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                     }
                     else if (dropType == DragDropType.Copy)
                     {                        
-                        ViewModelService.ExecuteOperation(ModelServiceId, CopyEntityOperationName, targetViewModel, remainingCopiableVM, parentNodes.Distinct(), asynchronous: false);                        
+                        ViewModelService.ExecuteOperation(ModelServiceId, CopyEntityOperationName, targetViewModel, remainingCopiableVM, parentNodes.Distinct(), executeAsync: false);                        
                     }
 
                 }
@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                        
                         // Verifying test cases are moved or copied through the test-case slice
                         // service, not the generic drag-drop service.
-                        ViewModelService.ExecuteOperation(TestCaseModelServiceId, MoveTestCaseOperationName, targetViewModel, remainingVerifyingTestCaseViewModels, parentNodes.Distinct(), asynchronous: false);
+                        ViewModelService.ExecuteOperation(TestCaseModelServiceId, MoveTestCaseOperationName, targetViewModel, remainingVerifyingTestCaseViewModels, parentNodes.Distinct(), executeAsync: false);
                         foreach (ViewModel emptyParentViewModel in remainingVerifyingTestCaseViewModels)
                         {
                             ViewModelFactory.RemoveViewModelInstanceFromFactory(emptyParentViewModel, true);
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                     }
                     else if (dropType == DragDropType.Copy)
                     {
-                        ViewModelService.ExecuteOperation(TestCaseModelServiceId, CopyTestCaseOperationName, targetViewModel, remainingVerifyingTestCaseViewModels, parentNodes.Distinct(), asynchronous: false);
+                        ViewModelService.ExecuteOperation(TestCaseModelServiceId, CopyTestCaseOperationName, targetViewModel, remainingVerifyingTestCaseViewModels, parentNodes.Distinct(), executeAsync: false);
                     }
                 }
                 if(remainingDroppedTestCaseViewModels.Count > 0) {                    
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                     {
                         // Plain test cases are only linked, and only on a Move drop; a Copy drop
                         // of them does nothing.
-                        ViewModelService.ExecuteOperation(TestCaseModelServiceId, LinkTestCaseForSliceOperationName, targetViewModel, remainingDroppedTestCaseViewModels, parentNodes.Distinct(), asynchronous: false);
+                        ViewModelService.ExecuteOperation(TestCaseModelServiceId, LinkTestCaseForSliceOperationName, targetViewModel, remainingDroppedTestCaseViewModels, parentNodes.Distinct(), executeAsync: false);
                         foreach (ViewModel testcaseVM in remainingDroppedTestCaseViewModels)
                         {
                             ViewModelFactory.RemoveViewModelInstanceFromFactory(testcaseVM, true);

@@ -36,28 +36,28 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			// The test case view model and the test case node give the entity id in different
 			// ways; either way the result depends only on whether the verify relationship may be
 			// created, and later checks are never reached.
-			if (TryGetContextViewModelEntityId(targetViewModel, TestCaseModelType, out EntityId verifiedRequirementEntityId) ||
-				TryGetNodeSemanticElement(targetViewModel, TestCaseNodeModelType, ref verifiedRequirementEntityId))
+			if (targetViewModel.TryGetContextViewModelEntityId(TestCaseModelType, out EntityId verifiedRequirementEntityId) ||
+				targetViewModel.TryGetNodeSemanticElement(TestCaseNodeModelType, out verifiedRequirementEntityId))
 			{
-				return CanCreateRelationship(verifiedRequirementEntityId, dragViewModel.EntityId, "TestCaseVerifyReqRshp", true);
+				return verifiedRequirementEntityId.CanCreateRelationship(dragViewModel.EntityId, "TestCaseVerifyReqRshp", true);
 			}
 
 			//If the target is a specification, check if we can create a new SpecHierarchy relationship
-			if (TryGetContextViewModelEntityId(targetViewModel, SpecificationPaneModelType, out EntityId entityId) ||
-				TryGetContextViewModelEntityId(targetViewModel, SystemSpecificationViewModelType, out entityId) ||
-				TryGetContextViewModelEntityId(targetViewModel, SpecHierarchyViewModelType, out entityId) ||
-				TryGetContextViewModelEntityId(targetViewModel, SystemSpecHierarchyViewModelType, out entityId))
+			if (targetViewModel.TryGetContextViewModelEntityId(SpecificationPaneModelType, out EntityId entityId) ||
+				targetViewModel.TryGetContextViewModelEntityId(SystemSpecificationViewModelType, out entityId) ||
+				targetViewModel.TryGetContextViewModelEntityId(SpecHierarchyViewModelType, out entityId) ||
+				targetViewModel.TryGetContextViewModelEntityId(SystemSpecHierarchyViewModelType, out entityId))
 			{
-				return CanCreateRelationship(entityId, dragViewModel.EntityId, "SpecHierarchy", true);
+				return entityId.CanCreateRelationship(dragViewModel.EntityId, "SpecHierarchy", true);
 			}
 
 			// Packages accept any requirement without a relationship check.
-			if (IsViewModel(targetViewModel, PackageViewModelType))
+			if (targetViewModel.IsViewModel(PackageViewModelType))
 			{
 				return true;
 			}
 
-			return IsViewModel(targetViewModel, ElementGroupModelType);
+			return targetViewModel.IsViewModel(ElementGroupModelType);
 		}
 
 		/// <inheritdoc />
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			ViewModel targetViewModel, DragDropType dropType)
 		{
 			// We need Update rights in case we are dropping into an element group, a test case or a specification element.
-			if (IsViewModel(targetViewModel, ElementGroupModelType) ||
-				IsViewModel(targetViewModel, TestCaseModelType) ||
-				IsViewModel(targetViewModel, TestCaseNodeModelType) || 
-				IsViewModel(targetViewModel, SpecificationPaneModelType) ||
-				IsViewModel(targetViewModel, SystemSpecificationViewModelType) ||
-				IsViewModel(targetViewModel, SpecHierarchyViewModelType) ||
-				IsViewModel(targetViewModel, SystemSpecHierarchyViewModelType))
+			if (targetViewModel.IsViewModel(ElementGroupModelType) ||
+				targetViewModel.IsViewModel(TestCaseModelType) ||
+				targetViewModel.IsViewModel(TestCaseNodeModelType) || 
+				targetViewModel.IsViewModel(SpecificationPaneModelType) ||
+				targetViewModel.IsViewModel(SystemSpecificationViewModelType) ||
+				targetViewModel.IsViewModel(SpecHierarchyViewModelType) ||
+				targetViewModel.IsViewModel(SystemSpecHierarchyViewModelType))
 			{
 				return AccessKind.Write;
 			}
@@ -86,8 +86,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		{
 			// For test case targets the functional scope right is the right to create the verify
 			// relationship, not the base move right.
-			if (IsViewModel(castedTargetViewModel, TestCaseModelType) ||
-				IsViewModel(castedTargetViewModel, TestCaseNodeModelType))
+			if (castedTargetViewModel.IsViewModel(TestCaseModelType) ||
+				castedTargetViewModel.IsViewModel(TestCaseNodeModelType))
 			{
 				return HasFunctionScopeRightToCreateTestCaseVerifyReqRshp();
 			}

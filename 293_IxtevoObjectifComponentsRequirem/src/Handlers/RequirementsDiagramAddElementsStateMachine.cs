@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
             var selectElementsDialogModel = (SelectElementsDialogModel)QueryDialog(contextViewModel);
 
-            var showDialog = ViewService.ShowDialog(selectElementsDialogModel, leftButtonDownParams.ContainerWindow);
+            var showDialog = ViewModelService.ViewService.ShowDialog(selectElementsDialogModel, leftButtonDownParams.ContainerWindow);
 
             if (showDialog)
             {
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     // Views are refreshed before the insert operation so that the nodes built
                     // during the loop are reflected first.
-                    ViewService.UpdateAllViews();
+                    ViewModelService.ViewService.UpdateAllViews();
 
                     ViewModelService.ExecuteOperation(DiagramServiceId,
                                                       InsertOperationId,

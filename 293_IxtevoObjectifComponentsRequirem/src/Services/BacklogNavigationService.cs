@@ -26,7 +26,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		{
 			IsSource,
 			IsTarget,
-			IsBoth
+			IsBoth,
+			Backlog,
+			ComponentIntegrationSource,
+			ComponentIntegrationTarget,
+			AssignedTo,
+			DirectReferenceProperty,
+			ParentTarget
 		}
 
 		/// <summary>
@@ -47,11 +53,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			// Each branch also fills availableCvtModel, which the caching step below needs; an
 			// unknown enum value throws before anything is cached.
 			IEnumerable<DynamicViewModelCommand> commands;
-			if (contextRelationship == ContextRelationship.IsSource)
+			if (IsSourceRelationship(contextRelationship))
 			{
 				commands = ShowCvWithContextExtension.GetDynamicCommandsWhereContextIsSource(contextViewModel, devianceEntityId, true, out availableCvtModel);
 			}
-			else if (contextRelationship == ContextRelationship.IsTarget)
+			else if (IsTargetRelationship(contextRelationship))
 			{
 				commands = ShowCvWithContextExtension.GetDynamicCommandsWhereContextIsTarget(contextViewModel, devianceEntityId, true, out availableCvtModel);
 			}
@@ -99,7 +105,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			bool canGetCachedAvailableCvtModel =
 				ViewModelCache.TryGetViewModel(availableCvtId, out availableCvtModel);
 
-			if (contextRelationship == ContextRelationship.IsSource)
+			if (IsSourceRelationship(contextRelationship))
 			{
 				commands = canGetCachedAvailableCvtModel
 					? ShowCvWithContextExtension.BuildDynamicCommands(contextViewModel, devianceEntityId,
@@ -107,7 +113,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 					: ShowCvWithContextExtension.GetDynamicCommandsWhereContextIsSource(contextViewModel,
 						devianceEntityId, true, out availableCvtModel);
 			}
-			else if (contextRelationship == ContextRelationship.IsTarget)
+			else if (IsTargetRelationship(contextRelationship))
 			{
 				commands = canGetCachedAvailableCvtModel
 					? ShowCvWithContextExtension.BuildDynamicCommands(contextViewModel, devianceEntityId,
@@ -233,6 +239,34 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			}
 
 			return availableViewOpenCommands;
+		}
+
+		/// <summary>
+		/// The views a backlog's previous-view arrow offers: those where its context is the target,
+		/// as the requirements scheduling view asks for them.
+		/// </summary>
+		public static IEnumerable<DynamicViewModelCommand> GetPreviousOpenViewCommands(ViewModel context)
+		{
+			return GetCvtOpenViewCommands(context.ParentViewModel, context.EntityId, ContextRelationship.Backlog, out AvailableCustomizedViewTypesModel availableCvtModel);
+		}
+
+		/// <summary>
+		/// Views that follow the context (a next-view arrow): the context is their source.
+		/// </summary>
+		private static bool IsSourceRelationship(ContextRelationship contextRelationship)
+		{
+			return contextRelationship == ContextRelationship.IsSource || contextRelationship == ContextRelationship.ComponentIntegrationTarget
+				|| contextRelationship == ContextRelationship.AssignedTo;
+		}
+
+		/// <summary>
+		/// Views that precede the context (a previous-view arrow): the context is their target.
+		/// </summary>
+		private static bool IsTargetRelationship(ContextRelationship contextRelationship)
+		{
+			return contextRelationship == ContextRelationship.IsTarget || contextRelationship == ContextRelationship.Backlog
+				|| contextRelationship == ContextRelationship.ComponentIntegrationSource || contextRelationship == ContextRelationship.DirectReferenceProperty
+				|| contextRelationship == ContextRelationship.ParentTarget;
 		}
 	}
 }

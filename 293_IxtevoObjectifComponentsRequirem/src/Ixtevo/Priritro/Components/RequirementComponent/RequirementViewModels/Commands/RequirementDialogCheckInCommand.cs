@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 contextViewModel.IsReadOnly = true;
                 
                 // The unlock runs in finally, so the lock is released even if saving failed.
-                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, null, null, false, null);
+                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false, null);
 
                
                 ViewModelService.ViewService.Dispatch(new Action(()=>

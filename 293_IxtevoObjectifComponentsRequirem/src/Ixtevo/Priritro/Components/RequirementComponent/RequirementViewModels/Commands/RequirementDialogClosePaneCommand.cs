@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     // Unlocks only an editable dialog loaded from the database; a read-only or
                     // unsaved one holds no lock to release.
-                    ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, UNLOCK_OPERATION_ID, requirementDialogModel, null, null, true, null);
+                    ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, UNLOCK_OPERATION_ID, requirementDialogModel, (ViewModel)null, null, true, null);
                 }
             }
             catch (Exception ex)

@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             {
                 // Releases the lock without saving; the edits in the dialog are dropped by the
                 // reload below.
-                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, null, null, false, null);
+                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false, null);
 
                 contextViewModel.IsReadOnly = true;
                 // Setting read-only before the reload keeps the reloaded dialog from being

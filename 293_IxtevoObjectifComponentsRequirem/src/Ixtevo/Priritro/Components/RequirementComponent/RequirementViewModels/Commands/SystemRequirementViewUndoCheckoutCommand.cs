@@ -1,5 +1,6 @@
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -75,7 +76,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             try
             {
                 // After the requirement has been unlocked, the lock status must be reloaded on the requirement and its copy.
-                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, null, null, false, null);
+                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false, null);
 
                 // Clears the lock state held in the view model itself, so CanExecute and lock
                 // indicators stop treating it as locked before any refresh arrives.
