@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using System;
@@ -191,6 +192,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas
         /// </summary>
         [DataMember]
         public EntityId RequirementId { get; set; }
+
+        /// <summary>
+        /// The tree query this row was read by (server side only, not sent); its child queries are keyed from it.
+        /// </summary>
+        public TreeQuery DataServiceQuery { get; set; }
 
         [DataMember]
         public EntityId StereoTypeId { get; set; }

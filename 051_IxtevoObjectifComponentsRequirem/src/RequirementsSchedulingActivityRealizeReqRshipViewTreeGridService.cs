@@ -367,6 +367,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				// distinct ids.
 				RequirementsSchedulingActivityRealizeReqRshipViewData viewData = new RequirementsSchedulingActivityRealizeReqRshipViewData { QueryId = session.GetEntityId(customizedViewType ?? (object)viewType) };
 				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
+				viewData.DataServiceQuery = queryResult.TreeQuery;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint);
 				viewData.RelativeWorkload = queryResult.BuiltInDomainElementPropertyValue<System.Double>(viewDataResultRow, "RelativeWorkload");
 				viewData.Identifier = queryResult.BuiltInDomainElementPropertyValue<System.String>(viewDataResultRow, "Identifier");

@@ -10,6 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         SingleLine,
         MultiLine,
         MarkdownOrPlainText,
-        Html
+        Html,
+        Diff
     }
 }
