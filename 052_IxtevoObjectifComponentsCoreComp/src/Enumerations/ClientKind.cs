@@ -11,5 +11,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         SingleUser,
         RiaOpen = 4,
         RiaWpf = 8,
+        Any,
     }
 }

@@ -6,6 +6,7 @@ using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Controls;
 using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -70,8 +71,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Contro
          };
          Grid returnControl = (Grid)ControlFactory.CreateLabeledControlWithCustomWatermark(parentGrid, out addedToParentGrid, 
          formWindowModel, reqDescriptiveLinksControlViewModel, control, isReadOnly,
-         customMarkerText: null,
-         labelMargin: new Thickness(0, 22, 0, 0));
+         mainPropertyName: null,
+         padding: new Thickness(0, 22, 0, 0));
 
          // Without loaded link data the field is disabled, except in the designer, where it stays
          // editable for layout.

@@ -34,9 +34,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Conver
 
       switch (val)
       {
-        case DeriveRequirementsFromProjectDialogWizardStep.Setting:
+        case DeriveRequirementsFromProjectDialogWizardStep.SettingsStep:
           return SettingTemplate;
-        case DeriveRequirementsFromProjectDialogWizardStep.RequirementsSelection:
+        case DeriveRequirementsFromProjectDialogWizardStep.RequirementsDeriveStep:
           return RequirementsSelectionTemplate;
         default:
           return null;

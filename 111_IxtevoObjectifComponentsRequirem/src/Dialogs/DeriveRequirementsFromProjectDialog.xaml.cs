@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Dialog
 				return;
 			}
 
-			ViewModelFactory.RemoveViewModelInstanceFromFactory(vm, removeChildren: true);
+			ViewModelFactory.RemoveViewModelInstanceFromFactory(vm, withChildren: true);
 		}
 
 		/// <summary>

@@ -14,6 +14,26 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Helper
    public static class CommonBacklogHelper
    {
       /// <summary>
+      /// Saves the backlog item a grid cell was edited on; a failed save refreshes the item so the
+      /// grid shows the stored values again. Anything but a view model is ignored.
+      /// </summary>
+      public static void UpdateBacklogItem(object backlogItem)
+      {
+         ViewModel viewModel = backlogItem as ViewModel;
+         if (viewModel == null)
+            return;
+
+         try
+         {
+            ViewModelService.UpdateViewModel(viewModel);
+         }
+         catch (Exception)
+         {
+            RefreshContext(viewModel);
+         }
+      }
+
+      /// <summary>
       /// Does nothing for a null view model.
       /// </summary>
       private static void RefreshContext(ViewModel contextViewModel)

@@ -10,6 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Controls
     using Ixtevo.Objectif.Components.FormsComponent.FormsXaml;
     using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Controls;
     using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers;
+    using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls;
     using Ixtevo.RiaFramework.RiaViewModel;
 
     /// <summary>
@@ -85,10 +86,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Controls
                 viewModel,
                 resultElement,
                 isReadOnly,
-                watermark: null,
-                verticalOffset: new Thickness(0, 22, 0, 0),
-                lblVerticalAlignment: VerticalAlignment.Center,
-                lblHorizontalAlignment: HorizontalAlignment.Center);
+                mainPropertyName: null,
+                padding: new Thickness(0, 22, 0, 0),
+                verticalAlignment: VerticalAlignment.Center,
+                horizontalAlignment: HorizontalAlignment.Center);
 
             // With no sub-view yet the control is disabled, except in the designer, where it stays
             // editable for layout.

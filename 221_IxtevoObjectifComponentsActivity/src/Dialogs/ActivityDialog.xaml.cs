@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using MessageBox = System.Windows.MessageBox;
-using Resources = Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources;
+using UiCoreResources = Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources;
 using RiaXamlView = Ixtevo.RiaFramework.RiaXamlView;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
 
 		private void SelectInputControlFlowPreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
-			Resources.Controls.TransparentButton button = sender as Resources.Controls.TransparentButton;
+			UiCoreResources.Controls.TransparentButton button = sender as UiCoreResources.Controls.TransparentButton;
 			if (button == null)
 			{
 				return;
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
 
 		private void SelectOutputControlFlowPreviewMouseUp(object sender, MouseButtonEventArgs e)
 		{
-			Resources.Controls.TransparentButton button = sender as Resources.Controls.TransparentButton;
+			UiCoreResources.Controls.TransparentButton button = sender as UiCoreResources.Controls.TransparentButton;
 			if (button == null)
 			{
 				return;
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
 			{
 				var question = LocalizationManager.Instance.Localize("ActivityDialog_AdjustEarnedValueCalculationKindOfChildren_Question", true, false, false);
 				var caption = LocalizationManager.Instance.Localize("ActivityDialog_AdjustEarnedValueCalculationKindOfChildren_Caption", true, false, false);
-				MessageBoxResult mb = MessageBox.Show(question, caption, MessageBoxButton.YesNo);
+				MessageBoxResult mb = MessageBox.Show(question?.ToString(), caption?.ToString(), MessageBoxButton.YesNo);
 				dialog.AdjustEarnedValueCalculationKindOfChildren = mb == MessageBoxResult.Yes;
 			}
 		}

@@ -17,6 +17,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
 	public enum XamGridFilterType
 	{
 		FilterAsString,
-		FilterAsDouble
+		FilterAsDouble,
+		RangeFromTo,
+		IntegerDefault
 	}
 }

@@ -631,6 +631,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                     break;
                 }
                 case XamGridFilterType.FilterAsDouble:
+                case XamGridFilterType.RangeFromTo:
+                case XamGridFilterType.IntegerDefault:
                 {
                     if (gridColumnViewModel.IsBuiltInProperty)
                     {

@@ -177,8 +177,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 			}
 
 			// The client kind must match exactly; a command marked for another kind is not picked when a
-			// specific kind is requested.
-			if (cmdClientKind != expectedClientKind)
+			// specific kind is requested. Any accepts a command of every kind.
+			if (expectedClientKind != ClientKind.Any && cmdClientKind != expectedClientKind)
 			{
 				return false;
 			}

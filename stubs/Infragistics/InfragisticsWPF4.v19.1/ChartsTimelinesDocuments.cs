@@ -198,6 +198,21 @@ namespace Infragistics.Controls.Timelines
 
     /// <summary>The details shown for a timeline event.</summary>
     public class EventDetails : ContentControl { }
+
+    /// <summary>A timeline: its axis and the zoom bar that picks the visible part of it.</summary>
+    public class XamTimeline : Control
+    {
+        public static readonly DependencyProperty AxisProperty = DependencyProperty.Register(
+            nameof(Axis), typeof(TimelineAxis), typeof(XamTimeline));
+
+        public TimelineAxis Axis
+        {
+            get => (TimelineAxis)GetValue(AxisProperty);
+            set => SetValue(AxisProperty, value);
+        }
+
+        public Infragistics.Controls.XamZoombar Zoombar { get; } = new Infragistics.Controls.XamZoombar();
+    }
 }
 
 namespace Infragistics.Documents

@@ -54,6 +54,12 @@ namespace Infragistics.Controls
         public double Minimum { get; set; }
         public double Maximum { get; set; }
     }
+
+    /// <summary>A zoom bar: the range (fractions 0 to 1) of its whole that is shown.</summary>
+    public class XamZoombar : Control
+    {
+        public Range Range { get; set; } = new Range { Minimum = 0, Maximum = 1 };
+    }
 }
 
 namespace Infragistics.Controls.Primitives

@@ -15,7 +15,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Extensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
-using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.ColumnLayouts;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -734,12 +733,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 }
 
                 AvailableCustomizedViewTypesModel availableCvtModel = null;
-                // The model is captured by the closure and passed by reference, so a value set by
-                // one call is kept for later calls.
+                // The model is captured by the closure; each call fills it anew.
                 expander.GetNextOpenViewCommands = () =>
                 {
                     //Get the OpenView commands from the cvt model
-                    return BacklogNavigationService.GetCvtOpenViewCommands(context.ParentViewModel, context.EntityId, BacklogNavigationService.ContextRelationship.AssignedTo, ref availableCvtModel);
+                    return BacklogNavigationService.GetCvtOpenViewCommands(context.ParentViewModel, context.EntityId, BacklogNavigationService.ContextRelationship.AssignedTo, out availableCvtModel);
                 };
             }
         }

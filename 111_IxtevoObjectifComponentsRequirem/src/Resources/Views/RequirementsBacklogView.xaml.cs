@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                     backlogViewModel.ViewSettings != null)
                     ViewMainContainer.SetValue(XamGridExtension.IsHeaderVisibleProperty, backlogViewModel.ViewSettings.GridHeadersExpanded);
             }
-            xamGrid.DeselectXamGridCells();
+            XamGridHelpers.DeselectXamGridCells(xamGrid);
             xamGrid.CellExitingEditMode += XamGrid_CellExitingEditMode;
             xamGrid.CellExitedEditMode += XamGrid_CellExitedEditMode;
             if (viewModel != null && viewModel.SubElements != null)
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             else
             {
                 grid.FilteringSettings.AllowFiltering = FilterUIType.None;
-                grid.ClearAllXamGridFilters();
+                XamGridHelpers.ClearAllXamGridFilters(grid);
             }
         }
 
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 viewModel.ViewSettings.InitNew(ApplicationService.ActiveUser.EntityId);
                 viewModel.ViewSettings.ViewUuid = viewModel.Id + "_" + viewModel.QueryId.Id;
             }
-            var value = grid.GetIsHeaderVisible();
+            var value = XamGridExtension.GetIsHeaderVisible(grid);
             // Saves only on a real change, because this handler runs for each grid whose value
             // changes and would otherwise save once per grid.
             if (viewModel.ViewSettings.GridHeadersExpanded != value)
@@ -578,7 +578,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             var gridsForSortSync = (grid.DataContext as RequirementsBacklogPackageViewModel).IsSourceBacklog
                                             ? sourceXamGrids
                                             : targetXamGrids;
-            grid.SynchronizeXamGridSort(gridsForSortSync, sortingXamGrids, UpdateSortExpressions,
+            XamGridHelpers.SynchronizeXamGridSort(grid, gridsForSortSync, sortingXamGrids, UpdateSortExpressions,
                                         ref _changeAllGridsSorting);
         }
 
@@ -593,7 +593,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             if (packageViewModel == null && backlogViewModel != null)
                 packageViewModel = backlogViewModel.RequirementsBacklogs.First(b => b.IsSourceBacklog);
 
-            xamGrid.UpdateRelativeRankSort(packageViewModel, isInitialSort);
+            XamGridHelpers.UpdateRelativeRankSort(xamGrid, packageViewModel, isInitialSort);
         }
 
         private void OnCellControlAttached(object sender, CellControlAttachedEventArgs e)
@@ -626,14 +626,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             if (context == null) return;
 
             AvailableCustomizedViewTypesModel availableCvtModel = default;
-            // The delegate runs when the previous views are requested; availableCvtModel is
-            // captured so that a value filled in by one call is passed again to later calls.
+            // The delegate runs when the previous views are requested; each call fills the captured
+            // availableCvtModel anew.
             backlogExpanderControl.GetPreviousOpenViewCommands = () =>
                 {
                     return BacklogNavigationService.GetCvtOpenViewCommands(context.ParentViewModel,
                         context.EntityId,
                         BacklogNavigationService.ContextRelationship.ComponentIntegrationSource,
-                        ref availableCvtModel);
+                        out availableCvtModel);
                 };
         }
 
@@ -652,7 +652,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                     return BacklogNavigationService.GetCvtOpenViewCommands(context.ParentViewModel,
                         context.EntityId,
                         BacklogNavigationService.ContextRelationship.ComponentIntegrationTarget,
-                        ref availableCvtModel);
+                        out availableCvtModel);
                 };
         }
 
@@ -716,7 +716,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
         private void XamGridPreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            sender.ExecuteDefaultCommandOnNameColumn(e);
+            XamGridHelpers.ExecuteDefaultCommandOnNameColumn(sender, e);
         }
 
         /// <summary>

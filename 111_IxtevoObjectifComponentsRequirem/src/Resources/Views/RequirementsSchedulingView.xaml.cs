@@ -594,10 +594,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             }
 
             AvailableCustomizedViewTypesModel availableCvtModel = null;
-            // The lookup result is cached in availableCvtModel through ref, across calls to the
-            // delegate.
+            // Each call of the delegate fills availableCvtModel anew.
             backlogExpander.GetPreviousOpenViewCommands = () => BacklogNavigationService.GetCvtOpenViewCommands(context.ParentViewModel, context.EntityId,
-                BacklogNavigationService.ContextRelationship.Backlog, ref availableCvtModel);
+                BacklogNavigationService.ContextRelationship.Backlog, out availableCvtModel);
         }
 
         private void BacklogExpanderControl_Target_Initialized(object sender, EventArgs e)

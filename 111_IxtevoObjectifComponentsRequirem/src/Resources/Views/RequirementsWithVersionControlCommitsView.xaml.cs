@@ -40,17 +40,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
             switch (commitFile.Status)
             {
-                case CommitFileStatus.Add:
+                case CommitFileStatus.Added:
                     // FindResource throws if the key cannot be found in this view or its
                     // ancestors, so the three file styles must be defined there.
                     var addedCommitFileStyle = FindResource("FileAddedStyle") as Style;
                     e.Row.CellStyle = addedCommitFileStyle;
                     break;
-                case CommitFileStatus.Modify:
+                case CommitFileStatus.Modified:
                     var modifiedCommitFileStyle = FindResource("FileModifiedStyle") as Style;
                     e.Row.CellStyle = modifiedCommitFileStyle;
                     break;
-                case CommitFileStatus.Delete:
+                case CommitFileStatus.Removed:
                     var removedCommitFileStyle = FindResource("FileRemovedStyle") as Style;
                     e.Row.CellStyle = removedCommitFileStyle;
                     break;

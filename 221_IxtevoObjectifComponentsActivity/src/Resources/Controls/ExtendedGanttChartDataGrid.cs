@@ -92,11 +92,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
             {
                 return new List<KeyValuePair<MinorScaleType, string>>
                 {
-                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Years, LocalizationManager.Instance.Localize("Cvt_TimeScale_Years")),
-                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Quarters, LocalizationManager.Instance.Localize("Cvt_TimeScale_Quarters")),
-                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Months, LocalizationManager.Instance.Localize("Cvt_TimeScale_Months")),
-                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Weeks, LocalizationManager.Instance.Localize("Cvt_TimeScale_Weeks")),
-                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Days, LocalizationManager.Instance.Localize("Cvt_TimeScale_Days")),
+                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Years, LocalizationManager.Instance.LocalizeString("Cvt_TimeScale_Years")),
+                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Quarters, LocalizationManager.Instance.LocalizeString("Cvt_TimeScale_Quarters")),
+                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Months, LocalizationManager.Instance.LocalizeString("Cvt_TimeScale_Months")),
+                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Weeks, LocalizationManager.Instance.LocalizeString("Cvt_TimeScale_Weeks")),
+                    new KeyValuePair<MinorScaleType, string>(MinorScaleType.Days, LocalizationManager.Instance.LocalizeString("Cvt_TimeScale_Days")),
                 };
             }
         }

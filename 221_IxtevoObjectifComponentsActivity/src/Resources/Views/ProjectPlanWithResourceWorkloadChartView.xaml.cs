@@ -415,11 +415,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
             switch (ganttChartDataGrid.CurrentMinorScaleType)
             {
-                case MinorScaleType.Week:
+                case MinorScaleType.Weeks:
                     dataPointInterval = DataPointInterval.Week;
                     break;
 
-                case MinorScaleType.Month:
+                case MinorScaleType.Months:
                     dataPointInterval = DataPointInterval.Month;
                     break;
             }

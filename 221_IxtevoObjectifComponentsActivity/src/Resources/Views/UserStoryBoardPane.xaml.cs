@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 				xamGrid.FilteringSettings.AllowFiltering = FilterUIType.None;
 				// Hiding the filter bar also clears its filters so no rows stay hidden by a filter
 				// the user can no longer see.
-				xamGrid.ClearAllXamGridFilters();
+				XamGridHelpers.ClearAllXamGridFilters(xamGrid);
 			}
 		}		
 		
@@ -757,7 +757,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 		
 		private IEnumerable<DynamicViewModelCommand> GetCommands( ViewModel context )
 		{
-			return context.GetCvtOpenViewCommands( context.EntityId, BacklogNavigationService.ContextRelationship.ParentTarget, out AvailableCustomizedViewTypesModel availableCvtModel );
+			return BacklogNavigationService.GetCvtOpenViewCommands( context, context.EntityId, BacklogNavigationService.ContextRelationship.ParentTarget, out AvailableCustomizedViewTypesModel availableCvtModel );
 		}
 		
 		private void ApplyMeFilterIfActive( object sender, FilterEventArgs e )
@@ -812,7 +812,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
 			// Only one grid may hold a selection at a time, so the cells in the other state grids
 			// are deselected.
-			xamGrid.DeselectOtherXamGridCells( containedXamGrids );
+			XamGridHelpers.DeselectOtherXamGridCells( xamGrid, containedXamGrids );
 
 			var isActiveCellRequirement = xamGrid.ActiveCell.Control.DataContext as UserStoryBoardRealizeRequirementViewModel;
 			var unboundCell = xamGrid.ActiveCell.Control.DataContext as UnboundColumnDataContext;
