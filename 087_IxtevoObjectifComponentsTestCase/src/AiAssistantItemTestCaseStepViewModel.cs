@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;

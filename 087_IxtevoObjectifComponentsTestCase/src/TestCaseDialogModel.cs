@@ -38,8 +38,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
         private ObservableCompositeList _subTestCaseSteps;
         private readonly ViewModelCollection<TestCaseScenarioViewModel> _testCaseScenarios = new ViewModelCollection<TestCaseScenarioViewModel>();
         private ElementStateViewModel _element;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ElementTypeThenName;
-        private TreeViewSortCriteria _subTestCaseStepsSortCriteria = TreeViewSortCriteria.ElementTypeThenName;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
+        private TreeViewSortCriteria _subTestCaseStepsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
         private readonly ViewModelCollection<ViewModel> _additionalChildren = new ViewModelCollection<ViewModel>();
         /// <summary>
         /// Starts true, so a new dialog is read-only until a caller clears the flag. This value is
@@ -1009,7 +1009,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
         /// <summary>
         /// Works like CreateItemInTestCaseScenarios, for verified use case relationships.
         /// </summary>
-        public TestCaseVerifyUseCaseRshpViewModel CreateItemInTestCaseVerifyUseCaseRshps(bool localInitialization)
+        public TestCaseVerifyUseCaseRshpViewModel CreateItemInTestCaseVerifyUseCaseRshps(bool localInitialization = true)
         {
             TestCaseVerifyUseCaseRshpViewModel result;
             if (localInitialization)

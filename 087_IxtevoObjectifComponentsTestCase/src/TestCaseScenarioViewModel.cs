@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 
             _subElements = tmpSubElements;
         }
-        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Ascending;
+        TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Position;
         public TreeViewSortCriteria SubElementsSortCriteria
         {
             get

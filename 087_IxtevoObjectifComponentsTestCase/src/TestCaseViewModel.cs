@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
         private EntityId _stereoTypeId;
         private readonly ViewModelCollection<ViewModel> _additionalChildren = new ViewModelCollection<ViewModel>();
         private bool _isExpanded;
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Default;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         private ObservableCompositeList _subElements;
         private string _stereoTypeHierarchy;
         private CurrentElementStateViewModel _currentElementStateView;

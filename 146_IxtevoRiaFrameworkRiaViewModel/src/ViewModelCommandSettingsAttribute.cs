@@ -24,6 +24,18 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         /// Gets the kinds of commands allowed on the view model while a progress report runs; null when not given.
         /// </summary>
         public SupportedViewModelCommandKind? AllowedProgressReportCommandKinds { get; private set; }
+        /// <summary>
+        /// Gets or sets the kinds of the copy command supported on the view model.
+        /// </summary>
+        public SupportedExtendedViewModelCommandKind CopyCommandSupport { get; set; }
+        /// <summary>
+        /// Gets or sets the kinds of the delete command supported on the view model.
+        /// </summary>
+        public SupportedExtendedViewModelCommandKind DeleteCommandSupport { get; set; }
+        /// <summary>
+        /// Gets or sets the kinds of the deviance commands supported on the view model.
+        /// </summary>
+        public SupportedExtendedViewModelCommandKind DevianceCommandSupport { get; set; }
 
         /// <summary>
         /// Constructs an instance of ViewModelCommandSettingsAttribute.

@@ -99,5 +99,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas
         /// into a ReqIfAttributeType.
         /// </summary>
         Link,
+        /// <summary>
+        /// The value kinds the client's mapping tells apart, added after the declared members.
+        /// </summary>
+        StringValue,
+        BoolValue,
+        DateValue,
+        EnumValue,
+        IntegerValue,
+        FloatValue,
+        RealValue,
+        XHTMLValue,
+        SpecObjectRef,
+        AttachmentValue,
+        Unknown,
     }
 }

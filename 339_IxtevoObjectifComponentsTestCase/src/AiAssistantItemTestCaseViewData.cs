@@ -43,4 +43,7 @@ public class AiAssistantItemTestCaseViewData : ViewData
 
     [DataMember]
     public string SuperStereoTypeName { get; set; }
+
+    [DataMember]
+    public bool IsSelected { get; set; }
 }

@@ -79,4 +79,10 @@ public class TestCaseControlLinkViewData : ViewData
 
     [DataMember]
     public string WaypointsAsString { get; set; }
+
+    [DataMember]
+    public string SourceNodeIntermediaryId { get; set; }
+
+    [DataMember]
+    public string TargetNodeIntermediaryId { get; set; }
 }

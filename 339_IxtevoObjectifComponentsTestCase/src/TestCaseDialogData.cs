@@ -115,4 +115,7 @@ public class TestCaseDialogData : ViewData
 
     [DataMember]
     public bool HasRemovePredecessorTestCase { get; set; }
+
+    [DataMember]
+    public string TabPositionSettings { get; set; }
 }

@@ -47,4 +47,7 @@ public class TestCaseNodeViewData : ViewData
 
     [DataMember]
     public long ZIndex { get; set; }
+
+    [DataMember]
+    public string IntermediaryId { get; set; }
 }

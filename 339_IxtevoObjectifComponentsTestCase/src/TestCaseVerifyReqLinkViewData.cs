@@ -80,4 +80,10 @@ public class TestCaseVerifyReqLinkViewData : ViewData
 
     [DataMember]
     public string WaypointsAsString { get; set; }
+
+    [DataMember]
+    public string SourceNodeIntermediaryId { get; set; }
+
+    [DataMember]
+    public string TargetNodeIntermediaryId { get; set; }
 }

@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 		/// With local initialization the value is created and initialized against this definition's
 		/// EntityId; otherwise the service builds it. Either way it is added with this as owner.
 		/// </summary>
-		public DatatypeDefinitionEnumerationValueModel CreateItemInValues(bool localInitialization)
+		public DatatypeDefinitionEnumerationValueModel CreateItemInValues(bool localInitialization = true)
 		{
 			DatatypeDefinitionEnumerationValueModel item;
 

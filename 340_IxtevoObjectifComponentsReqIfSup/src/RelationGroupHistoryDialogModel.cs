@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             }
             else
             {
-                newItem = ViewModelService.InitViewModel<RelationGroupHistoryEntryViewModel>(this, RiaServerSideFunction.ModuleCommandHandler);
+                newItem = ViewModelService.InitViewModel<RelationGroupHistoryEntryViewModel>(this, 0);
             }
             
             // Added together with its owner, whereas AddChild adds first and sets the parent

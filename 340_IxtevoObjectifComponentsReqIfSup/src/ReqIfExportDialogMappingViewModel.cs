@@ -1100,6 +1100,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         # region It's recommended to move this region before ConstructorsFinalizer
 
         /// <summary>
+        /// The conversation the export runs in.
+        /// </summary>
+        public ConversationData Conversation { get; set; }
+
+        /// <summary>
         /// Validates property see <see cref="ReqIfExportDialogMappingViewData.Conversation"/>
         /// </summary>
         private void ValidateConversation()

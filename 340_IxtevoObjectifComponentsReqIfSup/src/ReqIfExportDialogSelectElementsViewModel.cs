@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         
         private ViewModelCollection<ViewModel> _packages = new ViewModelCollection<ViewModel>();
         
-        private Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria.Default;
+        private Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = Objectif.Components.CoreComponent.CoreViewServices.Enumerations.TreeViewSortCriteria.Unknown;
         
         public ReadOnlyObservableCollection<ViewModel> Packages {
             get;
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // Hooks only the top-level packages. Deeper levels are hooked as they load, in
             // ViewModelPropertyChanged. Each call adds another handler to the same packages.
             foreach (ViewModel packag in this._packages) {
-                packag.PropertyChanged += this.ViewModelPropertyChanged;
+                packag.PropertyChanged += ViewModelPropertyChanged;
             }
         }
         

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 		/// otherwise the framework's view model service creates it. Either way it is appended at
 		/// the end of the list, so creation order is list order.
 		/// </summary>
-		public SpecObjectTypeViewModel CreateItemInSpecObjectTypes(bool localInitialization)
+		public SpecObjectTypeViewModel CreateItemInSpecObjectTypes(bool localInitialization = true)
 		{
 			SpecObjectTypeViewModel viewModel;
 			if( localInitialization )
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 			private set;
 		}
 	
-		public SpecificationTypeViewModel CreateItemInSpecificationTypes(bool localInitialization)
+		public SpecificationTypeViewModel CreateItemInSpecificationTypes(bool localInitialization = true)
 		{
 			SpecificationTypeViewModel viewModel;
 			if( localInitialization )
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 			private set;
 		}
 	
-		public SpecRelationTypeViewModel CreateItemInSpecRelationTypes(bool localInitialization)
+		public SpecRelationTypeViewModel CreateItemInSpecRelationTypes(bool localInitialization = true)
 		{
 			SpecRelationTypeViewModel viewModel;
 			if( localInitialization )
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 			private set;
 		}
 	
-		public RelationGroupTypeViewModel CreateItemInRelationGroupTypes(bool localInitialization)
+		public RelationGroupTypeViewModel CreateItemInRelationGroupTypes(bool localInitialization = true)
 		{
 			RelationGroupTypeViewModel viewModel;
 			if( localInitialization )
@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 			private set;
 		}
 	
-		public DatatypeDefinitionEnumerationModel CreateItemInEnumerations(bool localInitialization)
+		public DatatypeDefinitionEnumerationModel CreateItemInEnumerations(bool localInitialization = true)
 		{
 			DatatypeDefinitionEnumerationModel viewModel;
 			if( localInitialization )

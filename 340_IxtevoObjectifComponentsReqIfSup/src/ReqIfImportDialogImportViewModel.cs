@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// otherwise the view model service creates it. Either way the item is added to the mapping
     /// list.
     /// </summary>
-    public ReqIfMappingViewModel CreateItemInReqIfMappings(bool localInitialization)
+    public ReqIfMappingViewModel CreateItemInReqIfMappings(bool localInitialization = true)
     {
       ReqIfMappingViewModel item;
       if (localInitialization)

@@ -569,7 +569,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// </summary>
         /// <param name="localInitialization">Pass <see langword="true"/> if the view model's local defaults should be initialized.</param>
         /// <returns>A new created collection item.</returns>
-        public SpecTypeMappingViewModel CreateItemInSpecTypeMappings(bool localInitialization)
+        public SpecTypeMappingViewModel CreateItemInSpecTypeMappings(bool localInitialization = true)
         {
             // The other CreateItemIn methods follow this same pattern for their own collection and
             // item type.

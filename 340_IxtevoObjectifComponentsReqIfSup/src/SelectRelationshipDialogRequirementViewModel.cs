@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             get { return _subElements; }
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ById;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Unknown;
         public TreeViewSortCriteria SubElementsSortCriteria {
             get { return _subElementsSortCriteria; }
             set {

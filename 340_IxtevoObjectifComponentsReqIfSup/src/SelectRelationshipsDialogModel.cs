@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             get { return _subElements; }
         }
 
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameAscending;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         public TreeViewSortCriteria SubElementsSortCriteria
         {

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// <summary>
         ///     Backing field for the sort criteria of the UI component.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameOnly;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         /// <summary>
         /// The current state is resolved in the context of the linked requirement rather than this
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "Name",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_Name"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_Name"),
                     true,
                     true
                     )
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "RequirementName",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_RequirementName"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_RequirementName"),
                     true,
                     true
                     )
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "RequirementStereoTypeName",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_RequirementStereotype"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_RequirementStereotype"),
                     true,
                     true
                     )
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "CurrentStateName",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_CurrentStateName"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_CurrentStateName"),
                     false,
                     true
                     )

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// <summary>
         ///     Backing field for the sort criteria of the UI component.
         /// </summary>
-        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.NameOnly;
+        private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.Name;
 
         /// <summary>
         ///     Initializes the sub elements composite list.
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "Name",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_Name"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_Name"),
                     true,
                     true
                     )
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "RequirementName",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_RequirementName"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_RequirementName"),
                     true,
                     true
                     )
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "RequirementStereoTypeName",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_RequirementStereotype"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_RequirementStereotype"),
                     true,
                     true
                     )
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 new GridColumnViewModel(
                     "CurrentStateName",
                     typeof (string).FullName,
-                    LocalizationManager.Instance.Localize("SpecificationPane_GridColumnHeader_CurrentStateName"),
+                    LocalizationManager.Instance.LocalizeString("SpecificationPane_GridColumnHeader_CurrentStateName"),
                     false,
                     true
                     )

@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         
         private readonly ViewModelCollection<SystemSpecHierarchyViewModel> _specHierarchies = new ViewModelCollection<SystemSpecHierarchyViewModel>();
         
-        private CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = CoreViewServices.Enumerations.TreeViewSortCriteria.SortByNumberDescending;
+        private CoreViewServices.Enumerations.TreeViewSortCriteria _subElementsSortCriteria = CoreViewServices.Enumerations.TreeViewSortCriteria.Position;
 
         public SystemSpecHierarchyViewModel() {
             this.SpecHierarchies = new ReadOnlyObservableCollection<SystemSpecHierarchyViewModel>(this._specHierarchies);

@@ -473,7 +473,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// <summary>
         /// Uses InitNew if localInitialization is true, otherwise the view model service
         /// </summary>
-        public AttributeDefinitionMappingViewModel CreateItemInAttributeDefinitionMappings(bool localInitialization)
+        public AttributeDefinitionMappingViewModel CreateItemInAttributeDefinitionMappings(bool localInitialization = true)
         {
             AttributeDefinitionMappingViewModel item;
             if (localInitialization)
@@ -854,7 +854,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// <summary>
         /// Uses InitNew if localInitialization is true, otherwise the view model service
         /// </summary>
-        public EnumValueMappingViewModel CreateItemInEnumValueMappings(bool localInitialization)
+        public EnumValueMappingViewModel CreateItemInEnumValueMappings(bool localInitialization = true)
         {
             EnumValueMappingViewModel item;
             if (localInitialization)

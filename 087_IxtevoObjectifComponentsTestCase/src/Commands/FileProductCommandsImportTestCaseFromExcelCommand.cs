@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		/// <summary>
 		/// The import right checked in CanExecute, on top of the Administer access attribute.
 		/// </summary>
-		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.TestCaseImport;
+		private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
 
 		public override bool IsVisible(ViewModel contextViewModel)
 		{

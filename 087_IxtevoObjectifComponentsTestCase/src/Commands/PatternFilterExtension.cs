@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         /// condition that already holds earlier sub-conditions, because the Or here joins to
         /// whatever was added before.
         /// </summary>
-        internal static void AddTypeFilterPatternSubConditions(CombinedCondition typeFilterCondition, ViewModel contextViewModel)
+        internal static void AddTypeFilterPatternSubConditions(this CombinedCondition typeFilterCondition, ViewModel contextViewModel)
         {
             typeFilterCondition.AddSubCondition(new PredicateCondition()
             {

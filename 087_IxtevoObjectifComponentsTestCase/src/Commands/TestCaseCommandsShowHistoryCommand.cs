@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             if (viewModelToShow == null) { return; }
             // When the dialog closes, whatever the result, the view model is removed from the
             // factory so a later open builds a fresh one.
-            ViewModelService.ViewService.ShowDialog(viewModelToShow, dialogResultCallback: result => {
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, callback: result => {
                 ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, true);
             });
         }

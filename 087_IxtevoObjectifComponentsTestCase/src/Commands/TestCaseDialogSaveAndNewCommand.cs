@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                 if (!tmpNodeViewModel.SatisfiesNodeOverlapConstraint(diagram.Regions.ToList())
                     || containingLane != contextViewModel.ContainerDiagramLane)
                 {
-                    OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationManager.Instance.LocalizeString("Diagram_CreateNewNode_Message_NoFreeSpace"));
+                    OutputProvider.Instance.AddMessage(MessageType.Warning, UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.LocalizeString("Diagram_CreateNewNode_Message_NoFreeSpace"));
                     return null;
                 }
 

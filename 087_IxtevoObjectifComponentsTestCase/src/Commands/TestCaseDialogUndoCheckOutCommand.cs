@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             try {
                 // The last argument false runs the unlock synchronously, so IsReadOnly is only set
                 // after the lock is released.
-                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, null, null, false);//execute service
+                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false);//execute service
                 contextViewModel.IsReadOnly = true;
                 // int.MaxValue as depth refreshes the whole tree below the model so the discarded
                 // edits are reloaded.

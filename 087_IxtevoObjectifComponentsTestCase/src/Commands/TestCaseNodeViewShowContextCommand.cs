@@ -15,14 +15,14 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 	{
 		protected override void BuildContext(DiagramViewModel diagramViewModel, ViewModel nodeContextViewModel, TestCaseNodeViewModel contextViewModel, List<KeyValuePair<GraphNodeViewModel, Direction>> nodesToInsert, List<GraphEdgeViewModel> linksToInsert)
 		{
-			// Shared across iterations; each BuildNodeByExtension call overwrites it through ref
+			// Shared across iterations; each BuildNodeByExtension call overwrites it through out
 			// before it is paired with the node.
 			Direction direction = default(Direction);
 			// Only entries ticked in the dialog are inserted; if none are ticked, both output
 			// lists stay unchanged.
 			foreach (ShowNodeContextEntryViewModel item in ((ShowNodeContextDialogModel)nodeContextViewModel).Entries.Where((ShowNodeContextEntryViewModel c) => ((ViewModel)c).IsSelected))
 			{
-				GraphNodeViewModel graphNodeViewModel = BuildNodeByExtension(diagramViewModel, item.OtherElementViewDataFullName, item.OtherElementId, item.DirectionName, ref direction);
+				GraphNodeViewModel graphNodeViewModel = BuildNodeByExtension(diagramViewModel, item.OtherElementViewDataFullName, item.OtherElementId, item.DirectionName, out direction);
 				// Node and edge are added in pairs, so nodesToInsert and linksToInsert grow in
 				// step, one of each per selected entry.
 				nodesToInsert.Add(new KeyValuePair<GraphNodeViewModel, Direction>(graphNodeViewModel, direction));

@@ -73,7 +73,7 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 		{
 			RequirementsDiagramWindowModel diagramVM = new RequirementsDiagramWindowModel();
 			ResultViewModel multipleDiragramsResult = ViewModelService.ExecuteOperation(ModelServiceId, HasMultipleDiagramsForTestSetExecution,
-			context: contextViewModel, openInForeground: false) as ResultViewModel;
+			context: contextViewModel, executeAsync: false) as ResultViewModel;
 			// A null result from the existence check ends the command without creating anything.
 			if (multipleDiragramsResult == null)
 			{
@@ -88,7 +88,7 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 			}
 			else
 			{
-				diagramVM = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, context: contextViewModel, openInForeground: false)
+				diagramVM = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, context: contextViewModel, executeAsync: false)
 					as RequirementsDiagramWindowModel;
 			}
 
@@ -114,7 +114,7 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 	private RequirementsDiagramWindowModel ExecuteWithAlreadyExistingDiagrams(ResultViewModel result, ViewModel contextViewModel)
 	{
 		// The web client has no confirmation dialog, so it takes a fixed path.
-		if (RiaServiceConnection.ClientKind == Enumerations.ClientKind.WebClient)
+		if (RiaServiceConnection.ClientKind == CoreComponent.CoreViewDatas.Enumerations.ClientKind.WebClient)
 		{
 			return ExecuteWithAlreadyExistingDiagramsForWebClient(result, contextViewModel);
 		}
@@ -128,7 +128,7 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 		// overwrite flag.
 		result.BooleanResult = false;
 		return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel
-										,result, new List<ViewModel>(), openInForeground: false) as RequirementsDiagramWindowModel;
+										,result, new List<ViewModel>(), executeAsync: false) as RequirementsDiagramWindowModel;
 	}
 
 	private RequirementsDiagramWindowModel ExecuteWithAlreadyExistingDiagramsForDesktopClient( ResultViewModel result, ViewModel contextViewModel)
@@ -152,7 +152,7 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 				return null;
 		}
 		return ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel
-												,result, new List<ViewModel>(), openInForeground: false) as RequirementsDiagramWindowModel;
+												,result, new List<ViewModel>(), executeAsync: false) as RequirementsDiagramWindowModel;
 	}
 
 	/// <summary>
@@ -181,12 +181,12 @@ public class TestSetExecutionCommandsCreateRequirementsDiagramCommand : GenericE
 	public ViewModel QueryNewDiagram(ViewModel contextViewModel)
 	{
 		ResultViewModel multipleDiragramsResult = ViewModelService.ExecuteOperation(ModelServiceId, HasMultipleDiagramsForTestSetExecution,
-		context: contextViewModel, openInForeground: false) as ResultViewModel;
+		context: contextViewModel, executeAsync: false) as ResultViewModel;
 		if (multipleDiragramsResult?.BooleanResult ?? false)
 		{
 			return null;
 		}
-		var result = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, context: contextViewModel, openInForeground: false)
+		var result = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, context: contextViewModel, executeAsync: false)
 			as RequirementsDiagramWindowModel;
 		
 		if(result == null)

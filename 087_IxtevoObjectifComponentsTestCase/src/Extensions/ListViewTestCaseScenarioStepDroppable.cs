@@ -1,3 +1,4 @@
+using System;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.RiaFramework.RiaViewModel;
 

@@ -35,8 +35,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
         {
             // Handles only a plain drop (no modifier type) directly over a test-case target with
             // at least one dragged test case.
-            return dropType == DragDropType.Not
-                   && dragDropPosition == DragDropLocation.Over
+            return dropType == DragDropType.Move
+                   && dragDropPosition == DragDropLocation.On
                    && CanHandleTargetViewModel(targetViewModel)
                    && CanHandleDragViewModels(remainingDragViewModels);
         }

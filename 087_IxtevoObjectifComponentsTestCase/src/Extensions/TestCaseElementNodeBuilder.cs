@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaViewModel;

@@ -58,9 +58,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
                 {
                     return testScriptId.CanCreateRelationship(droppedRequirementId, "TestCaseVerifyReqRshp", true);
                 }
-                else if (requirementVm.IsRequirementSurrogate())
+                else if (SurrogateElementDropService.IsRequirementSurrogate(requirementVm))
                 {
-                    droppedRequirementId = requirementVm.GetRequirementId();
+                    droppedRequirementId = SurrogateElementDropService.GetRequirementId(requirementVm);
                     // A surrogate whose requirement id exists but lacks read access is refused
                     // before the relationship check.
                     if (droppedRequirementId != null && !droppedRequirementId.HasReadAccessKind())

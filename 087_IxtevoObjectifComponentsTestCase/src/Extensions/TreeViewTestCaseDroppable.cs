@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Collections.ObjectModel;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
@@ -39,14 +41,14 @@ public class TreeViewTestCaseDroppable : ViewModelDroppable<TestCaseViewModel, V
         // A use case may be the target itself or the semantic element of a use-case diagram node;
         // the drop is allowed only if a verify relationship can be created.
         if (targetViewModel.TryGetContextViewModelEntityId(UseCaseViewTypeName, out var useCaseEntityId) ||
-            targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewTypeName, ref useCaseEntityId))
+            targetViewModel.TryGetNodeSemanticElement(UseCaseNodeViewTypeName, out useCaseEntityId))
         {
             return dragViewModel.EntityId.CanCreateRelationship(useCaseEntityId, VerifyUseCaseRelationships.TestCaseVerifyUseCaseRshp, true);
         }
         // Requirements follow the same pattern as use cases, using the requirement verify
         // relationship.
         if (targetViewModel.TryGetContextViewModelEntityId(RequirementViewTypeName, out var requirementElementId) ||
-            targetViewModel.TryGetNodeSemanticElement(RequirementNodeTypeName, ref requirementElementId))
+            targetViewModel.TryGetNodeSemanticElement(RequirementNodeTypeName, out requirementElementId))
         {
             return dragViewModel.EntityId.CanCreateRelationship(requirementElementId, VerifyRequirementRelationships.TestCaseVerifyReqRshp, true);
         }
@@ -54,7 +56,7 @@ public class TreeViewTestCaseDroppable : ViewModelDroppable<TestCaseViewModel, V
         {
             // A requirement reference carries the requirement in its RequirementId property, so
             // the relationship is checked against that id rather than the reference's own id.
-            targetViewModel.TryGetEntityId("RequirementId", ref requirementElementId);
+            targetViewModel.TryGetEntityId("RequirementId", out requirementElementId);
             return dragViewModel.EntityId.CanCreateRelationship(requirementElementId, VerifyRequirementRelationships.TestCaseVerifyReqRshp, true); ;
         }
         // A slice also rejects the drop when the test case already verifies it, preventing a

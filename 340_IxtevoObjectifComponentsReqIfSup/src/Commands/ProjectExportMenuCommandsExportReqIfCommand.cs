@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// <summary>
         /// Needed <see cref="ExportImportRights"/> to create reqif for selected configuration
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_EXPORT = ExportImportRights.ReqIF;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_EXPORT = ExportImportRights.ReqIfExport;
 
         /// <summary>
         /// Gets the model service id
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             var exportDialog = ViewModelService.InitViewModel<ReqIfExportDialogModel>(
                     null,
                     contextViewModel.EntityId, 
-                    RiaViewData.RiaViewType.New, 
+                    0, 
                     null);
 
             exportDialog.ShowExchangeView(

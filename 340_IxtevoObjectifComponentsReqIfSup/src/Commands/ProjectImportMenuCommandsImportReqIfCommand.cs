@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     {
         #region props
 
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_IMPORT = ExportImportRights.ImportReqMgmtFormat;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_REQIF_IMPORT = ExportImportRights.ReqIfImport;
         public override string Name
         {
             // The menu label is adjusted to the project stereotype.

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // otherwise the existing entity is updated.
             if (contextViewModel.EntityId == null)
             { 
-                ViewModelService.InsertViewModelAndQueryResult<SystemRelationGroupViewModel>(contextViewModel, RiaViewData.RiaViewType.New, null);
+                ViewModelService.InsertViewModelAndQueryResult<SystemRelationGroupViewModel>(contextViewModel, 0, null);
             }
             else
             { 

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     [CommandRequiredAccessRight(AccessKind.Read)]
     public class ReqIfExchangeHistoryEntryViewExportCommand : ViewModelCommand<ReqIfExchangeHistoryEntryViewModel>
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportRight;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>
         /// Executes this command for the specified context view model.

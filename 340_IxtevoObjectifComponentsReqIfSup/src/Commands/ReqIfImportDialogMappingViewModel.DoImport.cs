@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                   MarkAllForImport(conflictBrowser.ConflictEntities);
                   // The mode and the conversation must be set before showing the dialog so the
                   // browser works inside the same conversation.
-                  conflictBrowser.Mode = ConflictBrowserMode.IndividualImportFromReqIf;
+                  conflictBrowser.Mode = ConflictBrowserMode.ReqIF;
                   conflictBrowser.Conversation = conversation;
 
                   var importDialogModelResult = ViewModelService.ViewService.ShowDialog(conflictBrowser, contextView);

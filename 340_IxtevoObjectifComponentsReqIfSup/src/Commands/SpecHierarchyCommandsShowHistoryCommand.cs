@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         // The dialog's view model is removed from the factory, together with its view, once the
         // dialog closes, whatever the result.
-        ViewModelFactory.RemoveViewModelInstanceFromFactory( viewModelToShow, releaseView: true );
+        ViewModelFactory.RemoveViewModelInstanceFromFactory( viewModelToShow, removeForceVisible: true );
       } );
     }
 

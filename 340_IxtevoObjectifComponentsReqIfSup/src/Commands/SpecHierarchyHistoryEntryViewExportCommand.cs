@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// The right needed for this export; CanExecute checks only this and ignores the context
         /// view model and base checks.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.portable;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <param name="contextViewModel">
         /// ContextViewModel of ReqIfSupportComponent.SpecificationHierarchyCommandHistoryEntryViewExportCommand.

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // otherwise the existing entity is updated.
             if (contextViewModel.EntityId == null)
             { 
-                ViewModelService.InsertViewModelAndQueryResult<SystemSpecificationViewModel>(contextViewModel, RiaViewData.RiaViewType.New, null);
+                ViewModelService.InsertViewModelAndQueryResult<SystemSpecificationViewModel>(contextViewModel, 0, null);
             }
             else
             { 

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// Export is gated by this export-import right rather than by the read access attribute
         /// alone.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportRight;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>
         /// Executes this command for the specified context view model.

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportXaml.Reso
 	/// <summary>
 	/// Interaction logic for ReqIfExportDialogMappingView.xaml
 	/// </summary>
-	public class ReqIfExportDialogMappingView : ResourceDictionary
+	public partial class ReqIfExportDialogMappingView : ResourceDictionary
 	{
 		/// <summary>
 		/// Set while the tab first fills its rows, so SelectionChanged ignores the selections that
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportXaml.Reso
 			}
 
 			// only chose mapped or existing AttributeDefinition, if the attribute type is valid
-			if (chosenAttributeDefinition != null && ReqIfViewModelService.IsValidPropertyType(chosenAttributeDefinition.AttributeType, propertyType))
+			if (chosenAttributeDefinition != null && ReqIfViewModelService.IsValidPropertyType((ReqIfAttributeType)chosenAttributeDefinition.AttributeType, propertyType))
 			{
 				return chosenAttributeDefinition;
 			}

@@ -166,9 +166,9 @@ public partial class ReqIfImportDialogMappingView
         // Set selected item for enum values in attribute row
         else if (comboBox.DataContext is EnumValueMappingRowModel enumItemRow)
         {
-            AttributeDefinitionMappingRowModel attributeRow = (AttributeDefinitionMappingRowModel)enumItemRow.ParentViewModel;
+            AttributeDefinitionMappingRowModel enumAttributeRow = (AttributeDefinitionMappingRowModel)enumItemRow.ParentViewModel;
             // Enum values need a target property, and only a property type can hold new values.
-            if (attributeRow.Property == null)
+            if (enumAttributeRow.Property == null)
             {
                 return;
             }
@@ -184,7 +184,7 @@ public partial class ReqIfImportDialogMappingView
             }
 
             // No enum value with this name was found => add enum value to Property.EnumValues and select it
-            if (attributeRow.Property is ReqIfPropertyTypeViewModel propertyType)
+            if (enumAttributeRow.Property is ReqIfPropertyTypeViewModel propertyType)
             {
                 ReqIfEnumValueViewModel createdEnumValueNameItem = propertyType.CreateItemInEnumValues(true);
                 createdEnumValueNameItem.SetName(comboBoxText);

@@ -1,4 +1,4 @@
-namespace Ixtevo.Priritro.Components.ReqIfSupportComponent.ReqIfSupportViewModels.Services
+namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels.Services
 {
    using System;
    using System.Collections.Generic;
@@ -7,6 +7,7 @@ namespace Ixtevo.Priritro.Components.ReqIfSupportComponent.ReqIfSupportViewModel
    using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels.Services;
    using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
    using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModels;
+   using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
    using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
    using Ixtevo.RiaFramework.RiaViewModel;
    using System.IO;
@@ -97,7 +98,7 @@ namespace Ixtevo.Priritro.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                return Constants.SystemEnums.ReqIFPropertyEnum.RealValue;
             case ReqIfAttributeType.String:
                return Constants.SystemEnums.ReqIFPropertyEnum.StringValue;
-            case ReqIfAttributeType.Xhtml:
+            case ReqIfAttributeType.XHTML:
                return Constants.SystemEnums.ReqIFPropertyEnum.XHTMLValue;
             default:
                throw new NotImplementedException();
@@ -132,7 +133,7 @@ namespace Ixtevo.Priritro.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                // String is the fallback target, so it accepts unknown values, object references
                // and attachments as well as plain strings.
                return targetPropertyType == ReqIfPropertyType.StringValue || targetPropertyType == ReqIfPropertyType.Unknown || targetPropertyType == ReqIfPropertyType.SpecObjectRef || targetPropertyType == ReqIfPropertyType.AttachmentValue;
-            case ReqIfAttributeType.Xhtml:
+            case ReqIfAttributeType.XHTML:
                // Attachments are accepted for both String and Xhtml attributes.
                return (targetPropertyType == ReqIfPropertyType.XHTMLValue || targetPropertyType == ReqIfPropertyType.AttachmentValue);
             default:
