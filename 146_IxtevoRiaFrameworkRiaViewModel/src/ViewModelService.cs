@@ -451,7 +451,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.QueryViewModel(viewModelType, viewModelEntityId, depth, filter, conversationData);
     }
 
-    public static ViewModelType QueryViewModel<ViewModelType>(this EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
+    public static ViewModelType QueryViewModel<ViewModelType>(EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
         where ViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -1716,5 +1716,18 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     #endregion Methods
+  }
+
+  /// <summary>
+  /// The extension form of ViewModelService.QueryViewModel on an entity id, for callers that write
+  /// it on the id (ViewModelService's own stays a plain static method: parts import it with using static).
+  /// </summary>
+  public static class EntityIdViewModelExtension
+  {
+    public static ViewModelType QueryViewModel<ViewModelType>(this EntityId viewModelEntityId, int depth = 0, ConversationData conversationData = null)
+        where ViewModelType : ViewModel, new()
+    {
+      return ViewModelService.QueryViewModel<ViewModelType>(viewModelEntityId, depth, conversationData);
+    }
   }
 }
