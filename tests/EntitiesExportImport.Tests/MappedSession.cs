@@ -49,7 +49,8 @@ namespace EntitiesExportImport.Tests
 
         public readonly List<object> Stored = new List<object>();
 
-        public MappedSession()
+        /// <param name="mapped">A session factory built from the entities' own mappings, answering for the stand-in's metadata.</param>
+        public MappedSession(ISessionFactory mapped = null)
         {
             var element = new[]
             {
@@ -79,7 +80,7 @@ namespace EntitiesExportImport.Tests
                 name == "get_ElementType" ? new ManyToOneType(typeof(IElement).AssemblyQualifiedName)
                 : name == "get_IsInverse" ? (object)true : throw new NotSupportedException(name));
             var metadata = _mappings.Keys.ToDictionary(t => t.FullName, Metadata);
-            var factory = Stand.Of<ISessionFactory>((name, args) =>
+            var factory = mapped ?? Stand.Of<ISessionFactory>((name, args) =>
                 name == "GetClassMetadata" ? metadata[((Type)args[0]).FullName]
                 : name == "GetAllClassMetadata" ? metadata.ToDictionary(m => m.Key, m => m.Value)
                 : name == "GetCollectionMetadata" && (string)args[0] == OwnedElementsRole ? (object)ownedElements

@@ -6,6 +6,8 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
+using NHibernate;
+using NHibernate.Cfg;
 using Xunit;
 using EntitiesXmi = Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.EntitiesExportImport;
 
@@ -27,9 +29,9 @@ namespace EntitiesExportImport.Tests
             return stream;
         }
 
-        private static MappedSession Import(Stream stream)
+        private static MappedSession Import(Stream stream, ISessionFactory mapped = null)
         {
-            var target = new MappedSession();
+            var target = new MappedSession(mapped);
             var import = new EntitiesXmi();
             import.ImportContext.NHibernateSession = target.Session;
             import.ImportContext.Configuration.ImportType = ImportType.Import;
@@ -81,6 +83,37 @@ namespace EntitiesExportImport.Tests
             var importedOrganization = Assert.Single(target.Stored.OfType<Organization>());
             Assert.True(importedOrganization.Stub);
             Assert.Same(importedOrganization, Assert.Single(target.Stored.OfType<Project>()).Owner);
+        }
+
+        [Fact]
+        public void AnOrganizationExportedThroughTheEntitiesMappingsTakesTheElementItOwnsInFull()
+        {
+            // The mappings embedded in the entity assembly, on the product's SQL Server dialect; no
+            // connection is opened (reserved words are not read from a database).
+            var configuration = new Configuration().SetProperties(new Dictionary<string, string>
+            {
+                { "dialect", "NHibernate.Dialect.MsSql2012Dialect" },
+                { "connection.driver_class", "NHibernate.Driver.SqlClientDriver" },
+                { "connection.connection_string", "Server=none" },
+                { "hbm2ddl.keywords", "none" }
+            });
+            var mapped = configuration.AddAssembly(typeof(IElement).Assembly).BuildSessionFactory();
+            var source = new MappedSession(mapped);
+            var stereoType = new IStereoType { Name = "Plain" };
+            var organization = new Organization { Name = "Engineering" };
+            var package = new IPackage { Name = "Requirements", Owner = organization, StereoType = stereoType };
+            source.Save(stereoType);
+            source.Save(organization);
+            source.Save(package);
+
+            var target = Import(Export(source, organization), mapped);
+
+            var importedOrganization = Assert.Single(target.Stored.OfType<Organization>());
+            var importedPackage = Assert.Single(target.Stored.OfType<IPackage>());
+            Assert.Equal("Requirements", importedPackage.Name);
+            Assert.Same(importedOrganization, importedPackage.Owner);
+            Assert.False(importedPackage.Stub);
+            Assert.True(Assert.Single(target.Stored.OfType<IStereoType>()).Stub);
         }
     }
 }
