@@ -13,5 +13,11 @@ namespace ViewDataServices.Tests
         {
             Assert.IsType<ReviewViewDataService>(ViewDataServiceFactory.GetViewDataService(null, typeof(ReviewViewData).FullName));
         }
+
+        [Fact]
+        public void TheEnumOfAPropertyTypeIsServedByEnumPropertyTypeViewDataService()
+        {
+            Assert.IsType<EnumPropertyTypeViewDataService>(ViewDataServiceFactory.GetViewDataService(null, typeof(EnumPropertyTypeViewData).FullName));
+        }
     }
 }
