@@ -196,13 +196,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			if (EntityLifecycleUpdatedMethod != null) EntityLifecycleUpdatedMethod(RiaSession, this);
 		}
 
-		[Subsets(typeof(IDiagramElement), "SemanticElement", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")]
-		public virtual Requirement Requirement
+		[Subsets(typeof(IDiagramElement), "SemanticElement", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")]
+		public virtual RequirementsDiagram SemanticRequirementsDiagram
 		{
 			get
 			{
-				IDomainElement e = Instance == null ? null : Instance.GetSemanticElementAs<IDomainElement>();
-				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? new Requirement(RiaSession, e) : null;
+				IAbstractDiagram e = Instance == null ? null : Instance.GetSemanticElementAs<IAbstractDiagram>();
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram" ? new RequirementsDiagram(RiaSession, e) : null;
 			}
 			set
 			{

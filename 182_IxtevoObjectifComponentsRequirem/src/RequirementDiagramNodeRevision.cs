@@ -46,15 +46,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			return Instance;
 		}
 
-		[Subsets(typeof(IDiagramElementRevision), "SemanticElement", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementRevision")]
-		public virtual RequirementRevision Requirement
+		[Subsets(typeof(IDiagramElementRevision), "SemanticElement", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementsDiagramRevision")]
+		public virtual RequirementsDiagramRevision SemanticRequirementsDiagram
 		{
 			get
 			{
 				IElementRevision element = Instance == null ? null : Instance.SemanticElement;
 				if (element == null) return null;
-				IDomainElementRevision revision = element as IDomainElementRevision ?? EntityService.QueryEntity<IDomainElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
-				return revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? new RequirementRevision(RiaSession, revision) : null;
+				IAbstractDiagramRevision revision = element as IAbstractDiagramRevision ?? EntityService.QueryEntity<IAbstractDiagramRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
+				return revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram" ? new RequirementsDiagramRevision(RiaSession, revision) : null;
 			}
 		}
 

@@ -13,5 +13,11 @@ namespace ViewDataServices.Tests
         {
             Assert.IsType<DerivedRequirementViewDataService>(ViewDataServiceFactory.GetViewDataService(null, typeof(DerivedRequirementViewData).FullName));
         }
+
+        [Fact]
+        public void ARequirementsDiagramIsServedByRequirementsDiagramViewDataService()
+        {
+            Assert.IsType<RequirementsDiagramViewDataService>(ViewDataServiceFactory.GetViewDataService(null, typeof(RequirementsDiagramViewData).FullName));
+        }
     }
 }
