@@ -10,6 +10,16 @@ namespace Ixtevo.RiaFramework.RiaServiceInterface
     public class SubTreeRequest : Request
     {
         /// <summary>
+        /// A request built by the server for a row it reaches itself: no instance id, no observed
+        /// ids and no sub-requests yet; the caller says the row, depth and properties to refresh.
+        /// </summary>
+        public SubTreeRequest()
+        {
+            ObservedEntityIds = new List<EntityId>();
+            SubTreeSubRequests = new List<SubTreeRequest>();
+        }
+
+        /// <summary>
         /// Uses an empty filter. The parent instance id may be null, meaning there is no parent.
         /// </summary>
         public SubTreeRequest(ViewDataInstanceId viewDataInstanceId,
@@ -79,6 +89,15 @@ namespace Ixtevo.RiaFramework.RiaServiceInterface
 
         [DataMember]
         public DataServiceKind DataServiceKind { get; set; }
+
+        [DataMember]
+        public ViewDataId ContextViewDataId { get; set; }
+
+        [DataMember]
+        public int MaxDepth { get; set; }
+
+        [DataMember]
+        public IEnumerable<string> RefreshOnlyDependentProperties { get; set; }
 
         /// <summary>
         /// These two flags are not data members. After the message crosses the wire they read

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         /// With localInitialization the calendar takes this model's EntityId as its owner;
         /// otherwise the view model service builds it.
         /// </summary>
-        public CalendarViewModel CreateItemInCalendars(bool localInitialization)
+        public CalendarViewModel CreateItemInCalendars(bool localInitialization = true)
         {
             CalendarViewModel newItem;
             if (localInitialization)

@@ -517,10 +517,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             switch (newCalculationMode)
             {
                 case ActivityViewDatas.Constants.ActivityCalculationKind.StartEnd:
-                case ActivityViewDatas.Constants.ActivityCalculationKind.StartDurationTillEnd:
-                case ActivityViewDatas.Constants.ActivityCalculationKind.EndDurationTillStart:
-                case ActivityViewDatas.Constants.ActivityCalculationKind.FinishRestrictionChanged:
-                case ActivityViewDatas.Constants.ActivityCalculationKind.FinishRestrictionDateAdjusted:
+                case ActivityViewDatas.Constants.ActivityCalculationKind.StartDate:
+                case ActivityViewDatas.Constants.ActivityCalculationKind.EndDate:
+                case ActivityViewDatas.Constants.ActivityCalculationKind.Restriction:
+                case ActivityViewDatas.Constants.ActivityCalculationKind.RestrictionDate:
                 case ActivityViewDatas.Constants.ActivityCalculationKind.FinishRestrictionToStartRestriction:
                     if (oldRestrictionKind == ActivityRestrictionKind.AsSoonAsPossible)
                         activityDateScheduler =
@@ -532,13 +532,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                             new SingleEndActivityDateScheduler(schedulingCoreObjectsHandler,
                                 activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     break;
-                case ActivityViewDatas.Constants.ActivityCalculationKind.DurationRive:
+                case ActivityViewDatas.Constants.ActivityCalculationKind.Duration:
                     if (activity.Restriction == ActivityRestrictionKind.AsSoonAsPossible)
                         activityDateScheduler = new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     else
                         activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     break;
-                case ActivityViewDatas.Constants.ActivityCalculationKind.EffortRive:
+                case ActivityViewDatas.Constants.ActivityCalculationKind.Workload:
                     activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler,
                         activity, oldCalculationMode == ActivityCalculationMode.FixedWorkload);
                     break;

@@ -529,7 +529,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             new ReferencedActivityDateScheduler(handler, activity).Schedule();
 
             var scheduler = new ProjectScheduler(handler);
-            scheduler.ScheduleActivityDates(activity);
+            scheduler.ScheduleActivityDates(new[] { activity });
         }
 
         private IStereoType MapStereoType(RiaSession session, Project project, string stereoTypeName, string stereoTypeHierarchy)

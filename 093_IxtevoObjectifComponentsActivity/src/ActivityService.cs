@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
       }
     }
 
-    internal ActivityResource CreateActivityResource(Activity childActivity, long plannedWorkingTime, TimeUnit plannedWorkingTimeUnit)
+    internal ActivityResource CreateActivityResource(Activity childActivity, long plannedWorkingTime, TimeUnit plannedWorkingTimeUnit = TimeUnit.Day)
     {
       return CreateActivityResource(RiaSession, childActivity, plannedWorkingTime, plannedWorkingTimeUnit, null, null, null, childActivity.Project);
     }

@@ -1047,7 +1047,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             foreach (var referencedActivity in this.GetLeafActivities(contextActivity).Where(cur => cur.IsReferenced() && !cur.IsMilestone()).ToList())
             {
-                var evaluationDatapoints = this.FindKeyPerformanceIndicators(session, referencedActivity).ToList();
+                var evaluationDatapoints = FindKeyPerformanceIndicators(session, referencedActivity).ToList();
                 if (referencedActivity.ActivityKind == ActivityKind.LocalActivityReference)
                 {
                     this.GetKeyPerformanceIndicatorLocally(session, reportDate, currentKPI, referencedActivity, evaluationDatapoints);
@@ -1669,7 +1669,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 return null;
             }
 
-            var contextProject = contextContent.UserBoardTile.Element as Project;
+            var contextProject = ((BackstageComponent.BackstageEntityWrappers.UserBoardTile)contextContent.UserBoardTile).Element as Project;
 
             if (contextProject == null)
             {

@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
 			// A value that is blank or cannot be parsed as a date adds no filter, and it does not
 			// raise an error.
 			if (!string.IsNullOrWhiteSpace(settings.FilterDueDateConfig) &&
-			    settings.FilterDueDateConfig.TryGetDateTime(true, out dueDate)) {
+			    DateTimeExtensions.TryGetDateTime(settings.FilterDueDateConfig, true, out dueDate)) {
 				var defaultFilterForDueDateOfActivity = GanttFilterHelper.CreateProjectPlanActivityDueDateFilter(dueDate);
 
 				if (defaultFilterForDueDateOfActivity != null) {

@@ -852,7 +852,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             // Start-driven working calculation pins the start with a MustStartOn restriction, so
             // later scheduling keeps it.
-            if (activityCalculationKind == ActivityCalculationKind.StartCalculatesEndWorking)
+            if (activityCalculationKind == ActivityCalculationKind.StartDate)
             {
                 activity.Restriction = ActivityRestrictionKind.MustStartOn;
                 activity.RestrictionDate = activity.StartDate;
@@ -862,17 +862,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // supplies both dates, depending on the kind.
             if (activity.IsMilestone())
             {
-                if (activityCalculationKind == ActivityCalculationKind.StartCalculatesEndWorking)
+                if (activityCalculationKind == ActivityCalculationKind.StartDate)
                 {
                     activity.EndDate = activity.StartDate;
                 }
-                else if (activityCalculationKind == ActivityCalculationKind.EndCalculatesStartWorking)
+                else if (activityCalculationKind == ActivityCalculationKind.EndDate)
                 {
                     activity.Restriction = ActivityRestrictionKind.MustFinishOn;
                     activity.RestrictionDate = activity.EndDate;
                     activity.StartDate = activity.EndDate;
                 }
-                else if (activityCalculationKind == ActivityCalculationKind.RestrictionCalculatesStartEnd)
+                else if (activityCalculationKind == ActivityCalculationKind.Restriction)
                 {
                     // Without a restriction date the milestone keeps its current dates.
                     if (activity.RestrictionDate.HasValue)
@@ -889,9 +889,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             switch (activityCalculationKind)
             {
                 //schedule from start according to schedule type - workload could have been changed as well but it remains first priority in case of day precision
-                case ActivityCalculationKind.StartCalculatesEndWorking:
+                case ActivityCalculationKind.StartDate:
                 case ActivityCalculationKind.StartCalculatesEndCalendar:
-                case ActivityCalculationKind.RestrictionCalculatesStartEnd:
+                case ActivityCalculationKind.Restriction:
                 case ActivityCalculationKind.ManuallyAutomaticScheduling:
                 case ActivityCalculationKind.DurationAndStartCalculatesEnd:
                 case ActivityCalculationKind.DurationAndEndCalculatesStart:
@@ -919,7 +919,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     break;
 
                 //schedule from end according to schedule type - workload could have been changed as well but it remains first priority in case of day precision
-                case ActivityCalculationKind.EndCalculatesStartWorking:
+                case ActivityCalculationKind.EndDate:
                     if (activity.Restriction == ActivityRestrictionKind.MustFinishOn)
                     {
                         dateScheduler = new SingleStartActivityDateScheduler(this.SchedulingCoreObjectsHandler, activity, activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
@@ -945,7 +945,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     break;
 
                 //schedule workload and end from start according to given duration - duration could have been changed as well but it remains first priority in case of day precision
-                case ActivityCalculationKind.DurationFixed:
+                case ActivityCalculationKind.Duration:
                     // The end follows from the start and the fixed duration, before resources are
                     // rescaled to that range.
                     activity.EndDate = scheduler.CalculateEndDateWithFixedDuration(activity.StartDate);
@@ -1782,7 +1782,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             switch (propertyType.Type)
             {
-                case PropertyTypeType.Boolean:
+                case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     if (bool.TryParse(newValueAsString, out bool newBooleanValue))
                     {
                         if (property == null)
@@ -1796,7 +1796,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         throw new Exception($"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_BoolExpected|{propertyType.Name}");
                     }
                     break;
-                case PropertyTypeType.Enum:
+                case PropertyTypeType.PTT_ENUMPROPERTY:
                     if ((propertyType as IEnumPropertyType) != null)
                     {
                         // An enum name that matches no defined value is ignored without error, and
@@ -1814,7 +1814,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         }
                     }
                     break;
-                case PropertyTypeType.Integer:
+                case PropertyTypeType.PTT_NUMERICPROPERTY:
                     if (string.IsNullOrWhiteSpace(newValueAsString))
                     {
                         if (property != null)
@@ -1835,7 +1835,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         throw new Exception($"_MESSAGE_|QueryServices_Exceptions_PropertyHasWrongFormat_NumberExpected|{propertyType.Name}");
                     }
                     break;
-                case PropertyTypeType.Numeric:
+                case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     if (string.IsNullOrEmpty(newValueAsString))
                     {
                         if (property != null)
@@ -1857,9 +1857,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     }
                     break;
                 case PropertyTypeType.Decimal:
-                case PropertyTypeType.String:
-                case PropertyTypeType.File:
-                case PropertyTypeType.TimeSpan:
+                case PropertyTypeType.PTT_STRINGPROPERTY:
+                case PropertyTypeType.FilePath:
+                case PropertyTypeType.PTT_TIMESPANPROPERTY:
                     // Do not check format here as it doesn't result in a bitmap/transaction conflict
                     if (property == null)
                     {
@@ -1867,8 +1867,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     }
                     property.ValueAsString = newValueAsString;
                     break;
-                case PropertyTypeType.DateTime:
-                case PropertyTypeType.Date:
+                case PropertyTypeType.PTT_DATETIMEPROPERTY:
+                case PropertyTypeType.PTT_DATEPROPERTY:
                     if (string.IsNullOrEmpty(newValueAsString))
                     {
                         if (property != null)

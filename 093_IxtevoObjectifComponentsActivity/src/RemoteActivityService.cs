@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
           var sourceActivityScheduler = new ReferencedActivityDateScheduler(coreObjects, activity);
           sourceActivityScheduler.Schedule();
           ProjectScheduler projectScheduler = new ProjectScheduler(coreObjects);
-          projectScheduler.ScheduleActivityDates(activity);
+          projectScheduler.ScheduleActivityDates(new[] { activity });
        }
 
        /// <summary>

@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             // The double is cast to long before conversion, which drops any fractional ticks. The
             // 288000000000L argument is passed as it stands.
-            long convertedValue = TickCalculator.ConvertTicksInTimeUnit((long)ticks,
+            long convertedValue = (long)TickCalculator.ConvertTicksInTimeUnit((long)ticks,
                                                                            TimeUnit.Hour,
                                                                            288000000000L);
             return convertedValue / 8d;

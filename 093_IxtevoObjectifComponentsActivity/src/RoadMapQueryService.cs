@@ -118,14 +118,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 var entityIdList = string.Join(",", idOfProjectsToConsider);
                 // ContextKind 0 is kept in every branch, alongside stereotypes owned by the listed
                 // projects.
-                stringBuilder.AppendLine($"AND ([{nameof(IStereoType.ContextKind)}] = 0 OR [{nameof(IStereoType.ParentAsProjectID)}] IN ({entityIdList}))");
+                stringBuilder.AppendLine($"AND ([{nameof(IStereoType.ContextKind)}] = 0 OR [{nameof(IStereoType.ParentAsProject)}ID] IN ({entityIdList}))");
 
 
             }
             else if (contextOrganization != null)
             {
             // For an organisation, any stereotype owned by some project qualifies.
-            stringBuilder.AppendLine($"AND ([{nameof(IStereoType.ContextKind)}] = 0 OR [{nameof(IStereoType.ParentAsProjectID)}] IS NOT NULL)");
+            stringBuilder.AppendLine($"AND ([{nameof(IStereoType.ContextKind)}] = 0 OR [{nameof(IStereoType.ParentAsProject)}ID] IS NOT NULL)");
             }
             var query = session.GetNHibernateSession().CreateSQLQuery(stringBuilder.ToString());
             // The prefix is bound as a parameter, with % appended for LIKE.

@@ -262,7 +262,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                             }
 
                             break;
-                        case TreeQueryPropertyTypeKind.String:
+                        case TreeQueryPropertyTypeKind.Text:
                             reportColInfo.Datatype = ReportCellDataType.TEXT;
                             break;
                         case TreeQueryPropertyTypeKind.Boolean:
@@ -450,7 +450,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 case TimeScaleUnit.Year:
                     columnPart = intervalStartDate.Year.ToString();
                     break;
-                case TimeScaleUnit.Interval:
+                case TimeScaleUnit.Complete:
                     // A single interval over the whole range uses the fixed prefix "All", which
                     // GetDateTimeStringFromKey turns back into the report date range.
                     columnPart = "All";

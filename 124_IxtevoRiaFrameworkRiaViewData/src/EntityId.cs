@@ -31,6 +31,11 @@ namespace Ixtevo.RiaFramework.RiaViewData
         {
         }
 
+        public EntityId(string entityTypeId, string entitySuperTypeId, string id) :
+            this(entityTypeId, entitySuperTypeId, id, 0)
+        {
+        }
+
         public EntityId(string entityTypeId, string entitySuperTypeId, string id, long version) :
             this(entityTypeId, entitySuperTypeId, id, version, null)
         {

@@ -34,6 +34,13 @@ namespace Ixtevo.RiaFramework.RiaViewData
             }
         }
 
+        /// <summary>
+        /// A loaded collection with no items yet.
+        /// </summary>
+        public LazyViewDataCollection() : this(new List<ViewDataType>())
+        {
+        }
+
         public LazyViewDataCollection(long count)
         {
             if (count < 0)

@@ -99,7 +99,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         CreateExisting = long.MinValue | Extension,
         View = long.MinValue | CommentValidator,
         JsonBase = long.MinValue | RightClickExtensions,
-        ActualAndDevianceDiagram = long.MinValue | OpenAsNewWindow
+        ActualAndDevianceDiagram = long.MinValue | OpenAsNewWindow,
+        DeleteEntity = long.MinValue | NavigationTreeMenu,
+        ChangeType = long.MinValue | DiagramMenu,
+        History = long.MinValue | XRef,
+        ViewData = long.MinValue | DuplicateCommand,
+        Query = long.MinValue | NewRevisionCommand
     }
 
     /// <summary>

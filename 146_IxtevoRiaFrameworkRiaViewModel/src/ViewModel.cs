@@ -12,7 +12,7 @@ using Ixtevo.RiaFramework.RiaServiceInterface;
 
 namespace Ixtevo.RiaFramework.RiaViewModel
 {
-    public partial class ViewModel : INotifyPropertyChanged
+    public partial class ViewModel : INotifyPropertyChanged, INotifyPropertyChanging
     {
         #region Static Members
 
@@ -941,6 +941,16 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         public bool ForceUpdate { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
+
+        public event PropertyChangingEventHandler PropertyChanging;
+
+        /// <summary>
+        /// Raised by a setter before it stores a new value of the named property.
+        /// </summary>
+        protected void OnPropertyChanging(string propertyName)
+        {
+            PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
+        }
 
         protected virtual string[] AdditionalIgnoredPropertiesForSettingDirtyFlag
         {

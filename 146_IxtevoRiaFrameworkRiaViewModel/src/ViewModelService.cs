@@ -1331,6 +1331,34 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     /// <summary>
+    /// The selected view models below this one at any depth; with onlyRootMosts one that lies
+    /// below another selected one is left out, so a selected subtree counts once.
+    /// </summary>
+    public static IEnumerable<ViewModel> GetSelectedChildren(this ViewModel viewModel, bool onlyRootMosts)
+    {
+      var selected = viewModel.GetSelectedChildren(true).ToList();
+      if (!onlyRootMosts)
+      {
+        return selected;
+      }
+
+      return selected.Where(child => !selected.Any(other => IsBelow(child, other))).ToList();
+    }
+
+    private static bool IsBelow(ViewModel child, ViewModel ancestor)
+    {
+      for (var parent = child.ParentViewModel; parent != null; parent = parent.ParentViewModel)
+      {
+        if (ReferenceEquals(parent, ancestor))
+        {
+          return true;
+        }
+      }
+
+      return false;
+    }
+
+    /// <summary>
     /// Refreshes the view model with the children it has loaded. Without query it is refreshed from
     /// its own data instead of the server; without cache the server reads the views again.
     /// </summary>

@@ -9,5 +9,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         {
             viewService.ShowDialog(viewModel, contextView, ownerViewModel, callback);
         }
+
+        public static void ShowDialog(this IViewService viewService, ViewModel viewModel, ViewModel contextViewModel, object relativeTo, IViewServiceDelegates.DialogCallback callback)
+        {
+            viewService.ShowDialog(viewModel, relativeTo, contextViewModel, callback);
+        }
     }
 }

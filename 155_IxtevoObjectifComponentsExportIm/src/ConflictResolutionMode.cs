@@ -12,6 +12,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         Manual,
 
         /// <summary>Ignore conflict</summary>
-        Ignore
+        Ignore,
+        ReplaceSelectedElement
     }
 }

@@ -34,6 +34,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         MigrateSeparate = 17,
         ImportIntoProductBase = 18,
         Forced = 19,
-        ForcedWithoutDashboards = 20
+        ForcedWithoutDashboards = 20,
+        CreateActivity,
+        CreateNewProject,
+        CreateNewProjectFromSelectedElement,
+        CreateNewTopProject,
+        CreateProject,
+        MergeWithSelectedProject,
+        ReplaceSelectedProject,
+        SimpleMerge
     }
 }

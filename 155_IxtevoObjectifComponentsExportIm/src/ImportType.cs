@@ -162,6 +162,12 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         Retarget,
 
-        File
+        File,
+        ActivityImport,
+        SubProject,
+        TopProject,
+        Unset,
+        VariantImportInNewVariant,
+        VariantImportInProject
     }
 }

@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             vd.ProjectUserId = ProjectUserId;
             vd.ProjectId = ProjectId;
             vd.ResourceRequestId = ResourceRequestId;
-            vd.ActivityResourceWorkingTimes = _activityResourceWorkingTimes.GetViewDataCollection();
+            vd.ActivityResourceWorkingTimes = _activityResourceWorkingTimes.GetViewDataCollection<ActivityResourceWorkingTimeViewData>();
         }
 
         public EntityId ProjectUserId

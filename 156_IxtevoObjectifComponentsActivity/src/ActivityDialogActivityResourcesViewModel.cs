@@ -277,10 +277,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		/// <summary>
 		///  Adds a item to activityResources property. 
 		/// </summary>
-		public ActivityDialogActivityResourceViewModel CreateItemInActivityResources(bool localInitialization)
+		public ActivityDialogActivityResourceViewModel CreateItemInActivityResources(bool isNew)
 		{
 			ActivityDialogActivityResourceViewModel item;
-			if (localInitialization)
+			if (isNew)
 			{
 				item = new ActivityDialogActivityResourceViewModel();
 				item.InitNew(EntityId, this);

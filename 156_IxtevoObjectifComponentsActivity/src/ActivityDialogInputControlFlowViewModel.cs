@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         internal void Init(EntityId activityId, string activityName,
             EntityId stereoTypeId, string stereoTypeName)
         {
-            RelationshipType = ControlFlowRelationshipType.None;
+            RelationshipType = ControlFlowRelationshipType.FinishToStart;
             DelayDurationUnit = TimeUnit.Day;
             DelayDuration = 0;
             SourceActivityName = activityName;

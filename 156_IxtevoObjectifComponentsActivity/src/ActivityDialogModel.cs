@@ -518,17 +518,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // Every scheduling kind other than FixedDurationTask and TaskWithFixedWork is forced
             // to AsSoonAsPossible and duration-based calculation. ManuallyScheduledTask has its
             // loaded restriction restored right after.
-            if (SchedulingKind != ActivitySchedulingKind.FixedDurationTask && SchedulingKind != ActivitySchedulingKind.TaskWithFixedWork)
+            if (SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling && SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 Restriction = ActivityRestrictionKind.AsSoonAsPossible;
-                CalculationMode = ActivityCalculationMode.BasedOnDurationAndWorkingTime;
+                CalculationMode = ActivityCalculationMode.FixedDuration;
             }
             else
             {
                 FixedPlannedWorkload = Workload;
             }
 
-            if (SchedulingKind == ActivitySchedulingKind.ManuallyScheduledTask)
+            if (SchedulingKind == ActivitySchedulingKind.ManualScheduling)
             {
                 Restriction = data.Restriction;
                 RestrictionDate = data.RestrictionDate;
@@ -678,10 +678,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 _element.PropertyChanged -= OnElementStereoTypeIdChanged;
             }
 
-            if (SchedulingKind != ActivitySchedulingKind.FixedDurationTask && SchedulingKind != ActivitySchedulingKind.TaskWithFixedWork)
+            if (SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling && SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
                 Restriction = ActivityRestrictionKind.AsSoonAsPossible;
-                CalculationMode = ActivityCalculationMode.BasedOnDurationAndWorkingTime;
+                CalculationMode = ActivityCalculationMode.FixedDuration;
             }
 
             // Without a backlog id the backlog links are dropped from the data that is saved.
@@ -1023,7 +1023,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                     // Only FixedDurationTask recalculates from Workload. For other kinds the
                     // workload is carried by FixedPlannedWorkload.
-                    if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                    if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         FixedPlannedWorkload = Workload;
                         CalculateForChangedWorkload();
@@ -1383,7 +1383,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // ActivityCalculator is built, so the calculator can find a ratio for every resource.
             EnsureAllProjectUserTimeIntervalsWithRatioExists();
 
-            ActivityCalculationKind = ActivityCalculationKind.FromResources;
+            ActivityCalculationKind = ActivityCalculationKind.Resources;
 
             var calculator = new ActivityCalculator(this);
 
@@ -1392,10 +1392,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // under Default, dates and duration stay fixed and only the workload is derived. In
             // every other mode the workload stays fixed and the dates and duration are derived
             // from it.
-            if (CalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime ||
-                (CalculationMode == ActivityCalculationMode.Default && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime))
+            if (CalculationMode == ActivityCalculationMode.FixedDuration ||
+                (CalculationMode == ActivityCalculationMode.UseProjectDefault && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.FixedDuration))
             {
-                if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                 {
                     // Backing fields are written directly instead of through the setters. Going
                     // through Workload or FixedPlannedWorkload would start
@@ -1427,8 +1427,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     // date is recomputed backwards from it. For example, a computed end of the
                     // 12th with FinishNoLaterThan the 10th gives an end of the 10th, and the start
                     // moves back by the same workload.
-                    if ((Restriction == ActivityRestrictionKind.FinishNoLaterThan && _endDate > _restrictionDate) ||
-                        ((Restriction == ActivityRestrictionKind.FinishNoEarlierThan) && _endDate < _restrictionDate))
+                    if ((Restriction == ActivityRestrictionKind.FinishNotLaterThan && _endDate > _restrictionDate) ||
+                        ((Restriction == ActivityRestrictionKind.FinishNotEarlierThan) && _endDate < _restrictionDate))
                     {
                         // GetValueOrDefault is used because a null restriction date makes both
                         // comparisons above false, so this branch only runs when the date has a
@@ -1469,12 +1469,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             EnsureAllProjectUserTimeIntervalsWithRatioExists();
 
-            ActivityCalculationKind = ActivityCalculationKind.FromEndDate;
+            ActivityCalculationKind = ActivityCalculationKind.EndDate;
 
             var calculator = new ActivityCalculator(this);
 
-            if ((Restriction == ActivityRestrictionKind.FinishNoLaterThan && _endDate > _restrictionDate) ||
-                (Restriction == ActivityRestrictionKind.FinishNoEarlierThan && _endDate < _restrictionDate) ||
+            if ((Restriction == ActivityRestrictionKind.FinishNotLaterThan && _endDate > _restrictionDate) ||
+                (Restriction == ActivityRestrictionKind.FinishNotEarlierThan && _endDate < _restrictionDate) ||
                 _restriction == ActivityRestrictionKind.MustFinishOn)
             {
                 // setRestriction is true only when called from the EndDate setter. Moving the
@@ -1486,8 +1486,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     FirePropertyChanged(nameof(RestrictionDate));
                 }
 
-                if (CalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime ||
-                    (CalculationMode == ActivityCalculationMode.Default && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime))
+                if (CalculationMode == ActivityCalculationMode.FixedDuration ||
+                    (CalculationMode == ActivityCalculationMode.UseProjectDefault && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.FixedDuration))
                 {
                     // MustStartOn keeps the start date at the restriction date and lets the end
                     // date follow from the fixed duration, which overrides the end date the user
@@ -1504,8 +1504,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                         // A start date pulled back past a start restriction is clamped to the
                         // restriction date, and the end date is then recomputed forwards from it.
-                        if ((Restriction == ActivityRestrictionKind.StartNoEarlierThan && _startDate < _restrictionDate) ||
-                            ((Restriction == ActivityRestrictionKind.StartNoLaterThan) && _startDate > _restrictionDate))
+                        if ((Restriction == ActivityRestrictionKind.StartNotEarlierThan && _startDate < _restrictionDate) ||
+                            ((Restriction == ActivityRestrictionKind.StartNotLaterThan) && _startDate > _restrictionDate))
                         {
                             _startDate = RestrictionDate.GetValueOrDefault();
                             _endDate = calculator.CalculateEndDateWithFixedDuration(_startDate, _duration);
@@ -1513,7 +1513,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                         }
                     }
 
-                    if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                    if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         _workload = calculator.CalculateWorkloadInResourceTicksWithFixedEndDate(_startDate, _endDate);
                         FirePropertyChanged(nameof(Workload));
@@ -1536,8 +1536,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     {
                         _startDate = calculator.CalculateStartDateWithoutFixedDuration(_endDate, _workload);
 
-                        if ((Restriction == ActivityRestrictionKind.StartNoEarlierThan && _startDate < _restrictionDate) ||
-                            ((Restriction == ActivityRestrictionKind.StartNoLaterThan) && _startDate > _restrictionDate))
+                        if ((Restriction == ActivityRestrictionKind.StartNotEarlierThan && _startDate < _restrictionDate) ||
+                            ((Restriction == ActivityRestrictionKind.StartNotLaterThan) && _startDate > _restrictionDate))
                         {
                             _startDate = RestrictionDate.GetValueOrDefault();
                             _endDate = calculator.CalculateEndDateWithoutFixedDuration(_startDate, _workload);
@@ -1566,14 +1566,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                 // In resource-working-times mode the workload is distributed over the resources
                 // instead of being recomputed from the span.
-                if (CalculationMode == ActivityCalculationMode.BasedOnDurationAndResourceWorkingTimes ||
-                    (CalculationMode == ActivityCalculationMode.Default && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.BasedOnDurationAndResourceWorkingTimes))
+                if (CalculationMode == ActivityCalculationMode.FixedResources ||
+                    (CalculationMode == ActivityCalculationMode.UseProjectDefault && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.FixedResources))
                 {
                     calculator.CalculateActivityResourceWorkingTimes(StartDate, EndDate, _workload);
                 }
                 else
                 {
-                    if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                    if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         _workload = calculator.CalculateWorkloadInResourceTicksWithFixedEndDate(_startDate, _endDate);
                         FirePropertyChanged(nameof(Workload));
@@ -1606,7 +1606,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             EnsureAllProjectUserTimeIntervalsWithRatioExists();
 
-            ActivityCalculationKind = ActivityCalculationKind.FromStartDate;
+            ActivityCalculationKind = ActivityCalculationKind.StartDate;
 
             if (setRestriction)
             {
@@ -1621,8 +1621,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             var calculator = new ActivityCalculator(this);
 
-            if (CalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime ||
-                (CalculationMode == ActivityCalculationMode.Default && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime))
+            if (CalculationMode == ActivityCalculationMode.FixedDuration ||
+                (CalculationMode == ActivityCalculationMode.UseProjectDefault && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.FixedDuration))
             {
                 // A MustFinishOn restriction wins over the start date the user entered: the end
                 // date is pinned to the restriction and the start date is derived backwards. With
@@ -1638,8 +1638,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 {
                     _endDate = calculator.CalculateEndDateWithFixedDuration(_startDate, _duration);
 
-                    if ((Restriction == ActivityRestrictionKind.FinishNoLaterThan && _endDate > _restrictionDate) ||
-                        ((Restriction == ActivityRestrictionKind.FinishNoEarlierThan) && _endDate < _restrictionDate))
+                    if ((Restriction == ActivityRestrictionKind.FinishNotLaterThan && _endDate > _restrictionDate) ||
+                        ((Restriction == ActivityRestrictionKind.FinishNotEarlierThan) && _endDate < _restrictionDate))
                     {
                         _endDate = _restrictionDate.GetValueOrDefault();
                         _startDate = calculator.CalculateStartDateWithFixedDuration(_endDate, _duration);
@@ -1647,7 +1647,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     }
                 }
 
-                if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                 {
                     _workload = calculator.CalculateWorkloadInResourceTicksWithFixedEndDate(_startDate, _endDate);
                     FirePropertyChanged(nameof(Workload));
@@ -1670,8 +1670,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 {
                     _endDate = calculator.CalculateEndDateWithoutFixedDuration(_startDate, _workload);
 
-                    if ((Restriction == ActivityRestrictionKind.FinishNoLaterThan && _endDate > _restrictionDate) ||
-                        ((Restriction == ActivityRestrictionKind.FinishNoEarlierThan) && _endDate < _restrictionDate))
+                    if ((Restriction == ActivityRestrictionKind.FinishNotLaterThan && _endDate > _restrictionDate) ||
+                        ((Restriction == ActivityRestrictionKind.FinishNotEarlierThan) && _endDate < _restrictionDate))
                     {
                         _endDate = _restrictionDate.GetValueOrDefault();
                         _startDate = calculator.CalculateStartDateWithoutFixedDuration(_endDate, _workload);
@@ -1707,7 +1707,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             EnsureAllProjectUserTimeIntervalsWithRatioExists();
 
-            ActivityCalculationKind = ActivityCalculationKind.FromDuration;
+            ActivityCalculationKind = ActivityCalculationKind.Duration;
 
             var calculator = new ActivityCalculator(this);
 
@@ -1720,8 +1720,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             {
                 _endDate = calculator.CalculateEndDateWithFixedDuration(_startDate, _duration);
 
-                if ((Restriction == ActivityRestrictionKind.FinishNoLaterThan && _endDate > _restrictionDate) ||
-                    ((Restriction == ActivityRestrictionKind.FinishNoEarlierThan) && _endDate < _restrictionDate))
+                if ((Restriction == ActivityRestrictionKind.FinishNotLaterThan && _endDate > _restrictionDate) ||
+                    ((Restriction == ActivityRestrictionKind.FinishNotEarlierThan) && _endDate < _restrictionDate))
                 {
                     _endDate = _restrictionDate.GetValueOrDefault();
                     _startDate = calculator.CalculateStartDateWithFixedDuration(_endDate, _duration);
@@ -1732,14 +1732,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 FirePropertyChanged(nameof(EndDate));
             }
 
-            if (CalculationMode == ActivityCalculationMode.BasedOnDurationAndResourceWorkingTimes ||
-                (CalculationMode == ActivityCalculationMode.Default && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.BasedOnDurationAndResourceWorkingTimes))
+            if (CalculationMode == ActivityCalculationMode.FixedResources ||
+                (CalculationMode == ActivityCalculationMode.UseProjectDefault && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.FixedResources))
             {
                 calculator.CalculateActivityResourceWorkingTimes(StartDate, EndDate, _workload);
             }
             else
             {
-                if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                 {
                     _workload = calculator.CalculateWorkloadInResourceTicksWithFixedEndDate(_startDate, _endDate);
                     FirePropertyChanged(nameof(Workload));
@@ -1774,14 +1774,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
             EnsureAllProjectUserTimeIntervalsWithRatioExists();
 
-            ActivityCalculationKind = ActivityCalculationKind.FromWorkload;
+            ActivityCalculationKind = ActivityCalculationKind.Workload;
 
             var calculator = new ActivityCalculator(this);
 
-            if (CalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime ||
-                (CalculationMode == ActivityCalculationMode.Default && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.BasedOnDurationAndWorkingTime))
+            if (CalculationMode == ActivityCalculationMode.FixedDuration ||
+                (CalculationMode == ActivityCalculationMode.UseProjectDefault && ActivityResourcesTimeIntervalsViewModel.DefaultActivityCalculationMode == ActivityCalculationMode.FixedDuration))
             {
-                if (_schedulingKind != ActivitySchedulingKind.FixedDurationTask)
+                if (_schedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
                 {
                     calculator.CalculateActivityResourceWorkingTimes(StartDate, EndDate, _fixedPlannedWorkload);
                 }
@@ -1794,7 +1794,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             {
                 if (Restriction == ActivityRestrictionKind.MustFinishOn)
                 {
-                    if (_schedulingKind != ActivitySchedulingKind.FixedDurationTask)
+                    if (_schedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         // The public EndDate getter is read here, but it returns _endDate, so the
                         // result is the same as reading the field.
@@ -1808,7 +1808,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 }
                 else
                 {
-                    if (_schedulingKind != ActivitySchedulingKind.FixedDurationTask)
+                    if (_schedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         _endDate = calculator.CalculateEndDateWithoutFixedDuration(StartDate, _fixedPlannedWorkload);
                     }
@@ -1817,11 +1817,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                         _endDate = calculator.CalculateEndDateWithoutFixedDuration(StartDate, _workload);
                     }
 
-                    if ((Restriction == ActivityRestrictionKind.FinishNoLaterThan && _endDate > _restrictionDate) ||
-                        ((Restriction == ActivityRestrictionKind.FinishNoEarlierThan) && _endDate < _restrictionDate))
+                    if ((Restriction == ActivityRestrictionKind.FinishNotLaterThan && _endDate > _restrictionDate) ||
+                        ((Restriction == ActivityRestrictionKind.FinishNotEarlierThan) && _endDate < _restrictionDate))
                     {
                         _endDate = _restrictionDate.GetValueOrDefault();
-                        if (_schedulingKind != ActivitySchedulingKind.FixedDurationTask)
+                        if (_schedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
                         {
                             _startDate = calculator.CalculateStartDateWithoutFixedDuration(EndDate, _fixedPlannedWorkload);
                         }
@@ -1852,9 +1852,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             if (!CanBeScheduled) return;
 
-            if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+            if (ActivityCalculationKind == ActivityCalculationKind.None)
             {
-                ActivityCalculationKind = ActivityCalculationKind.FromCalculationMode;
+                ActivityCalculationKind = ActivityCalculationKind.CalculationMode;
             }
         }
 
@@ -1884,9 +1884,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // restriction only changes the calculation kind.
             if (!RestrictionDate.HasValue)
             {
-                if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+                if (ActivityCalculationKind == ActivityCalculationKind.None)
                 {
-                    ActivityCalculationKind = ActivityCalculationKind.FromRestriction;
+                    ActivityCalculationKind = ActivityCalculationKind.Restriction;
                 }
 
                 return;
@@ -1905,50 +1905,50 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 case ActivityRestrictionKind.MustFinishOn:
                     EndDate = newDate;
                     break;
-                case ActivityRestrictionKind.StartNoEarlierThan:
+                case ActivityRestrictionKind.StartNotEarlierThan:
                     if (StartDate < newDate)
                     {
                         StartDate = newDate;
                     }
-                    else if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+                    else if (ActivityCalculationKind == ActivityCalculationKind.None)
                     {
-                        ActivityCalculationKind = ActivityCalculationKind.FromRestriction;
+                        ActivityCalculationKind = ActivityCalculationKind.Restriction;
                     }
                     break;
-                case ActivityRestrictionKind.StartNoLaterThan:
+                case ActivityRestrictionKind.StartNotLaterThan:
                     if (StartDate > newDate)
                     {
                         StartDate = newDate;
                     }
-                    else if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+                    else if (ActivityCalculationKind == ActivityCalculationKind.None)
                     {
-                        ActivityCalculationKind = ActivityCalculationKind.FromRestriction;
+                        ActivityCalculationKind = ActivityCalculationKind.Restriction;
                     }
                     break;
-                case ActivityRestrictionKind.FinishNoEarlierThan:
+                case ActivityRestrictionKind.FinishNotEarlierThan:
                     if (EndDate < newDate)
                     {
                         EndDate = newDate;
                     }
-                    else if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+                    else if (ActivityCalculationKind == ActivityCalculationKind.None)
                     {
-                        ActivityCalculationKind = ActivityCalculationKind.FromRestriction;
+                        ActivityCalculationKind = ActivityCalculationKind.Restriction;
                     }
                     break;
-                case ActivityRestrictionKind.FinishNoLaterThan:
+                case ActivityRestrictionKind.FinishNotLaterThan:
                     if (EndDate > newDate)
                     {
                         EndDate = newDate;
                     }
-                    else if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+                    else if (ActivityCalculationKind == ActivityCalculationKind.None)
                     {
-                        ActivityCalculationKind = ActivityCalculationKind.FromRestriction;
+                        ActivityCalculationKind = ActivityCalculationKind.Restriction;
                     }
                     break;
                 default:
-                    if (ActivityCalculationKind == ActivityCalculationKind.Manually)
+                    if (ActivityCalculationKind == ActivityCalculationKind.None)
                     {
-                        ActivityCalculationKind = ActivityCalculationKind.FromRestriction;
+                        ActivityCalculationKind = ActivityCalculationKind.Restriction;
                     }
                     break;
             }
@@ -2056,7 +2056,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// requests and unassigned rows use the project-wide calendar. It returns null when no
         /// entry exists for that user or day.
         /// </summary>
-        internal TimeIntervalWithRatioViewModel GetTimeIntervalsWithRatio(DateTime date, ActivityDialogActivityResourceViewModel activityResource)
+        internal TimeIntervalWithRatioViewModel GetTimeIntervalsWithRatio(DateTime date, ActivityDialogActivityResourceViewModel activityResource = null)
         {
             if (date.Date < ActivityResourcesTimeIntervalsViewModel.FromDate.Date)
             {
@@ -2122,7 +2122,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             var personalPlannedWorkTime = ActivityDialogActivityResourcesView.ActivityResources.Sum(res => res.PlannedWorkingTime);
 
-            var actualWorkload = SchedulingKind == ActivitySchedulingKind.FixedDurationTask ? _workload : _fixedPlannedWorkload;
+            var actualWorkload = SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling ? _workload : _fixedPlannedWorkload;
 
             // Both values are long, so the divisions are integer divisions and truncate before the
             // 7/5 scaling. For example, 7 / 5 * 7 gives 7, not 9.8. A total planned working time
@@ -2152,7 +2152,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             var personalPlannedWorkTime = ActivityDialogActivityResourcesView.ActivityResources.Sum(res => res.PlannedWorkingTime);
 
-            var actualWorkload = SchedulingKind == ActivitySchedulingKind.FixedDurationTask ? _workload : _fixedPlannedWorkload;
+            var actualWorkload = SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling ? _workload : _fixedPlannedWorkload;
 
             var personalStartDate = personalPlannedWorkTime > 0 ? _endDate.Date.Subtract(TimeSpan.FromDays(actualWorkload / personalPlannedWorkTime / 5 * 7)) : _endDate.Date;
             
@@ -2275,7 +2275,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         public ReadOnlyObservableCollection<ActivityDialogInputControlFlowViewModel> InputControlFlows { get; private set; }
 
-        public ActivityDialogInputControlFlowViewModel CreateItemInInputControlFlows(bool localInitialization)
+        public ActivityDialogInputControlFlowViewModel CreateItemInInputControlFlows(bool localInitialization = true)
         {
             ActivityDialogInputControlFlowViewModel formData;
 
@@ -2301,7 +2301,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         public ReadOnlyObservableCollection<ActivityDialogOutputControlFlowViewModel> OutputControlFlows { get; private set; }
 
-        public ActivityDialogOutputControlFlowViewModel CreateItemInOutputControlFlows(bool localInitialization)
+        public ActivityDialogOutputControlFlowViewModel CreateItemInOutputControlFlows(bool localInitialization = true)
         {
             ActivityDialogOutputControlFlowViewModel formData;
 
@@ -2418,7 +2418,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         public ReadOnlyObservableCollection<ActivityRealizeReqRshipViewModel> ChildActivityRealizeReqRships { get; private set; }
 
-        public ActivityRealizeReqRshipViewModel CreateItemInChildActivityRealizeReqRships(bool localInitialization)
+        public ActivityRealizeReqRshipViewModel CreateItemInChildActivityRealizeReqRships(bool localInitialization = true)
         {
             ActivityRealizeReqRshipViewModel formData;
 
@@ -2493,13 +2493,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             switch (Restriction)
             {
                 case ActivityRestrictionKind.MustStartOn:
-                case ActivityRestrictionKind.StartNoEarlierThan:
-                case ActivityRestrictionKind.StartNoLaterThan:
+                case ActivityRestrictionKind.StartNotEarlierThan:
+                case ActivityRestrictionKind.StartNotLaterThan:
                     RestrictionDate = StartDate;
                     break;
                 case ActivityRestrictionKind.MustFinishOn:
-                case ActivityRestrictionKind.FinishNoEarlierThan:
-                case ActivityRestrictionKind.FinishNoLaterThan:
+                case ActivityRestrictionKind.FinishNotEarlierThan:
+                case ActivityRestrictionKind.FinishNotLaterThan:
                     RestrictionDate = EndDate;
                     break;
                 default:
@@ -2598,13 +2598,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             switch (Restriction)
             {
                 case ActivityRestrictionKind.MustFinishOn:
-                case ActivityRestrictionKind.FinishNoEarlierThan:
-                case ActivityRestrictionKind.FinishNoLaterThan:
+                case ActivityRestrictionKind.FinishNotEarlierThan:
+                case ActivityRestrictionKind.FinishNotLaterThan:
                     newStartDate = EndDate;
                     break;
                 case ActivityRestrictionKind.MustStartOn:
-                case ActivityRestrictionKind.StartNoEarlierThan:
-                case ActivityRestrictionKind.StartNoLaterThan:
+                case ActivityRestrictionKind.StartNotEarlierThan:
+                case ActivityRestrictionKind.StartNotLaterThan:
                     newEndDate = StartDate;
                     break;
                 case ActivityRestrictionKind.AsSoonAsPossible:
@@ -2634,8 +2634,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             FirePropertyChanged(nameof(Workload));
             FirePropertyChanged(nameof(Duration));
 
-            CalculationMode = ActivityCalculationMode.BasedOnWorkload;
-            SchedulingKind = ActivitySchedulingKind.FixedDurationTask;
+            CalculationMode = ActivityCalculationMode.FixedWorkload;
+            SchedulingKind = ActivitySchedulingKind.ControlFlowOnlyScheduling;
             CalculateForChangedWorkload();
         }
         #endregion
@@ -2799,7 +2799,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                     // Non-FixedDurationTask kinds recalculate from this value. FixedDurationTask
                     // recalculates from Workload instead.
-                    if (SchedulingKind != ActivitySchedulingKind.FixedDurationTask)
+                    if (SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling)
                     {
                         CalculateForChangedWorkload();
                     }
@@ -2829,7 +2829,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     // condition is always true.
                     if (value != oldSchedulingKind)
                     {
-                        if (SchedulingKind == ActivitySchedulingKind.FixedDurationTask)
+                        if (SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling)
                         {
                             // Switching a composite activity back to FixedDurationTask restores
                             // the values captured at load. The composite values come from the
@@ -2844,14 +2844,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                             CalculateForChangedWorkload();
                         }
-                        else if (SchedulingKind == ActivitySchedulingKind.TaskWithFixedWork)
+                        else if (SchedulingKind == ActivitySchedulingKind.AutomaticScheduling)
                         {
-                            CalculationMode = ActivityCalculationMode.BasedOnDurationAndWorkingTime;
+                            CalculationMode = ActivityCalculationMode.FixedDuration;
                             FixedPlannedWorkload = Workload;
                         }
                         else
                         {
-                            CalculationMode = ActivityCalculationMode.BasedOnDurationAndWorkingTime;
+                            CalculationMode = ActivityCalculationMode.FixedDuration;
                             Restriction = ActivityRestrictionKind.AsSoonAsPossible;
                             FixedPlannedWorkload = Workload;
                         }
@@ -2861,7 +2861,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                         CheckCanBeScheduled();
                         // The field is set directly so that no change notification or validation
                         // runs for ActivityCalculationKind.
-                        _activityCalculationKind = ActivityCalculationKind.FromDuration;
+                        _activityCalculationKind = ActivityCalculationKind.Duration;
                     }
 
                     Validate();
@@ -2888,7 +2888,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         public bool IsCompositeActivityWithAutomaticScheduling
         {
-            get { return IsCompositeActivity && SchedulingKind == ActivitySchedulingKind.FixedDurationTask; }
+            get { return IsCompositeActivity && SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling; }
         }
 
         #endregion
@@ -2899,7 +2899,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// </summary>
         public void CheckCanBeScheduled()
         {
-            CanBeScheduled = !IsCompositeActivity || SchedulingKind == ActivitySchedulingKind.TaskWithFixedDuration || SchedulingKind == ActivitySchedulingKind.TaskWithFixedWork;
+            CanBeScheduled = !IsCompositeActivity || SchedulingKind == ActivitySchedulingKind.ControlFlowOnlyScheduling || SchedulingKind == ActivitySchedulingKind.AutomaticScheduling;
         }
 
         #region Calculated values
@@ -2916,7 +2916,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         public bool IsCompositeActivityWithManualScheduling
         {
-            get { return IsCompositeActivity && SchedulingKind != ActivitySchedulingKind.FixedDurationTask; }
+            get { return IsCompositeActivity && SchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling; }
         }
 
         #endregion
@@ -3079,7 +3079,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         public bool IsFixedSummaryTaskWithoutCalculatedValues
         {
-            get { return InitialSchedulingKind != ActivitySchedulingKind.FixedDurationTask && IsCompositeActivity; }
+            get { return InitialSchedulingKind != ActivitySchedulingKind.ControlFlowOnlyScheduling && IsCompositeActivity; }
         }
 
         private void ValidateInitialStartDate()
@@ -3965,6 +3965,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 }
             }
         }
+
+        /// <summary>
+        /// The resources of the activity, as its resources view holds them.
+        /// </summary>
+        public ReadOnlyObservableCollection<ActivityDialogActivityResourceViewModel> ActivityResources => ActivityDialogActivityResourcesView?.ActivityResources;
 
         #endregion
         #region Properties - DialogSettings

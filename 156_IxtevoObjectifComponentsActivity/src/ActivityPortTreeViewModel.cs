@@ -5,7 +5,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
-using Objectif.AnalysisCore.Constants;
+using Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreConstants;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
     [ViewModel(typeof(ActivityPortTreeViewData))]

@@ -10,6 +10,7 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {

@@ -794,7 +794,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// With no current plan this falls back to full precision, as WorkloadUnit and TimeUnit
         /// fall back to man-days and days.
         /// </summary>
-        public SchedulingPrecision SchedulingPrecision => CurrentActivityProjectPlan?.SchedulingPrecision ?? SchedulingPrecision.Full;
+        public SchedulingPrecision SchedulingPrecision => CurrentActivityProjectPlan?.SchedulingPrecision ?? SchedulingPrecision.TickPrecision;
 
         #endregion SchedulingPrecision
 

@@ -13,8 +13,9 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
-using WELVADOR.Objectif.Components.CoreComponent.UiLocalization;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     /// <summary>

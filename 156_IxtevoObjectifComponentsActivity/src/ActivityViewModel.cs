@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                     // A duration edit marks the activity to be recalculated from its duration, but
                     // only outside a refresh.
                     if (!this.IsRefreshing) {
-                        ActivityCalculationKind = ActivityCalculationKind.DurationInTicks;
+                        ActivityCalculationKind = ActivityCalculationKind.Duration;
                     }
                     this.Validate();
                     this.FirePropertyChanged("DurationInTicks");
@@ -1840,7 +1840,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                         // The field is written directly, so the ActivityCalculationKind setter's
                         // Validate and change notifications do not run for this change. A
                         // scheduling kind change is recorded as a duration calculation.
-                        _activityCalculationKind = ActivityCalculationKind.DurationInTicks;
+                        _activityCalculationKind = ActivityCalculationKind.Duration;
                     }
                     Validate();
                     FirePropertyChanged("SchedulingKind");    
@@ -2015,7 +2015,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             {
                 case GanttActivityLabelPropertyKind.None:
                     return null;
-                case GanttActivityLabelPropertyKind.WorkloadFromRequirementsAndPlanned:
+                case GanttActivityLabelPropertyKind.RequirementWorkloadAndFixedWorkload:
                     // The first value is the workload from requirements. The second is the planned
                     // workload, taken from WorkloadInResourceTicks for automatic scheduling and
                     // from FixedPlannedWorkloadInTicks otherwise. Example: requirements 40,
@@ -2024,20 +2024,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                 case GanttActivityLabelPropertyKind.StartDate:
                 // The baseline label kinds show the activity's own start and end dates, not the
                 // baseline properties.
-                case GanttActivityLabelPropertyKind.EndBaseLineStart:
+                case GanttActivityLabelPropertyKind.StartDateWithoutTime:
                     return StartDate;
                 case GanttActivityLabelPropertyKind.EndDate:
-                case GanttActivityLabelPropertyKind.EndBaseLineEnd:
+                case GanttActivityLabelPropertyKind.EndDateWithoutTime:
                     return EndDate;
                 case GanttActivityLabelPropertyKind.Name:
                     return Name;
-                case GanttActivityLabelPropertyKind.Id:
+                case GanttActivityLabelPropertyKind.Identifier:
                     return Identifier;
                 case GanttActivityLabelPropertyKind.PercentageDone:
                     return PercentageDone;
-                case GanttActivityLabelPropertyKind.Requirement:
+                case GanttActivityLabelPropertyKind.WorkloadFormRequirements:
                     return WorkloadFromRequirements;
-                case GanttActivityLabelPropertyKind.PlannedWorkload:
+                case GanttActivityLabelPropertyKind.Workload:
                     // Planned workload follows the scheduling kind: resource ticks when automatic,
                     // the fixed value otherwise.
                     return SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks;

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				case TimeScaleUnit.Year:
 					ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentYear");
 					break;
-				case TimeScaleUnit.All:
+				case TimeScaleUnit.Complete:
 					ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToComplete");
 					break;
 				default:
@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 						return true;
 					}
 					break;
-				case TimeScaleUnit.All:
+				case TimeScaleUnit.Complete:
 					// The whole-range scale always has one bucket, so it is never clamped.
 					return false;
 			}
@@ -643,10 +643,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 						IsBuiltInProperty = true,
 						IsReadOnly = true,
 						IsUserDefinedProperty = false,
-						SortOrder = EntityEnums.SortOrderKind.Unsorted,
+						SortOrder = EntityEnums.SortOrderKind.None,
 						DateTimeFormat = EntityEnums.DateTimeFormat.Date,
 						FullTypeName = typeof(string).FullName,
-						TreeQueryPropertyTypeKind = TreeQueryPropertyTypeKind.Property
+						TreeQueryPropertyTypeKind = TreeQueryPropertyTypeKind.Text
 					};
 					// A new Name column adds one static column, so the count used by the column
 					// cap grows by one.
@@ -768,9 +768,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
       var condition = new QueryCondition
       {
 				NavigationPath = "Activity",
-				PropertyKind = EntityEnums.ViewAttributeKind.BuiltInProperty.ToString(),
+				PropertyKind = EntityEnums.ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyName = "StartDate",
-				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTimeProperty.ToString(),
+				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString(),
 				SqlOperator = "<",
 				Param = intervalEnd.Date.AddDays(1).ToString(CultureInfo.InvariantCulture),
 				CombinationOperatorToPreviousCondition = Operator.AND
@@ -787,9 +787,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
       condition = new QueryCondition
       {
 				NavigationPath = "Activity",
-				PropertyKind = EntityEnums.ViewAttributeKind.BuiltInProperty.ToString(),
+				PropertyKind = EntityEnums.ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyName = "EndDate",
-				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTimeProperty.ToString(),
+				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString(),
 				SqlOperator = ">=",
 				Param = intervalStart.Date.ToString(CultureInfo.InvariantCulture),
 				CombinationOperatorToPreviousCondition = Operator.AND

@@ -71,14 +71,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         public System.Collections.ObjectModel.ReadOnlyObservableCollection<ActivityWorkingTimePerDayTimeIntervalViewModel> TimeIntervals { get; private set; }
 
         /// <summary>
-        /// With localInitialization true, a new slot is built here and initialised against this
+        /// With isNew true, a new slot is built here and initialised against this
         /// day's EntityId with this as parent. Otherwise the view model service creates it. In both
         /// cases the slot is appended to the list and returned.
         /// </summary>
-        public ActivityWorkingTimePerDayTimeIntervalViewModel CreateItemInTimeIntervals(bool localInitialization)
+        public ActivityWorkingTimePerDayTimeIntervalViewModel CreateItemInTimeIntervals(bool isNew)
         {
             ActivityWorkingTimePerDayTimeIntervalViewModel newViewModel;
-            if (localInitialization)
+            if (isNew)
             {
                 newViewModel = new ActivityWorkingTimePerDayTimeIntervalViewModel();
                 newViewModel.InitNew(base.EntityId, this);

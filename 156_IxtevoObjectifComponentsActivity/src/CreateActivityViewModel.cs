@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
 			data.Name = this.Name;
 			// StereoTypeId is not written back; only the name and the stereotype list go into the
 			// view data.
-			data.AvailableStereoTypes = this._availableStereoTypes.GetViewDataCollection();
+			data.AvailableStereoTypes = this._availableStereoTypes.GetViewDataCollection<SimpleStereoTypeViewData>();
 		}
 
 		public SimpleStereoTypeViewModel CreateItemInAvailableStereoTypes(bool localInitialization) {

@@ -9,9 +9,9 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.Versioning;
-using Conversion;
+using Ixtevo.Objectif.Components.UtilsComponent.Conversion;
 using Microsoft.VisualBasic;
-using TreeQuery.ViewDatas;
+using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

@@ -3,6 +3,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
 using System;
 using System.Collections.Generic;
 
@@ -428,14 +429,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			}
 			else
 			{
-				FilterDueDate.FilterDateRestrictionKind = FilterDateRestrictionKind.BeforeDate;
+				FilterDueDate.FilterDateRestrictionKind = FilterDateRestrictionKind.CurrentDate;
 				FilterDueDate.DateShiftKind = DateTimeShiftKind.Day;
 				FilterDueDate.DateShift = 14;
 			}
 
 			// Only an absolute date keeps its stored date; relative kinds are re-anchored to the
 			// current time at every load.
-			if (FilterDueDate.FilterDateRestrictionKind != FilterDateRestrictionKind.AbsoluteDate)
+			if (FilterDueDate.FilterDateRestrictionKind != FilterDateRestrictionKind.Date)
 			{
 				FilterDueDate.Date = DateTime.Now;
 			}
@@ -445,7 +446,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			if (FilterDueDate.DateShift == 0)
 			{
 				FilterDueDate.DateShiftKind = DateTimeShiftKind.Day;
-				if (FilterDueDate.FilterDateRestrictionKind != FilterDateRestrictionKind.None)
+				if (FilterDueDate.FilterDateRestrictionKind != FilterDateRestrictionKind.NoDate)
 				{
 					FilterDueDate.DateShift = 14;
 				}

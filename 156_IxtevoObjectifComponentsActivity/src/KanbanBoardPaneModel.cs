@@ -699,14 +699,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // name for ties: for example, two items of the same type come out alphabetically.
             switch (StateGroupRequirementsSortKind)
             {
-                case KanbanBoardRequirementsSortingKind.Type:
+                case KanbanBoardRequirementsSortingKind.Stereotype:
                     return filteredRequirementsForStateGroup.OrderBy(req => req.RequirementStereoTypeName)
                         .ThenBy(req => req.RequirementName);
 
                 case KanbanBoardRequirementsSortingKind.Name:
                     return filteredRequirementsForStateGroup.OrderBy(req => req.RequirementName);
 
-                case KanbanBoardRequirementsSortingKind.CurrentState:
+                case KanbanBoardRequirementsSortingKind.State:
                     return filteredRequirementsForStateGroup.OrderBy(req => req.RequirementCurrentStateName)
                         .ThenBy(req => req.RequirementName);
 

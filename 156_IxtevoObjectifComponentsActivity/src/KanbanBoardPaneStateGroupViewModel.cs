@@ -218,8 +218,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             data.HasDefinedWiPLimit = HasDefinedWiPLimit;
             data.KanbanBoardTileSize = KanbanBoardTileSize;
             data.HasLoggedInUserFilter = HasLoggedInUserFilter;
-            data.AssociatedProjectUsers = _associatedProjectUsers.GetViewDataCollection();
-            data.AssociatedProjectGroups = _associatedProjectGroups.GetViewDataCollection();
+            data.AssociatedProjectUsers = _associatedProjectUsers.GetViewDataCollection<StateGroupAssociatedProjectUserData>();
+            data.AssociatedProjectGroups = _associatedProjectGroups.GetViewDataCollection<StateGroupAssociatedProjectGroupData>();
         }
 
         public bool IsSmallTileSize { get { return KanbanBoardTileSize == KanbanBoardTileSize.Small; } }

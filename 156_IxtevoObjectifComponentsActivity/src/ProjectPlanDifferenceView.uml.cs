@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
       else
       if ( propertyName == "GridColumns" )
       {
-        _gridColumns.Add( ( TreeQueryViewModels.GridColumnViewModel ) childViewModel );
+        _gridColumns.Add( ( TreeQueryComponent.TreeQueryViewModels.GridColumnViewModel ) childViewModel );
       }
       else
       {
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     /// <summary>
     /// Marks every given column read-only. A null sequence is ignored.
     /// </summary>
-    public static void SetEditableGridColumns( IEnumerable<TreeQueryViewModels.GridColumnViewModel> columns )
+    public static void SetEditableGridColumns( IEnumerable<TreeQueryComponent.TreeQueryViewModels.GridColumnViewModel> columns )
     {
       if ( columns == null )
       {

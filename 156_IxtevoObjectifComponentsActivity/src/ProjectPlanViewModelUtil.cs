@@ -86,10 +86,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         // text source, or one of the listed numeric, date, duration or boolean kinds; every other
         // column is editable only if its key is in EditableGridColumns, and all remaining columns
         // are set read-only explicitly.
-        if (c.IsUserDefinedProperty && ((c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.ShortText && c.LargeTextFormat != LargeTextFormat.ExternalTextSource) ||
+        if (c.IsUserDefinedProperty && ((c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Text && c.LargeTextFormat != LargeTextFormat.ExternalTextSource) ||
           (c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Percentage || c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Integer ||
-                                                  c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Long || c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Float ||
-                                                  c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Date || c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Duration ||
+                                                  c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Long || c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Double ||
+                                                  c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Date || c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.DurationFloored ||
                                                   c.TreeQueryPropertyTypeKind == TreeQueryComponent.TreeQueryViewDatas.TreeQueryPropertyTypeKind.Boolean)))
         {
           c.SetIsReadOnly(false);
@@ -662,14 +662,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
       var thisOrParentAsProjectPlanViewModel = result.GetThisOrParentViewModelOfType<ProjectPlanViewModel>();
 
-      // The same lookup order as GetGanttViewModel is kept here; the cast on the third candidate
-      // gives the ?? chain a common IProjectPlanView type so that the remaining view model types
-      // can follow it.
+      // The same lookup order as GetGanttViewModel is kept here; ?? groups from the right, so the casts
+      // give each part of the chain a common IProjectPlanView type.
       return thisOrParentAsProjectPlanViewModel ??
              result.GetThisOrParentViewModelOfType<ActivityProjectPlanViewModel>() ??
              (IProjectPlanView?)result.GetThisOrParentViewModelOfType<ProjectPlanWithWorkloadChartViewModel>() ??
              result.GetThisOrParentViewModelOfType<ProjectPlanDifferenceViewModel>() ??
-             result.GetThisOrParentViewModelOfType<ActivityProjectPlanDifferenceViewModel>() ??
+             (IProjectPlanView?)result.GetThisOrParentViewModelOfType<ActivityProjectPlanDifferenceViewModel>() ??
              result.GetThisOrParentViewModelOfType<OrganizationPlanViewModel>();
     }
 

@@ -1184,7 +1184,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             GridColumnFilterViewModel columnFilter = default(GridColumnFilterViewModel);
             foreach (var gridColumnViewModel in GridColumns)
             {
-                _gridFilter.TryCreateFilterForColumn(gridColumnViewModel, ref columnFilter);
+                _gridFilter.TryCreateFilterForColumn(gridColumnViewModel, out columnFilter);
             }
         }
 

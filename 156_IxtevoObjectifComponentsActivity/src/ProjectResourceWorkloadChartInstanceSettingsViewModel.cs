@@ -1,5 +1,6 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.RiaFramework.RiaViewData;
+using Ixtevo.RiaFramework.RiaViewModel;
 using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels

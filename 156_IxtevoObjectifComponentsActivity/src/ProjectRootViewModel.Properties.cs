@@ -530,38 +530,38 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             {
                 case GanttActivityLabelPropertyKind.None:
                     return null;
-                case GanttActivityLabelPropertyKind.Workload:
+                case GanttActivityLabelPropertyKind.RequirementWorkloadAndFixedWorkload:
                     // A pair of (estimated workload, actual workload). The actual workload uses
                     // resource ticks under automatic scheduling, and the fixed plan otherwise.
                     return new Tuple<long, long>(
                         WorkloadFromRequirements,
                         SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks
                     );
-                case GanttActivityLabelPropertyKind.StartDateTime:
                 case GanttActivityLabelPropertyKind.StartDate:
+                case GanttActivityLabelPropertyKind.StartDateWithoutTime:
                     return StartDate;
-                case GanttActivityLabelPropertyKind.EndDateTime:
                 case GanttActivityLabelPropertyKind.EndDate:
+                case GanttActivityLabelPropertyKind.EndDateWithoutTime:
                     return EndDate;
                 case GanttActivityLabelPropertyKind.Name:
                     return Name;
-                case GanttActivityLabelPropertyKind.ID:
+                case GanttActivityLabelPropertyKind.Identifier:
                     return Identifier;
-                case GanttActivityLabelPropertyKind.CompletedPercentage:
+                case GanttActivityLabelPropertyKind.PercentageDone:
                     return PercentageDone;
-                case GanttActivityLabelPropertyKind.EstimatedSize:
+                case GanttActivityLabelPropertyKind.WorkloadFormRequirements:
                     return WorkloadFromRequirements;
-                case GanttActivityLabelPropertyKind.ActualSize:
+                case GanttActivityLabelPropertyKind.Workload:
                     return SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks;
-                case GanttActivityLabelPropertyKind.NumberOfDays:
+                case GanttActivityLabelPropertyKind.Duration:
                     return DurationInTicks;
-                case GanttActivityLabelPropertyKind.SizeAndEffort:
+                case GanttActivityLabelPropertyKind.WorkloadAndDuration:
                     // A pair of (actual workload, duration in ticks).
                     return new Tuple<long, long>(
                         SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? WorkloadInResourceTicks : FixedPlannedWorkloadInTicks,
                         DurationInTicks
                     );
-                case GanttActivityLabelPropertyKind.AllocatedPerson:
+                case GanttActivityLabelPropertyKind.AssignedResources:
                     return AssignedResources;
                 default:
                     return null;

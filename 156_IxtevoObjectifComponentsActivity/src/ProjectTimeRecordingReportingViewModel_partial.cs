@@ -364,7 +364,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                         SortOrder = SortOrderKind.None,
                         DateTimeFormat = DateTimeFormat.None,
                         FullTypeName = typeof(string).FullName,
-                        TreeQueryPropertyTypeKind = TreeQueryPropertyTypeKind.Standard
+                        TreeQueryPropertyTypeKind = TreeQueryPropertyTypeKind.Text
                     };
                 }
                 else

@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             _viewData.IsActive = IsActive;
             // Only calendars and scalar fields are written back; additional child rows are not
             // copied into the view data.
-            _viewData.Calendars = _calendars.GetViewDataCollection();
+            _viewData.Calendars = _calendars.GetViewDataCollection<CalendarDataViewData>();
             _viewData.AdditionalValues = AdditionalValues;
         }
         protected override IEnumerable<EntityId> GetObservedEntityIds() {

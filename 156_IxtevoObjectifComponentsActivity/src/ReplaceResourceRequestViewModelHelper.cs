@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             var projectUserCalendar = projectUserAvailabilities.CreateItemInCalendars();
             AvailabilityHelper.InitNewAvailability(projectUserCalendar);
-            projectUserCalendar.CalendarType = CalendarType.DefaultCalendar;
+            projectUserCalendar.CalendarType = CalendarType.ProjectUserCalendar;
             projectUserCalendar.ValidFromDate = dialogModel.DateFrom;
             projectUserCalendar.ValidToDate = dialogModel.DateTo;
             projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Minute;
@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             var projectUserCalendar = projectUserAvailabilities.CreateItemInCalendars();
             AvailabilityHelper.InitNewAvailability(projectUserCalendar, userCalendar);
-            projectUserCalendar.CalendarType = CalendarType.DefaultCalendar;
+            projectUserCalendar.CalendarType = CalendarType.ProjectUserCalendar;
             projectUserCalendar.ValidFromDate = validFromDate;
             projectUserCalendar.ValidToDate = validToDate;
             projectUserCalendar.AvailableWorkingTimeUnit = TimeUnit.Minute;

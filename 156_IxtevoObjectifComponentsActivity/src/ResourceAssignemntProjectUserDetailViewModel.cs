@@ -11,7 +11,7 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
-using WELVADOR.Objectif.Components.CoreComponent.UiLocalization;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Ixtevo.Objectif.Components.CoreComponent.AnalysisCoreConstants;
+using Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreConstants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;

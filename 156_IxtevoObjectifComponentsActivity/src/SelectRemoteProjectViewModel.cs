@@ -7,7 +7,6 @@ using System.Windows;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
-using Conversion.Common.PropertyValueTypes;
 
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels{

@@ -16,7 +16,7 @@ using System.Windows;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 {
-	public class TimeRecordingUtil
+	public static class TimeRecordingUtil
 	{
 		/// <summary>
 		/// This wraps the screen's view model through delegates, so the static helpers can read and
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 		#region Initial and manual date adjust
 
-		public static DateTime GetFirstDayOfWeek(DateTime dayInWeek)
+		public static DateTime GetFirstDayOfWeek(this DateTime dayInWeek)
 		{
 			CultureInfo currentCultureInfo = CultureInfo.CurrentCulture;
 			return GetFirstDayOfWeek(dayInWeek, currentCultureInfo);
@@ -217,14 +217,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		/// This uses the current culture's first weekday. The result is always six days after the
 		/// first day of the week.
 		/// </summary>
-		public static DateTime GetLastDayOfWeek(DateTime dayInWeek)
+		public static DateTime GetLastDayOfWeek(this DateTime dayInWeek)
 		{
 			DateTime firstDayOfWeek = GetFirstDayOfWeek(dayInWeek);
 			DateTime lastDayOfWeek = firstDayOfWeek.AddDays(6);
 			return lastDayOfWeek;
 		}
 
-		public static void GetFirstAndLastDayOfWeek(DateTime dayInWeek, out DateTime firstDay, out DateTime lastDay)
+		public static void GetFirstAndLastDayOfWeek(this DateTime dayInWeek, out DateTime firstDay, out DateTime lastDay)
 		{
 			firstDay = GetFirstDayOfWeek(dayInWeek);
 			lastDay = firstDay.AddDays(6);
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			{
 				PropertyName = "StartDate",
 				NavigationPath = "Activity",
-				PropertyKind = ViewAttributeKind.CollectionAttribute.ToString(),
+				PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString(),
 				SqlOperator = "<",
 				Param = intervalEnd.Date.AddDays(1).ToString(CultureInfo.InvariantCulture)
@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			{
 				PropertyName = "EndDate",
 				NavigationPath = "Activity",
-				PropertyKind = ViewAttributeKind.CollectionAttribute.ToString(),
+				PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString(),
 				SqlOperator = ">=",
 				Param = intervalStart.Date.ToString(CultureInfo.InvariantCulture)

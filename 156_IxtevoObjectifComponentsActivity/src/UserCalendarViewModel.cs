@@ -155,8 +155,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         /// </summary>
         protected override void CopyToViewData([NotNull]ViewData viewData) {
             UserCalendarViewData _viewData = (UserCalendarViewData)viewData;
-            _viewData.Calendars = _calendars.GetViewDataCollection();
-            _viewData.WorkingDays = _workingDays.GetViewDataCollection();
+            _viewData.Calendars = _calendars.GetViewDataCollection<CalendarDataViewData>();
+            _viewData.WorkingDays = _workingDays.GetViewDataCollection<CalendarWorkingDayViewData>();
             _viewData.AdditionalValues = AdditionalValues;
         }
         /// <summary>

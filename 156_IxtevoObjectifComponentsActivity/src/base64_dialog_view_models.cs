@@ -497,6 +497,38 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				}
 			}
 		}
+		private long _availableWorkingTime;
+		private TimeUnit _availableWorkingTimeUnit;
+		public long AvailableWorkingTime
+		{
+			get
+			{
+				return _availableWorkingTime;
+			}
+			set
+			{
+				if (_availableWorkingTime != value)
+				{
+					_availableWorkingTime = value;
+					FirePropertyChanged("AvailableWorkingTime");
+				}
+			}
+		}
+		public TimeUnit AvailableWorkingTimeUnit
+		{
+			get
+			{
+				return _availableWorkingTimeUnit;
+			}
+			set
+			{
+				if (_availableWorkingTimeUnit != value)
+				{
+					_availableWorkingTimeUnit = value;
+					FirePropertyChanged("AvailableWorkingTimeUnit");
+				}
+			}
+		}
 		public ProjectUserAvailabilitiesViewModel ProjectUserAvailabilities
 		{
 			get

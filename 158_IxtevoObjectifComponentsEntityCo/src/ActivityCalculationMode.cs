@@ -8,6 +8,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         UseProjectDefault,
         FixedResources,
         FixedDuration,
-        FixedWorkload
+        FixedWorkload,
+        Fixed,
+        Modifiable,
+        ScheduleDates,
+        User
     }
 }

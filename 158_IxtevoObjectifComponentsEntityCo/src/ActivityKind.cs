@@ -6,6 +6,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         LocalActivityReference ,
         RemoteActivityReference,
         Actor,
-        WBS
+        WBS,
+        Action,
+        Team
     }
 }

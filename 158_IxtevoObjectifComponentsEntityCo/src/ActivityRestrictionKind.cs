@@ -9,6 +9,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         StartNotEarlierThan,
         StartNotLaterThan,
         FinishNotEarlierThan,
-        FinishNotLaterThan
+        FinishNotLaterThan,
+        AutomaticallyFromActivity,
+        Both,
+        DateDeadlineMinimal,
+        DateStartFixed,
+        DateStartMinimal,
+        Exact,
+        FixedStart,
+        FromStart,
+        LastAllowedEndDate,
+        LastAllowedStartDate,
+        NoRestriction,
+        None,
+        OtherActivityStart,
+        Period,
+        ReallyFromStart,
+        ReallyToEnd,
+        StartDate,
+        StartsAt,
+        ToEnd,
+        UserDefinedEnd,
+        WorkPackageStart
     }
 }

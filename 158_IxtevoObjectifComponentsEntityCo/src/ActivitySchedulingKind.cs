@@ -6,6 +6,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         ControlFlowOnlyScheduling,
         ManualScheduling,
         NoScheduling,
-        FinishFixed
+        FinishFixed,
+        ALAP,
+        ASAP,
+        Complex,
+        DerivedFromJobFlow,
+        External,
+        FixedStart,
+        LatestPossible,
+        MilestoneGroup,
+        ScheduledStart,
+        SoonestCompleted,
+        Unconstrained,
+        Referenced
     }
 }

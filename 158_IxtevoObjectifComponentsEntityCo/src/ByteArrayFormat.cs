@@ -8,6 +8,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Vector,
         Document,
         BASE64,
-        BINARY
+        BINARY,
+        Imageless
     }
 }

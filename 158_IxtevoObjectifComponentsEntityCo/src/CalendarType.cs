@@ -5,6 +5,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         UserCalendar,
         ProjectUserCalendar,
         ResourcePoolUserCalendar,
-        ProjectCalendar
+        ProjectCalendar,
+        Calendar
     }
 }

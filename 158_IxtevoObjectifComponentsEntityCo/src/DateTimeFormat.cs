@@ -3,6 +3,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     public enum DateTimeFormat
     {
         DateTime = 0,
-        Date
+        Date,
+        None
     }
 }

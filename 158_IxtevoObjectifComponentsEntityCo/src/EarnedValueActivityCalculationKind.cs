@@ -3,6 +3,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     public enum EarnedValueActivityCalculationKind
     {
         Agile,
-        Classic
+        Classic,
+        Manual,
+        Undefined
     }
 }

@@ -7,6 +7,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         EntryStateAction,
         StateAction,
         EventAndState,
-        OnEntryAndExit
+        OnEntryAndExit,
+        OnCreated,
+        OnLoaded
     }
 }

@@ -11,6 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         MultiLine,
         MarkdownOrPlainText,
         Html,
-        Diff
+        Diff,
+        ExternalTextSource
     }
 }

@@ -9,6 +9,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         /// <summary>
         /// A sandbox organization; exporting one takes administrative rights.
         /// </summary>
-        Sandbox
+        Sandbox,
+        Private,
+        NotSet
     }
 }

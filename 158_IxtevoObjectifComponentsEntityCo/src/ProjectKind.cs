@@ -14,6 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Permanent,
         Planner,
         Variant,
-        Collaboration
+        Collaboration,
+        Benchmark
     }
 }

@@ -8,6 +8,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         Preplanning,
         Stopped,
         Approved,
-        Planned
+        Planned,
+        Rejected,
+        Removed
     }
 }

@@ -3,6 +3,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     public enum SchedulingPrecision
     {
         DayPrecision,
-        TickPrecision
+        TickPrecision,
+        Availability,
+        Month
     }
 }

@@ -3,6 +3,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
     public enum SortOrderKind
     {
         ASCENDING,
-        DESCENDING
+        DESCENDING,
+        None
     }
 }

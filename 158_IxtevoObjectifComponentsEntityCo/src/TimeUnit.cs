@@ -14,6 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 		Month,
 		Year,
 		None,
-		InputOutput
+		InputOutput,
+		MinutesPerDay
     }
 }

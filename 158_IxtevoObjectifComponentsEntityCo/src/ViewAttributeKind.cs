@@ -19,5 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         FilterProperty,
         OptionalFilterProperty,
         PropertyForCalculatedProperty,
+        Model,
+        Normal
     }
 }

@@ -10,6 +10,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 		ManWeeks,
 		ManMonths,
 		ManYears,
-		ManHours
+		ManHours,
+		Minutes,
+		Time,
+		Undefined,
+		Second
     }
 }

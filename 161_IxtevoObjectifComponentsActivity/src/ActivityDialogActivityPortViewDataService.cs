@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
          if (targetEntity.CurrentState == null)
          {
             targetEntity.CurrentState = targetEntity.GetInitialState(session, targetEntity.GetElementContext(session, session.GetContext()));
-            ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.EntityStandardAction);
+            ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.EntryStateAction);
             ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.StateAction);
          }
          else

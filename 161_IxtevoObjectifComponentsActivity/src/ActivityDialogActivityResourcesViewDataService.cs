@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     {
         /// <summary>
         /// Works for both an existing activity and a new one; with no source entity the project
-        /// comes from the parent, and for an Activity parent only ActivityKind.ActivityKind is
+        /// comes from the parent, and for an Activity parent only ActivityKind.Activity is
         /// accepted.
         /// </summary>
         protected override void CopyFromEntity(RiaSession session, ActivityDialogActivityResourcesViewData resultViewData, 
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             else if (parentEntity is Activity)
             {
                 // Dissallow creation of a children to for example StateMachineTransaction
-                if (((Activity)parentEntity).ActivityKind != ActivityKind.ActivityKind)
+                if (((Activity)parentEntity).ActivityKind != ActivityKind.Activity)
                 {
                     // The "_MESSAGE_|" prefix marks the text as a message key rather than literal
                     // text.

@@ -131,9 +131,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 var patternParentEntity = parentEntity as Pattern;
                 System.DateTime startDate;
                 System.DateTime? restrictionDate = null;
-                ActivityRestrictionKind restriction = ActivityRestrictionKind.NONE;
-                EarnedValueActivityCalculationKind earnedValueCalculationKind = EarnedValueActivityCalculationKind.AUTOMATICALLY;
-                EarnedValueCalculationMode earnedValueProgressCalculationKind = EarnedValueCalculationMode.BY_WORKING_MINUTES;
+                ActivityRestrictionKind restriction = ActivityRestrictionKind.None;
+                EarnedValueActivityCalculationKind earnedValueCalculationKind = EarnedValueActivityCalculationKind.Undefined;
+                EarnedValueCalculationMode earnedValueProgressCalculationKind = EarnedValueCalculationMode.ActivityPercentageDone;
                 if (project != null)
                 {
                     resultViewData.ProjectCurrencyUnit = project.CurrencyUnit;
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                             startDate = minProjectDate;
                         }
                         restrictionDate = startDate;
-                        restriction = ActivityRestrictionKind.START;
+                        restriction = ActivityRestrictionKind.StartDate;
                     }
                         
                     // The earned value settings are inherited only from a parent task. Under a

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 data = new AgileEarnedValueService().CalculateKeyPerformanceIndicators(session, sourceAc, out requirementProgressData);
             }
             resultViewData.KeyPerformanceIndicators = 
-                (ICollection<KeyPerformanceIndicatorExchangeViewData>)ViewDataServiceFactory.QueryViewDataCollection<KeyPerformanceIndicatorExchangeViewData>(session, data, depth, filter);
+                ViewDataServiceFactory.QueryViewDataCollection<KeyPerformanceIndicatorExchangeViewData>(session, data, depth, filter);
         }
     }
 }

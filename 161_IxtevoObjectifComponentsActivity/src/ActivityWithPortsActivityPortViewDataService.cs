@@ -139,11 +139,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
        targetEntity.CurrentState = targetEntity.GetInitialState(session, targetEntity.GetElementContext(session, session.GetContext()));
 
        ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.EntryStateAction);
-       ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.ON_UPDATE_ACTION);
+       ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.StateAction);
      }
      else
      {
-       ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.ON_UPDATE_ACTION);
+       ActionHandler.ExecuteActions(session, targetEntity, null, InvokeType.StateAction);
      }
    }
  }

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             if (parentEntity != null)
                 resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             // Without a diagram the pane gets an empty data point collection rather than null.
-            resultViewData.DataPoints = (ICollection<CumulativeFlowDiagramPaneDataPointData>)ViewDataServiceFactory.QueryViewDataCollection<CumulativeFlowDiagramPaneDataPointData>(session, data, depth, filter);
+            resultViewData.DataPoints = ViewDataServiceFactory.QueryViewDataCollection<CumulativeFlowDiagramPaneDataPointData>(session, data, depth, filter);
         }
     }
 }

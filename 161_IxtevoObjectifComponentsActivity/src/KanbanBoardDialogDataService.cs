@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
       targetEntity.Instance.Name = sourceViewData.Name;
       // The activity is reassigned on every save from the dialog's id.
-      targetEntity.Activity = this.QueryEntity<Entities.Activity>(session, sourceViewData.ActivityId);
+      targetEntity.Activity = EntityService.QueryEntity<Entities.Activity>(session, sourceViewData.ActivityId);
 
       session.SaveOrUpdate(targetEntity);
     }

@@ -8,7 +8,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.AnalysisCoreComponent;
+using AnalysisCoreConstants = Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreConstants;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 {

@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             // Database filtering covers only kind and project; pattern membership and visibility
             // are checked in memory after loading the full list.
             return session.GetNHibernateSession().CreateCriteria<Activity>()
-            .Add(Restrictions.Eq("ActivityKind", ActivityKind.Planning))
+            .Add(Restrictions.Eq("ActivityKind", ActivityKind.Activity))
             .Add(Restrictions.Eq("Project", project))
             .List<Activity>()
             .Where(ac => ElementExtentions.IsInPattern(ac) == false && (ac.IsPublic || StereoTypeExtension.GetStereoTypeHierarchy(ac.StereoType, session).EndsWith(milestoneHierarchy)));

@@ -8,6 +8,7 @@ using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate.Criterion;
 using NHibernate.Transform;
 using System;
@@ -48,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
             // Each state name string becomes one RequirementStateFromProjectViewData through its
             // own view data service.
-            resultViewData.RequirementStates = (ICollection<RequirementStateFromProjectViewData>)ViewDataServiceFactory.QueryViewDataCollection<RequirementStateFromProjectViewData>(session, data, depth, filter);
+            resultViewData.RequirementStates = ViewDataServiceFactory.QueryViewDataCollection<RequirementStateFromProjectViewData>(session, data, depth, filter);
         }
 
         /// <summary>

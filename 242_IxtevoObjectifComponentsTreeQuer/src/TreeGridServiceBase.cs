@@ -1152,7 +1152,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
         }
 
         public virtual ViewData Refresh(RiaSession session, Object contextEntity, ViewDataId viewDataId, Int32 depth, ViewData contextViewData,
-            IEnumerable<Filter> filters)
+            IEnumerable<Filter> filter)
         {
             if (viewDataId.ViewDataTypeId != ViewDataType.FullName)
             {
@@ -1186,7 +1186,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
             String originalId = GetOriginalId(viewDataId.EntityId);
 
             var revisionPoint = GetRevisionPoint(session, GetRevisionPointId(viewDataId.EntityId));
-			var query = CreateQuery(session, viewType, customizedViewType, GetQueryKey(viewType), true, revisionPoint, depth, filters);
+			var query = CreateQuery(session, viewType, customizedViewType, GetQueryKey(viewType), true, revisionPoint, depth, filter);
 			query.IsRefreshQuery = true;
 			var queryContext = new TreeQueryContext{ElementIdentifiers = new List<string> {originalId}, IgnoreWhereCondition = IgnoreWhereCondition};
 			ViewData refreshedViewData = QueryViewData(session, query, queryContext, viewType, customizedViewType).FirstOrDefault();
@@ -1197,7 +1197,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 {
                     // The query already covers direct sub-queries; only a positive depth loads
                     // deeper sub-trees.
-                    LoadSubTree(session, customizedViewType, viewType, refreshedViewData, null, depth, filters);
+                    LoadSubTree(session, customizedViewType, viewType, refreshedViewData, null, depth, filter);
                 }
             }
 
@@ -1478,7 +1478,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
             return false;
         }
 
-        public virtual void ExecuteSqlManualViewCompositionSubQueries(RiaSession session, TreeQuerySqlService treeQuerySqlService, TreeQuery query, TreeQueryContext queryContext, ViewType viewType, CustomizedViewType customizedViewType)
+        public virtual void ExecuteSqlManualViewCompositionSubQueries(RiaSession session, TreeQuerySqlService queryService, TreeQuery parentQuery, TreeQueryContext queryContext, ViewType parentViewType, CustomizedViewType parentCustomizedViewType)
         {
         }
 

@@ -412,7 +412,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				HashSet<string> rateUnitColumns = ActivityCostQueryUtil.GetCostColumns(gridColumns, out hasAdditionalCosts, out hasFreeBudget, out hasScaledBudgetData, out hasScaledExactBudgetData, out hasScaledPlannedCumulatedCostData, out hasScaledPlannedCostData);
                 // The last argument is passed as null. The row's own dates and kind come in
                 // through viewData, and the interval bounds come from Context.
-                ActivityCostCalculator.CalculateScaledColValue(session, customizedViewType, viewData, rateUnitColumns, hasAdditionalCosts,  hasFreeBudget, hasScaledBudgetData, hasScaledExactBudgetData, hasScaledPlannedCumulatedCostData, hasScaledPlannedCostData,timeUnit, intervalStart, intervalEnd, ref messages, null);
+                ActivityCostCalculator.CalculateScaledColValue(session, customizedViewType, viewData, rateUnitColumns, hasAdditionalCosts,  hasFreeBudget, hasScaledBudgetData, hasScaledExactBudgetData, hasScaledPlannedCumulatedCostData, hasScaledPlannedCostData,timeUnit, intervalStart, intervalEnd, out messages, null);
                 // A null list means the calculator reported nothing. The row's Messages collection
                 // is only created when there is something to add.
                 if (messages != null)
@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // With a request, recursion reaches only the children it names. Each child is handed
             // its own sub-request.
             SubTreeRequest newSubTreeRequest = null;
-            if (subTreeRequest.TryGetSubTreeSubRequest(contextViewData.ViewDataId, ref newSubTreeRequest))
+            if (subTreeRequest.TryGetSubTreeSubRequest(contextViewData.ViewDataId, out newSubTreeRequest))
             {
             treeGridService.LoadSubTree(session, customizedChildView, childViewType, contextViewData, newSubTreeRequest, depth - 1,  filters);
             }

@@ -12,6 +12,7 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.RiaFramework.RiaViewData;
 using NHibernate;
 using NHibernate.Transform;
+using Constants = Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Constants;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 {
@@ -85,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 UpdateDifferenceKindForMovedActivities(session, new List<ActivityDifferenceViewData> { differenceViewData }, TreeGridServiceBase.GetRevisionPointId(currentActivityViewData.EntityId),
                 TreeGridServiceBase.GetRevisionPointId(baselineActivityViewData.EntityId));
             }
-            else if (activityViewData.DifferenceKind == Constants.DifferenceKind.MovedActivity)
+            else if (activityViewData.DifferenceKind == Constants.DifferenceKind.Moved)
             {
                 differenceViewData.DifferenceKind = activityViewData.DifferenceKind;
             }
@@ -371,15 +372,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             differenceViewData.DifferenceKind = Constants.DifferenceKind.None;
             differenceViewData.DateDifferenceKind = Constants.DateDifferenceKind.None;
 
-            // With only one side present, the entry is marked Deleted or Added and no properties
-            // are compared. DateDifferenceKind is set only for Modified entries.
+            // With only one side present, the entry is marked DeletedInCurrent or DeletedInBaseline and no properties
+            // are compared. DateDifferenceKind is set only for Attribute entries.
             if (currentActivity == null)
             {
-                differenceViewData.DifferenceKind = Constants.DifferenceKind.Deleted;
+                differenceViewData.DifferenceKind = Constants.DifferenceKind.DeletedInCurrent;
             }
             else if (baselineActivity == null)
             {
-                differenceViewData.DifferenceKind = Constants.DifferenceKind.Added;
+                differenceViewData.DifferenceKind = Constants.DifferenceKind.DeletedInBaseline;
             }
             else
             {
@@ -387,7 +388,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 differenceViewData.DifferentPropertyNames = differentPropertyNames;
                 if (differentPropertyNames.Count > 0)
                 {
-                    differenceViewData.DifferenceKind = Constants.DifferenceKind.Modified;
+                    differenceViewData.DifferenceKind = Constants.DifferenceKind.Attribute;
                     differenceViewData.DateDifferenceKind = GetDateDifferenceKind(currentActivity, baselineActivity);
                 }
             }
@@ -595,15 +596,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
         private Constants.DateDifferenceKind GetDateDifferenceKind(ActivityViewData currentActivity, ActivityViewData baselineActivity)
         {
-            // A later current end date is Delayed and an earlier one is Performed. Equal end dates
+            // A later current end date is Later and an earlier one is Earlier. Equal end dates
             // stay None even when other properties changed.
             if (currentActivity.EndDate > baselineActivity.EndDate)
             {
-                return Constants.DateDifferenceKind.Delayed;
+                return Constants.DateDifferenceKind.Later;
             }
             if (currentActivity.EndDate < baselineActivity.EndDate)
             {
-                return Constants.DateDifferenceKind.Performed;
+                return Constants.DateDifferenceKind.Earlier;
             }
             return Constants.DateDifferenceKind.None;
         }
@@ -673,7 +674,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     // deleted has no owner in one of the revisions and keeps Added or Deleted.
                     if (currentOwnerId != null && baselineOwnerId != null && !Equals(currentOwnerId, baselineOwnerId))
                     {
-                        differenceViewData.DifferenceKind = Constants.DifferenceKind.MovedActivity;
+                        differenceViewData.DifferenceKind = Constants.DifferenceKind.Moved;
                     }
                 }
             }

@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				ActivityProjectPlanViewData viewData = new ActivityProjectPlanViewData();
 				// The query id refers to the customized view when there is one and to the base
 				// view type otherwise.
-				viewData.QueryId = session.GetEntityId(customizedViewType ?? (IElement)viewType);
+				viewData.QueryId = session.GetEntityId(customizedViewType ?? (object)viewType);
 				viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
 				viewData.DataServiceKind = DataServiceKind.QueryDataService;

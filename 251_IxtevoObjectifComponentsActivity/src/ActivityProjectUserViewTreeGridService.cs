@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ActivityProjectUserViewData();
                 // The query id points to the customized view type when one exists, and falls back
                 // to the plain view type otherwise.
-                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IElement)viewType);
+                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType);
                 viewData.Name = customizedViewType != null ? customizedViewType.Name : string.Empty;
                 viewData.GridColumns = new ViewDataCollection<Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
 

@@ -1,6 +1,4 @@
 using System.Linq;
-using AnalysisCore.Constants;
-using AnalysisCore.Wrapper.Extensions;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;

@@ -77,8 +77,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 displayName,
                 "Icon");
 
-            // The icon bytes are carried in string-based form.
-            property.ByteArrayFormat = ByteArrayFormat.StringBased;
+            // The icon bytes are carried as an image.
+            property.ByteArrayFormat = ByteArrayFormat.Image;
             property.BuiltInPropertyName = "CurrentStateIcon";
             property.IsBuiltInProperty = true;
 

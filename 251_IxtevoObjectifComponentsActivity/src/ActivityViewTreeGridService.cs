@@ -826,11 +826,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 					}
 					knownStereoTypes.Add(stereoTypeKey, stereoTypeHierarchy);
 				}
-				// For any non-Normal activity kind, the names in the hierarchy are rewritten to
+				// For any activity kind other than Activity, the names in the hierarchy are rewritten to
 				// their Reference forms. Replace works on substrings, so every occurrence inside
 				// longer names is rewritten too. The rewrite is applied to a local copy, so the
 				// cached value stays unchanged.
-				if(viewData.ActivityKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityKind.Normal)
+				if(viewData.ActivityKind != Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityKind.Activity)
 				{
 					stereoTypeHierarchy = stereoTypeHierarchy.Replace("Activity", "ActivityReference")
 					.Replace("Milestone", "MilestoneReference");
@@ -989,8 +989,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			foreach(ActivityViewDatas.ActivityViewData viewData in viewDatas.Where(vd => vd is ActivityViewDatas.ActivityViewData))
 			{
 				SetViolatedProperties(viewData);
-				// Every kind other than Normal counts as a program activity.
-				viewData.IsProgramActivity = viewData.ActivityKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityKind.Normal
+				// Every kind other than Activity counts as a program activity.
+				viewData.IsProgramActivity = viewData.ActivityKind == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ActivityKind.Activity
 					? false
 					: true;
 				//Fill AssignedResources Property
@@ -1152,10 +1152,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		}
 		private TreeQueryProperty CreateCurrentStateIconProperty(TreeQueryTable attributeTable, Ixtevo.Objectif.Components.EntityComponent.Entities.ViewAttribute viewAttribute, string displayName)
 		{
-			// The icon bytes are declared as GIF format.
+			// The icon bytes are declared as an image.
 			return new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon")
 			{
-				ByteArrayFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ByteArrayFormat.Gif,
+				ByteArrayFormat = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ByteArrayFormat.Image,
 				BuiltInPropertyName = "CurrentStateIcon",
 				IsBuiltInProperty = true
 			};

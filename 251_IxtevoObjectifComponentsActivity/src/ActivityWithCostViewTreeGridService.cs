@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using AnalysisCoreCommon.Ria.RiaViewData;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices.Costs;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculators.Costs;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;

@@ -13,6 +13,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using TreeQueryMetaData = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 {

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // WorkingTime is a runtime property of the domain element rather than a stored column,
             // and is typed as Int64.
             TreeQueryProperty property = new TreeQueryDomainElementProperty(attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.RuntimeProperty, typeof (Int64),
+                TreeQueryDomainElementPropertyTypeKind.Long, typeof (Int64),
                 viewAttribute.Name, displayName, "WorkingTime")
             {
                 BuiltInPropertyName = "WorkingTime", IsBuiltInProperty = true

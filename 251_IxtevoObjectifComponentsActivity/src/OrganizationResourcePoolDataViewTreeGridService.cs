@@ -12,6 +12,7 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryM
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
+using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 using CustomizedViewType = Ixtevo.Objectif.Components.EntityComponent.Entities.CustomizedViewType;
 using SubTreeRequest = Ixtevo.RiaFramework.RiaServiceInterface.SubTreeRequest;
 using ViewType = Ixtevo.Objectif.Components.EntityComponent.Entities.ViewType;

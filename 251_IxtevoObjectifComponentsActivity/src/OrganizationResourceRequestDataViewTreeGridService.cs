@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         // to the enum. A mismatch throws InvalidCastException for the whole list.
         var viewData = new OrganizationResourceRequestDataViewData
          {
-            QueryId = EntityService.GetEntityId(session, customizedViewType ?? (IView) viewType),
+            QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object) viewType),
             DataServiceKind = DataServiceKind.TreeQueryService,
             EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
             WorkTime = (long)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["WorkTime"]],

@@ -285,19 +285,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // unlisted unit leaves maxDate equal to minDate, which gives a one-day range.
             switch ((RelativeIntervalTimeUnit)chartInstance.ReportMaxDateRelativeIntervalTimeUnit)
             {
-                case RelativeIntervalTimeUnit.RelativeDay:
+                case RelativeIntervalTimeUnit.Day:
                     // Day units add the count to the start, so a start of 2024-03-10 with count 5
                     // ends on 2024-03-15. The start itself is not moved.
                     maxDate = minDate.AddDays(chartInstance.ReportMaxDateRelativeIntervalCount);
                     break;
-                case RelativeIntervalTimeUnit.RelativeWeek:
+                case RelativeIntervalTimeUnit.Week:
                     minDate = DateTimeUtil.GetFirstDayOfWeek(minDate);
                     // Week units first snap the start back to the first day of its week and then
                     // cover count whole weeks. For a week starting Monday 2024-03-04 with count 2,
                     // the end is 2024-03-04 + 13 days, which is 2024-03-17.
                     maxDate = minDate.AddDays((7 * chartInstance.ReportMaxDateRelativeIntervalCount) - 1);
                     break;
-                case RelativeIntervalTimeUnit.RelativeMonth:
+                case RelativeIntervalTimeUnit.Month:
                     minDate = DateTimeUtil.GetFirstDayOfMonth(minDate);
                     // Month units snap to the first of the month and end on the last day of month
                     // number count. For a start of 2024-03-10 with count 3, the range is
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     // dropped, and a count of 0 gives an end in the month before the start.
                     maxDate = DateTimeUtil.GetLastDayOfMonth(minDate.AddMonths((int)chartInstance.ReportMaxDateRelativeIntervalCount - 1));
                     break;
-                case RelativeIntervalTimeUnit.RelativeYear:
+                case RelativeIntervalTimeUnit.Year:
                     minDate = DateTimeUtil.GetFirstDayOfYear(minDate);
                     // Year units snap to January 1 and end on December 31 of year number count.
                     // For a start in 2024 with count 2, the range is 2024-01-01 to 2025-12-31.
@@ -379,8 +379,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             var resultList = new List<ConditionBase>();
 
             var filterStartBeforeMaxDate = new QueryCondition();
-            filterStartBeforeMaxDate.PropertyKind = ViewAttributeKind.RevisionIndependent.ToString();
-            filterStartBeforeMaxDate.PropertyTypeKind = TreeQueryPropertyTypeKind.DateTimeAttribute.ToString();
+            filterStartBeforeMaxDate.PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString();
+            filterStartBeforeMaxDate.PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString();
             filterStartBeforeMaxDate.SqlOperator = "<=";
             filterStartBeforeMaxDate.PropertyName = "StartDate";
             filterStartBeforeMaxDate.NavigationPath = "Activity";
@@ -391,8 +391,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             resultList.Add(filterStartBeforeMaxDate);
 
             var endAfterMinDate = new QueryCondition();
-            endAfterMinDate.PropertyKind = ViewAttributeKind.RevisionIndependent.ToString();
-            endAfterMinDate.PropertyTypeKind = TreeQueryPropertyTypeKind.DateTimeAttribute.ToString();
+            endAfterMinDate.PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString();
+            endAfterMinDate.PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString();
             endAfterMinDate.SqlOperator = ">=";
             endAfterMinDate.PropertyName = "EndDate";
             endAfterMinDate.NavigationPath = "Activity";
@@ -409,8 +409,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             var condition = new QueryCondition()
             {
-                PropertyKind = ViewAttributeKind.RevisionIndependent.ToString(),
-                PropertyTypeKind = TreeQueryPropertyTypeKind.IntegerAttribute.ToString(),
+                PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString(),
+                PropertyTypeKind = TreeQueryPropertyTypeKind.Integer.ToString(),
                 SqlOperator = "!=",
                 PropertyName = "ProjectKind",
                 NavigationPath = "Activity.Project",
@@ -424,8 +424,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             var condition = new QueryCondition()
             {
-                PropertyKind = ViewAttributeKind.RevisionIndependent.ToString(),
-                PropertyTypeKind = TreeQueryPropertyTypeKind.IntegerAttribute.ToString(),
+                PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString(),
+                PropertyTypeKind = TreeQueryPropertyTypeKind.Integer.ToString(),
                 SqlOperator = "!=",
                 PropertyName = "ProjectStatus",
                 NavigationPath = "Activity.Project",

@@ -15,6 +15,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 {

@@ -16,6 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
     using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+    using TreeQueryMetaData = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 
     public class PredecessorViewTreeGridService : TreeGridServiceBase
     {

@@ -292,11 +292,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		/// </summary>
 		public TreeQueryTable GetQueryTable_Activity(string tableAlias, bool getRevisionTable)
 		{
-			var queryTable = new TreeQueryTable(entityName: getRevisionTable
+			var queryTable = new TreeQueryTable(tableName: getRevisionTable
 														  ? "ActivityRevision"
 														  : "ACTIVITY",
 												tableAlias: tableAlias,
-												tableName: "ACTIVITY", 
+												entityName: "ACTIVITY", 
 												getRevisionTable: getRevisionTable);
 			if (getRevisionTable)
 			{
@@ -328,11 +328,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		/// </summary>
 		public TreeQueryTable GetQueryTable_IElement(string tableAlias, bool getRevisionTable)
 		{
-			var queryTable = new TreeQueryTable(entityName: getRevisionTable 
+			var queryTable = new TreeQueryTable(tableName: getRevisionTable 
                                                             ? "IElementRevision"
                                                             : "IElement",
                                                 tableAlias: tableAlias, 
-                                                tableName: "IElement", 
+                                                entityName: "IElement", 
                                                 getRevisionTable: getRevisionTable);
             
             if (getRevisionTable)

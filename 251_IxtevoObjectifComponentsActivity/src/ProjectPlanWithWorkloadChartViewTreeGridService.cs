@@ -491,9 +491,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
       //Add necessary Filters for the project
       IElement project = customizedViewType.ContextElement;
       // If the customized view type has no context element, the project is taken from its package.
-      // This cast assumes the package is a Package.
+      // This cast assumes the package is an IPackage.
       if (project == null)
-        project = ((Package)customizedViewType.GetPackage(session)).GetProject();
+        project = ((IPackage)customizedViewType.GetPackage(session)).GetProject();
       if (project == null)
         throw new Exception(string.Format("_MESSAGE_|TreeQueryComponent_Exceptions_CustomizedViewTypeHasNoContextElementSet|{0}", customizedViewType.Name));
       var elementIdentifiers = new List<String> { project.Id.ToString() };

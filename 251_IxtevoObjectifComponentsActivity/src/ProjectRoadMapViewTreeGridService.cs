@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             ViewAttribute viewAttribute,
             string displayName)
         {
-            TreeQueryDomainElementProperty treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.ReferenceDateProperty, typeof(DateTime?), viewAttribute.Name, displayName, "ReportMinDate");
+            TreeQueryDomainElementProperty treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.DateTime, typeof(DateTime?), viewAttribute.Name, displayName, "ReportMinDate");
             treeQueryDomainElementProperty.BuiltInPropertyName = "ReportMinDate";
             treeQueryDomainElementProperty.IsBuiltInProperty = true;
             return treeQueryDomainElementProperty;
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             ViewAttribute viewAttribute,
             string displayName)
         {
-            TreeQueryDomainElementProperty treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.ReferenceDateProperty, typeof(DateTime?), viewAttribute.Name, displayName, "ReportMaxDate");
+            TreeQueryDomainElementProperty treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.DateTime, typeof(DateTime?), viewAttribute.Name, displayName, "ReportMaxDate");
             treeQueryDomainElementProperty.BuiltInPropertyName = "ReportMaxDate";
             treeQueryDomainElementProperty.IsBuiltInProperty = true;
             return treeQueryDomainElementProperty;
@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
             QueryCondition startDateCondition = new QueryCondition();
             startDateCondition.PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString();
-            startDateCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.PlainDateProperty.ToString();
+            startDateCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString();
             startDateCondition.SqlOperator = "<=";
             startDateCondition.PropertyName = "StartDate";
             startDateCondition.NavigationPath = "Activity";
@@ -412,7 +412,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
             QueryCondition endDateCondition = new QueryCondition();
             endDateCondition.PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString();
-            endDateCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.PlainDateProperty.ToString();
+            endDateCondition.PropertyTypeKind = TreeQueryPropertyTypeKind.DateTime.ToString();
             endDateCondition.SqlOperator = ">=";
             endDateCondition.PropertyName = "EndDate";
             endDateCondition.NavigationPath = "Activity";
@@ -451,7 +451,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             QueryCondition templateProjectCondition = new QueryCondition
             {
                 PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString(),
-                PropertyTypeKind = TreeQueryPropertyTypeKind.EnumerationKindProperty.ToString(),
+                PropertyTypeKind = TreeQueryPropertyTypeKind.Enum.ToString(),
                 SqlOperator = "!=",
                 PropertyName = "ProjectStatus",
                 NavigationPath = "Activity.Project",
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             QueryCondition templateProjectCondition = new QueryCondition
             {
                 PropertyKind = ViewAttributeKind.DOMAIN_ELEMENT_PROPERTY.ToString(),
-                PropertyTypeKind = TreeQueryPropertyTypeKind.EnumerationKindProperty.ToString(),
+                PropertyTypeKind = TreeQueryPropertyTypeKind.Enum.ToString(),
                 SqlOperator = "!=",
                 PropertyName = "ProjectKind",
                 NavigationPath = "Activity.Project",

@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                         // refresh that returns another type gives null, and the copying below is
                         // skipped.
                         activity = activityQueryService.Refresh(session,
-                            customizedViewTypeForViewComposition ?? viewTypeComposition.ChildViewType,
+                            customizedViewTypeForViewComposition ?? (object)viewTypeComposition.ChildViewType,
                             activity.ViewDataId,
                             1,
                             activity,
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                         if(!projectView.AdditionalValues.ContainsKey("FixedPlannedWorkloadInTicks")) { projectView.AdditionalValues.Add("FixedPlannedWorkloadInTicks", projectView.RootActivities.Items.Sum(act => act.FixedPlannedWorkloadInTicks)); }
                         // Summed workload and duration are reported in fixed units, whatever units
                         // the children use.
-                        if(!projectView.AdditionalValues.ContainsKey("WorkloadUnit")) { projectView.AdditionalValues.Add("WorkloadUnit", Ixtevo.Objectif.Components.EntityComponent.EntityEnums.WorkloadUnit.Mds); }
+                        if(!projectView.AdditionalValues.ContainsKey("WorkloadUnit")) { projectView.AdditionalValues.Add("WorkloadUnit", Ixtevo.Objectif.Components.EntityComponent.EntityEnums.WorkloadUnit.ManDays); }
                         if(!projectView.AdditionalValues.ContainsKey("DurationUnit")) { projectView.AdditionalValues.Add("DurationUnit", TimeUnit.MinutesPerDay); }
                         // Duration needs the project entity, so rows with an Approot id, which
                         // never load it, get no DurationInTicks.
@@ -908,9 +908,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
         private TreeQueryProperty CreateCurrentStateIconProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
         {
-            // The state icon is returned as a data image in SVG format.
+            // The state icon is returned as an image.
             var property = new TreeQueryColumnValueProperty(attributeTable, typeof(Byte[]), viewAttribute.Name, displayName, "Icon");
-            property.ByteArrayFormat = ByteArrayFormat.DataImageInSvg;
+            property.ByteArrayFormat = ByteArrayFormat.Image;
             property.BuiltInPropertyName = "CurrentStateIcon";
             property.IsBuiltInProperty = true;
 

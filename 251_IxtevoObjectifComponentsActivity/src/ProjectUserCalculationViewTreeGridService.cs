@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                             else
                             {
                                 SubTreeRequest childRequest = null;
-                                if (subTreeRequest.TryGetSubTreeSubRequest(childViewData.ViewDataId, ref childRequest))
+                                if (subTreeRequest.TryGetSubTreeSubRequest(childViewData.ViewDataId, out childRequest))
                                 {
                                     queryService.LoadSubTree(session, childCustomizedViewType, childViewType, childViewData, childRequest, depth - 1, filters);
                                 }

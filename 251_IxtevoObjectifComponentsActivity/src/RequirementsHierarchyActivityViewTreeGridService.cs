@@ -142,10 +142,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
       {
         viewData.Settings = GetSettings( session, customizedViewType, viewData.GridColumns.Items );
         // Without a customized view type the stereotype hierarchy stays unset, the workload unit
-        // falls back to None and the time unit to Day.
+        // falls back to Undefined and the time unit to Day.
         if ( customizedViewType != null )
           viewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy( session );
-        viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.None;
+        viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Undefined;
         viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Day;
       }
 

@@ -600,7 +600,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		
 		private TreeQueryProperty CreateIdentifierProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute , string displayName)
 		{
-			TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.ShortText, typeof(string), viewAttribute.Name, displayName, "Identifier")
+			TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Text, typeof(string), viewAttribute.Name, displayName, "Identifier")
 			{
 				BuiltInPropertyName = "Identifier",
 				IsBuiltInProperty = true
@@ -698,7 +698,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreatePlannedWorkloadProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute , string displayName)
 		{
-			TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LongInteger, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload")
+			TreeQueryDomainElementProperty property = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload")
 			{
 				BuiltInPropertyName = "PlannedWorkload",
 				IsBuiltInProperty = true

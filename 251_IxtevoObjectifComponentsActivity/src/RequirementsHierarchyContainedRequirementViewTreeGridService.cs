@@ -666,7 +666,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.Identifier,
+                TreeQueryDomainElementPropertyTypeKind.Text,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -710,7 +710,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
             // are shown as a comparison.
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -740,7 +740,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -770,7 +770,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -787,7 +787,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -863,7 +863,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -914,7 +914,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -931,7 +931,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -990,7 +990,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.TreeQueryPropertyOnly,
+                TreeQueryDomainElementPropertyTypeKind.LargeText,
                 typeof(string),
 
                 viewAttribute.Name,
@@ -1081,7 +1081,7 @@ viewTypeComposition.ParentViewType.FullyQualifiedName == "Ixtevo.Objectif.Compon
         {
             return new TreeQueryDomainElementProperty(
                 attributeTable,
-                TreeQueryDomainElementPropertyTypeKind.Workload,
+                TreeQueryDomainElementPropertyTypeKind.Long,
                 typeof(long),
 
                 viewAttribute.Name,

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             string columnName = "RelativeWorkload";
             // A domain element property rather than a column, typed double, and read back with
             // BuiltInDomainElementPropertyValue<double>.
-            var tqp = new TreeQueryDomainElementProperty(requirementsTable, TreeQueryDomainElementPropertyTypeKind.TypedSingleValueProperty
+            var tqp = new TreeQueryDomainElementProperty(requirementsTable, TreeQueryDomainElementPropertyTypeKind.Double
                 , valueType, viewAttributeName, displayName, columnName);
             tqp.BuiltInPropertyName = "RelativeWorkload";
             tqp.IsBuiltInProperty = true;
@@ -148,8 +148,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             string columnName = "Icon";
             var tqp = new TreeQueryColumnValueProperty(iStateTable, valueType
                 , viewAttributeName, displayName, columnName);
-            // The icon bytes are sent as Base64 text, not as a raw binary value.
-            tqp.ByteArrayFormat = ByteArrayFormat.Base64;
+            // The icon bytes are sent as an image, not as a raw binary value.
+            tqp.ByteArrayFormat = ByteArrayFormat.Image;
             tqp.BuiltInPropertyName = "CurrentStateIcon";
             tqp.IsBuiltInProperty = true;
             return tqp;
@@ -479,7 +479,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             TreeQueryColumnValueProperty columnValueProperty1 = new TreeQueryColumnValueProperty(thisQuery.SourceTable.BaseTableByEntityName("IDependsRelationship"), typeof (long), "ServerElementID");
             columnValueProperty1.IsHidden = true;
             thisQuery.TreeQueryProperties.Add((TreeQueryProperty) columnValueProperty1);
-            thisQuery.ContextProperty = (TreeQueryProperty) columnValueProperty1;
+            thisQuery.ContextProperty = columnValueProperty1;
           }
           // The second mapping runs on its own rather than as an else branch. A parent matching
           // neither view type leaves the query without any parent context.
@@ -491,7 +491,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           TreeQueryColumnValueProperty columnValueProperty2 = new TreeQueryColumnValueProperty(thisQuery.SourceTable.BaseTableByEntityName("IDependsRelationship"), typeof (long), "ServerElementID");
           columnValueProperty2.IsHidden = true;
           thisQuery.TreeQueryProperties.Add((TreeQueryProperty) columnValueProperty2);
-          thisQuery.ContextProperty = (TreeQueryProperty) columnValueProperty2;
+          thisQuery.ContextProperty = columnValueProperty2;
         }
         
         public override bool IsLazyLoadViewTypeComposition(TreeQuery parentQuery, ViewType parentViewType, ViewTypeComposition viewTypeComposition)

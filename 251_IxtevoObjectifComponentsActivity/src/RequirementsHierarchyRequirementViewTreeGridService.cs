@@ -31,14 +31,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		{
 			// Identifier and the text properties are not built-in. Their values therefore come
 			// back through AdditionalValues instead of typed view data fields.
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Identifier, typeof(string), viewAttribute.Name, displayName, "Identifier");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Text, typeof(string), viewAttribute.Name, displayName, "Identifier");
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
 		}
 
 		private TreeQueryProperty CreateContentProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "Content");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "Content");
 			// The text properties are returned as plain text regardless of the stored format.
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateSourceOtherProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "SourceOther");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "SourceOther");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateApproachAndReasonProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "ApproachAndReason");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "ApproachAndReason");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateRiskDescriptionProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "RiskDescription");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "RiskDescription");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateRiskEstimationProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "RiskEstimation");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "RiskEstimation");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateProceduresProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "Procedures");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "Procedures");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateOtherAcceptanceCriteriaProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "OtherAcceptanceCriteria");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "OtherAcceptanceCriteria");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 		private TreeQueryProperty CreateRemarksToAcceptanceProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Content, typeof(string), viewAttribute.Name, displayName, "RemarksToAcceptance");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.LargeText, typeof(string), viewAttribute.Name, displayName, "RemarksToAcceptance");
 			treeQueryDomainElementProperty.LargeTextFormat = LargeTextFormat.PlainText;
 			treeQueryDomainElementProperty.IsBuiltInProperty = false;
 			return treeQueryDomainElementProperty;
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			// Workload is read as the additional domain element value "PlannedWorkload" but
 			// exposed under the built-in name "Workload". CreateViewDatas reads it under that
 			// name.
-			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Additional, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload");
+			var treeQueryDomainElementProperty = new TreeQueryDomainElementProperty(attributeTable, TreeQueryDomainElementPropertyTypeKind.Long, typeof(long), viewAttribute.Name, displayName, "PlannedWorkload");
 			treeQueryDomainElementProperty.BuiltInPropertyName = "Workload";
 			treeQueryDomainElementProperty.IsBuiltInProperty = true;
 			return treeQueryDomainElementProperty;
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 		private TreeQueryProperty CreateCurrentStateIconProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, string displayName)
 		{
 			var treeQueryColumnValueProperty = new TreeQueryColumnValueProperty(attributeTable, typeof(byte[]), viewAttribute.Name, displayName, "Icon");
-			treeQueryColumnValueProperty.ByteArrayFormat = ByteArrayFormat.Base64String;
+			treeQueryColumnValueProperty.ByteArrayFormat = ByteArrayFormat.Image;
 			treeQueryColumnValueProperty.BuiltInPropertyName = "CurrentStateIcon";
 			treeQueryColumnValueProperty.IsBuiltInProperty = true;
 			return treeQueryColumnValueProperty;

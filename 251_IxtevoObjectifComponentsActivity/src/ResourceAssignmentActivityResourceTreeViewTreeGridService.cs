@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // missing workload becomes 0. The direct casts throw if the column is NULL.
                 var viewData = new ResourceAssignmentActivityResourceTreeViewData
                                    {
-                                       QueryId = EntityService.GetEntityId(session, customizedViewType ?? (Entity)viewType),
+                                       QueryId = EntityService.GetEntityId(session, customizedViewType ?? (object)viewType),
                                        DataServiceKind = DataServiceKind.TreeQueryService,
                                        EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint),
                                        PlannedWorkingTimeUnit = (TimeUnit)row[queryResult.BuiltInPropertyQueryResultAliases["PlannedWorkingTimeUnit"]],

@@ -16,6 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 	using Ixtevo.RiaFramework.RiaServiceInterface;
 	using Ixtevo.RiaFramework.RiaViewData;
 	using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
+	using Constants = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.Constants;
 
 	/// <summary>
 	/// This is the tree grid query service for successor rows. Its source entity is ControlFlow,

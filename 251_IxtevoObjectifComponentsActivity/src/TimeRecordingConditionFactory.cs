@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			{
 				PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyName = "User Id",
-				PropertyTypeKind = TreeQueryPropertyTypeKind.Number.ToString(),
+				PropertyTypeKind = TreeQueryPropertyTypeKind.Long.ToString(),
 				NavigationPath = "ActivityResource.ProjectUser.User",
 				SqlOperator = "=",
 				Param = userId.ToString()
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			{
 				PropertyKind = ViewAttributeKind.BUILD_IN_PROPERTY.ToString(),
 				PropertyName = "User Id",
-				PropertyTypeKind = TreeQueryPropertyTypeKind.Number.ToString(),
+				PropertyTypeKind = TreeQueryPropertyTypeKind.Long.ToString(),
 				NavigationPath = "ActivityWorkingTime.ProjectUser.User",
 				SqlOperator = "=",
 				Param = userId.ToString()

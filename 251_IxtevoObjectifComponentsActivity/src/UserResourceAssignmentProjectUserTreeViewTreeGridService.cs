@@ -18,6 +18,7 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlService.SqlResults;
 using Ixtevo.RiaFramework.RiaServiceInterface;
+using TreeQueryMetaData = Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQueryMetaData;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 {

@@ -30,6 +30,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas {
 		UniqueIdentifier,
 		IdList,
 		Reference,
-		FreeTextList
+		FreeTextList,
+		Scalar,
+		LocalizableString,
+		BlobSizeKiloBytes,
+		Percentage
 	}
 }

@@ -37,5 +37,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
 
         [DataMember]
         public DateTime TimeStamp { get; set; }
+
+        /// <summary>
+        /// Role names of the child collections, as the view type compositions name them.
+        /// </summary>
+        public static class ViewModelPropertyNames
+        {
+            public const string ActivityResources = "ActivityResources";
+        }
     }
 }

@@ -45,5 +45,11 @@ namespace Ixtevo.RiaFramework.RiaServices
         OnHandlingOnlyNHEvents = DeleteEntity | SaveEntity | UpdateEntityProperty,
         RelationExtension = SaveEntity | DeleteEntity,
         Event = UpdateEntityProperty,
+        Activity = UpdateEntityProperty | DeleteEntity,
+        ActivityBudget = UpdateEntityProperty,
+        Delta = UpdateEntityProperty,
+        HourlyRate = SaveEntity | DeleteEntity | UpdateEntityProperty,
+        PostExecutionOperation = SaveEntity | UpdateEntityProperty,
+        WorkingDayExtension = SaveEntity | UpdateEntityProperty | DeleteEntity
     }
 }

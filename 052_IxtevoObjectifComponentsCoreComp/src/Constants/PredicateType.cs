@@ -23,5 +23,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants
         /// </summary>
         public const string ElementHasIdInPredicate = "ElementHasIdIn";
         public const string HasStereoTypeOrSubStereoTypeByName = "HasStereoTypeOrSubStereoTypeByName";
+        public const string IsInChildHierarchyOf = "IsInChildHierarchyOf";
     }
 }

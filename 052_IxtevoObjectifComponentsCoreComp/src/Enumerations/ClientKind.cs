@@ -12,5 +12,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations
         RiaOpen = 4,
         RiaWpf = 8,
         Any,
+        Server,
     }
 }

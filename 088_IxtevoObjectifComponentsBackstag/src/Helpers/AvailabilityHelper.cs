@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
         /// </summary>
         /// <param name="newAvailability">The new availability.</param>
         /// <param name="previousAvailability">The previous availability.</param>
-        public static void InitNewAvailability(CalendarViewModel newAvailability, CalendarViewModel previousAvailability)
+        public static void InitNewAvailability(CalendarViewModel newAvailability, CalendarViewModel previousAvailability = null)
         {
             // With a previous period the new one continues it; without one it starts empty with
             // default intervals.

@@ -4,14 +4,14 @@ using System.Collections.Generic;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Services
 {
-  public class UserBoardTileService
+  public static class UserBoardTileService
   {
     private const string ModelServiceId = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserBoardService";
     
     /// <summary>
     /// A null tile is ignored; otherwise the service recalculates its content.
     /// </summary>
-    public static void RefreshUserBoardTile(UserBoardTileViewModel userBoardTileViewModel)
+    public static void RefreshUserBoardTile(this UserBoardTileViewModel userBoardTileViewModel)
     {
       if (userBoardTileViewModel != null)
       {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.LoadingAndRefreshing;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedulers;
 using Ixtevo.Objectif.Components.CoreComponent.CalendarCommon;
 using Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalendarCommon;

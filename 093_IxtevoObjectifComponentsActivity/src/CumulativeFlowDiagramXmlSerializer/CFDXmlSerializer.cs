@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Cumulati
         /// Collects distinct non-null state names across all snapshots in first-seen order;
         /// malformed entries contribute nothing.
         /// </summary>
-        public static List<string> GetStateNamesFromListOfXmlFormattedStates(List<string> xmlList)
+        public static List<string> GetStateNamesFromListOfXmlFormattedStates(this List<string> xmlList)
         {
             var stateNames = new List<string>();
             foreach (string xml in xmlList)

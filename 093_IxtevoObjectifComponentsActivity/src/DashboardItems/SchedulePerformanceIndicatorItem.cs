@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
       bool isHighest = nearestDataPoint.ScheduledPerformanceIndex > 1;
       resultViewData.Value = nearestDataPoint.ScheduledPerformanceIndex;
       // The status is stored as a long, so the enum is cast rather than assigned.
-      resultViewData.KPIStatus = isHighest ? (long)DashBoardItemKPIStatus.Positive : (long)DashBoardItemKPIStatus.Negative;
+      resultViewData.KPIStatus = isHighest ? (long)KeyPerformanceIndicatorStatus.AheadOfSchedule : (long)KeyPerformanceIndicatorStatus.BehindOfSchedule;
     }
   }
 }

@@ -355,8 +355,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
             // ignored.
             if (!_activityDuplicationSettings.DuplicateUserDefinedProperties)
             {
-                var query = _nhSession.CreateSQLQuery(string.Format(AllPropertiesQueryString, this.GetContextFilter(contextActivities)));
-                AddPropertiesToIgnore(query);
+                var allQuery = _nhSession.CreateSQLQuery(string.Format(AllPropertiesQueryString, this.GetContextFilter(contextActivities)));
+                AddPropertiesToIgnore(allQuery);
                 return;
             }
 
@@ -396,8 +396,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
             // duplicate, and then child assignments. If none is set, nothing is ignored.
             if (_activityDuplicationSettings.IgnoreAllActivityRequirementAssignments)
             {
-                var query = _nhSession.CreateSQLQuery(string.Format(AllRealizeQueryString, this.GetContextFilter(contextActivities)));
-                AddElementsToIgnore(query);
+                var allQuery = _nhSession.CreateSQLQuery(string.Format(AllRealizeQueryString, this.GetContextFilter(contextActivities)));
+                AddElementsToIgnore(allQuery);
                 return;
             }
 
@@ -468,8 +468,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
             // assignments.
             if (_activityDuplicationSettings.IgnoreAllActivityResources)
             {
-                var query = _nhSession.CreateSQLQuery(string.Format(AllActivityResourceQueryString, this.GetContextFilter(contextActivities)));
-                AddActivityResourcesToIgnore(query);
+                var allQuery = _nhSession.CreateSQLQuery(string.Format(AllActivityResourceQueryString, this.GetContextFilter(contextActivities)));
+                AddActivityResourcesToIgnore(allQuery);
                 return;
             }
 

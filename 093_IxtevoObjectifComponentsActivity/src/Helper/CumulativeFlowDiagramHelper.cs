@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
                 nHibernateSession
                     .CreateCriteria<Activity>()
                     .SetFetchMode(nameof(Activity.OwnedElements), FetchMode.Join)
-                    .Add(Restrictions.Like(nameof(IWrappedActivity.HierarchicalOwnerId), contextElement.HierarchicalOwnerId + "_%"))
+                    .Add(Restrictions.Like(nameof(Activity.HierarchicalOwnerId), contextElement.HierarchicalOwnerId + "_%"))
                     .List();
             }
         }

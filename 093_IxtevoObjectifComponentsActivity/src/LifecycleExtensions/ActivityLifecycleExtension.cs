@@ -369,16 +369,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Lifecycl
                             // With an end-date-fixed restriction scheduling works from the start;
                             // otherwise the end, or for end-date edits the duration, is scheduled.
                             activityDateScheduler = activity.Restriction == ActivityRestrictionKind.MustFinishOn
-                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload)
-                                : new SingleEndActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
+                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isWorkloadConstant: activity.CalculationMode == ActivityCalculationMode.FixedWorkload)
+                                : new SingleEndActivityDateScheduler(schedulingCoreObjectsHandler, activity, isWorkloadConstant: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
                             break;
                         case nameof(Activity.EndDate):
                             activityDateScheduler = activity.Restriction == ActivityRestrictionKind.MustFinishOn
-                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload)
-                                : new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
+                                ? new SingleStartActivityDateScheduler(schedulingCoreObjectsHandler, activity, isWorkloadConstant: activity.CalculationMode == ActivityCalculationMode.FixedWorkload)
+                                : new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isWorkloadConstant: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
                             break;
                         case nameof(Activity.Duration):
-                            activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isRecalculation: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
+                            activityDateScheduler = new SingleDurationActivityDateScheduler(schedulingCoreObjectsHandler, activity, isWorkloadConstant: activity.CalculationMode == ActivityCalculationMode.FixedWorkload);
                             break;
                         default:
                             return;

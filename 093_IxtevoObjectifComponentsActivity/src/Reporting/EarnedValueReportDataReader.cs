@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 
 			// Int32.MaxValue is passed so the view data query has no practical depth limit and the
 			// whole tree is read.
-			return (T)session.QueryViewData(viewDataId, session.GetEntityId(session.GetViewType<T>()), Int32.MaxValue);
+			return (T)TreeQueryServiceFactory.QueryViewData(session, viewDataId, session.GetEntityId(session.GetViewType<T>()), Int32.MaxValue);
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 case ActivityRestrictionKind.MustStartOn:
                     isRescheduled = ScheduleWithRestrictionMustStartOn();
                     break;
-                case ActivityRestrictionKind.FinishAsLateAsPossible:
+                case ActivityRestrictionKind.FinishNotLaterThan:
                     isRescheduled = ScheduleWithRestrictionFinishNotLaterThan();
                     break;
                 case ActivityRestrictionKind.MustFinishOn:
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 case ActivityRestrictionKind.StartNotEarlierThan:
                     isRescheduled = ScheduleWithRestrictionStartNotEarlierThan();
                     break;
-                case ActivityRestrictionKind.FinishAsEarlyAsPossible:
+                case ActivityRestrictionKind.FinishNotEarlierThan:
                     isRescheduled = ScheduleWithRestrictionFinishNotEarlierThan();
                     break;
             }
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         }
 
         /// <summary>
-        ///     <see cref="ActivityRestrictionKind.FinishAsEarlyAsPossible" /> algorithm according to Microsoft Project
+        ///     <see cref="ActivityRestrictionKind.FinishNotEarlierThan" /> algorithm according to Microsoft Project
         /// </summary>
         /// <returns><c>true</c> if activity has been backward rescheduled successfully otherwise <c>false</c>.</returns>
         private bool ScheduleWithRestrictionFinishNotEarlierThan()
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         }
 
         /// <summary>
-        ///     <see cref="ActivityRestrictionKind.FinishAsLateAsPossible" /> algorithm according to Microsoft Project
+        ///     <see cref="ActivityRestrictionKind.FinishNotLaterThan" /> algorithm according to Microsoft Project
         /// </summary>
         /// <returns><c>true</c> if activity has been backward rescheduled successfully otherwise <c>false</c>.</returns>
         private bool ScheduleWithRestrictionFinishNotLaterThan()
@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                                         GetTargetActivityStartDateWithDelay(outputControlFlowsEntry);
 
                                     if (SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision ==
-                                        SchedulingPrecision.Hour)
+                                        SchedulingPrecision.TickPrecision)
                                     {
                                         // With hour precision the boundary is passed through
                                         // CalculateShiftedEndDate before it is compared.
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                                     var shiftedFinishDate = GetTargetActivityFinishDateWithDelay(outputControlFlowsEntry);
 
                                     if (SchedulingCoreObjectsHandler.SchedulingBaseProject.SchedulingPrecision ==
-                                        SchedulingPrecision.Hour)
+                                        SchedulingPrecision.TickPrecision)
                                     {
                                         shiftedFinishDate = ActivityDateCalculator.CalculateShiftedEndDate(shiftedFinishDate);
                                     }

@@ -213,21 +213,21 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // the source date lies after the target date, or when the working time between them,
             // in ticks, is shorter than the delay. Example: F2S with 8h of project time between
             // source end and target start and a 10h delay gives 8h - 10h < 0, so it fails.
-            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.F2S)
+            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.FinishToStart)
             {
                 return (controlFlow.SourceActivity.EndDate > changedActivity.StartDate
                     || TickPrecisionActivityDateCalculator.CalculateDurationInProjectInTicks(SchedulingCoreObjectsHandler, changedActivity.Project,
                         controlFlow.SourceActivity.EndDate, changedActivity.StartDate)
                             - controlFlow.DelayDuration < 0L);
             }
-            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.S2S)
+            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.StartToStart)
             {
                 return (controlFlow.SourceActivity.StartDate > changedActivity.StartDate
                     || TickPrecisionActivityDateCalculator.CalculateDurationInProjectInTicks(SchedulingCoreObjectsHandler, changedActivity.Project,
                         controlFlow.SourceActivity.StartDate, changedActivity.StartDate)
                             - controlFlow.DelayDuration < 0L);
             }
-            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.S2F)
+            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.StartToFinish)
             {
                 return (controlFlow.SourceActivity.StartDate > changedActivity.EndDate
                     || TickPrecisionActivityDateCalculator.CalculateDurationInProjectInTicks(SchedulingCoreObjectsHandler, changedActivity.Project,
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                             - controlFlow.DelayDuration < 0L);
             }
 
-            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.F2F)
+            if (controlFlow.RelationshipType == Ixtevo.Objectif.Components.EntityComponent.EntityEnums.ControlFlowRelationshipType.FinishToFinish)
             {
                 return (controlFlow.SourceActivity.EndDate > changedActivity.EndDate
                     || TickPrecisionActivityDateCalculator.CalculateDurationInProjectInTicks(SchedulingCoreObjectsHandler, changedActivity.Project,

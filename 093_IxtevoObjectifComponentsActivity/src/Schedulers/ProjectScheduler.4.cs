@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 			// activities.
 			bool scheduled = this.CanSchedule(element) && scheduledActivityDates.Schedule();
 
-			bool isBackwardScheduling = this.IsBackwardScheduling(this.SchedulingCoreObjectsHandler.SchedulingBaseProject);
+			bool isBackwardScheduling = IsBackwardScheduling(this.SchedulingCoreObjectsHandler.SchedulingBaseProject);
 
 			bool isStartActivity = this.IsStartActivity(element);
 			if (isStartActivity)

@@ -1,4 +1,3 @@
-using DocumentComposer.Interface;
 using log4net;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers;
@@ -9,7 +8,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementServices;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Utils;
-using MTUTIL;
 using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Transform;

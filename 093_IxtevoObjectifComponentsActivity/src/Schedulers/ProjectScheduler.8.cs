@@ -15,7 +15,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
     {
         internal enum ProjectSchedulingMode
         {
-            Schedule, Reschedule
+            Schedule, Reschedule,
+            TotalProject,
+            ScheduleASAPActivitiesAsStandardBehaviour
         }
         private static readonly ILog _logger = LogManager.GetLogger(typeof(ProjectScheduler));
 
@@ -73,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 return new NetworkPlanContext(contextActivity, startDate ?? contextActivity.StartDate, endDate ?? contextActivity.EndDate, new ProjectWorkingDayCalculator(projectCalendar, session), copyCurrentStateIcon);
             }
 
-            internal NetworkPlanContext(Activity activity, DateTime startDate, DateTime endDate, ProjectWorkingDayCalculator projectWorkingDayCalculator, bool copyCurrentStateIcon)
+            internal NetworkPlanContext(Activity activity, DateTime startDate, DateTime endDate, ProjectWorkingDayCalculator projectWorkingDayCalculator, bool copyCurrentStateIcon = false)
             {
                 Activity = activity;
                 Project = activity.Project;

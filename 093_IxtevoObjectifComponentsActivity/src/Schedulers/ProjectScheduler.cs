@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         /// </summary>
         /// <param name="changedActivity"></param>
         /// <param name="originalActivityStartDates">Tuples of (id, startdate)</param>
-        private void Schedule(Activity changedActivity, params KeyValuePair<long, DateTime?>[] originalActivityStartDates)
+        private void Schedule(Activity changedActivity = null, params KeyValuePair<long, DateTime?>[] originalActivityStartDates)
         {
             var stopwatchStart = Stopwatch.StartNew();
             var stopwatch = Stopwatch.StartNew();

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Utils
         /// example, 5 ids with a block size of 2 give blocks of 2, 2 and 1. An empty input gives no
         /// blocks. An idsPerBlock of 0 or less never shrinks the list, so the loop never ends.
         /// </summary>
-        public static List<List<long>> GetIdBlocks(IEnumerable<long> ids, 
+        public static List<List<long>> GetIdBlocks(this IEnumerable<long> ids, 
             int idsPerBlock)
         {
             var idCopy = ids.ToList();

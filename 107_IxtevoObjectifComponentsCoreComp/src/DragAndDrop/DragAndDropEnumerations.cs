@@ -10,7 +10,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
         /// </summary>
         Move,
         Copy,
-        Link
+        Link,
+        OnItem,
+        BetweenItems
     }
 
     /// <summary>

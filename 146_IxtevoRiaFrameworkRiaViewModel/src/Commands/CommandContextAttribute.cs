@@ -12,13 +12,13 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
     public class CommandContextAttribute : Attribute
     {
         public string ContextTypeId { get; private set; }
-        public CommandContextAttribute(string contextTypeId)
+        public CommandContextAttribute(string viewModelType)
         {
-            if (string.IsNullOrEmpty(contextTypeId))
+            if (string.IsNullOrEmpty(viewModelType))
             {
                 throw new ArgumentException();
             }
-            ContextTypeId = contextTypeId;
+            ContextTypeId = viewModelType;
         }
 
         public CommandContextAttribute(Type contextType) : this(contextType?.FullName) { }

@@ -19,6 +19,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
         UpdateCommonPackage,
         AsNewVariant,
         ExternalMerge,
-        MigrateMerge
+        MigrateMerge,
+        NormalImportInSameVariant,
+        Variant
     }
 }

@@ -6,6 +6,7 @@ using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
@@ -44,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             return base.CanExecute(contextViewModel)
                 && contextViewModel != null
                 && contextViewModel.EntityId.HasCreateAccessKind()
-                && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", null);
+                && CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", null);
         }
 
         /// <summary> Show the dialog for creating a new Activity below the selected Activity. </summary>
@@ -99,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // Copying is offered only when scheduling is not automatic. Under automatic scheduling
             // a fixed planned workload is not edited by hand.
-            return contextViewModel.SchedulingKind != SchedulingKind.Automatic;
+            return contextViewModel.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling;
         }
     }
 

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers;
-using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -33,19 +32,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 // Only a Local activity can be linked, and a milestone or anything below one
                 // cannot host the new activity.
-                return patternActivity.ActivityKind == EntityEnums.ActivityKind.Local && !IsMilestone(patternActivity.StereoTypeHierarchy);
+                return patternActivity.ActivityKind == EntityEnums.ActivityKind.Activity && !IsMilestone(patternActivity.StereoTypeHierarchy);
             }
             else if (contextViewModel is ActivityRealizeActivityViewModel activityRealizePatternActivity)
             {
-                return activityRealizePatternActivity.ActivityKind == EntityEnums.ActivityKind.Local && !IsMilestone(activityRealizePatternActivity.StereoTypeHierarchy);
+                return activityRealizePatternActivity.ActivityKind == EntityEnums.ActivityKind.Activity && !IsMilestone(activityRealizePatternActivity.StereoTypeHierarchy);
             }
             else if (contextViewModel is ActivityViewModel activity)
             {
-                return activity.ActivityKind == EntityEnums.ActivityKind.Local && !IsMilestone(activity.StereoTypeHierarchy);
+                return activity.ActivityKind == EntityEnums.ActivityKind.Activity && !IsMilestone(activity.StereoTypeHierarchy);
             }
             else if(contextViewModel is ActivityTreeViewModel activityTreeViewModel)
             {
-                return activityTreeViewModel.ActivityKind == EntityEnums.ActivityKind.Local && !IsMilestone(activityTreeViewModel.StereoTypeHierarchy);
+                return activityTreeViewModel.ActivityKind == EntityEnums.ActivityKind.Activity && !IsMilestone(activityTreeViewModel.StereoTypeHierarchy);
             }
             else
             {
@@ -93,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
             // These checks repeat the IsVisible rules against fresh data from the service, because
             // the view model may be stale.
-            if (contextActivity.ActivityKind != EntityEnums.ActivityKind.Local)
+            if (contextActivity.ActivityKind != EntityEnums.ActivityKind.Activity)
             {
                 throw new Exception("ActivityCommands_Exception_ActivityCommandsCreateProgramActivityCommand");
             }

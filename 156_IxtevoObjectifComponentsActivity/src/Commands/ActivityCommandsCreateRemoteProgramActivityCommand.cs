@@ -40,22 +40,22 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             if (contextViewModel is PatternActivityViewModel pbsItem)
             {
-                return pbsItem.ActivityKind == ActivityKind.Process && !IsMilestone(pbsItem.StereoTypeHierarchy);
+                return pbsItem.ActivityKind == ActivityKind.Activity && !IsMilestone(pbsItem.StereoTypeHierarchy);
             }
 
             if (contextViewModel is ActivityRealizeActivityViewModel pbsItemRealize)
             {
-                return pbsItemRealize.ActivityKind == ActivityKind.Process && !IsMilestone(pbsItemRealize.StereoTypeHierarchy);
+                return pbsItemRealize.ActivityKind == ActivityKind.Activity && !IsMilestone(pbsItemRealize.StereoTypeHierarchy);
             }
 
             if (contextViewModel is ActivityViewModel realizeActivityItem)
             {
-                return realizeActivityItem.ActivityKind == ActivityKind.Process && !IsMilestone(realizeActivityItem.StereoTypeHierarchy);
+                return realizeActivityItem.ActivityKind == ActivityKind.Activity && !IsMilestone(realizeActivityItem.StereoTypeHierarchy);
             }
 
             if (contextViewModel is ActivityTreeViewModel endPointRealizeActivityItem)
             {
-                return endPointRealizeActivityItem.ActivityKind == ActivityKind.Process && !IsMilestone(endPointRealizeActivityItem.StereoTypeHierarchy);
+                return endPointRealizeActivityItem.ActivityKind == ActivityKind.Activity && !IsMilestone(endPointRealizeActivityItem.StereoTypeHierarchy);
             }
 
             // For any other view model, only the cached stereotype of the context entity is
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             if (parentActivity == null)
                 throw new Exception("MultiUserException_EntityDeleted");
 
-            if (parentActivity.ActivityKind != ActivityKind.Process)
+            if (parentActivity.ActivityKind != ActivityKind.Activity)
                 throw new Exception("ActivityCommands_Exception_ActivityCommandsCreateProgramActivityCommand");
 
             if (IsMilestone(parentActivity.StereoTypeHierarchy))

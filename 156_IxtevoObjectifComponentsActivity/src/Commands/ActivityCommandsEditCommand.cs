@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             viewModelToProceed.IsReadOnly = !viewModelToProceed.EntityId.HasWriteAccessKind();
 
             // if Gate dont allow to update
-            if (viewModelToProceed.ActivityKind != ActivityKind.Undefined)
+            if (viewModelToProceed.ActivityKind != ActivityKind.Activity)
                 viewModelToProceed.IsReadOnly = true;
 
             return viewModelToProceed;

@@ -30,19 +30,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             if (contextViewModel is PatternActivityViewModel)
             {
-                return ((contextViewModel as PatternActivityViewModel).ActivityKind != EntityEnums.ActivityKind.Local);
+                return ((contextViewModel as PatternActivityViewModel).ActivityKind != EntityEnums.ActivityKind.Activity);
             }
             else if (contextViewModel is ActivityRealizeActivityViewModel)
             {
-                return ((contextViewModel as ActivityRealizeActivityViewModel).ActivityKind != EntityEnums.ActivityKind.Local);
+                return ((contextViewModel as ActivityRealizeActivityViewModel).ActivityKind != EntityEnums.ActivityKind.Activity);
             }
             else if (contextViewModel is ActivityViewModel)
             {
-                return ((contextViewModel as ActivityViewModel).ActivityKind != EntityEnums.ActivityKind.Local);
+                return ((contextViewModel as ActivityViewModel).ActivityKind != EntityEnums.ActivityKind.Activity);
             }
             else if (contextViewModel is ActivityTreeViewModel)
             {
-                return ((contextViewModel as ActivityTreeViewModel).ActivityKind != EntityEnums.ActivityKind.Local);
+                return ((contextViewModel as ActivityTreeViewModel).ActivityKind != EntityEnums.ActivityKind.Activity);
             }
 
             // An unknown context type hides the command rather than guessing the activity kind.

@@ -11,6 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
     /// <summary>
     /// Command for opening the target activity view

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             newCost.RegistrationDate = DateTime.Now.Date;
             newCost.PlannedCosts = 0;
             newCost.ActualCosts = 0;
-            newCost.PaymentDue = PaymentDueKind.Plan;
+            newCost.PaymentDue = PaymentDueKind.Proportional;
 
             //Set newly created cost selected
             contextViewModel.SelectedActivityCost = newCost;

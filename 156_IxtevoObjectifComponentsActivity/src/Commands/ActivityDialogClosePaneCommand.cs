@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // cursor is reset in every case.
             try
             {
-                ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, UNLOCK_OPERATION_ID, activityDialogModel, null, null, true);
+                ViewModelService.ExecuteOperation(LOCK_SERVICE_ID, UNLOCK_OPERATION_ID, activityDialogModel, (ViewModel)null, null, true);
             }
             catch
             {

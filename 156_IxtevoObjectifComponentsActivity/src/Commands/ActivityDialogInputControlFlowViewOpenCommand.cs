@@ -7,6 +7,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaViewModel;
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
     /// <summary>
     /// Command for opening a Source-Activity-View

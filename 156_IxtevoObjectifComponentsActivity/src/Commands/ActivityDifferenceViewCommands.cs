@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
 		public override bool CanExecute(ActivityDifferenceViewModel contextViewModel)
 		{
-			return (contextViewModel != null) && base.CanExecute(contextViewModel) && (contextViewModel.DifferenceKind == DifferenceKind.DifferenceKindOfOwnerStateDifference);
+			return (contextViewModel != null) && base.CanExecute(contextViewModel) && (contextViewModel.DifferenceKind == DifferenceKind.Attribute);
 		}
 
 		#endregion

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     [CommandRequiredAccessRight(AccessKind.Read)]
     public class ActivityHistoryEntryViewExportCommand : ViewModelCommand<ActivityHistoryEntryViewModel>
     {
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.ExportNewFormat;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_SXMI_EXPORT = ExportImportRights.SxmiExport;
 
         /// <summary>
         /// The wait cursor is reset in finally even when the export throws.

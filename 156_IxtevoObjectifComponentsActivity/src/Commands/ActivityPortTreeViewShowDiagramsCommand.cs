@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
             // The dialog is shown with no context view model or anchor, so it is not tied to the
             // tree view's lifetime.
-            ViewService.ShowDialog(viewModelToShow, contextViewModel: null, relativeTo: null,
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, contextViewModel: null, relativeTo: null,
                 callback: result => OnDialogClosed(contextViewModel, viewModelToShow, result));
         }
 

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // once per row.
             if (IsAnyIcsFileProductAlreadyExistant(contextViewModel, selectedViewModels) == true)
             {
-                if (!ViewService.Confirm(LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmQuestion"), LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmCaption"), contextView))
+                if (!ViewModelService.ViewService.Confirm(LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmQuestion"), LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmCaption"), contextView))
                 {
                     // Declining the confirmation cancels the export for every selected row, not
                     // only for those with existing files.

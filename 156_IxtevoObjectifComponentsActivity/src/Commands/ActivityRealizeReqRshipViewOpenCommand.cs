@@ -8,6 +8,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     using Ixtevo.RiaFramework.RiaViewModel.Commands;
     using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
     using System;
+    using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
     /// <summary>
     /// Command for opening the source requirement of the "realize" requirements relationship view

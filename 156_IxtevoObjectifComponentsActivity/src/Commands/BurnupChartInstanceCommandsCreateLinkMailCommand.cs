@@ -2,8 +2,6 @@
 
 using System.Diagnostics.Contracts;
 
-using Objectif.Lib.Base;
-using Objectif.Lib.XML;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

@@ -3,8 +3,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 
-using Objectif.Lib.Base;
-using Objectif.Lib.XML;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

@@ -3,8 +3,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Linq;
-using RevisionExchange;
-using Objectif.Lib.Services;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;

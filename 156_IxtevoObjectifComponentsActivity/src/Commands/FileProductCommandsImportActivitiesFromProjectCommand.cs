@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// <summary>
         /// Users without import rights never see or run this command, as checked in CanExecute.
         /// </summary>
-        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.Import;
+        private const ExportImportRights NECESSARY_EXPORT_IMPORT_RIGHTS_ARTEFACT_IMPORT = ExportImportRights.ArtefactImport;
         #endregion
 
         #region GenericExecuteCmd

@@ -2,6 +2,7 @@ using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using System.Collections.Generic;
+using static Ixtevo.RiaFramework.RiaViewModel.ViewModelService;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

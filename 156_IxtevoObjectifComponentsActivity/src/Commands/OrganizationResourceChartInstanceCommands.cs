@@ -9,7 +9,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions;
-using ActivityViewModels.ViewModels.Chart;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorServices;
 
 #region OrganizationResourceChartInstance commands

@@ -58,10 +58,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 var model = ViewModelService.ExecuteOperation(ProjectPlanExportDialogDoExportCommand.ModelServiceId, ProjectPlanExportDialogDoExportCommand.ServiceOperationId, viewModel, contextViewModel, new ViewModel[0]) as ProjectPlanRenderResultViewModel;
                 switch (contextViewModel.DocumentSettings.SelectedFileFormat)
                 {
-                    case ActivityViewDatas.Enums.ProjectPlanExportFileFormat.XPS:
+                    case ActivityViewDatas.Enums.ProjectPlanExportFileFormat.Xps:
                         this.WriteRenderResultToXpsFileAndOpen(model, contextViewModel.DocumentSettings.FolderPath, contextViewModel.DocumentSettings.FileName);
                         break;
-                    case ActivityViewDatas.Enums.ProjectPlanExportFileFormat.PDF:
+                    case ActivityViewDatas.Enums.ProjectPlanExportFileFormat.Pdf:
                         this.WriteRenderResultToPdfFileAndOpen(model, contextViewModel.DocumentSettings.FolderPath, contextViewModel.DocumentSettings.FileName);
                         break;
                 }

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 // A single confirmation covers all selected rows; declining aborts the whole
                 // export.
-                if (!ViewService.Confirm(LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmQuestion"), LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmCaption"), contextView))
+                if (!ViewModelService.ViewService.Confirm(LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmQuestion"), LocalizationService.Localize("ActivityCalendarExport_FileProductAlreadyExists_ConfirmCaption"), contextView))
                 {
                     return;
                 }

@@ -2,7 +2,6 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
-using static Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityConstants;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Commands
 {

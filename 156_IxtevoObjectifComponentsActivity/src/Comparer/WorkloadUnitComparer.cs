@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Compar
             {WorkloadUnit.ManHours, 1},
             {WorkloadUnit.ManMonths, 2},
             {WorkloadUnit.ManWeeks, 3},
-            {WorkloadUnit.None, 4}
+            {WorkloadUnit.Undefined, 4}
         };
 
         /// <summary>

@@ -34,12 +34,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
             DragDropLocation dragDropPosition, DragDropType dropType)
         {
             // Only consider dropping on
-            if (dropType != DragDropType.Base)
+            if (dropType != DragDropType.Move)
             {
                 return false;
             }
 
-            if (dragDropPosition != DragDropLocation.OnElement)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }

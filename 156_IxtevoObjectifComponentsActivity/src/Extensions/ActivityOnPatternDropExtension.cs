@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
         /// </summary>
         public override bool CanHandleDrop(ViewModel targetViewModel, List<ViewModel> remainingDragViewModels, DragDropLocation dragDropPosition, DragDropType dropType)
         {
-            if (dragDropPosition != DragDropLocation.Over)
+            if (dragDropPosition != DragDropLocation.On)
             {
                 return false;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Services.@internal;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaFilter;

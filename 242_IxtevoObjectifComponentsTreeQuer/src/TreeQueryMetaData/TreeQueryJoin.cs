@@ -58,6 +58,16 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 		{
 		}
 
+		/// <summary>
+		/// The seven-argument form for callers that name its arguments displayName, sourceKeyField,
+		/// targetKeyField, intermediateTable and intermediateSourceKeyField, in that order.
+		/// </summary>
+		public TreeQueryJoin(TreeQueryTable sourceTable, string displayName, string sourceKeyField, string targetKeyField,
+			TreeQueryTable targetTable, string intermediateTable, string intermediateSourceKeyField)
+			: this(displayName, sourceTable, sourceKeyField, targetKeyField, targetTable, intermediateTable, intermediateSourceKeyField)
+		{
+		}
+
 
 	}
 }

@@ -129,6 +129,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 		}
 
 		/// <summary>
+		/// The same table for callers that name the revision flag getRevisionTable.
+		/// </summary>
+		public TreeQueryTable(bool getRevisionTable, string tableName, string entityName, string tableAlias)
+			: this(tableName, entityName, tableAlias, getRevisionTable)
+		{
+		}
+
+		/// <summary>
 		/// Revision tables have no entity class name and yield null.
 		/// </summary>
 		public string GetFullQualifiedEntityTypeName(string entityTypeName)

@@ -45,6 +45,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas.Const
         Tutorial,
         TutorialProjectTemplate,
         Template,
-        ProjectTemplateTutorial
+        ProjectTemplateTutorial,
+        None,
+        Legacy
     }
 }

@@ -14,6 +14,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes
 	/// </summary>
 	public static class DefaultCommandAttributeExtension
 	{
+		public static bool IsDefaultCommand(this IViewModelCommand command)
+		{
+			int priority;
+			return command.IsDefaultCommand(out priority);
+		}
+
 		public static bool IsDefaultCommand(this IViewModelCommand command, out int priority)
 		{
 			ClientKind clientKind;

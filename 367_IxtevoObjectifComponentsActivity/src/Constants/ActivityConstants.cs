@@ -106,5 +106,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Constan
 		/// By CalculationMode
 		/// </summary>
 		CalculationMode = 8,
+		ByTimeSlots,
+		DurationAndEndCalculatesStart,
+		DurationAndStartCalculatesEnd,
+		FinishRestrictionToStartRestriction,
+		ManuallyAutomaticScheduling,
+		ManuallyManualScheduling,
+		StartCalculatesEndCalendar,
+		StartEnd
 	}
 }

@@ -126,19 +126,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                     // Contract costs fall entirely on the activity's start day, and invoice costs
                     // entirely on its end day. Each is added only when that day lies inside the
                     // requested interval.
-                    case PaymentDueKind.Contract:
+                    case PaymentDueKind.Start:
                         if (IsInInterval(activity.StartDate, startDate, endDate))
                         {
                             AddAdditionalCostValue(additionalPlannedCostsPerDay, activity.StartDate.Date, actualCost.PlannedCosts);
                         }
                         break;
-                    case PaymentDueKind.Invoice:
+                    case PaymentDueKind.End:
                         if (IsInInterval(activity.EndDate, startDate, endDate))
                         {
                             AddAdditionalCostValue(additionalPlannedCostsPerDay, activity.EndDate.Date, actualCost.PlannedCosts);
                         }
                         break;
-                    case PaymentDueKind.Definable:
+                    case PaymentDueKind.Proportional:
                         // Definable costs are split evenly over the project working days within
                         // the activity. If there are none, the whole amount goes to the start day,
                         // so the cost is never lost to a division by zero.
@@ -474,7 +474,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                     // intervalStartDate, which may be mid-period.
                     for (DateTime i = firstDay; i <= lastDay; i = lastDayOfTimeInterval, i = i.AddDays(1))
                     {
-                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, ref firstDayOfTimeInterval, ref lastDayOfTimeInterval, culturInfo);
+                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, out firstDayOfTimeInterval, out lastDayOfTimeInterval, culturInfo);
                         // The week number comes from the period's first day, but the year label
                         // comes from i. A week that crosses a year keeps the year of its start
                         // date.
@@ -505,7 +505,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 case TimeScaleUnit.Month:
                     for (DateTime i = firstDay; i <= lastDay; i = lastDayOfTimeInterval, i = i.AddDays(1))
                     {
-                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, ref firstDayOfTimeInterval, ref lastDayOfTimeInterval, culturInfo);
+                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, out firstDayOfTimeInterval, out lastDayOfTimeInterval, culturInfo);
                         var scaledColKeysByColKey = new Dictionary<string, string>();
                         foreach (var colKey in colKeys)
                         {
@@ -530,7 +530,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 case TimeScaleUnit.Quarter:
                     for (DateTime i = firstDay; i <= lastDay; i = lastDayOfTimeInterval, i = i.AddDays(1))
                     {
-                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, ref firstDayOfTimeInterval, ref lastDayOfTimeInterval, culturInfo);
+                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, out firstDayOfTimeInterval, out lastDayOfTimeInterval, culturInfo);
                         var scaledColKeysByColKey = new Dictionary<string, string>();
                         foreach (var colKey in colKeys)
                         {
@@ -555,7 +555,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 case TimeScaleUnit.Year:
                     for (DateTime i = firstDay; i <= lastDay; i = lastDayOfTimeInterval, i = i.AddDays(1))
                     {
-                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, ref firstDayOfTimeInterval, ref lastDayOfTimeInterval, culturInfo);
+                        TimeScaleCalculator.GetFirstAndLastDayOfTimeIntervalOfDate(i, timeScaleUnit, out firstDayOfTimeInterval, out lastDayOfTimeInterval, culturInfo);
                         var scaledColKeysByColKey = new Dictionary<string, string>();
                         foreach (var colKey in colKeys)
                         {

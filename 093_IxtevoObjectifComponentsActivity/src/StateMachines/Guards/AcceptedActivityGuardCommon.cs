@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterCommon.Configuration;
 using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineServices.Common;
+using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMachines.Guards
 {

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
             // Add input parameter
             var inputParameterData = new InputParameterData()
             {
-                Type = InputParameterType.IntegerType,
+                Type = InputParameterType.Number,
                 Id = PARAMETER_DELAY,
                 Value = 0
             };

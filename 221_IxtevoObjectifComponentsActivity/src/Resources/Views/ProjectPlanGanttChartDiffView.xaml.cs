@@ -227,7 +227,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 case SchedulingPrecision.DayPrecision:
                     scaleInterval = new TimeSpan(1, 0, 0, 0);
                     break;
-                case SchedulingPrecision.Hour:
+                case SchedulingPrecision.TickPrecision:
                     scaleInterval = new TimeSpan(0, 1, 0, 0);
                     break;
             }

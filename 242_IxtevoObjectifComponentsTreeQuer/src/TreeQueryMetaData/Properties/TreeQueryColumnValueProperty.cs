@@ -41,6 +41,20 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 		{
 		}
 
+		/// <summary>
+		/// The same property for callers that name its arguments in their own words: the attribute
+		/// table, the value type (resultType, dataType or memberValueType), the name (or memberName),
+		/// the caption (displayName) and the column (columnName, fieldName or aliasName). Without a
+		/// column the name is the column, as with the three-argument form.
+		/// </summary>
+		public TreeQueryColumnValueProperty(TreeQueryTable attributeTable, System.Type resultType = null, System.Type dataType = null,
+			System.Type memberValueType = null, string name = null, string memberName = null, string displayName = null,
+			string columnName = null, string fieldName = null, string aliasName = null)
+			: this(attributeTable, resultType ?? dataType ?? memberValueType, name ?? memberName, displayName,
+				columnName ?? fieldName ?? aliasName ?? name ?? memberName)
+		{
+		}
+
 		public string FieldName { get; private set; }
 
 		public string FieldAlias { get; private set; }

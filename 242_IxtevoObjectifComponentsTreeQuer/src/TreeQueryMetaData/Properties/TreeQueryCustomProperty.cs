@@ -11,5 +11,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
     public TreeQueryCustomProperty(TreeQueryTable table, Type propertyType, string name, string columnCaption) : base(table, name, columnCaption, ViewAttributeKind.CUSTOM_PROPERTY, propertyType) 
 		{
     }
+
+    /// <summary>
+    /// The same property for callers that name the value type resultType or dataType and the
+    /// caption displayName.
+    /// </summary>
+    public TreeQueryCustomProperty(TreeQueryTable attributeTable, Type resultType = null, Type dataType = null, string name = null, string displayName = null)
+      : this(attributeTable, resultType ?? dataType, name, displayName)
+    {
+    }
 	}
 }

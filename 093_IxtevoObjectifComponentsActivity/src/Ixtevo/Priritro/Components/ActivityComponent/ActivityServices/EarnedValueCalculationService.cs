@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices {
                 return null;
             }
             var earnedValueTileContent = (UserBoardEarnedValueTileContent)contextEntity;
-            var project = earnedValueTileContent.UserBoardTile.Element as Project;
+            var project = ((BackstageComponent.BackstageEntityWrappers.UserBoardTile)earnedValueTileContent.UserBoardTile).Element as Project;
             if (project == null) {
                 return null;
             }
