@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.ContextServices;
+using Ixtevo.RiaFramework.RiaViewData;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataServices
+{
+  /// <summary>
+  /// Maps a derived link drawn on a requirements or block diagram, embedding the dialog data of
+  /// its derived relationship.
+  /// </summary>
+  public class
+    RequirementDerivedLinkDialogDataService : EntityViewDataServiceBase<RequirementDerivedLinkDialogData,
+      RequirementDerivedLink>
+  {
+    protected override void CopyFromEntity(RiaSession session, RequirementDerivedLinkDialogData resultViewData,
+      object parentEntity, RequirementDerivedLink sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+    {
+      // Nested view data is loaded one level shallower, never below zero.
+      int newdepth = Math.Max(0, depth - 1);
+      object filterContextEntity = parentEntity;
+      if (sourceEntity?.DerivedReqRship != null)
+      {
+        RiaContextService.GetElementContext<object>(session,
+          EntityService.GetEntityId(session, sourceEntity.DerivedReqRship));
+      }
+
+      if (sourceEntity != null)
+      {
+        GrandChildCounts grandChildCounts = null;
+        // Grandchild counts are gathered only at depth 1 and passed on to the nested query.
+        if (depth == 1)
+        {
+          EntityId lineEntityId = EntityService.GetEntityId(session, sourceEntity);
+          grandChildCounts = GetGrandChildCounts(session, lineEntityId);
+        }
+
+        if (sourceEntity.DerivedReqRship != null)
+        {
+          resultViewData.SemanticElement =
+            ViewDataServiceFactory.QueryViewData<DerivedReqRshipDialogData>(session, sourceEntity.DerivedReqRship, newdepth, filter,
+              grandChildCounts);
+        }
+
+        // A requirements diagram owner takes precedence over a block diagram owner.
+        if (sourceEntity.RequirementsDiagram != null)
+          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity.RequirementsDiagram);
+        else if (sourceEntity.BlockDiagram != null)
+          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity.BlockDiagram);
+      }
+      else
+      {
+        if (parentEntity != null)
+          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, parentEntity);
+        // With no entity, the nested relationship is initialised from the parent so the client
+        // gets an empty form to fill.
+        resultViewData.SemanticElement =
+          ViewDataServiceFactory.InitViewData<DerivedReqRshipDialogData>(session, filterContextEntity, newdepth, filter);
+      }
+    }
+
+    protected override void CopyToEntity(RiaSession session, RequirementDerivedLink targetEntity,
+      RequirementDerivedLinkDialogData sourceViewData)
+    {
+      if (sourceViewData.SemanticElement == null)
+      {
+        targetEntity.DerivedReqRship = null;
+      }
+      else if (sourceViewData.SemanticElement.IsTransient)
+      {
+        var entityId = ViewDataServiceFactory.InsertViewData(session, sourceViewData.SemanticElement);
+        targetEntity.DerivedReqRship = EntityService.QueryEntity<DerivedReqRship>(session, entityId);
+      }
+      else
+      {
+        // The link is repointed only when the relationship id changed; the relationship is updated
+        // either way.
+        if (targetEntity.DerivedReqRship == null ||
+            sourceViewData.SemanticElement.EntityId != EntityService.GetEntityId(session, targetEntity.DerivedReqRship))
+        {
+          targetEntity.DerivedReqRship =
+            EntityService.QueryEntity<DerivedReqRship>(session, sourceViewData.SemanticElement.EntityId);
+        }
+
+        ViewDataServiceFactory.UpdateViewData(session, sourceViewData.SemanticElement);
+      }
+
+      session.SaveOrUpdate(targetEntity);
+    }
+
+    protected override RequirementDerivedLink CreateEntity(RiaSession session, object parentEntity)
+    {
+      if (parentEntity is RequirementsDiagram requirementsDiagram)
+      {
+        var entity = new RequirementDerivedLink(session);
+        entity.RequirementsDiagram = requirementsDiagram;
+        return entity;
+      }
+
+      // Block diagrams are matched by type name and attached through SetOwnerWrapper rather than a
+      // typed property.
+      if (parentEntity?.GetType().FullName == @"Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
+      {
+        var entity = new RequirementDerivedLink(session);
+        entity.SetOwnerWrapper((AbstractDomainEntityWrapper)parentEntity);
+        return entity;
+      }
+
+      // Any other element becomes the plain parent of the link's instance.
+      if (parentEntity is IElement element)
+      {
+        var entity = new RequirementDerivedLink(session);
+        entity.Instance.Parent = element;
+        return entity;
+      }
+
+      if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+      {
+        return CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+      }
+
+      return null;
+    }
+  }
+}
