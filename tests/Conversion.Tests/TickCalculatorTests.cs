@@ -28,9 +28,11 @@ namespace Conversion.Tests
         }
 
         [Fact]
-        public void EachWorkloadUnitMapsToTheTimeUnitThatScalesTheSame()
+        public void EachWorkUnitMapsToTheTimeUnitThatScalesTheSame()
         {
-            foreach (WorkloadUnit unit in System.Enum.GetValues(typeof(WorkloadUnit)))
+            // The man-units the calculator scales (the values added later for unscaled readings,
+            // such as Undefined, have no tick scale of their own).
+            foreach (var unit in new[] { WorkloadUnit.ManHours, WorkloadUnit.ManDays, WorkloadUnit.ManWeeks, WorkloadUnit.ManMonths, WorkloadUnit.ManYears })
             {
                 Assert.Equal(TickCalculator.Calculate(1.0, unit), TickCalculator.Calculate(1.0, TimeUnitConverter.ConvertIsWorkloadUnitInTimeUnit(unit)));
             }
