@@ -14,5 +14,23 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
             return manager.LocalizeString(localizeKey, false)
                 ?? manager.Localize(localizeKey, logNotFound: checkBindingError)?.ToString();
         }
+
+        /// <summary>
+        /// As LocalizeString; with addMissingResourceMarkers a key no resource holds comes back
+        /// between "@" markers, with markHandCodedStrings (and no such markers) as its own text
+        /// between "#" markers, and with returnLocalizedEmptyStringForEmptyInput an empty key gives
+        /// an empty string.
+        /// </summary>
+        public static string LocalizeString(this LocalizationManager manager, string localizationKey, bool addMissingResourceMarkers, bool returnLocalizedEmptyStringForEmptyInput, bool markHandCodedStrings)
+        {
+            if (returnLocalizedEmptyStringForEmptyInput && localizationKey == string.Empty)
+                return string.Empty;
+
+            string localized = manager.LocalizeString(localizationKey, addMissingResourceMarkers);
+            if (localized == null && markHandCodedStrings && localizationKey != null)
+                return "#" + localizationKey + "#";
+
+            return localized;
+        }
     }
 }

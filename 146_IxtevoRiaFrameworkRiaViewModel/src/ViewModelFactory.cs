@@ -227,6 +227,22 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 
     private static readonly HashSet<ViewModel> _forceVisibleViewModels = new HashSet<ViewModel>();
 
+    /// <summary>
+    /// With removeEntireInheritance the view model is removed with all its descendants, observed or
+    /// not; otherwise with its observed children as by default.
+    /// </summary>
+    public static void RemoveViewModelInstanceFromFactory(this ViewModel viewModelInstanceToRemove, bool? removeEntireInheritance)
+    {
+      RemoveViewModelInstanceFromFactory(viewModelInstanceToRemove, true);
+      if (removeEntireInheritance == true && viewModelInstanceToRemove != null)
+      {
+        foreach (var descendant in viewModelInstanceToRemove.GetAllChildren(true))
+        {
+          RemoveViewModelInstanceFromFactory(descendant, false);
+        }
+      }
+    }
+
     public static void RemoveViewModelInstanceFromFactory(this ViewModel viewModelInstanceToRemove, bool withChildren = true)
     {
       if (Instance == null)

@@ -1,4 +1,5 @@
 using Ixtevo.RiaFramework.RiaFilter;
+using log4net;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
@@ -12,6 +13,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 {
   public static class ViewModelService
   {
+    private static readonly ILog _logger = LogManager.GetLogger(typeof(ViewModelService));
+
     #region Fields
 
     /// <summary>
@@ -590,6 +593,16 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     }
 
     /// <summary>
+    /// Initializes the view model with the conversation; as in the overload with an execution mode,
+    /// inits always wait for the server's answer, whatever executeAsync asks.
+    /// </summary>
+    public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, bool executeAsync, ConversationData conversationData)
+        where ViewModelType : ViewModel, new()
+    {
+      return InitViewModel<ViewModelType>(ownerViewModel, 0, conversationData);
+    }
+
+    /// <summary>
     /// Initializes the view model in the given mode; inits always wait for the server's answer.
     /// </summary>
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, ExecutionMode executionMode)
@@ -695,13 +708,22 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       return Instance.InitViewModels(viewModelInitRequests, conversationData);
     }
 
-    public static void UpdateViewModel(ViewModel viewModelToUpdate, bool? executeAsync = null, ConversationData conversationData = null)
+    /// <summary>
+    /// With isQueryResultSameTypeAsContext the updated view model is queried back as the result of
+    /// the update, in its own type.
+    /// </summary>
+    public static void UpdateViewModel(ViewModel viewModelToUpdate, bool? executeAsync = null, ConversationData conversationData = null, bool isQueryResultSameTypeAsContext = false)
     {
       if (Instance == null)
       {
         throw new NullReferenceException("ViewModelService Instance not set.");
       }
 
+      if (isQueryResultSameTypeAsContext)
+      {
+        Instance.UpdateViewModelAndQueryResult(viewModelToUpdate, viewModelToUpdate, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
+        return;
+      }
       Instance.UpdateViewModel(viewModelToUpdate, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
@@ -754,12 +776,22 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       Instance.InsertViewModel(viewModelToInsert, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
     }
 
-    public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel viewModelToInsert, int resultDepth = 0, ConversationData conversationData = null)
+    /// <summary>
+    /// copyParentUpdateCount is the number of levels of the inserted view model's parents that are
+    /// updated after the insert.
+    /// </summary>
+    public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel viewModelToInsert, int resultDepth = 0, ConversationData conversationData = null, int copyParentUpdateCount = 0)
         where TNewViewModelType : ViewModel, new()
     {
       // Shortcut with no context and no owner collection name. It always runs synchronously,
       // because executeAsync is fixed to false.
-      return InsertViewModelAndQueryResult<TNewViewModelType>(null, viewModelToInsert, null, resultDepth, false, conversationData);
+      var result = InsertViewModelAndQueryResult<TNewViewModelType>(null, viewModelToInsert, null, resultDepth, false, conversationData);
+      var parent = viewModelToInsert?.ParentViewModel;
+      for (var level = 0; level < copyParentUpdateCount && parent != null; level++, parent = parent.ParentViewModel)
+      {
+        Instance.UpdateViewModel(parent, false, conversationData);
+      }
+      return result;
     }
 
     public static TNewViewModelType InsertViewModelAndQueryResult<TNewViewModelType>(ViewModel context,
@@ -768,7 +800,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         int resultDepth = 0,
         bool? executeAsync = null,
         ConversationData conversationData = null,
-        bool isLast = true)
+        bool isLast = true,
+        int insertMode = 0)
         where TNewViewModelType : ViewModel, new()
     {
       if (Instance == null)
@@ -777,8 +810,9 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       var result = Instance.InsertViewModelAndQueryResult<TNewViewModelType>(context, viewModelToInsert, ownerCollectionPropertyName, resultDepth, executeAsync ?? Instance.ExecuteAsyncByDefault, conversationData);
-      // An entry that is not to come last goes to the front of the context's collection.
-      if (!isLast && context != null && result != null)
+      // An entry that is not to come last goes to the front of the context's collection; insert
+      // mode 0 appends, any other mode inserts at the front.
+      if ((!isLast || insertMode != 0) && context != null && result != null)
       {
         context.InternalMoveChildToFront(result);
       }
@@ -1091,6 +1125,54 @@ namespace Ixtevo.RiaFramework.RiaViewModel
       }
 
       return Instance.ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter, resultViewModels, executeAsync ?? ExecuteAsyncByDefault, conversationData);
+    }
+
+    /// <summary>
+    /// Takes the deviance context entity and the input view models with filters but no result view
+    /// models.
+    /// </summary>
+    public static ViewModel ExecuteOperation(string modelServiceId,
+                                             string operationId,
+                                             ViewModel contextViewModel,
+                                             EntityId devianceContextEntity,
+                                             IEnumerable<ViewModel> inputViewModels,
+                                             IEnumerable<Filter> filter)
+    {
+      return ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModels, filter ?? new Filter[] { }, null);
+    }
+
+    /// <summary>
+    /// With logClientTime the time the call takes on the client is logged.
+    /// </summary>
+    public static ViewModel ExecuteOperation(string modelServiceId,
+                                             string operationId,
+                                             ViewModel contextViewModel,
+                                             EntityId devianceContextEntity,
+                                             ViewModel inputViewModel,
+                                             IEnumerable<ViewModel> resultViewModels,
+                                             ConversationData conversation,
+                                             bool logClientTime,
+                                             bool? executeAsync = null)
+    {
+      var stopwatch = logClientTime ? System.Diagnostics.Stopwatch.StartNew() : null;
+      var result = ExecuteOperation(modelServiceId, operationId, contextViewModel, devianceContextEntity, inputViewModel, resultViewModels, executeAsync, conversation);
+      if (stopwatch != null)
+      {
+        _logger.InfoFormat("Operation {0}.{1} took {2} ms on the client.", modelServiceId, operationId, stopwatch.ElapsedMilliseconds);
+      }
+      return result;
+    }
+
+    /// <summary>
+    /// Takes the input view models and their filters; viewModelsToRefresh are the result view models.
+    /// </summary>
+    public static ViewModel ExecuteOperation(string modelServiceId, string operationId,
+        ViewModel contextViewModel,
+        IEnumerable<ViewModel> inputViewModels,
+        IEnumerable<Filter> inputFilters,
+        IEnumerable<ViewModel> viewModelsToRefresh)
+    {
+      return ExecuteOperation(modelServiceId, operationId, contextViewModel, inputViewModels, inputFilters, viewModelsToRefresh, null, null);
     }
 
     public static TViewData ExecuteOperation<TViewData>(

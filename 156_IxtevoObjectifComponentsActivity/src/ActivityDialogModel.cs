@@ -1594,8 +1594,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// <summary>
         /// CalculateForChangedStartDate runs after an accepted edit of StartDate. When called from
         /// the setter, it first turns the edit into a MustStartOn restriction at the new date.
+        /// allDependentActivities is taken for the callers that name it: the dialog holds its
+        /// dependent activities only as ids of its output control flows, so none is calculated here.
         /// </summary>
-        internal void CalculateForChangedStartDate(bool setRestriction)
+        internal void CalculateForChangedStartDate(bool setRestriction = false, bool allDependentActivities = false)
         {
             if (!CanBeScheduled) return;
 

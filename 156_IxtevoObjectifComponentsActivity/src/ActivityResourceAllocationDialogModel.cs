@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// With localInitialization true the item is built here and initialised as new under this
         /// model's EntityId; otherwise the view model service creates it.
         /// </summary>
-        public AllocatedActivityResourceViewModel CreateItemInActivityResources(bool localInitialization)
+        public AllocatedActivityResourceViewModel CreateItemInActivityResources(bool localInitialization = true, bool raiseCollectionChanged = false)
         {
             AllocatedActivityResourceViewModel itemViewModel;
             if(localInitialization)
@@ -52,6 +52,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 itemViewModel = ViewModelService.InitViewModel<AllocatedActivityResourceViewModel>(this);
             }
             _activityResources.Add(this, itemViewModel);
+            // With raiseCollectionChanged the bound list of resources is told that it changed.
+            if (raiseCollectionChanged)
+                FirePropertyChanged(nameof(ActivityResources));
             return itemViewModel;
         }
         public void RemoveItemFromActivityResources(AllocatedActivityResourceViewModel item)

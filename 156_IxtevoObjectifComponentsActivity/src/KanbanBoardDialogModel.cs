@@ -192,10 +192,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// otherwise ViewModelService creates and initialises it. Both paths add the item to the
         /// state groups.
         /// </summary>
-        public KanbanBoardDialogStateGroupViewModel CreateItemInStateGroups(bool localInitialization)
+        public KanbanBoardDialogStateGroupViewModel CreateItemInStateGroups(bool localInitialization = false, bool createView = false)
         {
             KanbanBoardDialogStateGroupViewModel item;
-            if (localInitialization)
+            // createView asks for the group's view model to be created here, as local
+            // initialization does.
+            if (localInitialization || createView)
             {
                 item = new KanbanBoardDialogStateGroupViewModel();
                 item.InitNew(EntityId, this);

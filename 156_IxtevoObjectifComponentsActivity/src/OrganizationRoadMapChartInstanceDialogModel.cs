@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 						else if (ReportMaxDate.Value.Year >= 9600)
 						{
 							ReportMaxDate = null;
-							ViewModelService.ViewService.ShowErrorMessageBox(LocalizationManager.Instance.Localize("RoadMapInvalidDateMaxBorderDialog_ErrorText", true, false, false), GetInvalidDateChangedErrorCaption(LocalizationService.Localize("RoadMapInvalidDateDialog_MaxDate")), null);
+							ViewModelService.ViewService.ShowErrorMessageBox(LocalizationManager.Instance.Localize("RoadMapInvalidDateMaxBorderDialog_ErrorText", true, false, false)?.ToString(), GetInvalidDateChangedErrorCaption(LocalizationService.Localize("RoadMapInvalidDateDialog_MaxDate")), null);
 						}
 					}
 

@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     {
                         ReportMaxDate = null;
                         ViewModelService.ViewService.ShowErrorMessageBox(
-                            LocalizationManager.Instance.Localize("RoadMapInvalidDateMaxBorderDialog_ErrorText"),
+                            LocalizationManager.Instance.Localize("RoadMapInvalidDateMaxBorderDialog_ErrorText")?.ToString(),
                             GetInvalidDateChangedErrorCaption(LocalizationService.Localize("RoadMapInvalidDateDialog_MaxDate")));
                     }
                 }

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<NamedCodeViewModel>(this, default, null);
+                item = ViewModelService.InitViewModel<NamedCodeViewModel>(this, 0, null);
             }
             _namedCodes.Add(this, item);
             return item;

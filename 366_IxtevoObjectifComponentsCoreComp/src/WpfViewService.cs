@@ -11,5 +11,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
     public static IWpfApplicationService ApplicationService { get; set; }
 
     public static IWpfPaneService PaneService { get; set; }
+
+    /// <summary>
+    /// Opens the view model in the document content host unless open is false; active activates
+    /// it after opening, and saveInLayout keeps it in the saved layout.
+    /// </summary>
+    public static void OpenInDocumentContentHost(this IWpfPaneService paneService, Ixtevo.RiaFramework.RiaViewModel.ViewModel viewModel, bool open, bool saveInLayout, bool active, System.DateTime revisionDate)
+    {
+      if (!open)
+        return;
+      paneService.OpenInDocumentContentHost(viewModel, active, saveInLayout, false, revisionDate);
+    }
   }
 }

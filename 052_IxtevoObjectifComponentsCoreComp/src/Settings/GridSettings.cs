@@ -77,6 +77,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Settings
             this.Index = index;
             this.IsHidden = isHidden;
         }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="GridColumnSetting"/> class.
+        /// </summary>
+        /// <param name="columnKey">The column key.</param>
+        /// <param name="width">The width.</param>
+        /// <param name="isVisible">if set to <c>false</c> the column is hidden.</param>
+        /// <param name="version">The index.</param>
+        public GridColumnSetting(string columnKey, double? width, bool isVisible, long version)
+            : this(columnKey, width, version, !isVisible)
+        {
+        }
     }
 
     /// <summary>

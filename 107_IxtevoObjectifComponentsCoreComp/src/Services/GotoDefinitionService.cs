@@ -92,7 +92,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
             bool createNewBrowser = false,
             bool canShowErrorDialog = true,
             bool shouldRefreshContextViewModel = false,
-            bool preventRedirection = false
+            bool preventRedirection = false,
+            bool? executeInContext = null,
+            bool createDefaultWorkspace = true,
+            bool addToRecentlyUsed = false
             ) {
             // The wait cursor is forced for the whole lookup, and the finally block resets it on
             // every path, including the early returns when a workspace cannot be opened.
@@ -129,6 +132,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
                     }
                 }
                 else if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(contextEntityId, allowDifferentContextIfEntityIsProjectOrOrganization, allowNoCurrentContext)) {
+                    // Without createDefaultWorkspace an entity outside the current context is not
+                    // opened at all.
+                    if (!createDefaultWorkspace) {
+                        return;
+                    }
                     if (!WorkspaceService.TryOpenContextWorkspace(contextEntityId.ContextKind, contextEntityId.ContextId, out contextViewModel, out String errorMessage)) {
                         if (canShowErrorDialog && !String.IsNullOrWhiteSpace(errorMessage)) {
                             ErrorProvider.Instance.AddError(new Exception(errorMessage));
@@ -143,7 +151,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
 
                 // A null result means nothing was found or the input was null, and no pane is
                 // opened.
-                ViewModel contextBrowser = QueryContextBrowser(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync, contextIsSource, preventRedirection);
+                ViewModel contextBrowser = QueryContextBrowser(contextViewModel, contextEntityId, modelService, operation, viewModelsToRefresh, executeAsync, contextIsSource, preventRedirection, executeInContext, addToRecentlyUsed);
                 if (contextBrowser != null) {
                     WpfViewService.PaneService.OpenBrowserPane(contextBrowser, createNewBrowser, false, true);
                 }
@@ -204,7 +212,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
         /// <returns>
         /// Query browser content view model or <c>null</c> if context view was <c>null</c> or above entityId was <c>null</c>.
         /// </returns>
-        public static ViewModel QueryContextBrowser(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync = false, bool? contextIsSource = null, bool preventRedirection = false) {
+        /// With executeInContext true the operation runs in the given context even when it is outside
+        /// the session context; with false always in a minimal element built from the target id;
+        /// with null as the session context decides.
+        public static ViewModel QueryContextBrowser(ViewModel contextViewModel, EntityId contextEntityId, String modelService, String operation, IEnumerable<ViewModel> viewModelsToRefresh, bool executeAsync = false, bool? contextIsSource = null, bool preventRedirection = false, bool? executeInContext = null, bool? addToRecentlyUsed = null) {
             // Returns null for a missing context or id rather than throwing, so callers only need
             // to check the result.
             if (contextViewModel == null || contextEntityId == null) {
@@ -213,14 +224,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
 
             // A context from another session context is replaced with a minimal element built from
             // the target id, so the operation runs against an entity the session can resolve.
-            if (!CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(contextViewModel.EntityId)) {
+            if (executeInContext == false || (executeInContext == null && !CommandsAndHandlersAndExtensionsService.IsEntityInCurrentSessionContext(contextViewModel.EntityId))) {
                 contextViewModel = new SimpleElementViewModel();
                 contextViewModel.InitNew(contextEntityId);
             }
 
             // Discard progress events for this service, if progress is available, the calling context should be responsible  for showing progress
             ViewModel queryResult = ViewModelService.ExecuteOperation(
-                modelService, operation, contextViewModel, GetInputViewModel(contextEntityId, contextIsSource), viewModelsToRefresh, executeAsync);
+                modelService, operation, contextViewModel, GetInputViewModel(contextEntityId, contextIsSource, addToRecentlyUsed), viewModelsToRefresh, executeAsync);
             if (queryResult != null) {
                 SetupContextBrowser(queryResult, contextEntityId, preventRedirection);
             }
@@ -231,7 +242,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services {
         /// The target id is used both as the input's identity and as PreLoadedEntityId. A null
         /// contextIsSource is passed through as is, leaving the direction to the operation.
         /// </summary>
-        public static ViewModel GetInputViewModel(EntityId contextEntityId, bool? contextIsSource = null) {
+        /// addToRecentlyUsed is taken for the callers that name it; the code keeps no list of
+        /// recently used entities to add the input to.
+        public static ViewModel GetInputViewModel(EntityId contextEntityId, bool? contextIsSource = null, bool? addToRecentlyUsed = null) {
             QueryBrowserInfoModel queryBrowserInfoInput = new QueryBrowserInfoModel();
             queryBrowserInfoInput.InitNew(contextEntityId);
             queryBrowserInfoInput.PreLoadedEntityId = contextEntityId;
