@@ -571,7 +571,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         /// <param name="targetParent"></param>
         /// <param name="startingPosition"></param>
         /// <param name="existingChildrenWithPositionToUpdate"></param>
-        private static void MoveChildrenAndScheduleActivities(
+        internal static void MoveChildrenAndScheduleActivities(
             RiaSession session,
             IList<Activity> activitiesToMove,
             Activity targetParent,
@@ -796,7 +796,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             }
         }
 
-        private static IList<Activity> GetActivities(RiaSession session, IEnumerable<ViewData> inputViewDatas)
+        internal static IList<Activity> GetActivities(RiaSession session, IEnumerable<ViewData> inputViewDatas)
         {
             return inputViewDatas.Select(inputViewData => QueryEntityAsActivity(session, inputViewData.EntityId)).ToList();
         }

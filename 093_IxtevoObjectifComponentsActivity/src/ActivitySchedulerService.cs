@@ -483,6 +483,35 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             return null;
         }
 
+        /// <summary>
+        /// Takes over the state of the activity (started, finished, percentage done) from the view
+        /// data and recalculates the progress of its parents.
+        /// </summary>
+        /// <param name="session"></param>
+        /// <param name="contextEntity"></param>
+        /// <param name="inputViewDatas">Desired activity data</param>
+        /// <param name="filter"></param>
+        /// <returns></returns>
+        public ViewData ChangeActivityState(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
+        {
+            // save for use in functions without keeping track of them
+            RiaSession = session;
+            var activity = contextEntity as Activity;
+            if (activity == null) throw new NullReferenceException();
+            var activityViewData = inputViewDatas.FirstOrDefault() as ActivityViewData;
+            if (activityViewData == null) throw new NullReferenceException();
+
+            activity.IsStarted = activityViewData.IsStarted;
+            activity.IsFinished = activityViewData.IsFinished;
+            activity.PercentageDone = activityViewData.PercentageDone;
+            ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(activity.Parent);
+
+            CopySchedulingValuesFromEnityToViewData(activity, activityViewData);
+            activityViewData.StereoTypeHierarchy = GetStereoTypeHierarchy(session, activity);
+
+            return activityViewData;
+        }
+
         private static string GetStereoTypeHierarchy(RiaSession session, Activity activity)
         {
             var stereoTypeHierarchy = string.Empty;

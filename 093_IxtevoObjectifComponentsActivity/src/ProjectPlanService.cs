@@ -692,6 +692,51 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             return null;
         }
 
+        /// <summary>
+        /// Takes over the hierarchy the activity view data describes: the activities of its loaded
+        /// child view datas become the children of the context activity in the order of their
+        /// positions, the same way down each loaded level. Activities that change parent are
+        /// rescheduled with their old and new parents.
+        /// </summary>
+        public ViewData ChangeActivityHierarchy(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<RiaFramework.RiaFilter.Filter> filter)
+        {
+            if (contextEntity == null)
+            {
+                throw new ArgumentNullException("contextEntity");
+            }
+            Activity activity = contextEntity as Activity;
+            if (activity == null)
+            {
+                throw new Exception("ContextEntity must be of type Activity.");
+            }
+            ActivityViewData activityViewData = inputViewDatas.OfType<ActivityViewData>().FirstOrDefault();
+            if (activityViewData == null)
+            {
+                throw new ArgumentException("First element of inputViewDatas must be of type ActivityViewData.");
+            }
+
+            this.RiaSession = session;
+            ChangeChildActivities(session, activity, activityViewData);
+            return null;
+        }
+
+        private static void ChangeChildActivities(RiaSession session, Activity parentActivity, ActivityViewData parentViewData)
+        {
+            if (parentViewData.ChildActivities == null || !parentViewData.ChildActivities.IsLoaded)
+            {
+                return;
+            }
+            var childViewDatas = parentViewData.ChildActivities.Items.OrderBy(childViewData => childViewData.Position).ToList();
+            IList<Activity> children = ActivityDropService.GetActivities(session, childViewDatas);
+            // Children the view data leaves out keep their order after the ones it names.
+            IList<Activity> otherChildren = parentActivity.ChildActivities.Except(children).OrderBy(child => child.Position).ToList();
+            ActivityDropService.MoveChildrenAndScheduleActivities(session, children, parentActivity, 1, otherChildren);
+            for (int i = 0; i < children.Count; i++)
+            {
+                ChangeChildActivities(session, children[i], childViewDatas[i]);
+            }
+        }
+
         private void ScheduleActivityFromStartDate(Activity activity, bool isWorkloadConstant)
         {
             SingleEndActivityDateScheduler singleEndActivityDateScheduler = new SingleEndActivityDateScheduler(this.SchedulingCoreObjectsHandler, activity, isWorkloadConstant);

@@ -91,7 +91,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         {
         }
 
-        internal SchedulingCoreObjectsHandler(RiaSession riaSession, Project project, Activity contextActivity, bool preFetchActivities)
+        /// <param name="isRoadMap">Named by lifecycle callers, always false there; no roadmap-specific handling exists.</param>
+        internal SchedulingCoreObjectsHandler(RiaSession riaSession, Project project, Activity contextActivity, bool preFetchActivities = true, bool isRoadMap = false)
         {
             // Fetch workingDays, workingWeekdays, projectUsers, users,....
             _schedulingBaseProject = project;
