@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
             else if (parentEntity is IElement &&
                      !(parentEntity is IDomainEntityWrapper &&
-                       ((IDomainEntityWrapper)parentEntity).GetInstance() is ActivityParameter))
+                       ((IDomainEntityWrapper)parentEntity).GetInstance() is ActivityPort))
             {
                 IElement parentElement = (IElement)parentEntity;
                 tempActivity = new Activity();

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             session.SaveOrUpdate(targetEntity); // persist the target entity to database
         }
                /// <summary>
-               /// Unlike the dialog service, any IElement is accepted here, ActivityParameter
+               /// Unlike the dialog service, any IElement is accepted here, ActivityPort
                /// wrappers included; a null parent throws in the last branch.
                /// </summary>
                protected override Activity CreateEntity(RiaSession session, object parentEntity)

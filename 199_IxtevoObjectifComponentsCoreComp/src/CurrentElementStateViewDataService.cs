@@ -57,5 +57,13 @@ public class CurrentElementStateViewDataService : EntityAndRevisionViewDataServi
 			if (sourceEntity != null && sourceEntity.CurrentState != null)
 				resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.CurrentState);
 		}
+
+		/// <summary>
+		/// The element's revision at or before the revision point, for states shown at a baseline.
+		/// </summary>
+		protected override IElementRevision QueryEntityRevision(RiaSession session, IElement entity, long revisionPointId)
+		{
+			return entity.GetRevisionByRevisionPointId(session, revisionPointId);
+		}
 	}
 }

@@ -44,5 +44,51 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas {
             get;
             set;
         }
+
+        /// <summary>
+        /// At a baseline, whether all revisions are read, a deleted element's revision stub too.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool QueryAllRevisions {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Whether the diagram is shown at a baseline: as it stood at the revision point
+        /// RevisionIdentifier.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public bool IsBaseLine {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// The filters (as XML) the revisions read at a baseline pass; null: the view data's own.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public System.Collections.Generic.List<string> RevisionFilter {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// The revision point of the baseline.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public long RevisionIdentifier {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// The id of the diagram's element, read when no element is handed in.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public EntityId Identifier {
+            get;
+            set;
+        }
     }
 }

@@ -116,6 +116,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		
+		/// <summary>
+		/// [SCROLL TO FIND MORE INFO ABOUT] [Null for an ordinary view type; CollectionView for a collection view, whose rows are shown with CollectionViewLevelViewType.]
+		/// </summary>
+		virtual public ViewTypeExtensionType? ExtensionType
+		{
+			get { return _extensionType; }
+			set
+			{
+				_extensionType = value;
+			}
+		}
+		
 		#endregion EntityProperties
 
 		#region Relations
@@ -390,6 +402,35 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 
 		#endregion Component
+
+		#region CollectionViewLevelViewType
+
+		/// <summary>
+		/// [SCROLL TO FIND MORE INFO ABOUT] [The view type of the rows of a collection view (ExtensionType CollectionView).]
+		/// </summary>
+		virtual public ViewType CollectionViewLevelViewType
+		{
+			get 
+			{ 
+				NHibernate.Proxy.INHibernateProxy _proxy = _collectionViewLevelViewType as NHibernate.Proxy.INHibernateProxy;
+				if(_proxy != null)
+				{
+					NHibernate.Proxy.ILazyInitializer _initializer = _proxy.HibernateLazyInitializer;
+					if (_initializer.IsUninitialized)
+					{
+						_initializer.Initialize();
+					}
+					return (ViewType) _initializer.GetImplementation();
+				}
+				return _collectionViewLevelViewType; 
+			}
+			set 
+			{
+				_collectionViewLevelViewType = value; 
+			}
+		}
+
+		#endregion CollectionViewLevelViewType
 
 		#region ViewTypePaths
 
@@ -1164,8 +1205,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		private Boolean _isProfileRelevant;
 		private String _fullyQualifiedName;
 		private System.Guid _viewUuid;
+		private ViewTypeExtensionType? _extensionType;
 
 		private Component _component = null;
+		private ViewType _collectionViewLevelViewType = null;
 		protected NHibernate.ISession _session;
 		private IList<ViewTypeComposition> _parentViewTypeCompositions = new List<ViewTypeComposition>();
 		private IList<ViewTypeExtension> _extendingViewTypes = new List<ViewTypeExtension>();

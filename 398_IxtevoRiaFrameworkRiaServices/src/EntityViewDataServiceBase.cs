@@ -39,6 +39,15 @@ namespace Ixtevo.RiaFramework.RiaServices
         internal abstract bool CanRead(object entity);
 
         /// <summary>
+        /// The revision of the entity at the revision point (its last one at or before it), for a
+        /// service that reads revisions; null when the service reads none or the entity had none.
+        /// </summary>
+        internal virtual object QueryRevision(RiaSession session, object entity, long revisionPointId)
+        {
+            return null;
+        }
+
+        /// <summary>
         /// The items of a role that pass the filters for it (see <see cref="FilterService"/>).
         /// </summary>
         public static IEnumerable<object> GetItems(RiaSession session, IEnumerable items, string roleName, IEnumerable<Filter> filter)
@@ -436,9 +445,28 @@ namespace Ixtevo.RiaFramework.RiaServices
         {
         }
 
+        /// <summary>
+        /// The entity's revision at the revision point (its last one at or before it), null when it
+        /// had none; a service whose view data is shown at baselines reads it here.
+        /// </summary>
+        protected virtual TRevision QueryEntityRevision(RiaSession session, TEntity entity, long revisionPointId)
+        {
+            return null;
+        }
+
         internal override bool CanRead(object entity)
         {
             return entity is TEntity || entity is TRevision;
+        }
+
+        internal override object QueryRevision(RiaSession session, object entity, long revisionPointId)
+        {
+            if (entity is TRevision && !(entity is TEntity))
+            {
+                return entity;
+            }
+            var served = this.ToServedEntity(session, entity) as TEntity;
+            return served == null ? null : this.QueryEntityRevision(session, served, revisionPointId);
         }
 
         internal override void CopyFrom(RiaSession session, TViewData resultViewData, object parentEntity, object entity, Type entityType, int depth, IEnumerable<Filter> filter, ChildCounts childCounts)

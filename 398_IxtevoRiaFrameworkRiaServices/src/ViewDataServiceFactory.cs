@@ -191,6 +191,35 @@ namespace Ixtevo.RiaFramework.RiaServices
         }
 
         /// <summary>
+        /// The same in the revision context of the view data that asks for it: at a baseline
+        /// (isBaseLine, at the revision point revisionIdentifier) the entity is read as it stood
+        /// then, from its revision at or before that point, in the context of that point and with
+        /// revisionFilter (filter XML) in place of filter when given. No such revision gives no view
+        /// data, nor does a deleted revision stub unless queryAllRevisions asks for all revisions.
+        /// identifier names the entity when none is handed in.
+        /// </summary>
+        public static T QueryViewData<T>(RiaSession session, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter,
+            bool queryAllRevisions, bool isBaseLine, IEnumerable<string> revisionFilter, long revisionIdentifier, EntityId identifier) where T : ViewData
+        {
+            object entity = sourceEntity ?? (identifier == null ? null : EntityService.QueryEntity(session, identifier));
+            if (!isBaseLine || revisionIdentifier <= 0 || entity == null)
+            {
+                return QueryViewData<T>(session, entity, entityType, depth, filter);
+            }
+            object revision = GetServiceFor(typeof(T), entity).QueryRevision(session, entity, revisionIdentifier);
+            var asRevision = revision as IRevision;
+            if (revision == null || (asRevision != null && asRevision.DeletedRevisionStub && !queryAllRevisions))
+            {
+                return null;
+            }
+            if (asRevision != null)
+            {
+                asRevision.ContextRevisionPointId = revisionIdentifier;
+            }
+            return (T)QueryItem(session, typeof(T), revision, null, null, depth, revisionFilter != null ? RiaService.GetFilter(revisionFilter) : filter, null);
+        }
+
+        /// <summary>
         /// The view data of the entity, its child counts taken from grandChildCounts (counted by
         /// its parent's query).
         /// </summary>
@@ -477,6 +506,20 @@ namespace Ixtevo.RiaFramework.RiaServices
         public static T InitViewData<T>(RiaSession session, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter) where T : ViewData
         {
             return (T)GetService(typeof(T)).Init(session, typeof(T), parentEntity, entityType, depth, filter);
+        }
+
+        /// <summary>
+        /// The same in the revision context of the view data that asks for it (see the QueryViewData
+        /// of this form): identifier names the parent when none is handed in, and at a baseline
+        /// revisionFilter (filter XML) takes the place of filter when given. A new view data has no
+        /// entity and so no revision: queryAllRevisions has nothing to select here.
+        /// </summary>
+        public static T InitViewData<T>(RiaSession session, object parentEntity, Type entityType, int depth, IEnumerable<Filter> filter,
+            bool queryAllRevisions, bool isBaseLine, IEnumerable<string> revisionFilter, long revisionIdentifier, EntityId identifier) where T : ViewData
+        {
+            object parent = parentEntity ?? (identifier == null ? null : EntityService.QueryEntity(session, identifier));
+            bool atBaseLine = isBaseLine && revisionIdentifier > 0;
+            return InitViewData<T>(session, parent, entityType, depth, atBaseLine && revisionFilter != null ? RiaService.GetFilter(revisionFilter) : filter);
         }
 
         public static ViewData InitViewData(RiaSession session, string viewDataTypeFullName, object parentEntity, int depth, IEnumerable<Filter> filter)

@@ -116,6 +116,33 @@ namespace Persistence.Tests
             }
         }
 
+        [DatabaseFact]
+        public void ACollectionViewTypeKeepsItsExtensionTypeAndItsLevelViewType()
+        {
+            long collectionId, plainId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var level = new ViewType { Name = "Calendar row" };
+                session.Save(level);
+                var collection = new ViewType { Name = "Calendars", ExtensionType = ViewTypeExtensionType.CollectionView, CollectionViewLevelViewType = level };
+                session.Save(collection);
+                session.Commit();
+                collectionId = collection.Id;
+                plainId = level.Id;
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var collection = session.Get<ViewType>(collectionId);
+                Assert.Equal(ViewTypeExtensionType.CollectionView, collection.ExtensionType);
+                Assert.Equal(plainId, collection.CollectionViewLevelViewType.Id);
+                var plain = session.Get<ViewType>(plainId);
+                Assert.Null(plain.ExtensionType);
+                Assert.Null(plain.CollectionViewLevelViewType);
+            }
+        }
+
         private static long WriteRevisionPoint(string description)
         {
             using (var session = new RiaSession(new SessionInfo()))
