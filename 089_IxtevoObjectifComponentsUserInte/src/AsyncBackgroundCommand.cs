@@ -13,12 +13,15 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
         private readonly Func<TParameter, TResult> _execute;
         private readonly Action<TResult> _completed;
         private readonly Func<TParameter, bool> _canExecute;
+        private readonly bool _showWaitCursor;
 
-        public AsyncBackgroundCommand(Func<TParameter, TResult> execute, Action<TResult> completed = null, Func<TParameter, bool> canExecute = null)
+        /// <param name="showWaitCursor">Shows the wait cursor from Execute until the completed callback has run.</param>
+        public AsyncBackgroundCommand(Func<TParameter, TResult> execute, Action<TResult> completed = null, Func<TParameter, bool> canExecute = null, bool showWaitCursor = false)
         {
             _execute = execute;
             _completed = completed;
             _canExecute = canExecute;
+            _showWaitCursor = showWaitCursor;
         }
 
         /// <summary>
@@ -47,6 +50,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
             var argument = (TParameter)parameter;
             IsWorking = true;
             HasErrors = false;
+            if (_showWaitCursor)
+            {
+                Mouse.OverrideCursor = Cursors.Wait;
+            }
 
             var worker = new BackgroundWorker();
             worker.DoWork += (sender, e) => e.Result = _execute(argument);
@@ -61,6 +68,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
                 finally
                 {
                     IsWorking = false;
+                    if (_showWaitCursor)
+                    {
+                        Mouse.OverrideCursor = null;
+                    }
                     CommandManager.InvalidateRequerySuggested();
                 }
             };

@@ -1035,6 +1035,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             }
         }
 
+        /// <summary>
+        /// The planned working time of the activity's resources together: the dialog's resource
+        /// working time, which a change of the resources (calculation kind Resources) sets.
+        /// </summary>
+        public long ResourceWorkingTime
+        {
+            get { return ActivityDialogActivityResourcesView?.ActivityResources.Sum(res => res.PlannedWorkingTime) ?? 0; }
+        }
+
         private void ValidatePercentageDone()
         {
             string errorMessage = null;

@@ -18,6 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
         ScheduledStart,
         SoonestCompleted,
         Unconstrained,
-        Referenced
+        Referenced,
+        Preferred
     }
 }

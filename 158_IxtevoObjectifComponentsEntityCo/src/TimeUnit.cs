@@ -15,6 +15,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
 		Year,
 		None,
 		InputOutput,
-		MinutesPerDay
+		MinutesPerDay,
+		HoursPerDay
     }
 }

@@ -34,6 +34,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas {
 		Scalar,
 		LocalizableString,
 		BlobSizeKiloBytes,
-		Percentage
+		Percentage,
+		List,
+		MultilingualStringDescription
 	}
 }

@@ -122,6 +122,12 @@ namespace DlhSoft.Windows.Controls
         public static readonly DependencyProperty IsSummaryEnabledProperty = Register("IsSummaryEnabled", typeof(bool), true);
         public static readonly DependencyProperty IsVirtualSummaryProperty = Register("IsVirtualSummary", typeof(bool), false);
 
+        /// <summary>The tasks right under this one.</summary>
+        public new System.Collections.Generic.IEnumerable<GanttChartItem> Children
+        {
+            get { return System.Linq.Enumerable.OfType<GanttChartItem>(base.Children); }
+        }
+
         public GanttChartItem()
         {
             Predecessors = new PredecessorItemCollection();

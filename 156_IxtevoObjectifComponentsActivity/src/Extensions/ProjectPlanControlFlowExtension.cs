@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
 		/// Parameter kann entweder ActivityViewModel oder ActivityDifferenceViewModel sein - bei letzterem wird nur
 		/// das CurrentActivity zurückgegeben.
 		/// </summary>
-		public static ActivityViewModel GetValidActivityViewModelForControlFlow(object activityOrActivityDiffViewModel)
+		public static ActivityViewModel GetValidActivityViewModelForControlFlow(this object activityOrActivityDiffViewModel)
 		{
 			if (activityOrActivityDiffViewModel == null)
 			{

@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                     break;
 
                 case nameof(ActivityDialogModel.ResourceWorkingTime):
-                    if (calculationKind == ActivityCalculationKind.ResourceWorkingTime)
+                    if (calculationKind == ActivityCalculationKind.Resources)
                         return OffspringColorBrush;
                     break;
 
@@ -213,14 +213,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             // matters, because the first rule that matches wins.
             if (parameterValue == nameof(ActivityDialogModel.Duration))
             {
-                // In manual mode the duration is entered directly and never derived.
-                if (calculationMode == ActivityCalculationMode.Manual)
+                // In fixed-duration (manual) mode the duration is entered directly and never derived.
+                if (calculationMode == ActivityCalculationMode.FixedDuration)
                     return NeutralColorBrush;
 
                 if ((calculationKind == ActivityCalculationKind.Workload ||
                     calculationKind == ActivityCalculationKind.EndDate ||
                     calculationKind == ActivityCalculationKind.StartDate ||
-                    calculationKind == ActivityCalculationKind.ResourceWorkingTime))
+                    calculationKind == ActivityCalculationKind.Resources))
                     return DependentColorBrush;
             }
 
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             {
                 if (calculationKind == ActivityCalculationKind.EndDate ||
                     calculationKind == ActivityCalculationKind.StartDate ||
-                    calculationKind == ActivityCalculationKind.ResourceWorkingTime)
+                    calculationKind == ActivityCalculationKind.Resources)
                     return NeutralColorBrush;
             }
 
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 (calculationKind == ActivityCalculationKind.Duration ||
                 calculationKind == ActivityCalculationKind.EndDate ||
                 calculationKind == ActivityCalculationKind.StartDate ||
-                calculationKind == ActivityCalculationKind.ResourceWorkingTime) &&
+                calculationKind == ActivityCalculationKind.Resources) &&
                 calculationMode != ActivityCalculationMode.FixedWorkload)
                 return DependentColorBrush;
 
@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.FixedResources)
                 return NeutralColorBrush;
 
-            if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.Manual)
+            if (parameterValue == nameof(ActivityDialogModel.ResourceWorkingTime) && calculationMode == ActivityCalculationMode.FixedDuration)
             {
                 if (calculationKind == ActivityCalculationKind.Workload)
                     return DependentColorBrush;
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             // dependent. The end date is checked only when the restriction is not ALAP.
             if (parameterValue == nameof(ActivityDialogModel.StartDate) && parentViewmodel.Restriction == ActivityRestrictionKind.AsLateAsPossible)
             {
-                if (calculationMode == ActivityCalculationMode.Manual)
+                if (calculationMode == ActivityCalculationMode.FixedDuration)
                 {
                     if (calculationKind == ActivityCalculationKind.EndDate ||
                         calculationKind == ActivityCalculationKind.Duration)
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 {
                     if (calculationKind == ActivityCalculationKind.Workload ||
                         calculationKind == ActivityCalculationKind.Duration ||
-                        calculationKind == ActivityCalculationKind.ResourceWorkingTime ||
+                        calculationKind == ActivityCalculationKind.Resources ||
                         calculationKind == ActivityCalculationKind.EndDate)
                         return DependentColorBrush;
                 }
@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
 
             if (parameterValue == nameof(ActivityDialogModel.EndDate) && parentViewmodel.Restriction != ActivityRestrictionKind.AsLateAsPossible)
             {
-                if (calculationMode == ActivityCalculationMode.Manual)
+                if (calculationMode == ActivityCalculationMode.FixedDuration)
                 {
                     if (calculationKind == ActivityCalculationKind.StartDate ||
                         calculationKind == ActivityCalculationKind.Duration)
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 {
                     if (calculationKind == ActivityCalculationKind.Workload ||
                         calculationKind == ActivityCalculationKind.Duration ||
-                        calculationKind == ActivityCalculationKind.ResourceWorkingTime ||
+                        calculationKind == ActivityCalculationKind.Resources ||
                         calculationKind == ActivityCalculationKind.StartDate)
                         return DependentColorBrush;
                 }

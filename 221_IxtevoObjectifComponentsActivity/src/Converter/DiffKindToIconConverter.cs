@@ -26,10 +26,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 {
                     // TryFindResource returns null when the key is absent, so a missing resource
                     // shows no icon instead of throwing.
-                    case DifferenceKind.Changed: return Application.Current.TryFindResource("DifferenceKindIcon_Changed");
+                    case DifferenceKind.Attribute: return Application.Current.TryFindResource("DifferenceKindIcon_Changed");
                     case DifferenceKind.ChildChanged: return Application.Current.TryFindResource("DifferenceKindIcon_ChildChanged");
-                    case DifferenceKind.Removed: return Application.Current.TryFindResource("DifferenceKindIcon_Removed");
-                    case DifferenceKind.Added: return Application.Current.TryFindResource("DifferenceKindIcon_Added");
+                    case DifferenceKind.DeletedInCurrent: return Application.Current.TryFindResource("DifferenceKindIcon_Removed");
+                    case DifferenceKind.DeletedInBaseline: return Application.Current.TryFindResource("DifferenceKindIcon_Added");
                 }
             }
             // Non-DifferenceKind values and kinds without a case end up here with no icon.

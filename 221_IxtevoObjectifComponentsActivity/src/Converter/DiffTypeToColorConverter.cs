@@ -76,16 +76,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
 
             switch (difference)
             {
-                case DateDifferenceKind.Equal:
+                case DateDifferenceKind.None:
                     return DefaultBrush;
 
-                case DateDifferenceKind.Sooner:
+                case DateDifferenceKind.Earlier:
                     return SoonerBrush;
 
                 case DateDifferenceKind.Later:
                     return LaterBrush;
 
-                // Any other kind falls back to DefaultBrush, the same as Equal.
+                // Any other kind falls back to DefaultBrush, the same as None.
                 default:
                     return DefaultBrush;
             }

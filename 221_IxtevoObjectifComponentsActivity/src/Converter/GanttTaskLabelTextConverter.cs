@@ -1,6 +1,7 @@
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Settings;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Enums;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Enums;
+using Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using System;
@@ -82,8 +83,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
           return Binding.DoNothing;
       }
 
-      // An unknown parameter keeps Nothing, so the result is null.
-      GanttActivityLabelPropertyKind labelPropertyKindForType = GanttActivityLabelPropertyKind.Nothing;
+      // An unknown parameter keeps None, so the result is null.
+      GanttActivityLabelPropertyKind labelPropertyKindForType = GanttActivityLabelPropertyKind.None;
 
       switch (parameterValue)
       {
@@ -121,10 +122,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
           switch (labelTaskType)
           {
             case GanttLabelTaskKind.MilestoneTask:
-              labelPropertyKindForType = GanttActivityLabelPropertyKind.Nothing;
+              labelPropertyKindForType = GanttActivityLabelPropertyKind.None;
               break;
             case GanttLabelTaskKind.ReferencedMilestoneTask:
-              labelPropertyKindForType = GanttActivityLabelPropertyKind.Nothing;
+              labelPropertyKindForType = GanttActivityLabelPropertyKind.None;
               break;
             case GanttLabelTaskKind.FixedSummaryTask:
               labelPropertyKindForType = settingsHolder.FixedSummaryTaskCenterLabel;
@@ -176,20 +177,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
 
       switch (labelPropertyKindForType)
       {
-        case GanttActivityLabelPropertyKind.Nothing:
+        case GanttActivityLabelPropertyKind.None:
           return null;
 
-        case GanttActivityLabelPropertyKind.PlannedWorkload:
+        case GanttActivityLabelPropertyKind.Workload:
         case GanttActivityLabelPropertyKind.ActualWorkload:
           // Planned and actual workload use the same format: the value converted from ticks to the
           // unit with two decimals, then the unit name.
           return $"{WorklaodTicksWithUnitConverter.Convert(new object[] { baseValue, workloadUnit, 0 }, targetType, null, culture):N2} {GetLocalizedWorkloadUnit(workloadUnit)}";
-        case GanttActivityLabelPropertyKind.PlannedStart:
+        case GanttActivityLabelPropertyKind.StartDate:
         case GanttActivityLabelPropertyKind.ActualStart:
           // Starts show date and time with the culture's default pattern, while finishes show only
           // the short date.
           return ((DateTime)baseValue).ToString(culture.DateTimeFormat);
-        case GanttActivityLabelPropertyKind.PlannedFinish:
+        case GanttActivityLabelPropertyKind.EndDate:
         case GanttActivityLabelPropertyKind.ActualFinish:
           return ((DateTime)baseValue).ToString(culture.DateTimeFormat.ShortDatePattern);
         case GanttActivityLabelPropertyKind.WorkloadDeviation:
@@ -198,13 +199,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
           var (item1, item2) = (Tuple<long, long>)baseValue;
           var converter = new WorkloadAbsDifferenceConverter() { TypeToConvertFrom = typeof(WorkloadUnit) };
           return $"{converter.Convert(new object[] { item1, item2, workloadUnit }, targetType, null, culture):N2}";
-        case GanttActivityLabelPropertyKind.Progress:
+        case GanttActivityLabelPropertyKind.PercentageDone:
           // Progress is multiplied by 0.01 and shown with P2, so 45 becomes 45.00 % (the exact
           // form depends on culture).
-          return $"{MultiplyConverter.Instance.Convert(baseValue, targetType, "0.01", culture):P2}";
+          return $"{MultiplyDoubleConverter.Instance.Convert(baseValue, targetType, "0.01", culture):P2}";
         case GanttActivityLabelPropertyKind.Duration:
           return $"{DurationTicksWithUnitConverter.Convert(new object[] { baseValue, timeUnit, 0 }, targetType, null, culture):N2} {GetLocalizedTimeUnit(timeUnit)}";
-        case GanttActivityLabelPropertyKind.PlannedWorkloadAndDuration:
+        case GanttActivityLabelPropertyKind.WorkloadAndDuration:
           // Both parts are joined by "; ", for example "8.00 h; 2.00 d".
           var (workload, duration) = (Tuple<long, long>)baseValue;
           return $"{$"{WorklaodTicksWithUnitConverter.Convert(new object[] { workload, workloadUnit, 0 }, targetType, null, culture):N2} {GetLocalizedWorkloadUnit(workloadUnit)}"}; {$"{DurationTicksWithUnitConverter.Convert(new object[] { duration, timeUnit, 0 }, targetType, null, culture):N2} {GetLocalizedTimeUnit(timeUnit)}"}";

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
                 projectRoadMapChartInstanceDialogModel.IsDirty = true;
                 projectRoadMapChartInstanceDialogModel.InvalidDateOnLoad = false;
 
-                ViewService.ShowErrorMessageBox(LocalizationManager.Instance.Localize("RoadMapInvalidDateTimeNowExceedsMaxDate_ErrorText", true, false, false),
+                Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ViewService.ShowErrorMessageBox(UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.Localize("RoadMapInvalidDateTimeNowExceedsMaxDate_ErrorText", true, false, false)?.ToString(),
                     projectRoadMapChartInstanceDialogModel.GetInvalidDateChangedErrorCaption(LocalizationService.Localize("RoadMapInvalidDateDialog_MaxDate")));
             }
         }

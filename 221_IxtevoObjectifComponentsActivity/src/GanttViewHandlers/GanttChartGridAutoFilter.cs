@@ -225,14 +225,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
                     if (columnFilter.GridColumn == null)
                         continue;
                     // AssignedResources is a string column but is handled as a list below.
-                    if (columnFilter.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.String && columnFilter.GridColumn.Key != "AssignedResources")
+                    if (columnFilter.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Text && columnFilter.GridColumn.Key != "AssignedResources")
                     {
                         object filterValue = _ganttChartItemsConverter.GetFilterValue(activityView, columnFilter.GridColumn);
                         if (filterValue != null)
                             columnFilter.AddAvailableFilterValue(filterValue.ToString());
                     }
-                    else if (columnFilter.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.UserInitials
-                        || columnFilter.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.ProfileInitials)
+                    else if (columnFilter.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Initials
+                        || columnFilter.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.CoInitials)
                     {
                         object filterValue = _ganttChartItemsConverter.GetFilterValue(activityView, columnFilter.GridColumn);
                         if (filterValue != null)

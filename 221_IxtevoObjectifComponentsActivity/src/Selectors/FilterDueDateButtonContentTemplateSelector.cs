@@ -15,9 +15,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Selectors
         {
             if (item is FilterDateRestrictionKind filterKind)
             {
-                // An active restriction uses GeneralIcon_DueDateFilter; None and any non-enum item
+                // An active restriction uses GeneralIcon_DueDateFilter; NoDate and any non-enum item
                 // use the Active-named icon.
-                if (filterKind != FilterDateRestrictionKind.None)
+                if (filterKind != FilterDateRestrictionKind.NoDate)
                 {
                     return container.TryFindResource("GeneralIcon_DueDateFilter") as DataTemplate;
                 }

@@ -20,11 +20,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Selectors
                 // ChartType is cast to the enum, so values outside the two handled types fall
                 // through to the base selector.
                 var chartType = (OrganizationResourceChartType)element.ChartType;
-                if (chartType == OrganizationResourceChartType.CapacityTimeChart)
+                if (chartType == OrganizationResourceChartType.Bar_AvailableAndPlannedWorkingTimes)
                 {
                     return container.TryFindResource("ChartTemplate_OrganizationResource_AvailableAndPlannedWorkingTime") as DataTemplate;
                 }
-                else if (chartType == OrganizationResourceChartType.FreeCapacitiesChart)
+                else if (chartType == OrganizationResourceChartType.Bar_WorkingTimeFreeCapacities)
                 {
                     return container.TryFindResource("ChartTemplate_OrganizationResource_FreeCapacities") as DataTemplate;
                 }

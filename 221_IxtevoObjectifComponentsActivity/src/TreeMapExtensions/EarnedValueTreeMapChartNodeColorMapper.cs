@@ -43,10 +43,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.TreeMapExten
             var performanceIndicatorValue = 0.0;
             switch (dataContext.ChartPane.ColorIndicatorValueKindAsEnum)
             {
-                case EarnedValueTreeMapChartColorProperty.SchedulePerformanceIndicator:
+                case EarnedValueTreeMapChartColorProperty.ScheduledPerformanceIndex:
                     performanceIndicatorValue = dataContext.ScheduledPerformanceIndex;
                     break;
-                case EarnedValueTreeMapChartColorProperty.CostPerformanceIndicator:
+                case EarnedValueTreeMapChartColorProperty.CostPerformanceIndex:
                     performanceIndicatorValue = dataContext.CostPerformanceIndex;
                     break;
             }

@@ -29,6 +29,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Constan
 		/// Quarterly scale type
 		/// Identified by Widths[4]
 		/// </summary>
-		Quarters
+		Quarters,
+		/// <summary>
+		/// Yearly scale type
+		/// </summary>
+		Years
 	}
 }

@@ -74,5 +74,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Enums
 		/// The specific assigned resources of the activity
 		/// </summary>
 		AssignedResources,
+
+		/// <summary>
+		/// The actual workload of the activity
+		/// </summary>
+		ActualWorkload,
+
+		/// <summary>
+		/// The actual start date of the activity
+		/// </summary>
+		ActualStart,
+
+		/// <summary>
+		/// The actual end date of the activity
+		/// </summary>
+		ActualFinish,
+
+		/// <summary>
+		/// The deviation of the actual from the planned workload of the activity
+		/// </summary>
+		WorkloadDeviation,
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Infragistics' WPF value editors (InfragisticsWPF4.Editors.v19.1, namespace
-// Infragistics.Windows.Editors): ValueEditor and the date-time, text, numeric and check editors and the combo items,
+// Infragistics.Windows.Editors): ValueEditor and the date-time, text, numeric and check editors and the combo items, the sections list and its section base,
 // as plain WPF controls that hold a value, with the members the project uses (the combo editor of this
 // namespace is in InfragisticsWPF4.v19.1, so that the XAML's shared URI names only the other XamComboEditor).
 // Written from the callers; no masked-input or drop-down engine is rebuilt.
@@ -344,6 +344,16 @@ namespace Infragistics.Windows.Editors
         public object Value { get; set; }
         public string DisplayText { get; set; }
         public override string ToString() => DisplayText;
+    }
+
+    /// <summary>The list of a masked editor's sections, which holds the keyboard focus while a section is edited.</summary>
+    public class SectionsList : ItemsControl
+    {
+    }
+
+    /// <summary>One section of a masked editor's input (a date's day, month or year part).</summary>
+    public abstract class SectionBase
+    {
     }
 
     /// <summary>A month calendar: a plain WPF calendar.</summary>

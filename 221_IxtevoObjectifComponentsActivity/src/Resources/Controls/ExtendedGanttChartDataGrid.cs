@@ -63,6 +63,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
         protected double MinHourWidth { get; set; }
         protected double DefaultHourWidth { get; set; }
         protected double MaxHourWidth { get; set; }
+        /// <summary>
+        /// The least width the chart keeps when the hour width is fitted to a target size; 0 unless
+        /// set, so the fitted chart width never goes below zero.
+        /// </summary>
+        protected double MinChartWidth { get; set; }
         internal MinorScaleType InitialScaleType { get; set; }
         internal DateTime InitialVisibleTimelineStartDate { get; set; }
         /// <summary>
@@ -1934,6 +1939,31 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
             return Math.Max(targetWidth - otherWidth, MinChartWidth) * HourWidth / chartWidth;
         }
         
+        /// <summary>
+        /// Draws one page of the measured grid for export: the page at the given row and column
+        /// when the grid is cut into pages of the target size, e.g. page (1, 2) of 500x400 pages
+        /// shows the area from x 1000 and y 400.
+        /// </summary>
+        public Visual GetExportDrawingVisual(Size targetSize, int verticalPageIndex, int horizontalPageIndex)
+        {
+            var pageArea = new Rect(horizontalPageIndex * targetSize.Width, verticalPageIndex * targetSize.Height, targetSize.Width, targetSize.Height);
+            var drawingVisual = new DrawingVisual();
+            using (var drawingContext = drawingVisual.RenderOpen())
+            {
+                var pageBrush = new VisualBrush(this)
+                {
+                    Viewbox = pageArea,
+                    ViewboxUnits = BrushMappingMode.Absolute,
+                    Stretch = Stretch.None,
+                    AlignmentX = AlignmentX.Left,
+                    AlignmentY = AlignmentY.Top
+                };
+                drawingContext.DrawRectangle(pageBrush, null, new Rect(targetSize));
+            }
+
+            return drawingVisual;
+        }
+
         private TType GetPropertyValue<TType>(Type objectType, object objectTypeInstance, string propertyName)
             where TType : class
         {
@@ -1995,7 +2025,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
         /// </summary>
         public void CloseEditorOnPreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs keyboardEventArgs)
         {
-            if (!this.GetIsEditing())
+            if (!CustomizedViewTypeKeyDownExtension.GetIsEditing(this))
             {
                 return;
             }
@@ -2075,7 +2105,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
         /// </summary>
         public void CloseEditorOnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
-            if (!this.GetIsEditing())
+            if (!CustomizedViewTypeKeyDownExtension.GetIsEditing(this))
             {
                 return;
             }

@@ -173,10 +173,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Ed
             var fiveProcent = totalPlannedWorkingTime * 0.05;
 
             // With zero planned time, the result is Unplanned if there is also no availability and
-            // Free if there is some.
+            // Unloaded if there is some.
             if (totalPlannedWorkingTime == 0)
             {
-                State = totalProjectAvailability == 0 ? WorkingTimeStates.PlannedWorkingtimeState.Unplanned : WorkingTimeStates.PlannedWorkingtimeState.Free;
+                State = totalProjectAvailability == 0 ? WorkingTimeStates.PlannedWorkingtimeState.Unplanned : WorkingTimeStates.PlannedWorkingtimeState.Unloaded;
             }
             else if (totalProjectAvailability == 0)
             {

@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
                 // Every state group receives the same full sorted list, not a per-state subset.
                 kanbanBoardPane.StateGroups.ForEach(s => s.RequirementColectionOfPaneModel = sortedRequirements);
-                UpdateSortingKind(kanbanBoardPane, KanbanBoardRequirementsSortingKind.ByState);
+                UpdateSortingKind(kanbanBoardPane, KanbanBoardRequirementsSortingKind.State);
             }).ContinueWith(task =>
             {
                 SortToggleButton.IsEnabled = true;
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     .ToList();
 
                 kanbanBoardPane.StateGroups.ForEach(s => s.RequirementColectionOfPaneModel = sortedRequirements);
-                UpdateSortingKind(kanbanBoardPane, KanbanBoardRequirementsSortingKind.ByStereoType);
+                UpdateSortingKind(kanbanBoardPane, KanbanBoardRequirementsSortingKind.Stereotype);
             }).ContinueWith(task =>
             {
                 SortToggleButton.IsEnabled = true;
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     .ToList();
 
                 kanbanBoardPane.StateGroups.ForEach(s => s.RequirementColectionOfPaneModel = sortedRequirements);
-                UpdateSortingKind(kanbanBoardPane, KanbanBoardRequirementsSortingKind.ByName);
+                UpdateSortingKind(kanbanBoardPane, KanbanBoardRequirementsSortingKind.Name);
             }).ContinueWith(task =>
             {
                 SortToggleButton.IsEnabled = true;

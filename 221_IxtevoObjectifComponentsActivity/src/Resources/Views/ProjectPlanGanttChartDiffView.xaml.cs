@@ -31,6 +31,7 @@ using Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaXamlView;
+using Colors = System.Windows.Media.Colors;
 
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Views
 {
@@ -178,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
         private void ganttChartDataGrid_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
-            ganttChartDataGrid.SetIsEditing(true);
+            CustomizedViewTypeKeyDownExtension.SetIsEditing(ganttChartDataGrid, true);
         }
 
         /// <summary>
@@ -239,7 +240,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
         {
             // Editing mode is cleared before the column is recorded, even if reading the header
             // throws.
-            ganttChartDataGrid.SetIsEditing(false);
+            CustomizedViewTypeKeyDownExtension.SetIsEditing(ganttChartDataGrid, false);
 
 
             try

@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 			{
 				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, activity.ProjectPlanView.GetType());
 				// Keyboard modifiers decide whether the default command is redirected.
-				activity.AsViewModel.ExecuteDefaultCommand(activity.ProjectPlanView.AsViewModel, ClientKind.None, Keyboard.Modifiers.AreRedirectionKeysPressed(), false);
+				activity.AsViewModel.ExecuteDefaultCommand(activity.ProjectPlanView.AsViewModel, ClientKind.Any, Keyboard.Modifiers.AreRedirectionKeysPressed(), false);
 			}
 			finally
 			{

@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             try
             {
                 ViewModelService.CursorService.StronglyOverrideCursor(CursorState.None, _projectPlanView.GetType());
-                viewModel.ExecuteDefaultCommand(_projectPlanView.AsViewModel, ClientKind.None, Keyboard.Modifiers.AreRedirectionKeysPressed(), false, false);
+                viewModel.ExecuteDefaultCommand(_projectPlanView.AsViewModel, ClientKind.Any, Keyboard.Modifiers.AreRedirectionKeysPressed(), false, false);
             }
             finally
             {
@@ -487,8 +487,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             // has no such column, auto search stays disabled and SearchNextItem returns false.
             var gridColumns = (from f in gridFilterViewModel.ColumnFilters
                                where
-                                   f.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.String ||
-                                   f.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.MultilingualString ||
+                                   f.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Text ||
+                                   f.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.LocalizableString ||
                                    f.GridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.MultilingualStringDescription
                                orderby f.GridColumn.DisplayName
                                select f.GridColumn).ToList();
@@ -856,7 +856,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 case SchedulingPrecision.DayPrecision:
                     updateScaleInterval = new TimeSpan(1, 0, 0, 0);
                     break;
-                case SchedulingPrecision.Hours:
+                case SchedulingPrecision.TickPrecision:
                     updateScaleInterval = new TimeSpan(0, 1, 0, 0);
                     break;
             }
@@ -888,7 +888,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 {
                     EditedColumns.Add(editedUserDefinedColumnKey);
                     var gridColumn = GetGridColumnByKey(_ganttChartDataGrid.DataTreeGrid, editedUserDefinedColumnKey);
-                    if (gridColumn != null && gridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.EnumerableEnumeration)
+                    if (gridColumn != null && gridColumn.TreeQueryPropertyTypeKind == TreeQueryPropertyTypeKind.Enum)
                     {
                         OnRowEditEnding(args.Row);
                     }

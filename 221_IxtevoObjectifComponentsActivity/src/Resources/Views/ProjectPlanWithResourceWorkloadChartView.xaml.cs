@@ -407,20 +407,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
         /// <summary>
         /// Maps the Gantt minor scale to a data point interval. Every scale other than week or
-        /// month, hours included, maps to Day.
+        /// month, hours included, maps to Continuous (a point a day).
         /// </summary>
         private static long GetDataPointIntervalFromGanttGridScale(ExtendedGanttChartDataGrid ganttChartDataGrid)
         {
-            var dataPointInterval = DataPointInterval.Day;
+            var dataPointInterval = DataPointInterval.Continuous;
 
             switch (ganttChartDataGrid.CurrentMinorScaleType)
             {
                 case MinorScaleType.Weeks:
-                    dataPointInterval = DataPointInterval.Week;
+                    dataPointInterval = DataPointInterval.WeekInterval;
                     break;
 
                 case MinorScaleType.Months:
-                    dataPointInterval = DataPointInterval.Month;
+                    dataPointInterval = DataPointInterval.MonthInterval;
                     break;
             }
 

@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             }
 
             // Update the grid data when the timerange gets adjusted.
-            viewmodel.Update(ProjectTimeRecordingReportingViewModel.UpdateKind.Previous);
+            viewmodel.Update(ProjectTimeRecordingReportingViewModel.UpdateKind.Backward);
         }
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             }
 
             // Update the grid data when the timerange gets adjusted.
-            viewmodel.Update(ProjectTimeRecordingReportingViewModel.UpdateKind.Next);
+            viewmodel.Update(ProjectTimeRecordingReportingViewModel.UpdateKind.Forward);
         }
 
         /// <summary>

@@ -599,6 +599,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
         #region Load ChildViewModels Method
 
         /// <summary>
+        /// A collapsed row that is about to expand gets its child view models loaded first, so the
+        /// grid finds its children.
+        /// </summary>
+        private void TimeRecordingGridRowExpansionChanging(object sender, CancellableRowExpansionChangedEventArgs e)
+        {
+            if (!e.Row.IsExpanded)
+            {
+                LoadChildViewModels(e.Row.Data as ViewModel);
+            }
+        }
+
+        /// <summary>
         /// Nothing is loaded for a null view model or when its lazy children are already there, so
         /// repeated calls are cheap.
         /// </summary>

@@ -448,6 +448,34 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 			}
 		}
 
+		private void GridCellExitedEditMode( object sender, CellExitedEditingEventArgs e )
+		{
+			if(!( sender is XamGrid xamGrid ) || !xamGrid.IsVisible )
+			{
+				return;
+			}
+
+			// Filter row cells hold filter text, not a value of the board item.
+			if( e.Cell is FilterRowCell )
+			{
+				return;
+			}
+
+			// A canceled edit reloads the row, dropping the edited value, and saves nothing.
+			if( e.Cell is XamGridEditableCell editableCell && editableCell.IsCancelPending )
+			{
+				editableCell.IsCancelPending = false;
+				ViewModelService.RefreshViewModel( (ViewModel)editableCell.Row.Data, 0, false );
+				return;
+			}
+
+			// Every other finished edit is saved to the board item of the row.
+			if( e.Cell.Row.Data is ViewModel viewModel )
+			{
+				SaveUserStoryBoardItem( viewModel );
+			}
+		}
+
 		private static void SaveUserStoryBoardItem( ViewModel viewModel )
 		{
 			ViewModelService.ExecuteOperation( UserStoryBoardServiceServiceId, "SaveUserStoryBoardItem", viewModel, new[] { viewModel }, Enumerable.Empty<ViewModel>() );

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Views.Context
+{
+    /// <summary>
+    /// Button of the cost view's footer bar that shows the previous columns of the grid; it sends its command like the other buttons of the view.
+    /// </summary>
+    public class PreviousColumnsXamButton : Button
+    {
+    }
+}
