@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             var entityIdsOfAffectedMasterdataTypes = Enumerable.Empty<ViewModel>();
 
             const string ModelServiceId = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardService";
-            const string OperationId = "QueryDashboard";
+            const string OperationId = "QueryBackstageContentDashboard";
             var userBoardViewModel = ViewModelService.ExecuteOperation(ModelServiceId, OperationId,
                 ApplicationService.Application.ToViewModel(), affectedEntityIds, entityIdsOfAffectedMasterdataTypes);
             
