@@ -494,8 +494,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         /// <returns></returns>
         public ViewData ChangeActivityState(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            // save for use in functions without keeping track of them
-            RiaSession = session;
             var activity = contextEntity as Activity;
             if (activity == null) throw new NullReferenceException();
             var activityViewData = inputViewDatas.FirstOrDefault() as ActivityViewData;

@@ -715,7 +715,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 throw new ArgumentException("First element of inputViewDatas must be of type ActivityViewData.");
             }
 
-            this.RiaSession = session;
             ChangeChildActivities(session, activity, activityViewData);
             return null;
         }
