@@ -81,6 +81,9 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
                     CurrentEndpoint.AllowedNumberOfAllocatedFloatingClientLicenses;
                 RiaService.AllowedNumberOfAllocatedNamedUserClientLicenses =
                     CurrentEndpoint.AllowedNumberOfAllocatedNamedUserClientLicenses;
+
+                // The components' initializers read the endpoint settings (mail server, SignalR).
+                ComponentInitializer.InitializeComponents();
             }
             catch (Exception ex)
             {
