@@ -1,7 +1,11 @@
 // Stand-in for DevExpress.Xpf.LayoutControl's TileLayoutControl and Tile (DevExpress WPF, commercial, not served).
 // Written from the project's callers: a panel that flows its tiles in rows, reports a click on a tile, and, while
 // AllowItemMoving is on, lets the user drag a tile to another place, reporting each new position and the drag's end.
+// Bound to ItemsSource, it makes one tile per item from ItemTemplate (whose root is the tile) and moves a dragged
+// item in the source list as well.
 using System;
+using System.Collections;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -30,9 +34,59 @@ namespace DevExpress.Xpf.LayoutControl
         public static readonly DependencyProperty AllowItemMovingProperty = DependencyProperty.Register(
             "AllowItemMoving", typeof(bool), typeof(TileLayoutControl), new PropertyMetadata(true));
 
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
+            "ItemsSource", typeof(IEnumerable), typeof(TileLayoutControl), new PropertyMetadata(null, OnItemsSourceChanged));
+
+        public static readonly DependencyProperty ItemTemplateProperty = DependencyProperty.Register(
+            "ItemTemplate", typeof(DataTemplate), typeof(TileLayoutControl), new PropertyMetadata(null, (d, e) => ((TileLayoutControl)d).GenerateTiles()));
+
         private Tile pressedTile;
         private Point pressPoint;
         private bool dragging;
+        private bool movingItem;
+
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public DataTemplate ItemTemplate
+        {
+            get { return (DataTemplate)GetValue(ItemTemplateProperty); }
+            set { SetValue(ItemTemplateProperty, value); }
+        }
+
+        private static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var control = (TileLayoutControl)d;
+            if (e.OldValue is INotifyCollectionChanged oldItems)
+                oldItems.CollectionChanged -= control.OnItemsChanged;
+            if (e.NewValue is INotifyCollectionChanged newItems)
+                newItems.CollectionChanged += control.OnItemsChanged;
+            control.GenerateTiles();
+        }
+
+        private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (!movingItem)
+                GenerateTiles();
+        }
+
+        /// <summary>One tile per item of ItemsSource, the item its DataContext.</summary>
+        private void GenerateTiles()
+        {
+            if (ItemsSource == null)
+                return;
+            Children.Clear();
+            foreach (var item in ItemsSource)
+            {
+                var content = ItemTemplate != null ? ItemTemplate.LoadContent() : null;
+                var tile = content as Tile ?? new Tile { Content = content ?? item };
+                tile.DataContext = item;
+                Children.Add(tile);
+            }
+        }
 
         public bool AllowItemMoving
         {
@@ -90,6 +144,21 @@ namespace DevExpress.Xpf.LayoutControl
             int newIndex = Children.IndexOf(target);
             Children.RemoveAt(oldIndex);
             Children.Insert(newIndex, pressedTile);
+            var items = ItemsSource as IList;
+            if (items != null && !items.IsFixedSize && !items.IsReadOnly)
+            {
+                movingItem = true;
+                try
+                {
+                    var item = items[oldIndex];
+                    items.RemoveAt(oldIndex);
+                    items.Insert(newIndex, item);
+                }
+                finally
+                {
+                    movingItem = false;
+                }
+            }
             ItemPositionChanged?.Invoke(pressedTile, new ValueChangedEventArgs<int>(oldIndex, newIndex));
         }
 
