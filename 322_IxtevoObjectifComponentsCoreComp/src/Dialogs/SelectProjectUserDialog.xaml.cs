@@ -1,0 +1,21 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
+{
+    /// <summary>
+    /// Selects one project user; the selection is the tree items' IsSelected, which the dialog
+    /// model reads as SelectedElement.
+    /// </summary>
+    public partial class SelectProjectUserDialog : Window
+    {
+        public SelectProjectUserDialog()
+        {
+            InitializeComponent();
+        }
+
+        private void OnOk(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}
