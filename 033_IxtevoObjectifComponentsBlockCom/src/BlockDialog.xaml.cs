@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a BlockDialogModel (and, through its SemanticElement, BlockNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class BlockDialog
+    {
+        public BlockDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

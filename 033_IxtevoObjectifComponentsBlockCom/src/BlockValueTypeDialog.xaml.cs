@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a BlockValueTypeDialogModel (and, through its SemanticElement, BlockValueTypeNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class BlockValueTypeDialog
+    {
+        public BlockValueTypeDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

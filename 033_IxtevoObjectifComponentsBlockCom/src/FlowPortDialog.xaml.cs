@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a FlowPortDialogModel (and, through its SemanticElement, FlowPortNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class FlowPortDialog
+    {
+        public FlowPortDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a PortDialogModel (and, through its SemanticElement, PortNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class PortDialog
+    {
+        public PortDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

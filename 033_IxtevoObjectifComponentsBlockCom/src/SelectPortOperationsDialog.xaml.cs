@@ -1,0 +1,23 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a SelectPortOperationsDialogModel: its fields and the commands of its own.
+    /// </summary>
+    public partial class SelectPortOperationsDialog
+    {
+        public SelectPortOperationsDialog()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// A true DialogResult closes the dialog and tells the caller to apply it.
+        /// </summary>
+        private void OnOk(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a UnitDialogModel (and, through its SemanticElement, UnitNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class UnitDialog
+    {
+        public UnitDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
