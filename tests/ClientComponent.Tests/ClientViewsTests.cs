@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Resources;
+using Mono.Cecil;
+using Mono.Cecil.Cil;
+using Xunit;
+
+namespace ClientComponent.Tests
+{
+    /// <summary>
+    /// At its start the client merges the views into the application's resources (App's own
+    /// dictionaries, then XamlResourceLoader.LoadResources over AssemblyReader's component
+    /// assemblies), where ViewService (a Window for Show/ShowDialog) and WpfPaneService (an element
+    /// that is not a Window for the panes) take them by the view model's type. Mono has no WPF
+    /// (PresentationFramework can't load), so the loader can't run here: the test reads what it would
+    /// merge from the laid-out client folder instead, the compiled dictionaries' BAML records (each
+    /// type key and the element it keys), and checks them against the view-model types that the
+    /// client's assemblies open by type (calls that pass a resource key of their own are left out).
+    /// </summary>
+    public class ClientViewsTests
+    {
+        private const string Window = "a Window", Element = "a WPF element that is not a Window";
+        private static readonly string[] WindowCalls = { "Show", "ShowDialog", "ShowDialogAtPosition" };
+        private static readonly string[] PaneCalls = { "OpenBrowserPane", "OpenFloatingPane", "OpenInDocumentContentHost", "OpenNavigationPane", "OpenOutputPane", "OpenPreviewPane", "ReplaceBrowserPane" };
+
+        [Fact]
+        public void EveryViewModelTheClientOpensFindsAViewOfItsKind()
+        {
+            var testDirectory = new DirectoryInfo(Path.GetDirectoryName(typeof(ClientViewsTests).Assembly.Location));
+            string client = Path.Combine(testDirectory.Parent.Parent.Parent.Parent.Parent.FullName, "077_IxtevoObjectifComponentsClientCo", "bin", testDirectory.Parent.Name, testDirectory.Name);
+            // AvailableComponentsAssemlbies with the client's settings: the Bin folders of Objectif/Components/*.
+            string[] bins = Directory.GetDirectories(Path.Combine(client, "Objectif", "Components")).Select(d => Path.Combine(d, "Bin")).ToArray();
+            var resolver = new DefaultAssemblyResolver();
+            foreach (string folder in bins.Prepend(client)) resolver.AddSearchDirectory(folder);
+            Func<string, ModuleDefinition> read = f => { try { return ModuleDefinition.ReadModule(f, new ReaderParameters { AssemblyResolver = resolver }); } catch (BadImageFormatException) { return null; } };
+            var components = bins.SelectMany(b => Directory.GetFiles(b, "*.dll")).Select(f => (File: f, Module: read(f))).Where(c => c.Module != null).ToList();
+            var modules = Directory.GetFiles(client, "*.dll").Concat(Directory.GetFiles(client, "*.exe")).Select(read).Where(m => m != null).Concat(components.Select(c => c.Module)).ToList();
+            var problems = new List<string>();
+
+            // The dictionaries App merges itself (SetMandatoryXamlResources), then each component
+            // assembly's ResourceExtension (but Localization) with its ResourcePath.
+            var dictionaries = new[] { "UserInterfaceComponent/Bin/UiCore.dll|Themes/generic.xaml", "CoreComponent/Bin/CoreXaml.dll|Resources.xaml", "BackstageComponent/Bin/BackstageXaml.dll|Resources.xaml", "WorkspaceComponent/Bin/WorkspaceXaml.dll|Resources.xaml", "DiagramComponent/Bin/DiagramXaml.dll|Resources.xaml" }
+                .Select(s => (Module: components.Single(c => c.File == Path.Combine(client, "Objectif", "Components", s.Split('|')[0])).Module, Path: s.Split('|')[1])).ToList();
+            foreach (var (file, module) in components)
+            {
+                foreach (var attribute in module.Assembly.CustomAttributes.Where(a => a.AttributeType.Name == "ResourceExtensionAttribute" && (int)a.ConstructorArguments[0].Value != 2))
+                {
+                    var named = attribute.Properties.ToDictionary(p => p.Name, p => p.Argument.Value as string);
+                    if (named.TryGetValue("ResourcePath", out string path) && !string.IsNullOrEmpty(path)) dictionaries.Add((module, path));
+                    if (named.TryGetValue("ResourceInitializerFullName", out string initializer) && module.GetType(initializer)?.Interfaces.Any(i => i.InterfaceType.Name == "IResourceInitializer") != true)
+                        problems.Add($"{module.Name}: the resource initializer {initializer} is no IResourceInitializer of the assembly, the load throws");
+                }
+            }
+            foreach (var shared in components.GroupBy(c => c.Module.Assembly.FullName).Where(g => g.Count() > 1))
+                problems.Add($"{shared.Key}: {shared.Count()} component assemblies share the name, the client loads one of them ({string.Join(", ", shared.Select(c => c.File.Substring(client.Length)))})");
+
+            // The views: each type key of the merged dictionaries (and of the dictionaries they merge)
+            // with the kind of the element it keys.
+            var views = new Dictionary<string, string>();
+            var queue = new Queue<(ModuleDefinition Module, string Path)>(dictionaries);
+            var merged = new HashSet<string>();
+            while (queue.Count > 0)
+            {
+                var (module, path) = queue.Dequeue();
+                string baml = path.TrimStart('/').ToLowerInvariant().Replace(".xaml", ".baml");
+                if (module == null) { problems.Add($"{path}: its assembly isn't in the client's folders"); continue; }
+                if (!merged.Add(module.FileName + "|" + baml)) continue;
+                byte[] data = ReadBaml(module, baml);
+                if (data == null) { problems.Add($"{module.Name}: no dictionary {path}"); continue; }
+                foreach (var (key, view, source) in ReadDictionary(data))
+                {
+                    if (source != null)
+                    {
+                        int component = source.IndexOf(";component/", StringComparison.OrdinalIgnoreCase);
+                        queue.Enqueue(component < 0
+                            ? (module, new Uri(new Uri("pack://part/" + baml), source).AbsolutePath)
+                            : (modules.FirstOrDefault(m => m.Assembly.Name.Name == source.Substring(0, component).Split('/').Last()), source.Substring(component + 11)));
+                        continue;
+                    }
+                    var viewModule = view.Assembly == module.Assembly.Name.Name ? module : modules.FirstOrDefault(m => m.Assembly.Name.Name == view.Assembly);
+                    if (!views.ContainsKey(key)) views[key] = view.Assembly == null ? view.Type : KindOf(viewModule?.GetType(view.Type)) ?? $"{view.Type}, which isn't in the client's folders";
+                }
+            }
+
+            // The view-model types opened by type: the producer of each call's view-model argument.
+            var opened = new Dictionary<string, HashSet<string>>();
+            foreach (var method in modules.Where(m => m.AssemblyReferences.Any(r => r.Name == "RiaViewModel")).SelectMany(m => m.GetTypes()).SelectMany(t => t.Methods).Where(m => m.HasBody))
+            {
+                var instructions = method.Body.Instructions;
+                for (int i = 0; i < instructions.Count; i++)
+                {
+                    var call = instructions[i].Operand as MethodReference;
+                    if (call == null || !(instructions[i].OpCode.Code == Code.Call || instructions[i].OpCode.Code == Code.Callvirt) || !new[] { "IViewService", "ViewService", "IWpfPaneService", "WpfPaneService" }.Contains(call.DeclaringType.Name)) continue;
+                    string kind = WindowCalls.Contains(call.Name) ? Window : PaneCalls.Contains(call.Name) ? Element : null;
+                    if (kind == null || call.Parameters.Count == 0) continue;
+                    var key = call.Parameters.FirstOrDefault(p => p.Name == "resourceKey");
+                    if (key != null && Producer(method, i, call.Parameters.Count - 1 - key.Index)?.OpCode.Code != Code.Ldnull) continue;
+                    int argument = call.Name == "ReplaceBrowserPane" ? 1 : 0;
+                    var viewModel = TypeOf(method, Producer(method, i, call.Parameters.Count - 1 - argument), 3);
+                    TypeDefinition definition = null;
+                    try { definition = viewModel?.Resolve(); } catch (AssemblyResolutionException) { }
+                    if (definition == null || definition.IsAbstract || definition.IsInterface || viewModel.FullName == call.Parameters[argument].ParameterType.FullName) continue;
+                    string name = viewModel.FullName.Replace('/', '+');
+                    if (!opened.ContainsKey(name)) opened[name] = new HashSet<string>();
+                    opened[name].Add(kind);
+                }
+            }
+
+            foreach (var viewModel in opened.OrderBy(o => o.Key))
+            {
+                if (!views.TryGetValue(viewModel.Key, out string kind)) problems.Add($"{viewModel.Key}: no view");
+                else if (viewModel.Value.Count > 1) problems.Add($"{viewModel.Key}: opened as {Window} and as a pane, its view is {kind}");
+                else if (kind != viewModel.Value.Single()) problems.Add($"{viewModel.Key}: the view is {kind}, not {viewModel.Value.Single()}");
+            }
+            Assert.True(problems.Count == 0, $"{opened.Count} view-model types opened, {views.Values.Count(v => v == Window || v == Element)} views registered, {problems.Count} problems:\n" + string.Join("\n", problems));
+        }
+
+        /// <summary>A Window, a WPF element that is not a Window, or what else the view is (null: no type).</summary>
+        private static string KindOf(TypeReference view)
+        {
+            for (var type = view; type != null; )
+            {
+                if (type.FullName == "System.Windows.Window" || type.FullName == "System.Windows.Navigation.NavigationWindow") return Window;
+                if (type.Scope.Name == "PresentationFramework") return Element;
+                TypeDefinition definition = null;
+                try { definition = type.Resolve(); } catch (AssemblyResolutionException) { }
+                if (definition == null) return $"{type.FullName} (its base isn't in the client's folders)";
+                type = definition.BaseType;
+            }
+            return view == null ? null : $"{view.FullName}, no WPF element";
+        }
+
+        /// <summary>The instruction that pushed the value <paramref name="skip"/> values below the top of the stack before instruction <paramref name="at"/>.</summary>
+        private static Instruction Producer(MethodDefinition method, int at, int skip)
+        {
+            var instructions = method.Body.Instructions;
+            for (int j = at - 1, depth = skip; j >= 0; j--)
+            {
+                var x = instructions[j];
+                if (x.OpCode.Code == Code.Dup && depth <= 1) { depth = 0; continue; }
+                int push = Push(x);
+                if (depth == 0 && push == 1) return x;
+                depth += Pop(x) - push;
+                if (depth < 0) return null;
+            }
+            return null;
+        }
+
+        /// <summary>The type of the value an instruction pushes; for a local, what was last stored into it.</summary>
+        private static TypeReference TypeOf(MethodDefinition method, Instruction x, int hops)
+        {
+            if (x == null) return null;
+            var variables = method.Body.Variables;
+            switch (x.OpCode.Code)
+            {
+                case Code.Newobj: return ((MethodReference)x.Operand).DeclaringType;
+                case Code.Call: case Code.Callvirt: return Close(((MethodReference)x.Operand).ReturnType, (MemberReference)x.Operand);
+                case Code.Ldfld: case Code.Ldsfld: return Close(((FieldReference)x.Operand).FieldType, (MemberReference)x.Operand);
+                case Code.Castclass: case Code.Isinst: return (TypeReference)x.Operand;
+                case Code.Ldarg: case Code.Ldarg_S: return ((ParameterDefinition)x.Operand).ParameterType;
+                case Code.Ldarg_0: case Code.Ldarg_1: case Code.Ldarg_2: case Code.Ldarg_3:
+                    int index = x.OpCode.Code - Code.Ldarg_0 - (method.HasThis ? 1 : 0);
+                    return index < 0 ? method.DeclaringType : method.Parameters[index].ParameterType;
+                case Code.Ldloc: case Code.Ldloc_S: case Code.Ldloc_0: case Code.Ldloc_1: case Code.Ldloc_2: case Code.Ldloc_3:
+                    var variable = x.Operand as VariableDefinition ?? variables[x.OpCode.Code - Code.Ldloc_0];
+                    var instructions = method.Body.Instructions;
+                    for (int k = instructions.IndexOf(x) - 1; k >= 0 && hops > 0; k--)
+                    {
+                        var store = instructions[k];
+                        if ((store.Operand as VariableDefinition ?? (store.OpCode.Code >= Code.Stloc_0 && store.OpCode.Code <= Code.Stloc_3 ? variables[store.OpCode.Code - Code.Stloc_0] : null)) != variable || !store.OpCode.Name.StartsWith("stloc")) continue;
+                        return TypeOf(method, Producer(method, k, 0), hops - 1) ?? variable.VariableType;
+                    }
+                    return variable.VariableType;
+                default: return null;
+            }
+        }
+
+        /// <summary>A generic parameter as the member's reference closes it (QueryViewModel&lt;T&gt;, a generic base command's TDialog).</summary>
+        private static TypeReference Close(TypeReference type, MemberReference member)
+        {
+            if (type is GenericParameter parameter && parameter.Type == GenericParameterType.Method && member is GenericInstanceMethod method) return method.GenericArguments[parameter.Position];
+            if (type is GenericParameter parameter2 && parameter2.Type == GenericParameterType.Type && member.DeclaringType is GenericInstanceType declaring) return declaring.GenericArguments[parameter2.Position];
+            return type;
+        }
+
+        private static int Push(Instruction x)
+        {
+            switch (x.OpCode.StackBehaviourPush)
+            {
+                case StackBehaviour.Push0: return 0;
+                case StackBehaviour.Push1_push1: return 2;
+                case StackBehaviour.Varpush: return ((IMethodSignature)x.Operand).ReturnType.FullName == "System.Void" ? 0 : 1;
+                default: return 1;
+            }
+        }
+
+        private static int Pop(Instruction x)
+        {
+            switch (x.OpCode.StackBehaviourPop)
+            {
+                case StackBehaviour.Pop0: return 0;
+                case StackBehaviour.Pop1: case StackBehaviour.Popi: case StackBehaviour.Popref: return 1;
+                case StackBehaviour.Varpop:
+                    if (x.OpCode.Code == Code.Ret) return 0;
+                    var method = (IMethodSignature)x.Operand;
+                    return method.Parameters.Count + (method.HasThis && x.OpCode.Code != Code.Newobj ? 1 : 0);
+                case StackBehaviour.Popi_popi_popi: case StackBehaviour.Popref_popi_popi: case StackBehaviour.Popref_popi_popi8:
+                case StackBehaviour.Popref_popi_popr4: case StackBehaviour.Popref_popi_popr8: case StackBehaviour.Popref_popi_popref: return 3;
+                default: return 2;
+            }
+        }
+
+        /// <summary>A BAML resource of the assembly's &lt;assembly&gt;.g.resources, where WPF compiles its XAML.</summary>
+        private static byte[] ReadBaml(ModuleDefinition module, string name)
+        {
+            var resources = module.Resources.OfType<EmbeddedResource>().FirstOrDefault(r => r.Name == module.Assembly.Name.Name + ".g.resources");
+            if (resources == null) return null;
+            using (var reader = new ResourceReader(resources.GetResourceStream()))
+            {
+                var entry = reader.GetEnumerator();
+                while (entry.MoveNext())
+                {
+                    if ((string)entry.Key != name) continue;
+                    var data = new MemoryStream();
+                    ((Stream)entry.Value).CopyTo(data);
+                    return data.ToArray();
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The root dictionary's type keys (DefAttributeKeyType records: x:Key="{x:Type ...}", a
+        /// Style's TargetType), each with the type of the element it keys (the value at the key's
+        /// position after the keys), and the Source of each dictionary it merges, read from the BAML
+        /// records as WPF writes them (the record type byte, a 7-bit encoded size for the records of
+        /// variable size).
+        /// </summary>
+        private static IEnumerable<(string Key, (string Assembly, string Type) View, string Source)> ReadDictionary(byte[] baml)
+        {
+            // The sizes of the fixed-size records by record type; the others carry their size.
+            var fixedSizes = new Dictionary<int, int> { { 1, 6 }, { 2, 0 }, { 3, 3 }, { 4, 0 }, { 7, 2 }, { 8, 0 }, { 9, 2 }, { 10, 0 }, { 11, 2 }, { 12, 0 }, { 13, 2 }, { 14, 0 }, { 26, 0 }, { 33, 4 }, { 34, 4 }, { 35, 6 }, { 37, 4 }, { 39, 9 }, { 40, 9 }, { 41, 0 }, { 42, 0 }, { 43, 0 }, { 44, 2 }, { 45, 4 }, { 46, 2 }, { 48, 3 }, { 49, 0 }, { 50, 2 }, { 53, 8 }, { 54, 4 }, { 55, 3 }, { 56, 4 } };
+            var assemblies = new Dictionary<short, string>();
+            var types = new Dictionary<short, (string Assembly, string Type)>();
+            var elements = new Dictionary<long, short>();
+            var keys = new List<(short Type, int Position)>();
+            var sources = new List<string>();
+            var reader = new BinaryReader(new MemoryStream(baml));
+            var stream = reader.BaseStream;
+            stream.Position = (reader.ReadInt32() + 3) / 4 * 4 + 16; // the header: "MSBAML" and three versions
+            int depth = 0, keyDepth = 0, elementType = 0;
+            long valuesStart = -1;
+            bool inKeys = false;
+            while (stream.Position < stream.Length)
+            {
+                long position = stream.Position;
+                int type = reader.ReadByte();
+                long end;
+                if (fixedSizes.TryGetValue(type, out int size)) end = stream.Position + size;
+                else
+                {
+                    long start = stream.Position;
+                    int length = 0;
+                    for (int shift = 0; ; shift += 7) { byte b = reader.ReadByte(); length |= (b & 0x7f) << shift; if (b < 0x80) break; }
+                    end = start + length;
+                }
+                if (inKeys && keyDepth == 0 && type != 38 && type != 39 && type != 40 && type != 48 && type != 50 && type != 53 && type != 54 && type != 55 && type != 56)
+                {
+                    inKeys = false;
+                    valuesStart = position;
+                }
+                switch (type)
+                {
+                    case 28: assemblies[reader.ReadInt16()] = reader.ReadString().Split(',')[0]; break;
+                    case 29: case 30: short id = reader.ReadInt16(); short assembly = (short)(reader.ReadInt16() & 0x0fff); types[id] = (assemblies.TryGetValue(assembly, out string a) ? a : "?", reader.ReadString()); break;
+                    case 3: depth++; elementType = reader.ReadInt16(); elements[position] = (short)elementType; break;
+                    case 4: depth--; break;
+                    case 37: if (depth == 1 && valuesStart < 0) inKeys = true; break;
+                    case 39: if (inKeys) { short key = reader.ReadInt16(); reader.ReadByte(); keys.Add((key, reader.ReadInt32())); } break;
+                    case 40: case 48: if (inKeys) keyDepth++; break; // a key element, a static resource of the keys
+                    case 41: case 49: if (inKeys) keyDepth--; break;
+                    // A Source property of a ResourceDictionary (known type 524) merged into the root.
+                    case 5: case 36: reader.ReadInt16(); string value = reader.ReadString(); if (depth == 2 && elementType == -524 && value.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase)) sources.Add(value); break;
+                }
+                stream.Position = end;
+            }
+            foreach (string source in sources) yield return (null, default, source);
+            foreach (var key in keys.Where(k => types.ContainsKey(k.Type) && elements.ContainsKey(valuesStart + k.Position)))
+            {
+                short element = elements[valuesStart + key.Position];
+                // WPF's own types by their known type number: Window, ContentControl, Grid, UserControl.
+                string known = element == -739 ? Window : element == -100 || element == -254 || element == -706 ? Element : $"WPF's known type {-element}";
+                yield return (types[key.Type].Type, element < 0 ? (null, known) : types[element], null);
+            }
+        }
+    }
+}
