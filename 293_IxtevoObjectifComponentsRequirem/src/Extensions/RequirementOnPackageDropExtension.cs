@@ -53,8 +53,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         private const string SelectDropOperationDialogCreateVariantOperationName = "SelectDropOperation_CreateVariant";
         
         /// <summary>
-        /// This name is also passed unchanged as the operation id to the requirement drag-drop
-        /// service in ProcessDialogResultOfDropOn, so it must match an operation of that service.
+        /// The dialog entry of the derive operation; ProcessDialogResultOfDropOn runs the
+        /// requirement drag-drop service's CreateMultipleDerivedRequirements for it.
         /// </summary>
         private const string SelectDropOperationDeriveOperationName =
             "SelectDropOperation_RequirementOnPackage_CreateDerivedRequirement";
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             else if (selectOp.SelectedDropOperation.Name == SelectDropOperationDeriveOperationName)
             {
                 ViewModelService.ExecuteOperation(RequirementModelServiceId,
-                    SelectDropOperationDeriveOperationName,
+                    "CreateMultipleDerivedRequirements",
                     targetViewModel, reqViewModels, new List<ViewModel> {targetViewModel});
             }
             else if (selectOp.SelectedDropOperation.Name == SelectDropOperationDialogMoveOperationName)
