@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineXaml.Resources.Views;
+
+/// <summary>
+/// The guideline pane: its chapters, each shown by GuidelinePane's chapter template.
+/// </summary>
+public partial class GuidelinePaneView : UserControl
+{
+    public GuidelinePaneView()
+    {
+        InitializeComponent();
+    }
+}
