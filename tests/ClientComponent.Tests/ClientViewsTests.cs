@@ -39,10 +39,11 @@ namespace ClientComponent.Tests
             var modules = Directory.GetFiles(client, "*.dll").Concat(Directory.GetFiles(client, "*.exe")).Select(read).Where(m => m != null).Concat(components.Select(c => c.Module)).ToList();
             var problems = new List<string>();
 
-            // The dictionaries App merges itself (SetMandatoryXamlResources), then each component
-            // assembly's ResourceExtension (but Localization) with its ResourcePath.
-            var dictionaries = new[] { "UserInterfaceComponent/Bin/UiCore.dll|Themes/generic.xaml", "CoreComponent/Bin/CoreXaml.dll|Resources.xaml", "BackstageComponent/Bin/BackstageXaml.dll|Resources.xaml", "WorkspaceComponent/Bin/WorkspaceXaml.dll|Resources.xaml", "DiagramComponent/Bin/DiagramXaml.dll|Resources.xaml" }
-                .Select(s => (Module: components.Single(c => c.File == Path.Combine(client, "Objectif", "Components", s.Split('|')[0])).Module, Path: s.Split('|')[1])).ToList();
+            // App's resources (App.xaml), the dictionaries App merges itself (SetMandatoryXamlResources),
+            // then each component assembly's ResourceExtension (but Localization) with its ResourcePath.
+            var dictionaries = new[] { (Module: modules.First(m => m.Assembly.Name.Name == "ProductlineClient"), Path: "App.xaml") }.ToList();
+            dictionaries.AddRange(new[] { "UserInterfaceComponent/Bin/UiCore.dll|Themes/generic.xaml", "CoreComponent/Bin/CoreXaml.dll|Resources.xaml", "BackstageComponent/Bin/BackstageXaml.dll|Resources.xaml", "WorkspaceComponent/Bin/WorkspaceXaml.dll|Resources.xaml", "DiagramComponent/Bin/DiagramXaml.dll|Resources.xaml" }
+                .Select(s => (components.Single(c => c.File == Path.Combine(client, "Objectif", "Components", s.Split('|')[0])).Module, s.Split('|')[1])));
             foreach (var (file, module) in components)
             {
                 foreach (var attribute in module.Assembly.CustomAttributes.Where(a => a.AttributeType.Name == "ResourceExtensionAttribute" && (int)a.ConstructorArguments[0].Value != 2))
@@ -95,7 +96,9 @@ namespace ClientComponent.Tests
                     if (call == null || !(instructions[i].OpCode.Code == Code.Call || instructions[i].OpCode.Code == Code.Callvirt) || !new[] { "IViewService", "ViewService", "IWpfPaneService", "WpfPaneService" }.Contains(call.DeclaringType.Name)) continue;
                     string kind = WindowCalls.Contains(call.Name) ? Window : PaneCalls.Contains(call.Name) ? Element : null;
                     if (kind == null || call.Parameters.Count == 0) continue;
-                    var key = call.Parameters.FirstOrDefault(p => p.Name == "resourceKey");
+                    MethodDefinition called = null;
+                    try { called = call.Resolve(); } catch (AssemblyResolutionException) { }
+                    var key = called?.Parameters.FirstOrDefault(p => p.Name == "resourceKey" || p.Name == "alternativeResourceKey");
                     if (key != null && Producer(method, i, call.Parameters.Count - 1 - key.Index)?.OpCode.Code != Code.Ldnull) continue;
                     int argument = call.Name == "ReplaceBrowserPane" ? 1 : 0;
                     var viewModel = TypeOf(method, Producer(method, i, call.Parameters.Count - 1 - argument), 3);
@@ -232,9 +235,9 @@ namespace ClientComponent.Tests
         }
 
         /// <summary>
-        /// The root dictionary's type keys (DefAttributeKeyType records: x:Key="{x:Type ...}", a
-        /// Style's TargetType), each with the type of the element it keys (the value at the key's
-        /// position after the keys), and the Source of each dictionary it merges, read from the BAML
+        /// The dictionaries' type keys (DefAttributeKeyType records: x:Key="{x:Type ...}", a Style's
+        /// TargetType), each with the type of the element it keys (the value at the key's position
+        /// after the keys), and the Source of each dictionary merged, read from the BAML
         /// records as WPF writes them (the record type byte, a 7-bit encoded size for the records of
         /// variable size).
         /// </summary>
@@ -245,13 +248,14 @@ namespace ClientComponent.Tests
             var assemblies = new Dictionary<short, string>();
             var types = new Dictionary<short, (string Assembly, string Type)>();
             var elements = new Dictionary<long, short>();
-            var keys = new List<(short Type, int Position)>();
+            var keys = new List<(short Type, long Position)>();
+            var pending = new List<(short Type, int Position)>();
             var sources = new List<string>();
             var reader = new BinaryReader(new MemoryStream(baml));
             var stream = reader.BaseStream;
             stream.Position = (reader.ReadInt32() + 3) / 4 * 4 + 16; // the header: "MSBAML" and three versions
-            int depth = 0, keyDepth = 0, elementType = 0;
-            long valuesStart = -1;
+            int keyDepth = 0, elementType = 0;
+            long deferredEnd = -1; // the end of the dictionary content being read: its values' own dictionaries are skipped
             bool inKeys = false;
             while (stream.Position < stream.Length)
             {
@@ -269,27 +273,27 @@ namespace ClientComponent.Tests
                 if (inKeys && keyDepth == 0 && type != 38 && type != 39 && type != 40 && type != 48 && type != 50 && type != 53 && type != 54 && type != 55 && type != 56)
                 {
                     inKeys = false;
-                    valuesStart = position;
+                    keys.AddRange(pending.Select(k => (k.Type, position + k.Position)));
+                    pending.Clear();
                 }
                 switch (type)
                 {
                     case 28: assemblies[reader.ReadInt16()] = reader.ReadString().Split(',')[0]; break;
                     case 29: case 30: short id = reader.ReadInt16(); short assembly = (short)(reader.ReadInt16() & 0x0fff); types[id] = (assemblies.TryGetValue(assembly, out string a) ? a : "?", reader.ReadString()); break;
-                    case 3: depth++; elementType = reader.ReadInt16(); elements[position] = (short)elementType; break;
-                    case 4: depth--; break;
-                    case 37: if (depth == 1 && valuesStart < 0) inKeys = true; break;
-                    case 39: if (inKeys) { short key = reader.ReadInt16(); reader.ReadByte(); keys.Add((key, reader.ReadInt32())); } break;
+                    case 3: elementType = reader.ReadInt16(); elements[position] = (short)elementType; break;
+                    case 37: int content = reader.ReadInt32(); if (position >= deferredEnd) { inKeys = true; deferredEnd = end + content; } break;
+                    case 39: if (inKeys) { short key = reader.ReadInt16(); reader.ReadByte(); pending.Add((key, reader.ReadInt32())); } break;
                     case 40: case 48: if (inKeys) keyDepth++; break; // a key element, a static resource of the keys
                     case 41: case 49: if (inKeys) keyDepth--; break;
-                    // A Source property of a ResourceDictionary (known type 524) merged into the root.
-                    case 5: case 36: reader.ReadInt16(); string value = reader.ReadString(); if (depth == 2 && elementType == -524 && value.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase)) sources.Add(value); break;
+                    // A Source property of a merged ResourceDictionary (WPF's known type 524).
+                    case 5: case 36: reader.ReadInt16(); string value = reader.ReadString(); if (elementType == -524 && position >= deferredEnd && value.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase)) sources.Add(value); break;
                 }
                 stream.Position = end;
             }
             foreach (string source in sources) yield return (null, default, source);
-            foreach (var key in keys.Where(k => types.ContainsKey(k.Type) && elements.ContainsKey(valuesStart + k.Position)))
+            foreach (var key in keys.Where(k => types.ContainsKey(k.Type) && elements.ContainsKey(k.Position)))
             {
-                short element = elements[valuesStart + key.Position];
+                short element = elements[key.Position];
                 // WPF's own types by their known type number: Window, ContentControl, Grid, UserControl.
                 string known = element == -739 ? Window : element == -100 || element == -254 || element == -706 ? Element : $"WPF's known type {-element}";
                 yield return (types[key.Type].Type, element < 0 ? (null, known) : types[element], null);
