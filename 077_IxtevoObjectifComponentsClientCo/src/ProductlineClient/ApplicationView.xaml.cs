@@ -194,8 +194,10 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
             base.OnContentRendered(e);
             this.Activate();
 
-            // The return value is discarded.
-            StartupConfigurationReader.GetOpenWelcomeDialogOnStartup();
+            if (StartupConfigurationReader.GetOpenWelcomeDialogOnStartup())
+            {
+                ShowWelcomeDialog();
+            }
             if (App.ProductlineLink == null)
             {
                 ServiceConfigurationSection preselectedServiceConfiguration = null;
