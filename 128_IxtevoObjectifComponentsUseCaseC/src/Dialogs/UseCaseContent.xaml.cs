@@ -10,6 +10,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
 {
     public partial class UseCaseContent
     {
+        public UseCaseContent()
+        {
+            InitializeComponent();
+        }
+
         private void DockPanel_Loaded(object sender, RoutedEventArgs e)
         {
             var element = sender as DockPanel;

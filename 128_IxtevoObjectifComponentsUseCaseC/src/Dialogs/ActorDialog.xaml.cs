@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a ActorDialogModel (and, through its SemanticElement, ActorNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class ActorDialog
+    {
+        public ActorDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
+{
+    /// <summary>
+    /// Shows a PersonaDialogModel (and, through its SemanticElement, PersonaNodeDialogModel): its fields and the commands of its own.
+    /// </summary>
+    public partial class PersonaDialog
+    {
+        public PersonaDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
