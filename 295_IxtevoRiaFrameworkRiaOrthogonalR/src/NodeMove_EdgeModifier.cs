@@ -170,7 +170,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                             connectionInfo.IsHorizontal);
                     }
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality))
                 {
                     // When the far end has just been pinned, the target cardinality label there is
                     // reset to its default position. Otherwise it only follows the shift if it is
@@ -178,42 +178,42 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     // together.
                     if (isConnectionAtTheStartNode && needSnewDefault)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.Target);
+                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.TargetCardinality);
                     }
                     else
                     {
                         if (!isConnectionAtTheStartNode || waypoints.Length == 2)
                         {
-                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target,
+                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.TargetCardinality,
+                                modifyCoordinate, connectionInfo.IsHorizontal);
+                        }
+                    }
+                }
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality))
+                {
+                    // This mirrors the target cardinality rule above with source and target
+                    // swapped.
+                    if (!isConnectionAtTheStartNode && needSnewDefault)
+                    {
+                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.SourceCardinality);
+                    }
+                    else
+                    {
+                        if (isConnectionAtTheStartNode || waypoints.Length == 2)
+                        {
+                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.SourceCardinality,
                                 modifyCoordinate, connectionInfo.IsHorizontal);
                         }
                     }
                 }
                 if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
                 {
-                    // This mirrors the target cardinality rule above with source and target
-                    // swapped.
-                    if (!isConnectionAtTheStartNode && needSnewDefault)
-                    {
-                        LabelUtilties.SetLabelToDefaultPosition(waypoints, connectionInfo, LabelType.Source);
-                    }
-                    else
-                    {
-                        if (isConnectionAtTheStartNode || waypoints.Length == 2)
-                        {
-                            CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source,
-                                modifyCoordinate, connectionInfo.IsHorizontal);
-                        }
-                    }
-                }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
-                {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Common, modifyCoordinate,
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate,
                         connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Unique, modifyCoordinate,
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate,
                         connectionInfo.IsHorizontal);
                 }
             }
@@ -455,24 +455,24 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 {
                     CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Edge, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isNodeStartingPoint)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality) && isNodeStartingPoint)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.SourceCardinality, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && !isNodeStartingPoint)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality) && !isNodeStartingPoint)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.TargetCardinality, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
                 // The name aside, this is true for every end that is not a pseudo node, and for a
                 // pseudo node only when the edge is straight. End labels move only in those cases.
                 var isMultiEdgeLabel = !(connectionInfo.Node is MultiEdgePseudoNode) || connectionInfo.IsTrivial;
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common) && isMultiEdgeLabel)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isMultiEdgeLabel)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Common, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Source, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
-                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique) && isMultiEdgeLabel)
+                if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && isMultiEdgeLabel)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Unique, modifyCoordinate, connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edgePart, LabelType.Target, modifyCoordinate, connectionInfo.IsHorizontal);
                 }
                 // The segment index passed here is 1 from the start, or Length - 3 from the end.
                 // That is the segment after the one at the node, which is where the moved bend
@@ -522,19 +522,19 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             // far end goes back to its default because that end was rebuilt.
             if (ci.DoesConnectionStartAtNode)
             {
-                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, modifyCoordinate, ci.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinality, modifyCoordinate, ci.IsHorizontal);
             }
             else
             {
-                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.Source);
+                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.SourceCardinality);
             }
             if (!ci.DoesConnectionStartAtNode)
             {
-                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, modifyCoordinate, ci.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinality, modifyCoordinate, ci.IsHorizontal);
             }
             else
             {
-                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.Target);
+                LabelUtilties.SetLabelToDefaultPosition(waypoints, ci, LabelType.TargetCardinality);
             }
             return waypoints;
         }
@@ -590,46 +590,46 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             {
                 LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Edge);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality))
             {
                 // The cardinality label at the moving end is placed by default against the node's
                 // delta. The far label is reset only when both ends were rebuilt, and is otherwise
                 // moved by diffFromDefault on a single-segment edge.
                 if (connectionInfo.DoesConnectionStartAtNode)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceCardinality, labelDelta, resizeMode);
                 }
                 else if (connectionInfo.ResolveBothEnds)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceCardinality);
                 }
                 else if (outputWaypoints.Length == 2)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, diffFromDefault, !connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinality, diffFromDefault, !connectionInfo.IsHorizontal);
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality))
             {
                 if (!connectionInfo.DoesConnectionStartAtNode)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, resizeMode);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetCardinality, labelDelta, resizeMode);
                 }
                 else if (connectionInfo.ResolveBothEnds)
                 {
-                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target);
+                    LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetCardinality);
                 }
                 else if (outputWaypoints.Length == 2)
                 {
-                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, diffFromDefault, !connectionInfo.IsHorizontal);
+                    CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinality, diffFromDefault, !connectionInfo.IsHorizontal);
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Common, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, resizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Unique, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, resizeMode);
             }
             return outputWaypoints;
         }
@@ -725,23 +725,23 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 }
             }
             var isNodeStartingPoint = connectionInfo.DoesConnectionStartAtNode;
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality) && isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.SourceCardinality, deltaStretch, connectionInfo.IsHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && !isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality) && !isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.TargetCardinality, deltaStretch, connectionInfo.IsHorizontal);
             }
             // End labels are not moved when the moving end is a pseudo node.
             var isMultiEdgeLabel = !(connectionInfo.Node is MultiEdgePseudoNode);
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common) && isMultiEdgeLabel)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isMultiEdgeLabel)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Common, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, deltaStretch, connectionInfo.IsHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique) && isMultiEdgeLabel)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && isMultiEdgeLabel)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Unique, deltaStretch, connectionInfo.IsHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, deltaStretch, connectionInfo.IsHorizontal);
             }
             LabelUtilties.MoveEdgeLabelIfNecessary(waypointsClone, connectionInfo, deltaStretch, isNodeStartingPoint ? 0 : waypointsClone.Length - 2, true);
             return waypointsClone;
@@ -819,7 +819,7 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     edge.EdgeLabelSegmentIndex = 1;
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality))
             {
                 // Cardinality labels are touched only when this node is the label's end, or the
                 // edge had a single segment before.
@@ -827,35 +827,35 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                 {
                     if (shiftedConnectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Source, labelDelta, resizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.SourceCardinality, labelDelta, resizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, arrow2MoveCoord, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinality, arrow2MoveCoord, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality))
             {
                 if (CommonNodeUtilities.AreEqual(edge.GetTargetNode(shiftedConnectionInfo.RoutingParam != null ? shiftedConnectionInfo.RoutingParam.AllNodes : null), nodeParams.Node) || waypointsClone.Length == 2)
                 {
                     if (!shiftedConnectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Target, labelDelta, resizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.TargetCardinality, labelDelta, resizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, arrow2MoveCoord, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinality, arrow2MoveCoord, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Common, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Source, labelDelta, resizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Unique, labelDelta, resizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, shiftedConnectionInfo, LabelType.Target, labelDelta, resizeMode);
             }
             return outputWaypoints;
         }
@@ -1037,23 +1037,23 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             }
 
             var isNodeStartingPoint = connectionInfo.DoesConnectionStartAtNode;
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality) && isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.SourceCardinality, moveCoord, isHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && !isNodeStartingPoint)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality) && !isNodeStartingPoint)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.TargetCardinality, moveCoord, isHorizontal);
             }
 
             var noMarksOnPseudoNodes = !(connectionInfo.Node is MultiEdgePseudoNode);
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common) && noMarksOnPseudoNodes)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source) && noMarksOnPseudoNodes)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Common, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Source, moveCoord, isHorizontal);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique) && noMarksOnPseudoNodes)
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target) && noMarksOnPseudoNodes)
             {
-                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Unique, moveCoord, isHorizontal);
+                CommonLabelUtilities.OffsetLabelStretchCoordinate(edgePart, LabelType.Target, moveCoord, isHorizontal);
             }
 
             LabelUtilties.MoveEdgeLabelIfNecessary(waypoints, connectionInfo, moveCoord, isNodeStartingPoint ? 0 : waypoints.Length - 2, true);
@@ -1274,41 +1274,41 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     edge.EdgeLabelSegmentIndex = 1;
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.SourceCardinality))
             {
                 if (CommonNodeUtilities.AreEqual(edge.GetSourceNode(), nodeParams.Node) || waypointsClone.Length == 2)
                 {
                     if (connectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, nodeParams.ResizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.SourceCardinality, labelDelta, nodeParams.ResizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Source, delta, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.SourceCardinality, delta, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.TargetCardinality))
             {
                 if (CommonNodeUtilities.AreEqual(edge.GetTargetNode(connectionInfo.RoutingParam != null ? connectionInfo.RoutingParam.AllNodes : null), nodeParams.Node) || waypointsClone.Length == 2)
                 {
                     if (!connectionInfo.DoesConnectionStartAtNode)
                     {
-                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, nodeParams.ResizeMode);
+                        LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.TargetCardinality, labelDelta, nodeParams.ResizeMode);
                     }
                     else
                     {
-                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.Target, delta, isHorizontal);
+                        CommonLabelUtilities.OffsetLabelShiftCoordinate(edge, LabelType.TargetCardinality, delta, isHorizontal);
                     }
                 }
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Common))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Source))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Common, labelDelta, nodeParams.ResizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Source, labelDelta, nodeParams.ResizeMode);
             }
-            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Unique))
+            if (CommonLabelUtilities.ConsiderLabel(edgePart, LabelType.Target))
             {
-                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Unique, labelDelta, nodeParams.ResizeMode);
+                LabelUtilties.SetLabelToDefaultPosition(outputWaypoints, connectionInfo, LabelType.Target, labelDelta, nodeParams.ResizeMode);
             }
             return waypoints.ToArray();
         }

@@ -91,7 +91,9 @@ namespace Ixtevo.RiaFramework.RiaDiagram
         Source = 1,
         Target = 2,
         Common = 3,
-        Unique = 4
+        Unique = 4,
+        SourceCardinality = 5,
+        TargetCardinality = 6
     }
 
     /// <summary>
