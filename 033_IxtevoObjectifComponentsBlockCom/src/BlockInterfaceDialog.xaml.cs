@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a BlockInterfaceDialogModel (and, through its SemanticElement, BlockInterfaceNodeDialogModel): its fields and the commands of its own.
+    /// Shows a BlockInterfaceDialogModel, also as the SemanticElement of a BlockInterfaceNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class BlockInterfaceDialog
     {

@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a BlockValueTypeDialogModel (and, through its SemanticElement, BlockValueTypeNodeDialogModel): its fields and the commands of its own.
+    /// Shows a BlockValueTypeDialogModel, also as the SemanticElement of a BlockValueTypeNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class BlockValueTypeDialog
     {

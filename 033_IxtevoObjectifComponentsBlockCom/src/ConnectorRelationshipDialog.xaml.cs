@@ -3,7 +3,7 @@ using System.Windows;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a ConnectorRelationshipDialogModel (and, through its SemanticElement, ConnectorRelationshipLinkDialogModel): its fields and the commands of its own.
+    /// Shows a ConnectorRelationshipDialogModel, also as the SemanticElement of a ConnectorRelationshipLinkDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class ConnectorRelationshipDialog
     {

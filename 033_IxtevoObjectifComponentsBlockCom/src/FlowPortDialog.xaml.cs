@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a FlowPortDialogModel (and, through its SemanticElement, FlowPortNodeDialogModel): its fields and the commands of its own.
+    /// Shows a FlowPortDialogModel, also as the SemanticElement of a FlowPortNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class FlowPortDialog
     {

@@ -3,7 +3,7 @@ using System.Windows;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a GeneralisationRelationshipDialogModel (and, through its SemanticElement, GeneralisationRelationshipLinkDialogModel): its fields and the commands of its own.
+    /// Shows a GeneralisationRelationshipDialogModel, also as the SemanticElement of a GeneralisationRelationshipLinkDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class GeneralisationRelationshipDialog
     {

@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a QuantityKindDialogModel (and, through its SemanticElement, QuantityKindNodeDialogModel): its fields and the commands of its own.
+    /// Shows a QuantityKindDialogModel, also as the SemanticElement of a QuantityKindNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class QuantityKindDialog
     {

@@ -3,7 +3,7 @@ using System.Windows;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a StandardPortRealizesDialogModel (and, through its SemanticElement, StandardPortRealizesLinkDialogModel): its fields and the commands of its own.
+    /// Shows a StandardPortRealizesDialogModel, also as the SemanticElement of a StandardPortRealizesLinkDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class StandardPortRealizesDialog
     {

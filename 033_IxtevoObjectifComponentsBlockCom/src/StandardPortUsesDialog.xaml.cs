@@ -3,7 +3,7 @@ using System.Windows;
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a StandardPortUsesDialogModel (and, through its SemanticElement, StandardPortUsesLinkDialogModel): its fields and the commands of its own.
+    /// Shows a StandardPortUsesDialogModel, also as the SemanticElement of a StandardPortUsesLinkDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class StandardPortUsesDialog
     {

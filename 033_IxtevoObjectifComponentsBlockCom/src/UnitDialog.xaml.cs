@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockXaml.Dialogs
 {
     /// <summary>
-    /// Shows a UnitDialogModel (and, through its SemanticElement, UnitNodeDialogModel): its fields and the commands of its own.
+    /// Shows a UnitDialogModel, also as the SemanticElement of a UnitNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class UnitDialog
     {

@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
 {
     /// <summary>
-    /// Shows a ActorDialogModel (and, through its SemanticElement, ActorNodeDialogModel): its fields and the commands of its own.
+    /// Shows a ActorDialogModel, also as the SemanticElement of a ActorNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class ActorDialog
     {

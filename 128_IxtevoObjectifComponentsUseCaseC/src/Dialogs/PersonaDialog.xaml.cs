@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
 {
     /// <summary>
-    /// Shows a PersonaDialogModel (and, through its SemanticElement, PersonaNodeDialogModel): its fields and the commands of its own.
+    /// Shows a PersonaDialogModel, also as the SemanticElement of a PersonaNodeDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class PersonaDialog
     {

@@ -3,7 +3,7 @@ using System.Windows;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
 {
     /// <summary>
-    /// Shows a UseCaseCommunicatesDialogModel (and, through its SemanticElement, UseCaseCommunicatesLinkDialogModel): its fields and the commands of its own.
+    /// Shows a UseCaseCommunicatesDialogModel, also as the SemanticElement of a UseCaseCommunicatesLinkDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class UseCaseCommunicatesDialog
     {

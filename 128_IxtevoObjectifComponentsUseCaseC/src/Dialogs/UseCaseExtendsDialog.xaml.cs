@@ -3,7 +3,7 @@ using System.Windows;
 namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Dialogs
 {
     /// <summary>
-    /// Shows a UseCaseExtendsDialogModel (and, through its SemanticElement, UseCaseExtendsLinkDialogModel): its fields and the commands of its own.
+    /// Shows a UseCaseExtendsDialogModel, also as the SemanticElement of a UseCaseExtendsLinkDialogModel: its fields and the commands of its own.
     /// </summary>
     public partial class UseCaseExtendsDialog
     {
