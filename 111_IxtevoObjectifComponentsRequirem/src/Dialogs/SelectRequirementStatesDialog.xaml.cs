@@ -1,0 +1,23 @@
+using System.Windows;
+
+namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Dialogs
+{
+  /// <summary>
+  /// Shows a SelectRequirementStatesViewModel: its fields and the commands of its own.
+  /// </summary>
+  public partial class SelectRequirementStatesDialog
+  {
+    public SelectRequirementStatesDialog()
+    {
+      InitializeComponent();
+    }
+
+    /// <summary>
+    /// A true DialogResult closes the dialog and tells the caller to apply it.
+    /// </summary>
+    private void OnOk(object sender, RoutedEventArgs e)
+    {
+      DialogResult = true;
+    }
+  }
+}
