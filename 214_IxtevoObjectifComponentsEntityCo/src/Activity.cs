@@ -24,7 +24,7 @@ using NHibernate.Proxy;
     /// An activity can reference another activity.
     /// </summary>
     [SemanticEntityName("Activity")]
-    [AllowedCopyMoveAction(CopyMoveAction.Copy)]
+    [AllowedCopyMoveAction(CopyMoveAction.Link)]
     public class Activity : IElement
     {
         public const string FullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity";

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 {
 /// <summary>Description of CustomizedViewType.</summary>
 [SemanticEntityName("CustomizedViewType")]
-[AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
+[AllowedCopyMoveAction(CopyMoveAction.Link, false)]
 public class CustomizedViewType : IElement
 {
   private System.Guid _viewUuid;

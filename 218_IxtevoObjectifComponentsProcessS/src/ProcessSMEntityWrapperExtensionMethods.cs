@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
     [DomainEntityWrapper(typeof(IDomainDependency))]
     [IsReferenceOfElement(typeof(ProcessStateMachineDiagram))]
-    [AllowedCopyMoveActionAttribute(CopyMoveAction.Copy, false)]
+    [AllowedCopyMoveActionAttribute(CopyMoveAction.Link, false)]
     public class ProcessStateMachineDiagramReference : AbstractDomainEntityWrapper
     {
         protected RiaSession RiaSession { get; private set; }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
     /// to every Stakeholder in every RiaSession.
     /// </summary>
     [DomainEntityWrapper(typeof(IDomainElement))]
-    [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
+    [AllowedCopyMoveAction(CopyMoveAction.Link, false)]
     public class Stakeholder : AbstractDomainEntityWrapper
     {
         public const string FullName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder";

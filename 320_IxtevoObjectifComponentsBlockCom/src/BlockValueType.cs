@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 /// Represents a <see cref= "Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement" /> of subtype BlockValueType in a <see cref="RiaSession" />.
 /// </summary>
 [DomainEntityWrapper(typeof(IDomainElement))]
-[AllowedCopyMoveActionAttribute(CopyMoveAction.Move | CopyMoveAction.Copy)]
+[AllowedCopyMoveActionAttribute(CopyMoveAction.Move | CopyMoveAction.Link)]
 public class BlockValueType : AbstractDomainEntityWrapper
 {
     #region common

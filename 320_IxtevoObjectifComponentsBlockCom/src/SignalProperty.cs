@@ -11,7 +11,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 {
-  [AllowedCopyMoveAction(CopyMoveAction.Copy, false)]
+  [AllowedCopyMoveAction(CopyMoveAction.Link, false)]
   [DomainEntityWrapper(typeof(IDomainElement))]
   public class SignalProperty : AbstractDomainEntityWrapper
   {

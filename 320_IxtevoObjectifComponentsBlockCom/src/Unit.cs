@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
   /// Manage all UnitNodes (Instances) of this Unit (Class).
   /// </summary>
   [DomainEntityWrapper(typeof(IDomainElement))]
-  [AllowedCopyMoveAction(CopyMoveAction.Copy, inHierarchy: false)]
+  [AllowedCopyMoveAction(CopyMoveAction.Link, inHierarchy: false)]
   public class Unit : AbstractDomainEntityWrapper
   {
     #region Fields and properties
