@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
                 // of reading the property inside a loop.
                 IList<IPackageRevision> all = RevisionQueryService.GetOwnerMappingRelationshipRevisions<IPackageRevision>(_session, "IPackageRevision", "IPackageId", "IPackageRevisionPointId", "Owner", _iPackageId, ContextRevisionPointId);
                 IList<IPackageRevision> allToShow = new List<IPackageRevision>();
-                // Rows at or before the context point can carry global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete. These are
+                // Rows at or before the context point can carry RevisionKind.Deleted. These are
                 // dropped so that only packages still existing at that point are listed. If none
                 // remain, the result is an empty collection, never null.
                 foreach (IPackageRevision curr in all.Where(q => q.RevisionKind != global::Ixtevo.RiaFramework.RiaEntityAttributes.EntityRevisionKind.Delete)) {
