@@ -31,73 +31,85 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     
 
         [DataMember]
-        public long? StereoTypeCustomColor {
+        public long? StereoTypeCustomColor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public long ZIndex {
+        public long ZIndex
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsExpanded {
+        public bool IsExpanded
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string RelativeCompartmentHeightsAsString {
+        public string RelativeCompartmentHeightsAsString
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Width {
+        public double Width
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double X {
+        public double X
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Y {
+        public double Y
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Height {
+        public double Height
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId CreationSemanticElementId {
+        public EntityId CreationSemanticElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }

@@ -96,19 +96,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }

@@ -183,61 +183,71 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public string StereoTypeHierarchy {
+        public string StereoTypeHierarchy
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string DiagramDescription {
+        public string DiagramDescription
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId RefinedModelActivityElementId {
+        public EntityId RefinedModelActivityElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId DiagramContextId {
+        public EntityId DiagramContextId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string DiagramContextName {
+        public string DiagramContextName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public DateTime RevisionDateTime {
+        public DateTime RevisionDateTime
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double DiagramContextLabelPosition {
+        public double DiagramContextLabelPosition
+        {
             get;
             set;
         }
@@ -269,49 +279,57 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public long ZIndex {
+        public long ZIndex
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Height {
+        public double Height
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Width {
+        public double Width
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double X {
+        public double X
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Y {
+        public double Y
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -380,43 +398,50 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public double X {
+        public double X
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Y {
+        public double Y
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double DX {
+        public double DX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double DY {
+        public double DY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -475,31 +500,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public OrientationKind Orientation {
+        public OrientationKind Orientation
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Start {
+        public double Start
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Width {
+        public double Width
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
@@ -525,13 +555,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public EntityId NodeId {
+        public EntityId NodeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string NodeReferenceIntermediaryId {
+        public string NodeReferenceIntermediaryId
+        {
             get;
             set;
         }
@@ -558,49 +590,57 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public long ZIndex {
+        public long ZIndex
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Height {
+        public double Height
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Width {
+        public double Width
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double X {
+        public double X
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Y {
+        public double Y
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -627,55 +667,64 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public long ZIndex {
+        public long ZIndex
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Width {
+        public double Width
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Height {
+        public double Height
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double X {
+        public double X
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Y {
+        public double Y
+        {
             get;
             set;
         }
 
         [DataMember]
-        public long Orientation {
+        public long Orientation
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -752,19 +801,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -841,19 +893,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -930,19 +985,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -1019,19 +1077,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string IntermediaryId {
+        public string IntermediaryId
+        {
             get;
             set;
         }
@@ -1082,31 +1143,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public string StereoTypeHierarchy {
+        public string StereoTypeHierarchy
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
@@ -1150,25 +1216,29 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public string StereoTypeHierarchy {
+        public string StereoTypeHierarchy
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
@@ -1212,19 +1282,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TabPositionSettings {
+        public string TabPositionSettings
+        {
             get;
             set;
         }
@@ -1304,25 +1377,29 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public string DiagramDescription {
+        public string DiagramDescription
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId DiagramContextId {
+        public EntityId DiagramContextId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string DiagramContextName {
+        public string DiagramContextName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TabPositionSettings {
+        public string TabPositionSettings
+        {
             get;
             set;
         }
@@ -1348,49 +1425,57 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     {
 
         [DataMember]
-        public EntityId RefiningActivityDiagramId {
+        public EntityId RefiningActivityDiagramId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool HasDerivedBlocks {
+        public bool HasDerivedBlocks
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId CalledModelActivityId {
+        public EntityId CalledModelActivityId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1404,49 +1489,57 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     {
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool? ObjectIsMultiple {
+        public bool? ObjectIsMultiple
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string ObjectState {
+        public string ObjectState
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId ObjectClassId {
+        public EntityId ObjectClassId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1460,37 +1553,43 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     {
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public ActivityForkJoinKind ForkJoinKind {
+        public ActivityForkJoinKind ForkJoinKind
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1523,19 +1622,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1568,19 +1670,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1613,19 +1718,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1658,19 +1766,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1709,37 +1820,43 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsDimension {
+        public bool IsDimension
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsExternal {
+        public bool IsExternal
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1768,121 +1885,141 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public bool IsEdgeLabelVisible {
+        public bool IsEdgeLabelVisible
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsSourceLabelVisible {
+        public bool IsSourceLabelVisible
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsTargetLabelVisible {
+        public bool IsTargetLabelVisible
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string WaypointsAsString {
+        public string WaypointsAsString
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double EdgeLabelX {
+        public double EdgeLabelX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double EdgeLabelY {
+        public double EdgeLabelY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double SourceLabelX {
+        public double SourceLabelX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double SourceLabelY {
+        public double SourceLabelY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double TargetLabelX {
+        public double TargetLabelX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double TargetLabelY {
+        public double TargetLabelY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public LabelAnchorKind SourceLabelAnchor {
+        public LabelAnchorKind SourceLabelAnchor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public LabelAnchorKind TargetLabelAnchor {
+        public LabelAnchorKind TargetLabelAnchor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public LabelAnchorKind EdgeLabelAnchor {
+        public LabelAnchorKind EdgeLabelAnchor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EdgeJoinKind CurrentEdgeJoinKind {
+        public EdgeJoinKind CurrentEdgeJoinKind
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId TargetNodeId {
+        public EntityId TargetNodeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId SourceNodeId {
+        public EntityId SourceNodeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string SourceNodeIntermediaryId {
+        public string SourceNodeIntermediaryId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TargetNodeIntermediaryId {
+        public string TargetNodeIntermediaryId
+        {
             get;
             set;
         }
@@ -1895,61 +2032,71 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityControlLinkSingleSemanticViewData : ViewData
     {
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Guard {
+        public string Guard
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId TargetActivityElementId {
+        public EntityId TargetActivityElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TargetActivityElementName {
+        public string TargetActivityElementName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId SourceActivityElementId {
+        public EntityId SourceActivityElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string SourceActivityElementName {
+        public string SourceActivityElementName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -1975,121 +2122,141 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public bool IsEdgeLabelVisible {
+        public bool IsEdgeLabelVisible
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsSourceLabelVisible {
+        public bool IsSourceLabelVisible
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsTargetLabelVisible {
+        public bool IsTargetLabelVisible
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string WaypointsAsString {
+        public string WaypointsAsString
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double EdgeLabelX {
+        public double EdgeLabelX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double EdgeLabelY {
+        public double EdgeLabelY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double SourceLabelX {
+        public double SourceLabelX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double SourceLabelY {
+        public double SourceLabelY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double TargetLabelX {
+        public double TargetLabelX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double TargetLabelY {
+        public double TargetLabelY
+        {
             get;
             set;
         }
 
         [DataMember]
-        public LabelAnchorKind SourceLabelAnchor {
+        public LabelAnchorKind SourceLabelAnchor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public LabelAnchorKind TargetLabelAnchor {
+        public LabelAnchorKind TargetLabelAnchor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public LabelAnchorKind EdgeLabelAnchor {
+        public LabelAnchorKind EdgeLabelAnchor
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EdgeJoinKind CurrentEdgeJoinKind {
+        public EdgeJoinKind CurrentEdgeJoinKind
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId TargetNodeId {
+        public EntityId TargetNodeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId SourceNodeId {
+        public EntityId SourceNodeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string SourceNodeIntermediaryId {
+        public string SourceNodeIntermediaryId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TargetNodeIntermediaryId {
+        public string TargetNodeIntermediaryId
+        {
             get;
             set;
         }
@@ -2102,55 +2269,64 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityObjectLinkSingleSemanticViewData : ViewData
     {
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId TargetActivityElementId {
+        public EntityId TargetActivityElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TargetActivityElementName {
+        public string TargetActivityElementName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId SourceActivityElementId {
+        public EntityId SourceActivityElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string SourceActivityElementName {
+        public string SourceActivityElementName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }
@@ -2213,7 +2389,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string TabPositionSettings {
+        public string TabPositionSettings
+        {
             get;
             set;
         }
@@ -2438,25 +2615,29 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public double X {
+        public double X
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Y {
+        public double Y
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double DX {
+        public double DX
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double DY {
+        public double DY
+        {
             get;
             set;
         }
@@ -2501,19 +2682,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
 
         [DataMember]
-        public OrientationKind Orientation {
+        public OrientationKind Orientation
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Start {
+        public double Start
+        {
             get;
             set;
         }
 
         [DataMember]
-        public double Width {
+        public double Width
+        {
             get;
             set;
         }
@@ -2553,31 +2737,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string TabPositionSettings {
+        public string TabPositionSettings
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsDimension {
+        public bool IsDimension
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsExternal {
+        public bool IsExternal
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
@@ -2590,13 +2779,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityPartitionElementViewData : ViewData
     {
         [DataMember]
-        public EntityId ElementId {
+        public EntityId ElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string ElementName {
+        public string ElementName
+        {
             get;
             set;
         }
@@ -2610,37 +2801,43 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityElementViewData : ViewData
     {
         [DataMember]
-        public string StereoTypeHierarchy {
+        public string StereoTypeHierarchy
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId RefiningActivityDiagramId {
+        public EntityId RefiningActivityDiagramId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool HasDerivedBlocks {
+        public bool HasDerivedBlocks
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
@@ -2714,7 +2911,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string TabPositionSettings {
+        public string TabPositionSettings
+        {
             get;
             set;
         }
@@ -2769,13 +2967,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public ActivityForkJoinKind ForkJoinKind {
+        public ActivityForkJoinKind ForkJoinKind
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string TabPositionSettings {
+        public string TabPositionSettings
+        {
             get;
             set;
         }
@@ -2807,13 +3007,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
@@ -2840,13 +3042,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
@@ -2875,13 +3079,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
@@ -2909,13 +3115,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         #endregion
 
         [DataMember]
-        public string Note {
+        public string Note
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
@@ -2927,19 +3135,22 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     public class ActivityLaneNodeReferenceSemanticViewData : ViewData
     {
         [DataMember]
-        public EntityId ModelActivityGroupId {
+        public EntityId ModelActivityGroupId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId ModelActivityElementId {
+        public EntityId ModelActivityElementId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public bool IsQueryOnly {
+        public bool IsQueryOnly
+        {
             get;
             set;
         }

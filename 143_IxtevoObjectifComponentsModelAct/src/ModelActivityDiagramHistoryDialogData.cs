@@ -25,7 +25,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }

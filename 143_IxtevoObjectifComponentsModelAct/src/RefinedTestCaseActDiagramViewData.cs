@@ -25,31 +25,36 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     
 
         [DataMember]
-        public string DiagramStereoTypeHierarchy {
+        public string DiagramStereoTypeHierarchy
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId SourceActivityDiagramId {
+        public EntityId SourceActivityDiagramId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string SourceActivityDiagramName {
+        public string SourceActivityDiagramName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId DiagramStereoTypeId {
+        public EntityId DiagramStereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string DiagramStereoTypeName {
+        public string DiagramStereoTypeName
+        {
             get;
             set;
         }

@@ -26,25 +26,29 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
 
         [DataMember]
-        public string ParentPackageName {
+        public string ParentPackageName
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId OwningPatternId {
+        public EntityId OwningPatternId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string OwningPatternHierarchicalId {
+        public string OwningPatternHierarchicalId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }

@@ -25,25 +25,29 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     
 
         [DataMember]
-        public string StereoTypeHierarchy {
+        public string StereoTypeHierarchy
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string Name {
+        public string Name
+        {
             get;
             set;
         }
 
         [DataMember]
-        public EntityId StereoTypeId {
+        public EntityId StereoTypeId
+        {
             get;
             set;
         }
 
         [DataMember]
-        public string StereoTypeName {
+        public string StereoTypeName
+        {
             get;
             set;
         }
