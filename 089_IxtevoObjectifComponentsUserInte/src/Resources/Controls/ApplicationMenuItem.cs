@@ -2,10 +2,10 @@ using System.Windows.Controls;
 
 namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Controls
 {
-	/// <summary>
-	/// An entry of the application (backstage) menu: only one entry of a menu is checked, much like a radio control.
-	/// </summary>
-	public class ApplicationMenuItem : RadioButton
-	{
-	}
+    /// <summary>
+    /// An entry of the application (backstage) menu: only one entry of a menu is checked, much like a radio control.
+    /// </summary>
+    public class ApplicationMenuItem : RadioButton
+    {
+    }
 }
