@@ -1,0 +1,3 @@
+namespace Ixtevo.Objectif.Components.RestApiComponent.AzureDevOpsInterface.Responses
+{
+}
