@@ -1,0 +1,189 @@
+namespace ViewDataServicesDatabase.Tests
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+    using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryServices;
+    using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas;
+    using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewDatas;
+    using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
+    using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaServicesNHibernate;
+    using Ixtevo.RiaFramework.RiaViewData;
+    using NHibernate.Cfg;
+    using NHibernate.Tool.hbm2ddl;
+    using Npgsql;
+    using Xunit;
+
+    /// <summary>
+    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
+    /// </summary>
+    public sealed class DatabaseFactAttribute : FactAttribute
+    {
+        public DatabaseFactAttribute()
+        {
+            if (string.IsNullOrEmpty(PostgreSqlDatabase.ConnectionString))
+            {
+                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
+            }
+        }
+    }
+
+    /// <summary>
+    /// The schema of the mapped entities laid into the given PostgreSQL and the NHibernate service
+    /// connected to it, as tests/Persistence.Tests does: the way the server connects once its
+    /// licence check has passed.
+    /// </summary>
+    public sealed class PostgreSqlDatabase
+    {
+        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
+
+        public PostgreSqlDatabase()
+        {
+            var settings = new Dictionary<string, string>
+            {
+                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
+                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
+                { "connection.connection_string", ConnectionString }
+            };
+            var configuration = new Configuration();
+            configuration.SetProperties(settings);
+            configuration.AddAssembly(typeof(IElement).Assembly);
+            configuration.AddAssembly(typeof(IElementRevision).Assembly);
+            new SchemaExport(configuration).Execute(false, true, false);
+
+            using (var connection = new NpgsqlConnection(ConnectionString))
+            {
+                connection.Open();
+                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
+                // ConnectToDataBase: no installer lock table exists here.
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
+                // Stand in for SQL Server's implicit conversions in the formula properties' query
+                // that saving an element runs (CalculatedPropertiesEnabled != 0 And IElementId In
+                // (:ids), the ids as text): a bit column against a number, a bigint against text.
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bit_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> ($2 <> 0)'", connection).ExecuteNonQuery();
+                new NpgsqlCommand("DROP OPERATOR IF EXISTS <> (boolean, integer)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bit_ne_int)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bigint_eq_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::bigint'", connection).ExecuteNonQuery();
+                new NpgsqlCommand("DROP OPERATOR IF EXISTS = (bigint, text)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = bigint_eq_text)", connection).ExecuteNonQuery();
+            }
+
+            new NHibernateEntityService().ConnectToDataBase(settings);
+        }
+    }
+
+    /// <summary>
+    /// The view data the glossary, link connector and use case windows ask the server for, read
+    /// from and written to the database by their view-data services.
+    /// </summary>
+    public class ViewDataServicesDatabaseTests : IClassFixture<PostgreSqlDatabase>
+    {
+        private static long Save(params object[] entities)
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                foreach (var entity in entities)
+                {
+                    session.Save(entity);
+                }
+                session.Commit();
+            }
+            return ((IElement)entities[0]).Id;
+        }
+
+        [DatabaseFact]
+        public void AnOrganizationsGlossaryShowsItsEntriesAndAnEntrysSavedDescriptionReadsBack()
+        {
+            var organization = new Organization { Name = "Acme" };
+            var glossary = new Glossary { Name = "Glossar", Organization = organization };
+            var baseline = new GlossaryEntry { Name = "Baseline", Glossary = glossary };
+            var variant = new GlossaryEntry { Name = "Variant", Glossary = glossary };
+            long organizationId = Save(organization, glossary, baseline, variant);
+
+            EntityId baselineId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                // The organization's show-glossary command runs 067's GetOrCreateGlossary.
+                var window = Assert.IsType<GlossaryWindowData>(new GlossaryService().GetOrCreateGlossary(session, session.Get<Organization>(organizationId), new ViewData[0], null));
+                Assert.Equal("Glossar", window.Name);
+                Assert.Equal(organizationId.ToString(), window.OwnerEntityId.Id);
+                Assert.Equal(new[] { "Baseline", "Variant" }, window.GlossaryEntries.Items.Select(e => e.Name).OrderBy(n => n));
+                baselineId = window.GlossaryEntries.Items.Single(e => e.Name == "Baseline").EntityId;
+            }
+
+            // The insert-or-update command of an entry's description: the server writes the
+            // description it is sent (the factory's update, as RiaService's UpdateViewDatasAndQueryResult
+            // calls it) and reads the list row back.
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var description = Assert.IsType<GlossaryEntryDescriptionViewData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(GlossaryEntryDescriptionViewData).FullName, baselineId)));
+                description.Name = "Baseline (frozen)";
+                description.GlossaryEntryDescription = "A reviewed and frozen state of the requirements.";
+                ViewDataServiceFactory.UpdateViewData(session, description);
+                session.Commit();
+            }
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var row = Assert.IsType<GlossaryEntryViewData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(GlossaryEntryViewData).FullName, baselineId)));
+                Assert.Equal("Baseline (frozen)", row.Name);
+                Assert.Equal("A reviewed and frozen state of the requirements.", row.GlossaryEntryDescriptionAsPlainText);
+            }
+        }
+
+        /// <summary>
+        /// 168's LinkConnectorReaderService queries the dialog for the id the link names (a WPF
+        /// client path): here the factory reads it as RiaService's QueryViewDatas does.
+        /// </summary>
+        [DatabaseFact]
+        public void ALinksDialogNamesItsElementAndTellsADiagramFromAnElement()
+        {
+            var project = new Project { Name = "Apollo" };
+            var diagram = new IAbstractDiagram { Name = "Landing", SubtypeName = typeof(UseCaseDiagram).FullName, Owner = project };
+            var element = new FileProduct { Name = "Landing.docx", Owner = project };
+            long projectId = Save(project, diagram, element);
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var ofDiagram = Assert.IsType<OpenLinkAsDialogData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(OpenLinkAsDialogData).FullName, new EntityId(typeof(UseCaseDiagram), diagram.Id.ToString()))));
+                Assert.Equal("Landing", ofDiagram.Name);
+                Assert.True(ofDiagram.IsDiagramLink);
+                Assert.False(ofDiagram.OpenAsGoToDefinitionElement);
+                Assert.Equal(projectId.ToString(), ofDiagram.OwnerEntityId.Id);
+
+                var ofElement = Assert.IsType<OpenLinkAsDialogData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(OpenLinkAsDialogData).FullName, new EntityId(typeof(FileProduct), element.Id.ToString()))));
+                Assert.Equal("Landing.docx", ofElement.Name);
+                Assert.False(ofElement.IsDiagramLink);
+            }
+        }
+
+        /// <summary>
+        /// 157's UseCaseDialogDataService reads the rest of its dialog with SQL Server's own SQL
+        /// (bracketed names), which the test PostgreSQL does not parse: here the factory reads the
+        /// use case's attachments as that service hands them to it.
+        /// </summary>
+        [DatabaseFact]
+        public void AUseCasesDialogListsItsAttachedFileProduct()
+        {
+            var project = new Project { Name = "Apollo" };
+            var useCase = new IUseCase { Name = "Land on the moon", Owner = project };
+            var file = new FileProduct { Name = "Landing.docx", Owner = project };
+            var attachment = new UseCaseAttachRship { Name = string.Empty, ParentUseCase = useCase, UseCase = useCase, FileProduct = file };
+            Save(project, useCase, file, attachment);
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var attachments = ViewDataServiceFactory.QueryViewDataCollection<UseCaseAttachRshipViewData>(session, session.Get<IUseCase>(useCase.Id).ChildUseCaseAttachRships, 1, null, null);
+                var attached = Assert.Single(attachments.Items);
+                Assert.Equal("Landing.docx", attached.FileProductName);
+                Assert.Equal(file.Id.ToString(), attached.ServerFileProductId.Id);
+                Assert.Equal(useCase.Id.ToString(), attached.ClientUseCaseId.Id);
+                Assert.Equal(useCase.Id.ToString(), attached.OwnerEntityId.Id);
+            }
+        }
+    }
+}
