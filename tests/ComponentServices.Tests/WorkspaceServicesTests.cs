@@ -10,25 +10,11 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.Extensions;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.PostImportServices;
-    using Ixtevo.RiaFramework.RiaServices;
 
     using Xunit;
 
     public class WorkspaceServicesTests
     {
-        [Fact]
-        public void TheServiceIdsTheClientSendsReachTheWorkspaceServices()
-        {
-            IModelService service;
-
-            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.WorkspaceService", out service));
-            Assert.IsType<WorkspaceService>(service);
-            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.ViewGroupService", out service));
-            Assert.IsType<ViewGroupService>(service);
-            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.TextSnippetService", out service));
-            Assert.IsType<TextSnippetService>(service);
-        }
-
         [Fact]
         public void UnpositionedViewGroupItemsFollowTheLastPositionByStereotypeThenName()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,6 +10,8 @@ using System.Threading;
 using System.Xml.Linq;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
 using Ixtevo.RiaFramework.RiaAssemblyService;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaViewData;
 using Xunit;
 
 namespace ProductlineServer.Tests
@@ -77,39 +80,56 @@ namespace ProductlineServer.Tests
         [Fact]
         public void ComponentsAreFoundInTheFoldersTheSettingsName()
         {
-            // As mono-service sets up the server's domain: the folder, without a closing separator.
-            var setup = new AppDomainSetup
-            {
-                ApplicationBase = ServerDirectory,
-                ConfigurationFile = Path.Combine(ServerDirectory, "ProductlineServer.exe.config")
-            };
-            AppDomain domain = AppDomain.CreateDomain("ProductlineServer", null, setup);
-            try
-            {
-                var server = (ServerDomain)domain.CreateInstanceFromAndUnwrap(typeof(ServerDomain).Assembly.Location, typeof(ServerDomain).FullName);
-                string[] found = server.FindComponentDefinitions();
+            string[] found = null;
+            InServerDomain(server => found = server.FindComponentDefinitions());
 
-                var componentFolders = Directory.GetDirectories(Path.Combine(ServerDirectory, "Objectif", "Components"));
-                Assert.Equal(42, componentFolders.Length);
-                foreach (string component in componentFolders.Select(Path.GetFileName))
-                {
-                    Assert.Single(found, f => f.StartsWith(component + "|Objectif/Components/" + component + "|"));
-                }
-                Assert.Contains("CoreComponent|Objectif/Components/CoreComponent|True", found);
-                Assert.Contains("GoalComponent|Objectif/Components/GoalComponent|False", found);
-            }
-            finally
+            var componentFolders = Directory.GetDirectories(Path.Combine(ServerDirectory, "Objectif", "Components"));
+            Assert.Equal(42, componentFolders.Length);
+            foreach (string component in componentFolders.Select(Path.GetFileName))
             {
-                AppDomain.Unload(domain);
+                Assert.Single(found, f => f.StartsWith(component + "|Objectif/Components/" + component + "|"));
             }
+            Assert.Contains("CoreComponent|Objectif/Components/CoreComponent|True", found);
+            Assert.Contains("GoalComponent|Objectif/Components/GoalComponent|False", found);
         }
 
         // The build lays the server's parts out in its folder; what the server finds there as its
         // start does: the service extensions (070's task manager beside the server, 325's SignalR
-        // starter in the collaboration component), the task types the task manager runs, and a
-        // component's view-data service.
+        // starter in the collaboration component), the task types the task manager runs, a model
+        // service by the id its clients send (075, 107, 293 and 316 name the requirement drag-drop
+        // service) and the revision wrapper a wrapper is read through at a baseline.
         [Fact]
         public void ServerPartsAreFoundWhereTheLayoutPutsThem()
+        {
+            InServerDomain(server =>
+            {
+                string[] extensions = server.LoadServiceExtensions();
+
+                Assert.Single(extensions, "Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifTaskManagerExtension");
+                Assert.Single(extensions, "Ixtevo.Objectif.Components.CollaborationComponent.CollaborationServices.SignalRServices.SignalRServiceStarterExtension");
+                Assert.Single(extensions, "Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension.CheckLicenseExtension");
+                Assert.Equal(30, server.CountTaskTypes());
+                Assert.Equal("Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementDragDropService",
+                    server.GetModelServiceTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementDragDropService"));
+                Assert.Equal("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.RequirementClassDiagramNodeRevision",
+                    server.GetRevisionWrapperTypeName("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.RequirementClassDiagramNode"));
+            });
+        }
+
+        // A client asks the server for view data by the view-data type's name: every view-data type
+        // the laid-out parts define finds the service the server's factory registers for it or for
+        // its nearest base type.
+        [Fact]
+        public void EveryViewDataTypeTheLaidOutPartsDefineHasItsService()
+        {
+            string[] notServed = null;
+            InServerDomain(server => notServed = server.FindViewDataTypesNotServed());
+
+            Assert.True(notServed.Length == 0, notServed.Length + " view-data types without a service:" + Environment.NewLine + string.Join(Environment.NewLine, notServed));
+        }
+
+        // As mono-service sets up the server's domain: the folder, without a closing separator.
+        private static void InServerDomain(Action<ServerDomain> run)
         {
             var setup = new AppDomainSetup
             {
@@ -119,15 +139,7 @@ namespace ProductlineServer.Tests
             AppDomain domain = AppDomain.CreateDomain("ProductlineServer", null, setup);
             try
             {
-                var server = (ServerDomain)domain.CreateInstanceFromAndUnwrap(typeof(ServerDomain).Assembly.Location, typeof(ServerDomain).FullName);
-                string[] extensions = server.LoadServiceExtensions();
-
-                Assert.Single(extensions, "Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifTaskManagerExtension");
-                Assert.Single(extensions, "Ixtevo.Objectif.Components.CollaborationComponent.CollaborationServices.SignalRServices.SignalRServiceStarterExtension");
-                Assert.Single(extensions, "Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension.CheckLicenseExtension");
-                Assert.Equal(30, server.CountTaskTypes());
-                Assert.Equal("Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataServices.ObjectifTaskConfigurationViewDataService",
-                    server.GetViewDataServiceTypeName("Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas.ObjectifTaskConfigurationViewData"));
+                run((ServerDomain)domain.CreateInstanceFromAndUnwrap(typeof(ServerDomain).Assembly.Location, typeof(ServerDomain).FullName));
             }
             finally
             {
@@ -174,9 +186,41 @@ namespace ProductlineServer.Tests
             return tasks.Cast<object>().Count();
         }
 
-        public string GetViewDataServiceTypeName(string viewDataTypeFullName)
+        public string GetModelServiceTypeName(string serviceId)
         {
-            return Ixtevo.RiaFramework.RiaServices.ViewDataServiceFactory.GetViewDataService(null, viewDataTypeFullName).GetType().FullName;
+            IModelService service;
+            return ModelServiceFactory.TryGetModelService(null, serviceId, out service) ? service.GetType().FullName : null;
+        }
+
+        public string GetRevisionWrapperTypeName(string wrapperTypeFullName)
+        {
+            EntityWrapperInformation wrapper;
+            return EntityServiceBase.TryGetEntityWrapperTypeInformation(wrapperTypeFullName, out wrapper)
+                ? EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(wrapper.WrapperType)?.FullName : null;
+        }
+
+        // The view-data classes among the exported types the server reads (398's KnownTypes) that
+        // the factory finds no service for; ViewData itself is served by the service of the entity read.
+        public string[] FindViewDataTypesNotServed()
+        {
+            new AssemblyLoaderInitializer().InitializeAssemblyLoader();
+
+            Type knownTypes = typeof(ViewDataServiceFactory).Assembly.GetType("Ixtevo.RiaFramework.RiaServices.KnownTypes", true);
+            return ((IEnumerable<Type>)knownTypes.GetMethod("GetImplementations").Invoke(null, new object[] { typeof(ViewData) }))
+                .Where(t => t != typeof(ViewData) && !IsServed(t.FullName))
+                .Select(t => t.FullName).OrderBy(name => name).ToArray();
+        }
+
+        private static bool IsServed(string viewDataTypeFullName)
+        {
+            try
+            {
+                return ViewDataServiceFactory.GetViewDataService(null, viewDataTypeFullName) != null;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
         }
 
         private static object Get(object info, string property)

@@ -1,4 +1,3 @@
-using System.Linq;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.Tasks;
 using Xunit;
@@ -6,17 +5,14 @@ using Xunit;
 namespace TaskManager.Tests
 {
     /// <summary>
-    /// The task types the task configuration dialog offers and the server runs, as the factory finds
-    /// them in the application's folder.
+    /// The task the task manager runs for a task configuration, built from the task type name the
+    /// configuration stores (the task types the server finds: ProductlineServer.Tests).
     /// </summary>
     public class ObjectifTaskFactoryTests
     {
         [Fact]
-        public void TheFactoryFindsEachTaskTypeAndBuildsItByItsFullName()
+        public void TheFactoryBuildsATaskByItsFullName()
         {
-            var tasks = ObjectifTaskFactory.GetAvailableObjectifTasks().ToList();
-
-            Assert.Equal(30, tasks.Count);
             Assert.True(ObjectifTaskFactory.TryGetObjectifTask(typeof(TaskFetchMails).FullName, out var task));
             Assert.IsType<TaskFetchMails>(task);
             Assert.False(ObjectifTaskFactory.TryGetObjectifTask("Unknown.Task", out task));

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerServices;
-using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataServices;
-using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -12,8 +10,7 @@ namespace TaskManager.Tests
 {
     /// <summary>
     /// The task manager's server side as the client and the task runner reach it: the service by the
-    /// name they send, the event configuration a send-events task carries, and the dialog's view-data
-    /// service by its view-data type.
+    /// name they send and the event configuration a send-events task carries.
     /// </summary>
     public class TaskManagerServicesTests
     {
@@ -37,12 +34,6 @@ namespace TaskManager.Tests
             Assert.False(TaskManagerService.GetConfiguration("<ObjectifTaskConfiguration/>", out hierarchical, out eventName));
             Assert.False(TaskManagerService.GetConfiguration("<Other><Event Name=\"Review\"/></Other>", out hierarchical, out eventName));
             Assert.False(TaskManagerService.GetConfiguration("not xml", out hierarchical, out eventName));
-        }
-
-        [Fact]
-        public void TheTaskConfigurationDialogIsServedByItsDataService()
-        {
-            Assert.IsType<ObjectifTaskConfigurationDialogDataService>(ViewDataServiceFactory.GetViewDataService(null, typeof(ObjectifTaskConfigurationDialogData).FullName));
         }
     }
 }
