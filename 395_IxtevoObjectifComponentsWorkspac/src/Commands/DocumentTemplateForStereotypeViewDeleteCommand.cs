@@ -4,11 +4,23 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
   /// <summary>
-  /// No body; behaviour and enablement come from ViewModelCommand, and it sits after edit.
+  /// Removes the template from its stereotype's detail view, as the detail view's remove command
+  /// removes the selected one; it sits after edit.
   /// </summary>
   [CommandPosition(1000)]
   [CommandRequiredAccessRight(AccessKind.None)]
   public class DocumentTemplateForStereotypeViewDeleteCommand : ViewModelCommand<DocumentTemplateForStereotypeViewModel>
   {
+    public override void Execute(DocumentTemplateForStereotypeViewModel contextViewModel, object contextView)
+    {
+      if (!(contextViewModel.ParentViewModel is StereoTypeDetailViewModel stereoTypeDetailViewModel))
+        return;
+
+      // The selection is cleared first when it points at this template, so the view no longer
+      // shows the template being removed.
+      if (stereoTypeDetailViewModel.SelectedDocumentTemplate == contextViewModel)
+        stereoTypeDetailViewModel.SelectedDocumentTemplate = null;
+      stereoTypeDetailViewModel.RemoveSelectedDocumentTemplateViewModel(contextViewModel);
+    }
   }
 }

@@ -16,6 +16,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     [CommandPosition(100)]
     public class WorkspacePaneContentViewCloseCommand : ViewModelCommand<WorkspacePaneContentViewModel>
     {
+        /// <inheritdoc/>
+        public override void Execute(WorkspacePaneContentViewModel contextViewModel, object contextView)
+        {
+            Init(contextViewModel, contextView, new List<WorkspacePaneViewModel>());
+        }
+
         /// <summary>
         /// This method removes the <paramref name="contextViewModel"/> from the parent <see cref="WorkspacePaneViewModel"/>.
         /// If there are no more <see cref="WorkspacePaneContentViewModel"/> in the <see cref="WorkspacePaneViewModel.WorkspacePaneContents"/>

@@ -13,6 +13,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     [CommandPosition(500)]
     public class WorkspacePaneContentViewMoveToNextPaneCommand : ViewModelCommand<WorkspacePaneContentViewModel>
     {
+        /// <inheritdoc/>
+        public override void Execute(WorkspacePaneContentViewModel contextViewModel, object contextView)
+        {
+            Init(contextViewModel, contextView, new List<WorkspacePaneViewModel>());
+        }
+
         /// <summary>
         /// This method moves the <paramref name="contextViewModel"/> to its next sibling <see cref="WorkspacePaneViewModel"/>
         /// in the parent pane.

@@ -13,6 +13,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     [CommandPosition(400)]
     public class WorkspacePaneContentViewMoveToPreviousPaneCommand : ViewModelCommand<WorkspacePaneContentViewModel>
     {
+        /// <inheritdoc/>
+        public override void Execute(WorkspacePaneContentViewModel contextViewModel, object contextView)
+        {
+            Init(contextViewModel, contextView, new List<WorkspacePaneViewModel>());
+        }
+
         /// <summary>
         /// This method moves the <paramref name="contextViewModel"/> to its previous sibling <see cref="WorkspacePaneViewModel"/>
         /// in the parent pane.

@@ -16,6 +16,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     [CommandPosition(300)]
     public class WorkspacePaneContentViewSplitVerticalCommand : ViewModelCommand<WorkspacePaneContentViewModel>
     {
+        /// <inheritdoc/>
+        public override void Execute(WorkspacePaneContentViewModel contextViewModel, object contextView)
+        {
+            Init(contextViewModel, contextView, new List<WorkspacePaneViewModel>());
+        }
+
         /// <summary>
         /// This method splits the workspace vertically and moves the <paramref name="contextViewModel"/> into the new pane.
         /// Inside the content container the nearest vertical container pane is split; otherwise a new first-level pane

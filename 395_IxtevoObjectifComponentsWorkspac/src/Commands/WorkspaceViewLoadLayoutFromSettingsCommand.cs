@@ -17,6 +17,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     [CommandPosition(600)]
     public class WorkspaceViewLoadLayoutFromSettingsCommand : ViewModelCommand<WorkspaceViewModel>
     {
+        /// <inheritdoc/>
+        public override void Execute(WorkspaceViewModel contextViewModel, object contextView)
+        {
+            Init(contextViewModel, contextView);
+        }
+
         /// <summary>
         /// This method loads the layout from settings.
         /// </summary>

@@ -13,6 +13,18 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     public class WorkspaceViewOpenBrowserPaneCommand : ViewModelCommand<WorkspaceViewModel>
 	{
         /// <summary>
+        /// The content to place comes as the view argument, the way the pane service hands over the
+        /// view model it opens; without one there is nothing to place.
+        /// </summary>
+        public override void Execute(WorkspaceViewModel contextViewModel, object contextView)
+        {
+            if (contextView is ViewModel contentViewModel)
+            {
+                Init(contextViewModel, contentViewModel, contextView);
+            }
+        }
+
+        /// <summary>
         /// Places content in a browser pane, reusing existing content for the same view model.
         /// </summary>
         public WorkspacePaneContentViewModel Init(WorkspaceViewModel contextViewModel, ViewModel contentViewModel, object contextView)

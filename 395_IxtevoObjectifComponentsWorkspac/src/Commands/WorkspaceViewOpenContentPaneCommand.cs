@@ -12,6 +12,18 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 	public class WorkspaceViewOpenContentPaneCommand : ViewModelCommand<WorkspaceViewModel>
 	{
         /// <summary>
+        /// The content to place comes as the view argument, the way the pane service hands over the
+        /// view model it opens; without one there is nothing to place.
+        /// </summary>
+        public override void Execute(WorkspaceViewModel contextViewModel, object contextView)
+        {
+            if (contextView is ViewModel contentViewModel)
+            {
+                Init(contextViewModel, contentViewModel, contextView);
+            }
+        }
+
+        /// <summary>
         /// Uses the active workspace, not contextViewModel, to look up or create the content pane.
         /// </summary>
         public WorkspacePaneContentViewModel Init(WorkspaceViewModel contextViewModel, ViewModel contentViewModel, object contextView)

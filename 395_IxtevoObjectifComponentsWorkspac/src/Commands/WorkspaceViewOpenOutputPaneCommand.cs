@@ -17,6 +17,18 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     public class WorkspaceViewOpenOutputPaneCommand : ViewModelCommand<WorkspaceViewModel>
     {
         /// <summary>
+        /// The content to place comes as the view argument, the way the pane service hands over the
+        /// view model it opens; without one there is nothing to place.
+        /// </summary>
+        public override void Execute(WorkspaceViewModel contextViewModel, object contextView)
+        {
+            if (contextView is ViewModel contentViewModel)
+            {
+                Init(contextViewModel, contentViewModel, contextView);
+            }
+        }
+
+        /// <summary>
         /// This method opens the <paramref name="contentViewModel"/> in the output pane of the active workspace.
         /// If the content is already shown there, the existing pane content is returned.
         /// </summary>

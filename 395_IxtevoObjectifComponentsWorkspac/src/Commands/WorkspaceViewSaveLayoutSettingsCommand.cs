@@ -17,6 +17,15 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     public class WorkspaceViewSaveLayoutSettingsCommand : ViewModelCommand<WorkspaceViewModel>
     {
         /// <summary>
+        /// Saves the layout without pane sizes: those come from the view that shows the panes, which
+        /// a menu click does not hand over, so each pane keeps the defaults of a pane without a match.
+        /// </summary>
+        public override void Execute(WorkspaceViewModel contextViewModel, object contextView)
+        {
+            Init(contextViewModel, null, contextView);
+        }
+
+        /// <summary>
         /// This method saves the layout settings.
         /// </summary>
         /// <param name="contextViewModel">The contents of this <see cref="Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand{T}"/></param>
