@@ -1,14 +1,31 @@
+using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 {
     /// <summary>
-    /// Declares only position and access; the class body is empty.
+    /// Moves the selected command item one place up the list.
     /// </summary>
     [CommandPosition(1300)]
     [CommandRequiredAccessRight(AccessKind.Create)]
     public class QueryInstanceDialogDecreaseCommandPositionCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
+        public override void Execute(QueryInstanceDialogModel contextViewModel, object contextView)
+        {
+            var selectedItem = contextViewModel.CommandItems.FirstOrDefault(item => item.IsSelected);
+            if (selectedItem == null)
+                return;
+
+            // The selected item swaps positions with the nearest item before it, as the property
+            // rows move; the last one in that direction stays where it is.
+            var neighbourItem = contextViewModel.CommandItems.Where(item => item.Position < selectedItem.Position).OrderByDescending(item => item.Position).FirstOrDefault();
+            if (neighbourItem == null)
+                return;
+
+            long selectedPosition = selectedItem.Position;
+            selectedItem.Position = neighbourItem.Position;
+            neighbourItem.Position = selectedPosition;
+        }
     }
 }

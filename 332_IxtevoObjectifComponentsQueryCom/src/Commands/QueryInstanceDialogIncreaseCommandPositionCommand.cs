@@ -1,14 +1,32 @@
+using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel.Commands;
 
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 {
     /// <summary>
-    /// Declares only position and access; it shares position 1400 with the context element command.
+    /// Moves the selected command item one place down the list; it shares position 1400 with the
+    /// context element command.
     /// </summary>
     [CommandPosition(1400)]
     [CommandRequiredAccessRight(AccessKind.Create)]
     public class QueryInstanceDialogIncreaseCommandPositionCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
+        public override void Execute(QueryInstanceDialogModel contextViewModel, object contextView)
+        {
+            var selectedItem = contextViewModel.CommandItems.FirstOrDefault(item => item.IsSelected);
+            if (selectedItem == null)
+                return;
+
+            // The selected item swaps positions with the nearest item after it, as the property
+            // rows move; the last one in that direction stays where it is.
+            var neighbourItem = contextViewModel.CommandItems.Where(item => item.Position > selectedItem.Position).OrderBy(item => item.Position).FirstOrDefault();
+            if (neighbourItem == null)
+                return;
+
+            long selectedPosition = selectedItem.Position;
+            selectedItem.Position = neighbourItem.Position;
+            neighbourItem.Position = selectedPosition;
+        }
     }
 }

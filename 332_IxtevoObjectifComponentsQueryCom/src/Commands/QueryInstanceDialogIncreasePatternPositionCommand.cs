@@ -1,3 +1,4 @@
+using System.Linq;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -6,11 +7,27 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 {
     /// <summary>
-    /// Declares the command with no behaviour of its own; everything comes from the base class.
+    /// Moves the selected pattern item one place down the list.
     /// </summary>
     [CommandPosition(1600)]
     [CommandRequiredAccessRight(AccessKind.None)]
     public class QueryInstanceDialogIncreasePatternPositionCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
+        public override void Execute(QueryInstanceDialogModel contextViewModel, object contextView)
+        {
+            var selectedItem = contextViewModel.PatternItems.FirstOrDefault(item => item.IsSelected);
+            if (selectedItem == null)
+                return;
+
+            // The selected item swaps positions with the nearest item after it, as the property
+            // rows move; the last one in that direction stays where it is.
+            var neighbourItem = contextViewModel.PatternItems.Where(item => item.Position > selectedItem.Position).OrderBy(item => item.Position).FirstOrDefault();
+            if (neighbourItem == null)
+                return;
+
+            long selectedPosition = selectedItem.Position;
+            selectedItem.Position = neighbourItem.Position;
+            neighbourItem.Position = selectedPosition;
+        }
     }
 }
