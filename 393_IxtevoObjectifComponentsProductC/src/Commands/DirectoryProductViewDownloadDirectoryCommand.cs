@@ -13,6 +13,12 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 	public class DirectoryProductViewDownloadDirectoryCommand
 		: ViewModelCommand<DirectoryProductViewModel>
 	{
+		/// <inheritdoc />
+		public override void Execute(DirectoryProductViewModel contextViewModel, object contextView)
+		{
+			// The same download the generic get-directory command runs for a directory product.
+			Services.DirectoryProductService.GetDirectory(contextViewModel.EntityId, contextViewModel, contextView);
+		}
 	}
 
 }
