@@ -8,11 +8,19 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     /// <summary>
-    /// Declares position and access for the command but holds no logic of its own.
+    /// Adds a working day to the project working days whose calendars this view shows, as that
+    /// view's add-appointment command adds one.
     /// </summary>
     [CommandPosition(600)]
     [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectCalendarsViewAddWorkingDayCommand : ViewModelCommand<ProjectCalendarsViewModel>
     {
+        public override void Execute(ProjectCalendarsViewModel contextViewModel, object contextView)
+        {
+            if (contextViewModel.ParentViewModel is ProjectWorkingDaysViewModel projectWorkingDaysViewModel)
+            {
+                new ProjectWorkingDaysViewAddAppointmentCommand().Execute(projectWorkingDaysViewModel, contextView);
+            }
+        }
     }
 }
