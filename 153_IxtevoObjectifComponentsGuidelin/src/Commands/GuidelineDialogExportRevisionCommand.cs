@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -6,12 +9,29 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Commands
 {
     /// <summary>
-    /// This command declares no members of its own, so its behavior comes from the base command; it
-    /// needs only read access.
+    /// Exports the guideline's latest revision as an element dialog's history exports one of its
+    /// revisions; it needs only read access.
     /// </summary>
     [CommandPosition(400)]
     [CommandRequiredAccessRight(AccessKind.Read)]
     public class GuidelineDialogExportRevisionCommand : ViewModelCommand<GuidelineDialogModel>
     {
+        private const string ElementHistoryServiceId = "Ixtevo.Objectif.Components.CoreComponent.CoreServices.ElementHistoryService";
+
+        public override void Execute(GuidelineDialogModel contextViewModel, object contextView)
+        {
+            // The history is queried as the element dialogs' history view queries it; without a
+            // revision there is nothing to export.
+            var historyData = ViewModelService.ExecuteOperation(ElementHistoryServiceId, "QueryHistory", contextViewModel, new List<ViewModel> { contextViewModel }, new List<ViewModel>()) as ElementDialogHistoryDataViewModel;
+            ElementHistoryEntryViewModel latestRevision = historyData?.HistoryEntries
+                .Select(entry => entry.ElementHistoryEntryView)
+                .Where(entry => entry != null)
+                .OrderBy(entry => entry.RevisionPointId)
+                .LastOrDefault();
+            if (latestRevision != null)
+            {
+                RevisionService.ExportRevision(latestRevision);
+            }
+        }
     }
 }
