@@ -10,12 +10,17 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands;
 namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
 {
   /// <summary>
-  /// Declares the command with its menu position and required Create right only; its behaviour
-  /// comes entirely from ViewModelCommand.
+  /// Shows or hides the note's content and stores the flag with the node, as the label hide commands
+  /// store theirs.
   /// </summary>
   [CommandPosition(2100)]
   [CommandRequiredAccessRight(AccessKind.Create)]
   public class NoteNodeViewToggleNoteContentVisibilityCommand : ViewModelCommand<NoteNodeViewModel>
   {
+    public override void Execute(NoteNodeViewModel contextViewModel, object contextView)
+    {
+      contextViewModel.IsNoteContentVisible = !contextViewModel.IsNoteContentVisible;
+      ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true);
+    }
   }
 }
