@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.Constants;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
@@ -282,12 +283,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 	}
 
 	/// <summary>
-	/// Only offered when the difference is between owner states.
+	/// Lists the attributes the comparison found different, each with its baseline and its current
+	/// value. Only offered when the difference is between owner states.
 	/// </summary>
 	[CommandPosition(600)]
 	public class ActivityDifferenceViewShowDifferencesCommand : ViewModelCommand<ActivityDifferenceViewModel>
 	{
 		#region ViewModelCommand<ActivityDifferenceViewModel> Members
+
+		public override void Execute(ActivityDifferenceViewModel contextViewModel, object contextView)
+		{
+			var differences = (contextViewModel.DifferentPropertyNames ?? new List<string>())
+				.Select(propertyName => string.Format("{0}: {1} -> {2}", propertyName, contextViewModel.BaselineActivity?[propertyName], contextViewModel.CurrentActivity?[propertyName]));
+			ViewModelService.ViewService.ShowMessageBox(string.Join(System.Environment.NewLine, differences), (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(Name), contextView);
+		}
 
 		public override bool CanExecute(ActivityDifferenceViewModel contextViewModel)
 		{
