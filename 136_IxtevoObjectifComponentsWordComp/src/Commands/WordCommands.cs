@@ -12,14 +12,18 @@ using System.Collections.Generic;
 namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 {
     /// <summary>
-    /// The command classes with empty bodies carry only their attributes. CommandPosition orders
-    /// them within each context.
+    /// The uncustomized commands work on a plain Word copy of the content, without the add-in
+    /// customization. CommandPosition orders them within each context.
     /// </summary>
     [CommandContext("Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.DocumentViewModel")]
     [CommandRequiredAccessRight(AccessKind.Read)]
     [CommandPosition(1200)]
     public class DocumentViewWordCommandsEditUncustomizedDocumentContentCommand : ViewModelCommand<ViewModel>
     {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            UncustomizedDocumentService.OpenDocument(contextViewModel, readOnly: false, generateContent: false);
+        }
     }
 
     [CommandContext("Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.DocumentViewModel")]
@@ -27,6 +31,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     [CommandPosition(1300)]
     public class DocumentViewWordCommandsShowUncustomizedDocumentContentCommand : ViewModelCommand<ViewModel>
     {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            UncustomizedDocumentService.OpenDocument(contextViewModel, readOnly: true, generateContent: false);
+        }
     }
 
     [CommandContext("Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.DocumentViewModel")]
@@ -34,6 +42,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     [CommandPosition(1400)]
     public class DocumentViewWordCommandsGenerateContentAndOpenUncustomizedDocumentCommand : ViewModelCommand<ViewModel>
     {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            UncustomizedDocumentService.OpenDocument(contextViewModel, readOnly: false, generateContent: true);
+        }
     }
 
     [CommandContext("Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.DocumentTemplateViewModel")]
@@ -41,6 +53,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     [CommandPosition(1000)]
     public class DocumentTemplateViewWordCommandsEditUncustomizedDocumentTemplateContentCommand : ViewModelCommand<ViewModel>
     {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            UncustomizedDocumentService.OpenDocumentTemplate((DocumentTemplateViewModel)contextViewModel, readOnly: false);
+        }
     }
 
     [CommandContext("Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.DocumentTemplateViewModel")]
@@ -48,6 +64,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     [CommandPosition(1100)]
     public class DocumentTemplateViewWordCommandsShowUncustomizedDocumentTemplateContentCommand : ViewModelCommand<ViewModel>
     {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            UncustomizedDocumentService.OpenDocumentTemplate((DocumentTemplateViewModel)contextViewModel, readOnly: true);
+        }
     }
 
     [CommandContext("Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.DocumentViewModel")]
@@ -55,6 +75,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     [CommandPosition(1500)]
     public class DocumentViewWordCommandsUploadContentCommand : ViewModelCommand<ViewModel>
     {
+        public override void Execute(ViewModel contextViewModel, object contextView)
+        {
+            UncustomizedDocumentService.UploadDocument(contextViewModel);
+        }
     }
 
     /// <summary>
