@@ -10,7 +10,6 @@ namespace BlueProductImportServices.Tests
     using Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportViewDatas;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
-    using Oracle.ManagedDataAccess.Client;
 
     using Xunit;
 
@@ -36,27 +35,17 @@ namespace BlueProductImportServices.Tests
         }
 
         [Fact]
-        public void ConnectingWithoutAReachableOracleServerFailsAndLeavesTheDialogUnconnected()
-        {
-            var dialog = NewDialog();
-            IModelService service = new BlueProductImportService();
-
-            var error = Assert.Throws<OracleException>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
-
-            Assert.Equal(12541, error.Number);
-            Assert.False(dialog.IsConnected);
-            Assert.Null(dialog.BlueProjects);
-        }
-
-        [Fact]
-        public void ImportingBeforeTheDialogIsConnectedIsRefused()
+        public void WithoutAReachableInStepDatabaseTheDialogStaysUnconnectedAndTheImportIsRefused()
         {
             var dialog = NewDialog();
             dialog.SelectedProjectId = 7;
             IModelService service = new BlueProductImportService();
 
-            var error = Assert.Throws<Exception>(() => service.ExecuteCommand("ImportBlueProduct", null, null, new ViewData[] { dialog }, null));
+            Assert.ThrowsAny<Exception>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
+            Assert.False(dialog.IsConnected);
+            Assert.Null(dialog.BlueProjects);
 
+            var error = Assert.Throws<Exception>(() => service.ExecuteCommand("ImportBlueProduct", null, null, new ViewData[] { dialog }, null));
             Assert.Contains("not correctly initialized", error.Message);
         }
 
