@@ -1,0 +1,245 @@
+namespace ReportingViewDataServices.Tests
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+    using Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
+    using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices;
+    using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
+    using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration;
+    using Ixtevo.RiaFramework.RiaFilter;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaServicesNHibernate;
+    using Ixtevo.RiaFramework.RiaViewData;
+    using NHibernate.Cfg;
+    using NHibernate.Tool.hbm2ddl;
+    using Npgsql;
+    using Xunit;
+
+    /// <summary>
+    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
+    /// </summary>
+    public sealed class DatabaseFactAttribute : FactAttribute
+    {
+        public DatabaseFactAttribute()
+        {
+            if (string.IsNullOrEmpty(PostgreSqlDatabase.ConnectionString))
+            {
+                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
+            }
+        }
+    }
+
+    /// <summary>
+    /// Lays the schema of the mapped entities into the given PostgreSQL database and connects the
+    /// NHibernate service to it the way the server does once its licence check has passed (as
+    /// tests/Persistence.Tests does).
+    /// </summary>
+    public sealed class PostgreSqlDatabase
+    {
+        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
+
+        public PostgreSqlDatabase()
+        {
+            // The server's service host runs the components' initializers before it connects:
+            // 217's scans its component folder for the dashboard item and calculation types.
+            new ReportingServicesInitializer().Initialize();
+
+            var settings = new Dictionary<string, string>
+            {
+                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
+                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
+                { "connection.connection_string", ConnectionString }
+            };
+            var configuration = new Configuration();
+            configuration.SetProperties(settings);
+            configuration.AddAssembly(typeof(IElement).Assembly);
+            configuration.AddAssembly(typeof(IElementRevision).Assembly);
+            new SchemaExport(configuration).Execute(false, true, false);
+
+            using (var connection = new NpgsqlConnection(ConnectionString))
+            {
+                connection.Open();
+                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
+                // ConnectToDataBase: no installer lock table exists here.
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
+                // Stand in for SQL Server's implicit conversions in the formula properties' query
+                // that saving an element runs (CalculatedPropertiesEnabled != 0 And IElementId In
+                // (:ids), the ids as text): a bit column against a number, a bigint against text.
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bit_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> ($2 <> 0)'", connection).ExecuteNonQuery();
+                new NpgsqlCommand("DROP OPERATOR IF EXISTS <> (boolean, integer)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bit_ne_int)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bigint_eq_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::bigint'", connection).ExecuteNonQuery();
+                new NpgsqlCommand("DROP OPERATOR IF EXISTS = (bigint, text)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = bigint_eq_text)", connection).ExecuteNonQuery();
+            }
+
+            new NHibernateEntityService().ConnectToDataBase(settings);
+        }
+    }
+
+    /// <summary>
+    /// 184's reporting view-data services, reached as the client's requests reach them: the
+    /// dashboard and documentation services of 217 (ModelServiceFactory, as RiaService runs an
+    /// operation) and the factory where the server itself reads or writes a view data. The
+    /// workbook's settings are read back through the factory as the documentation service reads
+    /// them: its query also reads the workbook's sheets from SQL Server's file stream, which
+    /// PostgreSQL has not.
+    /// </summary>
+    public class ReportingDialogsAndWindowTests : IClassFixture<PostgreSqlDatabase>
+    {
+        private const string DashBoardService = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardService";
+        private const string DocumentationService = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DocumentationService";
+        private const string ChartPerState = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateChartItem";
+
+        [DatabaseFact]
+        public void ADashBoardWindowShowsItsNewChartInItsGroup_AndThePresentationAndWorkbookSettingsAreSavedAndReadBack()
+        {
+            EntityId packageId, deckId, appendixId, workbookId, queryId;
+            using (var session = Begin())
+            {
+                foreach (var type in new[] { typeof(DashBoard), typeof(DashBoardChart), typeof(PowerPointConfiguration), typeof(PowerPointFileReference),
+                    typeof(PowerPointBookmarkMapping), typeof(PowerPointBookmarkMappingContextNavigationPath), typeof(GeneratedExcelFileConfiguration) })
+                {
+                    session.Save(new IStereoType { Name = type.Name, ObjectiFType = type.FullName });
+                }
+                var project = new Project { Name = "Apollo" };
+                session.Save(project);
+                var package = new IPackage { Name = "Reports", Owner = project };
+                session.Save(package);
+                var deck = new FileProduct { Name = "Status.pptx", Owner = package };
+                var appendix = new FileProduct { Name = "Appendix.pptx", Owner = package };
+                var workbook = new FileProduct { Name = "Figures.xlsx", Owner = package };
+                var query = new QueryInstance { Name = "Open requirements", Owner = package };
+                foreach (var element in new IElement[] { deck, appendix, workbook, query })
+                {
+                    session.Save(element);
+                }
+                session.Commit();
+                packageId = EntityService.GetEntityId(session, package);
+                deckId = EntityService.GetEntityId(session, deck);
+                appendixId = EntityService.GetEntityId(session, appendix);
+                workbookId = EntityService.GetEntityId(session, workbook);
+                queryId = EntityService.GetEntityId(session, query);
+            }
+
+            // The dashboard, created by its dialog in the package and opened in its window.
+            DashBoardWindowData window;
+            using (var session = Begin())
+            {
+                var dashBoardId = ViewDataServiceFactory.InsertViewData(session, new DashBoardDialogData { Name = "Quality", Description = "Weekly", OwnerEntityId = packageId });
+                session.Flush();
+                window = (DashBoardWindowData)ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(DashBoardWindowData), dashBoardId), 1);
+                session.Commit();
+            }
+            Assert.Equal("Quality", window.Name);
+            Assert.Empty(window.DashBoardCharts.Items);
+            Assert.Empty(window.DashBoardGroups.Items);
+
+            // A group added in the window is stored in the layout; a chart added to that group
+            // comes back in the window the dashboard service returns.
+            window.DashBoardConfiguration = new DashBoardConfiguration
+            {
+                Groups = new List<DashBoardGroupConfiguration> { new DashBoardGroupConfiguration { GroupId = "g1", Name = "Requirements", Position = 0, GroupSize = 2 } }
+            }.ToXml();
+            DashBoardWindowData shown;
+            using (var session = Begin())
+            {
+                ModelServiceFactory.ExecuteCommand(session, DashBoardService, "UpdateDashDashboardConfiguration",
+                    EntityService.QueryEntity(session, window.EntityId), new ViewData[] { window }, new List<Filter>());
+                var chart = new DashBoardItemChartDialogData { Name = "Requirements per state", DashBoardItemTypeName = ChartPerState, GroupId = "g1", OwnerEntityId = window.EntityId };
+                shown = (DashBoardWindowData)ModelServiceFactory.ExecuteCommand(session, DashBoardService, "InsertItemAndQueryDashboard",
+                    null, new ViewData[] { chart, window }, new List<Filter>());
+                session.Commit();
+            }
+            Assert.Equal("Weekly", shown.Description);
+            var shownChart = Assert.Single(shown.DashBoardCharts.Items);
+            Assert.Equal("Requirements per state", shownChart.Name);
+            Assert.Equal("g1", shownChart.GroupId);
+            Assert.NotNull(shownChart.Calculation);
+            var group = Assert.Single(shown.DashBoardGroups.Items);
+            Assert.Equal("Requirements", group.Name);
+            Assert.Equal(2, group.GroupSize);
+
+            // The presentation's settings: a referenced file and a bookmark with its path, saved
+            // and read back, then saved again with the reference removed and the bookmark renamed.
+            var deckSettings = new PowerPointGenerationDialogData
+            {
+                FileProductId = deckId,
+                PowerPointFileReferences = new ViewDataCollection<PowerPointFileReferenceViewData>(new List<PowerPointFileReferenceViewData>
+                {
+                    new PowerPointFileReferenceViewData { FileProductId = appendixId, Position = 0 }
+                }),
+                PowerPointBookmarkMappings = new ViewDataCollection<PowerPointBookmarkMappingViewData>(new List<PowerPointBookmarkMappingViewData>
+                {
+                    new PowerPointBookmarkMappingViewData
+                    {
+                        BookmarkName = "Title", BookmarkKind = 0, PropertyName = "Name", ContextElementId = packageId,
+                        ContextNavigationPath = new ViewDataCollection<PowerPointBookmarkMappingContextNavigationPathViewData>(new List<PowerPointBookmarkMappingContextNavigationPathViewData>
+                        {
+                            new PowerPointBookmarkMappingContextNavigationPathViewData { NavigationProperty = "Owner", EntityOrWrapperTypeFullName = typeof(Project).FullName }
+                        })
+                    }
+                })
+            };
+            Execute(DocumentationService, "SavePowerPointGenerationDialog", null, deckSettings);
+            var deckRead = (PowerPointGenerationDialogData)Execute(DocumentationService, "QueryPowerPointGenerationDialog", deckId);
+            Assert.Equal("Status.pptx", deckRead.FileProductName);
+            var reference = Assert.Single(deckRead.PowerPointFileReferences.Items);
+            Assert.Equal("Appendix.pptx", reference.FileProductName);
+            var bookmark = Assert.Single(deckRead.PowerPointBookmarkMappings.Items);
+            Assert.Equal("Title", bookmark.BookmarkName);
+            Assert.Equal("Reports", bookmark.ContextElementName);
+            Assert.Equal("Owner", Assert.Single(bookmark.ContextNavigationPath.Items).NavigationProperty);
+
+            deckRead.PowerPointFileReferences.Items.Clear();
+            bookmark.BookmarkName = "Heading";
+            Execute(DocumentationService, "SavePowerPointGenerationDialog", null, deckRead);
+            var deckReread = (PowerPointGenerationDialogData)Execute(DocumentationService, "QueryPowerPointGenerationDialog", deckId);
+            Assert.Empty(deckReread.PowerPointFileReferences.Items);
+            Assert.Equal("Heading", Assert.Single(deckReread.PowerPointBookmarkMappings.Items).BookmarkName);
+            Assert.Single(Assert.Single(deckReread.PowerPointBookmarkMappings.Items).ContextNavigationPath.Items);
+
+            // The workbook's settings: the query whose rows are written, where and how.
+            Execute(DocumentationService, "SaveGeneratedExcelFileConfigurationDialog", null, new GeneratedExcelFileConfigurationDialogData
+            {
+                FileProductId = workbookId, QueryInstanceId = queryId, WorksheetName = "Data", StartRow = 3, CreateHeadings = false, OpenFileAfterGeneration = true
+            });
+            using (var session = Begin())
+            {
+                var workbook = EntityService.QueryEntity<FileProduct>(session, workbookId);
+                var workbookRead = ViewDataServiceFactory.QueryViewData<GeneratedExcelFileConfigurationDialogData>(session, workbook.GetGeneratedExcelFileConfiguration(session).Single(), 0);
+                Assert.True(workbookRead.FileProductId.EqualsIgnoreVersion(workbookId));
+                Assert.True(workbookRead.QueryInstanceId.EqualsIgnoreVersion(queryId));
+                Assert.Null(workbookRead.HierarchicalQueryId);
+                Assert.Equal("Data", workbookRead.WorksheetName);
+                Assert.Equal(3, workbookRead.StartRow);
+                Assert.False(workbookRead.CreateHeadings);
+                Assert.True(workbookRead.OpenFileAfterGeneration);
+            }
+        }
+
+        private static RiaSession Begin()
+        {
+            var session = new RiaSession(new SessionInfo());
+            session.BeginTransaction();
+            return session;
+        }
+
+        /// <summary>
+        /// One operation in its own transaction, as RiaService runs a client's: the context view
+        /// data's entity is read by its id first.
+        /// </summary>
+        private static ViewData Execute(string serviceId, string operationId, EntityId contextEntityId, params ViewData[] inputs)
+        {
+            using (var session = Begin())
+            {
+                var contextEntity = contextEntityId == null ? null : EntityService.QueryEntity(session, contextEntityId);
+                var result = ModelServiceFactory.ExecuteCommand(session, serviceId, operationId, contextEntity, inputs, new List<Filter>());
+                session.Commit();
+                return result;
+            }
+        }
+    }
+}
