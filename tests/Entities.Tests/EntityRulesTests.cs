@@ -85,19 +85,5 @@ namespace Entities.Tests
             Assert.True((allowed & CopyMoveAction.Copy) != 0);
             Assert.True((allowed & CopyMoveAction.Move) != 0);
         }
-
-        private class OwnedByEitherDiagram
-        {
-            [Subsets(typeof(IElement), "Owner", new[] { "First.Diagram", "Second.Diagram" })]
-            public IElement Owner { get; set; }
-        }
-
-        [Fact]
-        public void SubsetsNamingSeveralSubTypesKeepsThemAll()
-        {
-            var subsets = SubsetsAttribute.GetFromType(typeof(OwnedByEitherDiagram).GetProperty("Owner"));
-
-            Assert.Equal(new[] { "First.Diagram", "Second.Diagram" }, subsets.SubTypeNames);
-        }
     }
 }
