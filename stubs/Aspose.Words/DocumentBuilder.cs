@@ -5,6 +5,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Aspose.Words.Tables;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -22,37 +23,116 @@ namespace Aspose.Words
         Double
     }
 
-    /// <summary>Character formatting.</summary>
+    /// <summary>The built-in styles the project names, numbered as Aspose.Words numbers them.</summary>
+    public enum StyleIdentifier
+    {
+        Normal = 0,
+        Heading1 = 1,
+        Heading2 = 2,
+        Heading3 = 3,
+        Heading4 = 4,
+        Heading5 = 5,
+        Heading6 = 6,
+        Heading7 = 7,
+        Heading8 = 8,
+        Heading9 = 9,
+        User = 4094
+    }
+
+    public enum OutlineLevel
+    {
+        Level1 = 0,
+        Level2 = 1,
+        Level3 = 2,
+        Level4 = 3,
+        Level5 = 4,
+        Level6 = 5,
+        Level7 = 6,
+        Level8 = 7,
+        Level9 = 8,
+        BodyText = 9
+    }
+
+    /// <summary>Character formatting: a builder's, for the text it writes next, or a run's, written into the run on each
+    /// change.</summary>
     public class Font
     {
-        public double Size { get; set; }
-        public string Name { get; set; }
-        public System.Drawing.Color Color { get; set; }
-        public bool Bold { get; set; }
-        public bool Italic { get; set; }
-        public Underline Underline { get; set; }
+        private W.Run run;
+        private double size;
+        private string name;
+        private System.Drawing.Color color;
+        private bool bold, italic;
+        private Underline underline;
+
+        public double Size
+        {
+            get { return size; }
+            set { size = value; Write(p => p.FontSize = size > 0 ? new W.FontSize { Val = ((int)Math.Round(size * 2)).ToString(CultureInfo.InvariantCulture) } : null); }
+        }
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; Write(p => p.RunFonts = string.IsNullOrEmpty(name) ? null : new W.RunFonts { Ascii = name, HighAnsi = name, ComplexScript = name }); }
+        }
+
+        public System.Drawing.Color Color
+        {
+            get { return color; }
+            set { color = value; Write(p => p.Color = color.IsEmpty ? null : new W.Color { Val = string.Format("{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B) }); }
+        }
+
+        public bool Bold
+        {
+            get { return bold; }
+            set { bold = value; Write(p => p.Bold = bold ? new W.Bold() : null); }
+        }
+
+        public bool Italic
+        {
+            get { return italic; }
+            set { italic = value; Write(p => p.Italic = italic ? new W.Italic() : null); }
+        }
+
+        public Underline Underline
+        {
+            get { return underline; }
+            set { underline = value; Write(p => p.Underline = underline == Underline.None ? null : new W.Underline { Val = underline == Underline.Double ? W.UnderlineValues.Double : W.UnderlineValues.Single }); }
+        }
+
+        /// <summary>The formatting of the run, bound to it.</summary>
+        internal static Font Of(W.Run run)
+        {
+            var font = From(run.RunProperties, new Font());
+            font.run = run;
+            return font;
+        }
+
+        private void Write(Action<W.RunProperties> change)
+        {
+            if (run != null)
+                change(run.RunProperties ?? run.PrependChild(new W.RunProperties()));
+        }
 
         internal Font Copy()
         {
-            return (Font)MemberwiseClone();
+            var copy = (Font)MemberwiseClone();
+            copy.run = null;
+            return copy;
         }
 
         /// <summary>The run properties for this formatting; unset values are left out.</summary>
         internal W.RunProperties ToRunProperties()
         {
-            var properties = new W.RunProperties();
-            if (!string.IsNullOrEmpty(Name))
-                properties.Append(new W.RunFonts { Ascii = Name, HighAnsi = Name, ComplexScript = Name });
-            if (Bold)
-                properties.Append(new W.Bold());
-            if (Italic)
-                properties.Append(new W.Italic());
-            if (!Color.IsEmpty)
-                properties.Append(new W.Color { Val = string.Format("{0:X2}{1:X2}{2:X2}", Color.R, Color.G, Color.B) });
-            if (Size > 0)
-                properties.Append(new W.FontSize { Val = ((int)Math.Round(Size * 2)).ToString(CultureInfo.InvariantCulture) });
-            if (Underline != Underline.None)
-                properties.Append(new W.Underline { Val = Underline == Underline.Double ? W.UnderlineValues.Double : W.UnderlineValues.Single });
+            var font = Of(new W.Run(new W.RunProperties()));
+            font.Name = Name;
+            font.Bold = Bold;
+            font.Italic = Italic;
+            font.Color = Color;
+            font.Size = Size;
+            font.Underline = Underline;
+            var properties = font.run.RunProperties;
+            properties.Remove();
             return properties;
         }
 
@@ -100,14 +180,113 @@ namespace Aspose.Words
         public Font Font { get; private set; }
     }
 
-    /// <summary>The paragraph formatting at the builder's cursor.</summary>
+    /// <summary>The formatting of a paragraph, or of the paragraph at a builder's cursor.</summary>
     public class ParagraphFormat
     {
-        private readonly DocumentBuilder builder;
+        private readonly Document document;
+        private readonly Func<W.Paragraph> paragraph;
 
-        internal ParagraphFormat(DocumentBuilder builder)
+        internal ParagraphFormat(Document document, Func<W.Paragraph> paragraph)
         {
-            this.builder = builder;
+            this.document = document;
+            this.paragraph = paragraph;
+        }
+
+        private W.ParagraphProperties Properties
+        {
+            get { var element = paragraph(); return element.ParagraphProperties ?? element.PrependChild(new W.ParagraphProperties()); }
+        }
+
+        /// <summary>The paragraph's built-in style: a heading where its style is named "heading 1" to "heading 9", Normal
+        /// where it has none or the one of that name, else User. A heading set is added to the styles where they lack it.</summary>
+        public StyleIdentifier StyleIdentifier
+        {
+            get
+            {
+                var styleId = paragraph().ParagraphProperties?.ParagraphStyleId?.Val?.Value;
+                if (styleId == null)
+                    return StyleIdentifier.Normal;
+                var style = document.Package.MainDocumentPart.StyleDefinitionsPart?.Styles?.Elements<W.Style>().FirstOrDefault(s => s.StyleId?.Value == styleId);
+                var name = style?.StyleName?.Val?.Value ?? styleId;
+                var match = Regex.Match(name, @"^heading\s*([1-9])$", RegexOptions.IgnoreCase);
+                if (match.Success)
+                    return StyleIdentifier.Heading1 + int.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture) - 1;
+                return string.Equals(name, "Normal", StringComparison.OrdinalIgnoreCase) ? StyleIdentifier.Normal : StyleIdentifier.User;
+            }
+            set
+            {
+                if (value == StyleIdentifier.Normal)
+                {
+                    Properties.ParagraphStyleId = null;
+                    return;
+                }
+                if (value < StyleIdentifier.Heading1 || value > StyleIdentifier.Heading9)
+                    throw new ArgumentException("Only Normal and the headings are set here.", "value");
+                int level = value - StyleIdentifier.Heading1 + 1;
+                var styles = document.Styles();
+                var name = "heading " + level;
+                var style = styles.Elements<W.Style>().FirstOrDefault(s => string.Equals(s.StyleName?.Val?.Value, name, StringComparison.OrdinalIgnoreCase));
+                if (style == null)
+                {
+                    style = new W.Style(
+                        new W.StyleName { Val = name },
+                        new W.BasedOn { Val = "Normal" },
+                        new W.NextParagraphStyle { Val = "Normal" },
+                        new W.PrimaryStyle(),
+                        new W.StyleParagraphProperties(new W.KeepNext(), new W.OutlineLevel { Val = level - 1 }),
+                        new W.StyleRunProperties(new W.Bold(), new W.FontSize { Val = (32 - 2 * Math.Min(level, 5)).ToString(CultureInfo.InvariantCulture) }))
+                    {
+                        Type = W.StyleValues.Paragraph,
+                        StyleId = "Heading" + level
+                    };
+                    styles.Append(style);
+                }
+                Properties.ParagraphStyleId = new W.ParagraphStyleId { Val = style.StyleId.Value };
+            }
+        }
+
+        /// <summary>The outline level the paragraph's own formatting gives it (BodyText where it gives none).</summary>
+        public OutlineLevel OutlineLevel
+        {
+            get
+            {
+                var level = paragraph().ParagraphProperties?.OutlineLevel?.Val?.Value;
+                return level != null && level < 9 ? (OutlineLevel)level.Value : OutlineLevel.BodyText;
+            }
+        }
+
+        /// <summary>The left indent, in points.</summary>
+        public double LeftIndent
+        {
+            get { return Points(paragraph().ParagraphProperties?.Indentation?.Left?.Value); }
+            set { var properties = Properties; (properties.Indentation ?? (properties.Indentation = new W.Indentation())).Left = Twips(value); }
+        }
+
+        /// <summary>The space after the paragraph, in points.</summary>
+        public double SpaceAfter
+        {
+            get { return Points(paragraph().ParagraphProperties?.SpacingBetweenLines?.After?.Value); }
+            set { var properties = Properties; (properties.SpacingBetweenLines ?? (properties.SpacingBetweenLines = new W.SpacingBetweenLines())).After = Twips(value); }
+        }
+
+        public bool PageBreakBefore
+        {
+            get { var pageBreak = paragraph().ParagraphProperties?.PageBreakBefore; return pageBreak != null && (pageBreak.Val == null || pageBreak.Val.Value); }
+            set
+            {
+                if (value || paragraph().ParagraphProperties != null)
+                    Properties.PageBreakBefore = value ? new W.PageBreakBefore() : null;
+            }
+        }
+
+        private static double Points(string twips)
+        {
+            return twips == null ? 0 : double.Parse(twips, CultureInfo.InvariantCulture) / 20;
+        }
+
+        private static string Twips(double points)
+        {
+            return ((int)Math.Round(points * 20)).ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>The style of the current paragraph (or the default paragraph style), its font taken from the styles
@@ -116,10 +295,10 @@ namespace Aspose.Words
         {
             get
             {
-                var styles = builder.Document.Package.MainDocumentPart.StyleDefinitionsPart?.Styles;
+                var styles = document.Package.MainDocumentPart.StyleDefinitionsPart?.Styles;
                 var font = new Font { Size = 10 };
                 font = Font.From(styles?.DocDefaults?.RunPropertiesDefault?.RunPropertiesBaseStyle, font);
-                var styleId = builder.CurrentParagraphElement.ParagraphProperties?.ParagraphStyleId?.Val?.Value;
+                var styleId = paragraph().ParagraphProperties?.ParagraphStyleId?.Val?.Value;
                 var style = styles?.Elements<W.Style>().FirstOrDefault(s => styleId != null
                     ? s.StyleId?.Value == styleId
                     : s.Type?.Value == W.StyleValues.Paragraph && s.Default?.Value == true);
@@ -256,7 +435,7 @@ namespace Aspose.Words
             Document = doc;
             Font = new Font();
             CellFormat = new CellFormat(this);
-            ParagraphFormat = new ParagraphFormat(this);
+            ParagraphFormat = new ParagraphFormat(doc, () => paragraph);
             var ids = doc.Element.Descendants<W.BookmarkStart>().Select(b => b.Id?.Value).Where(id => id != null).ToList();
             bookmarkId = ids.Select(id => { int n; return int.TryParse(id, out n) ? n : 0; }).DefaultIfEmpty(0).Max();
             MoveToDocumentEnd();
@@ -266,8 +445,6 @@ namespace Aspose.Words
         public Font Font { get; private set; }
         public CellFormat CellFormat { get; private set; }
         public ParagraphFormat ParagraphFormat { get; private set; }
-
-        internal W.Paragraph CurrentParagraphElement { get { return paragraph; } }
 
         internal bool RowOpen { get { return row != null; } }
 
@@ -355,7 +532,11 @@ namespace Aspose.Words
         {
             var next = new W.Paragraph();
             if (paragraph.ParagraphProperties != null)
+            {
+                // The section break stays with the paragraph that held it.
                 next.Append(paragraph.ParagraphProperties.CloneNode(true));
+                next.ParagraphProperties.SectionProperties = null;
+            }
             for (var element = before; element != null;)
             {
                 var following = element.NextSibling();
@@ -367,6 +548,13 @@ namespace Aspose.Words
             paragraph = next;
             before = next.ChildElements.FirstOrDefault(Document.IsNodeElement);
             return CurrentParagraph;
+        }
+
+        /// <summary>Inserts a node that stands within a paragraph (a run) at the cursor.</summary>
+        public void InsertNode(Node node)
+        {
+            node.Remove();
+            Insert(node.Element);
         }
 
         public BookmarkStart StartBookmark(string bookmarkName)
@@ -507,7 +695,7 @@ namespace Aspose.Words
             Insert(new W.Run(new W.Drawing(inline)));
         }
 
-        private static PartTypeInfo ImageType(byte[] bytes)
+        internal static PartTypeInfo ImageType(byte[] bytes)
         {
             if (bytes.Length > 3 && bytes[0] == 0xFF && bytes[1] == 0xD8)
                 return ImagePartType.Jpeg;

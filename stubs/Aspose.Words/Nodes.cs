@@ -8,12 +8,11 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using Aspose.Words.Drawing;
+using Aspose.Words.Properties;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
-
-// The document model of DocumentComposer works on the WordprocessingML elements under the nodes.
-[assembly: InternalsVisibleTo("DocumentComposer")]
 
 namespace Aspose.Words
 {
@@ -26,6 +25,8 @@ namespace Aspose.Words
         Run,
         BookmarkStart,
         BookmarkEnd,
+        CommentRangeStart,
+        CommentRangeEnd,
         Table,
         Row,
         Cell,
@@ -36,6 +37,16 @@ namespace Aspose.Words
         Shape,
         SpecialChar,
         Other
+    }
+
+    /// <summary>The protection of a document: the changes it allows.</summary>
+    public enum ProtectionType
+    {
+        AllowOnlyRevisions = 0,
+        AllowOnlyComments = 1,
+        AllowOnlyFormFields = 2,
+        ReadOnly = 3,
+        NoProtection = -1
     }
 
     /// <summary>A node of a document: a wrapped element of its body.</summary>
@@ -85,9 +96,17 @@ namespace Aspose.Words
             get { return new Range(this); }
         }
 
+        /// <summary>Takes the node out of its parent; a node that stands nowhere stays so.</summary>
         public void Remove()
         {
-            Element.Remove();
+            if (Element.Parent != null)
+                Element.Remove();
+        }
+
+        /// <summary>A copy of the node that stands nowhere yet, with <paramref name="isCloneChildren"/> its children too.</summary>
+        public Node Clone(bool isCloneChildren)
+        {
+            return Document.Wrap(Element.CloneNode(isCloneChildren));
         }
 
         /// <summary>The node after this one in a depth-first walk of <paramref name="rootNode"/>, or null at its end.</summary>
@@ -178,7 +197,7 @@ namespace Aspose.Words
         /// <summary>Inserts <paramref name="newChild"/> right after <paramref name="refChild"/>, or first when that is null.</summary>
         public Node InsertAfter(Node newChild, Node refChild)
         {
-            newChild.Element.Remove();
+            newChild.Remove();
             if (refChild != null)
                 refChild.Element.InsertAfterSelf(newChild.Element);
             else
@@ -195,7 +214,7 @@ namespace Aspose.Words
         /// <summary>Inserts <paramref name="newChild"/> right before <paramref name="refChild"/>, or last when that is null.</summary>
         public Node InsertBefore(Node newChild, Node refChild)
         {
-            newChild.Element.Remove();
+            newChild.Remove();
             if (refChild != null)
                 refChild.Element.InsertBeforeSelf(newChild.Element);
             else
@@ -287,6 +306,21 @@ namespace Aspose.Words
 
         public override NodeType NodeType { get { return NodeType.Paragraph; } }
 
+        public ParagraphFormat ParagraphFormat
+        {
+            get { return new ParagraphFormat(Document, () => (W.Paragraph)Element); }
+        }
+
+        /// <summary>Whether the paragraph ends a section: it holds the section's properties, or it is the body's last.</summary>
+        public bool IsEndOfSection
+        {
+            get
+            {
+                var element = (W.Paragraph)Element;
+                return element.ParagraphProperties?.SectionProperties != null || element.Parent is W.Body && element.NextSibling<W.Paragraph>() == null;
+            }
+        }
+
         internal override void AppendText(StringBuilder text)
         {
             base.AppendText(text);
@@ -304,15 +338,54 @@ namespace Aspose.Words
 
     public class Run : Inline
     {
+        /// <summary>A new run of the text, not yet in the document.</summary>
+        public Run(Document doc, string text) : this(doc, new W.Run())
+        {
+            doc.Register(Element, this);
+            Text = text;
+        }
+
         internal Run(Document document, W.Run element) : base(document, element)
         {
         }
 
         public override NodeType NodeType { get { return NodeType.Run; } }
 
+        /// <summary>The run's formatting; a change is written into the run.</summary>
+        public Font Font
+        {
+            get { return Font.Of((W.Run)Element); }
+        }
+
+        /// <summary>The text: '\t' a tab, '\v' or a new line a line break, '\f' a page break. Setting it replaces what the
+        /// run shows and keeps its formatting.</summary>
         public string Text
         {
             get { var text = new StringBuilder(); AppendText(text); return text.ToString(); }
+            set
+            {
+                foreach (var child in Element.ChildElements.Where(c => !(c is W.RunProperties)).ToList())
+                    child.Remove();
+                var part = new StringBuilder();
+                foreach (var c in (value ?? string.Empty).Replace("\r\n", "\n"))
+                {
+                    if (c != '\n' && c != '\v' && c != '\f' && c != '\t')
+                    {
+                        part.Append(c);
+                        continue;
+                    }
+                    AppendPart(part);
+                    Element.AppendChild(c == '\t' ? (OpenXmlElement)new W.TabChar() : c == '\f' ? new W.Break { Type = W.BreakValues.Page } : new W.Break());
+                }
+                AppendPart(part);
+            }
+        }
+
+        private void AppendPart(StringBuilder part)
+        {
+            if (part.Length > 0)
+                Element.AppendChild(new W.Text(part.ToString()) { Space = SpaceProcessingModeValues.Preserve });
+            part.Clear();
         }
     }
 
@@ -513,6 +586,29 @@ namespace Aspose.Words
             get { return new BuiltInDocumentProperties(package); }
         }
 
+        /// <summary>The custom properties of the document (its custom file properties part).</summary>
+        public CustomDocumentProperties CustomDocumentProperties
+        {
+            get { return new CustomDocumentProperties(package); }
+        }
+
+        /// <summary>The protection the document's settings enforce.</summary>
+        public ProtectionType ProtectionType
+        {
+            get
+            {
+                var protection = package.MainDocumentPart.DocumentSettingsPart?.Settings?.GetFirstChild<W.DocumentProtection>();
+                if (protection?.Enforcement == null || !protection.Enforcement.Value || protection.Edit == null)
+                    return ProtectionType.NoProtection;
+                var edit = protection.Edit.Value;
+                if (edit == W.DocumentProtectionValues.ReadOnly) return ProtectionType.ReadOnly;
+                if (edit == W.DocumentProtectionValues.Comments) return ProtectionType.AllowOnlyComments;
+                if (edit == W.DocumentProtectionValues.TrackedChanges) return ProtectionType.AllowOnlyRevisions;
+                if (edit == W.DocumentProtectionValues.Forms) return ProtectionType.AllowOnlyFormFields;
+                return ProtectionType.NoProtection;
+            }
+        }
+
         /// <summary>The document variables (kept in the document's settings).</summary>
         public VariableCollection Variables
         {
@@ -535,6 +631,13 @@ namespace Aspose.Words
                 to.Created = from.Created;
                 to.Modified = from.Modified;
             }
+        }
+
+        /// <summary>The styles of the document, its styles part added where it has none.</summary>
+        internal W.Styles Styles()
+        {
+            var part = package.MainDocumentPart.StyleDefinitionsPart ?? package.MainDocumentPart.AddNewPart<StyleDefinitionsPart>();
+            return part.Styles ?? (part.Styles = new W.Styles());
         }
 
         internal IEnumerable<Node> HeaderFooters()
@@ -564,6 +667,8 @@ namespace Aspose.Words
             if (element is W.Run) return NodeType.Run;
             if (element is W.BookmarkStart) return NodeType.BookmarkStart;
             if (element is W.BookmarkEnd) return NodeType.BookmarkEnd;
+            if (element is W.CommentRangeStart) return NodeType.CommentRangeStart;
+            if (element is W.CommentRangeEnd) return NodeType.CommentRangeEnd;
             if (element is W.Table) return NodeType.Table;
             if (element is W.TableRow) return NodeType.Row;
             if (element is W.TableCell) return NodeType.Cell;
@@ -598,6 +703,7 @@ namespace Aspose.Words
             if (element is W.TableRow) return new Tables.Row(this, (W.TableRow)element);
             if (element is W.TableCell) return new Tables.Cell(this, (W.TableCell)element);
             if (element is W.Body) return new Body(this, (W.Body)element);
+            if (element is W.Drawing) return new Shape(this, (W.Drawing)element);
             if (element is W.Hyperlink || element is W.SdtBlock || element is W.SdtContentBlock || element is W.SdtRun ||
                 element is W.SdtContentRun || element is W.CustomXmlBlock || element is W.SimpleField)
                 return new OtherCompositeNode(this, element);

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
@@ -34,11 +36,15 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
         /// </summary>
         public ITextDocument LoadTextDocumentFromRTFString(string rtf)
         {
-            var document = new Aspose.Words.Document();
-            var body = document.Package.MainDocumentPart.Document.Body;
-            body.RemoveAllChildren();
-            RtfDocumentReader.Read(rtf, body);
-            return new TextDocument(document);
+            var content = new MemoryStream();
+            using (var package = WordprocessingDocument.Create(content, WordprocessingDocumentType.Document))
+            {
+                var body = new Body();
+                package.AddMainDocumentPart().Document = new DocumentFormat.OpenXml.Wordprocessing.Document(body);
+                RtfDocumentReader.Read(rtf, body);
+            }
+            content.Position = 0;
+            return new TextDocument(new Aspose.Words.Document(content));
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
             if (builtIn == null)
             {
                 // Any other name is a custom property's; a document without it gives null.
-                return CustomProperties(false)?.Elements<CustomDocumentProperty>().FirstOrDefault(p => p.Name == name)?.InnerText;
+                return UnderlyingDocument.CustomDocumentProperties[name]?.ToString();
             }
             return Convert.ToString(builtIn.GetValue(UnderlyingDocument.BuiltInDocumentProperties));
         }
@@ -67,38 +67,13 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer
                 builtIn.SetValue(UnderlyingDocument.BuiltInDocumentProperties, value);
                 return;
             }
-            var properties = CustomProperties(true);
-            properties.Elements<CustomDocumentProperty>().Where(p => p.Name == name).ToList().ForEach(p => p.Remove());
-            int id = properties.Elements<CustomDocumentProperty>().Select(p => p.PropertyId?.Value ?? 1).DefaultIfEmpty(1).Max() + 1;
-            properties.AppendChild(new CustomDocumentProperty(new DocumentFormat.OpenXml.VariantTypes.VTLPWSTR(value ?? string.Empty))
-            {
-                FormatId = "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}",
-                PropertyId = id,
-                Name = name
-            });
+            RemoveDocumentProperty(name);
+            UnderlyingDocument.CustomDocumentProperties.Add(name, value ?? string.Empty);
         }
 
         public void RemoveDocumentProperty(string name)
         {
-            CustomProperties(false)?.Elements<CustomDocumentProperty>().Where(p => p.Name == name).ToList().ForEach(p => p.Remove());
-        }
-
-        /// <summary>
-        /// The custom properties of the document; with create, made where it has none.
-        /// </summary>
-        private Properties CustomProperties(bool create)
-        {
-            var package = UnderlyingDocument.Package;
-            var part = package.CustomFilePropertiesPart;
-            if (part == null && create)
-            {
-                part = package.AddCustomFilePropertiesPart();
-            }
-            if (part != null && part.Properties == null && create)
-            {
-                part.Properties = new Properties();
-            }
-            return part?.Properties;
+            UnderlyingDocument.CustomDocumentProperties.Remove(name);
         }
 
         public void SetVariable(string name, string value)
