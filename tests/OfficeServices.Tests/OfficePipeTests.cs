@@ -1,8 +1,9 @@
 using System;
+using System.Reflection;
+using System.ServiceModel;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeHost;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices;
 using Ixtevo.RiaFramework.RiaViewModel;
-using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace OfficeServices.Tests
@@ -17,11 +18,14 @@ namespace OfficeServices.Tests
         [Fact]
         public void TheClientOpensItsOfficeServiceOnThePipeNamedAfterIt()
         {
-            Client.Start();
+            string clientId = Guid.NewGuid().ToString();
             ErrorProvider.Instance = new ErrorProvider();
-            using (var host = new OfficeServiceHost(Guid.NewGuid().ToString()))
+            using (var host = new OfficeServiceHost(clientId))
             {
                 Assert.True(host.Start());
+
+                var opened = (ServiceHost)typeof(OfficeServiceHost).GetField("_officeHost", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(host);
+                Assert.Equal(new Uri(OfficeService.URI + "/" + clientId), Assert.Single(opened.ChannelDispatchers).Listener.Uri);
             }
         }
 
