@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
@@ -21,7 +23,8 @@ namespace WorkspaceViewModels.Tests
         {
             Client.Start();
             ViewModelCache.SetViewModelCacheInstance(new ViewModelCacheDummy());
-            LocalizationService.SetLocalizationServiceInstance(new KeyLocalization());
+            LocalizationManager.Instance = new LocalizationManager();
+            LocalizationService.SetLocalizationServiceInstance(new WpfLocalizationService());
         }
 
         private static ViewGroupCommandItemViewModel FormItem(FormExecutionKind kind) =>

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
@@ -17,7 +19,8 @@ namespace WorkspaceViewModels.Tests
         {
             Client.Start();
             ViewModelCache.SetViewModelCacheInstance(new ViewModelCacheDummy());
-            LocalizationService.SetLocalizationServiceInstance(new KeyLocalization());
+            LocalizationManager.Instance = new LocalizationManager();
+            LocalizationService.SetLocalizationServiceInstance(new WpfLocalizationService());
         }
 
         [Fact]

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 
 namespace WorkspaceViewModels.Tests
 {
     /// <summary>
     /// Stands in for one of the client's service interfaces: records the calls, keeps what is set,
-    /// answers each member with the value the test gave it (or its type's default).
+    /// answers each member with the value the test gave it (or its type's default). The client's
+    /// main window (077's ApplicationView, WPF, which Mono does not load) sets the real ones.
     /// </summary>
     public class Stub<T> : RealProxy where T : class
     {
@@ -39,18 +39,5 @@ namespace WorkspaceViewModels.Tests
                 result = Activator.CreateInstance(method.ReturnType);
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
-    }
-
-    /// <summary>Answers every localization key with the key itself.</summary>
-    public class KeyLocalization : ILocalizationService
-    {
-        public object Localize(string localizationKey) => localizationKey;
-        public object Localize(string localizationKey, bool returnDefaultValue) => localizationKey;
-        public object Localize(string localizationKey, bool returnPlaceholder, bool returnUntranslatedValue) => localizationKey;
-        public string BuildMessage(string desiredLocalizationKey) => desiredLocalizationKey;
-        public string BuildMessage(string desiredLocalizationKey, string parameter) => desiredLocalizationKey;
-        public string BuildMessage(string desiredLocalizationKey, string[] parameters) => desiredLocalizationKey;
-        public string BuildMessage(string desiredLocalizationKey, List<string> parameters) => desiredLocalizationKey;
-        public System.Globalization.CultureInfo GetCurrentCulture() => System.Globalization.CultureInfo.InvariantCulture;
     }
 }

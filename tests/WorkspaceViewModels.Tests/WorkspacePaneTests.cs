@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas.Constants;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands;
@@ -18,7 +20,8 @@ namespace WorkspaceViewModels.Tests
         {
             Client.Start();
             ViewModelCache.SetViewModelCacheInstance(new ViewModelCacheDummy());
-            LocalizationService.SetLocalizationServiceInstance(new KeyLocalization());
+            LocalizationManager.Instance = new LocalizationManager();
+            LocalizationService.SetLocalizationServiceInstance(new WpfLocalizationService());
         }
 
         private static WorkspaceViewModel NewWorkspace()
