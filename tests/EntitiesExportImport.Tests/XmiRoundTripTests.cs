@@ -6,114 +6,105 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
-using NHibernate;
-using NHibernate.Cfg;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using Ixtevo.RiaFramework.RiaViewData;
+using NHibernate.Linq;
+using Persistence.Tests;
 using Xunit;
 using EntitiesXmi = Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.EntitiesExportImport;
 
 namespace EntitiesExportImport.Tests
 {
-    public class XmiRoundTripTests
+    /// <summary>
+    /// An export written from the test database through the entities' mappings and imported into
+    /// it again once it is emptied, as into another database.
+    /// </summary>
+    public class XmiRoundTripTests : IClassFixture<PostgreSqlDatabase>
     {
-        private static MemoryStream Export(MappedSession source, IElement root)
+        private readonly PostgreSqlDatabase _database;
+
+        public XmiRoundTripTests(PostgreSqlDatabase database)
+        {
+            _database = database;
+        }
+
+        /// <summary>
+        /// Stores the entities, exports the root, empties the database and imports the export: a
+        /// session to read what the import stored.
+        /// </summary>
+        private RiaSession RoundTrip(IElement root, params object[] entities)
         {
             var stream = new MemoryStream();
-            var context = new ExportContextBase { NHibernateSession = source.Session, EntitiesNamespace = "urn:entities", XmlEnumConvert = new XmlEnumConvertBase() };
-            using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = false }))
+            using (var source = new RiaSession(new SessionInfo()))
             {
-                writer.WriteStartElement("XMI");
-                EntitiesXmi.WriteContent(context, new Dictionary<object, System.Type> { { root.Id, root.GetType() } }, null, writer);
-                writer.WriteEndElement();
+                source.BeginTransaction();
+                foreach (var entity in entities)
+                {
+                    source.Save(entity);
+                }
+                source.Commit();
+                var context = new ExportContextBase { NHibernateSession = source.GetNHibernateSession(), EntitiesNamespace = "urn:entities", XmlEnumConvert = new XmlEnumConvertBase() };
+                using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = false }))
+                {
+                    writer.WriteStartElement("XMI");
+                    EntitiesXmi.WriteContent(context, new Dictionary<object, System.Type> { { root.Id, root.GetType() } }, null, writer);
+                    writer.WriteEndElement();
+                }
             }
             stream.Position = 0;
-            return stream;
+            _database.Empty();
+
+            using (var target = new RiaSession(new SessionInfo()))
+            {
+                target.BeginTransaction();
+                var import = new EntitiesXmi();
+                import.ImportContext.NHibernateSession = target.GetNHibernateSession();
+                import.ImportContext.Configuration.ImportType = ImportType.Import;
+                import.ImportContext.Configuration.ImportMode = ImportMode.Create;
+                import.ReadXmi(stream);
+                target.Commit();
+            }
+            return new RiaSession(new SessionInfo());
         }
 
-        private static MappedSession Import(Stream stream, ISessionFactory mapped = null)
+        [DatabaseFact]
+        public void AnExportedOrganizationIsCreatedAgainWithWhatItOwnsAndTheStereotypeItsElementsShare()
         {
-            var target = new MappedSession(mapped);
-            var import = new EntitiesXmi();
-            import.ImportContext.NHibernateSession = target.Session;
-            import.ImportContext.Configuration.ImportType = ImportType.Import;
-            import.ImportContext.Configuration.ImportMode = ImportMode.Create;
-            import.ReadXmi(stream);
-            return target;
-        }
-
-        [Fact]
-        public void AnExportedOrganizationIsCreatedAgainWithItsProjectAndTheStereotypeTheyShare()
-        {
-            var source = new MappedSession();
             var stereoType = new IStereoType { Name = "Plain" };
             var organization = new Organization { Name = "Engineering", ShortName = "ENG", StereoType = stereoType };
             var project = new Project { Name = "Roadmap", ProjectKind = ProjectKind.TemplateProject, IsPublic = true, MaxFileSize = 2.5, StereoType = stereoType, Owner = organization };
-            source.Save(stereoType);
-            source.Save(organization);
-            source.Save(project);
+            var package = new IPackage { Name = "Requirements", Owner = organization, StereoType = stereoType };
 
-            var target = Import(Export(source, organization));
-
-            var importedOrganization = Assert.Single(target.Stored.OfType<Organization>());
-            var importedProject = Assert.Single(target.Stored.OfType<Project>());
-            var importedStereoType = Assert.Single(target.Stored.OfType<IStereoType>());
-            Assert.Equal(new[] { "Engineering", "ENG" }, new[] { importedOrganization.Name, importedOrganization.ShortName });
-            Assert.Equal("Roadmap", importedProject.Name);
-            Assert.Equal(ProjectKind.TemplateProject, importedProject.ProjectKind);
-            Assert.True(importedProject.IsPublic);
-            Assert.Equal(2.5, importedProject.MaxFileSize);
-            Assert.Same(importedOrganization, importedProject.Owner);
-            Assert.Same(importedStereoType, importedOrganization.StereoType);
-            Assert.Same(importedStereoType, importedProject.StereoType);
-            Assert.Equal("Plain", importedStereoType.Name);
-            Assert.True(importedStereoType.Stub);
-            Assert.False(importedOrganization.Stub || importedProject.Stub);
+            using (var imported = RoundTrip(organization, stereoType, organization, project, package))
+            {
+                var importedOrganization = imported.GetNHibernateSession().Query<Organization>().Single();
+                var importedProject = imported.GetNHibernateSession().Query<Project>().Single();
+                var importedPackage = imported.GetNHibernateSession().Query<IPackage>().Single();
+                var importedStereoType = imported.GetNHibernateSession().Query<IStereoType>().Single();
+                Assert.Equal(new[] { "Engineering", "ENG" }, new[] { importedOrganization.Name, importedOrganization.ShortName });
+                Assert.Equal(new object[] { "Roadmap", ProjectKind.TemplateProject, true, 2.5 }, new object[] { importedProject.Name, importedProject.ProjectKind, importedProject.IsPublic, importedProject.MaxFileSize });
+                Assert.Equal("Requirements", importedPackage.Name);
+                Assert.All(new IElement[] { importedProject, importedPackage }, e => Assert.Equal(importedOrganization.Id, e.Owner.Id));
+                Assert.All(new IElement[] { importedOrganization, importedProject, importedPackage }, e => Assert.Equal(importedStereoType.Id, e.StereoType.Id));
+                Assert.Equal("Plain", importedStereoType.Name);
+                Assert.True(importedStereoType.Stub);
+                Assert.False(importedOrganization.Stub || importedProject.Stub || importedPackage.Stub);
+            }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AReferenceToAnEntityLaterInTheFileIsSetOnceThatEntityIsImported()
         {
-            var source = new MappedSession();
             var organization = new Organization { Name = "Engineering" };
             var project = new Project { Name = "Roadmap", Owner = organization };
-            source.Save(organization);
-            source.Save(project);
 
-            var target = Import(Export(source, project));
-
-            var importedOrganization = Assert.Single(target.Stored.OfType<Organization>());
-            Assert.True(importedOrganization.Stub);
-            Assert.Same(importedOrganization, Assert.Single(target.Stored.OfType<Project>()).Owner);
-        }
-
-        [Fact]
-        public void AnOrganizationExportedThroughTheEntitiesMappingsTakesTheElementItOwnsInFull()
-        {
-            // The mappings embedded in the entity assembly, on the product's SQL Server dialect; no
-            // connection is opened (reserved words are not read from a database).
-            var configuration = new Configuration().SetProperties(new Dictionary<string, string>
+            using (var imported = RoundTrip(project, organization, project))
             {
-                { "dialect", "NHibernate.Dialect.MsSql2012Dialect" },
-                { "connection.driver_class", "NHibernate.Driver.SqlClientDriver" },
-                { "connection.connection_string", "Server=none" },
-                { "hbm2ddl.keywords", "none" }
-            });
-            var mapped = configuration.AddAssembly(typeof(IElement).Assembly).BuildSessionFactory();
-            var source = new MappedSession(mapped);
-            var stereoType = new IStereoType { Name = "Plain" };
-            var organization = new Organization { Name = "Engineering" };
-            var package = new IPackage { Name = "Requirements", Owner = organization, StereoType = stereoType };
-            source.Save(stereoType);
-            source.Save(organization);
-            source.Save(package);
-
-            var target = Import(Export(source, organization), mapped);
-
-            var importedOrganization = Assert.Single(target.Stored.OfType<Organization>());
-            var importedPackage = Assert.Single(target.Stored.OfType<IPackage>());
-            Assert.Equal("Requirements", importedPackage.Name);
-            Assert.Same(importedOrganization, importedPackage.Owner);
-            Assert.False(importedPackage.Stub);
-            Assert.True(Assert.Single(target.Stored.OfType<IStereoType>()).Stub);
+                var importedOrganization = imported.GetNHibernateSession().Query<Organization>().Single();
+                Assert.True(importedOrganization.Stub);
+                Assert.Equal(importedOrganization.Id, imported.GetNHibernateSession().Query<Project>().Single().Owner.Id);
+            }
         }
     }
 }

@@ -8,60 +8,8 @@ namespace Persistence.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
-    using NHibernate.Cfg;
-    using NHibernate.Tool.hbm2ddl;
     using Npgsql;
     using Xunit;
-
-    /// <summary>
-    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
-    /// </summary>
-    public sealed class DatabaseFactAttribute : FactAttribute
-    {
-        public DatabaseFactAttribute()
-        {
-            if (string.IsNullOrEmpty(PostgreSqlDatabase.ConnectionString))
-            {
-                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
-            }
-        }
-    }
-
-    /// <summary>
-    /// Lays the schema of the mapped entities into the given PostgreSQL database and connects the
-    /// NHibernate service to it the way the server does once its licence check has passed.
-    /// </summary>
-    public sealed class PostgreSqlDatabase
-    {
-        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
-
-        public PostgreSqlDatabase()
-        {
-            // The settings a service configuration's hibernate-configuration names: PostgreSQL
-            // stands in for SQL Server through NHibernate's dialect and the Npgsql driver.
-            var settings = new Dictionary<string, string>
-            {
-                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
-                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
-                { "connection.connection_string", ConnectionString }
-            };
-            var configuration = new Configuration();
-            configuration.SetProperties(settings);
-            configuration.AddAssembly(typeof(IElement).Assembly);
-            configuration.AddAssembly(typeof(IElementRevision).Assembly);
-            new SchemaExport(configuration).Execute(false, true, false);
-
-            using (var connection = new NpgsqlConnection(ConnectionString))
-            {
-                connection.Open();
-                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
-                // ConnectToDataBase: no installer lock table exists here.
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
-            }
-
-            new NHibernateEntityService().ConnectToDataBase(settings);
-        }
-    }
 
     public class PersistenceTests : IClassFixture<PostgreSqlDatabase>
     {
