@@ -41,7 +41,7 @@ namespace ClientComponent.Tests
 
             // App's resources (App.xaml), the dictionaries App merges itself (SetMandatoryXamlResources),
             // then each component assembly's ResourceExtension (but Localization) with its ResourcePath.
-            var dictionaries = new[] { (Module: modules.First(m => m.Assembly.Name.Name == "Productline"), Path: "App.xaml") }.ToList();
+            var dictionaries = new[] { (Module: modules.First(m => m.Assembly.Name.Name == "ProductlineClient"), Path: "App.xaml") }.ToList();
             dictionaries.AddRange(new[] { "UserInterfaceComponent/Bin/UiCore.dll|Themes/generic.xaml", "CoreComponent/Bin/CoreXaml.dll|Resources.xaml", "BackstageComponent/Bin/BackstageXaml.dll|Resources.xaml", "WorkspaceComponent/Bin/WorkspaceXaml.dll|Resources.xaml", "DiagramComponent/Bin/DiagramXaml.dll|Resources.xaml" }
                 .Select(s => (components.Single(c => c.File == Path.Combine(client, "Objectif", "Components", s.Split('|')[0])).Module, s.Split('|')[1])));
             foreach (var (file, module) in components)
