@@ -21,13 +21,11 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
 		/// <summary>
 		/// Class is abstract and implementations do not necessarily have to check for the correct type nor CanExecute.
 		/// 
-		/// Implemented in the derived class; a command that declares none does nothing. Optional IsVisible and CanExecute can also be overridden if the ViewModel of type contextViewModelType should not always allow the command to be executed.
+		/// Must be implemented in the derived class. Optional IsVisible and CanExecute can also be overridden if the ViewModel of type contextViewModelType should not always allow the command to be executed.
 		/// 
 		/// If ContextViewModel is null, implementations must only do actions that do not depend on the context view model
 		/// </summary>
-		public virtual void Execute(TContextViewModel contextViewModel, object contextView)
-		{
-		}
+		public abstract void Execute(TContextViewModel contextViewModel, object contextView);
 
 
 		/// <remarks>
