@@ -14,32 +14,46 @@ namespace CoreServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    using Persistence.Tests;
+
     using Xunit;
 
-    public class CoreServicesTests
+    public class CoreServicesTests : IClassFixture<PostgreSqlDatabase>
     {
-        [Fact]
+        [DatabaseFact]
         public void PropertyWriterParsesEachValueForTheTypeOfItsProperty()
         {
-            var task = new Task { Id = 7, Version = 1 };
-            InMemoryEntityService.Store.Add(task);
-            var session = new RiaSession(new SessionInfo());
-            var due = new DateTime(2024, 5, 1, 14, 30, 0);
+            long organizationId;
+            var allocated = new DateTime(2024, 5, 1, 14, 30, 0);
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var stereoType = new IStereoType { Name = "Organization" };
+                var organization = new Organization { Name = "Engineering", MaxFileSize = 2.5, StereoType = stereoType };
+                session.Save(stereoType);
+                session.Save(organization);
 
-            PropertyWriter.SetPropertyValue(session, task, "Count", "42");
-            PropertyWriter.SetPropertyValue(session, task, "Done", "true");
-            PropertyWriter.SetPropertyValue(session, task, "Amount", "");
-            PropertyWriter.SetPropertyValue(session, task, "Due", due);
-            PropertyWriter.SetPropertyValue(session, task, "Title", new[] { "b", "a", "b" });
+                PropertyWriter.SetPropertyValue(session, organization, "GridPagingDefaultSize", "42");
+                PropertyWriter.SetPropertyValue(session, organization, "GridPagingIsEnabled", "true");
+                PropertyWriter.SetPropertyValue(session, organization, "MaxFileSize", "");
+                PropertyWriter.SetPropertyValue(session, organization, "AllocationDateTime", allocated);
+                PropertyWriter.SetPropertyValue(session, organization, "ShortName", new[] { "b", "a", "b" });
+                session.Commit();
+                organizationId = organization.Id;
+            }
 
-            Assert.Equal(42L, task.Count);
-            Assert.True(task.Done);
-            Assert.Null(task.Amount);
-            Assert.Equal(due, task.Due);
-            Assert.Equal("a, b", task.Title);
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var organization = session.Get<Organization>(organizationId);
+                Assert.Equal(42L, organization.GridPagingDefaultSize);
+                Assert.True(organization.GridPagingIsEnabled);
+                Assert.Null(organization.MaxFileSize);
+                Assert.Equal(allocated, organization.AllocationDateTime);
+                Assert.Equal("a, b", organization.ShortName);
+            }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void UserDefinedPropertyIsResolvedByNameAndKind()
         {
             var element = new IElement();
@@ -88,7 +102,7 @@ namespace CoreServices.Tests
             }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AUserWithoutBackstageSettingsOfHisOwnHasNoBackstageKindChosen()
         {
             BackstageSettingsService.GetBackstageContentUserSettings(new RiaSession(new SessionInfo()), new DatabaseUser(),
