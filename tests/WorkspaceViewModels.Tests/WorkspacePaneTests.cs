@@ -106,5 +106,24 @@ namespace WorkspaceViewModels.Tests
             Assert.Same(output, Assert.Single(removed));
             Assert.Same(center, Assert.Single(workspace.WorkspacePanes));
         }
+
+        [Fact]
+        public void CloseAllButThisClosesTheOtherDocumentsOfEverySplitAndKeepsTheNavigation()
+        {
+            var workspace = NewWorkspace();
+            var documents = workspace.GetOrCreateContentPane();
+            var kept = documents.CreatePaneContent(NewContent());
+            documents.CreatePaneContent(NewContent());
+            var split = documents.CreatePaneContent(NewContent());
+            var navigation = workspace.GetOrCreateWorkspacePane(WorkspacePaneKind.Navigation).CreatePaneContent(NewContent());
+            // The client's command handler runs a pane content's menu command through IViewModelCommand.
+            ((IViewModelCommand)new WorkspacePaneContentViewSplitVerticalCommand()).Execute(split, null);
+            Assert.Single(workspace.WorkspacePanes, pane => pane.PaneKind == WorkspacePaneKind.Content);
+
+            ((IViewModelCommand)new WorkspacePaneContentViewCloseAllButThisCommand()).Execute(kept, null);
+
+            Assert.Equal(new[] { kept, navigation }.OrderBy(content => content.InstanceId), workspace.GetAllWorkspacePaneContents().OrderBy(content => content.InstanceId));
+            Assert.DoesNotContain(workspace.WorkspacePanes, pane => pane.PaneKind == WorkspacePaneKind.Content);
+        }
     }
 }

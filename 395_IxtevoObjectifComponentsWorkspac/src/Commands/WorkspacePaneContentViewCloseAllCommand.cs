@@ -7,8 +7,8 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 {
   /// <summary>
-  /// Closes every content of the panes of the context's kind under its first-level pane, each as the
-  /// close command closes one, so all documents go whichever split pane holds them.
+  /// Closes every content of the workspace's panes of the context's kind, each as the close command
+  /// closes one, so all documents go whichever split pane holds them.
   /// </summary>
   [CommandPosition(900)]
   [CommandRequiredAccessRight(AccessKind.None)]
@@ -20,8 +20,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
     }
 
     /// <summary>
-    /// Closes the contents of the panes of the context's kind under its first-level pane, except
-    /// <paramref name="contentToKeep"/>; one list of removed panes serves all the closes.
+    /// Closes the contents of the workspace's panes of the context's kind (of its first-level pane's
+    /// when that stands in no workspace), except <paramref name="contentToKeep"/>; one list of
+    /// removed panes serves all the closes.
     /// </summary>
     internal static void CloseAll(WorkspacePaneContentViewModel contextViewModel, object contextView, WorkspacePaneContentViewModel contentToKeep)
     {
@@ -29,7 +30,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         return;
 
       // The list is taken first, because each close changes the pane collections searched here.
-      var contentsToClose = paneViewModel.GetTopLevelPane().WithChildren(pane => pane.WorkspacePanes)
+      var topLevelPane = paneViewModel.GetTopLevelPane();
+      var panes = topLevelPane.ParentViewModel is WorkspaceViewModel workspaceViewModel
+        ? workspaceViewModel.GetAllWorkspacePanes()
+        : topLevelPane.WithChildren(pane => pane.WorkspacePanes);
+      var contentsToClose = panes
         .Where(pane => pane.PaneKind == paneViewModel.PaneKind)
         .SelectMany(pane => pane.WorkspacePaneContents)
         .Where(content => content != contentToKeep)
