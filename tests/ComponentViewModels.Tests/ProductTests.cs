@@ -47,5 +47,20 @@ namespace ComponentViewModels.Tests
             Assert.Equal("src", Assert.IsType<DirectoryProductViewModel>(saved).Name);
             Assert.Equal(new object[] { "view" }, Component.View.Closed);
         }
+
+        [Fact]
+        public void DirectoryProduct_DownloadAsksForTheDirectoryInTheGetDirectoryDialog()
+        {
+            var directoryId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct", "5", 1);
+            var directory = Component.Loaded<DirectoryProductViewModel>(new DirectoryProductViewData { EntityId = directoryId, Name = "src" });
+            Component.Server.QueryAnswer = request => new GetDirectoryProductDialogViewData { EntityId = request.ViewDataId.EntityId };
+            // Cancelled, so the download is asked for and nothing is fetched.
+            Component.View.DialogAnswer = false;
+
+            Component.Command(directory, typeof(DirectoryProductViewDownloadDirectoryCommand)).Execute(directory, "view");
+
+            Assert.Equal(directoryId, Component.Server.Queries.Single().ViewDataId.EntityId);
+            Assert.IsType<GetDirectoryProductDialogViewModel>(Component.View.ShownDialogs.Single());
+        }
     }
 }

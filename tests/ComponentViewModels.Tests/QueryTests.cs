@@ -81,5 +81,25 @@ namespace ComponentViewModels.Tests
             Assert.True(comparer.Compare("", "2 h") < 0);
             Assert.True(comparer.Compare("10 h", null) > 0);
         }
+
+        [Fact]
+        public void QueryInstanceDialog_MovesTheSelectedCommandItemBehindTheNextOne()
+        {
+            var dialog = new QueryInstanceDialogModel();
+            dialog.InitNew(null, null);
+            var items = Enumerable.Range(0, 3).Select(position =>
+            {
+                var item = new QueryCommandItemViewModel();
+                item.InitNew(null, dialog);
+                item.Position = position;
+                dialog.AddCommandItem(item);
+                return item;
+            }).ToList();
+            items[1].IsSelected = true;
+
+            ((IViewModelCommand)new QueryInstanceDialogIncreaseCommandPositionCommand()).Execute(dialog, "view");
+
+            Assert.Equal(new[] { items[0], items[2], items[1] }, dialog.CommandItems.OrderBy(item => item.Position));
+        }
     }
 }
