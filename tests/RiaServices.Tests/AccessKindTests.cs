@@ -2,13 +2,18 @@ namespace RiaServices.Tests
 {
     using System.Collections.Generic;
 
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServices.AccessScope;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    using Persistence.Tests;
+
     using Xunit;
 
+    // The three scopes stand for 360's, which read the rights from the database in T-SQL
+    // (bracketed names, ;WITH) that the PostgreSQL test database does not run.
     public class TestHierarchyScope : IElementHierarchyAccessScope
     {
         public bool HasItems => true;
@@ -40,18 +45,19 @@ namespace RiaServices.Tests
     [Collection("persistence")]
     public class AccessKindTests
     {
-        [Fact]
+        [DatabaseFact]
         public void AnEntityIdCarriesTheHierarchysAccess_NarrowedByStereotypeAndState_WidenedByItsTypesGuarantee()
         {
             using (var session = new RiaSession(new SessionInfo()))
             {
-                string type = typeof(Item).FullName;
+                // A variation point is guaranteed read access.
+                string type = typeof(VariationPoint).FullName;
 
-                Assert.Equal(AccessKind.Read | AccessKind.Write | AccessKind.Delete | AccessKind.List,
+                Assert.Equal(AccessKind.Read | AccessKind.Write | AccessKind.Delete,
                              session.CreateEntityId(type, type, "7", 1, "any", "open", "1.2", 3, ContextKind.Project).ElementAccessKind);
-                Assert.Equal(AccessKind.Read | AccessKind.List, session.CreateEntityId(type, type, "7", 1, "readonly", "open", "1.2", 3, ContextKind.Project).ElementAccessKind);
-                Assert.Equal(AccessKind.Read | AccessKind.List, session.CreateEntityId(type, type, "7", 1, "any", "closed", "1.2", 3, ContextKind.Project).ElementAccessKind);
-                Assert.Equal(AccessKind.List, session.CreateEntityId(type, type, "7", 1, "any", "open", "9.9", 3, ContextKind.Project).ElementAccessKind);
+                Assert.Equal(AccessKind.Read, session.CreateEntityId(type, type, "7", 1, "readonly", "open", "1.2", 3, ContextKind.Project).ElementAccessKind);
+                Assert.Equal(AccessKind.Read, session.CreateEntityId(type, type, "7", 1, "any", "closed", "1.2", 3, ContextKind.Project).ElementAccessKind);
+                Assert.Equal(AccessKind.Read, session.CreateEntityId(type, type, "7", 1, "any", "open", "9.9", 3, ContextKind.Project).ElementAccessKind);
             }
         }
     }

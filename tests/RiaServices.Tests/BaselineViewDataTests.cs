@@ -10,6 +10,8 @@ namespace RiaServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    using Persistence.Tests;
+
     using Xunit;
 
     public class Element
@@ -59,7 +61,7 @@ namespace RiaServices.Tests
     [Collection("persistence")]
     public class BaselineViewDataTests
     {
-        [Fact]
+        [DatabaseFact]
         public void AtABaselineTheElementIsReadAsItStoodThen_ADeletedOneOnlyWhenAllRevisionsAreAskedFor()
         {
             var element = new Element { Name = "now" };

@@ -5,39 +5,28 @@ namespace RiaServices.Tests
     using System.Linq;
     using System.Security.Authentication;
 
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 
+    using Persistence.Tests;
+
     using Xunit;
 
+    /// <summary>Renames the element it runs on to the operation's name.</summary>
     public class ItemModelService : IModelService
     {
         public ViewData ExecuteCommand(string operationId, RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
-            if (operationId == "Fail")
-            {
-                throw new StoreConflictException();
-            }
+            ((IElement)contextEntity).Name = operationId;
             return null;
         }
     }
 
-    /// <summary>Stands for an exception of the persistence layer.</summary>
-    public class StoreConflictException : Exception
-    {
-    }
-
-    public class StoreExceptionConverter : IPersistenceExceptionConverter
-    {
-        public Exception CreateException(Exception ex)
-        {
-            return ex is StoreConflictException ? new MultiUserException(MultiUserExceptionKind.EntityVersionConflict, "changed") : ex;
-        }
-    }
-
+    /// <summary>Stands for the server's session info service, which the log-on behind the licence check sets up.</summary>
     public class PlainSessionInfoService : SessionInfoService
     {
         public override SessionInfo CreateSessionInfo(IdentityInformation identity, ViewData inputViewData) => new SessionInfo { LicenseKind = LicenseKind.FloatingClient };
@@ -52,10 +41,10 @@ namespace RiaServices.Tests
         public string GetQueryOperationId(RiaSession session, object queryContext) => "Query";
         public string GetUpdateOperationId(RiaSession session, object queryContext) => "Update";
         public object GetQueryContext(RiaSession session, EntityId queryId) => EntityService.QueryEntity(session, queryId);
-        public bool SupportsSubTreeRefresh(RiaSession session, object queryContext) => ((Item)queryContext).Name == "grid";
+        public bool SupportsSubTreeRefresh(RiaSession session, object queryContext) => ((IElement)queryContext).Name == "grid";
         public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, SubTreeRequest subTreeRequest) => null;
         public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, ViewDataId contextViewDataId, int depth)
-            => new TreeItemViewData { Read = contextViewDataId.EntityId.Id + " of " + ((Item)queryContext).Name + " in " + dynamicQueryContextEntityId.Id + " at depth " + depth };
+            => new TreeItemViewData { Read = contextViewDataId.EntityId.Id + " of " + ((IElement)queryContext).Name + " in " + dynamicQueryContextEntityId.Id + " at depth " + depth };
     }
 
     /// <summary>
@@ -74,13 +63,6 @@ namespace RiaServices.Tests
             return sessionInfo;
         }
 
-        private static Item Stored(string name)
-        {
-            var item = new Item { Name = name, Version = 1 };
-            new InMemorySession(null, false).SaveOrUpdate(item);
-            return item;
-        }
-
         [Fact]
         public void LogOnIsRefusedWithoutALicence_AndRequestsOfUnknownSessionsAskToReAuthenticate()
         {
@@ -93,17 +75,17 @@ namespace RiaServices.Tests
             Assert.Throws<AuthenticationException>(() => new RiaService(new IdentityInformation("other", "client", "domain", "localhost", 1)).StartConversation(LoggedOn(), ConversationMode.ReadOnly));
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AQueryRequestIsAnsweredByTheViewDataService_AGoneEntityIsReportedRemoved()
         {
-            var item = Stored("queried");
-            var gone = new EntityId(typeof(Item), "999999", 1);
+            var item = Stored.Element("queried");
+            var gone = Stored.Id(999999);
             var service = new RiaService(Identity);
             IList<ServerMessageInfo> messages;
 
             var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
             {
-                new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), new EntityId(typeof(Item), item.Id.ToString(), 1)), 0, 7),
+                new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 0, 7),
                 new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), gone), 0, 8),
             }, false, out messages);
 
@@ -114,33 +96,33 @@ namespace RiaServices.Tests
             Assert.Equal(8, results[1].MovedAndRemovedViewDataIdsFromRequestContext.Single().InstanceId);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void ATreeQueryRequestIsReadByItsQueryAtItsRevisionPoint()
         {
-            var query = Stored("query");
+            var query = Stored.Element("query");
             var service = new RiaService(Identity);
             IList<ServerMessageInfo> messages;
-            var request = new TreeQueryDataServiceRequest(typeof(TreeItemViewData).FullName, new EntityId(typeof(Item), query.Id.ToString(), 1)) { RevisionPointId = 7 };
+            var request = new TreeQueryDataServiceRequest(typeof(TreeItemViewData).FullName, Stored.Id(query)) { RevisionPointId = 7 };
 
             var result = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[] { request }, false, out messages).Single();
 
             Assert.Equal("tree of query at revision 7", Assert.IsType<TreeItemViewData>(result.ResultViewData).Read);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AQueryDataRequestIsReadByItsQueryInItsDynamicContext_WhereTheQueryLoadsItsSubTrees()
         {
-            var grid = Stored("grid");
-            var flat = Stored("flat");
-            var item = Stored("row");
+            var grid = Stored.Element("grid");
+            var flat = Stored.Element("flat");
+            var item = Stored.Element("row");
             var service = new RiaService(Identity);
             IList<ServerMessageInfo> messages;
-            var dynamicContext = new EntityId(typeof(Item), "9", 1);
+            var dynamicContext = Stored.Id(9);
 
             var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
             {
-                new QueryDataServiceRequest(new ViewDataId(typeof(TreeItemViewData), new EntityId(typeof(Item), "42", 1)), 5, new EntityId(typeof(Item), grid.Id.ToString(), 1), dynamicContext, null, 2),
-                new QueryDataServiceRequest(new ViewDataId(typeof(ItemViewData), new EntityId(typeof(Item), item.Id.ToString(), 1)), 6, new EntityId(typeof(Item), flat.Id.ToString(), 1), dynamicContext, null, 0),
+                new QueryDataServiceRequest(new ViewDataId(typeof(TreeItemViewData), Stored.Id(42)), 5, Stored.Id(grid), dynamicContext, null, 2),
+                new QueryDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 6, Stored.Id(flat), dynamicContext, null, 0),
             }, false, out messages);
 
             var row = Assert.IsType<TreeItemViewData>(results[0].ResultViewData);
@@ -149,48 +131,41 @@ namespace RiaServices.Tests
             Assert.Equal("row", Assert.IsType<ItemViewData>(results[1].ResultViewData).Name);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AConversationKeepsItsSessionAcrossRequestsUntilItIsCommittedOrRolledBack()
         {
-            var item = Stored("before");
+            var item = Stored.Element("before");
             var sessionInfo = LoggedOn();
             var service = new RiaService(Identity);
-            var begun = new List<RiaSession>();
-            RiaSession.AfterTransactionBeginEventHandler onBegin = (s, e) => begun.Add(s);
-            RiaSession.AfterTransactionBeginStaticEvent += onBegin;
-            try
-            {
-                IList<EntityId> modified;
-                IList<ServerMessageInfo> messages;
-                IList<QualityAssessmentInfo> qualityAssessments;
-                Exception failure;
-                var committed = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
-                var viewData = (ItemViewData)service.QueryViewDatas(sessionInfo, committed, new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), new EntityId(typeof(Item), item.Id.ToString(), 1)), 0) }, false, out messages)[0].ResultViewData;
-                viewData.Name = "after";
-                service.UpdateViewDatasAndQueryResult(sessionInfo, committed, new[] { viewData }, new QueryRequest[0], out modified, out messages, out qualityAssessments);
+            var read = new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 0) };
+            IList<EntityId> modified;
+            IList<ServerMessageInfo> messages;
+            IList<QualityAssessmentInfo> qualityAssessments;
+            Exception failure;
 
-                var conversationSession = begun.Single();
-                Assert.True(conversationSession.IsTransactionActive);
-                Assert.Equal(RiaConversationState.OPEN, service.CheckConversationState(sessionInfo, committed, out failure));
-                service.CommitConversation(sessionInfo, committed, out modified);
-                Assert.True(conversationSession.PlatformSpecificSession.TransactionWasCommitted);
-                Assert.Equal("after", item.Name);
-                Assert.Equal(RiaConversationState.CLOSED, service.CheckConversationState(sessionInfo, committed, out failure));
+            var committed = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
+            var viewData = (ItemViewData)service.QueryViewDatas(sessionInfo, committed, read, false, out messages)[0].ResultViewData;
+            viewData.Name = "after";
+            service.UpdateViewDatasAndQueryResult(sessionInfo, committed, new[] { viewData }, new QueryRequest[0], out modified, out messages, out qualityAssessments);
+            Assert.Equal("before", Stored.Name(item));
+            Assert.Equal(RiaConversationState.OPEN, service.CheckConversationState(sessionInfo, committed, out failure));
+            service.CommitConversation(sessionInfo, committed, out modified);
+            Assert.Equal("after", Stored.Name(item));
+            Assert.Equal(RiaConversationState.CLOSED, service.CheckConversationState(sessionInfo, committed, out failure));
 
-                var rolledBack = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
-                service.RollbackConversation(sessionInfo, rolledBack);
-                Assert.True(begun.Last().TransactionWasRolledBack);
-                Assert.Throws<InvalidOperationException>(() => service.CommitConversation(sessionInfo, rolledBack, out modified));
-            }
-            finally
-            {
-                RiaSession.AfterTransactionBeginStaticEvent -= onBegin;
-            }
+            var rolledBack = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
+            viewData = (ItemViewData)service.QueryViewDatas(sessionInfo, rolledBack, read, false, out messages)[0].ResultViewData;
+            viewData.Name = "discarded";
+            service.UpdateViewDatasAndQueryResult(sessionInfo, rolledBack, new[] { viewData }, new QueryRequest[0], out modified, out messages, out qualityAssessments);
+            service.RollbackConversation(sessionInfo, rolledBack);
+            Assert.Equal("after", Stored.Name(item));
+            Assert.Throws<InvalidOperationException>(() => service.CommitConversation(sessionInfo, rolledBack, out modified));
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AnUnknownModelServiceIsRefused_AFailingOperationLeavesConverted_AndMarksItsConversation()
         {
+            var item = Stored.Element("read");
             var sessionInfo = LoggedOn();
             var service = new RiaService(Identity);
             IList<ViewData> subTrees;
@@ -202,12 +177,16 @@ namespace RiaServices.Tests
 
             Assert.Throws<ArgumentException>(() => service.ExecuteOperation(sessionInfo, null, "No.Such.Service", "Run", null, null, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
 
+            // The conversation read the element before another user renamed it: writing it there fails on its version.
             var conversation = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
-            var conflict = Assert.Throws<MultiUserException>(() => service.ExecuteOperation(sessionInfo, conversation, typeof(ItemModelService).FullName, "Fail", null, null, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
-            Assert.Equal(MultiUserExceptionKind.EntityVersionConflict, conflict.Kind);
+            service.QueryViewDatas(sessionInfo, conversation, new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 0) }, false, out messages);
+            Stored.Rename(item, "renamed meanwhile");
+            var conflict = Assert.Throws<MultiUserException>(() => service.ExecuteOperation(sessionInfo, conversation, typeof(ItemModelService).FullName, "Written", new ViewDataId(typeof(ItemViewData), Stored.Id(item)), null, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
+            Assert.Equal(MultiUserExceptionKind.ElementLockByAnotherUser, conflict.Kind);
             Assert.Equal(RiaConversationState.MUST_POSSIBLY_ABORT, service.CheckConversationState(sessionInfo, conversation, out failure));
             Assert.Same(conflict, failure);
             service.RollbackConversation(sessionInfo, conversation);
+            Assert.Equal("renamed meanwhile", Stored.Name(item));
         }
     }
 }

@@ -4,8 +4,11 @@ namespace RiaServices.Tests
     using System.Linq;
     using System.Threading;
 
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
@@ -27,11 +30,13 @@ namespace RiaServices.Tests
     [Collection("persistence")]
     public class RiaSessionTests
     {
-        [Fact]
+        [DatabaseFact]
         public void ASessionIsFoundByItsPlatformSessionUntilDisposed_WhichCommitsAnOpenTransaction()
         {
             var session = new RiaSession(new SessionInfo());
             session.BeginTransaction();
+            var element = new IElement { Name = "kept" };
+            session.Save(element);
             var id = session.PlatformSpecificSession.GetSessionId();
 
             RiaSession found;
@@ -43,30 +48,34 @@ namespace RiaServices.Tests
 
             Assert.False(RiaSession.TryGetRiaSession(id, out found));
             Assert.DoesNotContain(id, RiaSession.GetSessionIdsByThreadId(Thread.CurrentThread.ManagedThreadId));
-            Assert.Equal(1, ((InMemorySession)session.PlatformSpecificSession).Commits);
+            Assert.Equal("kept", Stored.Name(element.Id));
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AFailingBeforeCommitHandlerStopsTheCommit()
         {
+            long id;
             using (var session = new RiaSession(new SessionInfo()))
             {
                 bool afterCommit = false;
                 session.BeginTransaction();
+                var element = new IElement { Name = "vetoed" };
+                session.Save(element);
+                id = element.Id;
                 session.BeforeTransactionCommitEvent += (s, e) => { throw new InvalidOperationException("veto"); };
                 session.AfterTransactionCommitEvent += (s, e) => afterCommit = true;
 
                 Assert.Throws<InvalidOperationException>(() => session.Commit());
-                Assert.Equal(0, ((InMemorySession)session.PlatformSpecificSession).Commits);
                 Assert.False(afterCommit);
                 session.Rollback();
             }
+            Assert.Null(Stored.Name(id));
         }
 
-        [Fact]
+        [DatabaseFact]
         public void ExtensionHooksRunUnlessTheSessionSkipsNotifications()
         {
-            new WidgetSaveExtension().SetExtensionDelegates();
+            // The NHibernate service registered the extension on the wrapper when it connected.
             using (var session = new RiaSession(new SessionInfo()))
             {
                 int before = WidgetSaveExtension.Saves;

@@ -4,10 +4,13 @@ namespace RiaServices.Tests
     using System.Collections.Generic;
     using System.Linq;
 
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
@@ -24,9 +27,10 @@ namespace RiaServices.Tests
     {
     }
 
-    public class ItemViewDataService : EntityViewDataServiceBase<ItemViewData, Item>
+    /// <summary>Reads an element with the elements it owns; a new one is created under the owner it is saved for.</summary>
+    public class ItemViewDataService : EntityViewDataServiceBase<ItemViewData, IElement>
     {
-        protected override void CopyFromEntity(RiaSession session, ItemViewData resultViewData, object parentEntity, Item sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+        protected override void CopyFromEntity(RiaSession session, ItemViewData resultViewData, object parentEntity, IElement sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             resultViewData.Depth = depth;
             if (sourceEntity == null)
@@ -36,98 +40,106 @@ namespace RiaServices.Tests
             resultViewData.Name = sourceEntity.Name;
             if (depth > 0)
             {
-                resultViewData.Children = ViewDataServiceFactory.QueryViewDataCollection<ItemViewData>(session, GetItems(session, sourceEntity.Children, "Children", filter), depth, filter);
+                resultViewData.Children = ViewDataServiceFactory.QueryViewDataCollection<ItemViewData>(session, GetItems(session, sourceEntity.OwnedElements, "Children", filter), depth, filter);
             }
         }
 
-        protected override void CopyToEntity(RiaSession session, Item targetEntity, ItemViewData sourceViewData)
+        protected override void CopyToEntity(RiaSession session, IElement targetEntity, ItemViewData sourceViewData)
         {
             targetEntity.Name = sourceViewData.Name;
+        }
+
+        protected override IElement CreateEntity(RiaSession session, object parentEntity)
+        {
+            return new IElement { Owner = (IElement)parentEntity };
         }
     }
 
     [Collection("persistence")]
     public class ViewDataServiceFactoryTests
     {
-        private static Item NewItem(string name, params Item[] children)
-        {
-            var item = new Item { Name = name, Version = 1 };
-            item.Children.AddRange(children);
-            foreach (var i in new[] { item }.Concat(children))
-            {
-                new InMemorySession(null, false).SaveOrUpdate(i);
-            }
-            return item;
-        }
-
-        [Fact]
+        [DatabaseFact]
         public void TheServiceOfTheViewDataTypeReadsTheEntity_ChildrenOneLevelDeeper()
         {
-            var root = NewItem("root", NewItem("a", NewItem("a1")), NewItem("b"));
+            long root = Stored.Element("root");
+            Stored.Element("a1", Stored.Element("a", root));
+            Stored.Element("b", root);
             using (var session = new RiaSession(new SessionInfo()))
             {
-                var viewData = ViewDataServiceFactory.QueryViewData<ItemViewData>(session, root, 1);
+                var viewData = ViewDataServiceFactory.QueryViewData<ItemViewData>(session, session.Get<IElement>(root), 1);
 
                 Assert.Equal("root", viewData.Name);
-                Assert.Equal(root.Id.ToString(), viewData.EntityId.Id);
-                Assert.Equal(new[] { "a", "b" }, viewData.Children.Items.Select(c => c.Name));
+                Assert.Equal(root.ToString(), viewData.EntityId.Id);
+                Assert.Equal(new[] { "a", "b" }, viewData.Children.Items.Select(c => c.Name).OrderBy(n => n));
                 Assert.All(viewData.Children.Items, c => Assert.Equal(0, c.Depth));
-                Assert.Null(viewData.Children.Items[0].Children);
-                Assert.Equal(typeof(Item), ((IEntityViewDataService)ViewDataServiceFactory.GetViewDataService(session, typeof(ItemViewData).FullName)).EntityType);
+                Assert.All(viewData.Children.Items, c => Assert.Null(c.Children));
+                Assert.Equal(typeof(IElement), ((IEntityViewDataService)ViewDataServiceFactory.GetViewDataService(session, typeof(ItemViewData).FullName)).EntityType);
             }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AViewDataTypeWithoutAServiceIsReadByTheServiceOfItsBaseType()
         {
-            var item = NewItem("special");
+            long item = Stored.Element("special");
             using (var session = new RiaSession(new SessionInfo()))
             {
-                var viewData = ViewDataServiceFactory.QueryViewData<SpecialItemViewData>(session, item, 0);
+                var viewData = ViewDataServiceFactory.QueryViewData<SpecialItemViewData>(session, session.Get<IElement>(item), 0);
 
                 Assert.IsType<SpecialItemViewData>(viewData);
                 Assert.Equal("special", viewData.Name);
             }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void AnUpdateOfAnEntityChangedSinceItWasReadIsRefused()
         {
-            var item = NewItem("old");
+            long item = Stored.Element("old");
+            ItemViewData read;
             using (var session = new RiaSession(new SessionInfo()))
             {
-                var viewData = ViewDataServiceFactory.QueryViewData<ItemViewData>(session, item, 0);
-                item.Version = 2;
-                viewData.Name = "new";
-
-                var conflict = Assert.Throws<MultiUserException>(() => ViewDataServiceFactory.UpdateViewData(session, viewData));
-                Assert.Equal(MultiUserExceptionKind.EntityVersionConflict, conflict.Kind);
-                Assert.Equal("old", item.Name);
-
-                ViewDataServiceFactory.UpdateViewData(session, ViewDataServiceFactory.QueryViewData<ItemViewData>(session, item, 0).Also(v => v.Name = "new"));
-                Assert.Equal("new", item.Name);
+                read = ViewDataServiceFactory.QueryViewData<ItemViewData>(session, session.Get<IElement>(item), 0);
             }
+            Stored.Rename(item, "changed meanwhile");
+            read.Name = "new";
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var conflict = Assert.Throws<MultiUserException>(() => ViewDataServiceFactory.UpdateViewData(session, read));
+                Assert.Equal(MultiUserExceptionKind.EntityVersionConflict, conflict.Kind);
+                Assert.Equal("changed meanwhile", session.Get<IElement>(item).Name);
+
+                ViewDataServiceFactory.UpdateViewData(session, ViewDataServiceFactory.QueryViewData<ItemViewData>(session, session.Get<IElement>(item), 0).Also(v => v.Name = "new"));
+                session.Commit();
+            }
+            Assert.Equal("new", Stored.Name(item));
         }
 
-        [Fact]
+        [DatabaseFact]
         public void SavingAnOwnedListUpdatesKnownEntities_CreatesNewOnes_AndDeletesTheMissing()
         {
-            var a = NewItem("a");
-            var b = NewItem("b");
-            var owner = NewItem("owner", a, b);
+            long owner = Stored.Element("owner");
+            long a = Stored.Element("a", owner);
+            long b = Stored.Element("b", owner);
             using (var session = new RiaSession(new SessionInfo()))
             {
+                session.BeginTransaction();
                 var sent = new ViewDataCollection<ItemViewData>(new List<ItemViewData>
                 {
-                    ViewDataServiceFactory.QueryViewData<ItemViewData>(session, a, 0).Also(v => v.Name = "a2"),
+                    ViewDataServiceFactory.QueryViewData<ItemViewData>(session, session.Get<IElement>(a), 0).Also(v => v.Name = "a2"),
                     new ItemViewData { Name = "c" },
                 });
+                var ownerEntity = session.Get<IElement>(owner);
 
-                ViewDataServiceFactory.SaveOwnedEntityList(session, owner, owner.Children, sent);
+                ViewDataServiceFactory.SaveOwnedEntityList(session, ownerEntity, ownerEntity.OwnedElements, sent);
+                session.Commit();
+            }
 
-                Assert.Equal("a2", a.Name);
-                Assert.Contains(InMemorySession.Store, i => i.Name == "c" && i.Id > 0);
-                Assert.DoesNotContain(b, InMemorySession.Store);
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal(new[] { "a2", "c" }, session.Get<IElement>(owner).OwnedElements.Select(e => e.Name).OrderBy(n => n));
+                Assert.Equal("a2", session.Get<IElement>(a).Name);
+                Assert.Null(session.Get<IElement>(b));
             }
         }
     }
