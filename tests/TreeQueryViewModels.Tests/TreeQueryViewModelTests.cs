@@ -2,16 +2,17 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.Enums;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using RiaFramework.Client.Tests;
-using WorkspaceViewModels.Tests;
 using Xunit;
 
 namespace TreeQueryViewModels.Tests
@@ -37,7 +38,8 @@ namespace TreeQueryViewModels.Tests
         {
             Client.Start();
             ViewModelCache.SetViewModelCacheInstance(new ViewModelCacheDummy());
-            LocalizationService.SetLocalizationServiceInstance(new KeyLocalization());
+            LocalizationManager.Instance = new LocalizationManager();
+            LocalizationService.SetLocalizationServiceInstance(new WpfLocalizationService());
         }
 
         private static GridColumnViewModel Column(string key, TreeQueryPropertyTypeKind kind, int? sortIndex = null,
