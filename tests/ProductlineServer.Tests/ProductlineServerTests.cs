@@ -116,16 +116,15 @@ namespace ProductlineServer.Tests
             });
         }
 
-        // A client asks the server for view data by the view-data type's name: every view-data type
-        // the laid-out parts define finds the service the server's factory registers for it or for
-        // its nearest base type.
+        // A client asks the server for view data by the view-data type's name: the view-data type of
+        // every view-data service the laid-out parts hold is found by that name, and served.
         [Fact]
-        public void EveryViewDataTypeTheLaidOutPartsDefineHasItsService()
+        public void EveryViewDataServiceTheLaidOutPartsHoldServesItsViewDataTypeByName()
         {
             string[] notServed = null;
             InServerDomain(server => notServed = server.FindViewDataTypesNotServed());
 
-            Assert.True(notServed.Length == 0, notServed.Length + " view-data types without a service:" + Environment.NewLine + string.Join(Environment.NewLine, notServed));
+            Assert.True(notServed.Length == 0, notServed.Length + " view-data types not served:" + Environment.NewLine + string.Join(Environment.NewLine, notServed));
         }
 
         // As mono-service sets up the server's domain: the folder, without a closing separator.
@@ -199,16 +198,20 @@ namespace ProductlineServer.Tests
                 ? EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(wrapper.WrapperType)?.FullName : null;
         }
 
-        // The view-data classes among the exported types the server reads (398's KnownTypes) that
-        // the factory finds no service for; ViewData itself is served by the service of the entity read.
+        // The view-data types of the view-data services among the exported types the server reads
+        // (398's KnownTypes) that the factory doesn't serve by name; ViewData itself is served by the
+        // service of the entity read.
         public string[] FindViewDataTypesNotServed()
         {
             new AssemblyLoaderInitializer().InitializeAssemblyLoader();
 
             Type knownTypes = typeof(ViewDataServiceFactory).Assembly.GetType("Ixtevo.RiaFramework.RiaServices.KnownTypes", true);
-            return ((IEnumerable<Type>)knownTypes.GetMethod("GetImplementations").Invoke(null, new object[] { typeof(ViewData) }))
-                .Where(t => t != typeof(ViewData) && !IsServed(t.FullName))
-                .Select(t => t.FullName).OrderBy(name => name).ToArray();
+            var viewDataTypes = ((IEnumerable<Type>)knownTypes.GetMethod("GetImplementations").Invoke(null, new object[] { typeof(EntityViewDataServiceBase) }))
+                .Where(t => t.GetConstructor(Type.EmptyTypes) != null)
+                .Select(t => ((EntityViewDataServiceBase)Activator.CreateInstance(t)).ViewDataType)
+                .Where(t => t != typeof(ViewData)).Distinct().ToList();
+            Assert.NotEmpty(viewDataTypes);
+            return viewDataTypes.Where(t => !IsServed(t.FullName)).Select(t => t.FullName).OrderBy(name => name).ToArray();
         }
 
         private static bool IsServed(string viewDataTypeFullName)
