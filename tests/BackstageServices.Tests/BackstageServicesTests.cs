@@ -18,13 +18,15 @@ namespace BackstageServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    using Persistence.Tests;
+
     using Xunit;
 
     /// <summary>
     /// The server reaches each operation by the service id and operation id the client sends
-    /// (ModelServiceFactory). The operations run here up to where they would read the database.
+    /// (ModelServiceFactory), in the product's NHibernate session on the test PostgreSQL.
     /// </summary>
-    public class BackstageServicesTests
+    public class BackstageServicesTests : IClassFixture<PostgreSqlDatabase>
     {
         private const string Services = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.";
 
@@ -33,31 +35,57 @@ namespace BackstageServices.Tests
             return ModelServiceFactory.ExecuteCommand(new RiaSession(new SessionInfo()), serviceId, operation, contextEntity, inputs.ToList());
         }
 
-        [Fact]
+        /// <summary>
+        /// A two-factor operation on the database user, stored first, in a transaction of its own as
+        /// RiaService runs a client's; the user then read back from the database.
+        /// </summary>
+        private static TwoFactorAuthenticationAuthenticationStatus TwoFactor(string operation, ref DatabaseUser user, ViewData input)
+        {
+            ViewData result;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                session.Save(user);
+                session.Commit();
+            }
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                result = ModelServiceFactory.ExecuteCommand(session, Services + "TwoFactorAuthenticationService", operation, session.Get<DatabaseUser>(user.Id), new List<ViewData> { input });
+                session.Commit();
+            }
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                user = session.Get<DatabaseUser>(user.Id);
+            }
+            return ((TwoFactorAuthenticationAuthenticationResultData)result).Status;
+        }
+
+        [DatabaseFact]
         public void LogonOperation_AsksForTheLoggedOnDatabaseUser()
         {
             var e = Assert.Throws<Exception>(() => Execute(Services + "BackstageService", "InitUserBoard", null));
             Assert.Equal("Current user could not be found.", e.Message);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void CopyingDroppedMembers_TakesOnlyTheAvailabilitiesDialog()
         {
             var e = Assert.Throws<ArgumentException>(() => Execute(UserService.ModelServiceId, "DropMembersOnGroupForCopy", null, new ProjectGroupContextViewData()));
             Assert.StartsWith("inputViewData must be of type 'ProjectGroupMemberAvailabilitiesDialogData'", e.Message);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void CreatingAnAccessToken_TakesOnlyADatabaseUserAsContext()
         {
             var e = Assert.Throws<ArgumentException>(() => Execute(DatabaseUserService.ModelServiceId, "CreateAccessToken", new User(), new ResultViewData()));
             Assert.StartsWith("Context must be database user", e.Message);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void ActivatingWithACodeOfTheNewSecret_MakesItTheUsersSecret()
         {
-            var user = new DatabaseUser();
+            var user = new DatabaseUser { Name = "Ada", Login = "ada" };
             byte[] secret = TwoFactorAuthenticationSecretUtils.GenerateSecret();
             var request = new TwoFactorAuthenticationConfigurationSecretRequestViewData
             {
@@ -66,28 +94,25 @@ namespace BackstageServices.Tests
                 ActivationCode = secret.GetCurrentAuthenticationCodes(TimeSpan.Zero).First()
             };
 
-            var result = (TwoFactorAuthenticationAuthenticationResultData)Execute(Services + "TwoFactorAuthenticationService", "ActivateTwoFactorAuthenticationCode", user, request);
-
-            Assert.Equal(TwoFactorAuthenticationAuthenticationStatus.Activated, result.Status);
+            Assert.Equal(TwoFactorAuthenticationAuthenticationStatus.Activated, TwoFactor("ActivateTwoFactorAuthenticationCode", ref user, request));
             Assert.Equal(secret, user.TwoFactorAuthenticationSecret);
             Assert.True(user.IsTwoFactorAuthenticationConfigured);
         }
 
-        [Fact]
+        [DatabaseFact]
         public void APinOfTheTemporarySecret_AuthenticatesButTheAuthenticatorMustBeSetUpAgain()
         {
             byte[] temporarySecret = TwoFactorAuthenticationSecretUtils.GenerateSecret();
             var user = new DatabaseUser
             {
+                Name = "Grace", Login = "grace",
                 IsTwoFactorAuthenticationConfigured = true,
                 TemporaryTwoFactorAuthenticationSecret = temporarySecret,
                 TemporaryTwoFactorAuthenticationSecretExpirationDateTime = DateTime.UtcNow.AddMinutes(30)
             };
             var pin = new ResultViewData { StringResult = temporarySecret.GetCurrentAuthenticationCodes(TimeSpan.Zero).First() };
 
-            var result = (TwoFactorAuthenticationAuthenticationResultData)Execute(Services + "TwoFactorAuthenticationService", "AuthenticateWithPin", user, pin);
-
-            Assert.Equal(TwoFactorAuthenticationAuthenticationStatus.AuthenticatedWithTemporarySecret, result.Status);
+            Assert.Equal(TwoFactorAuthenticationAuthenticationStatus.AuthenticatedWithTemporarySecret, TwoFactor("AuthenticateWithPin", ref user, pin));
             Assert.Null(user.TemporaryTwoFactorAuthenticationSecret);
             Assert.NotNull(user.TwoFactorAuthenticationSecret);
             Assert.False(user.IsTwoFactorAuthenticationConfigured);

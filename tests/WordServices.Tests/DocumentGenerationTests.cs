@@ -14,14 +14,17 @@ namespace WordServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    using Persistence.Tests;
+
     using Xunit;
 
     using Document = Ixtevo.Objectif.Components.EntityComponent.Entities.Document;
 
     /// <summary>
-    /// Word documents generated on the server from a document template over a context element.
+    /// Word documents generated on the server from a document template over a context element, in
+    /// the product's NHibernate session on the test PostgreSQL.
     /// </summary>
-    public class DocumentGenerationTests
+    public class DocumentGenerationTests : IClassFixture<PostgreSqlDatabase>
     {
         /// <summary>A template whose content is held in memory instead of the database's file stream.</summary>
         private class StoredTemplate : DocumentTemplate
@@ -34,7 +37,7 @@ namespace WordServices.Tests
             }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void ATemplatesPropertyBookmarkIsFilledWithTheContextElementsValue()
         {
             var project = new Project { Name = "Brake system" };
@@ -45,7 +48,7 @@ namespace WordServices.Tests
             }
         }
 
-        [Fact]
+        [DatabaseFact]
         public void ARichTextPropertyBringsItsParagraphsAndBoldTextIntoTheBookmark()
         {
             var project = new Project { Note = @"{\rtf1\ansi Brakes must {\b hold}\par on slopes.\par}" };
