@@ -8,61 +8,13 @@ using System.Xml.Linq;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Ixtevo.RiaFramework.RiaServices;
-using NHibernate.Cfg;
-using NHibernate.Tool.hbm2ddl;
 using Npgsql;
+using Persistence.Tests;
 using Xunit;
 
 namespace ProductlineServer.Tests
 {
-    /// <summary>
-    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
-    /// </summary>
-    public sealed class DatabaseFactAttribute : FactAttribute
-    {
-        public DatabaseFactAttribute()
-        {
-            if (string.IsNullOrEmpty(ServiceDatabase.ConnectionString))
-            {
-                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
-            }
-        }
-    }
-
-    /// <summary>
-    /// The database a service configuration names: the schema of the mapped entities laid into the
-    /// given PostgreSQL, as tests/Persistence.Tests lays it. The mapping assemblies are named, not
-    /// typed: Mono shares an assembly's resolved references across domains, so the test's own domain
-    /// names no server part, and the server's domains find theirs in the server's folder.
-    /// </summary>
-    public sealed class ServiceDatabase
-    {
-        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
-
-        public ServiceDatabase()
-        {
-            var configuration = new Configuration();
-            configuration.SetProperties(new Dictionary<string, string>
-            {
-                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
-                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
-                { "connection.connection_string", ConnectionString }
-            });
-            configuration.AddAssembly("Entities");
-            configuration.AddAssembly("EntityRevisions");
-            new SchemaExport(configuration).Execute(false, true, false);
-
-            using (var connection = new NpgsqlConnection(ConnectionString))
-            {
-                connection.Open();
-                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
-                // ConnectToDataBase: no installer lock table exists here.
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
-            }
-        }
-    }
-
-    public class ServiceHostStartTests : IClassFixture<ServiceDatabase>
+    public class ServiceHostStartTests : IClassFixture<PostgreSqlDatabase>
     {
         // Past the licence check: the server starts its service hosts only once RiaServiceState.CheckLicense
         // has passed, and the test enters at ProductlineService's start of one host.
@@ -130,7 +82,7 @@ namespace ProductlineServer.Tests
                     new XElement(nh + "session-factory",
                         new XElement(nh + "property", new XAttribute("name", "dialect"), "NHibernate.Dialect.PostgreSQL83Dialect"),
                         new XElement(nh + "property", new XAttribute("name", "connection.driver_class"), "NHibernate.Driver.NpgsqlDriver"),
-                        new XElement(nh + "property", new XAttribute("name", "connection.connection_string"), ServiceDatabase.ConnectionString))),
+                        new XElement(nh + "property", new XAttribute("name", "connection.connection_string"), PostgreSqlDatabase.ConnectionString))),
                 new XElement("appSettings",
                     Setting("RelativeApplicationPath", ""),
                     Setting("3rdPartyAssemblyPaths", thirdParties),

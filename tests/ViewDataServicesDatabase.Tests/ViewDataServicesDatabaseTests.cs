@@ -1,85 +1,22 @@
 namespace ViewDataServicesDatabase.Tests
 {
-    using System.Collections.Generic;
     using System.Linq;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryServices;
     using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas;
     using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewDatas;
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
-    using NHibernate.Cfg;
-    using NHibernate.Tool.hbm2ddl;
-    using Npgsql;
+    using Persistence.Tests;
     using Xunit;
-
-    /// <summary>
-    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
-    /// </summary>
-    public sealed class DatabaseFactAttribute : FactAttribute
-    {
-        public DatabaseFactAttribute()
-        {
-            if (string.IsNullOrEmpty(PostgreSqlDatabase.ConnectionString))
-            {
-                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
-            }
-        }
-    }
-
-    /// <summary>
-    /// The schema of the mapped entities laid into the given PostgreSQL and the NHibernate service
-    /// connected to it, as tests/Persistence.Tests does: the way the server connects once its
-    /// licence check has passed.
-    /// </summary>
-    public sealed class PostgreSqlDatabase
-    {
-        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
-
-        public PostgreSqlDatabase()
-        {
-            var settings = new Dictionary<string, string>
-            {
-                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
-                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
-                { "connection.connection_string", ConnectionString }
-            };
-            var configuration = new Configuration();
-            configuration.SetProperties(settings);
-            configuration.AddAssembly(typeof(IElement).Assembly);
-            configuration.AddAssembly(typeof(IElementRevision).Assembly);
-            new SchemaExport(configuration).Execute(false, true, false);
-
-            using (var connection = new NpgsqlConnection(ConnectionString))
-            {
-                connection.Open();
-                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
-                // ConnectToDataBase: no installer lock table exists here.
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
-                // Stand in for SQL Server's implicit conversions in the formula properties' query
-                // that saving an element runs (CalculatedPropertiesEnabled != 0 And IElementId In
-                // (:ids), the ids as text): a bit column against a number, a bigint against text.
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bit_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> ($2 <> 0)'", connection).ExecuteNonQuery();
-                new NpgsqlCommand("DROP OPERATOR IF EXISTS <> (boolean, integer)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bit_ne_int)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bigint_eq_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::bigint'", connection).ExecuteNonQuery();
-                new NpgsqlCommand("DROP OPERATOR IF EXISTS = (bigint, text)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = bigint_eq_text)", connection).ExecuteNonQuery();
-            }
-
-            new NHibernateEntityService().ConnectToDataBase(settings);
-        }
-    }
 
     /// <summary>
     /// The view data the glossary, link connector and use case windows ask the server for, read
     /// from and written to the database by their view-data services.
     /// </summary>
-    public class ViewDataServicesDatabaseTests : IClassFixture<PostgreSqlDatabase>
+    public class ViewDataServicesDatabaseTests : IClassFixture<ServerDatabase>
     {
         private static long Save(params object[] entities)
         {

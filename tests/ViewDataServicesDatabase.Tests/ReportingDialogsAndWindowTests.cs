@@ -1,81 +1,29 @@
-namespace ReportingViewDataServices.Tests
+namespace ViewDataServicesDatabase.Tests
 {
     using System.Collections.Generic;
     using System.Linq;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
-    using NHibernate.Cfg;
-    using NHibernate.Tool.hbm2ddl;
-    using Npgsql;
+    using Persistence.Tests;
     using Xunit;
 
     /// <summary>
-    /// Runs only where a database is given: .ci/run starts PostgreSQL and sets OBJECTIF_TEST_DB.
+    /// The test database as the server reaches it: its service host runs the components'
+    /// initializers before it connects (217's scans its component folder for the dashboard item
+    /// and calculation types; run once the service is connected, under Mono, it finds none).
     /// </summary>
-    public sealed class DatabaseFactAttribute : FactAttribute
+    public sealed class ServerDatabase
     {
-        public DatabaseFactAttribute()
+        public ServerDatabase()
         {
-            if (string.IsNullOrEmpty(PostgreSqlDatabase.ConnectionString))
-            {
-                Skip = "No database: OBJECTIF_TEST_DB is not set (.ci/run sets it).";
-            }
-        }
-    }
-
-    /// <summary>
-    /// Lays the schema of the mapped entities into the given PostgreSQL database and connects the
-    /// NHibernate service to it the way the server does once its licence check has passed (as
-    /// tests/Persistence.Tests does).
-    /// </summary>
-    public sealed class PostgreSqlDatabase
-    {
-        public static readonly string ConnectionString = System.Environment.GetEnvironmentVariable("OBJECTIF_TEST_DB");
-
-        public PostgreSqlDatabase()
-        {
-            // The server's service host runs the components' initializers before it connects:
-            // 217's scans its component folder for the dashboard item and calculation types.
             new ReportingServicesInitializer().Initialize();
-
-            var settings = new Dictionary<string, string>
-            {
-                { "dialect", "NHibernate.Dialect.PostgreSQL83Dialect" },
-                { "connection.driver_class", "NHibernate.Driver.NpgsqlDriver" },
-                { "connection.connection_string", ConnectionString }
-            };
-            var configuration = new Configuration();
-            configuration.SetProperties(settings);
-            configuration.AddAssembly(typeof(IElement).Assembly);
-            configuration.AddAssembly(typeof(IElementRevision).Assembly);
-            new SchemaExport(configuration).Execute(false, true, false);
-
-            using (var connection = new NpgsqlConnection(ConnectionString))
-            {
-                connection.Open();
-                // Stands in for SQL Server's OBJECT_ID in the installer-lock query of
-                // ConnectToDataBase: no installer lock table exists here.
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
-                // Stand in for SQL Server's implicit conversions in the formula properties' query
-                // that saving an element runs (CalculatedPropertiesEnabled != 0 And IElementId In
-                // (:ids), the ids as text): a bit column against a number, a bigint against text.
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bit_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> ($2 <> 0)'", connection).ExecuteNonQuery();
-                new NpgsqlCommand("DROP OPERATOR IF EXISTS <> (boolean, integer)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bit_ne_int)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bigint_eq_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::bigint'", connection).ExecuteNonQuery();
-                new NpgsqlCommand("DROP OPERATOR IF EXISTS = (bigint, text)", connection).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = bigint_eq_text)", connection).ExecuteNonQuery();
-            }
-
-            new NHibernateEntityService().ConnectToDataBase(settings);
+            new PostgreSqlDatabase();
         }
     }
 
@@ -87,7 +35,7 @@ namespace ReportingViewDataServices.Tests
     /// them: its query also reads the workbook's sheets from SQL Server's file stream, which
     /// PostgreSQL has not.
     /// </summary>
-    public class ReportingDialogsAndWindowTests : IClassFixture<PostgreSqlDatabase>
+    public class ReportingDialogsAndWindowTests : IClassFixture<ServerDatabase>
     {
         private const string DashBoardService = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardService";
         private const string DocumentationService = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DocumentationService";
