@@ -54,8 +54,9 @@ namespace ClientComponent.Tests
                         problems.Add($"{module.Name}: the resource initializer {initializer} is no IResourceInitializer of the assembly, the load throws");
                 }
             }
-            // Six parts are all named Dialogs (BUILD.md's names); each is read from its own folder here, though
-            // the client loads only one assembly of a name (README, "Parts in the build").
+            // The client loads one assembly of a name (ResourceLoaderBase, XamlResourceLoader, /{assembly};component/ URIs).
+            foreach (var shared in components.GroupBy(c => c.Module.Assembly.Name.Name).Where(g => g.Count() > 1))
+                problems.Add($"{shared.Key}: {shared.Count()} component assemblies share the name, the client loads one of them ({string.Join(", ", shared.Select(c => c.File.Substring(client.Length)))})");
 
             // The views: each type key of the merged dictionaries (and of the dictionaries they merge)
             // with the kind of the element it keys.
