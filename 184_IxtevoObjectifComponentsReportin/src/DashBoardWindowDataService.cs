@@ -30,10 +30,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 				resultViewData.DashBoardConfiguration = sourceEntity.DashBoardConfiguration;
 
 				// The items are read at every depth: the dashboard service queries the window at
-				// depth 0 after an item is saved and shows the items it gets back.
-				dashBoardCharts = sourceEntity.DashBoardCharts;
-				dashBoardKPIs = sourceEntity.DashBoardKPIs;
-				dashBoardViews = sourceEntity.DashBoardViews;
+				// depth 0 after an item is saved and shows the items it gets back. The client's
+				// filter applies to them.
+				dashBoardCharts = GetItems(session, sourceEntity.DashBoardCharts, nameof(resultViewData.DashBoardCharts), filter);
+				dashBoardKPIs = GetItems(session, sourceEntity.DashBoardKPIs, nameof(resultViewData.DashBoardKPIs), filter);
+				dashBoardViews = GetItems(session, sourceEntity.DashBoardViews, nameof(resultViewData.DashBoardViews), filter);
 
 				// The groups are no entities: they stand in the configuration the window writes
 				// (DashBoardWindowModel.UpdateDashBoardConfiguration); a dashboard without one has
