@@ -61,6 +61,7 @@ namespace ClientComponent.Tests
             // The views: each type key of the merged dictionaries (and of the dictionaries they merge)
             // with the kind of the element it keys.
             var views = new Dictionary<string, string>();
+            var bound = new List<(string Key, Node Node, TypeDefinition View)>();
             var queue = new Queue<(ModuleDefinition Module, string Path)>(dictionaries);
             var merged = new HashSet<string>();
             while (queue.Count > 0)
@@ -71,7 +72,8 @@ namespace ClientComponent.Tests
                 if (!merged.Add(module.FileName + "|" + baml)) continue;
                 byte[] data = ReadBaml(module, baml);
                 if (data == null) { problems.Add($"{module.Name}: no dictionary {path}"); continue; }
-                foreach (var (key, view, source) in ReadDictionary(data))
+                var nodes = ReadTree(data);
+                foreach (var (key, view, source, position) in ReadDictionary(data))
                 {
                     if (source != null)
                     {
@@ -82,7 +84,9 @@ namespace ClientComponent.Tests
                         continue;
                     }
                     var viewModule = view.Assembly == module.Assembly.Name.Name ? module : modules.FirstOrDefault(m => m.Assembly.Name.Name == view.Assembly);
-                    if (!views.ContainsKey(key)) views[key] = view.Assembly == null ? view.Type : KindOf(viewModule?.GetType(view.Type)) ?? $"{view.Type}, which isn't in the client's folders";
+                    if (views.ContainsKey(key)) continue;
+                    views[key] = view.Assembly == null ? view.Type : KindOf(viewModule?.GetType(view.Type)) ?? $"{view.Type}, which isn't in the client's folders";
+                    if (nodes.TryGetValue(position, out Node node)) bound.Add((key, node, view.Assembly == null ? null : viewModule?.GetType(view.Type)));
                 }
             }
 
@@ -112,6 +116,19 @@ namespace ClientComponent.Tests
                 }
             }
 
+            // In a view keyed by a view-model type (the dictionary's element and the XAML its class loads),
+            // each binding whose source is the view model names a public member of it.
+            foreach (var (key, node, view) in bound)
+            {
+                var members = new HashSet<string>();
+                for (var type = modules.Select(m => m.GetType(key)).FirstOrDefault(t => t != null); type != null; type = Resolve(type.BaseType))
+                    members.UnionWith(type.Properties.Where(p => p.GetMethod?.IsPublic == true || p.SetMethod?.IsPublic == true).Select(p => p.Name).Concat(type.Fields.Where(f => f.IsPublic).Select(f => f.Name)));
+                string uri = view?.Methods.FirstOrDefault(m => m.Name == "InitializeComponent" && m.HasBody)?.Body.Instructions.Select(x => x.Operand as string).FirstOrDefault(s => s?.Contains(";component/") == true);
+                byte[] own = uri == null ? null : ReadBaml(view.Module, uri.Substring(uri.IndexOf(";component/") + 11).ToLowerInvariant().Replace(".xaml", ".baml"));
+                var roots = own == null ? new[] { node } : new[] { node, ReadTree(own).OrderBy(n => n.Key).First().Value };
+                if (members.Count > 0) problems.AddRange(roots.SelectMany(r => Unmatched(r, members)).Distinct().Select(p => $"{view?.Name ?? key}: binds {p}, which {key} lacks"));
+            }
+
             foreach (var viewModel in opened.OrderBy(o => o.Key))
             {
                 if (!views.TryGetValue(viewModel.Key, out string kind)) problems.Add($"{viewModel.Key}: no view");
@@ -120,6 +137,84 @@ namespace ClientComponent.Tests
             }
             Assert.True(problems.Count == 0, $"{opened.Count} view-model types opened, {views.Values.Count(v => v == Window || v == Element)} views registered, {problems.Count} problems:\n" + string.Join("\n", problems));
         }
+
+        private static TypeDefinition Resolve(TypeReference type) { try { return type?.Resolve(); } catch (AssemblyResolutionException) { return null; } }
+
+        /// <summary>
+        /// The paths of the bindings under an element whose source is the element's DataContext (no
+        /// ElementName, RelativeSource or Source) and whose first segment isn't one of the members:
+        /// outside templates and styles (WPF's DataTemplate, HierarchicalDataTemplate, ControlTemplate,
+        /// ItemsPanelTemplate, Style), a PriorityBinding's alternatives, bindings held for items (a column's Binding, DisplayMemberBinding),
+        /// and elements whose DataContext is set, but that DataContext's binding.
+        /// </summary>
+        private static IEnumerable<string> Unmatched(Node node, HashSet<string> members)
+        {
+            var values = node.Values.Where(v => v.Name == "DataContext").ToList();
+            foreach (var (name, value) in values.Count > 0 ? values : node.Values)
+            {
+                if (!(value is Node child) || name?.EndsWith("Binding") == true || new short[] { -108, -120, -271, -330, -487, -620 }.Contains(child.Type) || child.TypeName?.EndsWith("Template") == true) continue;
+                string path = child.Values.Where(v => v.Name == "Path" || v.Name == "()").Select(v => v.Value as string).FirstOrDefault();
+                if (child.Type != -20) foreach (string unmatched in Unmatched(child, members)) yield return unmatched;
+                else if (!child.Values.Any(v => v.Name == "ElementName" || v.Name == "RelativeSource" || v.Name == "Source") && !string.IsNullOrEmpty(path) && !"([./".Contains(path[0]) && !members.Contains(path.Split('.', '[', '/', '(')[0].Trim())) yield return path;
+            }
+        }
+
+        /// <summary>A WPF element of a BAML: its type (WPF's own by their known type number, below 0), and its properties' values and content in order (a text, an element; content with no name, constructor arguments as "()").</summary>
+        private class Node { public short Type; public string TypeName; public List<(string Name, object Value)> Values = new List<(string, object)>(); }
+
+        /// <summary>A BAML's elements by the position of their record (records as <see cref="ReadDictionary"/> reads them).</summary>
+        private static Dictionary<long, Node> ReadTree(byte[] baml)
+        {
+            var nodes = new Dictionary<long, Node>();
+            var types = new Dictionary<short, string>();
+            var names = new Dictionary<short, string>();
+            var strings = new Dictionary<short, string>();
+            var stack = new Stack<(Node Node, string Name)>();
+            var reader = new BinaryReader(new MemoryStream(baml));
+            var stream = reader.BaseStream;
+            stream.Position = (reader.ReadInt32() + 3) / 4 * 4 + 16;
+            while (stream.Position < stream.Length)
+            {
+                long position = stream.Position, end = Record(reader, out int type);
+                Action<string, object> add = (name, value) => { if (stack.Count > 0) stack.Peek().Node.Values.Add((name, value)); };
+                Func<short, string> attribute = id => names.TryGetValue(id, out string n) ? n : id.ToString();
+                switch (type)
+                {
+                    case 29: case 30: short id = reader.ReadInt16(); reader.ReadInt16(); types[id] = reader.ReadString(); break;
+                    case 31: short attributeId = reader.ReadInt16(); reader.ReadInt16(); reader.ReadByte(); names[attributeId] = reader.ReadString(); break;
+                    case 32: short stringId = reader.ReadInt16(); strings[stringId] = reader.ReadString(); break;
+                    case 3: case 40: case 48: // an element; a key or a static resource, read apart
+                        var node = new Node { Type = reader.ReadInt16() };
+                        types.TryGetValue(node.Type, out node.TypeName);
+                        if (type == 3) { nodes[position] = node; if (stack.Count > 0) stack.Peek().Node.Values.Add((stack.Peek().Name, node)); }
+                        stack.Push((node, null));
+                        break;
+                    case 7: case 9: case 11: case 13: stack.Push((stack.Peek().Node, attribute(reader.ReadInt16()))); break;
+                    case 42: stack.Push((stack.Peek().Node, "()")); break;
+                    case 4: case 8: case 10: case 12: case 14: case 41: case 43: case 49: stack.Pop(); break;
+                    case 5: case 36: add(attribute(reader.ReadInt16()), reader.ReadString()); break;
+                    case 33: case 34: case 35: add(attribute(reader.ReadInt16()), ""); break;
+                    case 16: case 17: add(stack.Peek().Name, reader.ReadString()); break;
+                    case 51: add(stack.Peek().Name, strings.TryGetValue(reader.ReadInt16(), out string text) ? text : ""); break;
+                }
+                stream.Position = end;
+            }
+            return nodes;
+        }
+
+        /// <summary>Reads a record's type; returns where the record ends.</summary>
+        private static long Record(BinaryReader reader, out int type)
+        {
+            type = reader.ReadByte();
+            if (FixedSizes.TryGetValue(type, out int size)) return reader.BaseStream.Position + size;
+            long start = reader.BaseStream.Position;
+            int length = 0;
+            for (int shift = 0; ; shift += 7) { byte b = reader.ReadByte(); length |= (b & 0x7f) << shift; if (b < 0x80) break; }
+            return start + length;
+        }
+
+        /// <summary>The sizes of the fixed-size records by record type; the others carry their size.</summary>
+        private static readonly Dictionary<int, int> FixedSizes = new Dictionary<int, int> { { 1, 6 }, { 2, 0 }, { 3, 3 }, { 4, 0 }, { 7, 2 }, { 8, 0 }, { 9, 2 }, { 10, 0 }, { 11, 2 }, { 12, 0 }, { 13, 2 }, { 14, 0 }, { 26, 0 }, { 33, 4 }, { 34, 4 }, { 35, 6 }, { 37, 4 }, { 39, 9 }, { 40, 9 }, { 41, 0 }, { 42, 0 }, { 43, 0 }, { 44, 2 }, { 45, 4 }, { 46, 2 }, { 48, 3 }, { 49, 0 }, { 50, 2 }, { 53, 8 }, { 54, 4 }, { 55, 3 }, { 56, 4 } };
 
         /// <summary>A Window, a WPF element that is not a Window, or what else the view is (null: no type).</summary>
         private static string KindOf(TypeReference view)
@@ -242,10 +337,8 @@ namespace ClientComponent.Tests
         /// records as WPF writes them (the record type byte, a 7-bit encoded size for the records of
         /// variable size).
         /// </summary>
-        private static IEnumerable<(string Key, (string Assembly, string Type) View, string Source)> ReadDictionary(byte[] baml)
+        private static IEnumerable<(string Key, (string Assembly, string Type) View, string Source, long Position)> ReadDictionary(byte[] baml)
         {
-            // The sizes of the fixed-size records by record type; the others carry their size.
-            var fixedSizes = new Dictionary<int, int> { { 1, 6 }, { 2, 0 }, { 3, 3 }, { 4, 0 }, { 7, 2 }, { 8, 0 }, { 9, 2 }, { 10, 0 }, { 11, 2 }, { 12, 0 }, { 13, 2 }, { 14, 0 }, { 26, 0 }, { 33, 4 }, { 34, 4 }, { 35, 6 }, { 37, 4 }, { 39, 9 }, { 40, 9 }, { 41, 0 }, { 42, 0 }, { 43, 0 }, { 44, 2 }, { 45, 4 }, { 46, 2 }, { 48, 3 }, { 49, 0 }, { 50, 2 }, { 53, 8 }, { 54, 4 }, { 55, 3 }, { 56, 4 } };
             var assemblies = new Dictionary<short, string>();
             var types = new Dictionary<short, (string Assembly, string Type)>();
             var elements = new Dictionary<long, short>();
@@ -260,17 +353,7 @@ namespace ClientComponent.Tests
             bool inKeys = false;
             while (stream.Position < stream.Length)
             {
-                long position = stream.Position;
-                int type = reader.ReadByte();
-                long end;
-                if (fixedSizes.TryGetValue(type, out int size)) end = stream.Position + size;
-                else
-                {
-                    long start = stream.Position;
-                    int length = 0;
-                    for (int shift = 0; ; shift += 7) { byte b = reader.ReadByte(); length |= (b & 0x7f) << shift; if (b < 0x80) break; }
-                    end = start + length;
-                }
+                long position = stream.Position, end = Record(reader, out int type);
                 if (inKeys && keyDepth == 0 && type != 38 && type != 39 && type != 40 && type != 48 && type != 50 && type != 53 && type != 54 && type != 55 && type != 56)
                 {
                     inKeys = false;
@@ -291,13 +374,13 @@ namespace ClientComponent.Tests
                 }
                 stream.Position = end;
             }
-            foreach (string source in sources) yield return (null, default, source);
+            foreach (string source in sources) yield return (null, default, source, 0);
             foreach (var key in keys.Where(k => types.ContainsKey(k.Type) && elements.ContainsKey(k.Position)))
             {
                 short element = elements[key.Position];
                 // WPF's own types by their known type number: Window, ContentControl, Grid, UserControl.
                 string known = element == -739 ? Window : element == -100 || element == -254 || element == -706 ? Element : $"WPF's known type {-element}";
-                yield return (types[key.Type].Type, element < 0 ? (null, known) : types[element], null);
+                yield return (types[key.Type].Type, element < 0 ? (null, known) : types[element], null, key.Position);
             }
         }
     }
