@@ -31,6 +31,15 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             }
         }
 
+        private void pbPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            // A PasswordBox's password can't be bound: it goes to the model as it is typed.
+            if (DataContext is BlueProductImportDialogModel model)
+            {
+                model.OracleUserPassword = pbPassword.Password;
+            }
+        }
+
         private void SelectDirectory_Click(object sender, RoutedEventArgs e)
         {
             // Without the expected model there is nowhere to store the chosen folder, so no picker
