@@ -1,6 +1,7 @@
 namespace CoreServices.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -11,6 +12,7 @@ namespace CoreServices.Tests
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+    using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
@@ -64,6 +66,44 @@ namespace CoreServices.Tests
             Assert.Equal(8L, resolver.GetPropertyValue(element, "Estimate", PropertyTypeKind.Number));
             Assert.Null(resolver.GetPropertyValue(element, "Estimate", PropertyTypeKind.Boolean));
             Assert.Null(resolver.GetPropertyValue(element, "Effort", PropertyTypeKind.Number));
+        }
+
+        // The sort service orders the view groups of a view group (its embedded sort
+        // configuration): C, dropped above A, takes A's place and A and B move down one.
+        [DatabaseFact]
+        public void AViewGroupInsertedAboveASiblingTakesItsPlaceAndTheOthersMoveDown()
+        {
+            var ids = new List<long>();
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var stereoType = new IStereoType { Name = "ViewGroup" };
+                var views = new ViewGroup { Name = "Views", StereoType = stereoType };
+                session.Save(stereoType);
+                session.Save(views);
+                foreach (var name in new[] { "A", "B", "C" })
+                {
+                    var viewGroup = new ViewGroup { Name = name, StereoType = stereoType, Owner = views };
+                    var position = new ElementPosition { Element = viewGroup, Position = ids.Count };
+                    session.Save(viewGroup);
+                    session.Save(position);
+                    ids.Add(viewGroup.Id);
+                }
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var dropped = new ViewData { EntityId = EntityService.GetEntityId(session.Get<ViewGroup>(ids[2])) };
+                new DragDropService().ExecuteCommand("InsertElementAbove", session, session.Get<ViewGroup>(ids[0]), new[] { dropped }, new Filter[0]);
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal(new long[] { 1, 2, 0 }, ids.Select(id => session.Get<ViewGroup>(id).ElementPosition.Position));
+            }
         }
 
         [Fact]
