@@ -121,6 +121,18 @@ namespace LanguageServer.Tests
         }
 
         [Fact]
+        public void AMethodsSignatureIsWrittenByTheLanguagesTemplates()
+        {
+            var package = new IPackage { Name = "Sales", TechnicalName = "Sales", AssignedLanguage = "Modeling.Modeling" };
+            var cls = new IClass { Name = "Order", TechnicalName = "Order" };
+            package.AddItemToOwnedElements(cls);
+            var constructor = new IMethod { Name = "Order", TechnicalName = "Order", Kind = MethodKind.METHODKIND_CONSTRUCTOR, AccessType = AccessRight.ACCESS_PROTECTED_INTERNAL };
+            cls.AddItemToOwnedElements(constructor);
+
+            Assert.Equal("protected internal Order()", constructor.GetSignature());
+        }
+
+        [Fact]
         public void TheTypeOfATypedAttributeIsItsTypesName()
         {
             var attribute = new IAttribute { Name = "customer", TechnicalName = "customer" };
