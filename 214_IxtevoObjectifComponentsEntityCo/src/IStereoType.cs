@@ -1110,6 +1110,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             if (_uuid.Equals(Guid.Empty)) _uuid = Guid.NewGuid();
             if (_cuid.Equals(Guid.Empty)) _cuid = _uuid;
+            // The ids from the root down to this stereotype, each followed by a comma ("12,40,"), as
+            // the upgrade steps write it and the hierarchy queries read it (prefix LIKE, Split(',')).
+            _hierarchicalSuperStereotypeId = (_superStereotype != null ? _superStereotype.HierarchicalSuperStereotypeId : string.Empty) + _id + ",";
             if (SavedMethod != null) SavedMethod(_session, this);
         }
 
