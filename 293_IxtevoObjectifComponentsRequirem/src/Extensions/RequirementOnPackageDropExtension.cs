@@ -53,8 +53,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         private const string SelectDropOperationDialogCreateVariantOperationName = "SelectDropOperation_CreateVariant";
         
         /// <summary>
-        /// The dialog entry of the derive operation; ProcessDialogResultOfDropOn runs the
-        /// requirement drag-drop service's CreateMultipleDerivedRequirements for it.
+        /// The dialog entry of the derive operation; the context-dialog path runs the requirement
+        /// drag-drop service's CreateMultipleDerivedRequirements for it with the select-target dialog.
         /// </summary>
         private const string SelectDropOperationDeriveOperationName =
             "SelectDropOperation_RequirementOnPackage_CreateDerivedRequirement";
@@ -288,9 +288,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             }
             else if (selectOp.SelectedDropOperation.Name == SelectDropOperationDeriveOperationName)
             {
-                ViewModelService.ExecuteOperation(RequirementModelServiceId,
-                    "CreateMultipleDerivedRequirements",
-                    targetViewModel, reqViewModels, new List<ViewModel> {targetViewModel});
+                // The derive operation wants the select-target dialog's data before the requirements,
+                // which the context-dialog path asks for and sends.
+                ProcessDialogResultOfDropOnWithContextDialog(dialogModel, targetViewModel, ref remainingDragViewModels, dropType);
             }
             else if (selectOp.SelectedDropOperation.Name == SelectDropOperationDialogMoveOperationName)
             {
