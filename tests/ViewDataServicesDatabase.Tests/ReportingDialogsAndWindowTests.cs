@@ -1,12 +1,16 @@
 namespace ViewDataServicesDatabase.Tests
 {
+    using System;
     using System.Collections.Generic;
+    using System.IO;
     using System.Linq;
+    using System.Reflection;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration;
+    using Ixtevo.RiaFramework.RiaAssemblyService;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -14,17 +18,30 @@ namespace ViewDataServicesDatabase.Tests
     using Xunit;
 
     /// <summary>
-    /// The test database as the server reaches it: its service host runs the components'
-    /// initializers before it connects (217's scans its component folder for the dashboard item
-    /// and calculation types; run once the service is connected, under Mono, it finds none).
+    /// The test database as the server reaches it, with the parts where the server's build lays
+    /// them out (065's LayoutServerParts: 217 in its component's Bin): its service host runs the
+    /// components' initializers before it connects (217's scans its component folder for the
+    /// dashboard item and calculation types; run once the service is connected, under Mono, it
+    /// finds none).
     /// </summary>
     public sealed class ServerDatabase
     {
         public ServerDatabase()
         {
+            // The server's build output beside the test's (not its shadow copy), <root>/065_…/bin/<Configuration>/net48,
+            // is where the assembly reader reads, as the Word add-in points it at the client's folder;
+            // set on its conditions directly: under Mono, AssemblyReader's setter first builds the reader on the test's folder.
+            var testDirectory = new DirectoryInfo(Path.GetDirectoryName(new Uri(typeof(ServerDatabase).Assembly.CodeBase).LocalPath));
+            typeof(AssemblyReader).Assembly.GetType("Ixtevo.RiaFramework.RiaAssemblyService.ProductConditions").GetProperty("BaseDirectoryFullName", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, Path.Combine(testDirectory.Parent.Parent.Parent.Parent.Parent.FullName, "065_IxtevoObjectifComponentsServiceC", "bin", testDirectory.Parent.Name, testDirectory.Name));
             new ReportingServicesInitializer().Initialize();
             new PostgreSqlDatabase();
         }
+    }
+
+    [CollectionDefinition("server database")]
+    public class ServerDatabaseCollection : ICollectionFixture<ServerDatabase>
+    {
     }
 
     /// <summary>
@@ -35,7 +52,8 @@ namespace ViewDataServicesDatabase.Tests
     /// them: its query also reads the workbook's sheets from SQL Server's file stream, which
     /// PostgreSQL has not.
     /// </summary>
-    public class ReportingDialogsAndWindowTests : IClassFixture<ServerDatabase>
+    [Collection("server database")]
+    public class ReportingDialogsAndWindowTests
     {
         private const string DashBoardService = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardService";
         private const string DocumentationService = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DocumentationService";

@@ -1,8 +1,8 @@
 namespace ViewDataServicesDatabase.Tests
 {
     using System.Linq;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryServices;
     using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas;
     using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewDatas;
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
@@ -16,7 +16,8 @@ namespace ViewDataServicesDatabase.Tests
     /// The view data the glossary, link connector and use case windows ask the server for, read
     /// from and written to the database by their view-data services.
     /// </summary>
-    public class ViewDataServicesDatabaseTests : IClassFixture<ServerDatabase>
+    [Collection("server database")]
+    public class ViewDataServicesDatabaseTests
     {
         private static long Save(params object[] entities)
         {
@@ -44,8 +45,9 @@ namespace ViewDataServicesDatabase.Tests
             EntityId baselineId;
             using (var session = new RiaSession(new SessionInfo()))
             {
-                // The organization's show-glossary command runs 067's GetOrCreateGlossary.
-                var window = Assert.IsType<GlossaryWindowData>(new GlossaryService().GetOrCreateGlossary(session, session.Get<Organization>(organizationId), new ViewData[0], null));
+                // The organization's show-glossary command asks for 067's GetOrCreateGlossary by its ids.
+                var window = Assert.IsType<GlossaryWindowData>(ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.GlossaryComponent.GlossaryServices.GlossaryService",
+                    "GetOrCreateGlossary", session.Get<Organization>(organizationId), new ViewData[0]));
                 Assert.Equal("Glossar", window.Name);
                 Assert.Equal(organizationId.ToString(), window.OwnerEntityId.Id);
                 Assert.Equal(new[] { "Baseline", "Variant" }, window.GlossaryEntries.Items.Select(e => e.Name).OrderBy(n => n));
@@ -99,9 +101,7 @@ namespace ViewDataServicesDatabase.Tests
         }
 
         /// <summary>
-        /// 157's UseCaseDialogDataService reads the rest of its dialog with SQL Server's own SQL
-        /// (bracketed names), which the test PostgreSQL does not parse: here the factory reads the
-        /// use case's attachments as that service hands them to it.
+        /// The use case's dialog as the client opens it, read by 157's UseCaseDialogDataService.
         /// </summary>
         [DatabaseFact]
         public void AUseCasesDialogListsItsAttachedFileProduct()
@@ -110,12 +110,24 @@ namespace ViewDataServicesDatabase.Tests
             var useCase = new IUseCase { Name = "Land on the moon", Owner = project };
             var file = new FileProduct { Name = "Landing.docx", Owner = project };
             var attachment = new UseCaseAttachRship { Name = string.Empty, ParentUseCase = useCase, UseCase = useCase, FileProduct = file };
-            Save(project, useCase, file, attachment);
-
+            var user = new DatabaseUser { Name = "analyst", Login = "analyst" };
+            Save(project, useCase, file, attachment, user);
+            // The dialog's view type, which the component's view definitions register (not in the code
+            // base), and the use case's stereotype.
             using (var session = new RiaSession(new SessionInfo()))
             {
-                var attachments = ViewDataServiceFactory.QueryViewDataCollection<UseCaseAttachRshipViewData>(session, session.Get<IUseCase>(useCase.Id).ChildUseCaseAttachRships, 1, null, null);
-                var attached = Assert.Single(attachments.Items);
+                session.BeginTransaction();
+                session.Save(new IStereoType { Name = "IUseCase", ObjectiFType = typeof(IUseCase).FullName });
+                session.Save(new ViewType { Name = "UseCaseDialog", FullyQualifiedName = typeof(UseCaseDialogData).FullName, ViewUuid = System.Guid.NewGuid() });
+                session.Commit();
+            }
+
+            // The logged-on user's session: the dialog reads the user's dialog settings.
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = new EntityId(typeof(DatabaseUser), user.Id.ToString()) }))
+            {
+                var dialog = Assert.IsType<UseCaseDialogData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(UseCaseDialogData).FullName, new EntityId(typeof(IUseCase), useCase.Id.ToString()))));
+                Assert.Equal("Land on the moon", dialog.Name);
+                var attached = Assert.Single(dialog.ChildUseCaseAttachRships.Items);
                 Assert.Equal("Landing.docx", attached.FileProductName);
                 Assert.Equal(file.Id.ToString(), attached.ServerFileProductId.Id);
                 Assert.Equal(useCase.Id.ToString(), attached.ClientUseCaseId.Id);
