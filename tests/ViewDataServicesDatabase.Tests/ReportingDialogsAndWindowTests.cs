@@ -5,6 +5,7 @@ namespace ViewDataServicesDatabase.Tests
     using System.IO;
     using System.Linq;
     using System.Reflection;
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices;
@@ -63,13 +64,10 @@ namespace ViewDataServicesDatabase.Tests
         public void ADashBoardWindowShowsItsNewChartInItsGroup_AndThePresentationAndWorkbookSettingsAreSavedAndReadBack()
         {
             EntityId packageId, deckId, appendixId, workbookId, queryId;
+            // The stereotypes as the server's database creation imports them (065's DatabaseActionsRunner).
+            ProductDataGenerator.GenerateStereotypeDefinitions();
             using (var session = Begin())
             {
-                foreach (var type in new[] { typeof(DashBoard), typeof(DashBoardChart), typeof(PowerPointConfiguration), typeof(PowerPointFileReference),
-                    typeof(PowerPointBookmarkMapping), typeof(PowerPointBookmarkMappingContextNavigationPath), typeof(GeneratedExcelFileConfiguration) })
-                {
-                    session.Save(new IStereoType { Name = type.Name, ObjectiFType = type.FullName });
-                }
                 var project = new Project { Name = "Apollo" };
                 session.Save(project);
                 var package = new IPackage { Name = "Reports", Owner = project };
