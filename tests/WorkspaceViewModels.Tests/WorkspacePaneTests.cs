@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands;
 using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Services;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using RiaFramework.Client.Tests;
 using Xunit;
 
@@ -78,6 +79,17 @@ namespace WorkspaceViewModels.Tests
             var navigation = new WorkspaceViewOpenNavigationPaneCommand().Init(workspace, NewContent(), null);
 
             Assert.Same(navigation.ParentViewModel, browser.ParentViewModel);
+        }
+
+        // A menu click hands the command its view, not a content: the pane of the command's kind opens.
+        [Fact]
+        public void AMenuClickOpensThePaneOfItsKind()
+        {
+            var workspace = NewWorkspace();
+
+            ((IViewModelCommand)new WorkspaceViewOpenNavigationPaneCommand()).Execute(workspace, "view");
+
+            Assert.Equal(WorkspacePaneKind.Navigation, Assert.Single(workspace.WorkspacePanes).PaneKind);
         }
 
         [Fact]

@@ -22,5 +22,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         stereoTypeDetailViewModel.SelectedDocumentTemplate = null;
       stereoTypeDetailViewModel.RemoveSelectedDocumentTemplateViewModel(contextViewModel);
     }
+
+    /// <summary>
+    /// Removal needs an editable detail view, as the detail view's remove command does.
+    /// </summary>
+    public override bool CanExecute(DocumentTemplateForStereotypeViewModel contextViewModel)
+    {
+      return contextViewModel?.ParentViewModel is StereoTypeDetailViewModel stereoTypeDetailViewModel && !stereoTypeDetailViewModel.IsReadOnly;
+    }
   }
 }

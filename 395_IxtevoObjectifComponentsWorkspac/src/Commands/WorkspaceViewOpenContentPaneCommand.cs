@@ -13,13 +13,20 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 	{
         /// <summary>
         /// The content to place comes as the view argument, the way the pane service hands over the
-        /// view model it opens; without one there is nothing to place.
+        /// view model it opens; without one (a menu click) the pane of this kind is opened.
         /// </summary>
         public override void Execute(WorkspaceViewModel contextViewModel, object contextView)
         {
             if (contextView is ViewModel contentViewModel)
             {
                 Init(contextViewModel, contentViewModel, contextView);
+            }
+            else
+            {
+                // A menu click hands over the view: the pane opens without new content.
+                var paneViewModel = ApplicationService.ActiveWorkspace.ToWorkspaceViewModel().GetOrCreateContentPane();
+                ViewModelCache.CacheViewModel(paneViewModel);
+                ViewModelCache.CacheViewModel(paneViewModel.ParentViewModel);
             }
         }
 
