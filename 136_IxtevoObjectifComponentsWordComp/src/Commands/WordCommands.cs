@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            UncustomizedDocumentService.OpenDocument(contextViewModel, readOnly: false, generateContent: false);
+            UncustomizedDocumentService.OpenDocument((DocumentViewModel)contextViewModel, readOnly: false, generateContent: false);
         }
     }
 
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            UncustomizedDocumentService.OpenDocument(contextViewModel, readOnly: true, generateContent: false);
+            UncustomizedDocumentService.OpenDocument((DocumentViewModel)contextViewModel, readOnly: true, generateContent: false);
         }
     }
 
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            UncustomizedDocumentService.OpenDocument(contextViewModel, readOnly: false, generateContent: true);
+            UncustomizedDocumentService.OpenDocument((DocumentViewModel)contextViewModel, readOnly: false, generateContent: true);
         }
     }
 
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     {
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            UncustomizedDocumentService.UploadDocument(contextViewModel);
+            UncustomizedDocumentService.UploadDocument((DocumentViewModel)contextViewModel);
         }
     }
 

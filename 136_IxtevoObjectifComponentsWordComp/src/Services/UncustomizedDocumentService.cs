@@ -1,5 +1,7 @@
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels;
+using Ixtevo.Objectif.Components.UtilsComponent.Constants;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -11,7 +13,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
     /// <summary>
     /// Opens the content of a document or a document template as a plain Word file, without the
     /// add-in customization the document loader puts on the files it opens, and uploads such a file
-    /// back into its document. Each element has one such file in the temporary folder.
+    /// back into its document. Each element has one such file, in the Uncustomized folder of the
+    /// element's temporary folder, where the document loader writes its files.
     /// </summary>
     internal static class UncustomizedDocumentService
     {
@@ -19,7 +22,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
         /// Writes the document's content to its plain file and opens it; a read-only file is only
         /// shown.
         /// </summary>
-        public static void OpenDocument(ViewModel documentViewModel, bool readOnly, bool generateContent)
+        public static void OpenDocument(DocumentViewModel documentViewModel, bool readOnly, bool generateContent)
         {
             // Generating writes the document's content, so it needs a read-write conversation.
             ConversationData conversation = ViewModelService.StartConversation(generateContent ? ConversationMode.ReadWrite : ConversationMode.ReadOnly);
@@ -66,7 +69,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
         /// <summary>
         /// Puts a chosen file, by default the document's plain file, into the document's content.
         /// </summary>
-        public static void UploadDocument(ViewModel documentViewModel)
+        public static void UploadDocument(DocumentViewModel documentViewModel)
         {
             ConversationData conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
@@ -95,7 +98,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
 
         private static string GetFileFullName(EntityId entityId, string name, string dataFormat)
         {
-            string directory = Path.Combine(Path.GetTempPath(), "Uncustomized", entityId.Id);
+            string directory = Path.Combine(PATH.GetTmpDocDirectory(((ObjectifSessionInfo)ViewModelService.SessionInfo).ContextEntityId.Id, entityId.Id), "Uncustomized");
             string fileName = string.Join(string.Empty, name.Split(Path.GetInvalidFileNameChars())) + dataFormat;
             return Path.Combine(directory, fileName);
         }
