@@ -116,13 +116,50 @@ namespace ProductlineServer.Tests
             });
         }
 
-        // A client asks the server for view data by the view-data type's name: the view-data type of
-        // every view-data service the laid-out parts hold is found by that name, and served.
+        // A client asks the server for view data by the view-data type's name: the type each view-data
+        // service of the view-data-service parts (…ViewDataServices) declares it serves, read from the
+        // part's own build output, is served in the server's folders by a service that serves it.
         [Fact]
-        public void EveryViewDataServiceTheLaidOutPartsHoldServesItsViewDataTypeByName()
+        public void EveryViewDataServiceOfTheViewDataServicePartsServesItsViewDataTypeByName()
         {
+            var declared = new List<string>();
+            var root = new DirectoryInfo(ServerDirectory).Parent.Parent.Parent.Parent;
+            string output = ServerDirectory.Substring(Path.Combine(root.FullName, "065_IxtevoObjectifComponentsServiceC").Length);
+            foreach (string project in root.GetDirectories().SelectMany(part => part.GetFiles("*ViewDataServices.csproj")).Select(file => file.FullName))
+            {
+                string folder = Path.GetDirectoryName(project) + output;
+                ResolveEventHandler resolve = (sender, args) =>
+                {
+                    string name = new AssemblyName(args.Name).Name;
+                    return AppDomain.CurrentDomain.ReflectionOnlyGetAssemblies().FirstOrDefault(a => a.GetName().Name == name)
+                        ?? (File.Exists(Path.Combine(folder, name + ".dll")) ? Assembly.ReflectionOnlyLoadFrom(Path.Combine(folder, name + ".dll")) : Assembly.ReflectionOnlyLoad(args.Name));
+                };
+                AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += resolve;
+                try
+                {
+                    Assembly part = Assembly.ReflectionOnlyLoadFrom(Path.Combine(folder, Path.GetFileNameWithoutExtension(project) + ".dll"));
+                    foreach (Type service in part.GetTypes().Where(t => t.IsPublic && t.IsClass && !t.IsAbstract))
+                    {
+                        Type generic = service.BaseType;
+                        while (generic != null && !(generic.IsGenericType && generic.GetGenericTypeDefinition().FullName == "Ixtevo.RiaFramework.RiaServices.EntityViewDataServiceBase`2"))
+                        {
+                            generic = generic.BaseType;
+                        }
+                        if (generic != null && generic.GetGenericArguments()[0].FullName != typeof(ViewData).FullName)
+                        {
+                            declared.Add(generic.GetGenericArguments()[0].FullName);
+                        }
+                    }
+                }
+                finally
+                {
+                    AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= resolve;
+                }
+            }
+            Assert.NotEmpty(declared);
+
             string[] notServed = null;
-            InServerDomain(server => notServed = server.FindViewDataTypesNotServed());
+            InServerDomain(server => notServed = server.FindViewDataTypesNotServed(declared.Distinct().ToArray()));
 
             Assert.True(notServed.Length == 0, notServed.Length + " view-data types not served:" + Environment.NewLine + string.Join(Environment.NewLine, notServed));
         }
@@ -198,31 +235,28 @@ namespace ProductlineServer.Tests
                 ? EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(wrapper.WrapperType)?.FullName : null;
         }
 
-        // The view-data types of the view-data services among the exported types the server reads
-        // (398's KnownTypes) that the factory doesn't serve by name; ViewData itself is served by the
-        // service of the entity read.
-        public string[] FindViewDataTypesNotServed()
+        // The view-data types whose service, as the factory finds it by the type's name, serves
+        // another type or none.
+        public string[] FindViewDataTypesNotServed(string[] viewDataTypeFullNames)
         {
             new AssemblyLoaderInitializer().InitializeAssemblyLoader();
 
-            Type knownTypes = typeof(ViewDataServiceFactory).Assembly.GetType("Ixtevo.RiaFramework.RiaServices.KnownTypes", true);
-            var viewDataTypes = ((IEnumerable<Type>)knownTypes.GetMethod("GetImplementations").Invoke(null, new object[] { typeof(EntityViewDataServiceBase) }))
-                .Where(t => t.GetConstructor(Type.EmptyTypes) != null)
-                .Select(t => ((EntityViewDataServiceBase)Activator.CreateInstance(t)).ViewDataType)
-                .Where(t => t != typeof(ViewData)).Distinct().ToList();
-            Assert.NotEmpty(viewDataTypes);
-            return viewDataTypes.Where(t => !IsServed(t.FullName)).Select(t => t.FullName).OrderBy(name => name).ToArray();
+            return viewDataTypeFullNames.Where(name => ServedViewDataType(name) != name).OrderBy(name => name).ToArray();
         }
 
-        private static bool IsServed(string viewDataTypeFullName)
+        private static string ServedViewDataType(string viewDataTypeFullName)
         {
             try
             {
-                return ViewDataServiceFactory.GetViewDataService(null, viewDataTypeFullName) != null;
+                return ((EntityViewDataServiceBase)ViewDataServiceFactory.GetViewDataService(null, viewDataTypeFullName)).ViewDataType.FullName;
             }
             catch (InvalidOperationException)
             {
-                return false;
+                return null;
+            }
+            catch (ArgumentException)
+            {
+                return null;
             }
         }
 
