@@ -2,35 +2,19 @@ namespace RiaServices.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
 
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaFilter;
-    using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Npgsql;
 
     using Persistence.Tests;
 
     using Xunit;
-
-    public class Element
-    {
-        public string Name { get; set; }
-        public List<ElementRevision> Revisions { get; } = new List<ElementRevision>();
-    }
-
-    public class ElementRevision : IRevision
-    {
-        public long Id { get; set; }
-        public Guid Uuid { get; set; }
-        public EntityRevisionKind RevisionKind { get; set; }
-        public long OriginalId { get; set; }
-        public long RevisionPointId { get; set; }
-        public long ContextRevisionPointId { get; set; }
-        public bool DeletedRevisionStub { get; set; }
-        public string Name { get; set; }
-    }
 
     public class ElementStateViewData : ViewData
     {
@@ -38,23 +22,23 @@ namespace RiaServices.Tests
         public long ReadAtRevisionPoint { get; set; }
     }
 
-    /// <summary>Reads an element or its revision; an element's revision at a point is its last one at or before it.</summary>
-    public class ElementStateViewDataService : EntityAndRevisionViewDataServiceBase<ElementStateViewData, Element, ElementRevision>
+    /// <summary>Reads an element or its revision; at a revision point, its revision by 122's revision query.</summary>
+    public class ElementStateViewDataService : EntityAndRevisionViewDataServiceBase<ElementStateViewData, IElement, IElementRevision>
     {
-        protected override void CopyFromEntity(RiaSession session, ElementStateViewData resultViewData, object parentEntity, Element sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
+        protected override void CopyFromEntity(RiaSession session, ElementStateViewData resultViewData, object parentEntity, IElement sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             resultViewData.Name = sourceEntity == null ? null : sourceEntity.Name;
         }
 
-        protected override void CopyFromEntityRevision(RiaSession session, ElementStateViewData resultViewData, object parentEntity, ElementRevision sourceEntity, int depth, IEnumerable<Filter> filter)
+        protected override void CopyFromEntityRevision(RiaSession session, ElementStateViewData resultViewData, object parentEntity, IElementRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {
             resultViewData.Name = sourceEntity.Name;
             resultViewData.ReadAtRevisionPoint = sourceEntity.ContextRevisionPointId;
         }
 
-        protected override ElementRevision QueryEntityRevision(RiaSession session, Element entity, long revisionPointId)
+        protected override IElementRevision QueryEntityRevision(RiaSession session, IElement entity, long revisionPointId)
         {
-            return entity.Revisions.Where(r => r.RevisionPointId <= revisionPointId).OrderBy(r => r.RevisionPointId).LastOrDefault();
+            return entity.GetRevisionByRevisionPointId(session, revisionPointId);
         }
     }
 
@@ -64,11 +48,13 @@ namespace RiaServices.Tests
         [DatabaseFact]
         public void AtABaselineTheElementIsReadAsItStoodThen_ADeletedOneOnlyWhenAllRevisionsAreAskedFor()
         {
-            var element = new Element { Name = "now" };
-            element.Revisions.Add(new ElementRevision { RevisionPointId = 3, Name = "at 3" });
-            element.Revisions.Add(new ElementRevision { RevisionPointId = 7, Name = "deleted at 7", DeletedRevisionStub = true });
+            long id = Stored.Element("now");
+            // The revision rows the server's CreateAutoRevision procedure writes (SQL Server only).
+            WriteRevision(id, 3, "at 3", EntityRevisionKind.Update);
+            WriteRevision(id, 7, "deleted at 7", EntityRevisionKind.Delete);
             using (var session = new RiaSession(new SessionInfo()))
             {
+                var element = session.Get<IElement>(id);
                 var atFive = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, element, null, 1, null, false, true, null, 5, null);
                 Assert.Equal("at 3", atFive.Name);
                 Assert.Equal(5, atFive.ReadAtRevisionPoint);
@@ -77,6 +63,23 @@ namespace RiaServices.Tests
                 Assert.Null(ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, element, null, 1, null, false, true, null, 2, null));
                 Assert.Null(ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, element, null, 1, null, false, true, null, 8, null));
                 Assert.Equal("deleted at 7", ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, element, null, 1, null, true, true, null, 8, null).Name);
+            }
+        }
+
+        private static void WriteRevision(long elementId, long revisionPointId, string name, EntityRevisionKind kind)
+        {
+            using (var connection = new NpgsqlConnection(PostgreSqlDatabase.ConnectionString))
+            {
+                connection.Open();
+                var revision = new NpgsqlCommand("INSERT INTO IElementRevision (IElementRevisionID, Version, EntityTypeName, IElementRevisionPointId, IElementId, Name, RevisionKind, DeletedRevisionStub, Uuid, Cuid) VALUES (@id, 1, 'IElement', @point, @element, @name, @kind, @deleted, @uuid, @uuid)", connection);
+                revision.Parameters.AddWithValue("id", revisionPointId * 1000000 + elementId);
+                revision.Parameters.AddWithValue("point", revisionPointId);
+                revision.Parameters.AddWithValue("element", elementId);
+                revision.Parameters.AddWithValue("name", name);
+                revision.Parameters.AddWithValue("kind", (int)kind);
+                revision.Parameters.AddWithValue("deleted", kind == EntityRevisionKind.Delete);
+                revision.Parameters.AddWithValue("uuid", Guid.NewGuid());
+                revision.ExecuteNonQuery();
             }
         }
     }
