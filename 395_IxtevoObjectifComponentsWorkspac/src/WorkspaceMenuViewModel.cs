@@ -148,6 +148,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 				{
 					_activeWorkspaceView = value;
 					FirePropertyChanged("ActiveWorkspaceView");
+					// The browser commands are the active view's.
+					FirePropertyChanged("ShowBrowserCommands");
 				}
 			}
 		}

@@ -262,6 +262,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 			{
 				workspaceMenuViewModel.ActiveOrganization = null;
 				workspaceMenuViewModel.ActiveProject = null;
+				workspaceMenuViewModel.ActiveWorkspaceView = null;
 			}
 
 			ApplicationService.ActiveProfile = null;
@@ -707,6 +708,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 
 				workspaceMenuViewModel.ActiveProject = projectViewModel;
 				workspaceMenuViewModel.ActiveOrganization = null;
+				workspaceMenuViewModel.ActiveWorkspaceView = projectViewModel;
 
 				UpdateSessionInfo(projectViewModel);
 				OutputProvider.Instance.LogInfo("UpdateSessionInfo: {0}ms", sw1.Elapsed.TotalMilliseconds);
@@ -994,6 +996,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 				//   ApplicationViewModel.ActiveWorkspace setzen -> WorkspaceViewModel.CreateDefaultPanes
 				workspaceMenuViewModel.ActiveProject = null;
 				workspaceMenuViewModel.ActiveOrganization = organizationViewModel;
+				workspaceMenuViewModel.ActiveWorkspaceView = organizationViewModel;
 
 				// Sets the session to the organization, which clears the profile in the session;
 				// the profile chosen below replaces it.
