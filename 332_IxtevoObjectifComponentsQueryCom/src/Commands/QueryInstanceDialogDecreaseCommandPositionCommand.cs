@@ -17,15 +17,18 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             if (selectedItem == null)
                 return;
 
-            // The selected item swaps positions with the nearest item before it, as the property
-            // rows move; the last one in that direction stays where it is.
-            var neighbourItem = contextViewModel.CommandItems.Where(item => item.Position < selectedItem.Position).OrderByDescending(item => item.Position).FirstOrDefault();
-            if (neighbourItem == null)
+            // The selected item swaps positions with the nearest position before it, and every
+            // item at that position moves, as the property rows move; the last one in that
+            // direction stays where it is.
+            var neighbourPositions = contextViewModel.CommandItems.Where(item => item.Position < selectedItem.Position).Select(item => item.Position).ToList();
+            if (neighbourPositions.Count == 0)
                 return;
 
             long selectedPosition = selectedItem.Position;
-            selectedItem.Position = neighbourItem.Position;
-            neighbourItem.Position = selectedPosition;
+            long neighbourPosition = neighbourPositions.Max();
+            foreach (var neighbourItem in contextViewModel.CommandItems.Where(item => item.Position == neighbourPosition).ToList())
+                neighbourItem.Position = selectedPosition;
+            selectedItem.Position = neighbourPosition;
         }
     }
 }
