@@ -88,15 +88,21 @@ namespace ViewDataServicesDatabase.Tests
                 queryId = EntityService.GetEntityId(session, query);
             }
 
-            // The dashboard, created by its dialog in the package and opened in its window.
+            // The dashboard, created by its dialog in the package, read back as the create command
+            // reads it (DashBoardViewModel) and opened in its window.
             DashBoardWindowData window;
+            DashBoardViewData created;
             using (var session = Begin())
             {
                 var dashBoardId = ViewDataServiceFactory.InsertViewData(session, new DashBoardDialogData { Name = "Quality", Description = "Weekly", OwnerEntityId = packageId });
                 session.Flush();
+                created = (DashBoardViewData)ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(DashBoardViewData), dashBoardId), 0);
                 window = (DashBoardWindowData)ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(DashBoardWindowData), dashBoardId), 1);
                 session.Commit();
             }
+            Assert.Equal("Quality", created.Name);
+            Assert.Equal("DashBoard", created.StereoTypeName);
+            Assert.Equal(packageId.Id, created.OwnerEntityId.Id);
             Assert.Equal("Quality", window.Name);
             Assert.Empty(window.DashBoardCharts.Items);
             Assert.Empty(window.DashBoardGroups.Items);
