@@ -142,10 +142,11 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
                         var directoryInfo = new DirectoryInfo(dir);
                         if (directoryInfo.Parent != null)
                         {
-                            // The key is the raw configured path, so IsCoreComponent matches only
-                            // if the component path is spelled the same way, including case and
-                            // slashes.
-                            _coreComponentInfos[path] = new ComponentInfo(directoryInfo.Name, null, path);
+                            // The key is the path cut from the folder's full name, as
+                            // ReadAvailableComponentInfos cuts it, so IsCoreComponent matches
+                            // whatever separator the setting is spelled with.
+                            string relativePath = directoryInfo.FullName.Substring(BaseDirectoryFullName.Length).TrimStart('\\', Path.DirectorySeparatorChar);
+                            _coreComponentInfos[relativePath] = new ComponentInfo(directoryInfo.Name, null, relativePath);
                         }
                     }
                 }
@@ -284,7 +285,7 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
                 if (string.IsNullOrEmpty(path))
                     continue;
 
-                string directoryFullName = Path.Combine(BaseDirectoryFullName, path);
+                string directoryFullName = new DirectoryInfo(Path.Combine(BaseDirectoryFullName, path)).FullName;
                 if (Directory.Exists(directoryFullName) && !directoryFullNames.Contains(directoryFullName))
                 {
                     directoryFullNames.Add(directoryFullName);
