@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ComponentViewModels.Tests;
+using RiaFramework.Client.Tests;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Services;

@@ -35,7 +35,7 @@ namespace BackstageViewModels.Tests
 
             Component.Command(Backstage.Application, typeof(ApplicationCommandsCreateProjectCommand)).Execute(Backstage.Application, null);
 
-            Assert.Equal(new[] { "CreateProject_Error_NoRights" }, Backstage.View.Messages);
+            Assert.Equal(new[] { "@CreateProject_Error_NoRights@" }, Backstage.View.Messages);
             Assert.Null(Backstage.Application.Backstage.BackstageContent);
         }
 
@@ -46,10 +46,10 @@ namespace BackstageViewModels.Tests
             dialog.InitNew(null);
 
             dialog.EMail = "jane.doe";
-            Assert.Contains("UserDialogModel_Validation_EmailMustBeValid", dialog.GetValidationErrors());
+            Assert.Contains("@UserDialogModel_Validation_EmailMustBeValid@", dialog.GetValidationErrors());
 
             dialog.EMail = "jane.doe@example.com";
-            Assert.DoesNotContain("UserDialogModel_Validation_EmailMustBeValid", dialog.GetValidationErrors());
+            Assert.DoesNotContain("@UserDialogModel_Validation_EmailMustBeValid@", dialog.GetValidationErrors());
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests

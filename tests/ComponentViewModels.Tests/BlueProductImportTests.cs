@@ -91,7 +91,7 @@ namespace ComponentViewModels.Tests
             ViewModelService.SetViewModelServiceInstance(service);
             ViewModelService.SetViewService(Component.View);
 
-            Assert.ThrowsAny<Exception>(() => import.Execute(dialog, null));
+            Assert.Equal("The import is refused.", Assert.Throws<InvalidOperationException>(() => import.Execute(dialog, null)).Message);
 
             Assert.Equal(new[] { "start", "ImportBlueProduct", "rollback" }, server.Steps);
             Assert.True(dialog.ImportFailed);

@@ -12,6 +12,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests

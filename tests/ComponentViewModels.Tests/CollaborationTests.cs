@@ -13,6 +13,7 @@ using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Commands
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
+using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
@@ -17,8 +16,8 @@ namespace ComponentViewModels.Tests
 {
     /// <summary>
     /// The client started as RiaFramework.Client.Tests starts it, with a server that also answers
-    /// operations and updates, a view that answers confirmations, and recorders for the workspace,
-    /// pane and localization services the component view models call.
+    /// operations and updates, a view that answers confirmations, recorders for the workspace and
+    /// pane services and the product's localization service, which the component view models call.
     /// </summary>
     public static class Component
     {
@@ -45,8 +44,8 @@ namespace ComponentViewModels.Tests
             // No product or active profile: the profile filter hides no command.
             var application = new Recorder<IApplication>().Object;
             ApplicationService.SetApplicationServiceInstance(new Recorder<IApplicationService>().On("get_Application", a => application).Object);
-            LocalizationService.SetLocalizationServiceInstance(
-                new Recorder<ILocalizationService>().On("Localize", a => a[0]).On("BuildMessage", a => a[0]).Object);
+            LocalizationManager.Instance = new LocalizationManager();
+            LocalizationService.SetLocalizationServiceInstance(new WpfLocalizationService());
         }
 
         /// <summary>A view model as the client holds it after loading it from the server.</summary>
@@ -120,40 +119,5 @@ namespace ComponentViewModels.Tests
         DialogResult IViewService.ConfirmOrCancel(string question, string caption) => ConfirmOrCancelAnswer;
         void IViewService.CloseView(object view) => Closed.Add(view);
         object IViewService.Show(ViewModel viewModel) { Shown.Add(viewModel); return null; }
-    }
-
-    /// <summary>
-    /// Stands in for one of the client's service interfaces: records each call with its arguments
-    /// and answers with what the test gave for the member (or the return type's default).
-    /// </summary>
-    public class Recorder<T> : RealProxy where T : class
-    {
-        public readonly List<KeyValuePair<string, object[]>> Calls = new List<KeyValuePair<string, object[]>>();
-        private readonly Dictionary<string, Func<object[], object>> _answers = new Dictionary<string, Func<object[], object>>();
-
-        public Recorder() : base(typeof(T)) { }
-
-        public T Object => (T)GetTransparentProxy();
-
-        public Recorder<T> On(string member, Func<object[], object> answer)
-        {
-            _answers[member] = answer;
-            return this;
-        }
-
-        public IEnumerable<object[]> CallsOf(string member) => Calls.Where(c => c.Key == member).Select(c => c.Value);
-
-        public override IMessage Invoke(IMessage message)
-        {
-            var call = (IMethodCallMessage)message;
-            var method = (MethodInfo)call.MethodBase;
-            Calls.Add(new KeyValuePair<string, object[]>(method.Name, call.Args));
-            object result = null;
-            if (_answers.TryGetValue(method.Name, out var answer))
-                result = answer(call.Args);
-            else if (method.ReturnType.IsValueType && method.ReturnType != typeof(void))
-                result = Activator.CreateInstance(method.ReturnType);
-            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-        }
     }
 }

@@ -9,6 +9,7 @@ using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests
@@ -125,7 +126,7 @@ namespace ComponentViewModels.Tests
 
             create.Execute(window, null);
             var draft = window.SelectedGlossaryEntryDescription;
-            Assert.Equal("GlossaryView_GlossaryEntry_DefaultName", draft.Name);
+            Assert.Equal("@GlossaryView_GlossaryEntry_DefaultName@", draft.Name);
             Assert.True(window.RichTextEditorIsInEditMode);
             Assert.False(create.CanExecute(window));
 

@@ -7,6 +7,7 @@ using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests

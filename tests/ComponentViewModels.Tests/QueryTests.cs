@@ -83,11 +83,12 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
-        public void QueryInstanceDialog_MovesTheSelectedCommandItemBehindTheNextOne()
+        public void QueryInstanceDialog_MovesTheSelectedCommandItemBehindTheNearestOneByPosition()
         {
             var dialog = new QueryInstanceDialogModel();
             dialog.InitNew(null, null);
-            var items = Enumerable.Range(0, 3).Select(position =>
+            // Listed out of order and with gaps: the nearest after 10 is 20, listed last.
+            var items = new[] { 0, 10, 30, 20 }.Select(position =>
             {
                 var item = new QueryCommandItemViewModel();
                 item.InitNew(null, dialog);
@@ -97,9 +98,12 @@ namespace ComponentViewModels.Tests
             }).ToList();
             items[1].IsSelected = true;
 
+            // The dialog's own command: under Mono the client's command scan stops at QueryViewModels'
+            // first type holding WPF collections, so the dialog lists none of its commands here.
             ((IViewModelCommand)new QueryInstanceDialogIncreaseCommandPositionCommand()).Execute(dialog, "view");
 
-            Assert.Equal(new[] { items[0], items[2], items[1] }, dialog.CommandItems.OrderBy(item => item.Position));
+            Assert.Equal(new[] { items[0], items[3], items[1], items[2] }, dialog.CommandItems.OrderBy(item => item.Position));
+            Assert.Equal(20, items[1].Position);
         }
     }
 }

@@ -10,6 +10,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests
@@ -57,8 +58,8 @@ namespace ComponentViewModels.Tests
         {
             var customer = Component.Loaded<CustomerRegistrationViewModel>(new CustomerRegistrationViewData { FirstName = "Ada", LastName = " ", Email = "ada@" });
 
-            Assert.Equal("RegistrationViewModel_Validation_LastNameMustNotBeNull", Error(customer, "LastName"));
-            Assert.Equal("RegistrationViewModel_Validation_EmailMustBeValid", Error(customer, "Email"));
+            Assert.Equal("@RegistrationViewModel_Validation_LastNameMustNotBeNull@", Error(customer, "LastName"));
+            Assert.Equal("@RegistrationViewModel_Validation_EmailMustBeValid@", Error(customer, "Email"));
 
             customer.LastName = "Lovelace";
             customer.Email = "ada@example.org";
@@ -71,8 +72,8 @@ namespace ComponentViewModels.Tests
         {
             var trial = Component.Loaded<TrialRegistrationViewModel>(new TrialRegistrationViewData { Email = "" });
 
-            Assert.Equal("RegistrationViewModel_Validation_NameMustNotBeNull", Error(trial, "Name"));
-            Assert.Equal("RegistrationViewModel_Validation_EmailMustNotBeNull", Error(trial, "Email"));
+            Assert.Equal("@RegistrationViewModel_Validation_NameMustNotBeNull@", Error(trial, "Name"));
+            Assert.Equal("@RegistrationViewModel_Validation_EmailMustNotBeNull@", Error(trial, "Email"));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests

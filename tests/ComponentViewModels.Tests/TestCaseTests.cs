@@ -4,6 +4,7 @@ using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels;
 using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Commands;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using RiaFramework.Client.Tests;
 using Xunit;
 
 namespace ComponentViewModels.Tests

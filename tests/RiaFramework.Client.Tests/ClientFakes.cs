@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Windows.Threading;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -140,5 +143,40 @@ namespace RiaFramework.Client.Tests
         public void ResetProgress() => throw new NotSupportedException();
         public void SetProgressState(ProgressState state) => throw new NotSupportedException();
         public void SetProgressValue(double value) => throw new NotSupportedException();
+    }
+
+    /// <summary>
+    /// Stands in for one of the client's service interfaces: records each call with its arguments
+    /// and answers with what the test gave for the member (or the return type's default).
+    /// </summary>
+    public class Recorder<T> : RealProxy where T : class
+    {
+        public readonly List<KeyValuePair<string, object[]>> Calls = new List<KeyValuePair<string, object[]>>();
+        private readonly Dictionary<string, Func<object[], object>> _answers = new Dictionary<string, Func<object[], object>>();
+
+        public Recorder() : base(typeof(T)) { }
+
+        public T Object => (T)GetTransparentProxy();
+
+        public Recorder<T> On(string member, Func<object[], object> answer)
+        {
+            _answers[member] = answer;
+            return this;
+        }
+
+        public IEnumerable<object[]> CallsOf(string member) => Calls.Where(c => c.Key == member).Select(c => c.Value);
+
+        public override IMessage Invoke(IMessage message)
+        {
+            var call = (IMethodCallMessage)message;
+            var method = (MethodInfo)call.MethodBase;
+            Calls.Add(new KeyValuePair<string, object[]>(method.Name, call.Args));
+            object result = null;
+            if (_answers.TryGetValue(method.Name, out var answer))
+                result = answer(call.Args);
+            else if (method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+                result = Activator.CreateInstance(method.ReturnType);
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
     }
 }

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
@@ -48,20 +48,19 @@ namespace WorkspaceViewModels.Tests
         [Fact]
         public void SwitchingToBackstageShowsTheUserBoardThroughTheBackstageService()
         {
-            var backstageService = new Stub<IBackstageService>();
+            var backstageService = new Recorder<IBackstageService>();
             BackstageService.SetBackstageServiceInstance(backstageService.Object);
-            var settings = new Stub<IBackstageContentSettings>().With("BackstageContentKind", BackstageContentKind.ShowUserBoard);
-            var application = new Stub<IApplication>()
-                .With("ApplicationSettings", new Stub<IApplicationSettings>().With("BackstageContentSettings", settings.Object).Object)
-                .With("Backstage", new Stub<IBackstage>().With("IsUserBoardVisible", false).Object)
-                .With("WorkspaceIsVisible", true);
-            ApplicationService.SetApplicationServiceInstance(new Stub<IApplicationService>().With("Application", application.Object).Object);
-            WpfViewService.PaneService = new Stub<IWpfPaneService>().Object;
+            var settings = new Recorder<IBackstageContentSettings>().On("get_BackstageContentKind", a => BackstageContentKind.ShowUserBoard).Object;
+            var applicationSettings = new Recorder<IApplicationSettings>().On("get_BackstageContentSettings", a => settings).Object;
+            var backstage = new Recorder<IBackstage>().On("get_IsUserBoardVisible", a => false).Object;
+            var application = new Recorder<IApplication>().On("get_ApplicationSettings", a => applicationSettings).On("get_Backstage", a => backstage);
+            ApplicationService.SetApplicationServiceInstance(new Recorder<IApplicationService>().On("get_Application", a => application.Object).Object);
+            WpfViewService.PaneService = new Recorder<IWpfPaneService>().Object;
 
             new WorkspaceMenuViewSwitchToBackstageCommand().Execute(null, null);
 
-            Assert.Equal(new List<string> { "LoadUserBoard" }, backstageService.Calls);
-            Assert.Equal(false, application.Values["WorkspaceIsVisible"]);
+            Assert.Equal(new[] { "LoadUserBoard" }, backstageService.Calls.Select(c => c.Key));
+            Assert.Equal(false, Assert.Single(Assert.Single(application.CallsOf("set_WorkspaceIsVisible"))));
         }
     }
 }
