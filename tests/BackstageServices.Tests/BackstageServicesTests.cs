@@ -68,17 +68,17 @@ namespace BackstageServices.Tests
             Assert.Equal("Current user could not be found.", e.Message);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void CopyingDroppedMembers_TakesOnlyTheAvailabilitiesDialog()
         {
-            var e = Assert.Throws<ArgumentException>(() => Execute(UserService.ModelServiceId, "DropMembersOnGroupForCopy", null, new ProjectGroupContextViewData()));
+            var e = Assert.Throws<ArgumentException>(() => ModelServiceFactory.ExecuteCommand(null, UserService.ModelServiceId, "DropMembersOnGroupForCopy", null, new ViewData[] { new ProjectGroupContextViewData() }));
             Assert.StartsWith("inputViewData must be of type 'ProjectGroupMemberAvailabilitiesDialogData'", e.Message);
         }
 
-        [DatabaseFact]
+        [Fact]
         public void CreatingAnAccessToken_TakesOnlyADatabaseUserAsContext()
         {
-            var e = Assert.Throws<ArgumentException>(() => Execute(DatabaseUserService.ModelServiceId, "CreateAccessToken", new User(), new ResultViewData()));
+            var e = Assert.Throws<ArgumentException>(() => ModelServiceFactory.ExecuteCommand(null, DatabaseUserService.ModelServiceId, "CreateAccessToken", new User(), new ViewData[] { new ResultViewData() }));
             Assert.StartsWith("Context must be database user", e.Message);
         }
 

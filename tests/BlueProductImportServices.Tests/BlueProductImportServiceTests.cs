@@ -11,6 +11,8 @@ namespace BlueProductImportServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
+    using Oracle.ManagedDataAccess.Client;
+
     using Xunit;
 
     /// <summary>
@@ -41,7 +43,9 @@ namespace BlueProductImportServices.Tests
             dialog.SelectedProjectId = 7;
             IModelService service = new BlueProductImportService();
 
-            Assert.ThrowsAny<Exception>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
+            // No in-Step BLUE Oracle server answers here: the driver finds no listener.
+            var refused = Assert.Throws<OracleException>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
+            Assert.Equal(12541, refused.Number);
             Assert.False(dialog.IsConnected);
             Assert.Null(dialog.BlueProjects);
 
