@@ -118,11 +118,13 @@ namespace ClientComponent.Tests
 
             // In a view keyed by a view-model type (the dictionary's element and the XAML its class loads),
             // each binding whose source is the view model names a public member of it.
+            // A view class keyed by several view models (its code-behind shows the parts of each) binds the members of any of them.
             foreach (var (key, node, view) in bound)
             {
                 var members = new HashSet<string>();
-                for (var type = modules.Select(m => m.GetType(key)).FirstOrDefault(t => t != null); type != null; type = Resolve(type.BaseType))
-                    members.UnionWith(type.Properties.Where(p => p.GetMethod?.IsPublic == true || p.SetMethod?.IsPublic == true).Select(p => p.Name).Concat(type.Fields.Where(f => f.IsPublic).Select(f => f.Name)));
+                foreach (string shown in view == null ? new[] { key } : bound.Where(b => b.View?.FullName == view.FullName).Select(b => b.Key).Distinct())
+                    for (var type = modules.Select(m => m.GetType(shown)).FirstOrDefault(t => t != null); type != null; type = Resolve(type.BaseType))
+                        members.UnionWith(type.Properties.Where(p => p.GetMethod?.IsPublic == true || p.SetMethod?.IsPublic == true).Select(p => p.Name).Concat(type.Fields.Where(f => f.IsPublic).Select(f => f.Name)));
                 string uri = view?.Methods.FirstOrDefault(m => m.Name == "InitializeComponent" && m.HasBody)?.Body.Instructions.Select(x => x.Operand as string).FirstOrDefault(s => s?.Contains(";component/") == true);
                 byte[] own = uri == null ? null : ReadBaml(view.Module, uri.Substring(uri.IndexOf(";component/") + 11).ToLowerInvariant().Replace(".xaml", ".baml"));
                 var roots = own == null ? new[] { node } : new[] { node, ReadTree(own).OrderBy(n => n.Key).First().Value };
