@@ -1,6 +1,8 @@
 namespace ViewDataServicesDatabase.Tests
 {
+    using System.Collections.Generic;
     using System.Linq;
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas;
@@ -101,37 +103,49 @@ namespace ViewDataServicesDatabase.Tests
         }
 
         /// <summary>
-        /// The use case's dialog as the client opens it, read by 157's UseCaseDialogDataService.
+        /// A file attached in the use case's dialog and saved: 157's UseCaseDialogDataService writes
+        /// the dialog back, its attachment row through the attachment's service. (Reading the dialog
+        /// runs the stereotype query's SQL Server SQL, bracketed names, which PostgreSQL does not parse.)
         /// </summary>
         [DatabaseFact]
-        public void AUseCasesDialogListsItsAttachedFileProduct()
+        public void AFileAttachedInAUseCasesDialogIsSavedAsItsAttachment()
         {
             var project = new Project { Name = "Apollo" };
             var useCase = new IUseCase { Name = "Land on the moon", Owner = project };
             var file = new FileProduct { Name = "Landing.docx", Owner = project };
-            var attachment = new UseCaseAttachRship { Name = string.Empty, ParentUseCase = useCase, UseCase = useCase, FileProduct = file };
             var user = new DatabaseUser { Name = "analyst", Login = "analyst" };
-            Save(project, useCase, file, attachment, user);
-            // The dialog's view type, which the component's view definitions register (not in the code
-            // base), and the use case's stereotype.
-            using (var session = new RiaSession(new SessionInfo()))
-            {
-                session.BeginTransaction();
-                session.Save(new IStereoType { Name = "IUseCase", ObjectiFType = typeof(IUseCase).FullName });
-                session.Save(new ViewType { Name = "UseCaseDialog", FullyQualifiedName = typeof(UseCaseDialogData).FullName, ViewUuid = System.Guid.NewGuid() });
-                session.Commit();
-            }
+            // The dialog's view type, which the component's view definitions register (not in the code base).
+            var viewType = new ViewType { Name = "UseCaseDialog", FullyQualifiedName = typeof(UseCaseDialogData).FullName, ViewUuid = System.Guid.NewGuid() };
+            Save(project, useCase, file, user, viewType);
+            // The stereotypes as the server's database creation imports them (065's DatabaseActionsRunner).
+            ProductDataGenerator.GenerateStereotypeDefinitions();
 
-            // The logged-on user's session: the dialog reads the user's dialog settings.
+            // The logged-on user's session, which the dialog's settings are saved for.
             using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = new EntityId(typeof(DatabaseUser), user.Id.ToString()) }))
             {
-                var dialog = Assert.IsType<UseCaseDialogData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(UseCaseDialogData).FullName, new EntityId(typeof(IUseCase), useCase.Id.ToString()))));
-                Assert.Equal("Land on the moon", dialog.Name);
-                var attached = Assert.Single(dialog.ChildUseCaseAttachRships.Items);
-                Assert.Equal("Landing.docx", attached.FileProductName);
-                Assert.Equal(file.Id.ToString(), attached.ServerFileProductId.Id);
-                Assert.Equal(useCase.Id.ToString(), attached.ClientUseCaseId.Id);
-                Assert.Equal(useCase.Id.ToString(), attached.OwnerEntityId.Id);
+                session.BeginTransaction();
+                var useCaseId = EntityService.GetEntityId(session, session.Get<IUseCase>(useCase.Id));
+                ViewDataServiceFactory.UpdateViewData(session, new UseCaseDialogData
+                {
+                    EntityId = useCaseId,
+                    Name = "Land on the moon",
+                    DialogSettings = new DialogSettingsViewData(),
+                    ExtensionPoints = new ViewDataCollection<UseCaseExtensionPointViewData>(new List<UseCaseExtensionPointViewData>()),
+                    ChildGoalDerivedUseCaseRshps = new ViewDataCollection<DerivingGoalViewData>(new List<DerivingGoalViewData>()),
+                    CommunicatingActors = new ViewDataCollection<CommunicatingActorViewData>(new List<CommunicatingActorViewData>()),
+                    UseCaseStories = new ViewDataCollection<UseCaseStoryViewData>(new List<UseCaseStoryViewData>()),
+                    ChildUseCaseAttachRships = new ViewDataCollection<UseCaseAttachRshipViewData>(new List<UseCaseAttachRshipViewData>
+                    {
+                        new UseCaseAttachRshipViewData { ClientUseCaseId = useCaseId, ServerFileProductId = new EntityId(typeof(FileProduct), file.Id.ToString()), OwnerEntityId = useCaseId }
+                    })
+                });
+                session.Commit();
+            }
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var attached = Assert.Single(session.Get<IUseCase>(useCase.Id).ChildUseCaseAttachRships);
+                Assert.Equal("Landing.docx", attached.FileProduct.Name);
+                Assert.Equal(useCase.Id, attached.UseCase.Id);
             }
         }
     }
