@@ -15,14 +15,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 	{
         /// <summary>
         /// Clearing IsDirty before closing keeps any close check from prompting about unsaved
-        /// changes.
+        /// changes. The dialog closes with true, on which the edit and create commands save it.
         /// </summary>
         public override void Execute( FormEditDialogModel contextViewModel, object contextView )
         {
             ViewModelFactory.RemoveViewModelInstanceFromFactory( contextViewModel );
             contextViewModel.IsDirty = false;
             this.IsWorking = false;
-            ViewService.CloseView( contextView );
+            ViewService.CloseView( contextView, true );
         }
 
         public void BeginExecute( ViewModel contextViewModel, object contextView )
