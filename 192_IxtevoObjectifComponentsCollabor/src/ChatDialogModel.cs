@@ -136,7 +136,19 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 				{
                     _isReadOnly = value;
 					FirePropertyChanged("IsReadOnly");
+					FirePropertyChanged("CanChangeChatName");
 				}
+			}
+		}
+
+		/// <summary>
+		/// The chat's name and icon can be changed unless the dialog is read-only.
+		/// </summary>
+		public bool CanChangeChatName
+		{
+			get
+			{
+				return !IsReadOnly;
 			}
 		}
 

@@ -96,8 +96,18 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
                 {
                     _connectionId = value;
                     FirePropertyChanged("ConnectionId");
+                    FirePropertyChanged("IsConnectedToServer");
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether the messenger is logged on to the server's SignalR hub: ChatService sets
+        /// ConnectionId to the id its login returns (null when the connection was no longer open).
+        /// </summary>
+        public bool IsConnectedToServer
+        {
+            get { return !string.IsNullOrWhiteSpace(_connectionId); }
         }
 
         public long AutomaticRefreshTimeInSeconds
