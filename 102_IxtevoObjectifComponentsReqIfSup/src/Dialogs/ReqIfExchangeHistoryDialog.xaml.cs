@@ -17,12 +17,12 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportXaml.Dial
         }
 
         /// <summary>
-        /// Closing is refused only when the data context is a RelationGroupHistoryDialogModel whose
-        /// revision command is working. Otherwise the dialog closes normally.
+        /// Closing is refused while a revision command of the history view model is working. With
+        /// any other data context the dialog closes normally.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            var viewmodel = DataContext as RelationGroupHistoryDialogModel;
+            var viewmodel = DataContext as ReqIfExchangeHistoryDialogModel;
             if (viewmodel != null)
             {
                 if (viewmodel.IsRevisionCommandWorking)
