@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
+using System.Windows.Input;
 using EntityEnums = Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using TimeUnit = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.TimeUnit;
@@ -46,6 +48,121 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			get
 			{
 				return _subElements;
+			}
+		}
+
+		private readonly ObservableCollection<ActivityCostRowViewModel> _selectedItems = new ObservableCollection<ActivityCostRowViewModel>();
+
+		/// <summary>
+		/// The rows selected in the grid; the grid fills it (its SelectedItemsSource).
+		/// </summary>
+		public ObservableCollection<ActivityCostRowViewModel> SelectedItems
+		{
+			get
+			{
+				return _selectedItems;
+			}
+		}
+
+		/// <summary>
+		/// The top-level rows the grid shows: those SubElements holds.
+		/// </summary>
+		public int NbParentRows
+		{
+			get
+			{
+				return _subElements.Count;
+			}
+		}
+
+		/// <summary>
+		/// The rows below the top-level ones, at every level (each row's SubElements).
+		/// </summary>
+		public int NbChildRows
+		{
+			get
+			{
+				return _subElements.Sum(row => CountChildRows(row));
+			}
+		}
+
+		private static int CountChildRows(ActivityCostRowViewModel row)
+		{
+			return row.SubElements.Count + row.SubElements.Sum(child => CountChildRows(child));
+		}
+
+		/// <summary>
+		/// Watches SubElements and the SubElements of every row below it, so the row counts are
+		/// announced whenever rows are added or removed at any level, also when a row loads its
+		/// children on its own.
+		/// </summary>
+		private void ObserveRows(IEnumerable<ActivityCostRowViewModel> rows)
+		{
+			foreach (var row in rows)
+			{
+				INotifyCollectionChanged childRows = row.SubElements;
+				childRows.CollectionChanged -= RowsChanged;
+				childRows.CollectionChanged += RowsChanged;
+				ObserveRows(row.SubElements);
+			}
+		}
+
+		private void RowsChanged(object sender, NotifyCollectionChangedEventArgs e)
+		{
+			if (e.NewItems != null)
+			{
+				ObserveRows(e.NewItems.Cast<ActivityCostRowViewModel>());
+			}
+			// The counts are no data of the view: announcing them leaves the dirty flag alone.
+			FirePropertyChanged("NbParentRows", false);
+			FirePropertyChanged("NbChildRows", false);
+		}
+
+		private readonly ButtonCommand _buttonClickedCommand = new ButtonCommand();
+
+		/// <summary>
+		/// The command every button of the view sends, with the button's name as its parameter.
+		/// </summary>
+		public ICommand ButtonClickedCommand
+		{
+			get
+			{
+				return _buttonClickedCommand;
+			}
+		}
+
+		/// <summary>
+		/// The time range buttons (TimerangeBackwardButton, TimerangeCurrentButton,
+		/// TimerangeForwardButton) shift the range in their Click handlers, which call
+		/// Update(UpdateKind); the command runs after them and must not shift the range a second
+		/// time, so it accepts them and leaves the work to the handlers. For the footer's
+		/// PreviousColumnsXamButton, NextColumnsXamButton and RemoveColumnXamButton this view model
+		/// holds nothing to act on (no visible column window, no chosen column), so it cannot
+		/// execute them.
+		/// </summary>
+		private sealed class ButtonCommand : ICommand
+		{
+			public event EventHandler CanExecuteChanged
+			{
+				add { }
+				remove { }
+			}
+
+			public bool CanExecute(object parameter)
+			{
+				switch (parameter as string)
+				{
+					case "TimerangeBackwardButton":
+					case "TimerangeCurrentButton":
+					case "TimerangeForwardButton":
+						return true;
+					default:
+						return false;
+				}
+			}
+
+			public void Execute(object parameter)
+			{
 			}
 		}
 
@@ -536,6 +653,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
     public ActivityWithCostViewModel()
     {
       this._messages = new HashSet<string>();
+      this._subElements.CollectionChanged += RowsChanged;
     }
 
     #endregion
