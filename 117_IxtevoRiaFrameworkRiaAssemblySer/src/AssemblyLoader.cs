@@ -35,6 +35,13 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
     private static readonly ConcurrentBag<string> _foundAssembliesInBaseDirRecusrively = new ConcurrentBag<string>();
 
     /// <summary>
+    /// One file is probed and loaded at a time, whoever asks: under Mono two scans at once (217's
+    /// initializer runs its two factories' scans in parallel) aborted the runtime while loading
+    /// reflection-only ("cannot increment a ref with value 0").
+    /// </summary>
+    private static readonly object _loadLockObject = new object();
+
+    /// <summary>
     /// Returns false, and traces the reason, when the file cannot be loaded or has no matching
     /// type. It throws only for an empty name or a missing file.
     /// </summary>
@@ -52,6 +59,7 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
       }
 
       var domain = AppDomain.CurrentDomain;
+      lock (_loadLockObject)
       try
       {
         // The handler is attached only for this load and always detached in finally, so dependency
