@@ -27,15 +27,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 		#region Implementation
 
 		/// <summary>
-		/// Confirms the dialog; the opening command updates the value stream from it when
-		/// ShowDialog returns true.
-		/// </summary>
-		private void OnOk(object sender, RoutedEventArgs e)
-		{
-			DialogResult = true;
-		}
-
-		/// <summary>
 		/// Handles both checking and unchecking, but only checking does any work; unchecking a user
 		/// changes nothing here.
 		/// </summary>

@@ -22,7 +22,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
         public static readonly DependencyProperty SetDateToEndToolTipProperty = DependencyProperty.Register("SetDateToEndToolTip", typeof(string), typeof(ValueStreamBudgetEditor), new PropertyMetadata(null));
 
         /// <summary>
-        /// The XAML holds a single always-enabled list box; no date editors or buttons are created.
+        /// The XAML holds a single always-enabled list box of the budgets, each with its amount,
+        /// dates and remove button.
         /// </summary>
         public ValueStreamBudgetEditor()
         {
