@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -37,10 +40,52 @@ namespace ComponentViewModels.Tests
             // brings back the default tool.
             Assert.Equal(HandlerResponse.Cancel, tool.LeftButtonDown(new BaseAddNodeStateMachine.LeftButtonDownEventParams { ViewModel = diagram, SemanticPoint = Click(40, 20) }));
 
+            // The note is stored at the diagram position of the click: (40 + 300) / 2, (20 + 50) / 2.
             var note = Assert.IsType<NoteNodeViewData>(Component.Server.Inserted.Single());
-            // DiagramView draws a node at its position times the zoom less the viewport: at the click.
-            Assert.Equal(40, note.X * diagram.Zoom - diagram.ViewportX);
-            Assert.Equal(20, note.Y * diagram.Zoom - diagram.ViewportY);
+            Assert.Equal(170, note.X);
+            Assert.Equal(35, note.Y);
+        }
+
+        /// <summary>
+        /// The includes tool as the event manager and 091's AddEdgeAdapter drive it: the master is
+        /// initialised with the diagram, then enter and press on the source node's control, leave it,
+        /// enter and press on the target's. The stored link joins the two nodes and its waypoints,
+        /// which LinkControl draws, run from the source node's border to the target's.
+        /// </summary>
+        [Fact]
+        public void IncludesTool_StoresTheLinkFromTheNodeItStartedOnToTheNodeItEndedOn()
+        {
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            UseCaseDiagramUseCaseNodeViewData Node(string id, double x) => new UseCaseDiagramUseCaseNodeViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCaseDiagramUseCaseNode", id, 1),
+                // The user may create relationships of the use case (the server sets its access on the id).
+                UseCase = new UseCaseNodeUseCaseViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCase", id + "0", 1) { ElementAccessKind = AccessKind.Create }, UseCaseName = "Use case " + id },
+                X = x, Y = 100, Width = 120, Height = 60, IsExpanded = true
+            };
+            var diagram = Component.Loaded<UseCaseDiagramWindowModel>(new UseCaseDiagramWindowData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCaseDiagram", "3", 1),
+                UseCaseNodes = new ViewDataCollection<UseCaseDiagramUseCaseNodeViewData>(new List<UseCaseDiagramUseCaseNodeViewData> { Node("4", 100), Node("5", 400) })
+            });
+            var source = diagram.Nodes.OfType<UseCaseDiagramUseCaseNodeViewModel>().Single(node => node.X == 100);
+            var target = diagram.Nodes.OfType<UseCaseDiagramUseCaseNodeViewModel>().Single(node => node.X == 400);
+            var tool = diagram.AvailableMasterSMs.OfType<AddUseCaseIncludesLinkStateMachine>().Single();
+            ((IDiagramAddEdgeStateMachine)tool).Init(diagram);
+            ((IDiagramAddEdgeStateMachine)tool).SetPotentialClickTargets();
+
+            tool.Enter(new BaseAddEdgeStateMachine.EnterEventParams { ViewModel = source });
+            tool.PreviewLeftButtonDown(new BaseAddEdgeStateMachine.LeftButtonDownEventParams { ViewModel = source });
+            tool.Leave(new BaseAddEdgeStateMachine.LeaveEventParams { ViewModel = source });
+            tool.Enter(new BaseAddEdgeStateMachine.EnterEventParams { ViewModel = target });
+            tool.PreviewLeftButtonDown(new BaseAddEdgeStateMachine.LeftButtonDownEventParams { ViewModel = target });
+
+            var link = Assert.IsType<UseCaseIncludesLinkViewData>(Component.Server.Inserted.Single());
+            Assert.Equal(source.EntityId, link.SourceNodeId);
+            Assert.Equal(target.EntityId, link.TargetNodeId);
+            var waypoints = new UseCaseIncludesLinkViewModel { WaypointsAsString = link.WaypointsAsString }.WaypointsAsArray;
+            Assert.Equal(220, waypoints.First().X);
+            Assert.Equal(400, waypoints.Last().X);
         }
     }
 }

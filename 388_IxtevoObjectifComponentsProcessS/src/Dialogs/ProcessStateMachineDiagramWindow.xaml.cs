@@ -3,7 +3,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     using System.Windows.Controls;
 
     /// <summary>
-    /// The process state machine diagram in a document pane: its nodes placed by their positions, and its commands.
+    /// The process state machine diagram in a document pane: its commands above DiagramXaml's diagram view.
     /// </summary>
     public partial class ProcessStateMachineDiagramWindow : UserControl
     {

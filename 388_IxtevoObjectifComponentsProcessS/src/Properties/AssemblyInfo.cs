@@ -1,4 +1,4 @@
 using Ixtevo.RiaFramework.RiaResources;
 
 // The client's XamlResourceLoader merges this dictionary, the part's views keyed by view-model type.
-[assembly: ResourceExtension(ResourceExtensionType.UiExtension, ResourcePath = "Views.xaml", ContextMenuConfigurationPath = "ContextMenuConfiguration.xml")]
+[assembly: ResourceExtension(ResourceExtensionType.UiExtension, ResourcePath = "Views.xaml", DiagramHandlerConfigurationPath = "DiagramHandlerConfiguration.xml", ContextMenuConfigurationPath = "ContextMenuConfiguration.xml")]

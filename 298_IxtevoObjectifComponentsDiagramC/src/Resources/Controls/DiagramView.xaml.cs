@@ -28,6 +28,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Resources.Cont
         {
             InitializeComponent();
             DataContextChanged += OnDataContextChanged;
+            Loaded += OnLoaded;
+            Unloaded += OnUnloaded;
         }
 
         private DiagramViewModel Diagram => DataContext as DiagramViewModel;
@@ -38,14 +40,35 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Resources.Cont
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (_eventManager != null)
-            {
-                MasterStateMachineDescriptor.RemoveValueChanged(_eventManager, OnMasterStateMachineChanged);
-            }
+            OnUnloaded(this, null);
             _eventManager = new AdapterEventManager();
             AdapterEventManager.SetEventManager(this, _eventManager);
             MasterStateMachineDescriptor.AddValueChanged(_eventManager, OnMasterStateMachineChanged);
             SelectTool(null);
+        }
+
+        /// <summary>
+        /// A view shown again (a document pane brought back) follows its event manager's master again.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (_eventManager != null)
+            {
+                MasterStateMachineDescriptor.RemoveValueChanged(_eventManager, OnMasterStateMachineChanged);
+                MasterStateMachineDescriptor.AddValueChanged(_eventManager, OnMasterStateMachineChanged);
+            }
+        }
+
+        /// <summary>
+        /// The descriptor's tracker holds the handler, and with it this view and its diagram, until the
+        /// handler is removed: a closed view removes it.
+        /// </summary>
+        private void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (_eventManager != null)
+            {
+                MasterStateMachineDescriptor.RemoveValueChanged(_eventManager, OnMasterStateMachineChanged);
+            }
         }
 
         private void OnToolSelected(object sender, SelectionChangedEventArgs e)
@@ -63,8 +86,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Resources.Cont
 
         /// <summary>
         /// The chosen tool (the diagram's default toolbar machine when none is chosen) becomes the
-        /// event manager's master state machine and the diagram's active state machine; an add-edge
-        /// machine is initialised with the diagram before it marks its click targets.
+        /// event manager's master state machine, which inits an add-edge or add-sub-node machine with
+        /// the diagram and marks its click targets, and the diagram's active state machine.
         /// </summary>
         private void SelectTool(BaseSemanticStateMachine tool)
         {
@@ -73,7 +96,6 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Resources.Cont
                 return;
 
             tool = tool ?? diagram.AvailableMasterSMs.OfType<DefaultToolbarStateMachine>().FirstOrDefault();
-            (tool as IDiagramAddEdgeStateMachine)?.Init(diagram);
             _eventManager.MasterStateMachine = tool;
             diagram.ActiveStateMachine = tool;
         }
