@@ -24,26 +24,24 @@ namespace ClientComponent.Tests
         private const string Window = "a Window", Element = "a WPF element that is not a Window";
         private static readonly string[] WindowCalls = { "Show", "ShowDialog", "ShowDialogAtPosition" };
         private static readonly string[] PaneCalls = { "OpenBrowserPane", "OpenFloatingPane", "OpenInDocumentContentHost", "OpenNavigationPane", "OpenOutputPane", "OpenPreviewPane", "ReplaceBrowserPane" };
+        private static readonly ClientLayout Layout = new ClientLayout();
+        private static readonly Dictionary<ModuleDefinition, Dictionary<string, byte[]>> Compiled = new Dictionary<ModuleDefinition, Dictionary<string, byte[]>>();
 
         [Fact]
         public void EveryViewModelTheClientOpensFindsAViewOfItsKind()
         {
-            var testDirectory = new DirectoryInfo(Path.GetDirectoryName(typeof(ClientViewsTests).Assembly.Location));
-            string client = Path.Combine(testDirectory.Parent.Parent.Parent.Parent.Parent.FullName, "077_IxtevoObjectifComponentsClientCo", "bin", testDirectory.Parent.Name, testDirectory.Name);
-            // AvailableComponentsAssemlbies with the client's settings: the Bin folders of Objectif/Components/*.
-            string[] bins = Directory.GetDirectories(Path.Combine(client, "Objectif", "Components")).Select(d => Path.Combine(d, "Bin")).ToArray();
-            var resolver = new DefaultAssemblyResolver();
-            foreach (string folder in bins.Prepend(client)) resolver.AddSearchDirectory(folder);
-            Func<string, ModuleDefinition> read = f => { try { return ModuleDefinition.ReadModule(f, new ReaderParameters { AssemblyResolver = resolver }); } catch (BadImageFormatException) { return null; } };
-            var components = bins.SelectMany(b => Directory.GetFiles(b, "*.dll")).Select(f => (File: f, Module: read(f))).Where(c => c.Module != null).ToList();
-            var modules = Directory.GetFiles(client, "*.dll").Concat(Directory.GetFiles(client, "*.exe")).Select(read).Where(m => m != null).Concat(components.Select(c => c.Module)).ToList();
+            string client = Layout.Client;
+            var components = Layout.Components;
+            var modules = Layout.Modules;
             var problems = new List<string>();
 
-            // App's resources (App.xaml), the dictionaries App merges itself (SetMandatoryXamlResources),
-            // then each component assembly's ResourceExtension (but Localization) with its ResourcePath.
-            var dictionaries = new[] { (Module: modules.First(m => m.Assembly.Name.Name == "ProductlineClient"), Path: "App.xaml") }.ToList();
-            dictionaries.AddRange(new[] { "UserInterfaceComponent/Bin/UiCore.dll|Themes/generic.xaml", "CoreComponent/Bin/CoreXaml.dll|Resources.xaml", "BackstageComponent/Bin/BackstageXaml.dll|Resources.xaml", "WorkspaceComponent/Bin/WorkspaceXaml.dll|Resources.xaml", "DiagramComponent/Bin/DiagramXaml.dll|Resources.xaml" }
-                .Select(s => (components.Single(c => c.File == Path.Combine(client, "Objectif", "Components", s.Split('|')[0])).Module, s.Split('|')[1])));
+            // App's resources (App.xaml), the dictionaries App.SetMandatoryXamlResources merges (its files' and
+            // pack URIs' strings, in order), then each component assembly's ResourceExtension (but Localization) with its ResourcePath.
+            var app = modules.First(m => m.Assembly.Name.Name == "ProductlineClient");
+            var strings = app.GetTypes().Single(t => t.Name == "App").Methods.Single(m => m.Name == "SetMandatoryXamlResources").Body.Instructions.Select(x => x.Operand as string).Where(x => x != null).ToList();
+            var dictionaries = new[] { (Module: app, Path: "App.xaml") }.ToList();
+            dictionaries.AddRange(strings.Where(x => !x.StartsWith("pack:")).Zip(strings.Where(x => x.StartsWith("pack:")), (file, uri) =>
+                (components.FirstOrDefault(c => c.File == Path.Combine(client, file.Replace('\\', '/'))).Module, uri.Substring(uri.IndexOf(";component/", StringComparison.OrdinalIgnoreCase) + 11))));
             foreach (var (file, module) in components)
             {
                 foreach (var attribute in module.Assembly.CustomAttributes.Where(a => a.AttributeType.Name == "ResourceExtensionAttribute" && (int)a.ConstructorArguments[0].Value != 2))
@@ -62,27 +60,12 @@ namespace ClientComponent.Tests
             // with the kind of the element it keys.
             var views = new Dictionary<string, string>();
             var bound = new List<(string Key, Node Node, TypeDefinition View)>();
-            var queue = new Queue<(ModuleDefinition Module, string Path)>(dictionaries);
-            var merged = new HashSet<string>();
-            while (queue.Count > 0)
+            foreach (var (module, path, data) in Merged(dictionaries, modules))
             {
-                var (module, path) = queue.Dequeue();
-                string baml = path.TrimStart('/').ToLowerInvariant().Replace(".xaml", ".baml");
-                if (module == null) { problems.Add($"{path}: its assembly isn't in the client's folders"); continue; }
-                if (!merged.Add(module.FileName + "|" + baml)) continue;
-                byte[] data = ReadBaml(module, baml);
-                if (data == null) { problems.Add($"{module.Name}: no dictionary {path}"); continue; }
+                if (data == null) { problems.Add(module == null ? $"{path}: its assembly isn't in the client's folders" : $"{module.Name}: no dictionary {path}"); continue; }
                 var nodes = ReadTree(data);
-                foreach (var (key, view, source, position) in ReadDictionary(data))
+                foreach (var (key, view, _, position) in ReadDictionary(data).Where(d => d.Source == null))
                 {
-                    if (source != null)
-                    {
-                        int component = source.IndexOf(";component/", StringComparison.OrdinalIgnoreCase);
-                        queue.Enqueue(component < 0
-                            ? (module, new Uri(new Uri("pack://part/" + baml), source).AbsolutePath)
-                            : (modules.FirstOrDefault(m => m.Assembly.Name.Name == source.Substring(0, component).Split('/').Last()), source.Substring(component + 11)));
-                        continue;
-                    }
                     var viewModule = view.Assembly == module.Assembly.Name.Name ? module : modules.FirstOrDefault(m => m.Assembly.Name.Name == view.Assembly);
                     if (views.ContainsKey(key)) continue;
                     views[key] = view.Assembly == null ? view.Type : KindOf(viewModule?.GetType(view.Type)) ?? $"{view.Type}, which isn't in the client's folders";
@@ -119,6 +102,7 @@ namespace ClientComponent.Tests
             // In a view keyed by a view-model type (the dictionary's element and the XAML its class loads),
             // each binding whose source is the view model names a public member of it.
             // A view class keyed by several view models (its code-behind shows the parts of each) binds the members of any of them.
+            int checkedBindings = 0;
             foreach (var (key, node, view) in bound)
             {
                 var members = new HashSet<string>();
@@ -126,9 +110,12 @@ namespace ClientComponent.Tests
                     for (var type = modules.Select(m => m.GetType(shown)).FirstOrDefault(t => t != null); type != null; type = Resolve(type.BaseType))
                         members.UnionWith(type.Properties.Where(p => p.GetMethod?.IsPublic == true || p.SetMethod?.IsPublic == true).Select(p => p.Name).Concat(type.Fields.Where(f => f.IsPublic).Select(f => f.Name)));
                 string uri = view?.Methods.FirstOrDefault(m => m.Name == "InitializeComponent" && m.HasBody)?.Body.Instructions.Select(x => x.Operand as string).FirstOrDefault(s => s?.Contains(";component/") == true);
-                byte[] own = uri == null ? null : ReadBaml(view.Module, uri.Substring(uri.IndexOf(";component/") + 11).ToLowerInvariant().Replace(".xaml", ".baml"));
-                var roots = own == null ? new[] { node } : new[] { node, ReadTree(own).OrderBy(n => n.Key).First().Value };
-                if (members.Count > 0) problems.AddRange(roots.SelectMany(r => Unmatched(r, members)).Distinct().Select(p => $"{view?.Name ?? key}: binds {p}, which {key} lacks"));
+                byte[] own = null;
+                if (uri != null) Bamls(view.Module).TryGetValue(uri.Substring(uri.IndexOf(";component/") + 11).ToLowerInvariant().Replace(".xaml", ".baml"), out own);
+                if (members.Count == 0) { problems.Add($"{view?.Name ?? key}: keyed by {key}, which isn't in the client's folders"); continue; }
+                var paths = (own == null ? new[] { node } : new[] { node, ReadTree(own).OrderBy(n => n.Key).First().Value }).SelectMany(Bindings).ToList();
+                checkedBindings += paths.Count;
+                problems.AddRange(paths.Where(p => !members.Contains(p.Split('.', '[', '/', '(')[0].Trim())).Distinct().Select(p => $"{view?.Name ?? key}: binds {p}, which {key} lacks"));
             }
 
             foreach (var viewModel in opened.OrderBy(o => o.Key))
@@ -137,27 +124,109 @@ namespace ClientComponent.Tests
                 else if (viewModel.Value.Count > 1) problems.Add($"{viewModel.Key}: opened as {Window} and as a pane, its view is {kind}");
                 else if (kind != viewModel.Value.Single()) problems.Add($"{viewModel.Key}: the view is {kind}, not {viewModel.Value.Single()}");
             }
-            Assert.True(problems.Count == 0, $"{opened.Count} view-model types opened, {views.Values.Count(v => v == Window || v == Element)} views registered, {problems.Count} problems:\n" + string.Join("\n", problems));
+            Assert.True(problems.Count == 0 && checkedBindings > 0, $"{opened.Count} view-model types opened, {views.Values.Count(v => v == Window || v == Element)} views registered, {checkedBindings} bindings checked, {problems.Count} problems:\n" + string.Join("\n", problems));
+        }
+
+        /// <summary>
+        /// 283's EventManager hands an element's events to the state machines its StateMachineCollection lists
+        /// (an element of the machine's type, or x:Static prefix:Machine.Member); 390's DiagramHandlerService finds the
+        /// diagram add handlers (IDiagramAddHandler) by scan. Any other machine of the client that no laid-out XAML
+        /// or configuration names never runs.
+        /// </summary>
+        [Fact]
+        public void EveryHandlerOfTheClientIsNamedByAViewOrAConfiguration()
+        {
+            // The elements' types, x:Static members' types (by name) and the dictionaries' type keys (298's adapters are keyed by their machine).
+            var bamls = Layout.Modules.SelectMany(m => Bamls(m).Values).ToList();
+            var named = new HashSet<string>(bamls.SelectMany(b => ReadTree(b).Values).SelectMany(n => n.Values.Select(v => v.Value as string).Where(v => v?.Contains(':') == true).Select(v => v.Split(':').Last().Split('.')[0]).Append(n.TypeName))
+                .Concat(bamls.SelectMany(b => ReadDictionary(b).Select(d => d.Key))));
+            string configurations = string.Concat(Layout.Modules.SelectMany(m => m.Resources.OfType<EmbeddedResource>()).Where(r => r.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase)).Select(r => new StreamReader(r.GetResourceStream()).ReadToEnd()));
+            var unnamed = Layout.Modules.SelectMany(m => m.GetTypes()).Where(t => !t.IsAbstract && Chain(t).Skip(1).Any(b => b.FullName == "Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine")
+                && !Chain(t).Any(b => b.Interfaces.Any(i => i.InterfaceType.Name == "IDiagramAddHandler")) && !named.Contains(t.FullName) && !named.Contains(t.Name) && !configurations.Contains($"\"{t.FullName}\""))
+                .Select(t => t.FullName).Distinct().OrderBy(n => n).ToList();
+            Assert.True(unnamed.Count == 0, $"{unnamed.Count} handlers named by no view or configuration:\n" + string.Join("\n", unnamed));
+        }
+
+        /// <summary>
+        /// A control that sets DefaultStyleKey (DefaultStyleKeyProperty.OverrideMetadata, or the DefaultStyleKey property)
+        /// takes its template from the style keyed by that type in the type's assembly's Themes/generic.xaml, which WPF
+        /// finds through the assembly's ThemeInfo (SourceAssembly): without it, a control a view uses draws nothing.
+        /// </summary>
+        [Fact]
+        public void EveryControlTheViewsUseFindsTheDefaultStyleItsKeyNames()
+        {
+            var used = new HashSet<string>(Layout.Modules.SelectMany(m => Bamls(m).Values).SelectMany(b => ReadTree(b).Values).Select(n => n.TypeName));
+            var problems = new List<string>();
+            foreach (var control in Layout.Modules.SelectMany(m => m.GetTypes()).Where(t => used.Contains(t.FullName)).GroupBy(t => t.FullName).Select(g => g.First()))
+            {
+                foreach (var method in control.Methods.Where(m => m.IsConstructor && m.HasBody))
+                {
+                    var instructions = method.Body.Instructions;
+                    for (int i = 0; i < instructions.Count; i++)
+                    {
+                        var call = instructions[i].Operand as MethodReference;
+                        if (call?.Name != "set_DefaultStyleKey" && (call?.Name != "OverrideMetadata" || (Producer(method, i, 2)?.Operand as FieldReference)?.Name != "DefaultStyleKeyProperty")) continue;
+                        // The key: the type its last typeof names.
+                        var key = instructions.Take(i).LastOrDefault(x => x.OpCode.Code == Code.Ldtoken)?.Operand as TypeReference ?? control;
+                        var module = Layout.Modules.FirstOrDefault(m => m.GetType(key.FullName) != null);
+                        // ThemeInfo's blob: the prolog, then its two ResourceDictionaryLocations as int32s (SourceAssembly: 1).
+                        if (module?.Assembly.CustomAttributes.Any(a => a.AttributeType.Name == "ThemeInfoAttribute" && BitConverter.ToInt32(a.GetBlob(), 6) == 1) != true)
+                            problems.Add($"{control.FullName}: its key {key.FullName}'s assembly has no ThemeInfo with its generic dictionary in it");
+                        else if (!Merged(new[] { (module, "Themes/generic.xaml") }, Layout.Modules).Where(d => d.Baml != null).SelectMany(d => ReadDictionary(d.Baml)).Any(d => d.Key == key.FullName))
+                            problems.Add($"{control.FullName}: no default style for {key.FullName} in {module.Name}'s Themes/generic.xaml");
+                    }
+                }
+            }
+            Assert.True(problems.Count == 0, $"{problems.Count} controls without their default style:\n" + string.Join("\n", problems.Distinct()));
+        }
+
+        /// <summary>A type and its bases.</summary>
+        private static IEnumerable<TypeDefinition> Chain(TypeDefinition type)
+        {
+            for (; type != null; type = Resolve(type.BaseType)) yield return type;
+        }
+
+        /// <summary>The dictionaries and those they merge (Source: relative, or /assembly;component/…), each once: its assembly (null: not in the client's folders), its path, its BAML (null: none).</summary>
+        private static IEnumerable<(ModuleDefinition Module, string Path, byte[] Baml)> Merged(IEnumerable<(ModuleDefinition, string)> dictionaries, List<ModuleDefinition> modules)
+        {
+            var queue = new Queue<(ModuleDefinition Module, string Path)>(dictionaries);
+            var merged = new HashSet<string>();
+            while (queue.Count > 0)
+            {
+                var (module, path) = queue.Dequeue();
+                string baml = path.TrimStart('/').ToLowerInvariant().Replace(".xaml", ".baml");
+                if (module != null && !merged.Add(module.FileName + "|" + baml)) continue;
+                byte[] data = null;
+                if (module != null) Bamls(module).TryGetValue(baml, out data);
+                yield return (module, path, data);
+                foreach (string source in data == null ? new string[0] : ReadDictionary(data).Select(d => d.Source).Where(d => d != null))
+                {
+                    int component = source.IndexOf(";component/", StringComparison.OrdinalIgnoreCase);
+                    queue.Enqueue(component < 0
+                        ? (module, new Uri(new Uri("pack://part/" + baml), source).AbsolutePath)
+                        : (modules.FirstOrDefault(m => m.Assembly.Name.Name == source.Substring(0, component).Split('/').Last()), source.Substring(component + 11)));
+                }
+            }
         }
 
         private static TypeDefinition Resolve(TypeReference type) { try { return type?.Resolve(); } catch (AssemblyResolutionException) { return null; } }
 
         /// <summary>
         /// The paths of the bindings under an element whose source is the element's DataContext (no
-        /// ElementName, RelativeSource or Source) and whose first segment isn't one of the members:
+        /// ElementName, RelativeSource or Source):
         /// outside templates and styles (WPF's DataTemplate, HierarchicalDataTemplate, ControlTemplate,
         /// ItemsPanelTemplate, Style), a PriorityBinding's alternatives, bindings held for items (a column's Binding, DisplayMemberBinding),
         /// and elements whose DataContext is set, but that DataContext's binding.
         /// </summary>
-        private static IEnumerable<string> Unmatched(Node node, HashSet<string> members)
+        private static IEnumerable<string> Bindings(Node node)
         {
             var values = node.Values.Where(v => v.Name == "DataContext").ToList();
             foreach (var (name, value) in values.Count > 0 ? values : node.Values)
             {
                 if (!(value is Node child) || name?.EndsWith("Binding") == true || new short[] { -108, -120, -271, -330, -487, -620 }.Contains(child.Type) || child.TypeName?.EndsWith("Template") == true) continue;
                 string path = child.Values.Where(v => v.Name == "Path" || v.Name == "()").Select(v => v.Value as string).FirstOrDefault();
-                if (child.Type != -20) foreach (string unmatched in Unmatched(child, members)) yield return unmatched;
-                else if (!child.Values.Any(v => v.Name == "ElementName" || v.Name == "RelativeSource" || v.Name == "Source") && !string.IsNullOrEmpty(path) && !"([./".Contains(path[0]) && !members.Contains(path.Split('.', '[', '/', '(')[0].Trim())) yield return path;
+                if (child.Type != -20) foreach (string bound in Bindings(child)) yield return bound;
+                else if (!child.Values.Any(v => v.Name == "ElementName" || v.Name == "RelativeSource" || v.Name == "Source") && !string.IsNullOrEmpty(path) && !"([./".Contains(path[0])) yield return path;
             }
         }
 
@@ -313,23 +382,25 @@ namespace ClientComponent.Tests
             }
         }
 
-        /// <summary>A BAML resource of the assembly's &lt;assembly&gt;.g.resources, where WPF compiles its XAML.</summary>
-        private static byte[] ReadBaml(ModuleDefinition module, string name)
+        /// <summary>The BAML resources of the assembly's &lt;assembly&gt;.g.resources, where WPF compiles its XAML, by name.</summary>
+        private static Dictionary<string, byte[]> Bamls(ModuleDefinition module)
         {
+            if (Compiled.TryGetValue(module, out var bamls)) return bamls;
+            Compiled[module] = bamls = new Dictionary<string, byte[]>();
             var resources = module.Resources.OfType<EmbeddedResource>().FirstOrDefault(r => r.Name == module.Assembly.Name.Name + ".g.resources");
-            if (resources == null) return null;
+            if (resources == null) return bamls;
             using (var reader = new ResourceReader(resources.GetResourceStream()))
             {
                 var entry = reader.GetEnumerator();
                 while (entry.MoveNext())
                 {
-                    if ((string)entry.Key != name) continue;
+                    if (!((string)entry.Key).EndsWith(".baml")) continue;
                     var data = new MemoryStream();
                     ((Stream)entry.Value).CopyTo(data);
-                    return data.ToArray();
+                    bamls[(string)entry.Key] = data.ToArray();
                 }
             }
-            return null;
+            return bamls;
         }
 
         /// <summary>

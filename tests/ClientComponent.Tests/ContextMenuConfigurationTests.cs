@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -12,8 +11,7 @@ namespace ClientComponent.Tests
 {
     /// <summary>
     /// A right-click shows a command only where 049's ContextMenuConfigurationProvider finds it in the
-    /// configuration the client parts embed (ContextMenuConfigurationPath of their ResourceExtension or
-    /// ConfigurationExtension, the resource names that contain it, as XamlResourceLoader loads them).
+    /// configuration the client parts embed (ContextMenuConfigurationPath of their ResourceExtension or ConfigurationExtension).
     /// </summary>
     public class ContextMenuConfigurationTests
     {
@@ -22,18 +20,12 @@ namespace ClientComponent.Tests
         [Fact]
         public void TheClientPartsListTheirCommandsInDefinedGroupsAndAvailableOnTheirElements()
         {
-            var testDirectory = new DirectoryInfo(Path.GetDirectoryName(typeof(ContextMenuConfigurationTests).Assembly.Location));
-            string client = Path.Combine(testDirectory.Parent.Parent.Parent.Parent.Parent.FullName, "077_IxtevoObjectifComponentsClientCo", "bin", testDirectory.Parent.Name, testDirectory.Name);
-            string[] bins = Directory.GetDirectories(Path.Combine(client, "Objectif", "Components")).Select(d => Path.Combine(d, "Bin")).ToArray();
-            var resolver = new DefaultAssemblyResolver();
-            foreach (string folder in bins.Prepend(client)) resolver.AddSearchDirectory(folder);
-            Func<string, ModuleDefinition> read = f => { try { return ModuleDefinition.ReadModule(f, new ReaderParameters { AssemblyResolver = resolver }); } catch (BadImageFormatException) { return null; } };
-            var components = bins.SelectMany(b => Directory.GetFiles(b, "*.dll")).Select(read).Where(m => m != null).ToList();
-            var types = components.Concat(Directory.GetFiles(client, "*.dll").Select(read).Where(m => m != null)).SelectMany(m => m.GetTypes()).GroupBy(t => t.FullName).ToDictionary(g => g.Key, g => g.First());
+            var layout = new ClientLayout();
+            var types = layout.Modules.SelectMany(m => m.GetTypes()).GroupBy(t => t.FullName).ToDictionary(g => g.Key, g => g.First());
 
-            // The documents as the loader keeps them, one per assembly (AvailableComponentsAssemlbies: the component Bin folders).
+            // A re-implementation of ResourceLoaderBase.LoadExternalConfigurationFromAssembly's filter (Mono can't load the loader's WPF base): it tests nothing of the loader.
             var documents = new Dictionary<string, XmlDocument>();
-            foreach (var module in components)
+            foreach (var (_, module) in layout.Components)
             {
                 foreach (var attribute in module.Assembly.CustomAttributes.Where(a => a.AttributeType.Name == "ConfigurationExtensionAttribute" || a.AttributeType.Name == "ResourceExtensionAttribute" && (int)a.ConstructorArguments[0].Value != 2))
                 {
@@ -47,8 +39,8 @@ namespace ClientComponent.Tests
                 }
             }
 
-            // Mono can't run the provider's GetConfiguration (its documents come through RiaResources' XamlResourceLoader, whose base holds WPF's ResourceDictionary), so the test merges them with the provider's own static steps.
-            var uiConfiguration = Assembly.LoadFrom(Path.Combine(client, "UiConfiguration.dll"));
+            // The provider's own static steps merge them (its GetConfiguration takes them from that loader).
+            var uiConfiguration = Assembly.LoadFrom(Path.Combine(layout.Client, "UiConfiguration.dll"));
             var helpers = uiConfiguration.GetType(Configuration + "XmlConfigurationHelpers");
             var arguments = new object[] { null, "ContextMenuConfiguration", "ContextMenuGroups" };
             var merged = (XmlDocument)helpers.GetMethod("PrepareResultConfigGroups").Invoke(null, arguments);
