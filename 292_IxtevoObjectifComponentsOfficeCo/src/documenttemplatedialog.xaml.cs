@@ -55,13 +55,5 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreXaml.Dialogs
                 e.Cancel = true;
             }
         }
-
-        /// <summary>
-        /// The create and edit commands act on ShowDialog() returning true, so Save confirms the dialog.
-        /// </summary>
-        private void OnOk(object sender, RoutedEventArgs e)
-        {
-            DialogResult = true;
-        }
     }
 }

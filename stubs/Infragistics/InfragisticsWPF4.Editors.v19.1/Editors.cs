@@ -53,7 +53,7 @@ namespace Infragistics.Windows.Editors
         private bool isInEditMode;
 
         public event EventHandler<EditModeValidationErrorEventArgs> EditModeValidationError;
-        public event EventHandler<RoutedEventArgs> ValueChanged;
+        public event RoutedPropertyChangedEventHandler<object> ValueChanged;
 
         public object Value
         {
@@ -156,7 +156,7 @@ namespace Infragistics.Windows.Editors
         }
 
         protected virtual void OnValueChanged(object previousValue, object currentValue) =>
-            ValueChanged?.Invoke(this, new RoutedEventArgs());
+            ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<object>(previousValue, currentValue));
 
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
             ((ValueEditor)d).OnValueChanged(e.OldValue, e.NewValue);
