@@ -118,8 +118,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			contextViewModel.IsDirty = false;
 			base.IsWorking = false;
 
-			// close dialog
-			ViewModelService.ViewService.CloseView(contextView);
+			// close dialog (Save And New saves with no view, and keeps its window)
+			if (contextView != null)
+				ViewModelService.ViewService.CloseView(contextView);
 		}
 		public void BeginExecute(ViewModel contextViewModel, object contextView)
 		{
