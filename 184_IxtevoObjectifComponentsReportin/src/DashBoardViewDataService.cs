@@ -13,8 +13,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 {
 	/// <summary>
 	/// Maps a dashboard, or its revision, to the view data the package browsers list and the
-	/// dashboard view model reads after its dialog has created it: name, stereotype and owner; only
-	/// the stereotype goes back.
+	/// dashboard view model reads after its dialog has created it: name, stereotype and owner; name
+	/// and stereotype go back.
 	/// </summary>
 	public class DashBoardViewDataService : EntityAndRevisionViewDataServiceBase<DashBoardViewData, DashBoard, DashBoardRevision>
 	{
@@ -43,6 +43,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
 
 		protected override void CopyToEntity(RiaSession session, DashBoard targetEntity, DashBoardViewData sourceViewData)
 		{
+			targetEntity.Name = sourceViewData.Name;
 			targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			session.SaveOrUpdate(targetEntity);
 		}

@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Data;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Abstractions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Constants;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
@@ -16,6 +17,7 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Patte
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using NHibernate.Criterion;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {
@@ -54,6 +56,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
         private readonly bool _generateCuid;
+
+        /// <summary>The uuid of each exported context that a creation places under another owner, to that owner.</summary>
+        private IDictionary<string, object> _contextOwners;
 
         /// <summary>The configuration of the import context; a context handed in without one gets a new one.</summary>
         private ImportConfiguration Configuration
@@ -698,13 +703,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             configuration.ImportType = ImportType.Import;
             configuration.ImportMode = ImportMode.Create;
             configuration.CreateOrgOrProjectImportSettings = settings;
-            if (ownerMapping != null)
-            {
-                foreach (var mapping in ownerMapping)
-                {
-                    ImportContext.ExternalOrganizationReferences[mapping.Key] = mapping.Value;
-                }
-            }
+            _contextOwners = ownerMapping == null ? null : new Dictionary<string, object>(ownerMapping, StringComparer.OrdinalIgnoreCase);
 
             ReadXmi(stream, session);
 
@@ -715,6 +714,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("The XMI file holds no project or organization to create.");
             }
 
+            // Its owner, a stub of the file, is read after it: its path and its children's are
+            // built again under the owner.
+            session.Get<IElement>(contextId).ForceUpdateHierarchicalOwnerId();
             return contextId;
         }
 
@@ -772,6 +774,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                             }
                             else
                             {
+                                object existingId;
+                                if (configuration.ImportMode == ImportMode.Create && entityReader.GetMtIsStub() == true && TryGetEntityOfStub(importer, entityReader, out existingId))
+                                {
+                                    // Read as a merge of a stub, which leaves the entity as it is.
+                                    context.MergeXmiIdToEntityIdMapping[entityReader.GetXmiId()] = existingId;
+                                }
                                 importer.CreateEntityFromElement(null, null, entityReader, context);
                             }
                         }
@@ -780,6 +788,30 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
 
             context.EnsureNoLeftoverReferences();
+        }
+
+        /// <summary>
+        /// A stub stands for an entity outside the export: the owner of an exported context stands
+        /// for the entity the creation maps that context to (its new owner), any other stub for the
+        /// entity of its uuid (a stereotype, say) where the database holds one.
+        /// </summary>
+        private bool TryGetEntityOfStub(IEntityImport importer, XmlReader reader, out object entityId)
+        {
+            string uuid = reader.GetXmiUuid();
+            object entity = null;
+            var ownedContext = ImportContext.XmiFileProjects.Values.Cast<IContextExportInfo>().Concat(ImportContext.XmiFileOrganizations.Values)
+                .FirstOrDefault(c => _contextOwners != null && c.Uuid != null && _contextOwners.ContainsKey(c.Uuid) && string.Equals(c.Ouid, uuid, StringComparison.OrdinalIgnoreCase));
+            if (ownedContext != null)
+            {
+                entity = _contextOwners[ownedContext.Uuid];
+            }
+            else if (Guid.TryParse(uuid, out Guid guid) && MappedEntity.Metadata(importer.GetEntityType(), ImportContext).PropertyNames.Contains(MappedEntity.Uuid))
+            {
+                entity = ImportContext.NHibernateSession.CreateCriteria(importer.GetEntityType()).Add(Restrictions.Eq(MappedEntity.Uuid, guid)).UniqueResult();
+            }
+
+            entityId = entity == null ? null : ImportContext.NHibernateSession.GetIdentifier(entity);
+            return entityId != null;
         }
 
         #endregion

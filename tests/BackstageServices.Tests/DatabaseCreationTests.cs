@@ -1,15 +1,24 @@
 namespace BackstageServices.Tests
 {
+    using System;
     using System.Collections.Generic;
+    using System.Data;
+    using System.IO;
     using System.Linq;
 
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;
+    using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+    using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCommon;
+    using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers;
+    using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
+    using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Encryption;
     using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
 
     using Persistence.Tests;
@@ -17,66 +26,97 @@ namespace BackstageServices.Tests
     using Xunit;
 
     /// <summary>
-    /// A database as the server creates it: once its content is there, 065's DatabaseActionsRunner
-    /// finishes with 105's ProductDataGenerator, which imports the global stereotypes of every
-    /// StereotypeDefinitionReader it finds (here the parts in the test's folder). The jobs then
-    /// find them: the client's log-on (InitUserBoard) and a requirement's creation (104).
+    /// A database as the server creates it (065's DatabaseActionsRunner.RunCreateDatabaseActions):
+    /// the schema with its schema row, the shipped template (065's Templates folder, laid out
+    /// beside the test as beside the server) imported, then 105's definitions step, which imports
+    /// the global stereotypes of every StereotypeDefinitionReader it finds (here the parts in the
+    /// test's folder). The jobs after it run on what it holds: the client's log-on
+    /// (InitUserBoard) and creating a first project from the template's template project.
     /// </summary>
     public class DatabaseCreationTests : IClassFixture<PostgreSqlDatabase>
     {
-        [DatabaseFact]
-        public void TheCreatedDatabasesStereotypes_AreFoundByTheLogOnsUserBoardAndANewRequirement()
-        {
-            ProductDataGenerator.GenerateStereotypeDefinitions();
+        private const string CreateProjectService = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CreateProjectService";
 
-            var user = new DatabaseUser { Name = "Grace", Login = "grace" };
-            EntityId userId, packageId, useCaseId;
+        [DatabaseFact]
+        public void TheShippedTemplate_GivesTheLogOnItsUserBoardAndAFirstProjectInTheTopOrganization()
+        {
+            // The schema row CreateTablesScript.sql writes, from 321's schema version as 148 takes it.
+            var schema = (UpgradeSchemaToVersionAttribute)Attribute.GetCustomAttribute(typeof(RegisteredUpgradePackages).Assembly, typeof(UpgradeSchemaToVersionAttribute));
             using (var session = new RiaSession(new SessionInfo()))
             {
                 session.BeginTransaction();
-                session.Save(user);
-                var project = new Project { Name = "Apollo", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
-                var package = new IPackage { Name = "Requirements", Owner = project, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IPackage)) };
-                var useCase = new IUseCase { Name = "Land", Owner = package, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IUseCase)) };
-                session.Save(project);
-                session.Save(package);
-                session.Save(useCase);
+                session.Save(new DatabaseSchema { SchemaName = schema.SchemaName, SchemaNumber = schema.UpgradeToSchemaVersion, LastUpgradedAt = DateTime.Now });
                 session.Commit();
-                userId = EntityService.GetEntityId(session, user);
-                packageId = EntityService.GetEntityId(session, package);
-                useCaseId = EntityService.GetEntityId(session, useCase);
             }
 
-            // The log-on, as the client's ApplicationServiceImpl asks for it, by the logged-on user.
+            // 385's TemplateActions.ImportXmi's steps with no template named (it logs through 058's
+            // localization, a WPF part kept out of this folder): the first Templates\*.sxmi, read
+            // through the product's stream in one serializable transaction.
+            FileInfo template = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates")).GetFiles("*.sxmi").First();
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction(IsolationLevel.Serializable);
+                using (var stream = new ExportImportEncryptedStream(template.FullName, ExportImportEncryptedStream.TransformType.Decrypt))
+                {
+                    new EntitiesExportImport().CreateDatabaseFromXmiStream(stream, session);
+                }
+                session.Commit();
+            }
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            // An administrator as 385's CoreUserActions.AddDatabaseUser adds them last (it looks
+            // the login up in the Active Directory, which Mono's class library lacks).
+            EntityId userId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var user = new DatabaseUser
+                {
+                    Name = string.Empty, Login = "Administrator", FullName = "Admin", CanLogin = true, IsAdministrator = true,
+                    ExportImportRights = ExportImportRights.All, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(DatabaseUser))
+                };
+                session.Save(user);
+                session.Commit();
+                userId = EntityService.GetEntityId(session, user);
+            }
+
+            // The log-on, as the client's ApplicationServiceImpl asks for it, then the backstage's
+            // create project dialog: its template and organization chosen, a name given, created.
             using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = userId }))
             {
                 session.BeginTransaction();
                 ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.BackstageService", "InitUserBoard", null, new List<ViewData>());
                 session.Commit();
             }
-
-            // A requirement derived from the use case, as its dialog asks the requirement service.
-            using (var session = new RiaSession(new SessionInfo()))
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = userId }))
             {
                 session.BeginTransaction();
-                ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementService", "CreateFromUseCaseDerivedRequirement", null,
-                    new List<ViewData> { new SelectTargetAndStereoTypeDialogData { EntityId = useCaseId, SelectedTargetId = packageId } });
+                var dialog = (CreateProjectViewData)ModelServiceFactory.ExecuteCommand(session, CreateProjectService, "GetCreateProjectDialog", null, new List<ViewData>());
+                dialog.SelectedTemplateId = dialog.ProjectTemplates.Items.Single().EntityId;
+                dialog.Name = "Apollo";
+                dialog.ShortName = "AP";
+                ModelServiceFactory.ExecuteCommand(session, CreateProjectService, "CreateProjectFromTemplate", null, new List<ViewData> { dialog });
                 session.Commit();
             }
 
             using (var session = new RiaSession(new SessionInfo()))
             {
                 IStereoType userBoardStereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(UserBoard));
-                IStereoType requirementStereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Requirement));
                 IStereoType domainElement = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IDomainElement));
-
-                Assert.Equal(userBoardStereoType, session.Get<DatabaseUser>(user.Id).GetUserBoards(session).Single().StereoType);
-                Requirement requirement = session.QueryEntity<IPackage>(packageId).GetRequirements(session).Single();
-                Assert.Equal(requirementStereoType, requirement.StereoType);
-                Assert.Equal("Land", requirement.Name);
-                // Both hang under the domain element's stereotype, the ids of their hierarchy in order.
-                Assert.Equal(domainElement.HierarchicalSuperStereotypeId + requirementStereoType.Id + ",", requirementStereoType.HierarchicalSuperStereotypeId);
+                Assert.Equal(userBoardStereoType, session.QueryEntity<DatabaseUser>(userId).GetUserBoards(session).Single().StereoType);
+                // It hangs under the domain element's stereotype, the ids of its hierarchy in order.
                 Assert.Equal(domainElement.HierarchicalSuperStereotypeId + userBoardStereoType.Id + ",", userBoardStereoType.HierarchicalSuperStereotypeId);
+
+                // The template's organization and the new project, each with the one global
+                // stereotype of its type, the one the definitions give.
+                Organization company = session.GetNHibernateSession().QueryOver<Organization>().List().Single();
+                Assert.Equal(new Guid("15B62FA6-6C1E-462C-9DFD-29B0C9218E2A"), company.Uuid);
+                Project apollo = company.Projects.Single(p => p.Name == "Apollo");
+                Assert.Equal(ProjectKind.Project, apollo.ProjectKind);
+                Assert.Equal("AP", apollo.ShortName);
+                Assert.Equal(company.HierarchicalOwnerId + apollo.Id + ",", apollo.HierarchicalOwnerId);
+                Assert.Equal(IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Organization)), company.StereoType);
+                Assert.Equal(IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)), apollo.StereoType);
             }
         }
     }

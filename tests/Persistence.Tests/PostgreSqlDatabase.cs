@@ -79,10 +79,14 @@ namespace Persistence.Tests
                 new NpgsqlCommand("CREATE OR REPLACE FUNCTION object_id(text) RETURNS integer LANGUAGE sql AS 'SELECT NULL::integer'", connection).ExecuteNonQuery();
                 // Stand in for SQL Server's implicit conversions in the formula properties' query
                 // that saving an element runs (CalculatedPropertiesEnabled != 0 And IElementId In
-                // (:ids), the ids as text): a bit column against a number, a bigint against text.
+                // (:ids), the ids as text): a bit column against a number, a bigint against text;
+                // and the published revisions' IsPublished=1 (a template's revisions).
                 new NpgsqlCommand("CREATE OR REPLACE FUNCTION bit_ne_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> ($2 <> 0)'", connection).ExecuteNonQuery();
                 new NpgsqlCommand("DROP OPERATOR IF EXISTS <> (boolean, integer)", connection).ExecuteNonQuery();
                 new NpgsqlCommand("CREATE OPERATOR <> (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bit_ne_int)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OR REPLACE FUNCTION bit_eq_int(boolean, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = ($2 <> 0)'", connection).ExecuteNonQuery();
+                new NpgsqlCommand("DROP OPERATOR IF EXISTS = (boolean, integer)", connection).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE OPERATOR = (LEFTARG = boolean, RIGHTARG = integer, FUNCTION = bit_eq_int)", connection).ExecuteNonQuery();
                 new NpgsqlCommand("CREATE OR REPLACE FUNCTION bigint_eq_text(bigint, text) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = $2::bigint'", connection).ExecuteNonQuery();
                 new NpgsqlCommand("DROP OPERATOR IF EXISTS = (bigint, text)", connection).ExecuteNonQuery();
                 new NpgsqlCommand("CREATE OPERATOR = (LEFTARG = bigint, RIGHTARG = text, FUNCTION = bigint_eq_text)", connection).ExecuteNonQuery();

@@ -2638,7 +2638,7 @@ public static class TreeWalkerReverseExtensions
 
     private static IStereoType GetClassPropertyStereoType(IElement entity, TreeWalkerReverseContext context)
     {
-        return GetGlobalStereoType<IProperty>(context);
+        return GetGlobalStereoType<IClassProperty>(context);
     }
 
     private static IStereoType GetTextFieldStereoType(TreeWalkerReverseContext context)
