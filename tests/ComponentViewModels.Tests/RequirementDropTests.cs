@@ -3,38 +3,55 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
-using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Extensions;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
+using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
+using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using RiaFramework.Client.Tests;
 using Xunit;
+using static Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers.ExtendableDragDropStateMachine;
 
 namespace ComponentViewModels.Tests
 {
+    /// <summary>
+    /// A drop in a browser's tree, which lists 107's ExtendableDragDropStateMachine. 283's event
+    /// manager and 322's ExtendableDragDropAdapter are WPF, which Mono lacks: the machine gets the
+    /// drag-over and the drop as the adapter builds them (the dragged view models from the drag
+    /// data, the view model under the cursor as target, where the cursor is in its row, the keys).
+    /// </summary>
     public class RequirementDropTests
     {
-        public RequirementDropTests()
-        {
-            Component.Start();
-        }
+        public RequirementDropTests() => Component.Start();
 
-        private static ViewModel Element(string entityTypeId, string id)
+        /// <summary>The user picks an entry of the drop dialog shown at the drop point.</summary>
+        private sealed class DropDialogView : View, IViewService
         {
-            var viewModel = new EntityContextViewModel();
-            viewModel.Init(new EntityId(entityTypeId, id, 1));
-            return viewModel;
+            public string Choice;
+
+            bool IViewService.ShowDialogAtPosition(ViewModel viewModel, object contextView, SemanticPoint contextPosition)
+            {
+                var dialog = (SelectDropOperationDialogModel)viewModel;
+                dialog.SelectedDropOperation = dialog.DropOperations.Single(o => o.Name == Choice);
+                return ShowDialog(viewModel, contextView);
+            }
         }
 
         [Fact]
-        public void RequirementsDroppedOnAPackageWithDeriveChosen_RunTheDragDropServicesMultipleDerive()
+        public void RequirementsDroppedOnAPackageInTheTreeWithDeriveChosen_RunTheDragDropServicesMultipleDerive()
         {
             const string requirement = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement";
-            var extension = new RequirementOnPackageDropExtension();
-            var package = Element("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", "3");
-            var dragged = new List<ViewModel> { Element(requirement, "5"), Element(requirement, "6") };
+            var view = new DropDialogView { DialogAnswer = true, Choice = "SelectDropOperation_RequirementOnPackage_CreateDerivedRequirement" };
+            ViewModelService.SetViewService(view);
             ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            ViewModelService.SetDragDropService(new Recorder<IDragDropService>().Object);
             ViewModelService.SetSessionInfo(new ObjectifSessionInfo { ClientKind = ClientKind.Client });
+            var package = Component.Loaded<SystemPackageViewModel>(new SystemPackageViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", "3", 1) { ElementAccessKind = AccessKind.All } });
+            var dragged = new[] { "5", "6" }.Select(id => (ViewModel)Component.Loaded<SystemRequirementViewModel>(new SystemRequirementViewData { EntityId = new EntityId(requirement, id, 1) { ElementAccessKind = AccessKind.All } })).ToList();
             var stereoTypeId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType", "9", 1);
             // The settings service answers with the select-target dialog; the user confirms it.
             Component.Server.OperationAnswer = operation => operation == "QuerySelectTargetAndStereoTypeSettings"
@@ -44,13 +61,12 @@ namespace ComponentViewModels.Tests
                     StereoTypeViews = new ViewDataCollection<StereoTypeViewData>(new List<StereoTypeViewData> { new StereoTypeViewData { EntityId = stereoTypeId, Name = "Requirement" } })
                 }
                 : null;
-            Component.View.DialogAnswer = true;
+            var machine = new ExtendableDragDropStateMachine();
 
-            // The user picks the derive entry in the drop dialog the extension offers.
-            var dialog = (SelectDropOperationDialogModel)extension.CreateDialogForDropOn(package, dragged, DragDropType.Move, dragged.Count);
-            dialog.SelectedDropOperation = dialog.DropOperations.Single(o => o.Name == "SelectDropOperation_RequirementOnPackage_CreateDerivedRequirement");
-            extension.ProcessDialogResultOfDropOn(dialog, package, ref dragged, DragDropType.Move);
+            Assert.Equal(HandlerResponse.Handled, machine.DragOver(new ViewDragOverEventParams { DragViewModels = dragged, TargetViewModel = package, IsCursorWithinUpperHalf = true, IsCursorWithinMiddleThird = true, SemanticModifierKeys = SemanticModifierKeys.None }));
+            Assert.Equal(HandlerResponse.Handled, machine.Drop(new ViewDropEventParams { DragViewModels = dragged, TargetViewModel = package, IsCursorWithinUpperHalf = true, IsCursorWithinMiddleThird = true, SemanticModifierKeys = SemanticModifierKeys.None }));
 
+            Assert.IsType<SelectDropOperationDialogModel>(view.ShownDialogs[0]);
             Assert.Equal(new[]
             {
                 "Ixtevo.Objectif.Components.CoreComponent.CoreServices.SettingService/QuerySelectTargetAndStereoTypeSettings",
@@ -59,7 +75,6 @@ namespace ComponentViewModels.Tests
             var sent = Component.Server.OperationInputs.Skip(Component.Server.OperationInputs.Count - 3).ToList();
             Assert.Equal("3", Assert.IsType<SelectTargetAndStereoTypeDialogData>(sent[0]).SelectedTargetId.Id);
             Assert.Equal(new[] { "5", "6" }, sent.Skip(1).Select(input => input.EntityId.Id));
-            Assert.Empty(dragged);
         }
     }
 }

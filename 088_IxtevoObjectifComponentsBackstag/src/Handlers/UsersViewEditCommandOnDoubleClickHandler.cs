@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Hand
     public class UsersViewEditCommandOnDoubleClickHandler : ExtendableSelectStateMachine
     {
         [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
-        public override HandlerResponse PreviewDoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
+        public override HandlerResponse DoubleClick(RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams)
         {
             PreviewDoubleClickEventParams eventParameters = semanticEventParams as PreviewDoubleClickEventParams;
 

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerXaml.Adapte
         {
             // Events other than a double click get empty base params with no sender view model.
             var eventParams = new BaseSemanticEventParams();
-            if (semanticEvent == SemanticEvents.MouseDoubleClick)
+            if (semanticEvent == SemanticEvents.MouseDoubleClick || semanticEvent == SemanticEvents.PreviewMouseDoubleClick)
             {
                 eventParams = CreateMouseDoubleClickEventParamas(sender, e);
             }

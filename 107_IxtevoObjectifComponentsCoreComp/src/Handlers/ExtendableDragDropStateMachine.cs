@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         /// </summary>
         /// <param name="semanticEventParams">Event args.</param>
         /// <returns><see cref="HandlerResponse.NotHandled"/>.</returns>
-        [SemanticEventHandler(SemanticEvents.DragEnter)]
+        [SemanticEventHandler(SemanticEvents.DragEnter, SemanticEvents.PreviewMouseMove)]
         public override HandlerResponse PreviewMove(BaseSemanticEventParams semanticEventParams)
         {
             ViewMouseMoveEventParams args = (ViewMouseMoveEventParams)semanticEventParams;

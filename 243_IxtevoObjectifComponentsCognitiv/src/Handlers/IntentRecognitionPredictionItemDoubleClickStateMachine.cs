@@ -8,7 +8,7 @@ public class IntentRecognitionPredictionItemDoubleClickStateMachine : SelectStat
     private DefaultCommandOnDoubleClickStateMachine _defaultStateMachine = new DefaultCommandOnDoubleClickStateMachine();
 
     [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
-    public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
+    public override HandlerResponse DoubleClick(BaseSemanticEventParams semanticEventParams)
     {
         // Only prediction items are logged; every double click is still forwarded to the default
         // handler.

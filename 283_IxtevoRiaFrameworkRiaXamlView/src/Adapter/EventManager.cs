@@ -383,6 +383,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                         control2.PreviewMouseDoubleClick -= PreviewMouseDoubleClick;
                     break;
                 case SemanticEvents.MouseDown:
+                case SemanticEvents.PreviewMouseDown:
                     element.PreviewMouseDown -= PreviewMouseDown;
                     break;
                 case SemanticEvents.MouseEnter:
@@ -512,6 +513,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 // MouseDown is served by hooking the tunnelling PreviewMouseDown, so handlers see
                 // the press before child controls can mark it handled.
                 case SemanticEvents.MouseDown:
+                case SemanticEvents.PreviewMouseDown:
                     element.PreviewMouseDown -= PreviewMouseDown; // first remove handler in case already hooked up
                     element.PreviewMouseDown += PreviewMouseDown;
                     break;

@@ -30,6 +30,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
                 case SemanticEvents.PreviewMouseLeftButtonUp:
                     parmas = CreatePreviewLeftButtonUpParams(sender, e);
                     break;
+                case SemanticEvents.PreviewMouseDoubleClick:
                 case SemanticEvents.MouseDoubleClick:
                     parmas = CreateDoubleClickParams(sender, e);
                     break;

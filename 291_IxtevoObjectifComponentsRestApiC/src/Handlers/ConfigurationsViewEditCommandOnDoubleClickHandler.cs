@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Handlers
         /// handlers.
         /// </summary>
         [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
-        public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
+        public override HandlerResponse DoubleClick(BaseSemanticEventParams semanticEventParams)
         {
 			var args = semanticEventParams as PreviewDoubleClickEventParams;
 			if (args == null) return HandlerResponse.Unhandled;

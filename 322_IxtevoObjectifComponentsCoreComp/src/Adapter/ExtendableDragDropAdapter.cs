@@ -40,6 +40,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
                 case SemanticEvents.PreviewMouseLeftButtonDown:
                     result = CreatePreviewLeftButtonDownParams(sender, e);
                     break;
+                // PreviewMouseMove reaches the machine's PreviewMove, which starts the drag.
+                case SemanticEvents.PreviewMouseMove:
                 case SemanticEvents.MouseMove:
                     result = CreateMouseMoveParams(sender, e);
                     break;

@@ -21,6 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             // Events with no case get a plain empty parameter, not the base adapter's result.
             switch (semanticEvent)
             {
+                case SemanticEvents.PreviewMouseDoubleClick:
                 case SemanticEvents.MouseDoubleClick:
                     result = base.CreateDoubleClickParams(sender, e);
                     break;

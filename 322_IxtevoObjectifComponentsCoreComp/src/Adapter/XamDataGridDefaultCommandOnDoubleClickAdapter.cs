@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             {
                 result = this.CreateKeyDownEventParams(sender, e);
             }
-            else if (semanticEvent == SemanticEvents.MouseDoubleClick)
+            else if (semanticEvent == SemanticEvents.MouseDoubleClick || semanticEvent == SemanticEvents.PreviewMouseDoubleClick)
             {
                 result = this.CreateMouseDoubleClickEventParamas(sender, e);
             }
