@@ -3,6 +3,8 @@ namespace BlueProductImportServices.Tests
     using System;
     using System.IO;
     using System.IO.Compression;
+    using System.Net;
+    using System.Net.Sockets;
     using System.Text;
 
     using Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices;
@@ -22,12 +24,17 @@ namespace BlueProductImportServices.Tests
     /// </summary>
     public class BlueProductImportServiceTests
     {
+        /// <summary>The dialog's settings for an Oracle listener on this machine, on a port no one listens on.</summary>
         private static BlueProductImportDialogData NewDialog()
         {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
             return new BlueProductImportDialogData
             {
-                OracleHost = "blue-db",
-                OraclePort = "1521",
+                OracleHost = "localhost",
+                OraclePort = port.ToString(),
                 OracleService = "BLUE",
                 OracleUser = "reader",
                 OracleUserPassword = "secret",
@@ -43,7 +50,7 @@ namespace BlueProductImportServices.Tests
             dialog.SelectedProjectId = 7;
             IModelService service = new BlueProductImportService();
 
-            // No in-Step BLUE Oracle server answers here: the driver finds no listener.
+            // No in-Step BLUE Oracle server listens on the port: the driver finds no listener.
             var refused = Assert.Throws<OracleException>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
             Assert.Equal(12541, refused.Number);
             Assert.False(dialog.IsConnected);

@@ -50,15 +50,13 @@ namespace ComponentServices.Tests
         [Fact]
         public void SelectingAProjectOfAnAzureDevOpsThatCannotBeReachedFails()
         {
-            var configuration = new AzureRestApiConfigurationDialogData { Url = UnreachableServer(), Password = "token" };
+            // Without a scheme, as an Azure DevOps address is given: the service asks it over https.
+            var configuration = new AzureRestApiConfigurationDialogData { Url = new Uri(UnreachableServer()).Authority, Password = "token" };
 
-            var error = Record.Exception(() => Execute(Services + "AzureDevOpsService", "QuerySelectAzureDevOpsProjectDialog", configuration));
-            // the request's own failure, not a message made up in its place
-            while (error != null && !(error is HttpRequestException || error is WebException || error is SocketException))
-            {
-                error = error.InnerException;
-            }
-            Assert.NotNull(error);
+            var error = Assert.Throws<AggregateException>(() => Execute(Services + "AzureDevOpsService", "QuerySelectAzureDevOpsProjectDialog", configuration));
+            // the request's own failure, not a message made up in its place: no one listens there
+            var request = Assert.IsType<HttpRequestException>(Assert.Single(error.InnerExceptions));
+            Assert.Equal(SocketError.ConnectionRefused, Assert.IsType<SocketException>(request.GetBaseException()).SocketErrorCode);
         }
 
         [Fact]

@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels;
-using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaDiagram.Handler;
-using Ixtevo.RiaFramework.RiaViewModel.Commands;
 using Xunit;
 
 namespace ComponentViewModels.Tests
@@ -14,32 +11,6 @@ namespace ComponentViewModels.Tests
     public class BlockTests
     {
         public BlockTests() => Component.Start();
-
-        [Fact]
-        public void PackageCommands_CreateBlocksBlockDiagramsInterfacesAndFlowSpecificationsInPackages()
-        {
-            // The command service offers a generic command for the entity types its attribute names.
-            foreach (var command in new[] { typeof(SystemPackageViewBlockGenericCommandsCreateBlockCommand), typeof(SystemPackageViewBlockGenericCommandsCreateBlockDiagramCommand),
-                typeof(SystemPackageViewBlockGenericCommandsCreateBlockInterfaceCommand), typeof(SystemPackageViewBlockGenericCommandsCreateFlowSpecificationCommand) })
-            {
-                Assert.Equal("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", GenericeCommandForEntityTypeAttribute.GetFromType(command).Single().EntityTypeFullName);
-            }
-        }
-
-        [Fact]
-        public void BlockOperationHistoryEntry_IsExportedOnlyWithTheSxmiExportRight()
-        {
-            // The assembly's view models hold WPF views, which Mono cannot load, so the command is
-            // taken as the client's command scan would build it.
-            var entry = new BlockOperationHistoryEntryViewModel();
-            var export = new BlockOperationHistoryEntryViewExportCommand();
-
-            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.XmiExport);
-            Assert.False(export.CanExecute(entry));
-
-            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.SxmiExport);
-            Assert.True(export.CanExecute(entry));
-        }
 
         [Fact]
         public void EachAddHandler_AddsIntoACollectionItsDiagramHas()

@@ -32,8 +32,8 @@ namespace ComponentViewModels.Tests
         {
             var package = Component.Loaded<SystemPackageViewModel>(new SystemPackageViewData { EntityId = PackageId, Name = "Drive" });
 
-            Component.Command(package, typeof(SystemPackageCommandsCreateFunctionalScopeCommand));
-            Component.Command(package, typeof(SystemPackageCommandExtensionCreateElementGroupCommand));
+            Assert.IsType<SystemPackageCommandsCreateFunctionalScopeCommand>(package.Commands[typeof(SystemPackageCommandsCreateFunctionalScopeCommand).FullName]);
+            Assert.IsType<SystemPackageCommandExtensionCreateElementGroupCommand>(package.Commands[typeof(SystemPackageCommandExtensionCreateElementGroupCommand).FullName]);
         }
 
         [Fact]

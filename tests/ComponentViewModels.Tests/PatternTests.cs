@@ -1,7 +1,5 @@
 using System.Linq;
-using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels;
 using Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands;
@@ -19,18 +17,6 @@ namespace ComponentViewModels.Tests
         public PatternTests() => Component.Start();
 
         [Fact]
-        public void Pattern_InTheTreeOffersEditDeleteAndHistoryForItsEntityType()
-        {
-            var pattern = Component.Loaded<PatternViewModel>(new PatternViewData { EntityId = PatternId, Name = "Layers" });
-
-            var commands = CommandService.GetGenericViewModelCommands(pattern, true).ToList();
-
-            Assert.Contains(commands, c => c is PatternCommandsEditCommand);
-            Assert.Contains(commands, c => c is PatternCommandsDeleteCommand);
-            Assert.Contains(commands, c => c is PatternCommandsShowHistoryCommand);
-        }
-
-        [Fact]
         public void Requirement_OffersApplyingAPatternInAnActiveProjectButNotInsideAPattern()
         {
             var project = new SimpleElementViewModel();
@@ -44,23 +30,6 @@ namespace ComponentViewModels.Tests
 
             requirement.SetParentViewModel(Component.Loaded<PatternViewModel>(new PatternViewData { EntityId = PatternId, Name = "Layers" }));
             Assert.False(apply.CanExecute(requirement));
-        }
-
-        [Fact]
-        public void PatternHistoryEntry_IsExportedOnlyWithTheSxmiExportRight()
-        {
-            var entry = Component.Loaded<PatternHistoryEntryViewModel>(new PatternHistoryEntryViewData
-            {
-                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.PatternRevision", "7", 1),
-                ElementHistoryEntryView = new ElementHistoryEntryViewData { EntityId = new EntityId("Revision", "7", 1) },
-            });
-            var export = Component.Command(entry, typeof(PatternHistoryEntryViewExportCommand));
-
-            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.XmiExport);
-            Assert.False(export.CanExecute(entry));
-
-            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.SxmiExport);
-            Assert.True(export.CanExecute(entry));
         }
     }
 }

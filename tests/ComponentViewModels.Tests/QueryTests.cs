@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewDatas;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels;
 using Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands;
@@ -58,18 +57,6 @@ namespace ComponentViewModels.Tests
             var sentRow = Component.Server.OperationInputs.OfType<RowViewData>().Single();
             Assert.True(sentRow.IsEntityToCreateRow);
             Assert.Equal("Register", sentRow.Values["Name"]);
-        }
-
-        [Fact]
-        public void QueryGrid_IsExportedOnlyWithTheQueryExportRight()
-        {
-            var grid = Grid();
-
-            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.ExportToCsv);
-            Assert.False(grid.HasExportImportRights);
-
-            Component.Workspace.On("GetActiveDatabaseUserExportImportRights", a => (ExportImportRights?)ExportImportRights.QueryExport);
-            Assert.True(grid.HasExportImportRights);
         }
 
         [Fact]

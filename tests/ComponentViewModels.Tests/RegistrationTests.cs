@@ -94,7 +94,8 @@ namespace ComponentViewModels.Tests
             StartupConfigurationWriter.SetIsRegistrationPending(true);
             var customer = Form<CustomerRegistrationViewModel>();
 
-            Assert.ThrowsAny<InvalidOperationException>(() => Component.Command(customer, typeof(CustomerRegistrationViewRegisterCommand)).Execute(customer, null));
+            // The registration service's client finds no endpoint in the client's configuration.
+            Assert.Throws<InvalidOperationException>(() => Component.Command(customer, typeof(CustomerRegistrationViewRegisterCommand)).Execute(customer, null));
 
             Assert.True(StartupConfigurationReader.GetIsRegistrationPending());
             Assert.Empty(_backstage.CallsOf("set_BackstageContent"));

@@ -1,7 +1,9 @@
 using System.Linq;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
+using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensions;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Xunit;
@@ -35,14 +37,15 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
-        public void UseCaseRelationships_OfferTheKindsOfCommandsTheyName()
+        public void UseCaseReference_OffersTheGenericCommandsItsSettingsName()
         {
-            // The kinds a view model names hold for it with and without revision.
-            Assert.Equal(SupportedExtendedViewModelCommandKind.Generic, ViewModelCommandSettingsAttribute.GetSetting(typeof(UseCaseReferenceViewModel)));
-            Assert.Equal(SupportedExtendedViewModelCommandKind.Generic, ViewModelCommandSettingsAttribute.GetSettingForRevision(typeof(UseCaseReferenceViewModel)));
-            var attach = ViewModelCommandSettingsAttribute.GetSettingForRevision(typeof(UseCaseAttachRshipViewModel)).Value;
-            Assert.True(attach.HasFlag(SupportedExtendedViewModelCommandKind.Dynamic) && attach.HasFlag(SupportedExtendedViewModelCommandKind.Generic));
-            Assert.False(attach.HasFlag(SupportedExtendedViewModelCommandKind.GenericDynamic));
+            var reference = Component.Loaded<UseCaseReferenceViewModel>(new UseCaseReferenceViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference", "6", 1) { ElementAccessKind = AccessKind.All }
+            });
+
+            // Its command settings name the generic kind: the tree asks without overriding them.
+            Assert.Contains(CommandService.GetGenericViewModelCommands(reference), c => c is UseCaseReferenceCommandsDeleteUseCaseReferenceCommand);
         }
     }
 }

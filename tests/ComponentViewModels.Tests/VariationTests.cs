@@ -93,9 +93,9 @@ namespace ComponentViewModels.Tests
             var point = Point("Electric");
             var variation = point.Variations.Single();
 
-            Assert.NotNull(Component.Command(point, typeof(VariationPointViewDeleteCommand)));
-            Assert.NotNull(Component.Command(variation, typeof(VariationViewEditCommand)));
-            Assert.NotNull(Component.Command(variation, typeof(VariationViewDeleteCommand)));
+            Assert.IsType<VariationPointViewDeleteCommand>(point.Commands[typeof(VariationPointViewDeleteCommand).FullName]);
+            Assert.IsType<VariationViewEditCommand>(variation.Commands[typeof(VariationViewEditCommand).FullName]);
+            Assert.IsType<VariationViewDeleteCommand>(variation.Commands[typeof(VariationViewDeleteCommand).FullName]);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ namespace CoreServices.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.Data;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -10,8 +11,10 @@ namespace CoreServices.Tests
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -20,7 +23,23 @@ namespace CoreServices.Tests
 
     using Xunit;
 
-    public class CoreServicesTests : IClassFixture<PostgreSqlDatabase>
+    /// <summary>
+    /// The test database as database creation leaves it: 105's definitions step has imported the
+    /// global stereotypes of the definition readers it finds (here in the test's folder), once.
+    /// </summary>
+    public sealed class CreatedDatabase
+    {
+        public CreatedDatabase()
+        {
+            new PostgreSqlDatabase();
+            if (PostgreSqlDatabase.ConnectionString != null)
+            {
+                ProductDataGenerator.GenerateStereotypeDefinitions();
+            }
+        }
+    }
+
+    public class CoreServicesTests : IClassFixture<CreatedDatabase>
     {
         [DatabaseFact]
         public void PropertyWriterParsesEachValueForTheTypeOfItsProperty()
@@ -30,9 +49,7 @@ namespace CoreServices.Tests
             using (var session = new RiaSession(new SessionInfo()))
             {
                 session.BeginTransaction();
-                var stereoType = new IStereoType { Name = "Organization" };
-                var organization = new Organization { Name = "Engineering", MaxFileSize = 2.5, StereoType = stereoType };
-                session.Save(stereoType);
+                var organization = new Organization { Name = "Engineering", MaxFileSize = 2.5, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Organization)) };
                 session.Save(organization);
 
                 PropertyWriter.SetPropertyValue(session, organization, "GridPagingDefaultSize", "42");
@@ -77,9 +94,8 @@ namespace CoreServices.Tests
             using (var session = new RiaSession(new SessionInfo()))
             {
                 session.BeginTransaction();
-                var stereoType = new IStereoType { Name = "ViewGroup" };
+                var stereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(ViewGroup));
                 var views = new ViewGroup { Name = "Views", StereoType = stereoType };
-                session.Save(stereoType);
                 session.Save(views);
                 foreach (var name in new[] { "A", "B", "C" })
                 {
@@ -150,6 +166,16 @@ namespace CoreServices.Tests
 
             // The general setting applies to such a user.
             Assert.Equal(BackstageContentKind.NotDefined, kind);
+        }
+
+        // The access history, which the client's element views add to as an element is opened,
+        // names its operation's isolation level; the newsfeed names none. As RiaService runs an
+        // operation, ModelServiceFactory gives the level.
+        [Fact]
+        public void AnOperationRunsWithTheIsolationLevelItsServiceNamesForIt()
+        {
+            Assert.Equal(IsolationLevel.RepeatableRead, ModelServiceFactory.GetIsolationLevel(typeof(ElementAccessHistoryService).FullName, "AddElementToElementAccessHistory"));
+            Assert.Equal(IsolationLevel.ReadCommitted, ModelServiceFactory.GetIsolationLevel(typeof(NewsfeedService).FullName, "InsertNewsfeedAndQueryResult"));
         }
     }
 }

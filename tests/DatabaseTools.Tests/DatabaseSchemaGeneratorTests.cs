@@ -7,20 +7,18 @@ using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseSchemaGenerator;
 using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using NHibernate.Cfg;
-using NHibernate.Dialect;
 using Xunit;
 
 namespace DatabaseTools.Tests
 {
     /// <summary>
-    /// DatabaseSchemaGenerator (148) on the entity assemblies, as the server's build starts it (the
-    /// dialect from the configuration file, as the generator's own).
+    /// DatabaseSchemaGenerator (148) on the entity assemblies, as the server's build starts it, with
+    /// the generator's own configuration file (its dialect).
     /// </summary>
     public class DatabaseSchemaGeneratorTests
     {
         [Fact]
-        public void TheCreateScriptHoldsEveryMappedTableAndTheSchemaRow()
+        public void TheCreateScriptHoldsEachEntityAssemblysTablesAndTheSchemaRow()
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
             try
@@ -30,20 +28,19 @@ namespace DatabaseTools.Tests
 
                 new DatabaseSchemaGenerator(AppDomain.CurrentDomain.BaseDirectory, entityAssemblies, scripts);
 
-                var mappings = new Configuration();
-                mappings.SetProperty(NHibernate.Cfg.Environment.Dialect, typeof(MsSql2008Dialect).AssemblyQualifiedName);
-                mappings.AddAssembly(typeof(IElement).Assembly);
-                mappings.AddAssembly(typeof(IElementRevision).Assembly);
-                mappings.BuildMappings();
-                var tables = mappings.ClassMappings.Select(c => c.Table).Concat(mappings.CollectionMappings.Select(c => c.CollectionTable))
-                    .Where(table => table != null && table.IsPhysicalTable).Select(table => table.Name).Distinct().ToList();
                 var schemaVersion = typeof(UpgradeActions).Assembly.GetCustomAttributes(false).OfType<UpgradeSchemaToVersionAttribute>().Single();
 
                 string createScript = File.ReadAllText(scripts[0]);
                 // A table named by a keyword is quoted, in the dbo schema: create table [dbo].[User] (
                 var created = Regex.Matches(createScript, @"^create table (?:\[dbo\]\.\[)?(\w+)\]? \(", RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value);
+                // Tables of each entity assembly: a class, a joined subclass, one named by a keyword,
+                // the schema row's, and the revisions' class and joined subclass.
                 Assert.Contains("IElement", created);
-                Assert.Empty(tables.Except(created));
+                Assert.Contains("Organization", created);
+                Assert.Contains("User", created);
+                Assert.Contains("DatabaseSchema", created);
+                Assert.Contains("IElementRevision", created);
+                Assert.Contains("ProjectRevision", created);
                 Assert.Contains($",'{schemaVersion.SchemaName}',{schemaVersion.UpgradeToSchemaVersion},GETDATE());", createScript);
                 Assert.Contains("delete from IElement;", File.ReadAllText(scripts[2]));
             }

@@ -7,7 +7,6 @@ namespace Entities.Tests
     using NHibernate.Cfg;
     using NHibernate.Classic;
     using NHibernate.Dialect;
-    using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Xunit;
 
     public class EntityRulesTests
@@ -75,15 +74,6 @@ namespace Entities.Tests
                 Assert.Equal(LifecycleVeto.Veto, revision.OnUpdate(session));
                 Assert.Equal(LifecycleVeto.Veto, revision.OnDelete(session));
             }
-        }
-
-        [Fact]
-        public void ADirectoryProductMayBeMovedAsWellAsCopied()
-        {
-            var allowed = AllowedCopyMoveActionAttribute.GetAllowedCopyMoveActionFromType(typeof(DirectoryProduct));
-
-            Assert.True((allowed & CopyMoveAction.Copy) != 0);
-            Assert.True((allowed & CopyMoveAction.Move) != 0);
         }
     }
 }

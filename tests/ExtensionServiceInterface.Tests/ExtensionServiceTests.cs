@@ -69,12 +69,13 @@ namespace ExtensionServiceInterface.Tests
         [Fact]
         public void AnErrorReplyBecomesARequestExceptionWithStatusAndLocalizationKey()
         {
+            // The exception type is internal to 056: named as the assembly holds it.
+            Type requestException = typeof(ExtensionServiceApi).Assembly.GetType("Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.Communication.ExtensionServiceRequestException", true);
             Exception error = null;
             Serve(500, "{\"message\":\"Script failed\",\"localizationKey\":\"Extension_Failed\"}",
-                api => error = Assert.ThrowsAny<Exception>(() => api.Extension.RunExistingExtension("dist/main.js", "{}", "{}", 5000)),
+                api => error = Assert.Throws(requestException, () => api.Extension.RunExistingExtension("dist/main.js", "{}", "{}", 5000)),
                 out _);
 
-            Assert.Equal("ExtensionServiceRequestException", error.GetType().Name);
             Assert.Equal("_MESSAGE_|ExtensionService_Exceptions_NodeJsReturnedError|InternalServerError", error.Message);
             Assert.Equal("_MESSAGE_|Extension_Failed", error.InnerException.Message);
         }

@@ -30,6 +30,28 @@ namespace RiaServices.Tests
             }
         }
 
+        /// <summary>A state saved in a session of its own: its id.</summary>
+        public static EntityId State(string name)
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var state = new IState { Name = name };
+                session.Save(state);
+                session.Commit();
+                return new EntityId(typeof(IState), state.Id.ToString(), 1);
+            }
+        }
+
+        /// <summary>The name of the element's state as the database holds it.</summary>
+        public static string StateName(long id)
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                return session.Get<IElement>(id).CurrentState?.Name;
+            }
+        }
+
         /// <summary>The element renamed in a session of its own, as by another user.</summary>
         public static void Rename(long id, string name)
         {

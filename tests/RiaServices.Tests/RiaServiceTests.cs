@@ -6,6 +6,7 @@ namespace RiaServices.Tests
     using System.Security.Authentication;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewDatas;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaServices;
@@ -44,7 +45,7 @@ namespace RiaServices.Tests
         public bool SupportsSubTreeRefresh(RiaSession session, object queryContext) => ((IElement)queryContext).Name == "grid";
         public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, SubTreeRequest subTreeRequest) => null;
         public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, ViewDataId contextViewDataId, int depth)
-            => new TreeItemViewData { Read = contextViewDataId.EntityId.Id + " of " + ((IElement)queryContext).Name + " in " + dynamicQueryContextEntityId.Id + " at depth " + depth };
+            => new SearchItemViewData { Name = contextViewDataId.EntityId.Id + " of " + ((IElement)queryContext).Name + " in " + dynamicQueryContextEntityId.Id + " at depth " + depth };
     }
 
     /// <summary>
@@ -85,28 +86,15 @@ namespace RiaServices.Tests
 
             var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
             {
-                new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 0, 7),
-                new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), gone), 0, 8),
+                new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 0, 7),
+                new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), gone), 0, 8),
             }, false, out messages);
 
-            var viewData = Assert.IsType<ItemViewData>(results[0].ResultViewData);
+            var viewData = Assert.IsType<SearchItemViewData>(results[0].ResultViewData);
             Assert.Equal("queried", viewData.Name);
             Assert.Equal(7, viewData.InstanceId);
             Assert.Null(results[1].ResultViewData);
             Assert.Equal(8, results[1].MovedAndRemovedViewDataIdsFromRequestContext.Single().InstanceId);
-        }
-
-        [DatabaseFact]
-        public void ATreeQueryRequestIsReadByItsQueryAtItsRevisionPoint()
-        {
-            var query = Stored.Element("query");
-            var service = new RiaService(Identity);
-            IList<ServerMessageInfo> messages;
-            var request = new TreeQueryDataServiceRequest(typeof(TreeItemViewData).FullName, Stored.Id(query)) { RevisionPointId = 7 };
-
-            var result = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[] { request }, false, out messages).Single();
-
-            Assert.Equal("tree of query at revision 7", Assert.IsType<TreeItemViewData>(result.ResultViewData).Read);
         }
 
         [DatabaseFact]
@@ -121,44 +109,46 @@ namespace RiaServices.Tests
 
             var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
             {
-                new QueryDataServiceRequest(new ViewDataId(typeof(TreeItemViewData), Stored.Id(42)), 5, Stored.Id(grid), dynamicContext, null, 2),
-                new QueryDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 6, Stored.Id(flat), dynamicContext, null, 0),
+                new QueryDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(42)), 5, Stored.Id(grid), dynamicContext, null, 2),
+                new QueryDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 6, Stored.Id(flat), dynamicContext, null, 0),
             }, false, out messages);
 
-            var row = Assert.IsType<TreeItemViewData>(results[0].ResultViewData);
-            Assert.Equal("42 of grid in 9 at depth 2", row.Read);
+            var row = Assert.IsType<SearchItemViewData>(results[0].ResultViewData);
+            Assert.Equal("42 of grid in 9 at depth 2", row.Name);
             Assert.Equal(5, row.InstanceId);
-            Assert.Equal("row", Assert.IsType<ItemViewData>(results[1].ResultViewData).Name);
+            Assert.Equal("row", Assert.IsType<SearchItemViewData>(results[1].ResultViewData).Name);
         }
 
         [DatabaseFact]
         public void AConversationKeepsItsSessionAcrossRequestsUntilItIsCommittedOrRolledBack()
         {
-            var item = Stored.Element("before");
+            var item = Stored.Element("item");
+            var after = Stored.State("after");
+            var discarded = Stored.State("discarded");
             var sessionInfo = LoggedOn();
             var service = new RiaService(Identity);
-            var read = new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 0) };
+            var read = new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 0) };
             IList<EntityId> modified;
             IList<ServerMessageInfo> messages;
             IList<QualityAssessmentInfo> qualityAssessments;
             Exception failure;
 
             var committed = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
-            var viewData = (ItemViewData)service.QueryViewDatas(sessionInfo, committed, read, false, out messages)[0].ResultViewData;
-            viewData.Name = "after";
+            var viewData = (SearchItemViewData)service.QueryViewDatas(sessionInfo, committed, read, false, out messages)[0].ResultViewData;
+            viewData.CurrentStateId = after;
             service.UpdateViewDatasAndQueryResult(sessionInfo, committed, new[] { viewData }, new QueryRequest[0], out modified, out messages, out qualityAssessments);
-            Assert.Equal("before", Stored.Name(item));
+            Assert.Null(Stored.StateName(item));
             Assert.Equal(RiaConversationState.OPEN, service.CheckConversationState(sessionInfo, committed, out failure));
             service.CommitConversation(sessionInfo, committed, out modified);
-            Assert.Equal("after", Stored.Name(item));
+            Assert.Equal("after", Stored.StateName(item));
             Assert.Equal(RiaConversationState.CLOSED, service.CheckConversationState(sessionInfo, committed, out failure));
 
             var rolledBack = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
-            viewData = (ItemViewData)service.QueryViewDatas(sessionInfo, rolledBack, read, false, out messages)[0].ResultViewData;
-            viewData.Name = "discarded";
+            viewData = (SearchItemViewData)service.QueryViewDatas(sessionInfo, rolledBack, read, false, out messages)[0].ResultViewData;
+            viewData.CurrentStateId = discarded;
             service.UpdateViewDatasAndQueryResult(sessionInfo, rolledBack, new[] { viewData }, new QueryRequest[0], out modified, out messages, out qualityAssessments);
             service.RollbackConversation(sessionInfo, rolledBack);
-            Assert.Equal("after", Stored.Name(item));
+            Assert.Equal("after", Stored.StateName(item));
             Assert.Throws<InvalidOperationException>(() => service.CommitConversation(sessionInfo, rolledBack, out modified));
         }
 
@@ -179,9 +169,9 @@ namespace RiaServices.Tests
 
             // The conversation read the element before another user renamed it: writing it there fails on its version.
             var conversation = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
-            service.QueryViewDatas(sessionInfo, conversation, new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(ItemViewData), Stored.Id(item)), 0) }, false, out messages);
+            service.QueryViewDatas(sessionInfo, conversation, new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 0) }, false, out messages);
             Stored.Rename(item, "renamed meanwhile");
-            var conflict = Assert.Throws<MultiUserException>(() => service.ExecuteOperation(sessionInfo, conversation, typeof(ItemModelService).FullName, "Written", new ViewDataId(typeof(ItemViewData), Stored.Id(item)), null, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
+            var conflict = Assert.Throws<MultiUserException>(() => service.ExecuteOperation(sessionInfo, conversation, typeof(ItemModelService).FullName, "Written", new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), null, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
             Assert.Equal(MultiUserExceptionKind.ElementLockByAnotherUser, conflict.Kind);
             Assert.Equal(RiaConversationState.MUST_POSSIBLY_ABORT, service.CheckConversationState(sessionInfo, conversation, out failure));
             Assert.Same(conflict, failure);

@@ -51,12 +51,20 @@ namespace TreeQueryServices.Tests
             Assert.Equal(expected, (bool)new DataTable().Compute(evaluated, string.Empty));
         }
 
+        // A tree query request asks the factory for the service of its view data type: each caller
+        // gets a service of its own (its query context and where-condition flag are its own), and
+        // a type that no tree grid service serves is refused.
         [Fact]
         public void AProductTreeIsServedByTheTreeGridServiceOfItsViewDataType()
         {
             var service = TreeQueryServiceFactory.GetTreeQueryService(null, typeof(ProductHierarchyViewData).FullName);
+            service.IgnoreWhereCondition = true;
 
             Assert.IsType<ProductHierarchyViewTreeGridService>(service);
+            Assert.False(TreeQueryServiceFactory.GetTreeQueryService(null, typeof(ProductHierarchyViewData).FullName).IgnoreWhereCondition);
+            ITreeQueryService none;
+            Assert.False(TreeQueryServiceFactory.TryGetTreeQueryService(null, typeof(ViewData).FullName, out none));
+            Assert.Throws<InvalidOperationException>(() => TreeQueryServiceFactory.GetTreeQueryService(null, typeof(ViewData).FullName));
         }
 
         [Fact]

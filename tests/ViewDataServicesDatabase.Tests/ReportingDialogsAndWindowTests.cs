@@ -23,7 +23,8 @@ namespace ViewDataServicesDatabase.Tests
     /// them out (065's LayoutServerParts: 217 in its component's Bin): its service host runs the
     /// components' initializers before it connects (217's scans its component folder for the
     /// dashboard item and calculation types; run once the service is connected, under Mono, it
-    /// finds none).
+    /// finds none). The database holds the global stereotypes, as the server's database creation
+    /// imports them once (065's DatabaseActionsRunner: 105's definitions step).
     /// </summary>
     public sealed class ServerDatabase
     {
@@ -37,6 +38,10 @@ namespace ViewDataServicesDatabase.Tests
                 .SetValue(null, Path.Combine(testDirectory.Parent.Parent.Parent.Parent.Parent.FullName, "065_IxtevoObjectifComponentsServiceC", "bin", testDirectory.Parent.Name, testDirectory.Name));
             new ReportingServicesInitializer().Initialize();
             new PostgreSqlDatabase();
+            if (PostgreSqlDatabase.ConnectionString != null)
+            {
+                ProductDataGenerator.GenerateStereotypeDefinitions();
+            }
         }
     }
 
@@ -61,32 +66,9 @@ namespace ViewDataServicesDatabase.Tests
         private const string ChartPerState = "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardItems.StereoTypePerStateChartItem";
 
         [DatabaseFact]
-        public void ADashBoardWindowShowsItsNewChartInItsGroup_AndThePresentationAndWorkbookSettingsAreSavedAndReadBack()
+        public void ADashBoardWindowShowsItsNewChartInItsGroup()
         {
-            EntityId packageId, deckId, appendixId, workbookId, queryId;
-            // The stereotypes as the server's database creation imports them (065's DatabaseActionsRunner).
-            ProductDataGenerator.GenerateStereotypeDefinitions();
-            using (var session = Begin())
-            {
-                var project = new Project { Name = "Apollo" };
-                session.Save(project);
-                var package = new IPackage { Name = "Reports", Owner = project };
-                session.Save(package);
-                var deck = new FileProduct { Name = "Status.pptx", Owner = package };
-                var appendix = new FileProduct { Name = "Appendix.pptx", Owner = package };
-                var workbook = new FileProduct { Name = "Figures.xlsx", Owner = package };
-                var query = new QueryInstance { Name = "Open requirements", Owner = package };
-                foreach (var element in new IElement[] { deck, appendix, workbook, query })
-                {
-                    session.Save(element);
-                }
-                session.Commit();
-                packageId = EntityService.GetEntityId(session, package);
-                deckId = EntityService.GetEntityId(session, deck);
-                appendixId = EntityService.GetEntityId(session, appendix);
-                workbookId = EntityService.GetEntityId(session, workbook);
-                queryId = EntityService.GetEntityId(session, query);
-            }
+            EntityId packageId = SaveInAPackage()[0];
 
             // The dashboard, created by its dialog in the package, read back as the create command
             // reads it (DashBoardViewModel) and opened in its window.
@@ -131,6 +113,13 @@ namespace ViewDataServicesDatabase.Tests
             var group = Assert.Single(shown.DashBoardGroups.Items);
             Assert.Equal("Requirements", group.Name);
             Assert.Equal(2, group.GroupSize);
+        }
+
+        [DatabaseFact]
+        public void APresentationsSettingsAreSavedAndReadBack()
+        {
+            var ids = SaveInAPackage(new FileProduct { Name = "Status.pptx" }, new FileProduct { Name = "Appendix.pptx" });
+            EntityId packageId = ids[0], deckId = ids[1], appendixId = ids[2];
 
             // The presentation's settings: a referenced file and a bookmark with its path, saved
             // and read back, then saved again with the reference removed and the bookmark renamed.
@@ -170,6 +159,13 @@ namespace ViewDataServicesDatabase.Tests
             Assert.Empty(deckReread.PowerPointFileReferences.Items);
             Assert.Equal("Heading", Assert.Single(deckReread.PowerPointBookmarkMappings.Items).BookmarkName);
             Assert.Single(Assert.Single(deckReread.PowerPointBookmarkMappings.Items).ContextNavigationPath.Items);
+        }
+
+        [DatabaseFact]
+        public void AWorkbooksSettingsAreSavedAndReadBack()
+        {
+            var ids = SaveInAPackage(new FileProduct { Name = "Figures.xlsx" }, new QueryInstance { Name = "Open requirements" });
+            EntityId workbookId = ids[1], queryId = ids[2];
 
             // The workbook's settings: the query whose rows are written, where and how.
             Execute(DocumentationService, "SaveGeneratedExcelFileConfigurationDialog", null, new GeneratedExcelFileConfigurationDialogData
@@ -187,6 +183,28 @@ namespace ViewDataServicesDatabase.Tests
                 Assert.Equal(3, workbookRead.StartRow);
                 Assert.False(workbookRead.CreateHeadings);
                 Assert.True(workbookRead.OpenFileAfterGeneration);
+            }
+        }
+
+        /// <summary>
+        /// A project's package, Reports, holding the given elements: the ids of the package and of
+        /// each element.
+        /// </summary>
+        private static EntityId[] SaveInAPackage(params IElement[] elements)
+        {
+            using (var session = Begin())
+            {
+                var project = new Project { Name = "Apollo" };
+                session.Save(project);
+                var package = new IPackage { Name = "Reports", Owner = project };
+                session.Save(package);
+                foreach (var element in elements)
+                {
+                    element.Owner = package;
+                    session.Save(element);
+                }
+                session.Commit();
+                return new IElement[] { package }.Concat(elements).Select(element => EntityService.GetEntityId(session, element)).ToArray();
             }
         }
 

@@ -2,7 +2,6 @@ namespace ViewDataServicesDatabase.Tests
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas;
@@ -117,8 +116,6 @@ namespace ViewDataServicesDatabase.Tests
             // The dialog's view type, which the component's view definitions register (not in the code base).
             var viewType = new ViewType { Name = "UseCaseDialog", FullyQualifiedName = typeof(UseCaseDialogData).FullName, ViewUuid = System.Guid.NewGuid() };
             Save(project, useCase, file, user, viewType);
-            // The stereotypes as the server's database creation imports them (065's DatabaseActionsRunner).
-            ProductDataGenerator.GenerateStereotypeDefinitions();
 
             // The logged-on user's session, which the dialog's settings are saved for.
             using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = new EntityId(typeof(DatabaseUser), user.Id.ToString()) }))
